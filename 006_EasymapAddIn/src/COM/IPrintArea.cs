@@ -1,0 +1,92 @@
+namespace Easymap.AddIn.COM {
+	using System.Runtime.InteropServices;
+	using Easymap.AddIn.Common;
+	using Easymap.AddIn.Common.Graphics;
+
+
+	/// <summary>
+	/// The member list matches the shared component members of IPaper and keeps the same names for
+	/// script compatibility. The page-only display and dialog members are not included.
+	/// </summary>
+	[ComVisible(true)]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IPrintArea {
+
+        string Name { get; set; }
+        string Caption { get; set; }
+        LTComponentCollection Items { get; }
+        bool Deleted { get; }
+        bool AllowCopy { get; }
+        Pen Border { get; }
+        bool CanDrag { get; }
+        bool CanFocus { get; }
+        bool CanInsertInto(WindowlessComponent container);
+        bool CanSelect { get; }
+        Document Document { get; }
+        bool EffectiveVisible { get; }
+        Brush Fill { get; }
+        void Focus();
+        bool HasFocus { get; }
+        bool HideSelection { get; }
+        bool Highlighted { get; set; }
+        bool HitsOutsideLocation { get; }
+        void Invalidate();
+        bool IsBorderVisible { get; }
+        bool IsShadowVisible { get; }
+        bool KeepAspectRatio { get; }
+        /// <summary>
+        /// Location is handled through the Get/Set method pair, as in the other component
+        /// interfaces.
+        /// </summary>
+        Location GetLocation();
+        void SetLocation(Location location);
+        Measurement Measurement { get; }
+        bool Moveable { get; }
+        MoveMode MoveMode { get; }
+        WindowlessComponent Parent { get; }
+        string Path { get; }
+        WindowlessComponent Root { get; }
+        /// <summary>
+        /// Root-relative location also uses a Get/Set pair.
+        /// </summary>
+        Location GetRootLocation();
+        void SetRootLocation(Location location);
+        bool Select(bool multiselect);
+        bool Selected { get; set; }
+        Location SensitiveLocation { get; }
+        Pen Shadow { get; }
+        Sheet Sheet { get; }
+        bool Sizable { get; }
+        Transform Transform { get; }
+        bool UnSelect();
+        Location UsableArea { get; }
+        /// <summary>
+        /// The viewport uses a Get/Set pair as well.
+        /// </summary>
+        Location GetViewport();
+        void SetViewport(Location location);
+        bool Visible { get; set; }
+        bool HitTest(PointF location, HitTestAccuracy accuracy);
+        WindowlessComponentArray GetChildsAt(PointF location, HitTestAccuracy accuracy);
+        RectangleF RectangleToScreen(RectangleF value);
+        RectangleF RectangleToParent(RectangleF value);
+        PointF PointToScreen(PointF value);
+        PointF PointToParent(PointF value);
+        WindowlessComponent GetFirstChildAt(PointF location, HitTestAccuracy accuracy);
+        bool CanSelectChilds { get; }
+        /// <summary>
+        /// Bounds can be set through this property or through SetBounds with four floats.
+        /// </summary>
+        RectangleF Bounds { get; set; }
+        void SetBounds(float left, float top, float width, float height);
+        /// <summary>
+        /// ClientBounds mirrors Bounds, with SetClientBounds as the method form.
+        /// </summary>
+        RectangleF ClientBounds { get; set; }
+        void SetClientBounds(float left, float top, float width, float height);
+        WindowlessComponentArray GetAllElementsAtLocation(PointF pt);
+        ScaleSettings ScaleSettings { get; }
+        string ExclusiveVisibilityGroup { get; set; }
+        string UniformVisibilityGroup { get; set; }
+    }
+}

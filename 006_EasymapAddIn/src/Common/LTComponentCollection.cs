@@ -1,0 +1,3 @@
+namespace Easymap.AddIn.Common
+{
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.Drawing.Drawing2D
+{
+	public enum PenType
+	{
+		SolidColor,
+		HatchFill,
+		TextureFill,
+		PathGradient,
+		LinearGradient,	
+	}
+}

@@ -1,0 +1,8 @@
+namespace BriveVik.Drawing.Drawing2D
+{
+	public enum WarpMode
+	{
+		Perspective,
+		Bilinear
+	}
+}

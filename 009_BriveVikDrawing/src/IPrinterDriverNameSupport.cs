@@ -1,0 +1,10 @@
+namespace BriveVik.Drawing
+{
+	public interface IPrinterDriverNameSupport
+	{
+		/// <summary>
+		/// Reports the printer driver name for the device this drawing targets.
+		/// </summary>
+		string GetDriverName();
+	}
+}

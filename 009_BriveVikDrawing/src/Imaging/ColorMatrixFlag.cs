@@ -1,0 +1,9 @@
+namespace BriveVik.Drawing.Imaging
+{
+	public enum ColorMatrixFlag
+	{
+		Default,
+		SkipGrays,
+		AltGrays
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Drawing;
+
+namespace BriveVik.Drawing
+{
+    public static class SizeFExtensions
+    {
+        public static SizeF Scale(this SizeF size, float fScale)
+        {
+            // Forwards to a Scale(SizeF, SizeF) overload that is not in this class.
+            return size.Scale(new SizeF(fScale, fScale));
+        }
+
+        /// <summary>
+        /// Width and height are taken separately, so the result can match neither input.
+        /// </summary>
+        public static SizeF Min(this SizeF size, SizeF size2)
+        {
+            return new SizeF(Math.Min(size.Width, size2.Width), Math.Min(size.Height, size2.Height));
+        }
+
+        public static SizeF Max(this SizeF size, SizeF size2)
+        {
+            return new SizeF(Math.Max(size.Width, size2.Width), Math.Max(size.Height, size2.Height));
+        }
+    }
+}

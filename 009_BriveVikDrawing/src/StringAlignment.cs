@@ -1,0 +1,9 @@
+namespace BriveVik.Drawing
+{
+	public enum StringAlignment
+	{
+		Near,
+		Center,
+		Far
+	}
+}

@@ -1,0 +1,8 @@
+namespace BriveVik.Drawing
+{
+	public enum StringFormatBaseType
+	{
+		Default,
+		GenericTypographic,
+	}
+}

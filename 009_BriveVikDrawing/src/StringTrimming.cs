@@ -1,0 +1,12 @@
+namespace BriveVik.Drawing
+{
+	public enum StringTrimming
+	{
+		None,
+		Character,
+		Word,
+		EllipsisCharacter,
+		EllipsisWord,
+		EllipsisPath
+	}
+}

@@ -1,0 +1,21 @@
+namespace BriveVik.Maps.Layout.LabelPlacement
+{
+    using Geometry;
+
+    /// <summary>
+    /// Specifies how words are placed along a line (default on <see cref="CPSwitchableMove"/>
+    /// cursors).
+    /// </summary>
+    public enum AutoPlacementLocations
+    {
+        /// <summary>
+        /// Always use horizontal placement for words.
+        /// </summary>
+        Horizontal,
+        /// <summary>
+        /// Words are placed parallel to the associated line (<see cref="ILine2D"/>,
+        /// <see cref="ILineString2D"/>).
+        /// </summary>
+        FollowLine,
+    }
+}

@@ -1,0 +1,10 @@
+namespace BriveVik.Maps.Layout.LabelPlacement
+{
+    public interface IArealPlacementOptionsProvider
+    {
+        /// <summary>
+        /// Supplies the placement options for area labels.
+        /// </summary>
+        ArealLabelPlacementOptions GetLabelPlacementOptions();
+    }
+}

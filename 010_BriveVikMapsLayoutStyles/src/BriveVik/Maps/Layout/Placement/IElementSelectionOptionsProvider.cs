@@ -1,0 +1,10 @@
+namespace BriveVik.Maps.Layout.Placement
+{
+    public interface IElementSelectionOptionsProvider
+    {
+        /// <summary>
+        /// Supplies the element selection options.
+        /// </summary>
+        ElementSelectionOptions GetElementSelectionOptions();
+    }
+}

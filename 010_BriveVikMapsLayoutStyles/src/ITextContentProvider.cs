@@ -1,0 +1,10 @@
+namespace BriveVik.Maps.Layout.Styles
+{
+    public interface ITextContentProvider
+    {
+        /// <summary>
+        /// The text this style draws.
+        /// </summary>
+        string Text { get; }
+    }
+}

@@ -1,0 +1,24 @@
+#pragma warning disable 1591, 3016, 2014
+
+namespace BriveVik.Maps.Layout.Styles.SLD.Model100.Gml
+{
+    using System;
+    using System.ComponentModel;
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("XmlSchemaClassGenerator", "2.0.810.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute("MultiPointPropertyType", Namespace="http://www.opengis.net/gml")]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(MultiCenterOf))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(MultiLocation))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(MultiPointProperty))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(MultiPosition))]
+    public class MultiPointPropertyType : GeometryAssociationType
+    {
+    }
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,23 @@
+#pragma warning disable 1591, 3016, 2014
+
+namespace BriveVik.Maps.Layout.Styles.SLD.Model100.Gml
+{
+    using System;
+    using System.ComponentModel;
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("XmlSchemaClassGenerator", "2.0.810.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute("PolygonPropertyType", Namespace="http://www.opengis.net/gml")]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(Coverage))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ExtentOf))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(PolygonProperty))]
+    public class PolygonPropertyType : GeometryAssociationType
+    {
+    }
+}
+
+#pragma warning restore 1591

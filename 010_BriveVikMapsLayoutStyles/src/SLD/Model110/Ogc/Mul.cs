@@ -1,0 +1,17 @@
+namespace BriveVik.Maps.Layout.Styles.SLD.Model110.Ogc {
+    using System;
+    using System.Xml.Serialization;
+    using BriveVik.Maps.Layout.Styles.SLD.Model110.Se;
+    
+    
+    /// <summary>
+    /// An expression consisting of the multiplication (*) of two expressions.
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("XmlSchemaClassGenerator", "2.0.810.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlRootAttribute("Mul", Namespace="http://www.opengis.net/ogc")]
+    public partial class Mul: BinaryOperatorType {
+    }
+}

@@ -1,0 +1,12 @@
+namespace BriveVik.Drawing {
+    public enum GraphicsStateExTypes {
+        SaveAll,
+        SaveClip,
+        SaveTransform
+    }
+
+    public enum GraphicsStateModes {
+        UseGraphicsState,
+        UseRestoredProperties
+    }
+}

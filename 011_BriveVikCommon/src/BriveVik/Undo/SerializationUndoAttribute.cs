@@ -1,0 +1,9 @@
+using System;
+
+namespace BriveVik.Undo
+{
+   [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+	public class SerializationUndoAttribute : System.Attribute
+	{
+	}
+}

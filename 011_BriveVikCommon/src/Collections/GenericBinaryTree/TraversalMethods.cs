@@ -1,0 +1,7 @@
+namespace BriveVik.Common.Collections.GenericBinaryTree
+{
+	/// <summary>
+	/// Order in which the nodes of the tree are visited.
+	/// </summary>
+	public enum TraversalMethods { Preorder, Inorder, Postorder }
+}

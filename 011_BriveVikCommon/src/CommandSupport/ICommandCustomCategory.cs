@@ -1,0 +1,10 @@
+namespace BriveVik.Common.CommandSupport
+{
+	public interface ICommandCustomCategory
+	{
+		/// <summary>
+		/// Returns the category as free text; no format is enforced here.
+		/// </summary>
+		string GetCustomCategory();
+	}
+}

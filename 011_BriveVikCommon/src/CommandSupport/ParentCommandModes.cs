@@ -1,0 +1,17 @@
+using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Descriptors;
+using BriveVik.Common.UIElements;
+
+namespace BriveVik.Common.CommandSupport
+{
+	public enum ParentCommandModes
+	{ 
+		/// <summary>
+		/// ShowAsParentCommand is zero, so an unset field of this type means show as parent.
+		/// </summary>
+		ShowAsParentCommand,
+		ShowAsChildsCommand,
+		ShowOnlyAsChildsCommand,
+		Hide
+	}
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Xml.Serialization;
+
+using BriveVik.Common.Collections;
+using BriveVik.Common.Resources;
+using BriveVik.Common.CommandSupport;
+
+namespace BriveVik.Common.ComponentModel
+{
+	public interface ILTComponent : IXmlSerializable, IDisposable
+	{
+		string Name { get; set; }
+		string Caption { get; set; }
+		event LTComponentChangedEventHandler Changed;
+
+		bool Deleted { get; set; }
+
+		event EventHandler Disposed;
+		bool IsDisposed { get; }
+	}
+
+
+	[Flags]
+	public enum ChangeCategory : int
+	{
+		NothingChanged         = 0x00000000,
+		NameChanged            = 0x00000001,
+		CaptionChanged         = 0x00000002,
+		DeleteStateChanged     = 0x00000004,
+		VisibilityChanged      = 0x00000008,
+		SelectionChanged       = 0x00000010,
+		/// <summary>
+		/// A mask, not a single change: it covers bits 0x100 to 0x8000, including Insert, Remove,
+		/// Moved, ChildInsert and UnspecificStructural; test with (value &amp; StructuralChange) !=
+		/// 0.
+		/// </summary>
+		StructuralChange       = 0x0000FF00,
+		InsertChange           = 0x00000100,
+		RemoveChange           = 0x00000200,
+		MovedChange            = 0x00000400,
+		ChildInsertChange      = 0x00000800,
+		UnspecificStructuralChange = 0x00001000,
+		IconChanged            = 0x00010000,
+		VisualOutputChanged    = 0x00020000,
+		PropertyChanged        = 0x00040000,
+		ReadyStateChenged      = 0x00080000,
+		ProgrammaticChange     = 0x00100000,
+		ErrorStateChanged      = 0x00200000,
+		UnspecificChange       = 0x10000000,
+		ExtendedChange         = 0x20000000,
+		/// <summary>
+		/// Covers the low 28 bits only, so UnspecificChange and ExtendedChange are not part of
+		/// AllChanged.
+		/// </summary>
+		AllChanged             = 0x0FFFFFFF,
+	}
+
+	public interface IAllowDelete
+	{
+		bool CanDelete { get; }
+	}
+
+	public interface ICustomizedDelete
+	{
+		void DoDelete( CustomizedDeleteArgs a );
+	}
+
+	public interface IErrorState
+	{
+		bool HasErrors();
+		System.Collections.Generic.IEnumerable<ErrorStateItem> GetErrors();
+	}
+
+	public enum ErrorSeverity
+	{
+		None,
+		Information,
+		Warning,
+		Critical
+	}
+}

@@ -1,0 +1,20 @@
+using BriveVik.Drawing;
+
+namespace BriveVik.Common.Graphics {
+    public enum GeographicCombinedPenStyle {
+        // First are standard Pen.DashStyles
+        Solid = 0,
+        Dash = 1,
+        DashDot = 3,
+        Dot = 2,
+        DashDotDot = 4,
+
+        Highway = 100,
+        Street = 101,
+        Railway = 102,
+    }
+
+    public interface IGeographicCombinedPenStyleProvider {
+        bool IsStyleSupported(GeographicCombinedPenStyle gcps);
+    }
+}

@@ -1,0 +1,8 @@
+namespace BriveVik.Common.Graphics.TransparentImage {
+    public enum ColorizeMode {
+        NoColorize,
+        ReplaceOne,
+        ColorizeAll,
+        ColorizeArea
+    }
+}

@@ -1,0 +1,7 @@
+namespace BriveVik.Common.Hierarchy
+{
+    /// <summary>
+    /// Handler for the BeginUpdate event of IUpdateSupport.
+    /// </summary>
+    public delegate void BeginUpdateEventHandler(object sender, BeginUpdateEventArgs e);
+}

@@ -1,0 +1,41 @@
+namespace BriveVik.Common.Interfaces.ControlBehaviour
+{
+    /// <summary>
+    /// Controls the movability of a diagram object
+    /// </summary>
+    public enum MoveMode
+    {
+        /// <summary>
+        /// Fixed (0) is the default, so diagram objects do not move unless set otherwise.
+        /// </summary>
+        Fixed,
+        Moveable
+    }
+
+    /// <summary>
+    /// defines the scaling behaviour of the object
+    /// </summary>
+    public enum ScaleMode
+    {
+        NotAllowed,
+        Isotropic,
+        Anisotropic,
+        /// <summary>
+        /// DontDisplay is 32, apart from the sequential values 0 to 2.
+        /// </summary>
+        DontDisplay = 32
+    }
+
+    /// <summary>
+    /// controls the sizeability of the object
+    /// </summary>
+    public enum SizeMode
+    {
+        /// <summary>
+        /// Fixed (0) is the default, so objects cannot be resized unless set otherwise.
+        /// </summary>
+        Fixed,
+        Sizeable,
+        KeepAspectRatio
+    }
+}

@@ -1,0 +1,16 @@
+namespace BriveVik.Common.Interfaces.ControlBehaviour {
+    /// <summary>
+    /// <see cref="IDrawingHints.DrawingQuality"/>
+    /// </summary>
+    public enum DrawingQualities {
+        /// <summary>
+        /// <see cref="IDrawingHints.DrawingQuality"/>
+        /// </summary>
+        Quick,
+
+        /// <summary>
+        /// <see cref="IDrawingHints.DrawingQuality"/>
+        /// </summary>
+        High
+    }
+}

@@ -1,0 +1,7 @@
+namespace BriveVik.Common.Interfaces
+{
+    /// <summary>
+    /// Handler for progress notifications carrying ProgressEventArgs.
+    /// </summary>
+    public delegate void ProgressEventHandler(object sender, ProgressEventArgs args);
+}

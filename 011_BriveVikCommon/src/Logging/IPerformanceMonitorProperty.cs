@@ -1,0 +1,9 @@
+namespace BriveVik.Common.Logging {
+    public interface IPerformanceMonitorProperty {
+        PerformanceMonitor PerformanceMonitor
+        {
+            get;
+            set;
+        }
+    }
+}

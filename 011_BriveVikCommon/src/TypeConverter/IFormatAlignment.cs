@@ -1,0 +1,17 @@
+namespace BriveVik.Common.TypeConverter
+{
+    public enum FormatAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+
+    /// <summary>
+    /// Alignment the implementer requests for formatted output.
+    /// </summary>
+    public interface IFormatAlignment
+    {
+        FormatAlignment FormatAlignment { get; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace BriveVik.Common.Utilities.UI_Helper {
+    public delegate void OpenFileEventHandler(
+        object sender, OpenFileEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace BriveVik.Common.Xml
+{
+    public interface ISetStatus
+    {
+        /// <summary>
+        /// Sets the status text.
+        /// </summary>
+        void SetStatusText(string s);
+    }
+}

@@ -1,0 +1,14 @@
+using BriveVik.Common.PropertyInquiry;
+
+namespace BriveVik.Common.Xml
+{
+    public enum XmlStatusInfoType
+    {
+        /// <summary>
+        /// Error (0) is the default.
+        /// </summary>
+        Error,
+        Warning,
+        Information
+    }
+}

@@ -1,0 +1,65 @@
+using BriveVik.Common.Comparison;
+using BriveVik.Common.Logging;
+using BriveVik.Drawing.TypeConverter;
+using System.Collections.Generic;
+
+namespace BriveVik.Projection
+{
+    public class ProjectionComparer : IComparer<SpatialReference>, IEqualityComparer<SpatialReference>
+    {
+        private static ProjectionComparer s_instance;
+
+        public ProjectionComparer()
+        {
+        }
+
+        /// <summary>
+        /// Only equality is meaningful: unequal references always compare as -1 in both directions,
+        /// so this cannot order.
+        /// </summary>
+        public virtual int Compare(SpatialReference x, SpatialReference y)
+        {
+
+
+            if (SpatialReference.IsEquivalent(x, y))
+            {
+                return 0;
+            }
+            else
+            {
+                return -1;
+            }
+
+
+
+
+        }
+
+        public virtual new bool Equals(SpatialReference x, SpatialReference y)
+        {
+            return SpatialReference.IsEquivalent(x, y);
+        }
+
+        /// <summary>
+        /// The hash comes from the object rather than from equivalence.
+        /// </summary>
+        public virtual int GetHashCode(SpatialReference obj)
+        {
+            return obj.GetHashCode();
+        }
+
+        public static ProjectionComparer Instance
+        {
+            get
+            {
+                // Lazy creation without a lock; concurrent first calls may create separate
+                // instances.
+                if (s_instance == null)
+                {
+                    s_instance = new ProjectionComparer();
+                }
+                return s_instance;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.GDI.IO
+{
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class AdditionalFileInfos
+	{
+	}
+}

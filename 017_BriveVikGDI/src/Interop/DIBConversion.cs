@@ -1,0 +1,9 @@
+namespace BriveVik.GDI.Interop
+{
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class DIBConversion
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using System.Drawing.Imaging;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Imaging;
+using BriveVik.Drawing.Diagnostics;
+
+namespace BriveVik.GDI.Interop
+{
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class TransparentBlitter
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using BriveVik.Common.Resource;
+using BriveVik.Drawing;
+
+namespace BriveVik.WindowlessComponents.Special
+{
+	/// <summary>
+	/// Holds no members; the constructor does nothing.
+	/// </summary>
+	class MetafileResources
+	{
+		public MetafileResources ()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.Classify {
+    /// <summary>
+    /// Selects how the class list is edited: as value ranges or as discrete values.
+    /// </summary>
+    public enum EditKlassenListModes {
+        VonBis,
+        Diskret
+    }
+}

@@ -1,0 +1,54 @@
+namespace BriveVik.Classify {
+  [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
+  [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+  [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+  internal class Werteklasse_Resources {
+    
+    private static global::System.Resources.ResourceManager resourceMan;
+    
+    private static global::System.Globalization.CultureInfo resourceCulture;
+    
+    [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+    internal Werteklasse_Resources() {
+    }
+    
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Resources.ResourceManager ResourceManager {
+      get {
+        if (object.ReferenceEquals(resourceMan, null)) {
+          global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("BriveVik.Classify.Werteklasse_Resources", typeof(Werteklasse_Resources).Assembly);
+          resourceMan = temp;
+        }
+        return resourceMan;
+      }
+    }
+    
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Globalization.CultureInfo Culture {
+      get {
+        return resourceCulture;
+      }
+      set {
+        resourceCulture = value;
+      }
+    }
+    
+    internal static string InnereWerteklasse {
+      get {
+        return ResourceManager.GetString("InnereWerteklasse", resourceCulture);
+      }
+    }
+    
+    internal static string ObersteWerteklasse {
+      get {
+        return ResourceManager.GetString("ObersteWerteklasse", resourceCulture);
+      }
+    }
+    
+    internal static string UntersteWerteklasse {
+      get {
+        return ResourceManager.GetString("UntersteWerteklasse", resourceCulture);
+      }
+    }
+  }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections;
+
+namespace BriveVik.Data.Aggregation
+{
+  public enum AggregationMode
+  {
+    Sum,
+    Average,
+    Minimum,
+    Maximum,
+    First,
+    Last,
+    Median,
+
+    MostOften,
+
+    KommaSeparatedList, //aus Kompatibilitätsgründen; durch SeparatedList ersetzt
+    SeparatedList,
+
+    /// <summary>
+    /// Hidden from browsable property lists.
+    /// </summary>
+    [System.ComponentModel.Browsable(false)]
+    ObjectList,
+    [System.ComponentModel.Browsable(false)]
+    NonNullObjectList,
+
+    /// <summary>
+    /// Count is pinned to 32, CountValues to 33 and CountDistinct to 34. Inserting modes above
+    /// leaves these unchanged but shifts the numbers from Sum to NonNullObjectList.
+    /// </summary>
+    Count = 32,
+    CountValues,
+    [System.ComponentModel.Browsable(false)]
+    CountDistinct,
+  }
+
+  /// <summary>
+  /// Das Interface definiert die Mindestanforderung an ein AggregationMode Objekt
+  /// (bzw. intern an ein 'AggregationMode' Objekt .
+  /// </summary>
+  public interface IAggregationMode
+  {
+    /// <summary>
+    /// Every shown implementation throws ArgumentNullException for a null sequence.
+    /// </summary>
+    object Calc(IEnumerable objs);
+
+    string Description
+    {
+      get;
+    }
+
+    Type ResultType(Type inputType);
+
+    bool CanUseFor(Type t);
+
+    AggregationMode AggregationMode { get;}
+
+    /// <summary>
+    /// The shown implementations return false for counts and lists and true for all other modes.
+    /// </summary>
+    bool SingleValueIdentity{get; }
+  }
+}

@@ -1,0 +1,12 @@
+namespace BriveVik.Data.Common.Columns.RowState
+{
+    /// <summary>
+    /// Tri is a third value beside True and False.
+    /// </summary>
+    public enum TriState
+    {
+        False,
+        True,
+        Tri,
+    }
+}

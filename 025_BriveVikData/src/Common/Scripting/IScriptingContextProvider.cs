@@ -1,0 +1,12 @@
+namespace BriveVik.Data.Common.Scripting
+{
+    /// <summary>
+    /// Every context obtained from BindScriptingContext is handed back through
+    /// UnbindScriptingContext.
+    /// </summary>
+    public interface IScriptingContextProvider
+    {
+        IScriptingContext BindScriptingContext();
+        void UnbindScriptingContext(IScriptingContext scriptingContext);
+    }
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.Data.Common.Scripting
+{
+    /// <summary>
+    /// Language of function names in scripts; neutral uses no particular language.
+    /// </summary>
+    public enum Language
+    {
+        neutral,
+        en
+    }
+}

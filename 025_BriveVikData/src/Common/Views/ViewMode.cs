@@ -1,0 +1,11 @@
+namespace BriveVik.Data.Common.Views
+{
+    /// <summary>
+    /// Aggregate switches the view to grouped results.
+    /// </summary>
+    public enum ViewMode
+    {
+        Default,
+        Aggregate,
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+
+
+using BriveVik.Common.StringHelper;
+using BriveVik.Data.Common.FormatSettings;
+using BriveVik.Common.TypeConverter;
+using BriveVik.Common.Graphics.Metric;
+using BriveVik.Common.Logging;
+
+namespace BriveVik.Data.FormatSettings
+{
+	/// <summary>
+	/// Display names come from the positional pairing in the constructor; only the distance and
+	/// area labels change, depending on the current unit settings.
+	/// </summary>
+	public class SonderformatTypeConverter:KlartextTypeConverter
+	{
+        /// <summary>
+        /// Both arrays are paired by index: the n-th description labels the n-th type, so any
+        /// insert or reorder must be made in both arrays at once.
+        /// </summary>
+        public SonderformatTypeConverter()
+            : base(
+ new object[]
+        { 
+            SonderformatType.Tausend ,
+            SonderformatType.Millionen,
+            SonderformatType.Milliarden ,
+			SonderformatType.GradDDMMSS ,
+			SonderformatType.GradDezimal ,
+            SonderformatType.GradAutoFormat,
+
+            SonderformatType.MeterAutoFormat,
+            SonderformatType.Meter ,
+			SonderformatType.Kilometer ,
+			SonderformatType.Quadratmeter ,
+			SonderformatType.Quadratkilometer ,
+            SonderformatType.KilometerAlsKilometer,  
+            SonderformatType.KilometerAlsMeter,
+            SonderformatType.QuadratkilometerAlsQuadratkilometer,
+            SonderformatType.QuadratkilometerAlsQuadratmeter,
+ 
+ 
+ 
+            SonderformatType.ISBN_A ,
+            SonderformatType.ISBN_B ,
+            SonderformatType.ISBN_C ,
+
+SonderformatType.SekundenAlsSekunden,
+SonderformatType.SekundenAlsStunden,
+SonderformatType.SekundenAlsMinuten,
+SonderformatType.SekundenAlsTimespan,
+SonderformatType.SekundenAlsUhrzeit,
+
+      
+        }
+ , new string[]
+ {
+                FormatSettings_Resources.FmtTausend,
+                FormatSettings_Resources.FmtMillionen,
+                FormatSettings_Resources.FmtMilliarden,
+                FormatSettings_Resources.FmtGradDDMMSS,
+                FormatSettings_Resources.FmtGradDezimal,
+                FormatSettings_Resources.FmtGradAuto,
+    
+                FormatSettings_Resources.FmtMeterAuto,
+                FormatSettings_Resources.FmtMeter,
+                FormatSettings_Resources.FmtKilometer,
+                FormatSettings_Resources.FmtQuadratmeter,
+                FormatSettings_Resources.FmtQuadratkilometer,
+                FormatSettings_Resources.FmtKilometerAlsKilometer,
+                FormatSettings_Resources.FmtKilometerAlsMeter,
+                FormatSettings_Resources.FmtQuadratkilometerAlsQuadratkilometer,
+                FormatSettings_Resources.FmtQuadratkilometerAlsQuadratmeter,
+  
+  
+  
+                "ISBN x-xxx-xxxxxx-x",
+                "ISBN x-xxxx-xxxx-x",
+                "ISBN x-xxxxx-xxx-x",
+FormatSettings_Resources.FmtSekunden,
+FormatSettings_Resources.FmtStunden,
+FormatSettings_Resources.FmtMinuten, 
+FormatSettings_Resources.FmtTimespan, 
+FormatSettings_Resources.FmtTime, 
+ })
+
+
+        {
+            HandleNonMetric();
+        }
+
+        /// <summary>
+        /// Replaces only the labels; the enum values stay the same, so saved settings keep their
+        /// meaning under US units.
+        /// </summary>
+        private void HandleNonMetric()
+        {
+            // Reads the current settings once, at construction; a later change of units does not
+            // relabel an existing converter.
+            AppDisplaySizeSettings sett = AppDisplaySizeSettings.GetCurrent((IServiceProvider)null);
+            if (sett.GeographicUnit != MetricUnit.MMeter)
+            {
+                // Only yards have US labels. Any other non-metric unit trips the assertion and
+                // keeps the metric labels.
+                if (sett.GeographicUnit == MetricUnit.USAYard)
+                {
+                    ChangeDescription(SonderformatType.Meter, FormatSettings_Resources.FmtYard);
+                    ChangeDescription(SonderformatType.Quadratmeter, FormatSettings_Resources.FmtSqareYard);
+                    ChangeDescription(SonderformatType.KilometerAlsMeter, FormatSettings_Resources.FmtKilometerAlsYard);
+                    ChangeDescription(SonderformatType.QuadratkilometerAlsQuadratmeter, FormatSettings_Resources.FmtQuadratkilometerAlsSquareYard);
+                    ChangeDescription(SonderformatType.MeterAutoFormat, FormatSettings_Resources.FmtUSAutoformat);
+
+                }
+                else
+                {
+                    TraceHelper.Assert(false, "Für diese Einstellung liegen keine Bezeichnungen vor", false);
+                }
+            }
+
+            // The large-range unit is checked on its own, so metres and miles can be mixed with
+            // the small-range unit.
+            if (sett.LargeRangeGeographicUnit != MetricUnit.MKilometer)
+            {
+                // Only miles have labels here; any other unit keeps the kilometre labels after the
+                // assertion.
+                if (sett.LargeRangeGeographicUnit == MetricUnit.USAMeile)
+                {
+                    ChangeDescription(SonderformatType.Kilometer, FormatSettings_Resources.FmtMiles);
+                    ChangeDescription(SonderformatType.Quadratkilometer, FormatSettings_Resources.FmtSquareMiles);
+                    ChangeDescription(SonderformatType.KilometerAlsKilometer, FormatSettings_Resources.FmtKilometerAlsMiles);
+                    ChangeDescription(SonderformatType.QuadratkilometerAlsQuadratkilometer, FormatSettings_Resources.FmtQuadratkilometerAlsSquareMiles);
+               }
+                else
+                {
+                    TraceHelper.Assert(false, "Für diese Einstellung liegen keine Bezeichnungen vor", false);
+                }
+            }
+        }
+	}
+}

@@ -1,0 +1,13 @@
+namespace BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems
+{
+  /// <summary>
+  /// Names a tile system for selection lists.
+  /// </summary>
+  public class PredefinedWmtsTileSystems
+  {
+    public string Name { get; set; }
+
+    public Tiles.Provider.TileSystem TileSystem { get; set; }
+  }
+
+}

@@ -1,0 +1,19 @@
+using System.Windows.Forms;
+using BriveVik.Common.UIElements;
+using BriveVik.Common.Winforms;
+using BriveVik.Common.Winforms.UIElements;
+
+namespace System.Windows.Forms {
+	public static class WinFormsUI_System_Extensions {
+		public static IWin32Window ToWin32 (this IWindow w) {
+			// The cast throws for windows that do not implement IWindowImpl. Only null passes
+			// through as null.
+			return ((IWindowImpl)w)?.ToWin32Window();
+		}
+
+		public static IWindow ToIWindow (this IWin32Window wnd) {
+			// Null maps to null. Any other window is wrapped by Win32Window.CreateIWindow.
+			return (wnd == null) ? null : Win32Window.CreateIWindow(wnd);
+		}
+	}
+}

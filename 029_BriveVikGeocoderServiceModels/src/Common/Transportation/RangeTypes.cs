@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace BriveVik.GeocoderService.Models.Common.Transportation
+{
+    /// <summary>
+    /// Range kinds; each member is serialized by name through EnumMember.
+    /// </summary>
+    [DataContract]
+    public enum RangeTypes
+    {
+        [EnumMember]Distance, [EnumMember]Time, [EnumMember]Consumption
+    }
+}

@@ -1,0 +1,52 @@
+using BriveVik.Drawing;
+
+namespace BriveVik.Common.UIElements
+{
+    public class DrawTypeDescriptionArgs
+    {
+        public Brush Brush { get; set; } = Brushes.Black;
+
+        public Color BackColor { get; set; } = Color.White;
+
+        public IGraphics Graphics { get; set; }
+
+        public Font Font { get; set; }
+
+        public RectangleF Bounds { get; set; }
+
+        public UIElementItemStates State { get; set; }
+    }
+
+    /// <summary>
+    /// Wraps another descriptor and only adjusts how many leading categories the caption hides.
+    /// </summary>
+    public class SkipTypeDescriptor : UITypeDescriptor
+    {
+        public SkipTypeDescriptor(UITypeDescriptor baseDescriptor, int skipCategories)
+        {
+            BaseDescriptor = baseDescriptor;
+            SkipCategories = skipCategories;
+        }
+
+        protected UITypeDescriptor BaseDescriptor { get; set; }
+
+        protected int SkipCategories { get; set; }
+
+        public override bool GetTypeDescription(TypeDescription desc, object obj, object context, Size imageSize, bool noImage)
+        {
+            if (BaseDescriptor.GetTypeDescription(desc, obj, context, imageSize, noImage))
+            {
+                // The hint is reset first so a description without categories never keeps an
+                // earlier skip count.
+                desc.SkipCategoriesHint = 0;
+                if (desc.Categories.Count > 0)
+                {
+                    desc.SkipCategoriesHint = SkipCategories;
+                }
+            }
+
+            // Returns false even when the base descriptor filled the description.
+            return false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.Services.Api.Geocoder;
+
+public static class KnownProviders
+{
+    /// <summary>
+    /// Name of Providers.
+    /// </summary>
+    public const string DefaultProvider = "pags";
+}

@@ -1,0 +1,6 @@
+using BriveVik.Drawing;
+using System.Windows.Forms;
+
+namespace BriveVik.WindowlessComponents {
+	public delegate void DragEventHandlerF( object sender, DragEventArgsF e );
+}

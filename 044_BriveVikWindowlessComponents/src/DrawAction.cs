@@ -1,0 +1,9 @@
+namespace BriveVik.WindowlessComponents 
+{
+    public enum DrawAction 
+    {
+        DrawNormal,
+        Print,
+        Grafikexport
+    }
+}

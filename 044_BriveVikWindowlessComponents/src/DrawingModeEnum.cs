@@ -1,0 +1,7 @@
+namespace BriveVik.WindowlessComponents 
+{
+	public enum DrawingModeEnum {
+		High,
+		Low
+	}
+}

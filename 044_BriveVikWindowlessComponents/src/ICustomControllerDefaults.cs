@@ -1,0 +1,5 @@
+namespace BriveVik.WindowlessComponents {
+	public interface ICustomControllerDefaults {
+		void InitializeDefaults();
+	}
+}

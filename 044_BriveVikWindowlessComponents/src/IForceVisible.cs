@@ -1,0 +1,8 @@
+namespace BriveVik.WindowlessComponents
+{
+    public interface IForceVisible {
+        void BeginForceVisible();
+        void EndForceVisible();
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.WindowlessComponents
+{
+    public interface IModifiedOutputMeasurementSection
+    {
+		void StartModifiedVirtualUnitsPerRealUnit( float newAdaption );
+		void EndModifiedVirtualUnitsPerRealUnit();
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace BriveVik.WindowlessComponents
+{
+    public interface INotifyOutputMeasurementChanged
+    {
+        void NotifyOutputMeasurementChanged();
+    }
+}

@@ -1,0 +1,9 @@
+using BriveVik.Drawing;
+
+
+namespace BriveVik.WindowlessComponents {
+	public interface IPosition {
+
+		PointF Point { get; set; }
+	}
+}

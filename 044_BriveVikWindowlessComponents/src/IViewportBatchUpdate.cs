@@ -1,0 +1,8 @@
+namespace BriveVik.WindowlessComponents
+{
+    public interface IViewportBatchUpdate
+    {
+        void BeginChangeViewport();
+        void EndChangeViewport();
+    }
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.WindowlessComponents
+{
+	/// <summary>
+	/// Returned by partial painting to say whether painting should go on or stop.
+	/// </summary>
+	public enum PaintPartialResults
+	{
+		Continue,
+		Break,
+	}
+}

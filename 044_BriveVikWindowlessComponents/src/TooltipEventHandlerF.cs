@@ -1,0 +1,7 @@
+namespace BriveVik.WindowlessComponents
+{
+	/// <summary>
+	/// Handler for tooltip requests on a component.
+	/// </summary>
+	public delegate void TooltipEventHandlerF(object sender, TooltipEventArgsF e);
+}

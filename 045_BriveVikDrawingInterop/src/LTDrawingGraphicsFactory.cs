@@ -1,0 +1,12 @@
+using BriteRo;
+
+
+namespace BriveVik.Drawing.Interop
+{
+	/// <summary>
+	/// Factory
+	/// </summary>
+	public class LTDrawingGraphicsFactory
+	{
+	}
+}

@@ -1,0 +1,23 @@
+namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects
+{
+	/// <summary>
+	/// Enumerater mit den unterstützten Stilen.
+	/// </summary>
+	public enum MelraniaTextStyle
+	{
+		/// <summary>
+		/// Normale Zeichenbreite
+		/// </summary>
+		Solid,
+
+		/// <summary>
+		/// Schatten
+		/// </summary>
+		Shadowed,
+
+		/// <summary>
+		/// Kontur
+		/// </summary>
+		Halo
+	}
+}

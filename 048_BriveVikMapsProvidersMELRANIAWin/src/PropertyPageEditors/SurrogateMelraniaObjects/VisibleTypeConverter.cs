@@ -1,0 +1,14 @@
+using BriveVik.Common.TypeConverter;
+
+namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects
+{
+	public class VisibleTypeConverter : BoolTypeConverter
+	{
+		/// <summary>
+		/// The first text is shown for true, the second for false.
+		/// </summary>
+		public VisibleTypeConverter() : base(SurrogateMelraniaObjects_Resources.VisibleTypeConverter_True, SurrogateMelraniaObjects_Resources.VisibleTypeConverter_False)
+		{
+		}
+	}
+}

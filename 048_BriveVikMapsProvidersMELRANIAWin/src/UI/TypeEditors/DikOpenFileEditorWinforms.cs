@@ -1,0 +1,65 @@
+using System;
+using BriveVik.Drawing.Design;
+using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.MelraniaProperties;
+using BriveVik.Common.TypeEditors;
+using BriveVik.Common.Controls.TypeEditors;
+
+namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
+{
+    /// <summary>
+    /// Type editor for selecting a single file
+    /// </summary>
+    [BaseTypeEditor( typeof(DikOpenFileEditor )) ]
+    public class DikOpenFileEditorWinforms : DikOpenFileEditor
+    {
+        /// <summary>
+        /// Every override forwards to this FileEditor. This class only supplies the Winforms
+        /// behaviour for DikOpenFileEditor.
+        /// </summary>
+        private FileEditor winbase;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public DikOpenFileEditorWinforms()
+        {
+            // The filter uses the dialog's "description|pattern" form, and .dik is the default
+            // extension.
+            winbase = new FileEditor("Dik-Dateien|*.dik", ".dik");
+        }
+
+        /// <summary>
+        /// Gets the LTTypeEditorEditStyle to the specific context.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <returns>The edit style of the file editor.</returns>
+        public override LTTypeEditorEditStyle GetEditStyle(System.ComponentModel.ITypeDescriptorContext context)
+        {
+            return winbase.GetEditStyle(context);
+        }
+
+        /// <summary>
+        /// Raises the file browser dialogs and returns the selected filestring.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <param name="provider"></param>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public override object EditValue(System.ComponentModel.ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            // The result comes back from FileEditor unchanged, with no check here on its type or
+            // extension.
+            return winbase.EditValue(context, provider, value);
+        }
+
+        /// <summary>
+        /// determine whether this type editor supports PaintValue or not.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <returns>Returns true if this type editor supports PaintValue method.</returns>
+        public override bool GetPaintValueSupported(System.ComponentModel.ITypeDescriptorContext context)
+        {
+            return winbase.GetPaintValueSupported(context);
+        }
+    }
+}

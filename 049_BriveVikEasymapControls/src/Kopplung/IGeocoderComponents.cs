@@ -1,0 +1,30 @@
+using BriveVik.Easymap.Controls.Kopplung.EditController;
+using BriveVik.Data.Common;
+using BriveVik.Common.ComponentModel;
+using BriveVik.WindowlessComponents;
+
+namespace BriveVik.Easymap.Controls.Kopplung
+{
+    /// <summary>
+    /// Temporary marks link definitions that are not kept permanently.
+    /// </summary>
+    public enum ItemStates : int
+    {
+        Default, Temporary
+    }
+
+    /// <summary>
+    /// A structural link definition with its data source and match quality.
+    /// </summary>
+    public interface IStructuralKopplungDefinition
+    {
+        ILTComponent DataSource { get; set; }
+
+        /// <summary>
+        /// Read-only, so the match quality can only be supplied by the definition itself.
+        /// </summary>
+        IRowValuesMatchQualitiesProvider MatchQualitiesProvider { get; }
+
+        ItemStates State { get; set; }
+    }
+}

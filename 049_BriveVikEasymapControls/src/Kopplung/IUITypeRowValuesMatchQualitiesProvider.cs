@@ -1,0 +1,26 @@
+namespace BriveVik.Easymap.Controls.Kopplung
+{
+    /// <summary>
+    /// Quality of the link between records. Unknown is the default value, 0.
+    /// </summary>
+    public enum RowValuesMatchQualities : int
+    {
+        Unknown, Bad, Medium, Good
+    }
+
+    /// <summary>
+    /// Stellt die Matchqualität der per Rowvalue-Definition verknüpften Datensätze bereit.
+    /// </summary>
+    public interface IRowValuesMatchQualitiesProvider
+    {
+        /// <summary>
+        /// The current match quality of the linked records.
+        /// </summary>
+        RowValuesMatchQualities MatchQuality { get; }
+    }
+
+    /// <summary>
+    /// Computes a match quality on demand.
+    /// </summary>
+    public delegate RowValuesMatchQualities RowValuesMatchQualitiesCalculation();
+}

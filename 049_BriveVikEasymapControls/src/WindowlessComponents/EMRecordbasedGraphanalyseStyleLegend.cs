@@ -1,0 +1,84 @@
+using System;
+
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Help;
+using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
+using BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased;
+using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
+
+namespace BriveVik.Easymap.Controls.WindowlessComponents
+{
+	[LTHelp("Formlegende")]
+	[System.ComponentModel.Editor(typeof(EMAnalysisLegendEditor), typeof(BriveVik.Common.Winforms.ComponentModel.WinformsPropertyPageEditor))]
+	public class EMRecordbasedGraphanalyseStyleLegend : RecordbasedGraphanalyseStyleLegend, Interfaces.IVisibilityGroup
+	{
+		#region Static Methods and Enumerations
+		/// <summary>
+		/// Null means the legend belongs to no visibility group; both group fields start out with
+		/// this value.
+		/// </summary>
+		public const System.String DefaultVisibilityGroup = null;
+		#endregion
+		// ===========================================================
+		#region Member Variables
+
+		private System.String _GroupExclusive;
+		private System.String _GroupUniform;
+
+		#endregion
+		// ===========================================================
+		#region Public Properties
+
+		#endregion
+		// ===========================================================
+		#region Construction and Disposal
+		#endregion
+		// ===========================================================
+		#region Public Methods
+
+		protected override System.String GetObjectEditHints()
+		{
+			// The edit hint text comes from the shared helper so every analysis legend shows the
+			// same kind of description.
+			return AnalysisLegendPropertyPageHelper.TypeUseDescription(this);
+		}
+
+		protected override TextElement CreateHeaderElement ()
+		{
+			return AnalysisLegendPropertyPageHelper.CreateEMHeaderElement();
+		}
+		#endregion
+		// ===========================================================
+		#region Accessor Methods
+		public System.String GroupExclusive
+		{
+			get { return _GroupExclusive; }
+			// The change event fires only when the name really changes, and it is raised after the
+			// field is stored. Handlers therefore already read the new value.
+			set 
+			{
+				System.String oldValue = _GroupExclusive;
+				_GroupExclusive = value; 
+				// String != compares by value, so assigning an equal string raises no change
+				// event. A switch between null and a name does raise one.
+				if (_GroupExclusive != oldValue)
+					RaisePropertyChanged(ChangeCategory.Data, "GroupExclusive", oldValue, _GroupExclusive);
+			}
+		}
+
+		public System.String GroupUniform
+		{
+			get { return _GroupUniform; }
+			// Same rule as GroupExclusive: the event fires only on a real change, and the new
+			// value is in place before it is raised.
+			set 
+			{
+				System.String oldValue = _GroupUniform;
+				_GroupUniform = value; 
+				if (_GroupUniform != oldValue)
+					RaisePropertyChanged(ChangeCategory.Data, "GroupUniform", oldValue, _GroupUniform);
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,14 @@
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Statics;
+
+namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
+{
+    public interface IWindowlessComponentSurrogate
+    {
+        /// <summary>
+        /// Returns the component that this surrogate stands for.
+        /// </summary>
+        WindowlessComponent GetWindowlessComponent();
+    }
+}

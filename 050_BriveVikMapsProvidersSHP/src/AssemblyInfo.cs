@@ -1,0 +1,5 @@
+using System;
+using System.Runtime.CompilerServices;
+using BriveVik.Maps.Providers;
+
+[assembly: CLSCompliant(true)]

@@ -1,0 +1,14 @@
+using BriveVik.Maps.Layout.Styles;
+using BriveVik.Maps.Presentation;
+
+
+namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual.Legacy
+{
+	public interface ICanApplyToStyleGeneratorDefaults
+	{
+		/// <summary>
+		/// Applies defaults to styleGeneratorDefaults, scaled by coordinatesPerMeter.
+		/// </summary>
+		void Apply(StyleSet.StyleGeneratorDefaults styleGeneratorDefaults, double coordinatesPerMeter);
+	}
+}

@@ -1,0 +1,18 @@
+using BriveVik.Common.Controls.TypeConverters;
+using System.Windows.Forms;
+
+using BriveVik.Common.Logging;
+using BriveVik.Common.Translation;
+
+namespace BriveVik.Common.Controls.DataGridView
+{
+    public class NonBreakTextColumn : ConvertedTextBoxColumn
+    {
+        public NonBreakTextColumn()
+        {
+            // Shows text through the replacing converter so spaces become non-breaking ones.
+            TypeConverter = ReplaceSpaceConverter.Instance;
+        }
+
+    }
+}

@@ -1,0 +1,48 @@
+namespace BriveVik.Common.Controls.Dialogs
+{
+	partial class XmlStatusInfoDialog
+	{
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.IContainer components = null;
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Windows Form Designer generated code
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(XmlStatusInfoDialog));
+            this.SuspendLayout();
+            // 
+            // XmlStatusInfoDialog
+            // 
+            resources.ApplyResources(this, "$this");
+            this.ApplyPageCaption = false;
+            this.ApplyPageDescription = false;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "XmlStatusInfoDialog";
+            this.ShowCaptionBar = true;
+            this.ResumeLayout(false);
+
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Threading;
+using BriveVik.Common.Controls.CommonImplementations;
+using BriveVik.Common.Controls.TypeEditors.Helper;
+using BriveVik.Common.Logging;
+using BriveVik.Common.UIServices;
+using BriveVik.Common.Winforms.ServiceImplementations;
+
+namespace BriveVik.Common.Controls
+{
+    public static class ModuleInitializer
+    {
+        static ModuleInitializer()
+        {            
+            // Registration is queued to the thread pool, so the static constructor returns before
+            // the services exist; code that resolves these services right after Run() may find
+            // them unregistered.
+            ThreadPool.QueueUserWorkItem(o =>
+            {
+                try
+                {
+                    WinformsServiceImplementations.Instance.ServiceRegistry.Add<IMessageBox>(new MessageBoxImplementation());
+                    WinformsServiceImplementations.Instance.ServiceRegistry.Add<IEditProperties>(new EditPropertiesImplementation());
+                    WinformsServiceImplementations.Instance.ServiceRegistry.Add<IFileChooser>(new FileChooserImplementation());
+
+                    WinformsServiceHelper.RegisterWinformsServiceColors();
+                }
+                catch (Exception ex)
+                {
+                    // Exceptions here are caught and reported, since an unhandled exception on a
+                    // pool thread would end the process.
+                    TraceHelper.TraceAndReportError(ex);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Empty on purpose: calling it forces the static constructor to run once.
+        /// </summary>
+        public static void Run()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.Common.Controls.RadioButtonGroups {
+	public enum RadioButtonItemTypes {
+		Default,
+		/// <summary>
+		/// Marks an item as a separator between groups rather than a choice.
+		/// </summary>
+		GroupSeparator
+	}
+}

@@ -1,0 +1,6 @@
+namespace BriveVik.Common.Controls.Textfields
+{
+	partial class RichTextLabel
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.Common.Controls.Toolstrips {
+	/// <summary>
+	/// Fit the item either by changing padding or by resizing the image.
+	/// </summary>
+	public enum ImageSizingModes {
+		AdaptPadding,
+		AdaptImageSize
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Drawing.Design;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+namespace BriveVik.Common.Controls.TypeEditors.Helper
+{
+    public static class EditorServiceHelper
+    {
+        /// <summary>
+        /// Returns the width left for the value column, meaning the editor service control's width
+        /// minus its label width. If edSvc is not a Control, it returns nDefault but never less
+        /// than 100.
+        /// </summary>
+        public static int GetLabelWidth(IWindowsFormsEditorService edSvc, int nDefault)
+        {
+            Control control = edSvc as Control;
+
+            if (control == null)
+            {
+                return Math.Max(100, nDefault);
+            }
+
+            // Fallback when the label width cannot be read. A 300-pixel control gives a 100-pixel
+            // label and a 200-pixel result.
+            int defaultLabelWidth = control.Width / 3;
+
+            // Das übergebene Control hat eine interne Eigenschaft "InternalLabelWidth".
+            // Diese lesen wir über Reflection aus (da sie nicht öffentlich ist).
+
+            try
+            {
+                // Die InternalLabelWidth-Eigenschaft ermitteln.
+                PropertyInfo pi = edSvc.GetType().GetProperty("InternalLabelWidth", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                // Ist unser Control ein GridItem?
+                if (pi != null)
+                {
+                    // LabelWidth auslesen.
+                    defaultLabelWidth = (int)(pi.GetValue(edSvc, null));
+                }
+            }
+            catch { }
+
+            return control.Width - defaultLabelWidth;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BriveVik.Common.Controls.UIElements {
+    /// <summary>
+    /// Sets whether categories are ignored, all used, or only the first one.
+    /// </summary>
+    public enum CategoryOptions {
+        IgnoreCategories,
+        AllCategories,
+        FirstCategory
+    }
+}

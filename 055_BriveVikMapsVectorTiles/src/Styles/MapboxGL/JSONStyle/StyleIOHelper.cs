@@ -1,0 +1,3 @@
+namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
+{
+}

@@ -1,0 +1,12 @@
+namespace BriveVik.Maps.Providers.Creation
+{
+	/// <summary>
+	/// How many columns are written when exporting.
+	/// </summary>
+	public enum ColumnExportOptions
+	{
+		NameAndNumber,
+		Full,
+		VisibleColumnsOnly
+	}
+}

@@ -1,0 +1,8 @@
+namespace BriveVik.Maps.Providers.Creation
+{
+    public enum ExportUsages
+    {
+        User,
+        LTInternal
+    }
+}

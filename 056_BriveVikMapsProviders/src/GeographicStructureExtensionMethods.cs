@@ -1,0 +1,13 @@
+using System;
+
+namespace BriveVik.Maps.Providers
+{
+	public static class GeographicStructureExtensionMethods
+	{
+		public static string GetFormattedElementName(this IGeographicStructure gs, object key)
+		{
+			// Produces the singular entity name followed by the key, separated by one space.
+			return String.Format("{0} {1}", gs.GetEntityName(EntityNameArgs.Singular), key);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using BriveVik.Common.ComponentModel;
+using BriveVik.Maps.Providers.Layers;
+
+namespace BriveVik.Maps.Providers
+{
+    /// <summary>
+    /// Passes the service provider to map creator creation.
+    /// </summary>
+    public class MapCreatorCreationArgs
+    {
+        public MapCreatorCreationArgs(System.IServiceProvider serviceProvider)
+        {
+            ServiceProvider = serviceProvider;
+        }
+
+        public System.IServiceProvider ServiceProvider { get; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace BriveVik.Maps.Providers.Masks
+{
+    /// <summary>
+    /// Operation for changing a mask.
+    /// </summary>
+    public enum MaskAlterOp
+    {
+        AlterRemove,
+        AlterNew,
+        AlterUnion,
+        AlterIntersection,
+        AlterWithout,
+    }
+}

@@ -1,0 +1,7 @@
+namespace BriveVik.Maps.Providers
+{
+    /// <summary>
+    /// Factory signature that matches IGeoDataFormat.CreatePhysicalMap.
+    /// </summary>
+    public delegate IPhysicalMap PhysicalMapCreatorDelegate(PhysicalMapFromFormatCreationArgs args);
+}

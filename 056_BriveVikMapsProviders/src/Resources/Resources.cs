@@ -1,0 +1,9 @@
+namespace BriveVik.Maps.Providers.Resources
+{
+    /// <summary>
+    /// resource root class
+    /// </summary>
+    internal class Resources
+    {
+    }
+}

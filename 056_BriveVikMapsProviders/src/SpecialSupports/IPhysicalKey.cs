@@ -1,0 +1,15 @@
+namespace BriveVik.Maps.Providers.SpecialSupports
+{
+    /// <summary>
+    /// Key as stored physically.
+    /// </summary>
+    public interface IPhysicalKey
+    {
+        #region Interface IPhysicalKey
+
+        string GetPhysicalKey();
+        #endregion
+
+    }
+
+}

@@ -1,0 +1,13 @@
+namespace BriveVik.Maps.Providers.SpecialSupports
+{
+    /// <summary>
+    /// Whether a table starts out visible, which can depend on extended editing.
+    /// </summary>
+    public enum InitialTableVisibilityFlags
+    {
+        False,
+        True,
+        TrueIfExtendedEditing,
+        FalseIfExtendedEditing,
+    }
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.Maps.Providers.SpecialSupports
+{
+    /// <summary>
+    /// Kind of access that may run on several threads.
+    /// </summary>
+    public enum MultithreadedAccessType
+    {
+        None,
+        GetElement
+    }
+}

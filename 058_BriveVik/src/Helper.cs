@@ -1,0 +1,59 @@
+using System;
+using System.Collections;
+
+internal class Helper
+{
+    /// <summary>
+    /// Parses text such as "+proj=tmerc +ellps=bessel +units=m" into {proj:tmerc, ellps:bessel,
+    /// units:m}, then adds datum:potsdam. Null or empty input returns null, not an empty table.
+    /// </summary>
+    public static Hashtable Proj4StringToHashtable(string s)
+    {
+        if (string.IsNullOrEmpty(s))
+        {
+            return null;
+        }
+
+        Hashtable hashtable = new Hashtable();
+        string[] array = s.Split(['+']);
+        for (int i = 0; i < array.Length; i++)
+        {
+            // Only trailing spaces are trimmed. A token with no '=' maps to an empty string, and a
+            // token with two '=' (3 pieces) is ignored. Later duplicates overwrite earlier ones.
+            string[] array2 = array[i].TrimEnd(' ').Split(['=']);
+            // Skips tokens whose key is empty, such as the empty piece before a leading '+'.
+            if (array2.Length <= 0 || array2[0].Length != 0)
+            {
+                switch (array2.Length)
+                {
+                    case 2:
+                        hashtable[array2[0]] = array2[1];
+                        break;
+                    case 1:
+                    {
+                        string key = array2[0];
+                        hashtable[key] = string.Empty;
+                        break;
+                    }
+                }
+            }
+        }
+
+        // An explicit datum is never overridden; only ellps=bessel alone adds a datum.
+        if (hashtable.ContainsKey("ellps") && !hashtable.ContainsKey("datum"))
+        {
+            object obj = hashtable["ellps"];
+            string text = "bessel";
+            if (obj.Equals(text))
+            {
+                hashtable["datum"] = "potsdam";
+            }
+        }
+
+        return hashtable;
+    }
+
+    public Helper()
+    {
+    }
+}

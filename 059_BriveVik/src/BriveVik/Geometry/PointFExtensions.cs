@@ -1,0 +1,13 @@
+using BriveVik.Drawing;
+
+
+namespace BriveVik.Geometry
+{
+        /// <summary>
+        /// Holds no members.
+        /// </summary>
+        public class PointFExtensions
+    {
+
+    }
+}

@@ -1,0 +1,20 @@
+using BriveVik.Maps.Analysis;
+using BriveVik.Maps.FeatureData;
+using BriveVik.Maps.FeatureData.Interfaces;
+
+using BriveVik.Easymap.App.CalculatedData;
+
+namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
+{
+	/// <summary>
+	/// Adds no behaviour of its own; all path calculation comes from the EMReferencePathColumn
+	/// base.
+	/// </summary>
+	public class AggReferencePathColumn : EMReferencePathColumn
+	{
+		public AggReferencePathColumn()
+			: base()
+		{
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace BriveVik.PTVConnector.de.ptv.xml
+{
+
+    [GeneratedCode("System.Xml", "4.7.2046.0")]
+    [Serializable]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(Namespace = "http://xml.ptv.de/eServer/eServerTypes.xsd")]
+    public partial class Coordinates
+    {
+
+        private CoordinateFormatEnum formatField;
+
+        [XmlAttribute]
+        public CoordinateFormatEnum Format
+        {
+            get
+            {
+                return formatField;
+            }
+            set
+            {
+                formatField = value;
+            }
+        }
+    }
+}

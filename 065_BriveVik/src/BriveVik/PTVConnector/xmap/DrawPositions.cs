@@ -1,0 +1,26 @@
+using System.Xml.Serialization;
+using System.CodeDom.Compiler;
+using System;
+
+
+namespace BriveVik.PTVConnector.xmap
+{
+	/// <remarks/>
+	[GeneratedCode("System.Xml", "4.7.2046.0")]
+	[Serializable]
+	[XmlType(Namespace="http://xmap.xserver.ptvag.com")]
+	public enum DrawPositions
+	{
+		/// <remarks/>
+		BELOWROUTE,
+
+		/// <remarks/>
+		BELOWSTREET,
+
+		/// <remarks/>
+		BELOWNAMES,
+
+		/// <remarks/>
+		ONTOP,
+	}
+}

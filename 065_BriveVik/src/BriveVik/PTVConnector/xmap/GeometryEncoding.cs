@@ -1,0 +1,23 @@
+using System.Xml.Serialization;
+using System.CodeDom.Compiler;
+using System;
+
+
+namespace BriveVik.PTVConnector.xmap
+{
+	/// <remarks/>
+	[GeneratedCode("System.Xml", "4.7.2046.0")]
+	[Serializable]
+	[XmlType(Namespace="http://common.xserver.ptvag.com")]
+	public enum GeometryEncoding
+	{
+		/// <remarks/>
+		PLAIN,
+
+		/// <remarks/>
+		WKB,
+
+		/// <remarks/>
+		WKT,
+	}
+}

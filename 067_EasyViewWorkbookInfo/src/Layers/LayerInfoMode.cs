@@ -1,0 +1,17 @@
+using System.Web;
+using System.Runtime.Serialization;
+
+namespace EasyView.WorkbookInfo.Layers
+{
+    /// <summary>
+    /// The values are implicit, so reordering the members changes their numbers. None, at 0, is the
+    /// default.
+    /// </summary>
+    [DataContract]
+    public enum LayerInfoMode
+    {
+        None,
+        Areal,
+        Symbol
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using BriveVik.Drawing.Imaging;
+using SkiaSharp;
+
+namespace BriveVik.Drawing.Skia.Extensions
+{
+    public static class PixelFormatExtensions
+    {
+        /// <summary>
+        /// Only two formats are mapped; both use the same BGRA byte layout and differ only in
+        /// whether alpha is ignored (Opaque) or premultiplied.
+        /// </summary>
+        private static readonly Dictionary<PixelFormat, ValueTuple<SKColorType, SKAlphaType>> _map =
+            new Dictionary<PixelFormat, ValueTuple<SKColorType, SKAlphaType>>
+            {
+                {PixelFormat.Format32bppRgb, new ValueTuple<SKColorType, SKAlphaType>(SKColorType.Bgra8888, SKAlphaType.Opaque)},
+                {
+                    PixelFormat.Format32bppArgb,
+                    new ValueTuple<SKColorType, SKAlphaType>(SKColorType.Bgra8888, SKAlphaType.Premul)
+                }
+            };
+
+        internal static ValueTuple<SKColorType, SKAlphaType> ToSkia(this PixelFormat format)
+        {
+            if (_map.ContainsKey(format))
+            {
+                return _map[format];
+            }
+
+            // Any other format, including other 32-bit ones, fails here rather than falling back
+            // to a default.
+            throw new ArgumentException($"{format} is not supported");
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System.Diagnostics;
+using SkiaSharp;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Drawing.Skia.Extensions;
+using BriveVik.Drawing.Skia.Internal;
+
+namespace BriveVik.Drawing.Skia.Internal.RegionStep
+{
+    [DebuggerDisplay("Combine Region = {Region} {CombineMode}")]
+    public class RegionStepCombineRegion : RegionStepCombine
+    {
+        public RegionStepCombineRegion(SkiaRegion region, CombineMode combineMode) : base(combineMode) =>
+            Region = region;
+
+
+        public SkiaRegion Region { get; }
+
+
+        /// <summary>
+        /// If one side is empty or missing and the other is not, the non-empty side is returned
+        /// unchanged whatever the combine mode.
+        /// </summary>
+        IPathOrRegion Combine(IPathOrRegion other)
+        {
+            var region = other.ExtractRegion();
+            var realizedRegion = Region.Realize();
+            if (realizedRegion?.IsEmpty != false && region?.IsEmpty == false)
+            {
+                return new RegionStepSetRegion(region);
+            }
+
+            if (region.IsEmpty && !realizedRegion.IsEmpty)
+            {
+                return new RegionStepSetRegion(realizedRegion);
+            }
+
+            // A copy is taken so that Op does not change the region passed in.
+            var skRegion = new SKRegion(region);
+            _ = skRegion.Op(realizedRegion, CombineMode.ToSkia());
+            return new RegionStepSetRegion(skRegion);
+        }
+
+
+        public override IPathOrRegion DoIt(IPathOrRegion other, bool special = false) => Combine(other);
+    }
+}

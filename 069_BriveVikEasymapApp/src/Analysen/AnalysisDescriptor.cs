@@ -1,0 +1,5 @@
+using BriveVik.Maps.Enumerations;
+using BriveVik.Maps.Analysis;
+
+namespace BriveVik.Easymap.App.Analysen {
+}

@@ -1,0 +1,57 @@
+using BriveVik.Maps.Analysis;
+using BriveVik.Maps.Analysis.Mapbased;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Plugins.PluginContainers;
+using BriveVik.WindowlessComponents;
+using BriveVik.Easymap.App.Application;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using BriveVik.WindowlessComponents.Special;
+using BriveVik.WindowlessComponents.Special.Special;
+using BriveVik.WindowlessComponents.Shapes;
+using BriveVik.Easymap.App.Classification;
+using BriveVik.License;
+using BriveVik.WindowlessComponents.Settings.Enumerations;
+using BriveVik.WindowlessComponents.Settings.ColorPointRange;
+using BriveVik.WindowlessComponents.WindowlessComponents;
+using BriveVik.Easymap.App.Analysen.Tables;
+using BriveVik.WindowlessComponents.AnalyseShapes;
+using BriveVik.Easymap.License.LicenseManagement;
+using BriveVik.Common.CommandSupport;
+using BriveVik.Easymap.App.Analysen.Bindings;
+using BriveVik.Maps.Enumerations;
+using BriveVik.Easymap.App.Analysen.Surrogates;
+
+#nullable enable
+namespace BriveVik.Easymap.App.Analysen {
+    /// <summary>
+    /// Returns true for layers a caller accepts.
+    /// </summary>
+    public delegate bool LayerFilterDelegate(GeographicLayer gl);
+
+    /// <summary>
+    /// How a derived analysis is shown: normally, hidden or greyed out.
+    /// </summary>
+    public enum DerivatAvailabilities {
+        Default = 0,
+        Hidden = 1,
+        Disabled = 2
+    }
+
+    internal enum AnalysisNotLicensedDisplayModes {
+        Hide = 0,
+        ShowDisabled = 1
+    }
+
+    /// <summary>
+    /// Lets an analysis decide its own licensing check when it is inserted.
+    /// </summary>
+    internal interface IAnalysisCustomInstertionLicense {
+        bool AllowCreateAnalysis(EMDocument doc);
+        /// <summary>
+        /// Whether an unlicensed analysis is hidden or shown disabled.
+        /// </summary>
+        AnalysisNotLicensedDisplayModes GetAnalysisNotLicensedDisplayMode();
+    }
+
+}

@@ -1,0 +1,19 @@
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.Easymap.App.License;
+using BriveVik.Easymap.App.Document;
+using BriveVik.Easymap.Properties;
+using BriveVik.License;
+using BriveVik.Maps.Analysis;
+using System;
+
+namespace BriveVik.Easymap.App.Analysen.Factory {
+    /// <summary>
+    /// Callback run on a newly created analysis.
+    /// </summary>
+    public delegate void ImmediateAnalysisInitializeDelegate(Analysis a);  
+    /// <summary>
+    /// Creates an analysis instance of the given type.
+    /// </summary>
+    public delegate Analysis CreateAnalysisInstanceDelegate(Type tAnalyse);
+}

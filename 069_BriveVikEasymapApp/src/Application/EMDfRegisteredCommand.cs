@@ -1,0 +1,5 @@
+using BriveVik.Common.CommandSupport;
+using BriveVik.Easymap.App.Doc;
+
+namespace BriveVik.Easymap.App.Application {
+}

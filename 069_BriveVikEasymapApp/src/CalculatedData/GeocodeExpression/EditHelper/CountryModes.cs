@@ -1,0 +1,18 @@
+using BriveVik.Geodesy.Tools.PositionMatching;
+using BriveVik.Common.Winforms.Controls;
+using BriveVik.Maps.Services.Geocoding.AdressGeocoding;
+using System.Windows.Forms;
+using BriveVik.Data.Common;
+using BriveVik.Easymap.Misc;
+using BriveVik.Maps.Enumerations;
+using BriveVik.Easymap.App.CalculatedData.GeocodeExpression.UI;
+using Platform = BriveVik.Common.Platform;
+namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
+    /// <summary>
+    /// Uniform uses one country for every row; ColumnLookup reads the country from a column.
+    /// </summary>
+    enum CountryModes {
+        Uniform = 0,
+        ColumnLookup = 1
+    }
+}

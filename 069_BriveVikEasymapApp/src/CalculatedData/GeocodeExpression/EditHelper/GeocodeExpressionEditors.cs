@@ -1,0 +1,29 @@
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Relations;
+using BriveVik.Common.Winforms.Documentation;
+using BriveVik.Maps.Services.Geocoding.AdressGeocoding;
+using BriveVik.Geodesy.Geometry;
+using BriveVik.Drawing.Winforms;
+using BriveVik.Data.Common;
+using BriveVik.Common.Services.Geocoding;
+using BriveVik.Common;
+using BriveVik.Easymap.Controls.Surrogates;
+using BriveVik.Projection;
+using BriveVik.Geodesy;
+using BriveVik.Geodesy.Tools;
+using BriveVik.Maps.Services.Geocoding;
+using Newtonsoft.Json;
+using BriveVik.Easymap.App.DataBinding;
+using BriveVik.Easymap.App.CalculatedData.GeocodeExpression.UI;
+using BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper;
+using BriveVik.Easymap.App.Doc.BaseProperties;
+using BriveVik.Easymap.Controls.WindowlessComponents;
+using BriveVik.Easymap.Controls.Kopplung;
+using BriveVik.Maps.Enumerations;
+using BriveVik.WindowlessComponents.Cultures;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Misc;
+using BriveVik.Maps.Services;
+#nullable enable
+namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
+}

@@ -1,0 +1,5 @@
+using BriveVik.Data.Common.Scripting;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.DataManager;
+namespace BriveVik.Easymap.App.MapDLL {
+}

@@ -1,0 +1,9 @@
+using BriveVik.Client.Services.PathCreation;
+using BriveVik.WindowlessComponents;
+
+namespace BriveVik.Easymap.App.Reporting.IterationController.Internal {
+    /// <summary>
+    /// Whether exported files go into one folder or into nested folders.
+    /// </summary>
+    public enum FileOutputOptions { FlatFolder, HierarchicalFolders }
+}

@@ -1,0 +1,55 @@
+using System.Runtime.Serialization;
+
+namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
+{
+    /// <summary>
+    /// When FixLocation is true the element keeps its position.
+    /// </summary>
+    public interface IFixableLocation
+    {
+        bool FixLocation { get; set; }
+    }
+
+    public enum RectElementAppearance
+    {
+        Rect = 0,
+        Ellipse = 1,
+        /// <summary>
+        /// Serialised by name as "Square", not "Quadrat".
+        /// </summary>
+        [EnumMember(Value = "Square")]
+        Quadrat = 2,
+        Circle = 3,
+        Em80Segment = 4,
+        Em80Pie = 5,
+        RoundedRect = 6,
+        Sampletext = 7,
+        HorzLine = 8,
+        /// <summary>
+        /// 100 is kept apart from the built-in shapes.
+        /// </summary>
+        UserDefinedPolygon = 100
+    }
+
+    public enum TextScaleMode
+    {
+        FitRectToText = 0,
+        AllowStretching = 1
+    }
+
+    public enum TextShadow
+    {
+        None = 0,
+        Shadow = 1,
+        Halo = 2
+    }
+
+    public enum TextSizeMode
+    {
+        /// <summary>
+        /// FontDefinesSize sizes the box from the font. SizeDefinesFont fits the font to the box.
+        /// </summary>
+        FontDefinesSize = 0,
+        SizeDefinesFont = 1
+    }
+}

@@ -1,0 +1,45 @@
+namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
+{
+    public enum ScaleLabellingOptions
+    {
+        /// <summary>
+        /// Selects the kind of label shown on the scale bar.
+        /// </summary>
+        Kilometer,
+        Massstab,
+        Unsichtbar
+    }
+
+    public enum ScaleUnit
+    {
+        Kilometer = 0,
+        Meter,
+        Meilen,
+        Yards
+    }
+
+    public enum ScaleBarSegmentLabelsOptions
+    {
+        LabelEveryTick = 0,
+        LabelFirstAndLastTick = 1
+    }
+
+    /// <summary>
+    /// The stroke styles use high single-bit values, apart from the block designs.
+    /// </summary>
+    public enum ScalebarDesigns
+    {
+        Blocks = 0,
+        DoubleBlocks = 1,
+        UpwardStrokes = 4096,
+        DownwardStrokes = 8192,
+        CrossingStrokes = 16384
+    }
+
+    public enum ScalebarStrokeStyles
+    {
+        EqualSized = 0,
+        ShortenIntermediate = 1
+    }
+
+}

@@ -1,0 +1,37 @@
+using BriveVik.WindowlessComponents.Special.Properties;
+
+namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilders
+{
+	/// <summary>
+	/// Zeigt nur einen Fehlertext an.
+	/// </summary>
+	internal class ErrorLegendBuilder : BaseLegendBuilder
+	{
+		public ErrorLegendBuilder(string errorText)
+		{
+			this.ErrorText = errorText;
+		}
+
+		public override bool IsSupported(DescriptionType legendDescriptionTypes)
+		{
+			return true;
+		}
+
+		public override LegendDescriptionRequirements GetRebuildRequirements(DescriptionType descriptionType)
+		{
+			return LegendDescriptionRequirements.NoStatistics;
+		}
+
+		public override void Rebuild(ILegendDescription description)
+		{
+			this.InsertError();
+		}
+
+		/// <summary>
+		/// No defaults are needed, because the description is never shown.
+		/// </summary>
+		public override void InitDefaults(ILegendDescription description, InitDefaultsModes mode)
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Internal
+{
+	/// <summary>
+	/// Internal layout hint that applies a sample value style to area entries.
+	/// </summary>
+	internal interface IAreaLegendDescriptionEntryExtendedLayoutHints
+	{
+		void SetSampleValueStyle(LegendBuilders.SampleValueStyle svs);
+	}
+}

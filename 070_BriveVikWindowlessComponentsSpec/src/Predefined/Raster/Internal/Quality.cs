@@ -1,0 +1,8 @@
+namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Internal
+{
+	public enum Quality
+	{
+		Low,
+		High
+	}
+}

@@ -1,0 +1,13 @@
+namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers
+{
+	/// <summary>
+	/// Elements are ordered either by key or by name.
+	/// </summary>
+	public enum ElementSortModes
+	{
+		SortByKey,
+		SortByName
+	}
+
+
+}

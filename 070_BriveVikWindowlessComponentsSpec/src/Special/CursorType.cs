@@ -1,0 +1,17 @@
+using BriveVik.Common.ComponentModel.Help;
+using BriveVik.Common.Resources;
+
+namespace BriveVik.WindowlessComponents.Special.Special
+{
+	/// <summary>
+	/// A special enumeration.
+	/// </summary>
+	public enum CursorType
+	{
+		/// <summary>
+		/// Cursor shown for picking or for moving.
+		/// </summary>
+		Pick,
+		Move
+	}
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.WindowlessComponents.Special.Special.Skalierung
+{
+	/// <summary>
+	/// SetNew replaces the scale range, and Intersection narrows the existing one.
+	/// </summary>
+	public enum VisibilityControllerScaleOps
+	{
+		SetNew,
+		Intersection
+	}
+}

@@ -1,0 +1,1332 @@
+using BriveVik.Common.Logging;
+using BriveVik.Drawing;
+using BriveVik.Geometry;
+using BriveVik.Maps.Aggregation.Metrics;
+using BriveVik.Maps.Aggregation.Algorithms.Properties;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace BriveVik.Maps.Aggregation.Algorithms
+{
+    /// <summary>
+    /// Distributes customers among sites. Each customer maps to one site index or to
+    /// NICHT_ZUGEORDNET. Each site keeps its customer list, weight sum and distance sum in step
+    /// with that mapping, and Zuordnen is the only place that changes all of these together.
+    /// </summary>
+    public class CVGOptimierung
+    {
+        /// <summary>
+        /// Marks a customer with no site. It is compared as 2147483647u throughout, so it must stay
+        /// equal to int.MaxValue.
+        /// </summary>
+        internal const int NICHT_ZUGEORDNET = 2147483647;
+        private const double DBL_EPSILON = 2.220446049250313E-16;
+        private IVGOptimierung poptcontrol;
+        /// <summary>
+        /// Total customer weight, read once in the constructor. DoAufteilung uses it to scale
+        /// balance gains, and GenerateStandortPos uses it to space the start positions.
+        /// </summary>
+        private double m_dSumme;
+        /// <summary>
+        /// Static and reseeded by every constructor, so all instances share one sequence.
+        /// </summary>
+        private static Random rand;
+        /// <summary>
+        /// While this is above zero, Zuordnen skips the incremental distance sums. Whoever raises
+        /// it must recompute them afterwards, as CreateVoronoiLikeSit does with UpdateAllSummeDist.
+        /// </summary>
+        private int UpdateSummeDistSuspended;
+        /// <summary>
+        /// Static, so the "only report when the percentage changes" check in DoDebugPercCallback is
+        /// shared by all instances.
+        /// </summary>
+        private static int nLastCallback;
+        private List<CVGOptStandort> standorte = new List<CVGOptStandort>();
+        private List<CVGOptKunde> kunden = new List<CVGOptKunde>();
+        private object sync = new object();
+        public CVGOptimierung(IVGOptimierung apOptcontrol)
+        {
+            this.poptcontrol = apOptcontrol;
+            // The geometric/arithmetic factor is a blend weight. The formula in DoAufteilung and
+            // the cut-off in DoAufteilungArithmetisch only make sense for values from 0 to 1.
+            TraceHelper.Assert(poptcontrol.GetGeomArithFaktor() >= 0.0 && poptcontrol.GetGeomArithFaktor() <= 1.0, false);
+            this.m_dSumme = this.CalcSum();
+            rand = new Random(DateTime.Now.Millisecond);
+        }
+        private void LOG(object a)
+        {
+        }
+        /// <summary>
+        /// Returns false on abort during start positions or when the maximum iteration count is
+        /// exceeded. It returns true when there is nothing to do, when all weights are zero, or
+        /// when a pass brings no change.
+        /// </summary>
+        public bool DoOptimierung()
+        {
+            if (this.poptcontrol.GetStandortCount() == 0 || this.poptcontrol.GetKundeCount() == 0)
+            {
+                return true;
+            }
+            // The per-site and per-customer lists must be sized before CreateVoronoiLikeSit,
+            // because every method indexes them directly.
+            Extensions.SetSize<CVGOptStandort>(this.standorte, this.poptcontrol.GetStandortCount(), 1);
+            Extensions.SetSize<CVGOptKunde>(this.kunden, this.poptcontrol.GetKundeCount(), 1);
+            bool flag = false;
+            this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_STARTPOSITIONS);
+            double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(0u), this.poptcontrol.GetStandortPos(0u), null);
+            if (this.poptcontrol.RecalcStandorte())
+            {
+                this.GenerateStandortPos();
+            }
+            else
+            {
+                // Reports progress about every 1% of sites. The Max keeps the divisor at 1 when
+                // there are fewer than 100 sites; for example, 250 sites report every 2nd site.
+                int num = Math.Max(1, this.poptcontrol.GetStandortCount() / 100);
+                for (uint num2 = 0u; num2 < this.poptcontrol.GetStandortCount(); num2 += 1u)
+                {
+                    if ((ulong)num2 % (ulong)((long)num) == 0uL)
+                    {
+                        this.poptcontrol.ProgressCallback(string.Format(Resources.IDS_OPTLOG_STARTPOSITIONS_FUER_S, this.poptcontrol.GetStandortBez(num2)));
+                    }
+                    // Only sites without a position get a generated one, so positions supplied by
+                    // the caller stay as they are.
+                    if (this.poptcontrol.GetStandortPos(num2).IsEmpty)
+                    {
+                        this.poptcontrol.SetStandortPos(num2, this.GenerateStandortPos(num2));
+                    }
+                    if (flag = this.poptcontrol.AskAbort())
+                    {
+                        return false;
+                    }
+                }
+            }
+            this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_STARTSTATE);
+            // Builds the nearest-site start assignment. The pair exchanges later only move
+            // customers between already assigned sites, so this must come first.
+            this.CreateVoronoiLikeSit();
+            TraceHelper.Assert(this.IsCurrentSitAllowed(), false);
+            this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_INITIALIZATIONS);
+            double num3 = double.MaxValue;
+            double num4 = double.MinValue;
+            for (int i = 0; i < this.poptcontrol.GetKundeCount(); i++)
+            {
+                this.kunden[i].tmpVal = this.poptcontrol.GetKundeWeight((uint)i);
+                num3 = Math.Min(num3, this.kunden[i].tmpVal);
+                num4 = Math.Max(num4, this.kunden[i].tmpVal);
+            }
+            // When every weight is zero there is nothing to balance. A weighted nearest-site
+            // assignment is the final result, and the iteration is skipped.
+            if (num3 == 0.0 && num4 == 0.0)
+            {
+                this.CreateVoronoiSit();
+                this.poptcontrol.AfterLastIteration(0, this);
+                this.OnCheckDynamicConstraints(null, false);
+                return true;
+            }
+            int num5 = 0;
+            // Holds the sites that changed in the previous iteration. It starts all true so that
+            // every pair is tried once in the first iteration.
+            List<bool> vGeanderteGebiete = new List<bool>();
+            Extensions.SetSize<bool>(vGeanderteGebiete, this.poptcontrol.GetStandortCount(), 1);
+            for (int j = 0; j < Extensions.GetSize<bool>(vGeanderteGebiete); j++)
+            {
+                vGeanderteGebiete[j] = true;
+            }
+            this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_BEGIN);
+            TraceHelper.Assert(this.IsCurrentSitAllowed(), false);
+            this.TraceIndexMapping();
+            this.TraceCurrentAusgleich();
+            bool flag2;
+            do
+            {
+                flag2 = false;
+                string dwMsg = string.Format(Resources.IDS_OPTGEB_STATUSMSG, num5 + 1);
+                this.poptcontrol.ProgressCallback(dwMsg);
+                this.poptcontrol.BeforeIteration(num5, this);
+                // Customers that are no longer allowed at their site are moved to another allowed
+                // site, and both sites are marked changed, before the pairs are chosen.
+                this.OnCheckDynamicConstraints(vGeanderteGebiete, true);
+                uint[] array;
+                // A random permutation of site indices. The sequencer hands out index pairs, and
+                // these are mapped through the permutation, so the pairing order differs on each
+                // iteration.
+                CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out array);
+                CQuadTransBoolMatrix cQuadTransBoolMatrix = new CQuadTransBoolMatrix(this.poptcontrol.GetStandortCount());
+                if (this.poptcontrol.UseNachbarschaftsmatrix())
+                {
+                    // With the neighbourhood matrix, only sites whose customers touch, or that
+                    // were linked in to connect the graph, are paired.
+                    this.UpdMaVglMatrix(cQuadTransBoolMatrix);
+                }
+                List<bool> geanderteGebiete = new List<bool>();
+                Extensions.SetSize<bool>(geanderteGebiete, this.poptcontrol.GetStandortCount(), 1);
+                ParallelOptions pOptions = new ParallelOptions();
+                OptimierungTrace.TraceInformation(string.Format("max_threads={0}", pOptions.MaxDegreeOfParallelism));
+                COptimierungsSequencer cOptimierungsSequencer = new COptimierungsSequencer(this.poptcontrol.GetStandortCount());
+                while (!cOptimierungsSequencer.IsFinished())
+                {
+                    List<CIntPair> nextArray = new List<CIntPair>();
+                    int i = 0;
+                    string dwMsg2 = string.Format("Iteration {0}\n", num5);
+                    this.poptcontrol.DebugCallback(dwMsg2);
+                    cOptimierungsSequencer.GetNextArray(nextArray);
+                    while (i < Extensions.GetSize<CIntPair>(nextArray))
+                    {
+                        uint num6 = array[nextArray[i].a];
+                        uint num7 = array[nextArray[i].b];
+                        // Drops a pair when the sites are not neighbours, when neither site
+                        // changed in the previous iteration (an unchanged pair would give the same
+                        // split again), or when the controller forbids an exchange between them.
+                        if ((this.poptcontrol.UseNachbarschaftsmatrix() && !cQuadTransBoolMatrix.Get(num6, num7)) || ((!vGeanderteGebiete[(int)num6] && !vGeanderteGebiete[(int)num7]) || !this.poptcontrol.DuerfenAustauschen(num6, num7)))
+                        {
+                            nextArray.RemoveAt(i);
+                        }
+                        else
+                        {
+                            i++;
+                        }
+                    }
+                    Parallel.For(0, Extensions.GetSize<CIntPair>(nextArray), pOptions, delegate (int jj)
+                    {
+                        uint num10 = array[nextArray[jj].a];
+                        uint num11 = array[nextArray[jj].b];
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(num10), false);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(num11), false);
+                        string dwMsg3 = "Ausgleich zwischen " + this.poptcontrol.GetStandortBez(num10) + " und " + this.poptcontrol.GetStandortBez(num11) + "\n";
+                        this.poptcontrol.DebugCallback(dwMsg3);
+                        // Repartitions the customers of the two sites. Returns true only when the
+                        // new split was kept and differs from the old one.
+                        bool flag3 = this.DoAufteilung(num10, num11, num5);
+                        if (flag3)
+                        {
+                            flag2 = true;
+                        }
+                        geanderteGebiete[(int)num10] |= flag3;
+                        // An emptied site is marked changed even if this exchange was reverted, so
+                        // it gets paired again in the next iteration.
+                        geanderteGebiete[(int)num10] |= (Extensions.GetSize<uint>(this.standorte[(int)num10].seineKunden) == 0);
+                        geanderteGebiete[(int)num11] |= flag3;
+                        geanderteGebiete[(int)num11] |= (Extensions.GetSize<uint>(this.standorte[(int)num11].seineKunden) == 0);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(num10), false);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(num11), false);
+                    });
+                    // Abort is checked only between batches, so the batch that is running always
+                    // finishes.
+                    if (flag = this.poptcontrol.AskAbort())
+                    {
+                        break;
+                    }
+                }
+                uint num8;
+                uint num9;
+                double dDiff;
+                // After the pairwise round, the lightest and heaviest sites are exchanged
+                // directly. This lets weight move between sites that are not neighbours and did
+                // not meet in a pair.
+                this.GetMinMaxStandort(out num8, out num9, out dDiff);
+                // dDiff > 0 also rules out the case where every site holds the same sum (including
+                // a single site). In that case min and max are the same index.
+                if (!flag && dDiff > 0.0 && this.poptcontrol.DuerfenAustauschen(num8, num9))
+                {
+                    bool flag3 = this.DoAufteilung(num8, num9, num5);
+                    flag2 = (flag2 || flag3);
+                    geanderteGebiete[(int)num8] |= flag3;
+                    geanderteGebiete[(int)num8] |= (Extensions.GetSize<uint>(this.standorte[(int)num8].seineKunden) == 0);
+                    geanderteGebiete[(int)num9] |= flag3;
+                    geanderteGebiete[(int)num9] |= (Extensions.GetSize<uint>(this.standorte[(int)num9].seineKunden) == 0);
+                }
+                // The changes of this iteration become the filter for the next one.
+                Extensions.RemoveAll<bool>(vGeanderteGebiete);
+                Extensions.Append<bool>(vGeanderteGebiete, geanderteGebiete);
+                this.poptcontrol.AfterIteration(num5, this);
+                this.TraceIndexMapping();
+                this.TraceCurrentAusgleich();
+                num5++;
+                if (flag)
+                {
+                    break;
+                }
+                // Exceeding the maximum counts as not converged, so the method returns false
+                // without calling AfterLastIteration.
+                if (num5 > this.poptcontrol.GetMaxIterationen())
+                {
+                    return false;
+                }
+                // Below the minimum iteration count the loop continues even if nothing changed.
+                if (num5 < this.poptcontrol.GetMinIterationen())
+                {
+                    flag2 = true;
+                }
+            }
+            while (flag2);
+            this.poptcontrol.AfterLastIteration(num5, this);
+            this.OnCheckDynamicConstraints(null, false);
+            return true;
+        }
+        /// <summary>
+        /// Returns a site index or NICHT_ZUGEORDNET.
+        /// </summary>
+        public uint GetZuordnung(uint dwKunde)
+        {
+            return this.kunden[(int)dwKunde].nMA;
+        }
+        /// <summary>
+        /// Builds a random permutation of 0..n-1 by sorting the indices by random keys. For n = 0
+        /// both arrays are empty.
+        /// </summary>
+        public static void GetRndIteration(int n, out uint[] iter)
+        {
+            CPaar[] array = new CPaar[n];
+            uint num = 0u;
+            while ((ulong)num < (ulong)((long)n))
+            {
+                array[(int)num] = new CPaar();
+                array[(int)num].n = num;
+                array[(int)num].d = CVGOptimierung.rand.NextDouble();
+                num += 1u;
+            }
+            Array.Sort(array, new CPaar());
+            iter = new uint[n];
+            num = 0u;
+            while ((ulong)num < (ulong)((long)n))
+            {
+                iter[(int)num] = array[(int)num].n;
+                num += 1u;
+            }
+        }
+        /// <summary>
+        /// Recomputes every site's distance sum from scratch. Each site writes only its own entry,
+        /// so the sites can run in parallel.
+        /// </summary>
+        private void UpdateAllSummeDist()
+        {
+            ParallelOptions parallelOptions = new ParallelOptions();
+            Parallel.For(0, (int)this.poptcontrol.GetStandortCount(), parallelOptions, delegate (int dwStandort)
+            {
+                PointF standortPos = this.poptcontrol.GetStandortPos((uint)dwStandort);
+                IDistanceCalculationBatchContext distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
+                double num = 0.0;
+                foreach (uint current in this.standorte[dwStandort].seineKunden)
+                {
+                    num += this.poptcontrol.GetPseudoDistanz(standortPos, this.poptcontrol.GetKundePos(current), distanceCalculationBatchContext);
+                }
+                this.standorte[dwStandort].dSummeDist = num;
+            });
+        }
+        /// <summary>
+        /// Moves one customer to dwMA, or to NICHT_ZUGEORDNET to unassign it, and updates the
+        /// weight sums, distance sums and customer lists of both sites. The lock keeps these writes
+        /// consistent when parallel exchanges call this at the same time. Assigning a customer to
+        /// its current site does nothing.
+        /// </summary>
+        public void Zuordnen(uint dwKunde, uint dwMA, IDistanceCalculationBatchContext distanzBatchContext)
+        {
+            lock (this.sync)
+            {
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
+                if (cVGOptKunde.nMA != dwMA)
+                {
+                    if (cVGOptKunde.nMA != 2147483647u)
+                    {
+                        CVGOptStandort cVGOptStandort = this.standorte[(int)cVGOptKunde.nMA];
+                        cVGOptStandort.dSumme -= this.poptcontrol.GetKundeWeight(dwKunde);
+                        if (this.UpdateSummeDistSuspended == 0)
+                        {
+                            // The old distance is taken at the site's current position. If the
+                            // site has moved since the customer was added, the sum drifts until
+                            // UpdateStandortDistanzen recomputes it.
+                            cVGOptStandort.dSummeDist -= this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
+                        }
+                        cVGOptStandort.seineKunden.Remove(dwKunde);
+                    }
+                    cVGOptKunde.nMA = dwMA;
+                    if (cVGOptKunde.nMA != 2147483647u)
+                    {
+                        CVGOptStandort cVGOptStandort2 = this.standorte[(int)cVGOptKunde.nMA];
+                        cVGOptStandort2.dSumme += this.poptcontrol.GetKundeWeight(dwKunde);
+                        if (this.UpdateSummeDistSuspended == 0)
+                        {
+                            cVGOptStandort2.dSummeDist += this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
+                        }
+                        cVGOptStandort2.seineKunden.Add(dwKunde);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Pools the customers of both sites, splits them anew, then keeps the result only if
+        /// balance, distance or spread improve within a tolerance. Otherwise it restores every
+        /// customer's old site and the old positions.
+        /// </summary>
+        protected bool DoAufteilung(uint dwMa1, uint dwMa2, int nLoop)
+        {
+            List<uint> list = new List<uint>();
+            List<uint> list2 = new List<uint>();
+            bool flag = false;
+            bool flag2 = false;
+            // Fixed customer weight counts toward each site's load in the balance test but is
+            // never moved. num and num2 are the running loads that the split methods fill.
+            double num = this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
+            double num2 = this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
+            double num3 = 0.0;
+            double num4 = this.standorte[(int)dwMa1].dSumme + num;
+            double num5 = this.standorte[(int)dwMa2].dSumme + num2;
+            double dSummeDist = this.standorte[(int)dwMa1].dSummeDist;
+            double dSummeDist2 = this.standorte[(int)dwMa2].dSummeDist;
+            double standortWeight = this.poptcontrol.GetStandortWeight(dwMa1);
+            double standortWeight2 = this.poptcontrol.GetStandortWeight(dwMa2);
+            double convexArea = this.GetConvexArea(dwMa1);
+            double convexArea2 = this.GetConvexArea(dwMa2);
+            Extensions.Append<uint>(list, this.standorte[(int)dwMa1].seineKunden);
+            Extensions.Append<uint>(list, this.standorte[(int)dwMa2].seineKunden);
+            // list is later sorted by distance difference and list2 by value. Both hold the same
+            // customers.
+            Extensions.Append<uint>(list2, list);
+            if (Extensions.GetSize<uint>(list) == 0)
+            {
+                return false;
+            }
+            IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.None);
+            this.LOG("-----------------------------\nAufteilung " + this.poptcontrol.GetStandortBez(dwMa1) + "<." + this.poptcontrol.GetStandortBez(dwMa2) + "\n");
+            flag2 = true;
+            for (int i = 0; i < Extensions.GetSize<uint>(list2); i++)
+            {
+                PointF kundePos = this.poptcontrol.GetKundePos(list2[i]);
+                PointF standortPos = this.poptcontrol.GetStandortPos(dwMa1);
+                PointF standortPos2 = this.poptcontrol.GetStandortPos(dwMa2);
+                this.kunden[(int)list2[i]].tmpDist1 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, pseudoDistanceBatchContext);
+                this.kunden[(int)list2[i]].tmpDist2 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos2, pseudoDistanceBatchContext);
+                this.kunden[(int)list2[i]].tmpZugeteilt = false;
+                double kundeWeight = this.poptcontrol.GetKundeWeight(list2[i]);
+                num3 += kundeWeight;
+                // Negative weights, or a pool where every weight is zero, make the threshold walk
+                // unusable, so these cases go to the nearest-target split instead.
+                flag |= (kundeWeight < 0.0);
+                flag2 &= (kundeWeight == 0.0);
+            }
+            num3 += this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
+            num3 += this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
+            for (int i = 0; i < Extensions.GetSize<uint>(this.standorte[(int)dwMa1].seineKunden); i++)
+            {
+                // Stores each customer's current site so that change detection and the revert can
+                // compare against it.
+                this.kunden[(int)this.standorte[(int)dwMa1].seineKunden[i]].tmpDwOldMA = dwMa1;
+            }
+            for (int i = 0; i < Extensions.GetSize<uint>(this.standorte[(int)dwMa2].seineKunden); i++)
+            {
+                this.kunden[(int)this.standorte[(int)dwMa2].seineKunden[i]].tmpDwOldMA = dwMa2;
+            }
+            list.Sort(new CVGOptimierung.vglKundeDistDiffDesc(this.kunden));
+            list2.Sort(new CVGOptimierung.vglKundeValDesc(this.kunden));
+            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            {
+                this.kunden[(int)list[i]].tmpDwDistIndex = (uint)i;
+            }
+            bool change = false;
+            TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+            TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
+            // Customers allowed at only one of the two sites are fixed first. Their weight counts
+            // toward that site before the free customers are split.
+            this.DoAufteilungSichere(list, dwMa1, dwMa2, ref num, ref num2, ref change);
+            // The value-ordered arithmetic pass runs from the second iteration on, or from the
+            // start when there are at most two sites. It is skipped for negative or all-zero
+            // weights.
+            bool flag3 = (nLoop > 0 || this.poptcontrol.GetStandortCount() <= 2) && !flag && !flag2;
+            if (flag3)
+            {
+                this.DoAufteilungArithmetisch(list2, list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+            }
+            TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+            TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
+            if (flag || flag2)
+            {
+                this.DoAufteilungGeometrischMitNegativen(list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+            }
+            else
+            {
+                this.DoAufteilungGeometrisch(list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+            }
+            TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+            TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
+            if (!change)
+            {
+                return false;
+            }
+            PointF standortPos3 = this.poptcontrol.GetStandortPos(dwMa1);
+            PointF standortPos4 = this.poptcontrol.GetStandortPos(dwMa2);
+            if (this.poptcontrol.UseFloatingStandorte())
+            {
+                this.poptcontrol.SetStandortPos(dwMa1, this.CalcStandort(dwMa1, pseudoDistanceBatchContext));
+                this.poptcontrol.SetStandortPos(dwMa2, this.CalcStandort(dwMa2, pseudoDistanceBatchContext));
+                this.UpdateStandortDistanzen(dwMa1, pseudoDistanceBatchContext);
+                this.UpdateStandortDistanzen(dwMa2, pseudoDistanceBatchContext);
+            }
+            // The imbalance is measured with cross weights, so |load1*w2 - load2*w1| is zero when
+            // the loads are in the ratio of the site weights. For example, w1 = 1 and w2 = 2 are
+            // balanced at loads 30 and 60.
+            double num6 = Math.Abs(num4 * standortWeight2 - num5 * standortWeight);
+            double num7 = Math.Abs(num * standortWeight2 - num2 * standortWeight);
+            double num8 = dSummeDist + dSummeDist2;
+            double num9 = this.standorte[(int)dwMa1].dSummeDist + this.standorte[(int)dwMa2].dSummeDist;
+            double convexArea3 = this.GetConvexArea(dwMa1);
+            double convexArea4 = this.GetConvexArea(dwMa2);
+            double num10;
+            // The balance gain is scaled by total weight times the site count. For example, with
+            // total 1000 and 10 sites, an imbalance that falls from 200 to 0 gives 200/1000*10 =
+            // 2.
+            if (Math.Abs(this.m_dSumme) > 2.220446049250313E-16)
+            {
+                num10 = (num6 - num7) / Math.Abs(this.m_dSumme) * (double)this.poptcontrol.GetStandortCount();
+            }
+            else
+            {
+                if (Math.Abs(num6) < 2.220446049250313E-16 && Math.Abs(num7) < 2.220446049250313E-16)
+                {
+                    num10 = 0.0;
+                }
+                else
+                {
+                    // Without a usable total, the gain is taken relative to the larger of the two
+                    // imbalances, which keeps it between -2 and 2.
+                    num10 = (num6 - num7) / Math.Max(Math.Abs(num6), Math.Abs(num7));
+                }
+            }
+            // Relative saving in total distance. A value of 0.1 means the pair's distances fell by
+            // 10%.
+            double num11 = (num8 - num9) / num8;
+            // Above 1 when the combined bounding boxes shrank. Above 1.5, the change is kept
+            // despite a slight loss of balance (less than 1% of total weight).
+            double num12 = (convexArea3 + convexArea4 != 0.0) ? ((convexArea + convexArea2) / (convexArea3 + convexArea4)) : 1.0;
+            double num13 = convexArea * convexArea2 / (convexArea3 * convexArea4);
+            double num14 = num10 * this.poptcontrol.GetGeomArithFaktor() + num11 * (1.0 - this.poptcontrol.GetGeomArithFaktor());
+            // The acceptance tolerance halves with each iteration. It is 20 at iteration 0 and
+            // 0.625 at iteration 5, so later iterations accept only small losses.
+            double num15 = Math.Max(20.0 / (double)(1 << nLoop), 0.0);
+            bool flag4 = num11 > -num15 && num10 > -num15;
+            flag4 |= (num12 > 1.5 && (num6 - num7) / this.m_dSumme > -0.01);
+            flag4 |= (num13 > 1.5 && (num6 - num7) / this.m_dSumme > -0.5);
+            // Besides staying within the tolerance, at least one measure must show a gain.
+            // Otherwise the split is reverted.
+            bool flag5 = num10 > 0.0 || num11 > 0.0 || num12 > 0.0;
+            this.LOG("Toleranz=" + num15.ToString() + "\n");
+            this.LOG("prozDist=" + num11.ToString() + "\n");
+            this.LOG("prozValue=" + num10.ToString() + "\n");
+            this.LOG("prozConvArea=" + num12.ToString() + "\n");
+            this.LOG("prozConvArea2=" + num13.ToString() + "\n");
+            if (!flag4 || !flag5)
+            {
+                this.LOG("  Rückgängig gemacht\n");
+                for (int i = 0; i < Extensions.GetSize<uint>(list2); i++)
+                {
+                    uint num16 = list2[i];
+                    TraceHelper.Assert(this.kunden[(int)num16].nMA == dwMa1 || this.kunden[(int)num16].nMA == dwMa2, false);
+                    // Every customer in list2 must still be on one of the two sites here.
+                    // Reassigning to tmpDwOldMA restores the assignment from before the split.
+                    this.Zuordnen(num16, this.kunden[(int)num16].tmpDwOldMA, pseudoDistanceBatchContext);
+                }
+                if (this.poptcontrol.UseFloatingStandorte())
+                {
+                    this.poptcontrol.SetStandortPos(dwMa1, standortPos3);
+                    this.poptcontrol.SetStandortPos(dwMa2, standortPos4);
+                    this.UpdateStandortDistanzen(dwMa1, pseudoDistanceBatchContext);
+                    this.UpdateStandortDistanzen(dwMa2, pseudoDistanceBatchContext);
+                }
+                return false;
+            }
+            this.LOG("  Übernommen\n");
+            return change;
+        }
+        /// <summary>
+        /// Places all sites along the X axis at quantiles of the cumulative customer weight. With
+        /// total weight 100 and 4 sites the step is 25, and site k goes to the first customer where
+        /// the running weight passes 25*k.
+        /// </summary>
+        protected void GenerateStandortPos()
+        {
+            uint[] array = new uint[this.poptcontrol.GetKundeCount()];
+            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            {
+                array[(int)num] = num;
+            }
+            Array.Sort<uint>(array, new CVGOptimierung.vglKundeXPos(this.poptcontrol));
+            double num2 = 0.0;
+            uint num3 = 0u;
+            double num4 = 0.0;
+            double num5;
+            if (this.m_dSumme == 0.0)
+            {
+                num5 = (double)Extensions.GetSize(array) / (double)this.poptcontrol.GetStandortCount();
+                // With zero total weight, every customer counts as 1, so the sites are spread by
+                // customer count.
+                num4 = 1.0;
+            }
+            else
+            {
+                num5 = this.m_dSumme / (double)this.poptcontrol.GetStandortCount();
+            }
+            for (int i = 0; i < Extensions.GetSize(array); i++)
+            {
+                uint kundeIndex = array[i];
+                num2 += this.poptcontrol.GetKundeWeight(kundeIndex) + num4;
+                float num6 = 0f;
+                while (num5 * (double)num3 < num2 && (ulong)num3 < (ulong)this.poptcontrol.GetStandortCount())
+                {
+                    PointF kundePos = this.poptcontrol.GetKundePos(kundeIndex);
+                    // Sites placed on the same customer are offset by 1 in Y so that no two share
+                    // a position.
+                    kundePos.Y += num6;
+                    this.poptcontrol.SetStandortPos(num3, kundePos);
+                    num6 += 1f;
+                    num3 += 1u;
+                }
+            }
+        }
+        /// <summary>
+        /// Picks the allowed customer that is heavy and far from the sites already placed, scored
+        /// as weight times distance to the nearest allowed placed site, plus the average score of
+        /// its neighbours. Returns the customer centroid if no customer is allowed.
+        /// </summary>
+        protected PointF GenerateStandortPos(uint dwStandortIndex)
+        {
+            double num = double.MinValue;
+            uint num2 = uint.MaxValue;
+            double[] array = new double[this.poptcontrol.GetKundeCount()];
+            for (uint num3 = 0u; num3 < this.poptcontrol.GetKundeCount(); num3 += 1u)
+            {
+                if (this.poptcontrol.DarfZuordnenZu(num3, dwStandortIndex))
+                {
+                    double num4 = double.MaxValue;
+                    PointF kundePos = this.poptcontrol.GetKundePos(num3);
+                    IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.InfiniteAndWithDefaults);
+                    for (uint num5 = 0u; num5 < this.poptcontrol.GetStandortCount(); num5 += 1u)
+                    {
+                        if (this.poptcontrol.DarfZuordnenZu(num3, num5))
+                        {
+                            PointF standortPos = this.poptcontrol.GetStandortPos(num5);
+                            // A coordinate of float.MaxValue marks a site without a usable
+                            // position, and that site is skipped as a reference.
+                            if (standortPos.X != 3.40282347E+38f && standortPos.Y != 3.40282347E+38f)
+                            {
+                                num4 = Math.Min(num4, this.poptcontrol.GetPseudoDistanz(standortPos, kundePos, pseudoDistanceBatchContext));
+                            }
+                        }
+                    }
+                    // When no reference site was found the distance is still MaxValue. Using 1
+                    // then makes the score the customer weight alone.
+                    if (num4 == 3.4028234663852886E+38)
+                    {
+                        num4 = 1.0;
+                    }
+                    array[(int)num3] = num4 * this.poptcontrol.GetKundeWeight(num3);
+                }
+            }
+            for (uint num6 = 0u; num6 < this.poptcontrol.GetKundeCount(); num6 += 1u)
+            {
+                if (this.poptcontrol.DarfZuordnenZu(num6, dwStandortIndex))
+                {
+                    double num7 = array[(int)num6];
+                    List<uint> list = new List<uint>();
+                    this.poptcontrol.GetNachbarn(num6, list);
+                    double num8 = 0.0;
+                    for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                    {
+                        uint index = list[i];
+                        num8 += array[(int)index];
+                    }
+                    if (Extensions.GetSize<uint>(list) > 0)
+                    {
+                        num8 /= (double)Extensions.GetSize<uint>(list);
+                        num7 += num8;
+                    }
+                    if (num7 > num)
+                    {
+                        num = num7;
+                        num2 = num6;
+                    }
+                }
+            }
+            array = null;
+            TraceHelper.Assert(num2 != uint.MaxValue, false);
+            if (num2 == 4294967295u)
+            {
+                return CVGOptimierung.GetKundenschwerpunkt(this.poptcontrol);
+            }
+            return this.poptcontrol.GetKundePos(num2);
+        }
+        protected void UpdateStandortDistanzen(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
+        {
+            this.standorte[(int)dwStandortIndex].dSummeDist = this.CalcStandortDistanzen(dwStandortIndex, distanceCalculationBatchContext);
+        }
+        /// <summary>
+        /// A null batch context is replaced with one that caches infinite distances and defaults.
+        /// </summary>
+        protected double CalcStandortDistanzen(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
+        {
+            List<uint> list = this.standorte[(int)dwStandortIndex].seineKunden;
+            PointF standortPos = this.poptcontrol.GetStandortPos(dwStandortIndex);
+            if (distanceCalculationBatchContext == null)
+            {
+                distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.InfiniteAndWithDefaults);
+            }
+            double num = 0.0;
+            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            {
+                uint index = list[i];
+                PointF kundePos = this.poptcontrol.GetKundePos(index);
+                num += this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, distanceCalculationBatchContext);
+            }
+            return num;
+        }
+        /// <summary>
+        /// Customers no longer allowed at their site are unassigned. With bBausteineRecyclen, they
+        /// go instead to the first allowed site in a random order. Both sites involved are marked
+        /// changed when a list is given.
+        /// </summary>
+        protected void OnCheckDynamicConstraints(List<bool> pGeanderteGebiete = null, bool bBausteineRecyclen = false)
+        {
+            if (!this.poptcontrol.UsesDynamicConstraints())
+            {
+                return;
+            }
+            uint[] array;
+            CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out array);
+            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            {
+                if (this.GetZuordnung(num) != 2147483647u)
+                {
+                    uint nMA = this.kunden[(int)num].nMA;
+                    if (!this.poptcontrol.DarfZuordnenZu(num, nMA))
+                    {
+                        if (pGeanderteGebiete != null)
+                        {
+                            pGeanderteGebiete[(int)nMA] = true;
+                        }
+                        uint num2 = 2147483647u;
+                        if (bBausteineRecyclen)
+                        {
+                            for (int i = 0; i < this.poptcontrol.GetStandortCount(); i++)
+                            {
+                                uint num3 = array[i];
+                                if (num3 != nMA && this.poptcontrol.DarfZuordnenZu(num, num3))
+                                {
+                                    num2 = num3;
+                                    break;
+                                }
+                            }
+                        }
+                        this.Zuordnen(num, num2, null);
+                        if (pGeanderteGebiete != null && num2 != 2147483647u)
+                        {
+                            pGeanderteGebiete[(int)num2] = true;
+                        }
+                    }
+                }
+            }
+        }
+        private double CalcSum()
+        {
+            double num = 0.0;
+            for (uint num2 = 0u; num2 < this.poptcontrol.GetKundeCount(); num2 += 1u)
+            {
+                num += this.poptcontrol.GetKundeWeight(num2);
+            }
+            return num;
+        }
+        /// <summary>
+        /// First gives each site its nearest unassigned allowed customer, so that no site starts
+        /// empty when there are at least as many customers as sites. Then every remaining customer
+        /// goes to its nearest allowed site. Distance sums are suspended during this and recomputed
+        /// once at the end.
+        /// </summary>
+        private void CreateVoronoiLikeSit()
+        {
+            int num = 0;
+            int num2 = (int)(this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount());
+            ParallelOptions parallelOptions = new ParallelOptions();
+            this.UpdateSummeDistSuspended++;
+            for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+            {
+                double dDistMin = double.MaxValue;
+                uint dwGewinner = uint.MaxValue;
+                PointF fpt3 = this.poptcontrol.GetStandortPos(num3);
+                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
+
+                // Each thread keeps its own best candidate. The final delegate merges these under
+                // the Parallel.For lock, so dDistMin and dwGewinner are written by one thread at a
+                // time.
+                Parallel.For(0, this.poptcontrol.GetKundeCount(), parallelOptions, () => new ThreadWinner(), (i1, loop, data) =>
+                {
+                    if (this.kunden[i1].nMA != 2147483647u)
+                        return data;
+
+                    // Squared Euclidean distance. This is enough for choosing a nearest point, but
+                    // it is not the pseudo distance.
+                    double num4 = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetKundePos((uint)i1));
+
+                    if (num4 < data.Min && this.poptcontrol.DarfZuordnenZu((uint)i1, num3))
+                    {
+                        data.Min = num4;
+                        data.Gewinner = (uint)i1;
+                    }
+                    return data;
+                },
+                (x) =>
+                {
+                    if (dDistMin > x.Min)
+                    {
+                        dDistMin = x.Min;
+                        dwGewinner = x.Gewinner;
+                    }
+                });
+                // A site can end up with no customer only when there are more sites than
+                // customers.
+                TraceHelper.Assert(dwGewinner != 4294967295u || this.poptcontrol.GetStandortCount() > this.poptcontrol.GetKundeCount(), false);
+                if (dwGewinner != 4294967295u)
+                {
+                    this.Zuordnen(dwGewinner, num3, null);
+                }
+            }
+            for (uint num5 = 0u; num5 < this.poptcontrol.GetKundeCount(); num5 += 1u)
+            {
+                double dDistMin = double.MaxValue;
+                uint dwGewinner = uint.MaxValue;
+                PointF fpt3 = this.poptcontrol.GetKundePos(num5);
+                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
+                if (this.kunden[(int)num5].nMA == 2147483647u)
+                {
+                    Parallel.For(0, this.poptcontrol.GetStandortCount(), parallelOptions, () => new ThreadWinner(), (ii1, loop, data) =>
+                    {
+                        double num6 = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetStandortPos((uint)ii1));
+                        if (num6 < data.Min && this.poptcontrol.DarfZuordnenZu(num5, (uint)ii1))
+                        {
+                            data.Min = num6;
+                            data.Gewinner = (uint)ii1;
+                        }
+                        return data;
+                    },
+                    (x) =>
+                    {
+                        if (dDistMin > x.Min)
+                        {
+                            dDistMin = x.Min;
+                            dwGewinner = x.Gewinner;
+                        }
+                    });
+                    if (dwGewinner != 4294967295u)
+                    {
+                        this.Zuordnen(num5, dwGewinner, null);
+                    }
+                }
+            }
+            this.UpdateSummeDistSuspended--;
+            this.UpdateAllSummeDist();
+        }
+        /// <summary>
+        /// Assigns each customer to the allowed site with the smallest pseudo distance divided by
+        /// site weight. A heavier site therefore reaches further. The current site is kept unless
+        /// another one is strictly nearer.
+        /// </summary>
+        private void CreateVoronoiSit()
+        {
+            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            {
+                double num2 = double.MaxValue;
+                uint dwStandort = uint.MaxValue;
+                PointF kundePos = this.poptcontrol.GetKundePos(num);
+                IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
+                if (this.kunden[(int)num].nMA != 2147483647u && this.poptcontrol.DarfZuordnenZu(num, this.kunden[(int)num].nMA))
+                {
+                    num2 = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(this.kunden[(int)num].nMA), pseudoDistanceBatchContext);
+                    num2 /= this.poptcontrol.GetStandortWeight(this.kunden[(int)num].nMA);
+                    dwStandort = this.kunden[(int)num].nMA;
+                }
+                for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+                {
+                    double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(num3), pseudoDistanceBatchContext);
+                    pseudoDistanz /= this.poptcontrol.GetStandortWeight(num3);
+                    if (pseudoDistanz < num2 && this.poptcontrol.DarfZuordnenZu(num, num3))
+                    {
+                        num2 = pseudoDistanz;
+                        dwStandort = num3;
+                    }
+                }
+                TraceHelper.Assert(dwStandort != 4294967295u, false);
+                this.Zuordnen(num, dwStandort, pseudoDistanceBatchContext);
+            }
+        }
+        /// <summary>
+        /// Marks two sites as comparable when any of their customers are neighbours. Then it links
+        /// each site that cannot be reached from site 0 to the nearest site that can, so every site
+        /// belongs to one connected group.
+        /// </summary>
+        private void UpdMaVglMatrix(CQuadTransBoolMatrix matrix)
+        {
+            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            {
+                List<uint> list = new List<uint>();
+                this.poptcontrol.GetNachbarn(num, list);
+                uint nMA = this.kunden[(int)num].nMA;
+                if (nMA != 2147483647u)
+                {
+                    for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                    {
+                        uint nMA2 = this.kunden[(int)list[i]].nMA;
+                        if (nMA2 != 2147483647u)
+                        {
+                            matrix.Set(nMA, nMA2, true);
+                        }
+                    }
+                }
+            }
+            HashSet<uint> hashSet = new HashSet<uint>();
+            for (uint num2 = 0u; num2 < this.poptcontrol.GetStandortCount(); num2 += 1u)
+            {
+                if (!hashSet.Contains(num2))
+                {
+                    if (num2 == 0u)
+                    {
+                        CVGOptimierung.MarkRek(hashSet, matrix, 0u);
+                    }
+                    else
+                    {
+                        PointF standortPos = this.poptcontrol.GetStandortPos(num2);
+                        OptimierungTrace.TraceInformation(string.Format("Unverlinkter Mitarbeiter gefunden : {0}", num2));
+                        uint num3 = uint.MaxValue;
+                        double num4 = double.MaxValue;
+                        IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
+                        for (uint num5 = 0u; num5 < this.poptcontrol.GetStandortCount(); num5 += 1u)
+                        {
+                            if (hashSet.Contains(num5))
+                            {
+                                PointF standortPos2 = this.poptcontrol.GetStandortPos(num5);
+                                double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(standortPos, standortPos2, pseudoDistanceBatchContext);
+                                if (pseudoDistanz < num4)
+                                {
+                                    num4 = pseudoDistanz;
+                                    num3 = num5;
+                                }
+                            }
+                        }
+                        TraceHelper.Assert(num3 != uint.MaxValue, false);
+                        matrix.Set(num2, num3, true);
+                        // The new site also inherits all links of the site it was attached to.
+                        for (uint num6 = 0u; num6 < this.poptcontrol.GetStandortCount(); num6 += 1u)
+                        {
+                            if (matrix.Get(num3, num6))
+                            {
+                                matrix.Set(num2, num6, true);
+                            }
+                        }
+                        OptimierungTrace.TraceInformation(string.Format("Verlinke Mitarbeiter {0} mit Mitarbeiter {1}.", num2, num3));
+                        CVGOptimierung.MarkRek(hashSet, matrix, num2);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// On ties, the first index wins for both min and max. With no sites, both stay
+        /// uint.MaxValue.
+        /// </summary>
+        private void GetMinMaxStandort(out uint dwMin, out uint dwMax, out double dDiff)
+        {
+            double num = double.MaxValue;
+            double num2 = double.MinValue;
+            dwMin = uint.MaxValue;
+            dwMax = uint.MaxValue;
+            for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+            {
+                double dSumme = this.standorte[(int)num3].dSumme;
+                if (dSumme < num)
+                {
+                    num = dSumme;
+                    dwMin = num3;
+                }
+                if (dSumme > num2)
+                {
+                    num2 = dSumme;
+                    dwMax = num3;
+                }
+            }
+            dDiff = num2 - num;
+        }
+        /// <summary>
+        /// Returns the current position for a site without customers. With no fixed weight, it
+        /// snaps to the customer nearest the weighted centroid. Otherwise it blends the centroid
+        /// with the current position by weight. For example, customer weight 30 and fixed weight 10
+        /// move the site 3/4 of the way to the centroid.
+        /// </summary>
+        private PointF CalcStandort(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
+        {
+            double num = 0.0;
+            List<uint> list = this.standorte[(int)dwStandortIndex].seineKunden;
+            if (Extensions.GetSize<uint>(list) == 0)
+            {
+                return this.poptcontrol.GetStandortPos(dwStandortIndex);
+            }
+            PointF result = this.poptcontrol.CalcWeightedCentroid(list);
+            double standortFixKundenWeight = this.poptcontrol.GetStandortFixKundenWeight(dwStandortIndex);
+            if (standortFixKundenWeight == 0.0)
+            {
+                double num2 = double.MaxValue;
+                PointF result2 = PointF.Empty;
+                for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                {
+                    PointF kundePos = this.poptcontrol.GetKundePos(list[i]);
+                    double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, result, distanceCalculationBatchContext);
+                    if (pseudoDistanz < num2)
+                    {
+                        num2 = pseudoDistanz;
+                        result2 = kundePos;
+                    }
+                }
+                TraceHelper.Assert(num2 != double.MaxValue, false);
+                return result2;
+            }
+            foreach (uint current in list)
+            {
+                // Absolute weights are used so that negative customers still pull the blend toward
+                // the centroid.
+                num += Math.Abs(this.poptcontrol.GetKundeWeight(current));
+            }
+            PointF standortPos = this.poptcontrol.GetStandortPos(dwStandortIndex);
+            double num3 = num + standortFixKundenWeight;
+            if (num3 != 0.0)
+            {
+                result.X = (float)(((double)result.X * num + (double)standortPos.X * standortFixKundenWeight) / num3);
+                result.Y = (float)(((double)result.Y * num + (double)standortPos.Y * standortFixKundenWeight) / num3);
+            }
+            else
+            {
+                result = standortPos;
+            }
+            return new PointF(result.X, result.Y);
+        }
+        /// <summary>
+        /// Returns the area of the bounding rectangle of the site's customers, not a hull. It is 0
+        /// without customers, and also for a single customer or customers in a line.
+        /// </summary>
+        private double GetConvexArea(uint dwStandort)
+        {
+            List<uint> list = this.standorte[(int)dwStandort].seineKunden;
+            RectangleF empty = RectangleF.EmptyGstv;
+            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            {
+                PointF kundePos = this.poptcontrol.GetKundePos(list[i]);
+                empty.Insert(kundePos);
+            }
+            if (Extensions.GetSize<uint>(list) == 0)
+            {
+                return 0.0;
+            }
+            TraceHelper.Assert(empty.Height >= 0f && empty.Width >= 0f, false);
+            return (double)empty.Height * (double)empty.Width;
+        }
+        /// <summary>
+        /// Goes through customers by descending value and gives each one to whichever site would be
+        /// lighter relative to its weight. The comparison counts the still unassigned customers on
+        /// each side of this customer in distance order. The pass stops at a negative value or once
+        /// the factor share of the total is assigned, and the geometric pass then handles the rest.
+        /// </summary>
+        private void DoAufteilungArithmetisch(List<uint> vCusValue, List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
+        {
+            List<double> list = new List<double>();
+            Extensions.SetSize<double>(list, Extensions.GetSize<uint>(vCusDist), 1);
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
+            {
+                list[i] = this.poptcontrol.GetKundeWeight(vCusDist[i]);
+            }
+            // Holds customer weights in distance order. Each assigned customer is zeroed, so the
+            // left and right sums count only unassigned customers.
+            SumTree sumTree = new SumTree(list);
+            int num = -1;
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
+            {
+                uint num2 = vCusValue[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)num2];
+                num = (int)cVGOptKunde.tmpDwDistIndex;
+                if (!cVGOptKunde.tmpZugeteilt)
+                {
+                    if (cVGOptKunde.tmpVal < 0.0)
+                    {
+                        break;
+                    }
+                    double num3 = dSumMA1;
+                    num3 += sumTree.getSumLeft(num);
+                    double num4 = dSumMA2;
+                    num4 += sumTree.getSumRight(num);
+                    if (dSumMA1 + dSumMA2 >= sumCValue * this.poptcontrol.GetGeomArithFaktor())
+                    {
+                        break;
+                    }
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num2, dwMa1) || this.poptcontrol.DarfZuordnenZu(num2, dwMa2), false);
+                    bool flag = num3 / dMAWichte1 <= num4 / dMAWichte2;
+                    flag &= this.poptcontrol.DarfZuordnenZu(num2, dwMa1);
+                    // A customer forbidden at site 2 always goes to site 1, whatever the balance
+                    // test says.
+                    flag |= !this.poptcontrol.DarfZuordnenZu(num2, dwMa2);
+                    if (!flag)
+                    {
+                        change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
+                        TraceHelper.Assert(this.kunden[(int)num2].nMA == dwMa1 || this.kunden[(int)num2].nMA == dwMa2, false);
+                        this.Zuordnen(num2, dwMa2, distanceCalculationBatchContext);
+                        dSumMA2 += cVGOptKunde.tmpVal;
+                    }
+                    else
+                    {
+                        change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
+                        TraceHelper.Assert(this.kunden[(int)num2].nMA == dwMa1 || this.kunden[(int)num2].nMA == dwMa2, false);
+                        this.Zuordnen(num2, dwMa1, distanceCalculationBatchContext);
+                        dSumMA1 += cVGOptKunde.tmpVal;
+                    }
+                    cVGOptKunde.tmpZugeteilt = true;
+                    sumTree.nullValue(num);
+                }
+            }
+        }
+        /// <summary>
+        /// Walks customers from most site-1-leaning to least, and fills site 1 up to its weighted
+        /// share of the total. With total 90 and weights 1 and 2, the target is 30. The customer
+        /// that crosses the target still goes to site 1 if that leaves the load closer to 30.
+        /// </summary>
+        private void DoAufteilungGeometrisch(List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
+        {
+            double num = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
+            double num2 = dSumMA1;
+            uint num3 = uint.MaxValue;
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
+            {
+                num3 = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                if (!cVGOptKunde.tmpZugeteilt)
+                {
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
+                    double num4 = num2;
+                    num2 += cVGOptKunde.tmpVal;
+                    bool flag = num2 < num;
+                    flag |= (num4 < num && Math.Abs(num4 - num) > Math.Abs(num2 - num));
+                    flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
+                    flag |= !this.poptcontrol.DarfZuordnenZu(num3, dwMa2);
+                    if (flag)
+                    {
+                        change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
+                        TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
+                        this.Zuordnen(num3, dwMa1, distanceCalculationBatchContext);
+                        dSumMA1 += cVGOptKunde.tmpVal;
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1), false);
+                    }
+                    else
+                    {
+                        change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
+                        TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
+                        this.Zuordnen(num3, dwMa2, distanceCalculationBatchContext);
+                        dSumMA2 += cVGOptKunde.tmpVal;
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
+                    }
+                    cVGOptKunde.tmpZugeteilt = true;
+                }
+            }
+        }
+        /// <summary>
+        /// Used for negative or all-zero weights, where the running sum is not monotone. It finds
+        /// the prefix, in distance order, whose cumulative load is closest to the target. That
+        /// prefix goes to site 1 and the rest to site 2, with constraints still overriding.
+        /// </summary>
+        private void DoAufteilungGeometrischMitNegativen(List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
+        {
+            double num = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
+            double num2 = dSumMA1;
+            uint num3 = uint.MaxValue;
+            int num4 = -1;
+            double num5 = double.MaxValue;
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
+            {
+                num3 = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                if (!cVGOptKunde.tmpZugeteilt)
+                {
+                    num2 += cVGOptKunde.tmpVal;
+                    double num7;
+                    if ((num7 = Math.Abs(num2 - num)) < num5)
+                    {
+                        num5 = num7;
+                        num4 = i;
+                    }
+                }
+            }
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
+            {
+                num3 = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
+                bool flag = i <= num4;
+                flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
+                flag |= !this.poptcontrol.DarfZuordnenZu(num3, dwMa2);
+                if (flag)
+                {
+                    change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
+                    TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
+                    this.Zuordnen(num3, dwMa1, distanceCalculationBatchContext);
+                    dSumMA1 += cVGOptKunde.tmpVal;
+                }
+                else
+                {
+                    change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
+                    TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
+                    this.Zuordnen(num3, dwMa2, distanceCalculationBatchContext);
+                    dSumMA2 += cVGOptKunde.tmpVal;
+                }
+                cVGOptKunde.tmpZugeteilt = true;
+            }
+        }
+        /// <summary>
+        /// Fixes customers allowed at only one of the two sites. They are only marked and counted,
+        /// not moved, because they already sit at that site.
+        /// </summary>
+        private void DoAufteilungSichere(List<uint> vCusDist, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change)
+        {
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
+            {
+                uint num = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)num];
+                if (!cVGOptKunde.tmpZugeteilt)
+                {
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa1) || this.poptcontrol.DarfZuordnenZu(num, dwMa2), false);
+                    if (!this.poptcontrol.DarfZuordnenZu(num, dwMa2))
+                    {
+                        TraceHelper.Assert(cVGOptKunde.tmpDwOldMA == dwMa1, false);
+                        TraceHelper.Assert(this.kunden[(int)num].nMA == dwMa1 || this.kunden[(int)num].nMA == dwMa2, false);
+                        cVGOptKunde.tmpZugeteilt = true;
+                        dSumMA1 += cVGOptKunde.tmpVal;
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa1), false);
+                    }
+                    else
+                    {
+                        if (!this.poptcontrol.DarfZuordnenZu(num, dwMa1))
+                        {
+                            TraceHelper.Assert(cVGOptKunde.tmpDwOldMA == dwMa2, false);
+                            TraceHelper.Assert(this.kunden[(int)num].nMA == dwMa1 || this.kunden[(int)num].nMA == dwMa2, false);
+                            cVGOptKunde.tmpZugeteilt = true;
+                            dSumMA2 += cVGOptKunde.tmpVal;
+                            TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa2), false);
+                        }
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Reports progress in whole percent and skips repeats. For example, with 200 steps a
+        /// message goes out every second step.
+        /// </summary>
+        private void DoDebugPercCallback(string strText, ref int nTeil, int nGanz)
+        {
+            nTeil++;
+            int num = nTeil * 100 / nGanz;
+            if (num == CVGOptimierung.nLastCallback)
+            {
+                return;
+            }
+            string dwMsg = string.Format(strText, num);
+            this.poptcontrol.ProgressCallback(dwMsg);
+            CVGOptimierung.nLastCallback = num;
+        }
+        private bool IsCurrentSitAllowed()
+        {
+            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            {
+                if (!this.IsCurrentSitAllowed(num))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+        /// <summary>
+        /// Checks that every customer of the site is allowed there and that its mapping points back
+        /// to this site.
+        /// </summary>
+        private bool IsCurrentSitAllowed(uint dwStandort)
+        {
+            List<uint> list = this.standorte[(int)dwStandort].seineKunden;
+            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            {
+                uint index = list[i];
+                TraceHelper.Assert(dwStandort == this.GetZuordnung(index), false);
+                if (!this.poptcontrol.DarfZuordnenZu(index, dwStandort))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+        private void TraceIndexMapping()
+        {
+            if (!OptimierungTrace.DoTraceInformation)
+            {
+                return;
+            }
+            OptimierungTrace.TraceInformation("Standortindizes:");
+            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            {
+                OptimierungTrace.TraceInformation(string.Format("{0} = {1}", num, this.poptcontrol.GetStandortBez(num)));
+            }
+        }
+        private void TraceCurrentAusgleich()
+        {
+            if (!OptimierungTrace.DoTraceInformation)
+            {
+                return;
+            }
+            OptimierungTrace.TraceInformation("Aktueller Ausgleich:");
+            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            {
+                OptimierungTrace.TraceInformation(string.Format("{0}: {1} (fest: {2})", this.poptcontrol.GetStandortBez(num), this.standorte[(int)num].dSumme + this.poptcontrol.GetStandortFixKundenWeight(num), this.poptcontrol.GetStandortFixKundenWeight(num)));
+            }
+        }
+        /// <summary>
+        /// Squared distance with no square root. It is only used to rank candidates.
+        /// </summary>
+        private static double SimpleDistanz(PointF pt1, PointF pt2)
+        {
+            return (double)((pt1.X - pt2.X) * (pt1.X - pt2.X) + (pt1.Y - pt2.Y) * (pt1.Y - pt2.Y));
+        }
+        /// <summary>
+        /// Plain mean of all customer positions, not weighted. It is only used as a fallback
+        /// position.
+        /// </summary>
+        private static PointF GetKundenschwerpunkt(IVGOptimierung poptcontrol)
+        {
+            float num = 0f;
+            float num2 = 0f;
+            for (uint num3 = 0u; num3 < poptcontrol.GetKundeCount(); num3 += 1u)
+            {
+                PointF kundePos = poptcontrol.GetKundePos(num3);
+                num += kundePos.X;
+                num2 += kundePos.Y;
+            }
+            num /= (float)poptcontrol.GetKundeCount();
+            num2 /= (float)poptcontrol.GetKundeCount();
+            return new PointF(num, num2);
+        }
+        /// <summary>
+        /// Marks every site reachable from dw through the matrix. Already marked sites stop the
+        /// recursion, so cycles end.
+        /// </summary>
+        private static void MarkRek(HashSet<uint> trans, CQuadTransBoolMatrix matrix, uint dw)
+        {
+            if (trans.Contains(dw))
+            {
+                return;
+            }
+            trans.Add(dw);
+            for (uint num = 0u; num < matrix.GetBaseLength(); num += 1u)
+            {
+                if (matrix.Get(num, dw) && dw != num)
+                {
+                    CVGOptimierung.MarkRek(trans, matrix, num);
+                }
+            }
+        }
+    }
+}

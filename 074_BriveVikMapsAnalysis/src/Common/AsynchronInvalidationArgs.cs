@@ -1,0 +1,21 @@
+using BriveVik.Maps.Providers;
+using BriveVik.Window.Common;
+using System.Collections.Generic;
+
+
+namespace BriveVik.Maps.Analysis.Common
+{
+   /// <summary>
+   /// Lists the geographic zones that need redrawing.
+   /// </summary>
+   public class AsynchronInvalidationArgs 
+   {
+      public AsynchronInvalidationArgs(IEnumerable<IGeoBounds> invalidationZones)
+      {
+         InvalidationZones = invalidationZones;
+
+      }
+
+      public IEnumerable<IGeoBounds> InvalidationZones { get; private set; }
+   }
+}

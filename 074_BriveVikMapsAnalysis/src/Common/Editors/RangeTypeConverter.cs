@@ -1,0 +1,27 @@
+using BriveVik.Common.TypeConverter;
+using BriveVik.Services.Api.Isoline.Model;
+
+namespace BriveVik.Maps.Analysis.Common.Editors
+{
+    public class RangeTypeConverter : KlartextTypeConverter
+    {
+        /// <summary>
+        /// Both arrays pair by position: each label belongs to the range type at the same index, so
+        /// reordering one requires reordering the other.
+        /// </summary>
+        public RangeTypeConverter()
+            :
+            base(new object[]
+                     {
+                         RangeTypes.Time,
+                         RangeTypes.Distance
+                     },
+                 new[]
+                     {
+                         Editors_Resources.RangeTypes_Time,
+                         Editors_Resources.RangeTypes_Distance
+                     })
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.Maps.Analysis.LegendComponents.Internal
+{
+	public enum ZoomDependentScaleModes
+	{
+		UseCurrentSize,
+		/// <summary>
+		/// Normalized size ignores the current zoom; current size follows it.
+		/// </summary>
+		UseNormalizedSize,
+    }
+}

@@ -1,0 +1,9 @@
+namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Internal
+{
+	public enum DisplayDefinitionModes
+	{
+		DescriptionDefined,
+		LayoutDefined,
+	}
+
+}

@@ -1,0 +1,32 @@
+#pragma warning disable 1591
+
+namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Editors
+{
+	public enum WellKnownMacroParts
+	{
+		KeinText = 0,
+		/// <summary>
+		/// MusterAnfang and MusterEnde bracket the pattern at bits 0 and 28.
+		/// </summary>
+		MusterAnfang = 1<<0,
+		/// <summary>
+		/// Bit 1 is not assigned.
+		/// </summary>
+		ShowKlassengrenzen = 1<<2,
+		ShowBezeichnungen = 1<<3,
+		ShowBelegung = 1<<4,
+		ShowKlassensummeAbsolut = 1<<5,
+		ShowKlassensummeProzentual = 1<<6,
+		ShowKlassengrenzen2 = 1<<7,
+		/// <summary>
+		/// Von, Zwischentext and Bis occupy bits 12 to 14, apart from the Show bits.
+		/// </summary>
+		Von = 1<<12,
+		Zwischentext = 1<<13,
+		Bis = 1<<14,
+		ShowBelegungGeklammert = 1<<16,
+		ShowKlassensummeAbsolutGeklammert = 1<<17,
+		ShowKlassensummeProzentualGeklammert = 1<<18,
+		MusterEnde = 1<<28,
+	}
+}

@@ -1,0 +1,14 @@
+#pragma warning disable 1591
+
+namespace BriveVik.Maps.Analysis.LegendComponents.PropertyPages
+{
+	public enum CombinedVisibilityModes
+	{
+		Hidden,
+		Visible,
+		/// <summary>
+		/// Visibility follows the visibility of the linked analysis.
+		/// </summary>
+		FollowsAnalysis,
+	}
+}

@@ -1,0 +1,11 @@
+using BriveVik.Maps.Analysis.Mapbased;
+namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
+{
+    /// <summary>
+    /// Componente, die die Verteilung der Klassen innerhalb 
+    /// der Analyse anzeigt.
+    /// </summary>
+    public class EinfacheFlaechenfarbungHistogramm: MapBasedClassifiedAnalysisHistogramm
+    {
+    }
+}

@@ -1,0 +1,45 @@
+using BriveVik.Common;
+using BriveVik.Common.Base.Commanding;
+using BriveVik.Common.Xml;
+using BriveVik.Maps.Providers;
+using BriveVik.Common.Graphics.TextData;
+using System.Windows.Forms;
+using BriveVik.Maps.Analysis.Common;
+using BriveVik.Common.Controls.Ui.Editors;
+using BriveVik.Maps.Analysis.Common.Data.Ui.Editors;
+using BriveVik.Data;
+using BriveVik.Common.Graphics.BitmapHelper;
+using BriveVik.Common.Graphics;
+using BriveVik.Common.Graphics.MapObjects.MapObjectHelpers;
+
+namespace BriveVik.Maps.Analysis.Mapbased.Editors
+{
+	internal class GraphanalyseEditor : ClassifiedAnalysisEditor
+	{
+		public GraphanalyseEditor(Graphanalyse sa):base(sa)
+		{
+			object analyseLayer = m_analysis.AnalyseLayer;
+
+
+			// Columns 0 to 2 hold the pair key and the two region columns, so data columns start
+			// at index 3.
+			this.FirstDataColumnIndex = 3;
+		}
+
+		protected override BriveVik.Data.IDataTable TableForInitialization
+		{
+			get
+			{
+				// Initializes from the table carrying the combined pair key instead of the plain
+				// selection.
+				return ((Graphanalyse)m_analysis).Hashing2In1Table;
+			}
+		}
+
+		protected override string GetLabellingErlaeuterung()
+		{
+			return BriveVik.Maps.Analysis.Mapbased.Editors.MapbasedAnalysisEditors_Resources.BenutzerDefBeschriftung_Linien;
+		}
+
+	}
+}

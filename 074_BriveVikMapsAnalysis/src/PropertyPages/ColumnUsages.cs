@@ -1,0 +1,13 @@
+using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
+
+namespace BriveVik.Maps.Analysis.PropertyPages
+{
+	public enum ColumnUsages
+	{
+		Generic = 0,
+		/// <summary>
+		/// Lets an editor request only the columns suitable for grouping.
+		/// </summary>
+		GroupByColumn = 1,
+	}
+}

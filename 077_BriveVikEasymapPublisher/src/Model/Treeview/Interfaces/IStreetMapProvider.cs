@@ -1,0 +1,18 @@
+using BriveVik.Easymap.Publisher.Model.Treeview.Database;
+using System;
+
+namespace BriveVik.Easymap.Publisher.Model.Treeview.Interfaces
+{
+    interface IStreetMapProvider
+    {
+        #region Properties
+
+        /// <summary>
+        /// Key and Caption are both settable strings.
+        /// </summary>
+        String Key { get; set; }
+        String Caption { get; set; }
+
+        #endregion Properties
+    }
+}

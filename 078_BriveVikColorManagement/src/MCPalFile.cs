@@ -1,0 +1,9 @@
+namespace BriveVik.ColorManagement
+{
+    /// <summary>
+    /// Declared here with no members.
+    /// </summary>
+    public class MCPalFile
+    {
+    }
+}

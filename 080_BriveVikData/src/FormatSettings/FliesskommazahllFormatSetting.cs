@@ -1,0 +1,181 @@
+using System;
+using System.Xml;
+using BriveVik.Common.Controls.Wizard;
+using BriveVik.Common.Xml;
+using BriveVik.Common.TypeConverter;
+
+namespace BriveVik.Data.FormatSettings
+{
+    /// <summary>
+    /// Format for double and float with adjustable decimal places and thousands separator. It can
+    /// also round values to the chosen number of places.
+    /// </summary>
+    public class FliesskommazahllFormatSetting : BaseFormatSetting, IRoundingFormatSetting
+    {
+        int m_Dezimalstellen = 2;
+        bool m_Tausendertrennzeichen = true;
+
+        #region Standardeinstellung
+        public static int DefaultDezimalstellen = 2;
+        public static bool DefaultTausendertrennzeichen = true;
+        #endregion
+
+        /// <summary>
+        /// Starts from the static defaults, so changing them affects every instance created
+        /// afterwards.
+        /// </summary>
+        public FliesskommazahllFormatSetting()
+        {
+            m_Dezimalstellen = DefaultDezimalstellen;
+            m_Tausendertrennzeichen = DefaultTausendertrennzeichen;
+        }
+        public FliesskommazahllFormatSetting(int dezimalstellen, bool tausendertrennzeichen)
+            : this()
+        {
+            m_Dezimalstellen = dezimalstellen;
+            m_Tausendertrennzeichen = tausendertrennzeichen;
+        }
+
+
+        #region IFormatSetting Members
+        /// <summary>
+        /// Resets to 2 places and separator on, not to the static defaults.
+        /// </summary>
+        public override void Clear()
+        {
+            this.m_Dezimalstellen = 2;
+            this.m_Tausendertrennzeichen = true;
+        }
+        public override string Name
+        {
+            get { return FormatSettings_Resources.Fliesskommazahl; }
+        }
+
+        public override Type[] SupportedTypes
+        {
+            get { return new Type[] { typeof(double), typeof(float) }; }
+        }
+
+        public override bool IsTypeSupported(Type t)
+        {
+            foreach (Type st in this.SupportedTypes)
+                if (t.IsSubclassOf(st) || st == t)
+                    return true;
+            return false;
+        }
+
+        public override Type DefaultType
+        {
+            get { return typeof(double); }
+        }
+
+        public override FormatAllignment FormatAllignment
+        {
+            get { return FormatAllignment.Right; }
+        }
+
+        public int Dezimalstellen
+        {
+            get { return m_Dezimalstellen; }
+            set { m_Dezimalstellen = value; }
+        }
+
+        public bool Tausendertrennzeichen
+        {
+            get { return m_Tausendertrennzeichen; }
+            set { m_Tausendertrennzeichen = value; }
+        }
+
+        /// <summary>
+        /// Builds a custom .NET pattern. With 2 places and separator it is "#,0.00", so 1234.5
+        /// shows as "1,234.50" in an English culture.
+        /// </summary>
+        public override string FormatString
+        {
+            get
+            {
+                string format = "";
+                if (this.m_Tausendertrennzeichen)
+                    format += "#,";
+                format += "0.";
+                for (int i = 1; i <= this.m_Dezimalstellen; i++)
+                    format += "0";
+                return format;
+            }
+        }
+
+        public override WizardPage SettingsControl
+        {
+            get { return new FliesskommazahlFormatSettingControl(this); }
+        }
+        #endregion
+
+        #region IXmlSerializable Members
+
+        /// <summary>
+        /// Attributes are read before ReadElements because they are only available while the reader
+        /// sits on the start element. Missing attributes keep the current value.
+        /// </summary>
+        public override void ReadXml(XmlReader reader)
+        {
+            LTXmlReaderHelper helper = new LTXmlReaderHelper(reader);
+            this.Dezimalstellen = helper.GetAttribute("Dezimalstellen", this.Dezimalstellen);
+            this.Tausendertrennzeichen = helper.GetAttribute("Tausendertrennzeichen", this.Tausendertrennzeichen);
+            helper.ReadElements(base.ReadXml);
+        }
+
+        /// <summary>
+        /// Attributes must be written before the base writes any element content.
+        /// </summary>
+        public override void WriteXml(XmlWriter writer)
+        {
+            LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
+            helper.WriteAttributeString("Dezimalstellen", this.Dezimalstellen);
+            helper.WriteAttributeString("Tausendertrennzeichen", this.Tausendertrennzeichen);
+            helper.WriteBaseClass(base.WriteXml);
+        }
+        #endregion
+
+        /// <summary>
+        /// Expects "places;separator" as written by SaveState, e.g. "2;True". A value with only one
+        /// part is ignored, and non-numeric places throw.
+        /// </summary>
+        public override void LoadState(string val)
+        {
+            if (string.IsNullOrEmpty(val))
+                return;
+            string[] splitted = val.Split(";".ToCharArray());
+            if (splitted.GetLength(0) > 1)
+            {
+                this.Dezimalstellen = Convert.ToInt32(splitted[0]);
+                this.Tausendertrennzeichen = Convert.ToBoolean(splitted[1]);
+            }
+        }
+        public override string SaveState()
+        {
+            return String.Format("{0};{1}", this.m_Dezimalstellen, this.m_Tausendertrennzeichen);
+        }
+
+        public override string ToString()
+        {
+            return this.Name;
+        }
+
+
+        /// <summary>
+        /// Round-trips through text with "F" plus the place count, so 1.23456 with 2 places becomes
+        /// 1.23. The result keeps the float or double type. Both steps use the current culture, and
+        /// any other type throws.
+        /// </summary>
+        public object GetRoundedValue(object obj)
+        {
+            if (obj == null)
+                return null;
+            if (obj is float)
+                return Convert.ToSingle(((float)obj).ToString("F" + this.m_Dezimalstellen));
+            if (obj is double)
+                return Convert.ToDouble(((double)obj).ToString("F" + this.m_Dezimalstellen));
+            throw new Exception("Type Not Supported");
+        }
+    }
+}
