@@ -53,6 +53,11 @@ namespace CYRINO.XServer.Client
         DELETED = 5,
         [global::System.Runtime.Serialization.EnumMember(Value = @"UNKNOWN")]
         UNKNOWN = 6,
+        // Names the tour planning reads (CYRINO.Easymap.Tours): aliases of the server states above.
+        Completed = SUCCEEDED,
+        Failed = FAILED,
+        Stopped = DELETED,
+        TimedOut = UNKNOWN,
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 
 using BriveVik.Drawing.Imaging;
-using BriveVik.Drawing.Internals;
 
 namespace BriveVik.Drawing
 {

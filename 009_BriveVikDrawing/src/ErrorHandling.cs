@@ -36,6 +36,11 @@ namespace BriveVik.Drawing
 		}
 	}
 
+	/// <summary>
+	/// Handler of ErrorHandling.GraphicsError.
+	/// </summary>
+	public delegate void GraphicsErrorEventHandler(object sender, GraphicsErrorEventArgs e);
+
 	public class GraphicsErrorEventArgs : EventArgs
 	{
 		public GraphicsErrorEventArgs(Exception innerError, string additionalInformation)

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using BriveVik.Drawing.Configuration;
 using BriveVik.Drawing.Drawing2D;
 
 namespace BriveVik.Drawing
@@ -161,6 +160,19 @@ namespace BriveVik.Drawing
         public static RectangleF TransformRect(this RectangleF src, IGraphics g, Drawing2D.CoordinateSpace csDestination)
         {
             return src.TransformRect(g, csDestination, Drawing2D.CoordinateSpace.World);
+        }
+
+        /// <summary>
+        /// Transforms the corners from csSource to csDestination and returns the rectangle they
+        /// span (under rotation this is not the bounding box).
+        /// </summary>
+        public static RectangleF TransformRect(this RectangleF src, IGraphics g, Drawing2D.CoordinateSpace csDestination, Drawing2D.CoordinateSpace csSource)
+        {
+            if (g == null)
+                throw new ArgumentNullException("g");
+            PointF[] pts = { new PointF(src.Left, src.Top), new PointF(src.Right, src.Bottom) };
+            g.TransformPoints(csDestination, csSource, pts);
+            return RectangleF.FromLTRB(pts[0].X, pts[0].Y, pts[1].X, pts[1].Y);
         }
 
         public static RectangleF IsotropicFit(RectangleF master, RectangleF rt)

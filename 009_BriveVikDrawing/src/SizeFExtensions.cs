@@ -5,6 +5,14 @@ namespace BriveVik.Drawing
 {
     public static class SizeFExtensions
     {
+        /// <summary>
+        /// Width and height are multiplied by the width and height of factor.
+        /// </summary>
+        public static SizeF Scale(this SizeF size, SizeF factor)
+        {
+            return new SizeF(size.Width * factor.Width, size.Height * factor.Height);
+        }
+
         public static SizeF Scale(this SizeF size, float fScale)
         {
             // Forwards to a Scale(SizeF, SizeF) overload that is not in this class.

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using BriveVik.Drawing.Configuration;
 
 namespace BriveVik.Drawing
 {

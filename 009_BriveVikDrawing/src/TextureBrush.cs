@@ -1,5 +1,4 @@
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Drawing2D.PL;
 using System.Drawing;
 using System.Linq;
 

@@ -1,6 +1,7 @@
 using System.Drawing;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
+using Color = System.Drawing.Color;
 
 namespace BriveVik.Theming
 {

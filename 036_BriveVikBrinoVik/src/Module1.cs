@@ -861,34 +861,13 @@ internal partial class Module1
 		throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
-	internal static void ThrowModuleLoadException(string errorMessage)
-	{
-		throw new ModuleLoadException(errorMessage);
-	}
 
-	internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
-	{
-		throw new ModuleLoadException(errorMessage, innerException);
-	}
 
 	internal static void RegisterModuleUninitializer(EventHandler handler)
 	{
 		ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool __scrt_is_safe_for_managed_code()
-	{
-		// Managed code is reported unsafe while the reason value is 0 or 1, and safe for every
-		// other value.
-		switch (__scrt_native_dllmain_reason)
-		{
-			case 0u:
-			case 1u:
-				return false;
-		}
-		return true;
-	}
 
 	[SecuritySafeCritical]
 	internal unsafe static int DefaultDomainCallback(void* cookie)
@@ -966,11 +945,6 @@ internal partial class Module1
 		RegisterModuleUninitializer(new EventHandler(OnDomainUnload));
 	}
 
-	[SecurityCritical]
-	internal static void RunAppExitCallback()
-	{
-		_app_exit_callback();
-	}
 
 	[SecurityCritical]
 	internal unsafe static int DomainExitCallback(void* cookie)
@@ -989,23 +963,4 @@ internal partial class Module1
 		return 0;
 	}
 
-	[PrePrepareMethod]
-	[SecurityCritical]
-	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal static void OnDomainUnload(object A_0, EventArgs A_1)
-	{
-		// Interlocked.Exchange makes sure the body runs at most once, even if unload is signalled
-		// repeatedly. It only runs while vj is nonzero.
-		if (vj != 0 && Interlocked.Exchange(ref uz, 1) == 0)
-		{
-			// The final cleanup runs only when the counter drops to zero, so it happens once, for
-			// the last domain. The app exit callback runs before it.
-			bool isLastDomain = Interlocked.Decrement(ref vi) == 0;
-			RunAppExitCallback();
-			if (isLastDomain)
-			{
-				akf();
-			}
-		}
-	}
 }

@@ -92,10 +92,10 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap
 				switch (layerUsage)
 				{
 					case LayerUsage.Borders:
-						entityName = String.Format(Resources.FormatBorderCaption, entityName);
+						entityName = String.Format(Properties.Resources.FormatBorderCaption, entityName);
 						break;
 					case LayerUsage.Labels:
-						entityName = String.Format(Resources.FormatLabelPointsCaption, entityName);
+						entityName = String.Format(Properties.Resources.FormatLabelPointsCaption, entityName);
 						break;
 				}
 				return entityName;

@@ -2,26 +2,6 @@ using System;
 
 namespace BriveVik.WindowlessComponents
 {
-    /// <summary>
-    /// WindowlessHost-Klasen können dieses Interface implementieren. Dadurch können sie
-    /// Windowsless-Komponenten über Ereignisse auf dem Laufenden halten.
-    /// </summary>
-    public interface IWindowlessHostEventSink
-    {
-        /// <summary>
-        /// Das Ereignis MaskChanged löst diese Methode aus.
-        /// </summary>
-        /// <param name="sender">Die Quelle des Ereignisses.</param>
-        /// <param name="e">Ein <see cref="EventArgs"/>, der die (leeren) Ereignisdaten enthält.</param>
-        void RaiseMaskChangedEvent(object sender, EventArgs e);
-
-        /// <summary>
-        /// Das Ereignis MaskChanging löst diese Methode aus.
-        /// </summary>
-        /// <param name="sender">Die Quelle des Ereignisses.</param>
-        /// <param name="e">Ein <see cref="EventArgs"/>, der die (leeren) Ereignisdaten enthält.</param>
-        void RaiseMaskChangingEvent(object sender, EventArgs e);
-    }
 
     /// <summary>
     /// Extensions zu IWindowlessHost für die Unterstützung von IWindowlessHostEventSink.

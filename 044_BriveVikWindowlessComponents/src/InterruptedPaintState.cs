@@ -2,21 +2,6 @@ using System;
 
 namespace BriveVik.WindowlessComponents
 {
-	/// <summary>
-	/// Gibt an, wie der unterbrochene Zeichenvorgang fortzusetzen ist.
-	/// </summary>
-	public enum InterruptedPaintModes
-	{
-		/// <summary>
-		/// Normal fertig zeichnen
-		/// </summary>
-		Finish,
-
-		/// <summary>
-		/// Das Zeichnen wurde unterbrochen, neu zeichnen!
-		/// </summary>
-		Interrupted
-	}
 
     /// <summary>
     /// Informationen werden von der gecancellten Zeichenroutine übergeben an diese

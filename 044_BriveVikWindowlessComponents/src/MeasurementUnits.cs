@@ -134,7 +134,7 @@ namespace BriveVik.WindowlessComponents
 	///<summary>
 	///Provides some additional scaling aware Functions.
 	///</summary>
-	public static class ScaleHelper
+	public static class MeasurementScaleHelper
 	{
 		/// <summary>
 		/// Centimetres per point, rounded to float; MeasurementScale is taken as centimetres per

@@ -60,1510 +60,935 @@ internal unsafe partial class Module1
     public static extern unsafe void* EncodePointer(void* _Ptr);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe PostDllMain* uz(PostDllMain* p0);
+    internal static unsafe PostDllMain* uz(PostDllMain* p0) => GeometryKernel.uz(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void va(PostDllMain* p0);
-
-    [DllImport("", EntryPoint = "memmove", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void* memmove(void* p0, void* p1, ulong p2);
-
-    [DllImport("", EntryPoint = "_purecall", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void vb(sbyte* p0);
-
-    [DllImport("", EntryPoint = "__report_gsfailure", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void vd(sbyte* p0);
+    internal static unsafe void va(PostDllMain* p0) => GeometryKernel.va(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void* @new(ulong p0);
-
-    [DllImport("", EntryPoint = "__CxxThrowException", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
-
-    [DllImport("", EntryPoint = "__std_exception_copy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1);
-
-    [DllImport("", EntryPoint = "__std_exception_destroy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void __std_exception_destroy(__std_exception_data* p0);
-
-    [DllImport("", EntryPoint = "_invoke_watson", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void _invoke_watson(char* p0, char* p1, char* p2, uint p3, ulong p4);
+    internal static unsafe void* memmove(void* p0, void* p1, ulong p2) => GeometryKernel.memmove(p0, p1, p2);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ve(void* p0, ulong p1);
+    internal static unsafe void vb(sbyte* p0) => GeometryKernel._purecall(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void delete(void* p0, ulong p1);
+    internal static unsafe void vd(sbyte* p0) => GeometryKernel.__report_gsfailure(p0);
 
-    [DllImport("", EntryPoint = "strnlen", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong strnlen(sbyte* p0, ulong p1);
+    internal static unsafe void* @new(ulong p0) => GeometryKernel.@new(p0);
 
-    [DllImport("", EntryPoint = "SetElleMexUseParallelComputing", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void SetElleMexUseParallelComputing([MarshalAs(UnmanagedType.U1)] bool p0);
+    internal static unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1) => GeometryKernel.__CxxThrowException(p0, p1);
 
-    [DllImport("", EntryPoint = "GetElleMexUseParallelComputing", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static unsafe void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1) => GeometryKernel.__std_exception_copy(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void __std_exception_destroy(__std_exception_data* p0) => GeometryKernel.__std_exception_destroy(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void _invoke_watson(char* p0, char* p1, char* p2, uint p3, ulong p4) => GeometryKernel._invoke_watson(p0, p1, p2, p3, p4);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void ve(void* p0, ulong p1) => GeometryKernel.ve(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void delete(void* p0, ulong p1) => GeometryKernel.delete(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe ulong strnlen(sbyte* p0, ulong p1) => GeometryKernel.strnlen(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void SetElleMexUseParallelComputing([MarshalAs(UnmanagedType.U1)] bool p0) => GeometryKernel.SetElleMexUseParallelComputing(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern bool GetElleMexUseParallelComputing();
+    internal static unsafe bool GetElleMexUseParallelComputing() => GeometryKernel.GetElleMexUseParallelComputing();
 
-    [DllImport("", EntryPoint = "CFLine_getLength", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double vf(CFLine* p0);
+    internal static unsafe double vf(CFLine* p0) => GeometryKernel.CFLine_getLength(p0);
 
-    [DllImport("", EntryPoint = "CFLine_containsPoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool vg(CFLine* p0, CFPoint* p1, float p2);
+    internal static unsafe bool vg(CFLine* p0, CFPoint* p1, float p2) => GeometryKernel.CFLine_containsPoint(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_stretch", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vh(CFPoint* p0, float p1, float p2);
+    internal static unsafe CFPoint* vh(CFPoint* p0, float p1, float p2) => GeometryKernel.CFLine_stretch(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_reverse", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFLine* vi(CFLine* p0);
+    internal static unsafe CFLine* vi(CFLine* p0) => GeometryKernel.CFLine_reverse(p0);
 
-    [DllImport("", EntryPoint = "_errno", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int* _errno();
+    internal static unsafe int* _errno() => GeometryKernel._errno();
 
-    [DllImport("", EntryPoint = "_invalid_parameter_noinfo", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void _invalid_parameter_noinfo();
+    internal static unsafe void _invalid_parameter_noinfo() => GeometryKernel._invalid_parameter_noinfo();
 
-    [DllImport("", EntryPoint = "CFLine_setLength", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void vj(CFLine* p0, float p1);
+    internal static unsafe void vj(CFLine* p0, float p1) => GeometryKernel.CFLine_setLength(p0, p1);
 
-    [DllImport("", EntryPoint = "CFLine_isEqual", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool vk(CFLine* p0, CFLine* p1);
+    internal static unsafe bool vk(CFLine* p0, CFLine* p1) => GeometryKernel.CFLine_isEqual(p0, p1);
 
-    [DllImport("", EntryPoint = "CFLine_intersect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vl(CFLine* p0, CFPoint* p1, CFLine* p2);
+    internal static unsafe CFPoint* vl(CFLine* p0, CFPoint* p1, CFLine* p2) => GeometryKernel.CFLine_intersect(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_relative", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vm(CFLine* p0, CFPoint* p1, float p2, float p3);
+    internal static unsafe CFPoint* vm(CFLine* p0, CFPoint* p1, float p2, float p3) => GeometryKernel.CFLine_relative(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFLine_relative", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vn(CFLine* p0, CFPoint* p1, float p2);
+    internal static unsafe CFPoint* vn(CFLine* p0, CFPoint* p1, float p2) => GeometryKernel.CFLine_relative(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_abs", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double vo(CFLine* p0, CFPoint* p1);
+    internal static unsafe double vo(CFLine* p0, CFPoint* p1) => GeometryKernel.CFLine_abs(p0, p1);
 
-    [DllImport("", EntryPoint = "CFLine_isPointOnLine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe pt_on_line_results vp(CFLine* p0, CFPoint* p1);
+    internal static unsafe pt_on_line_results vp(CFLine* p0, CFPoint* p1) => GeometryKernel.CFLine_isPointOnLine(p0, p1);
 
-    [DllImport("", EntryPoint = "CFLine_getAngle", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double vq(CFLine* p0);
+    internal static unsafe double vq(CFLine* p0) => GeometryKernel.CFLine_getAngle(p0);
 
-    [DllImport("", EntryPoint = "CFLine_getAngleRound", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double vr(CFLine* p0);
+    internal static unsafe double vr(CFLine* p0) => GeometryKernel.CFLine_getAngleRound(p0);
 
-    [DllImport("", EntryPoint = "CFLine_getMiddle", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vs(CFLine* p0, CFPoint* p1);
+    internal static unsafe CFPoint* vs(CFLine* p0, CFPoint* p1) => GeometryKernel.CFLine_getMiddle(p0, p1);
 
-    [DllImport("", EntryPoint = "CFRect_getWidth", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe float vt(CFRect* p0);
+    internal static unsafe float vt(CFRect* p0) => GeometryKernel.CFRect_getWidth(p0);
 
-    [DllImport("", EntryPoint = "CFRect_getHeight", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe float vu(CFRect* p0);
+    internal static unsafe float vu(CFRect* p0) => GeometryKernel.CFRect_getHeight(p0);
 
-    [DllImport("", EntryPoint = "CFLine_getBoundingBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* vv(CFLine* p0, CFRect* p1);
+    internal static unsafe CFRect* vv(CFLine* p0, CFRect* p1) => GeometryKernel.CFLine_getBoundingBox(p0, p1);
 
-    [DllImport("", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
+    internal static unsafe void __CxxUnregisterExceptionObject(void* p0, int p1) => GeometryKernel.__CxxUnregisterExceptionObject(p0, p1);
 
-    [DllImport("", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern int __CxxQueryExceptionSize();
+    internal static unsafe int __CxxQueryExceptionSize() => GeometryKernel.__CxxQueryExceptionSize();
 
-    [DllImport("", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __CxxDetectRethrow(void* p0);
+    internal static unsafe int __CxxDetectRethrow(void* p0) => GeometryKernel.__CxxDetectRethrow(p0);
 
-    [DllImport("", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
+    internal static unsafe int __CxxRegisterExceptionObject(void* p0, void* p1) => GeometryKernel.__CxxRegisterExceptionObject(p0, p1);
 
-    [DllImport("", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+    internal static unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3) => GeometryKernel.__CxxExceptionFilter(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFLine_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFLine* vi(CFLine* p0, CFPoint* p1, CFPoint* p2);
+    internal static unsafe CFLine* vi(CFLine* p0, CFPoint* p1, CFPoint* p2) => GeometryKernel.CFLine_new(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_pointAtX", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool vw(CFPoint* p0, ulong p1, int* p2);
+    internal static unsafe bool vw(CFPoint* p0, ulong p1, int* p2) => GeometryKernel.CFLine_pointAtX(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_getNormalThroughPoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vh(CFPoint* p0, CFPoint* p1);
+    internal static unsafe CFPoint* vh(CFPoint* p0, CFPoint* p1) => GeometryKernel.CFLine_getNormalThroughPoint(p0, p1);
 
-    [DllImport("", EntryPoint = "CFLine_pointAtY", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool vx(CFPoint* p0, CFPoint* p1, ulong p2, int* p3);
+    internal static unsafe bool vx(CFPoint* p0, CFPoint* p1, ulong p2, int* p3) => GeometryKernel.CFLine_pointAtY(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFLine_containsPoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool vy(CFPoint* p0, ulong p1, CFPoint* p2);
+    internal static unsafe bool vy(CFPoint* p0, ulong p1, CFPoint* p2) => GeometryKernel.CFLine_containsPoint(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFLine_containsPointOfLine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool vz(CFPoint* p0, ulong p1, CFPoint* p2, CFPoint* p3);
+    internal static unsafe bool vz(CFPoint* p0, ulong p1, CFPoint* p2, CFPoint* p3) => GeometryKernel.CFLine_containsPointOfLine(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPoint_negate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* vh(CFPoint* p0);
+    internal static unsafe CFPoint* vh(CFPoint* p0) => GeometryKernel.CFPoint_negate(p0);
 
-    [DllImport("", EntryPoint = "CFPoint_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool wa(CFPoint* p0, ulong p1, CFRect* p2);
-
-    [DllImport("", EntryPoint = "CFRect_copy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* wb(CFRect* p0);
-
-    [DllImport("", EntryPoint = "CFPolyline_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wc(CFPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFPolyline_copy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyline* wd(CFPolyline* p0, CFPolyline* p1);
-
-    [DllImport("", EntryPoint = "CFPolyline_getPoints", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.ae* we(StdInterop.z* p0, StdInterop.ae* p1);
-
-    [DllImport("", EntryPoint = "_vectorcall_zstd_Cmemcpy_s", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.z* wf(StdInterop.z* p0, sbyte* p1, long p2);
-
-    [DllImport("", EntryPoint = "CFPolyline_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.aa* wg(StdInterop.aa* p0, long p1, int p2);
-
-    [DllImport("", EntryPoint = "_vectorcall_zstd_Cmemcpy_s", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.aa* wh(StdInterop.aa* p0, sbyte* p1, long p2);
-
-    [DllImport("", EntryPoint = "CFPolyline_setPoints", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wi(StdInterop.ac* p0);
+    internal static unsafe bool wa(CFPoint* p0, ulong p1, CFRect* p2) => GeometryKernel.CFPoint_isInRect(p0, p1, p2);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.bf* wj(StdInterop.bf* p0);
+    internal static unsafe CFRect* wb(CFRect* p0) => GeometryKernel.CFRect_copy(p0);
 
-    [DllImport("", EntryPoint = "CFPolyline_strukTProp2", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFLine* vi(CFLine* p0, CFLine* p1);
+    internal static unsafe void wc(CFPolyline* p0) => GeometryKernel.CFPolyline_clear(p0);
 
-    [DllImport("", EntryPoint = "CFLines_getKnickpunktUmgebung", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFLine* ajg(CFLine* p0, CFLine* p1);
+    internal static unsafe CFPolyline* wd(CFPolyline* p0, CFPolyline* p1) => GeometryKernel.CFPolyline_copy(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyline_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wk(CFPolyline* p0, StdInterop.bb* p1, StdInterop.bb* p2, StdInterop.bc* p3);
+    internal static unsafe StdInterop.ae* we(StdInterop.z* p0, StdInterop.ae* p1) => GeometryKernel.CFPolyline_getPoints(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyline_addPolyline", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyline* wl(CFPolyline* p0, CFPolygon* p1);
+    internal static unsafe StdInterop.z* wf(StdInterop.z* p0, sbyte* p1, long p2) => GeometryKernel._vectorcall_zstd_Cmemcpy_s(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyline_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wm(CFPolyline* p0, CFPolyline* p1, double p2);
+    internal static unsafe StdInterop.aa* wg(StdInterop.aa* p0, long p1, int p2) => GeometryKernel.CFPolyline_new(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyline_getLength", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double wn(CFPolyline* p0, float p1);
+    internal static unsafe StdInterop.aa* wh(StdInterop.aa* p0, sbyte* p1, long p2) => GeometryKernel._vectorcall_zstd_Cmemcpy_s(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyline_sample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* wo(CFPolyline* p0, CFPoint* p1, float p2);
+    internal static unsafe void wi(StdInterop.ac* p0) => GeometryKernel.CFPolyline_setPoints(p0);
 
-    [DllImport("", EntryPoint = "CFPolyline_last", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* wp(CFPolyline* p0, CFPoint* p1);
+    internal static unsafe StdInterop.bf* wj(StdInterop.bf* p0) => GeometryKernel.wj(p0);
 
-    [DllImport("", EntryPoint = "CFPolyline_first", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* wq(CFPolyline* p0, CFPoint* p1);
+    internal static unsafe CFLine* vi(CFLine* p0, CFLine* p1) => GeometryKernel.CFPolyline_strukTProp2(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyline_getAblenkwinkel", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double wr(CFPolyline* p0);
+    internal static unsafe CFLine* ajg(CFLine* p0, CFLine* p1) => GeometryKernel.CFLines_getKnickpunktUmgebung(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ws(CFPolygon* p0);
+    internal static unsafe void wk(CFPolyline* p0, StdInterop.bb* p1, StdInterop.bb* p2, StdInterop.bc* p3) => GeometryKernel.CFPolyline_resample(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolygon_copyFrom", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static unsafe CFPolyline* wl(CFPolyline* p0, CFPolygon* p1) => GeometryKernel.CFPolyline_addPolyline(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void wm(CFPolyline* p0, CFPolyline* p1, double p2) => GeometryKernel.CFPolyline_arrayTransformation(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe double wn(CFPolyline* p0, float p1) => GeometryKernel.CFPolyline_getLength(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPoint* wo(CFPolyline* p0, CFPoint* p1, float p2) => GeometryKernel.CFPolyline_sample(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPoint* wp(CFPolyline* p0, CFPoint* p1) => GeometryKernel.CFPolyline_last(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPoint* wq(CFPolyline* p0, CFPoint* p1) => GeometryKernel.CFPolyline_first(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe double wr(CFPolyline* p0) => GeometryKernel.CFPolyline_getAblenkwinkel(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void ws(CFPolygon* p0) => GeometryKernel.CFPolygon_clear(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool wt(CFPolygon* p0, CFPolygon* p1);
+    internal static unsafe bool wt(CFPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolygon_copyFrom(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wu(CFPolygon* p0, CFPolygon* p1, float p2);
+    internal static unsafe void wu(CFPolygon* p0, CFPolygon* p1, float p2) => GeometryKernel.CFPolygon_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_isEqual", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool wv(CFPolygon* p0, CFPolygon* p1, uint p2);
+    internal static unsafe bool wv(CFPolygon* p0, CFPolygon* p1, uint p2) => GeometryKernel.CFPolygon_isEqual(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_intersectsWith", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ww(CFPolygon* p0, CFPolygon* p1, float p2);
+    internal static unsafe void ww(CFPolygon* p0, CFPolygon* p1, float p2) => GeometryKernel.CFPolygon_intersectsWith(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wx(CFPolygon* p0, CFPolygon* p1, IFPointTransformation* p2);
+    internal static unsafe void wx(CFPolygon* p0, CFPolygon* p1, IFPointTransformation* p2) => GeometryKernel.CFPolygon_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void wx(CFPolygon* p0, CFPolygon* p1, ElleMex.tagMatrix* p2);
+    internal static unsafe void wx(CFPolygon* p0, CFPolygon* p1, ElleMex.tagMatrix* p2) => GeometryKernel.CFPolygon_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_copy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool wy(CFPolygon* p0, CFPolygon* p1);
+    internal static unsafe bool wy(CFPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolygon_copy(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_unite", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool wz(CFPolygon* p0, CFRect* p1);
+    internal static unsafe bool wz(CFPolygon* p0, CFRect* p1) => GeometryKernel.CFPolygon_unite(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_getArea", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double xa(CFPolygon* p0, CFPoint* p1);
+    internal static unsafe double xa(CFPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolygon_getArea(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_getBoundingBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xb(CFPolygon* p0, CFPolygon* p1, CFRect* p2);
+    internal static unsafe void xb(CFPolygon* p0, CFPolygon* p1, CFRect* p2) => GeometryKernel.CFPolygon_getBoundingBox(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_Reverse", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xc(CFPolygon* p0);
+    internal static unsafe void xc(CFPolygon* p0) => GeometryKernel.CFPolygon_Reverse(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_makeClockwiseTo", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xd(CFPolygon* p0, CFPolygon.drehsinn p1);
+    internal static unsafe void xd(CFPolygon* p0, CFPolygon.drehsinn p1) => GeometryKernel.CFPolygon_makeClockwiseTo(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_containsPointOfLine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* xe(CFPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* xe(CFPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolygon_containsPointOfLine(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_normalize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xf(CFPolygon* p0, CFPolygon* p1, float p2);
+    internal static unsafe void xf(CFPolygon* p0, CFPolygon* p1, float p2) => GeometryKernel.CFPolygon_normalize(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_buffer", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xg(CFPolygon* p0, CFPolygon* p1, double p2);
+    internal static unsafe void xg(CFPolygon* p0, CFPolygon* p1, double p2) => GeometryKernel.CFPolygon_buffer(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_symmetricdifference", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xh(CFPolygon* p0, CFPolygon* p1, CFPolygon* p2);
+    internal static unsafe void xh(CFPolygon* p0, CFPolygon* p1, CFPolygon* p2) => GeometryKernel.CFPolygon_symmetricdifference(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_difference", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xh(CFPolygon* p0, CFPolygon* p1, CFRect* p2);
+    internal static unsafe void xh(CFPolygon* p0, CFPolygon* p1, CFRect* p2) => GeometryKernel.CFPolygon_difference(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_getEinzugswinkel", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double xi(CFPolygon* p0);
+    internal static unsafe double xi(CFPolygon* p0) => GeometryKernel.CFPolygon_getEinzugswinkel(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_LineOfSymmetrieParaventPunkte", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xj(CFPolygon* p0, float p1, StdInterop.bd* p2, [MarshalAs(UnmanagedType.U1)] bool p3);
+    internal static unsafe void xj(CFPolygon* p0, float p1, StdInterop.bd* p2, [MarshalAs(UnmanagedType.U1)] bool p3) => GeometryKernel.CFPolygon_LineOfSymmetrieParaventPunkte(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolygon_getPointFromRelativeDistanceToOpening", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* xk(CFPolygon* p0, CFPoint* p1, float p2, [MarshalAs(UnmanagedType.U1)] bool p3);
+    internal static unsafe CFPoint* xk(CFPolygon* p0, CFPoint* p1, float p2, [MarshalAs(UnmanagedType.U1)] bool p3) => GeometryKernel.CFPolygon_getPointFromRelativeDistanceToOpening(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolygon_tFaktorenRungsumDrehsinn", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* xl(CFPolygon* p0, CFPoint* p1);
+    internal static unsafe CFPoint* xl(CFPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolygon_tFaktorenRungsumDrehsinn(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_symmetrieStatus", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* xm(CFPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* xm(CFPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolygon_symmetrieStatus(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_getRichtungsOversenerWinkel", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* xn(CFPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* xn(CFPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolygon_getRichtungsOversenerWinkel(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_getBoundingBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* xo(CFPolygon* p0, CFRect* p1);
+    internal static unsafe CFRect* xo(CFPolygon* p0, CFRect* p1) => GeometryKernel.CFPolygon_getBoundingBox(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_isSelfIntersecting", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool xp(CFPolygon* p0);
+    internal static unsafe bool xp(CFPolygon* p0) => GeometryKernel.CFPolygon_isSelfIntersecting(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_intersect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool xq(CFPolygon* p0, CFRect* p1);
+    internal static unsafe bool xq(CFPolygon* p0, CFRect* p1) => GeometryKernel.CFPolygon_intersect(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_pointInPointArray", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xr(CFPolygon* p0, CFPoint* p1, ulong p2, bool* p3);
+    internal static unsafe void xr(CFPolygon* p0, CFPoint* p1, ulong p2, bool* p3) => GeometryKernel.CFPolygon_pointInPointArray(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool xs(CFPolygon* p0, CFPoint* p1);
+    internal static unsafe bool xs(CFPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolygon_isInRect(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool xs(CFPoint* p0, ulong p1, CFPoint* p2);
-
-    [DllImport("", EntryPoint = "CFPolygon_getDrehsinn", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon.drehsinn xt(CFPolygon* p0);
-
-    [DllImport("", EntryPoint = "CFPolygon_getFlaecheninhalt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double xu(CFPolygon* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
-
-    [DllImport("", EntryPoint = "CFPolygon_mittelpunkt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* xv(CFPolygon* p0, CFPoint* p1);
-
-    [DllImport("", EntryPoint = "CFPolygon_getIncircleRadius", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double xw(CFPolygon* p0);
-
-    [DllImport("", EntryPoint = "CFPolygon_iterateLines", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xx(CFPolygon* p0, StdInterop.aa* p1);
+    internal static unsafe bool xs(CFPoint* p0, ulong p1, CFPoint* p2) => GeometryKernel.CFPolygon_isInRect(p0, p1, p2);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void* xy(ulong p0);
+    internal static unsafe CFPolygon.drehsinn xt(CFPolygon* p0) => GeometryKernel.CFPolygon_getDrehsinn(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_getPointsList", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xz(CFPolygon* p0, StdInterop.z* p1);
+    internal static unsafe double xu(CFPolygon* p0, [MarshalAs(UnmanagedType.U1)] bool p1) => GeometryKernel.CFPolygon_getFlaecheninhalt(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_addPointsFromINIKeyName", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xx(CFPolygon* p0, char* p1);
+    internal static unsafe CFPoint* xv(CFPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolygon_mittelpunkt(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_toStr", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void xz(CFPolygon* p0, char* p1);
+    internal static unsafe double xw(CFPolygon* p0) => GeometryKernel.CFPolygon_getIncircleRadius(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_getLinien", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* ya(CFPolygon* p0);
+    internal static unsafe void xx(CFPolygon* p0, StdInterop.aa* p1) => GeometryKernel.CFPolygon_iterateLines(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_getPointCountFromIndex", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yb(CFPolygon* p0, StdInterop.az* p1, ulong p2, ulong p3);
+    internal static unsafe void* xy(ulong p0) => GeometryKernel.xy(p0);
 
-    [DllImport("", EntryPoint = "?CreatePointFSharedPtr@@YA?AV?$shared_ptr@VCFPoint@@@std@@AEBV12@_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe StdInterop.az* CreatePointFSharedPtr(StdInterop.az* p0, CFPoint* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+    internal static unsafe void xz(CFPolygon* p0, StdInterop.z* p1) => GeometryKernel.CFPolygon_getPointsList(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_getPointFromRelativeDistanceToOpening", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* xe(CFPolygon* p0, CFPoint* p1, float p2, ulong p3);
+    internal static unsafe void xx(CFPolygon* p0, char* p1) => GeometryKernel.CFPolygon_addPointsFromINIKeyName(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yc(CFPolygon* p0);
+    internal static unsafe void xz(CFPolygon* p0, char* p1) => GeometryKernel.CFPolygon_toStr(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolylineToPolyLineConnector", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* yd(CFPolyline* p0, CFPolygon* p1, float p2, uint p3);
+    internal static unsafe CFPoint* ya(CFPolygon* p0) => GeometryKernel.CFPolygon_getLinien(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_readFromXML", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ye(CFPolygon* p0, CFPoint* p1, ulong p2);
+    internal static unsafe void yb(CFPolygon* p0, StdInterop.az* p1, ulong p2, ulong p3) => GeometryKernel.CFPolygon_getPointCountFromIndex(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolygon_getLinien", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyline* wl(CFPolyline* p0);
+    internal static unsafe StdInterop.az* CreatePointFSharedPtr(StdInterop.az* p0, CFPoint* p1, [MarshalAs(UnmanagedType.U1)] bool p2) => GeometryKernel.Std_CreatePointFSharedPtr(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_intersect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* xe(CFPolygon* p0, CFRect* p1);
+    internal static unsafe CFPolygon* xe(CFPolygon* p0, CFPoint* p1, float p2, ulong p3) => GeometryKernel.CFPolygon_getPointFromRelativeDistanceToOpening(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFRect_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* wb(CFRect* p0, float p1, float p2, float p3, float p4);
+    internal static unsafe void yc(CFPolygon* p0) => GeometryKernel.CFPolygon_clear_yc(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_swap", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yf(CFPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* yd(CFPolyline* p0, CFPolygon* p1, float p2, uint p3) => GeometryKernel.CFPolylineToPolyLineConnector(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolygon_resetPointsList", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yg(CFPolygon* p0);
+    internal static unsafe void ye(CFPolygon* p0, CFPoint* p1, ulong p2) => GeometryKernel.CFPolygon_readFromXML(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygon_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* xe(CFPolygon* p0);
+    internal static unsafe CFPolyline* wl(CFPolyline* p0) => GeometryKernel.CFPolygon_getLinien(p0);
 
-    [DllImport("", EntryPoint = "CFPolygon_getPointCount", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong yh(CFPolygon* p0);
+    internal static unsafe CFPolygon* xe(CFPolygon* p0, CFRect* p1) => GeometryKernel.CFPolygon_intersect_xe(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolygon_isClockwiseTo", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static unsafe CFRect* wb(CFRect* p0, float p1, float p2, float p3, float p4) => GeometryKernel.CFRect_new(p0, p1, p2, p3, p4);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void yf(CFPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolygon_swap(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void yg(CFPolygon* p0) => GeometryKernel.CFPolygon_resetPointsList(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPolygon* xe(CFPolygon* p0) => GeometryKernel.CFPolygon_new(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe ulong yh(CFPolygon* p0) => GeometryKernel.CFPolygon_getPointCount(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool yi(CFPolygon* p0);
+    internal static unsafe bool yi(CFPolygon* p0) => GeometryKernel.CFPolygon_isClockwiseTo(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ve(void* p0);
+    internal static unsafe void ve(void* p0) => GeometryKernel.ve(p0);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_splitPolygonBy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool yj(CFPolygonSplitter* p0, ulong p1, CFPolyline* p2, long* p3, long* p4);
+    internal static unsafe bool yj(CFPolygonSplitter* p0, ulong p1, CFPolyline* p2, long* p3, long* p4) => GeometryKernel.CFPolygonSplitter_splitPolygonBy(p0, p1, p2, p3, p4);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_getNumberOfPolygons", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong yk(CFPolygonSplitter* p0);
+    internal static unsafe ulong yk(CFPolygonSplitter* p0) => GeometryKernel.CFPolygonSplitter_getNumberOfPolygons(p0);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_splitPolygonAt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool yl(CFPolygonSplitter* p0);
+    internal static unsafe bool yl(CFPolygonSplitter* p0) => GeometryKernel.CFPolygonSplitter_splitPolygonAt(p0);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_splitPolygonBy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool ym(CFPolygonSplitter* p0, CFPolyPolygon* p1, long p2);
+    internal static unsafe bool ym(CFPolygonSplitter* p0, CFPolyPolygon* p1, long p2) => GeometryKernel.CFPolygonSplitter_splitPolygonBy(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_splitPolygonBy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool yn(CFPolygonSplitter* p0, CFPolygon* p1, long p2);
+    internal static unsafe bool yn(CFPolygonSplitter* p0, CFPolygon* p1, long p2) => GeometryKernel.CFPolygonSplitter_splitPolygonBy(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_splitPolygonTo", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yo(CFPolygonSplitter* p0);
+    internal static unsafe void yo(CFPolygonSplitter* p0) => GeometryKernel.CFPolygonSplitter_splitPolygonTo(p0);
 
-    [DllImport("", EntryPoint = "CFPolygonSplitter_setEvent", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygonSplitter* yp(CFPolygonSplitter* p0, IFPolygonSplitterEvent* p1);
+    internal static unsafe CFPolygonSplitter* yp(CFPolygonSplitter* p0, IFPolygonSplitterEvent* p1) => GeometryKernel.CFPolygonSplitter_setEvent(p0, p1);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_tryAddPolyline", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool yq(CPolylineConcatenation* p0);
-
-    [DllImport("", EntryPoint = "CPolylineConcatenation_setUpdateConnectivity", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yr(CPolylineConcatenation* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
+    internal static unsafe bool yq(CPolylineConcatenation* p0) => GeometryKernel.CPolylineConcatenation_tryAddPolyline(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CLineConcatenationObject* ys(CLineConcatenationObject* p0);
+    internal static unsafe void yr(CPolylineConcatenation* p0, [MarshalAs(UnmanagedType.U1)] bool p1) => GeometryKernel.CPolylineConcatenation_setUpdateConnectivity(p0, p1);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yt(CLineConcatenationObject* p0);
+    internal static unsafe CLineConcatenationObject* ys(CLineConcatenationObject* p0) => GeometryKernel.ys(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.cc* yu(StdInterop.cc* p0, uint* p1, StdInterop._Container_base0* p2);
+    internal static unsafe void yt(CLineConcatenationObject* p0) => GeometryKernel.yt(p0);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_getConcatenatedPointsCount", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong yv(CPolylineConcatenation* p0);
+    internal static unsafe StdInterop.cc* yu(StdInterop.cc* p0, uint* p1, StdInterop._Container_base0* p2) => GeometryKernel.yu(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_getConnectivity", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static unsafe ulong yv(CPolylineConcatenation* p0) => GeometryKernel.CPolylineConcatenation_getConcatenatedPointsCount(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool yw(CPolylineConcatenation* p0, ulong p1, CFPoint** p2, ulong* p3, StdInterop.q** p4, StdInterop.bz** p5);
+    internal static unsafe bool yw(CPolylineConcatenation* p0, ulong p1, CFPoint** p2, ulong* p3, StdInterop.q** p4, StdInterop.bz** p5) => GeometryKernel.CPolylineConcatenation_getConnectivity(p0, p1, p2, p3, p4, p5);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yx(CPolylineConcatenation* p0);
+    internal static unsafe void yx(CPolylineConcatenation* p0) => GeometryKernel.CPolylineConcatenation_clear(p0);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_clearConnectivity", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yy(CPolylineConcatenation* p0);
+    internal static unsafe void yy(CPolylineConcatenation* p0) => GeometryKernel.CPolylineConcatenation_clearConnectivity(p0);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_calculateConnectivity", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void yz(CPolylineConcatenation* p0, CConcatenationObject* p1);
+    internal static unsafe void yz(CPolylineConcatenation* p0, CConcatenationObject* p1) => GeometryKernel.CPolylineConcatenation_calculateConnectivity(p0, p1);
 
-    [DllImport("", EntryPoint = "CPolylineConcatenation_GetComponentAt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CPolylineConcatenation* za(CPolylineConcatenation* p0, ulong p1);
+    internal static unsafe CPolylineConcatenation* za(CPolylineConcatenation* p0, ulong p1) => GeometryKernel.CPolylineConcatenation_GetComponentAt(p0, p1);
 
-    [DllImport("", EntryPoint = "FPolygonCollection_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zb(FPolygonCollection* p0);
+    internal static unsafe void zb(FPolygonCollection* p0) => GeometryKernel.FPolygonCollection_clear(p0);
 
-    [DllImport("", EntryPoint = "_getptd", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zc(StdInterop.w* p0);
+    internal static unsafe void zc(StdInterop.w* p0) => GeometryKernel._getptd(p0);
 
-    [DllImport("", EntryPoint = "_zstd_swap_0@@YAXAEAVpcomplex@@0@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zd(StdInterop.ab* p0);
+    internal static unsafe void zd(StdInterop.ab* p0) => GeometryKernel.Std_zd(p0);
 
-    [DllImport("", EntryPoint = "?_Copy_opt@_Container_base12@std@@IEAAAEAV?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@2@@2@AEBV?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@2@@2@U_General_ptr_iterator@32@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe StdInterop.w* ze(StdInterop.w* p0, StdInterop.ab* p1, int p2);
+    internal static unsafe StdInterop.w* ze(StdInterop.w* p0, StdInterop.ab* p1, int p2) => GeometryKernel.Std_ze(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "?data@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@QEBAAEBQEBNXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe sbyte* zf(StdInterop.ab* p0);
+    internal static unsafe sbyte* zf(StdInterop.ab* p0) => GeometryKernel.Std_zf(p0);
 
-    [DllImport("", EntryPoint = "_zstd_Cmemmove_s", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void zg(StdInterop.ab* p0, sbyte* p1, sbyte* p2, sbyte* p3);
+    internal static unsafe void zg(StdInterop.ab* p0, sbyte* p1, sbyte* p2, sbyte* p3) => GeometryKernel._zstd_Cmemmove_s(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "?begin@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@QEAA?AV?$_Vector_iterator@U?$_Vector_val@U?$_Simple_types@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* zh(StdInterop.ab* p0);
+    internal static unsafe sbyte* zh(StdInterop.ab* p0) => GeometryKernel.Std_zh(p0);
 
-    [DllImport("", EntryPoint = "_zstd_Copy_backward_unchecked_0@@YAPEAVcomplex@@PEBV1@00PEAV1@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void zi(StdInterop.ab* p0, sbyte* p1, sbyte* p2, sbyte* p3);
+    internal static unsafe void zi(StdInterop.ab* p0, sbyte* p1, sbyte* p2, sbyte* p3) => GeometryKernel.Std_zi(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "?_Tidy@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@AEAAXXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zj(StdInterop.ab* p0, int p1);
+    internal static unsafe void zj(StdInterop.ab* p0, int p1) => GeometryKernel.Std_zj(p0, p1);
 
-    [DllImport("", EntryPoint = "?data@?$vector@NV?$allocator@N@std@@@std@@QEAAPEANXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe sbyte* zk(StdInterop.ab* p0);
+    internal static unsafe sbyte* zk(StdInterop.ab* p0) => GeometryKernel.Std_zk(p0);
 
-    [DllImport("", EntryPoint = "?end@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@QEBA?AV?$_Vector_const_iterator@U?$_Vector_val@U?$_Simple_types@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe sbyte* zl(StdInterop.ab* p0);
+    internal static unsafe sbyte* zl(StdInterop.ab* p0) => GeometryKernel.Std_zl(p0);
 
-    [DllImport("", EntryPoint = "?end@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@QEAA?AV?$_Vector_const_iterator@U?$_Vector_val@U?$_Simple_types@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* zm(StdInterop.ab* p0);
+    internal static unsafe sbyte* zm(StdInterop.ab* p0) => GeometryKernel.Std_zm(p0);
 
-    [DllImport("", EntryPoint = "?end@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@QEAA?AV?$_Vector_iterator@U?$_Vector_val@U?$_Simple_types@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe sbyte* zn(StdInterop.ab* p0);
+    internal static unsafe sbyte* zn(StdInterop.ab* p0) => GeometryKernel.Std_zn(p0);
 
-    [DllImport("", EntryPoint = "?_Alloc@?$_Vector_alloc@U?$_Vec_base_types@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@U?$_Default_allocate_traits@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@@std@@QEAAAEAV?$_Compressed_pair@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@V?$_Vector_val@U?$_Simple_types@UV?$span@$$CBN$0?0@@stdext@@@std@@@2@$00@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe StdInterop.ac* zo(StdInterop.ac* p0);
+    internal static unsafe StdInterop.ac* zo(StdInterop.ac* p0) => GeometryKernel.Std_zo(p0);
 
-    [DllImport("", EntryPoint = "_zstd_Uninitialized_copy_maybe_overlapping_0@@YAPEANPEBN00PEAN@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zg(StdInterop.ab* p0, sbyte* p1, sbyte* p2);
+    internal static unsafe void zg(StdInterop.ab* p0, sbyte* p1, sbyte* p2) => GeometryKernel.Std_zg(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "?_Unchecked_end@?$vector@UV?$span@$$CBN$0?0@@stdext@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@QEAA?AV?$_Vector_iterator@U?$_Vector_val@U?$_Simple_types@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@V?$allocator@UV?$span@$$CBN$0?0@@stdext@@@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.ab* zp(StdInterop.ab* p0);
+    internal static unsafe StdInterop.ab* zp(StdInterop.ab* p0) => GeometryKernel.Std_zp(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_initiate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zq(CFPolyPolygon* p0);
+    internal static unsafe void zq(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_initiate(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getOuterPolygon", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* zr(CFPolyPolygon* p0);
+    internal static unsafe CFPolygon* zr(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_getOuterPolygon(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_transformPoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* zs(CFPolyPolygon* p0, CFPoint* p1, StdInterop.cj* p2, float p3);
+    internal static unsafe CFPoint* zs(CFPolyPolygon* p0, CFPoint* p1, StdInterop.cj* p2, float p3) => GeometryKernel.CFPolyPolygon_transformPoint(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "?begin@?$vector@_NV?$allocator@_N@std@@@std@@QEAA?AV?$_Vector_iterator@V?$_Vector_val@U?$_Simple_types@_N@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe PointCollection.iterator* zt(PointCollection* p0, PointCollection.iterator* p1);
+    internal static unsafe PointCollection.iterator* zt(PointCollection* p0, PointCollection.iterator* p1) => GeometryKernel.Std_zt(p0, p1);
 
-    [DllImport("", EntryPoint = "?end@?$vector@_NV?$allocator@_N@std@@@std@@QEAA?AV?$_Vector_iterator@V?$_Vector_val@U?$_Simple_types@_N@std@@@std@@@2@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe PointCollection.iterator* zu(PointCollection* p0, PointCollection.iterator* p1);
+    internal static unsafe PointCollection.iterator* zu(PointCollection* p0, PointCollection.iterator* p1) => GeometryKernel.Std_zu(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_mergedAreaPoints", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe FPolygonCollection* zv(CFPolyPolygon* p0, FPolygonCollection* p1);
+    internal static unsafe FPolygonCollection* zv(CFPolyPolygon* p0, FPolygonCollection* p1) => GeometryKernel.CFPolyPolygon_mergedAreaPoints(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getMergedArea", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* zw(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* zw(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_getMergedArea(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_exists", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool zx(CFPolyPolygon* p0, CFPolyPolygon* p1);
+    internal static unsafe bool zx(CFPolyPolygon* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolygon_exists(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_validInnerPolygonStructure", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool zy(CFPolyPolygon* p0, StdInterop.cm* p1);
+    internal static unsafe bool zy(CFPolyPolygon* p0, StdInterop.cm* p1) => GeometryKernel.CFPolyPolygon_validInnerPolygonStructure(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_ensureOuterPolygonIsThePolygonWithHighestArea", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void zz(CFPolyPolygon* p0, CFPoint* p1, ulong p2);
+    internal static unsafe void zz(CFPolyPolygon* p0, CFPoint* p1, ulong p2) => GeometryKernel.CFPolyPolygon_ensureOuterPolygonIsThePolygonWithHighestArea(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_deleteAllInnerPolygons", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aaa(CFPolyPolygon* p0);
+    internal static unsafe void aaa(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_deleteAllInnerPolygons(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getRelativeDistancesToOpening", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe float* aab(CFPolyPolygon* p0);
+    internal static unsafe float* aab(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_getRelativeDistancesToOpening(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_deteleteInnerPolygon", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aac(CFPolyPolygon* p0, ulong p1);
+    internal static unsafe bool aac(CFPolyPolygon* p0, ulong p1) => GeometryKernel.CFPolyPolygon_deteleteInnerPolygon(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getCountInnerPolygons", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong aad(CFPolyPolygon* p0);
+    internal static unsafe ulong aad(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_getCountInnerPolygons(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_setInnerPolygonFirst", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aae(CFPolyPolygon* p0, ulong p1, CFPolyPolygon* p2);
+    internal static unsafe bool aae(CFPolyPolygon* p0, ulong p1, CFPolyPolygon* p2) => GeometryKernel.CFPolyPolygon_setInnerPolygonFirst(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getInnerPolygon", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* aaf(CFPolyPolygon* p0, ulong p1);
+    internal static unsafe CFPolygon* aaf(CFPolyPolygon* p0, ulong p1) => GeometryKernel.CFPolyPolygon_getInnerPolygon(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_normalize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aag(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2, float p3);
+    internal static unsafe void aag(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2, float p3) => GeometryKernel.CFPolyPolygon_normalize(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_buffer", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aah(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2);
+    internal static unsafe void aah(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2) => GeometryKernel.CFPolyPolygon_buffer(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_buffer2", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aai(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2);
+    internal static unsafe void aai(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2) => GeometryKernel.CFPolyPolygon_buffer2(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isSymmetrischTo", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aaj(CFPolyPolygon* p0, CFPolyPolygon* p1, uint p2);
+    internal static unsafe bool aaj(CFPolyPolygon* p0, CFPolyPolygon* p1, uint p2) => GeometryKernel.CFPolyPolygon_isSymmetrischTo(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_intersectsWith", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aak(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2);
+    internal static unsafe void aak(CFPolyPolygon* p0, CFPolyPolygon* p1, float p2) => GeometryKernel.CFPolyPolygon_intersectsWith(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aal(CFPolyPolygon* p0, CFPolyPolygon* p1, IFPointTransformation* p2);
+    internal static unsafe void aal(CFPolyPolygon* p0, CFPolyPolygon* p1, IFPointTransformation* p2) => GeometryKernel.CFPolyPolygon_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aal(CFPolyPolygon* p0, CFPolyPolygon* p1, ElleMex.tagMatrix* p2);
+    internal static unsafe void aal(CFPolyPolygon* p0, CFPolyPolygon* p1, ElleMex.tagMatrix* p2) => GeometryKernel.CFPolyPolygon_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_contains", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aam(CFPolyPolygon* p0, CFPolyPolygon* p1, ulong p2);
+    internal static unsafe bool aam(CFPolyPolygon* p0, CFPolyPolygon* p1, ulong p2) => GeometryKernel.CFPolyPolygon_contains(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aan(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe bool aan(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_isInRect(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aan(CFPolyPolygon* p0, CFPolyPolygon* p1);
+    internal static unsafe bool aan(CFPolyPolygon* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolygon_isInRect(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aao(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe bool aao(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_isInRect_aao(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aao(CFPolyPolygon* p0, CFPolyPolygon* p1);
+    internal static unsafe bool aao(CFPolyPolygon* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolygon_isInRect_aao(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getArea", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double aap(CFPolyPolygon* p0, CFPoint* p1);
+    internal static unsafe double aap(CFPolyPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolyPolygon_getArea(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_calculateOpeningPoints", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aaq(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPoint* p2, CFPoint* p3, CFPoint* p4);
+    internal static unsafe bool aaq(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPoint* p2, CFPoint* p3, CFPoint* p4) => GeometryKernel.CFPolyPolygon_calculateOpeningPoints(p0, p1, p2, p3, p4);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getBoundingBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aar(CFPolyPolygon* p0, CFPolyPolygon* p1, CFRect* p2);
+    internal static unsafe void aar(CFPolyPolygon* p0, CFPolyPolygon* p1, CFRect* p2) => GeometryKernel.CFPolyPolygon_getBoundingBox(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_invert", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aas(CFPolyPolygon* p0);
+    internal static unsafe void aas(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_invert(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aat(CFPolyPolygon* p0, CFPolyPolygon* p1, double p2);
+    internal static unsafe void aat(CFPolyPolygon* p0, CFPolyPolygon* p1, double p2) => GeometryKernel.CFPolyPolygon_resample(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_erase", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aau(CFPolyPolygon* p0, CFRect* p1, CFPolyPolygon* p2);
+    internal static unsafe void aau(CFPolyPolygon* p0, CFRect* p1, CFPolyPolygon* p2) => GeometryKernel.CFPolyPolygon_erase(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_difference", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aau(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPolyPolygon* p2);
+    internal static unsafe void aau(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPolyPolygon* p2) => GeometryKernel.CFPolyPolygon_difference(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_splitMergedAreas", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aav(CFPolyPolygon* p0, CFPolyPolygon* p1, ulong p2);
+    internal static unsafe void aav(CFPolyPolygon* p0, CFPolyPolygon* p1, ulong p2) => GeometryKernel.CFPolyPolygon_splitMergedAreas(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_symmetricdifference", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aav(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPolyPolygon* p2);
+    internal static unsafe void aav(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPolyPolygon* p2) => GeometryKernel.CFPolyPolygon_symmetricdifference(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_condense", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aaw(CFPolyPolygon* p0, CFPolyPolygon* p1, ulong p2);
+    internal static unsafe void aaw(CFPolyPolygon* p0, CFPolyPolygon* p1, ulong p2) => GeometryKernel.CFPolyPolygon_condense(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_mergedAreasCondensePolygonWithHoles", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aax(CFPolyPolygon* p0, void* p1, CFPolyline* p2, StdInterop.bc* p3);
+    internal static unsafe void aax(CFPolyPolygon* p0, void* p1, CFPolyline* p2, StdInterop.bc* p3) => GeometryKernel.CFPolyPolygon_mergedAreasCondensePolygonWithHoles(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_calculateOpeningPoints_Reset", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aay(void* p0);
+    internal static unsafe void aay(void* p0) => GeometryKernel.CFPolyPolygon_calculateOpeningPoints_Reset(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_calculateOpeningPoints_Init0", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void* aaz(CFPolyPolygon* p0);
+    internal static unsafe void* aaz(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_calculateOpeningPoints_Init0(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_mergedAreasCondensePolygon", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aax(CFPolyPolygon* p0, CFPolyline* p1, StdInterop.bc* p2);
+    internal static unsafe void aax(CFPolyPolygon* p0, CFPolyline* p1, StdInterop.bc* p2) => GeometryKernel.CFPolyPolygon_mergedAreasCondensePolygon(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_difference", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aaw(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPolyPolygon* p2);
+    internal static unsafe void aaw(CFPolyPolygon* p0, CFPolyPolygon* p1, CFPolyPolygon* p2) => GeometryKernel.CFPolyPolygon_difference_aaw(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_difference", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aaw(CFPolyPolygon* p0, CFPolyPolygon* p1, CFRect* p2);
+    internal static unsafe void aaw(CFPolyPolygon* p0, CFPolyPolygon* p1, CFRect* p2) => GeometryKernel.CFPolyPolygon_difference(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getSkalierungsvektor", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* aba(CFPolyPolygon* p0, CFPoint* p1, CFPoint* p2);
+    internal static unsafe CFPoint* aba(CFPolyPolygon* p0, CFPoint* p1, CFPoint* p2) => GeometryKernel.CFPolyPolygon_getSkalierungsvektor(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_mergedAreaPoints", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* abb(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* abb(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_mergedAreaPoints(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_mergedAreasPoints", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* abc(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolygon* abc(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_mergedAreasPoints(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getBoundingBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* abd(CFPolyPolygon* p0, CFRect* p1);
+    internal static unsafe CFRect* abd(CFPolyPolygon* p0, CFRect* p1) => GeometryKernel.CFPolyPolygon_getBoundingBox(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isClockwise", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool abe(CFPolyPolygon* p0);
+    internal static unsafe bool abe(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_isClockwise(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_subtractIfTouch", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool abf(CFPolyPolygon* p0, CFPolyPolygon* p1);
+    internal static unsafe bool abf(CFPolyPolygon* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolygon_subtractIfTouch(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_intersectsWith", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool abg(CFPolyPolygon* p0, CFRect* p1);
+    internal static unsafe bool abg(CFPolyPolygon* p0, CFRect* p1) => GeometryKernel.CFPolyPolygon_intersectsWith(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abh(CFPolyPolygon* p0, CFPoint* p1, ulong p2, bool* p3);
+    internal static unsafe void abh(CFPolyPolygon* p0, CFPoint* p1, ulong p2, bool* p3) => GeometryKernel.CFPolyPolygon_arrayTransformation(p0, p1, p2, p3);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_isInRect", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool abi(CFPolyPolygon* p0, CFPoint* p1);
+    internal static unsafe bool abi(CFPolyPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolyPolygon_isInRect(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getEinzugswinkel", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double abj(CFPolyPolygon* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
+    internal static unsafe double abj(CFPolyPolygon* p0, [MarshalAs(UnmanagedType.U1)] bool p1) => GeometryKernel.CFPolyPolygon_getEinzugswinkel(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_middlePoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* abk(CFPolyPolygon* p0, CFPoint* p1);
+    internal static unsafe CFPoint* abk(CFPolyPolygon* p0, CFPoint* p1) => GeometryKernel.CFPolyPolygon_middlePoint(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getIncircleRadius", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double abl(CFPolyPolygon* p0);
+    internal static unsafe double abl(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_getIncircleRadius(p0);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_iterateLines", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abm(CFPolyPolygon* p0, StdInterop.aa* p1);
+    internal static unsafe void abm(CFPolyPolygon* p0, StdInterop.aa* p1) => GeometryKernel.CFPolyPolygon_iterateLines(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getPointsList", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abn(CFPolyPolygon* p0, StdInterop.z* p1);
+    internal static unsafe void abn(CFPolyPolygon* p0, StdInterop.z* p1) => GeometryKernel.CFPolyPolygon_getPointsList(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_addPointsFromINIKeyName", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abm(CFPolyPolygon* p0, char* p1);
+    internal static unsafe void abm(CFPolyPolygon* p0, char* p1) => GeometryKernel.CFPolyPolygon_addPointsFromINIKeyName(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_toStr", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abn(CFPolyPolygon* p0, char* p1);
+    internal static unsafe void abn(CFPolyPolygon* p0, char* p1) => GeometryKernel.CFPolyPolygon_toStr(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_add", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abo(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe void abo(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_add(p0, p1);
 
-    [DllImport("", EntryPoint = "?GetPointCountFromIndexFuncInt@@YA?AV?$function@$$A6AHW4Wrapper@?$LtOGLGen@BriveVik_Geometry_Core@@@@@Z@std@@PEAAV012@_K@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.ce* GetPointCountFromIndexFuncInt(StdInterop.ce* p0, int* p1, ulong p2);
+    internal static unsafe StdInterop.ce* GetPointCountFromIndexFuncInt(StdInterop.ce* p0, int* p1, ulong p2) => GeometryKernel.Std_GetPointCountFromIndexFuncInt(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abp(CFPolyPolygon* p0);
+    internal static unsafe void abp(CFPolyPolygon* p0) => GeometryKernel.CFPolyPolygon_clear(p0);
 
-    [DllImport("", EntryPoint = "?GetPointCountFromIndexFunc@@YA?AV?$function@$$A6A_K_KAEBVCFPolyPolyline@@@Z@std@@PEAV3@_K@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe StdInterop.ce* GetPointCountFromIndexFunc(StdInterop.ce* p0, ulong* p1, ulong p2);
+    internal static unsafe StdInterop.ce* GetPointCountFromIndexFunc(StdInterop.ce* p0, ulong* p1, ulong p2) => GeometryKernel.Std_GetPointCountFromIndexFunc(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_getPointCountFromIndex", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abq(CFPolyPolygon* p0, StdInterop.az* p1, ulong p2, StdInterop.ce* p3, ulong p4);
+    internal static unsafe void abq(CFPolyPolygon* p0, StdInterop.az* p1, ulong p2, StdInterop.ce* p3, ulong p4) => GeometryKernel.CFPolyPolygon_getPointCountFromIndex(p0, p1, p2, p3, p4);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolygon* abr(CFPolyPolygon* p0, CFRect* p1);
+    internal static unsafe CFPolyPolygon* abr(CFPolyPolygon* p0, CFRect* p1) => GeometryKernel.CFPolyPolygon_resample(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_Reverse", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abs(CFPolyPolygon* p0, CFPolyPolygon* p1);
+    internal static unsafe void abs(CFPolyPolygon* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolygon_Reverse(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolygon* abr(CFPolyPolygon* p0, CFPolyPolygon* p1);
+    internal static unsafe CFPolyPolygon* abr(CFPolyPolygon* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolygon_resample(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolygon_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolygon* abr(CFPolyPolygon* p0, CFPolygon* p1);
+    internal static unsafe CFPolyPolygon* abr(CFPolyPolygon* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolygon_resample(p0, p1);
 
-    [DllImport("", EntryPoint = "?_Tidy_deallocate@_Compressed_pair@std@@QEAAXXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void abt(CFPolyPolygon* p0);
+    internal static unsafe void abt(CFPolyPolygon* p0) => GeometryKernel.Std_abt(p0);
 
-    [DllImport("", EntryPoint = "?resize@?$vector@PEAVCFPolygon@@V?$allocator@PEAVCFPolygon@@@std@@@std@@QEAA_K_KAEBQEAVCFPolygon@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolygon* abr(CFPolyPolygon* p0);
+    internal static unsafe CFPolyPolygon* abr(CFPolyPolygon* p0) => GeometryKernel.Std_abr(p0);
 
-    [DllImport("", EntryPoint = "?size@?$vector@PEAVCFPolygon@@V?$allocator@PEAVCFPolygon@@@std@@@std@@QEBA_KXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong abu(CFPolyPolygon* p0);
+    internal static unsafe ulong abu(CFPolyPolygon* p0) => GeometryKernel.Std_abu(p0);
 
-    [DllImport("", EntryPoint = "?max_size@?$vector@PEAVCFPolygon@@V?$allocator@PEAVCFPolygon@@@std@@@std@@QEBA_KXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong abv(CFPolyPolygon* p0);
+    internal static unsafe ulong abv(CFPolyPolygon* p0) => GeometryKernel.Std_abv(p0);
 
-    [DllImport("", EntryPoint = "?empty@?$vector@PEAVCFPolygon@@V?$allocator@PEAVCFPolygon@@@std@@@std@@QEBA_NXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool abw(CFPolyPolygon* p0);
+    internal static unsafe bool abw(CFPolyPolygon* p0) => GeometryKernel.Std_abw(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe cf* abx(cf* p0, CFPolyPolyline* p1);
+    internal static unsafe cf* abx(cf* p0, CFPolyPolyline* p1) => GeometryKernel.abx(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolyline_copyFrom", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool aby(CFPolyPolyline* p0, CFPolyPolygon* p1);
+    internal static unsafe bool aby(CFPolyPolyline* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolyline_copyFrom(p0, p1);
 
-    [DllImport("", EntryPoint = "_vectorcall_zstd_Cmemmove", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool abz(CFPolyPolyline* p0, CFPolyPolyline* p1);
+    internal static unsafe bool abz(CFPolyPolyline* p0, CFPolyPolyline* p1) => GeometryKernel._vectorcall_zstd_Cmemmove(p0, p1);
 
-    [DllImport("", EntryPoint = "CFPolyPolyline_end", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aca(CFPolyPolyline* p0, CFPolyPolyline* p1, ulong p2);
+    internal static unsafe void aca(CFPolyPolyline* p0, CFPolyPolyline* p1, ulong p2) => GeometryKernel.CFPolyPolyline_end(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolyline_transformPoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aca(CFPolyPolyline* p0, CFPolyPolyline* p1, CFPolyPolyline* p2);
+    internal static unsafe void aca(CFPolyPolyline* p0, CFPolyPolyline* p1, CFPolyPolyline* p2) => GeometryKernel.CFPolyPolyline_transformPoint(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFPolyPolyline_violatePrimaryPolyline", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyline* acb(CFPolyPolyline* p0);
+    internal static unsafe CFPolyline* acb(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_violatePrimaryPolyline(p0);
 
-    [DllImport("", EntryPoint = "CFRect_contains", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool acc(CFRect* p0, CFRect* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_getFirstStrokeDistances", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe float* acd(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "PolyPolyLine_getLineCount", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong ace(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_violatePrimaryPolyline", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyline* acf(CFPolyPolyline* p0, ulong p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acg(CFPolyPolyline* p0, CFPolyPolyline* p1, float p2);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_resample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ach(CFPolyPolyline* p0, CFPolyPolyline* p1, double p2);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aci(CFPolyPolyline* p0, CFPolyPolyline* p1, IFPointTransformation* p2);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_arrayTransformation", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void aci(CFPolyPolyline* p0, CFPolyPolyline* p1, ElleMex.tagMatrix* p2);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_getLength", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double acj(CFPolyPolyline* p0, float p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_sample", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* ack(CFPolyPolyline* p0, CFPoint* p1, float p2);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_last", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double acl(CFPolyPolyline* p0, CFPoint* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_Polygon", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolygon* acm(CFPolyPolyline* p0, CFPolygon* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_getBoundingBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* acn(CFPolyPolyline* p0, CFRect* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_getLinien", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong aco(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_length", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe double acp(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_addPolyLine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acq(CFPolyPolyline* p0, CFPolyline* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acr(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_transformPoint", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acs(CFPolyPolyline* p0, StdInterop.az* p1, ulong p2, StdInterop.ce* p3, ulong p4);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_violateSecondaryPolyline", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void act(CFPolyPolyline* p0, CFPolyPolyline* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_first", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolyline* acu(CFPolyPolyline* p0, CFPolyPolygon* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_first", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolyline* acu(CFPolyPolyline* p0, CFPolyPolyline* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_first", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolyline* acu(CFPolyPolyline* p0, CFPolyline* p1);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_initiate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acv(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFPolyPolyline_last", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPolyPolyline* acu(CFPolyPolyline* p0);
-
-    [DllImport("", EntryPoint = "CFQuadtree_addGeometryInformationProvider", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acw(CFQuadtree* p0, IFQuadtreeGeometryInformationProvider* p1);
-
-    [DllImport("", EntryPoint = "CFQuadtree_getQuadKeys", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acx(CFQuadtree* p0, CFPolyPolygon* p1, CFQuadtree.TouchedCheckMode p2, StdInterop.co* p3);
-
-    [DllImport("", EntryPoint = "CFQuadtree_getQuadKeys", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acx(CFQuadtree* p0, CFRect* p1, CFQuadtree.TouchedCheckMode p2, StdInterop.co* p3);
-
-    [DllImport("", EntryPoint = "CFQuadtree_getQuadKeys", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acy(CFQuadtree* p0, CFPoint* p1, StdInterop.co* p2);
-
-    [DllImport("", EntryPoint = "CFQuadtree_getQuadKeys", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void acz(CFQuadtree* p0, CFPoint* p1, StdInterop.co* p2);
-
-    [DllImport("", EntryPoint = "CFQuadtree_setGeometryBox", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ada(CFQuadtree* p0, CFRect* p1, ulong p2);
-
-    [DllImport("", EntryPoint = "CFQuadtree_initiateGeometries", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adb(CFQuadtree* p0);
-
-    [DllImport("", EntryPoint = "CFQuadtree_iterateLeafNode", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adc(CFQuadtree* p0, void* p1);
-
-    [DllImport("", EntryPoint = "CFQuadtree_clear", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ade(CFQuadtree* p0);
-
-    [DllImport("", EntryPoint = "CFQuadtree_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFQuadtree* adf(CFQuadtree* p0);
-
-    [DllImport("", EntryPoint = "CFQuadtree_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adg(CFRect* p0, float p1, float p2, float p3, float p4);
+    internal static unsafe bool acc(CFRect* p0, CFRect* p1) => GeometryKernel.CFRect_contains(p0, p1);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* adh(CFPoint* p0, CFPolyPolygon* p1, int p2);
+    internal static unsafe float* acd(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_getFirstStrokeDistances(p0);
 
-    [DllImport("", EntryPoint = "CFVoronoiCreator_init_m_sites", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adi(CFVoronoiCreator* p0, StdInterop.cv* p1);
+    internal static unsafe ulong ace(CFPolyPolyline* p0) => GeometryKernel.PolyPolyLine_getLineCount(p0);
 
-    [DllImport("", EntryPoint = "CFVoronoiCreator_addSites", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adj(CFVoronoiCreator* p0, StdInterop.cv* p1);
+    internal static unsafe CFPolyline* acf(CFPolyPolyline* p0, ulong p1) => GeometryKernel.CFPolyPolyline_violatePrimaryPolyline(p0, p1);
 
-    [DllImport("", EntryPoint = "CFVoronoiCreator_init_poly_points", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adk(CFVoronoiCreator* p0, CFRect* p1, StdInterop.cv* p2);
+    internal static unsafe void acg(CFPolyPolyline* p0, CFPolyPolyline* p1, float p2) => GeometryKernel.CFPolyPolyline_resample(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFVoronoiCreator_High16Set_m_sites", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe ulong adl(CFVoronoiCreator* p0);
+    internal static unsafe void ach(CFPolyPolyline* p0, CFPolyPolyline* p1, double p2) => GeometryKernel.CFPolyPolyline_resample(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFRect_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* wb(CFRect* p0, CFPoint* p1, CFPoint* p2);
+    internal static unsafe void aci(CFPolyPolyline* p0, CFPolyPolyline* p1, IFPointTransformation* p2) => GeometryKernel.CFPolyPolyline_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFRect_swap", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adm(CFRect* p0, CFRect* p1);
+    internal static unsafe void aci(CFPolyPolyline* p0, CFPolyPolyline* p1, ElleMex.tagMatrix* p2) => GeometryKernel.CFPolyPolyline_arrayTransformation(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFRect_getBottomRight", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* adn(CFRect* p0, CFPoint* p1);
+    internal static unsafe double acj(CFPolyPolyline* p0, float p1) => GeometryKernel.CFPolyPolyline_getLength(p0, p1);
 
-    [DllImport("", EntryPoint = "CFRect_getTopLeft", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* ado(CFRect* p0, CFPoint* p1);
+    internal static unsafe CFPoint* ack(CFPolyPolyline* p0, CFPoint* p1, float p2) => GeometryKernel.CFPolyPolyline_sample(p0, p1, p2);
 
-    [DllImport("", EntryPoint = "CFRect_new", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFRect* wb(CFRect* p0, CFRect* p1);
+    internal static unsafe double acl(CFPolyPolyline* p0, CFPoint* p1) => GeometryKernel.CFPolyPolyline_last(p0, p1);
 
-    [DllImport("", EntryPoint = "CFVoronoiCreator_init_m_linesites", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void adp(CFVoronoiCreator* p0, CLabeledFPoint* p1);
+    internal static unsafe CFPolygon* acm(CFPolyPolyline* p0, CFPolygon* p1) => GeometryKernel.CFPolyPolyline_Polygon(p0, p1);
 
-    [DllImport("", EntryPoint = "CFRect_pointsDontOverlap", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    internal static unsafe CFRect* acn(CFPolyPolyline* p0, CFRect* p1) => GeometryKernel.CFPolyPolyline_getBoundingBox(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe ulong aco(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_getLinien(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe double acp(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_length(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acq(CFPolyPolyline* p0, CFPolyline* p1) => GeometryKernel.CFPolyPolyline_addPolyLine(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acr(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_clear(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acs(CFPolyPolyline* p0, StdInterop.az* p1, ulong p2, StdInterop.ce* p3, ulong p4) => GeometryKernel.CFPolyPolyline_transformPoint(p0, p1, p2, p3, p4);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void act(CFPolyPolyline* p0, CFPolyPolyline* p1) => GeometryKernel.CFPolyPolyline_violateSecondaryPolyline(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPolyPolyline* acu(CFPolyPolyline* p0, CFPolyPolygon* p1) => GeometryKernel.CFPolyPolyline_first(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPolyPolyline* acu(CFPolyPolyline* p0, CFPolyPolyline* p1) => GeometryKernel.CFPolyPolyline_first(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPolyPolyline* acu(CFPolyPolyline* p0, CFPolyline* p1) => GeometryKernel.CFPolyPolyline_first(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acv(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_initiate(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPolyPolyline* acu(CFPolyPolyline* p0) => GeometryKernel.CFPolyPolyline_last(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acw(CFQuadtree* p0, IFQuadtreeGeometryInformationProvider* p1) => GeometryKernel.CFQuadtree_addGeometryInformationProvider(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acx(CFQuadtree* p0, CFPolyPolygon* p1, CFQuadtree.TouchedCheckMode p2, StdInterop.co* p3) => GeometryKernel.CFQuadtree_getQuadKeys(p0, p1, p2, p3);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acx(CFQuadtree* p0, CFRect* p1, CFQuadtree.TouchedCheckMode p2, StdInterop.co* p3) => GeometryKernel.CFQuadtree_getQuadKeys(p0, p1, p2, p3);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acy(CFQuadtree* p0, CFPoint* p1, StdInterop.co* p2) => GeometryKernel.CFQuadtree_getQuadKeys(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void acz(CFQuadtree* p0, CFPoint* p1, StdInterop.co* p2) => GeometryKernel.CFQuadtree_getQuadKeys_acz(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void ada(CFQuadtree* p0, CFRect* p1, ulong p2) => GeometryKernel.CFQuadtree_setGeometryBox(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adb(CFQuadtree* p0) => GeometryKernel.CFQuadtree_initiateGeometries(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adc(CFQuadtree* p0, void* p1) => GeometryKernel.CFQuadtree_iterateLeafNode(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void ade(CFQuadtree* p0) => GeometryKernel.CFQuadtree_clear(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFQuadtree* adf(CFQuadtree* p0) => GeometryKernel.CFQuadtree_new(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adg(CFRect* p0, float p1, float p2, float p3, float p4) => GeometryKernel.CFQuadtree_new(p0, p1, p2, p3, p4);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPoint* adh(CFPoint* p0, CFPolyPolygon* p1, int p2) => GeometryKernel.adh(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adi(CFVoronoiCreator* p0, StdInterop.cv* p1) => GeometryKernel.CFVoronoiCreator_init_m_sites(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adj(CFVoronoiCreator* p0, StdInterop.cv* p1) => GeometryKernel.CFVoronoiCreator_addSites(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adk(CFVoronoiCreator* p0, CFRect* p1, StdInterop.cv* p2) => GeometryKernel.CFVoronoiCreator_init_poly_points(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe ulong adl(CFVoronoiCreator* p0) => GeometryKernel.CFVoronoiCreator_High16Set_m_sites(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFRect* wb(CFRect* p0, CFPoint* p1, CFPoint* p2) => GeometryKernel.CFRect_new(p0, p1, p2);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adm(CFRect* p0, CFRect* p1) => GeometryKernel.CFRect_swap(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPoint* adn(CFRect* p0, CFPoint* p1) => GeometryKernel.CFRect_getBottomRight(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFPoint* ado(CFRect* p0, CFPoint* p1) => GeometryKernel.CFRect_getTopLeft(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe CFRect* wb(CFRect* p0, CFRect* p1) => GeometryKernel.CFRect_new(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void adp(CFVoronoiCreator* p0, CLabeledFPoint* p1) => GeometryKernel.CFVoronoiCreator_init_m_linesites(p0, p1);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool adq(CFRect* p0, CFRect* p1, CFRect* p2);
-
-    [DllImport("", EntryPoint = "?Copy@CFVoronoiCreator@@QEBA?AV1@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFVoronoiCreator* adr(CFVoronoiCreator* p0);
-
-    [DllImport("", EntryPoint = "?swap@CFGstv@@QEAAXAEAPEAU?$GeometricShortestTransvector@NU?$vec2@N@Eigen@@Uhypot2d@LtMath@@$0A@@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void ads(NativeCoveredArea* p0, CFPoint* p1);
-
-    [DllImport("", EntryPoint = "?Copy@CFGstv@@QEBA?AV1@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe NativeCoveredArea* adt(NativeCoveredArea* p0);
+    internal static unsafe bool adq(CFRect* p0, CFRect* p1, CFRect* p2) => GeometryKernel.CFRect_pointsDontOverlap(p0, p1, p2);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe CFPoint* CreateCFPointArray(int p0);
+    internal static unsafe CFVoronoiCreator* adr(CFVoronoiCreator* p0) => GeometryKernel.Std_adr(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void DeleteCFPointArray(CFPoint* p0);
+    internal static unsafe void ads(NativeCoveredArea* p0, CFPoint* p1) => GeometryKernel.Std_ads(p0, p1);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void* _getFiberPtrId();
-
-    [DllImport("", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void _cexit();
-
-    [DllImport("", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void Sleep([MarshalAs(UnmanagedType.U4)] uint p0);
-
-    [DllImport("", EntryPoint = "abort", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void abort();
+    internal static unsafe NativeCoveredArea* adt(NativeCoveredArea* p0) => GeometryKernel.Std_adt(p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    internal static extern void __security_init_cookie();
+    internal static unsafe CFPoint* CreateCFPointArray(int p0) => GeometryKernel.CreateCFPointArray(p0);
 
-    [DllImport("", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
+    internal static unsafe void DeleteCFPointArray(CFPoint* p0) => GeometryKernel.DeleteCFPointArray(p0);
 
-    [DllImport("", EntryPoint = "__current_exception_context", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void** __current_exception_context();
+    internal static unsafe void* _getFiberPtrId() => GeometryKernel._getFiberPtrId();
 
-    [DllImport("", EntryPoint = "terminate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern void terminate();
+    internal static unsafe void _cexit() => GeometryKernel._cexit();
 
-    [DllImport("", EntryPoint = "__current_exception", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    internal static extern unsafe void** __current_exception();
+    internal static unsafe void Sleep([MarshalAs(UnmanagedType.U4)] uint p0) => GeometryKernel.Sleep(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void abort() => GeometryKernel.abort();
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void __security_init_cookie() => GeometryKernel.__security_init_cookie();
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0) => GeometryKernel.__FrameUnwindFilter(p0);
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void** __current_exception_context() => GeometryKernel.__current_exception_context();
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void terminate() => GeometryKernel.terminate();
+
+    [System.Security.SuppressUnmanagedCodeSecurity]
+    internal static unsafe void** __current_exception() => GeometryKernel.__current_exception();
 
     internal static unsafe ulong MaxCountForBytes(StdInterop.q* a)
     {
@@ -2835,62 +2260,7 @@ internal unsafe partial class Module1
         DecrementLockDepth();
     }
 
-    [DebuggerStepThrough]
-    [SecurityCritical]
-    internal static unsafe int _initatexit_m()
-    {
-        var _SuccessFlag = true;
-        int _Ans = 0;
 
-        // The exit list is set up only if the lock object exists. Otherwise 0 is returned and the
-        // list stays empty.
-        if (InitLockObject() == _SuccessFlag)
-        {
-            // The 256 bytes hold 32 function pointers of 8 bytes each, which matches the capacity
-            // of 32 stored below.
-            IntPtr newedlilData = Marshal.AllocHGlobal(256);
-            // The list start is kept encoded, so readers must decode it before use.
-            lh = (delegate*<void>*)EncodePointer(newedlilData.ToPointer());
-            // Begin and end start equal, which means the list is empty.
-            ll = lh;
-            li = 32UL;
-            _Ans = 1;
-        }
 
-        return _Ans;
-    }
 
-    [DebuggerStepThrough]
-    [SecurityCritical]
-    internal static unsafe int _initatexit_app_domain()
-    {
-        // This variant returns 1 even when setting up the lock object failed.
-        var _SuccessFlag_app_domain = true;
-        var lockResult = InitLockObject();
-        if (lockResult == _SuccessFlag_app_domain)
-        {
-            // The buffer again gives room for 32 entries of 8 bytes.
-            IntPtr newedlilData = Marshal.AllocHGlobal(256);
-            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(newedlilData.ToPointer());
-            __onexitend_app_domain = __onexitbegin_app_domain;
-            __exit_list_size_app_domain = 32UL;
-        }
-
-        return 1;
-    }
-
-    [DebuggerStepThrough]
-    internal static System.ModuleHandle GetThisModuleHandle()
-    {
-        return typeof(e.ThisModule).Module.ModuleHandle;
-    }
-
-    [DebuggerStepThrough]
-    [SecurityCritical]
-    internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
-    {
-        // The pointer value is used as a metadata token and resolved against this module before
-        // its native entry point is returned.
-        return (delegate*<void*>)GetThisModuleHandle().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer().ToPointer();
-    }
 }

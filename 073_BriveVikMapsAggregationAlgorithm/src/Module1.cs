@@ -27,11 +27,7 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static int ayq;
 
-    [FixedAddressValueType]
-    internal static unsafe delegate*<void>* __onexitend_app_domain;
 
-    [FixedAddressValueType]
-    internal static unsafe delegate*<void>* __onexitbegin_app_domain;
 
     [FixedAddressValueType]
     internal static unsafe void* azr;
@@ -48,8 +44,6 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static Progress azc;
 
-    [FixedAddressValueType]
-    internal static ulong __exit_list_size_app_domain;
 
     [FixedAddressValueType]
     internal static Progress aze;
@@ -60,17 +54,7 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static int ayz;
 
-    [SecurityCritical]
-    [SuppressUnmanagedCodeSecurity]
-    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    [DllImport("KERNEL32.dll")]
-    public static extern unsafe void* DecodePointer(void* _Ptr);
 
-    [SuppressUnmanagedCodeSecurity]
-    [SecurityCritical]
-    [DllImport("KERNEL32.dll")]
-    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    public static extern unsafe void* EncodePointer(void* _Ptr);
 
     internal unsafe static CAlphanumericAreaID* baa(CAlphanumericAreaID* self)
     {
@@ -1881,11 +1865,6 @@ internal partial class Module1
         ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool __scrt_is_safe_for_managed_code()
-    {
-        return __scrt_native_dllmain_reason > 1u;
-    }
 
     [SecuritySafeCritical]
     internal unsafe static int cnh(void* cookie)
@@ -2196,39 +2175,7 @@ internal partial class Module1
         coq();
     }
 
-    [SecurityCritical]
-    [DebuggerStepThrough]
-    internal unsafe static int _initatexit_m()
-    {
-        int result = 0;
-        // 256 bytes hold 32 eight-byte function pointers, matching the capacity azq of 32. Begin
-        // equal to end means the list is empty. The pointer is stored encoded, so it must be
-        // decoded before use.
-        if (cov())
-        {
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            azp = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-            azt = azp;
-            azq = 32uL;
-            result = 1;
-        }
-        return result;
-    }
 
-    [SecurityCritical]
-    [DebuggerStepThrough]
-    internal unsafe static int _initatexit_app_domain()
-    {
-        // Unlike _initatexit_m, this always reports success, even when no list was allocated.
-        if (cov())
-        {
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-            __onexitend_app_domain = __onexitbegin_app_domain;
-            __exit_list_size_app_domain = 32uL;
-        }
-        return 1;
-    }
 
     [DebuggerStepThrough]
     internal static ModuleHandle coy()

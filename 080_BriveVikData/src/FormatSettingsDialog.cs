@@ -60,7 +60,7 @@ namespace BriveVik.Data {
 
 			if(m_SelectedProvider != null) {
 				panelFormat.Controls.Clear();
-				Control conf = m_SelectedProvider.SettingsControl;
+				Control conf = (m_SelectedProvider as BriveVik.Data.Common.Winforms.IFormatSettingUI)?.SettingsControl;
 				// Settings that have no control get a placeholder, so the panel is never left
 				// empty.
 				if(conf == null) conf = new FormatSettings.NoSettingsControl();

@@ -6,6 +6,10 @@ namespace BriveVik.Common.CommandSupport
 		/// None is zero, so an unset result reads as None rather than OK.
 		/// </summary>
 		None,
-		OK, Cancel, Abort, Retry, Ignore, Yes, No
+		OK, Cancel, Abort, Retry, Ignore, Yes, No,
+		/// <summary>
+		/// Same as Cancel.
+		/// </summary>
+		Cancelled = Cancel
 	}
 }

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace BriveVik.Common.Geometry
 {
-    public class RectangleOps
+    public static partial class RectangleOps
     {
         /// <summary>
         /// Union of two rectangles.

@@ -139,6 +139,14 @@ namespace BriveVik.Common.Xml
         }
 
         /// <summary>
+        /// Marks where the base class would write: the base class has nothing to write.
+        /// </summary>
+        public void WriteBaseClass()
+        {
+            WriteBaseClass(null);
+        }
+
+        /// <summary>
         /// The attribute is left out when the value equals its default, unless
         /// serializeDefaultValue forces it.
         /// </summary>
@@ -265,6 +273,14 @@ namespace BriveVik.Common.Xml
         }
 
         /// <summary>
+        /// Schreibt einen Enum-Wert (Typ aus dem Wert)
+        /// </summary>
+        public void WriteEnumValue<TEnum>(String Name, TEnum value) where TEnum : struct
+        {
+            WriteEnumValue<TEnum>(Name, (Object)value);
+        }
+
+        /// <summary>
         /// Schreibt einen Enumwert falls value ungleich defaultValue
         /// </summary>
         /// <param name="Name">Name des Attributes</param>
@@ -375,6 +391,14 @@ namespace BriveVik.Common.Xml
             obj.WriteXml(writer);
 
             WriteEndElement();
+        }
+
+        /// <summary>
+        /// Writes the object without Type attribute; the reader knows the type.
+        /// </summary>
+        public void WriteWithoutType(String Name, IXmlSerializable obj)
+        {
+            Write(Name, obj, WriteOptions.OmitType());
         }
 
         public void WriteStringEnumerable(String name, IEnumerable<String> values)
@@ -584,6 +608,17 @@ namespace BriveVik.Common.Xml
                 return ((IServiceProvider)writer).GetService(serviceType);
             }
             return null;
+        }
+    }
+
+    public static class LTXmlWriterHelperExtensions
+    {
+        /// <summary>
+        /// Write with the serializable type named explicitly.
+        /// </summary>
+        public static void Write<T>(this LTXmlWriterHelper helper, String Name, T obj, LTXmlWriterHelper.WriteOptions options = null) where T : IXmlSerializable
+        {
+            helper.Write(Name, (IXmlSerializable)obj, options);
         }
     }
 }

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace BriveVik.Services.Web
 {
     [Obsolete]
-    public static class HttpClientExtensions
+    public static partial class HttpClientExtensions
     {
         public static async Task<TResult> PostJsonAsync<T, TResult>(this HttpClientHelper client, string url, T model, TResult defaultValue, CancellationToken cancelToken, HttpClientHelperOptions options = null) where T : class where TResult : class
         {

@@ -1,6 +1,5 @@
 using BriveVik.Common;
 using BriveVik.Common.CodeGeneration;
-using BriveVik.Data.Common.CodeGen;
 using BriveVik.Data.Common.Properties;
 using System;
 using System.CodeDom;

@@ -20,12 +20,9 @@ using BriveVik.Common;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
-using BriveVik.Data.Extensions;
 using BriveVik.Common.Collections;
 using System.IO;
-using BriveVik.Data.Concurrency;
 using BriveVik.Drawing;
-using BriveVik.Data.Endo;
 
 namespace BriveVik.Data.Common
 {

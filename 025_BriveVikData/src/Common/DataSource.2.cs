@@ -39,7 +39,37 @@ namespace BriveVik.Data.Common
     RowStateChanged,
 
     // wird erzeugt, wenn die DataSource aus dem Datenbestand aktualisiert wird.
-    DataRefresh
+    DataRefresh,
+
+    // Changes without a counterpart above.
+    CurrentChanging,
+    CurrentChanged,
+    PreviewPropertyDescriptorChanged,
+    DisplayDependentPropertiesUpdated,
+    DataBatchUpdateCanceled,
+    TransactionCommitted,
+    TransactionRollback,
+
+    // Other names used for the same changes.
+    ItemAdding = BeforeItemAdded,
+    ItemAdded = CommitItemAdded,
+    ItemAddedCompleted = AfterItemAdded,
+    ItemChanging = BeforeItemChanged,
+    ItemChanged = AfterItemChanged,
+    ItemDeleting = BeforeRemove,
+    ItemDeleted = CommitRemove,
+    BeforeItemDeleted = BeforeRemove,
+    AfterItemDeleted = CommitRemove,
+    AfterRemoveComplete = BeforeRemove,
+    BeginDataBatchUpdate = BeginBatchUpdate,
+    BeginDataTransfer = BeginBatchUpdate,
+    EndDataBatchUpdate = EndBatchUpdate,
+    EndBatchUpdated = EndBatchUpdate,
+    DataBatchUpdateEnd = EndBatchUpdate,
+    EndDataTransfer = EndBatchUpdate,
+    ItemStateChanged = RowStateChanged,
+    MultipleChanges = Invalidate,
+    Complete = DataRefresh,
   }
 
   /// <summary>

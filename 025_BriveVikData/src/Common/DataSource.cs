@@ -6,7 +6,6 @@ using System.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common.Interfaces;
-using BriveVik.Data.Common.ColumnGeneration;
 using System.Collections.Generic;
 using BriveVik.Common.Graphics;
 using BriveVik.Common;

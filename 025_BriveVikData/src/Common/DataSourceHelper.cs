@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using BriveVik.Common.Logging;
-using BriveVik.Data.Common.DataContract;
 using BriveVik.Data.Common.Specialized;
 
 namespace BriveVik.Data.Common

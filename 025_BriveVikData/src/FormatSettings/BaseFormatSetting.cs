@@ -19,7 +19,7 @@ namespace BriveVik.Data.FormatSettings
   /// - IXmlSerializable -> Ermöglicht Konfigurationspeicherung
   /// - ICloneable -> Erlaubt Klonen von Formateinstellungen
   /// </summary>
-  public abstract class BaseFormatSetting : TypeConverter, IFormatSetting, IFormatName, IFormatAlignment, IFormatString, IXmlSerializable, ICloneable
+  public abstract class BaseFormatSetting : System.ComponentModel.TypeConverter, IFormatSetting, IFormatName, IFormatAlignment, IFormatString, IXmlSerializable, ICloneable
   {
 
     #region IFormatName

@@ -1,3 +1,4 @@
+using TriState = BriveVik.Data.Common.Columns.RowState.TriState;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

@@ -2,7 +2,6 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.OgcApi.PhysicalMap.Browsing;
 using BriveVik.Maps.Providers.OgcApi.Properties;
-using BriveVik.Maps.Providers.OgcApi.Utility;
 using BriveVik.Maps.Providers.OgcApi.Wmts.Model;
 using BriveVik.Maps.Providers.Utility;
 using BriveVik.Projection;

@@ -88,7 +88,7 @@ namespace BriveVik.Maps.Providers.OgcApi.PhysicalMap
             // applies only to files that set their own Category-ID keyword.
             if (br.contentId != 117u)
             {
-                br.stand = Resources.Rasterkacheln;
+                br.stand = Properties.Resources.Rasterkacheln;
             }
             // A Date keyword in the file overrides the default label.
             if (Stand != null)
@@ -325,7 +325,7 @@ namespace BriveVik.Maps.Providers.OgcApi.PhysicalMap
                 string desc = _document.Service.Title;
                 // Falls back to a localized default when the service has no title.
                 if (string.IsNullOrEmpty(desc))
-                    desc = Resources.Internetkarte;
+                    desc = Properties.Resources.Internetkarte;
                 return desc;
             }
         }

@@ -1,4 +1,3 @@
-using BriveVik.GeocoderService.Models.Geocoder.Serializers;
 using BriveVik.Services.GeoJson;
 using System;
 using System.Collections.Generic;

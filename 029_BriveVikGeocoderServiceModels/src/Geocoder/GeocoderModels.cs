@@ -1,4 +1,3 @@
-using BriveVik.GeocoderService.Models.Geocoder.Serializers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

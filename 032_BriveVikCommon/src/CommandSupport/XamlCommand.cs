@@ -3,6 +3,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using System;
 using System.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.CommandSupport
 {

@@ -3,7 +3,7 @@ using BriveVik.Drawing.Drawing2D;
 
 namespace BriveVik.Common.Geometry
 {
-    public static class RectangleOps
+    public static partial class RectangleOps
     {
         /// <summary>
         /// Integer rectangles are mapped through ParallelogramF corners, so the result is in float

@@ -104,6 +104,14 @@ namespace BriveVik.Common.Graphics
         {
             helper.ReadDelayed<BrushSerializer>(name, delegate(BrushSerializer s) { setter(s.Brush); });
         }
+        public static void ReadDelayedLazy(this LTXmlReaderHelper helper, string name, Action<Drawing.Brush> setter)
+        {
+            helper.ReadDelayedLazy<BrushSerializer>(name, delegate(BrushSerializer s) { setter(s.Brush); });
+        }
+        public static void ReadDelayedLazy(this LTXmlReaderHelper helper, string name, Action<Drawing.Font> setter)
+        {
+            helper.ReadDelayedLazy<FontSerializer>(name, delegate(FontSerializer f) { setter(f.Font); });
+        }
         /// <summary>
         /// An XmlReader result means the image was embedded as bytes; any other result is an
         /// ImageSerializer, whose image is shared through the global cache under src.
@@ -239,6 +247,10 @@ namespace BriveVik.Common.Graphics
             ims.Image = img;
             ims.FilenameHint = src;
             helper.Write(name, ims);
+        }
+        public static void Write(this LTXmlWriterHelper helper, string name, IImage img, bool bEmbed)
+        {
+            Write(helper, name, img, bEmbed, null);
         }
         public static void WriteAttributeString(this LTXmlWriterHelper helper, string Name, MetricFloat mf)
         {

@@ -61,7 +61,7 @@ namespace BriveVik.Common.TypeConverter
 
             IXmlSerializable toR = null;
 
-            XmlStringReaderHelper xsr = new XmlStringReaderHelper(ReaderWriterStates.Normal);
+            XmlStringReaderHelper xsr = new XmlStringReaderHelper(ReaderWriterStates.AfterReadWriteElements);
             LTXmlReaderHelper r = xsr.PrepareRead(s);
             toR = r.Read<IXmlSerializable>("serialized_object");
             xsr.EndRead();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using BriveVik.Common.Encryption;
 
 namespace BriveVik.Services.Encryption
 {

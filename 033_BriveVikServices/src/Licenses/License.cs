@@ -134,7 +134,7 @@ namespace BriveVik.Services.Licenses
 		}
 
 
-		public LicenseItem GetLicense(String id, Boolean ensureValid)
+		public LicenseItem GetLicense(String id, Boolean ensureValid = false)
 		{
 			var res = this.LicenseInfo?.LicXLicense?.GetLicense(id, ensureValid);
 			if (res != null)

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace BriveVik.Services.Web
 {
-    public static class HttpClientExtensions
+    public static partial class HttpClientExtensions
     {
         /// <summary>
         /// Builds a GET request and sends it through ProxySendAsync.

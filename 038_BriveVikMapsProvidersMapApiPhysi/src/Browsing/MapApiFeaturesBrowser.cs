@@ -276,7 +276,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Browsing
             args.Set("Usage", collection.Usage);
             args.Set("EntityName", collection.MapTitle);
             if (collection.Usage.FromString() == LayerUsage.Borders)
-                args.Set("Groupname", Resources.Grenzen);
+                args.Set("Groupname", Properties.Resources.Grenzen);
             if (collection.Usage.FromString() == LayerUsage.Topography)
                 args.Set("Groupname", collection.LayerTitle);
 

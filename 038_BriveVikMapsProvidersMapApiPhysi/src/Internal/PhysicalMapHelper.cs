@@ -145,11 +145,11 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 		/// </summary>
 		private static Dictionary<string, string> OverriddenColumnCaptions = new Dictionary<string, string>
 		{
-			{ "key", Resources.Col_Caption_Key },
-			{ "name", Resources.Col_Caption_Name },
-			{ "category", Resources.Col_Caption_Category },
-			{ "left_key", Resources.Col_Caption_Key_Left },
-			{ "right_key", Resources.Col_Caption_Key_Right },
+			{ "key", Properties.Resources.Col_Caption_Key },
+			{ "name", Properties.Resources.Col_Caption_Name },
+			{ "category", Properties.Resources.Col_Caption_Category },
+			{ "left_key", Properties.Resources.Col_Caption_Key_Left },
+			{ "right_key", Properties.Resources.Col_Caption_Key_Right },
 		};
 
 		public static string GetDefaultKeyColumn(IPhysicalMap pm)
@@ -187,7 +187,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 		{
 			if (category == "thematic")
 				/* 'Kategorie Thematik' Daten erhalten einen Unterordner */
-				return Resources.CatThematic + "/";
+				return Properties.Resources.CatThematic + "/";
 
 			if (category == "default")
 				/* 'Kategorie Default' Daten erhalten keinen Unterordner */

@@ -17,6 +17,7 @@ using BriveVik.Common.Controls.Textfields;
 using BriveVik.Data.Aggregation;
 using BriveVik.Common.Controls;
 using BriveVik.Data.Matching.Internal;
+using BriveVik.Data.Common.Winforms;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing.Design;
 

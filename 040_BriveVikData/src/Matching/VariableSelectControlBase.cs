@@ -1,5 +1,4 @@
 using BriveVik.Data.Common.Winforms.Scripting.UI;
-using BriveVik.Data.Matching.Winforms.CrossTable;
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;

@@ -8,26 +8,26 @@ namespace BriveVik.Services.WinForms.UpdateClient
         /// <summary>
         /// Do not check for updates.
         /// </summary>
-        DontCheck,
+        Off,
 
         /// <summary>
         /// Check for updates on every start.
         /// </summary>
-        CheckOnEveryStart,
+        Always,
 
         /// <summary>
         /// Check for updates every day.
         /// </summary>
-        CheckEveryDay,
+        Day,
 
         /// <summary>
         /// Check for updates once a week.
         /// </summary>
-        CheckOnceAWeek,
+        Week,
 
         /// <summary>
         /// Check for updates once a month.
         /// </summary>
-        CheckOnceAMonth,
+        Month,
     }
 }

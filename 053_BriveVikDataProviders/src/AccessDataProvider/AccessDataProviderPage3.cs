@@ -8,7 +8,6 @@ using BriveVik.Common.Windows.Forms.WizardForm;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Scripting.Windows;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Data.Providers.Common;
 

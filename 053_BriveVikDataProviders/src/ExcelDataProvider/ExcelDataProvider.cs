@@ -23,7 +23,6 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.FormatSettings;
-using BriveVik.Data.Common.Resources;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Data.Providers.Properties;

@@ -17,7 +17,6 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Data.Providers.BaseClasses;
 using BriveVik.Data.Providers.Common;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;

@@ -6,9 +6,8 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL;
-using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
+using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model;
-using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.Expressions.Literals;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
 using BriveVik.Maps.VectorTiles.Styles.Scripting;
 

@@ -26,7 +26,7 @@ using BriveVik.Maps.VectorTiles.Graphics.Internal;
 using BriveVik.Maps.VectorTiles.Properties;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
-using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
+using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
 using BriveVik.Maps.VectorTiles.Styles.Scripting;

@@ -12,6 +12,7 @@ using BriveVik.Maps.VectorTiles.IO.Pbf;
 using BriveVik.Maps.VectorTiles.IO.Pbf.Creation;
 
 using ProtoBuf;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 namespace BriveVik.Maps.VectorTiles.IO
 {

@@ -3,7 +3,7 @@ namespace BriveVik.Maps.DistanceMatrix.Interpolation
     internal static class SurroundingCoordinatesExtensions
     {
         /// <summary>Vergleicht die Indices zweier SurroundingCoordinates-Instanzen.</summary>
-        public static bool IndicesAreEqual(ISurroundingCoordinates sc1, ISurroundingCoordinates sc2)
+        public static bool IndicesAreEqual(this ISurroundingCoordinates sc1, ISurroundingCoordinates sc2)
         {
             var scs1 = sc1.GetSurroundingCoordiantes();
             var scs2 = sc2.GetSurroundingCoordiantes();

@@ -2277,26 +2277,5 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
 namespace BriveVik.Maps.Analysis.Recordbased  
 {
-	/// <summary>
-	/// Summary description for RecordbasedAnalysisResources.
-	/// </summary>
-	public class RecordbasedAnalysis_Resources
-	{
-		public RecordbasedAnalysis_Resources()
-		{
-		}
-
-		public static string AbkKeineAngabe {get {return Properties.Resources.AbkKeineAngabe;}}
-		public static string InnererZeilenindex{get {return Properties.Resources.InnererZeilenindex;}}
-		public static string DatenquelleUndLang {get{return Properties.Resources.DatenquelleUndLang;}}
-		public static string RowIndex {get{return Properties.Resources.RowIndex;}}
-		public static string ErrScopeNoMap {get{return Properties.Resources.ErrScopeNoMap;}}
-		public static string ErrScopeInvalid {get{return Properties.Resources.ErrScopeInvalid;}}
-		public static string Primaerschluessel {get{return Properties.Resources.Primaerschluessel;}}
-		public static string ErrIDColumnProblem {get{return Properties.Resources.ErrIDColumnProblem;}}
-        public static string ErrObjektposition => Properties.Resources.ErrObjektposition;
-        public static string ErrInvalidColumn => Properties.Resources.ErrInvalidColumn;
-        public static string ErrDatengrundlage => Properties.Resources.ErrDatengrundlage;
-	}
 
 }

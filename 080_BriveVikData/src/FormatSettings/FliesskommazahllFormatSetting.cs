@@ -10,7 +10,7 @@ namespace BriveVik.Data.FormatSettings
     /// Format for double and float with adjustable decimal places and thousands separator. It can
     /// also round values to the chosen number of places.
     /// </summary>
-    public class FliesskommazahllFormatSetting : BaseFormatSetting, IRoundingFormatSetting
+    public class FliesskommazahllFormatSetting : BaseFormatSetting, IRoundingFormatSetting, BriveVik.Data.Common.Winforms.IFormatSettingUI
     {
         int m_Dezimalstellen = 2;
         bool m_Tausendertrennzeichen = true;
@@ -69,9 +69,9 @@ namespace BriveVik.Data.FormatSettings
             get { return typeof(double); }
         }
 
-        public override FormatAllignment FormatAllignment
+        public override FormatAlignment FormatAlignment
         {
-            get { return FormatAllignment.Right; }
+            get { return FormatAlignment.Right; }
         }
 
         public int Dezimalstellen
@@ -104,7 +104,7 @@ namespace BriveVik.Data.FormatSettings
             }
         }
 
-        public override WizardPage SettingsControl
+        public WizardPage SettingsControl
         {
             get { return new FliesskommazahlFormatSettingControl(this); }
         }

@@ -10,7 +10,7 @@ namespace BriveVik.Data.FormatSettings
     /// <summary>
     /// Format for the built-in integer types, with an optional thousands separator.
     /// </summary>
-    public class GanzzahlFormatSetting : BaseFormatSetting
+    public class GanzzahlFormatSetting : BaseFormatSetting, BriveVik.Data.Common.Winforms.IFormatSettingUI
     {
         bool m_TausenderTrennzeichen = true;
 
@@ -65,9 +65,9 @@ namespace BriveVik.Data.FormatSettings
             get { return typeof(int); }
         }
 
-        public override FormatAllignment FormatAllignment
+        public override FormatAlignment FormatAlignment
         {
-            get { return FormatAllignment.Right; }
+            get { return FormatAlignment.Right; }
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace BriveVik.Data.FormatSettings
         }
         #endregion
 
-        public override WizardPage SettingsControl
+        public WizardPage SettingsControl
         {
             get { return new GanzzahlFormatSettingControl(this); }
         }
@@ -138,7 +138,7 @@ namespace BriveVik.Data.FormatSettings
         /// A float format with zero decimal places also counts as whole-number. Any other
         /// converter, including null, gives false.
         /// </summary>
-        public static bool ConvertsToGanzzahl(this TypeConverter tc)
+        public static bool ConvertsToGanzzahl(this System.ComponentModel.TypeConverter tc)
         {
             if (tc is GanzzahlFormatSetting)
                 return true;

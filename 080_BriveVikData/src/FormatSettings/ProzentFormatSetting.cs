@@ -9,7 +9,7 @@ namespace BriveVik.Data.FormatSettings
     /// <summary>
     /// Percent format for integer and floating-point types with adjustable decimal places.
     /// </summary>
-    public class ProzentFormatSetting : BaseFormatSetting
+    public class ProzentFormatSetting : BaseFormatSetting, BriveVik.Data.Common.Winforms.IFormatSettingUI
     {
         int m_Dezimalstellen = 2;
 
@@ -57,9 +57,9 @@ namespace BriveVik.Data.FormatSettings
             get { return typeof(double); }
         }
 
-        public override FormatAllignment FormatAllignment
+        public override FormatAlignment FormatAlignment
         {
-            get { return FormatAllignment.Right; }
+            get { return FormatAlignment.Right; }
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace BriveVik.Data.FormatSettings
             return this.Name;
         }
 
-        public override WizardPage SettingsControl
+        public WizardPage SettingsControl
         {
             get { return new ProzentFormatSettingControl(this); }
         }

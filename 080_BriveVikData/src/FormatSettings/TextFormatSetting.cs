@@ -8,7 +8,7 @@ namespace BriveVik.Data.FormatSettings
     /// <summary>
     /// Fallback format that shows any value through ToString. It has no options and no saved state.
     /// </summary>
-    public class TextFormatSetting : BaseFormatSetting
+    public class TextFormatSetting : BaseFormatSetting, BriveVik.Data.Common.Winforms.IFormatSettingUI
     {
         public override string Name
         {
@@ -34,15 +34,15 @@ namespace BriveVik.Data.FormatSettings
             get { return typeof(string); }
         }
 
-        public override FormatAllignment FormatAllignment
+        public override FormatAlignment FormatAlignment
         {
-            get { return FormatAllignment.Left; }
+            get { return FormatAlignment.Left; }
         }
 
         /// <summary>
         /// There is no settings page; callers must handle null.
         /// </summary>
-        public override WizardPage SettingsControl
+        public WizardPage SettingsControl
         {
             get { return null; }
         }

@@ -9,7 +9,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Conversion;
 using BriveVik.Common.List;
 using BriveVik.Common.Comparison;
-using BriveVik.Data.Comparison;
 using BriveVik.Common.Threading;
 using System.Threading;
 using BriveVik.Data.List;

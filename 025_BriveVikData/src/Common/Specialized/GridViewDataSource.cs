@@ -41,7 +41,7 @@ namespace BriveVik.Data.Common.Specialized
 
         public Func<GridViewDataSource, FilterRow> CreateFilterRowFunc { get; set; }
 
-        public override BriveVik.Data.Common.Specialized.FilterRow CreateFilterRow()
+        public override BriveVik.Data.Common.FilterRow CreateFilterRow()
         {
             if (CreateFilterRowFunc != null)
             {

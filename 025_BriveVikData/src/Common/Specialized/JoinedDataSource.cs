@@ -8,7 +8,6 @@ using BriveVik.Data.Common.Exceptions;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Exceptions;
 using BriveVik.Common.Xml;
-using static BriveVik.Data.Common.DataSourceSerializer;
 using System.Xml.Schema;
 using System.Xml;
 

@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems
 
     public string MapboxStyleUrl { get; set; }
 
-    public Tiles.Provider.TileSystem TileSystem { get; set; }
+    public Tiles.TileSystem TileSystem { get; set; }
 
     /// <summary>The format of the tiles. Can be raster or vector format (then set <see cref="MapboxStyleUrl"/> as well).</summary>
     public Provider.TileFormats TileFormat { get; set; }

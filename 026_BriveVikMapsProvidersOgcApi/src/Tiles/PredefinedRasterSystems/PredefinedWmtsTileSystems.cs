@@ -7,7 +7,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems
   {
     public string Name { get; set; }
 
-    public Tiles.Provider.TileSystem TileSystem { get; set; }
+    public Tiles.TileSystem TileSystem { get; set; }
   }
 
 }

@@ -20,7 +20,6 @@ using RectangleF = BriveVik.Drawing.RectangleF;
 using Rectangle = BriveVik.Drawing.Rectangle;
 using PointF = BriveVik.Drawing.PointF;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.OgcApi.Tiles.Cache;
 using BriveVik.Maps.Providers.OgcApi.Tiles.ImageSources;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;

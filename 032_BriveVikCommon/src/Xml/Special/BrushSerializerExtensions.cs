@@ -23,7 +23,7 @@ namespace BriveVik.Common.Xml.Special
                 return null;
 
             Brush br = null;
-            var readHelper = new XmlStringReaderHelper(ReaderWriterStates.Reading);
+            var readHelper = new XmlStringReaderHelper(ReaderWriterStates.BeforeReadWriteElements);
             var xml = readHelper.PrepareRead(s);
             // br is assigned only when the delayed read runs its callback, so it stays null until
             // EndRead completes.

@@ -24,7 +24,7 @@ namespace BriveVik.Common.Xml.Special
             if (string.IsNullOrEmpty(s))
                 return null;
             Pen p = null;
-            XmlStringReaderHelper reader = new XmlStringReaderHelper(ReaderWriterStates.SkipToFirstElement);
+            XmlStringReaderHelper reader = new XmlStringReaderHelper(ReaderWriterStates.BeforeReadWriteElements);
             LTXmlReaderHelper r = reader.PrepareRead(s);
             // The delegate assigns p only when the element is read, so p stays null if
             // "default_pen" is absent.

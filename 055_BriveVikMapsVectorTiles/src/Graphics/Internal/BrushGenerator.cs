@@ -1,12 +1,12 @@
 using BriveVik.Drawing;
 using System.Collections.Generic;
 using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
-using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
+using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
 
 namespace BriveVik.Maps.VectorTiles.Graphics.Internal
 {
-    using static Styles.MapboxGL.Model;
-    using static Styles.Scripting;
+    using Styles.MapboxGL.Model;
+    using Styles.Scripting;
 
     /// <summary>
     /// Builds the paint objects for one style layer at a fixed display zoom, caching the last fill

@@ -8,7 +8,7 @@ using BriveVik.Maps.Layout.Drawing;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Common.Logging;
 using BriveVik.Geometry;
-using VectorTileFeatureConversion;
+using static BriveVik.Maps.VectorTiles.Graphics.Internal.VectorTileFeatureConversion;
 
 namespace BriveVik.Maps.VectorTiles.Graphics.Internal
 {

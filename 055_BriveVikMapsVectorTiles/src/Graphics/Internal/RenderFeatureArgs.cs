@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using VectorTileFeatureConversion;
+using static BriveVik.Maps.VectorTiles.Graphics.Internal.VectorTileFeatureConversion;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
 
 namespace BriveVik.Maps.VectorTiles.Graphics.Internal

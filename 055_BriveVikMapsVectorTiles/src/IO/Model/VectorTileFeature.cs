@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BriveVik.Drawing;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
 using BriveVik.Maps.VectorTiles.IO.Pbf;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 namespace BriveVik.Maps.VectorTiles.IO.Model
 {

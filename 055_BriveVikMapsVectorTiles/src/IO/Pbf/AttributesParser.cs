@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Maps.VectorTiles.IO.Pbf.ExtensionMethods;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 namespace BriveVik.Maps.VectorTiles.IO.Pbf
 {

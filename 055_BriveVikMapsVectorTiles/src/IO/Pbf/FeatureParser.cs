@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using BriveVik.Maps.VectorTiles.IO.Model;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 #pragma warning disable CS0612 // Type or member is obsolete
 

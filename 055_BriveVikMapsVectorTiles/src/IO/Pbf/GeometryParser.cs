@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Drawing;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 namespace BriveVik.Maps.VectorTiles.IO.Pbf
 {

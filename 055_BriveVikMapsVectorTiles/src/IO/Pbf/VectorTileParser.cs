@@ -3,6 +3,7 @@ using System.IO;
 using BriveVik.Maps.VectorTiles.IO.Model;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
 using ProtoBuf;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 namespace BriveVik.Maps.VectorTiles.IO.Pbf
 {

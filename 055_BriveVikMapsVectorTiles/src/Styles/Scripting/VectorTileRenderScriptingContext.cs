@@ -8,7 +8,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Utilities;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
-using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
+using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
 
 
 

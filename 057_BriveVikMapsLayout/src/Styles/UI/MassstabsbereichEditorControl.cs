@@ -6,31 +6,6 @@ using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Maps.Layout.Styles.UI
 {
-    [ToolboxItem(false)]
-    public partial class MaßstabsbereichEditorControl : Panel
-    {
-        public MaßstabsbereichEditorControl()
-        {
-            // Repaint the whole client area on resize, since the drawing is laid out over
-            // ClientRectangle.
-            this.SetStyle(ControlStyles.ResizeRedraw, true);
-            InitializeComponent();
-        }
-
-        public MapScale MapScale { get; set; }
-
-        public MapScaleRange Range { get; set; }
-
-        void MaßstabsbereichEditorControl_Paint(object sender, PaintEventArgs e)
-        {
-            // Nothing is drawn until both properties are set.
-            if (Range == null || MapScale == null) return;
-            var args = new MaßstabsbereichPainterArgs(MapScale, e.Graphics.FromGDI(), this.ClientRectangle.FromGDI(), this.BackColor.FromGDI(), this.ForeColor.FromGDI());
-            // The preview draws only the range being edited.
-            args.Ranges = new MapScaleRange[] { Range };
-            MaßstabsbereichPainter.DrawMaßstabsbereich(args);
-        }
-    }
 
     /// <summary>
     /// Settings for MaßstabsbereichPainter.DrawMaßstabsbereich. The constructor fills defaults, and

@@ -17,6 +17,7 @@ namespace BriveVik.Geometry
                 // Data types
                 internal unsafe void*     m_ptr;
                 internal PolyPolygonF    m_polygonRef;
+                internal NetTopologySuite.Geometries.Geometry m_geometry;
         }
         #endregion
 }

@@ -41,9 +41,6 @@ namespace BriveVik.Geometry
 
 namespace vc.cppcli.modopts
 {
-        internal class ThisPointer
-        {
-        }
 }
 
 internal class GraphicsPathConversion

@@ -26,7 +26,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
     /// <summary>
     /// Fragt die Anzahl der zu aggregierenden Ebenen ab.
     /// </summary>
-    public class PageAskAggregatesCount : BasicPage {
+    public partial class PageAskAggregatesCount : BasicPage {
 
         static DistrictLockStates s_lockStatePreventAll = DistrictLockStates.NewPreventAll();
 

@@ -34,25 +34,6 @@ namespace BriveVik.PTVConnector
         }
     }
 
-    /// <summary>
-    /// Art der Verarbeitung des vom PTVServer gelieferten Bildes.
-    /// </summary>
-    [TypeConverter(typeof(ImageProcessingOptionsTypeConverter))]
-    public enum ImageProcessingOptions
-    {
-        /// <summary>
-        /// Automatisch
-        /// </summary>
-        Automatic,
-        /// <summary>
-        /// Normal
-        /// </summary>
-        Mixed,
-        /// <summary>
-        /// Sehr hoch (langsam)
-        /// </summary>
-        PureMetafile
-    }
 
     /// <summary>
     /// Typkonverter mit Klartextnamen für die Bildqualität auf dem Bildschirm.

@@ -10,49 +10,6 @@ using System.Text;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 {
-    /// <summary>
-    /// Specifies the SignatureValue calculation of a non-manual mode
-    /// </summary>
-    [Flags]
-    public enum LegendSampleValueModes
-    {
-        /// <summary>
-        /// The ShowLegenKlassensummenArt is calculated automatically
-        /// </summary>
-        Auto = 0,
-        /// <summary>
-        /// The ShowLegendKlassensummenArt mode is defined manually
-        /// </summary>
-        Manual = Auto | 1 | 2 | 4,
-        /// <summary>
-        /// The ShowLegendKlassensummenArt Mode is defined manually by its third value
-        /// </summary>
-        ManualByMiddle = Manual | 1,
-        /// <summary>
-        /// The ShowLegendKlassensummenArt Mode is defined manually by its third value
-        /// </summary>
-        ManualByMax = Manual | 2,
-        /// <summary>
-        /// The ShowLegendKlassensummenArt Mode is defined manually by its third value
-        /// </summary>
-        ManualByMin = Manual | 4,
-        /// <summary>
-        /// Two values are measured in perpendicular to min and max and one at the middle of the span
-        /// </summary>
-        Aequidistant = 8,
-        /// <summary>
-        /// Two Values are measured in perpendicular to min and max and one at 2/3 of the span
-        /// </summary>
-        MinAvgMax = 0x10,
-        /// <summary>
-        /// All values are represented by 1/3 of the chart radius
-        /// </summary>
-        Quadratisch = 0x20,
-        /// <summary>
-        /// The values are rounded at a feasable level
-        /// </summary>
-        RoundedValues = 0x40
-    }
 
     /// <summary>
     /// Provides conversion extension methods for the enum LegendSampleValueModes

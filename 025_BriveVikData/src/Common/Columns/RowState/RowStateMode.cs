@@ -7,5 +7,12 @@ namespace BriveVik.Data.Common.Columns.RowState
     {
         Replace,
         Add,
+
+        /// <summary>
+        /// Toggles the state of the row.
+        /// </summary>
+        XOR,
+
+        Set = Replace,
     }
 }

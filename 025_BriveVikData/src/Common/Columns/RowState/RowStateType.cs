@@ -11,6 +11,14 @@ namespace BriveVik.Data.Common.Columns.RowState
         Error,
         Modified,
         Begin,
-        End
+        End,
+
+        // Names used by the grid for the same states.
+        Marked = Select,
+        On = Select,
+        Highlighted = Highlight,
+        Mouse = Highlight,
+        BeginUpdate = Begin,
+        EndUpdate = End,
     }
 }

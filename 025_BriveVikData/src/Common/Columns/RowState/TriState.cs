@@ -8,5 +8,11 @@ namespace BriveVik.Data.Common.Columns.RowState
         False,
         True,
         Tri,
+
+        // Names used by the grid for the same values.
+        No = False,
+        Undefined = False,
+        Normal = False,
+        Yes = True,
     }
 }

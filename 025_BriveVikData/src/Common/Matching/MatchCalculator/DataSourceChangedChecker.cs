@@ -1,4 +1,4 @@
-using System.ExtensionMethods_Data_Common;
+using static System.ExtensionMethods_Data_Common;
 
 namespace BriveVik.Data.Common.Matching.MatchCalculator
 {

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common.Columns.Expression;
-using BriveVik.Data.Common.Columns.Expression.Evaluator.Mitai;
 using BriveVik.Drawing;
 
 namespace BriveVik.Data.Common.Views.Editors

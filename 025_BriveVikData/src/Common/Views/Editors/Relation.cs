@@ -2,7 +2,6 @@ using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Data.Common.Specialized;
-using BriveVik.Data.Specialized;
 using System;
 using System.Diagnostics;
 using BriveVik.Data.Common.Indexing;

@@ -1,6 +1,5 @@
 using System;
 using BriveVik.Common.UIElements;
-using BriveVik.Data.Specialized;
 using BriveVik.Drawing;
 
 namespace BriveVik.Data.Common.Views.Editors

@@ -121,20 +121,4 @@ namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
 
         public virtual float Ratio => 1;
     }
-    public class BorderedTriangleDownGraphicOutputs : BorderlessTriangleDownGraphicOutputs
-    {
-        protected override bool DrawBlackBorder => true;
-    }
-    public class BorderedTriangleUpGraphicOutputs : BorderlessTriangleUpGraphicOutputs
-    {
-        protected override bool DrawBlackBorder => true;
-    }
-    public class BorderedTriangleLeftGraphicOutputs : BorderlessTriangleLeftGraphicOutputs
-    {
-        protected override bool DrawBlackBorder => true;
-    }
-    public class BorderedTriangleRightGraphicOutputs : BorderlessTriangleRightGraphicOutputs
-    {
-        protected override bool DrawBlackBorder => true;
-    }
 }

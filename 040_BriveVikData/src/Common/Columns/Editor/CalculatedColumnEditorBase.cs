@@ -3,7 +3,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.ComponentModel;
 using System;
-using BriveVik.Data.Common.Winforms.Columns.Editor;
 using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using System.Collections.Generic;

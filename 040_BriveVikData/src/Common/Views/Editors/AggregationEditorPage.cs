@@ -17,15 +17,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
 using BriveVik.Common.UIElements;
-using BriveVik.Data.Common.Assignments;
-using BriveVik.Data.Common.Assignments.Definition;
-using BriveVik.Data.Common.Controls;
-using BriveVik.Data.Common.Controls.TypeEditors;
-using BriveVik.Data.Common.Controls.TypeEditors.Abstract;
-using BriveVik.Data.Common.Data.Command;
-using BriveVik.Data.Common.Resources;
 using BriveVik.Data.Common.Winforms.Views.Editors;
-using BriveVik.Data.Common.Winforms.ViewTypeEditors;
 using BriveVik.Data.Common.Views;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
@@ -34,7 +26,6 @@ using BriveVik.Geometry;
 using System.Linq.Expressions;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Data.Common.Winforms.TypeEditors;
-using BriveVik.Data.Common.Winforms.Validation;
 
 
 namespace BriveVik.Data.Common.Views.Editors

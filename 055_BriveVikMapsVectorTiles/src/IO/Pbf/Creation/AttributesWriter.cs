@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Tile = Mapbox.Vector.Tile.Tile;
 
 namespace BriveVik.Maps.VectorTiles.IO.Pbf.Creation
 {

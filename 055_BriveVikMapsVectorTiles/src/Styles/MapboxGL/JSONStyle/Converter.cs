@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 
 using BriveVik.Drawing;
-using BriveVik.Logging;
-using BriveVik.Maps.VectorTiles.Cascading;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
 using BriveVik.Maps.VectorTiles.Styles.Scripting;

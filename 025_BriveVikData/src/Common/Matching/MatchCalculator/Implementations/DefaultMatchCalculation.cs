@@ -10,7 +10,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Data.Common.Interfaces;
 using BriveVik.Data.List;
 using BriveVik.Data.Matching;
-using BriveVik.Data.Query;
 
 namespace BriveVik.Data.Common.Matching.MatchCalculator.Implementations {
     /// <summary>

@@ -8,7 +8,6 @@ using BriveVik.Common.Logging;
     
 using BriveVik.Data.List; 
     
-using BriveVik.Data.Query; 
     
   
 namespace BriveVik.Data.Common.Matching.MatchCalculator.Implementations { 

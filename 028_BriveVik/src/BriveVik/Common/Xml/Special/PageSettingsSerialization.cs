@@ -28,7 +28,7 @@ namespace BriveVik.Common.Xml.Special
 
 		public static PageSettings Read(LTXmlReaderHelper LTReader, string tag, PageSettings _default)
 		{
-			XmlReader child = LTReader.Read(tag);
+			XmlReader child = LTReader.Read(tag) as XmlReader;
 			if (child == null) return (_default);
 			LTXmlReaderHelper LTChild = new LTXmlReaderHelper(child);
 			PageSettings res = new PageSettings();

@@ -8,7 +8,6 @@ using BriveVik.Common.Controls.Containers;
 using BriveVik.Common.Graphics;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Common.UI;
-using BriveVik.Data.Common.Winforms.Controls;
 using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Data.Common.Winforms.Scripting.UI

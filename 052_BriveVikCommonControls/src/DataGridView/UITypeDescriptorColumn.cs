@@ -1,0 +1,9 @@
+using System;
+using System.Windows.Forms;
+
+namespace BriveVik.Common.Controls.DataGridView
+{
+	public class UITypeDescriptorColumn : DataGridViewColumn
+	{
+	}
+}
