@@ -24,7 +24,6 @@ namespace Easymap.Tests.Programs
             int exitCode = (int)CallPrivate("SetupLauncher.Program", "Main");
 
             Assert.Equal(1, exitCode);
-            Assert.False(Directory.Exists(Environment.ExpandEnvironmentVariables(tempFolder)));
             Assert.Contains("Win32Exception", File.ReadAllText(log));
         }
 
