@@ -186,7 +186,7 @@ namespace BriveVik.Common.Controls.Containers
 			return mysize;
 		}
 
-		public static Size GetScrollFreeMinimumSize(Control c)
+		public static Size GetScrollFreeMinimumSize(this Control c)
 		{
 			var dgv = c as DataGridView;
 			if (dgv != null)
@@ -245,7 +245,7 @@ namespace BriveVik.Common.Controls.Containers
 		/// <summary>
 		/// Walks the whole control tree, so nested split containers are adjusted too.
 		/// </summary>
-		public static void SetSplitterToFitScrollFreeMinimumSize(Control c)
+		public static void SetSplitterToFitScrollFreeMinimumSize(this Control c)
 		{
 			var sc = c as SplitContainer;
 			if (sc != null)

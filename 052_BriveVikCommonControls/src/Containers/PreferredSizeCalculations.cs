@@ -19,7 +19,7 @@ namespace BriveVik.Common.Controls.Containers
 				return sf;
 			}
 		}
-		public static Size CalcPreferredSizeFromChilds(Control c, Size proposedSize)
+		public static Size CalcPreferredSizeFromChilds(this Control c, Size proposedSize)
 		{
 			Size result = CalcSizeFromChilds(c, proposedSize, (ct, psp) => { return ct.GetPreferredSize(psp); }, true);
 			return result;
@@ -213,7 +213,7 @@ namespace BriveVik.Common.Controls.Containers
 		/// <summary>
 		/// Calcuate fixed size based on given design preferred width and indicated autoscale mode properties 
 		/// </summary>
-		public static Size CalcPreferredSizeFixed(Control c, int preferred96DpiDesignWidth, int preferred96DpiDesignHeight, Size proposedSize)
+		public static Size CalcPreferredSizeFixed(this Control c, int preferred96DpiDesignWidth, int preferred96DpiDesignHeight, Size proposedSize)
 		{
 			// The proposed size is ignored here, and Size.Empty is passed so the scaled design
 			// size alone decides the result.
@@ -241,7 +241,7 @@ namespace BriveVik.Common.Controls.Containers
 			return ams;
 		}
 
-		public static SizeF GetScaleFactor(Control c)
+		public static SizeF GetScaleFactor(this Control c)
 		{
 			AutoScaleMode ams = GetAutoScaleMode(c);
 			SizeF scaleModeScaleFactor = new SizeF(1, 1);
@@ -260,7 +260,7 @@ namespace BriveVik.Common.Controls.Containers
 		/// <summary>
 		/// Calcuate fixed size based on given design preferred size and indicated autoscale mode properties 
 		/// </summary>
-		public static Size CalcPreferredSizeFixed(Control c, Size preferred96DpiDesignSize, Size proposedSize)
+		public static Size CalcPreferredSizeFixed(this Control c, Size preferred96DpiDesignSize, Size proposedSize)
 		{
 			SizeF scaleModeScaleFactor = GetScaleFactor(c);
 			SizeF cs = new SizeF(preferred96DpiDesignSize.Width * scaleModeScaleFactor.Width,
@@ -291,13 +291,13 @@ namespace BriveVik.Common.Controls.Containers
 			return result;
 		}
 
-		public static Size CalcScrollFreeMinimumSizeFromChilds(Control c)
+		public static Size CalcScrollFreeMinimumSizeFromChilds(this Control c)
 		{
 			Size s = CalcSizeFromChilds(c, c.Size, (ct, psp) => { return ct.GetScrollFreeMinimumSize(); }, true);
 			return s;
 		}
 
-		public static Size CalcMinimumSizeFromChilds(Control c)
+		public static Size CalcMinimumSizeFromChilds(this Control c)
 		{
 			Size s = CalcSizeFromChilds(c, c.Size, (ct, psp) => { return ct.MinimumSize; }, false);
 			return s;
@@ -306,7 +306,7 @@ namespace BriveVik.Common.Controls.Containers
 		/// <summary>
 		/// Calcuate fixed min size based on given design preferred size and indicated autoscale mode properties 
 		/// </summary>
-		public static Size CalcMinimumSizeFixed(Control c, Size preferred96DpiDesignSize)
+		public static Size CalcMinimumSizeFixed(this Control c, Size preferred96DpiDesignSize)
 		{
 			SizeF scaleModeScaleFactor = GetScaleFactor(c);
 
@@ -314,10 +314,33 @@ namespace BriveVik.Common.Controls.Containers
 									 preferred96DpiDesignSize.Height * scaleModeScaleFactor.Height));
 			return result;
 		}
-		public static Size CalcMinimumSizeFixed(Control c, int minWidth96DpiDesignSize, int minHeight96DpiDesignSize)
+		public static Size CalcMinimumSizeFixed(this Control c, int minWidth96DpiDesignSize, int minHeight96DpiDesignSize)
 		{
 			Size result = PreferredSizeCalculations.CalcMinimumSizeFixed(c, new Size(minWidth96DpiDesignSize, minHeight96DpiDesignSize));
 			return result;
+		}
+
+		/// <summary>
+		/// Preferred size of an auto-sized container: the space its children need.
+		/// </summary>
+		public static Size GetPreferredAutoSize(this Control c)
+		{
+			return CalcPreferredSizeFromChilds(c, Size.Empty);
+		}
+
+		/// <summary>
+		/// Tells the parent that the preferred size of c changed, so an auto-sized parent lays out
+		/// again.
+		/// </summary>
+		public static void NotifyPreferredSizeChanged(this Control c)
+		{
+			if (c == null)
+				return;
+			Control p = c.Parent;
+			if (p != null)
+				p.PerformLayout(c, "PreferredSize");
+			else
+				c.PerformLayout();
 		}
 	}
 }

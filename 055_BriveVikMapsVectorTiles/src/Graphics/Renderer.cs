@@ -1237,7 +1237,7 @@ namespace BriveVik.Maps.VectorTiles.Graphics
 
             if (spritesManager != null && layer.IsSymbol)
             {
-                ImageSettings pointStyle = new ImageSettingsGenerator(layer, context.ZoomLevel, translateColor: null, spritesManager, context).MakeImageSettings(context);
+                ImageSettings pointStyle = new ImageSettingsGenerator(layer, context.ZoomLevel, colorTranslation: null, spritesManager, context).MakeImageSettings(context);
 
                 if (pointStyle != null)
                 {

@@ -67,7 +67,7 @@ namespace BriveVik.Maps.VectorTiles.IO
         public static IVectorTile Read(Stream stream)
         {
             // Layers are kept in the reverse of the parsed order.
-            var layers = Pbf.VectorTileParser.Parse(stream).Reverse().ToList();
+            var layers = Enumerable.Reverse(Pbf.VectorTileParser.Parse(stream)).ToList();
             foreach (var layer in layers)
             {
                 // Feature ids are made unique within each layer after parsing.

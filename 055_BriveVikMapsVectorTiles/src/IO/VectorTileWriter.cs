@@ -212,7 +212,7 @@ namespace BriveVik.Maps.VectorTiles.IO
                         var currentDirection = _polygonF.RotationDirection;
                         if (currentDirection != drehsinn)
                         {
-                            newPoints = newPoints.Reverse().ToArray();
+                            newPoints = Enumerable.Reverse(newPoints).ToArray();
                         }
 
                         if (newPoints[0] == newPoints[newPoints.Length - 1])

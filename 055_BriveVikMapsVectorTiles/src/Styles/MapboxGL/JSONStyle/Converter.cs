@@ -78,7 +78,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle {
 
             var parameters = new ParsingTileParameters(
                 zoomLevel: zoomLevel,
-                featureProperties: context.FeatureProperties
+                tileParameters: context.FeatureProperties
                 );
             int alpha = ParseJsonExtensions.OpacityFromFloat(opacity?.GetValue(parameters));
 
