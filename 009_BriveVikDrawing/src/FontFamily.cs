@@ -29,6 +29,14 @@ namespace BriveVik.Drawing
         public object Native { get; private set; }
 
         /// <summary>
+        /// The family name; the language is not used, the name has only one language.
+        /// </summary>
+        public string GetName(int language)
+        {
+            return Name;
+        }
+
+        /// <summary>
         /// The family that the font managers fall back to.
         /// </summary>
         public static FontFamily GenericSegoeUI

@@ -31,6 +31,14 @@ namespace BriveVik.Drawing
             this.height = height;
         }
 
+        /// <summary>
+        /// Truncates the values of rect to integers.
+        /// </summary>
+        public Rectangle(RectangleF rect)
+            : this((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height)
+        {
+        }
+
         public Rectangle(Point location, Size size)
         {
             x = location.X;

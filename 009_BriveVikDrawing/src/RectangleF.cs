@@ -121,6 +121,11 @@ namespace BriveVik.Drawing
             get { return Y + Height; }
         }
 
+        public PointF Center
+        {
+            get { return new PointF(X + Width / 2f, Y + Height / 2f); }
+        }
+
         public PointF TopLeft
         {
             get { return new PointF(Left, Top); }

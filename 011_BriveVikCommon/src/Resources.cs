@@ -156,5 +156,49 @@ namespace BriveVik.Common
 		public static string pfeil_rechts => BlankXaml;
 		public static string speichern => BlankXaml;
 		public static string zoomautomatik => BlankXaml;
+
+		#region texts of the Properties resources, for code in BriveVik.Common.* that names them as Resources.X
+
+		internal static string BoolDefaultFalse => BriveVik.Common.Properties.Resources.BoolDefaultFalse;
+		internal static string BoolDefaultTrue => BriveVik.Common.Properties.Resources.BoolDefaultTrue;
+		internal static string BoolInvAllowFalse => BriveVik.Common.Properties.Resources.BoolInvAllowFalse;
+		internal static string BoolInvAllowTrue => BriveVik.Common.Properties.Resources.BoolInvAllowTrue;
+		internal static string BoolSelectedFalse => BriveVik.Common.Properties.Resources.BoolSelectedFalse;
+		internal static string BoolSelectedTrue => BriveVik.Common.Properties.Resources.BoolSelectedTrue;
+		internal static string BrushNoColor => BriveVik.Common.Properties.Resources.BrushNoColor;
+		internal static string DeviceIndependentPageSettingsA4Hochformat => BriveVik.Common.Properties.Resources.DeviceIndependentPageSettingsA4Hochformat;
+		internal static string DeviceIndependentPageSettingsHochformat => BriveVik.Common.Properties.Resources.DeviceIndependentPageSettingsHochformat;
+		internal static string DeviceIndependentPageSettingsQuerformat => BriveVik.Common.Properties.Resources.DeviceIndependentPageSettingsQuerformat;
+		internal static string ErrProgressCanceled => BriveVik.Common.Properties.Resources.ErrProgressCanceled;
+		internal static string ErrorReportHeader => BriveVik.Common.Properties.Resources.ErrorReportHeader;
+		internal static string ErrorReportID => BriveVik.Common.Properties.Resources.ErrorReportID;
+		internal static string ErrorReportLanguage => BriveVik.Common.Properties.Resources.ErrorReportLanguage;
+		internal static string ErrorReportOSVersion => BriveVik.Common.Properties.Resources.ErrorReportOSVersion;
+		internal static string ErrorReportWorkingset => BriveVik.Common.Properties.Resources.ErrorReportWorkingset;
+		internal static string Fehlercode => BriveVik.Common.Properties.Resources.Fehlercode;
+		internal static string FmtInvalidMatrixExceptionText => BriveVik.Common.Properties.Resources.FmtInvalidMatrixExceptionText;
+		internal static string GeographicCombinedPenStyleDash => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleDash;
+		internal static string GeographicCombinedPenStyleDashDot => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleDashDot;
+		internal static string GeographicCombinedPenStyleDashDotDot => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleDashDotDot;
+		internal static string GeographicCombinedPenStyleDot => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleDot;
+		internal static string GeographicCombinedPenStyleHighway => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleHighway;
+		internal static string GeographicCombinedPenStyleRailway => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleRailway;
+		internal static string GeographicCombinedPenStyleSolid => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleSolid;
+		internal static string GeographicCombinedPenStyleStreet => BriveVik.Common.Properties.Resources.GeographicCombinedPenStyleStreet;
+		internal static string Haarlinie => BriveVik.Common.Properties.Resources.Haarlinie;
+		internal static string InvalidParameter => BriveVik.Common.Properties.Resources.InvalidParameter;
+		internal static string LtComboEntryUnknown => BriveVik.Common.Properties.Resources.LtComboEntryUnknown;
+		internal static string NichtGesetzt => BriveVik.Common.Properties.Resources.NichtGesetzt;
+		internal static string PrinterNotFound => BriveVik.Common.Properties.Resources.PrinterNotFound;
+		internal static string Sichtbar => BriveVik.Common.Properties.Resources.Sichtbar;
+		internal static string Unbekannt_Geklammert => BriveVik.Common.Properties.Resources.Unbekannt_Geklammert;
+		internal static string Unsichtbar => BriveVik.Common.Properties.Resources.Unsichtbar;
+		internal static string ErrMsgFmtSchriftartFehlt => BriveVik.Common.Graphics.Properties.Resources.ErrMsgFmtSchriftartFehlt;
+		internal static string HardcodedGraphicOutput => BriveVik.Common.Graphics.Properties.Resources.HardcodedGraphicOutput;
+		internal static string SchriftartenFehlen => BriveVik.Common.Graphics.Properties.Resources.SchriftartenFehlen;
+		internal static string Standardsymbol_Geklammert => BriveVik.Common.Graphics.Properties.Resources.Standardsymbol_Geklammert;
+		internal static System.Globalization.CultureInfo Culture { get => BriveVik.Common.Properties.Resources.Culture; set => BriveVik.Common.Properties.Resources.Culture = value; }
+
+		#endregion
 	}
 }

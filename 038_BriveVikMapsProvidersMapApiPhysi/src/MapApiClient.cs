@@ -76,7 +76,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap
 
         public string BaseUrl { get; private set; } = BaseUrlSwitch.Value;
 
-        public static string DefaultCategory { get; private set; } = Settings.Default.BaseUrl;
+        public static string DefaultCategory { get; private set; } = Settings.Default.DefaultCategory;
         public string Category { get; private set; } = DefaultCategory;
 
         public MapApiClient(string bearerToken, string baseUrl, string category)

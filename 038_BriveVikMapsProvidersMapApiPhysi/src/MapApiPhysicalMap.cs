@@ -32,6 +32,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using static BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal.PhysicalMapHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MapApi.PhysicalMap;
 
@@ -137,17 +138,17 @@ public class MapApiPhysicalMap : MapApiBasePhysicalMap, IPhysicalMapLayerDefault
 		if(!string.IsNullOrEmpty(gpkgFile))
 		{
 			// Used map is an embedded GeoPackage
-			MapApiGpkgPhysicalMap gpkg = new MapApiGpkgPhysicalMap( );
-			gpkg.ServiceProvider = ServiceProvider;
-			gpkg.MapApiConnectionString = connection;
+			MapApiGpkgPhysicalMap gpkgMap = new MapApiGpkgPhysicalMap( );
+			gpkgMap.ServiceProvider = ServiceProvider;
+			gpkgMap.MapApiConnectionString = connection;
 			// The same argument dictionary is rewritten for the inner provider, so Provider and
 			// DSN now point at the GeoPackage while the outer connection string is kept as it was.
-			ArgumentParser.Set(connectionStringArguments, "Provider", gpkg.GetProviderName( ));
+			ArgumentParser.Set(connectionStringArguments, "Provider", gpkgMap.GetProviderName( ));
 			ArgumentParser.Set(connectionStringArguments, "DSN", gpkgFile);
 			ArgumentParser.Set(connectionStringArguments, "IsEmbedded", "true");
-			gpkg.Open(ConnectionStringParser.ToString(connectionStringArguments));
+			gpkgMap.Open(ConnectionStringParser.ToString(connectionStringArguments));
 			ConnectionString = connection;
-			_PhysicalMap = gpkg;
+			_PhysicalMap = gpkgMap;
 			return;
 		}
 

@@ -17,6 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using System.Xml;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MapApi.PhysicalMap;
 
@@ -334,7 +335,7 @@ internal class MapApiTilesPhysicalMap : MapApiBasePhysicalMap, IWmtsPhysicalMap
                                     result.TileSystem = BriveVik.Maps.Providers.OgcApi.Tiles.TileSystem.VirtualEarthTileSystem;
                                 }
 
-                                result.TileFormat = BriveVik.Maps.Providers.OgcApi.Tiles.Provider.TileFormats.MapboxVectorTile;
+                                result.TileFormat = BriveVik.Maps.Providers.OgcApi.Tiles.Provider.TileFormats.Vector;
 
                                 result.TilesUrl = tileSetDeeper.Links.GetLink("item", "application/vnd.mapbox-vector-tile")?.Href;
                                 if (tileSetDeeper.TileMatrixSetLimits is not null)

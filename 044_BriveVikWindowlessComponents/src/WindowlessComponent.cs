@@ -20,6 +20,7 @@ using BriveVik.WindowlessComponents.Factories;
 using BriveVik.WindowlessComponents.Theming;
 using PointF=BriveVik.Drawing.PointF;
 using SizeF=BriveVik.Drawing.SizeF;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 #pragma warning disable 618
 

@@ -12,6 +12,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents
 {

@@ -3,6 +3,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents
 {

@@ -1624,9 +1624,28 @@ namespace C1.Win.C1FlexGrid
 			Invalidate();
 		}
 
-		/// <summary>Adds a row; the text is split at tabs into the cells starting at the first column.</summary>
+		/// <summary>
+		/// Adds a row. Unbound: the text is split at tabs into the cells from the first column on.
+		/// Bound: a new item is added to the data source (nothing is added when the source
+		/// refuses new items).
+		/// </summary>
 		public Row AddItem(string item)
 		{
+			if (_list != null)
+			{
+				try
+				{
+					_cm.AddNew();
+					_cm.EndCurrentEdit();
+				}
+				catch (Exception ex)
+				{
+					RaiseGridError(_row, _col, ex);
+					return null;
+				}
+				int last = _rows.Count - 1;
+				return last >= _rows.Fixed ? _rows[last] : null;
+			}
 			Row r = _rows.Add();
 			if (item != null)
 			{
@@ -1634,18 +1653,6 @@ namespace C1.Win.C1FlexGrid
 				int row = r.Index;
 				for (int i = 0; i < parts.Length && i < _cols.Count; i++)
 					SetData(row, i, parts[i], true);
-			}
-			return r;
-		}
-
-		public Row AddItem(object[] items)
-		{
-			Row r = _rows.Add();
-			if (items != null)
-			{
-				int row = r.Index;
-				for (int i = 0; i < items.Length && _cols.Fixed + i < _cols.Count; i++)
-					SetData(row, _cols.Fixed + i, items[i], true);
 			}
 			return r;
 		}

@@ -125,6 +125,15 @@ namespace C1.Win.C1FlexGrid
 			get { return _border; }
 		}
 
+		/// <summary>A new unnamed style with the same own attributes and the same parent.</summary>
+		public CellStyle Clone()
+		{
+			CellStyle s = new CellStyle(null, _parent);
+			s.Owner = Owner;
+			s.MergeWith(this);
+			return s;
+		}
+
 		/// <summary>Copies every attribute set on source into this style.</summary>
 		public void MergeWith(CellStyle source)
 		{

@@ -494,6 +494,9 @@ namespace C1.Win.C1FlexGrid
 
 		public int MaxSize { get; set; }
 
+		/// <summary>Fixed row that shows the sort glyphs of the columns.</summary>
+		public int GlyphRow { get; set; }
+
 		public Row this[int index]
 		{
 			get { return _list[index]; }

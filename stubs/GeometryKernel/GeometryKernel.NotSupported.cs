@@ -498,10 +498,6 @@ internal static unsafe partial class GeometryKernel
     internal static void CFQuadtree_getQuadKeys(CFQuadtree* p0, CFPoint* p1, StdInterop.co* p2) => throw new NotSupportedException("CFQuadtree_getQuadKeys");
     /// <summary>CFQuadtree_getQuadKeys (Module1.acz)</summary>
     internal static void CFQuadtree_getQuadKeys_acz(CFQuadtree* p0, CFPoint* p1, StdInterop.co* p2) => throw new NotSupportedException("CFQuadtree_getQuadKeys_acz");
-    /// <summary>CFQuadtree_setGeometryBox (Module1.ada)</summary>
-    internal static void CFQuadtree_setGeometryBox(CFQuadtree* p0, CFRect* p1, ulong p2) => throw new NotSupportedException("CFQuadtree_setGeometryBox");
-    /// <summary>CFQuadtree_initiateGeometries (Module1.adb)</summary>
-    internal static void CFQuadtree_initiateGeometries(CFQuadtree* p0) => throw new NotSupportedException("CFQuadtree_initiateGeometries");
     /// <summary>CFQuadtree_iterateLeafNode (Module1.adc)</summary>
     internal static void CFQuadtree_iterateLeafNode(CFQuadtree* p0, void* p1) => throw new NotSupportedException("CFQuadtree_iterateLeafNode");
     /// <summary>CFQuadtree_clear (Module1.ade)</summary>
@@ -538,8 +534,6 @@ internal static unsafe partial class GeometryKernel
     internal static CFVoronoiCreator* Std_adr(CFVoronoiCreator* p0) => throw new NotSupportedException("Std_adr");
     /// <summary>?swap@CFGstv@@QEAAXAEAPEAU?$GeometricShortestTransvector@NU?$vec2@N@Eigen@@Uhypot2d@LtMath@@$0A@@@@Z (Module1.ads)</summary>
     internal static void Std_ads(NativeCoveredArea* p0, CFPoint* p1) => throw new NotSupportedException("Std_ads");
-    /// <summary>?Copy@CFGstv@@QEBA?AV1@XZ (Module1.adt)</summary>
-    internal static NativeCoveredArea* Std_adt(NativeCoveredArea* p0) => throw new NotSupportedException("Std_adt");
     /// <summary>_getFiberPtrId (Module1._getFiberPtrId)</summary>
     internal static void* _getFiberPtrId() => throw new NotSupportedException("_getFiberPtrId");
     /// <summary>_cexit (Module1._cexit)</summary>

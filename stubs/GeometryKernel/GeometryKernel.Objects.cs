@@ -257,6 +257,79 @@ internal static unsafe partial class GeometryKernel
         return Lines(p0).Where(l => l.Length >= 2).Select(LineGeometry).Any(a => others.Any(b => a.Intersects(b)));
     }
 
+    /// <summary>Number of points of each line.</summary>
+    internal static int[] CFPolyPolyline_counts(CFPolyPolyline* p0)
+    {
+        return Lines(p0).Select(l => l.Length).ToArray();
+    }
+
+    /// <summary>
+    /// Union of line sets: the lines are noded and overlapping pieces dissolved (a border shared by two
+    /// outlines stays once), then joined into lines as long as possible.
+    /// </summary>
+    internal static List<PointF[]> CFPolyPolyline_unite(IEnumerable<PointF[]> lines)
+    {
+        var geoms = lines.Where(l => l != null && l.Length >= 2).Select(LineGeometry).Cast<NetTopologySuite.Geometries.Geometry>().ToList();
+        var result = new List<PointF[]>();
+        if (geoms.Count == 0) return result;
+        var union = NetTopologySuite.Operation.Union.UnaryUnionOp.Union(geoms);
+        var merger = new NetTopologySuite.Operation.Linemerge.LineMerger();
+        merger.Add(union);
+        foreach (NetTopologySuite.Geometries.LineString part in merger.GetMergedLineStrings())
+            result.Add(part.Coordinates.Select(c => new PointF((float)c.X, (float)c.Y)).ToArray());
+        return result;
+    }
+
+    /// <summary>
+    /// The pieces of the line that lie in the rectangle (Liang-Barsky per segment, consecutive segments
+    /// joined).
+    /// </summary>
+    internal static List<PointF[]> ClipPolyline(PointF[] line, RectangleF clip)
+    {
+        var result = new List<PointF[]>();
+        List<PointF> cur = null;
+        for (int i = 1; i < line.Length; i++)
+        {
+            PointF a = line[i - 1], b = line[i];
+            double t0 = 0, t1 = 1;
+            double dx = (double)b.X - a.X, dy = (double)b.Y - a.Y;
+            bool inside = ClipTest(-dx, (double)a.X - clip.Left, ref t0, ref t1)
+                && ClipTest(dx, (double)clip.Right - a.X, ref t0, ref t1)
+                && ClipTest(-dy, (double)a.Y - clip.Top, ref t0, ref t1)
+                && ClipTest(dy, (double)clip.Bottom - a.Y, ref t0, ref t1);
+            if (!inside)
+            {
+                if (cur != null) { result.Add(cur.ToArray()); cur = null; }
+                continue;
+            }
+            PointF p = t0 == 0 ? a : new PointF((float)(a.X + t0 * dx), (float)(a.Y + t0 * dy));
+            PointF q = t1 == 1 ? b : new PointF((float)(a.X + t1 * dx), (float)(a.Y + t1 * dy));
+            if (cur == null) { cur = new List<PointF>(); cur.Add(p); }
+            cur.Add(q);
+            // The segment leaves the rectangle: the piece ends here.
+            if (t1 < 1) { result.Add(cur.ToArray()); cur = null; }
+        }
+        if (cur != null) result.Add(cur.ToArray());
+        return result;
+    }
+
+    private static bool ClipTest(double p, double q, ref double t0, ref double t1)
+    {
+        if (p == 0) return q >= 0;
+        double r = q / p;
+        if (p < 0)
+        {
+            if (r > t1) return false;
+            if (r > t0) t0 = r;
+        }
+        else
+        {
+            if (r < t0) return false;
+            if (r < t1) t1 = r;
+        }
+        return true;
+    }
+
     private static NetTopologySuite.Geometries.Geometry LineGeometry(PointF[] l)
     {
         return s_factory.CreateLineString(l.Select(p => new NetTopologySuite.Geometries.Coordinate(p.X, p.Y)).ToArray());

@@ -8,6 +8,10 @@ namespace BriveVik.Drawing.Drawing2D
         Invalid = -1,
         Default = 0,
         Low = 1,
+        /// <summary>
+        /// Same as Low.
+        /// </summary>
+        HighSpeed = 1,
         High = 2,
         Bilinear = 3,
         Bicubic = 4,

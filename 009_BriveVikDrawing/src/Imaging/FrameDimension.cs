@@ -52,9 +52,9 @@ namespace BriveVik.Drawing.Imaging
 
         public override string ToString()
         {
-            if (this == time) return "Time";
-            if (this == resolution) return "Resolution";
-            if (this == page) return "Page";
+            if (Equals(time)) return "Time";
+            if (Equals(resolution)) return "Resolution";
+            if (Equals(page)) return "Page";
             return "[FrameDimension: " + guid + "]";
         }
     }

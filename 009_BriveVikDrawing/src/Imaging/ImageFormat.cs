@@ -18,6 +18,8 @@ namespace BriveVik.Drawing.Imaging
         private static readonly ImageFormat tiff = new ImageFormat(new Guid("{b96b3cb1-0728-11d3-9d7b-0000f81ef32e}"));
         private static readonly ImageFormat exif = new ImageFormat(new Guid("{b96b3cb2-0728-11d3-9d7b-0000f81ef32e}"));
         private static readonly ImageFormat icon = new ImageFormat(new Guid("{b96b3cb5-0728-11d3-9d7b-0000f81ef32e}"));
+        // Not a GDI+ format: PDF written through Skia.
+        private static readonly ImageFormat skiaPDF = new ImageFormat(new Guid("{4c3a9e2d-5f0b-4b8e-9d21-6a7f3c1e8b50}"));
 
         private readonly Guid guid;
 
@@ -81,6 +83,14 @@ namespace BriveVik.Drawing.Imaging
             get { return icon; }
         }
 
+        /// <summary>
+        /// PDF written with the Skia back end; GDI+ does not know this format.
+        /// </summary>
+        public static ImageFormat SkiaPDF
+        {
+            get { return skiaPDF; }
+        }
+
         public override bool Equals(object o)
         {
             var format = o as ImageFormat;
@@ -94,16 +104,17 @@ namespace BriveVik.Drawing.Imaging
 
         public override string ToString()
         {
-            if (this == memoryBMP) return "MemoryBMP";
-            if (this == bmp) return "Bmp";
-            if (this == emf) return "Emf";
-            if (this == wmf) return "Wmf";
-            if (this == gif) return "Gif";
-            if (this == jpeg) return "Jpeg";
-            if (this == png) return "Png";
-            if (this == tiff) return "Tiff";
-            if (this == exif) return "Exif";
-            if (this == icon) return "Icon";
+            if (Equals(memoryBMP)) return "MemoryBMP";
+            if (Equals(bmp)) return "Bmp";
+            if (Equals(emf)) return "Emf";
+            if (Equals(wmf)) return "Wmf";
+            if (Equals(gif)) return "Gif";
+            if (Equals(jpeg)) return "Jpeg";
+            if (Equals(png)) return "Png";
+            if (Equals(tiff)) return "Tiff";
+            if (Equals(exif)) return "Exif";
+            if (Equals(icon)) return "Icon";
+            if (Equals(skiaPDF)) return "SkiaPDF";
             return "[ImageFormat: " + guid + "]";
         }
     }

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.OgcApi.Tiles
 {

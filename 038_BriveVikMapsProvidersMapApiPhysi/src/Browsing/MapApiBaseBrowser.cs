@@ -138,7 +138,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Browsing
 		{
 			// A new client with the current token is made for each category.
 			var token = TokenProvider.GetToken(ServiceProvider);
-			MapApiClient mapApiClient = new MapApiClient(token: token, baseUrl: baseUrl, category: category);
+			MapApiClient mapApiClient = new MapApiClient(bearerToken: token, baseUrl: baseUrl, category: category);
 			Root root = await mapApiClient.GetServiceRoot(browseContext.ClearCache, browseContext.CancellationToken).ConfigureAwait(false);
 			// Without a JSON describing document the category yields nothing and throws nothing.
 			var describingDoc = root?.Links?.GetLink(GetDescribingDocLinkRelTypes(), "application/json");

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Browsing

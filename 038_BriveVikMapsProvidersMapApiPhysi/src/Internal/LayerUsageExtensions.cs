@@ -9,7 +9,7 @@ static internal class LayerUsageExtensions
     /// </summary>
     static private LayerUsage DefaultUsage;
 
-    public static LayerUsage FromString(string? str)
+    public static LayerUsage FromString(this string? str)
     {
         if (string.IsNullOrEmpty(str))
             return DefaultUsage;

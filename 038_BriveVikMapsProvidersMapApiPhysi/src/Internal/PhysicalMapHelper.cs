@@ -16,6 +16,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 using System.Xml;
+using DeadPolylineLayer = BriveVik.Maps.Providers.SHP.Layer.Special.DeadPolylineLayer;
 
 namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 {
@@ -225,7 +226,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 			return path;
 		}
 
-		public static void SetScaleLimits(Dictionary<string, List<string>> parameters, ScaleDenominator scaleDenominator)
+		public static void SetScaleLimits(this Dictionary<string, List<string>> parameters, ScaleDenominator scaleDenominator)
 		{
 			if (scaleDenominator == null)
 				return;
@@ -242,13 +243,13 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 				ArgumentParser.Set(parameters, "ScaleMax", scaleDenominator.Max.Value);
 		}
 
-		public static void SetZOrder(Dictionary<string, List<string>> parameters, int? zOrder)
+		public static void SetZOrder(this Dictionary<string, List<string>> parameters, int? zOrder)
 		{
 			if (zOrder.HasValue)
 				ArgumentParser.Set(parameters, "ZOrder", zOrder.Value);
 		}
 
-		public static void SetAttribution(Dictionary<string, List<string>> parameters, string attribution)
+		public static void SetAttribution(this Dictionary<string, List<string>> parameters, string attribution)
 		{
 			if (!string.IsNullOrEmpty(attribution))
 				ArgumentParser.Set(parameters, "Attribution", attribution);
@@ -418,7 +419,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 		/// Markiert die Ebenen mit Datenquelle, deren Nutzungsart von includeLayer
 		/// akzeptiert wird, als eindeutig (Unique=true).
 		/// </summary>
-		public static void MarkContainedLayersAsUnique(List<string> connectionStrings, bool bUnique, Predicate<LayerUsage> includeLayer)
+		public static void MarkContainedLayersAsUnique(this List<string> connectionStrings, bool bUnique, Predicate<LayerUsage> includeLayer)
 		{
 			for (int i = 0; i < connectionStrings.Count; ++i)
 				connectionStrings[i] = MarkContainedLayersAsUnique(connectionStrings[i], bUnique, includeLayer);

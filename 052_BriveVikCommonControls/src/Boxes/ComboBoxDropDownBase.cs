@@ -19,6 +19,11 @@ using BriveVik.WinApi;
 
 namespace BriveVik.Common.Controls.Boxes
 {
+	using Point = System.Drawing.Point;
+	using Size = System.Drawing.Size;
+	using SizeF = System.Drawing.SizeF;
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+
     public partial class ComboBoxDropDownBase : UserControl, IFlatAppearanceSupport
     {
         static ComboBoxDropDownBase()

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace BriveVik.Common.Controls.Boxes
 {
+	using Graphics = System.Drawing.Graphics;
+
 	/// <summary>
 	/// Combo box that, in FlatStyle.Flat, paints its own inner field and a border in the colour and
 	/// size of FlatAppearance on top of the system drawing.

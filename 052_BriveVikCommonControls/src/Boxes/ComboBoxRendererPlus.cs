@@ -10,6 +10,8 @@ using System.Windows.Forms.VisualStyles;
 
 namespace BriveVik.Common.Controls.Boxes
 {
+	using Graphics = System.Drawing.Graphics;
+
 	/// <summary>
 	/// Static helpers that paint combo boxes without a live control: themed or classic backgrounds,
 	/// flat ones rendered to a bitmap, and cached heights per font.

@@ -3,6 +3,8 @@ using System.Drawing;
 
 namespace BriveVik.Common.Controls.Boxes
 {
+	using Graphics = System.Drawing.Graphics;
+
 	/// <summary>
 	/// Everything a DrawCombobox content handler needs; Bounds already leaves out the button and
 	/// padding.

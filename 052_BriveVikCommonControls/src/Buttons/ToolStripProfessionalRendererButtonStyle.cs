@@ -6,6 +6,8 @@ using BriveVik.Theming.Winforms.Glyphs;
 
 namespace BriveVik.Common.Controls.Buttons
 {
+	using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Renders tool strip buttons and drop-down buttons by painting a real Button off-screen, so
     /// they look like ordinary push buttons instead of tool strip items.

@@ -6,6 +6,8 @@ using BriveVik.Common.UIServices;
 
 namespace BriveVik.Common.Controls.ClipboardSupport
 	{
+	using DataGridView = System.Windows.Forms.DataGridView;
+
 	public static class HtmlClipboardFormatSupport
 		{
 		public static string GetHtmlClipboardContent(string innerHtml, string header, Uri relativeUrl)

@@ -8,6 +8,8 @@ using BriveVik.Common.Logging;
 
 namespace BriveVik.Common.Controls.Containers
 {
+	using DataGridView = System.Windows.Forms.DataGridView;
+
 	public static class MinimumSizeExExtentions
 	{
 		/// <summary>
@@ -90,7 +92,7 @@ namespace BriveVik.Common.Controls.Containers
 			Size precalcsize = Size.Empty;
 			Size avgLetterSize = new Size(lb.Font.Height * 4 / 10, lb.Font.Height * 2 / 11);
 			precalcsize.Height = lb.ItemHeight * lb.Items.Count;
-			int mw = lb.Items.Cast<object>().Select(_itm => GetTextLen(lb.GetItemText(_itm))).MaxOrDefault();
+			int mw = lb.Items.Cast<object>().Select(_itm => GetTextLen(lb.GetItemText(_itm))).MaxOrDefault(0);
 			precalcsize.Width = mw * avgLetterSize.Width;
 
 			int padding = lb.GetDpiAware(3);

@@ -9,6 +9,13 @@ using BriveVik.WinApi;
 
 namespace BriveVik.Common.Controls.Containers
 {
+	using Color = System.Drawing.Color;
+	using Pen = System.Drawing.Pen;
+	using Rectangle = System.Drawing.Rectangle;
+	using SystemColors = System.Drawing.SystemColors;
+
+	using Graphics = System.Drawing.Graphics;
+
     using System;
     using System.ComponentModel;
 

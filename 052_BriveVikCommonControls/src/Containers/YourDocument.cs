@@ -9,6 +9,8 @@ using BriveVik.Common.Logging;
 //
 namespace BriveVik.Common.Controls.Containers
 {
+	using PropertyGrid = System.Windows.Forms.PropertyGrid;
+
 	/// <summary>
 	/// Stellt eine AccordionSeite unter Verwendung eines Inhalts-Controls dar welches innerhalb dieses Controllsdargestellt wird.
 	/// </summary>

@@ -18,6 +18,10 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace BriveVik.Common.Controls.DataGridView
 {
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+
+	using TypeConverter = System.ComponentModel.TypeConverter;
+
     /// <summary>
     /// Cell whose value is painted and edited by the LTTypeEditor registered for its ValueType, and
     /// which serves as the service provider and descriptor context passed to that editor.

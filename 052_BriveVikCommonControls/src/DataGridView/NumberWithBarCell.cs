@@ -6,6 +6,9 @@ using System.Windows.Forms;
 
 namespace BriveVik.Common.Controls.DataGridView;
 
+using Graphics = System.Drawing.Graphics;
+using TypeConverter = System.ComponentModel.TypeConverter;
+
 internal class NumberWithBarCell : DataGridViewTextBoxCell
 {
     NumberWithBarColumn? NumberWithBarColumn => this.DataGridView?.Columns[ColumnIndex] as NumberWithBarColumn;

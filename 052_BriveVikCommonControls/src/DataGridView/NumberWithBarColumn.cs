@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace BriveVik.Common.Controls.DataGridView
 {
+	using TypeConverter = System.ComponentModel.TypeConverter;
+
     /// <summary>
     /// Column that draws numbers as bars; values above zero scale against Maximum, values below
     /// against NegativeMinimum, each with its own colours.

@@ -3,6 +3,8 @@ using System.Windows.Forms;
 
 namespace BriveVik.Common.Controls.DataGridView
 {
+	using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Base for owner-drawn cells: BeforePaintContent lays down background, selection and border
     /// before a subclass draws its own content.

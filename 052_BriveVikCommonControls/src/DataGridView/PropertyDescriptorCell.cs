@@ -9,6 +9,8 @@ using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.DataGridView
 {
+	using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Cell whose value is shown through the column's type editor; it also serves as the descriptor
     /// context handed to that editor, so the editor can reach the row object and the column's

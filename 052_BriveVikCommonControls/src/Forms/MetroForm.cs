@@ -14,6 +14,8 @@ using BriveVik.WinApi;
 
 namespace BriveVik.Common.Controls.Forms
 {
+	using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Represents a metro borderless form with a caption bar 
     /// </summary>

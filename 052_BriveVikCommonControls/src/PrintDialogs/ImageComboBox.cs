@@ -12,6 +12,12 @@ using BriveVik.WinApi.Win32;
 using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.PrintDialogs;
+using Rectangle = System.Drawing.Rectangle;
+using Size = System.Drawing.Size;
+using SolidBrush = System.Drawing.SolidBrush;
+
+using Graphics = System.Drawing.Graphics;
+
 /// <summary>
 /// Native icon handles are destroyed in the finally block, so only the clone made inside the try
 /// leaves this method.

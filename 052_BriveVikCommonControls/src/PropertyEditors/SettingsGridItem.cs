@@ -17,7 +17,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 	{
 		private string m_propertyName = string.Empty;
 		private object m_propertyValue;
-		private TypeConverter m_converter;
+		private System.ComponentModel.TypeConverter m_converter;
 		private LTTypeEditor m_editor;
 		private bool m_readOnly;
 		private bool m_visible = true;
@@ -91,7 +91,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		/// <summary>Converts the value to and from its text.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public TypeConverter Converter
+		public System.ComponentModel.TypeConverter Converter
 		{
 			get { return m_converter; }
 			set { m_converter = value; RaiseDisplayChanged(); }
@@ -212,7 +212,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				return string.Empty;
 			try
 			{
-				TypeConverter tc = m_converter ?? TypeDescriptor.GetConverter(v);
+				System.ComponentModel.TypeConverter tc = m_converter ?? TypeDescriptor.GetConverter(v);
 				if (tc != null && tc.CanConvertTo(typeof(string)))
 					return tc.ConvertToString(v) ?? string.Empty;
 			}
@@ -234,7 +234,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			}
 			try
 			{
-				TypeConverter tc = m_converter ?? (m_propertyValue != null ? TypeDescriptor.GetConverter(m_propertyValue) : null);
+				System.ComponentModel.TypeConverter tc = m_converter ?? (m_propertyValue != null ? TypeDescriptor.GetConverter(m_propertyValue) : null);
 				if (tc != null && tc.CanConvertFrom(typeof(string)))
 					PropertyValue = tc.ConvertFromString(text);
 				else

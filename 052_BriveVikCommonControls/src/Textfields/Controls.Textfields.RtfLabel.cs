@@ -13,6 +13,8 @@ using BriveVik.GDI.Rtf;
 
 namespace BriveVik.Common.Controls.Textfields
 {
+	using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Dies ist ein Label, welches den Text nicht als TEXT, sondern als RTF angezeigt (aber nicht als RTF verwaltet).
     /// Dadurch kann ein RTF-Text aus Zeilen und Absätzen im Label angezeigt werden.

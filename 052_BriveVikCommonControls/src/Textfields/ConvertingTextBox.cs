@@ -3,6 +3,8 @@ using System.ComponentModel;
 
 namespace BriveVik.Common.Controls.Textfields
 {
+	using TypeConverter = System.ComponentModel.TypeConverter;
+
 	/// <summary>
 	/// TextBox that supports automatic conversion from a text to
 	/// some other type.

@@ -12,6 +12,8 @@ using BriveVik.Drawing.Design;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
+	using Extensions = BriveVik.Drawing.Winforms.Extensions;
+
 
   [PreferredDisplaySize(32, 16)]
   [BaseTypeEditorAttribute(typeof(BrushDropDownEditor))]

@@ -10,6 +10,8 @@ using BriveVik.Common.Controls.TypeEditors.Helper;
 
 namespace BriveVik.Common.Controls.TypeEditors
 { 
+	using Extensions = BriveVik.Drawing.Winforms.Extensions;
+
   [PreferredDisplaySize(230, 22)]
   [BaseTypeEditorAttribute(typeof(ColorDropDownEditor))]
   public class ColorDropDownEditorWinforms : ColorDropDownEditor

@@ -4,6 +4,8 @@ using System.Windows.Forms.Design;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
+	using PropertyGrid = System.Windows.Forms.PropertyGrid;
+
 	/// <summary>
 	/// collection editor that only allows editing the existing items
 	/// </summary>

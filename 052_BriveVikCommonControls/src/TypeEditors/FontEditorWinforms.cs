@@ -13,6 +13,8 @@ using BriveVik.Common.Graphics.TypeEditors.Helpers;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+
 	/// <summary>
 	/// FontEditor winforms
 	/// </summary>

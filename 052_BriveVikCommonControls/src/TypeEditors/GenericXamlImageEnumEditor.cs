@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+
 	/// <summary>
 	/// Basiert auf einem UITypeEditor, der für eine begrenzte Anzahl von Werten ein Xamlbild darstellt
 	/// </summary>

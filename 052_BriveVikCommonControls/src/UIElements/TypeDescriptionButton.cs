@@ -10,6 +10,8 @@ using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.UIElements
 {
+	using Size = System.Drawing.Size;
+
 	/// <summary>
 	/// User control hosting one drop-down tool strip button. DataSource, Descriptor, SelectedItem
 	/// and the change event all pass straight through to that button.

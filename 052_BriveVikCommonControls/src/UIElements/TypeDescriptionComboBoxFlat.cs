@@ -10,6 +10,9 @@ using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.UIElements
 {
+	using Size = System.Drawing.Size;
+	using StringTrimming = System.Drawing.StringTrimming;
+
 	public class TypeDescriptionComboBoxFlat : UserControl
 	{
 		/// <summary>

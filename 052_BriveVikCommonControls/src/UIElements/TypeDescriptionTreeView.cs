@@ -17,6 +17,8 @@ using RectangleF = BriveVik.Drawing.RectangleF;
 
 namespace BriveVik.Common.Controls.UIElements
 {
+	using SystemColors = System.Drawing.SystemColors;
+
     public class TypeDescriptionTreeView : DropDownControl
     {
         public static Size DefaultImageSize { get; set; } = new Size(16, 16);

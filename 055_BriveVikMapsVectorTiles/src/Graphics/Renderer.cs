@@ -33,7 +33,10 @@ using BriveVik.Maps.VectorTiles.Styles.Scripting;
 using BriveVik.WindowlessComponents;
 
 using Point = BriveVik.Drawing.Point;
+using GraphicsState = BriveVik.Drawing.Drawing2D.GraphicsState;
+using Resources = BriveVik.Maps.VectorTiles.Properties.Resources;
 using Rectangle = BriveVik.Drawing.Rectangle;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.VectorTiles.Graphics
 {

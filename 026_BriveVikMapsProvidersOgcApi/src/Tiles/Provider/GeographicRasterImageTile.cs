@@ -57,7 +57,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
 		}
 
 		public GeographicRasterImageTile(string key, GeoImageCorners ic, ITileSource tileSource, bool ownsTileSource, int zoom, int row, int col)
-			: this(key, ic, (tileSource == null) ? TileStates.Empty : TileStates.Valid, tileSource, ownsTileSource, zoom, row, col)
+			: this(key, ic, (tileSource == null) ? TileStates.Unavailable : TileStates.Available, tileSource, ownsTileSource, zoom, row, col)
 		{
 		}
 

@@ -6,6 +6,10 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
   public enum TileFormats
   {
     Raster,
-    Vector
+    Vector,
+    /// <summary>
+    /// No format given explicitly.
+    /// </summary>
+    NotSet
   }
 }

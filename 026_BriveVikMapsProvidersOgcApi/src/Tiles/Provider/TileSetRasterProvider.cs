@@ -26,6 +26,7 @@ using BriveVik.Projection;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using BriveVik.Common.Web;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
@@ -116,7 +117,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
         protected string _CurrentUrlTemplate;
         private int _Generation = 0;
         private CancellationTokenSource CancelTokenSource = new CancellationTokenSource();
-        protected TileFormats _tileFormat = TileFormats.Image;
+        protected TileFormats _tileFormat = TileFormats.Raster;
         private readonly List<TaskItem> _CurrentTasks = new List<TaskItem>();
 
         private int _LastException = Environment.TickCount;
@@ -968,7 +969,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
 
                 switch (TileFormat)
                 {
-                    case TileFormats.Image:
+                    case TileFormats.Raster:
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("image/png"));
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("image/jpeg"));
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("image/gif"));

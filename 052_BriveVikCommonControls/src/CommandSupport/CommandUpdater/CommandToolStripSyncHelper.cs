@@ -19,6 +19,8 @@ using DrawingSize = System.Drawing.Size;
 
 namespace BriveVik.Common.Controls.CommandSupport.CommandUpdater
 	{
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+
 	/// <summary>
 	/// Helps in setting ToolstripItems or similar from an ICommand.
 	/// </summary>

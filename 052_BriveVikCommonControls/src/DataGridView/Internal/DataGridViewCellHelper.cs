@@ -3,6 +3,8 @@ using System.Drawing;
 
 namespace BriveVik.Common.Controls.DataGridView.Internal
 {
+	using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Paints cell backgrounds and frames in the owning grid's colors, or system colors for cells
     /// outside a grid.

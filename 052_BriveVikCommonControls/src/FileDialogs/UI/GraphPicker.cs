@@ -23,6 +23,9 @@ using Resources = BriveVik.Common.Controls.FileDialogs.Properties.Resources;
 
 namespace BriveVik.Common.Controls.FileDialogs.UI;
 
+using Font = System.Drawing.Font;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+
 [SuppressMessage("Style", "IDE0079:Unnötige Unterdrückung entfernen", Justification = "<Ausstehend>")]
 [SuppressMessage("Style", "H037:Trailing comma can be removed", Justification = "can safely be removed", Scope = "member")]
 public partial class GraphPicker : UserControl

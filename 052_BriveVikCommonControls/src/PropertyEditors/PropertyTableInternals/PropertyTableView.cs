@@ -16,6 +16,8 @@ using Extensions = BriveVik.Drawing.Winforms.Extensions;
 
 namespace BriveVik.Common.Controls.PropertyEditors.PropertyTableInternals
 {
+	using Graphics = System.Drawing.Graphics;
+
   /// <summary>
   /// https://learn.microsoft.com/de-de/windows/win32/uxguide/ctrl-split-views
   /// </summary>

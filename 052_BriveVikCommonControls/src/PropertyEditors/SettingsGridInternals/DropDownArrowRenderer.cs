@@ -8,6 +8,8 @@ using BriveVik.Theming.Defaults;
 using BriveVik.Theming.Winforms.Glyphs;
 
 namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals {
+	using Graphics = System.Drawing.Graphics;
+
 
   public static class DropDownArrowRenderer {
 

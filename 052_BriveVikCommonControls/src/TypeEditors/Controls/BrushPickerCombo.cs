@@ -1,4 +1,7 @@
 namespace BriveVik.Common.Controls.TypeEditors.Controls;
+using Pens = System.Drawing.Pens;
+using SystemColors = System.Drawing.SystemColors;
+
 using BriveVik.Common.Controls.Boxes;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.TypeEditors;

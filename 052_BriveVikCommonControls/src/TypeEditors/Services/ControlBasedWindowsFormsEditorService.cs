@@ -7,7 +7,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Services
 {
 	/// <summary>
 	/// IWindowsFormsEditorService for type editors used outside a PropertyGrid: drop-down editors
-	/// are shown in a borderless window below <see cref="DropDownAlign"/> (client coordinates of
+	/// are shown in a <see cref="ControlWrappingForm"/> below <see cref="DropDownAlign"/> (client coordinates of
 	/// the hosting control), modal editors as dialog owned by the hosting control's form.
 	/// </summary>
 	public class ControlBasedWindowsFormsEditorService : IWindowsFormsEditorService
@@ -51,16 +51,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Services
 		/// </summary>
 		protected virtual Form CreateControlWrappingForm(Control control)
 		{
-			Form f = new Form();
-			f.FormBorderStyle = FormBorderStyle.None;
-			f.ShowInTaskbar = false;
-			f.StartPosition = FormStartPosition.Manual;
-			f.KeyPreview = true;
-			f.Padding = new Padding(1);
-			f.BackColor = SystemColors.ControlDark;
-			control.Dock = DockStyle.Fill;
-			f.Controls.Add(control);
-			return f;
+			return new ControlWrappingForm(control);
 		}
 
 		public void DropDownControl(Control control)
@@ -77,8 +68,8 @@ namespace BriveVik.Common.Controls.TypeEditors.Services
 			Form f = CreateControlWrappingForm(control);
 			if (f == null)
 				return;
-			int width = Math.Max(Math.Max(controlSize.Width, DropDownWidth), align.Width) + f.Padding.Horizontal;
-			f.ClientSize = new Size(width, controlSize.Height + f.Padding.Vertical);
+			int width = Math.Max(Math.Max(controlSize.Width, DropDownWidth), align.Width);
+			f.ClientSize = new Size(width + 2, controlSize.Height + 2);
 
 			Point screen = HostingForm != null ? HostingForm.PointToScreen(new Point(align.Left, align.Bottom)) : Cursor.Position;
 			Rectangle wa = Screen.FromPoint(screen).WorkingArea;
@@ -94,12 +85,8 @@ namespace BriveVik.Common.Controls.TypeEditors.Services
 
 			m_dropDownForm = f;
 			m_closeRequested = false;
-			f.Deactivate += (s, e) => m_closeRequested = true;
-			f.KeyDown += (s, e) =>
-			{
-				if (e.KeyCode == Keys.Escape)
-					m_closeRequested = true;
-			};
+			// The wrapping form closes itself on Escape and when another window is activated.
+			f.FormClosed += (s, e) => m_closeRequested = true;
 
 			IWin32Window owner = HostingForm != null ? HostingForm.FindForm() : null;
 			if (owner != null)

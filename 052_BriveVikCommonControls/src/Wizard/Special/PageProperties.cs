@@ -9,6 +9,8 @@ using System;
 
 namespace BriveVik.Common.Controls.Wizard.Special
 {
+	using IPropertyGrid = BriveVik.Common.Controls.PropertyEditors.IPropertyGrid;
+
     /// <summary>
     /// Der Titel wird automatisch aktualisiert, wenn sich das gewählte Objekt ändert.
     /// </summary>

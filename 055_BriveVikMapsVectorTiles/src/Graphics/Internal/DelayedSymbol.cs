@@ -9,6 +9,7 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Common.Logging;
 using BriveVik.Geometry;
 using static BriveVik.Maps.VectorTiles.Graphics.Internal.VectorTileFeatureConversion;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.VectorTiles.Graphics.Internal
 {

@@ -9,6 +9,7 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
 using BriveVik.Maps.VectorTiles.Styles.Scripting;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.VectorTiles.Graphics.Internal;
 

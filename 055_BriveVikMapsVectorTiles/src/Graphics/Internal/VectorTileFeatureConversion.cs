@@ -5,6 +5,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.VectorTiles.Graphics.Internal
 {

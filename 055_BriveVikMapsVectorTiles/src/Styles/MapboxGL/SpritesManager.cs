@@ -14,6 +14,7 @@ using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model;
 using BriveVik.Maps.VectorTiles.Styles.Scripting;
 
 using Newtonsoft.Json;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 

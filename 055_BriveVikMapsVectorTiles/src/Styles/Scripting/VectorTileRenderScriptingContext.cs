@@ -9,6 +9,7 @@ using BriveVik.Maps.Layout.Utilities;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
 using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 
@@ -65,6 +66,11 @@ namespace BriveVik.Maps.VectorTiles.Styles.Scripting
         }
 
         public override double Scale { get; }
+
+        /// <summary>
+        /// Display zoom (Mapbox scale, may be fractional) of the tile being rendered.
+        /// </summary>
+        public float ZoomLevel => _zoom.Display;
 
         public string GeometryType { get; set; }
 

@@ -75,7 +75,7 @@ namespace BriveVik.Geometry
             } catch (GeometryException ex) {
                 // The handler is copied into a local first, so the null check and the call see the
                 // same delegate.
-                FinalizerExceptionHandling handler = FinalizerExceptionHandling.Handler;
+                ExceptionHandler handler = FinalizerExceptionHandling.Handler;
                 if (handler != null) {
                     handler(ex);
                 }

@@ -63,7 +63,7 @@ namespace BriveVik.Geometry
     /// <summary>
     /// Represents a quadtree indexer working with a given unmanaged C++ CFQuadtreeF library.
     /// </summary>
-    public class QuadtreeF : IDisposable
+    public partial class QuadtreeF : IDisposable
     {
         readonly QuadtreeNativeStateHandle m_nativeState;
 
@@ -143,6 +143,10 @@ namespace BriveVik.Geometry
             {
                 return m_geomProvider;
             }
+            set
+            {
+                m_geomProvider = value;
+            }
         }
 
         /// <summary>
@@ -153,7 +157,7 @@ namespace BriveVik.Geometry
             this.GetNativeState(true);
             // The first 8 bytes of the native state are read as a long and passed on.
             // GetNativeState(true) is called twice; each call throws if the state is disposed.
-            Module1.adb(*(long*)this.GetNativeState(true));
+            Module1.adb((CFQuadtree*)*(long*)this.GetNativeState(true));
             GC.KeepAlive(this);
         }
 

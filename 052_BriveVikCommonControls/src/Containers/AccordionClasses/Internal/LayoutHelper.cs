@@ -3,6 +3,8 @@ using BriveVik.WinApi;
 
 namespace BriveVik.Common.Controls.Containers.AccordionClasses.Internal
 {
+	using PropertyGrid = System.Windows.Forms.PropertyGrid;
+
     internal static class LayoutHelper
     {
         private const int GWL_STYLE = -16;

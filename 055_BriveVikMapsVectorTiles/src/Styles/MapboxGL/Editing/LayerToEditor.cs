@@ -34,7 +34,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
     [DefaultResourceClass(typeof(Styles.MapboxGL.Editing.Editing_Resources))]
     [UnitProperty(nameof(Unit))]
     public class LayerToEditor
-        : ILayerEditor
+        : ILayerEditor, IEditCommands
     {
         #region Json-Properties
         private const string ID = "id";
@@ -105,6 +105,29 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
         public Units Unit => Units.Pixel;
         #region IStyle
         public JObject JsonObject => _shared.Shared;
+        private readonly Guid _guid = Guid.NewGuid();
+        public Guid Guid => _guid;
+        /// <summary>
+        /// The layer is edited in its Mapbox JSON; sizes there are pixels and are not scaled.
+        /// </summary>
+        public void Scale(float fakX, float fakY)
+        {
+        }
+        /// <summary>
+        /// The editor is a view on the shared style document and is not stored as XML.
+        /// </summary>
+        public XmlSchema GetSchema()
+        {
+            return null;
+        }
+        public void ReadXml(System.Xml.XmlReader reader)
+        {
+            throw new NotSupportedException();
+        }
+        public void WriteXml(System.Xml.XmlWriter writer)
+        {
+            throw new NotSupportedException();
+        }
         public LayerToEditor(Layer layer, SharedJson jsonObject) : this(layer, layer.ID, jsonObject)
         {
         }

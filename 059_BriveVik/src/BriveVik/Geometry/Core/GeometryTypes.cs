@@ -64,6 +64,16 @@ namespace BriveVik.Geometry
     }
 
     /// <summary>
+    /// Richtung einer Kante (PolygonFExtensions.IsRectangle).
+    /// </summary>
+    internal enum Directions
+    {
+        None = 0,
+        Horizontal = 1,
+        Vertical = 2
+    }
+
+    /// <summary>
     /// An welchem Ende eine Linie an eine Polylinie angehaengt wurde.
     /// </summary>
     public enum ConcatenationDirection

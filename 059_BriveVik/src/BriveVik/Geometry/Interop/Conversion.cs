@@ -64,6 +64,21 @@ namespace BriveVik.Geometry.Interop
         }
 
         /// <summary>
+        /// Wandelt ein natives Array von Punkten in ein managed-PointF-Array um
+        /// </summary>
+        [Description("Wandelt ein natives Array von Punkten in ein managed-PointF-Array um")]
+        public unsafe static BriveVik.Drawing.PointF[] Convert(CFPoint* fpt, int nCnt)
+        {
+            if (fpt == null && nCnt != 0)
+                throw new System.ArgumentNullException("fpt");
+
+            BriveVik.Drawing.PointF[] managed = new BriveVik.Drawing.PointF[nCnt];
+            for (int i = 0; i < nCnt; i++)
+                managed[i] = new BriveVik.Drawing.PointF(fpt[i].x, fpt[i].y);
+            return managed;
+        }
+
+        /// <summary>
         /// Gibt ein unmanaged Point-Arreay wieder frei (delete[])
         /// </summary>
         /// <param name="fpt">Point[] - Zeiger</param>

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using static BriveVik.Drawing.RectangleFExtensions;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
   {
@@ -52,7 +53,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
     public AttributeOptions AttributeOption { get; set; } = AttributeOptions.Default;
 
     public PBFImageFormat()
-    : this(Factories.Instance)
+    : this(Drawing.Factories.Instance)
       {
       try
         {

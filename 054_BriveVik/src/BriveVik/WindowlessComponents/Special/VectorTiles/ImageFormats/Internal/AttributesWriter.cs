@@ -8,7 +8,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
         /// Values pair with layer keys by position, so values[j] belongs to key j; extra values
         /// past the key count are dropped and null values are left out.
         /// </summary>
-        public static List<uint> ConvertAttributes(Mapbox.Vector.Tile.Tile.Layer layer, params object[] values)
+        public static List<uint> ConvertAttributes(this Mapbox.Vector.Tile.Tile.Layer layer, params object[] values)
         {
             List<uint> featureAttributes = new List<uint>();
 

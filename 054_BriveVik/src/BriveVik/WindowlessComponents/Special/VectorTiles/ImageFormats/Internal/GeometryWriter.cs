@@ -14,7 +14,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
             return (uint)((len << 3) | cmdType);
         }
 
-        public static List<uint> ConvertGeometry(List<Coordinate> coords, Tile.GeomType geomType)
+        public static List<uint> ConvertGeometry(this List<Coordinate> coords, Tile.GeomType geomType)
         {
             Coordinate lastCoord = new Coordinate();
             return ConvertGeometry(coords, ref lastCoord, geomType);
@@ -24,7 +24,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
         /// Coordinates are written as deltas from lastCoord, which is left at the last point so a
         /// following geometry can continue from it.
         /// </summary>
-        public static List<uint> ConvertGeometry(List<Coordinate> coords, ref Coordinate lastCoord, Tile.GeomType geomType)
+        public static List<uint> ConvertGeometry(this List<Coordinate> coords, ref Coordinate lastCoord, Tile.GeomType geomType)
         {
             List<uint> commands = new List<uint>();
 
@@ -71,12 +71,12 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
             return commands;
         }
 
-        public static List<uint> ConvertGeometry(IEnumerable<Coordinate> coords, Tile.GeomType geomType)
+        public static List<uint> ConvertGeometry(this IEnumerable<Coordinate> coords, Tile.GeomType geomType)
         {
             return ConvertGeometry(coords.ToList(), geomType);
         }
 
-        public static List<uint> ConvertGeometry(IEnumerable<Coordinate> coords, ref Coordinate lastCoord, Tile.GeomType geomType)
+        public static List<uint> ConvertGeometry(this IEnumerable<Coordinate> coords, ref Coordinate lastCoord, Tile.GeomType geomType)
         {
             return ConvertGeometry(coords.ToList(), ref lastCoord, geomType);
         }

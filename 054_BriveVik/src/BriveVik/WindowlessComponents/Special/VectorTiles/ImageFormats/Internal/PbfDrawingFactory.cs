@@ -4,6 +4,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.MetafileSupport;
+using BriveVik.Drawing.Text;
 using Font = BriveVik.Drawing.Font;
 
 namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Internal
@@ -247,7 +248,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
         /// <summary>
         /// Font metric queries are answered by the base factory unchanged.
         /// </summary>
-        public int GdipGetEmHeight(string family, FontStyle style)
+        public int GdipGetEmHeight(FontFamily family, FontStyle style)
         {
             return BaseDrawingFactory.GdipGetEmHeight(family, style);
         }
@@ -262,7 +263,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
             return BaseDrawingFactory.GdipGetFontHeightGivenDPI(f, dpi, out h);
         }
 
-        public int GdipGetLineSpacing(string family, FontStyle style)
+        public int GdipGetLineSpacing(FontFamily family, FontStyle style)
         {
             return BaseDrawingFactory.GdipGetLineSpacing(family, style);
         }
@@ -285,6 +286,16 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
         public FontFamily[] GetInstalledFontFamilies()
         {
             return BaseDrawingFactory.GetInstalledFontFamilies();
+        }
+
+        public FontManager GetFontManager()
+        {
+            return BaseDrawingFactory.GetFontManager();
+        }
+
+        public PrivateFontCollection CreatePrivateFontCollection()
+        {
+            return BaseDrawingFactory.CreatePrivateFontCollection();
         }
         
         public IFontMetrics GetFontMetrics(Font f)

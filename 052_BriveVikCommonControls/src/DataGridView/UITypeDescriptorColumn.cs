@@ -1,9 +1,0 @@
-using System;
-using System.Windows.Forms;
-
-namespace BriveVik.Common.Controls.DataGridView
-{
-	public class UITypeDescriptorColumn : DataGridViewColumn
-	{
-	}
-}
