@@ -5,7 +5,7 @@ namespace BriveVik.WindowlessComponents
 {
     internal interface IPreviewScale
     {
-        (float dx, float dy) CalcScalesForViewport(ParallelogramF viewport);
+        (float scaleWe, float scaleNs) CalcScalesForViewport(ParallelogramF viewport);
         float GetMaxSupportedScale();
     }
 }

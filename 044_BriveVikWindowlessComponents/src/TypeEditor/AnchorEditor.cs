@@ -124,10 +124,10 @@ namespace BriveVik.WindowlessComponents.TypeEditor
       for (var i = 0; i <= 2; i++)
       {
         var fLeft = r.Left + i * r.Width / 2F;
-        var pm = i switch { 1 => Anchor.Hor_Center, 0 => Anchor.Hor_Left, _ => Anchor.Hor_Right };
+        var pm = i switch { 1 => Anchor.HCenter, 0 => Anchor.Left, _ => Anchor.Right };
         for (var j = 0; j <= 2; j++)
         {
-          var pm2 = j switch { 1 => Anchor.Ver_Center, 0 => Anchor.Ver_Top, _ => Anchor.Ver_Bottom };
+          var pm2 = j switch { 1 => Anchor.VCenter, 0 => Anchor.Top, _ => Anchor.Bottom };
           if (ShowAnchor(pm | pm2))
           {
             var fTop = r.Top + j * r.Height / 2F;

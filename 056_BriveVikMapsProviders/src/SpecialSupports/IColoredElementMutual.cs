@@ -1,0 +1,12 @@
+using BriveVik.Drawing;
+
+namespace BriveVik.Maps.Providers.SpecialSupports
+{
+    /// <summary>
+    /// Element whose fill can be set from outside.
+    /// </summary>
+    public interface IColoredElementMutual
+    {
+        void SetBrush(Brush b);
+    }
+}
