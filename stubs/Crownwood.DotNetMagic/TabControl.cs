@@ -26,13 +26,6 @@ namespace Crownwood.DotNetMagic.Common
 		IDE2005 = 9
 	}
 
-	public enum VisualAppearance
-	{
-		MultiBox = 0,
-		MultiForm = 1,
-		MultiDocument = 2
-	}
-
 	/// <summary>Loads image strips from the manifest resources of an assembly.</summary>
 	public static class ResourceHelper
 	{
@@ -69,6 +62,13 @@ namespace Crownwood.DotNetMagic.Common
 
 namespace Crownwood.DotNetMagic.Controls
 {
+	public enum VisualAppearance
+	{
+		MultiBox = 0,
+		MultiForm = 1,
+		MultiDocument = 2
+	}
+
 	public enum HideTabsModes
 	{
 		ShowAlways = 0,

@@ -7,6 +7,14 @@ namespace BriveVik.Maps.Providers.Licensing
 	{
 		AlwaysAvailable,
 		SpecialLicenseRequired,
-		AlwaysAvailableHidden
+		AlwaysAvailableHidden,
+
+		// Names the formats use: free formats, and the licence levels (products) a format needs.
+		Free = AlwaysAvailable,
+		FREEWARE_AVAILABLE = AlwaysAvailable,
+		Basic = 10,
+		Core = 11,
+		ZoomIn = 12,
+		Object = 13
 	}
 }

@@ -1,0 +1,82 @@
+using System;
+
+namespace BriveVik.Maps.Providers
+{
+    /// <summary>
+    /// What a geo data format (<see cref="IGeoDataFormat.GetCapabilities"/>) can do. Names on the
+    /// same value are the ones the different formats use for the same capability.
+    /// </summary>
+    [Flags]
+    public enum GeoFormatCapabilities
+    {
+        None = 0,
+
+        /// <summary>Existing files/sources can be opened.</summary>
+        READ = 0x1,
+        CanRead = READ,
+        Input = READ,
+        OpenExisting = READ,
+
+        /// <summary>Existing files/sources can be written.</summary>
+        WRITE = 0x2,
+
+        /// <summary>New maps can be created (exported) in this format.</summary>
+        MapCreation = 0x4,
+        Creation = MapCreation,
+        CreateNew = MapCreation,
+        CanCreatePhysicalMap = MapCreation,
+
+        /// <summary>Creation happens implicitly when the map is written.</summary>
+        ImplictCreation = 0x8,
+
+        /// <summary>The source is a file.</summary>
+        FileBased = 0x10,
+        CanHandleFilenames = FileBased,
+
+        /// <summary>The source is a directory.</summary>
+        DataSourceIsDirectory = 0x20,
+
+        /// <summary>One layer per source.</summary>
+        SingleLayer = 0x40,
+
+        /// <summary>Several layers per source.</summary>
+        MultipleLayer = 0x80,
+        MultipleLayers = MultipleLayer,
+        MultiLayer = MultipleLayer,
+
+        /// <summary>The whole family of a map (all levels) is read and written together.</summary>
+        WHOLE_FAMILY = 0x100,
+
+        /// <summary>Browsing for sources of this format is possible.</summary>
+        CanBrowse = 0x200,
+        HasBrowseContext = CanBrowse,
+
+        /// <summary>Files of this format are found by browsing the map folders.</summary>
+        FileBasedBrowsable = 0x400,
+        BrowseFiles = FileBasedBrowsable,
+
+        /// <summary>The format is never browsed.</summary>
+        NotBrowsable = 0x800,
+
+        /// <summary>The sources of the format are hierarchical.</summary>
+        HierarchySupport = 0x1000,
+
+        /// <summary>One source holds several geographies.</summary>
+        CanProvideMultipleGeographies = 0x2000,
+
+        /// <summary>The source provides routes (Leitwege).</summary>
+        CanProvideLeitwege = 0x4000,
+
+        /// <summary>Vector data.</summary>
+        Vector = 0x8000,
+
+        /// <summary>The format is usable in operation (not only for import).</summary>
+        Operational = 0x10000,
+
+        /// <summary>Opened at run time (connection files).</summary>
+        OpenRun = 0x20000,
+
+        /// <summary>Layers have physical names and alias names.</summary>
+        HasPhysicalLayerNames_HasAliasNames = 0x40000
+    }
+}
