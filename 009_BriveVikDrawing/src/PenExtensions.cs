@@ -16,8 +16,8 @@ namespace BriveVik.Drawing
 		/// <returns>Pen-Instanz deren Eigenschaft Width geändert wurde.</returns>
 		public static Pen Scale(this Pen pen, Matrix matrix)
 		{
-			Single scaleX = matrix.GetScaleX();
-			Single scaleY = matrix.GetScaleY();
+			Single scaleX = MatrixExtensions.GetScaleX(matrix);
+			Single scaleY = MatrixExtensions.GetScaleY(matrix);
 
 			// The pen is cloned first, so the caller's pen keeps its width. The returned clone
 			// belongs to the caller.
@@ -25,7 +25,7 @@ namespace BriveVik.Drawing
 
 			// Only the horizontal scale factor is applied to Width. For example, width 2 with a
 			// horizontal scale of 1.5 gives 3, whatever the vertical scale is.
-			pen.Width *= matrix.GetScaleX();
+			pen.Width *= MatrixExtensions.GetScaleX(matrix);
 			return pen;
 		}
 	}

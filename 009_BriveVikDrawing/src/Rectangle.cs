@@ -116,6 +116,14 @@ namespace BriveVik.Drawing
             get { return unchecked(Y + Height); }
         }
 
+        /// <summary>
+        /// The centre, rounded down by the integer division.
+        /// </summary>
+        public Point GetCenter()
+        {
+            return new Point(Left + Width / 2, Top + Height / 2);
+        }
+
         public bool IsEmpty
         {
             get { return height == 0 && width == 0 && x == 0 && y == 0; }

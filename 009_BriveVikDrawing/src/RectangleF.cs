@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace BriveVik.Drawing
@@ -34,6 +35,15 @@ namespace BriveVik.Drawing
         public RectangleF(Rectangle rect)
             : this(rect.X, rect.Y, rect.Width, rect.Height)
         {
+        }
+
+        /// <summary>
+        /// The bounding box of the points; EmptyGstv when there are none.
+        /// </summary>
+        public RectangleF(IEnumerable<PointF> points)
+            : this(EmptyGstv.X, EmptyGstv.Y, EmptyGstv.Width, EmptyGstv.Height)
+        {
+            Insert(points);
         }
 
         public RectangleF(PointF location, SizeF size)
@@ -134,6 +144,41 @@ namespace BriveVik.Drawing
         public PointF BottomRight
         {
             get { return new PointF(Right, Bottom); }
+        }
+
+        public PointF GetCenter()
+        {
+            return Center;
+        }
+
+        public PointF GetTopLeft()
+        {
+            return TopLeft;
+        }
+
+        public PointF GetBottomRight()
+        {
+            return BottomRight;
+        }
+
+        /// <summary>
+        /// The same area with non-negative width and height: a negative width moves X to the
+        /// right edge, a negative height moves Y to the bottom edge.
+        /// </summary>
+        public RectangleF GetNormalized()
+        {
+            RectangleF r = this;
+            if (r.Width < 0)
+            {
+                r.X += r.Width;
+                r.Width = -r.Width;
+            }
+            if (r.Height < 0)
+            {
+                r.Y += r.Height;
+                r.Height = -r.Height;
+            }
+            return r;
         }
 
         public bool IsEmpty
@@ -268,6 +313,17 @@ namespace BriveVik.Drawing
             Y = t;
             Width = r - l;
             Height = b - t;
+        }
+
+        /// <summary>
+        /// Grows the rectangle so that it holds all points.
+        /// </summary>
+        public void Insert(IEnumerable<PointF> points)
+        {
+            if (points == null)
+                return;
+            foreach (var pt in points)
+                Insert(pt);
         }
 
         /// <summary>

@@ -175,6 +175,17 @@ namespace BriveVik.Drawing
             return RectangleF.FromLTRB(pts[0].X, pts[0].Y, pts[1].X, pts[1].Y);
         }
 
+        /// <summary>
+        /// Maps the rectangle with m and returns the rectangle spanned by the mapped top-left and
+        /// bottom-right corners (see Matrix.TransformRectangle).
+        /// </summary>
+        public static RectangleF TransformRect(this RectangleF src, Matrix m)
+        {
+            if (m == null)
+                return src;
+            return m.TransformRectangle(src);
+        }
+
         public static RectangleF IsotropicFit(RectangleF master, RectangleF rt)
         {
             // Shrinks one side of rt so that it matches the aspect ratio of master, and centres

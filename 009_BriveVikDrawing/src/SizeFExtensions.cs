@@ -8,6 +8,18 @@ namespace BriveVik.Drawing
         /// <summary>
         /// Width and height are multiplied by the width and height of factor.
         /// </summary>
+        /// <summary>
+        /// Scales by M11 and M22 of m; rotation, shear and offsets are ignored.
+        /// </summary>
+        public static SizeF TransformSize(this SizeF src, Drawing2D.Matrix m)
+        {
+            if (m == null)
+                throw new ArgumentException("Parameter ist null", "m");
+            if (m.IsIdentity)
+                return src;
+            return new SizeF(src.Width * m.Elements[0], src.Height * m.Elements[3]);
+        }
+
         public static SizeF Scale(this SizeF size, SizeF factor)
         {
             return new SizeF(size.Width * factor.Width, size.Height * factor.Height);

@@ -348,7 +348,7 @@ namespace BriveVik.Drawing.Winforms
 		/// <param name="p">The Drawing-Pen object or null</param>
 		/// <param name="autodispose">Indicates if the Drawing-Pen object should be disposed automatically.</param>
 		/// <returns>The converted Drawing-Pen object</returns>
-		public static System.Drawing.Pen ToGDI(this LTDr2.Pen p, bool autodispose = true)
+		public static System.Drawing.Pen ToGDI(this LtD.Pen p, bool autodispose = true)
 		{
 			// The cached native pen is created once per BriveVik pen through
 			// WFGraphics.CreateGDIPlusPenFromPen and reused on later calls. The cast to
@@ -363,17 +363,17 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="p">The Drawing-Pen object to be converted.</param>
 		/// <returns>The converted BriveVik-Pen object or null.</returns>
-		public static LTDr2.Pen FromGDI(this GDo.Pen p)
+		public static LtD.Pen FromGDI(this GDo.Pen p)
 		{
 			if (p == null)
 				return null;
-			LTDr2.Pen pen;
+			LtD.Pen pen;
 			// A pen without a brush only has its color converted. The Color-based FromGDI is
 			// bypassed here, so an empty color becomes its ARGB value, not Color.Empty.
 			if (p.Brush == null)
-				pen = new LTDr2.Pen(LtD.Color.FromArgb(p.Color.ToArgb()), p.Width);
+				pen = new LtD.Pen(LtD.Color.FromArgb(p.Color.ToArgb()), p.Width);
 			else
-				pen = new LTDr2.Pen(p.Brush.FromGDI(), p.Width);
+				pen = new LtD.Pen(p.Brush.FromGDI(), p.Width);
 			pen.Alignment = p.Alignment;
 			// CompoundArray is cloned so the new pen never shares the array with the native pen.
 			// An empty array is skipped and the default is kept.
@@ -413,7 +413,7 @@ namespace BriveVik.Drawing.Winforms
 		/// <param name="br">The BriveVik-Brush object or null</param>
 		/// <param name="autodispose">Indicates if the Drawing-Pen object should be disposed automatically.</param>
 		/// <returns>The converted Drawing-Brush object or null.</returns>
-		public static GDo.Brush ToGDI(this LTDr2.Brush br, bool autodispose = true)
+		public static GDo.Brush ToGDI(this LtD.Brush br, bool autodispose = true)
 		{
 			if (br == null)
 				return null;
@@ -429,9 +429,9 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="br">The Drawing-Brush object to be converted or null.</param>
 		/// <returns>The converted BriveVik-Brush object or null.</returns>
-		public static LTDr2.Brush FromGDI(this GDo.Brush br)
+		public static LtD.Brush FromGDI(this GDo.Brush br)
 		{
-			LTDr2.Brush bret = null;
+			LtD.Brush bret = null;
 			if (br == null)
 				return null;
 			// IRegisteredBrush is tested first so that a registered brush that also derives from a
@@ -439,7 +439,7 @@ namespace BriveVik.Drawing.Winforms
 			if (br is IRegisteredBrush)
 				bret = ((IRegisteredBrush)br).FromGDI();
 			else if (br is GDo.SolidBrush)
-				bret = new LTDr2.SolidBrush((br as GDo.SolidBrush).Color.FromGDI());
+				bret = new LtD.SolidBrush((br as GDo.SolidBrush).Color.FromGDI());
 			else if (br is GDo.Drawing2D.HatchBrush)
 			{
 				var hb = br as GDo.Drawing2D.HatchBrush;
@@ -448,8 +448,8 @@ namespace BriveVik.Drawing.Winforms
 			else if (br is GDo.TextureBrush)
 			{
 				var tb = br as GDo.TextureBrush;
-				bret = new LTDr2.TextureBrush(tb.Image.FromGDI(), tb.WrapMode);
-				(bret as LTDr2.TextureBrush).Transform = tb.Transform.FromGDI();
+				bret = new LtD.TextureBrush(tb.Image.FromGDI(), tb.WrapMode);
+				(bret as LtD.TextureBrush).Transform = tb.Transform.FromGDI();
 			}
 			else if (br is GDo.Drawing2D.LinearGradientBrush)
 			{
@@ -488,8 +488,8 @@ namespace BriveVik.Drawing.Winforms
 			// A native brush is returned unchanged, so autodispose has no effect on it.
 			if (o is GDo.Brush)
 				return o as GDo.Brush;
-			if (o is LTDr2.Brush)
-				return (o as LTDr2.Brush).ToGDI(autodispose);
+			if (o is LtD.Brush)
+				return (o as LtD.Brush).ToGDI(autodispose);
 			return null;
 		}
 
@@ -560,7 +560,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="f">The BriveVik-Font object to be converted</param>
 		/// <returns>The converted Drawing-Font object</returns>
-		public static System.Drawing.Font ToGDI(this LTDr2.Font f, bool autodispose = true)
+		public static System.Drawing.Font ToGDI(this LtD.Font f, bool autodispose = true)
 		{
 			if (f == null)
 				return null;
@@ -574,14 +574,14 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="f">The Drawing-Font object to be converted.</param>
 		/// <returns>The converted BriveVik-Font object.</returns>
-		public static LTDr2.Font FromGDI(this GDo.Font f)
+		public static LtD.Font FromGDI(this GDo.Font f)
 		{
 			if (f == null)
 				return null;
 			// The native family object is stored next to its name so that ToGDI can return it
 			// unchanged later.
-			return new LTDr2.Font(
-				new LTDr2.FontFamily(f.FontFamily.Name, f.FontFamily),
+			return new LtD.Font(
+				new LtD.FontFamily(f.FontFamily.Name, f.FontFamily),
 				f.Size, f.Style, (LtD.GraphicsUnit)f.Unit,
 				f.GdiCharSet, f.GdiVerticalFont);
 		}
@@ -591,7 +591,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="ff">The BriveVik-FontFamily to be converted.</param>
 		/// <returns>The converted Drawing-FontFamily.</returns>
-		public static GDo.FontFamily ToGDI(this LTDr2.FontFamily ff)
+		public static GDo.FontFamily ToGDI(this LtD.FontFamily ff)
 		{
 			// A BriveVik family that holds no native GDI+ FontFamily cannot be converted, so this
 			// throws InvalidOperationException. Null passes through as null.
@@ -605,11 +605,11 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="ff">The Drawing-FontFamily object to be converted.</param>
 		/// <returns>The converted BriveVik-FontFamily object.</returns>
-		public static LTDr2.FontFamily FromGDI(this GDo.FontFamily ff)
+		public static LtD.FontFamily FromGDI(this GDo.FontFamily ff)
 		{
 			if (ff == null)
 				return null;
-			return new LTDr2.FontFamily(ff.Name, ff);
+			return new LtD.FontFamily(ff.Name, ff);
 		}
 
 		/// <summary>
@@ -618,7 +618,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="gr">The BriveVik-Graphics object to be converted.</param>
 		/// <returns>The converted Drawing.Graphics object.</returns>
-		public static GDo.Graphics ToGDI(this LuG.IGraphics gr)
+		public static GDo.Graphics ToGDI(this LtD.IGraphics gr)
 		{
 			if (gr == null)
 				return null;
@@ -645,7 +645,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="gr">The BriveVik-Graphics object to be converted to an Drawing-Graphics object.</param>
 		/// <returns>The underlying System.Drawing.Graphics.</returns>
-		public static GDo.Graphics ToReadOnlyGDI(this LuG.IGraphics gr)
+		public static GDo.Graphics ToReadOnlyGDI(this LtD.IGraphics gr)
 		{
 			var ng = gr as LT.Drawing.Optimization.OptimizedGraphics;
 			// OptimizedGraphics is unwrapped recursively until a graphics that ToGDI can handle is
@@ -661,7 +661,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="gr">The System.Drawing.Graphics object to be converted.</param>
 		/// <returns>The converted BriveVik-Graphics object.</returns>
-		public static LuG.IGraphics FromGDI(this GDo.Graphics gr)
+		public static LtD.IGraphics FromGDI(this GDo.Graphics gr)
 		{
 			if (gr == null)
 				return null;
@@ -776,12 +776,12 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="sfin">The BriveVik-StringFormat object to be converted</param>
 		/// <returns>The converted Drawing-StringFormat object</returns>
-		public static GDo.StringFormat ToGDI(this LtD.Drawing2D.StringFormat sfin)
+		public static GDo.StringFormat ToGDI(this LtD.StringFormat sfin)
 		{
 			if (sfin == null)
 				return null;
 			GDo.StringFormat sfout;
-			if (sfin.BaseType == LtD.Drawing2D.StringFormatBaseType.Generic)
+			if (sfin.BaseType == LtD.StringFormatBaseType.GenericTypographic)
 			{
 				// GenericTypographic returns a new StringFormat on every call, so changing its
 				// flags does not alter a shared instance. This branch never passes
@@ -812,12 +812,12 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="sfin">The Drawing-StringFormat object to be converted.</param>
 		/// <returns>The converted BriveVik-StringFormat object.</returns>
-		public static LtD.Drawing2D.StringFormat FromGDI(this GDo.StringFormat sfin)
+		public static LtD.StringFormat FromGDI(this GDo.StringFormat sfin)
 		{
 			if (sfin == null)
 				return null;
-			LtD.Drawing2D.StringFormat sfout =
-				new LtD.Drawing2D.StringFormat(sfin.FormatFlags, sfin.DigitSubstitutionLanguage);
+			LtD.StringFormat sfout =
+				new LtD.StringFormat(sfin.FormatFlags, sfin.DigitSubstitutionLanguage);
 			sfout.Alignment = sfin.Alignment;
 			sfout.HotkeyPrefix = sfin.HotkeyPrefix;
 			sfout.LineAlignment = sfin.LineAlignment;
@@ -836,7 +836,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="cr">The BriveVik-CharacterRange object to be converted.</param>
 		/// <returns>The converted Drawing-CharacterRange object.</returns>
-		public static GDo.CharacterRange ToGDI(this LtD.Drawing2D.CharacterRange cr)
+		public static GDo.CharacterRange ToGDI(this LtD.CharacterRange cr)
 		{
 			return new GDo.CharacterRange(cr.First, cr.Length);
 		}
@@ -846,7 +846,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="cr">Thr BriveVik-CharacterRange array to be converted or null.</param>
 		/// <returns>The converted Drawing-CharacterRange array or null.</returns>
-		public static GDo.CharacterRange[] ToGDI(this LtD.Drawing2D.CharacterRange[] cr)
+		public static GDo.CharacterRange[] ToGDI(this LtD.CharacterRange[] cr)
 		{
 			if (cr == null)
 				return null;
@@ -1091,7 +1091,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="i">The BriveVik-Image object to convert or null.</param>
 		/// <returns>The converted Drawing-Image object or null.</returns>
-		public static GDo.Image ToGDI(this LTImg.IImage i)
+		public static GDo.Image ToGDI(this LtD.IImage i)
 		{
 			// Only WFImage instances carry a native image. Any other IImage implementation, and
 			// null, both give null instead of an exception.
@@ -1103,7 +1103,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="i">The Drawing-Image object to be converted or null</param>
 		/// <returns>The converted BriveVik-Image object or null.</returns>
-		public static LTImg.IImage FromGDI(this GDo.Image i)
+		public static LtD.IImage FromGDI(this GDo.Image i)
 		{
 			if (i == null)
 				return null;
@@ -1127,8 +1127,8 @@ namespace BriveVik.Drawing.Winforms
 		{
 			if (o is GDo.Image)
 				return o as GDo.Image;
-			if (o is LTImg.IImage)
-				return (o as LTImg.IImage).ToGDI();
+			if (o is LtD.IImage)
+				return (o as LtD.IImage).ToGDI();
 			return null;
 		}
 		/// <summary>
@@ -1137,14 +1137,14 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="o">The value to check if it's an BriveVik-Image or Drawing-Image object.</param>
 		/// <returns>The passed value as or converted to a BriveVik-Image object; or null</returns>
-		public static LTImg.IImage AsIImage(this object o)
+		public static LtD.IImage AsIImage(this object o)
 		{
 			// A native image is wrapped in a new object on every call, so repeated calls never
 			// return the same instance.
 			if (o is GDo.Image)
 				return (o as GDo.Image).FromGDI();
-			if (o is LTImg.IImage)
-				return o as LTImg.IImage;
+			if (o is LtD.IImage)
+				return o as LtD.IImage;
 			return null;
 		}
 		/// <summary>
@@ -1175,7 +1175,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="i">The BriveVik-Bitmap object to be converted</param>
 		/// <returns>The converted Drawing-Bitmap object</returns>
-		public static GDo.Bitmap ToGDI(this LTImg.IBitmap i)
+		public static GDo.Bitmap ToGDI(this LtD.IBitmap i)
 		{
 			// Only a WFBitmap carries a native bitmap. Other implementations and null give null.
 			return (i as WFBitmap)?.Bitmap;
@@ -1186,7 +1186,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="i">The Drawing-Bitmap object to be converted.</param>
 		/// <returns>The converted BriveVik-Bitmap object.</returns>
-		public static LTImg.IBitmap FromGDI(this GDo.Bitmap i)
+		public static LtD.IBitmap FromGDI(this GDo.Bitmap i)
 		{
 			if (i == null)
 				return null;
@@ -1198,7 +1198,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="i">The BriveVik-Icon object to be converted</param>
 		/// <returns>The converted Drawing-Icon object</returns>
-		public static GDo.Icon ToGDI(this LTImg.IIcon i)
+		public static GDo.Icon ToGDI(this LtD.IIcon i)
 		{
 			// Only a WFIcon carries a native icon. Other implementations and null give null.
 			return (i as WFIcon)?.Icon;
@@ -1209,7 +1209,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="i">The Drawing-Icon object to be converted.</param>
 		/// <returns>The converted BriveVik-Icon object.</returns>
-		public static LTImg.IIcon FromGDI(this GDo.Icon i)
+		public static LtD.IIcon FromGDI(this GDo.Icon i)
 		{
 			if (i == null)
 				return null;
@@ -1221,7 +1221,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="r">The BriveVik-Region object to be converted</param>
 		/// <returns>The converted Drawing-Region object</returns>
-		public static GDo.Region ToGDI(this LtD.Drawing2D.IRegion r)
+		public static GDo.Region ToGDI(this LtD.IRegion r)
 		{
 			// Only a WFRegion carries a native region. Other implementations and null give null.
 			return (r as WFRegion)?.Region;
@@ -1232,7 +1232,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="r">The Drawing-Region object to be converted.</param>
 		/// <returns>The converted BriveVik-Region object or null.</returns>
-		public static LtD.Drawing2D.IRegion FromGDI(this GDo.Region r)
+		public static LtD.IRegion FromGDI(this GDo.Region r)
 		{
 			if (r == null)
 				return null;
@@ -1244,7 +1244,7 @@ namespace BriveVik.Drawing.Winforms
 		/// </summary>
 		/// <param name="rgns">The Drawing-Region array to be converted.</param>
 		/// <returns>The converted BriveVik-Region array or null.</returns>
-		public static LtD.Drawing2D.IRegion[] FromGDI(this GDo.Region[] rgns)
+		public static LtD.IRegion[] FromGDI(this GDo.Region[] rgns)
 		{
 			if (rgns == null)
 				return null;

@@ -7,7 +7,7 @@ using BriveVik.Maps.Providers.SHP.Properties;
 using BriveVik.Projection;
 using System.Threading;
 using System.Reflection;
-using _ProvidersAssemblyProperties = BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties;
+using _ProvidersAssemblyProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 namespace BriveVik.Maps.Providers.SHP
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using BriveVik.Common.Logging;
-using BriveVik.Maps.Providers.Resources;
+using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.Browsing;
 
 using res=BriveVik.Maps.Providers.Properties.Resources;
@@ -118,7 +118,7 @@ namespace BriveVik.Maps.Providers
 			try
 			{
                 var dllAssembly = Assembly.GetExecutingAssembly();
-                var dllStream = dllAssembly.GetManifestResourceStream(typeof(Resources.Resources), @"Geolevel.ini");
+                var dllStream = dllAssembly.GetManifestResourceStream(typeof(Resources), @"Geolevel.ini");
                 using (var sr = new StreamReader(dllStream, true))
                 {
                     InitFromStream(sr);

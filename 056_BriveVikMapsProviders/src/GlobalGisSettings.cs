@@ -143,7 +143,12 @@ namespace BriveVik.Maps.Providers
 			GDI,
 			D2D_Software,
 			D2D_Hardware,
-			GDIPlus
+			GDIPlus,
+			// Names used by the newer callers.
+			GdiPlus = GDIPlus,
+			LowGdi = GDI,
+			HighGdiplus = GDIPlus,
+			HighWithFallback
 		}
 
 		public static WeakEvent<EventHandler> DefaultDrawingQualityChanged { get; set; }
@@ -170,6 +175,45 @@ namespace BriveVik.Maps.Providers
 			s_drawingQuality = value;
 			if (fireChange) DefaultDrawingQualityChanged.Fire(null, EventArgs.Empty);
 		}
+
+		/// <summary>
+		/// Actions the providers register to release their pools when the program ends.
+		/// </summary>
+		public static System.Collections.Generic.List<Action> CleanupList { get; } = new System.Collections.Generic.List<Action>();
+
+		/// <summary>
+		/// Asked before a physical map of a format is created; setting Cancel refuses the format.
+		/// </summary>
+		public static event EventHandler<PhysicalMapFactory.CreatingPhysicalMapInstanceArgs> PhysicalMapInstanceCreating;
+
+		public static bool HasPhysicalMapInstanceCreatingHandler
+		{
+			get { return PhysicalMapInstanceCreating != null; }
+		}
+
+		public static void FirePhysicalMapInstanceCreating(object sender, PhysicalMapFactory.CreatingPhysicalMapInstanceArgs args)
+		{
+			PhysicalMapInstanceCreating?.Invoke(sender, args);
+		}
+
+		/// <summary>
+		/// Whether numeric columns of the geo data are read as double (see <see cref="GlobalGisSettings"/>).
+		/// </summary>
+		public static bool ConvertAllNumericTypesToDouble
+		{
+			get { return GlobalGisSettings.ConvertAllNumericTypesToDouble; }
+			set { GlobalGisSettings.ConvertAllNumericTypesToDouble = value; }
+		}
+
+		/// <summary>
+		/// Delay between two tries of a failed HTTP request of the geo data reader, in milliseconds.
+		/// </summary>
+		public static int HttpRetryDelayMillis { get; set; } = 1000;
+
+		/// <summary>
+		/// How often the geo data reader retries a failed HTTP request.
+		/// </summary>
+		public static int HttpMaxRetries { get; set; } = 3;
 
 	}
 

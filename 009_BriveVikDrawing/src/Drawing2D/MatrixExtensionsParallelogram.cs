@@ -127,6 +127,13 @@ namespace BriveVik.Drawing.Drawing2D {
             m_vt3 = vt2;
         }
 
+		/// <summary>
+		/// True when both spans are axis-parallel (it does not check that they are at right angles).
+		/// </summary>
+		public bool IsRectangle() {
+			return (m_vt1.X == 0 || m_vt1.Y == 0) && (m_vt3.X == 0 || m_vt3.Y == 0);
+		}
+
 		public override string ToString() {
 			if (this.IsRectangle())
 				return string.Format("ParallelogramF X={0};Y={1};W={2};H={3}",Origin.X, Origin.Y,SpanClockwise.Length, SpanAntiClockwise.Length );

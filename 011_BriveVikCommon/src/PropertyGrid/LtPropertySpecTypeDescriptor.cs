@@ -106,7 +106,7 @@ namespace BriveVik.Common.PropertyGrid
             if (componentWithNestedObject == null)
                 return emptyResult;
             if (LtNestedObjectAttribute.CheckCondition(nestedObjectAttrib, componentWithNestedObject)
-                == LtNestedObjectAttribute.FollowState.Hide)
+                == LTPropertyAttribute.PropertyStates.Hide)
                 return emptyResult;
 
             object component = prop.GetValue(componentWithNestedObject);

@@ -223,7 +223,7 @@ namespace BriveVik.Common.TypeConverter
             PropertyInfo[] properties = objectType.GetProperties(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
             foreach (PropertyInfo info2 in properties)
             {
-                if (BriveVik.Common.PropertyGrid.LtNestedObject.IsLtNestedPropertyUseCache(info2))
+                if (BriveVik.Common.PropertyGrid.LtNestedObjectAttribute.IsLtNestedPropertyUseCache(info2))
                 {
                     Object potentialLTNestedProperty = info2.GetValue(obj, null);
                     // Skipping a property that returns its own owner stops endless recursion.

@@ -17,7 +17,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 		private DatasetPool()
 		{
 			// Registers FinalCleanup once, when the single instance is created.
-			Providers.Properties.AssemblyGlobalProperties.CleanupList.Add(FinalCleanup);
+			Providers.AssemblyGlobalProperties.CleanupList.Add(FinalCleanup);
 		}
 
 		protected override SpatialReference GetPhysicalProjectionSettings(Dataset geo)

@@ -234,6 +234,18 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			return new Size(Math.Max(proposedSize.Width, m_sliderValue + 100), visible * RowHeight + 2);
 		}
 
+		/// <summary>The item whose row lies under a point given in the grid's client coordinates.</summary>
+		internal SettingsGridItem GetItemAt(Point pt)
+		{
+			Point inPanel = m_rowPanel.PointToClient(PointToScreen(pt));
+			foreach (KeyValuePair<SettingsGridItem, Row> pair in m_rows)
+			{
+				if (pair.Value.Visible && pair.Value.Bounds.Contains(inPanel))
+					return pair.Key;
+			}
+			return null;
+		}
+
 		/// <summary>Opens the row's type editor or EditPropertyValue handler.</summary>
 		private void EditItem(SettingsGridItem item, Rectangle rowBoundsInGrid)
 		{

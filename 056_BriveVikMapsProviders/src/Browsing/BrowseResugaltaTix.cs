@@ -7,7 +7,6 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Providers.Properties;
 
 
-using BriveVik.Maps.Providers.Resources;
 using BriveVik.Maps.Providers.Properties;
 
 namespace BriveVik.Maps.Providers.Browsing

@@ -6,7 +6,6 @@ using System.Reflection;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using System.Globalization;
-using BriveVik.Maps.Providers.Resources;
 using BriveVik.Maps.Providers.Properties;
 
 namespace BriveVik.Maps.Providers.Browsing
@@ -30,7 +29,7 @@ namespace BriveVik.Maps.Providers.Browsing
             try
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                Stream res = assembly.GetManifestResourceStream(typeof(Resources.Resources), "GeoLevelTranslation.xml");
+                Stream res = assembly.GetManifestResourceStream(typeof(Resources), "GeoLevelTranslation.xml");
 
                 // Zuerst mal die eingebaute XML laden
                 using (StreamReader fs = new StreamReader(res, true))

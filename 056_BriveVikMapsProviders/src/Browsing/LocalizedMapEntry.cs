@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using System.Globalization;
-using BriveVik.Maps.Providers.Resources;
 using BriveVik.Maps.Providers.Properties;
 
 namespace BriveVik.Maps.Providers.Browsing
@@ -76,7 +75,7 @@ namespace BriveVik.Maps.Providers.Browsing
             try
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                Stream res = assembly.GetManifestResourceStream(typeof(Resources.Resources), "MapfileLocalization.xml");
+                Stream res = assembly.GetManifestResourceStream(typeof(Resources), "MapfileLocalization.xml");
                 
                 // Zuerst mal die eingebaute XML laden
                 using (StreamReader fs = new StreamReader(res, true))

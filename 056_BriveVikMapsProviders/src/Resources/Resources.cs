@@ -1,9 +1,9 @@
-namespace BriveVik.Maps.Providers.Resources
+namespace BriveVik.Maps.Providers.Properties
 {
     /// <summary>
     /// resource root class
     /// </summary>
-    internal class Resources
+    internal partial class Resources
     {
     }
 }

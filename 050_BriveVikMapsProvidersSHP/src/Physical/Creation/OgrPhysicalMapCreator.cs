@@ -20,7 +20,7 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.Creation;
-using BriveVik.Maps.Providers.Resources;
+using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.SHP.Physical.Creation.Internal;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.OGRWrapper;

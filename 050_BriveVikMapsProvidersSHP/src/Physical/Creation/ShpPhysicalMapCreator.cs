@@ -1,7 +1,7 @@
 using System.Text;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
-using BriveVik.Maps.Providers.Resources;
+using BriveVik.Maps.Providers.Properties;
 
 namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 {

@@ -24,7 +24,7 @@ namespace BriveVik.Maps.Providers.Creation.Snapping
     }
     public SizeF SnapDistance { get; set; }
 
-    private Geometry.M2DTree Tree { get; set; }
+    private BriveVik.Geometry.M2DTree Tree { get; set; }
 
 		private RectangleF GetSearchRect(PointF p)
     {
