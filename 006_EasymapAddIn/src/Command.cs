@@ -1,3 +1,4 @@
+using CommandType = BriveVik.Easymap.App.EMRegisteredCommandType;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;

@@ -1,3 +1,4 @@
+using CommandType = BriveVik.Easymap.App.EMRegisteredCommandType;
 using System;
 using BriveVik.Easymap.App;
 using System.Collections.Generic;

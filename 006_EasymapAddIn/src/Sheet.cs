@@ -23,6 +23,7 @@ using Rectangle = System.Drawing.Rectangle;
 using RectangleF = Easymap.AddIn.Common.Graphics.RectangleF;
 using WindowlessComponent = Easymap.AddIn.Common.WindowlessComponent;
 using WindowlessContainer = BriveVik.WindowlessComponents.WindowlessContainer;
+using MapView_ = BriveVik.Easymap.Controls.MapView_;
 
 namespace Easymap.AddIn
 {

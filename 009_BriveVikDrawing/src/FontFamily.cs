@@ -26,7 +26,7 @@ namespace BriveVik.Drawing
         /// <summary>
         /// The back end's family object; null while the family is only known by name.
         /// </summary>
-        public object Native { get; private set; }
+        public object Native { get; set; }
 
         /// <summary>
         /// The family name; the language is not used, the name has only one language.

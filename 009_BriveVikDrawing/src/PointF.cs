@@ -42,6 +42,12 @@ namespace BriveVik.Drawing
             set { y = value; }
         }
 
+        public void Deconstruct(out float x, out float y)
+        {
+            x = X;
+            y = Y;
+        }
+
         public static PointF operator +(PointF pt, Size sz)
         {
             return Add(pt, sz);

@@ -1,6 +1,5 @@
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Maps.Providers.Layout;
 
 namespace BriveVik.Maps.Providers
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Threading;
 using System.Threading.Tasks;
 using BriveVik.Maps.Providers.Browsing;
@@ -35,5 +36,14 @@ namespace BriveVik.Maps.Providers
     public interface IBrowseSource
     {
         Task BrowseAsync(BrowseArgs e);
+    }
+
+    /// <summary>
+    /// Browse context that keeps the browse results of the file based providers in a database
+    /// (cache of the map browser).
+    /// </summary>
+    public interface IBrowseContextResultStore
+    {
+        IDbConnection BrowseResultStore { get; }
     }
 }

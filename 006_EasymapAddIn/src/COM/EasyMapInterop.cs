@@ -125,7 +125,7 @@ namespace Easymap.AddIn.COM
         /// carries status Text and Position.
         /// </summary>
         [DispId(900098)]
-        void SheetStatusChanged(object sender, Easymap.AddIn.COM.SheetStatusChangedEventArgs args);
+        void SheetStatusChanged(object sender, Easymap.AddIn.SheetStatusChangedEventArgs args);
     }
 
     [ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
@@ -177,10 +177,10 @@ namespace Easymap.AddIn.COM
         /// of sheets.Item(i).
         /// </summary>
         [DispId(0x0)]
-        Easymap.AddIn.COM.Sheet this[int index] { get; }
+        Easymap.AddIn.Sheet this[int index] { get; }
         int Count { get; }
-        Easymap.AddIn.COM.Sheet FindByCaption(string caption);
-        Easymap.AddIn.COM.Sheet FindByName(string name);
+        Easymap.AddIn.Sheet FindByCaption(string caption);
+        Easymap.AddIn.Sheet FindByName(string name);
     }
 
     [ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]

@@ -1,3 +1,4 @@
+using CommandType = BriveVik.Easymap.App.EMRegisteredCommandType;
 namespace Easymap.AddIn.COM
 {
 	/// <summary>

@@ -41,7 +41,7 @@ namespace Easymap.AddIn.COM
 		/// Finds an element by a path of captions rather than by a single caption.
 		/// </summary>
 		Easymap.AddIn.Common.LTComponent FindElementByCaptionPath(string path);
-		Easymap.AddIn.COM.DocumentMetadata DocumentMetadata{get;}
+		Easymap.AddIn.DocumentMetadata DocumentMetadata{get;}
 		Easymap.AddIn.DocumentFunctions.DocumentFunctions DocumentFunctions{get;}
 		NodeCollection Nodes{get;}
 		DocumentVariablesCollection DocumentVariables{get;}

@@ -12,6 +12,7 @@ using System.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Drawing;
 using System.Windows.Forms;
+using SizeF = System.Drawing.SizeF;
 
 namespace BriveVik.Maps.Providers.Winforms
 {

@@ -11,7 +11,7 @@ namespace BriveVik.Common.Controls.UIElements
 	/// </summary>
 	public class TypeDescriptionComboBoxFlat2 : ComboBoxDropDown
 	{
-		private System.Windows.Forms.IContainer components;
+		private System.ComponentModel.IContainer components;
 
 		public TypeDescriptionComboBoxFlat2()
 		{

@@ -10,7 +10,7 @@ namespace BriveVik.Common.Controls.UIElements
     /// </summary>
     public class TypeDescriptionComboBoxTree : ComboBoxDropDown
     {
-        private System.Windows.Forms.IContainer components;
+        private System.ComponentModel.IContainer components;
 
         public TypeDescriptionComboBoxTree()
         {

@@ -170,7 +170,7 @@ namespace BriveVik.Maps.Providers.Data
 			}
 		}
 
-		protected override Boolean HasIdentity
+		protected internal override Boolean HasIdentity
 		{
 			get
 			{
@@ -629,7 +629,7 @@ namespace BriveVik.Maps.Providers.Data
 			return this.InternalRow(innerRowIndex);
 		}
 
-		protected override Int32 InternalCount
+		protected internal override Int32 InternalCount
 		{
 			get
 			{
@@ -645,7 +645,7 @@ namespace BriveVik.Maps.Providers.Data
 			}
 		}
 
-		protected override Object InternalRow(Int32 index)
+		protected internal override Object InternalRow(Int32 index)
 		{
 			// Bounds are checked against the live element count on every access.
 			if (index < 0 || index >= this.InternalCount) { throw new IndexOutOfRangeException(); }
@@ -733,7 +733,7 @@ namespace BriveVik.Maps.Providers.Data
 			this.m_InternalPropertyDescriptorsValid = false;
 		}
 
-		protected override PropertyDescriptorCollection InternalPropertyDescriptors
+		protected internal override PropertyDescriptorCollection InternalPropertyDescriptors
 		{
 			get
 			{
@@ -749,7 +749,7 @@ namespace BriveVik.Maps.Providers.Data
 		}
 
 		// needed for filtering etc.
-		protected override Int32 RowIndexFromRow(Object outerRow)
+		protected internal override Int32 RowIndexFromRow(Object outerRow)
 		{
 			if (outerRow == null) { return -1; }
 
@@ -760,13 +760,13 @@ namespace BriveVik.Maps.Providers.Data
 			return this.CalcReverseIndex(this.LogicalLayer, ret, -1);
 		}
 
-		protected override Object InternalRowFromRow(Object outerRow)
+		protected internal override Object InternalRowFromRow(Object outerRow)
 		{
             return outerRow;
 		}
 
 		// nothing else to override for basic functionality (for filtering), revisit: AddNew, AddRemove ?
-		protected override Int32 InternalRowIndexFromRow(Object outerRow)
+		protected internal override Int32 InternalRowIndexFromRow(Object outerRow)
 		{
 			if (outerRow == null) { return -1; }
 			// Relies on the element's Index matching its position in the layer; a non-element row
@@ -774,7 +774,7 @@ namespace BriveVik.Maps.Providers.Data
 			return (int)((ILayerElement)outerRow).Index;
 		}
 		#region IList Interface Implementation
-		protected override void InternalBeginInit()
+		protected internal override void InternalBeginInit()
 		{
             ISupportInitialize isi = m_LogicalLayer as ISupportInitialize;
 			if (isi != null)
@@ -783,7 +783,7 @@ namespace BriveVik.Maps.Providers.Data
 			}
 		}
 
-		protected override void InternalEndInit()
+		protected internal override void InternalEndInit()
 		{
             ISupportInitialize isi = m_LogicalLayer as ISupportInitialize;
 			if (isi != null)
@@ -792,7 +792,7 @@ namespace BriveVik.Maps.Providers.Data
 			}
 		}
 
-		protected override Boolean ContainsRow(object elem)
+		protected internal override Boolean ContainsRow(object elem)
 		{
             // Membership is decided by the element's owning layer, not by searching the list.
             return elem is ILayerElement ? ((ILayerElement)elem).Layer == this.LogicalLayer : false;

@@ -17,6 +17,7 @@ using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Properties;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
+using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 using Matrix = BriveVik.Drawing.Drawing2D.Matrix;
 
@@ -134,7 +135,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 m_projectionSettings = value;
                 m_projection = null;
                 this.RecalcCoordinatesPerMeter();
-                this.RaisePropertyChanged(ChangeCategory.Data, "ProjectionSettings", old, value);
+                this.RaisePropertyChanged(ChangeCategory.PropertyChanged, "ProjectionSettings", old, value);
             }
         }
 
@@ -160,7 +161,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             if (layer == null || area == null)
                 return null;
-            return GetProjectionAffineTransform(layer.ProjectionSettings, layer.Bounds, area);
+            return GetProjectionAffineTransform(layer.ProjectionSettings, layer.ParentPlacement, area);
         }
 
         /// <summary>
@@ -171,7 +172,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             if (map == null || area == null)
                 return null;
-            return GetProjectionAffineTransform(map.ProjectionSettings, map.Bounds, area);
+            return GetProjectionAffineTransform(map.ProjectionSettings, map.ParentPlacement, area);
         }
 
         private static Matrix GetProjectionAffineTransform(SpatialReference source, RectangleF sourceBounds, GeographicArea area)
@@ -189,7 +190,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             BriveVik.Projection.Projection proj = ProjectionCache.Instance.Get(source, target);
             PointF[] src = new PointF[] { new PointF(sourceBounds.Left, sourceBounds.Top), new PointF(sourceBounds.Right, sourceBounds.Top), new PointF(sourceBounds.Left, sourceBounds.Bottom) };
             PointF[] dst = proj.Transform(src);
-            Matrix m = new Matrix(new RectangleF(sourceBounds.Left, sourceBounds.Top, sourceBounds.Width, sourceBounds.Height), dst);
+            // Affine map of the source rectangle onto the three projected corners.
+            float w = sourceBounds.Width, h = sourceBounds.Height;
+            double m11 = (dst[1].X - dst[0].X) / w, m12 = (dst[1].Y - dst[0].Y) / w;
+            double m21 = (dst[2].X - dst[0].X) / h, m22 = (dst[2].Y - dst[0].Y) / h;
+            double dx = dst[0].X - m11 * sourceBounds.Left - m21 * sourceBounds.Top;
+            double dy = dst[0].Y - m12 * sourceBounds.Left - m22 * sourceBounds.Top;
+            Matrix m = new Matrix(m11, m12, m21, m22, dx, dy);
             PointF check = proj.Transform(new PointF(sourceBounds.Right, sourceBounds.Bottom));
             PointF[] approx = new PointF[] { new PointF(sourceBounds.Right, sourceBounds.Bottom) };
             m.TransformPoints(approx);
@@ -353,19 +360,19 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             double dx = Math.Abs(pt2.X - pt1.X) / this.GetCoordinatesPerMeterXAt(pt1);
             double dy = Math.Abs(pt2.Y - pt1.Y) / this.GetCoordinatesPerMeterYAt(pt1);
-            return new SizeF(((float)dx).ChangeUnit(MetricUnit.meter, unit), ((float)dy).ChangeUnit(MetricUnit.meter, unit));
+            return new SizeF(((float)dx).ChangeUnit(MetricUnit.M, unit), ((float)dy).ChangeUnit(MetricUnit.M, unit));
         }
 
         /// <summary>Zentimeter auf der Seite je Kartenkoordinate.</summary>
         public float GetCmPerCoord()
         {
-            return WindowlessComponentHelper.GetCmPerCoord(this);
+            return LayoutMetricHelper.GetCmPerCoord(this);
         }
 
         /// <summary>Kartenkoordinaten je Zentimeter auf der Seite.</summary>
         public float GetCoordsPerCm()
         {
-            return WindowlessComponentHelper.GetCoordsPerCm(this);
+            return LayoutMetricHelper.GetCoordsPerCm(this);
         }
 
         /// <summary>
@@ -425,7 +432,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         public IMetric GetMetricFor(WindowlessComponent wc)
         {
             float fRel = WindowlessComponentHelper.GetCoordinateTransformFactor(wc, this);
-            return new Metric(1 / (fRel * (float)this.CoordinatesPerMeter), MetricUnit.meter);
+            return new Metric(1 / (fRel * (float)this.CoordinatesPerMeter), MetricUnit.M);
         }
 
         #endregion
@@ -567,7 +574,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                     return;
                 IMask old = m_mask;
                 m_mask = value;
-                this.RaisePropertyChanged(ChangeCategory.Data, "Mask", old, value);
+                this.RaisePropertyChanged(ChangeCategory.PropertyChanged, "Mask", old, value);
                 this.Invalidate();
             }
         }

@@ -17,6 +17,7 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Properties;
+using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 using Matrix = BriveVik.Drawing.Drawing2D.Matrix;
 
@@ -98,7 +99,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 IPolygonBound pb = m_element as IPolygonBound;
                 if (pb != null && pb.Shape != null)
                     return pb.Shape;
-                return new PolygonF(new ParallelogramF(m_element.Bounds).Corners);
+                return new PolygonF(new ParallelogramF(m_element.ParentPlacement).Corners);
             }
 
             public PointF GetPivot(bool forceInShape)
@@ -229,12 +230,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             this.ResetList();
             m_logicalLayer = ll;
             this.AttachLogicalLayer(ll);
-            if (ll != null && m_maskMode == default(MaskMode))
+            if (ll != null && this.EffectiveMask != null)
                 ll.Mask = this.EffectiveMask;
 
             this.RecheckLocation();
             this.LogicalLayerChanged?.Invoke(this, new LogicalLayerChangedEventArgs(old, ll));
-            this.RaisePropertyChanged(ChangeCategory.Data, "LogicalLayer", old, ll);
+            this.RaisePropertyChanged(ChangeCategory.PropertyChanged, "LogicalLayer", old, ll);
             this.Invalidate();
         }
 
@@ -259,9 +260,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             this.Invalidate();
         }
 
-        private void LogicalLayer_ComponentPropertyChanged(object sender, ComponentPropertyChangedEventArgs e)
+        private void LogicalLayer_ComponentPropertyChanged(object child, string property, object oldVal, object newVal)
         {
-            if (e != null && e.PropertyName == "PhysicalLayer")
+            if (property == "PhysicalLayer")
                 this.OnPhysicalMapChanged();
             else
                 this.Invalidate();
@@ -302,7 +303,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         /// <summary>Die Ausdehnung der logischen Ebene in deren Koordinaten.</summary>
         public RectangleF Bounds
         {
-            get { return m_logicalLayer == null ? RectangleF.Empty : m_logicalLayer.Bounds; }
+            get { return m_logicalLayer == null ? RectangleF.Empty : m_logicalLayer.ParentPlacement; }
         }
 
         /// <summary>Das übergeordnete geographische Gebiet (auch über Ebenengruppen hinweg).</summary>
@@ -322,7 +323,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             if (m_logicalLayer == null)
                 return;
-            RectangleF bounds = m_logicalLayer.Bounds;
+            RectangleF bounds = m_logicalLayer.ParentPlacement;
             if (bounds.IsEmpty)
                 return;
             ParallelogramF loc = new ParallelogramF(bounds);
@@ -402,7 +403,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                     return;
                 IMask old = m_mask;
                 m_mask = value;
-                this.ApplyMask();
+                this.ApplyMask(old);
                 this.RaisePropertyChanged(LTCategory.LogicalGeochemish | ChangeCategory.PropertyChanged, "Mask", old, value);
             }
         }
@@ -415,8 +416,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 if (m_maskMode == value)
                     return;
                 MaskMode old = m_maskMode;
+                IMask oldMask = this.EffectiveMask;
                 m_maskMode = value;
-                this.ApplyMask();
+                this.ApplyMask(oldMask);
                 this.RaisePropertyChanged(LTCategory.LogicalGeochemish | ChangeCategory.PropertyChanged, "MaskMode", old, value);
             }
         }
@@ -425,7 +427,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
         public void InformOnInheritedMaskChange(object sender, InheritedMaskChangedEventArgs e)
         {
-            this.ApplyMask();
+            if (m_mask == null)
+                this.ApplyMask(e.OldMask);
         }
 
         /// <summary>Die wirksame Maske: die eigene oder, wenn keine gesetzt ist, die der Karte.</summary>
@@ -446,11 +449,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             get { return this.EffectiveMask != null; }
         }
 
-        private void ApplyMask()
+        private void ApplyMask(IMask oldMask)
         {
             if (m_logicalLayer != null)
                 m_logicalLayer.Mask = this.EffectiveMask;
-            this.MaskChanged?.Raise(this, EventArgs.Empty);
+            MaskChangedEventOps.Fire(this, oldMask);
             this.Invalidate();
         }
 

@@ -18,6 +18,11 @@ namespace BriveVik.Common.Interfaces.ProgressHelper
         /// <summary>
         /// flag will never be set
         /// </summary>
-        Ignore
+        Ignore,
+
+        /// <summary>
+        /// flag will only be set by the delegator whose interval ends at 100%
+        /// </summary>
+        OnlyLastChildWins
     }
 }

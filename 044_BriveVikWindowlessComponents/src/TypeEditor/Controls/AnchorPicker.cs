@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using WcAnchor = BriveVik.WindowlessComponents.Anchor;
 
 namespace BriveVik.WindowlessComponents.TypeEditor.Controls
 {
@@ -10,7 +11,7 @@ namespace BriveVik.WindowlessComponents.TypeEditor.Controls
     public class AnchorPicker : UserControl
     {
         private const int CellSize = 24;
-        private Anchor m_value = Anchor.VCenter;
+        private WcAnchor m_value = WcAnchor.VCenter;
 
         /// <summary>Wird ausgelöst, wenn der Benutzer einen Ankerpunkt gewählt hat.</summary>
         public event EventHandler StyleSelected;
@@ -22,7 +23,7 @@ namespace BriveVik.WindowlessComponents.TypeEditor.Controls
         }
 
         /// <summary>Der gewählte Ankerpunkt.</summary>
-        public Anchor Value
+        public WcAnchor Value
         {
             get { return m_value; }
             set
@@ -32,10 +33,10 @@ namespace BriveVik.WindowlessComponents.TypeEditor.Controls
             }
         }
 
-        private static Anchor AnchorAt(int column, int row)
+        private static WcAnchor AnchorAt(int column, int row)
         {
-            Anchor hor = column == 0 ? Anchor.Left : (column == 2 ? Anchor.Right : Anchor.HCenter);
-            Anchor ver = row == 0 ? Anchor.Top : (row == 2 ? Anchor.Bottom : Anchor.VCenter);
+            WcAnchor hor = column == 0 ? WcAnchor.Left : (column == 2 ? WcAnchor.Right : WcAnchor.HCenter);
+            WcAnchor ver = row == 0 ? WcAnchor.Top : (row == 2 ? WcAnchor.Bottom : WcAnchor.VCenter);
             return hor | ver;
         }
 

@@ -10,6 +10,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SHP.Layer.Upgrade;
 using BriveVik.OGRWrapper.Geometries;
+using JetBrains.Annotations;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.Special;
 

@@ -5,6 +5,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SHP.Layer.Upgrade;
+using JetBrains.Annotations;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.Special;
 

@@ -14,6 +14,7 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Providers.SHP.Layer.Special;
 using BriveVik.OGRWrapper.Geometries;
+using JetBrains.Annotations;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual;
 

@@ -11,6 +11,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Providers.SHP.Element;
 using BriveVik.Maps.Providers.SHP.Layer.Special;
 using BriveVik.OGRWrapper.Geometries;
+using JetBrains.Annotations;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual;
 

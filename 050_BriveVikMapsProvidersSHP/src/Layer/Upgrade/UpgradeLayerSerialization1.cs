@@ -4,6 +4,7 @@ using BriveVik.Common.Strings;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Providers.SHP.Physical;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
+using JetBrains.Annotations;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.Upgrade;
 

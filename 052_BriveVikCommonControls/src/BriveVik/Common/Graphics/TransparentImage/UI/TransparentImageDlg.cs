@@ -16,6 +16,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 {
 	using Graphics = System.Drawing.Graphics;
 	using Metafile = System.Drawing.Imaging.Metafile;
+	using Resources = BriveVik.Common.Controls.Properties.Resources;
 
 	public partial class TransparentImageDlg : Form, ITransparentImageDlg
 	{

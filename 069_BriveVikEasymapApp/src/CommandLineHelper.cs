@@ -1,0 +1,226 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Text;
+using BriveVik.Common;
+using BriveVik.Common.ComponentModel;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.WindowlessComponents;
+
+namespace BriveVik.Easymap.App
+{
+    /// <summary>
+    /// Gemeinsame Hilfen der Kommandozeilen-Befehle (Parameter lesen und prüfen, Dokument
+    /// suchen) und die eingebauten Befehle open, close, save, export, datarefresh und settext.
+    /// </summary>
+    public static class CommandLineHelper
+    {
+        #region Parameter
+        /// <summary>
+        /// Liefert den Parameter am Index (nullbasiert) oder den Vorgabewert.
+        /// </summary>
+        public static string GetParam(string[] commandParams, int index, string _default)
+        {
+            if (commandParams == null || index < 0 || index >= commandParams.Length || string.IsNullOrEmpty(commandParams[index]))
+            {
+                return _default;
+            }
+            return commandParams[index];
+        }
+
+        /// <summary>
+        /// Liefert den Parameter am Index als Zahl oder den Vorgabewert; keine Zahl löst eine
+        /// CommandLineParamException aus.
+        /// </summary>
+        public static int GetParam(string[] commandParams, int index, int _default)
+        {
+            string s = GetParam(commandParams, index, (string)null);
+            if (s == null)
+            {
+                return _default;
+            }
+            if (!int.TryParse(s, out int value))
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.Cmd0ConversionError, s));
+            }
+            return value;
+        }
+
+        /// <summary>
+        /// Prüft die Anzahl der Parameter.
+        /// </summary>
+        public static void CheckParams(string[] commandParams, int minParams, int maxParams, string commandName)
+        {
+            int count = commandParams?.Length ?? 0;
+            if (count < minParams || count > maxParams)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.FalscheAnzahlParameter, commandName, minParams, maxParams));
+            }
+        }
+
+        /// <summary>
+        /// Sucht ein offenes Dokument nach Dateiname, Name oder Titel; ohne Namen das zuletzt
+        /// aktivierte Dokument. Liefert null, wenn keines passt.
+        /// </summary>
+        public static EMDocument FindDoc(string docname)
+        {
+            EMApplication app = EMApplication.Current;
+            if (app == null || app.Documents.Count == 0)
+            {
+                return null;
+            }
+            if (string.IsNullOrEmpty(docname))
+            {
+                return app.Documents[app.Documents.Count - 1];
+            }
+            EMDocument doc = app.IsOpenDocument(docname, false, false);
+            if (doc != null)
+            {
+                return doc;
+            }
+            return app.Documents.FirstOrDefault(d =>
+                string.Equals(d.Name, docname, StringComparison.OrdinalIgnoreCase) ||
+                string.Equals(d.Title, docname, StringComparison.OrdinalIgnoreCase));
+        }
+        #endregion
+
+        #region Hilfe
+        /// <summary>
+        /// Schreibt die Hilfe aller registrierten Befehle (ohne interne) auf die Konsole.
+        /// </summary>
+        public static void WriteCommandLineHelp()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine(EMApplication.ProductNameAndVersion);
+            EMApplication app = EMApplication.Current;
+            if (app != null)
+            {
+                foreach (var entry in app.CommandLineHandlers.OrderBy(e => e.Key))
+                {
+                    if (entry.Value.InternalCommand)
+                    {
+                        continue;
+                    }
+                    string help = entry.Value.CommandLineHelp;
+                    sb.AppendLine(entry.Value.IsFlagCommandLineHelp ? "/" + help : "/" + (string.IsNullOrEmpty(help) ? entry.Key : help));
+                }
+            }
+            Console.WriteLine(sb.ToString());
+        }
+        #endregion
+
+        #region Befehle
+        internal static void OpenHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(1, 1, "open");
+            string filename = args.GetParam(0);
+            EMDocument doc = EMApplication.Current.CreateDoc(
+                new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(filename, filename), GlobalConfig.UserInteractive && !GlobalConfig.BatchExecute), true);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.OpenDasDokument0KonnteNichtGeladenWerden, filename));
+            }
+        }
+
+        internal static void CloseHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(0, 2, "close");
+            string docName = args.GetParam(0);
+            bool save = args.GetParam(1, 0) != 0;
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.CloseDokument0NichtGefunden, docName));
+            }
+            EMApplication.Current.CloseDocument(doc, save);
+        }
+
+        internal static void SaveHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(0, 2, "save");
+            string filename = args.GetParam(0);
+            string docName = args.GetParam(1);
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SaveDokument0NichtGefunden, docName));
+            }
+            if (filename != null)
+            {
+                if (filename.IndexOfAny(System.IO.Path.GetInvalidPathChars()) >= 0)
+                {
+                    throw new CommandLineParamException(CommandLineHelper_Resources.SaveDateinameUngueltig);
+                }
+                doc.Filename = filename;
+            }
+            doc.Save(false);
+        }
+
+        internal static void ExportHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(1, 5, "export");
+            string filename = args.GetParam(0);
+            string paperName = args.GetParam(1);
+            int height = args.GetParam(2, 1000);
+            int dpi = args.GetParam(3, 96);
+            string docName = args.GetParam(4);
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.ExportDokument0NichtGefunden, docName));
+            }
+            WindowlessComponent paper = string.IsNullOrEmpty(paperName)
+                ? doc.FindTypedObject(typeof(BriveVik.WindowlessComponents.Special.Predefined.Paper), false).FirstOrDefault() as WindowlessComponent
+                : doc.FindNamedObject(paperName) as WindowlessComponent;
+            if (paper == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.ExportBlatt0WurdeNichtGefunden, paperName));
+            }
+            doc.Export(filename, paper, height, dpi);
+        }
+
+        internal static void DataRefreshHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(0, 1, "datarefresh");
+            string docName = args.GetParam(0);
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.DataRefreshDokument0NichtGefunden, docName));
+            }
+            doc.DataRefresh(false);
+        }
+
+        internal static void SetTextHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(2, 3, "settext");
+            string caption = args.GetParam(0);
+            string text = args.GetParam(1, string.Empty);
+            string docName = args.GetParam(2);
+            if (string.IsNullOrEmpty(caption))
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetTextParameterCaptionUngueltig);
+            }
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SetTextDokument0NichtGefunden, docName));
+            }
+            ILTComponent element = doc.FindNamedObject(caption);
+            PropertyDescriptor textProperty = element == null ? null : TypeDescriptor.GetProperties(element)["Text"];
+            if (textProperty == null || textProperty.IsReadOnly)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SetTextTextelement0NichtGefunden, caption));
+            }
+            try
+            {
+                textProperty.SetValue(element, text);
+            }
+            catch (Exception ex)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.Cmd0ErrSetValue, "settext"), ex);
+            }
+        }
+        #endregion
+    }
+}
