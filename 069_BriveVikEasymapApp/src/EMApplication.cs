@@ -561,7 +561,7 @@ namespace BriveVik.Easymap.App
         #endregion
 
         #region Performance
-        public static void InitPerformanceMonitor(PerformanceMonitor performanceMonitor)
+        public static void InitPerformanceMonitor(BriveVik.Common.Logging.PerformanceMonitor performanceMonitor)
         {
             if (performanceMonitor == null)
             {

@@ -574,7 +574,7 @@ namespace BriveVik.Easymap.App
 
         private void mnuWindowFensteranordnungenSpeichern_Click(object sender, EventArgs e)
         {
-            Document?.DockingConfigManager.Save(this, new DockingConfigEntry());
+            Document?.DockingConfigManager.Save(this, new BriveVik.Easymap.App.Doc.Docking.DockingConfigEntry());
         }
 
         private void mnuWindowFensteranordnungenVerwalten_Click(object sender, EventArgs e)

@@ -10,7 +10,7 @@ namespace BriveVik.Common.Controls.Boxes
     /// </summary>
     public partial class ComboBoxDropDownBase
     {
-        private IContainer components;
+        protected IContainer components;
         private ToolStripDropDown m_DropDown;
         private ToolStripControlHost ControlHost;
         private Control _DropDownControl;

@@ -172,7 +172,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             if (map == null || area == null)
                 return null;
-            return GetProjectionAffineTransform(map.ProjectionSettings, map.ParentPlacement, area);
+            // The map has no extent of its own here; the area's viewport, taken into the map's
+            // system, is the region on which the affine approximation must hold.
+            if (area.Viewport == null || SpatialReference.IsNullOrEmpty(map.ProjectionSettings) || SpatialReference.IsNullOrEmpty(area.ProjectionSettings))
+                return GetProjectionAffineTransform(map.ProjectionSettings, RectangleF.Empty, area);
+            RectangleF bounds = ProjectionCache.Instance.Get(area.ProjectionSettings, map.ProjectionSettings).TransformBounds(area.Viewport.Bounds);
+            return GetProjectionAffineTransform(map.ProjectionSettings, bounds, area);
         }
 
         private static Matrix GetProjectionAffineTransform(SpatialReference source, RectangleF sourceBounds, GeographicArea area)
@@ -360,7 +365,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             double dx = Math.Abs(pt2.X - pt1.X) / this.GetCoordinatesPerMeterXAt(pt1);
             double dy = Math.Abs(pt2.Y - pt1.Y) / this.GetCoordinatesPerMeterYAt(pt1);
-            return new SizeF(((float)dx).ChangeUnit(MetricUnit.M, unit), ((float)dy).ChangeUnit(MetricUnit.M, unit));
+            return new SizeF(MetricUnitExtensions.ChangeUnit((float)dx, MetricUnit.M, unit), MetricUnitExtensions.ChangeUnit((float)dy, MetricUnit.M, unit));
         }
 
         /// <summary>Zentimeter auf der Seite je Kartenkoordinate.</summary>

@@ -562,7 +562,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 return result;
             inverse.TransformPoints(pts);
 
-            ILayerElements picked = m_logicalLayer.Pick(pts[0], null);
+            ILayerElements picked = ((BriveVik.Maps.Providers.IPickSupport)m_logicalLayer).Pick(pts[0], null);
             if (picked == null)
                 return result;
             foreach (ILayerElement element in picked)
