@@ -106,6 +106,17 @@ namespace BriveVik.Common.EventsHandling
         }
 
         /// <summary>
+        /// Removes all subscribers.
+        /// </summary>
+        public void ClearListeners()
+        {
+            lock (m_entries)
+            {
+                m_entries.Clear();
+            }
+        }
+
+        /// <summary>
         /// Calls every live subscriber with the given arguments (e.g. sender, event args), in the
         /// order they subscribed.
         /// </summary>

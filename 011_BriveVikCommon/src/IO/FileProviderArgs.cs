@@ -1,4 +1,3 @@
-using System.IO;
 using System.Threading;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.UIElements;
@@ -24,8 +23,8 @@ namespace BriveVik.Common.IO
 
     public IWindow? ParentWindow { get; }
 
-    /// <summary>File name part of ExternalPath.</summary>
-    public string Name => Path.GetFileName(ExternalPath);
+    /// <summary>Display name of the file; a provider may change it (e.g. the name of a cloud file).</summary>
+    public string? Name { get; set; }
 
     public IProgressOperation? Progress { get; set; }
 

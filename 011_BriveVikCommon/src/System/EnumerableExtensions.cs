@@ -30,6 +30,19 @@ namespace System
             return !enm.Any();            
         }
 
+        /// <summary>
+        /// True if every element is a T (also for an empty sequence).
+        /// </summary>
+        public static bool AllOfType<T>(this System.Collections.IEnumerable enm)
+        {
+            foreach (object o in enm)
+            {
+                if (!(o is T))
+                    return false;
+            }
+            return true;
+        }
+
         public static T MaxOrDefault<T>(this IEnumerable<T> enm, T def)
         {
             // Without this check Max on an empty value-type sequence would throw; the sequence is

@@ -242,7 +242,6 @@ namespace i
     [StructLayout(LayoutKind.Sequential, Size = 32)] internal struct bd { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { private long _storage; } private long _storage; }
     [StructLayout(LayoutKind.Sequential, Size = 32)] internal struct be { private long _storage; }
     [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct x { }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct cq { private long _storage; }
     [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct dr { private long _storage; }
     [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct dt { private long _storage; }
     [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct dx { }

@@ -562,7 +562,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 return result;
             inverse.TransformPoints(pts);
 
-            ILayerElements picked = ((BriveVik.Maps.Providers.IPickSupport)m_logicalLayer).Pick(pts[0], null);
+            // A tolerance of three device units, taken into layer coordinates.
+            float tolerance = 3f * (float)inverse.GetScaleAvg();
+            ILayerElements picked = m_logicalLayer.Pick(new PickArgs(pts[0], this.GetStylingContext(), null, tolerance));
             if (picked == null)
                 return result;
             foreach (ILayerElement element in picked)
