@@ -250,11 +250,11 @@ namespace BriveVik.BrinoVik
             {
                 // The value is stored in a process-wide byte, so every FontQualityEnum value must
                 // fit in 0..255.
-                return (FontQualityEnum) Module1.wg;
+                return (FontQualityEnum) Module1.s_fontQuality;
             }
             set
             {
-                Module1.wg = (byte) value;
+                Module1.s_fontQuality = (byte) value;
             }
         }
 

@@ -271,7 +271,7 @@ internal partial class Module1
 			// ones are scaled down first.
 			if (height < 65535 && height > -65535)
 			{
-				return Font.FromLogFont(lf);
+				return FontFromLogFont(lf);
 			}
 			// The height is scaled so its magnitude becomes about 32767. The font is then built at
 			// that size, and its size is multiplied back by the same scale. For example, a height
@@ -279,7 +279,7 @@ internal partial class Module1
 			// times that size in world units.
 			float scale = Math.Abs(height) / 32767f;
 			lf.lfHeight = (int)((double)(float)height / (double)scale);
-			Font scaledFont = Font.FromLogFont(lf);
+			Font scaledFont = FontFromLogFont(lf);
 			float size = (float)((double)scaledFont.Size * (double)scale);
 			return new Font(scaledFont.FontFamily, size, scaledFont.Style, GraphicsUnit.World);
 		}
@@ -858,14 +858,14 @@ internal partial class Module1
 	internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
 	{
 		// The nested exception is kept alongside the primary one, so neither cause is lost.
-		throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new e.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 
 
 	internal static void RegisterModuleUninitializer(EventHandler handler)
 	{
-		ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+		e.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 
@@ -882,48 +882,48 @@ internal partial class Module1
 	{
 		// Initialization is needed when either of the two setup paths has not run yet. The second
 		// path also requires the native startup state to still be uninitialized.
-		return (ajk() && !vh) || (ajl() && !vn && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+		return (ajk() && !s_defaultDomainInitialized) || (ajl() && !s_nativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool GetInitializedFlag()
 	{
-		return vf;
+		return s_initialized;
 	}
 
 	internal static void ResetDomainUnloadEnabled()
 	{
-		vj = 0;
+		s_domainUnloadEnabled = 0;
 	}
 
 	internal static void ResetDomainUnloadStarted()
 	{
-		uz = 0;
+		s_domainUnloadStarted = 0;
 	}
 
 	internal static void ResetNativeFlag()
 	{
-		vl = false;
+		s_nativeFlag = false;
 	}
 
 	internal static void ResetProgressState1()
 	{
-		vm = i.Progress.NotStarted;
+		s_progressState1 = i.Progress.NotStarted;
 	}
 
 	internal static void ResetProgressState2()
 	{
-		vb = i.Progress.NotStarted;
+		s_progressState2 = i.Progress.NotStarted;
 	}
 
 	internal static void ResetProgressState3()
 	{
-		vo = i.Progress.NotStarted;
+		s_progressState3 = i.Progress.NotStarted;
 	}
 
 	internal static void ResetProgressState4()
 	{
-		ve = i.Progress.NotStarted;
+		s_progressState4 = i.Progress.NotStarted;
 	}
 
 	[SecuritySafeCritical]
@@ -952,14 +952,14 @@ internal partial class Module1
 		// The flags are cleared after the exit callbacks run. Native runtime cleanup runs only
 		// when vk is set, and afterwards the startup state returns to uninitialized.
 		_exit_callback();
-		vh = false;
-		if (vk)
+		s_defaultDomainInitialized = false;
+		if (s_nativeCrtInitialized)
 		{
 			_cexit();
 			__scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-			vk = false;
+			s_nativeCrtInitialized = false;
 		}
-		vn = false;
+		s_nativeInitialized = false;
 		return 0;
 	}
 

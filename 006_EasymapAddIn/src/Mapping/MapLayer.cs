@@ -98,8 +98,15 @@ namespace Easymap.AddIn.Mapping
       return (Data.DataSource)Creator.Current.CreateWrapper(ds, Document, false);
     }
 
+    /// <summary>
+    /// The map file the layer comes from, as shown to the user.
+    /// </summary>
     public string Filename {
-      get { return Component.Comment; }
+      get {
+        var physicalLayer = GeographicLayer.LogicalLayer == null ? null : GeographicLayer.LogicalLayer.PhysicalLayer;
+        if (physicalLayer == null || physicalLayer.PhysicalMap == null) return null;
+        return ConnectionStringHelper.GetDisplayFileName(physicalLayer.PhysicalMap.ConnectionString);
+      }
     }
 
     public LayerStyleCollection Styles {

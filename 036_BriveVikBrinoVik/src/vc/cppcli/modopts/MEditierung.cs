@@ -18,13 +18,13 @@ internal partial class Module1
    [SecurityCritical]
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
    [DebuggerStepThrough]
-   internal unsafe static void ReleaseInitialization(Interop.LanguageSupport* languageSupport, Exception innerException)
+   internal unsafe static void ReleaseInitialization(i.LanguageSupport* languageSupport, Exception innerException)
    {
       try
       {
          // Decrements first, so only the caller that drops the count to zero runs akf. akd runs on
          // every release.
-         bool lastReference = Interlocked.Decrement(ref vi) == 0;
+         bool lastReference = Interlocked.Decrement(ref s_moduleRefCount) == 0;
          akd();
          if (lastReference)
          {
@@ -40,14 +40,14 @@ internal partial class Module1
    }
 
    [SecurityCritical]
-   internal unsafe static Interop.LanguageSupport* AllocHandleSlot(Interop.LanguageSupport* languageSupport)
+   internal unsafe static i.LanguageSupport* AllocHandleSlot(i.LanguageSupport* languageSupport)
    {
       AllocHandle((NativeHandleSlot*)languageSupport);
       return languageSupport;
    }
 
    [SecurityCritical]
-   internal unsafe static void FreeHandleSlot(Interop.LanguageSupport* languageSupport)
+   internal unsafe static void FreeHandleSlot(i.LanguageSupport* languageSupport)
    {
       FreeHandle((NativeHandleSlot*)languageSupport);
    }
@@ -55,7 +55,7 @@ internal partial class Module1
    [DebuggerStepThrough]
    [SecurityCritical]
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-   internal unsafe static void InitializeModule(Interop.LanguageSupport* languageSupport)
+   internal unsafe static void InitializeModule(i.LanguageSupport* languageSupport)
    {
       // This is set only inside the finally below, so the catch knows whether the count was raised
       // and must be undone.
@@ -75,7 +75,7 @@ internal partial class Module1
          }
          finally
          {
-            Interlocked.Increment(ref vi);
+            Interlocked.Increment(ref s_moduleRefCount);
             referenceTaken = true;
          }
          akc(languageSupport);
@@ -210,9 +210,9 @@ internal partial class Module1
          // 256 bytes hold 32 function pointers of 8 bytes each. Begin equal to end means the list
          // is empty.
          IntPtr buffer = Marshal.AllocHGlobal(256);
-         vz = (delegate*<void>*)EncodePointer(buffer.ToPointer());
-         wd = vz;
-         wa = 32ul;
+         __onexitbegin_m = (delegate*<void>*)EncodePointer(buffer.ToPointer());
+         __onexitend_m = __onexitbegin_m;
+         __exit_list_size = 32ul;
          result = 1;
       }
       return result;
@@ -237,7 +237,7 @@ internal partial class Module1
    [DebuggerStepThrough]
    internal static ModuleHandle GetThisModuleHandle()
    {
-      return typeof(Interop.ThisModule).Module.ModuleHandle;
+      return typeof(i.ThisModule).Module.ModuleHandle;
    }
 
    [DebuggerStepThrough]
