@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 
 using BriveVik.Common;
+using Easymap.AddIn.Common;
 
 
 

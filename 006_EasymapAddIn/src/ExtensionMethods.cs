@@ -1,3 +1,5 @@
+using ILTComponent = BriveVik.Common.ComponentModel.ILTComponent;
+using IWrapperContext = Easymap.AddIn.Common.IWrapperContext;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -89,6 +91,14 @@ namespace Easymap.AddIn
 			}
 			return(string.Empty);
 		}
+		/// <summary>
+		/// The wrapper of the object (the one it already has, if it is a T), see Creator.CreateWrapper.
+		/// </summary>
+		internal static T CreateWrapper<T>(this object obj, object context) where T : Wrapper
+		{
+			return Creator.CreateWrapper<T>(obj, context);
+		}
+
 		public static object Unwrap(this IWrapperContext obj)
 		{
 			if (obj == null)

@@ -1,8 +1,6 @@
 // Namespaces of the add-in API that the files import but from which they use no type.
 namespace Easymap.AddIn.Serialization { }
 namespace Easymap.AddIn.Misc { }
-namespace Easymap.AddIn.Resources { }
-namespace Easymap.AddIn.Drawing { }
 namespace Easymap.AddIn.Graph { }
 namespace Easymap.AddIn.FileStore { }
 namespace Easymap.AddIn.Office { }

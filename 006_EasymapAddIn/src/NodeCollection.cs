@@ -1,3 +1,5 @@
+using ILTComponent = BriveVik.Common.ComponentModel.ILTComponent;
+using LTComponent = Easymap.AddIn.Common.LTComponent;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,7 @@
+using PaintArgs = BriveVik.WindowlessComponents.PaintArgs;
+using DrawAction = Easymap.AddIn.Common.DrawAction;
+using LTComponentCollection = Easymap.AddIn.Common.LTComponentCollection;
+using LTComponent = Easymap.AddIn.Common.LTComponent;
 using Easymap.AddIn.COM;
 using Easymap.AddIn.Common;
 using Easymap.AddIn.Common.Dynamic;
@@ -172,7 +176,7 @@ namespace Easymap.AddIn
             IGraphics igr = g.FromGDI();
             igr.Clip = r.ToRgn(igr.DrawingFactory);
             // Drawing is unscaled, and the paint area is the clip's bounds after Ceiling.
-            MapView.MapContainer.DrawUnscaled(new PaintArgs(igr, drawAction, r.Bounds.Ceiling()));
+            MapView.MapContainer.DrawUnscaled(new PaintArgs(igr, (BriveVik.WindowlessComponents.DrawAction)drawAction, r.Bounds.Ceiling()));
         }
         #endregion
 

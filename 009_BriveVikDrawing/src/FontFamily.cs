@@ -21,7 +21,7 @@ namespace BriveVik.Drawing
             Native = native;
         }
 
-        public string Name { get; private set; }
+        public string Name { get; internal set; }
 
         /// <summary>
         /// The back end's family object; null while the family is only known by name.

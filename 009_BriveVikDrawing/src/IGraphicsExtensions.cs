@@ -3,6 +3,7 @@ namespace BriveVik.Drawing
     using BriveVik.Drawing.Drawing2D;
     using BriveVik.Drawing.Imaging;
     using BriveVik.Drawing.CommonSupport;
+    using BriveVik.Drawing.Printing;
     using System;
 
     using System.Linq;

@@ -1,4 +1,4 @@
-namespace BriveVik.Drawing
+namespace BriveVik.Drawing.Printing
 {
 	public interface IPrinterDriverNameSupport
 	{

@@ -10,6 +10,7 @@ namespace BriveVik.Maps.Layout.Styles
     {
         /// <summary>No unit given.</summary>
         NotDefined = -1,
+        Undefined = NotDefined,
 
         /// <summary>Coordinates of the map (layer) itself; sizes pass through unchanged.</summary>
         Coordinates = 0,
@@ -34,6 +35,8 @@ namespace BriveVik.Maps.Layout.Styles
         pt = Points,
         Point = Points,
         RealWorld = Points,
+        /// <summary>Screen sizes of imported styles (SLD pixels), converted to points on import.</summary>
+        ScreenPixels = Points,
 
         /// <summary>Hundredths of a millimeter in the layout.</summary>
         Mm100 = 3,

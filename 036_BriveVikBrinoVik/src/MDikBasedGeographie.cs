@@ -7,7 +7,7 @@ namespace BriveVik.BrinoVik
     /// <summary>
     /// Geographie, die auf einer DIK basiert
     /// </summary>
-    public class MDikBasedGeographie : MGeographie
+    public partial class MDikBasedGeographie : MGeographie
     {
         /// <summary>
         /// LockBytes des geöffneten Speichers

@@ -5,7 +5,7 @@ namespace BriveVik.BrinoVik
     /// <summary>
     /// Holds no state; only the empty constructor is defined here.
     /// </summary>
-    public class MFileShortcut
+    public partial class MFileShortcut
     {
         /// <summary>
         /// Konstruktor

@@ -6,7 +6,7 @@ namespace BriveVik.BrinoVik
     /// <summary>
     /// Ebenen-Templates für Flächenebenen
     /// </summary>
-    public class MGeoAreaTemplateEbene : MGeoTemplateEbene
+    public partial class MGeoAreaTemplateEbene : MGeoTemplateEbene
     {
         /// <summary>
         /// Wirft eine Exception, wenn kein Gebiet mit diesem Index vorhanden ist.

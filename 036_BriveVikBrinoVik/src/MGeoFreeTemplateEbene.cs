@@ -5,7 +5,7 @@ namespace BriveVik.BrinoVik
     /// <summary>
     /// Template einer Freifigurenebene
     /// </summary>
-    public class MGeoFreeTemplateEbene : MGeoTemplateEbene
+    public partial class MGeoFreeTemplateEbene : MGeoTemplateEbene
     {
         /// <summary>
         /// Leer, da das nicht verwendet wird

@@ -6,7 +6,7 @@ namespace BriveVik.BrinoVik
     /// Verwaltung der Symbole in der Liste der 'Standardsymbole'.
     /// Diese Symbole sind immer in jeder Geographie-Instanz verfügbar.
     /// </summary>
-    public class MGeoHardcodedSymbol
+    public partial class MGeoHardcodedSymbol
     {
         /// <summary>
         /// Gibt die maximale Symbol-ID der Symbole zurück, die von MGeoHardcodedSymbol verwendet werden.

@@ -11,7 +11,7 @@ namespace BriveVik.BrinoVik
     /// Hat eine davon abgeleitete Klasse, die für die DIK benötigt wird, >> Dikborder
     /// </summary>
     [DebuggerDisplay("Name = {m_strName}, Type = {GetType()}")]
-    public class MGrenztext
+    public partial class MGrenztext
     {
         /// <summary>
         /// Mit ID kann beim Holen (GetGrenztext...()) ein bestimmter Eintrag ausgewählt werden, <br/>

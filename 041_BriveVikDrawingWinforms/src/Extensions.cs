@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using GDo = System.Drawing;
 using LT = BriveVik;
-using LuG = BriveVik.Drawing.Graphics;
 using LtD = BriveVik.Drawing;
 using LTDr2 = BriveVik.Drawing.Drawing2D;
 using LTImg = BriveVik.Drawing.Imaging;
@@ -374,7 +373,7 @@ namespace BriveVik.Drawing.Winforms
 				pen = new LtD.Pen(LtD.Color.FromArgb(p.Color.ToArgb()), p.Width);
 			else
 				pen = new LtD.Pen(p.Brush.FromGDI(), p.Width);
-			pen.Alignment = p.Alignment;
+			pen.Alignment = (LTDr2.PenAlignment)p.Alignment;
 			// CompoundArray is cloned so the new pen never shares the array with the native pen.
 			// An empty array is skipped and the default is kept.
 			if (p.CompoundArray != null && p.CompoundArray.Length > 0)
@@ -382,20 +381,20 @@ namespace BriveVik.Drawing.Winforms
 			if (p.EndCap == GDo.Drawing2D.LineCap.Custom)
 				pen.CustomEndCap = p.CustomEndCap.FromGDI();
 			else
-				pen.EndCap = p.EndCap;
+				pen.EndCap = (LTDr2.LineCap)p.EndCap;
 			if (p.StartCap == GDo.Drawing2D.LineCap.Custom)
 				pen.CustomStartCap = p.CustomStartCap.FromGDI();
 			else
-				pen.StartCap = p.StartCap;
-			pen.DashCap = p.DashCap;
+				pen.StartCap = (LTDr2.LineCap)p.StartCap;
+			pen.DashCap = (LTDr2.DashCap)p.DashCap;
 			pen.DashOffset = p.DashOffset;
 			// A custom dash pattern is copied only when a pattern exists. Otherwise the dash style
 			// is assigned, and a Custom style without a pattern arrives as a plain style value.
 			if (p.DashStyle == GDo.Drawing2D.DashStyle.Custom && p.DashPattern != null)
 				pen.DashPattern = (float[])p.DashPattern.Clone();
 			else
-				pen.DashStyle = p.DashStyle;
-			pen.LineJoin = p.LineJoin;
+				pen.DashStyle = (LTDr2.DashStyle)p.DashStyle;
+			pen.LineJoin = (LTDr2.LineJoin)p.LineJoin;
 			pen.MiterLimit = p.MiterLimit;
 			// The six Elements are the 3x2 affine matrix in order m11, m12, m21, m22, dx, dy.
 			if (p.Transform != null)
@@ -443,12 +442,12 @@ namespace BriveVik.Drawing.Winforms
 			else if (br is GDo.Drawing2D.HatchBrush)
 			{
 				var hb = br as GDo.Drawing2D.HatchBrush;
-				bret = new LTDr2.HatchBrush(hb.HatchStyle, hb.ForegroundColor.FromGDI(), hb.BackgroundColor.FromGDI());
+				bret = new LTDr2.HatchBrush((LTDr2.HatchStyle)hb.HatchStyle, hb.ForegroundColor.FromGDI(), hb.BackgroundColor.FromGDI());
 			}
 			else if (br is GDo.TextureBrush)
 			{
 				var tb = br as GDo.TextureBrush;
-				bret = new LtD.TextureBrush(tb.Image.FromGDI(), tb.WrapMode);
+				bret = new LtD.TextureBrush(tb.Image.FromGDI(), (LTDr2.WrapMode)tb.WrapMode);
 				(bret as LtD.TextureBrush).Transform = tb.Transform.FromGDI();
 			}
 			else if (br is GDo.Drawing2D.LinearGradientBrush)
@@ -465,7 +464,7 @@ namespace BriveVik.Drawing.Winforms
 				(bret as LTDr2.LinearGradientBrush).Transform = lgrb.Transform.FromGDI();
 				(bret as LTDr2.LinearGradientBrush).GammaCorrection = lgrb.GammaCorrection;
 				(bret as LTDr2.LinearGradientBrush).InterpolationColors = lgrb.InterpolationColors.FromGDI();
-				(bret as LTDr2.LinearGradientBrush).WrapMode = lgrb.WrapMode;
+				(bret as LTDr2.LinearGradientBrush).WrapMode = (LTDr2.WrapMode)lgrb.WrapMode;
 			}
 			else if (br is GDo.Drawing2D.PathGradientBrush)
 			{
@@ -582,7 +581,7 @@ namespace BriveVik.Drawing.Winforms
 			// unchanged later.
 			return new LtD.Font(
 				new LtD.FontFamily(f.FontFamily.Name, f.FontFamily),
-				f.Size, f.Style, (LtD.GraphicsUnit)f.Unit,
+				f.Size, (LtD.FontStyle)f.Style, (LtD.GraphicsUnit)f.Unit,
 				f.GdiCharSet, f.GdiVerticalFont);
 		}
 
@@ -742,7 +741,7 @@ namespace BriveVik.Drawing.Winforms
 				return null;
 			GDo.Imaging.BitmapData bdout = new GDo.Imaging.BitmapData();
 			bdout.Height = bdin.Height;
-			bdout.PixelFormat = bdin.PixelFormat;
+			bdout.PixelFormat = (GDo.Imaging.PixelFormat)bdin.PixelFormat;
 			bdout.Reserved = bdin.Reserved;
 			// Scan0 is copied as the same pointer, so both objects refer to the same locked pixel
 			// memory.
@@ -763,7 +762,7 @@ namespace BriveVik.Drawing.Winforms
 				return null;
 			LTImg.BitmapData bdout = new LTImg.BitmapData();
 			bdout.Height = bdin.Height;
-			bdout.PixelFormat = bdin.PixelFormat;
+			bdout.PixelFormat = (LTImg.PixelFormat)bdin.PixelFormat;
 			bdout.Reserved = bdin.Reserved;
 			bdout.Scan0 = bdin.Scan0;
 			bdout.Stride = bdin.Stride;
@@ -787,14 +786,14 @@ namespace BriveVik.Drawing.Winforms
 				// flags does not alter a shared instance. This branch never passes
 				// DigitSubstitutionLanguage.
 				sfout = GDo.StringFormat.GenericTypographic;
-				sfout.FormatFlags = sfin.FormatFlags;
+				sfout.FormatFlags = (GDo.StringFormatFlags)sfin.FormatFlags;
 			}
 			else
-				sfout = new GDo.StringFormat(sfin.FormatFlags, sfin.DigitSubstitutionLanguage);
-			sfout.Alignment = sfin.Alignment;
-			sfout.HotkeyPrefix = sfin.HotkeyPrefix;
-			sfout.LineAlignment = sfin.LineAlignment;
-			sfout.Trimming = sfin.Trimming;
+				sfout = new GDo.StringFormat((GDo.StringFormatFlags)sfin.FormatFlags, sfin.DigitSubstitutionLanguage);
+			sfout.Alignment = (GDo.StringAlignment)sfin.Alignment;
+			sfout.HotkeyPrefix = (GDo.Text.HotkeyPrefix)sfin.HotkeyPrefix;
+			sfout.LineAlignment = (GDo.StringAlignment)sfin.LineAlignment;
+			sfout.Trimming = (GDo.StringTrimming)sfin.Trimming;
 			float tabo;
 			float[] tabs = sfin.GetTabStops(out tabo);
 			// Tab stops are set only when present, so the native default tab stops are kept
@@ -817,11 +816,11 @@ namespace BriveVik.Drawing.Winforms
 			if (sfin == null)
 				return null;
 			LtD.StringFormat sfout =
-				new LtD.StringFormat(sfin.FormatFlags, sfin.DigitSubstitutionLanguage);
-			sfout.Alignment = sfin.Alignment;
-			sfout.HotkeyPrefix = sfin.HotkeyPrefix;
-			sfout.LineAlignment = sfin.LineAlignment;
-			sfout.Trimming = sfin.Trimming;
+				new LtD.StringFormat((LtD.StringFormatFlags)sfin.FormatFlags, sfin.DigitSubstitutionLanguage);
+			sfout.Alignment = (LtD.StringAlignment)sfin.Alignment;
+			sfout.HotkeyPrefix = (LtD.Text.HotkeyPrefix)sfin.HotkeyPrefix;
+			sfout.LineAlignment = (LtD.StringAlignment)sfin.LineAlignment;
+			sfout.Trimming = (LtD.StringTrimming)sfin.Trimming;
 			// The tab offset is filled in by GetTabStops and is copied only when the stops are not
 			// null.
 			float tabo;
@@ -1051,7 +1050,7 @@ namespace BriveVik.Drawing.Winforms
 				(nclc as GDo.Drawing2D.AdjustableArrowCap).MiddleInset = ala.MiddleInset;
 			}
 			else
-				nclc = new GDo.Drawing2D.CustomLineCap(clc.FillPath?.ToGDI(), clc.StrokePath?.ToGDI(), clc.BaseCap);
+				nclc = new GDo.Drawing2D.CustomLineCap(clc.FillPath?.ToGDI(), clc.StrokePath?.ToGDI(), (GDo.Drawing2D.LineCap)clc.BaseCap);
 			return nclc;
 		}
 
@@ -1075,7 +1074,7 @@ namespace BriveVik.Drawing.Winforms
 			{
 				// The pen and brush converters reach this through CustomEndCap and CustomStartCap,
 				// so a pen with a plain custom cap cannot be converted back.
-				nclc = new LTDr2.CustomLineCap(null, null, clc.BaseCap);
+				nclc = new LTDr2.CustomLineCap(null, null, (LTDr2.LineCap)clc.BaseCap);
 				// Only AdjustableArrowCap converts back. Any other CustomLineCap always throws
 				// NotSupportedException.
 				throw new NotSupportedException();

@@ -113,7 +113,7 @@ namespace BriveVik.Drawing.Winforms
         {
             try
             {
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, format);
+                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, (System.Drawing.Imaging.PixelFormat)format);
                 return new WFBitmap(bitmap);
             }
             catch (ArgumentException exc)
@@ -158,7 +158,7 @@ namespace BriveVik.Drawing.Winforms
         {
             try
             {
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, stride, format, scan0);
+                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, stride, (System.Drawing.Imaging.PixelFormat)format, scan0);
                 return new WFBitmap(bitmap);
             }
             catch (ArgumentException exc)
@@ -186,12 +186,12 @@ namespace BriveVik.Drawing.Winforms
 
         public IBitmap Clone(Rectangle rect, PixelFormat format)
         {
-            return new WFBitmap(((System.Drawing.Bitmap)img).Clone(rect.ToGDI(), format));
+            return new WFBitmap(((System.Drawing.Bitmap)img).Clone(rect.ToGDI(), (System.Drawing.Imaging.PixelFormat)format));
         }
 
         public IBitmap Clone(RectangleF rect, PixelFormat format)
         {
-            return new WFBitmap(((System.Drawing.Bitmap)img).Clone(rect.ToGDI(), format));
+            return new WFBitmap(((System.Drawing.Bitmap)img).Clone(rect.ToGDI(), (System.Drawing.Imaging.PixelFormat)format));
         }
 
         /// <summary>
@@ -225,12 +225,12 @@ namespace BriveVik.Drawing.Winforms
         /// </summary>
         public BitmapData LockBits(Rectangle rect, ImageLockMode flags, PixelFormat format)
         {
-            return ((System.Drawing.Bitmap)img).LockBits(rect.ToGDI(), flags, format).FromGDI();
+            return ((System.Drawing.Bitmap)img).LockBits(rect.ToGDI(), (System.Drawing.Imaging.ImageLockMode)flags, (System.Drawing.Imaging.PixelFormat)format).FromGDI();
         }
 
         public BitmapData LockBits(Rectangle rect, ImageLockMode flags, PixelFormat format, BitmapData bitmapData)
         {
-            return ((System.Drawing.Bitmap)img).LockBits(rect.ToGDI(), flags, format, bitmapData.ToGDI()).FromGDI();
+            return ((System.Drawing.Bitmap)img).LockBits(rect.ToGDI(), (System.Drawing.Imaging.ImageLockMode)flags, (System.Drawing.Imaging.PixelFormat)format, bitmapData.ToGDI()).FromGDI();
         }
 
         public void MakeTransparent()

@@ -31,7 +31,7 @@ static WFGraphics() {
     if (obj== null)
       throw new ArgumentNullException (nameof(obj));
     if (obj.Intern!= null) {
-      obj.Intern.Dispose ();
+      ((IDisposable) obj.Intern).Dispose ();
       obj.Intern= null;
     }
   }
@@ -131,13 +131,13 @@ public IRegion Clip { get { return new WFRegion(GdiplusGraphics.Clip); }
 public RectangleF ClipBounds { get { return Extensions.FromGDI(GdiplusGraphics.ClipBounds); } }
 
   
-public CompositingMode CompositingMode { get { return GdiplusGraphics.CompositingMode; }
-    set { GdiplusGraphics.CompositingMode= value; }
+public CompositingMode CompositingMode { get { return (CompositingMode) GdiplusGraphics.CompositingMode; }
+    set { GdiplusGraphics.CompositingMode= (System.Drawing.Drawing2D.CompositingMode) value; }
   }
 
   
-public CompositingQuality CompositingQuality { get { return GdiplusGraphics.CompositingQuality; }
-    set { GdiplusGraphics.CompositingQuality= value; }
+public CompositingQuality CompositingQuality { get { return (CompositingQuality) GdiplusGraphics.CompositingQuality; }
+    set { GdiplusGraphics.CompositingQuality= (System.Drawing.Drawing2D.CompositingQuality) value; }
   }
 
   
@@ -147,8 +147,8 @@ public float DpiX { get { return GdiplusGraphics.DpiX; } }
 public float DpiY { get { return GdiplusGraphics.DpiY; } }
 
   
-public InterpolationMode InterpolationMode { get { return GdiplusGraphics.InterpolationMode; }
-    set { GdiplusGraphics.InterpolationMode= value; }
+public InterpolationMode InterpolationMode { get { return (InterpolationMode) GdiplusGraphics.InterpolationMode; }
+    set { GdiplusGraphics.InterpolationMode= (System.Drawing.Drawing2D.InterpolationMode) value; }
   }
 
   
@@ -193,8 +193,8 @@ static void _InstalledFontsChanged() {
   }
 
   
-public PixelOffsetMode PixelOffsetMode { get { return GdiplusGraphics.PixelOffsetMode; }
-    set { GdiplusGraphics.PixelOffsetMode= value; }
+public PixelOffsetMode PixelOffsetMode { get { return (PixelOffsetMode) GdiplusGraphics.PixelOffsetMode; }
+    set { GdiplusGraphics.PixelOffsetMode= (System.Drawing.Drawing2D.PixelOffsetMode) value; }
   }
 
   
@@ -204,8 +204,8 @@ public Point RenderingOrigin {
   }
 
   
-public SmoothingMode SmoothingMode { get { return GdiplusGraphics.SmoothingMode; }
-    set { GdiplusGraphics.SmoothingMode= value; }
+public SmoothingMode SmoothingMode { get { return (SmoothingMode) GdiplusGraphics.SmoothingMode; }
+    set { GdiplusGraphics.SmoothingMode= (System.Drawing.Drawing2D.SmoothingMode) value; }
   }
 
   
@@ -214,8 +214,8 @@ public int TextContrast { get { return GdiplusGraphics.TextContrast; }
   }
 
   
-public TextRenderingHint TextRenderingHint { get { return GdiplusGraphics.TextRenderingHint; }
-    set { GdiplusGraphics.TextRenderingHint= value; }
+public TextRenderingHint TextRenderingHint { get { return (TextRenderingHint) GdiplusGraphics.TextRenderingHint; }
+    set { GdiplusGraphics.TextRenderingHint= (System.Drawing.Text.TextRenderingHint) value; }
   }
 
   
@@ -280,7 +280,7 @@ public void CopyFromScreen(Point upperLeftSource, Point upperLeftDestination, Si
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.CopyFromScreen(Extensions.ToGDI(upperLeftSource), Extensions.ToGDI(upperLeftDestination), Extensions.ToGDI(blockRegionSize), copyPixelOperation);
+    GdiplusGraphics.CopyFromScreen(Extensions.ToGDI(upperLeftSource), Extensions.ToGDI(upperLeftDestination), Extensions.ToGDI(blockRegionSize), (System.Drawing.CopyPixelOperation) copyPixelOperation);
   }
 
   public void CopyFromScreen(int sourceX, int sourceY, int destinationX, int destinationY, Size blockRegionSize) {
@@ -294,7 +294,7 @@ public void CopyFromScreen(int sourceX, int sourceY, int destinationX, int desti
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.CopyFromScreen(sourceX, sourceY, destinationX, destinationY, Extensions.ToGDI(blockRegionSize), copyPixelOperation);
+    GdiplusGraphics.CopyFromScreen(sourceX, sourceY, destinationX, destinationY, Extensions.ToGDI(blockRegionSize), (System.Drawing.CopyPixelOperation) copyPixelOperation);
   }
   #endregion
 
@@ -366,7 +366,7 @@ public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fil
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawClosedCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), tension, fillMode);
+    GdiplusGraphics.DrawClosedCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
   }
 
   public void DrawClosedCurve(Pen pen, PointF[] points, float tension, FillMode fillMode) {
@@ -375,7 +375,7 @@ public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fil
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawClosedCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), tension, fillMode);
+    GdiplusGraphics.DrawClosedCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
   }
   #endregion
 
@@ -837,7 +837,7 @@ public void EnumerateMetafile(IMetafile metafile, EnumerateMetafileArgsF args) {
     // Wraps the caller's callback so it sees this library's record types and play delegate instead
     // of the GDI+ ones. The factory is passed along so records can be interpreted.
     if (args.Callback!= null)
-      ecb= delegate(System.Drawing.Imaging.EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, System.Drawing.Imaging.PlayRecordCallback openCallback) { return args.Callback (recordType, flags, dataSize, data, delegate(BriveVik.Drawing.Imaging.EmfPlusRecordType innerRecordType, int innerFlags, int innerDataSize, IntPtr innerData) { openCallback (innerRecordType, innerFlags, innerDataSize, innerData); }, self.DrawingFactory); };
+      ecb= delegate(System.Drawing.Imaging.EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, System.Drawing.Imaging.PlayRecordCallback openCallback) { return args.Callback ((BriveVik.Drawing.Imaging.EmfPlusRecordType) recordType, flags, dataSize, data, delegate(BriveVik.Drawing.Imaging.EmfPlusRecordType innerRecordType, int innerFlags, int innerDataSize, IntPtr innerData) { openCallback ((System.Drawing.Imaging.EmfPlusRecordType) innerRecordType, innerFlags, innerDataSize, innerData); }, self.DrawingFactory); };
     // Unit and SourceRect must both be given or both be null; the source-rectangle overload needs
     // both.
     if (args.Unit != null && args.SourceRect != null)
@@ -852,7 +852,7 @@ public void EnumerateMetafile(IMetafile metafile, EnumerateMetafileArgs args) {
     var self= this;
     System.Drawing.Graphics.EnumerateMetafileProc ecb= null;
     if (args.Callback!= null)
-      ecb= delegate(System.Drawing.Imaging.EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, System.Drawing.Imaging.PlayRecordCallback openCallback) { return args.Callback (recordType, flags, dataSize, data, delegate(BriveVik.Drawing.Imaging.EmfPlusRecordType innerRecordType, int innerFlags, int innerDataSize, IntPtr innerData) { openCallback (innerRecordType, innerFlags, innerDataSize, innerData); }, self.DrawingFactory); };
+      ecb= delegate(System.Drawing.Imaging.EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, System.Drawing.Imaging.PlayRecordCallback openCallback) { return args.Callback ((BriveVik.Drawing.Imaging.EmfPlusRecordType) recordType, flags, dataSize, data, delegate(BriveVik.Drawing.Imaging.EmfPlusRecordType innerRecordType, int innerFlags, int innerDataSize, IntPtr innerData) { openCallback ((System.Drawing.Imaging.EmfPlusRecordType) innerRecordType, innerFlags, innerDataSize, innerData); }, self.DrawingFactory); };
     if (args.Unit != null && args.SourceRect != null)
       GdiplusGraphics.EnumerateMetafile(Extensions.ToGDI(metafile), Extensions.ToGDI(args.DestinationPoints), Extensions.ToGDI(args.SourceRect.Value), (System.Drawing.GraphicsUnit) args.Unit.Value, ecb, args.CallbackData, Extensions.ToGDI(args.ImageAttributes, true));
     else if (args.Unit == null && args.SourceRect == null)
@@ -883,7 +883,7 @@ public void FillClosedCurve(Brush brush, Point[] points, FillMode fillmode, floa
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.FillClosedCurve(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), fillmode, tension);
+    GdiplusGraphics.FillClosedCurve(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), (System.Drawing.Drawing2D.FillMode) fillmode, tension);
   }
 
   public void FillClosedCurve(Brush brush, PointF[] points, FillMode fillmode, float tension) {
@@ -894,7 +894,7 @@ public void FillClosedCurve(Brush brush, Point[] points, FillMode fillmode, floa
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.FillClosedCurve(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), fillmode, tension);
+    GdiplusGraphics.FillClosedCurve(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), (System.Drawing.Drawing2D.FillMode) fillmode, tension);
   }
   #endregion
 
@@ -969,7 +969,7 @@ public void FillPolygon(Brush brush, PointF[] points, FillMode fillMode) {
     if (IsOutputSuspended())
       return;
       
-    GdiplusGraphics.FillPolygon(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), fillMode);
+    GdiplusGraphics.FillPolygon(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), (System.Drawing.Drawing2D.FillMode) fillMode);
   }
 
   public void FillPolygon(Brush brush, Point[] points, FillMode fillMode) {
@@ -980,7 +980,7 @@ public void FillPolygon(Brush brush, PointF[] points, FillMode fillMode) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.FillPolygon(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), fillMode);
+    GdiplusGraphics.FillPolygon(Extensions.ToGDI(brush, true), Extensions.ToGDI(points), (System.Drawing.Drawing2D.FillMode) fillMode);
   }
   #endregion
 
@@ -1146,7 +1146,7 @@ public void MultiplyTransform(Matrix matrix, MatrixOrder order) {
       throw new ArgumentNullException("matrix");
     try {
       using (System.Drawing.Drawing2D.Matrix m= Extensions.ToGDI(matrix))
-        GdiplusGraphics.MultiplyTransform(m, order);
+        GdiplusGraphics.MultiplyTransform(m, (System.Drawing.Drawing2D.MatrixOrder) order);
     } catch (ArgumentException ex) {
       throw new Exceptions.MatrixMultiplyException(Transform, matrix, order, ex);
     }
@@ -1176,7 +1176,7 @@ public void Restore(Drawing2D.GraphicsState gstate) {
   }
   
 public void RotateTransform(float angle, MatrixOrder order) {
-    GdiplusGraphics.RotateTransform(angle, order);
+    GdiplusGraphics.RotateTransform(angle, (System.Drawing.Drawing2D.MatrixOrder) order);
   }
   
 public Drawing2D.GraphicsState Save() {
@@ -1185,7 +1185,7 @@ public Drawing2D.GraphicsState Save() {
   }
   
 public void ScaleTransform(float sx, float sy, MatrixOrder order) {
-    GdiplusGraphics.ScaleTransform(sx, sy, order);
+    GdiplusGraphics.ScaleTransform(sx, sy, (System.Drawing.Drawing2D.MatrixOrder) order);
   }
   
 public void SetClip(IGraphicsPath path) {
@@ -1201,29 +1201,29 @@ public void SetClip(IGraphics g) {
   }
   
 public void SetClip(Rectangle rect, CombineMode combineMode) {
-    GdiplusGraphics.SetClip(Extensions.ToGDI(rect), combineMode);
+    GdiplusGraphics.SetClip(Extensions.ToGDI(rect), (System.Drawing.Drawing2D.CombineMode) combineMode);
   }
   
 public void SetClip(IGraphicsPath path, CombineMode combineMode) {
     if (path == null)
       throw new ArgumentNullException("path");
-    GdiplusGraphics.SetClip(Extensions.ToGDI(path), combineMode);
+    GdiplusGraphics.SetClip(Extensions.ToGDI(path), (System.Drawing.Drawing2D.CombineMode) combineMode);
   }
   
 public void SetClip(RectangleF rect, CombineMode combineMode) {
-    GdiplusGraphics.SetClip(Extensions.ToGDI(rect), combineMode);
+    GdiplusGraphics.SetClip(Extensions.ToGDI(rect), (System.Drawing.Drawing2D.CombineMode) combineMode);
   }
   
 public void SetClip(IRegion region, CombineMode combineMode) {
     if (region == null)
       throw new ArgumentNullException("region");
-    GdiplusGraphics.SetClip(Extensions.ToGDI(region), combineMode);
+    GdiplusGraphics.SetClip(Extensions.ToGDI(region), (System.Drawing.Drawing2D.CombineMode) combineMode);
   }
   
 public void SetClip(IGraphics g, CombineMode combineMode) {
     if (g == null)
       throw new ArgumentNullException("g");
-    GdiplusGraphics.SetClip(Extensions.ToGDI(g), combineMode);
+    GdiplusGraphics.SetClip(Extensions.ToGDI(g), (System.Drawing.Drawing2D.CombineMode) combineMode);
   }
   
 /// <summary>
@@ -1234,7 +1234,7 @@ public void TransformPoints(CoordinateSpace destSpace, CoordinateSpace srcSpace,
     if (pts == null)
       throw new ArgumentNullException("pts");
     System.Drawing.Point[] gppts= Extensions.ToGDI(pts);
-    _gra.TransformPoints(destSpace, srcSpace, gppts);
+    _gra.TransformPoints((System.Drawing.Drawing2D.CoordinateSpace) destSpace, (System.Drawing.Drawing2D.CoordinateSpace) srcSpace, gppts);
     for (int n= 0; n< pts.Length; ++n)
       pts[n]= Extensions.FromGDI(gppts[n]);
   }
@@ -1244,7 +1244,7 @@ public void TransformPoints(CoordinateSpace destSpace, CoordinateSpace srcSpace,
     if (pts == null)
       throw new ArgumentNullException("pts");
     System.Drawing.PointF[] gpptsF= Extensions.ToGDI(pts);
-    _gra.TransformPoints(destSpace, srcSpace, gpptsF);
+    _gra.TransformPoints((System.Drawing.Drawing2D.CoordinateSpace) destSpace, (System.Drawing.Drawing2D.CoordinateSpace) srcSpace, gpptsF);
     for (int n= 0; n< pts.Length; ++n)
       pts[n]= Extensions.FromGDI(gpptsF[n]);
   }
@@ -1258,7 +1258,7 @@ public void TranslateClip(int dx, int dy) {
   }
   
 public void TranslateTransform(float dx, float dy, MatrixOrder order) {
-    GdiplusGraphics.TranslateTransform(dx, dy, order);
+    GdiplusGraphics.TranslateTransform(dx, dy, (System.Drawing.Drawing2D.MatrixOrder) order);
   }
   #endregion
 
@@ -1278,12 +1278,12 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
         break;
       case "HatchBrush": {
         var hb= (brushIn as HatchBrush);
-        brush= new System.Drawing.Drawing2D.HatchBrush(hb.HatchStyle, Extensions.ToGDI(hb.ForegroundColor), Extensions.ToGDI(hb.BackgroundColor));
+        brush= new System.Drawing.Drawing2D.HatchBrush((System.Drawing.Drawing2D.HatchStyle) hb.HatchStyle, Extensions.ToGDI(hb.ForegroundColor), Extensions.ToGDI(hb.BackgroundColor));
         break;
       }
       case "TextureBrush": {
         var tb= (brushIn as TextureBrush);
-        brush= new System.Drawing.TextureBrush ((System.Drawing.Image) Extensions.ToGDI (tb.Image), tb.WrapMode, Extensions.ToGDI (tb.Destination));
+        brush= new System.Drawing.TextureBrush ((System.Drawing.Image) Extensions.ToGDI (tb.Image), (System.Drawing.Drawing2D.WrapMode) tb.WrapMode, Extensions.ToGDI (tb.Destination));
         // Matrices converted for the brush are disposed once assigned; the brush keeps its own
         // copy of the transform.
         if (tb.Transform!= null)
@@ -1298,7 +1298,7 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
           brush= new System.Drawing.Drawing2D.LinearGradientBrush(Extensions.ToGDI(lgb.Rectangle), Extensions.ToGDI (lgb.LinearColors[0]), Extensions.ToGDI(lgb.LinearColors[1]), lgb.Angle);
           System.Drawing.Drawing2D.LinearGradientBrush ngdiplusBrush= (brush as System.Drawing.Drawing2D.LinearGradientBrush);
           ngdiplusBrush.GammaCorrection= lgb.GammaCorrection;
-          ngdiplusBrush.WrapMode= lgb.WrapMode;
+          ngdiplusBrush.WrapMode= (System.Drawing.Drawing2D.WrapMode) lgb.WrapMode;
           if (lgb.Transform != null)
             using (System.Drawing.Drawing2D.Matrix mat= Extensions.ToGDI (lgb.Transform)) {
               ngdiplusBrush.Transform= mat;
@@ -1318,7 +1318,7 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
           if (pgb.InterpolationColors != null)
             ngdiplusBrush.InterpolationColors= Extensions.ToGDI(pgb.InterpolationColors);
           ngdiplusBrush.FocusScales= Extensions.ToGDI(pgb.FocusScales);
-          ngdiplusBrush.WrapMode= pgb.WrapMode;
+          ngdiplusBrush.WrapMode= (System.Drawing.Drawing2D.WrapMode) pgb.WrapMode;
           if (pgb.Transform!= null)
             using (System.Drawing.Drawing2D.Matrix mat= Extensions.ToGDI (pgb.Transform)) {
               ngdiplusBrush.Transform= mat;
@@ -1381,21 +1381,21 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
     if (p2.EndCap == LineCap.Custom)
       gdiPen.CustomEndCap= Extensions.ToGDI(p2.CustomEndCap);
     else
-      gdiPen.EndCap= p2.EndCap;
+      gdiPen.EndCap= (System.Drawing.Drawing2D.LineCap) p2.EndCap;
     if (p2.StartCap == LineCap.Custom)
       gdiPen.CustomStartCap= Extensions.ToGDI(p2.CustomStartCap);
     else
-      gdiPen.StartCap= p2.StartCap;
-    gdiPen.DashCap= p2.DashCap;
+      gdiPen.StartCap= (System.Drawing.Drawing2D.LineCap) p2.StartCap;
+    gdiPen.DashCap= (System.Drawing.Drawing2D.DashCap) p2.DashCap;
     gdiPen.DashOffset= p2.DashOffset;
     if (p2.DashPattern != null)
       gdiPen.DashPattern= (float[]) p2.DashPattern.Clone();
-    gdiPen.DashStyle= p2.DashStyle;
-    gdiPen.LineJoin= p2.LineJoin;
+    gdiPen.DashStyle= (System.Drawing.Drawing2D.DashStyle) p2.DashStyle;
+    gdiPen.LineJoin= (System.Drawing.Drawing2D.LineJoin) p2.LineJoin;
     gdiPen.MiterLimit= p2.MiterLimit;
     if (p2.Transform != null)
       gdiPen.Transform= new System.Drawing.Drawing2D.Matrix (p2.Transform.Elements[0], p2.Transform.Elements[1], p2.Transform.Elements[2], p2.Transform.Elements[3], p2.Transform.Elements[4], p2.Transform.Elements[5]);
-    gdiPen.Alignment= p2.Alignment;
+    gdiPen.Alignment= (System.Drawing.Drawing2D.PenAlignment) p2.Alignment;
     p.Owner= typeof (WFGraphics);
     return gdiPen;
   }
@@ -1409,7 +1409,7 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
     System.Drawing.FontFamily fam= wf.Native as System.Drawing.FontFamily;
     if (fam == null)
       throw new ArgumentException("FontFamily");
-    System.Drawing.Font gdifont= new System.Drawing.Font(fam, f.Size, f.Style, (System.Drawing.GraphicsUnit) f.Unit, f.GdiCharSet, f.GdiVerticalFont);
+    System.Drawing.Font gdifont= new System.Drawing.Font(fam, f.Size, (System.Drawing.FontStyle) f.Style, (System.Drawing.GraphicsUnit) f.Unit, f.GdiCharSet, f.GdiVerticalFont);
     f.SetFontName(gdifont.Name, gdifont.OriginalFontName);
     o.Owner= typeof (WFGraphics);
     return gdifont;
@@ -1436,10 +1436,10 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
       throw new ArgumentException("o");
     System.Drawing.Imaging.ImageAttributes ia= new System.Drawing.Imaging.ImageAttributes();
     if (ia_z.GetColorMatrix() != null)
-      ia.SetColorMatrix(Extensions.ToGDI(ia_z.GetColorMatrix()), ia_z.GetColorMatrixFlag(), ia_z.GetColorAdjustType());
+      ia.SetColorMatrix(Extensions.ToGDI(ia_z.GetColorMatrix()), (System.Drawing.Imaging.ColorMatrixFlag) ia_z.GetColorMatrixFlag(), (System.Drawing.Imaging.ColorAdjustType) ia_z.GetColorAdjustType());
     if (ia_z.GetRemapTable() != null)
-      ia.SetRemapTable(Extensions.ToGDI(ia_z.GetRemapTable()), ia_z.GetRemapAdjustType());
-    ia.SetWrapMode(ia_z.GetWrapMode());
+      ia.SetRemapTable(Extensions.ToGDI(ia_z.GetRemapTable()), (System.Drawing.Imaging.ColorAdjustType) ia_z.GetRemapAdjustType());
+    ia.SetWrapMode((System.Drawing.Drawing2D.WrapMode) ia_z.GetWrapMode());
     o.Owner= typeof (WFGraphics);
     return ia;
   }

@@ -3,7 +3,6 @@ using System.Text;
 
 using BriveVik.Drawing.Imaging;
 
-using GDI = System.Drawing;
 
 
 using System.Runtime.InteropServices;
@@ -14,6 +13,9 @@ using System.IO;
 
 namespace BriveVik.Drawing.Winforms
 {
+    // Inside the namespace, so that the alias wins over the namespace BriveVik.GDI.
+    using GDI = System.Drawing;
+
     /// <summary>
     /// Wraps a System.Drawing Icon. It disposes that icon only when the wrapper created it, through
     /// FromHandle or FromFile.

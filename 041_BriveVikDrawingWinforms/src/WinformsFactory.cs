@@ -659,7 +659,7 @@ namespace BriveVik.Drawing.Winforms
             if (sysGraphics == null)
             {
                 sysGraphics = Desktop.GetWFGraphics();
-                sysGraphics.PageUnit = GraphicsUnit.Pixel;
+                sysGraphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
             }
 
             // The HandleRef holds the managed graphics so it is not collected while the native
@@ -750,7 +750,7 @@ namespace BriveVik.Drawing.Winforms
         public int GdipGetEmHeight(FontFamily family, FontStyle style)
         {
             var fam = family.ToGDI();
-            return fam.GetEmHeight(style);
+            return fam.GetEmHeight((System.Drawing.FontStyle)style);
         }
 
         /// <summary>
@@ -764,7 +764,7 @@ namespace BriveVik.Drawing.Winforms
         public int GdipGetLineSpacing(FontFamily family, FontStyle style)
         {
             var fam = family.ToGDI();
-            return fam.GetLineSpacing(style);
+            return fam.GetLineSpacing((System.Drawing.FontStyle)style);
         }
 
         /// <summary>

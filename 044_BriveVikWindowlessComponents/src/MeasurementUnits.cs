@@ -6,6 +6,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Geometry.IO;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 #endregion
 
 namespace BriveVik.WindowlessComponents

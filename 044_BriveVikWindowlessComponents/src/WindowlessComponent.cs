@@ -21,6 +21,8 @@ using BriveVik.WindowlessComponents.Theming;
 using PointF=BriveVik.Drawing.PointF;
 using SizeF=BriveVik.Drawing.SizeF;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using InvalidParallelogramFException = BriveVik.Drawing.Drawing2D.InvalidParallelogramFException;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 #pragma warning disable 618
 

@@ -23,6 +23,7 @@ using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Attributes;
 using BriveVik.Common.Theming;
 using BriveVik.WindowlessComponents.Events;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents
 {

@@ -40,6 +40,7 @@ using StringFormat = System.Drawing.StringFormat;
 using StringAlignment = System.Drawing.StringAlignment;
 using Bitmap = System.Drawing.Bitmap;
 using SolidBrush = System.Drawing.SolidBrush;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 #endregion Using directives
 

@@ -9,6 +9,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents
 {

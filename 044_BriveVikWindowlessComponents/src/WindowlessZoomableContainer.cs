@@ -13,6 +13,8 @@ using BriveVik.Common.Xml;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using InvalidParallelogramFException = BriveVik.Drawing.Drawing2D.InvalidParallelogramFException;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents
 {

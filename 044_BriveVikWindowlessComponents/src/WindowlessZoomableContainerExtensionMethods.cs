@@ -4,6 +4,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents
 {

@@ -91,7 +91,7 @@ namespace MelraniaEngine
 
 namespace BriveVik.BrinoVik
 {
-    internal unsafe partial struct CGeographie
+    public unsafe partial struct CGeographie
     {
         internal GeoMap Map
         {
@@ -105,7 +105,7 @@ namespace BriveVik.BrinoVik
         }
     }
 
-    internal unsafe partial struct CGeoEbene
+    public unsafe partial struct CGeoEbene
     {
         internal GeoLayer Layer
         {
@@ -138,7 +138,7 @@ namespace BriveVik.BrinoVik
         }
     }
 
-    internal unsafe partial struct CGeoTemplateEbene
+    public unsafe partial struct CGeoTemplateEbene
     {
         internal GeoTemplateLayer TemplateLayer
         {
@@ -152,7 +152,7 @@ namespace BriveVik.BrinoVik
         }
     }
 
-    internal unsafe partial struct CGeoEnumerator
+    public unsafe partial struct CGeoEnumerator
     {
         internal GeoEnumeratorState State
         {
@@ -168,7 +168,7 @@ namespace BriveVik.BrinoVik
         }
     }
 
-    internal unsafe partial struct CCacheFlags
+    public unsafe partial struct CCacheFlags
     {
         internal System.Collections.BitArray Bits
         {
@@ -184,7 +184,7 @@ namespace BriveVik.BrinoVik
         }
     }
 
-    internal unsafe partial struct CAreaID
+    public unsafe partial struct CAreaID
     {
         internal object Key
         {

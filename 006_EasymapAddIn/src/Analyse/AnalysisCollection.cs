@@ -1,3 +1,4 @@
+using LTComponent = Easymap.AddIn.Common.LTComponent;
 using System.Runtime.InteropServices;
 using System.Collections;
 using System.Collections.Generic;

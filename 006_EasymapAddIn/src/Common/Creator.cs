@@ -61,7 +61,7 @@ namespace Easymap.AddIn.Common
 		/// Returns null for a null component. Returns null for an unknown one only when
 		/// throwIfNotFound is false.
 		/// </summary>
-		public object CreateWrapper(object component, object context, bool throwIfNotFound = true)
+		public object CreateWrapper(object component, object context = null, bool throwIfNotFound = true)
 		{
 			if (component == null) return null;
 			object result;

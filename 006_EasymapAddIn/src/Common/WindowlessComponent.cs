@@ -169,13 +169,13 @@ namespace Easymap.AddIn.Common
 
 		public bool HitsOutsideLocation { get { return Component.HitsOutsiteLocation; } }
 
-		public bool KeepAspectRatio { get { return Component.KeepAspectRatio(); } }
+		public bool KeepAspectRatio { get { return Lt.WindowlessComponentExtensionMethods.KeepAspectRatio(Component); } }
 
-		public bool Moveable { get { return Component.IsMoveable(); } }
+		public bool Moveable { get { return Lt.WindowlessComponentExtensionMethods.IsMoveable(Component); } }
 
-		public MoveMode MoveMode { get { return Component.IsMoveable() ? MoveMode.Moveable : MoveMode.Fixed; } }
+		public MoveMode MoveMode { get { return Lt.WindowlessComponentExtensionMethods.IsMoveable(Component) ? MoveMode.Moveable : MoveMode.Fixed; } }
 
-		public bool Sizable { get { return Component.IsSizable(); } }
+		public bool Sizable { get { return Lt.WindowlessComponentExtensionMethods.IsSizable(Component); } }
 
 		public bool Select(bool multiselect)
 		{
@@ -334,7 +334,7 @@ namespace Easymap.AddIn.Common
 		/// </summary>
 		public WindowlessComponentArray GetAllElementsAtLocation(Graphics.PointF pt)
 		{
-			var e = new Lt.GetAtEventArgs(EventArgs.Empty, ((System.Drawing.PointF)pt).FromGDI(), Lt.MessageTypes.Select);
+			var e = new Lt.GetAtEventArgs(EventArgs.Empty, ((System.Drawing.PointF)pt).FromGDI(), Lt.MessageTypes.Select, false, false);
 			Component.GetAt(e);
 			return CreateArray(e.Objects);
 		}
@@ -352,7 +352,7 @@ namespace Easymap.AddIn.Common
 			{
 				var font = new LtDrawing.FontConverter().ConvertFromInvariantString(value) as LtDrawing.Font;
 				if (font != null)
-					args.Settings.SetFont(font);
+					Lt.Theming.ThemingSettingsExtensions.SetFont(args.Settings, font);
 			}
 		}
 		#endregion
@@ -375,7 +375,7 @@ namespace Easymap.AddIn.Common
 			}
 			catch (Exception ex)
 			{
-				ex.TraceError(true);
+				TraceHelper.TraceError(ex, true);
 			}
 		}
 

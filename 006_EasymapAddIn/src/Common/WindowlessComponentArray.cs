@@ -1,3 +1,4 @@
+using IWindowlessComponent = Easymap.AddIn.COM.IWindowlessComponent;
 using System.Runtime.InteropServices;
 using BriveVik.WindowlessComponents;
 using Easymap.AddIn.COM;

@@ -1,3 +1,4 @@
+using IView = Easymap.AddIn.COM.IView;
 using System.Collections;
 using Easymap.AddIn.Common;
 using Easymap.AddIn.COM;

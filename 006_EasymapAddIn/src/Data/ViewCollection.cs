@@ -1,3 +1,4 @@
+using ILTComponent = BriveVik.Common.ComponentModel.ILTComponent;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

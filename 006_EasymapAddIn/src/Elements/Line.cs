@@ -59,11 +59,11 @@ namespace Easymap.AddIn.Elements
 			{
 				// The caps pass straight through, so the Arrow's LineCapStart and LineCapEnd use
 				// the same LineCap type.
-				return Arrow.LineCapStart;
+				return (Common.Graphics.LineCap)Arrow.LineCapStart;
 			}
 			set
 			{
-				Arrow.LineCapStart = value;
+				Arrow.LineCapStart = (Lt.Drawing.Drawing2D.LineCap)value;
 			}
 		}
 
@@ -72,11 +72,11 @@ namespace Easymap.AddIn.Elements
 		{
 			get
 			{
-				return Arrow.LineCapEnd;
+				return (Common.Graphics.LineCap)Arrow.LineCapEnd;
 			}
 			set
 			{
-				Arrow.LineCapEnd = value;
+				Arrow.LineCapEnd = (Lt.Drawing.Drawing2D.LineCap)value;
 			}
 		}
 

@@ -1,3 +1,8 @@
+using IAnalysisLayer = BriveVik.Maps.Analysis.Layers.IAnalysisLayer;
+using ILTComponent = BriveVik.Common.ComponentModel.ILTComponent;
+using LTComponentCollection = Easymap.AddIn.Common.LTComponentCollection;
+using IWindowlessComponent = Easymap.AddIn.COM.IWindowlessComponent;
+using HitTestAccuracy = Easymap.AddIn.Common.HitTestAccuracy;
 using System;
 using System.Collections;
 using System.Collections.Generic;

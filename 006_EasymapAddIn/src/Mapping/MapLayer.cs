@@ -135,8 +135,8 @@ namespace Easymap.AddIn.Mapping
   /// </summary>
   [ComVisible(true)]
   [ClassInterface(ClassInterfaceType.None)]
-  [ComDefaultInterface(typeof(ILayerElement))]
-  public class LayerElement : Wrapper, ILayerElement {
+  [ComDefaultInterface(typeof(COM.ILayerElement))]
+  public class LayerElement : Wrapper, COM.ILayerElement {
     internal LayerElement() { }
 
     internal BriveVik.Maps.Providers.ILayerElement Element {

@@ -10,5 +10,9 @@ namespace BriveVik.Drawing.Exceptions
 		public MatrixException(string message) : base(message)
 		{
 		}
+
+		public MatrixException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
 	}
 }

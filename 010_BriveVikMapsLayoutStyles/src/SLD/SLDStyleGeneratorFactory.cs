@@ -1,6 +1,7 @@
 using BriveVik.Maps.Layout.Styles.SLD.Internal;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using System.Collections.Generic;
+using StyleTemplates = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates;
 
 namespace BriveVik.Maps.Layout.Styles.SLD
 {

@@ -40,6 +40,16 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
         /// </summary>
         MaskAll = 0xFFFFFFFF,
 
+        /// <summary>
+        /// Names of the same types as used by the vector tile styles and the layers.
+        /// </summary>
+        All = MaskAll,
+        Labels = Text,
+        Point = Symbol,
+        Punctiform = Symbol,
+        Linear = Line,
+        Polygon = Areal,
+
         //Bei Erweiterungen auch Funktion SelectionColorStyle aktualisieren
     }
 }

@@ -22,6 +22,7 @@ using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using BriveVik.Common.Strings;
 using System.Collections.Generic;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.GeoTiff
 {

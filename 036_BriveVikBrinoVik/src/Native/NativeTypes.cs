@@ -11,17 +11,17 @@ namespace BriveVik.BrinoVik
     /// <summary>Native geography (CGeographie). The first slot holds a GCHandle to the engine's geography.</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CGeographie
+    public partial struct CGeographie
     {
         internal IntPtr m_handle;
 
-        internal enum BOUND_TEXT_DRAW_MODES
+        public enum BOUND_TEXT_DRAW_MODES
         {
             BTDM_HORIZONTAL = 0,
             BTDM_FLIP90 = 1
         }
 
-        internal enum Conversion_Rights
+        public enum Conversion_Rights
         {
             ForbidConversion = 0,
             AllowConversion = 1,
@@ -32,7 +32,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native layer (CGeoEbene); the first slot holds a GCHandle to the engine's layer.</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CGeoEbene
+    public partial struct CGeoEbene
     {
         internal IntPtr m_handle;
     }
@@ -48,7 +48,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native template layer (CGeoTemplateEbene).</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CGeoTemplateEbene
+    public partial struct CGeoTemplateEbene
     {
         internal IntPtr m_handle;
     }
@@ -56,7 +56,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native layer enumerator (CGeoEnumerator).</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CGeoEnumerator
+    public partial struct CGeoEnumerator
     {
         internal IntPtr m_handle;
     }
@@ -93,7 +93,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native text style (CTextdarstellung).</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CTextdarstellung
+    public partial struct CTextdarstellung
     {
         internal IntPtr m_handle;
     }
@@ -101,7 +101,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native symbol style (CSymboldarstellung).</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CSymboldarstellung
+    public partial struct CSymboldarstellung
     {
         internal IntPtr m_handle;
     }
@@ -109,7 +109,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native progress wrapper that forwards to an MGeoProgress.</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CWrapGeoProgress
+    public partial struct CWrapGeoProgress
     {
         internal IntPtr m_handle;
     }
@@ -125,7 +125,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native area key (number or alphanumeric key).</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CAreaID
+    public partial struct CAreaID
     {
         internal IntPtr m_handle;
     }
@@ -133,7 +133,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native bit array.</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CBitArray
+    public partial struct CBitArray
     {
         internal IntPtr m_handle;
     }
@@ -141,7 +141,7 @@ namespace BriveVik.BrinoVik
     /// <summary>Native cache flags (a bit array of marked areas).</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential)]
-    internal partial struct CCacheFlags
+    public partial struct CCacheFlags
     {
         internal IntPtr m_handle;
     }
@@ -149,32 +149,47 @@ namespace BriveVik.BrinoVik
     /// <summary>Native wrapper of a managed border text style.</summary>
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct CGeoGrenztextStyleWrapper
+    public struct CGeoGrenztextStyleWrapper
     {
         private long _storage;
     }
 
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct CLtArgumentIndexOutOfRangeException
+    public struct CLtArgumentIndexOutOfRangeException
     {
         private long _storage;
     }
 
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct CLtInvalidOperationException
+    public struct CLtInvalidOperationException
     {
         private long _storage;
     }
 
-    /// <summary>Slot that holds a GCHandle as a 64-bit value.</summary>
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeHandleSlot
-    {
-        private long _storage;
-    }
+}
+
+/// <summary>Slot that holds a GCHandle as a 64-bit value.</summary>
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+internal struct NativeHandleSlot
+{
+    private long _storage;
+}
+
+/// <summary>COM ILockBytes of the storage a DIK lives in (opaque).</summary>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+public struct ILockBytes
+{
+    private long _vtable;
+}
+
+/// <summary>COM IStorage of a DIK (opaque).</summary>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+public struct IStorage
+{
+    private long _vtable;
 }
 
 /// <summary>Native drawing technique of the engine.</summary>

@@ -7,6 +7,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.Touch;
 using BriveVik.Drawing.Winforms;
 using BriveVik.WindowlessComponents.Selektion;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse
 {

@@ -19,6 +19,7 @@ using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Drawing.Drawing2D;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse
 {

@@ -6,6 +6,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using Point=BriveVik.Drawing.Point;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse
 {

@@ -24,6 +24,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Winforms.ComponentModel;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

@@ -1,6 +1,7 @@
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

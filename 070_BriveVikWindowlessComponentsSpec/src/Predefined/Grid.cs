@@ -26,6 +26,8 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Controls;
 using BriveVik.WindowlessComponents.Theming;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

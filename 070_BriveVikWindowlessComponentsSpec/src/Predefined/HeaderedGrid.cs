@@ -13,6 +13,8 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.Common.Graphics;
 using BriveVik.WindowlessComponents.Theming;
 using BriveVik.Drawing.Design;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

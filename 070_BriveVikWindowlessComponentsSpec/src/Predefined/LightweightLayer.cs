@@ -17,6 +17,7 @@ using BriveVik.WindowlessComponents;
 
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
     {

@@ -18,6 +18,8 @@ using BriveVik.WindowlessComponents.Special.Properties;
 using System;
 using System.Collections;
 using System.Xml;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined;
 

@@ -24,6 +24,9 @@ using BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLayerC
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Layout.Styles;
+using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

@@ -26,6 +26,9 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents.Special.Predefined.Paging;
 using BriveVik.WindowlessComponents.Special.Properties;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 
 
 

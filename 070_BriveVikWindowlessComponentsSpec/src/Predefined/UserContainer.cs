@@ -17,6 +17,7 @@ using BriveVik.Common;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Winforms;
+using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

@@ -290,9 +290,9 @@ namespace Easymap.AddIn.Common.Graphics
 			get
 			{
 				if (this.BrushType==BrushTypeEnum.Hatch) 
-					return ((solDrawing.Drawing2D.HatchBrush)InternalBrush).HatchStyle;
+					return (HatchStyle)((solDrawing.Drawing2D.HatchBrush)InternalBrush).HatchStyle;
 				if (this.BrushType==BrushTypeEnum.WideHatchBrush) 
-					return ((WideHatchBrush)InternalBrush).Style;
+					return (HatchStyle)((WideHatchBrush)InternalBrush).Style;
 
 				throw new InvalidOperationException();
 			}
@@ -302,13 +302,13 @@ namespace Easymap.AddIn.Common.Graphics
 				// copied into the new one.
 				if (this.BrushType==BrushTypeEnum.Hatch) 
 				{
-					this.InternalBrush = this.CreateHatchBrush (value, this.Color1.FromGDI(), this.Color2.FromGDI());
+					this.InternalBrush = this.CreateHatchBrush ((solDrawing.Drawing2D.HatchStyle)value, this.Color1.FromGDI(), this.Color2.FromGDI());
 					this.FireRecreateBrush();
 					return;
 				}
 				if (this.BrushType==BrushTypeEnum.WideHatchBrush) 
 				{
-					this.InternalBrush = this.CreateWideHatchBrush (value, 
+					this.InternalBrush = this.CreateWideHatchBrush ((solDrawing.Drawing2D.HatchStyle)value, 
 						this.Color1.FromGDI(), 
 						this.Color2.FromGDI(),
 						this.HatchWidth);
@@ -341,7 +341,7 @@ namespace Easymap.AddIn.Common.Graphics
 					throw new InvalidOperationException();
 
 				// The current style and colours are copied, so only the line width changes.
-				this.InternalBrush = this.CreateWideHatchBrush (this.HatchStyle, 
+				this.InternalBrush = this.CreateWideHatchBrush ((solDrawing.Drawing2D.HatchStyle)this.HatchStyle, 
 					this.Color1.FromGDI(), 
 					this.Color2.FromGDI(), 
 					value);

@@ -70,15 +70,15 @@ namespace Easymap.AddIn.Common.Graphics
 
         public void Invert() { m_Matrix.Invert(); }
 
-        public void Multiply(Matrix m, MatrixOrder order) { m_Matrix.Multiply(m, order); }
+        public void Multiply(Matrix m, MatrixOrder order) { m_Matrix.Multiply(m, (BriveVik.Drawing.Drawing2D.MatrixOrder)order); }
 
         public void Multiply(Matrix m) { m_Matrix.Multiply(m); }
 
         public void Reset() { m_Matrix.Reset(); }
 
-        public void Scale(float sx, float sy, MatrixOrder order) { m_Matrix.Scale(sx, sy, order); }
+        public void Scale(float sx, float sy, MatrixOrder order) { m_Matrix.Scale(sx, sy, (BriveVik.Drawing.Drawing2D.MatrixOrder)order); }
 
-        public void Translate(float offsetX, float offsetY, MatrixOrder order) { m_Matrix.Translate(offsetX, offsetY, order); }
+        public void Translate(float offsetX, float offsetY, MatrixOrder order) { m_Matrix.Translate(offsetX, offsetY, (BriveVik.Drawing.Drawing2D.MatrixOrder)order); }
 
         public float[] Elements { get { return m_Matrix.Elements; } }
 

@@ -57,8 +57,8 @@ namespace Easymap.AddIn.Common.Graphics
         /// These members act on m_Pen directly, not on InternalPen.
         /// </summary>
         public PenAlignment Alignment {
-            get { return m_Pen.Alignment; }
-            set { m_Pen.Alignment = value; }
+            get { return (PenAlignment)m_Pen.Alignment; }
+            set { m_Pen.Alignment = (BriveVik.Drawing.Drawing2D.PenAlignment)value; }
         }
 
         public string HTMLColor {
@@ -96,8 +96,8 @@ namespace Easymap.AddIn.Common.Graphics
         }
 
         public DashCap DashCap {
-            get { return m_Pen.DashCap; }
-            set { m_Pen.DashCap = value; }
+            get { return (DashCap)m_Pen.DashCap; }
+            set { m_Pen.DashCap = (BriveVik.Drawing.Drawing2D.DashCap)value; }
         }
 
         public float DashOffset {
@@ -111,18 +111,18 @@ namespace Easymap.AddIn.Common.Graphics
         }
 
         public DashStyle DashStyle {
-            get { return m_Pen.DashStyle; }
-            set { m_Pen.DashStyle = value; }
+            get { return (DashStyle)m_Pen.DashStyle; }
+            set { m_Pen.DashStyle = (BriveVik.Drawing.Drawing2D.DashStyle)value; }
         }
 
         public LineCap EndCap {
-            get { return m_Pen.EndCap; }
-            set { m_Pen.EndCap = value; }
+            get { return (LineCap)m_Pen.EndCap; }
+            set { m_Pen.EndCap = (BriveVik.Drawing.Drawing2D.LineCap)value; }
         }
 
         public LineJoin LineJoin {
-            get { return m_Pen.LineJoin; }
-            set { m_Pen.LineJoin = value; }
+            get { return (LineJoin)m_Pen.LineJoin; }
+            set { m_Pen.LineJoin = (BriveVik.Drawing.Drawing2D.LineJoin)value; }
         }
 
         public float MiterLimit {
@@ -130,11 +130,11 @@ namespace Easymap.AddIn.Common.Graphics
             set { m_Pen.MiterLimit = value; }
         }
 
-        public PenType PenType { get { return m_Pen.PenType; } }
+        public PenType PenType { get { return (PenType)m_Pen.PenType; } }
 
         public LineCap StartCap {
-            get { return m_Pen.StartCap; }
-            set { m_Pen.StartCap = value; }
+            get { return (LineCap)m_Pen.StartCap; }
+            set { m_Pen.StartCap = (BriveVik.Drawing.Drawing2D.LineCap)value; }
         }
 
         /// <summary>

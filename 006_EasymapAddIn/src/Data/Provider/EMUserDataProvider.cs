@@ -1,3 +1,4 @@
+using LTComponent = BriveVik.Common.ComponentModel.LTComponent;
 using System;
 using System.Collections.Generic;
 using System.Linq;

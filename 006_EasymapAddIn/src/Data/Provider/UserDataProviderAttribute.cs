@@ -5,10 +5,8 @@ using Easymap.AddIn.Serialization;
 using System.Collections.Concurrent;
 using System.ComponentModel.Composition;
 using Easymap.AddIn.Misc;
-using Easymap.AddIn.Resources;
 using Easymap.AddIn;
 using Easymap.AddIn.Common.Controls;
-using Easymap.AddIn.Drawing;
 using Easymap.AddIn.Data.Provider;
 
 namespace Easymap.AddIn.Data.Provider

@@ -4,6 +4,7 @@ using BriveVik.Maps.Layout.Styles.SLD.Model110.Ogc;
 using BriveVik.Maps.Layout.Styles.StyleSet.Scripting;
 using System;
 using System.Linq.Expressions;
+using ExpressionType = BriveVik.Maps.Layout.Styles.SLD.Model110.Ogc.ExpressionType;
 
 namespace BriveVik.Maps.Layout.Styles.SLD.Internal
 {

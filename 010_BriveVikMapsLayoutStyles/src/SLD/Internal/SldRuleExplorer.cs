@@ -1,5 +1,4 @@
 using BriveVik.Maps.Layout.Styles.SLD.Common;
-using BriveVik.Maps.Layout.Styles.SLD.Model100.Se.WellKnownName;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -13,7 +13,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 	/// SLDConversionScriptingContext. An empty or whitespace expression is mostly returned as it
 	/// is, so no conversion call gets an empty argument.
 	/// </summary>
-	internal class SLDConversionScriptingContextExtensions
+	internal static class SLDConversionScriptingContextExtensions
 	{
 		/// <summary>
 		/// Null, empty and whitespace-only expressions all count as empty.
@@ -25,21 +25,21 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return false;
 		}
 
-		public static string AppendSldLineJoinConversion(string expression)
+		public static string AppendSldLineJoinConversion(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
 			return "FromSldLineJoin(" + expression + ")";
 		}
 
-		public static string AppendSldLineCapConversion(string expression)
+		public static string AppendSldLineCapConversion(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
 			return "FromSldLineCap(" + expression + ")";
 		}
 
-		public static string AppendSldDashStyleConversion(string dashPatternExpression, string lineWidthExpression, bool allowCustomDashStyle)
+		public static string AppendSldDashStyleConversion(this string dashPatternExpression, string lineWidthExpression, bool allowCustomDashStyle)
 		{
 			// If either the pattern or the width is missing, the dash classification cannot run,
 			// so a constant Solid is emitted instead.
@@ -49,7 +49,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return "FromSldDashStyle(" + dashPatternExpression + "," + lineWidthExpression + "," + XmlConvert.ToString(allowCustomDashStyle) + ")";
 		}
 
-		public static string AppendSldUnitReconversion(string expression, SLDUnits sldUnit)
+		public static string AppendSldUnitReconversion(this string expression, SLDUnits sldUnit)
 		{
 			// Meter-on-surface values are map units and need no pixel/point scaling.
 			if (IsEmptyExpression(expression) || sldUnit == SLDUnits.MeterOnSurface)
@@ -59,21 +59,21 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return "PointToSldPixel(" + expression + ")";
 		}
 
-		public static string AppendAlphaToSldOpacity(string expression)
+		public static string AppendAlphaToSldOpacity(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
 			return "AlphaToSldOpacity(" + expression + ")";
 		}
 
-		public static string AppendToSldFontStyle(string expression)
+		public static string AppendToSldFontStyle(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
 			return "ToSldFontStyle(" + expression + ")";
 		}
 
-		public static string AppendToSldFontWeight(string expression)
+		public static string AppendToSldFontWeight(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
@@ -94,7 +94,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return expression;
 		}
 
-		public static string AppendSldUnitConversion(string expression, SLDUnits sldUnit)
+		public static string AppendSldUnitConversion(this string expression, SLDUnits sldUnit)
 		{
 			if (IsEmptyExpression(expression) || sldUnit == SLDUnits.MeterOnSurface)
 				return expression;
@@ -107,21 +107,21 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 		/// Applies the same unit rule as AppendSldUnitConversion directly to a value, including the
 		/// rounding to 2 decimals.
 		/// </summary>
-		public static double ApplySldUnitConversion(double value, SLDUnits sldUnit)
+		public static double ApplySldUnitConversion(this double value, SLDUnits sldUnit)
 		{
 			if (sldUnit != SLDUnits.MeterOnSurface)
 				return SLDConversionScriptingContext.StaticSldPixelToPoint(value);
 			return value;
 		}
 
-		public static string AppendResolveKnownSymbol(string expression)
+		public static string AppendResolveKnownSymbol(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
 			return "ResolveKnownSymbol(" + expression + ")";
 		}
 
-		public static string AppendFromSldFontStyle(string fontStyleExpression, string fontWeightExpression)
+		public static string AppendFromSldFontStyle(this string fontStyleExpression, string fontWeightExpression)
 		{
 			// A constant Regular is emitted only when both parts are empty. If just one part is
 			// empty, it is passed on to FromSldFontStyle as it stands.
@@ -130,7 +130,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return "FromSldFontStyle(" + fontStyleExpression + "," + fontWeightExpression + ")";
 		}
 
-		public static string AppendFromSldFontStyle(string fontStyleExpression, string fontWeightExpression, bool underline, bool strikethrough)
+		public static string AppendFromSldFontStyle(this string fontStyleExpression, string fontWeightExpression, bool underline, bool strikethrough)
 		{
 			string result = AppendFromSldFontStyle(fontStyleExpression, fontWeightExpression);
 			// The underline call is wrapped first and strikeout outside it. Both only add flags,
@@ -142,7 +142,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return result;
 		}
 
-		public static string AppendSldOpacityToAlpha(string expression)
+		public static string AppendSldOpacityToAlpha(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
@@ -151,7 +151,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return "SldOpacityToAlpha(" + expression + ")";
 		}
 
-		public static string AppendSldAnchorToAlignment(string expression)
+		public static string AppendSldAnchorToAlignment(this string expression)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;
@@ -160,7 +160,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			return "SldAnchorToAlignment(" + expression + ")";
 		}
 
-		public static string AppendSldAnchor(string expression, bool vertical)
+		public static string AppendSldAnchor(this string expression, bool vertical)
 		{
 			if (IsEmptyExpression(expression))
 				return expression;

@@ -38,7 +38,7 @@ namespace BriveVik.Common.IO.FileProviders
     {
       if (string.IsNullOrWhiteSpace(args.ExternalPath))
         throw new ArgumentNullException("ExternalPath");
-      var fi = FileCopyManager.GetFileCopy(args.ExternalPath, saveOrigLocation: true, recreateNewFiles: false, out var newCreated);
+      var fi = FileCopyManager.GetFileCopy(args.ExternalPath, trackFileChange: true, resetLocalCopy: false, out var newCreated);
       if (fi == null)
         throw new InvalidOperationException();
       FileProviderInfo? fileProviderInfo = null;
@@ -123,7 +123,7 @@ namespace BriveVik.Common.IO.FileProviders
     {
       if (string.IsNullOrWhiteSpace(args.ExternalPath))
         throw new ArgumentNullException("ExternalPath");
-      var fi = FileCopyManager.GetFileCopy(args.ExternalPath, saveOrigLocation: true, recreateNewFiles: false, out var newCreated);
+      var fi = FileCopyManager.GetFileCopy(args.ExternalPath, trackFileChange: true, resetLocalCopy: false, out var newCreated);
       if (fi == null)
         throw new InvalidOperationException();
       FileProviderInfo? fileProviderInfo = null;

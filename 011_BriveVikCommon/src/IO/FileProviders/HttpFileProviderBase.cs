@@ -21,7 +21,7 @@ namespace BriveVik.Common.IO.FileProviders
       if (string.IsNullOrWhiteSpace(args.ExternalPath))
         throw new ArgumentNullException("ExternalPath");
       // An existing copy is reused as-is, so an earlier upload or download state carries over.
-      var fi = FileCopyManager.GetFileCopy(args.ExternalPath, saveOrigLocation: true, recreateNewFiles: false, out var newCreated);
+      var fi = FileCopyManager.GetFileCopy(args.ExternalPath, trackFileChange: true, resetLocalCopy: false, out var newCreated);
       if (fi == null)
         throw new InvalidOperationException("20220531: fi==null");
       if (!newCreated)

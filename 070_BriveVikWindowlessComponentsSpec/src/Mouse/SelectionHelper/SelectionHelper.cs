@@ -11,6 +11,7 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Properties;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.WindowlessComponents.Special.Mouse.SelectionHelper

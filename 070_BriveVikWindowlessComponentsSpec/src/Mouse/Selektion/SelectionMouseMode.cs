@@ -13,6 +13,8 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
 using BriveVik.Services;
 using BriveVik.WindowlessComponents.Special.Mouse.SelectionMode;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
 {

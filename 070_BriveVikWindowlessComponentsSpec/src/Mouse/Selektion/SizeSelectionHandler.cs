@@ -11,6 +11,7 @@ using BriveVik.WinApi;
 using System;
 using System.IO;
 using System.Windows.Forms;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
 {

@@ -11,6 +11,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents.Special.Properties;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 {

@@ -22,6 +22,8 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Providers.OgcApi.Properties;
 using BriveVik.WindowlessComponents.Special.Special;
 using LocalRes = BriveVik.WindowlessComponents.Special.Properties.Resources;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 {

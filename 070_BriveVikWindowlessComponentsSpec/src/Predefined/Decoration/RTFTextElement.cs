@@ -29,6 +29,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
     using BriveVik.WindowlessComponents.Special.Special;
     using SizeMode = BriveVik.Common.Interfaces.ControlBehaviour.SizeMode;
     using SelektionSizeMode = BriveVik.WindowlessComponents.Special.Mouse.Selektion.SizeMode;
+    using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+    using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+    using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
     /// <summary>
     ///   Base class for a component that displays a RTF text

@@ -19,6 +19,7 @@ using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Mouse.SelectionMode;
 using BriveVik.WindowlessComponents.Special.Properties;
 using BriveVik.WindowlessComponents.Special.Signature.Skaleverhalten;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 {

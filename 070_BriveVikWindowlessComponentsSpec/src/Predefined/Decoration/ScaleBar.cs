@@ -10,6 +10,7 @@ using System.ComponentModel;
 using System.Xml;
 using BriveVik.Common.Graphics.Metric;
 using TC = System.ComponentModel.TypeConverterAttribute;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
   {

@@ -9,6 +9,7 @@ using System.Xml;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Xml;
 using TC = System.ComponentModel.TypeConverterAttribute;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
   {

@@ -25,6 +25,9 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ExternalResources;
+using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 {

@@ -9,6 +9,7 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.WindowlessComponents.Special.Mouse;
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.MouseModes;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 {

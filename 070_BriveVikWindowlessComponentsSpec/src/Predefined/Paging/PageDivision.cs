@@ -1,6 +1,7 @@
 using BriveVik.Common.Logging;
 using BriveVik.Common.Printing;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Paging
 {

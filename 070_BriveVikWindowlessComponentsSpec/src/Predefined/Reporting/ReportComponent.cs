@@ -19,6 +19,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Geometry;
 using BriveVik.Common.Collections;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {

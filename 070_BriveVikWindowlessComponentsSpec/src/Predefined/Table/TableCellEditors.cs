@@ -20,6 +20,7 @@ using BriveVik.Drawing.Drawing2D;
 using Matrix=BriveVik.Drawing.Drawing2D.Matrix;
 using Font=BriveVik.Drawing.Font;
 using SystemFonts = BriveVik.Drawing.SystemFonts;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 	{

@@ -21,6 +21,7 @@ using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents.Special.Predefined.Table.Commands;
 using BriveVik.WindowlessComponents.Special.Predefined.Table.Internal;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 {

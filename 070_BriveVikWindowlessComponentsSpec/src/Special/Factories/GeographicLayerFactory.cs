@@ -40,6 +40,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 	using BriveVik.WindowlessComponents.Special.Predefined.Design;
 	using BriveVik.WindowlessComponents.Special.Properties;
 	using IPhysicalMapList=System.Collections.Generic.List<BriveVik.Maps.Providers.IPhysicalMap>;
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 	#endregion
 
 	public class GeographicLayerFactory : ElementFactory, IPhysicalMapConnectionString

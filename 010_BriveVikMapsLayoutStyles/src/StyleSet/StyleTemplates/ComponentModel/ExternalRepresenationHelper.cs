@@ -10,7 +10,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel
         /// Converts to the form shown in the editor. A null context is passed, so the conversion
         /// cannot use context-dependent information.
         /// </summary>
-        public static string InternalToExternal(string expression)
+        public static string InternalToExternal(this string expression)
         {
             var result = Scripting.RenderScriptingContextExpressionHelper.PatchExpressionForExternalRepresentationStatic(expression, null);
             return result;
@@ -20,7 +20,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel
         /// Returns null when there is no provider or the bound context is not a
         /// BaseRenderScriptingContext, so callers receive null instead of the edited text.
         /// </summary>
-        public static string ExternalToInternal(string expression, ITypeDescriptorContext context)
+        public static string ExternalToInternal(this string expression, ITypeDescriptorContext context)
         {
             string? result = null;
 

@@ -20,6 +20,7 @@ using BriveVik.Common.EventsHandling;
 using ResourcesWF = BriveVik.WindowlessComponents.Special.ImportExport.Resources;
 using BriveVik.Data.Common.Scripting;
 using System.Diagnostics;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.ImportExport.Export
 {

@@ -8,6 +8,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Properties;
 using System.Runtime.CompilerServices;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Annotation
 {

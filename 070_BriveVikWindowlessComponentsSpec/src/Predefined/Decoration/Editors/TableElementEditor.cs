@@ -16,6 +16,7 @@ using BriveVik.WindowlessComponents.Editor;
 using BriveVik.WindowlessComponents;
 using BriveVik.Services;
 using BriveVik.Common.ComponentModel;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
 {

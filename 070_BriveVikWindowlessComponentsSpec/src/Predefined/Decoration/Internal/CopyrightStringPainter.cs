@@ -6,6 +6,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Internal
 
 	using BriveVik.Drawing;
 	using BriveVik.Drawing.Drawing2D;
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 	public static class CopyrightStringPainter
 	{

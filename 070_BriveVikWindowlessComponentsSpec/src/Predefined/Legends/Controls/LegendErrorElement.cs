@@ -2,6 +2,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Text;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls
 {

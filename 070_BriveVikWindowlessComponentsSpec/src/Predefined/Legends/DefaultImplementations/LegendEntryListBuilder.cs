@@ -17,6 +17,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementa
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilders;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
 using BriveVik.WindowlessComponents.Special.Scripting;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations;
 

@@ -10,6 +10,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Caching
 	using BriveVik.Common.Logging;
 
 	using BriveVik.WindowlessComponents.Special.Properties;
+	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 	/// <summary>
 	/// Stores tiles as files under the temp folder, one subfolder per CRC32 of the URL template.

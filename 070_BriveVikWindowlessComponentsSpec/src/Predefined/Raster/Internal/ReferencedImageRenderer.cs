@@ -7,6 +7,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Maps.Providers.OgcApi.Tiles;
 using ImageAttributes = BriveVik.Drawing.Imaging.ImageAttributes;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Internal
 {

@@ -14,6 +14,7 @@ using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.OGC;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PhysicalMap
 {

@@ -22,6 +22,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
     using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung;
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting.ElementAccess;
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.Internal;
+    using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
     /// <summary>
     /// Turns each region of the iterated layer into one report page. PreparePage changes the map

@@ -8,6 +8,7 @@ using BriveVik.Scaffolding;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.VirtualChildProvidingLayer.Support
 {

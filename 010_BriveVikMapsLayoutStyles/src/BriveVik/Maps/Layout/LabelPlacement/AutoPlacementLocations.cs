@@ -17,5 +17,16 @@ namespace BriveVik.Maps.Layout.LabelPlacement
         /// <see cref="ILineString2D"/>).
         /// </summary>
         FollowLine,
+
+        /// <summary>
+        /// Names of the same two placements used by the SLD import and the vector tile styles:
+        /// no automatic placement (horizontal, point labels) and placement calculated along the
+        /// line (line labels).
+        /// </summary>
+        None = Horizontal,
+        All = Horizontal,
+        AngleToLine = FollowLine,
+        Calculate = FollowLine,
+        Center = FollowLine,
     }
 }

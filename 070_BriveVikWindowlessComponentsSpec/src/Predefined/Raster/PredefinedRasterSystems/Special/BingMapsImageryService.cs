@@ -12,6 +12,7 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider.Special;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems.Special {
 	class BingMapsImageryService : IPreprocessImageUrlProvider {

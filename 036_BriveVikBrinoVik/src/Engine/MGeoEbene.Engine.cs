@@ -1,0 +1,102 @@
+using System;
+using System.Runtime.InteropServices;
+using BriveVik.Drawing;
+using MelraniaEngine;
+
+namespace BriveVik.BrinoVik
+{
+    public partial class MGeoEbene
+    {
+        internal unsafe GeoLayer Layer
+        {
+            get { return GetCGeoEbene(true)->Layer; }
+        }
+
+        public uint GetAnzahlGebiete()
+        {
+            CheckUnmanaged();
+            return (uint)Layer.Areas.Count;
+        }
+
+        public uint GetAnzahlGrenzen()
+        {
+            CheckUnmanaged();
+            return (uint)Layer.Borders.Count;
+        }
+
+        public MGeographie GetMyGeo()
+        {
+            return m_pMgdGeo;
+        }
+
+        /// <summary>The template layer of this layer in the given template.</summary>
+        public unsafe MGeoTemplateEbene GetMyTemplateEbene(MGeoTemplate tpl)
+        {
+            if (tpl == null)
+            {
+                throw new ArgumentNullException("tpl");
+            }
+            GeoTemplateLayer tl = tpl.Template.GetLayer(Layer);
+            CGeoTemplateEbene* p = NativeObjects.RecordFor<CGeoTemplateEbene>(tl);
+            if (Layer.Typ == LayerTypes.Flaechen)
+            {
+                return new MGeoAreaTemplateEbene(p, tpl);
+            }
+            if (Layer.Typ == LayerTypes.Dekorationen)
+            {
+                return new MGeoFreeTemplateEbene(p, tpl);
+            }
+            return new MGeoTemplateEbene(p, tpl);
+        }
+
+        /// <summary>Which free object of the template lies under the point (texts by their box, symbols by their size).</summary>
+        public MHitResult FreeObjectHit(MGeoFreeobjectHitArgs e, MGeoTemplate tpl)
+        {
+            CheckUnmanaged();
+            MHitResult hr = new MHitResult();
+            MGeoTemplate used = tpl ?? e.GetUsedTemplate(m_pMgdGeo);
+            if (used == null)
+            {
+                return hr;
+            }
+            GeoTemplateLayer tl = used.Template.GetLayer(Layer);
+            for (int i = tl.FreeObjects.Count - 1; i >= 0; i--)
+            {
+                RectangleF box = MelraniaRenderer.FreeObjectBounds(used.Template, tl.FreeObjects[i], e.Graphics);
+                if (box.Contains(e.Point))
+                {
+                    hr.hit = true;
+                    hr.elementId = (uint)i;
+                    hr.boundingBox = box;
+                    hr.freeObjectID = MAreaIDs.FromEngine(tl.FreeObjects[i].ID, tl.FreeObjects[i].IDText);
+                    e.SetValues(hr.freeObjectID, box);
+                    break;
+                }
+            }
+            return hr;
+        }
+    }
+
+    public partial class MGeoAreaTemplateEbene
+    {
+        internal unsafe MGeoAreaTemplateEbene(CGeoTemplateEbene* p, MGeoTemplate tpl) : base(p, tpl)
+        {
+        }
+    }
+
+    public partial class MGeoFreeTemplateEbene
+    {
+        internal unsafe MGeoFreeTemplateEbene(CGeoTemplateEbene* p, MGeoTemplate tpl) : base(p, tpl)
+        {
+        }
+    }
+
+    /// <summary>Conversion between MAreaID and the engine's keys.</summary>
+    internal static class MAreaIDs
+    {
+        public static MAreaID FromEngine(long key, string keyText)
+        {
+            return string.IsNullOrEmpty(keyText) ? new MAreaID(key) : new MAreaID(keyText);
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using MelraniaEngine;
+
+namespace BriveVik.BrinoVik
+{
+    /// <summary>Template opening flags (the SY_* flags of the engine).</summary>
+    [Flags]
+    public enum TemplateOpenFlags : uint
+    {
+        None = 0,
+        SY_R_DATEN = 0x100,
+        SY_NO_MAXSCALE = 0x200
+    }
+
+    /// <summary>
+    /// A template held in memory (not the map's standard template): read from or written to bytes,
+    /// e.g. an .ltt. While it reads, new template layers are reported through OnTemplateCreated.
+    /// </summary>
+    public unsafe partial class MGeoMemTemplate : MGeoTemplate
+    {
+        /// <summary>The template that is currently being read (native callback target).</summary>
+        internal static MGeoMemTemplate s_pCurrObj;
+
+        public delegate void __Delegate_OnTemplateCreated();
+
+        public event __Delegate_OnTemplateCreated OnTemplateCreated;
+
+        public event Action<MGeoTemplateEbene> TemplateEbeneCreated;
+
+        public MGeoMemTemplate(MGeographie pMngGeo)
+            : base(pMngGeo, false)
+        {
+            GeoTemplate t = new GeoTemplate(pMngGeo.Map);
+            SetTemplate(NativeObjects.New<CGeoTemplate>(t), true);
+        }
+
+        internal void RaiseOnTemplateCreated(MGeoTemplateEbene templateEbene)
+        {
+            Action<MGeoTemplateEbene> h = TemplateEbeneCreated;
+            if (h != null)
+            {
+                h(templateEbene);
+            }
+        }
+
+        /// <summary>Reads the template from bytes the stand-in wrote; false if they cannot be read.</summary>
+        public bool BinaryRead(byte[] data, TemplateOpenFlags flags)
+        {
+            string tmp = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(tmp, data);
+                s_pCurrObj = this;
+                __Delegate_OnTemplateCreated h = OnTemplateCreated;
+                if (h != null)
+                {
+                    h();
+                }
+                MelraniaFile.ReadTemplate(Template, tmp);
+                foreach (GeoTemplateLayer tl in Template.Layers.Values)
+                {
+                    Module1.OnTemplateEbeneCreated(NativeObjects.RecordFor<CGeoTemplateEbene>(tl));
+                }
+                return true;
+            }
+            catch (MMelraniaException)
+            {
+                return false;
+            }
+            finally
+            {
+                s_pCurrObj = null;
+                File.Delete(tmp);
+            }
+        }
+
+        /// <summary>Writes the template to bytes.</summary>
+        public bool BinaryWrite(out byte[] data)
+        {
+            string tmp = Path.GetTempFileName();
+            try
+            {
+                MelraniaFile.WriteTemplate(Template, tmp);
+                data = File.ReadAllBytes(tmp);
+                return true;
+            }
+            finally
+            {
+                File.Delete(tmp);
+            }
+        }
+    }
+
+    /// <summary>What a self-aggregated geography (.refx) takes from its creation controller.</summary>
+    public interface MSelfAggregatedGeographieOptions
+    {
+        uint GetDistrictCount(ushort ebene);
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using BriveVik.Common.UIElements;
+
+namespace BriveVik.Common.Controls.DataGridView
+{
+    /// <summary>
+    /// Grid column whose cells show their value through a <see cref="UITypeDescriptor"/> and are
+    /// edited with a drop-down tree of the values the <see cref="DataSourceRequested"/> handler
+    /// offers for the row. The descriptor comes from <see cref="UITypeDescriptorRequested"/>;
+    /// without a handler <see cref="UITypeDescriptor.Default"/> is used.
+    /// </summary>
+    public class UITypeDescriptorColumn : DataGridViewColumn
+    {
+        /// <summary>Asks for the values offered in a cell's drop-down.</summary>
+        public class DataSourceRequestedEventArgs : DataGridViewCellEventArgs
+        {
+            public DataSourceRequestedEventArgs(int columnIndex, int rowIndex)
+                : base(columnIndex, rowIndex)
+            {
+            }
+
+            public object DataSource { get; set; }
+        }
+
+        /// <summary>Asks for the descriptor that shows a cell's value.</summary>
+        public class UITypeDescriptorRequestedEventArgs : DataGridViewCellEventArgs
+        {
+            public UITypeDescriptorRequestedEventArgs(int columnIndex, int rowIndex)
+                : base(columnIndex, rowIndex)
+            {
+            }
+
+            public UITypeDescriptor Descriptor { get; set; }
+        }
+
+        public delegate void DataSourceRequestedHandler(object sender, DataSourceRequestedEventArgs e);
+
+        public delegate void UITypeDescriptorRequestedHandler(object sender, UITypeDescriptorRequestedEventArgs e);
+
+        public UITypeDescriptorColumn()
+            : base(new UITypeDescriptorCell())
+        {
+        }
+
+        public event DataSourceRequestedHandler DataSourceRequested;
+
+        public event UITypeDescriptorRequestedHandler UITypeDescriptorRequested;
+
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public override DataGridViewCell CellTemplate
+        {
+            get { return base.CellTemplate; }
+            set
+            {
+                if (value != null && !(value is UITypeDescriptorCell))
+                    throw new InvalidCastException("UITypeDescriptorCell");
+                base.CellTemplate = value;
+            }
+        }
+
+        internal object GetDataSource(int rowIndex)
+        {
+            if (DataSourceRequested == null)
+                return null;
+            DataSourceRequestedEventArgs e = new DataSourceRequestedEventArgs(Index, rowIndex);
+            DataSourceRequested(this, e);
+            return e.DataSource;
+        }
+
+        internal UITypeDescriptor GetDescriptor(int rowIndex)
+        {
+            UITypeDescriptor descriptor = null;
+            if (UITypeDescriptorRequested != null)
+            {
+                UITypeDescriptorRequestedEventArgs e = new UITypeDescriptorRequestedEventArgs(Index, rowIndex);
+                UITypeDescriptorRequested(this, e);
+                descriptor = e.Descriptor;
+            }
+            return descriptor ?? UITypeDescriptor.Default;
+        }
+    }
+}
