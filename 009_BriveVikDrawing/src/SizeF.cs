@@ -64,6 +64,14 @@ namespace BriveVik.Drawing
             return Subtract(sz1, sz2);
         }
 
+        /// <summary>
+        /// Scales width and height by the same factor.
+        /// </summary>
+        public static SizeF operator *(SizeF left, float right)
+        {
+            return new SizeF(left.Width * right, left.Height * right);
+        }
+
         public static bool operator ==(SizeF sz1, SizeF sz2)
         {
             return sz1.Width == sz2.Width && sz1.Height == sz2.Height;

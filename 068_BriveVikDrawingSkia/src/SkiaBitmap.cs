@@ -1,5 +1,4 @@
 using BriveVik.Drawing.CommonSupport;
-using BriveVik.Drawing.Extensions;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Skia.Extensions;
 using SkiaSharp;

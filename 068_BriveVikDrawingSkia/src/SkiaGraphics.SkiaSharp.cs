@@ -3,7 +3,6 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Skia.Devices;
 using BriveVik.Drawing.Skia.Extensions;
-using BriveVik.Drawing.Skia.Factories;
 using BriveVik.Drawing.Skia.Internal;
 using BriveVik.Drawing.Skia.Internal.RegionStep;
 using BriveVik.Drawing.Text;
@@ -14,6 +13,8 @@ using System.Text;
 using GraphicsState = BriveVik.Drawing.Drawing2D.GraphicsState;
 
 namespace BriveVik.Drawing.Skia;
+
+using TraceHelper = BriveVik.Drawing.Skia.Internal.TraceHelper;
 
 public partial class SkiaGraphics
 {
@@ -337,7 +338,7 @@ public partial class SkiaGraphics
         {
             InsetPenHelper.DrawPath(this, pen, path,
                 InsetPenHelper.DrawPathOptions.Clone | InsetPenHelper.DrawPathOptions.SpecialStartForArrowAndPie,
-                (_gr, _pen, _path) => DoIfCenterAlignedPen(pen, () => _gr.DrawPath(_pen, _path))
+                (_gr, _pen, _path) => DoIfCenterAlignedPen(_pen, () => _gr.DrawPath(_pen, _path))
             );
             return;
         }

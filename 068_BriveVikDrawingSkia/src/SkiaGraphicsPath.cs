@@ -401,5 +401,228 @@ namespace BriveVik.Drawing.Skia {
 			}
 			this.path = wideningPath;
 		}
+
+		/// <summary>
+		/// Skia paths have no subpath markers; there is nothing to clear.
+		/// </summary>
+		public void ClearMarkers() {
+		}
+
+		/// <summary>
+		/// Skia paths have no subpath markers; there is nothing to set.
+		/// </summary>
+		public void SetMarkers() {
+		}
+
+		/// <summary>
+		/// Closes every open figure of the path, as CloseFigure does for the last one.
+		/// </summary>
+		public void CloseAllFigures() {
+			var closed = new SKPath { FillType = path.FillType };
+			bool open = false;
+			using (var it = path.CreateRawIterator()) {
+				var pts = new SKPoint[4];
+				SKPathVerb verb;
+				while ((verb = it.Next(pts)) != SKPathVerb.Done) {
+					switch (verb) {
+						case SKPathVerb.Move:
+							if (open)
+								closed.Close();
+							closed.MoveTo(pts[0]);
+							open = true;
+							break;
+						case SKPathVerb.Line:
+							closed.LineTo(pts[1]);
+							break;
+						case SKPathVerb.Quad:
+							closed.QuadTo(pts[1], pts[2]);
+							break;
+						case SKPathVerb.Conic:
+							closed.ConicTo(pts[1], pts[2], it.ConicWeight());
+							break;
+						case SKPathVerb.Cubic:
+							closed.CubicTo(pts[1], pts[2], pts[3]);
+							break;
+						case SKPathVerb.Close:
+							closed.Close();
+							open = false;
+							break;
+					}
+				}
+			}
+			if (open)
+				closed.Close();
+			this.path = closed;
+		}
+
+		/// <summary>
+		/// Transforms the path by the matrix (if any) and replaces every curve by line segments.
+		/// </summary>
+		public void Flatten(FlattenArgs flattenArgs) {
+			if (flattenArgs?.Matrix != null)
+				path.Transform(flattenArgs.Matrix.ToSkia());
+			this.path = FlattenPath(path, flattenArgs?.Flatness ?? 0.25f);
+		}
+
+		public PointF GetLastPoint() {
+			return path.LastPoint.FromSkia();
+		}
+
+		/// <summary>
+		/// Tests the point against the outline the pen would stroke.
+		/// </summary>
+		public bool IsOutlineVisible(PointF pt, Pen pen, IGraphics graphics) {
+			using (var paint = pen.ToSkia().PenOnly())
+			using (var outline = new SKPath()) {
+				paint.GetFillPath(path, outline);
+				outline.FillType = SKPathFillType.Winding;
+				return outline.Contains(pt.X, pt.Y);
+			}
+		}
+
+		/// <summary>
+		/// Reverses the order of the points of the path.
+		/// </summary>
+		public void Reverse() {
+			var reversed = new SKPath { FillType = path.FillType };
+			reversed.AddPathReverse(path);
+			this.path = reversed;
+		}
+
+		/// <summary>
+		/// Maps the source rectangle onto the destination points (three points: parallelogram,
+		/// four points: quadrilateral) and warps the flattened path with that mapping.
+		/// </summary>
+		public void Warp(WarpArgs warpArgs) {
+			if (warpArgs.Matrix != null)
+				path.Transform(warpArgs.Matrix.ToSkia());
+			var flat = FlattenPath(path, warpArgs.Flatness);
+			var src = warpArgs.SourceRect;
+			var dst = warpArgs.DestinationPoints;
+			if (dst == null || dst.Length < 3 || src.Width == 0 || src.Height == 0) {
+				this.path = flat;
+				return;
+			}
+			PointF p0 = dst[0], p1 = dst[1], p2 = dst[2];
+			PointF p3 = dst.Length > 3 ? dst[3] : new PointF(p1.X + p2.X - p0.X, p1.Y + p2.Y - p0.Y);
+			bool bilinear = warpArgs.WarpMode == WarpMode.Bilinear;
+			SKMatrix persp = bilinear ? SKMatrix.Identity : PerspectiveFromUnitSquare(p0, p1, p2, p3);
+
+			Func<SKPoint, SKPoint> map = p => {
+				float u = (p.X - src.X) / src.Width;
+				float v = (p.Y - src.Y) / src.Height;
+				if (bilinear) {
+					float x = (1 - u) * (1 - v) * p0.X + u * (1 - v) * p1.X + (1 - u) * v * p2.X + u * v * p3.X;
+					float y = (1 - u) * (1 - v) * p0.Y + u * (1 - v) * p1.Y + (1 - u) * v * p2.Y + u * v * p3.Y;
+					return new SKPoint(x, y);
+				}
+				return persp.MapPoint(u, v);
+			};
+
+			var warped = new SKPath { FillType = path.FillType };
+			using (var it = flat.CreateRawIterator()) {
+				var pts = new SKPoint[4];
+				SKPathVerb verb;
+				while ((verb = it.Next(pts)) != SKPathVerb.Done) {
+					switch (verb) {
+						case SKPathVerb.Move:
+							warped.MoveTo(map(pts[0]));
+							break;
+						case SKPathVerb.Line:
+							warped.LineTo(map(pts[1]));
+							break;
+						case SKPathVerb.Close:
+							warped.Close();
+							break;
+					}
+				}
+			}
+			flat.Dispose();
+			this.path = warped;
+		}
+
+		/// <summary>
+		/// Replaces the path by the outline of its area under winding fill.
+		/// </summary>
+		public void WindingModeOutline() {
+			var source = new SKPath(path) { FillType = SKPathFillType.Winding };
+			var outline = source.Simplify();
+			source.Dispose();
+			if (outline != null)
+				this.path = outline;
+		}
+
+		/// <summary>
+		/// A copy of the path with every curve replaced by line segments; the number of segments of
+		/// a curve follows its length and the flatness (the allowed deviation).
+		/// </summary>
+		private static SKPath FlattenPath(SKPath source, float flatness) {
+			if (flatness <= 0)
+				flatness = 0.25f;
+			var flat = new SKPath { FillType = source.FillType };
+			using (var it = source.CreateIterator(false)) {
+				var pts = new SKPoint[4];
+				SKPathVerb verb;
+				while ((verb = it.Next(pts)) != SKPathVerb.Done) {
+					switch (verb) {
+						case SKPathVerb.Move:
+							flat.MoveTo(pts[0]);
+							break;
+						case SKPathVerb.Line:
+							flat.LineTo(pts[1]);
+							break;
+						case SKPathVerb.Close:
+							flat.Close();
+							break;
+						default: {
+							var segment = new SKPath();
+							segment.MoveTo(pts[0]);
+							if (verb == SKPathVerb.Quad)
+								segment.QuadTo(pts[1], pts[2]);
+							else if (verb == SKPathVerb.Conic)
+								segment.ConicTo(pts[1], pts[2], it.ConicWeight());
+							else
+								segment.CubicTo(pts[1], pts[2], pts[3]);
+							using (var measure = new SKPathMeasure(segment, false)) {
+								float length = measure.Length;
+								int n = Math.Max(1, (int)Math.Ceiling(Math.Sqrt(length / flatness)));
+								for (int i = 1; i <= n; i++) {
+									if (measure.GetPosition(length * i / n, out var p))
+										flat.LineTo(p);
+								}
+							}
+							segment.Dispose();
+							break;
+						}
+					}
+				}
+			}
+			return flat;
+		}
+
+		/// <summary>
+		/// The projective mapping of the unit square onto the quadrilateral q0 (0,0), q1 (1,0),
+		/// q2 (0,1), q3 (1,1).
+		/// </summary>
+		private static SKMatrix PerspectiveFromUnitSquare(PointF q0, PointF q1, PointF q2, PointF q3) {
+			// Corners in the usual order (0,0), (1,0), (1,1), (0,1).
+			float x0 = q0.X, y0 = q0.Y, x1 = q1.X, y1 = q1.Y, x2 = q3.X, y2 = q3.Y, x3 = q2.X, y3 = q2.Y;
+			float sx = x0 - x1 + x2 - x3;
+			float sy = y0 - y1 + y2 - y3;
+			float a, b, c, d, e, f, g, h;
+			if (sx == 0 && sy == 0) {
+				a = x1 - x0; b = x2 - x1; c = x0;
+				d = y1 - y0; e = y2 - y1; f = y0;
+				g = 0; h = 0;
+			} else {
+				float dx1 = x1 - x2, dx2 = x3 - x2, dy1 = y1 - y2, dy2 = y3 - y2;
+				float den = dx1 * dy2 - dx2 * dy1;
+				g = (sx * dy2 - dx2 * sy) / den;
+				h = (dx1 * sy - sx * dy1) / den;
+				a = x1 - x0 + g * x1; b = x3 - x0 + h * x3; c = x0;
+				d = y1 - y0 + g * y1; e = y3 - y0 + h * y3; f = y0;
+			}
+			return new SKMatrix(a, b, c, d, e, f, g, h, 1);
+		}
 	}
 }

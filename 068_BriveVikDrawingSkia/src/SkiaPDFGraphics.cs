@@ -7,12 +7,13 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System;
-using BriveVik.Drawing.Internal;
 using BriveVik.Drawing.Skia.Internal;
 using static BriveVik.Drawing.Skia.Extensions.MatrixExtensions;
 using BriveVik.Drawing.Skia.Extensions;
 
 namespace BriveVik.Drawing.Skia;
+
+using TraceHelper = BriveVik.Drawing.Skia.Internal.TraceHelper;
 
 public class SkiaPDFGraphics : IGraphics
 {
@@ -326,8 +327,8 @@ public class SkiaPDFGraphics : IGraphics
     /// </summary>
     static void TransformPosAndWidth(ref float x, ref float y, ref float width, ref float height, Matrix matrix)
     {
-        var newWidth = width * matrix.GetScaleX();
-        var newHeight = height * matrix.GetScaleY();
+        var newWidth = width * Drawing2D.MatrixExtensions.GetScaleX(matrix);
+        var newHeight = height * Drawing2D.MatrixExtensions.GetScaleY(matrix);
         width = newWidth;
         height = newHeight;
         (x, y) = new PointF(x, y).TransformPoint(matrix);

@@ -4,8 +4,8 @@ using System.Linq;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Skia.Extensions;
 using BriveVik.Drawing.Skia.Internal;
-using BriveVik.Drawing.Util;
 using SkiaSharp;
+using RegionStep = BriveVik.Drawing.Skia.Internal.RegionStep;
 using RectangleStep = BriveVik.Drawing.Skia.Internal.RegionStep.RegionStepSetPath;
 
 namespace BriveVik.Drawing.Skia;
@@ -194,4 +194,42 @@ public class SkiaRegion : IRegion
     }        
 
     public IReadOnlyList<RegionStep.RegionStepBase> Steps => _skiaRegionHelper.Steps.AsReadOnly();
+
+    /// <summary>
+    /// Both regions are realized in the space of g; they are equal when their symmetric
+    /// difference is empty.
+    /// </summary>
+    public bool Equals(IRegion region, IGraphics g)
+    {
+        ThrowIfDisposed();
+        if (region is not SkiaRegion other)
+            return false;
+        using var difference = new SKRegion(Realize(g));
+        difference.Op(other.Realize(g), SKRegionOperation.XOR);
+        return difference.IsEmpty;
+    }
+
+    /// <summary>
+    /// The GDI+ region data format has no Skia counterpart.
+    /// </summary>
+    public RegionData GetRegionData() => throw new NotImplementedException();
+
+    /// <summary>
+    /// The rectangles that make up the region after transforming a copy with the matrix.
+    /// </summary>
+    public RectangleF[] GetRegionScans(Matrix matrix)
+    {
+        ThrowIfDisposed();
+        var copy = (SkiaRegion)Clone();
+        if (matrix != null)
+            copy.Transform(matrix);
+        var realized = copy.Realize();
+        var scans = new List<RectangleF>();
+        using (var it = realized.CreateRectIterator())
+        {
+            while (it.Next(out SKRectI rect))
+                scans.Add(new RectangleF(rect.Left, rect.Top, rect.Width, rect.Height));
+        }
+        return scans.ToArray();
+    }
 }

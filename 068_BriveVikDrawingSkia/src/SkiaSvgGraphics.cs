@@ -1,10 +1,9 @@
 using System;
 using BriveVik.Drawing.CommonSupport;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Drawing2D.Drawer;
 using BriveVik.Drawing.Skia.Devices;
 using BriveVik.Drawing.Text;
-using BriveVik.Drawing.Util;
+using GraphicsState = BriveVik.Drawing.Drawing2D.GraphicsState;
 using SkiaSharp;
 
 namespace BriveVik.Drawing.Skia;

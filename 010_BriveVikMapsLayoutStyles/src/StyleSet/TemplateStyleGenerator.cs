@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
   /// <summary>
   /// Gibt die Tabelle der Stylevorlagen an, von der benötigte Definitionsobjekte abgefragt werden können.
   /// </summary>
-  [Serializable, XmlRoot("StyleGenerator"), XmlInclude(typeof(PunctiformStyleTemplate)), XmlInclude(typeof(LinearStyleTemplate)), XmlInclude(typeof(SurfaceStyleTemplate))]
+  [Serializable, XmlRoot("StyleGenerator"), XmlInclude(typeof(PunctiformStyleTemplate)), XmlInclude(typeof(LineStyleTemplate)), XmlInclude(typeof(AreaStyleTemplate))]
   public partial class TemplateStyleGenerator : IStyleGenerator, IStyleGeneratorPretest, IExternalResourceDependent, IIconProvider, IXmlSerializable, ICloneable, IErrorState, IEditSupport, IHasScaleDependentStyles
   {
     public int LayerCount { get; set; }

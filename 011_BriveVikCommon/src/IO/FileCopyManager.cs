@@ -23,7 +23,7 @@ namespace BriveVik.Common.IO
             {
                 OrigFilename = origFilename;
                 TempFilename = tempFilename;
-                TrackFileChange = trackFileChange;
+                TrackFileChanged = trackFileChange;
                 Created = DateTime.Now;
             }
 
@@ -32,8 +32,8 @@ namespace BriveVik.Common.IO
 
             public string TempFilename { get; private set; }
 
-            /// <summary>True if the copy's original location is kept to write changes back.</summary>
-            public bool TrackFileChange { get; private set; }
+            /// <summary>True if changes of the local copy are to be tracked (to write them back).</summary>
+            public bool TrackFileChanged { get; set; }
 
             public DateTime Created { get; private set; }
 

@@ -5,6 +5,8 @@ using SkiaSharp;
 
 namespace BriveVik.Drawing.Skia.Extensions
 {
+    using TraceHelper = BriveVik.Drawing.Skia.Internal.TraceHelper;
+
     public static class PenExtensions
     {
         /// <summary>

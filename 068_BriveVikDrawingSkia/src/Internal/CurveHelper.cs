@@ -12,14 +12,14 @@ namespace BriveVik.Drawing.Skia.Internal
             public SKPoint a, b, c, r, p;
         }
 
-        public static SKPath GetCurveAsPath(SKPoint[] pts, float tension) => MakeCubicSplineInterpolation(pts, tension);
+        public static SKPath GetCurveAsPath(this SKPoint[] pts, float tension) => MakeCubicSplineInterpolation(pts, tension);
 
         /// <summary>
         /// Draws the PointFf curve on to the specified SKPath.
         /// </summary>
         public static void AddCurve(SKPath path, SKPoint[] pts, float tension) => MakeCubicSplineInterpolation(path, pts, tension);
 
-        public static SKPath GetCurveAsClosedPath(SKPoint[] pts, float tension)
+        public static SKPath GetCurveAsClosedPath(this SKPoint[] pts, float tension)
         {
             TraceHelper.AssertNotImplemented();
             if (pts[0] != pts[pts.Length - 1])
@@ -30,7 +30,7 @@ namespace BriveVik.Drawing.Skia.Internal
             path.Close();
             return path;
         }
-        public static SKPoint[] FromCurveParams(PointF[] points, int offset, int numberOfSegments)
+        public static SKPoint[] FromCurveParams(this PointF[] points, int offset, int numberOfSegments)
         {
             if (points == null)
                 throw new ArgumentNullException("points");

@@ -9,6 +9,7 @@ namespace BriveVik.Easymap {
         TabTabellen = 2,
         TabAnalysen = 3,
         TabGebietsorganisation = 4,
-        TabVoreinstellungen = 5
+        TabVoreinstellungen = 5,
+        Aggregation = 6
     }
 }

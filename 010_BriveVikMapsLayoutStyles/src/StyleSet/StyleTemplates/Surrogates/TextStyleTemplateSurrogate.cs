@@ -10,7 +10,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
     /// Static registration runs once per type, before any instance exists, so the property grid
     /// sees the conditional and nested-object attributes for every instance of this surrogate.
     /// </summary>
-    [BriveVik.Common.PropertyGrid.DefaultResourceClass(typeof(BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates.StyleTemplatesResource))]
+    [BriveVik.Common.PropertyGrid.DefaultResourceClass(typeof(BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleTemplatesResource))]
     internal class TextStyleTemplateSurrogate : BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates.BaseStyleTemplateSurrogate
     {
         /// <summary>
@@ -873,7 +873,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
         }
         #endregion OptionsTemplates/Labelplacement
 
-        protected override void OnUnitEdited(Styles.StyleSet.StyleTemplates.Surrogates.Units previousUnit, Styles.StyleSet.StyleTemplates.Surrogates.Units newUnit)
+        protected override void OnUnitEdited(Styles.Units previousUnit, Styles.Units newUnit)
         {
             base.OnUnitEdited(previousUnit, newUnit);
         }
