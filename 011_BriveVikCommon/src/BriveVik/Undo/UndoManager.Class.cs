@@ -102,6 +102,18 @@ namespace BriveVik.Undo
             get { return m_blockingDepth > 0; }
         }
 
+        /// <summary>True if there is a finished operation to take back.</summary>
+        public bool CanUndo
+        {
+            get { return m_undoContainers.Count > 0 && m_open.Count == 0 && !UndoInProgress; }
+        }
+
+        /// <summary>True if there is an undone operation to redo.</summary>
+        public bool CanRedo
+        {
+            get { return m_redoContainers.Count > 0 && m_open.Count == 0 && !UndoInProgress; }
+        }
+
         /// <summary>The finished (and the running) top-level operations, newest on top.</summary>
         public Stack<UndoContainer> UndoContainers
         {
@@ -337,6 +349,39 @@ namespace BriveVik.Undo
             {
                 m_redoContainers.Push(container);
             }
+
+            EndUndo?.Invoke(this, EventArgs.Empty);
+            OnChanged(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Executes the newest undone operation again.
+        /// </summary>
+        public void Redo()
+        {
+            if (UndoInProgress || m_redoContainers.Count == 0)
+            {
+                return;
+            }
+
+            BeginUndoEventArgs args = new BeginUndoEventArgs(UndoAction.Redo);
+            BeginUndo?.Invoke(this, args);
+            if (args.Cancel)
+            {
+                return;
+            }
+
+            UndoContainer container = m_redoContainers.Pop();
+            UndoInProgress = true;
+            try
+            {
+                container.Redo();
+            }
+            finally
+            {
+                UndoInProgress = false;
+            }
+            m_undoContainers.Push(container);
 
             EndUndo?.Invoke(this, EventArgs.Empty);
             OnChanged(EventArgs.Empty);
