@@ -17,7 +17,7 @@ namespace BriveVik.Drawing
 					// The type is created once from its assembly-qualified name in settings, with
 					// a non-public constructor allowed; a missing type throws. If the setting is
 					// empty, this returns null unless the setter has been used.
-					_sInstance = (IDrawingFactory)Activator.CreateInstance(Type.GetType(Settings.Default.DrawingFactory, true),
+					_sInstance = (IDrawingFactory)Activator.CreateInstance(SettingsTypeLookup.GetType(Settings.Default.DrawingFactory),
 						true);
 				}
 

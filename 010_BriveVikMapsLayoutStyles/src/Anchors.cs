@@ -27,6 +27,11 @@ namespace BriveVik.Maps.Layout.Styles
 		[EnumMember(Value = "bottom-left")]
 		BottomLeft,
 		[EnumMember(Value = "bottom-right")]
-		BottomRight
+		BottomRight,
+
+		/// <summary>
+		/// Short name of <see cref="Center"/>.
+		/// </summary>
+		C = Center
 	}
 }

@@ -136,7 +136,7 @@ namespace BriveVik.Maps.Layout.Styles
 		/// Calls the image registration first so the returned name is already present in
 		/// GlobalImageCache. Example: Square with border gives "WellKnownSymbols.SquareB".
 		/// </summary>
-		public static string ToImageCacheEntryName(WellKnownSymbols wks, bool hasBorder)
+		public static string ToImageCacheEntryName(this WellKnownSymbols wks, bool hasBorder)
 		{
 			InitTransparentImages();
 

@@ -7,7 +7,7 @@ namespace BriveVik.ColorManagement
     /// <summary>
     /// Conversion from hue, lightness and saturation is declared in another part of this class.
     /// </summary>
-    public class HLSConvert
+    public partial class HLSConvert
     {
     }
 

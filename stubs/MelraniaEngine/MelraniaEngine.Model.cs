@@ -97,13 +97,12 @@ namespace MelraniaEngine
         }
     }
 
-    /// <summary>Layer types as the engine stores them (MAP_EBENENTYP_*).</summary>
+    /// <summary>Layer types as the engine stores them (MAP_EBENENTYP_*: bits, as MGeoEbene.GetEbenentyp returns them).</summary>
     internal static class LayerTypes
     {
-        public const int Flaechen = 0;
-        public const int Grenzen = 1;
-        public const int Dekorationen = 2;
-        public const int TopoGrenzen = 3;
+        public const int Flaechen = 1;
+        public const int TopoGrenzen = 2;
+        public const int Dekorationen = 4;
     }
 
     /// <summary>A layer (Ebene) of a geography.</summary>
@@ -111,7 +110,11 @@ namespace MelraniaEngine
     {
         public GeoMap Map;
         public ushort ID;
-        public int Typ;
+        public int Typ = LayerTypes.Flaechen;
+        /// <summary>Border type of the layer (the area level number for area layers).</summary>
+        public ushort Grenztyp;
+        /// <summary>Drawing priority of the layer.</summary>
+        public int Zeichenprioritaet;
         public string SingName = "";
         public string PlurName = "";
         public string KurzName = "";

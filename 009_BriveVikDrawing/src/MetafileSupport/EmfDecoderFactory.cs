@@ -20,7 +20,7 @@ namespace BriveVik.Drawing.MetafileSupport
 					// A type that cannot be found throws here; the true argument also lets a
 					// non-public constructor be used.
 					_sInstance =
-						(IEmfDecoderFactory) Activator.CreateInstance(Type.GetType(Settings.Default.EmfDecoderFactory, true),
+						(IEmfDecoderFactory) Activator.CreateInstance(SettingsTypeLookup.GetType(Settings.Default.EmfDecoderFactory),
 																	  true);
 				}
 				return _sInstance;

@@ -33,5 +33,17 @@ namespace BriveVik.Common.Help
       }
       return TypeDescriptor.GetAttributes(o).OfType<LTHelpAttribute>().FirstOrDefault();
     }
+
+    /// <summary>
+    /// The help attribute of a type (also inherited); null if it has none.
+    /// </summary>
+    public static LTHelpAttribute GetHelpAttributeForType(Type t)
+    {
+      if (t == null)
+      {
+        return null;
+      }
+      return TypeDescriptor.GetAttributes(t).OfType<LTHelpAttribute>().FirstOrDefault();
+    }
   }
 }

@@ -48,6 +48,9 @@ namespace BriveVik.GDI.Interop
 
     [DllImport ("gdi32.dll")]
     public static extern INT GetDeviceCaps (HDC hdc, int index);
+
+    [DllImport ("gdi32.dll")]
+    public static extern INT ExtEscape (HDC hdc, int nEscape, int cbInput, byte[] lpszInData, int cbOutput, byte[] lpszOutData);
   }
 
   internal static class KERNEL32
@@ -649,6 +652,45 @@ namespace BriveVik.GDI.Interop
 
   public class GraphicsInformation
   {
+    /// <summary>
+    /// The technology string the printer driver of the device context reports (GETTECHNOLOGY
+    /// escape), e.g. "http://schemas.microsoft.com/xps/2005/06" for the XPS document writer.
+    /// Null when the device does not support the escape or there is no GDI.
+    /// </summary>
+    public static string GetDriverName (Graphics pGraphics)
+    {
+      if (pGraphics == null)
+        throw new ArgumentNullException();
+
+      const int QUERYESCSUPPORT = 8;
+      const int GETTECHNOLOGY = 20;
+
+      IntPtr hdc = pGraphics.GetHdc();
+      try
+      {
+        byte[] query = BitConverter.GetBytes(GETTECHNOLOGY);
+        if (GDI32.ExtEscape(hdc, QUERYESCSUPPORT, query.Length, query, 0, null) <= 0)
+          return null;
+        byte[] buffer = new byte[512];
+        if (GDI32.ExtEscape(hdc, GETTECHNOLOGY, 0, null, buffer.Length, buffer) <= 0)
+          return null;
+        int len = Array.IndexOf(buffer, (byte)0);
+        return System.Text.Encoding.Default.GetString(buffer, 0, len < 0 ? buffer.Length : len);
+      }
+      catch (DllNotFoundException)
+      {
+        return null;
+      }
+      catch (EntryPointNotFoundException)
+      {
+        return null;
+      }
+      finally
+      {
+        pGraphics.ReleaseHdc(hdc);
+      }
+    }
+
     public static unsafe ResolutionInformation GetResolutionInformation (Graphics pGraphics)
     {
       if (pGraphics == null)

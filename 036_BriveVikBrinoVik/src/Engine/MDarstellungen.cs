@@ -15,11 +15,11 @@ namespace BriveVik.BrinoVik
         public float m_wVisibleFrom;
         public float m_wVisibleTo = SpecialVisibilities.Unlimited;
         public bool m_bInvisible;
-        public Pen m_pLineStyle = new Pen(Color.Black, 0f);
-        public Pen m_pLineStyleDesel = new Pen(Color.Gray, 0f);
-        public Brush m_pFillStyle;
-        public Brush m_pFillStyleDesel;
-        public byte m_bHighway;
+        public Pen m_penLineStyle = new Pen(Color.Black, 0f);
+        public Pen m_penLineStyleDesel = new Pen(Color.Gray, 0f);
+        public Brush m_brFillStyle;
+        public Brush m_brFillStyleDesel;
+        public byte m_btHighway;
         public MStyleUnits m_styleUnit = MStyleUnits.fatType_geo;
 
         [Description("ID der Darstellung")]
@@ -41,19 +41,19 @@ namespace BriveVik.BrinoVik
         public virtual bool Invisible { get { return m_bInvisible; } set { m_bInvisible = value; } }
 
         [Description("Linie der Grenze")]
-        public Pen LineStyle { get { return m_pLineStyle; } set { m_pLineStyle = value; } }
+        public Pen LineStyle { get { return m_penLineStyle; } set { m_penLineStyle = value; } }
 
         [Description("Linie der Grenze für den deselektierten Fall")]
-        public Pen LineStyleDesel { get { return m_pLineStyleDesel; } set { m_pLineStyleDesel = value; } }
+        public Pen LineStyleDesel { get { return m_penLineStyleDesel; } set { m_penLineStyleDesel = value; } }
 
         [Description("Füllung (Innenlinie) einer Doppellinie")]
-        public Brush FillStyle { get { return m_pFillStyle; } set { m_pFillStyle = value; } }
+        public Brush FillStyle { get { return m_brFillStyle; } set { m_brFillStyle = value; } }
 
         [Description("Füllung (Innenlinie) einer Doppellinie für den deselektierten Fall")]
-        public Brush FillStyleDesel { get { return m_pFillStyleDesel; } set { m_pFillStyleDesel = value; } }
+        public Brush FillStyleDesel { get { return m_brFillStyleDesel; } set { m_brFillStyleDesel = value; } }
 
         [Description("Art der Doppellinie (0 = einfache Linie)")]
-        public byte Highway { get { return m_bHighway; } set { m_bHighway = value; } }
+        public byte Highway { get { return m_btHighway; } set { m_btHighway = value; } }
 
         [Description("Einheit der Linienbreite")]
         public MStyleUnits StyleUnit { get { return m_styleUnit; } set { m_styleUnit = value; } }
@@ -61,10 +61,10 @@ namespace BriveVik.BrinoVik
         public virtual object Clone()
         {
             MGrenzdarstellung gd = (MGrenzdarstellung)MemberwiseClone();
-            gd.m_pLineStyle = m_pLineStyle == null ? null : (Pen)((ICloneable)m_pLineStyle).Clone();
-            gd.m_pLineStyleDesel = m_pLineStyleDesel == null ? null : (Pen)((ICloneable)m_pLineStyleDesel).Clone();
-            gd.m_pFillStyle = m_pFillStyle == null ? null : (Brush)((ICloneable)m_pFillStyle).Clone();
-            gd.m_pFillStyleDesel = m_pFillStyleDesel == null ? null : (Brush)((ICloneable)m_pFillStyleDesel).Clone();
+            gd.m_penLineStyle = m_penLineStyle == null ? null : (Pen)((ICloneable)m_penLineStyle).Clone();
+            gd.m_penLineStyleDesel = m_penLineStyleDesel == null ? null : (Pen)((ICloneable)m_penLineStyleDesel).Clone();
+            gd.m_brFillStyle = m_brFillStyle == null ? null : (Brush)((ICloneable)m_brFillStyle).Clone();
+            gd.m_brFillStyleDesel = m_brFillStyleDesel == null ? null : (Brush)((ICloneable)m_brFillStyleDesel).Clone();
             return gd;
         }
 
@@ -75,13 +75,13 @@ namespace BriveVik.BrinoVik
             {
                 return;
             }
-            if (m_pLineStyle != null)
+            if (m_penLineStyle != null)
             {
-                m_pLineStyle.Width = (float)pGeo.GetStorableDarstellungSize(m_pLineStyle.Width);
+                m_penLineStyle.Width = (float)pGeo.GetStorableDarstellungSize(m_penLineStyle.Width);
             }
-            if (m_pLineStyleDesel != null)
+            if (m_penLineStyleDesel != null)
             {
-                m_pLineStyleDesel.Width = (float)pGeo.GetStorableDarstellungSize(m_pLineStyleDesel.Width);
+                m_penLineStyleDesel.Width = (float)pGeo.GetStorableDarstellungSize(m_penLineStyleDesel.Width);
             }
         }
 
@@ -91,7 +91,7 @@ namespace BriveVik.BrinoVik
         }
     }
 
-    /// <summary>A symbol style of a template: symbol number (hard-coded form), size, pen and fill.</summary>
+    /// <summary>A symbol style of a template: symbol number (hard-coded form), size, line and fill colours.</summary>
     [DebuggerDisplay("Id = {m_wID}, Name = {m_strLegendentext}, Type = {GetType()}")]
     public class MSymboldarstellung : ICloneable, IDarstellung
     {
@@ -103,8 +103,10 @@ namespace BriveVik.BrinoVik
         public bool m_bInvisible;
         public ushort m_wSymbolNumber = 1;
         public float m_fSize = 1000f;
-        public Pen m_pPen = new Pen(Color.Black, 0f);
-        public Brush m_pBrush = new SolidBrush(Color.Red);
+        public Color m_crVg = Color.Black;
+        public Color m_crHg = Color.Red;
+        public Color m_crVgLocked = Color.Gray;
+        public Color m_crHgLocked = Color.LightGray;
         public bool m_bShadow;
 
         [Description("ID der Darstellung")]
@@ -131,21 +133,24 @@ namespace BriveVik.BrinoVik
         [Description("Größe des Symbols in MELRANIA-Koordinaten")]
         public float Size { get { return m_fSize; } set { m_fSize = value; } }
 
-        [Description("Umrandung des Symbols")]
-        public Pen Pen { get { return m_pPen; } set { m_pPen = value; } }
+        [Description("Vordergrundfarbe (Umrandung) des Symbols")]
+        public Color Vg { get { return m_crVg; } set { m_crVg = value; } }
 
-        [Description("Füllung des Symbols")]
-        public Brush Brush { get { return m_pBrush; } set { m_pBrush = value; } }
+        [Description("Hintergrundfarbe (Füllung) des Symbols")]
+        public Color Hg { get { return m_crHg; } set { m_crHg = value; } }
+
+        [Description("Vordergrundfarbe für den deselektierten Fall")]
+        public Color VgLocked { get { return m_crVgLocked; } set { m_crVgLocked = value; } }
+
+        [Description("Hintergrundfarbe für den deselektierten Fall")]
+        public Color HgLocked { get { return m_crHgLocked; } set { m_crHgLocked = value; } }
 
         [Description("Schatten zeichnen")]
         public bool Shadow { get { return m_bShadow; } set { m_bShadow = value; } }
 
         public virtual object Clone()
         {
-            MSymboldarstellung sd = (MSymboldarstellung)MemberwiseClone();
-            sd.m_pPen = m_pPen == null ? null : (Pen)((ICloneable)m_pPen).Clone();
-            sd.m_pBrush = m_pBrush == null ? null : (Brush)((ICloneable)m_pBrush).Clone();
-            return sd;
+            return MemberwiseClone();
         }
 
         /// <summary>A copy whose sizes are rounded to what the geography can store.</summary>

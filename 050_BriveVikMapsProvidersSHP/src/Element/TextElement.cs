@@ -20,6 +20,7 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SHP.Element.Properties;
 using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.Maps.Providers.SpecialSupports;
+using IDrawTextWithOwnStyle = BriveVik.Maps.Layout.Styles.SpecialSupports.IDrawTextWithOwnStyle;
 using BriveVik.OGRWrapper;
 
 namespace BriveVik.Maps.Providers.SHP.Element

@@ -12,6 +12,7 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.Editors;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Layout.Styles.UI;
+using StyleTypeEditor = BriveVik.Maps.Layout.Styles.Editors.StyleTypeEditor;
 using BriveVik.Maps.Layout.Winforms.Styles.UI.TreeFillLogic;
 using System;
 using System.Collections.Generic;

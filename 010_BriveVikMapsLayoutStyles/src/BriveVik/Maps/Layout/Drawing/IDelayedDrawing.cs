@@ -15,6 +15,14 @@ namespace BriveVik.Maps.Layout.Drawing
         Symbol = 0,
         Text = 1,
         SymbolWithText = 2,
+
+        /// <summary>
+        /// Names used by the vector tile renderer: images are symbols, labeling is text, advanced
+        /// labeling is a symbol with its text.
+        /// </summary>
+        Images = Symbol,
+        Labeling = Text,
+        AdvancedLabeling = SymbolWithText,
     }
 
     public static class DelayedDrawingTypesExtensions
