@@ -23,8 +23,13 @@ namespace MelraniaEngine
         public string SourceProj4 = "";
         public string PreferredProj4 = "";
         public string Krypt = "";
-        public int FileID;
-        public int SourceFileID;
+        public Guid FileID;
+        public Guid SourceFileID;
+        public string BarrierenGeo = "";
+        public string TopoGeo = "";
+        public string DistanceMatrices = "";
+        public short GKZone;
+        public string OpenInfos = "";
         public float Masstab;
         public float SourceMappingScale;
         public float Koein = 1f;
@@ -32,9 +37,11 @@ namespace MelraniaEngine
         public bool TopoMelrania;
         public bool ReadOnly;
         public int ConversionRights = 1;
-        public uint KoorSystem;
-        public ushort FeinsteEbene;
-        public uint Hierarchie;
+        /// <summary>Coordinate system, finest level and hierarchy (the geolevel).</summary>
+        public readonly MGeoLevel Level = new MGeoLevel();
+        public uint KoorSystem { get { return Level.KoorSystem; } set { Level.KoorSystem = value; } }
+        public ushort FeinsteEbene { get { return Level.FeinsteEbene; } set { Level.FeinsteEbene = value; } }
+        public uint Hierarchie { get { return Level.Hierarchie; } set { Level.Hierarchie = value; } }
         public RectangleF Gstv;
         public readonly List<GeoLayer> Layers = new List<GeoLayer>();
         public GeoTemplate StandardTemplate;
@@ -120,6 +127,7 @@ namespace MelraniaEngine
         public string KurzName = "";
         public string DisplayName = "";
         public string Tabletext = "";
+        public string GrenzName = "";
         public ushort Stellen = 5;
         public ushort StellenGesamt = 5;
         public bool Flaechig = true;
@@ -241,6 +249,8 @@ namespace MelraniaEngine
     {
         public PointF[] Points = new PointF[0];
         public ushort Typ;
+        /// <summary>ID of the border text (template Grenztexte) on this border, 0 if none.</summary>
+        public ushort TextID;
         public long KeyLeft;
         public long KeyRight;
         public bool Insel;
@@ -258,6 +268,8 @@ namespace MelraniaEngine
         public Color DefaultAreaColorDesel = Color.FromArgb(255, 224, 224, 224);
         public Color Schattenfarbe = Color.FromArgb(255, 128, 128, 128);
         public float Schattenbreite;
+        public string Description = "";
+        public Guid ID;
         public readonly SortedDictionary<ushort, MTextdarstellung> Textdarstellungen = new SortedDictionary<ushort, MTextdarstellung>();
         public readonly SortedDictionary<ushort, MSymboldarstellung> Symboldarstellungen = new SortedDictionary<ushort, MSymboldarstellung>();
         public readonly SortedDictionary<ushort, MGrenzdarstellung> Grenzdarstellungen = new SortedDictionary<ushort, MGrenzdarstellung>();

@@ -9,8 +9,11 @@ namespace BriveVik.BrinoVik
     public enum TemplateOpenFlags : uint
     {
         None = 0,
+        Normal = 0,
         SY_R_DATEN = 0x100,
-        SY_NO_MAXSCALE = 0x200
+        SY_NO_MAXSCALE = 0x200,
+        /// <summary>Value the callers pass as a number (0x20010: read styles only, keep the map's areas).</summary>
+        Unknown131088 = 131088
     }
 
     /// <summary>

@@ -71,28 +71,9 @@ namespace BriveVik.Easymap.App.Doc
 
             string name = FileMoniker.Name ?? FileMoniker.Filename;
             string filename = FileMoniker.Filename;
-            Stream st = FileMoniker.OpenStream();
-            try
-            {
-                byte[] head = new byte[2];
-                int read = st.Read(head, 0, 2);
-                st.Seek(0, SeekOrigin.Begin);
-
-                if (read == 2 && head[0] == (byte)'P' && head[1] == (byte)'K')
-                {
-                    return EMZipArchiveDocumentStreamReader.Create(st, name, filename);
-                }
-                if (read == 2 && head[0] == 0x1F && head[1] == 0x8B)
-                {
-                    return GZipDocumentStreamReader.Create(st, name, filename);
-                }
-                return RawXMLDocumentStreamReader.Create(st, name, filename);
-            }
-            catch
-            {
-                st.Dispose();
-                throw;
-            }
+            EMDocumentStreamReader rdr = EMDocumentStreamReader.CreateReader(FileMoniker.OpenStream(), name, filename);
+            rdr.IsRestored = FileMoniker.IsRestored;
+            return rdr;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using BriveVik.Common.IO;
 using System.Windows.Forms;
 
 namespace BriveVik.Easymap.App.Doc
@@ -7,7 +8,7 @@ namespace BriveVik.Easymap.App.Doc
     /// Bezeichnet die Datei eines Dokuments: Anzeigename und lokaler Dateiname.
     /// Ein Moniker ohne Dateinamen steht für ein neues Dokument.
     /// </summary>
-    public sealed class EMDocumentFileMoniker
+    public sealed class EMDocumentFileMoniker : IFileMoniker
     {
         private Stream m_Stream;
 
