@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 
+namespace BriveVik.OGRWrapper
+{
 internal class Helper
 {
     /// <summary>
@@ -56,4 +58,5 @@ internal class Helper
     public Helper()
     {
     }
+}
 }

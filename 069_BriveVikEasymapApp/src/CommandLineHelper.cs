@@ -221,6 +221,32 @@ namespace BriveVik.Easymap.App
                 throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.Cmd0ErrSetValue, "settext"), ex);
             }
         }
+
+        /// <summary>
+        /// print [Blatt] [Kartenmappe]: prints the named page (MapView), or all pages of the
+        /// document when no page is named, on the current printer without a dialog.
+        /// </summary>
+        internal static void PrintHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(0, 2, "print");
+            string pageName = args.GetParam(0);
+            string docName = args.GetParam(1);
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.PrintDokument0NichtGefunden, docName));
+            }
+            BriveVik.Easymap.Controls.MapView mv = null;
+            if (!string.IsNullOrEmpty(pageName))
+            {
+                mv = doc.FindNamedObject(pageName) as BriveVik.Easymap.Controls.MapView;
+                if (mv == null)
+                {
+                    throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.PrintBlatt0NichtGefunden, pageName));
+                }
+            }
+            doc.Print(mv, null, null);
+        }
         #endregion
     }
 }

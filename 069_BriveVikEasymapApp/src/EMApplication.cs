@@ -506,6 +506,7 @@ namespace BriveVik.Easymap.App
             m_CommandLineHandlers.Add("export", new EMCommandLineHandlerItem(CommandLineHelper.ExportHandler) { CommandLineHelp = "export <Datei> [Blatt] [dpi] [Kartenmappe]" });
             m_CommandLineHandlers.Add("datarefresh", new EMCommandLineHandlerItem(CommandLineHelper.DataRefreshHandler) { CommandLineHelp = "datarefresh [Kartenmappe]" });
             m_CommandLineHandlers.Add("settext", new EMCommandLineHandlerItem(CommandLineHelper.SetTextHandler) { CommandLineHelp = "settext <Textelement> <Text> [Kartenmappe]" });
+            m_CommandLineHandlers.Add("print", new EMCommandLineHandlerItem(CommandLineHelper.PrintHandler) { CommandLineHelp = "print [Blatt] [Kartenmappe]" });
             m_CommandLineHandlers.Add("touch", new TouchCommand());
         }
 

@@ -7,8 +7,8 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures {
     /// Wraps a point structure collection as a physical layer whose drawable content is produced on
     /// demand as logical layers.
     /// </summary>
-    public class PointStructurePhysicalLayer : GenericPseudoPhysicalLayer<Collections.PointStructureBase> {
-        public PointStructurePhysicalLayer(Collections.PointStructureBase structure, IPhysicalMap pm) : base(structure, pm) {
+    public class PointStructurePhysicalLayer : GenericPseudoPhysicalLayer<PointStructureBase> {
+        public PointStructurePhysicalLayer(PointStructureBase structure, IPhysicalMap pm) : base(structure, pm) {
         }
 
         public override System.Collections.Generic.IEnumerable<ILogicalLayer> GetLogicalLayers(EnumerateLogicalLayerArgs args) {

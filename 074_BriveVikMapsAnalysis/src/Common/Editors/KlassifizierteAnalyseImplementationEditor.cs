@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Analysis.Common.Editors
+{
+	public class KlassifizierteAnalyseImplementationEditor : AnalysisEditor
+	{
+	}
+}

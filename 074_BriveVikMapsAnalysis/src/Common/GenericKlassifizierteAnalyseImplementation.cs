@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Analysis.Common
+{
+	public class GenericKlassifizierteAnalyseImplementation
+	{
+	}
+}

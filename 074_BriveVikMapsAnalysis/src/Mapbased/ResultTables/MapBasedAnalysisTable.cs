@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Analysis
+{
+	public class MapBasedAnalysisTable
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
+{
+	public interface IGeocoderComponent
+	{
+	}
+}

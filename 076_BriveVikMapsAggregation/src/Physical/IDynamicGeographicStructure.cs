@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Aggregation.Physical
+{
+    public interface IDynamicGeographicStructure
+    {
+    }
+}

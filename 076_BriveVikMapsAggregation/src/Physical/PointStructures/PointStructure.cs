@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Aggregation.Physical.PointStructures
+{
+    public partial class PointStructure : PointStructureBase
+    {
+    }
+}

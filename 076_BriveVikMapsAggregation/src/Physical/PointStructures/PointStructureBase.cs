@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Aggregation.Physical.PointStructures
+{
+    public abstract partial class PointStructureBase
+    {
+    }
+}
