@@ -243,7 +243,7 @@ namespace BriveVik.Common.Webbrowser
 		{
 			// Written under the current user, so no elevation is needed; the value name is the
 			// executable's file name.
-			using(var key = Registry.CurrentUser.CreateSubKey(string.Concat(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\", feature),
+			using(var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(string.Concat(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\", feature),
 				RegistryKeyPermissionCheck.ReadWriteSubTree))
 			{
 				key.SetValue(appName, (UInt32)value, RegistryValueKind.DWord);
@@ -294,7 +294,7 @@ namespace BriveVik.Common.Webbrowser
 			try
 			{
 				var ieVersion = 7;
-				using(var ieKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer",
+				using(var ieKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer",
 					RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues))
 				{
 					// svcVersion wins over Version when both exist, e.g. "11.0.9600.xxxxx" against

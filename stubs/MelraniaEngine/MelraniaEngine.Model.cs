@@ -301,6 +301,10 @@ namespace MelraniaEngine
         public ushort DarstellungID;
         public int Ausrichtung;
         public float Angle;
+        /// <summary>Source of the wording: 0 own text, 1 table text, 2 key.</summary>
+        public byte Quelle;
+        /// <summary>Binding of the text to its area point.</summary>
+        public byte Bindung;
     }
 
     /// <summary>Template layer: the texts, symbols, border texts and free objects of one layer in one template.</summary>

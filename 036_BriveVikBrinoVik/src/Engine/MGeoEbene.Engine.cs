@@ -92,7 +92,7 @@ namespace BriveVik.BrinoVik
     }
 
     /// <summary>Conversion between MAreaID and the engine's keys.</summary>
-    internal static class MAreaIDs
+    internal static partial class MAreaIDs
     {
         public static MAreaID FromEngine(long key, string keyText)
         {

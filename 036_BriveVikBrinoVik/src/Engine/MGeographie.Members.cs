@@ -776,16 +776,10 @@ namespace BriveVik.BrinoVik
             GeoAreaLabel l;
             if (!d.TryGetValue(dw, out l) && create)
             {
-                l = new GeoAreaLabel { DarstellungID = 0xFFFF };
+                l = new GeoAreaLabel { Quelle = 1 };
                 d[dw] = l;
             }
             return l;
-        }
-
-        /// <summary>The areal layer this template layer belongs to.</summary>
-        public new MGeoEbene GetMyEbene()
-        {
-            return base.GetMyEbene();
         }
 
         /// <summary>Number of areas (each area has one area text and one area symbol place).</summary>
@@ -806,51 +800,81 @@ namespace BriveVik.BrinoVik
             return TemplateLayer.Areatexts.Count == 0 && TemplateLayer.Areasymbols.Count == 0;
         }
 
-        /// <summary>The text of the area (the area name if none is set).</summary>
-        public void GetAreatext(uint dw, out string text)
+        /// <summary>The wording of an area text: its own text, or the table text (source 1) or the key (source 2).</summary>
+        private string Wortlaut(uint dw, GeoAreaLabel l)
+        {
+            GeoArea a = TemplateLayer.Layer.Areas[(int)dw];
+            if (l == null || l.Quelle == 1 || (string.IsNullOrEmpty(l.Text) && l.Quelle != 2))
+            {
+                return a.Name;
+            }
+            if (l.Quelle == 2)
+            {
+                return MAreaIDs.FromEngine(a.Key, a.KeyText).ToString((int)TemplateLayer.Layer.StellenGesamt);
+            }
+            return l.Text;
+        }
+
+        /// <summary>The wording of the area text; false if the area has no text.</summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetAreatext(uint dw, out string text)
         {
             CheckAreaIndex(dw);
-            GeoAreaLabel l = Label(TemplateLayer.Areatexts, dw, false);
-            text = l != null && !string.IsNullOrEmpty(l.Text) ? l.Text : TemplateLayer.Layer.Areas[(int)dw].Name;
+            text = Wortlaut(dw, Label(TemplateLayer.Areatexts, dw, false));
+            return !string.IsNullOrEmpty(text);
         }
 
         /// <summary>The text style ID of the area text.</summary>
-        public void GetAreatext(uint dw, out ushort nDarst)
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetAreatext(uint dw, out ushort nDarst)
         {
             CheckAreaIndex(dw);
             GeoAreaLabel l = Label(TemplateLayer.Areatexts, dw, false);
-            nDarst = l != null ? l.DarstellungID : (ushort)0xFFFF;
+            nDarst = l != null ? l.DarstellungID : (ushort)0;
+            return l != null;
         }
 
-        /// <summary>Text, position, style and alignment of the area text.</summary>
-        public void GetAreatext(uint dw, out string text, out PointF position, out ushort nDarst, out int ausrichtung)
-        {
-            GetAreatext(dw, out text);
-            GeoAreaLabel l = Label(TemplateLayer.Areatexts, dw, false);
-            position = l != null && l.HasPosition ? l.Position : AreaCenter(dw);
-            nDarst = l != null ? l.DarstellungID : (ushort)0xFFFF;
-            ausrichtung = l != null ? l.Ausrichtung : 0;
-        }
-
-        /// <summary>The position of the area text.</summary>
-        public void GetAreatext(uint dw, out PointF position)
+        /// <summary>The position of the area text (an inner point of the area if none is set).</summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetAreatext(uint dw, out PointF position)
         {
             CheckAreaIndex(dw);
             GeoAreaLabel l = Label(TemplateLayer.Areatexts, dw, false);
             position = l != null && l.HasPosition ? l.Position : AreaCenter(dw);
+            return l != null && l.HasPosition;
+        }
+
+        /// <summary>All parts of the area text: wording, position, style, angle, alignment, text source, binding.</summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetAreatext(uint dw, out string text, out PointF position, out ushort nDarst, out ushort winkel, out ushort ausrichtung, out byte quelle, out byte bindung)
+        {
+            CheckAreaIndex(dw);
+            GeoAreaLabel l = Label(TemplateLayer.Areatexts, dw, false);
+            text = Wortlaut(dw, l);
+            position = l != null && l.HasPosition ? l.Position : AreaCenter(dw);
+            nDarst = l != null ? l.DarstellungID : (ushort)0;
+            winkel = l != null ? (ushort)l.Angle : (ushort)0;
+            ausrichtung = l != null ? (ushort)l.Ausrichtung : (ushort)0;
+            quelle = l != null ? l.Quelle : (byte)1;
+            bindung = l != null ? l.Bindung : (byte)0;
+            return l != null;
         }
 
         /// <summary>
-        /// Sets the parts of the area text: a null text, an empty position and 0xFFFF (0xFF for the
-        /// alignment) leave that part as it is.
+        /// Sets the parts of the area text: a null text, an empty position, 0xFFFF and 0xFF leave that
+        /// part as it is.
         /// </summary>
-        public void SetAreatext(uint dw, string text, PointF position, ushort nDarst, ushort w1, ushort w2, byte ausrichtung, byte winkel)
+        public void SetAreatext(uint dw, string text, PointF position, ushort nDarst, ushort winkel, ushort ausrichtung, byte quelle, byte bindung)
         {
             CheckAreaIndex(dw);
             GeoAreaLabel l = Label(TemplateLayer.Areatexts, dw, true);
             if (text != null)
             {
                 l.Text = text;
+                if (quelle == 0xFF)
+                {
+                    l.Quelle = 0;
+                }
             }
             if (!position.IsEmpty)
             {
@@ -861,13 +885,21 @@ namespace BriveVik.BrinoVik
             {
                 l.DarstellungID = nDarst;
             }
-            if (ausrichtung != 0xFF)
+            if (winkel != 0xFFFF)
+            {
+                l.Angle = winkel;
+            }
+            if (ausrichtung != 0xFFFF)
             {
                 l.Ausrichtung = ausrichtung;
             }
-            if (winkel != 0xFF)
+            if (quelle != 0xFF)
             {
-                l.Angle = winkel;
+                l.Quelle = quelle;
+            }
+            if (bindung != 0xFF)
+            {
+                l.Bindung = bindung;
             }
         }
 
@@ -876,9 +908,9 @@ namespace BriveVik.BrinoVik
             SetAreatext(dw, null, position, 0xFFFF, 0xFFFF, 0xFFFF, 0xFF, 0xFF);
         }
 
-        public void SetAreatext(uint dw, string text)
+        public void SetAreatext(uint dw, ushort nDarst)
         {
-            SetAreatext(dw, text, PointF.Empty, 0xFFFF, 0xFFFF, 0xFFFF, 0xFF, 0xFF);
+            SetAreatext(dw, null, PointF.Empty, nDarst, 0xFFFF, 0xFFFF, 0xFF, 0xFF);
         }
 
         /// <summary>The box of the area text in map coordinates.</summary>
@@ -886,9 +918,9 @@ namespace BriveVik.BrinoVik
         {
             string text;
             PointF pos;
-            ushort nDarst;
-            int ausrichtung;
-            GetAreatext(dw, out text, out pos, out nDarst, out ausrichtung);
+            ushort nDarst, winkel, ausrichtung;
+            byte quelle, bindung;
+            GetAreatext(dw, out text, out pos, out nDarst, out winkel, out ausrichtung, out quelle, out bindung);
             MTextdarstellung td;
             TemplateLayer.Template.Textdarstellungen.TryGetValue(nDarst, out td);
             return MelraniaRenderer.TextBox(td, text, pos, null);
@@ -905,13 +937,15 @@ namespace BriveVik.BrinoVik
         {
         }
 
-        /// <summary>Position and symbol style ID of the area symbol.</summary>
-        public void GetAreasymbol(uint dw, out PointF position, out ushort nDarst)
+        /// <summary>Position and symbol style ID of the area symbol; false if the area has no symbol place.</summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetAreasymbol(uint dw, out PointF position, out ushort nDarst)
         {
             CheckAreaIndex(dw);
             GeoAreaLabel l = Label(TemplateLayer.Areasymbols, dw, false);
             position = l != null && l.HasPosition ? l.Position : AreaCenter(dw);
-            nDarst = l != null ? l.DarstellungID : (ushort)0xFFFF;
+            nDarst = l != null ? l.DarstellungID : (ushort)0;
+            return l != null && l.HasPosition;
         }
 
         /// <summary>Sets the area symbol: an empty position or 0xFFFF leave that part as it is.</summary>

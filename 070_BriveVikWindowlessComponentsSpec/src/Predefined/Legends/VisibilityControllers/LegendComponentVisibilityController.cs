@@ -1,5 +1,6 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
+using LTComponentChangeCategories = BriveVik.Common.ComponentModel.ChangeCategory;
 
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.VisibilityControllers
