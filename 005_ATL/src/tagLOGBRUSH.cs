@@ -1,6 +1,6 @@
 /// <summary>
-/// Opaque 16-byte native layout; the explicit Size, not the single field, fixes how much memory is
-/// reserved.
+/// Win32 LOGBRUSH: style, COLORREF, hatch (ULONG_PTR). The explicit Size keeps the native 16
+/// bytes.
 /// </summary>
 [System.Runtime.CompilerServices.NativeCppClass]
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
@@ -8,5 +8,8 @@
 [System.Runtime.CompilerServices.UnsafeValueType]
 public struct tagLOGBRUSH
 {
-    private long _storage;
+    public tagbrushStyle lbStyle;
+    /// <summary>COLORREF 0x00BBGGRR.</summary>
+    public uint lbColor;
+    public nuint lbHatch;
 }

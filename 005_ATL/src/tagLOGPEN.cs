@@ -1,5 +1,6 @@
 /// <summary>
-/// Size 16 reserves the native record's bytes even though the field declared is only four bytes.
+/// Win32 LOGPEN: style, width as a POINT (only the x part is used by GDI), COLORREF. 16 bytes,
+/// the same size as the native record.
 /// </summary>
 [System.Runtime.CompilerServices.NativeCppClass]
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
@@ -7,5 +8,11 @@
 [System.CLSCompliant(false)]
 public struct tagLOGPEN
 {
-    private int _storage;
+    public tagpenStyle lopnStyle;
+    /// <summary>POINT.x of lopnWidth: the pen width.</summary>
+    public int lopnWidth;
+    /// <summary>POINT.y of lopnWidth: not used by GDI.</summary>
+    public int lopnWidth2;
+    /// <summary>COLORREF 0x00BBGGRR.</summary>
+    public uint lopnColor;
 }

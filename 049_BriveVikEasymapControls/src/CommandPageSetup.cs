@@ -8,6 +8,7 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.Printing;
 using BriveVik.Easymap.Controls.Dialogs.PageSetup;
+using Resources = BriveVik.Easymap.Controls.Properties.Resources;
 
 namespace BriveVik.
 	Easymap.

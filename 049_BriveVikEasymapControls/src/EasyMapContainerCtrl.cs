@@ -14,6 +14,8 @@ using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.Controls.MapView_;
 using System.Windows.Forms;
+using Special = BriveVik.WindowlessComponents.Special.Special;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls {
 	/// <summary>

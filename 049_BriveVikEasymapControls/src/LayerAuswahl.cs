@@ -37,9 +37,13 @@ using BriveVik.Common.Utilities.UI_Helper.MRUList;
 using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Resources = BriveVik.Easymap.Controls.Properties.Resources;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls
 {
+    using Point = System.Drawing.Point;
+    using Size = System.Drawing.Size;
+    using Rectangle = System.Drawing.Rectangle;
     [ToolboxBitmap(typeof(LayerAuswahl), "Resources.Kartengrundlagen.png")]
     [LTHelp("LayerAuswahl")]
     [ToolboxItem(false)]

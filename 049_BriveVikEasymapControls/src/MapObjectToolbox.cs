@@ -26,8 +26,10 @@ using System.Drawing.Text;
 using BriveVik.Common.Collections.SimpleValueConverter;
 using BriveVik.Common.Graphics;
 using BriveVik.Drawing.Winforms;
+using Special = BriveVik.WindowlessComponents.Special.Special;
 
 namespace BriveVik.Easymap.Controls {
+	using Size = System.Drawing.Size;
 
 	/// <summary>
 	/// Auswahl für Objekte, die in der Karte eingefügt werden.

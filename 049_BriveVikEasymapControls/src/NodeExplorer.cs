@@ -45,9 +45,11 @@ using SystemColors = System.Drawing.SystemColors;
 using Rectangle = BriveVik.Drawing.Rectangle;
 using Brushes = BriveVik.Drawing.Brushes;
 using Pens = BriveVik.Drawing.Pens;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls
 {
+    using Keys = System.Windows.Forms.Keys;
     [ToolboxBitmap(typeof(NodeExplorer), "Resources.Inhaltsansicht.png")]
     [ToolboxItem(false)]
     [HideNode]

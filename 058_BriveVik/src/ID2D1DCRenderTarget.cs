@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct ID2D1DCRenderTarget
+public struct ID2D1DCRenderTarget
 {
     private long padding;
 }

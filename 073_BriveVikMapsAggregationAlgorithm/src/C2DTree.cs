@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Algorithms
 {

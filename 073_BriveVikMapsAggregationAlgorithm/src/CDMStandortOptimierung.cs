@@ -7,6 +7,7 @@ using BriveVik.Maps.Aggregation.Metrics;
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Algorithms
 {

@@ -6,6 +6,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using vglCAreaID = BriveVik.Maps.Aggregation.Physical.vglCAreaID;
 using BriveVik.Maps.Layout;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Algorithms
 {

@@ -21,6 +21,7 @@ using BriveVik.WinApi;
 using BriveVik.Maps.Aggregation.Algorithms.Properties;
 #endregion
 using BriveVik.Common.Registry;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 #pragma warning disable CS0660, CS0661, CS8097, CS0164, CS0168
 
 namespace BriveVik.Maps.Aggregation.Algorithms;

@@ -6,6 +6,7 @@ using BriveVik.Maps.Aggregation.Algorithms.Properties;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Algorithms
 {

@@ -122,6 +122,8 @@ namespace MelraniaEngine
         public ushort Grenztyp;
         /// <summary>Drawing priority of the layer.</summary>
         public int Zeichenprioritaet;
+        /// <summary>ID of the level of the base geography this level is attached to (-1: none).</summary>
+        public int AttachedLayerID = -1;
         public string SingName = "";
         public string PlurName = "";
         public string KurzName = "";

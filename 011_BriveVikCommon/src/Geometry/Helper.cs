@@ -5,6 +5,7 @@ using System.Linq;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.TypeConverter;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Common.Geometry
 {

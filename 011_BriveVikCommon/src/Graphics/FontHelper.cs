@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
+using BriveVik.WinApi;
 
 namespace BriveVik.Common.Graphics
 {

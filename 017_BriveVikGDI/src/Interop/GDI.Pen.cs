@@ -6,7 +6,7 @@ namespace BriveVik.GDI.Interop {
 	/// <summary>
 	/// Konvertiert Stifte
 	/// </summary>
-	public class PenConversion {
+	public partial class PenConversion {
 		#region Helfer
 		public unsafe static void ToLogpen(System.Drawing.Pen p, tagLOGPEN* plp) {
 			if (p == null) throw new ArgumentNullException("p");

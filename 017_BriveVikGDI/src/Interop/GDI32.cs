@@ -26,7 +26,7 @@ using HPEN     = System.IntPtr;
 
 namespace BriveVik.GDI.Interop
 {
-  internal static class GDI32
+  internal static partial class GDI32
   {
     [DllImport ("gdi32.dll")]
     public static extern HANDLE SelectObject (HDC hdc, HANDLE h);

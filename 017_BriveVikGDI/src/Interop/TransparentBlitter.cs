@@ -1,7 +1,6 @@
 using System.Drawing.Imaging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
-using BriveVik.Drawing.Diagnostics;
 
 namespace BriveVik.GDI.Interop
 {

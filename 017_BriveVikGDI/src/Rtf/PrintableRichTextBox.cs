@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace BriveVik.GDI.Rtf
 {
     [ToolboxItem(false)]
-    public class PrintableRichTextBox : RichTextBox
+    public partial class PrintableRichTextBox : RichTextBox
     {
         /// <summary>
         /// Adds extended style bit 32 to every handle this control creates, so a recreated handle

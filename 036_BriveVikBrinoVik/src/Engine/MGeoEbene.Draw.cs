@@ -298,3 +298,20 @@ namespace BriveVik.BrinoVik
         }
     }
 }
+
+namespace BriveVik.BrinoVik
+{
+    public partial class MGeoHardcodedSymbol
+    {
+        /// <summary>Draws the hard-coded symbol into the rectangle (e.g. a preview), filled and outlined.</summary>
+        public static void Draw(ushort wSymbol, IGraphics g, Rectangle r, Color fill, Color line)
+        {
+            MSymboldarstellung sd = new MSymboldarstellung();
+            sd.SymbolNumber = wSymbol;
+            sd.Hg = fill;
+            sd.Vg = line;
+            float s = Math.Min(r.Width, r.Height);
+            MelraniaRenderer.DrawSymbol(g, sd, new PointF(r.X + r.Width / 2f, r.Y + r.Height / 2f), s);
+        }
+    }
+}

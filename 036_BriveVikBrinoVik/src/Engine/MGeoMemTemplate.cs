@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using BriveVik.Drawing;
 using MelraniaEngine;
 
 namespace BriveVik.BrinoVik
@@ -98,6 +99,31 @@ namespace BriveVik.BrinoVik
     /// <summary>What a self-aggregated geography (.refx) takes from its creation controller.</summary>
     public interface MSelfAggregatedGeographieOptions
     {
+        /// <summary>Hands the geography being built to the controller.</summary>
+        void AllowInitialize(MGeographie geo);
+
+        /// <summary>Number of levels, the brick level (the base map's areas) included.</summary>
+        ushort EbenenCount { get; }
+
+        /// <summary>Level of the base map whose areas are the bricks (0: its finest level).</summary>
+        ushort SrcBaseEbene { get; }
+
+        string MapDescription { get; }
+        string MapStand { get; }
+        string GetLayerName(ushort ebene);
+        string GetBorderName(ushort ebene);
+        string GetPluralName(ushort ebene);
+        string GetSingularName(ushort ebene);
+        ushort GetStellen(ushort ebene);
+        ushort GetStellenGesamt(ushort ebene);
         uint GetDistrictCount(ushort ebene);
+
+        /// <summary>The area of the coarser level that an area of the finer level belongs to (null: none).</summary>
+        MAreaID GetZuordnung(ushort ebeneFein, MAreaID aidFein, ushort ebeneGrob);
+
+        string GetAreaName(ushort ebene, MAreaID aid);
+        Brush GetAreaColor(ushort ebene, MAreaID aid);
+        MGrenzdarstellung GetDefaultGrenzdarstellung(ushort ebene);
+        MTextdarstellung GetDefaultTextdarstellung(ushort ebene);
     }
 }

@@ -5,6 +5,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.Commands
 {

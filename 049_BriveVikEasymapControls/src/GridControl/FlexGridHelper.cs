@@ -14,7 +14,7 @@ namespace BriveVik.Easymap.Controls.GridControl;
 		/// Ermittelt die selektierten Zeilen des Grids; gibt sie in einem Array von int zurück.
 		/// </summary>
 		/// <param name="grid">The grid.</param>
-		public static int[] GetSelectedRowIndizies(C1.Win.C1FlexGrid.C1FlexGrid grid)
+		public static int[] GetSelectedRowIndizies(this C1.Win.C1FlexGrid.C1FlexGrid grid)
 			{
 			List<int> list = new List<int>();
 			foreach (Row row in grid.Rows)
@@ -36,7 +36,7 @@ namespace BriveVik.Easymap.Controls.GridControl;
 		/// Ermittelt die selektierten Zeilen von Daten der Anzeige des Grids; gibt sie in einem Array von int zurück.
 		/// </summary>
 		/// <param name="grid">The grid.</param>
-		public static int[] GetSelectedDataRowIndizies(C1.Win.C1FlexGrid.C1FlexGrid grid)
+		public static int[] GetSelectedDataRowIndizies(this C1.Win.C1FlexGrid.C1FlexGrid grid)
 			{
 			List<int> list = new List<int>();
 			foreach (Row row in grid.Rows)
@@ -62,7 +62,7 @@ namespace BriveVik.Easymap.Controls.GridControl;
 		/// </summary>
 		/// <param name="grid">The grid.</param>
 		/// <param name="dataRowIndizies">The data row indizies.</param>
-		public static int[] GetRowIndiziesFromDataRowIndizies(C1.Win.C1FlexGrid.C1FlexGrid grid, int[] dataRowIndizies)
+		public static int[] GetRowIndiziesFromDataRowIndizies(this C1.Win.C1FlexGrid.C1FlexGrid grid, int[] dataRowIndizies)
 			{
 			if (dataRowIndizies == null)
 				return null;

@@ -27,6 +27,8 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+    using ApplyEditEventArgs = BriveVik.Easymap.Controls.FlexGrid.ApplyEditEventArgs;
+    using ColumnStyle = BriveVik.Data.Common.Columns.ColumnStyle;
     [System.Diagnostics.DebuggerDisplay("GridColumn = {GridColumn?.Caption}, Type = {GetType()}")]
     public class GridColumnHandler : IXmlSerializable, IGridColumnHandler, ITypeDescriptorContext, IServiceProvider
     {

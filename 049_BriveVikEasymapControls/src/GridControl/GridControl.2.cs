@@ -56,9 +56,14 @@ using DragEventHandler = System.Windows.Forms.DragEventHandler;
 using ImageList = System.Windows.Forms.ImageList;
 using Keys = System.Windows.Forms.Keys;
 using WidthTypeEnum = C1.Win.C1FlexGrid.WidthTypeEnum;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+    using C1EMFlexGrid = BriveVik.Easymap.Controls.FlexGrid.C1EMFlexGrid;
+    using SizeF = System.Drawing.SizeF;
+    using Color = System.Drawing.Color;
+    using TriState = BriveVik.Data.Common.Columns.RowState.TriState;
     public partial class GridControl : LTComponentUserControl, ICommandSupport, IUpdateSupport, IFireUpdateSupport, IIconProvider
     {
         public void UpdateVisualStyle()

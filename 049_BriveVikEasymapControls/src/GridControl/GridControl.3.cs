@@ -44,9 +44,11 @@ using BriveVik.Maps.Providers.Winforms;
 using BriveVik.Common.Help;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Controls.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+	using SizeF = System.Drawing.SizeF;
 	[LTHelp("GridControl")]
 	[Undo.SerializationUndo]
 	public partial class GridControl :	LTComponentUserControl, ICommandSupport,

@@ -32,9 +32,12 @@ using BriveVik.Data.Providers.ClipboardDataProvider;
 using BriveVik.Drawing;
 using BriveVik.Easymap.Controls.GridControl.DragDropAggregation;
 using BriveVik.WinApi;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+	using Column = BriveVik.Data.Common.Column;
+	using Point = System.Drawing.Point;
 	public partial class GridControl : Common.Controls.ComponentModel.LTComponentUserControl, ICommandSupport, IUpdateSupport, IFireUpdateSupport, IIconProvider
 	{
 		private void gridControl2_AfterSelChange(System.Object sender, C1.Win.C1FlexGrid.RangeEventArgs e)

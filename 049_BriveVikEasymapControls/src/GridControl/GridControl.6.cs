@@ -16,6 +16,8 @@ using BriveVik.Common.Logging;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+    using TriState = BriveVik.Data.Common.Columns.RowState.TriState;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
     using System.Linq;
     using BriveVik.Common;
     using BriveVik.Common.Logging;

@@ -29,9 +29,11 @@ using BriveVik.Data.Common.ColumnConstraints;
 
 using BriveVik.Undo.RawComponent;
 using BriveVik.Maps.Providers.Winforms.ImageProvider;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+	using TriState = BriveVik.Data.Common.Columns.RowState.TriState;
 	/// <summary>
 	/// Implements a selectable, filterable collection of objects.
 	/// </summary>

@@ -24,6 +24,7 @@ using System.Windows.Forms;
 using FontStyle = System.Drawing.FontStyle;
 
 namespace BriveVik.Easymap.Controls.GridControl;
+using C1EMFlexGrid = BriveVik.Easymap.Controls.FlexGrid.C1EMFlexGrid;
 
 [LTHelp("GridControl")]
 [SerializationUndo]

@@ -5,6 +5,7 @@ using BriveVik.Easymap.Controls.FlexGrid;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
+    using ApplyEditEventArgs = BriveVik.Easymap.Controls.FlexGrid.ApplyEditEventArgs;
     /// <summary>
     /// Behandelt die Grid-Ereignisse einer Spalte.
     /// </summary>

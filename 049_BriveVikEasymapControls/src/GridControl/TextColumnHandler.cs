@@ -9,6 +9,7 @@ using BriveVik.Data.Common.FormatSettings;
 using BriveVik.Easymap.Controls.FlexGrid;
 
 namespace BriveVik.Easymap.Controls.GridControl;
+using ApplyEditEventArgs = BriveVik.Easymap.Controls.FlexGrid.ApplyEditEventArgs;
 
 #region Class TextColumnHandler
 

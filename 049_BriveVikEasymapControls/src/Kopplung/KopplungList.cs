@@ -20,6 +20,7 @@ using BriveVik.Maps.Analysis.Common.UI;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Browsing.UIDescriptor;
 using BriveVik.WindowlessComponents;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.Kopplung
 {

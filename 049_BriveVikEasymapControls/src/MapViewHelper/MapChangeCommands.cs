@@ -33,6 +33,7 @@ using System.Threading.Tasks;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper
 {
+    using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
     // ReSharper disable InconsistentNaming
 
     /// <summary>

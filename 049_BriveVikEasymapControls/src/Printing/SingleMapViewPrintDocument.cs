@@ -16,6 +16,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
 using BriveVik.WindowlessComponents.Special.Predefined.Paging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.Printing
 {

@@ -30,10 +30,12 @@ using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Windows.Forms;
 using BriveVik.Easymap.Controls.Dialogs;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Easymap.Controls.Suche
 {
+    using WindowlessComponents = global::BriveVik.WindowlessComponents;
     /// <summary>
     /// Such-Werkzeug für Obkjektattribute der aktuell dargestellten Kartendarstellungsobjekte.
     /// Der Such-Dialog wird öffentlich verwendet über seine Schnittstelle IIteratingSerch.

@@ -12,6 +12,10 @@ using System.Drawing;
 using System.Windows.Forms;
 
 namespace BriveVik.Easymap.Controls.TreeNodeExplorer {
+    using RectangleF = System.Drawing.RectangleF;
+    using SolidBrush = System.Drawing.SolidBrush;
+    using Size = System.Drawing.Size;
+    using Color = System.Drawing.Color;
     public class PaperNode : WindowlessComponentNode {
         public PaperNode(NodeExplorer nodeExplorer, BriveVik.WindowlessComponents.Special.Predefined.Paper component) : base(nodeExplorer, component) { }
 

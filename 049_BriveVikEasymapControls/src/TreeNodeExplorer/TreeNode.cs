@@ -12,6 +12,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using static BriveVik.Drawing.Winforms.Extensions;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.SpecialSupports;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.TreeNodeExplorer
 {

@@ -16,9 +16,11 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using System;
 using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {
+    using IMultiChartEditor = BriveVik.Charts.Winforms.IMultiChartEditor;
     /// <summary>
     /// Builds the editor pages for one or more selected diagram components.
     /// </summary>

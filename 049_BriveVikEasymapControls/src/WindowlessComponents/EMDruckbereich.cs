@@ -16,6 +16,7 @@ using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Mouse.SelectionMode;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

@@ -65,8 +65,10 @@ using BriveVik.WindowlessComponents.Winforms;
 
 using Area = BriveVik.WindowlessComponents.Special.Predefined.Area;
 using PointF = BriveVik.Drawing.PointF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 using BriveVik.Common.Help;
 using BriveVik.Easymap.Controls.WindowlessComponents.Dialogs;

@@ -21,6 +21,7 @@ using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 
 #nullable enable
 namespace BriveVik.Easymap.Controls.WindowlessComponents;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 /// <summary>
 /// Wraps a single map element; the attributes hide it from the tree and keep its caption fixed.

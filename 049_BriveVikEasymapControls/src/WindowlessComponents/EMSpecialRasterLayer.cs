@@ -45,6 +45,8 @@ using BriveVik.Maps.Providers.Coordinates;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using BriveVik.Projection.CoordTransform;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

@@ -27,6 +27,7 @@ using DrawingStringAlignment = BriveVik.Drawing.StringAlignment;
 using System.Collections.Generic;
 using System.ComponentModel;
 using BriveVik.Common.Collections;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

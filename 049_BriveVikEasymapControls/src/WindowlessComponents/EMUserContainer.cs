@@ -28,6 +28,7 @@ using
 
 BriveVik.Maps.VectorTiles.HittestTools;
 using BriveVik.Common.Utilities;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

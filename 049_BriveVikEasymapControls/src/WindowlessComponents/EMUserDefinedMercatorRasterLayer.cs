@@ -55,9 +55,11 @@ using BriveVik.Projection.CommonCoordinateSystems;
 using BriveVik.Easymap.Controls.WindowlessComponents.VectorTiles;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.Maps.Providers;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {
+    using Layer = BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.Layer;
     /// <summary>
     /// class representing a raster map layer based upon tile services,
     /// including the rendering of vector tiles, which may be cached as bitmaps

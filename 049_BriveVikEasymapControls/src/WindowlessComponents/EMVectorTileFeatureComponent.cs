@@ -16,6 +16,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

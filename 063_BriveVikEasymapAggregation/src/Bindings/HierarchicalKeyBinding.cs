@@ -26,6 +26,7 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Undo.Special;
 using BriveVik.Easymap.Aggregation.Assignment;
+using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 
 namespace BriveVik.Easymap.Aggregation.Bindings
 {

@@ -40,6 +40,7 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views;
 using BriveVik.Data.Common.Views.Editors;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

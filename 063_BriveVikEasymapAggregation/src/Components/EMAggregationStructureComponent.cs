@@ -535,7 +535,7 @@ namespace BriveVik.Easymap.Aggregation.Components
 			get { return m_commands; }
 		}
 
-		protected override ILayerElement CreateElement(object key)
+		protected internal override ILayerElement CreateElement(object key)
 		{
 			return new Easymap.Aggregation.Components.Elements.EMAggregationStructureElement(this, key);
 		}

@@ -46,6 +46,7 @@ using Factories_Resources = BriveVik.Easymap.Aggregation.Factories.Factories_Res
 namespace BriveVik.Easymap.Aggregation.Factories
 {
   using GPLEntry = BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory._PhysicalMaps;
+  using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
   public class AggregationLayerFactory : EMGeographicLayerFactory, IFactoryBindingInformation
   {

@@ -40,6 +40,7 @@ using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
 using BriveVik.Drawing.CanvasDrawing;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.MouseModes
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Schema;
+using System.Xml.Serialization;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;

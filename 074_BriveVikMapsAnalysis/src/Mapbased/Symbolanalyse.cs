@@ -121,9 +121,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
       {
          // The slot numbers 1 to 3 pair each classification with its data column: colour, then
          // size, then shape.
-         UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungFarbe(), 1);
-         UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungGroesse(), 2);
-         UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungForm(), 3);
+         UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungFarbe, 1);
+         UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungGroesse, 2);
+         UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungForm, 3);
       }
 
       #region InternalGetEditor

@@ -477,9 +477,9 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
         protected override void UpdateDynamicKlassifizierungen()
         {
-            UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungFarbe(), 1);
-            UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungGroesse(), 2);
-            UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungForm(), 3);
+            UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungFarbe, 1);
+            UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungGroesse, 2);
+            UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungForm, 3);
         }
 
         protected override AnalysisEditor InternalGetEditor()

@@ -19,6 +19,7 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.Data;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.SpecialSupports;
+using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 #endregion
 
 namespace BriveVik.Maps.Aggregation.Components

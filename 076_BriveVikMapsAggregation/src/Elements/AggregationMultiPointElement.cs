@@ -11,6 +11,7 @@ namespace BriveVik.Maps.Aggregation.Elements
     using BriveVik.Geometry;
     using BriveVik.Maps.Aggregation.Layer;
     using BriveVik.Maps.Providers;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
     /// <summary>
     /// Point element for aggregated multiPoint layers.

@@ -35,6 +35,8 @@ using BriveVik.Maps.Aggregation.Layer.SpecialStyles;
 using BriveVik.Maps.Aggregation.References;
 
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 
 namespace BriveVik.Maps.Aggregation.Layer
 {

@@ -52,6 +52,7 @@ using BriveVik.Maps.Providers.Masks.RegionFuncs;
 using BriveVik.Maps.Providers.Masks.VisibilityCache;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Layer
 {

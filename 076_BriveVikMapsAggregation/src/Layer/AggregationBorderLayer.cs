@@ -33,6 +33,7 @@ using BriveVik.Maps.Providers.Masks.RegionFuncs;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Providers.StylingContexts;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Layer
 {

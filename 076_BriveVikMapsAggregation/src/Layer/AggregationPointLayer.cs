@@ -37,6 +37,7 @@ using BriveVik.Maps.Space;
 using BriveVik.Maps.Tools;
 using BriveVik.Maps.Tools.Controllers;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Layer {
   [DefaultResourceClass(typeof(Layer_Resources))]

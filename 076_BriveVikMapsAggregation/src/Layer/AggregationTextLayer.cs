@@ -27,6 +27,7 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
 using System.Xml.Serialization;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Layer
 {

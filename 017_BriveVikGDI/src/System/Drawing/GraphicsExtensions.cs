@@ -12,13 +12,13 @@ namespace System.Drawing
     /// Static helpers that read private state of a Graphics by reflection; no member here draws or
     /// changes the surface.
     /// </summary>
-    public class GraphicsExtensions
+    public static class GraphicsExtensions
     {
         /// <summary>
 		/// interne Image (Bitmap oder Metafile)
 		/// </summary>
 		[Description("Liefert das Image (Bitmap oder Metafile), sofern die Grafik auf einer Bitmap oder einem Metafile basiert.")]
-        public static Image GetBackingImage(Graphics g)
+        public static Image GetBackingImage(this Graphics g)
         {
             FieldInfo fi;
 
@@ -51,7 +51,7 @@ namespace System.Drawing
         /// interne Bitmap zur durch den Graphics-Zeichner bereitgestellten Bitmap
         /// </summary>
         [Description("Liefert die Bitmap, sofern die Grafik auf einer Bitmap basiert.")]
-		public static Bitmap GetBackingBitmap(Graphics g)
+		public static Bitmap GetBackingBitmap(this Graphics g)
         {
 			// Returns null both for surfaces with no backing image and for those backed by a
 			// Metafile.
@@ -67,7 +67,7 @@ namespace System.Drawing
         /// ( Graphics oder Bitmap machen das )
         /// </summary>
         [Description("Liefert true, wenn die Grafik einen Alphakanal hat. In diesem Fall sollte nicht mit GDI gezeichnet werden.")]
-        public static bool HasAlphaChannel(Graphics g)
+        public static bool HasAlphaChannel(this Graphics g)
         {
             if (g == null)
             {
@@ -127,7 +127,7 @@ namespace System.Drawing
         /// HybridBitmap mit alpha
         /// </summary>
         [Description("Liefert true, wenn die Grafik auf einer Hybrid-Bitmap mit Alpha-Kanal basiert.")]
-        public static bool BasedOnAlphaHybridBitmap(Graphics g)
+        public static bool BasedOnAlphaHybridBitmap(this Graphics g)
         {
             if (g == null)
             {
@@ -166,7 +166,7 @@ namespace System.Drawing
         /// da (z.B.) bei GDI die DPI immer 96x96dpi ist.
         /// </summary>
         [Description("Liefert die vorgesehene vertikale Auflösung. Diese kann von der aktuellen Auflösung der Grafik abweichen.")]
-        public static float DpiXSpecified(Graphics g)
+        public static float DpiXSpecified(this Graphics g)
         {
             if (g == null)
             {
@@ -191,7 +191,7 @@ namespace System.Drawing
         /// da (z.B.) bei GDI die DPI immer 96x96dpi ist.
         /// </summary>
         [Description("Liefert die vorgesehene horizontale Auflösung. Diese kann von der aktuellen Auflösung der Grafik abweichen.")]
-        public static float DpiYSpecified(Graphics g)
+        public static float DpiYSpecified(this Graphics g)
         {
             if (g == null)
             {

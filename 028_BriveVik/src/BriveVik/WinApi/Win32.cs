@@ -117,6 +117,11 @@ namespace BriveVik.WinApi
 			public int Top;
 			public int Right;
 			public int Bottom;
+
+			public static explicit operator Rectangle(RECT r)
+			{
+				return Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom);
+			}
 		}
 
 		[StructLayout(LayoutKind.Sequential)]

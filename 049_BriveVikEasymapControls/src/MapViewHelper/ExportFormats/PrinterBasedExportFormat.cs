@@ -17,6 +17,7 @@ using BriveVik.Export.ImageFormats;
 using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
 {

@@ -7,6 +7,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Export.ImageFormats;
 using BriveVik.OGRWrapper.GeoTiff;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
 {

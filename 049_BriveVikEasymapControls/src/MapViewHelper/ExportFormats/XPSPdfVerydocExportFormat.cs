@@ -18,6 +18,7 @@ using BriveVik.Common.UIServices;
 using BriveVik.Drawing;
 using BriveVik.Export.ImageFormats;
 using BriveVik.WinApi.Win32;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
     /// <summary>

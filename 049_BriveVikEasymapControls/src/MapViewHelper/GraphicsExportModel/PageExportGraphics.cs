@@ -27,6 +27,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 
 using Size = BriveVik.Drawing.Size;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.GraphicsExportModel;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.InsertElementMouseMode {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	/// <summary>
 	/// Starts an insertion mode on a map view and ends it when the selection target of that view
 	/// changes.

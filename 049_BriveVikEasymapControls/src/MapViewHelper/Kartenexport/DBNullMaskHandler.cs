@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.Kartenexport {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	/// <summary>
 	/// Builds one extra mask from the first area layer that has a non-empty element keyed by
 	/// DBNull, and applies it to the map for the duration of an export.

@@ -3,6 +3,7 @@ using BriveVik.Drawing;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.Kartenexport {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	/// <summary>
 	/// Log whose entries can scroll the map to the element or point they concern and mark it with
 	/// crosshairs.

@@ -9,6 +9,7 @@ using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.Controls.MapView_.Commands
 {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	#region CommandAusschnittKopieren
 	[CommandOrdinal(111)]
 	[Category("Edit\\CopyPaste")]

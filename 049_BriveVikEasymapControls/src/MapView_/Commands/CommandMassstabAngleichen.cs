@@ -11,6 +11,7 @@ using BriveVik.Maps.Layout;
 
 namespace BriveVik.Easymap.Controls.MapView_.Commands
 {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	#region CommandMassstabAngleichen
 	[CommandOrdinal(181)]
 	[Category("Edit\\Scale")]

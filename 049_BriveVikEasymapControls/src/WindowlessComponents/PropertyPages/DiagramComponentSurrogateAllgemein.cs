@@ -19,6 +19,7 @@ using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
+	using DataSourceEditor = BriveVik.Data.Common.Winforms.TypeEditors.DataSourceEditor;
 	/// <summary>
 	/// General property page for diagram components. It shows either the bound table or the bound
 	/// analysis, depending on the diagram type.

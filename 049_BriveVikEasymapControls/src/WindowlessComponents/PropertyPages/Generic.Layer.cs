@@ -26,6 +26,7 @@ using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Common.Interfaces.ControlBehaviour;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

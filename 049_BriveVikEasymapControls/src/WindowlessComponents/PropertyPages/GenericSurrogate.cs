@@ -28,9 +28,11 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Generic;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.CommandSupport;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
+    using AnchorEditor = BriveVik.WindowlessComponents.TypeEditor.AnchorEditor;
     /// <summary>
     /// Stellvertreterklasse des WindowlessComponent Anzeigeelements.
     /// </summary>

@@ -26,6 +26,7 @@ using Orientation = BriveVik.Drawing.Orientation;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
+    using DataSourceEditor = BriveVik.Data.Common.Winforms.TypeEditors.DataSourceEditor;
     
     /// <summary>
     /// Anzeige der Eigenschaften von <see cref="BaseDiagramSizeLegendComponent"/>

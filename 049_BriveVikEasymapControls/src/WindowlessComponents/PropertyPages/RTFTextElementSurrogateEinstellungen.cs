@@ -14,6 +14,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scriptable;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
+	using RTFTextReadOnlyConverter = BriveVik.Common.TypeConverter.RTFTextReadOnlyConverter;
 	[DefaultResourceClass (typeof (PropertyPages_Resources))]
 	internal class RTFTextElementSurrogateEinstellungen : GenericSurrogateDarstellung
     {

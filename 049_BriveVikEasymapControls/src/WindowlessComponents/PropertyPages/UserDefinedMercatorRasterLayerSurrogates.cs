@@ -31,6 +31,9 @@ using BriveVik.WindowlessComponents.Special.Predefined.Raster.WmsService;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
+	using ZoomlevelConverter = BriveVik.WindowlessComponents.Special.Predefined.Raster.ZoomlevelConverter;
+	using PredefinedWmtsService = BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems.PredefinedWmtsService;
+	using Keys = System.Windows.Forms.Keys;
 	[DefaultResourceClass(typeof(LocalizedResources.PropertyPages_Resources))]
 	public class UserDefinedMercatorRasterLayerSurrogates : GenericSurrogateDarstellung, INotifyPropertyChanged, ICommitablePage
 	{

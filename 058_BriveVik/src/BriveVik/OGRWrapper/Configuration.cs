@@ -6,7 +6,7 @@ namespace BriveVik.OGRWrapper
     /// Defines OGR global Configuration options. This properties are used for every shapefile and
     /// every drawing operation.
     /// </summary>
-    public class Configuration
+    public partial class Configuration
     {
         /// <summary>
         /// ogr allows to ignore quadtrees, that contain Invalid Features. Setting this Flag, causes an
@@ -16,8 +16,8 @@ namespace BriveVik.OGRWrapper
         {
             // Stored in a static field of Module1, so the setting is shared by all datasets in the
             // process.
-            get { return Module1.kq; }
-            set { Module1.kq = value; }
+            get { return Module1.g_bThrowExceptionForInvalidQix; }
+            set { Module1.g_bThrowExceptionForInvalidQix = value; }
         }
 
         /// <summary>
@@ -28,8 +28,8 @@ namespace BriveVik.OGRWrapper
         {
             // Shared process-wide in the same way as the other options here; a single dataset
             // cannot override it.
-            get { return Module1.kp; }
-            set { Module1.kp = value; }
+            get { return Module1.g_bConvertAllNumericTypesToDouble; }
+            set { Module1.g_bConvertAllNumericTypesToDouble = value; }
         }
 
 

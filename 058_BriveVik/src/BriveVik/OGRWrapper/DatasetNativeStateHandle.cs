@@ -11,7 +11,7 @@ namespace BriveVik.OGRWrapper
     /// Owns a native dataset state. A zero handle means it has no state or has already been
     /// released.
     /// </summary>
-    internal class DatasetNativeStateHandle : SafeHandle
+    internal partial class DatasetNativeStateHandle : SafeHandle
     {
         #region Construction
 

@@ -4,6 +4,8 @@ using BriveVik.OGRWrapper.Geometries;
 
 namespace BriveVik.OGRWrapper
 {
+	using Geometry = BriveVik.OGRWrapper.Geometries.Geometry;
+
 	/// <summary>
 	/// Contains a delegate, that allows the fetching of the nearest FID
 	/// to a specific location within a specific maximum distance on a dataset.

@@ -50,7 +50,7 @@ namespace BriveVik.OGRWrapper
         /// <param name="envelope">In terms of measurement/coordinate system of drawing. X increases right, Y increases up. The drawing origo of GDI coordinates has its origo in the top left corner, X increases right, Y increases down.</param>
         /// <param name="logicalPixel">Logical pixel in measurement/coordinate system of drawing, typically 1.0f</param>
         /// <param name="pw">Generalized pen width</param>
-        public unsafe DrawingOptions(ID2D1DCRenderTarget* rt, CDC* pdc, ShapeFile shpFile, ID2D1Brush* brush, ID2D1Brush* pen, ID2D1StrokeStyle* pstroke, System.Drawing.RectangleF envelope, float logicalPixel, float pw)
+        public unsafe DrawingOptions(ID2D1DCRenderTarget* rt, CDC* pdc, Layer shpFile, ID2D1Brush* brush, ID2D1Brush* pen, ID2D1StrokeStyle* pstroke, System.Drawing.RectangleF envelope, float logicalPixel, float pw)
         {
             grfx = null;
             this.pdc = pdc;
@@ -174,7 +174,7 @@ namespace BriveVik.OGRWrapper
         unsafe public ID2D1Brush* ppenD2D;
         unsafe public ID2D1StrokeStyle* pstrokeD2D;
         unsafe public ID2D1Geometry* m_pD2DGeo;
-        public ShapeFile pShpFile;
+        public Layer pShpFile;
 #endregion
     }
 }

@@ -4,6 +4,8 @@ using BriveVik.OGRWrapper.Geometries;
 
 namespace BriveVik.OGRWrapper
 {
+	using Geometry = BriveVik.OGRWrapper.Geometries.Geometry;
+
 	internal class FilterFeaturesAtHandler
 	{
 		private PointF m_ptQuery ;

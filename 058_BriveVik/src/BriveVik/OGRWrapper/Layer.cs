@@ -10,6 +10,7 @@ using System.Threading;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 #pragma warning disable 162,219
 

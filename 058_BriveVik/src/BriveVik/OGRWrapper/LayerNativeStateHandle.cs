@@ -10,7 +10,7 @@ namespace BriveVik.OGRWrapper
     /// <summary>
     /// Owns a native layer state. A zero handle means it has no state or has already been released.
     /// </summary>
-    internal class LayerNativeStateHandle : SafeHandle
+    internal partial class LayerNativeStateHandle : SafeHandle
     {
         #region Construction
 

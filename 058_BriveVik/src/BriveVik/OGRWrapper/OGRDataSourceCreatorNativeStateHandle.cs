@@ -11,7 +11,7 @@ namespace BriveVik.OGRWrapper
     /// Owns the native state of a data source creator. A zero handle means it has no state or has
     /// already been released.
     /// </summary>
-    internal class OGRDataSourceCreatorNativeStateHandle : SafeHandle
+    internal partial class OGRDataSourceCreatorNativeStateHandle : SafeHandle
     {
         #region Construction
 

@@ -5,7 +5,7 @@ namespace BriveVik.OGRWrapper
 	/// <summary>
 	/// Exposes no members; the version field is private to this class.
 	/// </summary>
-	public class OgrInfo
+	public partial class OgrInfo
 	{
 		private static Version _OgrVersion;
 	}

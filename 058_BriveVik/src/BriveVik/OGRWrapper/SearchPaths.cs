@@ -5,7 +5,7 @@ namespace BriveVik.OGRWrapper
     /// <summary>
     /// Encapsulates access to some properties like the ResourcePath, where the gdal-data-directory is to be found.
     /// </summary>
-    public class SearchPaths
+    public partial class SearchPaths
     {
         /// <summary>
         /// This method returns the ressource-path for the ogr-data. 

@@ -33,6 +33,7 @@ using System.Windows.Forms;
 using System.WinFormsUI_System_Extensions;
 using System.Xml;
 using System.Xml.Serialization;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Internal
 {

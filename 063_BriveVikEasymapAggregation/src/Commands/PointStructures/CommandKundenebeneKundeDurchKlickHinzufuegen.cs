@@ -22,6 +22,7 @@ using CC = BriveVik.Easymap.Controls;
 using BriveVik.Common.Interfaces;
 using BriveVik.Maps.Aggregation.Layer.PointStructures;
 using BriveVik.Common.Graphics;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands.PointStructures {
   [Category("04r_Bearbeiten_Kunden")]

@@ -14,6 +14,7 @@ using BriveVik.Projection;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.Factories.Internal
 {

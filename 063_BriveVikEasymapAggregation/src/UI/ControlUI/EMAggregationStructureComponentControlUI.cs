@@ -40,6 +40,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using JetBrains.Annotations;
 using Guid = System.Guid;
+using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 using static BriveVik.Easymap.Aggregation.UI.ControlUI.ControlUI_Resources;
 
 namespace BriveVik.Easymap.Aggregation.UI.ControlUI

@@ -9,6 +9,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.UI.PointStructures
 {

@@ -4,6 +4,7 @@ using BriveVik.Common.Conversion;
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.AnalysisLegendDescriptionSupport;
+using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;

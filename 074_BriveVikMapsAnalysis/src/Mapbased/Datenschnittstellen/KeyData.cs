@@ -37,9 +37,9 @@ namespace BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen
 	}
 	public class KeyData: IKeyData
 	{
-		private Lt.Maps.Analysis.Mapbased.Analysen.MapBasedAnalysis m_analyse;
+		private Lt.Maps.Analysis.Mapbased.MapBasedAnalysis m_analyse;
 		private object m_key;
-		public KeyData(Lt.Maps.Analysis.Mapbased.Analysen.MapBasedAnalysis analyse, object key)
+		public KeyData(Lt.Maps.Analysis.Mapbased.MapBasedAnalysis analyse, object key)
 		{
 			this.m_analyse = analyse;
 			this.m_key = key;

@@ -1,5 +1,5 @@
 using BriveVik.Maps.Analysis.PropertyPages;
-using BriveVik.Maps.Analysis.Mapbased.Analysen;
+using BriveVik.Maps.Analysis.Recordbased.Editors;
 
 namespace BriveVik.Maps.Analysis.Mapbased.Editors
 {

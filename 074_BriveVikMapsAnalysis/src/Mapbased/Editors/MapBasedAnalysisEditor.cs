@@ -8,7 +8,7 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Analysis.Common.Editors;
-using BriveVik.Maps.Analysis.Mapbased.Analysen;
+using BriveVik.Maps.Analysis.Recordbased.Editors;
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Enumerators;
 

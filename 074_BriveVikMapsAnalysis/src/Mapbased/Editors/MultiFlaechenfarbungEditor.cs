@@ -1,7 +1,7 @@
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Enumerators;
 using BriveVik.Maps.Analysis.Data.ResultTables.TypeConverters;
-using BriveVik.Maps.Analysis.Mapbased.Analysen;
+using BriveVik.Maps.Analysis.Recordbased.Editors;
 using BriveVik.Maps.Analysis.PropertyPages;
 using Lt = BriveVik;
 

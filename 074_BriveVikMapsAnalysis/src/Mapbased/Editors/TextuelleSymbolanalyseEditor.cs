@@ -2,7 +2,7 @@ using BriveVik.Common;
 using BriveVik.Data.Enumerators;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Mapbased.Analysen;
+using BriveVik.Maps.Analysis.Recordbased.Editors;
 using BriveVik.Maps.Analysis.PropertyPages;
 using System.ComponentModel;
 using Lt = BriveVik;

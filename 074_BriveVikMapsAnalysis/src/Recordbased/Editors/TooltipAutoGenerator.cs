@@ -8,7 +8,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
   using BriveVik.Data.Matching.Tags;
   using BriveVik.Maps.Analysis.PropertyPages;
 
-  internal class TooltipAutoGenerator
+  public class TooltipAutoGenerator
   {
     protected RecordbasedAnalysis m_analysis;
 

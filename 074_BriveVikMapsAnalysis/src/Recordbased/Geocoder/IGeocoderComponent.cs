@@ -1,6 +1,17 @@
+using System.ComponentModel;
+
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.ComponentModel.ReadyStatePattern;
+using BriveVik.Maps.Providers;
+
 namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 {
-	public interface IGeocoderComponent
+	/// <summary>
+	/// Bestimmt die Position eines Datensatzes einer Tabelle. Ready meldet, ob die Positionen
+	/// schon bestimmt werden können.
+	/// </summary>
+	public interface IGeocoderComponent : ILTComponent, IReadyState
 	{
+		IGeoCoordinate GetPosition(ITypedList table, object row);
 	}
 }

@@ -24,6 +24,7 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Aggregation.Layer.DistrictLocations.Layout;
 using BriveVik.Maps.Aggregation.Elements.DistrictLocations;
+using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 namespace BriveVik.Maps.Aggregation.Layer.DistrictLocations
 {
 	/// <summary>

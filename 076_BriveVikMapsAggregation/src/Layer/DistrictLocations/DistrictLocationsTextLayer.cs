@@ -20,6 +20,7 @@ using BriveVik.Maps.Aggregation.Elements.DistrictLocations;
 using BriveVik.Maps.Aggregation.Helper;
 using BriveVik.Maps.Aggregation.Layer.Helper;
 using BriveVik.Maps.Aggregation.Physical;
+using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 
 namespace BriveVik.Maps.Aggregation.Layer.DistrictLocations
 {

@@ -12,6 +12,7 @@ using BriveVik.Drawing.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms

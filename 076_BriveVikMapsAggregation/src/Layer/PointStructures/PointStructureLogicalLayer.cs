@@ -38,6 +38,7 @@ using BriveVik.Maps.Providers.Collections;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Aggregation.Layer.PointStructures;
 

@@ -1,4 +1,3 @@
-using BriveVik.Common.Diagnostics;
 using BriveVik.Drawing;
 using System;
 

@@ -1,5 +1,6 @@
 namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
 {
+    using WindowlessComponents = global::BriveVik.WindowlessComponents;
     using BriveVik.Common;
     using BriveVik.Common.ComponentModel;
     using BriveVik.Common.Controls.Localization;

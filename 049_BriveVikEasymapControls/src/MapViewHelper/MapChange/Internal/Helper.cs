@@ -20,6 +20,7 @@ using BriveVik.Maps.Providers.MELRANIA.Physical;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal {
+    using WindowlessComponents = global::BriveVik.WindowlessComponents;
     internal static class Helper {
         /// <summary>
         /// Returns null when the structure is not bound to a physical map.

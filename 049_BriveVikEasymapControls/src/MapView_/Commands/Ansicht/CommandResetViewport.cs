@@ -4,6 +4,7 @@ using BriveVik.Common.CommandSupport;
 
 namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht
 {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	[CommandOrdinal(364)]
 	[Category(@"Ansicht\ZoomExt2")]
 	public class CommandResetViewport : MapViewCommand

@@ -5,6 +5,7 @@ using BriveVik.WinApi;
 using BriveVik.WindowlessComponents;
 namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht
 {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	internal class CommandRotateObjectRight : MapViewCommand
 	{
 		#region Template

@@ -9,6 +9,7 @@ using BriveVik.Easymap.Controls.MapViewHelper;
 
 namespace BriveVik.Easymap.Controls.MapView_.Commands.Edit
 {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	[CommandOrdinal(119)]
 	[Category(@"Edit\CopyPaste")]
 	public class CommandDelete : MapViewCommand

@@ -7,7 +7,6 @@ using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Windows.Forms;
 using System.Drawing;
-using ClipperLib;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMMapObjectWrapperCommands
 {

@@ -21,6 +21,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementa
 using LTPropertyResAttribute = BriveVik.Common.PropertyGrid.LTPropertyResAttribute;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisLegend;
+using BrushDropDownEditor = BriveVik.Common.Controls.TypeEditors.BrushDropDownEditor;
 
 [DefaultResourceClass(typeof(PropertyPages_Resources))]
 public class LegendSurrogateHistogrammBuilder : BaseLegendBuilderSurrogate

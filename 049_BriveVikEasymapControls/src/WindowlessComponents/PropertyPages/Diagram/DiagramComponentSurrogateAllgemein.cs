@@ -13,6 +13,7 @@ using BriveVik.Maps.Analysis.Common.Editors;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Diagram
 {
+    using DataSourceEditor = BriveVik.Data.Common.Winforms.TypeEditors.DataSourceEditor;
     /// <summary>
     /// General page for any diagram; the table and the analysis entries share one order slot
     /// because at most one of them is shown, chosen by the element's type.

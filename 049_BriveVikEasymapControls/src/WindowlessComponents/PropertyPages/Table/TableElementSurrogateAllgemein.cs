@@ -21,6 +21,7 @@ using System.Windows.Forms;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Table
 {
+	using DataSourceEditor = BriveVik.Data.Common.Winforms.TypeEditors.DataSourceEditor;
 	[DefaultResourceClass(typeof(PropertyPages_Resources))]
 	public class TableElementSurrogateAllgemein : GenericSurrogate
 	{

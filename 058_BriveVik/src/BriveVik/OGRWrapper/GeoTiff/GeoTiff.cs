@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace BriveVik.OGRWrapper.GeoTiff;
 
-public class GeoTiff
+public partial class GeoTiff
 {
     /// <summary>
     /// Runs the native setup calls once, before the first use of this type. TFW writing defaults to

@@ -252,7 +252,7 @@ public unsafe partial class LineString : Geometry
 
 
 [DebuggerDisplay("Count={Count}, Type={GetType().FullName}")]
-public unsafe class LinearRing : LineString
+public unsafe partial class LinearRing : LineString
 {
     public LinearRing(OGRLinearRing* pLinearRing) : base((OGRLineString*)pLinearRing)
     {
@@ -708,7 +708,7 @@ public unsafe class MultiPoint : GeometryCollection
     }
 }
 
-public unsafe class WktStringConversion
+public unsafe partial class WktStringConversion
 {
     public WktStringConversion()
     {

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using WinDrwa = BriveVik.Drawing.Winforms;
 
 using BriveVik.GDI.Interop;
+using BriveVik.Drawing.Interop;
 
 namespace BriveVik.OGRWrapper.Interop
 {

@@ -29,6 +29,7 @@ using BriveVik.Common.Controls.Textfields;
 using System.Windows.Forms;
 using BriveVik.Easymap.App.Dialogs;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands.BegrenzungFestlegen
 {

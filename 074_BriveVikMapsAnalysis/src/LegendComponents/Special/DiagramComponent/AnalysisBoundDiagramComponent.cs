@@ -27,6 +27,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
 using System.Xml;
+using IBoundLegendVisibilityControllerProperty = BriveVik.WindowlessComponents.Special.Predefined.Legends.VisibilityControllers.IBoundLegendVisibilityControllerProperty;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
 {

@@ -16,6 +16,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.Internal;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.LayerBased {
+   using WindowlessComponents = global::BriveVik.WindowlessComponents;
    /// <summary>
    /// Shared base for layer-based freehand shapes; finds the MapView through the layer's control.
    /// </summary>

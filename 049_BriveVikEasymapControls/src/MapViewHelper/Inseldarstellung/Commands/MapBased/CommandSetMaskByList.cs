@@ -24,6 +24,7 @@ using BriveVik.Easymap.Controls.Dialogs.Hierarchical;
 using BriveVik.Common.Hierarchy;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapBased {
+   using WindowlessComponents = global::BriveVik.WindowlessComponents;
    /// <summary>
    /// auswahl der ort nach liste
    /// </summary>

@@ -16,6 +16,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.Internal;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapBased {
+   using WindowlessComponents = global::BriveVik.WindowlessComponents;
    /// <summary>
    /// Shared base for the map-based freehand shapes; finds the mouse mode manager through the
    /// MapView that hosts the map.

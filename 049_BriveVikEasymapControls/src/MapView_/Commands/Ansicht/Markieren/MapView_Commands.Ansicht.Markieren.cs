@@ -1,6 +1,7 @@
 using System.ComponentModel;
 namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren
 {
+	using WindowlessComponents = global::BriveVik.WindowlessComponents;
 	[Category(@"Edit\Mark")]
 	[Common.CommandSupport.CommandOrdinal(158)]
 	public class CommandMarkAll : MapViewCommand
