@@ -104,6 +104,10 @@ namespace BriveVik.OGRWrapper
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern void OGR_F_SetFieldDateTime(IntPtr hFeature, int i, int year, int month, int day, int hour, int minute, int second, int tz);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr OGR_F_GetStyleString(IntPtr hFeature);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern void OGR_F_SetStyleString(IntPtr hFeature, byte[] style);
+        [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern int OGR_SM_GetPartCount(IntPtr hSM, byte[] styleString);
+        [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr OGR_SM_GetPart(IntPtr hSM, int nPartId, byte[] styleString);
+        [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr OGR_ST_GetStyleString(IntPtr hST);
+        [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern void OGR_ST_Destroy(IntPtr hST);
         #endregion
 
         #region OGR-Geometrie, Koordinatensysteme

@@ -109,6 +109,7 @@ public class BaseElement : ILayerElement, IRectBound, IPolygonBound, IOutputBoun
 
 		// The shape is built on each access, so it is disposed here after the test.
 		using var shape = Shape;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 		// Dieser Fall tritt beim starken Vereinfachen auf.
 		if (shape is null)

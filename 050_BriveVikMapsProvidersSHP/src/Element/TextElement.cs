@@ -22,6 +22,7 @@ using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.Maps.Providers.SpecialSupports;
 using IDrawTextWithOwnStyle = BriveVik.Maps.Layout.Styles.SpecialSupports.IDrawTextWithOwnStyle;
 using BriveVik.OGRWrapper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Element
 {

@@ -63,7 +63,7 @@ namespace BriveVik.Maps.Providers.SHP.Internal
 				return new PolyPolylineF();
 			return geometrie.ToPolyPolylineF();
 		}
-		public static IEnumerable<PointF> GetTotalPoints(BriveVik.OGRWrapper.Geometries.Geometry? geometrie)
+		public static IEnumerable<PointF> GetTotalPoints(this BriveVik.OGRWrapper.Geometries.Geometry? geometrie)
 		{
 			// Materialised to an array so the geometry tree is walked once per call.
 			return GetTotalPointsIntl(geometrie).ToArray();

@@ -29,6 +29,7 @@ using static BriveVik.Common.Xml.LTXmlWriterHelper;
 using static BriveVik.Common.Xml.LTXmlWriterHelperPolygonExtensions;
 using Position = BriveVik.Maps.Providers.SHP.Element.PointElement.Position;
 using RW = BriveVik.Common.Xml.LTXmlReaderHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {

@@ -38,6 +38,7 @@ using DrawingPoint = System.Drawing.Point;
 
 using FeatureInfos = BriveVik.OGRWrapper.FeatureInfos;
 using OgrGeometry = BriveVik.OGRWrapper.Geometries.Geometry;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 using IEntityNameByStyleType = BriveVik.Maps.Layout.ISupportsEntityNameByStyleType<BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes>;
 

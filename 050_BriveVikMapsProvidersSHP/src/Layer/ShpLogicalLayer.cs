@@ -65,6 +65,7 @@ using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.OGRWrapper;
 using BriveVik.OGRWrapper.Geometries;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {

@@ -3,6 +3,8 @@ using BriveVik.OGRWrapper;
 using BriveVik.Projection;
 namespace BriveVik.Maps.Providers.SHP.Physical
 {
+    using Layer = BriveVik.OGRWrapper.Layer;
+
     /// <summary>
     /// Pool of loaded OGR layers shared by all callers through the single Instance; the constructor
     /// is private so no second pool can exist.

@@ -31,10 +31,12 @@ using BriveVik.OGRWrapper;
 using BriveVik.Projection;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Settings;
+using Helper = BriveVik.Maps.Providers.SHP.Physical.Internal.Helper;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {
     using Layer = BriveVik.OGRWrapper.Layer;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
     [DebuggerDisplay("ConnectionString = {ConnectionString}, Type = {GetType()}")]
     public abstract class OgrBasePhysicalMap : IPhysicalMap, IDisposable, IComparable, ICommandSupport, IHasBrowseResult,

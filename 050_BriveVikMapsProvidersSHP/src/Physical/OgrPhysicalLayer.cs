@@ -21,6 +21,7 @@ using BriveVik.Maps.Providers.SHP.Layer.Special;
 using BriveVik.Maps.Providers.SHP.Layer.SpecialTextual;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.OGRWrapper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {

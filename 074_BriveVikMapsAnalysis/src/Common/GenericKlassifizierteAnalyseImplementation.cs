@@ -204,6 +204,17 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>
+		/// Der Pinsel für einen Datensatz aus der ersten Klassifizierung (dem ersten
+		/// Gestaltungsmerkmal), bestimmt über den Farbwert. null, wenn keine Klasse passt.
+		/// </summary>
+		public virtual BriveVik.Drawing.Brush GetBrush(IDrawObjectDataProvider dodp)
+		{
+			if(Count == 0 || dodp == null)
+				return null;
+			return GetKlassifizierung(0).Analyse(dodp.WertFarbe)?.farbe;
+		}
+
+		/// <summary>
 		/// Skaliert die Größen aller Klassifizierungen, die eine Größe tragen.
 		/// </summary>
 		public virtual void ScaleSizes(double faktor)

@@ -118,7 +118,7 @@ namespace BriveVik.Maps.Aggregation.Components
         /// <summary>
         /// Name der Instanz
         /// </summary>
-        public virtual string Name
+        public override string Name
         {
             get { return m_implComponent.Name; }
             set
@@ -134,7 +134,7 @@ namespace BriveVik.Maps.Aggregation.Components
         /// <summary>
         /// Text, der im Baum für diese Source angezeigt wird
         /// </summary>
-        public virtual string Caption
+        public override string Caption
         {
             get { return m_implComponent.Caption; }
             set

@@ -199,6 +199,11 @@ namespace BriveVik.Maps.Aggregation.Physical
         #region Eigenschaften
 
         /// <summary>
+        /// Eindeutiger Name der Struktur (wird in der Komponente überschrieben)
+        /// </summary>
+        public virtual string Name { get; set; }
+
+        /// <summary>
         /// Anzeigename der Struktur (wird in der Komponente überschrieben)
         /// </summary>
         public virtual string Caption

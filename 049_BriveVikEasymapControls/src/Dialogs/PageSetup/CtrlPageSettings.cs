@@ -164,7 +164,7 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
                         // added with the Hundredths unit instead of centimetres.
                         comboBoxFlaechenauswahl.Items.Add(
                             new PhysicalPageSizeF(aPaper.Width, aPaper.Height, aPaper.PaperName,
-                                DeviceIndependentPageSettings.MeasurementUnit.Hundredths));
+                                DeviceIndependentPageSettings.MeasurementUnit.HundrethInches));
                     }
                 }
                 // Setting SelectedItem and the orientation buttons raises their change events.

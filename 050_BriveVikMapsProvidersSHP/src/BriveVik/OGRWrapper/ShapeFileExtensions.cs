@@ -3,6 +3,8 @@ using BriveVik.OGRWrapper.Geometries;
 
 namespace BriveVik.OGRWrapper
 {
+	using Geometry = BriveVik.OGRWrapper.Geometries.Geometry;
+
 	static class ShapeFileExtensions
 	{
 		/// <summary>

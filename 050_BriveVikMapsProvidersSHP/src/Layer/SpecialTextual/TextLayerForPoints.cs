@@ -15,6 +15,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Providers.SHP.Layer.Special;
 using BriveVik.OGRWrapper.Geometries;
 using JetBrains.Annotations;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual;
 

@@ -26,6 +26,7 @@ using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.OGRWrapper;
 using BriveVik.Projection;
 using BriveVik.Common.IO;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 {

@@ -14,6 +14,7 @@ using BriveVik.Common;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Logging;
 using System.Linq;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Maps.Providers.SHP.Physical.Creation

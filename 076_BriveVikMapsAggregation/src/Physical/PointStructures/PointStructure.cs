@@ -55,9 +55,9 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
         /// <summary>
         /// <see langword="true"/>, sobald die Tabelle der Punkte erzeugt wurde
         /// </summary>
-        protected bool IsDataSourceCreated
+        protected bool IsDataSourceCreated()
         {
-            get { return m_dataSource != null; }
+            return m_dataSource != null;
         }
 
         protected virtual PointStructureDataSource CreatePointStructureDataSource()
