@@ -4,7 +4,8 @@ namespace BriveVik.Common.TypeConverter
     {
         Left,
         Center,
-        Right
+        Right,
+        Horizontal
     }
 
     /// <summary>

@@ -24,6 +24,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Text;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Element;
 
@@ -109,7 +110,6 @@ public class BaseElement : ILayerElement, IRectBound, IPolygonBound, IOutputBoun
 
 		// The shape is built on each access, so it is disposed here after the test.
 		using var shape = Shape;
-using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 		// Dieser Fall tritt beim starken Vereinfachen auf.
 		if (shape is null)

@@ -118,9 +118,9 @@ namespace BriveVik.WinApi
 			public int Right;
 			public int Bottom;
 
-			public static explicit operator Rectangle(RECT r)
+			public static explicit operator System.Drawing.Rectangle(RECT r)
 			{
-				return Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom);
+				return System.Drawing.Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom);
 			}
 		}
 

@@ -1,6 +1,0 @@
-namespace BriveVik.Maps.Analysis.LegendComponents
-{
-	public class LegendKlassifizierung
-	{
-	}
-}

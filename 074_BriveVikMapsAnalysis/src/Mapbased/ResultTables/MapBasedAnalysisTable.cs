@@ -1,6 +1,0 @@
-namespace BriveVik.Maps.Analysis
-{
-	public class MapBasedAnalysisTable
-	{
-	}
-}
