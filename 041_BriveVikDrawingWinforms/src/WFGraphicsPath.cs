@@ -2,7 +2,7 @@ using System;
 using OTS = System.Drawing.Drawing2D;
 
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using System.Runtime.InteropServices;
 using System.Reflection;
 

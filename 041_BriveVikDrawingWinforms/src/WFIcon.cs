@@ -7,7 +7,7 @@ using BriveVik.Drawing.Imaging;
 
 using System.Runtime.InteropServices;
 
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using IOPath = System.IO.Path;
 using System.IO;
 

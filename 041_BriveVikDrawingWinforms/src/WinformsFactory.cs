@@ -10,7 +10,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.OutputCorrection;
 using BriveVik.Drawing.Text;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using GFont = System.Drawing.Font;
 using GGraphics = System.Drawing.Graphics;
 using GIFormat = BriveVik.Drawing.Imaging.PixelFormat;
