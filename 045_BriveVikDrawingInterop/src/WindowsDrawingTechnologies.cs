@@ -9,6 +9,18 @@ namespace BriveVik.Drawing.Interop
 		GdiPlus = 1,
 		D2DSoftware = 2,
 		D2DHardware = 0xfe,
-		Invalid = 0xff
+		Invalid = 0xff,
+
+		// Mixed GDI and GDI+ drawing, and extended GDI+ drawing, as the OGR wrapper offers them.
+		MixedGdiGdiPlus = 3,
+		GDIPlusEx = 4,
+
+		// Other names for the same settings, as the OGR wrapper and the SHP layers spell them.
+		Gdip = GdiPlus,
+		Gdiplus_no_Alpha = GdiPlus,
+		Legacy = Gdi,
+		Gdiplus_and_Fallback = MixedGdiGdiPlus,
+		All = GDIPlusEx,
+		Unknown = Invalid
 	}
 }

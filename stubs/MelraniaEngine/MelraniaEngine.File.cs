@@ -235,6 +235,33 @@ namespace MelraniaEngine
             template.Closed = false;
         }
 
+        /// <summary>The content of a template (styles and template layers) as bytes, without file header.</summary>
+        internal static byte[] TemplateBytes(GeoTemplate template)
+        {
+            using (var ms = new MemoryStream())
+            {
+                using (var w = new BinaryWriter(ms, Encoding.UTF8, true))
+                {
+                    WriteTemplateBody(w, template);
+                }
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>Replaces the content of dst by a deep copy of the content of src.</summary>
+        internal static void CopyTemplate(GeoTemplate src, GeoTemplate dst)
+        {
+            byte[] data = TemplateBytes(src);
+            dst.Textdarstellungen.Clear();
+            dst.Symboldarstellungen.Clear();
+            dst.Grenzdarstellungen.Clear();
+            dst.Layers.Clear();
+            using (var r = new BinaryReader(new MemoryStream(data), Encoding.UTF8))
+            {
+                ReadTemplateBody(r, dst);
+            }
+        }
+
         internal static void WriteTemplate(GeoTemplate template, string fileName)
         {
             using (var w = new BinaryWriter(File.Create(fileName), Encoding.UTF8))

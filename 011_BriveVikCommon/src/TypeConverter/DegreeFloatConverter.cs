@@ -69,7 +69,7 @@ namespace BriveVik.Common.TypeConverter
 
         }
 
-        FormatAlignment IFormatAlignment.FormatAllignment
+        FormatAlignment IFormatAlignment.FormatAlignment
         {
             get { return FormatAlignment.Right; }
         }

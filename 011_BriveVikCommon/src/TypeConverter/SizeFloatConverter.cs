@@ -333,7 +333,7 @@ namespace BriveVik.Common.TypeConverter
             return f;
         }
 
-        public FormatAlignment FormatAllignment
+        public FormatAlignment FormatAlignment
         {
             get { return FormatAlignment.Right; }
         }

@@ -79,6 +79,39 @@ namespace BriveVik.BrinoVik
             }
         }
 
+        /// <summary>Replaces the content of this template (styles, template layers, shadow, colours) by a copy of src.</summary>
+        public void CopyFrom(MGeoTemplate src)
+        {
+            if (src == null)
+            {
+                throw new ArgumentNullException("src");
+            }
+            MelraniaFile.CopyTemplate(src.Template, Template);
+        }
+
+        /// <summary>true if this template holds the same content as other.</summary>
+        public bool ContentEquals(MGeoTemplate other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+            byte[] a = MelraniaFile.TemplateBytes(Template);
+            byte[] b = MelraniaFile.TemplateBytes(other.Template);
+            if (a.Length != b.Length)
+            {
+                return false;
+            }
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (a[i] != b[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         /// <summary>Writes the template to bytes.</summary>
         public bool BinaryWrite(out byte[] data)
         {

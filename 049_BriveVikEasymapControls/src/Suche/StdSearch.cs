@@ -73,7 +73,7 @@ namespace BriveVik.Easymap.Controls.Suche
         /// '.', '-' usw., aus Suchanfragen und Suchattributen entfernt werden sollen.
         /// </summary>
         private bool m_bLazyComparison;
-        private SearchIndications m_searchIndication = SearchIndications.DrawLine;
+        private SearchIndications m_searchIndication = SearchIndications.Crosslines;
         private string m_currAutoCompletePrefix;
         private int m_maxResults = -1; // MaxResults
 
@@ -726,7 +726,7 @@ namespace BriveVik.Easymap.Controls.Suche
 
             // The old crosshair area is invalidated before the index changes, because CurrentMark
             // depends on the index.
-            if (SearchIndication == SearchIndications.DrawLine)
+            if (SearchIndication == SearchIndications.Crosslines)
             {
                 InvalidateCurrentMark();
             }
@@ -761,7 +761,7 @@ namespace BriveVik.Easymap.Controls.Suche
                 var ptNewCenter = wrm.InverseTransform.TransformPoint(currMark);
                 wrm.ScrollRect(ptNewCenter);
             }
-            if (SearchIndication == SearchIndications.DrawLine)
+            if (SearchIndication == SearchIndications.Crosslines)
             {
                 // Invalidating again after the move repaints the crosshair at the new position.
                 InvalidateCurrentMark();
@@ -788,7 +788,7 @@ namespace BriveVik.Easymap.Controls.Suche
 
         public void ManualAbbrechen()
         {
-            if (SearchIndication == SearchIndications.DrawLine)
+            if (SearchIndication == SearchIndications.Crosslines)
             {
                 InvalidateCurrentMark();
             }
@@ -851,7 +851,7 @@ namespace BriveVik.Easymap.Controls.Suche
 
         public void ManualStartSearch()
         {
-            if (SearchIndication == SearchIndications.DrawLine)
+            if (SearchIndication == SearchIndications.Crosslines)
             {
                 InvalidateCurrentMark();
             }
@@ -1060,7 +1060,7 @@ namespace BriveVik.Easymap.Controls.Suche
             }
             WindowlessHostControl mc = (WindowlessHostControl)sender;
 
-            if (SearchIndication == SearchIndications.DrawLine)
+            if (SearchIndication == SearchIndications.Crosslines)
             {
                 PointF currMark = CurrentMark;
                 if (currMark.IsEmpty)

@@ -394,10 +394,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             return metersInNaturePerCoord / metersOnPaperPerCoord;
         }
 
-        /// <summary>Die Maßstabszahl, gegen die die Sichtbarkeitsbereiche der Ebenen geprüft werden.</summary>
+        /// <summary>
+        /// Der Maßstab, gegen den die Sichtbarkeitsbereiche der Ebenen geprüft werden, als Faktor
+        /// (1 / Maßstabszahl; 1:25.000 ergibt 0,00004). Die Aufrufer bilden daraus mit 1 / x die
+        /// Maßstabszahl.
+        /// </summary>
         public double GetScaleForVisibilityIntervalCheck(ScaleCalculationModes? mode = null)
         {
-            return this.Get100ProzentMapOutputScale();
+            double denominator = this.Get100ProzentMapOutputScale();
+            return denominator > 0 ? 1.0 / denominator : 0;
         }
 
         /// <summary>Die Maßstabsbereiche der Karte.</summary>

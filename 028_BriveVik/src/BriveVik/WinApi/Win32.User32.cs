@@ -43,8 +43,57 @@ namespace BriveVik.WinApi
 				public int pt_y;
 			}
 
-			[DllImport("user32.dll")]
-			public static extern uint MsgWaitForMultipleObjectsEx(uint nCount, IntPtr[] pHandles, uint dwMilliseconds, MsgWaitWakeMask dwWakeMask, MsgWaitFlags dwFlags);
+			[DllImport("user32.dll", EntryPoint = "MsgWaitForMultipleObjectsEx")]
+			private static extern uint NativeMsgWaitForMultipleObjectsEx(uint nCount, IntPtr[] pHandles, uint dwMilliseconds, MsgWaitWakeMask dwWakeMask, MsgWaitFlags dwFlags);
+
+			private const uint WAIT_TIMEOUT = 0x00000102;
+
+			/// <summary>
+			/// Waits until one of the handles is signalled or input arrives. Where user32 is not
+			/// there (Mono on Linux) it waits on the handles for a short slice only, so a caller's
+			/// message loop keeps pumping.
+			/// </summary>
+			public static uint MsgWaitForMultipleObjectsEx(uint nCount, IntPtr[] pHandles, uint dwMilliseconds, MsgWaitWakeMask dwWakeMask, MsgWaitFlags dwFlags)
+			{
+				if (s_NativeMsgWait)
+				{
+					try
+					{
+						return NativeMsgWaitForMultipleObjectsEx(nCount, pHandles, dwMilliseconds, dwWakeMask, dwFlags);
+					}
+					catch (DllNotFoundException)
+					{
+						s_NativeMsgWait = false;
+					}
+					catch (EntryPointNotFoundException)
+					{
+						s_NativeMsgWait = false;
+					}
+				}
+
+				const int slice = 15;
+				int timeout = dwMilliseconds < slice ? (int)dwMilliseconds : slice;
+				var handles = new System.Threading.WaitHandle[nCount];
+				try
+				{
+					for (int i = 0; i < nCount; i++)
+					{
+						handles[i] = new System.Threading.ManualResetEvent(false)
+						{
+							SafeWaitHandle = new Microsoft.Win32.SafeHandles.SafeWaitHandle(pHandles[i], false)
+						};
+					}
+					int r = nCount == 0 ? System.Threading.WaitHandle.WaitTimeout : System.Threading.WaitHandle.WaitAny(handles, timeout);
+					return r == System.Threading.WaitHandle.WaitTimeout ? WAIT_TIMEOUT : (uint)r;
+				}
+				catch (Exception)
+				{
+					System.Threading.Thread.Sleep(timeout);
+					return WAIT_TIMEOUT;
+				}
+			}
+
+			private static bool s_NativeMsgWait = true;
 
 			[DllImport("user32.dll", CharSet = CharSet.Auto)]
 			public static extern bool PeekMessage(out MSG lpMsg, IntPtr hWnd, uint wMsgFilterMin, uint wMsgFilterMax, uint wRemoveMsg);

@@ -13,8 +13,8 @@ namespace BriveVik.Common.Graphics.TypeConverter
         /// </summary>
         public static StringAlignment ToStringAlignment(this FormatAlignment fa) {
             switch(fa) {
-                case FormatAlignment.Near: return StringAlignment.Near;
-                case FormatAlignment.Far: return StringAlignment.Far;
+                case FormatAlignment.Left: return StringAlignment.Near;
+                case FormatAlignment.Right: return StringAlignment.Far;
                 // Every value other than Near and Far, including values outside the declared
                 // members, maps to Center.
                 default: return StringAlignment.Center;

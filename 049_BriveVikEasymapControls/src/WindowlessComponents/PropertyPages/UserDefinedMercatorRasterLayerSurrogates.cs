@@ -21,6 +21,7 @@ using BriveVik.Maps.Providers.OgcApi.Tiles;
 using BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Projection;
+using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.GenericDarstellung;
 using WindowlessComponents_Resources = BriveVik.WindowlessComponents.Resources;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;

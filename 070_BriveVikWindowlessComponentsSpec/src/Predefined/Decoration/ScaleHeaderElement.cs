@@ -1,3 +1,4 @@
+using System;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration

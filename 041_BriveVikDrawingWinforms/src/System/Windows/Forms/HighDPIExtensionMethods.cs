@@ -11,6 +11,8 @@ using BriveVik.WinApi;
 
 namespace System.Windows.Forms
 {
+    using Size = System.Drawing.Size;
+
     public static class HighDPIExtensionMethods
     {
         /// <summary>

@@ -1,0 +1,14 @@
+namespace BriveVik.Easymap.Aggregation.Components
+{
+    /// <summary>
+    /// Texts of this folder (short German texts; also names read through DefaultResourceClass).
+    /// </summary>
+    internal class Components_Resources
+    {
+        internal static string Allgemein => "Allgemein";
+        internal static string AutomatischesLoeschenNichtMehrBenoetigterGrundbausteinebenen => "Automatisches Löschen nicht Mehr Benötigter Grundbausteinebenen";
+        internal static string BaseLayerHolderEditHint => "Base Layer Holder Edit Hint";
+        internal static string Daten => "Daten";
+        internal static string EigenschaftenDerEbeneInsgesamt => "Eigenschaften der Ebene Insgesamt";
+    }
+}

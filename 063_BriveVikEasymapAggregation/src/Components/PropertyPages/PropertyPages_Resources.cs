@@ -1,0 +1,70 @@
+namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
+{
+    /// <summary>
+    /// Texts of this folder (short German texts; also names read through DefaultResourceClass).
+    /// </summary>
+    internal class PropertyPages_Resources
+    {
+        internal static string Aenderbar => "Änderbar";
+        internal static string AnzahlBausteine => "Anzahl Bausteine";
+        internal static string AnzahlDistrikte => "Anzahl Distrikte";
+        internal static string AnzahlStellen => "Anzahl Stellen";
+        internal static string Barrieren => "Barrieren";
+        internal static string Basisdaten => "Basisdaten";
+        internal static string Bausteinebene => "Bausteinebene";
+        internal static string Bezeichnung => "Bezeichnung";
+        internal static string BezeichnungPlural => "Bezeichnung Plural";
+        internal static string BezeichnungSingular => "Bezeichnung Singular";
+        internal static string Datenquelle => "Datenqülle";
+        internal static string Datenzugriff => "Datenzugriff";
+        internal static string DistriktdatenAenderbar => "Distriktdaten Änderbar";
+        internal static string Distriktebene => "Distriktebene";
+        internal static string Ebene => "Ebene";
+        internal static string EinGebiet => "Ein Gebiet";
+        internal static string EinStandort => "Ein Standort";
+        internal static string EinheitlicheLaenge => "Einheitliche Länge";
+        internal static string FormatierteGebietsnummernAnzeigen => "Formatierte Gebietsnummern Anzeigen";
+        internal static string FreiVergebenerSchluessel => "Frei Vergebener Schlüßel";
+        internal static string Gebietsebene => "Gebietsebene";
+        internal static string HierarchischerSchluessel => "Hierarchischer Schlüßel";
+        internal static string IsKeyHierarchisch => "Is Key Hierarchisch";
+        internal static string Kartengrundlage => "Kartengrundlage";
+        internal static string Kartengrundlage_Datei => "Kartengrundlage Datei";
+        internal static string KoordinateInSpalte => "Koordinate in Spalte {0} {1}";
+        internal static string Koordinatensystem => "Koordinatensystem";
+        internal static string MehrereGebiete => "Mehrere Gebiete";
+        internal static string MehrereStandorte => "Mehrere Standorte";
+        internal static string Mehrfachzuordnung => "Mehrfachzuordnung";
+        internal static string NichtZugeordneteBausteine => "Nicht Zugeordnete Bausteine";
+        internal static string Nummernformat => "Nummernformat";
+        internal static string PositionInSpalte => "Position in Spalte {0} {1}";
+        internal static string Positionsdefinition => "Positionsdefinition";
+        internal static string Quelle => "Qülle";
+        internal static string Schluessellaenge => "Schlüßellänge";
+        internal static string Schluessellaenge_Eigenanteil => "Schlüßellänge Eigenanteil";
+        internal static string Schluesselsystematik => "Schlüßelsystematik";
+        internal static string ShowDependentTables => "Show Dependent Tables";
+        internal static string ShowFormatSettingProperties => "Show Format Setting Properties";
+        internal static string ShowMapSource => "Show Map Source";
+        internal static string ShowMehrfachzuordnungErlaubt => "Show Mehrfachzuordnung Erlaubt";
+        internal static string ShowPropIsKeyHierarchisch => "Show Prop is Key Hierarchisch";
+        internal static string ShowSchluessellaengeEigenanteil => "Show Schlüßellänge Eigenanteil";
+        internal static string ShowUseFormatierteGebietsnummern => "Show Use Formatierte Gebietsnummern";
+        internal static string SpalteMitFarben => "Spalte mit Farben";
+        internal static string SpalteMitGewichtungen => "Spalte mit Gewichtungen";
+        internal static string SpalteMitNamen => "Spalte mit Namen";
+        internal static string SpalteMitNummern => "Spalte mit Nummern";
+        internal static string SpalteMitZuordnungsquelle => "Spalte mit Zuordnungsqülle";
+        internal static string SpalteMitZuordnungsziel => "Spalte mit Zuordnungsziel";
+        internal static string Statistik => "Statistik";
+        internal static string Stellen => "Stellen";
+        internal static string Struktur => "Struktur";
+        internal static string Strukturdatentabelle => "Strukturdatentabelle";
+        internal static string UebergeordneteEbene => "Übergeordnete Ebene";
+        internal static string ZugeordneteBausteine => "Zugeordnete Bausteine";
+        internal static string Zuordnung => "Zuordnung";
+        internal static string ZuordnungAenderbar => "Zuordnung Änderbar";
+        internal static string Zuordnungsdaten => "Zuordnungsdaten";
+        internal static string ZusatzdateienFuerOptimierung => "Zusatzdateien für Optimierung";
+    }
+}

@@ -1,0 +1,12 @@
+namespace BriveVik.Easymap.Aggregation.Sperrung
+{
+    /// <summary>
+    /// Texts of this folder (short German texts; also names read through DefaultResourceClass).
+    /// </summary>
+    internal class Sperrung_Resources
+    {
+        internal static string Flaechenschutz => "Flächenschutz";
+        internal static string Gesperrt => "Gesperrt";
+        internal static string IndirektGesperrt => "Indirekt Gesperrt";
+    }
+}

@@ -1,0 +1,17 @@
+using BriveVik.WindowlessComponents.Special.Predefined;
+
+namespace BriveVik.WindowlessComponents.Special.Special.Zoomautomatik
+{
+	public static class OutputMeasurementMapScaleExtensions
+	{
+		/// <summary>
+		/// The scale factor (1 / scale denominator) of the map an object belongs to; 0 when the
+		/// object is not on a map.
+		/// </summary>
+		public static double GetScaleForVisibilityIntervalCheck(this IMapScaleObject mapScaleObject)
+		{
+			GeographicArea ga = mapScaleObject as GeographicArea ?? (mapScaleObject as WindowlessComponent)?.FindTypedParent<GeographicArea>();
+			return ga == null ? 0 : ga.GetScaleForVisibilityIntervalCheck();
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace BriveVik.Maps.Analysis.Layers.Elements
+{
+    /// <summary>Texts of the analysis layer elements.</summary>
+    internal static class Elements_Resources
+    {
+        public static string Analyse { get { return "Analyse"; } }
+        public static string Datensatz { get { return "Datensatz"; } }
+        public static string DiagrammSymbol { get { return "Diagrammsymbol"; } }
+        public static string Fmt_DiagrammSymbolZu_0_1 { get { return "Diagrammsymbol zu {0} {1}"; } }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BriveVik.Maps.Analysis.LegendComponents
+{
+	public class LegendKlassifizierung : BaseLegendComponent
+	{
+	}
+}
