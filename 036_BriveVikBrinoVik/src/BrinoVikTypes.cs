@@ -130,19 +130,17 @@ namespace BriveVik.BrinoVik
     /// <summary>Asks for the folder of a base geography that was not found.</summary>
     public delegate string GetGeoPathDelegate(string sGeo);
 
-    /// <summary>Result of a hit test: the element hit and its bounding box.</summary>
-    public struct MHitResult
+    /// <summary>Result of a hit test: the element hit and its bounding box (the hit tests return null if nothing was hit).</summary>
+    public class MHitResult
     {
         /// <summary>Index of the element hit (area index, or index of the free object).</summary>
         public uint elementId;
         /// <summary>Index of the border text point, if a border text was hit.</summary>
         public ushort pointIndex;
         /// <summary>Key of the free object hit.</summary>
-        public MAreaID freeObjectID;
+        public MAreaID elementAid;
         /// <summary>Bounding box of the element in geo coordinates.</summary>
         public BriveVik.Drawing.RectangleF boundingBox;
-        /// <summary>true if something was hit.</summary>
-        public bool hit;
     }
 
     /// <summary>A style (Darstellung) of a template: text, symbol or border style.</summary>

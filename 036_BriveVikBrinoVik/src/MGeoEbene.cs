@@ -263,7 +263,7 @@ namespace BriveVik.BrinoVik
         {
             CheckUnmanaged();
             // Passing null as the second argument means no extra restriction on the hit test.
-            return FreeObjectHit(e, null);
+            return FreeObjectHit(e, (MAreaID)null);
         }
         /// <summary>
         /// gibt die Fehler des gegebenen Polygons zurück.

@@ -17,6 +17,9 @@ using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
+using IPlaceable = BriveVik.Maps.Providers.SpecialSupports.IPlaceable;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 namespace BriveVik.Maps.Providers.MELRANIA
 {
 	/// <summary>

@@ -9,6 +9,7 @@ using BriveVik.Drawing.Printing;
 using BriveVik.Common.Threading;
 using System.Globalization;
 using BriveVik.Common.Graphics.Properties;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics
 {

@@ -49,32 +49,6 @@ namespace BriveVik.BrinoVik
             return new MGeoTemplateEbene(p, tpl);
         }
 
-        /// <summary>Which free object of the template lies under the point (texts by their box, symbols by their size).</summary>
-        public MHitResult FreeObjectHit(MGeoFreeobjectHitArgs e, MGeoTemplate tpl)
-        {
-            CheckUnmanaged();
-            MHitResult hr = new MHitResult();
-            MGeoTemplate used = tpl ?? e.GetUsedTemplate(m_pMgdGeo);
-            if (used == null)
-            {
-                return hr;
-            }
-            GeoTemplateLayer tl = used.Template.GetLayer(Layer);
-            for (int i = tl.FreeObjects.Count - 1; i >= 0; i--)
-            {
-                RectangleF box = MelraniaRenderer.FreeObjectBounds(used.Template, tl.FreeObjects[i], e.Graphics);
-                if (box.Contains(e.Point))
-                {
-                    hr.hit = true;
-                    hr.elementId = (uint)i;
-                    hr.boundingBox = box;
-                    hr.freeObjectID = MAreaIDs.FromEngine(tl.FreeObjects[i].ID, tl.FreeObjects[i].IDText);
-                    e.SetValues(hr.freeObjectID, box);
-                    break;
-                }
-            }
-            return hr;
-        }
     }
 
     public partial class MGeoAreaTemplateEbene

@@ -16,6 +16,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Size = System.Drawing.Size;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
 {

@@ -9,6 +9,7 @@ using BriveVik.Maps.Providers.MELRANIA.Converter;
 using BriveVik.Maps.Providers.MELRANIA.Element.Helper;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Maps.Providers.SpecialSupports;
+using IPlaceable = BriveVik.Maps.Providers.SpecialSupports.IPlaceable;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Element {
     [DefaultResourceClass(typeof(Element_Resources))]

@@ -29,6 +29,8 @@ using BriveVik.Common.Conversion;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
 using BriveVik.Maps.Providers.MELRANIA.Element;
 using BriveVik.Maps.Providers.SpecialSupports;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Layer
 {

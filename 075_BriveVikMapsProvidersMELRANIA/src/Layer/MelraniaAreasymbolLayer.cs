@@ -16,6 +16,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer {
   using BriveVik.Maps.Providers.MELRANIA.Properties;
   using BriveVik.Maps.Providers.Masks;
   using BriveVik.Common.Logging;
+  using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
   /// <summary>
   /// Layer for areasymbols within a MGeoEbene

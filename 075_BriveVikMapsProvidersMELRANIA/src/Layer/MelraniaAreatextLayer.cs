@@ -22,6 +22,7 @@ using BriveVik.Maps.Providers.MELRANIA.Styles.Filtered;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Layer {
 	[HideNode]

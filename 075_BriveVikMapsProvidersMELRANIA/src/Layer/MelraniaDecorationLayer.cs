@@ -16,6 +16,7 @@ using BriveVik.Maps.Providers.MELRANIA.Styles.DrawAll;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using System.Collections;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Layer
 {

@@ -14,6 +14,7 @@ using BriveVik.Maps.Providers.MELRANIA.Physical;
 using BriveVik.Maps.Providers.MELRANIA.Properties;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.BrinoVik;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Masks {
   /// <summary>

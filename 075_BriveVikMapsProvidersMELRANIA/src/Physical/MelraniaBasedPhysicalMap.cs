@@ -19,6 +19,7 @@ using BriveVik.Maps.Providers.MELRANIA.Properties;
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical
 {

@@ -24,6 +24,7 @@ using BriveVik.Maps.Providers.MELRANIA.Physical.Browsing;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical
 {        

@@ -14,6 +14,7 @@ using BriveVik.Maps.Providers.MELRANIA.Physical.Refx;
 using BriveVik.Projection;
 using System;
 using System.Collections.Generic;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical
 {

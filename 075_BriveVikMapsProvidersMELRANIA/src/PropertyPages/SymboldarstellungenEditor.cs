@@ -22,6 +22,7 @@ using BriveVik.Maps.Providers.MELRANIA.Properties;
 using BriveVik.WinApi;
 using BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridInternals;
 using BriveVik.Common.Controls.Wizard.Special;
+using Size = System.Drawing.Size;
 
 
 namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages

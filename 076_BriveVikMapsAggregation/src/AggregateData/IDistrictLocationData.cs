@@ -8,7 +8,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
     public interface IDistrictLocationData : IDistrictData
     {
         /// <summary>
-        /// Positionsangabe des Distrikt, z.B. in Metern.
+        /// Positionsangabe des Distrikt (X = Länge, Y = Breite in Grad, WGS84).
         /// </summary>
         PointF? Position { get; set; }
     }

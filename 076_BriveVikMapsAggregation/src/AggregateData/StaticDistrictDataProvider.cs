@@ -33,7 +33,19 @@ namespace BriveVik.Maps.Aggregation.AggregateData
         /// This value shares the 0x1 bit with Name, so testing for Name also matches
         /// LocationPosition.
         /// </summary>
-        LocationPosition = 0x00001001
+        LocationPosition = 0x00001001,
+        /// <summary>
+        /// Schlüsselformat (Schema) des Datenspeichers.
+        /// </summary>
+        KeySchema = 0x20000000,
+
+        // Names used by the callers for the same values.
+        DistrictKeys = Key,
+        Properties = KeySchema,
+        Standard = None,
+        Default = None,
+        NonHierachical = None,
+        AssignmentAllowed = None,
 
     }
 }

@@ -740,7 +740,7 @@ namespace BriveVik.Maps.Aggregation.Physical
             var dd = GetDistrictData(key) as IDistrictLocationData;
             if (dd != null)
             {
-                return dd.Position.HasValue ? new GeoCoordinate(dd.Position.Value, ProjectionSettings) : null;
+                return dd.Position.HasValue ? new GeoCoordinate(dd.Position.Value, SpatialReference.LatLonWGS84) : null;
             }
             IGeoCoordinate c;
             return m_locations.TryGetValue(key, out c) ? c : null;
@@ -753,7 +753,7 @@ namespace BriveVik.Maps.Aggregation.Physical
             var dd = GetDistrictData(key) as IDistrictLocationData;
             if (dd != null)
             {
-                dd.Position = location == null ? (PointF?)null : location.ToPoint(ProjectionSettings);
+                dd.Position = location == null ? (PointF?)null : location.ToPoint(SpatialReference.LatLonWGS84);
             }
             else if (location == null)
             {

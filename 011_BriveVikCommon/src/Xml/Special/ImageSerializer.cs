@@ -3,6 +3,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
 using System.IO;
 using System.Xml;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Xml.Special
 {

@@ -1,6 +1,7 @@
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using System.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics.Metric
 {

@@ -4,6 +4,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
 using BriveVik.Common.TypeConverter;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using static BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics.Metric

@@ -8,6 +8,7 @@ using BriveVik.Common.Configuration;
 using BriveVik.Common.Utilities;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics.TransparentImage
 {

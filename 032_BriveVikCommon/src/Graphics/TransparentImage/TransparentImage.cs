@@ -22,6 +22,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics.TransparentImage
 {

@@ -15,6 +15,8 @@ using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using ColorDropDownEditor = BriveVik.Common.Controls.TypeEditors.ColorDropDownEditor;
+using LineWidthEditorPt0AsHaarlinie = BriveVik.Common.Controls.TypeEditors.LineWidthEditorPt0AsHaarlinie;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects
 {

@@ -28,6 +28,7 @@ using BriveVik.Maps.Providers.MELRANIA.Properties;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
 using BriveVik.Projection;
 using BriveVik.BrinoVik;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 {

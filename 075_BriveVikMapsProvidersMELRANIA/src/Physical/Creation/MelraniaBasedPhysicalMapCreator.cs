@@ -27,6 +27,7 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
 using BriveVik.Projection.DistanceCalculation;
+using FontHelper = System.FontHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 	/// <summary>

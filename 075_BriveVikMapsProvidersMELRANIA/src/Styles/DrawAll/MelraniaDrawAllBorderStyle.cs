@@ -2,6 +2,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.BrinoVik;
 using BriveVik.BrinoVik.GeoStyles;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Styles.DrawAll;
 

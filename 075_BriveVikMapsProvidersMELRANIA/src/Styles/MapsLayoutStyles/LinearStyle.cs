@@ -26,6 +26,8 @@ using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Drawing;
 
 using BriveVik.Common.PropertyGrid;
+using ColorDropDownEditor = BriveVik.Common.Controls.TypeEditors.ColorDropDownEditor;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 {

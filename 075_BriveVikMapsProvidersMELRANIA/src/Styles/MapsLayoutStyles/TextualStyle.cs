@@ -23,6 +23,8 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.UIServices;
+using FontHelper = System.FontHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 {

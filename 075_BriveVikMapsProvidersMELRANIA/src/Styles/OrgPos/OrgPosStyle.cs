@@ -5,6 +5,7 @@ using BriveVik.Common.Registry;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles;
 using static BriveVik.Maps.Layout.Styles.BasicLinearStyle;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Styles.OrgPos
 {

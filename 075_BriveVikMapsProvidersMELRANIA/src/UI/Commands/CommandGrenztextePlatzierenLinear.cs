@@ -18,6 +18,7 @@ using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Maps.Providers.MELRANIA.Physical.General;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 {

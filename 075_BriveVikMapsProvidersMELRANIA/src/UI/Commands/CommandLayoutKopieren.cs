@@ -18,6 +18,7 @@ using BriveVik.Maps.Providers.MELRANIA.Overlay;
 using BriveVik.Maps.Providers.MELRANIA.Topo;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 {

@@ -9,6 +9,7 @@ using BriveVik.Common.Strings;
 using BriveVik.Common.Win;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing.Imaging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
 {

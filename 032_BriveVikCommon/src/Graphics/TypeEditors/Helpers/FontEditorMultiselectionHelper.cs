@@ -3,6 +3,7 @@ using System.ComponentModel;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Common.Graphics.TypeEditors.Helpers
 {

@@ -25,6 +25,7 @@ using MapsLayoutStyles_Resources = BriveVik.Maps.Providers.MELRANIA.Styles.MapsL
 using System.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 #endregion
 
 namespace BriveVik.Maps.Layout.Styles
