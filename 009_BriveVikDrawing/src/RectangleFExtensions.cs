@@ -186,7 +186,7 @@ namespace BriveVik.Drawing
             return m.TransformRectangle(src);
         }
 
-        public static RectangleF IsotropicFit(RectangleF master, RectangleF rt)
+        public static RectangleF IsotropicFit(this RectangleF master, RectangleF rt)
         {
             // Shrinks one side of rt so that it matches the aspect ratio of master, and centres
             // the result inside the original rt. A zero master width or height divides by zero.
@@ -207,7 +207,7 @@ namespace BriveVik.Drawing
             return rt;
         }
 
-        public static RectangleF IsotropicFitEnlarge(RectangleF master, RectangleF rt)
+        public static RectangleF IsotropicFitEnlarge(this RectangleF master, RectangleF rt)
         {
             // Grows the other side instead, so the result covers rt at master's aspect ratio.
             // Example: master 2x1 and rt 10x10 give f = 10 - 20 = -10, so rt becomes 20x10 with X

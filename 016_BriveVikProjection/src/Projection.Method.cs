@@ -6,6 +6,7 @@ using System.Globalization;
 using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using Drw2d = BriveVik.Drawing.Drawing2D;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Projection
 {

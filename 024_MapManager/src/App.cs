@@ -3,7 +3,7 @@ using BriveVik.Common.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Services;
 using BriveVik.Services.WinForms.Proxy;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;

@@ -737,7 +737,7 @@ namespace BriveVik.Easymap.DMPReader
                 float neueB = area.Height * 0.15f * leg.Location.Width / maxh;
                 // Legends are placed side by side from the left, with their top at 85% of the
                 // usable height.
-                var neueLoc = new BriveVik.Common.Graphics.ParallelogramF(new BriveVik.Drawing.RectangleF(
+                var neueLoc = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(
                     area.X + hPos, area.Y + area.Height * 0.85f, neueB, neueH));
                 leg.Location = neueLoc;
                 hPos += neueB;
@@ -753,7 +753,7 @@ namespace BriveVik.Easymap.DMPReader
                 {
                     float neueB = leg.Location.Width * factor;
                     float neueH = leg.Location.Height * factor;
-                    leg.Location = new BriveVik.Common.Graphics.ParallelogramF(new BriveVik.Drawing.RectangleF(
+                    leg.Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(
                         area.X + hPos, area.Y + area.Height * 0.85f, neueB, neueH));
                     hPos += neueB;
                 }

@@ -88,7 +88,7 @@ namespace BriveVik.WindowlessComponents
   /// Moves newLoc so the chosen anchor point lands where it was on oldLoc. The invert flags mirror
   /// the anchor for a flipped axis.
   /// </summary>
-  public static ParallelogramF PreserveAnchor(ParallelogramF   oldLoc,
+  public static ParallelogramF PreserveAnchor(this ParallelogramF   oldLoc,
                                               ParallelogramF   newLoc,
                                               Anchor           a,
                                               bool             invX,
@@ -106,7 +106,7 @@ namespace BriveVik.WindowlessComponents
    return ret;
   } // PreserveAnchor
 
-  public static ParallelogramF PreserveAnchor(ParallelogramF   oldLoc,
+  public static ParallelogramF PreserveAnchor(this ParallelogramF   oldLoc,
                                               ParallelogramF   newLoc,
                                               Anchor           a,
                                               Matrix           m)

@@ -3,7 +3,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Winforms;
 using BriveVik.GDI.Interop;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using System;
 using SD = System.Drawing; // Als Alias ansprechen
 

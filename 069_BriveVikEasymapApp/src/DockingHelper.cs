@@ -13,7 +13,7 @@ using System;
 using System.Windows.Forms;
 using System.Linq;
 using System.Drawing;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using BriveVik.Theming;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Utilities;

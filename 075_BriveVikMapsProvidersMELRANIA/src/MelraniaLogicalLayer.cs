@@ -1241,6 +1241,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 						m_legendVisibilities[id] = false;
 				}
 			}
+			ReadLayerXml(readerHelper);
 			if (orgPos != null)
 			{
 				foreach (string s in orgPos)
@@ -1285,6 +1286,21 @@ namespace BriveVik.Maps.Providers.MELRANIA
 				writerHelper.Write("Mask", m_mask);
 			if (m_stylePosArrows != null && !MelraniaOriginalPositionPointerStyle.EqualsDefault(m_stylePosArrows))
 				writerHelper.Write("StylePosArrows", m_stylePosArrows);
+			WriteLayerXml(writerHelper);
+		}
+
+		/// <summary>
+		/// Liest die Elemente, die eine abgeleitete Ebene selbst schreibt (die Ebene ist dann bereits verbunden).
+		/// </summary>
+		protected virtual void ReadLayerXml(LTXmlReaderHelper readerHelper)
+		{
+		}
+
+		/// <summary>
+		/// Schreibt die Elemente einer abgeleiteten Ebene.
+		/// </summary>
+		protected virtual void WriteLayerXml(LTXmlWriterHelper writerHelper)
+		{
 		}
 
 		#endregion

@@ -187,6 +187,9 @@ namespace BriveVik.BrinoVik.GeoStyles
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public abstract bool PrepareFor(uint grenze, out Pen pPen, out Brush pBrush);
 
+        /// <summary>The visibility level the borders are drawn at (set by the drawing before Begin).</summary>
+        public float VisibilityLevel { get; set; } = SpecialVisibilities.Always;
+
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public abstract bool End();
     }

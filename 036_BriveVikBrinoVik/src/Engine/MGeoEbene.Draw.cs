@@ -85,6 +85,10 @@ namespace BriveVik.BrinoVik
             IGraphics g = args.Graphics;
             MGeoTemplate tpl = args.GetUsedTemplate(m_pMgdGeo);
             MGeoDrawBorderStyle style = args.DrawStyle;
+            if (style != null)
+            {
+                style.VisibilityLevel = args.VisibilityLevel;
+            }
             if (style != null && !style.Begin(this, tpl))
             {
                 return;

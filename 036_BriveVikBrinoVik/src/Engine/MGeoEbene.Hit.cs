@@ -147,6 +147,28 @@ namespace BriveVik.BrinoVik
             return null;
         }
 
+        /// <summary>The size of the area in square metres (holes subtracted), from its rings in map units.</summary>
+        public double CalcArea(uint dwAreaIndex)
+        {
+            CheckAreaIndex(dwAreaIndex);
+            double sum = 0;
+            foreach (PointF[] ring in Layer.Areas[(int)dwAreaIndex].Rings)
+            {
+                double a = 0;
+                for (int i = 0, j = ring.Length - 1; i < ring.Length; j = i++)
+                {
+                    a += (double)ring[j].X * ring[i].Y - (double)ring[i].X * ring[j].Y;
+                }
+                sum += a / 2;
+            }
+            double unitsPerMeter = m_pMgdGeo.MapKmToFloatDistance(1f) / 1000.0;
+            if (unitsPerMeter <= 0)
+            {
+                unitsPerMeter = 1;
+            }
+            return Math.Abs(sum) / (unitsPerMeter * unitsPerMeter);
+        }
+
         /// <summary>The area whose area symbol lies under the point; the topmost one wins.</summary>
         public MHitResult SymbolHit(MGeoSymbolHitArgs e)
         {

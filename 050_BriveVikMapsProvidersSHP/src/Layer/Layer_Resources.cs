@@ -27,6 +27,8 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         internal static string Punktsignatur => "Punktsignatur";
         internal static string Standarddarstellung => "Standarddarstellung";
         internal static string TextLayerPropertyPageTitle => "Beschriftung";
+        internal static string Beschriftung => "Beschriftung";
+        internal static string Beschriftungen => "Beschriftungen";
         internal static string GeklammertLeer => "(leer)";
 
         internal static string DemoversionHinweis => "Demoversion";

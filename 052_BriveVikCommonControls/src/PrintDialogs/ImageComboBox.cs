@@ -8,7 +8,7 @@ using BriveVik.Common.Controls.Boxes;
 using BriveVik.Drawing;
 using System.Runtime.InteropServices;
 using System;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.PrintDialogs;

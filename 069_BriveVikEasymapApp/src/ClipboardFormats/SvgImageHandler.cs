@@ -1,5 +1,5 @@
 using BriveVik.Drawing.Winforms;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using Svg;
 using System;
 using System.Drawing;

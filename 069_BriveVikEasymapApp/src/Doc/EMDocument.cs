@@ -100,7 +100,7 @@ using BriveVik.Maps.Services.Stores;
 using BriveVik.Services;
 using BriveVik.Theming.Winforms;
 using BriveVik.Undo;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.LayoutControls;
 using BriveVik.WindowlessComponents.MapComponents.Grids;

@@ -12,6 +12,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.App.Lng;
 using BriveVik.Common.Graphics;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Easymap.App.Reporting
 {

@@ -17,7 +17,7 @@ using BriveVik.Common.UIElements;
 using BriveVik.Common.UIServices;
 using BriveVik.Drawing;
 using BriveVik.Export.ImageFormats;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {

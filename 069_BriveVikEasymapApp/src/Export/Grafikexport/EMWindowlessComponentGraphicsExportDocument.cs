@@ -8,7 +8,7 @@ using BriveVik.Export.ImageFormats;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Strings;
 
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 
 using BriveVik.ImportExport.Export.GraphicsExportDocument;
 

@@ -25,6 +25,7 @@ using BriveVik.Common.GlobalResources;
 
 using BriveVik.Common.Controls.Forms;
 using BriveVik.Easymap.App.Resources;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Easymap.App.Reporting.Factories
 {
@@ -126,7 +127,7 @@ namespace BriveVik.Easymap.App.Reporting.Factories
             return base.Insert( wc, ce );
         }
 
-        public override bool Insert( BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.WindowlessComponents.WindowlessContainer ce, BriveVik.Common.Graphics.ParallelogramF par )
+        public override bool Insert( BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.WindowlessComponents.WindowlessContainer ce, BriveVik.Drawing.Drawing2D.ParallelogramF par )
         {
             try
             {

@@ -18,6 +18,7 @@ using BriveVik.Common.Controls.ControlComponentModel;
 using BriveVik.Common.GlobalResources;
 
 using BriveVik.Easymap.App.Properties;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 
 namespace BriveVik.Easymap.App.Reporting.WindowlessComponents

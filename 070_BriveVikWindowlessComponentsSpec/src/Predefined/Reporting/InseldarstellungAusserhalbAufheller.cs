@@ -3,6 +3,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {

@@ -9,6 +9,7 @@ using BriveVik.WindowlessComponents.Special.Copy;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {

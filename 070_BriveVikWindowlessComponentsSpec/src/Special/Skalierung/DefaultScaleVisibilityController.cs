@@ -146,6 +146,25 @@ namespace BriveVik.WindowlessComponents.Special.Special.Skalierung
 			return ga == null ? 0 : ga.Get100ProzentMapOutputScale();
 		}
 
+		/// <summary>
+		/// Zooms the map about the centre of its viewport so that the displayed scale becomes
+		/// 1 : <paramref name="scaleDenominator"/>.
+		/// </summary>
+		public static void SetCurrentDisplayScale(GeographicArea ga, int scaleDenominator)
+		{
+			if (ga == null || scaleDenominator <= 0)
+				return;
+			double current = GetCurrentDisplayScale(ga);
+			var vp = ga.Viewport;
+			if (!(current > 0) || vp == null)
+				return;
+			// The viewport grows with the denominator: twice the denominator shows twice the width.
+			float factor = (float)(scaleDenominator / current);
+			var m = new BriveVik.Drawing.Drawing2D.Matrix();
+			m.ScaleAt(factor, factor, vp.Bounds.GetCenter());
+			ga.Viewport = vp.Transform(m);
+		}
+
 		public static int ToIntScale(double scale)
 		{
 			if (double.IsNaN(scale) || scale <= 0)

@@ -24,5 +24,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 		/// </summary>
 		ExactValues =		unchecked((int)1<<12),
 		RoundedValues =		unchecked((int)1<<13),
+		/// <summary>
+		/// Standard for new legends: automatic, equidistant, rounded.
+		/// </summary>
+		LegendStandard =	Auto | Aequidistant | RoundedValues,
 	}
 }

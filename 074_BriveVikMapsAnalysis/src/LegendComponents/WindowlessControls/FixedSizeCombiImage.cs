@@ -17,6 +17,7 @@ using BriveVik.WindowlessComponents.Localization;
 using System;
 using System.Xml;
 using Rectangle = BriveVik.Drawing.Rectangle;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
     /// <summary>

@@ -16,6 +16,7 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.WindowlessComponents;
 using System;
 using System.Xml;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
     /// <summary>

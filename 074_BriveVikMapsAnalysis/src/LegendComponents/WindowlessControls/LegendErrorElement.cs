@@ -14,6 +14,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special.Selektion;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 {

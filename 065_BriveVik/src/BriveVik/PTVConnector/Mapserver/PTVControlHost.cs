@@ -10,7 +10,7 @@ using BriveVik.Common.Logging;
 using System.Globalization;
 using Microsoft.Win32;
 using System.Reflection;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 using System.IO;
 using BriveVik.Common.Control;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
@@ -57,6 +58,9 @@ namespace BriveVik.Export.ImageFormats
 		#endregion
 
 		#region Properties
+
+		/// <summary>Formats registered by plug-ins in addition to the built-in ones.</summary>
+		public static List<BaseImageFormat> AdditionalFormats { get; } = new List<BaseImageFormat>();
 
 		protected ImageFormat m_imageFormat;
 

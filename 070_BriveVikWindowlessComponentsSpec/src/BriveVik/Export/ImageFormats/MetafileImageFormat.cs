@@ -38,6 +38,21 @@ namespace BriveVik.Export.ImageFormats
 
 		private const string XpsPrinterName = "Microsoft XPS Document Writer";
 
+		/// <summary>Whether the reference device is available here (the XPS printer must be installed).</summary>
+		public static bool CanUseMode(ReferenceDeviceModes mode)
+		{
+			if (mode != ReferenceDeviceModes.XpsPrinter)
+				return true;
+			try
+			{
+				return new System.Drawing.Printing.PrinterSettings { PrinterName = XpsPrinterName }.IsValid;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
 		public MetafileImageFormat(IDrawingFactory fact)
 			: this(fact, FormatResources.EMFFormat, ".emf")
 		{
@@ -68,13 +83,10 @@ namespace BriveVik.Export.ImageFormats
 		/// </summary>
 		private IGraphics CreateReferenceGraphics()
 		{
-			if (DefaultReferenceDeviceMode == ReferenceDeviceModes.XpsPrinter)
+			if (DefaultReferenceDeviceMode == ReferenceDeviceModes.XpsPrinter && CanUseMode(ReferenceDeviceModes.XpsPrinter))
 			{
 				var ps = new System.Drawing.Printing.PrinterSettings { PrinterName = XpsPrinterName };
-				if (ps.IsValid)
-				{
-					return new BriveVik.Drawing.Winforms.WFGraphics(ps.CreateMeasurementGraphics());
-				}
+				return new BriveVik.Drawing.Winforms.WFGraphics(ps.CreateMeasurementGraphics());
 			}
 			return DrawingFactory.CreateGraphics();
 		}

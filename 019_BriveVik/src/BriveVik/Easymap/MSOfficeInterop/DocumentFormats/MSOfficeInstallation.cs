@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using BriveVik.Common.Logging;
-using BriveVik.WinApi.Win32;
+using static BriveVik.WinApi.Win32;
 
 namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
 {
