@@ -1,3 +1,5 @@
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.Data.Providers.Properties.Resources;
 using System;
 using System.Collections;
 using System.Collections.Generic;

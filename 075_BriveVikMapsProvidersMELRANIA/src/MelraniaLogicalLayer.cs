@@ -631,6 +631,14 @@ namespace BriveVik.Maps.Providers.MELRANIA
 
 		#endregion
 
+		/// <summary>
+		/// Merkt die Kartengrundlage, aus der die Ebene erzeugt wurde (ohne die Ebene neu zu suchen).
+		/// </summary>
+		internal void SetPhysicalMapCore(IPhysicalMap map)
+		{
+			m_physicalMap = map;
+		}
+
 		#region Ereignisse
 
 		public void RaiseInvalidated(object obj, RectangleF rect)

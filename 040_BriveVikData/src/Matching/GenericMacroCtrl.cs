@@ -1,3 +1,4 @@
+using DataSourceEditor = BriveVik.Data.Common.Winforms.TypeEditors.DataSourceEditor;
 using BriveVik.Common.Controls.Containers;
 using System;
 using System.Collections.Generic;

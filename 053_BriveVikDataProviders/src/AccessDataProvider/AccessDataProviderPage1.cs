@@ -1,3 +1,4 @@
+using Extensions = BriveVik.Drawing.Extensions;
 using System;
 using System.Windows.Forms;
 using BriveVik.Common.Graphics;

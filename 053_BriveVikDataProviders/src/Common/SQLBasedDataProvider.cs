@@ -1,3 +1,4 @@
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,3 +1,4 @@
+using Resources = BriveVik.Data.Providers.Properties.Resources;
 using System;
 using System.ComponentModel;
 using System.Data;

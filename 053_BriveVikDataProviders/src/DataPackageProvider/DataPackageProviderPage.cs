@@ -1,3 +1,4 @@
+using Resources = BriveVik.Data.Providers.Properties.Resources;
 using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Logging;

@@ -22,7 +22,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer {
   /// Layer for areasymbols within a MGeoEbene
   /// </summary>
   [HideNode]
-  public class MelraniaAreasymbolLayer : MelraniaLogicalLayer, ILogicalAreasymbolLayer, ICompoundContextDependent {
+  public class MelraniaAreasymbolLayer : MelraniaLogicalLayer, ILogicalAreasymbolLayer, ILayerElements, ICompoundContextDependent {
 
 
     static MelraniaAreasymbolLayer() {

@@ -27,7 +27,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 namespace BriveVik.Maps.Providers.MELRANIA.Layer {
 	[HideNode]
 	public class
-		MelraniaAreatextLayer : MelraniaLogicalLayer, IAreaBasedMacroSupport, ISimpleMaskable, IPickSupport, IIconProvider,
+		MelraniaAreatextLayer : MelraniaLogicalLayer, ILogicalAreatextLayer, ILayerElements, IAreaBasedMacroSupport, ISimpleMaskable, IPickSupport, IIconProvider,
 			ILocationResetable, IHierarchySupport {
 		protected AreaTextPaintHandler m_areaTextPaint = null;
 

@@ -186,7 +186,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
                     inner.Add(new Layer.MelraniaTopoBorderLayer(m_ebene));
                     inner.Add(new Layer.MelraniaBordertextLayer(m_ebene));                    
                     foreach (ILogicalLayer l in inner)
+                    {
                         l.FamilyID = FamilyID;
+                        (l as MelraniaLogicalLayer)?.SetPhysicalMapCore(PhysicalMap);
+                    }
                     // The topo border and its text are wrapped in one compound layer under the
                     // border name. That is why the final loop below tags only this wrapper, after
                     // the inner layers were tagged above.
@@ -195,7 +198,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
             }
                                     
             foreach (ILogicalLayer l in layers)
+            {
                 l.FamilyID = FamilyID;
+                (l as MelraniaLogicalLayer)?.SetPhysicalMapCore(PhysicalMap);
+            }
 
             return layers;
         }

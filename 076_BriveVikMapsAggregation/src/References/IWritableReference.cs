@@ -22,7 +22,7 @@ namespace BriveVik.Maps.Aggregation.References
   /// <summary>
   /// ein beschreibbares Aggregationsbaustein-Datensatz-Schlüsselzuordnungsdatenobjekt
   /// </summary>
-  public interface IWritableReference
+  public interface IWritableReference : IReference
     {
     #region Properties
 

@@ -1,3 +1,4 @@
+using Resources = BriveVik.Data.Common.Winforms.Properties.Resources;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Textfields;

@@ -1,3 +1,4 @@
+using Resources = BriveVik.Data.Common.Properties.Resources;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,5 @@
+using Keys = System.Windows.Forms.Keys;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

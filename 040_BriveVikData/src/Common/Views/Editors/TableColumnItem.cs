@@ -1,3 +1,4 @@
+using SystemColors = System.Drawing.SystemColors;
 using System;
 using System.ComponentModel;
 using System.Drawing;

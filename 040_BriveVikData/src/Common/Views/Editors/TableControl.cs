@@ -1,3 +1,5 @@
+using Keys = System.Windows.Forms.Keys;
+using SystemColors = System.Drawing.SystemColors;
 using System;
 using System.ComponentModel;
 using System.Drawing;

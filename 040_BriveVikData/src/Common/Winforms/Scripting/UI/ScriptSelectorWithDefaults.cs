@@ -1,3 +1,4 @@
+using FontHelper = System.FontHelper;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,3 +1,4 @@
+using Keys = System.Windows.Forms.Keys;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

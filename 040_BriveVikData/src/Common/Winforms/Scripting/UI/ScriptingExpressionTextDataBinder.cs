@@ -1,3 +1,4 @@
+using Resources = BriveVik.Data.Common.Winforms.Properties.Resources;
 using System;
 using System.ComponentModel;
 using System.Globalization;

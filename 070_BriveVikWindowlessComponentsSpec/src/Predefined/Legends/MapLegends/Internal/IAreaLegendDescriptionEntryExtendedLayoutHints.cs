@@ -5,6 +5,6 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.In
 	/// </summary>
 	internal interface IAreaLegendDescriptionEntryExtendedLayoutHints
 	{
-		void SetSampleValueStyle(LegendBuilders.SampleValueStyle svs);
+		void SetSampleValueStyle(global::BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilders.SampleValueStyle svs);
 	}
 }
