@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Common.PropertyGrid;
 using System.Reflection;
-using BriveVik.Common.Descriptors.GeneralProperties;
 
 namespace BriveVik.Common.Attributes
 {

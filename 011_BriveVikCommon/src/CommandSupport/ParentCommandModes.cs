@@ -1,5 +1,4 @@
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Descriptors;
 using BriveVik.Common.UIElements;
 
 namespace BriveVik.Common.CommandSupport

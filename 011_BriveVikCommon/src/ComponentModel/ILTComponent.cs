@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 
 using BriveVik.Common.Collections;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.CommandSupport;
 
 namespace BriveVik.Common.ComponentModel

@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace BriveVik.Common.ComponentModel
 {
+	using TypeConverter = System.ComponentModel.TypeConverter;
 	/// <summary>
 	/// Wraps a descriptor and overrides only the metadata set in PropertyDescriptorModifications;
 	/// value access, events, attributes and editors always go to the wrapped descriptor.

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 
 namespace BriveVik.Common.ComponentModel {
+    using TypeConverter = System.ComponentModel.TypeConverter;
     public delegate void ObjectsRequestEventHandler< T >(object sender, ObjectsRequestEventArgs< T > e);
 
     public class ObjectsRequestEventArgs< T > : EventArgs {

@@ -5,6 +5,7 @@ using System.Globalization;
 
 namespace BriveVik.Common.Conversion
 {
+    using TypeConverter = System.ComponentModel.TypeConverter;
     /// <summary>
     /// Tolerant conversions. Failures give false, null or 0 instead of exceptions.
     /// </summary>

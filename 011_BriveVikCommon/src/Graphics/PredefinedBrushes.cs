@@ -1,6 +1,7 @@
 using BriveVik.Drawing;
 
 namespace BriveVik.Common.Graphics {
+    using Brushes = BriveVik.Drawing.Brushes;
     public static class PredefinedBrushes {
         /// <summary>
         /// A trasparent brush.

@@ -7,6 +7,7 @@ using BriveVik.Common.PropertyGrid.Diagnostics;
 
 namespace BriveVik.Common.PropertyGrid
 {
+    using TypeConverter = System.ComponentModel.TypeConverter;
     /// <summary>
     /// Presents the properties of several objects as one property set, merging same-named
     /// properties into a single MultiProperty per category and name.

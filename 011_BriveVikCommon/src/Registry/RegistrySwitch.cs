@@ -5,6 +5,7 @@ using System.Diagnostics;
 
 namespace BriveVik.Common.Registry
 {
+    using TypeConverter = System.ComponentModel.TypeConverter;
     /// <summary>
     /// Setting of any type, stored as invariant text through a TypeConverter and read lazily on
     /// first access.

@@ -4,6 +4,7 @@ using System.Globalization;
 
 namespace BriveVik.Common.Spatial
 {
+    using TypeConverter = System.ComponentModel.TypeConverter;
     /// <summary>
     /// Converts LatLng to and from strings, always with invariant culture, whatever culture is
     /// passed.

@@ -6,6 +6,7 @@ using BriveVik.Common.Graphics;
 
 namespace System
 {
+	using ContentAlignment = System.Drawing.ContentAlignment;
 	/// <summary>
 	/// Rectangle helpers that exist twice, once for the System.Drawing types and once for the
 	/// BriveVik.Drawing types.

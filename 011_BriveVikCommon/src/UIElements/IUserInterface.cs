@@ -1,5 +1,4 @@
 using BriveVik.Common.Logging;
-using BriveVik.Interfaces;
 
 namespace BriveVik.Common.UIElements {
     public interface IUserInterface {

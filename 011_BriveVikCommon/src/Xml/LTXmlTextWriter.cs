@@ -1,6 +1,5 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Resuscitation;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-using BriveVik.Common.PropertyInquiry;
 
 namespace BriveVik.Common.Xml
 {

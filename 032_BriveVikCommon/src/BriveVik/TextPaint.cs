@@ -11,6 +11,7 @@ namespace BriveVik
         {
             namespace Text
             {
+                using Brushes = BriveVik.Drawing.Brushes;
                 /// <summary>
                 /// Paints text in device space so glyph size and placement stay correct when the
                 /// graphics transform zooms or rotates.

@@ -1,5 +1,4 @@
 using BriveVik.Common.Graphics.Metric;
-using BriveVik.Common.TypeEditors.Helpers;
 using BriveVik.Drawing.Design;
 
 namespace BriveVik.Common.TypeEditors

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using BriveVik.Common.Graphics.Metric;
-using BriveVik.Common.TypeEditors.Helpers;
 using BriveVik.Drawing.Design;
 
 namespace BriveVik.Common.TypeEditors

@@ -49,8 +49,6 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 namespace BriveVik.Easymap.Controls.GridControl
 {
 	using SizeF = System.Drawing.SizeF;
-	[LTHelp("GridControl")]
-	[Undo.SerializationUndo]
 	public partial class GridControl :	LTComponentUserControl, ICommandSupport,
 										IUpdateSupport, IFireUpdateSupport, IIconProvider
 	{

@@ -126,7 +126,7 @@ namespace BriveVik.Common.Controls.Boxes
 			{
 				size = comboBoxForBkDrawing.Size;
 				BriveVik.Drawing.Rectangle rectangle3 = new BriveVik.Drawing.Rectangle(BriveVik.Drawing.Point.Empty, BriveVik.Drawing.Winforms.Extensions.FromGDI(size));
-				rectangle3 = BriveVik.Drawing.RectangleExtensions.Align(rectangle3, BriveVik.Drawing.Winforms.Extensions.FromGDI(rectangle2), align);
+				rectangle3 = System.RectangleOps.Align(rectangle3, BriveVik.Drawing.Winforms.Extensions.FromGDI(rectangle2), align);
 				rectangle2 = BriveVik.Drawing.Winforms.Extensions.ToGDI(rectangle3);
 				using (Bitmap bitmap = new Bitmap(rectangle3.Width, rectangle3.Height, PixelFormat.Format24bppRgb))
 				{

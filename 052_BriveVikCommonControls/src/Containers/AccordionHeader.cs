@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Buttons;
-using BriveVik.Common.Docking.WinForms;
 using BriveVik.Theming.Winforms;
 
 namespace BriveVik.Common.Controls.Containers

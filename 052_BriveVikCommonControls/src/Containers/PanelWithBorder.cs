@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using BriveVik.CommonResources;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Theming.Winforms;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Containers;
 using BriveVik.Common.Logging;
-using BriveVik.WinApi.Controls;
 
 namespace BriveVik.Common.Controls.Containers
 {

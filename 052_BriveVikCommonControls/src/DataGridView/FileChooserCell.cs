@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using BriveVik.Common.Controls.DataGridView.Internal;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Translation;
 
 namespace BriveVik.Common.Controls.DataGridView
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.DataGridView.Internal;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Translation;
 
 namespace BriveVik.Common.Controls.DataGridView
 {

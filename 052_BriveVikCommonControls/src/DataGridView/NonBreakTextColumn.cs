@@ -1,8 +1,6 @@
-using BriveVik.Common.Controls.TypeConverters;
 using System.Windows.Forms;
 
 using BriveVik.Common.Logging;
-using BriveVik.Common.Translation;
 
 namespace BriveVik.Common.Controls.DataGridView
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Common.TypeEditors;
-using BriveVik.Common.Winforms.Designer;
 using BriveVik.Drawing.Design;
 
 namespace BriveVik.Common.Controls.DataGridView

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 
 namespace BriveVik.Common.Controls.Dialogs
 {

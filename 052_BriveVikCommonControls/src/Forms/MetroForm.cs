@@ -6,8 +6,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using BriveVik.Common.Controls.Forms.Internal;
-using BriveVik.Common.Help.HelpEvent;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing.Winforms;
 using BriveVik.WinApi;

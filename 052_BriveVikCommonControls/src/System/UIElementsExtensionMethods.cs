@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using BriveVik.Common.ComControls;
 using BriveVik.Common.UIElements;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;

@@ -5,7 +5,6 @@ using System.Drawing;
 using BriveVik.Common.Controls.Boxes;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Common.Controls.Toolstrips.Special;
 using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.Textfields

@@ -2,7 +2,6 @@ using System.Drawing.Design;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using BriveVik.Common.Graphics;
-using BriveVik.Theming.Winforms.Themes;
 namespace BriveVik.Common.Controls.Textfields
 {
 	public class ResettableLabel : Label

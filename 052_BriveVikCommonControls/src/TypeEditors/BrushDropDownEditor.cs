@@ -9,7 +9,6 @@ namespace BriveVik.Common.Controls.TypeEditors
 	using BriveVik.Common.Graphics;
 	using BriveVik.Drawing;
 	using BriveVik.Drawing.Winforms;
-	using BriveVik.Winforms.Design;
 	using Design = System.Windows.Forms.Design;
 
 	#endregion

@@ -5,7 +5,6 @@ using BriveVik.Common.Controls.TypeEditors.Forms;
 using BriveVik.Drawing;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.TypeEditors.Attributes;
-using BriveVik.Driver;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Winforms;
 

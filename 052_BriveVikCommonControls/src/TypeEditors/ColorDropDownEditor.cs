@@ -8,7 +8,6 @@ namespace BriveVik.Common.Controls.TypeEditors
 	using BriveVik.Common.Controls.TypeEditors.Helper;
 	using BriveVik.Drawing;
 	using BriveVik.Drawing.Winforms;
-	using BriveVik.Winforms.Design;
 	using Design = System.Windows.Forms.Design;
 
 	#endregion

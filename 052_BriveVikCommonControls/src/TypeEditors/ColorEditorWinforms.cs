@@ -4,7 +4,6 @@ using BriveVik.Common.Controls.TypeEditors.Controls;
 using BriveVik.Drawing;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.TypeEditors.Attributes;
-using BriveVik.Driver;
 using BriveVik.Common.Controls.TypeEditors.Helper;
 using BriveVik.Drawing.Winforms;
 

@@ -1,6 +1,5 @@
 using BriveVik.Common.Controls.TypeEditors.Controls;
 using System.Windows.Forms.Design;
-using BriveVik.Driver;
 using BriveVik.Common.TypeEditors;
 
 namespace BriveVik.Common.Controls.TypeEditors

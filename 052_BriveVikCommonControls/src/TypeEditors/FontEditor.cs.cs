@@ -116,7 +116,7 @@ namespace BriveVik.Common.Controls.TypeEditors
                 {
                     exception = true;
                     dr = DialogResult.Cancel;
-                    Common.Logging.TraceHelper.DisplayHarmlessError(owner.ToIWindow(), ae, BriveVik.Common.Resources.Resources.TextFehler);
+                    Common.Logging.TraceHelper.DisplayHarmlessError(owner.ToIWindow(), ae, BriveVik.Common.Resources.TextFehler);
                 }
             } while (exception);
 

@@ -1,6 +1,5 @@
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
-using BriveVik.Common.TypeEditors.Helpers;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using System;

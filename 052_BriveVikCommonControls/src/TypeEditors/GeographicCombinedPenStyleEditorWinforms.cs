@@ -1,7 +1,6 @@
 using BriveVik.Common.Controls.TypeEditors.Controls;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.TypeEditors;
-using BriveVik.Common.TypeEditors.Helpers;
 using BriveVik.Drawing.Design;
 using System;
 using System.ComponentModel;

@@ -8,7 +8,6 @@ using BriveVik.Common.Graphics;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics.TypeEditors;
-using BriveVik.Common.Graphics.TypeEditors.Controls;
 using BriveVik.Common.Graphics.TypeEditors.Helpers;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.TypeEditors.Attributes;

@@ -1,6 +1,5 @@
 using System;
 using BriveVik.Common.Controls.FileDialogs;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Utilities.UI_Helper.MRUList;
 using BriveVik.Drawing;

@@ -3,7 +3,6 @@ namespace BriveVik.Common.Controls.TypeEditors
 	#region Using directives
 	using BriveVik.Common.Conversion;
 	using BriveVik.Common.Controls.TypeEditors.Controls;
-	using BriveVik.Common.Extensions;
 	using BriveVik.Common.Graphics.Transformation;
 	using BriveVik.Drawing.Winforms;
 

@@ -9,7 +9,7 @@ using BriveVik.Common.Controls.TypeEditors.Controls;
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.IO;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;

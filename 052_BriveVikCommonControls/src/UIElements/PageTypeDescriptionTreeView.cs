@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BriveVik.Common.Wizard;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.ComponentModel;

@@ -37,8 +37,8 @@ using BriveVik.Easymap.Aggregation.UI.AggregationAlgorithmsCommands;
 using BriveVik.Easymap.Aggregation.UI.AggregationOperationsCommands;
 using BriveVik.Easymap.Aggregation.UI.Other;
 
-using Command_Resources = BriveVik.Easymap.Aggregation.Properties.Commands;
-using Components_Resources = BriveVik.Easymap.Aggregation.Properties.Components;
+using Command_Resources = BriveVik.Easymap.Aggregation.Commands.Command_Resources;
+using Components_Resources = BriveVik.Easymap.Aggregation.Components.Components_Resources;
 
 using BriveVik.Easymap.Aggregation.Commands.AlgorithmsTakeover;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung;

@@ -185,12 +185,16 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string KannEbeneOberhalbNichtEinfuegenSchluesselZuKurz => "Kann Ebene Oberhalb nicht Einfügen Schlüßel zu Kurz {0}";
         internal static string KarteAuswaehlenFuerBeziehungen => "Karte Auswählen für Beziehungen";
         internal static string Kat_Bearbeiten => "Kat Bearbeiten";
-        internal static string Kat_Bearbeiten_Distrikte => "Kat Bearbeiten Distrikte";
-        internal static string Kat_Bearbeiten_Standorte => "Kat Bearbeiten Standorte";
-        internal static string Kat_Bearbeiten_Zuordnungen => "Kat Bearbeiten Zuordnungen";
+        // Category keys: also used as attribute arguments, so they are constants.
+        internal const string Kat_Bearbeiten_Distrikte = "04a_Bearbeiten_Distrikte";
+        // Category keys: also used as attribute arguments, so they are constants.
+        internal const string Kat_Bearbeiten_Standorte = "04m_Bearbeiten_Standorte";
+        // Category keys: also used as attribute arguments, so they are constants.
+        internal const string Kat_Bearbeiten_Zuordnungen = "04b_Bearbeiten_Zuordnungen";
         internal static string Kat_Struktur => "Kat Struktur";
         internal static string Kat_Tabellen => "Kat Tabellen";
-        internal static string Kat_ZZ_Edit => "Kat ZZ Edit";
+        // Category keys: also used as attribute arguments, so they are constants.
+        internal const string Kat_ZZ_Edit = "ZZ_Edit";
         internal static string KeineBausteine => "Keine Bausteine";
         internal static string Kontur => "Kontur";
         internal static string Lat => "Lat";

@@ -19,7 +19,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Alle Basisebenen von gs, von der nächsten bis zur Grundebene (ohne gs selbst).
         /// </summary>
-        public static IEnumerable<IGeographicStructure> GetBaseLayersRecursive(IGeographicStructure gs)
+        public static IEnumerable<IGeographicStructure> GetBaseLayersRecursive(this IGeographicStructure gs)
         {
             var seen = new HashSet<IGeographicStructure>();
             if (gs != null)
@@ -36,7 +36,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// gs und alle seine Basisebenen.
         /// </summary>
-        public static IEnumerable<IGeographicStructure> GetThisAndBaseLayersRecursive(IGeographicStructure gs)
+        public static IEnumerable<IGeographicStructure> GetThisAndBaseLayersRecursive(this IGeographicStructure gs)
         {
             if (gs == null)
                 yield break;
@@ -48,7 +48,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// true, wenn baseLayer gleich structure ist oder eine ihrer (auch mittelbaren) Basisebenen.
         /// </summary>
-        public static bool IsBaseOf(IGeographicStructure baseLayer, IGeographicStructure structure)
+        public static bool IsBaseOf(this IGeographicStructure baseLayer, IGeographicStructure structure)
         {
             if (baseLayer == null || structure == null)
                 return false;
@@ -58,7 +58,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// true, wenn structure (mittelbar) auf other aufbaut.
         /// </summary>
-        public static bool DependsOn(IGeographicStructure structure, IGeographicStructure other)
+        public static bool DependsOn(this IGeographicStructure structure, IGeographicStructure other)
         {
             if (structure == null || other == null || ReferenceEquals(structure, other))
                 return false;
@@ -72,7 +72,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Die Strukturen aus all, deren Basisebene gs ist.
         /// </summary>
-        public static IEnumerable<AggregationStructure> GetDirectDependentLayers(IGeographicStructure gs, IEnumerable<AggregationStructure> all)
+        public static IEnumerable<AggregationStructure> GetDirectDependentLayers(this IGeographicStructure gs, IEnumerable<AggregationStructure> all)
         {
             if (gs == null || all == null)
                 return Enumerable.Empty<AggregationStructure>();
@@ -82,7 +82,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Alle (auch mittelbar) von gs abhängigen Strukturen aus all, ebenenweise von gs weg (ohne gs).
         /// </summary>
-        public static IEnumerable<AggregationStructure> GetDependentLayersRecursive(IGeographicStructure gs, IEnumerable<AggregationStructure> all)
+        public static IEnumerable<AggregationStructure> GetDependentLayersRecursive(this IGeographicStructure gs, IEnumerable<AggregationStructure> all)
         {
             var result = new List<AggregationStructure>();
             if (gs == null || all == null)
@@ -108,7 +108,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// gs (wenn es eine Aggregationsstruktur ist) und alle von ihm abhängigen Strukturen.
         /// </summary>
-        public static IEnumerable<AggregationStructure> GetThisAndDependentLayersRecursive(IGeographicStructure gs, IEnumerable<AggregationStructure> all)
+        public static IEnumerable<AggregationStructure> GetThisAndDependentLayersRecursive(this IGeographicStructure gs, IEnumerable<AggregationStructure> all)
         {
             var result = new List<AggregationStructure>();
             var ast = gs as AggregationStructure;
@@ -121,7 +121,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Die Strukturen so geordnet, dass jede nach ihrer Basisebene kommt (sofern diese dabei ist).
         /// </summary>
-        public static IEnumerable<AggregationStructure> GetInDependencyOrder(IEnumerable<AggregationStructure> structures)
+        public static IEnumerable<AggregationStructure> GetInDependencyOrder(this IEnumerable<AggregationStructure> structures)
         {
             var result = new List<AggregationStructure>();
             if (structures == null)
@@ -153,7 +153,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// true für Standortstrukturen (Punkte, keine Gebiete).
         /// </summary>
-        public static bool IsStandortstruktur(IGeographicStructure gs)
+        public static bool IsStandortstruktur(this IGeographicStructure gs)
         {
             var ast = gs as AggregationStructure;
             return ast != null
@@ -161,12 +161,12 @@ namespace BriveVik.Maps.Aggregation.Physical
                     || ast.StructureType == AggregationStructure.AggregationStructureTypes.StandorteAggregationSturktur);
         }
 
-        public static IEnumerable<T> KeineStandorte<T>(IEnumerable<T> structures) where T : IGeographicStructure
+        public static IEnumerable<T> KeineStandorte<T>(this IEnumerable<T> structures) where T : IGeographicStructure
         {
             return structures.Where(s => s != null && !IsStandortstruktur(s));
         }
 
-        public static IEnumerable<T> NurStandorte<T>(IEnumerable<T> structures) where T : IGeographicStructure
+        public static IEnumerable<T> NurStandorte<T>(this IEnumerable<T> structures) where T : IGeographicStructure
         {
             return structures.Where(s => s != null && IsStandortstruktur(s));
         }
@@ -174,7 +174,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Ohne gelöschte Komponenten.
         /// </summary>
-        public static IEnumerable<T> KeineGeloeschten<T>(IEnumerable<T> structures)
+        public static IEnumerable<T> KeineGeloeschten<T>(this IEnumerable<T> structures)
         {
             return structures.Where(s => s != null && !((s as ILTComponent)?.Deleted ?? false));
         }
@@ -182,12 +182,12 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Ohne schreibgeschützte Strukturen.
         /// </summary>
-        public static IEnumerable<T> KeineReadOnly<T>(IEnumerable<T> structures)
+        public static IEnumerable<T> KeineReadOnly<T>(this IEnumerable<T> structures)
         {
             return structures.Where(s => s != null && !((s as AggregationStructure)?.ReadOnly ?? false));
         }
 
-        public static IEnumerable<AggregationStructure> NurAggregatstrukturen(IEnumerable<IGeographicStructure> structures)
+        public static IEnumerable<AggregationStructure> NurAggregatstrukturen(this IEnumerable<IGeographicStructure> structures)
         {
             return structures.OfType<AggregationStructure>();
         }
@@ -195,7 +195,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Die Strukturen, deren Basisebene keine Aggregationsstruktur ist (die untersten Strukturen).
         /// </summary>
-        public static IEnumerable<AggregationStructure> MitNichtAggregatBasis(IEnumerable<AggregationStructure> structures)
+        public static IEnumerable<AggregationStructure> MitNichtAggregatBasis(this IEnumerable<AggregationStructure> structures)
         {
             return structures.Where(s => s != null && s.BaseLayer != null && !(s.BaseLayer is AggregationStructure));
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BriveVik.Common.BasicInterfaces;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;

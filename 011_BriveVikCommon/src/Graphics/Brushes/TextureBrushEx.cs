@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 
 using BriveVik.Common.Collections;
 using BriveVik.Common.Graphics.BitmapHelper;
-using BriveVik.Common.Streams;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Xml;
 

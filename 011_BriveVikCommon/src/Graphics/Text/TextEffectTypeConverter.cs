@@ -1,6 +1,6 @@
 namespace BriveVik.Common.Graphics.Text
 {
-    public class TextEffectTypeConverter : TypeConverter.KlartextTypeConverter
+    public class TextEffectTypeConverter : BriveVik.Common.TypeConverter.KlartextTypeConverter
     {
         /// <summary>
         /// Values and display names are matched by position; both arrays must keep the same order.

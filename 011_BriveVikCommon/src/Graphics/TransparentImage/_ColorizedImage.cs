@@ -8,6 +8,7 @@ using System.Drawing.Imaging;
 
 namespace BriveVik.Common.Graphics.TransparentImage
 {
+    using Brushes = System.Drawing.Brushes;
     /// <summary>
     /// Cache entry keyed by filename and draw attributes; the colorized image rides along and takes
     /// no part in equality.

@@ -3,5 +3,12 @@ namespace BriveVik.Data.Common.Specialized
     /// <summary>
     /// Full, left or right join.
     /// </summary>
-    public enum JoinMode { Full, Left, Right }
+    public enum JoinMode { Full, Left, Right,
+        // Inner: only rows with a partner on both sides; driven by the left list like Left.
+        Inner,
+        // Other names the callers use for the same modes.
+        FullJoin = Full, FullPreserving = Full, OuterFull = Full,
+        LeftJoin = Left, LeftPreserving = Left, LeftOuter = Left,
+        RightJoin = Right, RightPreserving = Right,
+        InnerJoin = Inner, SimpleJoin = Inner, LeftInner = Inner, Using = Inner }
 }

@@ -7,5 +7,8 @@ namespace BriveVik.Data.Common.Views
     {
         Default,
         Aggregate,
+        // Names the editor pages use for the same modes.
+        Sorted = Default,
+        Aggregated = Aggregate,
     }
 }

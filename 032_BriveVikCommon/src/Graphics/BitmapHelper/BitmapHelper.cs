@@ -3,11 +3,11 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
 using System;
 using System.Linq;
-using BriveVik.Common.Graphics.FourPointReferenceDrawing.Filters;
 using BriveVik.Common.Graphics.Transformation;
 
 namespace BriveVik.Common.Graphics.BitmapHelper
 {
+    using Brushes = BriveVik.Drawing.Brushes;
     /// <summary>
     /// Static helpers that build new bitmaps from a source image; apart from TranslateContent and
     /// RotateContent, which redraw in place, the source is left unchanged and the caller owns the

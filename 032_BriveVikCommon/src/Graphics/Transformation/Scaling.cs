@@ -6,7 +6,6 @@ using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 
-using BriveVik.Common.Emf;
 
 #endregion
 

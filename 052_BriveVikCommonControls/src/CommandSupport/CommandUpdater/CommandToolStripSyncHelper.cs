@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms;

@@ -12,7 +12,6 @@ using BriveVik.Common.IO.FileProviders;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities.UI_Helper;
 using BriveVik.Common.Utilities.UI_Helper.MRUList;
-using BriveVik.Common.Utilities.UI_Helper.WindowSize;
 using BriveVik.Services;
 using BriveVik.Theming;
 using BriveVik.Theming.Winforms;

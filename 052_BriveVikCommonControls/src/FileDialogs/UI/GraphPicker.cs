@@ -6,7 +6,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Theming.Winforms;
-using BriveVik.Visuals;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -7,10 +7,7 @@ using System.Drawing.Text;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using BriveVik.Common.Controls.WaitHandler;
-using BriveVik.Common.Docking.WinForms;
 using BriveVik.Common.Logging;
-using BriveVik.Common.TypeEditors.Helpers;
 using BriveVik.Drawing.Winforms;
 using Extensions = BriveVik.Drawing.Winforms.Extensions;
 

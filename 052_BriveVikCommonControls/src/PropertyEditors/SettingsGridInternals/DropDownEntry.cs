@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resources.CommonErrorMessages;
-using BriveVik.Common.Resources.ControlErrors;
-using BriveVik.Common.Resources.UICOntrolMessages;
 using BriveVik.Common.UIElements;
 using BriveVik.Drawing;
 

@@ -5,14 +5,10 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 
-using BriveVik.Common.Resources.CommonErrorMessages;
 
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resources.ControlErrors;
-using BriveVik.Common.Resources.UICOntrolMessages;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Theming.Winforms;
-using ToolstripRenderer = BriveVik.Theming.Winforms.ToolstripRenderer;
 
 namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals
 {

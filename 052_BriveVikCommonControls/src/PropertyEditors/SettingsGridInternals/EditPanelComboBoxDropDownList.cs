@@ -3,10 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using BriveVik.Common.Controls.Reflection;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resources.CommonErrorMessages;
 using BriveVik.Common.UIElements;
 using BriveVik.Drawing.Winforms;
 

@@ -3,13 +3,8 @@ using System.Windows.Forms;
 using BriveVik.Theming.Winforms;
 using BriveVik.Common.Controls.TypeEditors.Services;
 
-using BriveVik.Common.Resources.CommonErrorMessages;
-using BriveVik.Common.Resources.CommonGraphics;
 using BriveVik.Common.Graphics.TypeEditors;
 using BriveVik.Common.Graphics.TypeEditors.Attributes;
-using BriveVik.Common.Resources.ControlErrors;
-using BriveVik.Common.Resources.UICOntrolMessages;
-using BriveVik.Common.Resources.UIElements;
 using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals

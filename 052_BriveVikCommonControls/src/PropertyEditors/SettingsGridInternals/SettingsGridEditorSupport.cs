@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-using BriveVik.Common.Resources.LoggingMessages;
-using BriveVik.Common.Resources.UIElements;
 using BriveVik.Common.Controls.TypeEditors.Services;
 using BriveVik.Common.Graphics.TypeEditors.Attributes;
 using BriveVik.Common.Logging;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 
-using BriveVik.Common.Controls.Reflection;
 using BriveVik.Common.Controls.UIElements;
 
 namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals

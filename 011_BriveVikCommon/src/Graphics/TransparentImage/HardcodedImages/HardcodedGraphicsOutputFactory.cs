@@ -6,7 +6,6 @@ using System.IO;
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
-using BriveVik.Common.Win;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing.Imaging;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;

@@ -5,6 +5,7 @@ using BriveVik.Drawing;
 
 namespace BriveVik.Common.Graphics.TransparentImage.Internal
 {
+    using Brushes = BriveVik.Drawing.Brushes;
     /// <summary>
     /// Zwischenspeicherung der Colorized Images
     /// </summary>

@@ -6,6 +6,8 @@ namespace BriveVik.Data.Common.Matching.UI
     public enum DisplayStyles
     {
         RoundLights,
+        // The traffic light's name for the round three-lamp style.
+        ThreeLamps = RoundLights,
         SquareLights,
         Rectangle
     }

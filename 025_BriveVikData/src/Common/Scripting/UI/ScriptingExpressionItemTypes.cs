@@ -6,6 +6,11 @@ namespace BriveVik.Data.Common.Scripting.UI
     public enum ScriptingExpressionItemTypes
     {
         Expression,
-        Text
+        Text,
+        // A context property or method inserted into a text: wrapped in braces like Text items.
+        ConstantValue = Text,
+        // Kinds of template the style editors ask for.
+        ExpressionTemplate,
+        ScriptedTemplate
     }
 }

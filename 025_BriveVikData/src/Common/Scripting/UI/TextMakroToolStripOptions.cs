@@ -12,6 +12,10 @@ namespace BriveVik.Data.Common.Scripting.UI
         ShowProperties = 0x00000001,
         ShowMethods = 0x00000002,
         ShowColumns = 0x00000004,
-        AppendDefaultMethods = 0x00100000
+        AppendDefaultMethods = 0x00100000,
+        // Combinations the tool strips use: columns, properties and methods.
+        Default = ShowProperties | ShowMethods | ShowColumns,
+        Expressions = Default,
+        Variables = 0x00000008
     }
 }

@@ -8,6 +8,7 @@ using System.ComponentModel;
 
 namespace BriveVik.Common.UIElements
 {
+	using TypeConverter = System.ComponentModel.TypeConverter;
 	public class TypeConverterUIDescriptor : UITypeDescriptor
 	{
 		public TypeConverterUIDescriptor()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.CommonResources;
 using BriveVik.Common;
 
 namespace BriveVik.Common.Graphics.Graphics.Effects {

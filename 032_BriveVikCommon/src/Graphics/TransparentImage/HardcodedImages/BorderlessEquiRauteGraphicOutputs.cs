@@ -2,7 +2,6 @@
 
 
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.GraphicsOutput;
 
 using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;

@@ -7,7 +7,6 @@ using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Drawing2D;
 
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.GraphicsOutput;
 
 #endregion
 

@@ -1,5 +1,4 @@
 using BriveVik.Common.Controls.FileDialogs;
-using BriveVik.Common.ComControls;
 using BriveVik.Common.IO;
 using BriveVik.Common.UIElements;
 

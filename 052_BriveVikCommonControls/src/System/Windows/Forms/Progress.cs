@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using BriveVik.Common;
-using BriveVik.Common.ApplicationBase;
 using BriveVik.Common.Controls.Dialogs;
 using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;

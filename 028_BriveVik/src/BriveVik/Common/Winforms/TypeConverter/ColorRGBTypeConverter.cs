@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
-using BriveVik.Common.Winforms.Properties;
 
 namespace BriveVik.Common.Winforms.TypeConverter
 {

@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 
-using BriveVik.Common.Graphics.Metafile;
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.Properties;
