@@ -1,14 +1,10 @@
 using System.ComponentModel;
 using System.Drawing;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Commands;
 using BriveVik.Common.Undo;
-using BriveVik.WindowlessComponents.Layout;
 using BriveVik.WindowlessComponents;
-using BriveVik.Common.Resourcen;
 using BriveVik.Common.Help;
 using System.Windows.Forms;
-using BriveVik.WindowlessComponents.VisualStyles;
 using System.Drawing.Drawing2D;
 
 

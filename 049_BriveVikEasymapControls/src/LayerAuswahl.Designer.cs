@@ -3,7 +3,6 @@ using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
 using BriveVik.Common.Utilities.UI_Helper.MRUList;
-using BriveVik.Common.VectorPictures;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Easymap.Controls.Toolstrips;

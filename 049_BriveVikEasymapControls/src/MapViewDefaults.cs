@@ -1,9 +1,6 @@
 using System;
-using BriveVik.Common.Zeichnungen;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Localization;
 using System.Xml.Serialization;
-using BriveVik.Common.Statistic;
 using BriveVik.Easymap.Controls.MapView_;
 
 namespace BriveVik.Easymap.Controls

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Drawing.Cartography;
 using BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren;
 using BriveVik.Geometry;
 using BriveVik.WindowlessComponents;

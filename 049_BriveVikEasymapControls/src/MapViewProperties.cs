@@ -1,10 +1,8 @@
 using System.Drawing.Printing;
 using System.Xml.Serialization;
 using BriveVik.Common.Collections;
-using BriveVik.Common.Localization;
 using BriveVik.Common.Undo;
 using BriveVik.WindowlessComponents.Special;
-using BriveVik.WindowlessComponents.Special.MapView_;
 
 namespace BriveVik.Easymap.Controls
 {

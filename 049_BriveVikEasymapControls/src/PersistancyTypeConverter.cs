@@ -1,4 +1,3 @@
-using BriveVik.Common.Localization;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Easymap.Controls.MapView_;
 

@@ -1,5 +1,4 @@
 using System.Reflection;
-using BriveVik.Common.AutoRegister;
 using BriveVik.Common.TypeEditors;
 
 

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using BriveVik.Common.Help;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Resourcen;
 using BriveVik.Maps.Providers;
 using System.Windows.Forms;
 

@@ -16,7 +16,7 @@ namespace BriveVik.Maps.Providers.SHP
 		/// Umstellen des Features GraphicsOptimization
 		/// </summary>
 		public static BoolRegistrySwitch UseGraphicsOptimizationSwitch = new BoolRegistrySwitch(@"Settings", "UseGraphicsOptimization",
-			Settings.Default.UseGraphicsOptimization);
+			Settings.Default.UseGraphicsOptimization, Registry.Default);
 
 		/// <summary>
 		/// Starts as FeatureSet.Default, and the setter replaces it for the whole process.

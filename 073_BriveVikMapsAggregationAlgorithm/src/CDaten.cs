@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Collections.Generic;
 
-using BriveVik.Maps.Aggregation.Abstractions;
 using BriveVik.Maps.Providers;
 
 namespace BriveVik.Maps.Aggregation.Algorithms

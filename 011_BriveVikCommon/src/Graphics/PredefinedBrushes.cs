@@ -1,7 +1,6 @@
 using BriveVik.Drawing;
 
 namespace BriveVik.Common.Graphics {
-    using Brushes = BriveVik.Drawing.Brushes;
     public static class PredefinedBrushes {
         /// <summary>
         /// A trasparent brush.
@@ -10,7 +9,7 @@ namespace BriveVik.Common.Graphics {
             get {
                 // A new clone on every get, so callers may change or dispose it without touching
                 // the shared brush.
-                return (SolidBrush)Brushes.Transparent.Clone();
+                return (SolidBrush)BriveVik.Drawing.Brushes.Transparent.Clone();
             }
         }
     }

@@ -241,6 +241,12 @@ namespace BriveVik.Common.Properties {
             }
         }
         
+        internal static string HardcodedGraphicOutput {
+            get {
+                return ResourceManager.GetString("HardcodedGraphicOutput", resourceCulture);
+            }
+        }
+        
         internal static string Haarlinie {
             get {
                 return ResourceManager.GetString("Haarlinie", resourceCulture);

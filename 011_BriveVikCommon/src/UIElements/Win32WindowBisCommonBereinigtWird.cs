@@ -15,6 +15,10 @@ namespace BriveVik.Common.UIElements {
             return _Window;
         }
 
+        public object ToNative() {
+            return _Window;
+        }
+
         internal static IWindow CreateIWindow(System.Windows.Forms.IWin32Window wnd) {
             // A null window gives a null IWindow, not an empty wrapper.
             if (wnd == null) return null;

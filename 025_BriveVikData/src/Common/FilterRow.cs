@@ -1,3 +1,4 @@
+using RowState = BriveVik.Data.Common.Columns.RowState;
 using Resources = BriveVik.Data.Common.Properties.Resources;
 using System;
 using System.Collections;
@@ -1515,7 +1516,7 @@ namespace BriveVik.Data.Common
             ex = ex.Replace("∑(", "Sum(");
             List<Tag> tags = null;
             // Variablen-Tags parsen
-            tags = Tag.ParseTags(ex);
+            tags = BriveVik.Data.Common.Linq.Tag.ParseTags(ex);
 
             foreach(var tag in tags)
             {
@@ -1540,7 +1541,7 @@ namespace BriveVik.Data.Common
         public static string PatchExpressionForExternalRepresentationStatic(string expression, Func<Tag, bool> tagHandler = null)
         {
             string ex = expression;
-            List<Tag> tags = Tag.ParseTags(ex);
+            List<Tag> tags = BriveVik.Data.Common.Linq.Tag.ParseTags(ex);
             foreach(var tag in tags)
             {
                 if(tagHandler != null)

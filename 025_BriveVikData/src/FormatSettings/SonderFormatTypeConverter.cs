@@ -56,33 +56,33 @@ SonderformatType.SekundenAlsUhrzeit,
         }
  , new string[]
  {
-                FormatSettings_Resources.FmtTausend,
-                FormatSettings_Resources.FmtMillionen,
-                FormatSettings_Resources.FmtMilliarden,
-                FormatSettings_Resources.FmtGradDDMMSS,
-                FormatSettings_Resources.FmtGradDezimal,
-                FormatSettings_Resources.FmtGradAuto,
+                Common.FormatSettings.FormatSettings_Resources.FmtTausend,
+                Common.FormatSettings.FormatSettings_Resources.FmtMillionen,
+                Common.FormatSettings.FormatSettings_Resources.FmtMilliarden,
+                Common.FormatSettings.FormatSettings_Resources.FmtGradDDMMSS,
+                Common.FormatSettings.FormatSettings_Resources.FmtGradDezimal,
+                Common.FormatSettings.FormatSettings_Resources.FmtGradAuto,
     
-                FormatSettings_Resources.FmtMeterAuto,
-                FormatSettings_Resources.FmtMeter,
-                FormatSettings_Resources.FmtKilometer,
-                FormatSettings_Resources.FmtQuadratmeter,
-                FormatSettings_Resources.FmtQuadratkilometer,
-                FormatSettings_Resources.FmtKilometerAlsKilometer,
-                FormatSettings_Resources.FmtKilometerAlsMeter,
-                FormatSettings_Resources.FmtQuadratkilometerAlsQuadratkilometer,
-                FormatSettings_Resources.FmtQuadratkilometerAlsQuadratmeter,
+                Common.FormatSettings.FormatSettings_Resources.FmtMeterAuto,
+                Common.FormatSettings.FormatSettings_Resources.FmtMeter,
+                Common.FormatSettings.FormatSettings_Resources.FmtKilometer,
+                Common.FormatSettings.FormatSettings_Resources.FmtQuadratmeter,
+                Common.FormatSettings.FormatSettings_Resources.FmtQuadratkilometer,
+                Common.FormatSettings.FormatSettings_Resources.FmtKilometerAlsKilometer,
+                Common.FormatSettings.FormatSettings_Resources.FmtKilometerAlsMeter,
+                Common.FormatSettings.FormatSettings_Resources.FmtQuadratkilometerAlsQuadratkilometer,
+                Common.FormatSettings.FormatSettings_Resources.FmtQuadratkilometerAlsQuadratmeter,
   
   
   
                 "ISBN x-xxx-xxxxxx-x",
                 "ISBN x-xxxx-xxxx-x",
                 "ISBN x-xxxxx-xxx-x",
-FormatSettings_Resources.FmtSekunden,
-FormatSettings_Resources.FmtStunden,
-FormatSettings_Resources.FmtMinuten, 
-FormatSettings_Resources.FmtTimespan, 
-FormatSettings_Resources.FmtTime, 
+Common.FormatSettings.FormatSettings_Resources.FmtSekunden,
+Common.FormatSettings.FormatSettings_Resources.FmtStunden,
+Common.FormatSettings.FormatSettings_Resources.FmtMinuten, 
+Common.FormatSettings.FormatSettings_Resources.FmtTimespan, 
+Common.FormatSettings.FormatSettings_Resources.FmtTime, 
  })
 
 
@@ -105,11 +105,11 @@ FormatSettings_Resources.FmtTime,
                 // keeps the metric labels.
                 if (sett.GeographicUnit == MetricUnit.USAYard)
                 {
-                    ChangeDescription(SonderformatType.Meter, FormatSettings_Resources.FmtYard);
-                    ChangeDescription(SonderformatType.Quadratmeter, FormatSettings_Resources.FmtSqareYard);
-                    ChangeDescription(SonderformatType.KilometerAlsMeter, FormatSettings_Resources.FmtKilometerAlsYard);
-                    ChangeDescription(SonderformatType.QuadratkilometerAlsQuadratmeter, FormatSettings_Resources.FmtQuadratkilometerAlsSquareYard);
-                    ChangeDescription(SonderformatType.MeterAutoFormat, FormatSettings_Resources.FmtUSAutoformat);
+                    ChangeDescription(SonderformatType.Meter, Common.FormatSettings.FormatSettings_Resources.FmtYard);
+                    ChangeDescription(SonderformatType.Quadratmeter, Common.FormatSettings.FormatSettings_Resources.FmtSqareYard);
+                    ChangeDescription(SonderformatType.KilometerAlsMeter, Common.FormatSettings.FormatSettings_Resources.FmtKilometerAlsYard);
+                    ChangeDescription(SonderformatType.QuadratkilometerAlsQuadratmeter, Common.FormatSettings.FormatSettings_Resources.FmtQuadratkilometerAlsSquareYard);
+                    ChangeDescription(SonderformatType.MeterAutoFormat, Common.FormatSettings.FormatSettings_Resources.FmtUSAutoformat);
 
                 }
                 else
@@ -126,10 +126,10 @@ FormatSettings_Resources.FmtTime,
                 // assertion.
                 if (sett.LargeRangeGeographicUnit == MetricUnit.USAMeile)
                 {
-                    ChangeDescription(SonderformatType.Kilometer, FormatSettings_Resources.FmtMiles);
-                    ChangeDescription(SonderformatType.Quadratkilometer, FormatSettings_Resources.FmtSquareMiles);
-                    ChangeDescription(SonderformatType.KilometerAlsKilometer, FormatSettings_Resources.FmtKilometerAlsMiles);
-                    ChangeDescription(SonderformatType.QuadratkilometerAlsQuadratkilometer, FormatSettings_Resources.FmtQuadratkilometerAlsSquareMiles);
+                    ChangeDescription(SonderformatType.Kilometer, Common.FormatSettings.FormatSettings_Resources.FmtMiles);
+                    ChangeDescription(SonderformatType.Quadratkilometer, Common.FormatSettings.FormatSettings_Resources.FmtSquareMiles);
+                    ChangeDescription(SonderformatType.KilometerAlsKilometer, Common.FormatSettings.FormatSettings_Resources.FmtKilometerAlsMiles);
+                    ChangeDescription(SonderformatType.QuadratkilometerAlsQuadratkilometer, Common.FormatSettings.FormatSettings_Resources.FmtQuadratkilometerAlsSquareMiles);
                }
                 else
                 {

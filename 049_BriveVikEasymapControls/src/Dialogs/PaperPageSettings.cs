@@ -13,7 +13,7 @@ namespace BriveVik.Easymap.Controls.Dialogs
     /// Paper page-setup panel with an extra button that opens the printer settings in a separate
     /// dialog.
     /// </summary>
-    public class PaperPageSettings : CtrlPaperBoundPageSettings
+    public class PaperPageSettings : CtrlPageSettings
     {
         private SimpleDialog m_dlgPrinter;
         private System.Windows.Forms.Button button1;

@@ -24,7 +24,6 @@ using C1.Win.C1FlexGrid;
 using BriveVik.Common;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.ComponentModel;
-using BriveVik.Common.Docking.WinForms;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Help;
 using BriveVik.Common.Hierarchy;

@@ -27,7 +27,6 @@ namespace BriveVik.Easymap.Controls.GridControl
     using BriveVik.Data.Statistik;
     using BriveVik.Data.FormatSettings;
     using BriveVik.Common.Graphics;
-    using BriveVik.Common.Recent;
     using BriveVik.Drawing;
 
     using BriveVik.Charts;

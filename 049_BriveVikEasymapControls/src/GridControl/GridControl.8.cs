@@ -8,14 +8,12 @@ using System.Windows.Forms.VisualStyles;
 
 using C1.Win.C1FlexGrid;
 using BriveVik.Common.Help;
-using BriveVik.Common.Controls.FilterigWithHelp;
 using System.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls;
 using BriveVik.WindowlessComponents;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.RowState;
-using BriveVik.ComControls;
 using BriveVik.Theming.Winforms;
 
 using BriveVik.Common.Controls.Localization;
@@ -25,10 +23,7 @@ using BriveVik.Drawing;
 
 using BriveVik.Easymap.Controls.GridControl.Filter;
 
-using BriveVik.Data.Common.ColumnConstraints;
 
-using BriveVik.Undo.RawComponent;
-using BriveVik.Maps.Providers.Winforms.ImageProvider;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.GridControl

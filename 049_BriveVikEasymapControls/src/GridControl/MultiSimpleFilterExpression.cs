@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using BriveVik.Common;
-using BriveVik.Common.Input;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Xml.Special;
 

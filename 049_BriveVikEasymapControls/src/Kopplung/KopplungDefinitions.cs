@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.Caching;
 using BriveVik.Common;
-using BriveVik.Common.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Providers;
 using BriveVik.Drawing;
@@ -87,7 +86,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
     /// clears it.
     /// </summary>
     [DebuggerDisplay("DataSource={DataSource?.Caption}, BoundColumn={BoundColumn?.Caption}, Layer={Layer?.Caption}, Type={GetType().Name}")]
-    public class MapBoundGeocoderDefinition : StructuralKopplungDefinition, IGeocoderKopplungDefinition
+    public class MapBoundGeocoderDefinition : StructuralKopplungDefinition, IGeocoderKopplungDefinition, IMapKopplungDefinition
     {
         /// <summary>
         /// Kann null sein.

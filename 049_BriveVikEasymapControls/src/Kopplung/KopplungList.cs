@@ -9,7 +9,6 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Containers;
 using BriveVik.Common.Controls.DataGridView;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common;

@@ -21,7 +21,6 @@ using BriveVik.Common.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Logging.CommandLog;
 using BriveVik.Common.Strings;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;

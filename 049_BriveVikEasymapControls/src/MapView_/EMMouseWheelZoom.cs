@@ -5,7 +5,6 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Key;
 using BriveVik.WindowlessComponents.Special.Mouse;
-using BriveVik.WindowlessComponents.Special.Display;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
 

@@ -10,9 +10,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Mouse;
-using BriveVik.WindowlessComponents.Special.Display;
 using BriveVik.WindowlessComponents.Special.Special;
-using BriveVik.Common.Winforms.Dialogs;
 using BriveVik.Drawing.Winforms;
 
 using Point = System.Drawing.Point;

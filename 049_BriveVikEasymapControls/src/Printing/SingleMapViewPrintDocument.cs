@@ -6,7 +6,6 @@ using System.Drawing.Printing;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Printing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Images.Drawing2D;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Maps.Layout;
 using BriveVik.Drawing;

@@ -19,7 +19,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Drawing2D.Pathes;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Layout.Elements;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Data;

@@ -5,7 +5,6 @@ using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.Windows.Extensions;
 using System.Windows.Forms;
-using System.Windows.Forms.Themed;
 using BriveVik.Common.Controls.Toolstrips;
 using static System.Windows.Forms.ToolstripExtensions;
 

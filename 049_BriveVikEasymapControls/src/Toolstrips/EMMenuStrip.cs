@@ -3,7 +3,6 @@ using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.ComponentModel;
 using System.Drawing;
-using System.Windows.Extensions;
 using System.Windows.Forms;
 using static System.Windows.Forms.ToolstripExtensions;
 

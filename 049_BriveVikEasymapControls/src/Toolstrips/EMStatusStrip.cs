@@ -1,5 +1,4 @@
 using BriveVik.Common.Controls.Toolstrips;
-using BriveVik.Common.Docking.WinForms;
 using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.Drawing;

@@ -1,14 +1,11 @@
 using System;
 using BriveVik.Common.Controls.Toolstrips;
-using BriveVik.Common.Docking.WinForms;
-using BriveVik.Common.Extensions.Controls;
 using BriveVik.Common.Logging;
 using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Windows.Forms.Themed;
 using static System.Windows.Forms.ToolstripExtensions;
 
 namespace BriveVik.Easymap.Controls.Toolstrips

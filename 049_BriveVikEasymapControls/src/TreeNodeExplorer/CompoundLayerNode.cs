@@ -1,9 +1,6 @@
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Maps.Providers.Charts;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.InfoSheets;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.DataWindow;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;

@@ -1,5 +1,4 @@
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.ComponentModel.Project;
 using BriveVik.Common.Help;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Serialization;

@@ -2,15 +2,12 @@ using System;
 using System.ComponentModel;
 using System.Xml;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Editors.TypeConverter.ExpandableObject;
 using BriveVik.Common.Help;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Interfaces;
-using BriveVik.Data.Common.Winforms.ViewModel.Columnspec;
 using BriveVik.Easymap.Controls.WindowlessComponents.Interfaces;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
-using BriveVik.Maps.Layout.WindowlessComponents.Data;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 

@@ -6,19 +6,15 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Help;
 using BriveVik.Drawing;
-using BriveVik.WindowlessComponents.Winforms.ValueHandling;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.Easymap.Controls.Renderer;
 using BriveVik.Easymap.Controls.WindowlessComponents.Interfaces;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 using BriveVik.Easymap.Melrania.Customizing;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.XmlSerialization;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased;
 using System.Xml;
-using BriveVik.WindowlessComponents.Special.Predefined.Text;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

@@ -14,14 +14,8 @@ using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.OgcApi.PhysicalMap;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
-using BriveVik.Maps.VectorTiles.Caching.DiskCache;
-using BriveVik.Maps.VectorTiles.Source;
-using BriveVik.Maps.VectorTiles.LayerBuilder;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
-using BriveVik.Maps.Providers.Common.Tiles;
-using BriveVik.Maps.Providers.OgcApi.Tiles.Server;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Easymap.Controls.WindowlessComponents.Element;
 
 #nullable enable
 namespace BriveVik.Easymap.Controls.WindowlessComponents;

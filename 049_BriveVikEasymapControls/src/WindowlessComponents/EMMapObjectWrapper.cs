@@ -5,7 +5,6 @@ using BriveVik.Common.Help;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;

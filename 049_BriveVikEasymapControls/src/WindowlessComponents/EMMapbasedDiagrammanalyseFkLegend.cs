@@ -5,7 +5,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Common.Help;
 using BriveVik.Common.ComponentModel;
 
-using BriveVik.Drawing.Geomtypes;
 
 
 using BriveVik.Maps.Analysis.LegendComponents;

@@ -5,7 +5,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Help;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased;
-using BriveVik.WindowlessComponents.Visual;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 

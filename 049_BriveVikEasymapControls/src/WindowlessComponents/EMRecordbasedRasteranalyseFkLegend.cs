@@ -9,7 +9,6 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.Mapbased;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

@@ -2,7 +2,6 @@ using System.IO;
 using BriveVik.Common.Help;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Xml.Serialization;
 using 
 
 BriveVik.Common.Logging;

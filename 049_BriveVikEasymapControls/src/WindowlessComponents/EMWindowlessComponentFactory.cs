@@ -1,5 +1,3 @@
-using BriveVik.Common.Interfaces.Hierarchy;
-using BriveVik.Common.Interfaces.Serialisation.Dynamic;
 using BriveVik.Common.UIElements;
 using BriveVik.WindowlessComponents;
 using System;

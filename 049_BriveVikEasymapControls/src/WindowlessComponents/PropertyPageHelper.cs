@@ -8,7 +8,6 @@ using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using Predefined;
 using PropertyPages;
 using System.Collections;
 using System.Collections.Generic;

@@ -28,7 +28,7 @@ namespace BriveVik.Maps.Providers.SHP.Converter
 		{
 			if (destinationType == typeof(System.String))
 			{
-				return Properties.Resources.GeklammertExpandieren;
+				return Resources.GeklammertExpandieren;
 			}
 
 			return base.ConvertTo(context, culture, value, destinationType);

@@ -10,6 +10,7 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.Masks;
+using BriveVik.Maps.Providers.Masks.VisibilityCache;
 using BriveVik.Maps.Providers.SHP.Element.Properties;
 using BriveVik.Maps.Providers.SHP.Internal;
 using BriveVik.Maps.Providers.SHP.Layer;
@@ -25,6 +26,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using VisibilityCache = BriveVik.Maps.Providers.Masks.VisibilityCache;
 
 namespace BriveVik.Maps.Providers.SHP.Element;
 
@@ -89,7 +91,7 @@ public class BaseElement : ILayerElement, IRectBound, IPolygonBound, IOutputBoun
 		}
 
 		// Hier muss man aufpassen, es gibt auch potentiell leere Masken die nichts bedeuten.
-		var mask = layer.Mask.ToPolyPolygon();
+		var mask = MaskGeometryOps.ToPolyPolygon(layer.Mask);
 		// Without a mask polygon both extent tests are skipped and the shape test decides.
 		if (mask is not null)
 		{
@@ -163,7 +165,7 @@ public class BaseElement : ILayerElement, IRectBound, IPolygonBound, IOutputBoun
 			// Visibility is computed once per element index and cached on the layer; None means
 			// not yet computed.
 			var visState = layer.VisibilityCache.GetVisibility(this.Index);
-			if (visState == VisibilityCache.VisibilityState.None)
+			if (visState == VisibilityCache.VisibilityState.Unknown)
 			{
 				var res = this.InternalGetPartiallyVisible();
 				// The cache is grown to the element count before storing, so the index always

@@ -14,7 +14,6 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Maps.Layout.LabelPlacement;
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Maps.Layout.Styles.Concrete.TextDrawing;
 using BriveVik.Maps.Layout.Styles.SpecialSupports;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SHP.Element.Properties;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Exceptions;
 
 namespace BriveVik.Maps.Providers.SHP.HierarchieSupport
 {

@@ -27,9 +27,9 @@ using System.Linq;
 using System.Xml;
 using static BriveVik.Common.Xml.LTXmlWriterHelper;
 using static BriveVik.Common.Xml.LTXmlWriterHelperPolygonExtensions;
-using Position = BriveVik.Maps.Providers.SHP.Element.PointElement.Position;
 using RW = BriveVik.Common.Xml.LTXmlReaderHelper;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {
@@ -76,7 +76,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         /// <see cref="BaseMaskable"/>
         protected override StyleSet.StyleTypes GetSupportedStyleTypes()
         {
-            return StyleSet.StyleTypes.PunctiformStyle;
+            return StyleSet.StyleTypes.Punctiform;
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         {
             var w = 0f;
             var mapScale = displayContext.GetMapScale();
-            var g = GetStyles(mapScale).ToList();
+            var g = GetStyles(mapScale, false).ToList();
             foreach (var s in g)
             {
                 var style = s as IPunctiformStyle;
@@ -188,7 +188,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         protected bool AreVisibilityChecksRequired(IStylingContext displayContext)
         {
             var mapScale = displayContext.GetMapScale();
-            var styles = GetStyles(mapScale);
+            var styles = GetStyles(mapScale, false);
             foreach (var style in styles)
             {
                 var elementSelectionOptionsProvider = style as IElementSelectionOptionsProvider;
@@ -334,7 +334,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             // LastScale is stored before the early return. GetMask uses it even when nothing is
             // drawn.
             LastScale = e.StylingContext.GetMapScale();
-            if (!PretestHasSylesAtZoom(LastScale))
+            if (!PretestHasSylesAtZoom(LastScale, true))
             {
                 return;
             }

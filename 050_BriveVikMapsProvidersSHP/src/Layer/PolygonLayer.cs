@@ -39,6 +39,7 @@ using DrawingPoint = System.Drawing.Point;
 using FeatureInfos = BriveVik.OGRWrapper.FeatureInfos;
 using OgrGeometry = BriveVik.OGRWrapper.Geometries.Geometry;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
 
 using IEntityNameByStyleType = BriveVik.Maps.Layout.ISupportsEntityNameByStyleType<BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes>;
 
@@ -122,7 +123,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer {
 		/// Gibt an, welche Stil-Arten vom Layer glundsätzlich unterstützt werden.
 		/// </summary>
 		protected override Layout.Styles.StyleSet.StyleTypes GetSupportedStyleTypes() {
-			return StyleSet.StyleTypes.AreaStyles;
+			return StyleSet.StyleTypes.Areal;
 		}
 
 		public override Type ElementType {

@@ -32,6 +32,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Xml;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {

@@ -69,6 +69,9 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {
+    using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
+    using FontHelper = BriveVik.Common.Graphics.FontHelper;
+
     [DefaultResourceClass(typeof(Layer_Resources))]
     [DebuggerDisplay("ToString={ToString()}, Type={GetType()}")]
     public abstract class ShpLogicalLayer : ILogicalLayer,

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Linq;
 
 using BriveVik.Common;
-using BriveVik.Common.Generators;
-using BriveVik.Common.Files;
 using BriveVik.Geometry;
 using BriveVik.GDI;
 using BriveVik.Maps.Providers.Browsing;

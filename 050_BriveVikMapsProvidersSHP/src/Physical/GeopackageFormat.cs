@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using BriveVik.Common;
-using BriveVik.Common.Files;
-using BriveVik.Common.Generators;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.Licensing;

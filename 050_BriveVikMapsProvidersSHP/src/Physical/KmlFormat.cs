@@ -1,9 +1,6 @@
-using BriveVik.Common.Generators;
-using BriveVik.Common.Files;
 using System.Collections.Generic;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.BasicImplementations;
-using BriveVik.Maps.Providers.Layer;
 using BriveVik.Projection;
 using Resources = BriveVik.Maps.Providers.SHP.Resources;
 using System;
@@ -14,12 +11,9 @@ using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.SHP.Properties;
 using BriveVik.Maps.Providers.SHP.Physical.Creation;
 using BriveVik.Common.Logging;
-using BriveVik.Maps.Providers.Browsing.LayerGroups;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.Maps.Providers.SHP.Layer;
-using BriveVik.Maps.Interfaces;
 using BriveVik.Maps.Providers.Licensing;
-using EFILETYPES = BriveVik.Common.Files.AddFileDialogFileTypes.EmbeddedFiletypes;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {

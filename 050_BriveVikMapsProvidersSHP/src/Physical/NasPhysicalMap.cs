@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BriveVik.Maps.Providers.SHP.Costuming;
 using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.OGRWrapper;

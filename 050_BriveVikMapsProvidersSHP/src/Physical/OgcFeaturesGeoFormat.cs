@@ -13,7 +13,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical
         /// capability flags are set.
         /// </summary>
         protected OgcFeaturesGeoFormat()
-                : base("OAPIF", "OGR API Features Verbindungen", "OAPIF", null, GEOLEVEL_OGR_GENERIC, args => GenericGeoDataFormat.CreatePhysicalMapRawAndInititialize(() => new OgcFeaturesPhysicalMap(), args), GeoFormatCapabilities.None)
+                : base("OAPIF", "OGR API Features Verbindungen", "OAPIF", (string)null, GEOLEVEL_OGR_GENERIC, args => GenericGeoDataFormat.CreatePhysicalMapRawAndInititialize(() => new OgcFeaturesPhysicalMap(), args), GeoFormatCapabilities.None)
         {
         }
     }

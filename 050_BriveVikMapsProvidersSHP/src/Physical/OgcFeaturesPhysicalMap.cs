@@ -8,7 +8,6 @@ using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
 using BriveVik.Common.Web;
-using BriveVik.Maps.Providers.SHP.Costuming;
 using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.Projection;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using BriveVik.Common.GISTypes;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.IO;
 using BriveVik.Common.Logging;

@@ -1,7 +1,6 @@
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.SHP.Physical.Creation;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
-using BriveVik.Maps.Providers.SHP.Physical.Properties;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {

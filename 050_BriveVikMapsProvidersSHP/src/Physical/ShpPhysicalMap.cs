@@ -6,7 +6,6 @@ using BriveVik.Common.Shapes;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.SHP.Physical.Commands;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
-using BriveVik.Maps.Providers.SHP.Physical.Properties;
 using BriveVik.OGRWrapper;
 
 namespace BriveVik.Maps.Providers.SHP.Physical

@@ -2,7 +2,6 @@ using System.Text;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.SHP.Physical.Creation;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
-using BriveVik.Maps.Providers.SHP.Physical.Properties;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {

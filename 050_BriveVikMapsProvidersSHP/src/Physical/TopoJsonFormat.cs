@@ -2,7 +2,6 @@ using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.Licensing;
 using BriveVik.Maps.Providers.SHP.Physical.Creation.TopoJson;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
-using BriveVik.Maps.Providers.SHP.Physical.Properties;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {

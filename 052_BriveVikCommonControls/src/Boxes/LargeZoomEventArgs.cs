@@ -18,6 +18,16 @@ namespace BriveVik.Common.Controls.Boxes
         /// Zoom out.
         /// </summary>
         ZoomOut,
+
+        /// <summary>
+        /// Same as ZoomOut: a large step toward smaller values.
+        /// </summary>
+        OnLargeSmaller = ZoomOut,
+
+        /// <summary>
+        /// Same as ZoomIn: a large step toward bigger values.
+        /// </summary>
+        OnLargeBigger = ZoomIn,
     }
 
     /// <summary>

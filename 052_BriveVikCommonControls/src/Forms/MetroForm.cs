@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
+using BriveVik.Common.Help.HelpEvent;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing.Winforms;
 using BriveVik.WinApi;

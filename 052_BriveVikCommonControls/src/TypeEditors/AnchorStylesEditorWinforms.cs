@@ -9,8 +9,8 @@ using BriveVik.Drawing.Design;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
-  [BaseTypeEditorAttribute(typeof(AnchorStylesEditor))]
-  public class AnchorStylesEditorWinforms : AnchorStylesEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.Graphics.TypeEditors.AnchorStylesEditor))]
+  public class AnchorStylesEditorWinforms : BriveVik.Common.Graphics.TypeEditors.AnchorStylesEditor
   {
     private System.Windows.Forms.Design.IWindowsFormsEditorService m_edSvc;
 

@@ -15,8 +15,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 
   [PreferredDisplaySize(32, 16)]
-  [BaseTypeEditorAttribute(typeof(BrushDropDownEditor))]
-  public class BrushDropDownEditorWinforms : BrushDropDownEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.TypeEditors.BrushDropDownEditor))]
+  public class BrushDropDownEditorWinforms : BriveVik.Common.TypeEditors.BrushDropDownEditor
   {
     private System.Windows.Forms.Design.IWindowsFormsEditorService m_edSvc;
 

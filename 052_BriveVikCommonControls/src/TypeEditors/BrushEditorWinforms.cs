@@ -11,8 +11,8 @@ using BriveVik.Drawing.Winforms;
 namespace BriveVik.Common.Controls.TypeEditors
 {
   [PreferredDisplaySize(32, 16)]
-  [BaseTypeEditorAttribute(typeof(BrushEditor))]
-  public class BrushEditorWinforms : BrushEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.TypeEditors.BrushEditor))]
+  public class BrushEditorWinforms : BriveVik.Common.TypeEditors.BrushEditor
   {
     public BrushEditorWinforms()
     {

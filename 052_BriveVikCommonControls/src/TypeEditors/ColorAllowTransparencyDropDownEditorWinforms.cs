@@ -9,8 +9,8 @@ using BriveVik.Common.Controls.TypeEditors.Helper;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
-  [BaseTypeEditorAttribute(typeof(ColorAllowTransparencyDropDownEditor))]
-  public class ColorAllowTransparencyDropDownEditorWinforms : ColorAllowTransparencyDropDownEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.TypeEditors.ColorAllowTransparencyDropDownEditor))]
+  public class ColorAllowTransparencyDropDownEditorWinforms : BriveVik.Common.TypeEditors.ColorAllowTransparencyDropDownEditor
   {
     /// <summary>
     /// Editing goes to a colour drop-down editor whose picker also offers transparency.

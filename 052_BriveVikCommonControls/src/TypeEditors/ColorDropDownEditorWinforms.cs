@@ -12,8 +12,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 	using Extensions = BriveVik.Drawing.Winforms.Extensions;
 
   [PreferredDisplaySize(230, 22)]
-  [BaseTypeEditorAttribute(typeof(ColorDropDownEditor))]
-  public class ColorDropDownEditorWinforms : ColorDropDownEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.TypeEditors.ColorDropDownEditor))]
+  public class ColorDropDownEditorWinforms : BriveVik.Common.TypeEditors.ColorDropDownEditor
   {
     private System.Windows.Forms.Design.IWindowsFormsEditorService m_edSvc;
 

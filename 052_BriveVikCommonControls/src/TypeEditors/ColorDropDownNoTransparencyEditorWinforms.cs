@@ -6,8 +6,8 @@ using System.Windows;
 
 namespace BriveVik.Common.Controls.TypeEditors
 {
-  [BaseTypeEditorAttribute(typeof(ColorDropDownNoTransparencyEditor))]
-  public class ColorDropDownNoTransparencyEditorWinforms : ColorDropDownNoTransparencyEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.TypeEditors.ColorDropDownNoTransparencyEditor))]
+  public class ColorDropDownNoTransparencyEditorWinforms : BriveVik.Common.TypeEditors.ColorDropDownNoTransparencyEditor
   {
     /// <summary>
     /// Editing goes to a separate instance, so the ShowNoColor override here does not reach that

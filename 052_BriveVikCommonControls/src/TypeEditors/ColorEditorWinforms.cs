@@ -11,8 +11,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 {
 
   [PreferredDisplaySize(32, 16)]
-  [BaseTypeEditorAttribute(typeof(ColorEditor))]
-  public class ColorEditorWinforms : ColorEditor
+  [BaseTypeEditorAttribute(typeof(BriveVik.Common.TypeEditors.ColorEditor))]
+  public class ColorEditorWinforms : BriveVik.Common.TypeEditors.ColorEditor
   {
     public ColorEditorWinforms() : base() { }
 

@@ -19,8 +19,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 	/// editor for EditableBrushColorOnlyDropDownEditor
 	/// </summary>
 	[PreferredDisplaySize(32, 16)]
-	[BaseTypeEditor(typeof(EditableBrushColorOnlyDropDownEditor))]
-	public class EditableBrushColorOnlyDropDownEditorWinforms : EditableBrushColorOnlyDropDownEditor
+	[BaseTypeEditor(typeof(BriveVik.Common.TypeEditors.EditableBrushColorOnlyDropDownEditor))]
+	public class EditableBrushColorOnlyDropDownEditorWinforms : BriveVik.Common.TypeEditors.EditableBrushColorOnlyDropDownEditor
 	{
 		ColorDropDownEditorWinforms winbase = new ColorDropDownEditorWinforms();
 

@@ -16,8 +16,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 	/// editor for EditableBrushDropDownEditorWinforms
 	/// </summary>
 	[PreferredDisplaySize(32, 16)]
-	[BaseTypeEditor(typeof(EditableBrushDropDownEditor))]
-	public class EditableBrushDropDownEditorWinforms : EditableBrushDropDownEditor
+	[BaseTypeEditor(typeof(BriveVik.Common.TypeEditors.EditableBrushDropDownEditor))]
+	public class EditableBrushDropDownEditorWinforms : BriveVik.Common.TypeEditors.EditableBrushDropDownEditor
 	{
 		BrushDropDownEditorWinforms winbase = new BrushDropDownEditorWinforms();
 

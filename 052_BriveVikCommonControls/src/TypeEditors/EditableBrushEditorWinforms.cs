@@ -17,8 +17,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 	/// EditableBrushEditorWinforms
 	/// </summary>
 	[PreferredDisplaySize(32, 16)]
-	[BaseTypeEditor(typeof(EditableBrushEditor))]
-	public class EditableBrushEditorWinforms : EditableBrushEditor
+	[BaseTypeEditor(typeof(BriveVik.Common.TypeEditors.EditableBrushEditor))]
+	public class EditableBrushEditorWinforms : BriveVik.Common.TypeEditors.EditableBrushEditor
 	{
 		BrushEditorWinforms winbase = new BrushEditorWinforms();
 

@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
     /// eines <see cref="GeographicArea"/> dar. Ihre Elemente werden bei Bedarf als virtuelle
     /// Kindelemente (<see cref="MapObjectWrapper"/>) erzeugt.
     /// </summary>
-    public class GeographicLayer : WindowlessContainer, IVirtualChildProvidingLayer, IUseMirroredCoordinates, IGeoProjectionSupport, ICustomZOrderBlock, IMaskableEx, IIconProvider, IListSource
+    public class GeographicLayer : WindowlessContainer, IVirtualChildProvidingLayer, IUseMirroredCoordinates, IGeoProjectionSupport, ICustomZOrderBlock, IMaskableEx, IIconProvider, IListSource, BriveVik.Common.Interfaces.IResetable, IHasScaleDependentStyles, IHierarchySupport
     {
         #region Nested types
 
@@ -708,6 +708,75 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         public virtual IImage GetIcon(IconProviderArgs args)
         {
             return IconHelper.GeticonFromXamlDef(typeof(GeographicLayer).FullName, Resources.GeometrischeFormXaml, args.Size, args.BackColor);
+        }
+
+        #endregion
+
+        #region Reset, scale dependent styles, hierarchy
+
+        // The layer hands these on to its logical layer; derived layers can refine or block them.
+
+        bool BriveVik.Common.Interfaces.IResetable.Reset() => InternalReset();
+
+        bool BriveVik.Common.Interfaces.IResetable.CanReset() => InternalCanReset();
+
+        protected virtual bool InternalCanReset()
+        {
+            return (LogicalLayer as BriveVik.Common.Interfaces.IResetable)?.CanReset() ?? false;
+        }
+
+        protected virtual bool InternalReset()
+        {
+            var resetable = LogicalLayer as BriveVik.Common.Interfaces.IResetable;
+            if (resetable == null)
+                return false;
+            bool result = resetable.Reset();
+            if (result)
+                Invalidate();
+            return result;
+        }
+
+        event EventHandler<ScaleDependentStylesChangedArgs> IHasScaleDependentStyles.ScaleDependentStylesChanged
+        {
+            add
+            {
+                if (LogicalLayer is IHasScaleDependentStyles styles)
+                    styles.ScaleDependentStylesChanged += value;
+            }
+            remove
+            {
+                if (LogicalLayer is IHasScaleDependentStyles styles)
+                    styles.ScaleDependentStylesChanged -= value;
+            }
+        }
+
+        bool IHasScaleDependentStyles.HasScaleDependentStyles() => InternalHasScaleDependentStyles();
+
+        IEnumerable<IScaleDependentStyleDescription> IHasScaleDependentStyles.GetScaleDependentStyleDescriptions() => InternalGetScaleDependentStyleDescriptions();
+
+        protected virtual bool InternalHasScaleDependentStyles()
+        {
+            return (LogicalLayer as IHasScaleDependentStyles)?.HasScaleDependentStyles() ?? false;
+        }
+
+        protected virtual IEnumerable<IScaleDependentStyleDescription> InternalGetScaleDependentStyleDescriptions()
+        {
+            return (LogicalLayer as IHasScaleDependentStyles)?.GetScaleDependentStyleDescriptions()
+                ?? Enumerable.Empty<IScaleDependentStyleDescription>();
+        }
+
+        HierarchicalRootNodeCollection IHierarchySupport.GetRoots()
+        {
+            var roots = new HierarchicalRootNodeCollection();
+            InternalEnumHierarchicalRoots(roots);
+            return roots;
+        }
+
+        protected virtual void InternalEnumHierarchicalRoots(HierarchicalRootNodeCollection roots)
+        {
+            var source = (LogicalLayer as IHierarchySupport)?.GetRoots();
+            if (source != null)
+                roots.AddRange(source);
         }
 
         #endregion

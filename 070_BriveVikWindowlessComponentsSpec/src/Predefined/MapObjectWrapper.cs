@@ -27,6 +27,8 @@ using BriveVik.Maps.Layout.Styles;
 using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using CommandReset = BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLayerCommands.CommandReset;
+using IPlaceable = BriveVik.Maps.Providers.SpecialSupports.IPlaceable;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

@@ -56,7 +56,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
          // Lets the implementation ask this analysis whether a classification is still waiting for
          // an update before it uses it.
          SymbolanalyseImplementation.PendingKlassifizierungAccessChecker 
-            = new Analysis.Layers.PendingUpdateSyncSupport.PendingKlassifizierungAccessChecker(this);
+            = new BriveVik.Maps.Analysis.Layers.PendingUpdateSyncSupport.PendingKlassifizierungAccessChecker(this);
 
          SymbolanalyseImplementation.SetServiceProvider(this);
       }

@@ -80,7 +80,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		/// grafische Veranschaulichung des Elementes in der Analyse an der angegebenen
 		/// Position mit dem angegebenen Bild bzw. der angegebenen Fülleigenschaft.
 		/// </summary>
-		public abstract RectangleF DrawObject(Analysis.Layers.PointAnalysisPaintArgs papa);
+		public abstract RectangleF DrawObject(BriveVik.Maps.Analysis.Layers.PointAnalysisPaintArgs papa);
 
 		/// <summary>
 		/// The analysis can be bound to area layers as well as point layers.
@@ -294,7 +294,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 
 		#region Erscheinungsbild
-		public override RectangleF DrawObject(Analysis.Layers.PointAnalysisPaintArgs papa)
+		public override RectangleF DrawObject(BriveVik.Maps.Analysis.Layers.PointAnalysisPaintArgs papa)
 		{
 			if (papa == null)
 				throw new ArgumentNullException();

@@ -10,6 +10,15 @@ namespace BriveVik.Maps.Aggregation.Metrics
     /// </summary>
     CacheBoth,
     CacheFrom,
-    CacheTo
+    CacheTo,
+    /// <summary>
+    /// The modes the optimisations ask for. A batch calculation that knows only the three modes
+    /// above caches both sides for them.
+    /// </summary>
+    None,
+    FiniteOnly,
+    InfiniteAndWithDefaults,
+    DfpsCache,
+    MakeCached
   }
 }

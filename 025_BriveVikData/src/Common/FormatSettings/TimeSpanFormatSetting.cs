@@ -55,7 +55,7 @@ namespace BriveVik.Data.FormatSettings
 
 		public override string Name
 		{
-			get { return FormatSettings_Resources.TimeSpanFormatName; }
+			get { return Common.FormatSettings.FormatSettings_Resources.TimeSpanFormatName; }
 
 		}
 

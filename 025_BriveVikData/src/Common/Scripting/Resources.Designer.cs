@@ -1116,5 +1116,23 @@ namespace BriveVik.Data.Common.Scripting {
                 return ResourceManager.GetString("P_Time_Description", resourceCulture);
             }
         }
+        
+        public static string ErrorConvertingValue {
+            get {
+                return ResourceManager.GetString("ErrorConvertingValue", resourceCulture);
+            }
+        }
+        
+        public static string Datenspalten {
+            get {
+                return ResourceManager.GetString("Datenspalten", resourceCulture);
+            }
+        }
+        
+        public static string FmtSpalte {
+            get {
+                return ResourceManager.GetString("FmtSpalte", resourceCulture);
+            }
+        }
     }
 }

@@ -339,7 +339,7 @@ namespace BriveVik.Data.Common.Scripting
             return expression.Eval(scriptingContext);
         }
 
-        public static string LiteralToExpression<T>(T t)
+        public static string LiteralToExpression<T>(this T t)
         {
             // Quotes are not escaped, so a string containing '"' produces text that
             // TryExpressionToLiteral cannot reverse exactly.
@@ -442,7 +442,7 @@ namespace BriveVik.Data.Common.Scripting
             return false;
         }
 
-        public static bool TryExpressionToLiteral<T>(string expression, out T value)
+        public static bool TryExpressionToLiteral<T>(this string expression, out T value)
         {
             var result = TryExpressionToLiteral(expression, typeof(T), default(T), out object v);
             // On failure v is default(T), so the cast succeeds for value types too.

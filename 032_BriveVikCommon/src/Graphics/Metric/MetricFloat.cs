@@ -30,10 +30,10 @@ namespace BriveVik.Common.Graphics.Metric
         /// </summary>
         public MetricFloat(string value)
         {
-             SizeFloatConverter sfc = new SizeFloatConverter(DefaultUnit);
+             SizeFloatConverter sfc = new SizeFloatConverter(DefaultUnit.ToSizeFloatConverterMeasurementUnit());
             object objValue = sfc.ConvertFromInvariantString(value);
             this.Value = (float) objValue;
-            this.Unit = sfc.DisplayUnit;
+            this.Unit = sfc.DisplayUnit.ToMetricUnit();
         }
 
         private float Value { get; set; }
@@ -42,7 +42,7 @@ namespace BriveVik.Common.Graphics.Metric
         public override string ToString()
         {
             // Formats in the stored unit, not in DefaultUnit.
-            SizeFloatConverter sfc = new SizeFloatConverter(Unit);
+            SizeFloatConverter sfc = new SizeFloatConverter(Unit.ToSizeFloatConverterMeasurementUnit());
             object objValue = Value;
             string val = sfc.ConvertToInvariantString(objValue);
             return val;

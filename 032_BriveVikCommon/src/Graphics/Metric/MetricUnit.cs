@@ -10,6 +10,10 @@ namespace BriveVik.Common.Graphics.Metric
         /// </summary>
         Invalid = 0,
         /// <summary>
+        /// Same as Invalid: no unit set.
+        /// </summary>
+        Empty = Invalid,
+        /// <summary>
         /// cm
         /// </summary>
         Cm,

@@ -119,17 +119,17 @@ namespace BriveVik.Common.Graphics.Metric
         {
             // All conversions go through SizeFloatConverter, so the factors above are not used
             // here.
-            return SizeFloatConverter.ChangeUnit(value, from, to);
+            return SizeFloatConverter.ChangeUnit(value, from.ToSizeFloatConverterMeasurementUnit(), to.ToSizeFloatConverterMeasurementUnit());
         }
 
         public static double ChangeUnit(double value, MetricUnit from, MetricUnit to)
         {
-            return SizeFloatConverter.ChangeUnit(value, from, to);
+            return SizeFloatConverter.ChangeUnit(value, from.ToSizeFloatConverterMeasurementUnit(), to.ToSizeFloatConverterMeasurementUnit());
         }
 
         public static MetricUnit FromGraphicsUnit(GraphicsUnit gu)
         {
-            return SizeFloatConverter.ToMetricUnit(gu);
+            return SizeFloatConverter.ToSizeFloatConverterMeasurementUnit(gu).ToMetricUnit();
         }
 
         /// <summary>

@@ -17,7 +17,6 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
 
     using BriveVik.Common.Controls;
     using BriveVik.Common.Controls.TreeViews;
-    using BriveVik.Common.Extensions;
     using BriveVik.Maps.Providers;
     using BriveVik.Maps.Providers.BasicImplementations;
     using BriveVik.WindowlessComponents.Special.Predefined;

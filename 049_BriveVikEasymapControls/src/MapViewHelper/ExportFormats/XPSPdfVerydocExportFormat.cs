@@ -7,8 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using BriveVik.Common;
-using BriveVik.Common.Environment;
-using BriveVik.Common.GraphicsHardware;
 using BriveVik.Common.IO;
 using BriveVik.Common.IO.FileProviders;
 using BriveVik.Common.Logging;

@@ -3,7 +3,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridInternals;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Diagram;
-using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Diagram.Editors;
 using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors

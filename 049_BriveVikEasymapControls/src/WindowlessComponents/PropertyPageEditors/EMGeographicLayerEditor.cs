@@ -12,7 +12,6 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Logging;
-using BriveVik.Maps.Layout.Winforms.Styles.UI.SpecialEditorsFactory;
 using BriveVik.Maps.Layout.Winforms.Styles.UI;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors

@@ -1,16 +1,10 @@
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
-using BriveVik.Easymap.Controls.WindowlessComponents.Editors;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AreaLegend;
-using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.ElementGrid;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.GeographicLayerLegend;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.HeaderedGrid;
 using BriveVik.Maps.Layout;
-using BriveVik.Maps.Layout.Design;
 using BriveVik.Maps.Layout.Winforms.Styles.UI;
-using BriveVik.Maps.Layout.Winforms.Styles.UI.SpecialEditorsFactory;
-using BriveVik.Maps.Layout.Winforms.Styles.UI.SpecialTypeEditors;
-using BriveVik.Maps.Providers.ColorChange;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;

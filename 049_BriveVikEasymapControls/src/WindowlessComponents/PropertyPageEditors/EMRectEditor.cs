@@ -5,14 +5,10 @@ using BriveVik.Common.Logging;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.Maps.Layout;
-using BriveVik.Easymap.Styles;
-using BriveVik.WindowlessComponents.Special.Predefined.Graphics;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Drawing;
-using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.ElementGrid;
 using BriveVik.Common.Graphics.TransparentImage;
-using BriveVik.Easymap.Controls.WindowlessComponents.Editors;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.ComponentModel;
 

@@ -7,7 +7,6 @@ using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using TransparentImage = BriveVik.Common.Graphics.TransparentImage.TransparentImage;
 using BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Maps.Layout.Winforms.Styles.UI.SpecialEditorsFactory;
 using BriveVik.Drawing.Design;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors

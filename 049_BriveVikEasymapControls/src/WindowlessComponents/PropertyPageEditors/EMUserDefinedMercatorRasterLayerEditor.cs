@@ -1,6 +1,5 @@
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 
-using BriveVik.Maps.StyleEditors;
 using BriveVik.Projection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -13,7 +12,6 @@ using System.Xml.Serialization;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Providers.Raster;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
@@ -22,18 +20,13 @@ using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Geometry;
-using BriveVik.Common.Winforms.Service;
-using BriveVik.Maps.Providers.MELRANIA.Service;
 using BriveVik.Maps.Layout.Winforms.Styles.UI;
 using BriveVik.Maps.Providers.OgcApi;
-using BriveVik.Common.OgcApi.Service;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing;
 using BriveVik.Maps.Layout.Styles.UI;
 using BriveVik.Common;
-using BriveVik.Maps.Providers.Raster.OgcApi;
-using BriveVik.WindowlessComponents.Special.Predefined.Raster.Composite.OgcApi;
 
 /// <summary>
 /// Property page editor for user-defined Mercator raster layers. It adds an interactive style page

@@ -1,8 +1,6 @@
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
-using BriveVik.Maps.Analysis.LegendComponents.BaseDiagramSeries;
-using BriveVik.Maps.Analysis.LegendComponents.ContextMenuCommands;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.LegendComponents;

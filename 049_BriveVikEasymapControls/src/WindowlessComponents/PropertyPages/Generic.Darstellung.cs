@@ -7,7 +7,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.GenericDarstellung;
-using BriveVik.Easymap.Controls.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages

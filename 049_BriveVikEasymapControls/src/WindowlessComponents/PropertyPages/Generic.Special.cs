@@ -3,7 +3,6 @@ using System.ComponentModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Drawing.Design;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Generic;
-using BriveVik.Easymap.Controls.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.TypeConverter;

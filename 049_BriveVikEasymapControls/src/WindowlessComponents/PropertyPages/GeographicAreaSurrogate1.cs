@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Controls.PropertyPages;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;

@@ -1,5 +1,4 @@
 using System;
-using BriveVik.Common.Controls.PropertyPages;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;

@@ -1,6 +1,5 @@
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Statics;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

@@ -11,7 +11,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend;
 using BriveVik.WindowlessComponents.TypeEditor;
 using BriveVik.Data.Common.TypeConverters;
 using BriveVik.Data.Common.Winforms.TypeEditors;
-using BriveVik.VisibilityGroups;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.LegendEinstellungen;
 using BriveVik.WindowlessComponents;

@@ -28,7 +28,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.RasterLayer;
-using BriveVik.WindowlessComponents.Special.Predefined.Raster.WmsService;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

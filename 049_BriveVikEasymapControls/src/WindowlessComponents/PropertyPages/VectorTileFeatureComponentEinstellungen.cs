@@ -3,7 +3,6 @@ using System.ComponentModel;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.PropertyGrid.Diagnostics;
-using BriveVik.Maps.Layout.Wrappers;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

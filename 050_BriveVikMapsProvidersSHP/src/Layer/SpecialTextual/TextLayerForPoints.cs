@@ -9,7 +9,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Maps.Layout.LabelPlacement;
-using BriveVik.Maps.Layout.Printing;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Providers.SHP.Layer.Special;

@@ -17,7 +17,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation {
     /// Erzeugt eine neue <see cref="T:GenericPhysicalMapCreator"/> Instanz.
     /// </summary>
     /// <param name="geoDataFormat"></param>
-    public GenericPhysicalMapCreator(Internal.OgrGeoDataFormat geoDataFormat)
+    public GenericPhysicalMapCreator(Physical.Internal.OgrGeoDataFormat geoDataFormat)
       : base(geoDataFormat) {
       // 13.01.2006 Stil wird standardmäßig übertragen
       // 11.05.2006 UseStyles kann von außen abgeschaltet werden.
@@ -29,7 +29,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation {
     /// Erzeugt eine neue <see cref="T:GenericPhysicalMapCreator"/> Instanz.
     /// </summary>
     /// <param name="geoDataFormat"></param>
-    public GenericPhysicalMapCreator(Internal.OgrGeoDataFormat geoDataFormat, bool useStyles)
+    public GenericPhysicalMapCreator(Physical.Internal.OgrGeoDataFormat geoDataFormat, bool useStyles)
       : this(geoDataFormat) {
       // Runs after the chained constructor, so the explicit argument overrides its default of
       // true.

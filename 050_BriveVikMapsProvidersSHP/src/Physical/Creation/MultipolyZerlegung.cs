@@ -7,7 +7,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation {
       // One polygon per shell, using each shell's ConnectedPolygon; an input with no shells yields
       // nothing.
       for (int i = 0; i < pp.ShellCount; ++i) {
-        var part = pp.Shells[i];
+        var part = pp.get_Shells(i);
         yield return part.ConnectedPolygon;
       }
     }

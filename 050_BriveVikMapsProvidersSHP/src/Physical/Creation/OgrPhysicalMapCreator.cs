@@ -27,6 +27,7 @@ using BriveVik.OGRWrapper;
 using BriveVik.Projection;
 using BriveVik.Common.IO;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Helper = BriveVik.Maps.Providers.SHP.Physical.Creation.Internal.Helper;
 
 namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 {

@@ -3,7 +3,7 @@ using System;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Drawing;
 using System.Windows.Forms;
-using System.ExtensionMethodsCommon;
+using static System.ExtensionMethodsCommon;
 
 namespace BriveVik.Common.Controls.Dialogs.DefinePattern
 {

@@ -10,6 +10,7 @@ using F = System.Windows.Forms;
 using P = BriveVik.Drawing;
 using D = System.Drawing;
 using BriveVik.Common.Controls.TypeEditors.Controls;
+using BriveVik.Common.Controls.Textfields;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.BitmapHelper;
 using BriveVik.Common.Graphics.TransparentImage;

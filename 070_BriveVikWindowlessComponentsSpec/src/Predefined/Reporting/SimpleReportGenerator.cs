@@ -10,6 +10,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using RectangleOps = System.RectangleOps;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {

@@ -6,7 +6,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions {
     /// </summary>
     public class ClassEntry : LegendListEntry {
 
-        public Analysis.LegendComponents.LegendDescriptions.Statistics Statistics {
+        public BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions.Statistics Statistics {
             get;
             set;
         }

@@ -62,7 +62,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
                 g.FillPath(br, gp);
             }
         }
-        public float Ratio { get { return 1; } }
+        public virtual float Ratio { get { return 1; } }
         #endregion
     }
 
@@ -92,7 +92,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
         {
             HardcodedGraphicsOutputInternalHelper.DrawMultipleBySingle(this, g, size, mittelpunkte, br, p);
         }
-        public float Ratio { get { return 1; } }
+        public virtual float Ratio { get { return 1; } }
         #endregion
     }
 
@@ -122,7 +122,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
                 g.FillPath(br, gp);
             }
         }
-        public float Ratio { get { return 1; } }
+        public virtual float Ratio { get { return 1; } }
         #endregion
     }
 
@@ -149,7 +149,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
         {
             HardcodedGraphicsOutputInternalHelper.DrawMultipleBySingle(this, g, size, mittelpunkte, br, p);
         }
-        public float Ratio { get { return 1; } }
+        public virtual float Ratio { get { return 1; } }
         #endregion
     }
 

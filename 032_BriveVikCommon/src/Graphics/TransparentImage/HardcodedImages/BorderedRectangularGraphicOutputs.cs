@@ -1,7 +1,7 @@
 using BriveVik.Common.Graphics.TransparentImage.HardcodedImages;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Extensions;
+using static BriveVik.Drawing.Extensions;
 
 namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
 {

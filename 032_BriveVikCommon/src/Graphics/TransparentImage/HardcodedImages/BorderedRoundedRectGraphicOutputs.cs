@@ -4,7 +4,7 @@ using System.Linq;
 using BriveVik.Common.Graphics.SpecialForms;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Extensions;
+using static BriveVik.Drawing.Extensions;
 
 namespace BriveVik.Common.Graphics.TransparentImage.HardcodedImages
 {

@@ -1,6 +1,6 @@
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Extensions;
+using static BriveVik.Drawing.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -58,5 +58,17 @@ namespace BriveVik.Data.Common.Winforms.Properties {
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static string ExpressionColumnTitle {
+            get {
+                return ResourceManager.GetString("ExpressionColumnTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ExpressionColumnDescription {
+            get {
+                return ResourceManager.GetString("ExpressionColumnDescription", resourceCulture);
+            }
+        }
     }
 }

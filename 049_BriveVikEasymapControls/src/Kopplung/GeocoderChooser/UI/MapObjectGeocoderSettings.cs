@@ -4,7 +4,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
-using BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI.UITypeDescriptors;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;

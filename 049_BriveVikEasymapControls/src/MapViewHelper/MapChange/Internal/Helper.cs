@@ -1,13 +1,11 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.ComponentModel.Services;
-using BriveVik.Common.Generic;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.Components;
 using BriveVik.Projection;
-using BriveVik.Projection.DataTypes;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -15,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Maps.Providers.MELRANIA;
-using BriveVik.Maps.Providers.MELRANIA.Logical;
 using BriveVik.Maps.Providers.MELRANIA.Physical;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using BriveVik.Common.Controls.Design;
 using BriveVik.Common.Controls.TypeEditors;
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Winforms.ComponentModel;

@@ -1,13 +1,8 @@
-using BriveVik.Common.Commands;
-using BriveVik.Expressions.ValueTypes;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using C1.Win.C1FlexGrid;
-using BriveVik.Common.Win;
-using BriveVik.Data.Common.ShapeFiles;
 using BriveVik.Maps.Analysis;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
-using BriveVik.WindowlessComponents.Special.Predefined.Legends.Components;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.VisibilityControllers;
 using System;
 using System.Collections.Generic;
@@ -21,14 +16,8 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
-using BriveVik.WindowlessComponents.Special.InfoSheets;
-using BriveVik.WindowlessComponents.Special.Predefined.Captions;
 using BriveVik.WindowlessComponents.Special;
-using BriveVik.Maps.Providers.dotNETUtils;
-using BriveVik.C1FlexGrid;
-using BriveVik.Easymap.Controls.WindowlessComponents.ReferenceMaps;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.Controls.WindowlessComponents.LabeledLegendCreation;
 using BriveVik.Common.Controls;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMMapObjectWrapperCommands

@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
-using BriveVik.WindowlessComponents.Special.Properties.User;
-using BriveVik.Maps.Resources;
 using BriveVik.Common.UIServices;
 using use = BriveVik;
 using BriveVik.WindowlessComponents;

@@ -8,7 +8,6 @@ using BriveVik.Common.IO;
 using BriveVik.Common.UIServices;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Utilities;
-using BriveVik.Common.Utilities.Language;
 using BriveVik.Common.Utilities.UI_Helper.MRUList;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;

@@ -1,4 +1,3 @@
-using LtTypes;
 using BriveVik.Classify;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
@@ -10,9 +9,6 @@ using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
-using BriveVik.WindowlessComponents.Symbolization;
-using BriveVik.WindowlessComponents.Symbolization.Classes;
-using BriveVik.WindowlessComponents.Symbolization.Contextual;
 using System;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisLegend

@@ -1,4 +1,3 @@
-using LtTypes;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Maps.Analysis.LegendComponents;

@@ -5,19 +5,15 @@ using System.Windows;
 using BriveVik.Common;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
-using BriveVik.Data.Common.SmartFilter;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.LegendInhalt;
-using BriveVik.Map;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
 using BriveVik.Maps.Layout;
-using BriveVik.Maps.Layout.LayoutModelParser;
-using BriveVik.WindowlessComponents.Interfaces;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisLegend

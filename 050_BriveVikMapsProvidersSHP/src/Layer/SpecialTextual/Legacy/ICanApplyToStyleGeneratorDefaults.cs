@@ -1,5 +1,5 @@
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Maps.Presentation;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
 
 
 namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual.Legacy

@@ -29,7 +29,7 @@ internal class LastItems : IFileEnumerator
 		_additionalFolder = additionalFolder;
 	}
 
-	public async Task<(IEnumerable<IFileInfo> Files, string Path)> GetItems(FileEnumeratorArgs args, string path)
+	public async Task<(IEnumerable<IFileInfo> Items, string PrettyName)> GetItems(FileEnumeratorArgs args, string path)
 	{
 		// An empty path lists the recent items instead of browsing.
 		if (string.IsNullOrEmpty(path) || path == null)

@@ -162,7 +162,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
 
         private static IMetafile CreateMetafile(RectElementAppearance ra, Color transparencyColor)
         {
-            IMetafile res = Factories.Instance.CreateMetafile();
+            IMetafile res = BriveVik.Drawing.Factories.Instance.CreateMetafile();
             using (var g = res.CreateGraphics())
             {
                 // The shape is drawn into 10 by 10 units, filled with the image's

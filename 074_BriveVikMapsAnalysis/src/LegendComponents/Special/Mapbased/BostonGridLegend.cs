@@ -125,7 +125,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             }
         }
 		
-        Analysis.Analysis IAnalysisBasedLegendEx.Analyse
+        BriveVik.Maps.Analysis.Analysis IAnalysisBasedLegendEx.Analyse
         {
             get { return this.Analyse; }
             // The cast throws InvalidCastException if the analysis is not a
@@ -437,7 +437,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
         /// <summary>
         /// Ruft die Karte ab, deren Daten Variante, Farbe und Beschriftung definieren.
         /// </summary>
-        Analysis.Analysis IAnalysisBasedLegend.Analyse
+        BriveVik.Maps.Analysis.Analysis IAnalysisBasedLegend.Analyse
         {
             get { return m_analyse; }
         }

@@ -74,7 +74,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
         }
 
         /// <seealso cref="IClassifiedAnalysisLegend.Analyse" />
-        Analysis.Analysis IClassifiedAnalysisLegend.Analyse { get { return this.Analyse; } }
+        BriveVik.Maps.Analysis.Analysis IClassifiedAnalysisLegend.Analyse { get { return this.Analyse; } }
 
         Klassifizierung GetAspectKlassifizierung(EditedFeature ef)
         {

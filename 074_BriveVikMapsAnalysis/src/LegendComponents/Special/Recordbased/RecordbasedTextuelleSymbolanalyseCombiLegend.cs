@@ -5,8 +5,8 @@ using System.Xml;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 {
-	using Analysis.Common;
-	using Analysis.Recordbased;
+	using BriveVik.Maps.Analysis.Common;
+	using BriveVik.Maps.Analysis.Recordbased;
 	using Classify;
 	using Common;
 	using Drawing;

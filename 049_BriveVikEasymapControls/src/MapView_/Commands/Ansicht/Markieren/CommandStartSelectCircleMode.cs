@@ -7,7 +7,6 @@ using BriveVik.Easymap.Controls.MapView_.Commands.Pro;
 using BriveVik.Easymap.Controls.MapView_.MouseModes.UmgebungSelectionMode;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Mouse;
-using BriveVik.WindowlessComponents.Special.UI;
 using Keys = BriveVik.Common.UIElements.Keys;
 
 namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
+using BriveVik.Common.Controls.Dialogs;
 
 using BriveVik.Common.Controls.Properties;
 

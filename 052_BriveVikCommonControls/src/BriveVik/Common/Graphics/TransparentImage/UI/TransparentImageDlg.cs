@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
+using BriveVik.Common.Controls.Dialogs;
 
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Logging;

@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Help;
+using BriveVik.Common.Xml;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
+
+namespace BriveVik.WindowlessComponents.Special.Special
+{
+	/// <summary>
+	/// Host control of a page: the root holds one <see cref="Paper"/> (the
+	/// <see cref="Zeichenflaeche"/>), on which maps and decorations are placed.
+	/// </summary>
+	public class PaperBasedContainerCtrl : WindowlessHostControl
+	{
+		/// <summary>Old and new page when the page of the control is replaced.</summary>
+		public class ZeichenflaecheChangedEventArgs : EventArgs
+		{
+			public ZeichenflaecheChangedEventArgs(Paper oldZeichenflaeche, Paper newZeichenflaeche)
+			{
+				OldZeichenflaeche = oldZeichenflaeche;
+				NewZeichenflaeche = newZeichenflaeche;
+			}
+
+			public Paper OldZeichenflaeche { get; private set; }
+
+			public Paper NewZeichenflaeche { get; private set; }
+		}
+
+		public PaperBasedContainerCtrl()
+		{
+		}
+
+		#region Page
+
+		public event EventHandler<ZeichenflaecheChangedEventArgs> BeforeZeichenflaecheChanged;
+
+		public event EventHandler<ZeichenflaecheChangedEventArgs> AfterZeichenflaecheChanged;
+
+		private Paper m_zeichenflaeche;
+
+		/// <summary>The page shown by the control.</summary>
+		public Paper Zeichenflaeche
+		{
+			get { return m_zeichenflaeche; }
+			set
+			{
+				if (ReferenceEquals(m_zeichenflaeche, value))
+					return;
+
+				var old = m_zeichenflaeche;
+				var args = new ZeichenflaecheChangedEventArgs(old, value);
+				BeforeZeichenflaecheChanged?.Invoke(this, args);
+
+				if (old != null && Root.Childs.Contains(old))
+					Root.RemoveChild(old);
+				m_zeichenflaeche = value;
+				if (value != null && !Root.Childs.Contains(value))
+					Root.AddChild(value);
+
+				OnZeichenflaecheChanged(old, value);
+				AfterZeichenflaecheChanged?.Invoke(this, args);
+			}
+		}
+
+		/// <summary>
+		/// The new page becomes selection and zoom target.
+		/// </summary>
+		protected virtual void OnZeichenflaecheChanged(Paper zfOld, Paper zfNew)
+		{
+			if (zfNew != null)
+			{
+				SelectionTarget = zfNew;
+				ZoomTarget = zfNew;
+			}
+			Invalidate();
+		}
+
+		/// <summary>How the page computes its output scale.</summary>
+		public ScaleCalculationModes ScaleCalculationMode
+		{
+			get { return m_zeichenflaeche?.ScaleCalculationMode ?? default(ScaleCalculationModes); }
+		}
+
+		#endregion
+
+		#region Search
+
+		public List<T> FindByType<T>(bool listDeleted) where T : class
+		{
+			return LTComponentHelper.FindByType<T>(this, listDeleted);
+		}
+
+		public List<ILTComponent> FindByType(Type t, bool listDeleted)
+		{
+			return LTComponentHelper.FindByType(this, t, listDeleted);
+		}
+
+		public ILTComponent FindComponentByName(string name)
+		{
+			return LTComponentHelper.FindComponentByName(this, name);
+		}
+
+		public List<T> GetSelectedObjects<T>()
+		{
+			return SelectedObjects.OfType<T>().ToList();
+		}
+
+		#endregion
+
+		/// <summary>A pixel size scaled to the resolution of the screen the control is on (96 dpi = 1:1).</summary>
+		public int GetDpiAware(int pixels)
+		{
+			return (int)Math.Round(pixels * DeviceDpi / 96.0);
+		}
+
+		/// <summary>The object that represents this control to the outside (e.g. the sheet of the add-in API).</summary>
+		public object Wrapper { get; set; }
+
+		/// <summary>Shows the help topic of the selected object (or of the page).</summary>
+		public void DoShowHelp()
+		{
+			object target = UniqueSelectedObject ?? (object)m_zeichenflaeche ?? this;
+			var attr = LTHelpAttribute.GetHelpAttribute(target);
+			LTHelp.ShowHelp(this, attr?.HelpKeyword);
+		}
+
+		#region Scrollbars
+
+		private const int ScrollRange = 1000;
+
+		private HScrollBar m_hScrollbar;
+		private VScrollBar m_vScrollbar;
+
+		/// <summary>Scroll bar outside the control that pans the page horizontally.</summary>
+		public HScrollBar HScrollbar
+		{
+			get { return m_hScrollbar; }
+			set
+			{
+				if (m_hScrollbar != null)
+					m_hScrollbar.Scroll -= Scrollbar_Scroll;
+				m_hScrollbar = value;
+				if (m_hScrollbar != null)
+				{
+					InitScrollbar(m_hScrollbar);
+					m_hScrollbar.Scroll += Scrollbar_Scroll;
+				}
+			}
+		}
+
+		/// <summary>Scroll bar outside the control that pans the page vertically.</summary>
+		public VScrollBar VScrollbar
+		{
+			get { return m_vScrollbar; }
+			set
+			{
+				if (m_vScrollbar != null)
+					m_vScrollbar.Scroll -= Scrollbar_Scroll;
+				m_vScrollbar = value;
+				if (m_vScrollbar != null)
+				{
+					InitScrollbar(m_vScrollbar);
+					m_vScrollbar.Scroll += Scrollbar_Scroll;
+				}
+			}
+		}
+
+		private static void InitScrollbar(ScrollBar sb)
+		{
+			sb.Minimum = 0;
+			sb.Maximum = ScrollRange;
+			sb.LargeChange = ScrollRange / 10;
+			sb.SmallChange = ScrollRange / 100;
+			sb.Value = ScrollRange / 2;
+		}
+
+		/// <summary>
+		/// Moves the viewport of the page so that its centre lies at the scrolled fraction of the
+		/// page.
+		/// </summary>
+		private void Scrollbar_Scroll(object sender, ScrollEventArgs e)
+		{
+			var zf = m_zeichenflaeche;
+			var vp = zf?.Viewport;
+			var loc = zf?.DefaultViewport;
+			if (vp == null || loc == null)
+				return;
+			var bounds = loc.Bounds;
+			var center = vp.Bounds.GetCenter();
+			float fraction = (float)e.NewValue / ScrollRange;
+			var m = new BriveVik.Drawing.Drawing2D.Matrix();
+			if (sender == m_hScrollbar)
+				m.Translate(bounds.Left + fraction * bounds.Width - center.X, 0);
+			else
+				m.Translate(0, bounds.Top + fraction * bounds.Height - center.Y);
+			zf.Viewport = vp.Transform(m);
+			Invalidate();
+		}
+
+		#endregion
+
+		#region IXmlSerializable
+
+		public override void ReadXml(XmlReader reader)
+		{
+			var helper = new LTXmlReaderHelper(reader);
+			string zfName = helper.GetAttribute("Zeichenflaeche");
+			helper.ReadElements(base.ReadXml);
+
+			// The page comes back as a child of the root.
+			var zf = (zfName != null ? FindComponentByName(zfName) as Paper : null)
+				?? Root.Childs.OfType<Paper>().FirstOrDefault();
+			if (zf != null)
+			{
+				var old = m_zeichenflaeche;
+				if (old != null && old != zf && Root.Childs.Contains(old))
+					Root.RemoveChild(old);
+				m_zeichenflaeche = zf;
+				OnZeichenflaecheChanged(old, zf);
+			}
+		}
+
+		public override void WriteXml(XmlWriter writer)
+		{
+			var helper = new LTXmlWriterHelper(writer);
+			helper.WriteAttributeString("Zeichenflaeche", m_zeichenflaeche?.Name);
+			helper.WriteBaseClass(base.WriteXml);
+		}
+
+		#endregion
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				HScrollbar = null;
+				VScrollbar = null;
+				BeforeZeichenflaecheChanged = null;
+				AfterZeichenflaecheChanged = null;
+			}
+			base.Dispose(disposing);
+		}
+	}
+}
