@@ -39,7 +39,7 @@ namespace BriveVik.WindowlessComponents
         /// <returns>float</returns>
         /// <remarks>Theoretisch ist diese Zuordnung zu einer bestimmten Druckmetrik nicht notwendig, aber in der Praxis sehr hilfreich, denn
         /// um mit real existierenden Werten zu rechnen muss der Metrikwert eines Ausgabegerätes meistens hinzugezogen werden.</remarks>
-        public static float GetCoordsPerPoint(WindowlessComponent wc)
+        public static float GetCoordsPerPoint(this WindowlessComponent wc)
         {
             // With no component or no layout metric, all factors in this class fall back to 1, so
             // the value passes through unchanged.
@@ -49,7 +49,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetPointsPerCoord
         /// </summary>
-        public static float GetPointsPerCoord(WindowlessComponent wc)
+        public static float GetPointsPerCoord(this WindowlessComponent wc)
         {
             return wc?.LayoutMetric?.GetPointPerWorld() ?? 1f;
         }
@@ -57,7 +57,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetCoordsPerCentimeter
         /// </summary>
-        public static float GetCoordsPerCm(WindowlessComponent wc)
+        public static float GetCoordsPerCm(this WindowlessComponent wc)
         {
             return wc?.LayoutMetric?.WorldPerUnit(MetricUnit.Centimeter) ?? 1f;
         }
@@ -65,7 +65,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetCmPerCoord
         /// </summary>
-        public static float GetCmPerCoord(WindowlessComponent wc)
+        public static float GetCmPerCoord(this WindowlessComponent wc)
         {
             // A zero coords-per-cm value gives infinity here rather than an exception.
             return 1f / GetCoordsPerCm(wc);
@@ -74,7 +74,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetCoordsPerMeter
         /// </summary>
-        public static float GetCoordsPerMeter(WindowlessComponent wc)
+        public static float GetCoordsPerMeter(this WindowlessComponent wc)
         {
             return wc?.LayoutMetric?.WorldPerUnit(MetricUnit.Meter) ?? 1f;
         }
@@ -82,7 +82,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetMeterPerCoord
         /// </summary>
-        public static float GetMeterPerCoord(WindowlessComponent wc)
+        public static float GetMeterPerCoord(this WindowlessComponent wc)
         {
             return 1f / GetCoordsPerMeter(wc);
         }
@@ -90,7 +90,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// Get coords font in points
         /// </summary>
-        public static BriveVik.Drawing.Font GetCoordsFontInPoints( BriveVik.Drawing.Font f, WindowlessComponent wc)
+        public static BriveVik.Drawing.Font GetCoordsFontInPoints( this BriveVik.Drawing.Font f, WindowlessComponent wc)
         {
             try
             {
@@ -114,7 +114,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// Get point font in coords
         /// </summary>
-        public static BriveVik.Drawing.Font GetPointFontInCoords( BriveVik.Drawing.Font f, WindowlessComponent wc)
+        public static BriveVik.Drawing.Font GetPointFontInCoords( this BriveVik.Drawing.Font f, WindowlessComponent wc)
         {
             try
             {
@@ -135,7 +135,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// Get point pen in coords
         /// </summary>
-        public static BriveVik.Drawing.Pen GetPointPenInCoords(BriveVik.Drawing.Pen p, WindowlessComponent wc)
+        public static BriveVik.Drawing.Pen GetPointPenInCoords(this BriveVik.Drawing.Pen p, WindowlessComponent wc)
         {
             try
             {
@@ -159,7 +159,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// Get coords distance in points
         /// </summary>
-        public static float GetCoordsDistanceInPoints(float d, WindowlessComponent wc)
+        public static float GetCoordsDistanceInPoints(this float d, WindowlessComponent wc)
         {
             try
             {
@@ -177,7 +177,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// Get coords distance in cm
         /// </summary>
-        public static float GetCoordsDistanceInCm(float d, WindowlessComponent wc)
+        public static float GetCoordsDistanceInCm(this float d, WindowlessComponent wc)
         {
             try
             {
@@ -197,7 +197,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetDistanceInCoords
         /// </summary>
-        public static System.Single GetDistanceInCoords( MetricFloat d, WindowlessComponent wc)
+        public static System.Single GetDistanceInCoords( this MetricFloat d, WindowlessComponent wc)
         {
             // No null handling here, unlike the other conversions.
             var value = wc.LayoutMetric.FromMetricFloat( d);
@@ -207,7 +207,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetPointDistanceInCoords
         /// </summary>
-        public static System.Single GetPointDistanceInCoords(System.Single d, WindowlessComponent wc)
+        public static System.Single GetPointDistanceInCoords(this System.Single d, WindowlessComponent wc)
         {
             try
             {
@@ -225,7 +225,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetCmDistanceInCoords
         /// </summary>
-        public static System.Single GetCmDistanceInCoords(System.Single d, WindowlessComponent wc)
+        public static System.Single GetCmDistanceInCoords(this System.Single d, WindowlessComponent wc)
         {
             try
             {
@@ -243,7 +243,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetCoordsPointInCm
         /// </summary>
-        public static PointF GetCoordsPointInCm(PointF fpt, WindowlessComponent wc)
+        public static PointF GetCoordsPointInCm(this PointF fpt, WindowlessComponent wc)
         {
             if (wc == null)
                 throw new ArgumentNullException("wc");
@@ -265,7 +265,7 @@ namespace BriveVik.WindowlessComponents
         /// <summary>
         /// GetCmPointInCoords
         /// </summary>
-        public static PointF GetCmPointInCoords(PointF fpt, WindowlessComponent wc)
+        public static PointF GetCmPointInCoords(this PointF fpt, WindowlessComponent wc)
         {
 
             // The reverse of GetCoordsPointInCm, with no null checks.

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms;
-using BriveVik.Data.Providers.Oracle.Properties;
 
 namespace BriveVik.Data.Providers.Oracle
 {

@@ -1,4 +1,3 @@
-using BriveVik.Data.Providers.Oracle.Properties;
 using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Diagnostics;

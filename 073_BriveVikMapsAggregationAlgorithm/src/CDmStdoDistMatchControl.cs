@@ -4,7 +4,6 @@ using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Maps.Aggregation.Algorithms.Properties;
 using BriveVik.Maps.Aggregation.Metrics;
-using BriveVik.Maps.Aggregation.Standort;
 using BriveVik.WinApi;
 
 namespace BriveVik.Maps.Aggregation.Algorithms

@@ -4,7 +4,6 @@ using BriveVik.Common;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
-using vglCAreaID = BriveVik.Maps.Aggregation.Physical.vglCAreaID;
 using BriveVik.Maps.Layout;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
@@ -465,7 +464,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 for (int i = 0; i < verwestdo.GetSize(); i++)
                 {
                     CDMLocation pLoc = verwestdo[i];
-                    if (pLoc != null && pLoc.GetLocationTyp() == ELocationTyp.STANDORT && !pLoc.HasLocationLock(doc))
+                    if (pLoc != null && pLoc.GetLocationTyp() == LocationTyp.LocTyp_Distrikt && !pLoc.HasLocationLock(doc))
                     {
                         doc.m_AlleStandorte.AssignToDistrict(pLoc, CAlphanumericAreaID.NichtZugeordnet, pEbene);
                     }
@@ -477,7 +476,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         {
             CDmFarboptimierung pFarbopt = new CDmFarboptimierung(pDoc);
 
-            pFarbopt.SetModus(Common.Registry.Registry.Default.ReadValue("Distriktfarben", "Hierarchisch", 0));
+            pFarbopt.SetModus(BriveVik.Common.Registry.Registry.Default.ReadValue("Distriktfarben", "Hierarchisch", 0));
             pFarbopt.DoOptimierung();
         }
 

@@ -70,7 +70,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 namespace BriveVik.Maps.Providers.SHP.Layer
 {
     using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
-    using FontHelper = BriveVik.Common.Graphics.FontHelper;
+    using FontHelper = System.FontHelper;
 
     [DefaultResourceClass(typeof(Layer_Resources))]
     [DebuggerDisplay("ToString={ToString()}, Type={GetType()}")]

@@ -14,7 +14,6 @@ using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps;
 using BriveVik.Maps.Providers.Browsing;
-using BriveVik.Maps.Providers.Data.Layers.Capabilities;
 using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.Maps.Providers.SHP.Layer.Special;
 using BriveVik.Maps.Providers.SHP.Layer.SpecialTextual;

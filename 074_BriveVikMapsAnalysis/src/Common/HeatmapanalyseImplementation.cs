@@ -152,6 +152,23 @@ namespace BriveVik.Maps.Analysis.Common
 			}
 		}
 
+		/// <summary>Behandlung des Heatmap-Randes (Werte 0).</summary>
+		public RandError RandMode
+		{
+			get { return m_randMode; }
+			set
+			{
+				if (m_randMode == value)
+					return;
+				var old = m_randMode;
+				RaisePropertyChanging(nameof(RandMode));
+				m_randMode = value;
+				OnPropertyChanged(nameof(RandMode), old, value);
+			}
+		}
+
+		private RandError m_randMode = RandError.AccurateNoPreservation;
+
 		#endregion
 
 		#region Berechnung
@@ -376,6 +393,7 @@ namespace BriveVik.Maps.Analysis.Common
 			m_groesseUnit = xml.GetEnumValue("KlassifizierungGroesseUnit", m_groesseUnit);
 			m_clipMode = xml.GetEnumValue("ClipMode", m_clipMode);
 			m_updateKlassifizierungAfterZoom = xml.GetAttribute("UpdateKlassifizierungAfterZoom", m_updateKlassifizierungAfterZoom);
+			m_randMode = xml.GetEnumValue("RandMode", m_randMode);
 			xml.ReadElements(base.ReadXml);
 		}
 
@@ -387,6 +405,7 @@ namespace BriveVik.Maps.Analysis.Common
 			xml.WriteEnumValue("KlassifizierungGroesseUnit", m_groesseUnit);
 			xml.WriteEnumValue("ClipMode", m_clipMode);
 			xml.WriteAttributeString("UpdateKlassifizierungAfterZoom", m_updateKlassifizierungAfterZoom);
+			xml.WriteEnumValue("RandMode", m_randMode);
 			xml.WriteBaseClass(base.WriteXml);
 		}
 

@@ -9,15 +9,20 @@ namespace BriveVik.Maps.Aggregation.Metrics
     /// Luftlinienentfernung in Kartenkoordinaten. Vergleichbare Entfernungen sind die realen
     /// Entfernungen geteilt durch den <see cref="Normierungsfaktor"/>.
     /// </summary>
-    public class EuklidischeDistanz : IDistanceCalculation, ICentroidCalculation
+    public class EuklidischeDistanz : IDistanceCalculation, ICentroidCalculation, INeedsMeterPerCoord
     {
         public float Normierungsfaktor { get; set; } = 1;
+
+        /// <summary>
+        /// Meters per coordinate unit; real distances are given in meters.
+        /// </summary>
+        public double MeterPerCoord { get; set; } = 1;
 
         public double GetRealDistance(PointF from, PointF to)
         {
             double dx = (double)to.X - from.X;
             double dy = (double)to.Y - from.Y;
-            return Math.Sqrt(dx * dx + dy * dy);
+            return Math.Sqrt(dx * dx + dy * dy) * MeterPerCoord;
         }
 
         public double GetComparableDistance(PointF from, PointF to)

@@ -6,5 +6,6 @@ namespace BriveVik.Maps.Aggregation.Metrics
     internal class Metrics_Resources
     {
         internal static string Barrierendistanz => "Barrierendistanz";
+        internal static string EuklidischeDistanz => "Luftlinie";
     }
 }

@@ -232,7 +232,7 @@ public class TopoJsonPhysicalLayerCreator : BasePhysicalLayerCreator
                 }
                 else
                 {
-                    testt.AddRange(newPolylinie.Reverse());
+                    testt.AddRange(Enumerable.Reverse(newPolylinie));
                 }
 
                 long gridindex = zgridindex;
@@ -251,7 +251,7 @@ public class TopoJsonPhysicalLayerCreator : BasePhysicalLayerCreator
                 {
                     zElement[i] = -(zElement[i] + 1);
                 }
-                zElement = zElement.Reverse().ToArray();
+                zElement = Enumerable.Reverse(zElement).ToArray();
             }
 
             // Rings that do not close on themselves are dropped.

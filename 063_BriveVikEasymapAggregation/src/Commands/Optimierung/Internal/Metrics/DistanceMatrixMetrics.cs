@@ -20,6 +20,7 @@ using BriveVik.GeocoderService.Models.Common.Transportation;
 using BriveVik.Maps.Analysis.Common.Converters.Transportation;
 using System.Windows.Forms;
 using BriveVik.Easymap.Aggregation.Properties;
+using CacheOptions = BriveVik.Maps.Aggregation.Metrics.CacheOptions;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 {
@@ -177,7 +178,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 
 		public IDistanceCalculationBatchContext CreateBatchContext(CacheOptions cacheOptions)
 		{
-			return new BatchContextWrapper(this.DistanceMatrixSet.CreateDistanceMatrixSetBatchContext(cacheOptions));
+			return new BatchContextWrapper(this.DistanceMatrixSet.CreateDistanceMatrixSetBatchContext((BriveVik.Maps.DistanceMatrix.CacheOptions)cacheOptions));
 		}
 
 		public double GetComparableDistance(PointF from, PointF to, IDistanceCalculationBatchContext batchContext)
@@ -203,7 +204,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 
             CacheOptions IDistanceCalculationBatchContext.GetCacheOptions()
             {
-                return BatchContext.CacheOptions;
+                return (CacheOptions)BatchContext.CacheOptions;
             }
         }
 
