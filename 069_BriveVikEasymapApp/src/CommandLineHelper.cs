@@ -1,10 +1,14 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Text;
+using BriveVik.Classify;
+using BriveVik.Classify.WinForms.UI.EditCtrlCommands;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Maps.Analysis;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.App
@@ -246,6 +250,99 @@ namespace BriveVik.Easymap.App
                 }
             }
             doc.Print(mv, null, null);
+        }
+        /// <summary>
+        /// setklassifizierung &lt;Analyse&gt; &lt;Datei&gt; [Nr] [Kartenmappe]: loads a saved
+        /// classification file (as the classification editor's "load from file") into
+        /// classification Nr (0 = the first) of the analysis named by caption or name.
+        /// </summary>
+        internal static void SetKlassifizierungHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(2, 4, "setklassifizierung");
+            string analysisName = args.GetParam(0);
+            string filename = args.GetParam(1);
+            int index = args.GetParam(2, 0);
+            string docName = args.GetParam(3);
+            if (string.IsNullOrEmpty(analysisName))
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungParameterAnalysennameUngueltig);
+            }
+            if (string.IsNullOrEmpty(filename))
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungParameterKlassifizierungUngueltig);
+            }
+            if (index < 0)
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungParameterKlassifizierungUngueltig2);
+            }
+            if (!File.Exists(filename))
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SetKlassifizierungDatei0NichtGefunden, filename));
+            }
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SetTextDokument0NichtGefunden, docName));
+            }
+            IAnalysis analysis = (doc.FindObjectByCaption(analysisName) as IAnalysis) ?? (doc.FindNamedObject(analysisName) as IAnalysis);
+            if (analysis == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SetKlassifizierungAnalyse0NichtGefunden, analysisName));
+            }
+            IKlassifizierteAnalyseImplementation impl = (analysis as IKlassifizierteAnalyseImplementationProvider)?.AnalysisImplementation;
+            if (impl == null)
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungDasSetzenDerKlassifizierungIstBeiDiesemAnalysetypNichtMoeglich);
+            }
+            Klassifizierung k = index < impl.Count ? impl.GetKlassifizierung(index) : null;
+            if (k == null)
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungKlassifizierungNichtGefunden);
+            }
+            Klassifizierung kNew;
+            try
+            {
+                kNew = CmdLoadKlassifizierungFromXml.LoadFromXmlFile(filename, k.DataType);
+            }
+            catch (Exception ex)
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungLadenDerKlassifizierungFehlgeschlagen, ex);
+            }
+            if (kNew == null)
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetKlassifizierungLadenDerKlassifizierungFehlgeschlagen);
+            }
+            Klassifizierung.CopyInto(kNew, k);
+            (analysis as Analysis)?.UpdateOutputLayer();
+        }
+
+        /// <summary>
+        /// setvariable &lt;Name&gt; [Wert] [Kartenmappe]: sets a document variable (the variables
+        /// the add-in interface reads as DocumentVariables); without a value it is removed.
+        /// </summary>
+        internal static void SetVariableHandler(object sender, EMCommandLineHandlerArgs args)
+        {
+            args.CheckParams(1, 3, "setvariable");
+            string key = args.GetParam(0);
+            string value = args.GetParam(1);
+            string docName = args.GetParam(2);
+            if (string.IsNullOrEmpty(key))
+            {
+                throw new CommandLineParamException(CommandLineHelper_Resources.SetVariableParameterKeyUngueltig);
+            }
+            EMDocument doc = FindDoc(docName);
+            if (doc == null)
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.SetTextDokument0NichtGefunden, docName));
+            }
+            if (value == null)
+            {
+                doc.DocumentProperties.RemoveVariable(key);
+            }
+            else
+            {
+                doc.DocumentProperties.SetVariable(key, value);
+            }
         }
         #endregion
     }

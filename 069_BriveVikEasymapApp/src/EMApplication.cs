@@ -507,6 +507,8 @@ namespace BriveVik.Easymap.App
             m_CommandLineHandlers.Add("datarefresh", new EMCommandLineHandlerItem(CommandLineHelper.DataRefreshHandler) { CommandLineHelp = "datarefresh [Kartenmappe]" });
             m_CommandLineHandlers.Add("settext", new EMCommandLineHandlerItem(CommandLineHelper.SetTextHandler) { CommandLineHelp = "settext <Textelement> <Text> [Kartenmappe]" });
             m_CommandLineHandlers.Add("print", new EMCommandLineHandlerItem(CommandLineHelper.PrintHandler) { CommandLineHelp = "print [Blatt] [Kartenmappe]" });
+            m_CommandLineHandlers.Add("setklassifizierung", new EMCommandLineHandlerItem(CommandLineHelper.SetKlassifizierungHandler) { CommandLineHelp = "setklassifizierung <Analyse> <Datei> [Nr] [Kartenmappe]" });
+            m_CommandLineHandlers.Add("setvariable", new EMCommandLineHandlerItem(CommandLineHelper.SetVariableHandler) { CommandLineHelp = "setvariable <Name> [Wert] [Kartenmappe]" });
             m_CommandLineHandlers.Add("touch", new TouchCommand());
         }
 

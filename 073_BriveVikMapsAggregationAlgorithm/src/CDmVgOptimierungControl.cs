@@ -22,6 +22,7 @@ using BriveVik.Maps.Aggregation.Algorithms.Properties;
 #endregion
 using BriveVik.Common.Registry;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.Maps.Aggregation.Algorithms.Properties.Resources;
 #pragma warning disable CS0660, CS0661, CS8097, CS0164, CS0168
 
 namespace BriveVik.Maps.Aggregation.Algorithms;
@@ -628,7 +629,7 @@ internal class CDmVgOptimierungControl : IVGOptimierung
 
     internal static bool _IsFeinsteEbene(CGeoEbene eb)
     {
-        uint nFeinste = eb.GetMyGeo().GetFeinsteEbene().GetEbenenID();
+        int nFeinste = eb.GetMyGeo().GetFeinsteEbene().GetEbenenID();
 
         return eb.GetEbenenID() == nFeinste;
     }

@@ -419,8 +419,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 this.kunden[(int)this.standorte[(int)dwMa2].seineKunden[i]].tmpDwOldMA = dwMa2;
             }
-            list.Sort(new CVGOptimierung.vglKundeDistDiffDesc(this.kunden));
-            list2.Sort(new CVGOptimierung.vglKundeValDesc(this.kunden));
+            list.Sort(new vglKundeDistDiffDesc(this.kunden));
+            list2.Sort(new vglKundeValDesc(this.kunden));
             for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
             {
                 this.kunden[(int)list[i]].tmpDwDistIndex = (uint)i;
@@ -551,7 +551,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 array[(int)num] = num;
             }
-            Array.Sort<uint>(array, new CVGOptimierung.vglKundeXPos(this.poptcontrol));
+            Array.Sort<uint>(array, new vglKundeXPos(this.poptcontrol));
             double num2 = 0.0;
             uint num3 = 0u;
             double num4 = 0.0;

@@ -644,9 +644,14 @@ namespace BriveVik.Common.ComponentModel
             }
         }
 
-        public System.Collections.IEnumerator GetEnumerator()
+        public IEnumerator<ILTComponent> GetEnumerator()
         {
             return m_liste.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public XmlSchema GetSchema()

@@ -5,6 +5,11 @@ namespace BriveVik.Data.Aggregation
 {
   public enum AggregationMode
   {
+    /// <summary>
+    /// No aggregation chosen (an empty selection in the editors).
+    /// </summary>
+    None = -1,
+
     Sum,
     Average,
     Minimum,

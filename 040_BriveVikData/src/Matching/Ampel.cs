@@ -57,12 +57,12 @@ namespace BriveVik.Data.Matching
 
 
 
-        DisplayStyles _displayStyle = DisplayStyles.ThreeLamps;
+        DisplayStyles _displayStyle = DisplayStyles.RoundLights;
 
         /// <summary>
         /// Liefert bzw. setzt den Darstellungsstil der Ampel.
         /// </summary>
-        [System.ComponentModel.DefaultValue(DisplayStyles.ThreeLamps)]
+        [System.ComponentModel.DefaultValue(DisplayStyles.RoundLights)]
         public DisplayStyles DisplayStyle
         {
             get { return _displayStyle; }

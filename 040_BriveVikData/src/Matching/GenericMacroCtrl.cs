@@ -776,7 +776,7 @@ namespace BriveVik.Data.Matching
             }
             e.AggregationModes = allowedAmVals;
             // The default is None whenever None is among the allowed modes, otherwise Concat.
-            e.DefaultAggregationMode = defaultNone ? AggregationMode.None : AggregationMode.Concat;
+            e.DefaultAggregationMode = defaultNone ? AggregationMode.None : AggregationMode.SeparatedList;
         }
 
 

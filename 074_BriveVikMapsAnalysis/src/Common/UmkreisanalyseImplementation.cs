@@ -116,6 +116,16 @@ namespace BriveVik.Maps.Analysis.Common
       /// <summary>
       /// Circles are not clipped at the mask.
       /// </summary>
+      /// <summary>
+      /// Symbol der Umkreise in Legenden: der Standardkreis mit Rand, da die Umkreisanalyse
+      /// immer Kreise zeichnet.
+      /// </summary>
+      public BriveVik.Common.Graphics.TransparentImage.TransparentImage GetLegendTransparentImage()
+      {
+         return (BriveVik.Common.Graphics.TransparentImage.TransparentImage)
+            BriveVik.Common.Graphics.TransparentImage.DefaultTransparentImage.Instance.Clone();
+      }
+
       public override bool ClipElementsAtMask()
       {
          return false;

@@ -17,6 +17,16 @@ namespace BriveVik.Maps.Aggregation.References
     /// Drops the base key's current targets before setting the new ones.
     /// </summary>
     ReplaceExisting,
+    /// <summary>
+    /// Names the callers use for the two modes above.
+    /// </summary>
+    RemoveOldReferences = ReplaceExisting,
+    AlwaysReplaceReference = ReplaceExisting,
+    Set = ReplaceExisting,
+    Default = ReplaceExisting,
+    BaseLayer = ReplaceExisting,
+    ReferenceEditUndoCached = ReplaceExisting,
+    Update = AlwaysAddReference,
     }
 
   /// <summary>

@@ -70,7 +70,7 @@ namespace BriveVik.Data.AbstractTables.JoinedTable
 				// Adds a mode slot for this column; the setter below then overwrites the slot at
 				// this column's ordinal. This assumes descriptors are created in column order so
 				// the slot and ordinal line up.
-				m_AggTable.AggregationModes.Add(AggregationMode.FirstValue);
+				m_AggTable.AggregationModes.Add(AggregationMode.First);
 				this.AggregationMode = mode;
 			}
 
@@ -127,7 +127,7 @@ namespace BriveVik.Data.AbstractTables.JoinedTable
 
 			public override ProxyPropertyDescriptor CreatePropertyDescriptor(object list, PropertyDescriptor basePropertyDescriptor)
 			{
-				return new RightTablePropertyDescriptor(list, basePropertyDescriptor, m_AggTable, AggregationMode.FirstValue);
+				return new RightTablePropertyDescriptor(list, basePropertyDescriptor, m_AggTable, AggregationMode.First);
 			}
 		}
 
