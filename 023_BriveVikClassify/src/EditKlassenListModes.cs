@@ -4,6 +4,11 @@ namespace BriveVik.Classify {
     /// </summary>
     public enum EditKlassenListModes {
         VonBis,
-        Diskret
+        Diskret,
+        // Further names the callers use for the two modes.
+        Normal = VonBis,
+        All = VonBis,
+        BelegungSymbole = Diskret,
+        Merkmale = Diskret
     }
 }

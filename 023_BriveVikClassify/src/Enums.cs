@@ -62,7 +62,98 @@ namespace BriveVik.Classify
         /// </summary>
         [Description("Klassenlose Verteilung mit direktem Ablesen des Wertes")]
 
-        KlassenlosDirekt = 0x1000 | 4
+        KlassenlosDirekt = 0x1000 | 4,
+
+        // Further names the callers use. A name that means one of the modes above stands for it
+        // (same value); the rest are new values.
+        /// <summary>
+        /// Kein Modus bestimmt (noch nicht generiert).
+        /// </summary>
+        [Browsable(false)]
+        None = -1,
+        [Browsable(false)]
+        Unbestimmt = None,
+        /// <summary>
+        /// Bit der klassenlosen Modi (<see cref="GenModesConstants.KlassenlosMask"/>).
+        /// </summary>
+        [Browsable(false)]
+        Stufenlos = GenModesConstants.KlassenlosMask,
+        [Browsable(false)]
+        UserDefined = Benutzerdefiniert,
+        [Browsable(false)]
+        DetectEqVertLines = Gleichverteilt,
+        [Browsable(false)]
+        GleicheKlassenbesetzung = Gleichverteilt,
+        [Browsable(false)]
+        Aequidistant = Äquidistant,
+        [Browsable(false)]
+        GleicheKlassenbreite = Äquidistant,
+        [Browsable(false)]
+        Count = Äquidistant,
+        [Browsable(false)]
+        SearchDiscrete = Merkmal,
+        [Browsable(false)]
+        Merkmale = Merkmal,
+        [Browsable(false)]
+        Nominal = Merkmal,
+        [Browsable(false)]
+        EqualIntervalOldGen = Merkmal,
+        [Browsable(false)]
+        ArithmetischesMittel = Mittelwert,
+        [Browsable(false)]
+        DetectHomogeneity = Mittelwert,
+        [Browsable(false)]
+        GaussVerteilung = Gauss,
+        [Browsable(false)]
+        Continuous = KlassenlosInterval,
+        [Browsable(false)]
+        Color = KlassenlosInterval,
+        [Browsable(false)]
+        Proportional = KlassenlosProportionalLinear,
+        [Browsable(false)]
+        Size = KlassenlosProportionalLinear,
+        [Browsable(false)]
+        Chart = KlassenlosProportionalSqrt,
+        [Browsable(false)]
+        Direct = KlassenlosDirekt,
+        [Browsable(false)]
+        Klassenlos_Diskret = KlassenlosDirekt,
+        [Browsable(false)]
+        Klassenlos_nurMinima = 0x1000 | 5,
+        [Browsable(false)]
+        Klassenlos_nurMaxima = 0x1000 | 6,
+        [Browsable(false)]
+        Klassenlos_Zufall = 0x1000 | 7,
+        [Browsable(false)]
+        TabellarischeDefinition = 10,
+        [Browsable(false)]
+        KeyValues_Section = 11,
+        [Browsable(false)]
+        ExcelXmlFormat1 = 12,
+        [Browsable(false)]
+        Automatic = 13,
+        [Browsable(false)]
+        Wertefolge = 14,
+        [Browsable(false)]
+        VerteilungProzentual = 15,
+        [Browsable(false)]
+        VerteilungRelativ90 = 16,
+        [Browsable(false)]
+        RestklasseProzentual = 17,
+        [Browsable(false)]
+        RestklasseRelativ90 = 18,
+        [Browsable(false)]
+        SigmaKlassen = 19,
+        [Browsable(false)]
+        Tiefenklassifizierung = 20,
+        [Browsable(false)]
+        LinieElemente = 21,
+        [Browsable(false)]
+        NominalXCounter = 22,
+        [Browsable(false)]
+        Hierarchie = 23,
+        [Browsable(false)]
+        eModePunkte = 24,
     }
 
     public static class GenModesConstants
@@ -87,7 +178,32 @@ namespace BriveVik.Classify
         /// <summary>
         /// Jeder Wert ergibt exakt ein Werteklasse mit selbem von/bis (Zahlenwerte!). 
         /// </summary>
-        Direkt
+        Direkt,
+
+        // Further names the callers use: names of the modes above share their value, the rest are
+        // new values (their GenModes counterpart is Stufenlos | value).
+        NichtKlassifiziert = None,
+        Linear = Interval,
+        LineareInterpolation = Interval,
+        EqualSpace = Interval,
+        EWGreferenziert = Interval,
+        Proportional = ProportionalLinear,
+        ProportionaleGroesse = ProportionalLinear,
+        SqrtGroesse = ProportionalSqrt,
+        Discrete = Direkt,
+        AsRestklasse = Direkt,
+        Einzelwerte = Direkt,
+        Shifting = Direkt,
+        WinSpecialColorValues = Direkt,
+        PixelOnly = Direkt,
+        Transparent = Direkt,
+        Long = Direkt,
+        MinimaOnly = 5,
+        MaximaOnly = 6,
+        Random = 7,
+        GroupBy = 8,
+        AlleKlassen = 9,
+        ClassifyValuesOptions = 10,
     }
 
     /// <summary>
@@ -125,5 +241,111 @@ namespace BriveVik.Classify
         /// Combines all feature flags.
         /// </summary>
         Combi = Color | Size | Custom,
+
+        // Further names the callers use for the same features (colour, size, custom/form, all of
+        // them); Border, Klasse and Behaelter are features of their own.
+        Border = 8,
+        Klasse = 16,
+        Behaelter = 32,
+
+        Undefined = None,
+        Invalid = None,
+        Unknown = None,
+        Nothing = None,
+        NotEditable = None,
+
+        Colors = Color,
+        Farben = Color,
+        Farbe = Color,
+        COLOR = Color,
+        FillColor = Color,
+        Fill = Color,
+        Vollfarbe = Color,
+        Flaechenfarbe = Color,
+        Flaechenfaerbung = Color,
+        Flaeche = Color,
+        Area = Color,
+        Hoehe = Color,
+        SymbolColor = Color,
+        Brush = Color,
+        ColorMap = Color,
+        ColorGradient = Color,
+        ColorVariableSegments = Color,
+        Colorspace = Color,
+        Transparenz = Color,
+        Values = Color,
+        Key = Color,
+        Label = Color,
+        Faces = Color,
+        Edges = Color,
+        Isogram = Color,
+        Bg = Color,
+        Feature1 = Color,
+        Group2 = Color,
+        Schritte = Color,
+        Klassifizierung = Color,
+        KlassifizierungBezugsgroesse = Color,
+        Werteklassifizierung = Color,
+
+        Sizes = Size,
+        Groessen = Size,
+        Größe = Size,
+        Symbolsizes = Size,
+        Symbolsize = Size,
+        SymbolSize = Size,
+        Symbolgroesse = Size,
+        Symbolgröße = Size,
+        Symbolgr = Size,
+        SymbolHeight = Size,
+        SymbolFontSize = Size,
+        SizeVariableFontStyle = Size,
+        GRAD = Size,
+        Width = Size,
+        SizeGradient = Size,
+        SizeAmount = Size,
+        SizeReal = Size,
+        Size2 = Size,
+        Zielgroesse = Size,
+        Reichweite = Size,
+        UmkreisSize = Size,
+        UmkreisWidth = Size,
+        PatternScales = Size,
+        Diagram = Size,
+        Geometry = Size,
+        DisplayName = Size,
+        Feature = Size,
+        Group1 = Size,
+
+        Symbole = Custom,
+        Symbol = Custom,
+        Form = Custom,
+        Shape = Custom,
+        FontList = Custom,
+        SymbolFont = Custom,
+        LabelFont = Custom,
+        OTHER = Custom,
+        CustomControl = Custom,
+        CustomGradient = Custom,
+        CustomTag = Custom,
+        Tag = Custom,
+        Intensitaet = Custom,
+        Strichlierung = Custom,
+        Style = Custom,
+        Styles = Custom,
+        Standorte = Custom,
+
+        All = Combi,
+        AlleAspekte = Combi,
+        AlleEigenschaften = Combi,
+        Classes = Combi,
+        Combined = Combi,
+        Combination = Combi,
+        Combine = Combi,
+        Kombination = Combi,
+        CombiSymbol = Combi,
+        Symbolformfarbe = Combi,
+        Summenlinie = Combi,
+
+        Klasseneinordnung = Klasse,
     }
 }

@@ -9,6 +9,7 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
+using BriveVik.Maps.Analysis.Common;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.App

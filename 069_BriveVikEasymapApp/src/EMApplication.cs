@@ -570,7 +570,17 @@ namespace BriveVik.Easymap.App
             {
                 return;
             }
-            performanceMonitor.Enabled = GlobalSettings.Current.EnablePerformanceLogging;
+            // Without performance logging the monitor keeps timing but traces nothing.
+            if (!GlobalSettings.Current.EnablePerformanceLogging)
+            {
+                performanceMonitor.CallAtBeginAction = null;
+                performanceMonitor.CallAtEndAction = null;
+            }
+            else if (Current != null)
+            {
+                performanceMonitor.CallAtBeginAction = Current.StartPerformanceSection;
+                performanceMonitor.CallAtEndAction = Current.EndPerformanceSection;
+            }
         }
 
         public void StartPerformanceSection(string section)

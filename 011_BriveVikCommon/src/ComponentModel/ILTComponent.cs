@@ -74,8 +74,14 @@ namespace BriveVik.Common.ComponentModel
 	public enum ErrorSeverity
 	{
 		None,
+		Success,
 		Information,
 		Warning,
-		Critical
+		Critical,
+		Info = Information,
+		Error = Critical,
+		Fatal = Critical,
+		FatalError = Critical,
+		Stop = Critical
 	}
 }

@@ -12,11 +12,11 @@ namespace BriveVik.Common.Geometry
     public static class Helper
     {
         #region Transformed points and rects
-        public static PointF TransformPoint(PointF pt, Matrix m) => pt.TransformPoint(m);
+        public static PointF TransformPoint(PointF pt, Matrix m) => GeometryExtensionMethods.TransformPoint(pt, m);
 
-        public static PointF GetCenter(RectangleF rt) => rt.GetCenter();
+        public static PointF GetCenter(RectangleF rt) => GeometryExtensionMethods.GetCenter(rt);
 
-        public static RectangleF TransformRect(RectangleF rect, Matrix m) => rect.TransformRect(m);
+        public static RectangleF TransformRect(RectangleF rect, Matrix m) => GeometryExtensionMethods.TransformRect(rect, m);
 
         /// <summary>
         /// Returns the transformed width of an f-by-f square. Any rotation inflates it, because the
@@ -27,7 +27,7 @@ namespace BriveVik.Common.Geometry
             if (m == null) throw new ArgumentException("Parameter ist null", "m");
             if (m.IsIdentity) return f;
             var rect = new RectangleF(0, 0, f, f);
-            rect = rect.TransformRect(m);
+            rect = GeometryExtensionMethods.TransformRect(rect, m);
             return rect.Width;
         }
 

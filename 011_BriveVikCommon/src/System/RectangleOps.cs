@@ -22,7 +22,7 @@ namespace System
 		public static Matrix GetTransformation( Rectangle rt1, Rectangle rt2)
 		{
 			// The matrix comes from mapping the two rectangles as parallelograms.
-			return ParallelogramF.GetTransformation(new ParallelogramF(rt1), new ParallelogramF(rt2));
+			return ParallelogramFExtensions.GetTransformation(new ParallelogramF(rt1), new ParallelogramF(rt2));
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace System
 		/// <returns>Die passende Transformationsmatrix.</returns>
 		public static Matrix GetTransformation( RectangleF rtSrc, RectangleF rtDst)
 		{
-			return ParallelogramF.GetTransformation(new ParallelogramF(rtSrc), new ParallelogramF(rtDst));
+			return ParallelogramFExtensions.GetTransformation(new ParallelogramF(rtSrc), new ParallelogramF(rtDst));
 		}
 
 		/// <summary>

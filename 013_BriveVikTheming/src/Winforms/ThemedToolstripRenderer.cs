@@ -32,6 +32,7 @@ namespace BriveVik.Theming.Winforms {
 		static ThemedToolstripRenderer s_instanceMain = null;
 		static ThemedToolstripRenderer s_instanceSub = null;
 		static ThemedToolstripRenderer s_instanceDialogButtons = null;
+		static ThemedToolstripRenderer s_instanceNoFocus = null;
 		ToolstripModes _ToolstripMode;
 
 		/// <summary>
@@ -49,6 +50,12 @@ namespace BriveVik.Theming.Winforms {
 					s_instanceDialogButtons.ToolstripMode = ToolstripModes.DialogButtons;
 				}
 				return s_instanceDialogButtons;
+			} else if(m == ToolstripModes.NoFocus) {
+				if(s_instanceNoFocus == null) {
+					s_instanceNoFocus = new ThemedToolstripRenderer();
+					s_instanceNoFocus.ToolstripMode = ToolstripModes.NoFocus;
+				}
+				return s_instanceNoFocus;
 			} else {
 				if(s_instanceSub == null) {
 					s_instanceSub = new ThemedToolstripRenderer();

@@ -5,6 +5,16 @@ namespace BriveVik.Theming.Winforms {
 	public enum ToolstripModes {
 		MainWindowToolstrip,
 		DockingWindowToolstrip,
-		DialogButtons
+		DialogButtons,
+		/// <summary>
+		/// Dialog control strips that never take the focus; they get a renderer of their own.
+		/// </summary>
+		NoFocus,
+		Default = MainWindowToolstrip,
+		Alternate = DockingWindowToolstrip,
+		Flat = DockingWindowToolstrip,
+		FormControls = DockingWindowToolstrip,
+		SystemOrTable = DockingWindowToolstrip,
+		Tools = DockingWindowToolstrip
 	}
 }

@@ -177,7 +177,7 @@ namespace BriveVik.Classify.WinForms.UI
     /// </summary>
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden),
      Browsable(false)]
-    public EditWerteklasseHandler EditWerteklasseCallback
+    public BriveVik.Classify.EditWerteklasseHandler EditWerteklasseCallback
     {
       get { return klassenliste != null ? klassenliste.EditWerteklasseCallback : null; }
       set { if (klassenliste != null) klassenliste.EditWerteklasseCallback = value; }
@@ -728,7 +728,7 @@ namespace BriveVik.Classify.WinForms.UI
     private void comboBoxVerteilung_SelectedIndexChanged(object sender, EventArgs e)
     {
       RestoreVerteilung();
-      klassenliste.Mode = (GenModes)CurrentGenMode == GenModes.SearchDiscrete ? EditKlassenListModes.BelegungSymbole : EditKlassenListModes.Normal;
+      klassenliste.Mode = (GenModes)CurrentGenMode == GenModes.SearchDiscrete ? BriveVik.Classify.EditKlassenListModes.BelegungSymbole : BriveVik.Classify.EditKlassenListModes.Normal;
     }
 
     private void settingsGridComboboxItemVerteilungsmodus_PropertyValueChanged(object sender, EventArgs e)
@@ -736,7 +736,7 @@ namespace BriveVik.Classify.WinForms.UI
       if (_IgnoreVerteilungPropertyChange > 0)
         return;
       RestoreVerteilung();
-      klassenliste.Mode = (GenModes)CurrentGenMode == GenModes.SearchDiscrete ? EditKlassenListModes.BelegungSymbole : EditKlassenListModes.Normal;
+      klassenliste.Mode = (GenModes)CurrentGenMode == GenModes.SearchDiscrete ? BriveVik.Classify.EditKlassenListModes.BelegungSymbole : BriveVik.Classify.EditKlassenListModes.Normal;
     }
 
     private void klassenliste_ManuallyEditedKlassenliste(object sender, EventArgs e)
@@ -1463,7 +1463,7 @@ namespace BriveVik.Classify.WinForms.UI
 
       CurrentGenMode = nGenMode;
 
-      klassenliste.Mode = (GenModes)CurrentGenMode == GenModes.SearchDiscrete ? EditKlassenListModes.BelegungSymbole : EditKlassenListModes.Normal;
+      klassenliste.Mode = (GenModes)CurrentGenMode == GenModes.SearchDiscrete ? BriveVik.Classify.EditKlassenListModes.BelegungSymbole : BriveVik.Classify.EditKlassenListModes.Normal;
 
       if (nGenMode != 0)
         m_nPreventRestoreVerteilung--;

@@ -367,15 +367,15 @@ namespace BriveVik.Classify.WinForms.UI
             | System.Windows.Forms.AnchorStyles.Right)));
             this.klassenliste.CustomTagType = null;
             this.klassenliste.Daten = null;
-            this.klassenliste.EditedFeature = BriveVik.Classify.WinForms.EditedFeature.Colors;
+            this.klassenliste.EditedFeature = BriveVik.Classify.EditedFeature.Colors;
             this.klassenliste.Klassifizierung = null;
             this.klassenliste.Location = new System.Drawing.Point(3, 31);
-            this.klassenliste.Mode = BriveVik.Classify.WinForms.EditKlassenListModes.VonBis;
+            this.klassenliste.Mode = BriveVik.Classify.EditKlassenListModes.VonBis;
             this.klassenliste.Name = "klassenliste";
             this.klassenliste.OffeneKlassengrenze = "...";
             this.klassenliste.ShowBezeichnung = false;
             this.klassenliste.ShowRestKlasse = false;
-            this.klassenliste.ShowRowHeaders = BriveVik.Common.Controls.DataGridView.RowHeaderMode.Numbering;
+            this.klassenliste.ShowRowHeaders = BriveVik.Classify.RowHeaderMode.Numbering;
             this.klassenliste.Size = new System.Drawing.Size(327, 116);
             this.klassenliste.TabIndex = 5;
             // 

@@ -25,6 +25,7 @@ namespace BriveVik.Common.Controls.Containers
         /// the expanded title size.
         /// </summary>
         List=3,
+        MultiItemCompact=4,
 
     }
 }

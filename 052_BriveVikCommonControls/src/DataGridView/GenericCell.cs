@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.DataGridView.Internal;
 using BriveVik.Common.Controls.TypeEditors.Services;
+using BriveVik.Common.Controls.TypeEditors.Helper;
 using BriveVik.Common.Conversion;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;

@@ -15,6 +15,10 @@ namespace BriveVik.Common.Controls.HighDPI
         /// <summary>
         /// Depending on the first input, it will be switched to <see cref="Mouse"/> or <see cref="Finger"/> mode.
         /// </summary>
-        Automatic
+        Automatic,
+
+        Physical = Mouse,
+        Touch = Finger,
+        Metro = Finger
     }
 }

@@ -160,6 +160,17 @@ namespace BriveVik.Common.Controls.PropertyEditors
             this.InnerList.Remove(si);
         }
 
+        /// <summary>
+        /// Typed enumeration, so foreach yields PropertyTableEntry.
+        /// </summary>
+        public new System.Collections.Generic.IEnumerator<PropertyTableEntry> GetEnumerator()
+        {
+            foreach (PropertyTableEntry entry in this.InnerList)
+            {
+                yield return entry;
+            }
+        }
+
         public PropertyTableEntry this[int i]
         {
             get { return (PropertyTableEntry)this.InnerList[i]; }

@@ -8,7 +8,9 @@ namespace BriveVik.Common.Controls.Textfields
 	/// <summary>
 	/// Format of the text in the edit.
 	/// </summary>
-	public enum EditCommitFormat{None, Integer, Float, IPAddress};
+	public enum EditCommitFormat{None, Integer, Float, IPAddress, PositiveInteger,
+		String = None, Text = None, Undefined = None, UseToString = None, typecast = None,
+		Int32 = Integer, Double = Float, Numeric = Float};
 
 	public static class EditCommitFormatOps
 	{

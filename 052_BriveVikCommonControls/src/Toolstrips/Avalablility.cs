@@ -4,6 +4,7 @@ namespace BriveVik.Common.Controls.Toolstrips {
 	/// </summary>
 	public enum Avalablility {
 		Always,
-		AtDefaultMode
+		AtDefaultMode,
+		InContextMenu
 	}
 }

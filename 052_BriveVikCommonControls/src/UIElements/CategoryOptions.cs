@@ -5,6 +5,7 @@ namespace BriveVik.Common.Controls.UIElements {
     public enum CategoryOptions {
         IgnoreCategories,
         AllCategories,
-        FirstCategory
+        FirstCategory,
+        None = IgnoreCategories
     }
 }

@@ -37,7 +37,7 @@ namespace BriveVik.Common.Collections.Special
             // twice is stored once.
             if (String.IsNullOrEmpty(actionTag))
             {
-                actionTag = Common.Deferrer.DeferrerHelper.CreateActionKey(action);
+                actionTag = Common.Deferrer.CreateActionKey(action);
             }
 
             if (_outstandingActions.Select(_action => _action.Tag).Contains(actionTag))

@@ -1,5 +1,6 @@
 using System;
 using drawing = BriveVik.Drawing;
+using BriveVik.Drawing;
 
 namespace BriveVik.Common.Graphics.Brushes
 {

@@ -82,7 +82,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
             // While calculating the size and transformations for the bitmap, skip 
             // translation and rotation as that happens when the bitmap is drawn 
             // anyway.
-            RectangleF rt = dest.TransformRect(g);
+            RectangleF rt = RectangleOps.TransformRect(dest, g);
             // Clamp to 300 keeping the aspect ratio. 600x150 becomes 300x75.
             float width = rt.Width;
             float height = rt.Height;
@@ -129,7 +129,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
             // While calculating the size and transformations for the bitmap, skip 
             // translation and rotation as that happens when the bitmap is drawn 
             // anyway.
-            RectangleF rt = new RectangleF(0, 0, mf.Width, mf.Height).TransformRect(g);
+            RectangleF rt = RectangleOps.TransformRect(new RectangleF(0, 0, mf.Width, mf.Height), g);
             float width = rt.Width;
             float height = rt.Height;
             if (width > 300) { height = height * 300 / width; width = 300; }

@@ -23,6 +23,10 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
         /// <summary>
         /// unsure (AFS)
         /// </summary>
-        FolderSave
+        FolderSave,
+
+        FileOpen = Open,
+
+        FolderPicker = FolderOpen
     }
 }

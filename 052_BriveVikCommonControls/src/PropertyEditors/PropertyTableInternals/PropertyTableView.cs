@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using BriveVik.Common.Logging;
+using BriveVik.Common.Controls.TypeEditors.Helper;
 using BriveVik.Drawing.Winforms;
 using Extensions = BriveVik.Drawing.Winforms.Extensions;
 

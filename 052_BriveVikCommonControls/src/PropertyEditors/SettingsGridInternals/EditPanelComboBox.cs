@@ -31,7 +31,9 @@ namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals
 			/// <summary>
 			/// Ein zarter Rand
 			/// </summary>
-			Slight
+			Slight,
+			ForceFlat = Slight,
+			Default = System
 		}
 
 

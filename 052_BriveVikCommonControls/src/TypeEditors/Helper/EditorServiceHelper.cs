@@ -46,5 +46,24 @@ namespace BriveVik.Common.Controls.TypeEditors.Helper
 
             return control.Width - defaultLabelWidth;
         }
+
+        /// <summary>
+        /// Marks a value that cannot be shown: a red cross over the value box.
+        /// </summary>
+        public static void PaintError(BriveVik.Drawing.Design.PaintValueEventArgs e)
+        {
+            PaintError(e.Graphics, e.Bounds);
+        }
+
+        public static void PaintError(BriveVik.Drawing.IGraphics g, BriveVik.Drawing.Rectangle rc)
+        {
+            if (g == null || rc.Width <= 1 || rc.Height <= 1)
+                return;
+            using (var pen = new BriveVik.Drawing.Pen(BriveVik.Drawing.Color.Red, 1))
+            {
+                g.DrawLine(pen, rc.Left, rc.Top, rc.Right - 1, rc.Bottom - 1);
+                g.DrawLine(pen, rc.Right - 1, rc.Top, rc.Left, rc.Bottom - 1);
+            }
+        }
     }
 }

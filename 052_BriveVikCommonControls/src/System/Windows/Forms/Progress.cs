@@ -6,6 +6,7 @@ using BriveVik.Common.Controls.Dialogs;
 using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Winforms;
+using AppHelper = BriveVik.Common.AppHelper;
 
 
 namespace System.Windows.Forms

@@ -1,0 +1,17 @@
+using System;
+using System.Drawing;
+
+namespace System.Windows.Forms
+{
+	public static class ToolStripItemExtensions
+	{
+		/// <summary>
+		/// Die Größe, in der das Bild des Items gezeichnet wird: die ImageScalingSize des Owners,
+		/// 16x16 ohne Owner.
+		/// </summary>
+		public static Size GetImageScalingSize(this ToolStripItem itm)
+		{
+			return itm.Owner != null ? itm.Owner.ImageScalingSize : new Size(16, 16);
+		}
+	}
+}
