@@ -37,6 +37,7 @@ using System.ComponentModel.Design;
 using IObjectReference = System.Runtime.Serialization.IObjectReference;
 using System.Runtime.Serialization;
 using BriveVik.Common.MonoTouch;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Charts
 {

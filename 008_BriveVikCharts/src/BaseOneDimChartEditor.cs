@@ -24,6 +24,7 @@ using BriveVik.Data.Common;
 using LTComponent = BriveVik.Common.ComponentModel.LTComponent;
 
 using BriveVik.Common.Graphics;
+using Keys = System.Windows.Forms.Keys;
 
 namespace BriveVik.Charts
 {

@@ -14,6 +14,7 @@ using BriveVik.Common.PropertyGrid;
 using System.Collections.Generic;
 using System.Xml;
 using BriveVik.Common.Xml;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 #endregion Using Directives
 

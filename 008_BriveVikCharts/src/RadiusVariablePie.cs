@@ -15,7 +15,7 @@ using BriveVik.Data.Aggregation;
 
 namespace BriveVik.Charts
 {
-	[DefaultResourceClass(typeof (Resources.Charts))]
+	[DefaultResourceClass(typeof (Charts))]
 	public class RadiusVariablePie : BasePie
 	{
 		/// <summary>
@@ -29,7 +29,7 @@ namespace BriveVik.Charts
 		/// <returns></returns>
 		public static string GetTypeIconXamlDef()
 		{
-			return Resources.Charts.KreisfluegeldiagrammeXaml;
+			return Charts.KreisfluegeldiagrammeXaml;
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace BriveVik.Charts
 		/// </summary>
 		public static string Caption
 		{
-			get { return Resources.Charts.Kreisfluegeldiagramme; }
+			get { return Charts.Kreisfluegeldiagramme; }
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace BriveVik.Charts
 	/// A pie with its centre cut away, leaving a ring whose width is a percentage of the chart
 	/// size.
 	/// </summary>
-	[DefaultResourceClass(typeof (Resources.Charts))]
+	[DefaultResourceClass(typeof (Charts))]
 	public class RingPie : SimplePie
 	{
 		static RingPie()
@@ -36,7 +36,7 @@ namespace BriveVik.Charts
 		/// </summary>
 		public static string Caption
 		{
-			get { return Resources.Charts.Ringdiagramme; }
+			get { return Charts.Ringdiagramme; }
 		}
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace BriveVik.Charts
 	/// Bar chart drawn vertically and rotated by Orientation; bars grow from a baseline set by
 	/// NullValue.
 	/// </summary>
-	[DefaultResourceClass(typeof (Resources.Charts))]
+	[DefaultResourceClass(typeof (Charts))]
 	public class SimpleBar : BaseBar
 	{
 		/// <summary>
@@ -28,7 +28,7 @@ namespace BriveVik.Charts
 		/// <returns></returns>
 		public static string GetTypeIconXamlDef()
 		{
-			return Resources.Charts.SaeulendiagrammeXaml;
+			return Charts.SaeulendiagrammeXaml;
 		}
 
 		/// <summary>
@@ -100,7 +100,7 @@ namespace BriveVik.Charts
 		/// </summary>
 		public static string Caption
 		{
-			get { return Resources.Charts.SaeulendiagrammeEinfach; }
+			get { return Charts.SaeulendiagrammeEinfach; }
 		}
 
 
@@ -442,7 +442,7 @@ namespace BriveVik.Charts
 						BarCutModes.CutAboveBaseLine
 					},
 				       new string[]
-					       {Resources.Charts.BarCutModes_NoCut, Resources.Charts.BarCutModes_CutBelowBaseLine, Resources.Charts.BarCutModes_CutAboveBaseLine})
+					       {Charts.BarCutModes_NoCut, Charts.BarCutModes_CutBelowBaseLine, Charts.BarCutModes_CutAboveBaseLine})
 			{
 			}
 		}
@@ -450,7 +450,7 @@ namespace BriveVik.Charts
         public class SkipNonValueBarsConverter : BoolTypeConverter
         {
             public SkipNonValueBarsConverter()
-                : base(Resources.Charts.LueckenAuffuellen, Resources.Charts.LueckenLassen)
+                : base(Charts.LueckenAuffuellen, Charts.LueckenLassen)
             {
             }
         }

@@ -10,7 +10,7 @@ namespace BriveVik.Charts
 	/// Bar chart fixed to horizontal orientations, exposing baseline and cut mode in the property
 	/// grid.
 	/// </summary>
-	[DefaultResourceClass(typeof (Resources.Charts))]
+	[DefaultResourceClass(typeof (Charts))]
 	public class SimpleBarHorizontalOnly : SimpleBar
 	{
 		/// <summary>
@@ -19,7 +19,7 @@ namespace BriveVik.Charts
 		/// <returns></returns>
 		public static string GetTypeIconXamlDef()
 		{
-			return Resources.Charts.BalkendiagrammeXaml;
+			return Charts.BalkendiagrammeXaml;
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace BriveVik.Charts
 		/// </summary>
 		public static string Caption
 		{
-			get { return Resources.Charts.BalkendiagrammeEinfach; }
+			get { return Charts.BalkendiagrammeEinfach; }
 		}
 
 		public SimpleBarHorizontalOnly()
@@ -105,8 +105,8 @@ namespace BriveVik.Charts
 					},
 				       new string[]
 					       {
-						       Resources.Charts.BarCutModes_NoCut, Resources.Charts.BarCutModes_H_CutBelowBaseLine,
-						       Resources.Charts.BarCutModes_H_CutAboveBaseLine
+						       Charts.BarCutModes_NoCut, Charts.BarCutModes_H_CutBelowBaseLine,
+						       Charts.BarCutModes_H_CutAboveBaseLine
 					       })
 			{
 			}

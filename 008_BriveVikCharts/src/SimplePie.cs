@@ -9,8 +9,6 @@ using BriveVik.Classify;
 using BriveVik.Common.Graphics.Transformation;
 
 using BriveVik.Data.Aggregation;
-using BriveVik.Classify.Groups;
-using BriveVik.Classify.GroupBys;
 using BriveVik.Charts.Internal;
 
 using BriveVik.Drawing;

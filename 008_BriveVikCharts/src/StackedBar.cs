@@ -10,8 +10,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Classify;
 
 using BriveVik.Data.Aggregation;
-using BriveVik.Classify.Groups;
-using BriveVik.Classify.GroupBys;
 using BriveVik.Charts.Internal;
 
 using BriveVik.Drawing;

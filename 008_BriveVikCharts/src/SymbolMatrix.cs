@@ -23,7 +23,7 @@ namespace BriveVik.Charts
 	/// <summary>
 	/// Zählpunkte werden pro Datensatz in einem rechteckigen/quadratischen Rahmen dargestellt.
 	/// </summary>
-	[DefaultResourceClass(typeof( Properties.Charts ))]
+	[DefaultResourceClass(typeof( Charts ))]
 	public class SymbolMatrix : BaseOneDimChart, IAutoUpdateChartSettings
 	{
 		/// <summary>
@@ -55,8 +55,8 @@ namespace BriveVik.Charts
 					PartialSymbolDrawModes.Clip,
 					PartialSymbolDrawModes.ScaleDown},
 					new string[] {
-						Properties.Charts.Abschneiden,
-						Properties.Charts.Verkleinern
+						Charts.Abschneiden,
+						Charts.Verkleinern
 					})
 			{
 			}
@@ -135,7 +135,7 @@ namespace BriveVik.Charts
         /// <returns></returns>
         public static string GetTypeIconXamlDef()
         {
-            return Properties.Charts.ZaehldiagrammeXaml;
+            return Charts.ZaehldiagrammeXaml;
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace BriveVik.Charts
 		/// </summary>
         public static string Caption
         {
-            get { return Properties.Charts.Zaehldiagramm; }
+            get { return Charts.Zaehldiagramm; }
         }
 
 		/// <summary>
@@ -174,7 +174,7 @@ namespace BriveVik.Charts
 		/// </summary>
 		private static void InitDotDotDot()
 		{
-            System.IO.MemoryStream ms = new System.IO.MemoryStream( Properties.Charts.DotDotDot);
+            System.IO.MemoryStream ms = new System.IO.MemoryStream( Charts.DotDotDot);
             IImage bmpDotDot = Factories.Instance.CreateImage(ms);
             s_dotDotDot = new TransparentImage();
             s_dotDotDot.FileName = "BriveVik.Charts.SymbolMatrix.DotDotDot";
@@ -284,7 +284,7 @@ namespace BriveVik.Charts
 				}
 				if (value <= 0f)
 				{
-					throw new ArgumentOutOfRangeException("value", Properties.Charts.WertMussGroesserAls0Sein );
+					throw new ArgumentOutOfRangeException("value", Charts.WertMussGroesserAls0Sein );
 				}
 				this.RaisePropertyChangingEvent("ValuePerSymbol");
 				this.m_fValuePerSymbol = value;
@@ -404,7 +404,7 @@ namespace BriveVik.Charts
 				}
 				if (this.m_nSymbolsPerRow <= 0)
 				{
-					throw new ArgumentOutOfRangeException("value", Properties.Charts.WertMussGroesserAls0Sein);
+					throw new ArgumentOutOfRangeException("value", Charts.WertMussGroesserAls0Sein);
 				}
 				this.RaisePropertyChangingEvent("SymbolsPerColumn");
 				this.m_nSymbolsPerRow = value;
@@ -952,9 +952,9 @@ namespace BriveVik.Charts
             {
 				// Every value other than Plural yields the singular name.
 				default:
-                    return Properties.Charts.Symbol;
+                    return Charts.Symbol;
                 case SegmentNameArgs.Plural:
-                    return Properties.Charts.Symbole;
+                    return Charts.Symbole;
             }
         }
 
@@ -1003,9 +1003,9 @@ namespace BriveVik.Charts
                     ThresholdMode.ThresholdSize, 
                     ThresholdMode.ThresholdValue }, 
 				new string[] {
-                    Properties.Charts.KeineSchwelle,
-					Properties.Charts.Schwellgroesse,
-					Properties.Charts.Schwellwert
+                    Charts.KeineSchwelle,
+					Charts.Schwellgroesse,
+					Charts.Schwellwert
 				})
 		{
 		}
@@ -1052,9 +1052,9 @@ namespace BriveVik.Charts
                      ValueScalingOps.Log10,
                      ValueScalingOps.Sqrt },
 				new string[] {
-                     Properties.Charts.ValueScalingOps_Default,
-				     Properties.Charts.ValueScalingOps_Log10,
-				     Properties.Charts.ValueScalingOps_Sqrt
+                     Charts.ValueScalingOps_Default,
+				     Charts.ValueScalingOps_Log10,
+				     Charts.ValueScalingOps_Sqrt
 				})
 		{
 		}

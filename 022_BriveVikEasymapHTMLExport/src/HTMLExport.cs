@@ -11,6 +11,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.HTMLExport.Properties;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.Data.Matching;
@@ -302,6 +303,23 @@ namespace BriveVik.Easymap.HTMLExport
             {
                 m_ShowErgebnis = value;
                 Registry.Default.WriteValue("HTMLExport", "ShowErgebnis", m_ShowErgebnis);
+            }
+        }
+
+        protected bool m_ExportPaper = true;
+        /// <summary>
+        /// Whether the sheet background (paper) is part of the exported image; the design keeps
+        /// it as ExportSheetBackground.
+        /// </summary>
+        public bool ExportPaper
+        {
+            get
+            {
+                return m_ExportPaper;
+            }
+            set
+            {
+                m_ExportPaper = value;
             }
         }
 

@@ -10,6 +10,8 @@ using System.Xml.Schema;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Easymap.HTMLExport.Properties;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.Easymap.HTMLExport.Properties.Resources;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Text;

@@ -11,6 +11,7 @@ using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.HTMLExport.Designs.ClickMap;
 using BriveVik.Easymap.HTMLExport.Properties;
+using Resources = BriveVik.Easymap.HTMLExport.Properties.Resources;
 using BriveVik.GDI.Interop;
 using BriveVik.Services;
 using BriveVik.WindowlessComponents;

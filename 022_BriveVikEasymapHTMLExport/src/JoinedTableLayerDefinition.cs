@@ -1,4 +1,3 @@
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Serialization;
 using BriveVik.Drawing;
 using BriveVik.Geometry;

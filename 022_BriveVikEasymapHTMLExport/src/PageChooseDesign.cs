@@ -10,6 +10,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.HTMLExport.Properties;
+using Resources = BriveVik.Easymap.HTMLExport.Properties.Resources;
 
 namespace BriveVik.Easymap.HTMLExport
 {
@@ -146,7 +147,7 @@ namespace BriveVik.Easymap.HTMLExport
       // values.
       m_DefaultPathRoot = cmbOutputPath.Text;
       m_DefaultPathName = m_Export.Title;
-      ValidatePage();
+      ValidatePage(false);
     }
 
     private void btnChooseOutputFolder_Click(object sender, EventArgs e)
@@ -222,7 +223,7 @@ namespace BriveVik.Easymap.HTMLExport
         else
           txtTitle.Text = m_DefaultPathName;
       }
-      ValidatePage();
+      ValidatePage(false);
     }
 
     /// <summary>
@@ -345,7 +346,7 @@ namespace BriveVik.Easymap.HTMLExport
 
     private void txtTitle_TextChanged(object sender, EventArgs e)
     {
-      ValidatePage();
+      ValidatePage(false);
     }
 
     /// <summary>

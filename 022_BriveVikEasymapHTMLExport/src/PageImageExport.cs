@@ -19,7 +19,6 @@ using BriveVik.Maps.Providers;
 using BriveVik.Common.Hierarchy;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
-using BriveVik.Common.Localization;
 using BriveVik.Easymap.HTMLExport.Properties;
 using BriveVik.Easymap.App.Dialogs;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;

@@ -15,6 +15,7 @@ using BriveVik.Common.Conversion;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Logging;
 using System.Runtime.InteropServices;
+using SortOrder = System.Windows.Forms.SortOrder;
 
 namespace BriveVik.Classify
 {
@@ -24,7 +25,7 @@ namespace BriveVik.Classify
         private RowHeaderMode m_rowHeaderMode = RowHeaderMode.Pick;
         private bool m_showRestKlasse = true;
         private bool m_showBezeichnung = true;
-        private bool m_showBelegung = true;
+        private BriveVik.Classify.WinForms.UI.ShowBelegungModes m_showBelegung = BriveVik.Classify.WinForms.UI.ShowBelegungModes.ValueOnly;
         private bool m_allowEditColors = true;
         private bool m_allowGaps = true;
         private bool m_showVerteilung;
@@ -432,12 +433,26 @@ namespace BriveVik.Classify
             set { m_showVerteilung = value; ColumnVerteilung.Visible = m_showVerteilung; }
         }
 
+        /// <summary>
+        /// Which occupancy columns are shown: the number ('Belegung'), the bar ('Verteilung') or both.
+        /// </summary>
         [Description("Display cases ('Belegung') column.")]
-        [DefaultValue(true)]
-        public bool ShowBelegung
+        [DefaultValue(BriveVik.Classify.WinForms.UI.ShowBelegungModes.ValueOnly)]
+        public BriveVik.Classify.WinForms.UI.ShowBelegungModes ShowBelegung
         {
             get { return m_showBelegung; }
-            set { m_showBelegung = value; ColumnBelegung.Visible = m_showBelegung; }
+            set
+            {
+                m_showBelegung = value;
+                bool showValue = value == BriveVik.Classify.WinForms.UI.ShowBelegungModes.ValueOnly
+                    || value == BriveVik.Classify.WinForms.UI.ShowBelegungModes.BarAndValueCombined
+                    || value == BriveVik.Classify.WinForms.UI.ShowBelegungModes.BarAndValueSeparated;
+                bool showBar = value == BriveVik.Classify.WinForms.UI.ShowBelegungModes.BarOnly
+                    || value == BriveVik.Classify.WinForms.UI.ShowBelegungModes.BarAndValueCombined
+                    || value == BriveVik.Classify.WinForms.UI.ShowBelegungModes.BarAndValueSeparated;
+                ColumnBelegung.Visible = showValue;
+                ShowVerteilung = showBar;
+            }
         }
 
         [Description("Allow editing colors by doubleclicking the box.")]

@@ -228,6 +228,11 @@ namespace BriveVik.Classify
 
         [System.Runtime.Serialization.EnumMember(Value = "InclusiveNone")]
         EXKLUSIV = 0,
+
+        /// <summary>
+        /// Name the callers use for the comparison that includes both bounds.
+        /// </summary>
+        Min = INKLUSIV,
     };
 
     [Flags]
@@ -247,6 +252,8 @@ namespace BriveVik.Classify
         Border = 8,
         Klasse = 16,
         Behaelter = 32,
+        UniformTendenz = 64,
+        AussenlinieFarbe = Border,
 
         Undefined = None,
         Invalid = None,
@@ -290,6 +297,8 @@ namespace BriveVik.Classify
         Sizes = Size,
         Groessen = Size,
         Größe = Size,
+        Groesse = Size,
+        Value = Size,
         Symbolsizes = Size,
         Symbolsize = Size,
         SymbolSize = Size,

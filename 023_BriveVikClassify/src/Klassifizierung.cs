@@ -19,6 +19,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Classify
 {
@@ -246,6 +247,13 @@ namespace BriveVik.Classify
 				RaiseChanged();
 			}
 		}
+
+		/// <summary>
+		/// Format string for showing the class bounds and values (IFormattable.ToString); null or
+		/// empty shows them unformatted.
+		/// </summary>
+		[DefaultValue(null)]
+		public string FormatString { get; set; }
 
         [DefaultValue(CmpModes.INKLUSIV_VON)]
 		public CmpModes CmpMode
@@ -2046,6 +2054,7 @@ namespace BriveVik.Classify
 			dst.m_klassenlosProportionalDataChangeMode = src.m_klassenlosProportionalDataChangeMode;
 			dst.ExtendedPropertiesString = src.ExtendedPropertiesString;
 			dst.ExtendedFlags = src.ExtendedFlags;
+			dst.FormatString = src.FormatString;
 			dst.m_lastGenmode = src.LastGenMode;
 			dst.m_lastIntendedKlassen = src.LastIntendedCount;
             

@@ -353,7 +353,7 @@ namespace BriveVik.Classify
 			{
 				var ss = new SavedClassProps();
 				ss.Create(k);
-				k.GenGleichverteilt(1);
+				k.GenGleichverteilt(1, null);
 				ss.Apply(k);
 			}
 

@@ -5,6 +5,7 @@ using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
 using System;
 using System.Collections.Generic;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Classify

@@ -5,6 +5,7 @@ using System.Text;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Classify
 {

@@ -204,11 +204,11 @@ namespace BriveVik.Classify
 		{
 			get
 			{
-				return klassenliste.ShowBelegung;
+				return klassenliste.ShowBelegung != BriveVik.Classify.WinForms.UI.ShowBelegungModes.None;
 			}
 			set
 			{
-				klassenliste.ShowBelegung = value;
+				klassenliste.ShowBelegung = value ? BriveVik.Classify.WinForms.UI.ShowBelegungModes.ValueOnly : BriveVik.Classify.WinForms.UI.ShowBelegungModes.None;
 			}
 		}
 
@@ -227,7 +227,7 @@ namespace BriveVik.Classify
 		public void SetVerteilungByDetection()
 		{
 			// Requires Klassifizierung to be set, because there is no null check.
-			GenModes verteilung = m_klassifizierung.DetectVerteilung(m_daten);
+			GenModes verteilung = KlassifizierungHelper.DetectVerteilung(m_klassifizierung, m_daten, false);
 			switch (verteilung)
 			{
 				// Each Checked assignment raises modesChanged, so the classes are regenerated for

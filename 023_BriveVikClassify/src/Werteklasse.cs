@@ -5,6 +5,7 @@ namespace BriveVik.Classify
   using System.Collections;
   using System.Collections.Generic;
   using System.Runtime.Serialization;
+  using System.Xml.Serialization;
   using Common.Xml;
   using Common.Graphics;
 

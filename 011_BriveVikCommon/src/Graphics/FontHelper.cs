@@ -35,7 +35,7 @@ namespace BriveVik.Common.Graphics
 
             // The HDC must be released before the Graphics is disposed; the finally block keeps
             // that order even on failure.
-            var g = Desktop.GetGraphics();
+            var g = BriveVik.Drawing.Winforms.Desktop.GetWFGraphics();
             IntPtr hdc = g.GetHdc();
             ushort[] glyphIndex;
             try

@@ -282,7 +282,7 @@ namespace BriveVik.Common.Graphics {
                 // Polygons that have fewer than three distinct pixel points after snapping are
                 // left out.
                 if(pts1.Length >= 3)
-                    gp.AddPolygon(pts1);
+                    gp.AddPolygon(Array.ConvertAll(pts1, pt => (PointF)pt));
             }
 
             bounds = bounds.TransformRect(prev);
@@ -397,7 +397,7 @@ namespace BriveVik.Common.Graphics {
             int iRet = 0;
             for(int i = 0; i < pts.Length; i++) {
                 // so werden die Punkte übertragen:
-                Point pt1 = pts[i].Ceiling();
+                Point pt1 = Point.Ceiling(pts[i]);
                 if(iRet > 0) {
                     if(pt1.X == retVal[iRet - 1].X)
                         if(pt1.Y == retVal[iRet - 1].Y)

@@ -131,5 +131,19 @@ namespace BriveVik.Common.MakroSupport
 
       return retval;
     }
+
+    /// <summary>
+    /// Bracket Parser, liefert nur die Texte der Brackets
+    /// </summary>
+    /// <param name="s">String to examine</param>
+    /// <param name="withoutBrackets">true: Text ohne die Bracket-Tokens, false: inklusive</param>
+    /// <returns>Texte der gefundenen Brackets</returns>
+    public IEnumerable<string> FindBrackedStrings(string s, bool withoutBrackets)
+    {
+      foreach (Bracket b in FindBrackedStrings(s))
+      {
+        yield return withoutBrackets ? b.Text : b.TextWithBrackets;
+      }
+    }
   }
 }

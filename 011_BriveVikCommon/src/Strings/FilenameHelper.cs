@@ -23,7 +23,7 @@ namespace BriveVik.Common.Strings
             return fileName;
         }
 
-        public static string ReplaceInvalidCharactersFilenameWithoutPathOnly( string fileName, string replaceWith )
+        public static string ReplaceInvalidCharactersFilenameWithoutPathOnly( this string fileName, string replaceWith )
         {
             return ReplaceInvalidCharactersFilenameWithoutPathOnly( fileName, replaceWith, true );
         }
@@ -38,7 +38,7 @@ namespace BriveVik.Common.Strings
         /// Only invalid path characters are removed from the whole string. The file-name filter
         /// applies to the last segment only.
         /// </summary>
-        public static string ReplaceInvalidCharactersFullPathMustIncludeFilename( string fileName, string replaceWith )
+        public static string ReplaceInvalidCharactersFullPathMustIncludeFilename( this string fileName, string replaceWith )
         {
             if ( string.IsNullOrEmpty( fileName ) )
                 return fileName;

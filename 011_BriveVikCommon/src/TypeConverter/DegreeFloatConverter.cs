@@ -64,7 +64,7 @@ namespace BriveVik.Common.TypeConverter
 
             string s = value as string;
 
-            return Interfaces.DegreeFormatter.ParseFromDegree(s);
+            return Interfaces.DegreeFormatter.ParseFromDegree(s, (culture ?? CultureInfo.CurrentCulture).NumberFormat);
 
 
         }

@@ -36,7 +36,7 @@ namespace BriveVik.Common.TypeConverter
             SizeFloatConverterMeasurementUnit sfcmu =
                 smuc.GetSizeFloatConverterMeasurementUnit(context.PropertyDescriptor);
 
-            DefaultUnit = sfcmu;
+            ValueUnit = sfcmu;
         }
 
         public override object ConvertFrom(

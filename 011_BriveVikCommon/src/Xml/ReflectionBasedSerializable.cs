@@ -1,4 +1,5 @@
 using System;
+using BriveVik.Common.Graphics;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;

@@ -8,6 +8,12 @@ namespace BriveVik.Common.Xml
         /// </summary>
         Error,
         Warning,
-        Information
+        Information,
+        Message,
+        Verbose,
+        AutoCorrection,
+        Info = Information,
+        INFO = Information,
+        Critical = Error
     }
 }

@@ -6,6 +6,9 @@ namespace BriveVik.Classify.Helper
     {
         MaintainProportionalFactor,
         MaintainMaximumSize,
+        // Further names the callers use: the average symbol size sets the proportional factor.
+        MeanSymbolSize = MaintainProportionalFactor,
+        Avg = MaintainProportionalFactor,
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Classify.Helper;
 using BriveVik.Classify.WinForms.UI;
 

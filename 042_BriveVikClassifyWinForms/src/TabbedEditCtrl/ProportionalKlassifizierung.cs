@@ -227,7 +227,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl {
 			if (this.Klassifizierung == null) {
 				return;
 			}
-			KlassenlosModes kmNeu = CurrentProportinalKlassifizierungPropMode;
+			KlassenlosModes kmNeu = (KlassenlosModes)CurrentProportinalKlassifizierungPropMode;
 
 			// The relation is anchored at (0, 0) and (dWert, dSize).
 			this.Klassifizierung.GenKlassenlos(0.0, dWert, kmNeu);

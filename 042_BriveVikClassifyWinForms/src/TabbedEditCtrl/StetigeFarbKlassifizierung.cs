@@ -24,6 +24,17 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Classify.WinForms.TabbedEditCtrl.AnalysebereichUI;
 using BriveVik.Common.Controls.PropertyEditors;
 using Color = BriveVik.Drawing.Color;
+using CmdEditFarbverlauf = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdEditFarbverlauf;
+using CmdLoadFarbverlaufFromPal = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdLoadFarbverlaufFromPal;
+using CmdSaveFarbverlaufAsPal = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdSaveFarbverlaufAsPal;
+using CmdRevertFarbverlauf = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdRevertFarbverlauf;
+using CmdSaveKlassifizierungAsXml = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdSaveKlassifizierungAsXml;
+using CmdLoadKlassifizierungFromXml = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdLoadKlassifizierungFromXml;
+using CmdCopyKlassifizierung = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdCopyKlassifizierung;
+using CmdPasteKlassifizierung = BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCommands.CmdPasteKlassifizierung;
+using Size = System.Drawing.Size;
+using SizeF = System.Drawing.SizeF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Classify.WinForms.TabbedEditCtrl
 {

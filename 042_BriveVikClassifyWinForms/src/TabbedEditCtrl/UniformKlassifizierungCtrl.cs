@@ -17,6 +17,8 @@ using BriveVik.Common.Winforms.Controls;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Common.Winforms;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
 
 namespace BriveVik.Classify.WinForms.TabbedEditCtrl
 {

@@ -14,6 +14,9 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Classify.WinForms.TabbedEditCtrl
 {

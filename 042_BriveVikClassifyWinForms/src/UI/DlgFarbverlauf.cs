@@ -12,6 +12,7 @@ using System.Linq;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Winforms;
 using GeoColor = BriveVik.Drawing.Color;
+using ColorEditor = BriveVik.Common.TypeEditors.ColorEditor;
 
 namespace BriveVik.Classify.WinForms.UI
 {

@@ -5,6 +5,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.DragDrop.ShellStyle;
 using BriveVik.Common.Controls.DragDrop.ShellStyle.Internal;
 using BriveVik.Common.DragDropHelper;
+using BriveVik.Common.Graphics.Cursors;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Services;

@@ -1,3 +1,4 @@
+using IImage = BriveVik.Drawing.IImage;
 using Resources = BriveVik.Data.Providers.Properties.Resources;
 using System;
 using System.Collections.Generic;

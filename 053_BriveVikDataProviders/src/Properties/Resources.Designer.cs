@@ -1,516 +1,93 @@
 namespace BriveVik.Data.Providers.Properties {
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    public class Resources {
-        
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal Resources() {
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        public static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("BriveVik.Data.Providers.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        public static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
-        
-        public static string Access12DataProviderDefaultConnectionString {
-            get {
-                return ResourceManager.GetString("Access12DataProviderDefaultConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderCaption {
-            get {
-                return ResourceManager.GetString("AccessDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderDefaultConnectionString {
-            get {
-                return ResourceManager.GetString("AccessDataProviderDefaultConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderDefaultExtension {
-            get {
-                return ResourceManager.GetString("AccessDataProviderDefaultExtension", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderDefaultSQLStatement {
-            get {
-                return ResourceManager.GetString("AccessDataProviderDefaultSQLStatement", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderDescription {
-            get {
-                return ResourceManager.GetString("AccessDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderFileDialogFilter {
-            get {
-                return ResourceManager.GetString("AccessDataProviderFileDialogFilter", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderPreviewSQL {
-            get {
-                return ResourceManager.GetString("AccessDataProviderPreviewSQL", resourceCulture);
-            }
-        }
-        
-        public static string AccessDataProviderTableTitle {
-            get {
-                return ResourceManager.GetString("AccessDataProviderTableTitle", resourceCulture);
-            }
-        }
-        
-        public static string AccessODBCConnectionString {
-            get {
-                return ResourceManager.GetString("AccessODBCConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string ChooseDMP {
-            get {
-                return ResourceManager.GetString("ChooseDMP", resourceCulture);
-            }
-        }
-        
-        public static string ChooseDMPDescription {
-            get {
-                return ResourceManager.GetString("ChooseDMPDescription", resourceCulture);
-            }
-        }
-        
-        public static string ClipboardDataProviderCaption {
-            get {
-                return ResourceManager.GetString("ClipboardDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string ClipboardDataProviderDescription {
-            get {
-                return ResourceManager.GetString("ClipboardDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string ClipboardDataProviderTablename {
-            get {
-                return ResourceManager.GetString("ClipboardDataProviderTablename", resourceCulture);
-            }
-        }
-        
-        public static string DISTMAN {
-            get {
-                return ResourceManager.GetString("DISTMAN", resourceCulture);
-            }
-        }
-        
-        public static string DMPDataProviderCaption {
-            get {
-                return ResourceManager.GetString("DMPDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string DMPDataProviderDefaultExtension {
-            get {
-                return ResourceManager.GetString("DMPDataProviderDefaultExtension", resourceCulture);
-            }
-        }
-        
-        public static string DMPDataProviderFilter {
-            get {
-                return ResourceManager.GetString("DMPDataProviderFilter", resourceCulture);
-            }
-        }
-        
-        public static string DMPDataProviderTableTitle {
-            get {
-                return ResourceManager.GetString("DMPDataProviderTableTitle", resourceCulture);
-            }
-        }
-        
-        public static string DataPackageProviderCaption {
-            get {
-                return ResourceManager.GetString("DataPackageProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string DataPackageProviderDescription {
-            get {
-                return ResourceManager.GetString("DataPackageProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string DataPackageProviderTableTitle {
-            get {
-                return ResourceManager.GetString("DataPackageProviderTableTitle", resourceCulture);
-            }
-        }
-        
-        public static string Datei {
-            get {
-                return ResourceManager.GetString("Datei", resourceCulture);
-            }
-        }
-        
-        public static string Datenimport {
-            get {
-                return ResourceManager.GetString("Datenimport", resourceCulture);
-            }
-        }
-        
-        public static string Dpkg {
-            get {
-                return ResourceManager.GetString("Dpkg", resourceCulture);
-            }
-        }
-        
-        public static string ErrAccessDatabaseEngine {
-            get {
-                return ResourceManager.GetString("ErrAccessDatabaseEngine", resourceCulture);
-            }
-        }
-        
-        public static string ErrAccessDatabaseEngine2 {
-            get {
-                return ResourceManager.GetString("ErrAccessDatabaseEngine2", resourceCulture);
-            }
-        }
-        
-        public static string ErrAccessDenied {
-            get {
-                return ResourceManager.GetString("ErrAccessDenied", resourceCulture);
-            }
-        }
-        
-        public static string ErrReadFile {
-            get {
-                return ResourceManager.GetString("ErrReadFile", resourceCulture);
-            }
-        }
-        
-        public static string Excel12DataProviderDefaultConnectionString {
-            get {
-                return ResourceManager.GetString("Excel12DataProviderDefaultConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderCaption {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderDefaultConnectionString {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderDefaultConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderDefaultExtension {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderDefaultExtension", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderDefaultSQLStatement {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderDefaultSQLStatement", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderDescription {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderFileDialogFilter {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderFileDialogFilter", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderPreviewSQL {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderPreviewSQL", resourceCulture);
-            }
-        }
-        
-        public static string ExcelDataProviderTableTitle {
-            get {
-                return ResourceManager.GetString("ExcelDataProviderTableTitle", resourceCulture);
-            }
-        }
-        
-        public static string ExcelODBCConnectionString {
-            get {
-                return ResourceManager.GetString("ExcelODBCConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string ExportSaving {
-            get {
-                return ResourceManager.GetString("ExportSaving", resourceCulture);
-            }
-        }
-        
-        public static string File0NotFound {
-            get {
-                return ResourceManager.GetString("File0NotFound", resourceCulture);
-            }
-        }
-        
-        public static string File0NotFound2 {
-            get {
-                return ResourceManager.GetString("File0NotFound2", resourceCulture);
-            }
-        }
-        
-        public static string Keins {
-            get {
-                return ResourceManager.GetString("Keins", resourceCulture);
-            }
-        }
-        
-        public static string LTSPEZIAL {
-            get {
-                return ResourceManager.GetString("LTSPEZIAL", resourceCulture);
-            }
-        }
-        
-        public static string MSACCESS {
-            get {
-                return ResourceManager.GetString("MSACCESS", resourceCulture);
-            }
-        }
-        
-        public static string MSEXCEL {
-            get {
-                return ResourceManager.GetString("MSEXCEL", resourceCulture);
-            }
-        }
-        
-        public static string ODBC {
-            get {
-                return ResourceManager.GetString("ODBC", resourceCulture);
-            }
-        }
-        
-        public static string ODBCDataProviderCaption {
-            get {
-                return ResourceManager.GetString("ODBCDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string ODBCDataProviderDefaultSQL {
-            get {
-                return ResourceManager.GetString("ODBCDataProviderDefaultSQL", resourceCulture);
-            }
-        }
-        
-        public static string ODBCDataProviderDefaultSQLNoBrackets {
-            get {
-                return ResourceManager.GetString("ODBCDataProviderDefaultSQLNoBrackets", resourceCulture);
-            }
-        }
-        
-        public static string ODBCDataProviderDescription {
-            get {
-                return ResourceManager.GetString("ODBCDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string ODBCDataProviderPreviewSQLNoBrackets_2 {
-            get {
-                return ResourceManager.GetString("ODBCDataProviderPreviewSQLNoBrackets_2", resourceCulture);
-            }
-        }
-        
-        public static string ODBCDataProviderPreviewSQL_2 {
-            get {
-                return ResourceManager.GetString("ODBCDataProviderPreviewSQL_2", resourceCulture);
-            }
-        }
-        
-        public static string ODBCMySQLDataProviderPreviewSQL {
-            get {
-                return ResourceManager.GetString("ODBCMySQLDataProviderPreviewSQL", resourceCulture);
-            }
-        }
-        
-        public static string ODBCMySQLDataProviderSQL {
-            get {
-                return ResourceManager.GetString("ODBCMySQLDataProviderSQL", resourceCulture);
-            }
-        }
-        
-        public static string OpenFile {
-            get {
-                return ResourceManager.GetString("OpenFile", resourceCulture);
-            }
-        }
-        
-        public static string Paste {
-            get {
-                return ResourceManager.GetString("Paste", resourceCulture);
-            }
-        }
-        
-        public static string SQLBaseDataProviderTableTitle {
-            get {
-                return ResourceManager.GetString("SQLBaseDataProviderTableTitle", resourceCulture);
-            }
-        }
-        
-        public static string SQLDB {
-            get {
-                return ResourceManager.GetString("SQLDB", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerDataProviderCaption {
-            get {
-                return ResourceManager.GetString("SQLServerDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerDataProviderConnectionString {
-            get {
-                return ResourceManager.GetString("SQLServerDataProviderConnectionString", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerDataProviderDefaultSQL {
-            get {
-                return ResourceManager.GetString("SQLServerDataProviderDefaultSQL", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerDataProviderDescription {
-            get {
-                return ResourceManager.GetString("SQLServerDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerDataProviderPreviewSQL {
-            get {
-                return ResourceManager.GetString("SQLServerDataProviderPreviewSQL", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerExpressFileBasedDataProviderCaption {
-            get {
-                return ResourceManager.GetString("SQLServerExpressFileBasedDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string SQLServerExpressFileBasedDataProviderDescription {
-            get {
-                return ResourceManager.GetString("SQLServerExpressFileBasedDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string Tabulator {
-            get {
-                return ResourceManager.GetString("Tabulator", resourceCulture);
-            }
-        }
-        
-        public static string Text1 {
-            get {
-                return ResourceManager.GetString("Text1", resourceCulture);
-            }
-        }
-        
-        public static string TextDataProviderCaption {
-            get {
-                return ResourceManager.GetString("TextDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string TextDataProviderDefaultExtension {
-            get {
-                return ResourceManager.GetString("TextDataProviderDefaultExtension", resourceCulture);
-            }
-        }
-        
-        public static string TextDataProviderDescription {
-            get {
-                return ResourceManager.GetString("TextDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string TextDataProviderFileDialogFilter {
-            get {
-                return ResourceManager.GetString("TextDataProviderFileDialogFilter", resourceCulture);
-            }
-        }
-        
-        public static string TextDataProviderTableTitle {
-            get {
-                return ResourceManager.GetString("TextDataProviderTableTitle", resourceCulture);
-            }
-        }
-        
-        public static string Tools {
-            get {
-                return ResourceManager.GetString("Tools", resourceCulture);
-            }
-        }
-        
-        public static string XMLDataProviderCaption {
-            get {
-                return ResourceManager.GetString("XMLDataProviderCaption", resourceCulture);
-            }
-        }
-        
-        public static string XMLDataProviderDefaultExtension {
-            get {
-                return ResourceManager.GetString("XMLDataProviderDefaultExtension", resourceCulture);
-            }
-        }
-        
-        public static string XMLDataProviderDescription {
-            get {
-                return ResourceManager.GetString("XMLDataProviderDescription", resourceCulture);
-            }
-        }
-        
-        public static string XMLDataProviderFileDialogFilter {
-            get {
-                return ResourceManager.GetString("XMLDataProviderFileDialogFilter", resourceCulture);
-            }
-        }
-        
-        public static string XMLDataProviderTableTitle {
-            get {
-                return ResourceManager.GetString("XMLDataProviderTableTitle", resourceCulture);
-            }
-        }
+    /// <summary>
+    /// Texts, connection strings and SQL templates of the data providers. The icons are XAML image
+    /// definitions, here blank placeholders of 16 x 16.
+    /// Connection strings: {0} file (or server), {1} open mode (or database); the SQL Server string
+    /// takes {2} integrated security, {3} user, {4} password and the token [timeout].
+    /// SQL templates: {0} table, {1} column list; the preview templates take {2} the row limit.
+    /// </summary>
+    public static class Resources {
+        private const string BlankXaml = "<Canvas xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" Width=\"16\" Height=\"16\" />";
+
+        public static string Access12DataProviderDefaultConnectionString => "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};Mode={1};OLE DB Services={oledbservices};Persist Security Info=False";
+        public static string AccessDataProviderCaption => "Microsoft Access";
+        public static string AccessDataProviderDefaultConnectionString => "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Mode={1};Persist Security Info=False";
+        public static string AccessDataProviderDefaultExtension => ".mdb";
+        public static string AccessDataProviderDefaultSQLStatement => "SELECT {1} FROM [{0}]";
+        public static string AccessDataProviderDescription => "Tabellen und Abfragen aus einer Microsoft-Access-Datenbank";
+        public static string AccessDataProviderFileDialogFilter => "Access-Datenbanken (*.mdb;*.accdb)|*.mdb;*.accdb|Alle Dateien (*.*)|*.*";
+        public static string AccessDataProviderPreviewSQL => "SELECT TOP {2} {1} FROM [{0}]";
+        public static string AccessDataProviderTableTitle => "Access-Tabelle";
+        public static string AccessODBCConnectionString => "Driver={{Microsoft Access Driver (*.mdb, *.accdb)}};Dbq={0};ReadOnly=1";
+        public static string ChooseDMP => "Datei auswählen";
+        public static string ChooseDMPDescription => "Wählen Sie die DMP-Datei, deren Daten Sie einlesen möchten.";
+        public static string ClipboardDataProviderCaption => "Zwischenablage";
+        public static string ClipboardDataProviderDescription => "Daten aus der Zwischenablage";
+        public static string ClipboardDataProviderTablename => "Zwischenablage";
+        public static string DISTMAN => BlankXaml;
+        public static string DMPDataProviderCaption => "DMP-Datei";
+        public static string DMPDataProviderDefaultExtension => ".dmp";
+        public static string DMPDataProviderFilter => "DMP-Dateien (*.dmp)|*.dmp|Alle Dateien (*.*)|*.*";
+        public static string DMPDataProviderTableTitle => "DMP-Tabelle";
+        public static string DataPackageProviderCaption => "Datenpaket";
+        public static string DataPackageProviderDescription => "Tabellen aus einem Datenpaket";
+        public static string DataPackageProviderTableTitle => "Datenpaket-Tabelle";
+        public static string Datei => "Datei";
+        public static string Datenimport => BlankXaml;
+        public static string Dpkg => BlankXaml;
+        public static string ErrAccessDatabaseEngine => "Die Microsoft Access Database Engine ist nicht installiert.";
+        public static string ErrAccessDatabaseEngine2 => "Die Datenbank kann nicht geöffnet werden, weil die Microsoft Access Database Engine fehlt.";
+        public static string ErrAccessDenied => "Der Zugriff auf die Datei wurde verweigert.";
+        public static string ErrReadFile => "Die Datei {0} kann nicht gelesen werden.";
+        public static string Excel12DataProviderDefaultConnectionString => "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};OLE DB Services={oledbservices};Extended Properties=\"Excel 12.0;HDR=YES;IMEX=1\"";
+        public static string ExcelDataProviderCaption => "Microsoft Excel";
+        public static string ExcelDataProviderDefaultConnectionString => "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Extended Properties=\"Excel 8.0;HDR=YES;IMEX=1\"";
+        public static string ExcelDataProviderDefaultExtension => ".xlsx";
+        public static string ExcelDataProviderDefaultSQLStatement => "SELECT {1} FROM [{0}]";
+        public static string ExcelDataProviderDescription => "Tabellenblätter aus einer Microsoft-Excel-Datei";
+        public static string ExcelDataProviderFileDialogFilter => "Excel-Dateien (*.xlsx;*.xls)|*.xlsx;*.xls|Alle Dateien (*.*)|*.*";
+        public static string ExcelDataProviderPreviewSQL => "SELECT TOP {2} {1} FROM [{0}]";
+        public static string ExcelDataProviderTableTitle => "Excel-Tabelle";
+        public static string ExcelODBCConnectionString => "Driver={{Microsoft Excel Driver (*.xls, *.xlsx, *.xlsm, *.xlsb)}};Dbq={0};ReadOnly=1";
+        public static string ExportSaving => "Speichern...";
+        public static string File0NotFound => "Die Datei {0} wurde nicht gefunden.";
+        public static string File0NotFound2 => "Die Datei \"{0}\" wurde nicht gefunden.";
+        public static string Keins => "(keins)";
+        public static string LTSPEZIAL => BlankXaml;
+        public static string MSACCESS => BlankXaml;
+        public static string MSEXCEL => BlankXaml;
+        public static string ODBC => BlankXaml;
+        public static string ODBCDataProviderCaption => "ODBC-Datenquelle";
+        public static string ODBCDataProviderDefaultSQL => "SELECT {1} FROM [{0}]";
+        public static string ODBCDataProviderDefaultSQLNoBrackets => "SELECT {1} FROM {0}";
+        public static string ODBCDataProviderDescription => "Tabellen aus einer ODBC-Datenquelle";
+        public static string ODBCDataProviderPreviewSQLNoBrackets_2 => "SELECT {1} FROM {0}";
+        public static string ODBCDataProviderPreviewSQL_2 => "SELECT {1} FROM [{0}]";
+        public static string ODBCMySQLDataProviderPreviewSQL => "SELECT {1} FROM `{0}` LIMIT 60";
+        public static string ODBCMySQLDataProviderSQL => "SELECT {1} FROM `{0}`";
+        public static string OpenFile => BlankXaml;
+        public static string Paste => BlankXaml;
+        public static string SQLBaseDataProviderTableTitle => "Datenbanktabelle";
+        public static string SQLDB => BlankXaml;
+        public static string SQLServerDataProviderCaption => "Microsoft SQL Server";
+        public static string SQLServerDataProviderConnectionString => "Data Source={0};Initial Catalog={1};Integrated Security={2};User ID={3};Password={4};Connect Timeout=[timeout]";
+        public static string SQLServerDataProviderDefaultSQL => "SELECT {1} FROM {0}";
+        public static string SQLServerDataProviderDescription => "Tabellen und Sichten aus einer SQL-Server-Datenbank";
+        public static string SQLServerDataProviderPreviewSQL => "SELECT TOP {2} {1} FROM {0}";
+        public static string SQLServerExpressFileBasedDataProviderCaption => "SQL-Server-Express-Datei";
+        public static string SQLServerExpressFileBasedDataProviderDescription => "Tabellen aus einer SQL-Server-Datenbankdatei (*.mdf)";
+        public static string Tabulator => "Tabulator";
+        public static string Text1 => BlankXaml;
+        public static string TextDataProviderCaption => "Textdatei";
+        public static string TextDataProviderDefaultExtension => ".csv";
+        public static string TextDataProviderDescription => "Daten aus einer Textdatei mit Trennzeichen (CSV)";
+        public static string TextDataProviderFileDialogFilter => "Textdateien (*.csv;*.txt)|*.csv;*.txt|Alle Dateien (*.*)|*.*";
+        public static string TextDataProviderTableTitle => "Texttabelle";
+        public static string Tools => BlankXaml;
+        public static string XMLDataProviderCaption => "XML-Datei";
+        public static string XMLDataProviderDefaultExtension => ".xml";
+        public static string XMLDataProviderDescription => "Daten aus einer XML-Datei";
+        public static string XMLDataProviderFileDialogFilter => "XML-Dateien (*.xml)|*.xml|Alle Dateien (*.*)|*.*";
+        public static string XMLDataProviderTableTitle => "XML-Tabelle";
     }
 }

@@ -1,7 +1,7 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Messaging;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.RunningObjectTable;
+using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 
 namespace BriveVik.Easymap.App.Analysen
 {

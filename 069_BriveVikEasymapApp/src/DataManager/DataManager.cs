@@ -20,6 +20,29 @@ namespace BriveVik.Easymap.App.DataManager
 	public sealed class DataManager : LTContainer, IXmlSerializable
 	{
 		/// <summary>
+		/// Searches the whole tree below this manager (LTComponentHelper).
+		/// </summary>
+		public List<T> FindByType<T>(bool bEnumDeletedOnes = false) where T : class
+		{
+			return LTComponentHelper.FindByType<T>(this, bEnumDeletedOnes);
+		}
+
+		public T FindFirstByType<T>(bool bEnumDeletedOnes = false) where T : class
+		{
+			return LTComponentHelper.FindFirstByType<T>(this, bEnumDeletedOnes);
+		}
+
+		public ILTComponent FindComponentByName(string name)
+		{
+			return LTComponentHelper.FindComponentByName(this, name);
+		}
+
+		public string GetNextCaptionLocal(string caption)
+		{
+			return LTComponentHelper.GetNextCaptionLocal(this, caption);
+		}
+
+		/// <summary>
 		/// Das übergeordnete Easymap-Document.
 		/// </summary>
 		private EMDocument doc;

@@ -16,6 +16,29 @@ namespace BriveVik.Easymap.App.DataManager
 	/// </summary>
 	public class ViewManager : LTContainer, IXmlSerializable, IDisposable
 	{
+		/// <summary>
+		/// Searches the whole tree below this manager (LTComponentHelper).
+		/// </summary>
+		public List<T> FindByType<T>(bool bEnumDeletedOnes = false) where T : class
+		{
+			return LTComponentHelper.FindByType<T>(this, bEnumDeletedOnes);
+		}
+
+		public T FindFirstByType<T>(bool bEnumDeletedOnes = false) where T : class
+		{
+			return LTComponentHelper.FindFirstByType<T>(this, bEnumDeletedOnes);
+		}
+
+		public ILTComponent FindComponentByName(string name)
+		{
+			return LTComponentHelper.FindComponentByName(this, name);
+		}
+
+		public string GetNextCaptionLocal(string caption)
+		{
+			return LTComponentHelper.GetNextCaptionLocal(this, caption);
+		}
+
 		public EMDocument Document
 		{
 			get;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BriveVik.Common;
 using BriveVik.Common.Attributes;
 using BriveVik.Common.ComponentModel;
@@ -15,6 +16,24 @@ namespace BriveVik.Easymap.App.Doc
 	[HideNode]
 	public class NodeManager : LTContainer
 	{
+		/// <summary>
+		/// Searches the whole tree below this manager (LTComponentHelper).
+		/// </summary>
+		public List<T> FindByType<T>(bool bEnumDeletedOnes = false) where T : class
+		{
+			return LTComponentHelper.FindByType<T>(this, bEnumDeletedOnes);
+		}
+
+		public T FindFirstByType<T>(bool bEnumDeletedOnes = false) where T : class
+		{
+			return LTComponentHelper.FindFirstByType<T>(this, bEnumDeletedOnes);
+		}
+
+		public ILTComponent FindComponentByName(string name)
+		{
+			return LTComponentHelper.FindComponentByName(this, name);
+		}
+
 		private EMDocument doc;
 		private ContentContainer _ContentContainer;
 		public NodeManager(EMDocument Doc)

@@ -7,7 +7,7 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.Easymap.App.Doc.RunningObjectTable;
+using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Aggregation.AggregateData;

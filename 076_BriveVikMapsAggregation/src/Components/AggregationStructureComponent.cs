@@ -378,60 +378,8 @@ namespace BriveVik.Maps.Aggregation.Components
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     internal class Components_Resources
     {
-        private static global::System.Resources.ResourceManager resourceMan;
-        private static global::System.Globalization.CultureInfo resourceCulture;
-
-        internal Components_Resources()
-        {
-        }
-
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager
-        {
-            get
-            {
-                if (object.ReferenceEquals(resourceMan, null))
-                {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("BriveVik.Maps.Aggregation.Components.Components_Resources", typeof(Components_Resources).GetTypeInfo().Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture
-        {
-            get
-            {
-                return resourceCulture;
-            }
-            set
-            {
-                resourceCulture = value;
-            }
-        }
-
-        /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die {0} ist. Sie können in allen Diagrammen über {0} {1} auswählen; {2} werden darin aggregiert.
-        /// </summary>
-        internal static string AstComp_EditHint
-        {
-            get
-            {
-                return ResourceManager.GetString("AstComp_EditHint", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die Distriktebene ähnelt.
-        /// </summary>
-        internal static string Distriktebene
-        {
-            get
-            {
-                return ResourceManager.GetString("Distriktebene", resourceCulture);
-            }
-        }
+        /// <summary>{0}: plural of the base areas; {1}, {2}: plural of this level.</summary>
+        internal static string AstComp_EditHint => "{0}. Sie können in allen Diagrammen über {0} {1} auswählen; {2} werden darin aggregiert.";
+        internal static string Distriktebene => "Distriktebene";
     }
 }

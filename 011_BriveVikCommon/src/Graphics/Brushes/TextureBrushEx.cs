@@ -13,6 +13,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Winforms;
+using Extensions = BriveVik.Drawing.Winforms.Extensions;
 
 namespace BriveVik.Common.Graphics.Brushes
 {
@@ -282,7 +283,7 @@ namespace BriveVik.Common.Graphics.Brushes
             {
                 // Any opacity below 255 draws from a faded copy of the bitmap scaled to 0 to 1;
                 // 128 gives about 0.5.
-                bmp = BitmapHelper.BitmapHelper.GetTransparentBitmap(bmp, m_btTransparency / 255f, WinformsFactory.Default);
+                bmp = bmp.GetTransparentBitmap(m_btTransparency / 255f, WinformsFactory.Default);
             }
             m_tb = new TextureBrush(bmp, m_wrapMode);
             if (!m_transform.IsIdentity)
@@ -376,7 +377,7 @@ namespace BriveVik.Common.Graphics.Brushes
             rh.ReadElements(null);
             if (m_transform == null)
                 m_transform = new Matrix();
-            m_img = rh.Read<IImage>("Image", (IImage)null, null);
+            m_img = rh.Read("Image", (IImage)null, null);
             CreateBrush();
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
+using Extensions = BriveVik.Drawing.Winforms.Extensions;
 
 namespace BriveVik.Common.Graphics.Brushes
 {

@@ -16,7 +16,7 @@ namespace System.ComponentModel
 			return TypeDescriptor.GetProperties(obj).Cast<PropertyDescriptor>();
 		}
 
-		public static PropertyDescriptor GetPropertyDescriptor(object obj, string propertyName) 
+		public static PropertyDescriptor GetPropertyDescriptor(this object obj, string propertyName) 
 		{
 			if (obj == null) { throw new ArgumentNullException(); }
 
@@ -25,7 +25,7 @@ namespace System.ComponentModel
 			return ret;
 		}
 
-		public static PropertyDescriptor GetPropertyDescriptorByDisplayName(object obj, string propertyName)
+		public static PropertyDescriptor GetPropertyDescriptorByDisplayName(this object obj, string propertyName)
 		{
 			if (obj == null) { throw new ArgumentNullException(); }
 

@@ -1,5 +1,6 @@
 using BriveVik.Drawing;
 using System;
+using BriveVik.Common.Graphics;
 using System.Xml;
 using System.Xml.Serialization;
 

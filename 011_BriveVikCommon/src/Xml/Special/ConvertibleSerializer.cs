@@ -43,7 +43,7 @@ namespace BriveVik.Common.Xml.Special
 				return false;
 			}
 
-			TypeConverter conv = TypeDescriptor.GetConverter(t);
+			System.ComponentModel.TypeConverter conv = TypeDescriptor.GetConverter(t);
 
 			bool converterIsLossles =
 				conv != null &&

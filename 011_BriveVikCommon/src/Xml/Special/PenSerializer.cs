@@ -1,4 +1,5 @@
 using System;
+using BriveVik.Common.Graphics;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Xml;

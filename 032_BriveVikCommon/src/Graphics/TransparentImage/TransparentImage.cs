@@ -340,11 +340,11 @@ namespace BriveVik.Common.Graphics.TransparentImage
             img = GlobalImageCache.GetImage(FileName, false);
             if (img == null)
             {
-                img = helper.Read<IImage>("Image", null, FileName);
+                img = helper.Read("Image", (IImage)null, FileName);
             }
             if (img == null)
             {
-                img = helper.Read<IImage>("Picture", null, FileName);
+                img = helper.Read("Picture", (IImage)null, FileName);
             }
             if (img != null)
             {

@@ -2,7 +2,7 @@
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.RunningObjectTable;
+using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 using BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog;
 using System;
 using System.Collections.Generic;

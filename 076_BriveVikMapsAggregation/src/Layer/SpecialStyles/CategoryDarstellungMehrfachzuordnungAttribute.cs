@@ -4,12 +4,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Maps.Layout.Styles.Border;
-using BriveVik.Maps.Layout.Styles.ColorIndexFilling;
-using BriveVik.Maps.Layout.Styles.Filling;
-using BriveVik.Maps.Layout.Styles.Picture;
 using BriveVik.Maps.Layout.Styles.UI;
-using BriveVik.Maps.Layout.Winforms.UITypeEditor;
 
 namespace BriveVik.Maps.Aggregation.Layer.SpecialStyles
 {

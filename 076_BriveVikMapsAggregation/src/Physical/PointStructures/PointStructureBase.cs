@@ -346,7 +346,7 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
                     pp.Add(new PolyPolygonF(new RectangleF(p.X - d, p.Y - d, 2 * d, 2 * d)));
                 }
             }
-            return new SimpleMask(pp, ProjectionSettings);
+            return new Masks.PointStructureDefinedMask(keys, this, pp);
         }
 
         private ElementData Find(object key)

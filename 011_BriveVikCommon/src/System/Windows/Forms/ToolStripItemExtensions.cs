@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 
 namespace System.Windows.Forms
 {
@@ -9,9 +8,9 @@ namespace System.Windows.Forms
 		/// Die Größe, in der das Bild des Items gezeichnet wird: die ImageScalingSize des Owners,
 		/// 16x16 ohne Owner.
 		/// </summary>
-		public static Size GetImageScalingSize(this ToolStripItem itm)
+		public static System.Drawing.Size GetImageScalingSize(this ToolStripItem itm)
 		{
-			return itm.Owner != null ? itm.Owner.ImageScalingSize : new Size(16, 16);
+			return itm.Owner != null ? itm.Owner.ImageScalingSize : new System.Drawing.Size(16, 16);
 		}
 	}
 }

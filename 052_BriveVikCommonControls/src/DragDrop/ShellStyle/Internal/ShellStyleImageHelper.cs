@@ -12,7 +12,7 @@ namespace BriveVik.Common.Controls.DragDrop.ShellStyle.Internal
 		private static Pen RandPen = new Pen(Color.FromArgb(TransparenzRand, SystemColors.Highlight), 1);
 
 
-		public static IBitmap ToShellStyleImage(IBitmap bmp)
+		public static IBitmap ToShellStyleImage(this IBitmap bmp)
 		{
 			if (bmp == null)
 				return (null);

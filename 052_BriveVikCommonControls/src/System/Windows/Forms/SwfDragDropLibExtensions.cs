@@ -16,7 +16,7 @@ namespace System.Windows.Forms
         /// </summary>
         /// <param name="pt"></param>
         /// <returns></returns>
-        public static Win32Point ToWin32Point(this Point pt)
+        public static Win32Point ToWin32Point(this BriveVik.Drawing.Point pt)
         {
             // Coordinates are copied one to one. No scaling or screen/client conversion happens
             // here.

@@ -7,7 +7,7 @@ using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.Easymap.App.Doc.RunningObjectTable;
+using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Virtual;
