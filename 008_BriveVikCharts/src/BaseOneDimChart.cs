@@ -147,6 +147,18 @@ namespace BriveVik.Charts
 
 		public event PropertyChangingEventHandler PropertyChanging;
 
+		/// <summary>
+		/// Releases the listeners of the chart, so a copy made for an editor does not keep them
+		/// alive.
+		/// </summary>
+		public void Dispose()
+		{
+			Changed = null;
+			PropertyChanged = null;
+			PropertyChanging = null;
+			SizeRelevantValueCalcChanged = null;
+		}
+
 		protected void RaisePropertyChangingEvent(string name)
 		{
 			PropertyChangingEventArgs ae = new PropertyChangingEventArgs(name);

@@ -1,3 +1,4 @@
+using BriveVik.Drawing.Winforms;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
@@ -445,7 +446,7 @@ namespace BriveVik.Charts
 			// n = 3 gives 210; n = 6 gives 468 % 360 = 108. Lightness and saturation stay at 0.5.
 			int step = n <= 5 ? 70 : 78;
             double hue = n * step % 360;
-			Color clr = HLSConvert.FromHLS((float)hue, 0.5f, 0.5f);
+			Color clr = HLSConvert.FromHLS((float)hue, 0.5f, 0.5f).ToGDI();
             Brush brBack;
             brBack = new SolidBrush(clr);
             return brBack;

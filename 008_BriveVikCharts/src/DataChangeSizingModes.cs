@@ -18,5 +18,13 @@ namespace BriveVik.Charts
         /// an den Beschriftungen.
         /// </summary>
         MaintainMaximumSizeFactor,
+
+        /// <summary>
+        /// Bei Datenänderungen wird die Größe nicht angepasst.
+        /// </summary>
+        DoNothing,
+
+        // Name the callers use: the average chart size sets the proportional factor.
+        KeepAverageSize = MaintainProportionalFactor,
     }
 }

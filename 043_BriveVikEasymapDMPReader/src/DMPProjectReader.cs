@@ -13,6 +13,8 @@ using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Analysis.Mapbased;
+using Symbolanalyse = BriveVik.Maps.Analysis.Recordbased.Symbolanalyse;
+using TextuelleSymbolanalyse = BriveVik.Maps.Analysis.Recordbased.TextuelleSymbolanalyse;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.WindowlessComponents;

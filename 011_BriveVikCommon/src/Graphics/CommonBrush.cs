@@ -877,6 +877,17 @@ namespace BriveVik.Common.Graphics
             return br;
         }
 
+        /// <summary>
+        /// Reads the brush that BrushSerializer wrote at the helper's current element and hands
+        /// it out as GDI+ brush; the caller owns it.
+        /// </summary>
+        public static System.Drawing.Brush ReadXml(LTXmlReaderHelper helper)
+        {
+            var bs = new BriveVik.Common.Xml.Special.BrushSerializer();
+            bs.ReadXml(helper.Reader);
+            return BriveVik.Drawing.Winforms.Extensions.ToGDI(bs.Brush, false);
+        }
+
         #endregion
     }
 }

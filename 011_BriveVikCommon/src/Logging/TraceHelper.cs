@@ -137,7 +137,7 @@ namespace BriveVik.Common.Logging
         /// event. The event's sender is that string, not an object.
         /// </summary>
         [Conditional("TRACE")]
-        public static void TraceError(Exception exc, bool assert = true)
+        public static void TraceError(this Exception exc, bool assert = true)
         {
             if (exc == null)
                 return;
@@ -150,7 +150,7 @@ namespace BriveVik.Common.Logging
         }
 
         [Conditional("TRACE")]
-        public static void TraceError(string msg, Exception exc, bool assert = true)
+        public static void TraceError(this string msg, Exception exc, bool assert = true)
         {
             // A null exception still logs the message, followed by an empty part after the colon.
             var errorText = string.Format("{0}: {1}", msg, exc == null ? null : GetExceptionInfo(exc));
@@ -449,7 +449,7 @@ namespace BriveVik.Common.Logging
             --s_suspendedDisplayDebugErrors;
         }
 
-        public static void TraceAndReportError(Exception ex, bool assert = true, bool debugMsg = true)
+        public static void TraceAndReportError(this Exception ex, bool assert = true, bool debugMsg = true)
         {
             TraceAndReportError(null, ex, assert, debugMsg);
         }

@@ -49,6 +49,9 @@ namespace BriveVik.Data.Providers.Properties {
         public static string ExcelDataProviderPreviewSQL => "SELECT TOP {2} {1} FROM [{0}]";
         public static string ExcelDataProviderTableTitle => "Excel-Tabelle";
         public static string ExcelODBCConnectionString => "Driver={{Microsoft Excel Driver (*.xls, *.xlsx, *.xlsm, *.xlsb)}};Dbq={0};ReadOnly=1";
+        public static string ExcelDataExportDescription => "Microsoft-Excel-Arbeitsmappe";
+        public static string ExcelDataExportFilter => "Excel-Arbeitsmappe (*.xlsx)|*.xlsx|Excel 97-2003-Arbeitsmappe (*.xls)|*.xls";
+        public static string ExcelDataExportTooManyRows => "Die Tabelle {0} hat mehr Zeilen, als eine Excel-97-2003-Arbeitsmappe fasst; es wurden nur {1} Zeilen geschrieben.";
         public static string ExportSaving => "Speichern...";
         public static string File0NotFound => "Die Datei {0} wurde nicht gefunden.";
         public static string File0NotFound2 => "Die Datei \"{0}\" wurde nicht gefunden.";

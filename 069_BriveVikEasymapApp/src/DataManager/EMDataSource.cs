@@ -8,7 +8,7 @@ using System.Diagnostics;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Easymap.App.Doc;
 using Easymap.Properties;
-using TableResources = global::Easymap.Table_Resources;
+using TableResources = BriveVik.Easymap.App.DataManager.Table_Resources;
 using System.ComponentModel;
 using BriveVik.Data;
 using BriveVik.Common.PropertyGrid;

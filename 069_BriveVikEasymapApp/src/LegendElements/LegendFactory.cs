@@ -29,6 +29,8 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Common;
 using BriveVik.Classify;
 
+using LegendElements_Resources = BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements.LegendElements_Resources;
+
 namespace BriveVik.Easymap.App.LegendElements
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+using BriveVik.Drawing.Winforms;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -70,7 +71,7 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
             {
                 // Hues are evenly spaced: with 4 stops, sorted positions 0 to 3 give 0, 90, 180
                 // and 270 degrees.
-                System.Drawing.Color c = BriveVik.ColorManagement.HLSConvert.FromHLS(360f * test[i] / Anzahl, B, S);
+                System.Drawing.Color c = BriveVik.ColorManagement.HLSConvert.FromHLS(360f * test[i] / Anzahl, B, S).ToGDI();
                 Stuetzpunkt<System.Drawing.Color> stp = new Stuetzpunkt<System.Drawing.Color>();
                 // Stops run from 0 to 1 in even steps, for example 0, 1/3, 2/3 and 1 for four
                 // stops.

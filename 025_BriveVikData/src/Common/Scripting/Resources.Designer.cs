@@ -1134,5 +1134,17 @@ namespace BriveVik.Data.Common.Scripting {
                 return ResourceManager.GetString("FmtSpalte", resourceCulture);
             }
         }
+        
+        public static string P_Caption {
+            get {
+                return ResourceManager.GetString("P_Caption", resourceCulture);
+            }
+        }
+        
+        public static string P_Caption_Description {
+            get {
+                return ResourceManager.GetString("P_Caption_Description", resourceCulture);
+            }
+        }
     }
 }

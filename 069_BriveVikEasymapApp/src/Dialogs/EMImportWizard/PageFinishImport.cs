@@ -226,7 +226,7 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
 
 					if (this.m_SourceSchema == null)
 					{
-						throw new Exception(BriveVik.Easymap.App.Properties.Dialogs_EMImportWizard_Resources.DieTabelleKannNichtGelesenWerden);
+						throw new Exception(BriveVik.Easymap.App.Dialogs.EMImportWizard.Dialogs_EMImportWizard_Resources.DieTabelleKannNichtGelesenWerden);
 					}
 
 					this.m_TargetSchema = iw.TargetSchema;
@@ -244,7 +244,7 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
 					FillPreview();
 					#endregion
 				} catch (Exception ex) {
-					TraceHelper.DisplayError(this.ToIWindow(), ex, BriveVik.Easymap.App.Properties.Dialogs_EMImportWizard_Resources.DieVorschauKonnteNichtAbgerufenWerden, true, true);
+					TraceHelper.DisplayError(this.ToIWindow(), ex, BriveVik.Easymap.App.Dialogs.EMImportWizard.Dialogs_EMImportWizard_Resources.DieVorschauKonnteNichtAbgerufenWerden, true, true);
 
 					ClearPreviewGrid();
 					this.m_CurrentPreviewTable = null;

@@ -27,7 +27,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
     /// EMSimpleReportWC
     /// </summary>
     [AuxiliaryComponent( false )]
-    [DefaultResourceClass( typeof( BriveVik.Easymap.App.Properties.Reports_WindowlessComponents_Resources ) )]
+    [DefaultResourceClass( typeof( BriveVik.Easymap.App.Reporting.WindowlessComponents.Reports_WindowlessComponents_Resources ) )]
     public class EMSimpleReportWC : EMUserContainer, BriveVik.Common.Graphics.IIconProvider, BriveVik.Common.Interfaces.ICustomPropertyEditing
     {
         static Bitmap s_imgReport;
@@ -67,7 +67,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
         {
             Border= new Pen( Color.Black );
             // The starting caption is the localized report word followed by " 1".
-            Caption= string.Format( "{0} 1", BriveVik.Easymap.App.Properties.Reports_WindowlessComponents_Resources.Report );
+            Caption= string.Format( "{0} 1", BriveVik.Easymap.App.Reporting.WindowlessComponents.Reports_WindowlessComponents_Resources.Report );
 
             ResizeMode= UserContainerResizeMode.HorizontalResize |
                 UserContainerResizeMode.VerticalResize;
@@ -135,7 +135,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
 
         protected override string GetObjectEditHints()
         {
-            return BriveVik.Easymap.App.Properties.Reports_WindowlessComponents_Resources.StelltEinenReportAufDiesemBlattDarDerAusgedrucktOderExportiertWerdenKann;
+            return BriveVik.Easymap.App.Reporting.WindowlessComponents.Reports_WindowlessComponents_Resources.StelltEinenReportAufDiesemBlattDarDerAusgedrucktOderExportiertWerdenKann;
         }		
 
 		#endregion

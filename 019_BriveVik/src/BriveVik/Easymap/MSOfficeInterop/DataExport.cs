@@ -10,7 +10,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.UIElements;
 using BriveVik.Easymap.App;

@@ -13,6 +13,7 @@ using BriveVik.Drawing;
 using Microsoft.Office.Interop.PowerPoint;
 using BriveVik.Common.IO;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.MSOfficeInterop
 {

@@ -51,7 +51,10 @@ namespace BriveVik.Data.Common.Views.Editors
         /// Always reports success; the icon is attached only when the caller asks for an image, and
         /// the caption comes from Caption.
         /// </summary>
-        bool IUITypeDescriptor.GetTypeDescription(TypeDescription desc, object context, Size imageSize, bool noImage)
+        bool IUITypeDescriptor.GetTypeDescription(TypeDescription desc, object context, Size imageSize)
+            => GetTypeDescription(desc, context, imageSize, false);
+
+        public bool GetTypeDescription(TypeDescription desc, object context, Size imageSize, bool noImage)
         {
             desc.Caption = Caption;
 

@@ -5,6 +5,7 @@ using BriveVik.Common.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using Microsoft.Office.Interop.Word;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.MSOfficeInterop.ClipboardFormat
 {

@@ -3,13 +3,11 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Registry;
-using BriveVik.Common.Resources;
-using BriveVik.Common.Settings;
+using static BriveVik.Common.Resources;
 using BriveVik.Data.Common;
 using BriveVik.Data.Providers.Export;
 using BriveVik.Easymap.MSOfficeInterop.DataExport;
 using BriveVik.Easymap.MSOfficeInterop.DataExport.UI_;
-using BriveVik.Easymap.MSOfficeInterop.Properties;
 using System.Collections.Generic;
 using System.ComponentModel;
 

@@ -10,37 +10,31 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
 	using System.Linq;
 	using System.Text;
 	using System.Threading;
+	using System.Threading.Tasks;
 	using System.Windows.Forms;
 
 	using Common;
 	using Common.ComponentModel;
-	using Common.Data;
 	using Common.IO;
 	using Common.IO.FileProviders;
 	using Common.Interfaces;
-	using Common.ServiceModel;
-	using Common.StateManagement.Xml;
 	using Common.Strings;
-	using Common.Windows.Forms;
 
 	using Data.Common;
 	using Data.Common.Interfaces;
 	using Data.Common.Scripting;
-	using Data.Common.Schema;
 	using Data.Providers;
 	using Data.Providers.Export;
-	using Data.Util_Op_;
 
 	using Drawing;
 	using Easymap.Controls.GridControl;
 
-	using ExtensionMethods;
 
 	using UI_;
 
 	using TypeConverter = System.ComponentModel.TypeConverter;
+	using Resources = BriveVik.Easymap.MSOfficeInterop.Resources;
 
-	using Common.Drawing;
 
 	public class TextDataExport : IDataExportProvider, IProgressReporterProperty, IServiceProviderSite
 	{

@@ -1,14 +1,9 @@
 using System.Runtime.InteropServices;
 
-using BriveVik.Drawing.TextLayout;
-using BriveVik.Easymap.App.Models;
 using BriveVik.ImportExport.Export.DocumentFormat;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.Abstract;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.Container;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.WindowlessComponents.Special.Predefined.Text;
 
 namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
 {

@@ -157,7 +157,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
             m_defaultExtension = ".ppt";
             // From Office 12 the default extension is .pptx and both formats are offered. Older
             // versions offer .ppt only.
-            if (InstalledVersion >= MSOfficeExportDocument.OfficeVersions.Microsoft_Office_12_0)
+            if (InstalledVersion >= MSOfficeExportDocument.OfficeVersions.Office2007)
             {
                 m_defaultExtension = ".pptx";
                 m_formatDescription = string.Format("{0} (*.ppt;*.pptx)", Resources.PowerPointPraesentation);
@@ -207,7 +207,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
             ExportImageFormats.MetafileImageFormat imgFmt = null;
             // Office 12 and later get EMF+ unless ungrouped export is requested, since plain
             // metafiles are what the ungrouping path uses.
-            if (InstalledVersion >= MSOfficeExportDocument.OfficeVersions.Microsoft_Office_12_0 && !this.ExportUngrouped)
+            if (InstalledVersion >= MSOfficeExportDocument.OfficeVersions.Office2007 && !this.ExportUngrouped)
             {
                 imgFmt = new ExportImageFormats.EMFPlusImageFormat(fact);
             }
@@ -1108,7 +1108,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
             {
                 // Versions below Office 10 are treated as unavailable, and the format is not
                 // registered for them.
-                return (InstalledVersion >= OfficeVersions.Microsoft_Office_10);
+                return (InstalledVersion >= OfficeVersions.OfficeXP);
             }
         }
 

@@ -2,23 +2,16 @@ using System;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
-using BriveVik.WindowlessComponents.Dataset;
-using BriveVik.WindowlessComponents.Expanding;
-using BriveVik.WindowlessComponents.Image;
-using BriveVik.WindowlessComponents.CompositeImage;
 using BriveVik.Common.Registry;
 using BriveVik.Common;
 using BriveVik.ImportExport.Export.DocumentFormat;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Controls.Designer.PropertyGridConfigurationDialog.Interface;
-using BriveVik.Common.Controls.Designer.PropertyGridConfigurationDialog;
 using System.Xml;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Reflection;
 using BriveVik.Export;
-using BriveVik.Common.Controls.FontChooser;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Printing;
 using BriveVik.Common.Logging;
@@ -26,13 +19,9 @@ using BriveVik.Common.Xml;
 using System.Windows.Forms;
 using BriveVik.Common.Serialization;
 using BriveVik.Easymap.App;
-using BriveVik.WindowlessComponents.Expanding.Predefined.GeoObjectElements;
-using BriveVik.WindowlessComponents.Expanding.Predefined;
 using Microsoft.Office.Interop.Word;
 using BriveVik.Export.ImageFormats;
 using System.Runtime.InteropServices;
-using BriveVik.WindowlessComponents.Expanding.Predefined.GeoObjectElements.Fontrelevant;
-using BriveVik.WindowlessComponents.Expanding.Predefined.GeoObjectElements.Fontrelevant.Description;
 
 namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
 {

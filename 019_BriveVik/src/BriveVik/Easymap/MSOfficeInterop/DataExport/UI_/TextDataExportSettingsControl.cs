@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Boxes;
-using BriveVik.Easymap.MSOfficeInterop.DataExport.UI_.Properties;
 
 namespace BriveVik.Easymap.MSOfficeInterop.DataExport.UI_
 {
