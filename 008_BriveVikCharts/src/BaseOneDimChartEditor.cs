@@ -26,6 +26,7 @@ using LTComponent = BriveVik.Common.ComponentModel.LTComponent;
 
 using BriveVik.Common.Graphics;
 using Keys = System.Windows.Forms.Keys;
+using DlgFarbverlauf = BriveVik.Classify.WinForms.UI.DlgFarbverlauf;
 
 namespace BriveVik.Charts
 {

@@ -363,9 +363,8 @@ namespace BriveVik.Projection
             double L = lambda - (1 - C) * f * sinAlpha *
                        (sigma + C * sinSigma * (cos2SigmaM + C * cosSigma * (-1 + 2 * cos2SigmaM * cos2SigmaM)));
 
+            // Die Länge wird nicht auf -180..180 gekürzt, damit ein Kreis über den 180°-Meridian zusammenhängend bleibt.
             double lon2 = lon + L * RAD_TO_DEG;
-            // Länge in den Bereich -180..180 bringen
-            lon2 = ((lon2 + 540) % 360) - 180;
             return (lon2, lat2 * RAD_TO_DEG);
         }
 

@@ -13,7 +13,7 @@ namespace BriveVik.Data.Common.Indexing
 	public class Index<TKey, TValue> : IEnumerable, IDisposable
 	{
 		private readonly IEqualityComparer<TKey> m_Comparer;
-		private readonly int m_Capacity;
+		private int m_Capacity;
 		private bool m_IsDirty = true;
 		private bool m_Created;
 
@@ -41,6 +41,20 @@ namespace BriveVik.Data.Common.Indexing
 		public string Name { get; set; }
 
 		public bool Enabled { get; set; }
+
+		/// <summary>
+		/// Wahr, wenn der Index als veraltet markiert ist und neu aufgebaut werden muss.
+		/// </summary>
+		public bool IsDirty => Enabled && m_IsDirty;
+
+		/// <summary>
+		/// Anfangsgröße des Index; wirkt beim nächsten Neuaufbau.
+		/// </summary>
+		public int Capacity
+		{
+			get { return m_Capacity; }
+			set { m_Capacity = value < 0 ? 0 : value; }
+		}
 
 		/// <summary>
 		/// Wird während des Aufbaus durch <see cref="CreateIndex"/> gesetzt.

@@ -68,6 +68,14 @@ namespace BriveVik.Data.Common.Indexing
 		/// </summary>
 		/// <param name="key">Der Wert, der eingetragen werden soll.</param>
 		/// <param name="idx">Der zugehörige Wert, der eingetragen werden soll.</param>
+		/// <summary>
+		/// Fügt dem Index eine Zeilenposition zu einem Schlüssel hinzu, ohne auf Doppelte zu prüfen.
+		/// </summary>
+		public void Add(object key, int idx)
+		{
+			Add(key, idx, false);
+		}
+
 		public virtual void Add(object key, int idx, bool checkDistinct)
 		{
 			// Keys are always stored in internal form.
