@@ -233,6 +233,11 @@ namespace BriveVik.Classify
         /// Name the callers use for the comparison that includes both bounds.
         /// </summary>
         Min = INKLUSIV,
+
+        /// <summary>
+        /// Name the callers use for the comparison a value class uses by default.
+        /// </summary>
+        Werteklasse = INKLUSIV_VON,
     };
 
     [Flags]

@@ -50,7 +50,17 @@ namespace BriveVik.Easymap.App {
         Data = 9,
         Analysis = 10,
         Window = 11,
-        Help = 12
+        Help = 12,
+        /// <summary>Command for the map (Karte), listed with the plugin commands.</summary>
+        Karte = 13,
+        /// <summary>Plain push command of a plugin or add-in.</summary>
+        Button = 14,
+        /// <summary>Command shown with a check state (its Update sets Checked).</summary>
+        CheckBox = 15,
+        /// <summary>Action command of an add-in.</summary>
+        Action = 16,
+        /// <summary>Command of a plugin's own group.</summary>
+        EMPlugin = 17
     }
 
     /// <summary>

@@ -18,7 +18,10 @@ namespace BriveVik.Common.Graphics
 			[Description("#FF000000 ist weiß, #00000000 ist transparent")]
 			Default,
 			[Description("#00000000 ist weiß, #FF000000 ist transparent")]
-			Inverted
+			Inverted,
+			[Description("#00FF0000 ist rot (fehlender Alphawert), #00000000 ist transparent")]
+			IfMissing,
+			alpha = IfMissing
 		}
 
 		/// <summary>

@@ -162,7 +162,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
         private void NumericUpDown1_CommitChange(object sender, NumericUpDownCommitChangeEventArgs e) {
             if(this._settingValue==0 && this.m_nIgnoreEvents==0) {
                 // Other commit reasons do not raise ValueFinallySelected.
-                if(e.CommitReason==NumericUpDownCommit.CommitReason.LostFocus){
+                if(e.CommitReason==NumericUpDownCommitReasons.LeaveControl){
                     this.RaiseValueFinallySelected();        
                     }    
                 }

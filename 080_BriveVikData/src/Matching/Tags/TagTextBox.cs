@@ -31,14 +31,14 @@ namespace BriveVik.Data.Matching.Tags
                 }
 
                 string ret = Text;
-                List<Tag> tags = Tag.ParseTags(ret, "");
+                List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(ret, "");
 
                 foreach (Tag tag in tags)
                 {
                     // The display text carries only captions, so each tag is matched by caption
                     // and aggregation mode to recover its internal column name; an unmatched tag
                     // keeps the name it was parsed with.
-                    Tag origTag = Tag.FindTagByDisplayName(m_OrigTags, tag.ColumnCaption, tag.AggregationModeRequired);
+                    Tag origTag = BriveVik.Data.Matching.Tags.Tag.FindTagByDisplayName(m_OrigTags, tag.ColumnCaption, tag.AggregationModeRequired);
 
                     if (origTag != null)
                         tag.ColumnName = origTag.ColumnName;
@@ -59,12 +59,12 @@ namespace BriveVik.Data.Matching.Tags
                 }
 
                 string ret = value;
-                List<Tag> tags = Tag.ParseTags(ret, "");
+                List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(ret, "");
 
                 foreach (Tag tag in tags)
                 {
                     // Reverse of the getter: look up by column name and show the caption instead.
-                    Tag origTag = Tag.FindTagByColumnName(m_OrigTags, tag.ColumnName, tag.AggregationModeRequired);
+                    Tag origTag = BriveVik.Data.Matching.Tags.Tag.FindTagByColumnName(m_OrigTags, tag.ColumnName, tag.AggregationModeRequired);
 
                     if (origTag != null)
                         tag.ColumnCaption = origTag.ColumnCaption;
@@ -81,7 +81,7 @@ namespace BriveVik.Data.Matching.Tags
         {
             get
             {
-                return Tag.ParseTags(Value, "");
+                return BriveVik.Data.Matching.Tags.Tag.ParseTags(Value, "");
             }
             set
             {
@@ -116,13 +116,19 @@ namespace BriveVik.Data.Matching.Tags
             set;
         }
 
+        /// <summary>
+        /// Text between a column's caption and its tag when InsertColumnCaptions is on.
+        /// </summary>
+        [DefaultValue(": ")]
+        public string ColumnCaptionSeparator { get; set; } = ": ";
+
         public void InsertTag(Tag t)
         {
             // check whether the cursor is within a tag
             int selectionStart = SelectionStart;
             string val = Text;
 
-            List<Tag> tags = Tag.ParseTags(Text, "");
+            List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(Text, "");
 
             foreach (Tag tag in tags)
             {
@@ -158,7 +164,7 @@ namespace BriveVik.Data.Matching.Tags
             // Label form, e.g. caption "Price" gives "Price: " followed by the tag and a line
             // break.
             if (InsertColumnCaptions)
-                paste = String.Format("{0}: {1}\r\n", t.ColumnCaption, paste);
+                paste = String.Format("{0}{1}{2}\r\n", t.ColumnCaption, ColumnCaptionSeparator, paste);
 
             Paste(paste);
         }
@@ -189,7 +195,7 @@ namespace BriveVik.Data.Matching.Tags
             int selectionStart = SelectionStart;
             string val = Text;
 
-            List<Tag> tags = Tag.ParseTags(Text, "");
+            List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(Text, "");
 
             foreach (Tag tag in tags)
             {

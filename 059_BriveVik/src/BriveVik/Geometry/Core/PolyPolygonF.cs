@@ -236,9 +236,9 @@ namespace BriveVik.Geometry
         /// <summary>
         /// Konvexe Huelle.
         /// </summary>
-        public PolyPolygonF ConvexHull
+        public PolygonF ConvexHull
         {
-            get { return new PolyPolygonF(GeometryKernel.CFPolyPolygon_convexHull(Rings)); }
+            get { return new PolygonF(PolygonF.GetConvexHull(TotalPoints)); }
         }
 
         /// <summary>

@@ -467,7 +467,7 @@ namespace BriveVik.Geometry
         /// <summary>
         /// Kleinster Abstand des Punktes zum Linienzug.
         /// </summary>
-        public double GetDistanceTo(PointF pt)
+        public override double GetDistanceTo(PointF pt)
         {
             double best = double.MaxValue;
             for (int i = 1; i < m_points.Length; i++)

@@ -9,7 +9,7 @@ namespace BriveVik.Common.Winforms.UIElements
     {
         public BriveVik.Common.UIElements.DlgResult ShowMessageBox(BriveVik.Common.UIElements.IWindow owner, string text, string caption, BriveVik.Common.UIElements.MBButtons buttons)
         {
-            return System.Windows.Forms.MessageBox.Show(owner.ToWin32(), text, caption, buttons);
+            return (BriveVik.Common.UIElements.DlgResult)System.Windows.Forms.MessageBox.Show(owner.ToWin32(), text, caption, (MessageBoxButtons)buttons);
         } // ShowMessageBox
 
         public void DisplayError(ErrorDialogOptions options)

@@ -1,0 +1,31 @@
+using BriveVik.Common.ComponentModel;
+using BriveVik.Easymap.App.DataBinding;
+
+namespace BriveVik.Easymap.App.Doc
+{
+    /// <summary>
+    /// The document's own forms of the DocumentHelper operations.
+    /// </summary>
+    public partial class EMDocument
+    {
+        public bool CanDeleteComponent(ILTComponent component, string description)
+        {
+            return DocumentHelper.CanDeleteComponent(this, component, description);
+        }
+
+        public void DeleteComponent(ILTComponent component)
+        {
+            DocumentHelper.DeleteComponent(this, component);
+        }
+
+        public IDataBinding CreateBinding(IDataBinding binding, string bindFrom, string bindTo, bool addUndo = true, bool bind = true)
+        {
+            return DocumentHelper.CreateBinding(this, binding, bindFrom, bindTo, addUndo, bind);
+        }
+
+        public void RecaptionDataSource(ILTComponent component, string newCaption)
+        {
+            DocumentHelper.RecaptionDataSource(this, component, newCaption);
+        }
+    }
+}
