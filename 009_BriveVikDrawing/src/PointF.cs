@@ -7,7 +7,7 @@ namespace BriveVik.Drawing
     /// Floating point point of this drawing layer; mirrors System.Drawing.PointF.
     /// </summary>
     [Serializable]
-    public struct PointF : IEquatable<PointF>
+    public partial struct PointF : IEquatable<PointF>
     {
         public static readonly PointF Empty = new PointF();
 

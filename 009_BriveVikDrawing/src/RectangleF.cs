@@ -9,7 +9,7 @@ namespace BriveVik.Drawing
     /// the accumulating bounds (EmptyGstv plus Insert) used across the program.
     /// </summary>
     [Serializable]
-    public struct RectangleF : IEquatable<RectangleF>
+    public partial struct RectangleF : IEquatable<RectangleF>
     {
         public static readonly RectangleF Empty = new RectangleF();
 

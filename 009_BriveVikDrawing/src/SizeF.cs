@@ -7,7 +7,7 @@ namespace BriveVik.Drawing
     /// Floating point size of this drawing layer; mirrors System.Drawing.SizeF.
     /// </summary>
     [Serializable]
-    public struct SizeF : IEquatable<SizeF>
+    public partial struct SizeF : IEquatable<SizeF>
     {
         public static readonly SizeF Empty = new SizeF();
 

@@ -1,6 +1,7 @@
 using System.Web;
 using System.Runtime.Serialization;
 using EasyView.WorkbookInfo;
+using WorkbookSessionMode = EasyView.WorkbookInfo.SessionMode;
 
 namespace EasyView.Api.V1 // %VERSION%
 {

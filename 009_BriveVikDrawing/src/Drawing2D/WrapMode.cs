@@ -6,6 +6,8 @@ namespace BriveVik.Drawing.Drawing2D
 		TileFlipX,
 		TileFlipY,
 	    TileFlipXY,
-		Clamp
+		Clamp,
+		/// <summary>Kein Wert gewählt (z.B. keine Auswahl in einer Liste).</summary>
+		NotSet = -1
 	}
 }

@@ -47,6 +47,9 @@ namespace BriveVik.Drawing.SpecialBrushes
             /// <summary>Der Farbverlauf nimmt linear zu/ab</summary>
             LinearGradient = 0,
 
+            /// <summary>Der Farbverlauf nimmt linear zu/ab (wie LinearGradient)</summary>
+            Linear = 0,
+
             /// <summary>Der Farbverlauf ist schnell über ganzen Gradienten verteilt und nimmt bis Ende langsam zu</summary>
             Flattened = 256,
 

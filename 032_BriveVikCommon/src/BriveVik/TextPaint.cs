@@ -12,6 +12,7 @@ namespace BriveVik
             namespace Text
             {
                 using Brushes = BriveVik.Drawing.Brushes;
+                using FontHelper = System.FontHelper;
                 /// <summary>
                 /// Paints text in device space so glyph size and placement stay correct when the
                 /// graphics transform zooms or rotates.
@@ -106,9 +107,9 @@ namespace BriveVik
                     /// </summary>
                     public static void Draw(IGraphics g, string s, Font font, Brush brush, Brush background, RectangleF frt, StringFormat sf)
                     {
-                        float scaleX = g.Transform.GetScaleX();
+                        float scaleX = MatrixExtensions.GetScaleX(g.Transform);
 
-                        float rotation = g.Transform.GetRotation();
+                        float rotation = g.Transform.GetRotation(MatrixExtensions.RotationResultUnit.Degree);
 
                         AssertFontHasWorldUnit(font);
 
@@ -200,9 +201,9 @@ namespace BriveVik
 
                         Matrix matrix = g.Transform;
 
-                        float scX = matrix.GetScaleX();
+                        float scX = MatrixExtensions.GetScaleX(matrix);
 
-                        float ang = matrix.GetRotation();
+                        float ang = matrix.GetRotation(MatrixExtensions.RotationResultUnit.Degree);
 
                         float fontSize = font.Size * scX;
 

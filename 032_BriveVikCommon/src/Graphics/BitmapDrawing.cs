@@ -120,7 +120,7 @@ namespace BriveVik.Common.Graphics
                 var paDev = TransformRectToDevice(paintableArea, g);
                 // Normalizing is needed because a negative scale, such as a flipped y axis, yields
                 // a negative width or height.
-                paDev.Normalize();
+                paDev = paDev.GetNormalized();
                 // Rounding outward to whole pixels keeps partly covered pixels in the bitmap; a
                 // device span of 10.3 to 20.6 becomes 10 to 21, eleven pixels.
                 var bmpAreaDev=Rectangle.FromLTRB((int)Math.Floor(paDev.Left), (int)Math.Floor(paDev.Top),
@@ -131,7 +131,7 @@ namespace BriveVik.Common.Graphics
                 paintableArea = TransformRectFromDevice(bmpAreaDev, g);
                 var paintableAreaOriginal = paintableArea;
 
-                paintableArea.Normalize();
+                paintableArea = paintableArea.GetNormalized();
                 var transPaintArea=paintableArea.TransformRect(g.Transform);
 
                 // The bitmap is exactly one pixel per device pixel of the aligned box, so its size
@@ -243,7 +243,7 @@ namespace BriveVik.Common.Graphics
 		/// <param name="paintableArea"></param>
 		public static void DrawBitmap(IGraphics g, IBitmap bmp, RectangleF paintableArea) {
 			var rtd=TransformRectToDevice(paintableArea, g);
-			rtd.Normalize();
+			rtd = rtd.GetNormalized();
 			// The bitmap is placed at the outward-rounded top-left device pixel, the same spot
 			// Begin used.
 			var p1=new Point((int)Math.Floor(rtd.Left), (int)Math.Floor(rtd.Top));
@@ -252,7 +252,7 @@ namespace BriveVik.Common.Graphics
             GraphicsState gs = g.Save();
 
 			try {
-				var p0=PointFExtensions.TransformPoint(paintableArea.Location, g.Transform);
+				var p0=PointOps.TransformPoint(paintableArea.Location, g.Transform);
 				g.ResetTransform();
 				
 				g.DrawImage(bmp, p1);

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Data.Common;
 
 namespace BriveVik.Maps.Services.Geocoding.AdressGeocoding

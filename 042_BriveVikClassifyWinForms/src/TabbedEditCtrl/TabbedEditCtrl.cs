@@ -19,7 +19,7 @@ using BriveVik.Classify.WinForms.UI;
 using BriveVik.Theming.Winforms;
 namespace BriveVik.Classify.WinForms.TabbedEditCtrl
 {
-	public partial class TabbedEditCtrl : AutoScaleUserControl, IKlassifizierungEditCtrl, ISupportsExternalCommands, IMinimumSizeEx
+	public partial class TabbedEditCtrl : AutoScaleUserControl, BriveVik.Classify.WinForms.UI.IKlassifizierungEditCtrl, ISupportsExternalCommands, IMinimumSizeEx
 	{
         /// <summary>
         /// Read once per process; the predefined page for custom controls is offered only when this

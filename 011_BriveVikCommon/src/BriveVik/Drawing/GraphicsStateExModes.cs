@@ -7,6 +7,7 @@ namespace BriveVik.Drawing {
 
     public enum GraphicsStateModes {
         UseGraphicsState,
-        UseRestoredProperties
+        UseRestoredProperties,
+        MatrixModified = UseRestoredProperties
     }
 }

@@ -46,7 +46,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
         /// <summary>
         /// Width in pixels of the sample line for a value in points.
         /// </summary>
-        protected virtual float GetSampleWidth(Graphics g, float value)
+        protected virtual float GetSampleWidth(System.Drawing.Graphics g, float value)
         {
             return Math.Max(1f, value * g.DpiY / 72f);
         }

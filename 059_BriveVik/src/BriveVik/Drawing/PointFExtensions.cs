@@ -3,7 +3,7 @@ namespace BriveVik.Drawing
     /// <summary>
     /// Holds no members, so instances carry no state or behaviour.
     /// </summary>
-    public class PointFExtensions
+    public partial class PointFExtensions
     {
         public PointFExtensions()
         {

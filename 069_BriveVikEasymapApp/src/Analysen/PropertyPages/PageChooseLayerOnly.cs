@@ -107,7 +107,7 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
             return true;
         }
 
-        public EAP.AnalysisEditSettings CreateInitialSettings()
+        public AnalysisEditSettings CreateInitialSettings()
         {
             var result = new MapBasedAnalysisEditSettings();
             return result;

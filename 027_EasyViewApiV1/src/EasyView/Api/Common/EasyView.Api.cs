@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using EasyView.WbInfo;
+using EasyView.WorkbookInfo;
 using System.Security.Cryptography;
 using System.Web;
 using System.IO;

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Winforms;
 using BriveVik.Common.Winforms.UIElements;
+using IWindowImpl = BriveVik.Common.UIElements.IWindowImpl;
 
 namespace System.Windows.Forms {
 	public static class WinFormsUI_System_Extensions {

@@ -87,7 +87,7 @@ namespace BriveVik.Common.Graphics.Graphics.Effects {
 			// Faces extend offset upward, so edges up to offset below the clip can still reach it.
 			cb.Inflate(0f, offset);
 
-			float odPP = 1/g.Transform.GetScaleX();
+			float odPP = 1/MatrixExtensions.GetScaleX(g.Transform);
 
 			for (int i = 0; i < gpi.SubpathCount; i++) {
 				gpi.NextSubpath(out start, out end, out isClosed);

@@ -266,9 +266,9 @@ namespace BriveVik.Geometry
         /// <summary>
         /// Die Aussenringe mit ihren Loechern, je ein PolyPolygonF.
         /// </summary>
-        public IEnumerable<PolyPolygonF> Shells
+        public IList<PolyPolygonF> Shells
         {
-            get { return GetShells(); }
+            get { return GetShells().AsReadOnly(); }
         }
 
         public int ShellCount
@@ -276,9 +276,9 @@ namespace BriveVik.Geometry
             get { return GetShells().Count; }
         }
 
-        public PolyPolygonF this[int index]
+        public PolygonF this[int index]
         {
-            get { return GetShells()[index]; }
+            get { return GetPolygon(index); }
         }
 
         public PolyPolygonF get_Shells(int index)

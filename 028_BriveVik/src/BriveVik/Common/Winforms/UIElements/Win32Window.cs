@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace BriveVik.Common.Winforms.UIElements
 {
-    public class Win32Window : BriveVik.Common.UIElements.IWindow, IWindowImpl
+    public class Win32Window : BriveVik.Common.UIElements.IWindow, BriveVik.Common.UIElements.IWindowImpl
     {
         IWin32Window _Window;
         private Win32Window(IWin32Window w)
@@ -10,7 +10,7 @@ namespace BriveVik.Common.Winforms.UIElements
             _Window = w;
         }
 
-        System.Windows.Forms.IWin32Window IWindowImpl.ToWin32Window()
+        System.Windows.Forms.IWin32Window BriveVik.Common.UIElements.IWindowImpl.ToWin32Window()
         {
             return _Window;
         }
