@@ -20,7 +20,7 @@ namespace BriveVik.Projection
     ///     neccesary signal how to project to and from a map in a special projection.
     /// </summary>
     [DebuggerDisplay("WktString={WktString}, Type={GetType()}")]
-    public class SpatialReference : ICloneable
+    public partial class SpatialReference : ICloneable
     {
         /// <summary>
         ///     Contains the parameters to initializes this projection. A key takes the role of a parameter name, it is

@@ -60,7 +60,7 @@ namespace BriveVik.Common.Controls.WebBrowser
             // Written under HKEY_CURRENT_USER, so no elevation is needed. The value name is the
             // executable file name, so the setting applies to every browser control in this
             // process. CreateSubKey opens the key if it already exists.
-            using (var key = Registry.CurrentUser.CreateSubKey(
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(
                 String.Concat(@"SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\", feature),
                 RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
@@ -129,7 +129,7 @@ namespace BriveVik.Common.Controls.WebBrowser
                 #region get the current IE version
                 
                 int ieVersion = 7;  // fallback-value
-                using (RegistryKey ieKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer",
+                using (RegistryKey ieKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer",
                     RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues))
                 {
                     object value = ieKey.GetValue("svcVersion");

@@ -13,7 +13,6 @@ using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.Controls;
 
 using CYRINO.Easymap.Chat.ControlUI;
-using CYRINO.Easymap.Chat.DataAcquisition;
 using CYRINO.Easymap.Chat.Controls;
 using BriveVik.Common.Logging;
 

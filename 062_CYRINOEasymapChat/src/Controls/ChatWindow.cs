@@ -21,6 +21,8 @@ using BriveVik.Drawing;
 using BriveVik.Easymap;
 using BriveVik.Easymap.App.Doc;
 using Microsoft.Web.WebView2.Core;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Color = System.Drawing.Color;
 
 namespace CYRINO.Easymap.Chat.Controls
 {

@@ -8,7 +8,6 @@ using BriveVik.Common.Web;
 using BriveVik.Easymap;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.Info;
 
 namespace CYRINO.Easymap.Chat.Script
 {
@@ -36,7 +35,7 @@ namespace CYRINO.Easymap.Chat.Script
 			// Default lifetime is one hour when the caller passes null.
 			valid ??= TimeSpan.FromHours(1);
 			var tokenProvider = serviceProvider.GetRequiredService<ITokenProvider>();
-			var token = tokenProvider.GetToken("https://assistant.example", valid);
+			var token = tokenProvider.GetToken(Properties.Settings.Default.ChatWindowUrl.TrimEnd('/'), valid);
 
 			return token;
 		}

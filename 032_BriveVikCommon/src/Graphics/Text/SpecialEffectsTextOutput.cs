@@ -173,7 +173,7 @@ namespace BriveVik.Common.Graphics.Text
 
 				// Converts the font size into world units under the current transform, since
 				// AddString takes an em size in path units.
-				float newSize = f.Unit.GetDestPerSrcUnits(GraphicsUnit.World, g.DpiY, g.Transform) * f.Size;
+				float newSize = GraphicsUnitSupport.GetDestPerSrcUnits(f.Unit, GraphicsUnit.World, g.DpiY, g.Transform) * f.Size;
 
 				pth.AddString(s, f.FontFamily, (int)f.Style, newSize, pt, sf);
 

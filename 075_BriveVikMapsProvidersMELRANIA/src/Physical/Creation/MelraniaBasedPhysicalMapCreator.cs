@@ -26,7 +26,7 @@ using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
-using BriveVik.Projection.DistanceCalculation;
+using static BriveVik.Projection.DistanceCalculation;
 using FontHelper = System.FontHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace System.Windows.Forms
 {
+    using Point = System.Drawing.Point;
     /// <summary>
     /// Provides extension functions for System.Windows.Forms.Control
     /// </summary>
@@ -142,7 +143,7 @@ namespace System.Windows.Forms
         /// <summary>
         /// Gets whether c is resetting its font
         /// </summary>
-        public static bool IsResettingFont(Control c)
+        public static bool IsResettingFont(this Control c)
         {
             // This is treated as a font reset when the control is outside a form hierarchy and
             // reports the default font.

@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace System.Windows.Forms
 {
+    using Size = System.Drawing.Size;
     /// <summary>
     /// Methods to assist when implementing <see cref="Control.GetPreferredSize"/>.
     /// </summary>

@@ -276,9 +276,9 @@ namespace BriveVik.Geometry
             get { return GetShells().Count; }
         }
 
-        public PolygonF this[int index]
+        public PolyPolygonF this[int index]
         {
-            get { return GetPolygon(index); }
+            get { return GetShells()[index]; }
         }
 
         public PolyPolygonF get_Shells(int index)

@@ -1,6 +1,8 @@
 using System.Drawing;
 
 namespace System.Windows.Forms.Design {
+	using Size = System.Drawing.Size;
+
 	/// <summary>
 	/// Adds a drop-down call that takes an explicit size for the shown control.
 	/// </summary>
