@@ -315,7 +315,7 @@ namespace System
 		/// <param name="fptCenter"></param>
 		/// <param name="size"></param>
 		/// <returns></returns>
-		public static RectangleF GetCenteredRect(PointF fptCenter, SizeF size)
+		public static RectangleF GetCenteredRect(this PointF fptCenter, SizeF size)
 		{
 			return new RectangleF( fptCenter.X - size.Width/2, fptCenter.Y-size.Height/2, size.Width, size.Height);
 		}

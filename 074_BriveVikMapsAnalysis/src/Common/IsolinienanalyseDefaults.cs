@@ -1,7 +1,7 @@
 using System;
 using BriveVik.GeocoderService.Models.Common.Transportation;
 using BriveVik.Maps.Analysis.Common.Editors;
-using BriveVik.Maps.Services.IsolineCalculation;
+using static BriveVik.Maps.Services.IsolineCalculation;
 
 namespace BriveVik.Maps.Analysis.Common;
 

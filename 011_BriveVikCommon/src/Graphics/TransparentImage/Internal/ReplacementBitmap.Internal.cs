@@ -12,6 +12,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
         public string filename;
         public TransparentImageDrawAttributesSrc tida;
         public Size outputSize;
+        public int lineStyleHash;
 
         public IBitmap replacementBitmap;
         /// <summary>
@@ -31,6 +32,8 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
                 return false;
             if (outputSize != r.outputSize)
                 return false;
+            if (lineStyleHash != r.lineStyleHash)
+                return false;
             return true;
         }
         public override int GetHashCode()
@@ -44,6 +47,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
                     i = i ^ tida.GetHashCode();
                 i ^= outputSize.Width.GetHashCode();
                 i ^= outputSize.Height.GetHashCode();
+                i ^= lineStyleHash;
             }
             return i;
         }
