@@ -428,7 +428,23 @@ namespace KERNELLib
 		/// <summary>
 		/// intervall for user-defined bool attributes
 		/// </summary>
-		esacBoolLast = 699
+		esacBoolLast = 699,
+
+		/// <summary>
+		/// Codes the program names but the decompiled enum lacked (speed classes, passability and
+		/// the street attributes shown in the street layer's settings). The engine's numbers for
+		/// them are not known here; they get free numbers so that they stay distinct.
+		/// </summary>
+		CODE_SPEED_HIGH = 200,
+		CODE_SPEED_INTER = 201,
+		CODE_SPEED_LOW = 202,
+		CODE_V_PASS = 203,
+		CODE_V_PASSINV = 204,
+		esegmentattrfreeForDelivery = 210,
+		esegmentattrfreeForEmergency = 211,
+		esegmentattrblockedInWinter = 212,
+		esegmentattrresidentialAccessCar = 213,
+		esegmentattrresidentialAccessTruck = 214
 	}
 
 	/// <summary>

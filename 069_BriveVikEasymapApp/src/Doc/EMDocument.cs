@@ -2787,7 +2787,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         UpgradeWizardServiceProvider upgradeWizardServiceProvider = new UpgradeWizardServiceProvider();
         try
         {
-            if (BriveVik.Easymap.App.UpgradeWizard.UpgradeWizard.Run(frm, upgradeWizardServiceProvider, args) == UpgradeResult.Cancelled)
+            if (BriveVik.Easymap.App.UpgradeWizard.UpgradeWizard.Run(frm, upgradeWizardServiceProvider, args) == UpgradeResult.Cancel)
             {
                 return null;
             }
