@@ -567,17 +567,17 @@ namespace ClientLicenseManager
 			// Security exceptions get an access-denied message instead of the caller's title.
 			if (ex is System.Security.SecurityException)
 			{
-				TraceHelper.DisplayError(wnd, ex, Properties.Resources.ErrAccessDenied, true);
+				TraceHelper.DisplayError(wnd.ToIWindow(), ex, Properties.Resources.ErrAccessDenied, true);
 			}
 			else
 			{
 				if (string.IsNullOrEmpty(title))
 				{
-					TraceHelper.DisplayError(wnd, ex, true);
+					TraceHelper.DisplayError(wnd.ToIWindow(), ex, true);
 				}
 				else
 				{
-					TraceHelper.DisplayError(wnd, ex, title, true);
+					TraceHelper.DisplayError(wnd.ToIWindow(), ex, title, true);
 				}
 			}
 		}

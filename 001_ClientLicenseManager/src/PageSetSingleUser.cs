@@ -137,7 +137,7 @@ namespace ClientLicenseManager
 			
 			try
 			{
-				App.Current.SetSingleUser(this.txtLicFile.Text);
+				App.Current.SetSingleUser(this.txtLicFile.Text, null);
 				
 				// Initialize with new license
 				App.Current.InitializeOriginalLicense(this);

@@ -40,6 +40,10 @@ namespace BriveVik.Common
 		public static string Addresse => BlankXaml;
 		public static string AlignLeft => BlankXaml;
 		public static string AlignRight => BlankXaml;
+		public static string AlignTop => BlankXaml;
+		public static string AlignBottom => BlankXaml;
+		public static string AlignCenteredVertical => BlankXaml;
+		public static string AlignCenteredHorizontal => BlankXaml;
 		public static string Analysefarben => BlankXaml;
 		public static string Analysefilter => BlankXaml;
 		public static string Berechnung => BlankXaml;

@@ -880,18 +880,22 @@ public partial class TourPlanWorker : IDisposable
 
                     foreach( var tourEvent in tourReport.TourEvents )
                     {
-                        if( tourEvent.IsEventType(TourEventType.TourPlanningEventVisit) || tourEvent.IsEventType(TourEventType.TourPlanningEventLastVisit) || tourEvent.IsEventType(TourEventType.TourPlanningEventHotelEnd) )
+                        // Server event types: TOUR_START is the day's start point (after an overnight stay the
+                        // hotel, already recorded as the last visit of the previous day), SERVICE a visit at
+                        // a customer, TOUR_END the return (or, with an overnight stay, the hotel), DRIVING the
+                        // drive before the next stop.
+                        if( tourEvent.IsEventType(TourEventType.TOUR_START) || tourEvent.IsEventType(TourEventType.SERVICE) || tourEvent.IsEventType(TourEventType.TOUR_END) )
                         {
                             // Events at the vehicle location carry no customer; ids starting with
                             // vehicle_ are mapped to null.
                             lastCustomerId = tourEvent.LocationId?.StartsWith("vehicle_") == true ? null : tourEvent.LocationId;
 
-                            if( currentDay.OvernightStay && tourEvent.IsEventType(TourEventType.TourPlanningEventHotelEnd) ) //Handled by last visit
+                            if( currentDay.OvernightStay && tourEvent.IsEventType(TourEventType.TOUR_END) ) //Handled by last visit
                             {
                                 continue;
                             }
 
-                            if( prevDay?.OvernightStay == true && tourEvent.IsEventType(TourEventType.TourPlanningEventVisit) ) //Handled by last visit of prev day
+                            if( prevDay?.OvernightStay == true && tourEvent.IsEventType(TourEventType.TOUR_START) ) //Handled by last visit of prev day
                             {
                                 continue;
                             }
@@ -915,7 +919,7 @@ public partial class TourPlanWorker : IDisposable
                             });
                             travelTime = 0;
                         }
-                        if( tourEvent.IsEventType(TourEventType.TourPlanningEventDrive) )
+                        if( tourEvent.IsEventType(TourEventType.DRIVING) )
                         {
                             travelTime = tourEvent.Duration;
                         }

@@ -9,6 +9,7 @@ using BriveVik.Services.Licenses.Model;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Services.Licenses.Exceptions;
+using Resources = LicenseManager.Properties.Resources;
 
 namespace LicenseManager
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.Graph;
+using File = System.IO.File;
 using Microsoft.Identity.Client;
 using BriveVik.Cloud.Providers.Graph;
 using BriveVik.Common;

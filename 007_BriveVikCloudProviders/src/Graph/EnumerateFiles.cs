@@ -54,7 +54,7 @@ namespace BriveVik.Cloud.Providers.Graph
             TypeName = typeName;
         }
 
-        public Task<(IEnumerable<IFileInfo> items, string pathKey)> GetItems(FileEnumeratorArgs args, string path)
+        public Task<(IEnumerable<IFileInfo> Items, string PrettyName)> GetItems(FileEnumeratorArgs args, string path)
         {
             return GetItems(args, path, false);
         }
@@ -85,7 +85,7 @@ namespace BriveVik.Cloud.Providers.Graph
                     {
                         return (
                             roots.Select(site =>
-                                (IFileInfo)new FileSystemItem(site.Url, TypeFSItem.Root, Metadata.Empty,
+                                (IFileInfo)new FileSystemItem(site.Url, TypeFSItem.Site, Metadata.Empty,
                                     prettyName: site.PrettyName)),
                             path
                         );

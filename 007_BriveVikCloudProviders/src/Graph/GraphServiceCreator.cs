@@ -1,6 +1,7 @@
 #nullable enable
 
 using Microsoft.Graph;
+using File = System.IO.File;
 using Microsoft.Identity.Client.Desktop;
 using Microsoft.Identity.Client;
 using BriveVik.Common.Logging;

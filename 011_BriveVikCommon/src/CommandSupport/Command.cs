@@ -60,6 +60,15 @@ namespace BriveVik.Common.CommandSupport
 			}
 		}
 
+		/// <summary>
+		/// Creates the command with its display text; the name falls back to the type name.
+		/// </summary>
+		public Command(string Text)
+			: this()
+		{
+			m_text = Text;
+		}
+
 		public Command(string Name, string Text)
 			: this()
 		{

@@ -303,6 +303,18 @@ namespace System
 		/// <param name="frt">The rectangle to Center.</param>
 		/// <param name="fpt">The point where the rectangle should be center.</param>
 		/// <returns>passende einfaches an fpt zentrierte Rectangle == The centered Rectangle.</returns>
+		public static RectangleF CenterOn( this RectangleF frt, PointF fpt)
+		{
+			// Only the size of frt is kept; its location is replaced.
+			return new RectangleF(fpt.X - frt.Width/2, fpt.Y - frt.Height/2, frt.Width, frt.Height);
+		}
+
+		/// <summary>
+		/// Centers the given rectangle on the given point.
+		/// </summary>
+		/// <param name="frt">The rectangle to Center.</param>
+		/// <param name="fpt">The point where the rectangle should be center.</param>
+		/// <returns>passende einfaches an fpt zentrierte Rectangle == The centered Rectangle.</returns>
 		public static Drawing.RectangleF CenterOn( this Drawing.RectangleF frt, Drawing.PointF fpt)
 		{
 			// Only the size of frt is kept; its location is replaced.

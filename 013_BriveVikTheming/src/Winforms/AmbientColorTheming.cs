@@ -194,7 +194,7 @@ namespace BriveVik.Theming.Winforms
 			}
 
 			bool descend = info == null || (!info.ExceptChilds && info.ApplyDescendants);
-			if (descend && !(c is ToolStrip))
+			if (descend && args.Recursive && !(c is ToolStrip))
 			{
 				foreach (Control child in c.Controls)
 					ApplyRec(child, args, renderer);

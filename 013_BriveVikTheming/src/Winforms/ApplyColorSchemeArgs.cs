@@ -18,6 +18,7 @@ namespace BriveVik.Theming.Winforms
 			ColorScheme = colorScheme ?? SystemColorScheme.Instance;
 			ApplyColors = true;
 			ApplyFlatStyle = false;
+			Recursive = true;
 		}
 
 		public int Dpi { get; private set; }
@@ -32,6 +33,9 @@ namespace BriveVik.Theming.Winforms
 
 		/// <summary>When true controls supporting a flat appearance are switched to it.</summary>
 		public bool ApplyFlatStyle { get; set; }
+
+		/// <summary>When false only the control itself is themed, not its children.</summary>
+		public bool Recursive { get; set; }
 
 		private static int GetDpi(Control c)
 		{

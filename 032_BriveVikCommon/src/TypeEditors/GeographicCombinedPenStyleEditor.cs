@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using BriveVik.Common.Graphics;
 using System.ComponentModel.Design;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Drawing.Design;
+using BriveVik.Common.Controls.TypeEditors.Helper;
 
 namespace BriveVik.Common.TypeEditors
 {

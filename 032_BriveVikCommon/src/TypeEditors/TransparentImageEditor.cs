@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TransparentImage;
@@ -52,13 +53,13 @@ namespace BriveVik.Common.TypeEditors
             // Graphische Einstellungen für das Wiedergeben des Bildes
 
             TransparentImageDrawArgs drawArgs = new TransparentImageDrawArgs(
-                graphics: e.Graphics,
-                @as: bounds.Size,
-                at: bounds.GetCenter(),
-                formfillColor: GetColor(context: e?.Context)); // Umrandung/Hintergrundfarbe
+                e.Graphics,
+                bounds.Size,
+                bounds.GetCenter(),
+                GetColor(context: e?.Context)); // Umrandung/Hintergrundfarbe
 
             // Falls back to black when there is no context or no fore colour.
-            Color mainColor = e?.Context?.ForeColor(defaultValue: Color.Black) ?? Color.Black;
+            Color mainColor = e?.Context?.ForeColor(Color.Black) ?? Color.Black;
             Pen? tempPen = null;
             // A pen is set only for non-black colours; black keeps the default line style.
             if (mainColor != Color.Black)

@@ -27,6 +27,11 @@ namespace BriveVik.Common.Controls.FileDialogs
 
         Thumbnails = 28717,
 
-        Tiles = 28718
+        Tiles = 28718,
+
+        /// <summary>
+        /// The program's own picture view (no system dialog view command).
+        /// </summary>
+        Lightbox = -1
     }
 }

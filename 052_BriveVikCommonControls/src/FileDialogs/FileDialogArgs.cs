@@ -37,7 +37,7 @@ namespace BriveVik.Common.Controls.FileDialogs
         /// <summary>
         /// Filter is set before FilterIndex so the index refers to the new filter list.
         /// </summary>
-        public void ApplyTo(FileDialog dlg)
+        public void ApplyTo(System.Windows.Forms.FileDialog dlg)
         {
             dlg.InitialDirectory = InitialDirectory;
             dlg.Filter = Filter;
@@ -67,7 +67,7 @@ namespace BriveVik.Common.Controls.FileDialogs
         /// Title, Multiselect, ShowReadOnly and the other non-mirrored options keep their defaults
         /// rather than the dialog's values.
         /// </summary>
-        public static FileDialogArgs FromWin32FileDialog(FileDialog dlg)
+        public static FileDialogArgs FromWin32FileDialog(System.Windows.Forms.FileDialog dlg)
         {
             // Any dialog that is not a SaveFileDialog yields OpenFileDialogArgs.
             FileDialogArgs result = new OpenFileDialogArgs();

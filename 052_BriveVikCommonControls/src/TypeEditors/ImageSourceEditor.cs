@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using FileDialog = BriveVik.Common.Controls.FileDialogs.FileDialog;
 
 
 namespace BriveVik.Common.Controls.TypeEditors

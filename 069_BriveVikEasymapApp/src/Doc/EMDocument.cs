@@ -25,6 +25,7 @@ using BriveVik.Common.Web;
 using BriveVik.Common.Winforms;
 using BriveVik.Common.Winforms.ServiceImplementations;
 using BriveVik.Common.Xml;
+using BriveVik.Common.Xml.Special;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Filters;
 using BriveVik.Data.Common.Kerndaten;
@@ -126,6 +127,7 @@ using System.Windows.Forms.Design;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Doc;
 
@@ -3404,6 +3406,92 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
     }
 
     public bool IsInReadXml { get; private set; }
+
+    /// <summary>
+    /// Counterpart of WriteXml: reads the document attributes, then the managers into the
+    /// instances this document already holds, in the order WriteXml writes them (data before
+    /// views, objects, bindings and analyses). Afterwards the data, couplings and bindings are
+    /// initialized, the upgrade fixes for older files run and the window layout is applied.
+    /// Change events and undo stay off while reading; the undo history of the load is dropped.
+    /// </summary>
+    public void ReadXml(XmlReader reader)
+    {
+        IsInReadXml = true;
+        m_ChangedEnabled = false;
+        Initializing = true;
+        PerformanceMonitor.BeginAction(PerformanceSections.LoadDoc);
+        BeginInitUndoManager();
+        try
+        {
+            LTXmlReaderHelper LTReader = new LTXmlReaderHelper(reader);
+            ReadPersistentProperties(LTReader);
+            // Window layout written by older versions straight into the document; newer files
+            // keep it in the DockingConfigManager.
+            XmlTextReader dockingConfigReader = null;
+            LTReader.AddCustomHandler("DocumentSettings", ((IXmlSerializable)m_DocumentSettings).ReadXml);
+            LTReader.AddCustomHandler("DataManager", ((IXmlSerializable)m_DataManager).ReadXml);
+            LTReader.AddCustomHandler("ViewManager", ((IXmlSerializable)ViewManager).ReadXml);
+            LTReader.AddCustomHandler("NodeManager", ((IXmlSerializable)m_NodeManager).ReadXml);
+            LTReader.AddCustomHandler("ControlUIManager", ((IXmlSerializable)m_ControlUIManager).ReadXml);
+            LTReader.AddCustomHandler("DataBindingManager", ((IXmlSerializable)m_DataBindingManager).ReadXml);
+            LTReader.AddCustomHandler("AnalysisManager", ((IXmlSerializable)m_AnalysisManager).ReadXml);
+            LTReader.AddCustomHandler("ReportsManager", ((IXmlSerializable)m_ReportsManager).ReadXml);
+            LTReader.AddCustomHandler("AggregationStructureManager", ((IXmlSerializable)m_AggregationStructureManager).ReadXml);
+            LTReader.AddCustomHandler("RowStateManager", ((IXmlSerializable)m_RowStateManager).ReadXml);
+            LTReader.AddCustomHandler("DocumentProperties", ((IXmlSerializable)m_DocumentProperties).ReadXml);
+            LTReader.AddCustomHandler("GeocodeManager", ((IXmlSerializable)m_GeocodeManager).ReadXml);
+            LTReader.AddCustomHandler("DockingConfigManager", ((IXmlSerializable)m_DockingConfigManager).ReadXml);
+            LTReader.AddCustomHandler("DockingConfig", delegate (XmlReader r)
+            {
+                dockingConfigReader = ReadDockingConfig(r);
+            });
+            PerformanceMonitor.BeginAction(PerformanceSections.Read);
+            try
+            {
+                LTReader.ReadElements();
+            }
+            finally
+            {
+                PerformanceMonitor.EndAction(PerformanceSections.Read);
+            }
+            InitDataManagerAfterRead();
+            InitViewManagerAfterRead();
+            InitRowStateManager();
+            InitDataBindingsAfterRead();
+            InitControlUIsAfterRead();
+            RunUpgradeWizard(reader);
+            InitDockingConfigAfterRead(dockingConfigReader, LTReader);
+        }
+        finally
+        {
+            CleanupReader(reader);
+            EndInitUndoManager();
+            Initializing = false;
+            IsInReadXml = false;
+            PerformanceMonitor.EndAction(PerformanceSections.LoadDoc);
+        }
+        RunAndDeleteInitialActions();
+        FinalInit();
+    }
+
+    /// <summary>
+    /// Reads the old "DockingConfig" element (the docking manager's XML, stored the way
+    /// DockingConfigEntry stores it) into a reader for InitDockingConfigAfterRead; null when it
+    /// holds nothing.
+    /// </summary>
+    private static XmlTextReader ReadDockingConfig(XmlReader reader)
+    {
+        ByteArraySerializer byteArraySerializer = new ByteArraySerializer();
+        byteArraySerializer.ReadXml(reader);
+        if (byteArraySerializer.Stream == null)
+        {
+            return null;
+        }
+        MemoryStream memoryStream = new MemoryStream();
+        byteArraySerializer.Stream.CopyTo(memoryStream);
+        memoryStream.Position = 0;
+        return new XmlTextReader(memoryStream);
+    }
 
     private void BeginInitialDeferrer()
     {

@@ -29,6 +29,29 @@ namespace BriveVik.Common.Graphics.Text
         }
 
         /// <summary>
+        /// Gets the offset of a centered rect = half size of a rectangle depending on the given alignments
+        /// </summary>
+        /// <param name="hAlignment">horizontal alignment</param>
+        /// <param name="vAlignment">vertical alignment</param>
+        /// <param name="rectSize">The rect that needs to be aligned</param>
+        /// <returns>The offset. A rect must be positioned by the negative offset</returns>
+        public static SizeF GetCenteredRectOffset(StringAlignment hAlignment, StringAlignment vAlignment, SizeF rectSize)
+        {
+            SizeF v = SizeF.Empty;
+            if (vAlignment == StringAlignment.Far)
+                v.Height = -rectSize.Height / 2.0f;
+            else if (vAlignment == StringAlignment.Near)
+                v.Height = rectSize.Height / 2.0f;
+
+            if (hAlignment == StringAlignment.Near)
+                v.Width = rectSize.Width / 2.0f;
+            else if (hAlignment == StringAlignment.Far)
+                v.Width = -rectSize.Width / 2.0f;
+
+            return v;
+        }
+
+        /// <summary>
         /// Positions a rect such that the midpoint of a rectangle is the base for its position. AKA NetCFs Rectangle-classes Midpoint
         /// </summary>
         /// <param name="rt">The rectangle to position</param>

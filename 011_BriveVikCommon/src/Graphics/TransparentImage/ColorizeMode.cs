@@ -3,6 +3,7 @@ namespace BriveVik.Common.Graphics.TransparentImage {
         NoColorize,
         ReplaceOne,
         ColorizeAll,
-        ColorizeArea
+        ColorizeArea,
+        None = NoColorize
     }
 }

@@ -9,6 +9,8 @@ namespace BriveVik.Common
         public static string Software => "Software";
         public static string Schriftart => "Schriftart";
         public static string Internet => "Internet";
+        public static string RestApi => "REST-Schnittstelle";
+        public static string FileDownload => "Datei-Download";
         public static string EsMuessenDatenAusDemInternetVerfuegbarSein => "Es müssen Daten aus dem Internet verfügbar sein.";
     }
 }

@@ -52,7 +52,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
             MaxBitmapReplacementImageSize = 40000;
             LtPropertySpecTypeDescriptionProvider.Register(typeof(TransparentImage));
             s_mfDef =
-                (IMetafile)Factories.Instance.CreateMetafile(Resources.SchwarzerKreis);
+                (IMetafile)Factories.Instance.CreateMetafile(Properties.Resources.SchwarzerKreis);
             // Stift ohne Breite (! daher auch automatische Aliasierung)
             s_hardcodedImgPen = new Pen(Color.Black, 0.0f);
             s_hardcodedImgPen.Alignment = PenAlignment.Inset;
@@ -395,7 +395,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
                 if (s_mDownloadingIndicator == null)
                 {
                     s_mDownloadingIndicator =
-                        (IMetafile)Factories.Instance.CreateMetafile(Resources.Sanduhr);
+                        (IMetafile)Factories.Instance.CreateMetafile(Properties.Resources.Sanduhr);
                 }
                 return s_mDownloadingIndicator;
             }

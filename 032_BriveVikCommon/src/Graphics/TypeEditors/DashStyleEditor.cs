@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;

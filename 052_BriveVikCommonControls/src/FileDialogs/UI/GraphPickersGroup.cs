@@ -445,7 +445,7 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
             return CommonOpenSaveLocal(dlg);
         }
 
-        private DialogResult CommonOpenSaveLocal(FileDialog dlg)
+        private DialogResult CommonOpenSaveLocal(System.Windows.Forms.FileDialog dlg)
         {
             this.FileDialogArgs.ApplyTo(dlg);
             // A missing or remote directory becomes "", which leaves the start folder to the
@@ -458,7 +458,7 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
 
             // Only open dialogs outside the Lightbox view go through the appearance helper; save
             // dialogs always use the standard ShowDialog.
-            if (this.FileDialogArgs.DialogViewType != DialogViewType.Lightbox &&
+            if (this.FileDialogArgs.DialogViewType != DialogViewTypes.Lightbox &&
                 dlg is OpenFileDialog ofd
             ) 
                 result = FileOpenHelper.ShowFileOpenWithAppearance.ShowDialog(ofd, this, this.FileDialogArgs.DialogViewType);

@@ -17,6 +17,7 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.PTVConnector.mapserver;
 using BriveVik.PTVConnector.Mapserver;
 using Microsoft.Win32;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.PTVConnector
 {

@@ -9,6 +9,7 @@ namespace BriveVik.PTVConnector {
 	using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 	using BriveVik.PTVConnector.de.ptv.xml;
 	using BriveVik.PTVConnector.proj4;
+	using Color = BriveVik.Drawing.Color;
 
 	/// <summary>
 	/// Fetches one complete image per area and cuts it into Columns x Rows tiles through Kachelung.

@@ -12,6 +12,7 @@ using BriveVik.WinApi;
 namespace System.Windows.Forms
 {
     using Size = System.Drawing.Size;
+    using FontStyle = System.Drawing.FontStyle;
 
     public static class HighDPIExtensionMethods
     {

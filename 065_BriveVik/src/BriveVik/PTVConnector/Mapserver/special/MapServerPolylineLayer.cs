@@ -12,6 +12,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Maps.Providers;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 // $Res MapServerPolylineLayer
 namespace BriveVik.PTVConnector.mapserver.special

@@ -18,6 +18,7 @@ using BriveVik.Maps.Providers;
 using System.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Common.TypeEditors;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.PTVConnector.mapserver.special
 {

@@ -1,0 +1,35 @@
+using System.Xml.Serialization;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System;
+
+
+namespace BriveVik.PTVConnector.xmap
+{
+	[GeneratedCode("System.Xml", "4.7.2046.0")]
+	[Serializable]
+	[DebuggerStepThrough]
+	[DesignerCategory("code")]
+	[XmlType(Namespace="http://common.xserver.ptvag.com")]
+	public partial class PlainPoint
+	{
+		private double xField;
+
+		[XmlAttribute]
+		public double x
+		{
+			get { return xField; }
+			set { xField = value; }
+		}
+
+		private double yField;
+
+		[XmlAttribute]
+		public double y
+		{
+			get { return yField; }
+			set { yField = value; }
+		}
+	}
+}
