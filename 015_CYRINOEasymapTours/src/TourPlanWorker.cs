@@ -21,6 +21,7 @@ using BriveVik.Maps.Providers;
 using CYRINO.XServer.Client;
 using CYRINO.Easymap.Tours.Properties;
 using BriveVik.Data.FormatSettings;
+using DistanceMode = CYRINO.Easymap.Tours.Data.DistanceMode;
 
 namespace CYRINO.Easymap.Tours;
 

@@ -186,7 +186,7 @@ namespace CYRINO.Easymap.Tours {
         /// Known profile names map to localized texts, "default" is shown as car, any other profile
         /// keeps its server display name.
         /// </summary>
-        public static string TranslateProfileDisplayName(ProfileDescription profile) {
+        public static string TranslateProfileDisplayName(this ProfileDescription profile) {
             switch (profile.Name) {
             case "car":
             case "default": return Resources.profileCar;

@@ -47,11 +47,11 @@ namespace CYRINO.Easymap.Tours.Commands
         {
             if (this.DataSource is TourDataSource tableTS)
             {
-                this.CommandResult = await tableTS.EditAsync(this.Document, executeArgs.ExecutionContext.GetCallingWindow().ToWin32());
+                this.CommandResult = (CommandResult)await tableTS.EditAsync(this.Document, executeArgs.ExecutionContext.GetCallingWindow().ToWin32());
             }
             if (this.DataSource is VisitDataSource tableV)
             {
-                this.CommandResult = await tableV.EditAsync(this.Document, executeArgs.ExecutionContext.GetCallingWindow().ToWin32());
+                this.CommandResult = (CommandResult)await tableV.EditAsync(this.Document, executeArgs.ExecutionContext.GetCallingWindow().ToWin32());
             }
         }
 

@@ -113,7 +113,7 @@ namespace CYRINO.Easymap.Tours.Data
                 await command.ExecuteAsync(new WinformsExecutionContext(wndParent));
 
                 // The command's own result is passed back to the caller instead of a fixed OK.
-                return command.CommandResult;
+                return (DialogResult)command.CommandResult;
             }
             else if (TourPlanSettings.Mode == TourPlanMode.Workload)
             {
@@ -126,7 +126,7 @@ namespace CYRINO.Easymap.Tours.Data
                 // Child damit Inhalt und Prüfung erfolgt
                 await command.ExecuteAsync(new WinformsExecutionContext(wndParent));
 
-                return command.CommandResult;
+                return (DialogResult)command.CommandResult;
             }
 
             return DialogResult.Cancel;

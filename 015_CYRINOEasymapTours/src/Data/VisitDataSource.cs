@@ -124,7 +124,7 @@ namespace CYRINO.Easymap.Tours.Data
                 // Child damit Inhalt und Prüfung erfolgt
                 await command.ExecuteAsync(new WinformsExecutionContext(wndParent));
 
-                return command.CommandResult;
+                return (DialogResult)command.CommandResult;
             }
             else
             {
@@ -139,7 +139,7 @@ namespace CYRINO.Easymap.Tours.Data
                 // Child damit Inhalt und Prüfung erfolgt
                 await command.ExecuteAsync(new WinformsExecutionContext(wndParent));
 
-                return command.CommandResult;
+                return (DialogResult)command.CommandResult;
             }
 
         }
