@@ -70,6 +70,7 @@ namespace BriveVik.Easymap.App.Properties
         internal static string ErrNoEMLicense => "Es ist keine Lizenz für EasyMap {0} vorhanden.";
         internal static string ErrNoValidLicense => "Es ist keine gültige Lizenz vorhanden.";
         internal static string ErrOpenProject => "Die Kartenmappe {0} konnte nicht geöffnet werden.";
+        internal static string ErrDocVersionNotCompatible => "Die Kartenmappe wurde mit einer neueren Programmversion ({0}) gespeichert und kann mit dieser Version nicht geöffnet werden.";
         internal static string ErrorFileNotFound0 => "Die Datei {0} wurde nicht gefunden.";
         internal static string ErrorReadingWindowConfig => "Fehler beim Lesen der Fensteranordnung";
         internal static string ErrorReadingWindowConfig_Message => "Die Fensteranordnung konnte nicht gelesen werden. Die Standardanordnung wird verwendet.";

@@ -29,7 +29,7 @@ namespace BriveVik.Common.Controls.DragDrop.ShellStyle.Internal
     /// </summary>
     [ComImport]
     [Guid("4657278A-411B-11D2-839A-00C04FD918D0")]
-    public class DragDropHelper
+    public class DragDropHelperClass
     {
     }
 
@@ -51,7 +51,7 @@ namespace BriveVik.Common.Controls.DragDrop.ShellStyle.Internal
                     s_tried = true;
                     try
                     {
-                        s_instance = new DragDropHelper();
+                        s_instance = new DragDropHelperClass();
                     }
                     catch (Exception)
                     {

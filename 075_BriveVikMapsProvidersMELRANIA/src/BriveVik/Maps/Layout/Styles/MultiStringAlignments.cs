@@ -2,7 +2,7 @@ using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Maps.Providers.MELRANIA.Element;
 using BriveVik.Drawing;
 
-namespace BriveVik.Maps.Layout.Styles
+namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 {
     /// <summary>
     /// Works out and applies one text alignment for every area text element of a layer that uses a

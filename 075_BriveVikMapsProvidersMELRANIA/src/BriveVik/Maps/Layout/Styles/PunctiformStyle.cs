@@ -13,6 +13,7 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Logging;
 
 
+using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.Renderer;
 using BriveVik.Drawing.Design;
 using BriveVik.Maps.Layout.Styles.UI;
@@ -28,7 +29,7 @@ using BriveVik.Geometry;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 #endregion
 
-namespace BriveVik.Maps.Layout.Styles
+namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 {
     /// <summary>
     /// Editable style for a symbol display: property-grid properties, shadow settings and XML

@@ -8,7 +8,7 @@ using MapsLayoutStyles_Resources = BriveVik.Maps.Providers.MELRANIA.Styles.MapsL
 
 
 
-namespace BriveVik.Maps.Layout.Styles
+namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 {
     /// <summary>
     /// Reuses the text effect category so symbol effects are grouped with text effects in the grid.
