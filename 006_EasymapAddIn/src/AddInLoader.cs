@@ -23,8 +23,8 @@ namespace Easymap.AddIn
         private AddInLoader()
         {
             SearchPaths = new List<string>();
-            string s1 = Application.CommonAppDataPath;
-            string s2 = Application.LocalUserAppDataPath;
+            string s1 = System.Windows.Forms.Application.CommonAppDataPath;
+            string s2 = System.Windows.Forms.Application.LocalUserAppDataPath;
             SearchPaths.Add(Path.Combine(s1, "AddIns"));
             SearchPaths.Add(Path.Combine(s2, "AddIns"));
             try
@@ -88,7 +88,7 @@ namespace Easymap.AddIn
             catalog.Catalogs.Add(new AssemblyCatalog(typeof(AddInLoader).Assembly));
 
             var searchPathList = new List<string>();
-            searchPathList.Add(Path.Combine(Application.StartupPath, "AddIns"));
+            searchPathList.Add(Path.Combine(System.Windows.Forms.Application.StartupPath, "AddIns"));
             searchPathList.AddRange(SearchPaths);
             var addInFileNameList = new List<string>();
 

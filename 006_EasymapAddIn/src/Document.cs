@@ -393,7 +393,7 @@ namespace Easymap.AddIn
             // Add-in bags are stored under an "AddIn_" prefix, apart from other document
             // properties. For example, key "Layout" is stored as "AddIn_Layout". A null result
             // from the lookup means no bag exists yet.
-            var bag = (BriveVik.Common.Collections.PropertyBag)((PropertyStore)EMDocument.DocumentProperties)["AddIn_" + key, null];
+            var bag = (BriveVik.Common.Collections.PropertyBag)((PropertyStore)EMDocument.DocumentProperties)["AddIn_" + key, (System.Xml.Serialization.IXmlSerializable)null];
             if (bag == null)
             {
                 // The new bag is stored right away, so later calls with the same key find it

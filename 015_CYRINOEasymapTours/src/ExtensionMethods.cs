@@ -100,7 +100,7 @@ namespace CYRINO.Easymap.Tours
             }
             // Throws if no ITokenProvider is registered with the service provider.
             var tokenProvider = serviceProvider.GetRequiredService<ITokenProvider>();
-            var token = tokenProvider.GetToken("https://xserver.example", valid);
+            var token = tokenProvider.GetToken(Properties.Settings.Default.BaseUrl.TrimEnd('/'), valid);
             return token;
         }
 

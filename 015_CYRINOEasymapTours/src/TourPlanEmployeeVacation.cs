@@ -12,6 +12,7 @@ using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Easymap.App.Doc;
+using Resources = CYRINO.Easymap.Tours.Properties.Resources;
 
 namespace CYRINO.Easymap.Tours
 {

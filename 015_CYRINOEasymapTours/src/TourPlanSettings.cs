@@ -111,7 +111,7 @@ namespace CYRINO.Easymap.Tours {
 			Mode = mode;
 			// Only the default expression changes. An expression the user has already set keeps
 			// its value.
-			WeeklyWorkload.DefaultExpression = (mode == TourPlanMode.CREATION) ? "144000" : "180000";
+			WeeklyWorkload.DefaultExpression = (mode == TourPlanMode.Workload) ? "144000" : "180000";
 		}
 
 		public bool UseOpeningHours { get; set; }

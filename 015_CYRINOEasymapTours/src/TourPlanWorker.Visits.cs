@@ -15,6 +15,7 @@ using BriveVik.Data.Common;
 using BriveVik.Common.Spatial;
 using System.Windows.Forms;
 using System.Text;
+using Resources = CYRINO.Easymap.Tours.Properties.Resources;
 
 namespace CYRINO.Easymap.Tours;
 
@@ -79,7 +80,7 @@ public partial class TourPlanWorker
                 AddWarning(op, GetCurrentOp(part) + ": " + Resources.ErrNumberOfWeeksInvalid);
                 return;
             }
-            if( filterRow.TourPlanMode == TourPlanMode.Workplan )
+            if( filterRow.TourPlanMode == TourPlanMode.Balance )
             {
                 if( maximumWeeklyWorkload is null or <= 0 )
                 {
@@ -183,7 +184,7 @@ public partial class TourPlanWorker
             }
 
 
-            if (filterRow.TourPlanMode == TourPlanMode.Workplan)
+            if (filterRow.TourPlanMode == TourPlanMode.Balance)
             {
                 request.PlanVisitsOptions.ImproveDailyWorkloadBalance = filterRow.ImproveDailyWorkloadBalance;
             }
@@ -645,7 +646,7 @@ public partial class TourPlanWorker
     /// </summary>
     private bool CheckForbiddenVisitDays(IProgressOperation op, TourDataPart part, PlanVisitsRequest request, Dictionary<DayOfWeek, int> allForbiddenVisitDays, TourDataRow row)
     {
-        if( row.TourPlanMode != TourPlanMode.Workplan )
+        if( row.TourPlanMode != TourPlanMode.Balance )
         {
             return true;
         }

@@ -22,6 +22,7 @@ using CYRINO.XServer.Client;
 using CYRINO.Easymap.Tours.Properties;
 using BriveVik.Data.FormatSettings;
 using DistanceMode = CYRINO.Easymap.Tours.Data.DistanceMode;
+using Resources = CYRINO.Easymap.Tours.Properties.Resources;
 
 namespace CYRINO.Easymap.Tours;
 

@@ -238,7 +238,7 @@ namespace CYRINO.Easymap.Tours {
         /// Returns the weekly workload spread evenly over the active workdays, or 0 on non-working
         /// or vacation days. Example: 40 hours over 5 days gives 8 per day.
         /// </summary>
-        public static double CalcWorkTime(DateTimeOffset date, TourDataPart part,
+        public static double CalcWorkTime(this DateTimeOffset date, TourDataPart part,
             List<DateTimeOffset> additionalVacationDates = null) {
             if (!IsValidDay(date, part, additionalVacationDates)) {
                 return 0d;
@@ -256,7 +256,7 @@ namespace CYRINO.Easymap.Tours {
         /// A date is valid only on an active weekday that is in neither the part's vacation dates
         /// nor the optional extra list; dates are compared by DateEqualityComparer.
         /// </summary>
-        public static bool IsValidDay(DateTimeOffset date, TourDataPart part,
+        public static bool IsValidDay(this DateTimeOffset date, TourDataPart part,
             List<DateTimeOffset> additionalVacationDates = null) {
             DayOfWeek day = date.DayOfWeek;
             List<DayOfWeek> workDay = part.WorkDays.ListDays();

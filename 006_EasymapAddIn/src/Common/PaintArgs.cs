@@ -16,7 +16,7 @@ namespace Easymap.AddIn.Common
 		{
             // The Graphics and rectangle are converted into the library's types here. The getters
             // convert back on every read.
-            m_PaintArgs = new BriveVik.WindowlessComponents.PaintArgs(g.FromGDI(), action, physicalBounds.FromGDI());
+            m_PaintArgs = new BriveVik.WindowlessComponents.PaintArgs(g.FromGDI(), physicalBounds.FromGDI(), (BriveVik.WindowlessComponents.DrawAction)action);
 		}
 
         internal PaintArgs(BriveVik.WindowlessComponents.PaintArgs paintArgs)
@@ -38,7 +38,7 @@ namespace Easymap.AddIn.Common
 		{	
 			get 
 			{
-				return m_PaintArgs.DrawAction;
+				return (DrawAction)m_PaintArgs.DrawAction;
 			}
 		}
 

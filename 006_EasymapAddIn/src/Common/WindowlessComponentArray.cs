@@ -14,7 +14,7 @@ namespace Easymap.AddIn.Common
 	[ComVisible(true)]
 	[ClassInterface(ClassInterfaceType.None)]
 	[ComDefaultInterface(typeof(IWindowlessComponentArray))]
-	public class WindowlessComponentArray:FreeBaseObject, IWindowlessComponentArray
+	public class WindowlessComponentArray:FreeBaseObject, IWindowlessComponentArray, IEnumerable<WindowlessComponent>
     {
 		/// <summary>
 		/// A null input becomes an empty array, so Count is 0 and enumeration yields nothing

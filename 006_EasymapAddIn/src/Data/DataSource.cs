@@ -222,7 +222,7 @@ namespace Easymap.AddIn.Data
             var temp = new BriveVik.Data.Common.DataSource(ds, true);  // Do not modify original for possible bindings to GUI elements.
             var columnIndexes = new List<int>();
             int col = 0;
-            foreach (var column in temp.Columns)
+            foreach (BriveVik.Data.Common.Column column in temp.Columns)
             {
                 // With no names, only visible columns are taken. With names, columns are matched
                 // by caption, whether or not they are visible.

@@ -15,7 +15,7 @@ namespace Easymap.AddIn.Data
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
     [ComDefaultInterface(typeof(IViewCollection))]
-    public sealed class ViewCollection : BaseObject, IViewCollection
+    public sealed class ViewCollection : BaseObject, IViewCollection, IEnumerable<View>
     {
         internal ViewCollection(Document doc)			
         {

@@ -107,12 +107,12 @@ namespace Easymap.AddIn.Elements
 				if(iic == null)
 					return ReportClipOptions.ShowPartial;
 
-				return iic.UseInseldarstellung;
+				return (ReportClipOptions)iic.UseInseldarstellung;
 			}
 			set
 			{
 				if(InseldarstellungIterationController != null)
-					InseldarstellungIterationController.UseInseldarstellung = value;
+					InseldarstellungIterationController.UseInseldarstellung = (Lt.WindowlessComponents.Special.Predefined.Reporting.SimpleReportUmgebungOptions)value;
 			}
 		}
 
@@ -125,12 +125,12 @@ namespace Easymap.AddIn.Elements
 				if(iic == null)
 					return ReportScaleModes.UseMaxScale;
 
-				return iic.ScaleOptions;
+				return (ReportScaleModes)iic.ScaleOptions;
 			}
 			set
 			{
 				if(InseldarstellungIterationController != null)
-					InseldarstellungIterationController.ScaleOptions = value;
+					InseldarstellungIterationController.ScaleOptions = (Lt.WindowlessComponents.Special.Predefined.Reporting.SimpleReportScaleOptions)value;
 			}
 		}
 

@@ -27,11 +27,11 @@ namespace Easymap.AddIn.Elements
 			get
 			{
 				// The appearance value passes through unchanged, with no conversion.
-				return Component.RectElementAppearance;
+				return (ShapeAppearance)Component.RectElementAppearance;
 			}
 			set
 			{
-				Component.RectElementAppearance = value;
+				Component.RectElementAppearance = (BriveVik.WindowlessComponents.Special.Predefined.Decoration.RectElementAppearance)value;
 			}
 		}
 

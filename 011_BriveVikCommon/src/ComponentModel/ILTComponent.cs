@@ -53,6 +53,24 @@ namespace BriveVik.Common.ComponentModel
 		/// AllChanged.
 		/// </summary>
 		AllChanged             = 0x0FFFFFFF,
+
+		// Further kinds of change the callers raise.
+		Data                   = 0x00400000,
+		ConnectionChanged      = 0x00800000,
+
+		// Other names the callers use for the values above.
+		Deleted                = DeleteStateChanged,
+		Visibility             = VisibilityChanged,
+		Property               = PropertyChanged,
+		DisplayInfo            = CaptionChanged | IconChanged,
+		Visual                 = VisualOutputChanged,
+		Geometry               = VisualOutputChanged,
+		DataSettings           = PropertyChanged,
+		Mandatory              = PropertyChanged,
+		Run                    = PropertyChanged,
+		Modified               = UnspecificChange,
+		All                    = AllChanged,
+		Everything             = AllChanged,
 	}
 
 	public interface IAllowDelete

@@ -20,8 +20,7 @@ namespace BriveVik.Common.Graphics
 			[Description("#00000000 ist weiß, #FF000000 ist transparent")]
 			Inverted,
 			[Description("#00FF0000 ist rot (fehlender Alphawert), #00000000 ist transparent")]
-			IfMissing,
-			alpha = IfMissing
+			IfMissing
 		}
 
 		/// <summary>

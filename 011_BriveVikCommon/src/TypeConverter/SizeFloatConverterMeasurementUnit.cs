@@ -23,6 +23,10 @@ namespace BriveVik.Common.TypeConverter {
 
         Yard,
 
-        Foot
+        Foot,
+
+        Point = Pt,
+
+        Millimeter = Mm
     }
 }

@@ -23,6 +23,7 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Document;
+using Resources = CYRINO.Easymap.Tours.Properties.Resources;
 
 #endregion
 
@@ -98,7 +99,7 @@ namespace CYRINO.Easymap.Tours.Data
         {
             // The mode decides which planning command opens; any other mode value returns Cancel
             // without running a command.
-            if (TourPlanSettings.Mode == TourPlanMode.Utilization)
+            if (TourPlanSettings.Mode == TourPlanMode.Balance)
             {
                 // The command works on these settings and this table, so its changes are made to
                 // this tour.

@@ -23,6 +23,7 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Document;
+using Resources = CYRINO.Easymap.Tours.Properties.Resources;
 
 #endregion
 

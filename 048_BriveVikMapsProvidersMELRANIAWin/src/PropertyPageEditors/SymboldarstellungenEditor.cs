@@ -4,6 +4,7 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Common.Resources;
 using BriveVik.Drawing;
 using BriveVik.BrinoVik;
+using BriveVik.Maps.Providers.MELRANIA.PropertyPages;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects.Helper;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.Properties;
@@ -17,6 +18,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Size = System.Drawing.Size;
+using EditableSymboldarstellung = BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.EditableSymboldarstellung;
+using EditableTextShadow = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.EditableTextShadow;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
 {

@@ -14,6 +14,9 @@ using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMel
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.Properties;
 using BriveVik.Common.Interfaces;
+using EditableTextdarstellung = BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.EditableTextdarstellung;
+using EditableTextdarstellungExt = BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.EditableTextdarstellungExt;
+using EditableTextShadow = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.EditableTextShadow;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
 {
@@ -22,7 +25,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
     {
         #region Constructors
 
-        public TextdarstellungenEditor(MelraniaLogicalLayer layer, SurrogateMelraniaObjects.EditableTextShadow editTextSchatten)
+        public TextdarstellungenEditor(MelraniaLogicalLayer layer, EditableTextShadow editTextSchatten)
         {
             this.InitializeComponent();
             this.m_layer = layer;

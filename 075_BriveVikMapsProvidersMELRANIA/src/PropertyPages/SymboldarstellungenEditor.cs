@@ -16,7 +16,7 @@ using BriveVik.Drawing;
 using BriveVik.BrinoVik;
 
 using BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects;
-using BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.Helper;
+using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects.Helper;
 using BriveVik.Maps.Providers.MELRANIA.Properties;
 
 using BriveVik.WinApi;

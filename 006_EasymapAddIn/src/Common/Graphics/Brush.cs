@@ -103,7 +103,7 @@ namespace Easymap.AddIn.Common.Graphics
 
 		internal solDrawing.Drawing2D.LinearGradientBrush CreateLinearGradientBrush (solDrawing.RectangleF rect, solDrawing.Color color1, solDrawing.Color color2, LinearGradientMode mode)
 		{
-			return new solDrawing.Drawing2D.LinearGradientBrush  (rect, color1, color2, mode);
+			return new solDrawing.Drawing2D.LinearGradientBrush  (rect, color1, color2, (solDrawing.Drawing2D.LinearGradientMode)mode);
 		}
 
 		#endregion

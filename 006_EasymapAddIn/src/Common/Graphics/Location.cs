@@ -303,7 +303,7 @@ namespace Easymap.AddIn.Common.Graphics
 		/// <returns>The scaled rectangle.</returns>
 		public RectangleF Scale (RectangleF rt, float sx, float sy)
 		{
-			return (RectangleF)((System.Drawing.RectangleF)rt).FromGDI().Scale (sx, sy).ToGDI();
+			return (RectangleF)BriveVik.Drawing.RectangleFExtensions.Scale(((System.Drawing.RectangleF)rt).FromGDI(), sx, sy).ToGDI();
 		}
 
 

@@ -98,7 +98,7 @@ namespace Easymap.AddIn.Common.Graphics
         /// Goes from GDI+ to BriveVik and back because only the BriveVik rectangle transforms by a
         /// matrix.
         /// </summary>
-        public RectangleF TransformRectangle(RectangleF rect) { return ((System.Drawing.RectangleF)rect).FromGDI().TransformRect(m_Matrix).ToGDI(); }
+        public RectangleF TransformRectangle(RectangleF rect) { return BriveVik.Drawing.RectangleFExtensions.TransformRect(((System.Drawing.RectangleF)rect).FromGDI(), m_Matrix).ToGDI(); }
 
         public PointF TransformPoint(PointF point) { return m_Matrix.TransformPoint(new BriveVik.Drawing.PointF(point.X, point.Y)).ToGDI(); }
 

@@ -50,7 +50,7 @@ namespace Easymap.AddIn.Data.DisplayFormat
             {
                 // Left is the fallback alignment when no format setting is wrapped.
                 if (FormatSetting == null) return DisplayFormatAlignment.Left;
-                return FormatSetting.FormatAlignment;
+                return (DisplayFormatAlignment)FormatSetting.FormatAlignment;
             }
         }
 

@@ -22,7 +22,7 @@ namespace Easymap.AddIn.Data.Provider
     /// add-in by returning null, false or an empty result.
     /// </summary>
     sealed class EMUserDataProvider 
-        : LTComponent, IDataProviderUI
+        : LTComponent, IDataProviderUI, IWrapperObject
     {
         public EMUserDataProvider()
         {
@@ -147,7 +147,7 @@ namespace Easymap.AddIn.Data.Provider
         {
             if (AddInProvider == null) return null;
             // Assumes a non-null Icon from the add-in; a null icon throws here.
-            return AddInProvider.Icon.ToBitmap(args);
+            return BriveVik.Drawing.Winforms.Extensions.FromGDI(BriveVik.Drawing.Winforms.WFExtensions.ToBitmap(AddInProvider.Icon, BriveVik.Drawing.Winforms.Extensions.ToGDI(args.Size)));
         }
 
         public bool CanUseProvider

@@ -122,6 +122,10 @@ namespace BriveVik.Common
 			Medium = 0,
 			High = 1000000,
 			Exclusive = 1000001,
+			Normal = Medium,
+			AfterLayot = Medium,
+			Lowest = Low,
+			Idle = Low,
 		}
 
 		public static void EnqueueDeferredAction(Action action, Priority priority = Priority.Medium)

@@ -27,7 +27,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems;
-using BriveVik.WindowlessComponents.Special.Predefined.Raster.RasterLayer;
+using static BriveVik.WindowlessComponents.Special.Predefined.Raster.RasterLayer;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

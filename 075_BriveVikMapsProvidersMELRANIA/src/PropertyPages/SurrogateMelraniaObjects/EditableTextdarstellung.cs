@@ -7,8 +7,11 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
 using BriveVik.BrinoVik;
-using BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.Helper;
-using BriveVik.Maps.Providers.Layout.Styles.UI;
+using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects.Helper;
+using BriveVik.Maps.Layout.Styles.UI;
+using DefaultResourceClassAttribute = BriveVik.Common.PropertyGrid.DefaultResourceClass;
+using EditableTextShadow = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.EditableTextShadow;
+using VisibleTypeConverter = BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects.VisibleTypeConverter;
 using BriveVik.Maps.Providers.SpecialSupports;
 
 namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects
@@ -54,6 +57,22 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
         {
             get { return m_geo; }
             set { m_geo = value; }
+        }
+
+        private BriveVik.Common.Graphics.Metric.IMetric m_layoutMetric;
+
+        /// <summary>
+        /// Layout metric of the page; setting it takes its points per world unit as the Scale.
+        /// </summary>
+        public BriveVik.Common.Graphics.Metric.IMetric LayoutMetric
+        {
+            get { return m_layoutMetric; }
+            set
+            {
+                m_layoutMetric = value;
+                if (value != null)
+                    m_fScale = BriveVik.Common.Graphics.Metric.Metric.GetPointPerWorld(value);
+            }
         }
 
 
@@ -349,18 +368,18 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
                 // double.MaxValue from being cast to int.
                 int iMax = m == double.MaxValue ? int.MaxValue : (int)m;
 
-                return new DefaultScaleDependentStyle() { ScaleMin = iMin, ScaleMax = iMax };
+                return new DefaultScaleDependentStyle() { ScaleDenominatorMin = iMin, ScaleDenominatorMax = iMax };
             }
             set
             {
                 if (value == null) return;
                 if (!RaisePropertyChanging(nameof(ScaleDependentStyle), value)) return;
-                double m = (double)value.ScaleMin;
+                double m = (double)value.ScaleDenominatorMin;
                 m_td.VisibleFrom = VisibilityConversion.MassstabszahlToMelraniaVisibility(m, true);
 
                 // Maps int.MaxValue back to double.MaxValue so an open upper limit stays open
                 // after a round trip.
-                m = value.ScaleMax == int.MaxValue ? double.MaxValue : value.ScaleMax;
+                m = value.ScaleDenominatorMax == int.MaxValue ? double.MaxValue : value.ScaleDenominatorMax;
                 m_td.VisibleTo = VisibilityConversion.MassstabszahlToMelraniaVisibility(m, true);
                 RaisePropertyChanged(nameof(ScaleDependentStyle));
             }

@@ -11,6 +11,10 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Internal
 {
+  using ImageCorners = BriveVik.Maps.Providers.OgcApi.Tiles.ImageCorners;
+  using Scaling = BriveVik.Common.Graphics.Transformation.Scaling;
+  using BriveVik.Drawing.Drawing2D;
+
   /// <summary>
   /// Render-Delegator für Imageobjekte, die einen Georefernzierungsihnformation haben die man mit einem IGeoReferenzierung stellen kann.
   /// </summary>

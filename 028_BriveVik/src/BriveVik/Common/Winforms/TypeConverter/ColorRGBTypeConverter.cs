@@ -36,7 +36,7 @@ namespace BriveVik.Common.Winforms.TypeConverter
                 result = Color.FromArgb(255, result);
             // In alpha mode, a zero alpha with a nonzero RGB, such as "#00FF0000", is read as
             // opaque red, but "#00000000" stays fully transparent.
-            if (BriveVik.Common.Graphics.HtmlAlphaRepresentation.Value == BriveVik.Common.Graphics.HtmlAlphaRepresentation.HtmlAlphaRepresentations.alpha)
+            if (BriveVik.Common.Graphics.HtmlAlphaRepresentation.Value == BriveVik.Common.Graphics.HtmlAlphaRepresentation.HtmlAlphaRepresentations.IfMissing)
                 // if we're calculating the alpha charannel ourselves
                 if (result.A == 0)
                     // if the alpha charannel did not specify transparency
