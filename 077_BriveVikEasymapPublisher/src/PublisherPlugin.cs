@@ -1,5 +1,5 @@
 using System;
-using BriveVik.Common.Graphics;
+using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
@@ -68,7 +68,6 @@ namespace BriveVik.Easymap.Publisher
                 {
                     wizard.CurrentEVAccess = management;
                     wizard.ShowCreateTestzugang = showCreateTestzugang;
-                    wizard.FirstRun = true;
                     wizard.ShowDialog(doc.Form);
                 }
             }

@@ -10,6 +10,17 @@ namespace BriveVik.Common.Graphics {
         HatchBrush = 0x04,
         GradientBrush = 0x10,
         TextureBrush = 0x20,
-        AllBrushes = 0xFFFF
+        AllBrushes = 0xFFFF,
+
+        // Other names the callers use for the values above.
+        Null = NoBrush,
+        Solid = SolidBrush,
+        Color = SolidBrush,
+        PlaneColor = SolidBrush,
+        NamedColor = SolidBrush,
+        SolidRectangle = SolidBrush,
+        Transparent = SolidTransparentBrush,
+        TransparentBrushSelector = AllSolidBrushes,
+        All = AllBrushes
     }
 }

@@ -23,6 +23,7 @@ using BriveVik.WinApi;
 using BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridInternals;
 using BriveVik.Common.Controls.Wizard.Special;
 using Size = System.Drawing.Size;
+using EditableTextShadow = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.EditableTextShadow;
 
 
 namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages

@@ -4,6 +4,15 @@ namespace BriveVik.Common.Graphics.TransparentImage {
         ReplaceOne,
         ColorizeAll,
         ColorizeArea,
-        None = NoColorize
+
+        // Other names the callers use for the values above.
+        None = NoColorize,
+        DoNothing = NoColorize,
+        TreatAsOneImage = ReplaceOne,
+        Metafile = ReplaceOne,
+        Colorize = ColorizeAll,
+        Full = ColorizeAll,
+        Bitmap = ColorizeAll,
+        ColorizeToForeColorAndRemoveAlpha = ColorizeArea
     }
 }

@@ -71,7 +71,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
             {
                 m_layoutMetric = value;
                 if (value != null)
-                    m_fScale = BriveVik.Common.Graphics.Metric.Metric.GetPointPerWorld(value);
+                    m_fScale = BriveVik.Common.Graphics.Metric.MetricExtensions.GetPointPerWorld(value);
             }
         }
 

@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using MelraniaEngine;
+
+namespace BriveVik.BrinoVik
+{
+    public unsafe partial class MGeoTemplate
+    {
+        /// <summary>
+        /// True when an area text, a free object or a border text of the template refers to the
+        /// text style with this ID (border texts refer by index into the ID-sorted table).
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsTextdarstellungUsed(ushort wID)
+        {
+            int index = Template.Textdarstellungen.Keys.ToList().IndexOf(wID);
+            foreach (GeoTemplateLayer tl in Template.Layers.Values)
+            {
+                if (tl.Areatexts.Values.Any(_l => _l.DarstellungID == wID))
+                    return true;
+                if (tl.FreeObjects.Any(_fo => _fo.Kind == FreeObjectKind.Text && _fo.TextdarstellungID == wID))
+                    return true;
+                if (index >= 0 && tl.Grenztexte.Any(_gt => _gt.m_wTextDarstIndex == index))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when an area symbol, a free symbol or a border text of the template refers to the
+        /// symbol style with this ID (border texts refer by index into the ID-sorted table).
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsSymboldarstellungUsed(ushort wID)
+        {
+            int index = Template.Symboldarstellungen.Keys.ToList().IndexOf(wID);
+            foreach (GeoTemplateLayer tl in Template.Layers.Values)
+            {
+                if (tl.Areasymbols.Values.Any(_l => _l.DarstellungID == wID))
+                    return true;
+                if (tl.FreeObjects.Any(_fo => _fo.Kind != FreeObjectKind.Text && _fo.SymboldarstellungID == wID))
+                    return true;
+                if (index >= 0 && tl.Grenztexte.Any(_gt => _gt.m_wSymbolDarstIndex == index))
+                    return true;
+            }
+            return false;
+        }
+    }
+}
