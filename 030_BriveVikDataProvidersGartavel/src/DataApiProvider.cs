@@ -36,7 +36,7 @@ namespace BriveVik.Data.Providers.Gartavel
 	public class DataApiProvider : ODataProvider2, IDataProviderFinished
 	{
 		internal const string ProductProCredits = "{84EE8693-8117-4212-AB43-70E386FABD98}";
-		private const string UrlTemplate = @"https://daten.gartavel.de/data/v1/{0}/";
+		private static string UrlTemplate => Properties.Settings.Default.DataApiUrlTemplate;
 
 		private string _Category;
 		protected string _Filter = null;
@@ -462,6 +462,10 @@ namespace BriveVik.Data.Providers.Gartavel
 			[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
 			[global::System.Configuration.DefaultSettingValueAttribute(@"https://www.b2bselect.de/api")]
 			public string B2BAPIUrl => ((string)(this["B2BAPIUrl"]));
+			[global::System.Configuration.ApplicationScopedSettingAttribute()]
+			[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+			[global::System.Configuration.DefaultSettingValueAttribute(@"https://daten.gartavel.de/data/v1/{0}/")]
+			public string DataApiUrlTemplate => ((string)(this["DataApiUrlTemplate"]));
 		}
 	}
 }

@@ -11,6 +11,8 @@ using BriveVik.Drawing.Design;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Layout.Styles.UI;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors;
+using BriveVik.Maps.Providers.MELRANIA.UI.TypeEditors;
+using BriveVik.Maps.Providers.MELRANIA.UI.TypeConverter;
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Drawing;
@@ -292,8 +294,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 				Int32 iMax = (max == Double.MaxValue) ? Int32.MaxValue : (Int32)max;
 
 				return new DefaultScaleDependentStyle() {
-					ScaleMin = iMin,
-					ScaleMax = iMax
+					ScaleDenominatorMin = iMin,
+					ScaleDenominatorMax = iMax
 				};
 			}
 			set {
@@ -301,7 +303,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 				if (value == null) {
 					return;
 				}
-				Double min = value.ScaleMin;
+				Double min = value.ScaleDenominatorMin;
 				var b = VisibilityConversion.MassstabszahlToMelraniaVisibility(min, true);
 				// The event fires only if either converted limit actually differs from the stored
 				// one.
@@ -309,7 +311,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 				m_gd.VisibleFrom = b;
 
 
-				Double max = ((value.ScaleMax == Int32.MaxValue) ? Double.MaxValue : value.ScaleMax);
+				Double max = ((value.ScaleDenominatorMax == Int32.MaxValue) ? Double.MaxValue : value.ScaleDenominatorMax);
 				b = VisibilityConversion.MassstabszahlToMelraniaVisibility(max, true);
 				bChanged |= (m_gd.VisibleTo != b);
 				m_gd.VisibleTo = b;

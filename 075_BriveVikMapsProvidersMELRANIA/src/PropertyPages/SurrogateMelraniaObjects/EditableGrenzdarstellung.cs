@@ -9,7 +9,10 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.UI.TypeEditors;
-using BriveVik.Maps.Providers.Layout.Styles.UI;
+using BriveVik.Maps.Layout.Styles.UI;
+using BriveVik.Maps.Providers.MELRANIA.UI.TypeConverter;
+using DefaultResourceClassAttribute = BriveVik.Common.PropertyGrid.DefaultResourceClass;
+using VisibleTypeConverter = BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects.VisibleTypeConverter;
 using BriveVik.Maps.Providers.SpecialSupports;
 
 
@@ -272,12 +275,12 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
                 m = VisibilityConversion.MelraniaVisibilityToMassstabszahl(m_gd.VisibleTo);
                 int iMax = m == double.MaxValue ? int.MaxValue : (int)m;
 
-                return new DefaultScaleDependentStyle() { ScaleMin = iMin, ScaleMax = iMax };
+                return new DefaultScaleDependentStyle() { ScaleDenominatorMin = iMin, ScaleDenominatorMax = iMax };
             }
             set
             {
                 if (value == null) return;
-                double m = (double)value.ScaleMin;
+                double m = (double)value.ScaleDenominatorMin;
                 float newValue = VisibilityConversion.MassstabszahlToMelraniaVisibility(m, true);
 
                 // Both limits are always written, but the event fires once and only if either one
@@ -287,7 +290,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
 
                 // int.MaxValue is mapped to double.MaxValue for an open upper limit, as in the
                 // getter.
-                m = value.ScaleMax == int.MaxValue ? double.MaxValue : value.ScaleMax;
+                m = value.ScaleDenominatorMax == int.MaxValue ? double.MaxValue : value.ScaleDenominatorMax;
                 newValue = VisibilityConversion.MassstabszahlToMelraniaVisibility(m, true);
                 bChanged |= m_gd.VisibleTo != newValue;
                 m_gd.VisibleTo = newValue;
