@@ -30,6 +30,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 using EasyView.WorkbookInfo.Layers;
 using DisplayRange = EasyView.WorkbookInfo.Layers.DisplayRange;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Publisher
 {

@@ -46,6 +46,7 @@ using IterationControllers = BriveVik.WindowlessComponents.Special.Predefined.Re
 using IDataSource = BriveVik.Data.Common.IDataSource;
 using RectangleF = BriveVik.Drawing.RectangleF;
 using System.Web.UI;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Publisher
 {

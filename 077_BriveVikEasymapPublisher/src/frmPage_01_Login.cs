@@ -15,6 +15,7 @@ using BriveVik.Easymap.Publisher.Exceptions;
 using BriveVik.Easymap.Publisher.Model.Login;
 using BriveVik.Easymap.Publisher.Properties;
 using BriveVik.WinApi;
+using Resources = BriveVik.Easymap.Publisher.Properties.Resources;
 
 namespace BriveVik.Easymap.Publisher
 {

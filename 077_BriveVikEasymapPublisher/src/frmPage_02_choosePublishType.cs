@@ -12,6 +12,7 @@ using BriveVik.Easymap.App.Model;
 using BriveVik.Easymap.Publisher.UploadService;
 using BriveVik.Easymap.Controls.Toolstrips;
 using BriveVik.Common.Graphics;
+using Resources = BriveVik.Easymap.Publisher.Properties.Resources;
 
 namespace BriveVik.Easymap.Publisher
 {

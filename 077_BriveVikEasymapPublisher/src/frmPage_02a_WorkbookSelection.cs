@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Net;
 using System.Windows.Forms;
+using Resources = BriveVik.Easymap.Publisher.Properties.Resources;
 
 namespace BriveVik.Easymap.Publisher
 {

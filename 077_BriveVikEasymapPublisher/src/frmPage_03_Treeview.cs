@@ -21,6 +21,9 @@ using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
 using BriveVik.Easymap.Publisher.Model.Treeview.Layer;
 using BriveVik.Easymap.Publisher.Properties;
 using EasyView.WorkbookInfo;
+using Point = System.Drawing.Point;
+using SystemColors = System.Drawing.SystemColors;
+using SizeF = System.Drawing.SizeF;
 
 namespace BriveVik.Easymap.Publisher
 {

@@ -92,7 +92,7 @@ namespace BriveVik.Common.Conversion
         /// </summary>
         /// <param name="obj">The obj.</param>
         /// <returns>0.0 falls die Konvertierung fehlschlägt.</returns>
-        public static double ToDoubleOrDefault(object obj)
+        public static double ToDoubleOrDefault(this object obj)
         {
             return ToDoubleOrDefault(obj, CultureInfo.CurrentCulture);
         }

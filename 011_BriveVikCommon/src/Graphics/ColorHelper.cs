@@ -82,6 +82,24 @@ namespace BriveVik.Common.Graphics
 		PathGradientBrush=32,
 		AllSolidBrushes=SolidOpaqueBrush+SolidTransparentBrush,
 		AllBrushTypes=SolidOpaqueBrush+SolidTransparentBrush+TextureBrush+HatchBrush+GradientBrush+PathGradientBrush,
+
+		// Other names the callers use for the values above.
+		Null=None,
+		Empty=None,
+		Solid=SolidOpaqueBrush,
+		SolidBrush=SolidOpaqueBrush,
+		Color=SolidOpaqueBrush,
+		PlaneColor=SolidOpaqueBrush,
+		NamedColor=SolidOpaqueBrush,
+		SolidRectangle=SolidOpaqueBrush,
+		Transparent=SolidTransparentBrush,
+		SolidBrushes=AllSolidBrushes,
+		TransparentBrushSelector=AllSolidBrushes,
+		Texture=TextureBrush,
+		HatchBrushes=HatchBrush,
+		All=AllBrushTypes,
+		AlleTypen=AllBrushTypes,
+		All_KnownTypes=AllBrushTypes,
 	}
 
 	public static class BrushTypesHelper

@@ -14,7 +14,7 @@ namespace BriveVik.Common.IO
   {
 
 
-    public static string GetFileName(string filename)
+    public static string GetFileName(this string filename)
     {
       if (Uri.TryCreate(filename, UriKind.Absolute, out var uri))
       {
@@ -34,7 +34,7 @@ namespace BriveVik.Common.IO
       return Path.GetFileNameWithoutExtension(filename);
     }
 
-    public static string? GetDirectoryName(string filename)
+    public static string? GetDirectoryName(this string filename)
     {
       if (Uri.TryCreate(filename, UriKind.Absolute, out var uri))
       {
@@ -62,7 +62,7 @@ namespace BriveVik.Common.IO
       return filename;
     }
 
-    public static string[] GetSegments(string filename)
+    public static string[] GetSegments(this string filename)
     {
       if (Uri.TryCreate(filename, UriKind.Absolute, out var uri))
       {

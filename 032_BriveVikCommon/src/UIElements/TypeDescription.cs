@@ -187,6 +187,61 @@ namespace BriveVik.Common.UIElements
         {
             return FullCaption;
         }
+
+        /// <summary>
+        /// Space between the icon and the caption.
+        /// </summary>
+        private const float IconTextGap = 2f;
+
+        /// <summary>
+        /// Draws the description into args.Bounds: a CustomPaint handler that returns true has
+        /// drawn it; otherwise the icon (PreferredImageSize, vertically centred at the left) and
+        /// the full caption after it, cut off with an ellipsis where it does not fit.
+        /// </summary>
+        public void Draw(DrawTypeDescriptionArgs args)
+        {
+            if (args == null)
+                throw new ArgumentNullException(nameof(args));
+
+            if (CustomPaint != null && CustomPaint(this, CustomPaintContext, args))
+                return;
+
+            RectangleF bounds = args.Bounds;
+            float x = bounds.Left;
+            if (IconProvider != null && PreferredImageSize.Width > 0 && PreferredImageSize.Height > 0)
+            {
+                IImage icon = GetIcon(new IconProviderArgs(PreferredImageSize, args.BackColor, args.Graphics.DrawingFactory));
+                if (icon != null)
+                {
+                    args.Graphics.DrawImage(icon, new RectangleF(x, bounds.Top + (bounds.Height - PreferredImageSize.Height) / 2f,
+                        PreferredImageSize.Width, PreferredImageSize.Height));
+                }
+                x += PreferredImageSize.Width + IconTextGap;
+            }
+
+            var textBounds = new RectangleF(x, bounds.Top, Math.Max(0f, bounds.Right - x), bounds.Height);
+            using (var sf = new StringFormat(StringFormatFlags.NoWrap))
+            {
+                sf.LineAlignment = StringAlignment.Center;
+                sf.Trimming = StringTrimming.EllipsisCharacter;
+                args.Graphics.DrawString(FullCaption ?? string.Empty, args.Font, args.Brush, textBounds, sf);
+            }
+        }
+
+        /// <summary>
+        /// Whether icon and full caption fit into bounds without being cut off.
+        /// </summary>
+        public bool FitsBounds(IGraphics g, Font font, RectangleF bounds)
+        {
+            float width = 0f;
+            if (IconProvider != null && PreferredImageSize.Width > 0 && PreferredImageSize.Height > 0)
+            {
+                width += PreferredImageSize.Width + IconTextGap;
+            }
+            SizeF text = g.MeasureString(FullCaption ?? string.Empty, font);
+            width += text.Width;
+            return width <= bounds.Width && text.Height <= bounds.Height;
+        }
     }
 
 

@@ -57,6 +57,14 @@ namespace BriveVik.BrinoVik
             return td;
         }
 
+        /// <summary>A copy whose sizes are adjusted to the storable raster of the geography.</summary>
+        public object Clone(MGeographie pGeo)
+        {
+            MTextdarstellung td = (MTextdarstellung)Clone();
+            td.AdjustSizesToRaster(pGeo);
+            return td;
+        }
+
         /// <summary>
         /// The native form of this style: the engine keeps font heights as whole map units, so the
         /// font size is rounded.

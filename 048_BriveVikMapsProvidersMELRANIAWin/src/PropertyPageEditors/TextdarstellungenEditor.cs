@@ -158,7 +158,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
                         // horizontal alignment read from the area texts for this ID. The wrapper
                         // edits a clone, so the layer stays untouched until Commit.
                         etd = new EditableTextdarstellungExt((MTextdarstellung)atd[iItem].Clone(m_layer.Geographie));
-                        ((EditableTextdarstellungExt)etd).HAlign = SurrogateMelraniaObjects.Helper.MultiStringAlignments.GetForTextdarstellungByAreatexts((MelraniaAreatextLayer)m_layer, atd[iItem].ID);
+                        ((EditableTextdarstellungExt)etd).HAlign = (BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.StringAlignmentExt)SurrogateMelraniaObjects.Helper.MultiStringAlignments.GetForTextdarstellungByAreatexts((MelraniaAreatextLayer)m_layer, atd[iItem].ID);
                     }
                     else
                         etd = new EditableTextdarstellung((MTextdarstellung)atd[iItem].Clone(m_layer.Geographie));
@@ -302,7 +302,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
                     // Reading this property has a side effect: for area text layers it writes each
                     // style's alignment back into the layer's area texts.
                     if ((etd is EditableTextdarstellungExt) && (m_layer is MelraniaAreatextLayer))
-                        SurrogateMelraniaObjects.Helper.MultiStringAlignments.SetForTextdarstellungByAreatexts((MelraniaAreatextLayer)m_layer, etd.Textdarstellung.ID, ((EditableTextdarstellungExt)etd).HAlign);
+                        SurrogateMelraniaObjects.Helper.MultiStringAlignments.SetForTextdarstellungByAreatexts((MelraniaAreatextLayer)m_layer, etd.Textdarstellung.ID, (StringAlignmentExt)((EditableTextdarstellungExt)etd).HAlign);
                 }
 
                 return lTextdarstellungen;

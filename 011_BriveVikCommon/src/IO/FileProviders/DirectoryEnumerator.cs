@@ -23,7 +23,9 @@ namespace BriveVik.Common.IO.FileProviders
         Site,
         Folder,
         File,
-        Other
+        Other,
+        Drive,
+        Link
     }
 
     /// <summary>
@@ -75,9 +77,9 @@ namespace BriveVik.Common.IO.FileProviders
         IFileInfo CreateFileInfo(
                     string path,
                     TypeFSItem type,
-                    IFileInfoMetadata metadata,
-                    string prettyName,
-                    string group);
+                    IFileInfoMetadata metadata = null,
+                    string prettyName = null,
+                    string group = null);
 
         /// <summary>
         /// Create a folder within specified folder

@@ -23,8 +23,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 					// Undefined is adopted from the element, so an element already Undefined never
 					// counts as a mismatch.
 					if(dax == StringAlignmentExt.Undefined)
-						dax = et.Alignment;
-					if(dax != et.Alignment)
+						dax = (StringAlignmentExt)et.Alignment;
+					if(dax != (StringAlignmentExt)et.Alignment)
 						return StringAlignmentExt.Undefined;
 				}
 			}
@@ -38,7 +38,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 				return;
 			// Converted once before the loop, relying on the implicit conversion from
 			// StringAlignmentExt.
-			StringAlignment sa = sax;
+			StringAlignment sa = (StringAlignment)sax;
 			foreach (MelraniaAreatextElement et in eb.Elements)
 			{
 				if(et.Darstellung == td)

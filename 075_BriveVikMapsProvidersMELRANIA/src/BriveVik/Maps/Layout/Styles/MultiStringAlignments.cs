@@ -31,10 +31,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
                     // are compared against it.
                     if (sax == StringAlignmentExt.Undefined)
                     {
-                        sax = ebt.Alignment;
+                        sax = (StringAlignmentExt)ebt.Alignment;
                     }
                     // One differing element makes the whole set mixed, and the loop stops early.
-                    if (sax != ebt.Alignment)
+                    if (sax != (StringAlignmentExt)ebt.Alignment)
                         return StringAlignmentExt.Undefined;    // unterschiedlich!
                 }
             }
