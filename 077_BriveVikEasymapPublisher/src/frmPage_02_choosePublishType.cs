@@ -13,6 +13,7 @@ using BriveVik.Easymap.Publisher.UploadService;
 using BriveVik.Easymap.Controls.Toolstrips;
 using BriveVik.Common.Graphics;
 using Resources = BriveVik.Easymap.Publisher.Properties.Resources;
+using ChoosePublishType = BriveVik.Easymap.Publisher.Model.ChoosePublishType;
 
 namespace BriveVik.Easymap.Publisher
 {

@@ -24,6 +24,7 @@ using EasyView.WorkbookInfo;
 using Point = System.Drawing.Point;
 using SystemColors = System.Drawing.SystemColors;
 using SizeF = System.Drawing.SizeF;
+using ChoosePublishType = BriveVik.Easymap.Publisher.Model.ChoosePublishType;
 
 namespace BriveVik.Easymap.Publisher
 {

@@ -35,6 +35,7 @@ using BriveVik.Easymap.Publisher.Model.Treeview.Layer;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using Resources = BriveVik.Easymap.Publisher.Properties.Resources;
+using ChoosePublishType = BriveVik.Easymap.Publisher.Model.ChoosePublishType;
 
 namespace BriveVik.Easymap.Publisher
 {

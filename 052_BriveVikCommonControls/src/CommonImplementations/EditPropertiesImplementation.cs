@@ -29,7 +29,7 @@ namespace BriveVik.Common.Controls.CommonImplementations
 
 			dlg.Pages.Add(page);
 
-			return dlg.ShowDialog(e.Owner.ToWin32());
+			return (BriveVik.Common.UIElements.DlgResult)dlg.ShowDialog(e.Owner.ToWin32());
 			}
 		#endregion
 		}

@@ -33,7 +33,7 @@ namespace BriveVik.Common.Controls.CommonImplementations
                 {
                 args.Filename = dlg.FileName;
                 }
-            return res;
+            return (BriveVik.Common.UIElements.DlgResult)res;
             }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace BriveVik.Common.Controls.CommonImplementations
                 {
                 args.Filename = dlg.FileName;
                 }
-            return res;
+            return (BriveVik.Common.UIElements.DlgResult)res;
             }
         }
 	}

@@ -18,11 +18,11 @@ namespace BriveVik.Common.Controls.CommonImplementations
             Deferrer.BeginSuspendActions();
             try
                 {
-                return MessageBox.Show(e.Owner.ToWin32(),
+                return (BriveVik.Common.UIElements.DlgResult)MessageBox.Show(e.Owner.ToWin32(),
                                         e.Text,
                                         e.Caption,
-                                        e.Buttons,
-                                        e.Icon
+                                        (MessageBoxButtons)e.Buttons,
+                                        (MessageBoxIcon)e.Icon
                                         );
                 }
             finally
@@ -34,7 +34,7 @@ namespace BriveVik.Common.Controls.CommonImplementations
 		public void DoMessageBeep(MBIcon beepType)
 			{
             // The MBIcon value is passed on unchanged as the beep type number.
-            MessageBeep.Beep((uint)beepType);
+            BriveVik.WinApi.Win32.MessageBeep((uint)beepType);
 			}
 		#endregion
 		}

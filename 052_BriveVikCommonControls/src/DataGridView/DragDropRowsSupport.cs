@@ -162,7 +162,7 @@ namespace BriveVik.Common.Controls.DataGridView
             data.SetData(typeof(DraggedRow), new DraggedRow(m_grid, rowIndex));
             if (!string.IsNullOrEmpty(info.InfoCaption))
                 data.SetData(DataFormats.UnicodeText, info.InfoCaption);
-            using (new DragDrop.DragDropIconSupport(m_grid, image != null ? image.FromGDI() : null, info.InfoCaption ?? string.Empty))
+            using (new BriveVik.Common.DragDropHelper.DragDropIconSupport(m_grid, image != null ? image.FromGDI() : null, info.InfoCaption ?? string.Empty))
                 m_grid.DoDragDrop(data, DragDropEffects.Move);
         }
 

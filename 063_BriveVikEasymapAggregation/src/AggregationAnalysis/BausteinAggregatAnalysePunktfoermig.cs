@@ -139,7 +139,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis {
 			// Each class receives its own clone of the layer image, so classes never share one
 			// image instance.
 			if(style.TransparentImage != null) {
-				foreach(Werteklasse klasse in ((GenericKlassifizierteAnalyseImplementation)SymbolanalyseImplementation).KlassifizierungForm().Klassen) {
+				foreach(Werteklasse klasse in ((GenericKlassifizierteAnalyseImplementation)SymbolanalyseImplementation).KlassifizierungForm.Klassen) {
 					klasse.Tag = style.TransparentImage.Clone();
 				}
 			}
@@ -147,7 +147,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis {
 			// coordinate turns it into the centimetre size applied as both minimum and maximum, so
 			// every class gets the same symbol size.
 			float size = style.Size * Layer.GetCmPerCoord();
-			((GenericKlassifizierteAnalyseImplementation)SymbolanalyseImplementation).KlassifizierungGroesse().ApplySizes(size, size);
+			((GenericKlassifizierteAnalyseImplementation)SymbolanalyseImplementation).KlassifizierungGroesse.ApplySizes(size, size);
 		}
 
 		LTHelpAttribute ILTHelpAttributeProvider.GetHelpAttribute() => m_implantat.GetHelpAttribute();

@@ -321,7 +321,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			float scale = this.ShowAnalysisForLayer.GetCoordsPerCm() * this.ShowAnalysisForLayer.GetSignatureScaleAdaption();
 			float size = (psLP == null) ? 0.1f : psLP.Size / scale;
 
-			Klassifizierung k = analyse.SymbolanalyseImplementation.KlassifizierungFarbe();
+			Klassifizierung k = analyse.SymbolanalyseImplementation.KlassifizierungFarbe;
 			k.GenerateOpenBounds = true;
 			// A single equidistant class gets the same size and magenta colour at both ends, so
 			// every pair is drawn identically. The rest class is then copied from class 0.

@@ -179,7 +179,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
             base.OnInitAnalysis(ctx, analyse);
            
-            var kl = analyse.GraphanalyseImplementation.KlassifizierungFarbe();
+            var kl = analyse.GraphanalyseImplementation.KlassifizierungFarbe;
 
             string colName = null;
 

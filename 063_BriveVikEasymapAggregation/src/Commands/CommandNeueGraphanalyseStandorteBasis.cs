@@ -322,7 +322,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 		protected virtual void OnInitAnalysis(InsertAbfrageContext ctx, Graphanalyse analyse)
 		{
 			analyse.SetUnivariat(true);
-			Klassifizierung kl = analyse.GraphanalyseImplementation.KlassifizierungFarbe();
+			Klassifizierung kl = analyse.GraphanalyseImplementation.KlassifizierungFarbe;
 			kl.GenerateOpenBounds = true;
 			// Sets up one equidistant class with open bounds, so every value falls into it.
 			// Together with the fixed size and black colour, all lines are drawn alike.
@@ -379,7 +379,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			analyse.SetUnivariat(true);
 			// The classification data type must match the column type before OnInitAnalysis
 			// generates its classes.
-			analyse.GraphanalyseImplementation.KlassifizierungFarbe().DataType = pdText.PropertyType;
+			analyse.GraphanalyseImplementation.KlassifizierungFarbe.DataType = pdText.PropertyType;
 			OnInitAnalysis(ctx, analyse);
 
 			// EM-Specifische Dinge

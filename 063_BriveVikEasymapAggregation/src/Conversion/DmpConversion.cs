@@ -771,10 +771,10 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
          analysis.DataSource = standorte;
 
          // init symbolanalyse
-         Klassifizierung klaColor = analysis.SymbolanalyseImplementation.KlassifizierungFarbe();
+         Klassifizierung klaColor = analysis.SymbolanalyseImplementation.KlassifizierungFarbe;
          klaColor.GenKlassenlos(null, null, KlassenlosModes.Transparent);
 
-         Klassifizierung klaForm = analysis.SymbolanalyseImplementation.KlassifizierungForm();
+         Klassifizierung klaForm = analysis.SymbolanalyseImplementation.KlassifizierungForm;
          klaForm.GenerateOpenBounds = true;
          // A single open-bounded shape class, whose symbol is the embedded location image, is used
          // for every location.
@@ -782,7 +782,7 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
          klaForm[0].Tag = GetStandortTransparentImage(0);
          klaForm.SetDataBound(false, analysis.GetCustomTagType(), EditedFeature.Form);
 
-         Klassifizierung klaSize = analysis.SymbolanalyseImplementation.KlassifizierungGroesse();
+         Klassifizierung klaSize = analysis.SymbolanalyseImplementation.KlassifizierungGroesse;
          // Every location is drawn at half the default symbol size of the first size class.
          klaSize.ApplySizes(klaSize[0].Symbolsize / 2, klaSize[0].Symbolsize / 2);
          klaSize.SetDataBound(false, analysis.GetCustomTagType(), EditedFeature.Size);

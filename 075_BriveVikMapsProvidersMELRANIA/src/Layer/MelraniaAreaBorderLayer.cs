@@ -331,6 +331,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
             return img;
         }
 
+        public event EventHandler LegendEntriesChanged;
+
         public IGeographicLegendEntry[] GetLegendEntries(LegendEntryType t)
         {
             List<IGeographicLegendEntry> l = new List<IGeographicLegendEntry>();
@@ -358,7 +360,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
                     else if (dd.ID > 30 || dd.ID <= ourType )
                     {
                         // invisible entries won't be mentioned.
-                        if ((t & LegendEntryType.Symbol) == LegendEntryType.Symbol && dd.Invisible == false)
+                        if ((t & LegendEntryType.Symbolic) == LegendEntryType.Symbolic && dd.Invisible == false)
                         {
                             // An entry is added only when the Symbol flag is requested and the
                             // presentation is not invisible.

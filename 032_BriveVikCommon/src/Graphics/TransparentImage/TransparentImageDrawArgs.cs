@@ -34,6 +34,15 @@ namespace BriveVik.Common.Graphics.TransparentImage
         }
 
         /// <summary>
+        /// Vorbelegung von outputsMidPoint auf outputMidPoint, AdaptOutputRatio wie angegeben
+        /// </summary>
+        public TransparentImageDrawArgs(IGraphics g, SizeF outputSize, PointF outputMidpoint, Color color, bool adaptOutputRatio)
+            : this(g, outputSize, outputMidpoint, color)
+        {
+            AdaptOutputRatio = adaptOutputRatio;
+        }
+
+        /// <summary>
         /// graphics to paint to, optional (in thah coce, the only reason why this can be null is painting the toolbox images)
         /// </summary>
         public IGraphics Graphics { get; set; }

@@ -64,7 +64,7 @@ namespace BriveVik.Common.Controls.CommandSupport.CommandUpdater
                 if (toolItem is ToolStripButton)
                     {
                     ToolStripButton myToolitem = (ToolStripButton)toolItem;
-                    myToolitem.CheckState = cmd.CheckState;
+                    myToolitem.CheckState = (System.Windows.Forms.CheckState)cmd.CheckState;
                     myToolitem.CheckOnClick = cmd.CheckOnClick;
                     }
                 else
@@ -72,7 +72,7 @@ namespace BriveVik.Common.Controls.CommandSupport.CommandUpdater
                     if (toolItem is ToolStripMenuItem)
                         {
                         ToolStripMenuItem myMenuitem = (ToolStripMenuItem)toolItem;
-                        myMenuitem.CheckState = cmd.CheckState;
+                        myMenuitem.CheckState = (System.Windows.Forms.CheckState)cmd.CheckState;
                         myMenuitem.CheckOnClick = cmd.CheckOnClick;
                         // Shortcut keys are copied only on request. An empty display string leaves
                         // the item's previous display string in place.

@@ -140,12 +140,12 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 
 		private Klassifizierung KlassifizierungForm
 		{
-			get { return ((Symbolanalyse)this.Analyse).SymbolanalyseImplementation.KlassifizierungForm(); }
+			get { return ((Symbolanalyse)this.Analyse).SymbolanalyseImplementation.KlassifizierungForm; }
 		}
 
 		private Klassifizierung KlassifizierungGroesse
 		{
-			get { return ((Symbolanalyse)this.Analyse).SymbolanalyseImplementation.KlassifizierungGroesse(); }
+			get { return ((Symbolanalyse)this.Analyse).SymbolanalyseImplementation.KlassifizierungGroesse; }
 		}
 
 		protected override void SpecialInitPageKlassifizierung(PageKlassifizierung pkl)

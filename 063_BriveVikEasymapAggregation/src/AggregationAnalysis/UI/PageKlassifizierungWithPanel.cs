@@ -25,7 +25,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.UI
                     // Bringing the editor in front of the panel makes WinForms dock it after the
                     // top panel, so it fills only the space left below the panel.
                     foreach (Control ctrl in Controls) {
-                        if (ctrl is BriveVik.Classify.EditCtrl) {
+                        if (ctrl is BriveVik.Classify.WinForms.UI.EditCtrl) {
                             ctrl.BringToFront();
                         }
                     }

@@ -11,6 +11,7 @@ using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.Properties;
 using BriveVik.GDI.Interop;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Common.Graphics.TransparentImage.UI
 {
@@ -215,7 +216,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 			}
 		}
 
-		private Image m_image = TransparentImage.DefaultImage;
+		private Image m_image = TransparentImage.DefaultImage.ToGDI();
 
 		public Image CurrentImage
 		{
@@ -227,7 +228,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 				if (string.IsNullOrEmpty(FileName) || FileName == m_nullValueFileName || !File.Exists(FileName))
 				{
 					if (m_image == null)
-						m_image = TransparentImage.DefaultImage;
+						m_image = TransparentImage.DefaultImage.ToGDI();
 
 					return m_image;
 				}
@@ -240,7 +241,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 				catch
 				{
 					// no picture
-					m_image = TransparentImage.DefaultImage;
+					m_image = TransparentImage.DefaultImage.ToGDI();
 					errorProvider1.SetError(this.textBoxFilename, Resources.InvalidImage);
 				}
 				return m_image;
