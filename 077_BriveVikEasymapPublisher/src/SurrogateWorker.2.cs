@@ -112,6 +112,8 @@ using BriveVik.Maps.Analysis.Mapbased.Ranking;
 using BriveVik.Maps.Analysis.Recordbased.Relations;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Analysis.Recordbased.Clustering.Abstractions;
+using IDataSource = BriveVik.Data.Common.IDataSource;
+using RasterLayer = BriveVik.Maps.Analysis.Layers.RasterLayer;
 
 namespace BriveVik.Easymap.Publisher
 {

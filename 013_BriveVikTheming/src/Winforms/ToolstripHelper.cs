@@ -7,7 +7,7 @@ namespace BriveVik.Theming.Winforms {
 		/// Sets the renderer on c if it is a ToolStrip. Otherwise, when recursive, it looks through
 		/// child controls for ToolStrips.
 		/// </summary>
-		public static void ApplyRenderer(ToolStripRenderer r, Control c, bool recursive, bool initProperties) {
+		public static void ApplyRenderer(ToolStripRenderer r, Control c, bool recursive = true, bool initProperties = true) {
 			IntlApplyRendererRec(r, c, recursive, initProperties);
 		}
 

@@ -196,4 +196,8 @@ internal class Resources
     internal static string tblTitleUnplannedVisits => ResourceManager.GetString("tblTitleUnplannedVisits", resourceCulture)!;
 
     internal static string tblTitleVisits => ResourceManager.GetString("tblTitleVisits", resourceCulture)!;
+
+    internal static string pageUtilization => ResourceManager.GetString("pageUtilization", resourceCulture)!;
+
+    internal static string pageWorkload => ResourceManager.GetString("pageWorkload", resourceCulture)!;
 }

@@ -71,7 +71,7 @@ namespace BriveVik.Common.Controls.DataGridView
             btn.Edit += Btn_Edit;
             var typeEditor = GetTypeEditor();
             if (typeEditor != null)
-                btn.EditStyle = typeEditor.GetEditStyle();
+                btn.EditStyle = (System.Drawing.Design.UITypeEditorEditStyle)typeEditor.GetEditStyle();
         }
 
         public override void DetachEditingControl()

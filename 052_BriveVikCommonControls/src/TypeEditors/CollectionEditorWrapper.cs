@@ -77,7 +77,7 @@ namespace BriveVik.Common.Controls.TypeEditors
     // UITypeEditor implementation
     public override LTTypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
     {
-      return inner.GetEditStyle(context);
+      return (LTTypeEditorEditStyle)inner.GetEditStyle(context);
     }
 
     public override void PaintValue(PaintValueEventArgs e)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Controls.Kopplung;
-using BriveVik.Easymap.App.DataManager.RowStateManager;
+using static BriveVik.Easymap.App.DataManager.RowStateManager;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Providers;

@@ -467,7 +467,7 @@ public partial class GraphPicker : UserControl
 
 		var tuple = Filter.SplitFileDialogFilter().ElementAt(idx - 1);
 
-		var filter = tuple.ElementOfMask.ToArray();
+		var filter = tuple.extensions.ToArray();
 
 		return filter;
 	}

@@ -53,7 +53,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             // The 3 px pen makes dash gaps visible at the 16 px item height. The pen is not
             // disposed.
             Pen pen = new Pen(ForeColor, 3);
-            pen.DashStyle = dash;
+            pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)dash;
 
             // The line is drawn across the middle of the row with 2 px margins.
             int y = e.Bounds.Top + e.Bounds.Height / 2;

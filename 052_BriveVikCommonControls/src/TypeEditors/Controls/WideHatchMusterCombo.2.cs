@@ -61,7 +61,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             var rect = new Drawing.Rectangle(bounds.Left + 2, bounds.Top + 2, bounds.Width - 4, bounds.Height - 4);
             // Integer division comes before the cast, so a height of 15 gives a width of 7, not
             // 7.5.
-            var brush = new WideHatchBrush(Color.DarkGray, Color.White, (float)(bounds.Height / 2), hs);
+            var brush = new WideHatchBrush(Color.DarkGray, Color.White, (float)(bounds.Height / 2), (BriveVik.Drawing.Drawing2D.HatchStyle)hs);
             var g = new WFGraphics(e.Graphics);
             g.FillRectangle(brush, rect);
             g.DrawRectangle(Pens.Black, rect);

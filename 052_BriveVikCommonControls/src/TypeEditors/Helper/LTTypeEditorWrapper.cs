@@ -21,7 +21,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Helper
 
         public override LTTypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            return inner.GetEditStyle(context);
+            return (LTTypeEditorEditStyle)inner.GetEditStyle(context);
         }
 
         public override void PaintValue(BriveVik.Drawing.Design.PaintValueEventArgs e)

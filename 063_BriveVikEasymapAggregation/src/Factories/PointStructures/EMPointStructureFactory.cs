@@ -13,6 +13,7 @@ using BriveVik.Easymap.Aggregation.Components.PropertyPages;
 using BriveVik.Easymap.Aggregation.UI.PointStructures;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Providers;
+using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 

@@ -4,7 +4,7 @@ using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Drawing;
 using BriveVik.Easymap.Aggregation.Bindings.PointStructures;
 using BriveVik.Easymap.Aggregation.Factories.Internal;
-using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Maps.Aggregation.Layer.PointStructures;

@@ -10,7 +10,7 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Interfaces;
-using BriveVik.Easymap.App.DataManager.RowStateManager;
+using static BriveVik.Easymap.App.DataManager.RowStateManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.UIDescriptors;
 

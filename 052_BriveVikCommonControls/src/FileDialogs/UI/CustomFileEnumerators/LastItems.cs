@@ -79,7 +79,7 @@ internal class LastItems : IFileEnumerator
 			// Path is not a directory, query all sources
 			foreach (var pathEnum in _bases)
 			{
-				allResults.AddRange((await pathEnum.GetItems(args, path)).Files);
+				allResults.AddRange((await pathEnum.GetItems(args, path)).Items);
 			}
 		}
 
