@@ -9,19 +9,18 @@ namespace BriveVik.BrinoVik
     {
         /// <summary>
         /// True when an area text, a free object or a border text of the template refers to the
-        /// text style with this ID (border texts refer by index into the ID-sorted table).
+        /// text style with this ID (border texts hold it in TextDarstIndex, as the layers use it).
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsTextdarstellungUsed(ushort wID)
         {
-            int index = Template.Textdarstellungen.Keys.ToList().IndexOf(wID);
             foreach (GeoTemplateLayer tl in Template.Layers.Values)
             {
                 if (tl.Areatexts.Values.Any(_l => _l.DarstellungID == wID))
                     return true;
                 if (tl.FreeObjects.Any(_fo => _fo.Kind == FreeObjectKind.Text && _fo.TextdarstellungID == wID))
                     return true;
-                if (index >= 0 && tl.Grenztexte.Any(_gt => _gt.m_wTextDarstIndex == index))
+                if (tl.Grenztexte.Any(_gt => _gt.m_wTextDarstIndex == wID))
                     return true;
             }
             return false;
@@ -29,19 +28,18 @@ namespace BriveVik.BrinoVik
 
         /// <summary>
         /// True when an area symbol, a free symbol or a border text of the template refers to the
-        /// symbol style with this ID (border texts refer by index into the ID-sorted table).
+        /// symbol style with this ID (border texts hold it in SymbolDarstIndex, as the layers use it).
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSymboldarstellungUsed(ushort wID)
         {
-            int index = Template.Symboldarstellungen.Keys.ToList().IndexOf(wID);
             foreach (GeoTemplateLayer tl in Template.Layers.Values)
             {
                 if (tl.Areasymbols.Values.Any(_l => _l.DarstellungID == wID))
                     return true;
                 if (tl.FreeObjects.Any(_fo => _fo.Kind != FreeObjectKind.Text && _fo.SymboldarstellungID == wID))
                     return true;
-                if (index >= 0 && tl.Grenztexte.Any(_gt => _gt.m_wSymbolDarstIndex == index))
+                if (tl.Grenztexte.Any(_gt => _gt.m_wSymbolDarstIndex == wID))
                     return true;
             }
             return false;

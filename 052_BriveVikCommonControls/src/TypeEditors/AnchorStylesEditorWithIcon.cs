@@ -4,6 +4,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 	#endregion
 
+	using System;
 	using System.Windows.Forms.Design;
 	using System.Windows.Forms;
 	using System.ComponentModel;

@@ -91,7 +91,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 		{
 			// Only the colour is previewed; font family and size are shown as text by
 			// ColorizedFontTypeConverter.
-			ColorEditor colorEditor = new ColorEditor();
+			var colorEditor = new BriveVik.Common.TypeEditors.ColorEditor();
 			ColorizedFont colorizedFont = (e.Value as ColorizedFont);
 			// A null value or one of another type draws nothing.
 			if (colorizedFont == null)

@@ -63,6 +63,32 @@ namespace BriveVik.Common.Controls.TypeEditors
             }
         }
 
+        /// <summary>
+        /// Writes the dialog's choice to each selected object: only the parts (name, size, style)
+        /// the dialog reports as valid replace those of the object's own font.
+        /// </summary>
+        private void RewriteMultiSelProp(object[] selectedObjects, string propertyName, FontEditForm form)
+        {
+            System.Drawing.Font chosen = form.Font;
+            foreach (object obj2 in selectedObjects)
+            {
+                PropertyDescriptor descriptor2 = System.ComponentModel.PropertyExtensions.GetPropertyDescriptor(obj2, propertyName);
+                if (descriptor2 == null || descriptor2.IsReadOnly)
+                    continue;
+                BriveVik.Drawing.Font old = descriptor2.GetValue(obj2) as BriveVik.Drawing.Font;
+                BriveVik.Drawing.Font chosenF = chosen.FromGDI();
+                if (old == null)
+                {
+                    descriptor2.SetValue(obj2, new BriveVik.Drawing.Font(chosenF.FontFamily, form.FontSize, chosenF.Style, chosenF.Unit));
+                    continue;
+                }
+                var family = form.FontNameValid ? chosenF.FontFamily : old.FontFamily;
+                var size = form.FontSizeValid ? form.FontSize : old.Size;
+                var style = form.FontStyleValid ? chosenF.Style : old.Style;
+                descriptor2.SetValue(obj2, new BriveVik.Drawing.Font(family, size, style, old.Unit));
+            }
+        }
+
         protected virtual bool AllowEditSize { get { return true; } }
         /// <summary>
         /// Display the drop down editor.

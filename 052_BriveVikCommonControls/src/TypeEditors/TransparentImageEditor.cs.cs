@@ -146,7 +146,7 @@ namespace BriveVik.Common.Controls.TypeEditors
             TransparentImage imgcoll = e.Value as TransparentImage;
 
             BriveVik.Drawing.Rectangle bounds = e.Bounds.FromGDI();
-            BriveVik.Drawing.Rectangle imageRect = bounds.Ceiling();
+            BriveVik.Drawing.Rectangle imageRect = bounds.ToRectangleF().Ceiling();
             // The bitmap is 1.5 times the cell and is drawn back scaled down into the cell, e.g. a
             // 20x16 cell gives a 30x24 bitmap.
             imageRect.Width = imageRect.Width * 3 / 2;

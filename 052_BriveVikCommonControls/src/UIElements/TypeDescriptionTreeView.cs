@@ -438,7 +438,7 @@ namespace BriveVik.Common.Controls.UIElements
             DrawTypeDescriptionArgs args = new BriveVik.Common.UIElements.DrawTypeDescriptionArgs();
             args.Graphics       =   e.Graphics.FromGDI();
             args.Font           = e.Font.FromGDI();
-            args.Brush          = e.ForeColor.FromGDI();
+            args.Brush          = new BriveVik.Drawing.SolidBrush(e.ForeColor.FromGDI());
             args.Bounds         = (RectangleF)e.Bounds.FromGDI();
             args.BackColor      = e.BackColor.FromGDI();
             e.Handled           =   description.CustomPaint(description, e.Node.Tag, args);
@@ -455,7 +455,7 @@ namespace BriveVik.Common.Controls.UIElements
 
             var ret             =   description.Measure(e.Graphics.FromGDI(), e.Font.FromGDI(),
                 new RectangleF(0, 0, e.MaxWidth, 30));
-            e.MeasuredSize      =   ret.ToGDI();
+            e.MeasuredSize      =   System.Drawing.Size.Ceiling(ret.ToGDI());
         }
 
         /// <summary>

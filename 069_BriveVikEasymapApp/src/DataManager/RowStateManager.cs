@@ -2,7 +2,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.RowState;
-using BriveVik.Drawing;
+using RectangleF = BriveVik.Drawing.RectangleF;
 using BriveVik.Easymap.App.DataManager.EMRowState.SpecialUseColumns;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;

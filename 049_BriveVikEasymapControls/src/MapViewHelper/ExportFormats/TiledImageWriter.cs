@@ -24,7 +24,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
             ProgressChanged = new WeakEvent<ProgressEventHandler>();
         }
 
-        public RasterImageFormat ImageFormat { get; set; }
+        public PNGImageFormat ImageFormat { get; set; }
         public string Filename { get; set; }
 
         public void ExportTiled()

@@ -134,7 +134,7 @@ public class PageExportGraphics : WizardPage
 		if( ImageFormat is IUseTransparency trans && trans.SupportsTransparency )
 			trans.UseTransparency = !ExportPaper;
 
-		if( ImageFormat is Controls.MapViewHelper.ExportFormats.GEOTIFFImageFormat gtif )
+		if( ImageFormat is ExportFormats.GEOTIFFImageFormat gtif )
 			gtif.ExportRoot = Component;
 	}
 

@@ -15,6 +15,12 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 	[ToolboxItem(false)]
 	public class GradientCombo : Boxes.ComboBoxPlus
 	{
+		/// <summary>
+		/// Static and read in the constructor, so changing it affects only combos created
+		/// afterwards.
+		/// </summary>
+		public static bool EnableGradientBrushes = false;
+
 		public GradientCombo()
 		{
 			InitializeComponent();

@@ -195,7 +195,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 					TraceHelper.Assert(count == 0);
 
 					// Fill the combo box
-					foreach (int fontSizeValue in availableFontSizes.Reverse())
+					foreach (int fontSizeValue in availableFontSizes.AsEnumerable().Reverse())
 					{
 						// Formatted with the UI culture, so the entries match the culture the user
 						// sees.

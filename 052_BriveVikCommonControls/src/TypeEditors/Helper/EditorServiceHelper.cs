@@ -55,6 +55,11 @@ namespace BriveVik.Common.Controls.TypeEditors.Helper
             PaintError(e.Graphics, e.Bounds);
         }
 
+        public static void PaintError(System.Drawing.Design.PaintValueEventArgs e)
+        {
+            PaintError(BriveVik.Drawing.Winforms.Extensions.FromGDI(e.Graphics), BriveVik.Drawing.Winforms.Extensions.FromGDI(e.Bounds));
+        }
+
         public static void PaintError(BriveVik.Drawing.IGraphics g, BriveVik.Drawing.Rectangle rc)
         {
             if (g == null || rc.Width <= 1 || rc.Height <= 1)

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Drawing;

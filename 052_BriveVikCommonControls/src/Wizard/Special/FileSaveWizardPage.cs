@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Localization;

@@ -128,7 +128,7 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState.SpecialUseColumns
         {
             var rh = new LTXmlReaderHelper(reader);
             // The handler fills the existing list while the elements are read.
-            rh.AddCustomHandler(nameof(Entries), Entries);
+            rh.AddCustomHandler(nameof(Entries), Entries.ReadXml);
             rh.ReadElements();
             Entries = (Common.Serialization.SerializableList<AdressColumnSet>)rh.Read(nameof(Entries), Entries);
         }

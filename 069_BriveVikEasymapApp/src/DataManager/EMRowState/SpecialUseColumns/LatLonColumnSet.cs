@@ -112,7 +112,7 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState.SpecialUseColumns
             var rh = new LTXmlReaderHelper(reader);
             // The custom handler fills Entries in place; unlike the address registry, the list is
             // not reassigned afterwards.
-            rh.AddCustomHandler(nameof(Entries), Entries);
+            rh.AddCustomHandler(nameof(Entries), Entries.ReadXml);
             rh.ReadElements();
         }
 
