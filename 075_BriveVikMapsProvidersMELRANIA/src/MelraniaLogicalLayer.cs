@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 	/// der Geographie oder eine eigene, geänderte Kopie), Maske, Ereignisse und die Speicherung.
 	/// </summary>
 	public abstract class MelraniaLogicalLayer : ILogicalLayer, IPhysicalMapBound, IFilterProvider, IResetable,
-		IBatchUpdate, IHasScaleDependentStyles, ILayerSearchHints, IMaskable
+		IBatchUpdate, IHasScaleDependentStyles, ILayerSearchHints, IMaskable, IServiceProvider
 	{
 		#region Members
 
@@ -1309,6 +1309,29 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		/// </summary>
 		protected virtual void WriteLayerXml(LTXmlWriterHelper writerHelper)
 		{
+		}
+
+		#endregion
+
+		#region IServiceProvider
+
+		/// <summary>
+		/// Offers the layer itself (and what it is), its geography and its template, e.g. to the
+		/// dialogs that create a new style for the layer.
+		/// </summary>
+		public virtual object GetService(Type serviceType)
+		{
+			if (serviceType == null)
+				return null;
+			if (serviceType.IsInstanceOfType(this))
+				return this;
+			if (serviceType == typeof(MGeographie))
+				return Geographie;
+			if (serviceType == typeof(MGeoTemplate))
+				return Template;
+			if (serviceType == typeof(MGeoEbene))
+				return Ebene;
+			return null;
 		}
 
 		#endregion

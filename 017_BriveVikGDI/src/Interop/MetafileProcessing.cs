@@ -8,7 +8,7 @@ namespace BriveVik.GDI.Interop
     /// <summary>
     /// verschiedene Methoden, um mit GDI-Metafiles zu arbeiten
     /// </summary>
-    public class MetafileProcessing
+    public partial class MetafileProcessing
     {
         /// <summary>
         /// Möglichkeit, alle Metafiles in Bitmaps umwandeln? Der Tatsächliche Zustand kann aber abweichen

@@ -884,7 +884,7 @@ namespace BriveVik.Common.Controls.Containers
                                                                                        _enqueuedScrollControlIntoView = false;
                                                                                        contentPanel.ScrollControlIntoView(pc);
                                                                                    },
-                                                   Deferrer.Priority.Normal);
+                                                   (int)Deferrer.Priority.Normal);
                 }
 
                 _enqueuedScrollControlIntoView = true;

@@ -294,8 +294,8 @@ namespace BriveVik.Common.Controls.Forms
                     position = FormStartPosition.CenterScreen;
                 } else
                 {
-                    int x = ParentForm.Bounds.GetCenter().X - (Width + 5) / 2;
-                    int y = ParentForm.Bounds.GetCenter().Y - (Height + 5) / 2;
+                    int x = GeometryExtensionMethods.GetCenter(ParentForm.Bounds).X - (Width + 5) / 2;
+                    int y = GeometryExtensionMethods.GetCenter(ParentForm.Bounds).Y - (Height + 5) / 2;
                     Location = new Point(x, y);
                 }
             }

@@ -27,7 +27,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 			{
 			base.PaintValue( e );
 
-			var center = e.Bounds.GetCenter();
+			var center = GeometryExtensionMethods.GetCenter(e.Bounds);
 			var xd = e.Bounds.Width / 3;
 			var yd = e.Bounds.Height / 3;
 			var r = new Rectangle( center.X - xd / 2, center.Y - yd / 2, xd, yd );

@@ -76,7 +76,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 				// Clipped to the cell because rotated text can reach past its bounds.
 				e.Graphics.IntersectClip( e.Bounds );
 				var g = new WFGraphics( e.Graphics );
-				rot.StartRotation( g, e.Bounds.GetCenter().FromGDI() );
+				rot.StartRotation( g, GeometryExtensionMethods.GetCenter(e.Bounds).FromGDI() );
 				using( var sf = new StringFormat() )
 					{
 					sf.Alignment = StringAlignment.Center;
@@ -85,7 +85,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 					// Font height in pixels is two below the cell height; a cell 2 pixels high or
 					// less gives a size of zero or less.
 					using( var f = new Font( "Arial", e.Bounds.Height - 2, FontStyle.Regular, GraphicsUnit.Pixel ) )
-						e.Graphics.DrawString( "Text", f, Brushes.Black, (PointF)e.Bounds.GetCenter(), sf );
+						e.Graphics.DrawString( "Text", f, Brushes.Black, (PointF)GeometryExtensionMethods.GetCenter(e.Bounds), sf );
 					}
 				rot.EndRotation( g );
 				}

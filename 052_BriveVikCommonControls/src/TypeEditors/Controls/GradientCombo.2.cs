@@ -34,10 +34,10 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			// time.
 			if (EnableGradientBrushes)
 			{
-				Items.Add(RadialGradientBrush.FlowDirections.Vertical);
-				Items.Add(RadialGradientBrush.FlowDirections.Horizontal);
-				Items.Add(RadialGradientBrush.FlowDirections.Center);
-				Items.Add(RadialGradientBrush.FlowDirections.Center2);
+				Items.Add(RadialGradientBrush.FlowDirections.EllipticalStartAtCenter);
+				Items.Add(RadialGradientBrush.FlowDirections.EllipticalStartAtBorder);
+				Items.Add(RadialGradientBrush.FlowDirections.RectangularStartAtCenter);
+				Items.Add(RadialGradientBrush.FlowDirections.RectangularStartAtBorder);
 			}
 			// Index 0 is always the 0° angle, because the angle entries are always added first.
 			SelectedIndex = 0;

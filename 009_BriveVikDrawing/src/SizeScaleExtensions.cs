@@ -1,0 +1,15 @@
+using System;
+
+namespace BriveVik.Drawing
+{
+    public static class SizeScaleExtensions
+    {
+        /// <summary>
+        /// Scales each side by its factor, rounded to whole pixels (e.g. an icon size by the DPI factor).
+        /// </summary>
+        public static Size Scale(this Size size, SizeF factor)
+        {
+            return new Size((int)Math.Round(size.Width * factor.Width), (int)Math.Round(size.Height * factor.Height));
+        }
+    }
+}
