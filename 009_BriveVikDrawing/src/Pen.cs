@@ -83,11 +83,11 @@ namespace BriveVik.Drawing
         }
 
         /// <summary>
-        /// Null for pens made from a colour.
+        /// For pens made from a colour, a solid brush of that colour.
         /// </summary>
         public Brush Brush
         {
-            get { return brush; }
+            get { return brush ?? new SolidBrush(color); }
             set
             {
                 CheckModifiable();

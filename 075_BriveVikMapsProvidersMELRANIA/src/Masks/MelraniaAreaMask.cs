@@ -9,7 +9,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Data.Aggregation;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.MELRANIA.Data;
 using BriveVik.Maps.Providers.MELRANIA.Physical;
 using BriveVik.Maps.Providers.MELRANIA.Properties;
 using BriveVik.Maps.Providers.Masks;

@@ -8,7 +8,6 @@ using BriveVik.GeoMap;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
-using BriveVik.Maps.Providers.MELRANIA.Logical;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Refx;
 using BriveVik.Projection;

@@ -6,7 +6,6 @@ using BriveVik.Geometry;
 using BriveVik.Projection;
 using BriveVik.GeoMap;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.MELRANIA.Logical;
 using CommonResources;
 using System.Threading;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;

@@ -3,7 +3,6 @@ using BriveVik.GeoMap;
 using BriveVik.Projection;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
-using BriveVik.Maps.Providers.MELRANIA.Logical;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Common.Logging;

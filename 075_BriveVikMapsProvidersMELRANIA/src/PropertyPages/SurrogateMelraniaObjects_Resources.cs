@@ -34,3 +34,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element.Helper
     {
     }
 }
+
+namespace BriveVik.Maps.Providers.MELRANIA.Resources
+{
+    /// <summary>Resource class of the layer creation properties' texts (named by DefaultResourceClass).</summary>
+    internal static class Physical_Creation
+    {
+    }
+}

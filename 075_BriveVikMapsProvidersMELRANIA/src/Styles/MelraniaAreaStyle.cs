@@ -9,7 +9,6 @@ using BriveVik.Common.Graphics;
 using BriveVik.WinApi;
 using BriveVik.Maps.Providers.MELRANIA.Styles.PartialPaint;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Maps.Providers.MELRANIA.Paint;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Styles
     {

@@ -20,7 +20,6 @@ using BriveVik.Maps.Layout.Styles.MapCreationSupport;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.Creation.Snapping;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.HardcodedSymbols;
-using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.Types;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
 using BriveVik.Maps.Providers.Masks;

@@ -16,7 +16,6 @@ using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
-using BriveVik.Maps.Providers.MELRANIA.Physical.General;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 

@@ -1,0 +1,45 @@
+using System.IO;
+using System.Xml;
+using BriveVik.Common.Xml.Special;
+using BriveVik.Drawing;
+using Xunit;
+
+namespace Easymap.Tests.Common
+{
+    public class XmlReaderHelperTests
+    {
+        [Fact]
+        public void RectangleIsReadFromItsEdgesAndChildElementsAreConsumed()
+        {
+            const string xml = "<Rect Left=\"10\" Top=\"20\" Right=\"30\" Bottom=\"60\"><Extra>x</Extra></Rect><Next />";
+            using (var reader = XmlReader.Create(new StringReader("<Root>" + xml + "</Root>")))
+            {
+                reader.ReadStartElement("Root");
+                var serializer = new RectangleFSerializer();
+                serializer.ReadXml(reader);
+
+                Assert.Equal(new RectangleF(10, 20, 20, 40), serializer.Rect);
+                Assert.Equal("Next", reader.LocalName);
+            }
+        }
+
+        [Fact]
+        public void WrittenRectangleReadsBack()
+        {
+            var writerOutput = new StringWriter();
+            using (var writer = XmlWriter.Create(writerOutput))
+            {
+                writer.WriteStartElement("Rect");
+                new RectangleFSerializer { Rect = new RectangleF(1.5f, 2, 3, 4) }.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            using (var reader = XmlReader.Create(new StringReader(writerOutput.ToString())))
+            {
+                reader.MoveToContent();
+                var read = new RectangleFSerializer();
+                read.ReadXml(reader);
+                Assert.Equal(new RectangleF(1.5f, 2, 3, 4), read.Rect);
+            }
+        }
+    }
+}

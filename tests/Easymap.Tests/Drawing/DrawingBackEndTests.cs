@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Drawing.Skia;
+using BriveVik.Drawing.Winforms;
+using Xunit;
+
+namespace Easymap.Tests.Drawing
+{
+    public class DrawingBackEndTests
+    {
+        public static IEnumerable<object[]> BackEnds()
+        {
+            yield return new object[] { "GDI+" };
+            yield return new object[] { "Skia" };
+        }
+
+        private static IDrawingFactory Factory(string backEnd)
+        {
+            return backEnd == "Skia" ? (IDrawingFactory)SkiaFactory.Default : WinformsFactory.Default;
+        }
+
+        [Theory]
+        [MemberData(nameof(BackEnds))]
+        public void SceneIsDrawnIntoTheBitmap(string backEnd)
+        {
+            IDrawingFactory factory = Factory(backEnd);
+            IBitmap bitmap = factory.CreateBitmap(100, 100);
+            using (IGraphics g = factory.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                g.FillPolygon(new SolidBrush(Color.Red), new[] { new PointF(10, 10), new PointF(50, 10), new PointF(30, 50) }, FillMode.Alternate);
+                g.DrawLine(new Pen(Color.Blue, 4), 0, 80, 100, 80);
+                g.DrawString("X", new Font("DejaVu Sans", 24), new SolidBrush(Color.Black), 60, 10, StringFormat.GenericDefault);
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 20).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(50, 80).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(90, 95).ToArgb());
+            bool textDrawn = false;
+            for (int x = 60; x < 100 && !textDrawn; x++)
+                for (int y = 10; y < 50 && !textDrawn; y++)
+                    { Color c = bitmap.GetPixel(x, y); textDrawn = c.R + c.G + c.B < 300; }
+            Assert.True(textDrawn);
+        }
+    }
+}
