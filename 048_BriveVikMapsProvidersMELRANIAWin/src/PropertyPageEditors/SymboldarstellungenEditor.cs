@@ -1,13 +1,12 @@
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Wizard.Special;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Resources;
 using BriveVik.Drawing;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.PropertyPages;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects.Helper;
-using BriveVik.Maps.Providers.MELRANIA.Winforms.Properties;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.WinApi;
 using System;

@@ -12,7 +12,7 @@ using BriveVik.Maps.Providers.MELRANIA.PropertyPages;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects;
 using BriveVik.Maps.Providers.Properties;
-using BriveVik.Maps.Providers.MELRANIA.Winforms.Properties;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using BriveVik.Common.Interfaces;
 using EditableTextdarstellung = BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.EditableTextdarstellung;
 using EditableTextdarstellungExt = BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.EditableTextdarstellungExt;

@@ -58,6 +58,24 @@ namespace BriveVik.Maps.Providers.MELRANIA.Properties {
             }
         }
         
+        internal static string DarstellungInVerwendung {
+            get {
+                return ResourceManager.GetString("DarstellungInVerwendung", resourceCulture);
+            }
+        }
+        
+        internal static string IDAlreadyExists {
+            get {
+                return ResourceManager.GetString("IDAlreadyExists", resourceCulture);
+            }
+        }
+        
+        internal static string IDZerovalueNotPermitted {
+            get {
+                return ResourceManager.GetString("IDZerovalueNotPermitted", resourceCulture);
+            }
+        }
+        
         internal static string BenutzerdefinierteDarstellung {
             get {
                 return ResourceManager.GetString("BenutzerdefinierteDarstellung", resourceCulture);

@@ -35,10 +35,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element.Helper
     }
 }
 
-namespace BriveVik.Maps.Providers.MELRANIA.Resources
+namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 {
     /// <summary>Resource class of the layer creation properties' texts (named by DefaultResourceClass).</summary>
-    internal static class Physical_Creation
+    internal static class Physical_Creation_Resources
     {
     }
 }

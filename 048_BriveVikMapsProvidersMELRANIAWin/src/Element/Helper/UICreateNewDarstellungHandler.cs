@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BriveVik.Maps.Layout.Elements.Helper;
-using BriveVik.Maps.Providers.MELRANIA.Winforms.Properties;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.UI;
 using BriveVik.Maps.Providers.MELRANIA.Element.Helper;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;

@@ -8,7 +8,7 @@ using BriveVik.BrinoVik;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.UI;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
-using BriveVik.Maps.Providers.MELRANIA.Winforms.Properties;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Internal
 {
@@ -144,7 +144,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Internal
             // ShowReason is set even when deletion is allowed; the editor decides whether to
             // display it.
             e.CanDelete = melraniaLayer.CanDeleteStyle(deleteStyle);
-            e.ShowReason = BriveVik.Maps.Providers.MELRANIA.Winforms.Properties.Resources.DarstellungInVerwendung;
+            e.ShowReason = BriveVik.Maps.Providers.MELRANIA.Properties.Resources.DarstellungInVerwendung;
         }
 
         void StylePropertyChanged(object sender, StylesEditor.StylePropertyChangedEventArgs e)

@@ -1,6 +1,6 @@
 using System;
 using BriveVik.Drawing.Design;
-using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.MelraniaProperties;
+using static BriveVik.Maps.Providers.MELRANIA.Physical.Creation.MelraniaProperties;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Controls.TypeEditors;
 

@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
         {
             // The filter description comes from the resources, while the pattern and the default
             // extension are fixed. For example, this gives "<description>|*.melrania".
-            winbase = new FileEditor(BriveVik.Maps.Providers.MELRANIA.Winforms.Properties.Resources.MelraniaFilefilter + "|*.melrania", ".melrania");
+            winbase = new FileEditor(BriveVik.Maps.Providers.MELRANIA.Properties.Resources.MelraniaFilefilter + "|*.melrania", ".melrania");
         }
 
         /// <summary>

@@ -1,9 +1,7 @@
 using System.Runtime;
 using System.Runtime.CompilerServices;
 using BriveVik.Drawing;
-using BriveVik.Drawing.Internal;
 using BriveVik.Drawing.Drawing2D;
-using PointFArray=BriveVik.Drawing.Drawing2D.PointFArray;
 
 namespace BriveVik.Geometry
 {

@@ -3,8 +3,6 @@ using BriveVik.Geometry;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
-using BriveVik.Drawing.Internal;
-using L2 = BriveVik.Drawing.Internal;
 
 
 namespace BriveVik.Geometry

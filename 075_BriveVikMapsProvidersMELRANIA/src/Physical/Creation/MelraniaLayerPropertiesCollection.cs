@@ -11,7 +11,7 @@ using BriveVik.Common;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.Grenztypen;
-using Physical_Creation_Resources = BriveVik.Maps.Providers.MELRANIA.Resources.Physical_Creation;
+using Physical_Creation_Resources = BriveVik.Maps.Providers.MELRANIA.Physical.Creation.Physical_Creation_Resources;
 using BriveVik.Common.PropertyGrid;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation

@@ -1,0 +1,41 @@
+using BriveVik.Drawing;
+using BriveVik.Geometry;
+using Xunit;
+
+namespace Easymap.Tests.Geometry
+{
+    public class PolygonOperationTests
+    {
+        private static PolyPolygonF Square(float x, float y, float size)
+        {
+            return new PolyPolygonF(new RectangleF(x, y, size, size));
+        }
+
+        [Fact]
+        public void UnionIntersectionAndDifferenceOfOverlappingSquares()
+        {
+            PolyPolygonF a = Square(0, 0, 2);
+            PolyPolygonF b = Square(1, 1, 2);
+
+            Assert.Equal(7, (a | b).Area, 3);
+            Assert.Equal(1, (a & b).Area, 3);
+            Assert.Equal(3, (a - b).Area, 3);
+            Assert.True((a | b).Contains(new PointF(2.5f, 2.5f)));
+            Assert.False((a & b).Contains(new PointF(0.5f, 0.5f)));
+        }
+
+        [Fact]
+        public void AnInnerRingIsAHole()
+        {
+            var withHole = new PolyPolygonF(new[]
+            {
+                new PolygonF(new RectangleF(0, 0, 4, 4)),
+                new PolygonF(new RectangleF(1, 1, 2, 2))
+            });
+
+            Assert.Equal(12, withHole.Area, 3);
+            Assert.False(withHole.Contains(new PointF(2, 2)));
+            Assert.True(withHole.Contains(new PointF(0.5f, 0.5f)));
+        }
+    }
+}
