@@ -27,7 +27,7 @@ namespace BriveVik.Easymap.Melrania.Customizing
         /// <summary>
         /// Visitor for RecursiveCall; always returns true so the walk covers every component.
         /// </summary>
-        private static bool FindLayerFunc(WindowlessComponent wc, object info)
+        private static bool FindLayerFunc(IWindowlessComponent wc, object info)
         {
             GeographicLayer gl = wc as GeographicLayer;
 

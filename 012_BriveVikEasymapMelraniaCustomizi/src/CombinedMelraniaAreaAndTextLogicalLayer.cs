@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
-using System.Drawing;
+using BriveVik.Drawing;
+using BriveVik.Projection;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.ComponentModel.Design;
@@ -14,6 +15,7 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.Schema;
 using BriveVik.Maps.Providers.Masks;
+using BriveVik.Maps.Providers.SpecialSupports;
 
 namespace BriveVik.Easymap.Melrania.Customizing
 {
@@ -23,7 +25,7 @@ namespace BriveVik.Easymap.Melrania.Customizing
     /// </summary>
     public class CombinedMelraniaAreaAndTextLogicalLayer : 
         ILogicalLayer, IGeographicStructure, IRectBound, IDraweable, IXmlSerializable,
-                ICloneable, ISimpleMaskable
+                ICloneable, ISimpleMaskable, ILayerElements
     {
         private MelraniaAreaLayer m_llAreas;
         private MelraniaAreatextLayer m_llAreatexts;
@@ -96,12 +98,12 @@ namespace BriveVik.Easymap.Melrania.Customizing
 
         #region IPickSupport Members
 
-        public ILayerElements Pick(PointF fpt, IGraphicsMeasurementProvider graphicsMeasurementProvider)
+        public ILayerElements Pick(PickArgs pickArgs)
         {
             throw new Exception("The method or operation is not implemented.");
         }
 
-        public Hashtable ProjectionSettings
+        public SpatialReference ProjectionSettings
         {
             get
             {
@@ -195,7 +197,12 @@ namespace BriveVik.Easymap.Melrania.Customizing
 
         #region IDraweable Members
 
-        public void Draw(Graphics g)
+        public void Draw(IGraphics g)
+        {
+            throw new Exception("The method or operation is not implemented.");
+        }
+
+        public void Draw(DrawArgs drawArgs)
         {
             throw new Exception("The method or operation is not implemented.");
         }
@@ -231,6 +238,11 @@ namespace BriveVik.Easymap.Melrania.Customizing
         #endregion
 
         #region ILayer<ILayerElement> Members
+
+        LayerElementsRanges ILayerElements.Range
+        {
+            get { return LayerElementsRanges.Complete; }
+        }
 
         public uint Count
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using BriveVik.Common.Formatter;
 using BriveVik.Data;
 
 namespace BriveVik.Data

@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms
 
                         TypeEditorImplementations.RegisterAssembly(Assembly.GetExecutingAssembly(), true);
                         UICreateNewDarstellungHandler.Register();
-                        MelraniaPhysicalMap.AddTechSpecificCommands = Physical.Commands.WinformsSpecificCommands.AddTechSpecificCommands;
+                        MelraniaPhysicalMap.AddTechSpecificCommands = WinformsSpecificCommands.AddTechSpecificCommands;
                         
                     }
                     catch (Exception ex)

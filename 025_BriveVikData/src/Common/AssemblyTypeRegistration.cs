@@ -1,5 +1,4 @@
 using BriveVik.Common;
-using BriveVik.Common.CodeGeneration;
 using BriveVik.Data.Common.Properties;
 using System;
 using System.CodeDom;

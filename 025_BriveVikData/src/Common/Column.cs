@@ -12,8 +12,6 @@ using BriveVik.Data.Enumerators;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Data;
-using BriveVik.Common.Expression;
-using BriveVik.Common.Extensions;
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;

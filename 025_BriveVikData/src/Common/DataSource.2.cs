@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Utilities;
 using BriveVik.Data.Common.Interfaces;

@@ -14,14 +14,11 @@ using System.Threading;
 
 using BriveVik.Drawing;
 using BriveVik.Common;
-using BriveVik.Common.Cache;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Conversion;
-using BriveVik.Common.Free;
 using BriveVik.Common.Threading;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.ObjectModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Spatial;
 using BriveVik.Common.TypeConverter;

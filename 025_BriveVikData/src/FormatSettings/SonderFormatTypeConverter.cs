@@ -1,7 +1,6 @@
 using System;
 
 
-using BriveVik.Common.StringHelper;
 using BriveVik.Data.Common.FormatSettings;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Graphics.Metric;

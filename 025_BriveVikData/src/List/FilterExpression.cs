@@ -3,7 +3,6 @@ using BriveVik.Common.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Xml;
-using BriveVik.Common.Xml.EvnetroSerialisierung;
 
 namespace BriveVik.Data.List
 {

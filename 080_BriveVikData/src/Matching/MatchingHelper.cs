@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BriveVik.Data.List;
 using System.ComponentModel;
 using System.Drawing;
-using BriveVik.Common.Win;
 using System.Data;
 using BriveVik.Common.ComponentModel;
 

@@ -7,7 +7,6 @@ namespace BriveVik.Data.Common.Columns
 	using LTComponentExtensions = System.LTComponentExtensions;
 
 	using BriveVik.Common.Logging;
-	using BriveVik.Common.String;
 	using BriveVik.Data.Common.Exceptions;
 
 	public abstract class CalculatedColumn : Column

@@ -3,7 +3,6 @@ namespace BriveVik.Data.Common.Expressions
 	using System.Text.RegularExpressions;
 	using System.Collections.Generic;
 	using System.Linq;
-	using BriveVik.Common.String;
 
 	internal class FullTextSearchContext
 	{

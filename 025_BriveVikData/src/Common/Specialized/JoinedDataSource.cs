@@ -6,7 +6,6 @@ using BriveVik.Data.Common.Indexing;
 using System.Collections;
 using BriveVik.Data.Common.Exceptions;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Exceptions;
 using BriveVik.Common.Xml;
 using System.Xml.Schema;
 using System.Xml;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using BriveVik.Maps.Layout.Elements.Helper;
 using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.UI;
 using BriveVik.Maps.Providers.MELRANIA.Element.Helper;

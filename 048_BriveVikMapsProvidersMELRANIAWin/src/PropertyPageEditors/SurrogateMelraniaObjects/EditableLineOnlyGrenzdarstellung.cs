@@ -163,7 +163,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 					
 					// The width is first reduced to a size the geography can store, and the sizes
 					// are then fitted to its raster after the pen is replaced.
-					breiteInMapUnits = m_geo.GetStorableDarstellungSize(breiteInMapUnits);
+					breiteInMapUnits = (float)m_geo.GetStorableDarstellungSize(breiteInMapUnits);
 
 					{ // Pen durch Klonen komplett neu erzeugen und die neue Breite setzen
 						// The pen is cloned and set back instead of having its width changed in

@@ -7,14 +7,12 @@ using System.Linq;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Forms;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views;
 using BriveVik.Data.Common.Properties;
-using BriveVik.Reflection;
 using BriveVik.Data.Common.Columns.Expression;
 using BriveVik.Data.Common.Views.Editors;
 
