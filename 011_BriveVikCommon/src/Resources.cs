@@ -136,6 +136,11 @@ namespace BriveVik.Common
 		public static string Textbox => BlankXaml;
 		public static string TypGemischt_16x => BlankXaml;
 		public static string TypNumerisch_16x => BlankXaml;
+		public static string TypAlphabetisch_16x => BlankXaml;
+		public static string TypBool_16x => BlankXaml;
+		public static string TypDatum_16x => BlankXaml;
+		public static string TypKoordinate_16x => BlankXaml;
+		public static string ChooseColor => BlankXaml;
 		public static string Umdrehen => BlankXaml;
 		public static string Uncheck => BlankXaml;
 		public static string Undo => BlankXaml;

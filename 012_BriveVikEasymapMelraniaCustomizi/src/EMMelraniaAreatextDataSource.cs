@@ -26,7 +26,7 @@ namespace BriveVik.Easymap.Melrania.Customizing
         {
         }
 
-        protected override PropertyDescriptorCollection InternalPropertyDescriptors
+        protected internal override PropertyDescriptorCollection InternalPropertyDescriptors
         {
             get
             {

@@ -5,6 +5,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Easymap.Melrania.Customizing.Properties;
+using Resources = BriveVik.Easymap.Melrania.Customizing.Properties.Resources;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using System.ComponentModel;

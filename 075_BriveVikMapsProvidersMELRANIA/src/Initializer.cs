@@ -3,7 +3,6 @@ using System.Threading;
 using BriveVik.Common.Logging;
 using BriveVik.Common.TypeEditors;
 using System.Diagnostics;
-[assembly: CLSCompliant(true)]
 namespace BriveVik.Maps.Providers.MELRANIA
 {
 	public static class Initializer

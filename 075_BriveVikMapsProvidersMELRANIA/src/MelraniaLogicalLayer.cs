@@ -840,7 +840,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		/// <summary>
 		/// Sichert den Zustand der Grafik vor dem Zeichnen durch die Engine.
 		/// </summary>
-		protected void PrepareGraphics(DrawArgs drawArgs)
+		protected internal void PrepareGraphics(DrawArgs drawArgs)
 		{
 			m_savedStates.Push(drawArgs.Graphics.Save());
 		}
@@ -848,7 +848,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		/// <summary>
 		/// Stellt den mit <see cref="PrepareGraphics"/> gesicherten Zustand wieder her.
 		/// </summary>
-		protected void RestoreGraphics(DrawArgs drawArgs)
+		protected internal void RestoreGraphics(DrawArgs drawArgs)
 		{
 			if (m_savedStates.Count == 0)
 				throw new InvalidOperationException("RestoreGraphics ohne PrepareGraphics");
@@ -949,7 +949,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		/// Die Umgrenzungen (Gstv) der Texte und Symbole werden beim vollständigen Zeichnen bestimmt;
 		/// danach gelten sie bis zur nächsten Änderung.
 		/// </summary>
-		protected void SetFullPaintOccuredInvalid()
+		protected internal void SetFullPaintOccuredInvalid()
 		{
 			m_bFullPaintOccured = false;
 		}
@@ -957,7 +957,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		/// <summary>
 		/// Sorgt dafür, dass die Umgrenzungen aller Texte und Symbole bestimmt sind (auch ohne vorheriges Zeichnen).
 		/// </summary>
-		protected void ForceBoundingBoxesAvailable()
+		protected internal void ForceBoundingBoxesAvailable()
 		{
 			if (m_bFullPaintOccured || m_ebene == null || !m_ebene.Valid)
 				return;

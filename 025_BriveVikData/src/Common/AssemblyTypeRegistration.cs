@@ -14,11 +14,11 @@ namespace BriveVik.Data.Common
         static
         AssemblyTypeRegistration()
         {
-            if (!String.IsNullOrEmpty(Settings.Default.AssemblyTypeRegistrationInitializer))
+            if (!String.IsNullOrEmpty(Settings.Default.Initializer))
             {
                 // With throwOnError set to true, an unresolvable name makes type initialization
                 // fail rather than being skipped.
-                var type = Type.GetType(Settings.Default.AssemblyTypeRegistrationInitializer, true);
+                var type = Type.GetType(Settings.Default.Initializer, true);
                 Activator.CreateInstance(type, true);
             }
         }

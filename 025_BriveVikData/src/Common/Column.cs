@@ -509,7 +509,7 @@ namespace BriveVik.Data.Common
     #region FirePropertyChanged()
     protected virtual void FirePropertyChanged()
     {
-      RaiseChanged(ChangeCategory.ColumnPropertyChanged);
+      RaiseChanged(ChangeCategory.PropertyChanged);
     }
     #endregion FirePropertyChanged
 

@@ -391,6 +391,11 @@ namespace System
             return ret;
         }
 
+        public static ITypedList GetTypedList(this object list)
+        {
+            return BriveVik.Data.List.ListHelper.GetTypedList(list);
+        }
+
         public static bool IsRowStateColumn(this Column col)
 		{
 			if (col == null) return false;

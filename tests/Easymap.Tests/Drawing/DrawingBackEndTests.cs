@@ -43,5 +43,22 @@ namespace Easymap.Tests.Drawing
                     { Color c = bitmap.GetPixel(x, y); textDrawn = c.R + c.G + c.B < 300; }
             Assert.True(textDrawn);
         }
+    
+        [Theory]
+        [MemberData(nameof(BackEnds))]
+        public void TextIsMeasuredByLengthAndSize(string backEnd)
+        {
+            IDrawingFactory factory = Factory(backEnd);
+            IBitmap bitmap = factory.CreateBitmap(10, 10);
+            using (IGraphics g = factory.CreateGraphics(bitmap))
+            {
+                SizeF one = g.MeasureString("W", new Font("DejaVu Sans", 12));
+                SizeF three = g.MeasureString("WWW", new Font("DejaVu Sans", 12));
+                SizeF large = g.MeasureString("W", new Font("DejaVu Sans", 24));
+
+                Assert.True(three.Width > 2 * one.Width);
+                Assert.True(large.Height > 1.5f * one.Height);
+            }
+        }
     }
 }

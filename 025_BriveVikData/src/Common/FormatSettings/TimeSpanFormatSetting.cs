@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Xml;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resources;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.FormatSettings;

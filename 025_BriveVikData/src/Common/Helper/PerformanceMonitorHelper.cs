@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common.Logging;
 
 namespace BriveVik.Data.Common.Helper

@@ -13,6 +13,7 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.MELRANIA.Converter;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;
 using BriveVik.Maps.Providers.MELRANIA.Element;
+using BriveVik.Maps.Providers.MELRANIA.Element.Helper;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
