@@ -2,6 +2,7 @@ using System;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Projection
 {
@@ -167,7 +168,7 @@ namespace BriveVik.Projection
                 return mx;
 
             // area without extent: translation only
-            if (m_sourceRelevantArea.IsAreaEmpty())
+            if (RectangleFExtensions.IsAreaEmpty(m_sourceRelevantArea))
             {
                 // A point-sized area only yields an offset. For example, a location of (10, 20)
                 // that maps to (13, 18) gives a translation of (3, -2).

@@ -11,5 +11,7 @@ namespace BriveVik.Projection
         Default = 0,
 
         GdiPlus = 1,
+
+        RestoreWhenNetCFAndBBG4_1 = 2,
     }
 }

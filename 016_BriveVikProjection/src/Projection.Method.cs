@@ -7,6 +7,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using Drw2d = BriveVik.Drawing.Drawing2D;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using BriveVik.Drawing.Drawing2D;
 
 namespace BriveVik.Projection
 {
@@ -24,7 +25,7 @@ namespace BriveVik.Projection
             parallBase = new ParallelogramF(ptSrcCur,  vBaseBase = new VectorF(ptSrcCur, ptSrcSpanClk),  vSrcBase = new VectorF(ptSrcCur,  ptSrcSpanAntiClk));
             // The source parallelogram must be passed first; swapping the arguments gives the
             // mapping in the other direction.
-            return ParallelogramF.GetTransformation(parallBase, parallDst);
+            return parallBase.GetTransformation(parallDst);
         }
 
         /// <summary>
@@ -96,19 +97,19 @@ namespace BriveVik.Projection
 
         // Summary:
         //     Removes the parameter 'name' if it exists and 'value' is null or equals its value.
-        internal static void RemoveParameterIfEqual(SpatialReference ht, string name, object value)
+        internal static void RemoveParameterIfEqual(IDictionary<string, string> ht, string name, object value)
         {
-            if (ht.ContainsParameter(name))
+            if (ht.ContainsKey(name))
             {
                 object v = ht[name];
                 // A null value removes the parameter whatever it holds.
                 if (value == null || object.Equals(v, value))
-                    ht.RemoveParameter(name);
+                    ht.Remove(name);
             }
         }
-        internal static void RemoveNumericParameterIfEqual(SpatialReference ht, string name, double value)
+        internal static void RemoveNumericParameterIfEqual(IDictionary<string, string> ht, string name, double value)
         {
-            if (ht.ContainsParameter(name))
+            if (ht.ContainsKey(name))
             {
                 object v = ht[name];
                 if (v != null)
@@ -119,13 +120,13 @@ namespace BriveVik.Projection
                         // by string.
                         double dbValue = double.Parse(v.ToString(), CultureInfo.InvariantCulture);
                         if (dbValue == value)
-                            ht.RemoveParameter(name);
+                            ht.Remove(name);
                     }
                     catch (Exception) { }
             }
         }
 
-        internal static void RemoveDefaultParameters(SpatialReference ht)
+        internal static void RemoveDefaultParameters(IDictionary<string, string> ht)
         {
             // TOWGS84=0,0,0
             RemoveParameterIfEqual(ht, "towgs84", "0,0,0");
@@ -135,7 +136,7 @@ namespace BriveVik.Projection
             // y_0=0 
             // lat_0=0N 
             // lon_0=0E 
-            if (!ht.ContainsParameter("no_defs"))
+            if (!ht.ContainsKey("no_defs"))
             {
                 RemoveNumericParameterIfEqual(ht, "k", 1);
                 RemoveParameterIfEqual(ht, "units", "m");
@@ -151,7 +152,7 @@ namespace BriveVik.Projection
 
         // Summary:
         //     compares to hashtables
-        internal static bool AreEqual(IDictionary<string, string> h1, IDictionary<string, string> h2, ArrayList keysIgnored)
+        internal static bool AreEqual(IReadOnlyDictionary<string, string> h1, IReadOnlyDictionary<string, string> h2, ArrayList keysIgnored)
         {
             // Two null arguments are equal; one null argument is not.
             if (h1 == null)
@@ -189,7 +190,7 @@ namespace BriveVik.Projection
             return false;
         }
 
-        internal static bool AreEqual(IDictionary<string, string> h1, IDictionary<string, string> h2) =>
+        internal static bool AreEqual(IReadOnlyDictionary<string, string> h1, IReadOnlyDictionary<string, string> h2) =>
             AreEqual(h1, h2, null);
 
         /// <summary>
@@ -204,7 +205,7 @@ namespace BriveVik.Projection
         {
             PointF src = pt1;
             PointF dst = prj.Transform(src);
-            if (!qq(dst))
+            if (IsInvalid(dst))
             {
                 // No round trip is attempted in this case and 0 is returned.
                 return 0;

@@ -321,7 +321,7 @@ namespace BriveVik.Projection
       return TransformDbl(m_transformation, PJ_DIRECTION.PJ_FWD, m_bIsIdentity, x, y, errorResult, throwExceptions);
     }
 
-    internal (double x, double y) TransformDbl(double x, double y, double resultErr)
+    internal (double x, double y) TransformDbl(double x, double y, double resultErr = double.NaN)
     {
       return TransformDbl(m_transformation, PJ_DIRECTION.PJ_FWD, m_bIsIdentity, x, y, resultErr, false);
     }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Projection
 {

@@ -5,7 +5,6 @@ using System.Linq;
 
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Logging;
-using BriveVik.Drawing.TypeConverter;
 
 namespace BriveVik.Projection
 {

@@ -1,6 +1,5 @@
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Logging;
-using BriveVik.Drawing.TypeConverter;
 using System.Collections.Generic;
 
 namespace BriveVik.Projection

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using BriveVik.Common.Util;
 
 namespace BriveVik.Projection
 {

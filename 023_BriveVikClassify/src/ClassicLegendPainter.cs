@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Classify
 {
@@ -423,7 +424,7 @@ namespace BriveVik.Classify
                     box.X = offset;
                     box.Y = down + boxengroesse;
                     box.Width = box.Height = boxsize;
-                    g.FillRectangle(wk.farbe, box);
+                    g.FillRectangle(wk.farbe.ToGDI(), box);
                     g.DrawRectangle(Pens.Black, box);
 
                     rp.X = box.Right;
@@ -629,7 +630,7 @@ namespace BriveVik.Classify
                         html +=
                             "<tr><td>" +
                             "<v:rect fillcolor=\"" +
-                                    HtmlColor(CommonBrush.GetRepresentativeColor(wk.farbe)) +
+                                    HtmlColor(CommonBrush.GetRepresentativeColor(wk.farbe).ToGDI()) +
                                     "\" strokecolor=\"#000000\" " +
                                     "style=\"position:relative;top:1;left:1;width:12;height:12\"></v:rect>" +
                             "</td>";

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Classify
 {
@@ -304,7 +305,7 @@ namespace BriveVik.Classify
                     {
                         if (!m_bShowNonemptyOnly || belegungen[x, y] > 0)
                         {
-                            Brush brush = m_klassifizierungCommon[x * m_klassifizierung2.Count + y].farbe;
+                            Brush brush = m_klassifizierungCommon[x * m_klassifizierung2.Count + y].farbe.ToGDI();
                             e.Graphics.FillRectangle(brush,
                                  m_slidersX[(int)plotX], m_slidersY[(int)plotY],
                                  m_slidersX[(int)plotX + 1] - m_slidersX[(int)plotX],
@@ -320,8 +321,8 @@ namespace BriveVik.Classify
                                 m_slidersX[(int)plotX + 1] - m_slidersX[(int)plotX],
                                 m_slidersY[(int)plotY + 1] - m_slidersY[(int)plotY]);
 
-                            TextPaint.Draw(e.Graphics, txt, this.Font,
-                                SystemBrushes.WindowText, rect, s_sfCenter);
+                            TextPaint.Draw(e.Graphics.FromGDI(), txt, this.Font.FromGDI(),
+                                SystemBrushes.WindowText.FromGDI(), rect.FromGDI(), s_sfCenter.FromGDI());
                         }
                     }
                 }

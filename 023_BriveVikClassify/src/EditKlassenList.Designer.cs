@@ -12,10 +12,10 @@ namespace BriveVik.Classify
         private BriveVik.Common.Controls.Localization.LocalizedText localizedTextVon;
         private BriveVik.Common.Controls.Localization.LocalizedText localizedTextErrVon;
         private BriveVik.Common.Controls.Localization.LocalizedText localizedTextErrBis;
-        private BriveVik.Common.DataGridView.MultiSelectDataGridView dataGridView1;
+        private BriveVik.Common.Controls.DataGridView.MultiSelectDataGridView dataGridView1;
 
-        private BriveVik.Common.DataGridView.GenericMultiselectColumn ColumnBild;
-        private BriveVik.Common.DataGridView.BrushColumn ColumnFarbe;
+        private BriveVik.Common.Controls.DataGridView.GenericMultiselectColumn ColumnBild;
+        private BriveVik.Common.Controls.DataGridView.BrushColumn ColumnFarbe;
         private BriveVik.Common.Controls.DataGridView.ConvertedTextBoxColumn ColumnSize;
         private BriveVik.Common.Controls.DataGridView.TextBoxColumnEx ColumnVon;
         private BriveVik.Common.Controls.DataGridView.TextBoxColumnEx ColumnBis;
@@ -43,9 +43,9 @@ namespace BriveVik.Classify
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EditKlassenList));
             BriveVik.Common.TypeConverter.SizeFloatConverterCm sizeFloatConverterCm1 = new BriveVik.Common.TypeConverter.SizeFloatConverterCm();
-            this.dataGridView1 = new BriveVik.Common.DataGridView.MultiSelectDataGridView();
-            this.ColumnBild = new BriveVik.Common.DataGridView.GenericMultiselectColumn();
-            this.ColumnFarbe = new BriveVik.Common.DataGridView.BrushColumn();
+            this.dataGridView1 = new BriveVik.Common.Controls.DataGridView.MultiSelectDataGridView();
+            this.ColumnBild = new BriveVik.Common.Controls.DataGridView.GenericMultiselectColumn();
+            this.ColumnFarbe = new BriveVik.Common.Controls.DataGridView.BrushColumn();
             this.ColumnSize = new BriveVik.Common.Controls.DataGridView.ConvertedTextBoxColumn();
             this.ColumnVon = new BriveVik.Common.Controls.DataGridView.TextBoxColumnEx();
             this.ColumnBis = new BriveVik.Common.Controls.DataGridView.TextBoxColumnEx();
@@ -116,7 +116,7 @@ namespace BriveVik.Classify
             // 
             // ColumnBild
             // 
-            this.ColumnBild.AllCellsValueType = null;
+            this.ColumnBild.ValueType = null;
             resources.ApplyResources(this.ColumnBild, "ColumnBild");
             this.ColumnBild.Name = "ColumnBild";
             // 

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Diagnostics;
 using BriveVik.Common.Graphics;
 using System.Collections;
-using BriveVik.Common.Generics;
 using System.ComponentModel;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
@@ -16,6 +15,7 @@ using BriveVik.Common.Comparison;
 using BriveVik.Common.Logging;
 using System.Runtime.InteropServices;
 using SortOrder = System.Windows.Forms.SortOrder;
+using Brush = BriveVik.Drawing.Brush;
 
 namespace BriveVik.Classify
 {
@@ -86,7 +86,7 @@ namespace BriveVik.Classify
             base.ScaleControl(factor, specified);
             if (AutoScaleDimensions != CurrentAutoScaleDimensions)
             {
-                dataGridView1.ScaleDataGridViewSettings(factor);
+                dataGridView1.ScaleControl(factor);
             }
         }
 
@@ -187,7 +187,7 @@ namespace BriveVik.Classify
         {
             // Reihenfolge der Werteklassen beibehalten, was bei simplem ClearKlassen und nachfolgenden InsertKlassen nicht der Fall wäre.
             Klassifizierung.Clear();
-            List<System.Drawing.Color> colors = new List<System.Drawing.Color>();
+            List<BriveVik.Drawing.Color> colors = new List<BriveVik.Drawing.Color>();
             List<double> sizes = new List<double>();
 
             // Row 0 is the rest class, so the sorted grid is copied back from row 1 on. With
@@ -213,7 +213,7 @@ namespace BriveVik.Classify
             // Colours and sizes are re-applied only when every class gave one value. For a single
             // feature such as Color, the sizes list stays empty and the sizes are left alone.
             if (colors.Count == Klassifizierung.Count)
-                Klassifizierung.ApplyColors(SavedClassProps.CalcVerlauf<System.Drawing.Color>(colors.ToArray()));
+                Klassifizierung.ApplyColors(SavedClassProps.CalcVerlauf<BriveVik.Drawing.Color>(colors.ToArray()));
 
             if (sizes.Count == Klassifizierung.Count)
                 Klassifizierung.ApplySizes(SavedClassProps.CalcVerlauf<double>(sizes.ToArray()));
@@ -370,8 +370,8 @@ namespace BriveVik.Classify
 
         public Type CustomTagType
         {
-            get { return ColumnBild.AllCellsValueType; }
-            set { ColumnBild.AllCellsValueType = value; }
+            get { return ColumnBild.ValueType; }
+            set { ColumnBild.ValueType = value; }
         }
 
         public void SetFeatureColumnHeader(EditedFeature ef, string text)
@@ -663,7 +663,7 @@ namespace BriveVik.Classify
             // The sum column needs numeric data: a primitive type other than string, not in
             // Diskret mode, and with the feature set high enough.
             bool b= AllowShowSum && m_mode != EditKlassenListModes.Diskret && m_klassifizierung != null && m_klassifizierung.DataType.IsPrimitive && m_klassifizierung.DataType != typeof(string);
-            return b && Features.FeatureSet >= FeatureSet.Version201;
+            return b && Features.FeatureSet >= (FeatureSets)FeatureSet.Version201;
         }
 
         private void UpdateBelegungenDelayed()

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Classify
 {
@@ -120,7 +121,7 @@ namespace BriveVik.Classify
 
                 bGrid.Dispose();
 
-                dddiconsupport = new BriveVik.Common.DragDropHelper.DragDropIconSupport(GridView, b, dgr.Cells[7].Value.ToString());
+                dddiconsupport = new BriveVik.Common.DragDropHelper.DragDropIconSupport(GridView, b.FromGDI(), dgr.Cells[7].Value.ToString());
             }
             catch
             {

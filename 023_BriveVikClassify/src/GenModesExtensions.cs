@@ -14,7 +14,7 @@ namespace BriveVik.Classify
 		/// </summary>
 		public static bool IsAllowedFor(this GenModes gm, Type t)
 		{
-			bool bTypeIsAnyNumber = t.IsNumericType();
+			bool bTypeIsAnyNumber = LTComponentHelper.IsNumericType(t);
 			// IsNumericType counts bool as numeric, so it is excluded here by hand.
 			bTypeIsAnyNumber &= t != typeof(bool);//bool ist numerisch? -> Nanu??!
 			bTypeIsAnyNumber &= !t.IsEnum;

@@ -1,3 +1,4 @@
+using BriveVik.Drawing.Winforms;
 namespace BriveVik.Classify
 {
     using System;
@@ -116,7 +117,7 @@ namespace BriveVik.Classify
                 Werteklasse wkl = m_klassifizierung.Analyse(akt);
                 if (m_editedFeature == EditedFeature.Color)
                 {
-                    pen.Brush = wkl.farbe;
+                    pen.Brush = wkl.farbe.ToGDI();
                     g.DrawLine(pen, i, height1, i, height15);
                 }
                 else if (m_editedFeature == EditedFeature.Size)

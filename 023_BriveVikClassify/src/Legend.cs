@@ -6,6 +6,7 @@ namespace BriveVik.Classify
     using System.Drawing;
 
     using BriveVik.Common.Interfaces.ControlBehaviour;
+    using BriveVik.Drawing.Winforms;
     using Color = System.Drawing.Color;
 
     /// <summary>
@@ -81,6 +82,11 @@ namespace BriveVik.Classify
                     m_caption, 
                     rt, 
                     g);
+        }
+
+        void IRectDraweable.Draw(BriveVik.Drawing.IGraphics g, BriveVik.Drawing.RectangleF rt)
+        {
+            Draw(g.ToGDI(), rt.ToGDI());
         }
 
 #endregion

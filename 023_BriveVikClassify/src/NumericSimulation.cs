@@ -91,7 +91,7 @@ namespace BriveVik.Classify
 
 
 			// Last resort for types without a case above; NaN if the conversion fails.
-			if (s.TryToDouble(out var d2))
+			if (LTConvert.TryToDouble(s, out var d2))
 				return d2;
 
 			return float.NaN;

@@ -96,7 +96,7 @@ namespace BriveVik.Classify.Helper
             if (farben.Count == 0) return defaultResult;
             if (farben.Count == 1 && originalValue is EditableBrush eb) return eb;
             if (farben.Count == 1 && originalValue is Brush b) return b;
-            return farben.ToArray().CreateWideHatchBrushOptimized(10, HatchStyle.BackwardDiagonal);
+            return WideHatchBrushExtensions.CreateWideHatchBrushOptimized(farben.ToArray(), 10, HatchStyle.BackwardDiagonal);
         }
 
 

@@ -8,6 +8,7 @@ using BriveVik.Common.Controls.Dialogs;
 using BriveVik.Common.Logging;
 
 using BriveVik.ColorManagement;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Classify.UI
 {
@@ -51,7 +52,7 @@ namespace BriveVik.Classify.UI
         /// A file that yields no palette, or any exception, produces the unavailable image instead
         /// of an error. Exceptions are traced.
         /// </summary>
-        protected override Image GenerateThumbnail(string filename)
+        protected override BriveVik.Drawing.IImage GenerateThumbnail(string filename)
         {
             try
             {
@@ -62,7 +63,7 @@ namespace BriveVik.Classify.UI
                     return _ImageUnavail;
                 }
 
-                return image;
+                return image.FromGDI();
             }
             catch (Exception x)
             {

@@ -97,12 +97,12 @@ Common.FormatSettings.FormatSettings_Resources.FmtTime,
         {
             // Reads the current settings once, at construction; a later change of units does not
             // relabel an existing converter.
-            AppDisplaySizeSettings sett = AppDisplaySizeSettings.GetCurrent((IServiceProvider)null);
-            if (sett.GeographicUnit != MetricUnit.MMeter)
+            AppDisplaySizeSettings sett = AppDisplaySizeSettings.Current;
+            if (sett.GeographicUnit != SizeFloatConverterMeasurementUnit.M)
             {
                 // Only yards have US labels. Any other non-metric unit trips the assertion and
                 // keeps the metric labels.
-                if (sett.GeographicUnit == MetricUnit.USAYard)
+                if (sett.GeographicUnit == SizeFloatConverterMeasurementUnit.Yard)
                 {
                     ChangeDescription(SonderformatType.Meter, Common.FormatSettings.FormatSettings_Resources.FmtYard);
                     ChangeDescription(SonderformatType.Quadratmeter, Common.FormatSettings.FormatSettings_Resources.FmtSqareYard);
@@ -119,11 +119,11 @@ Common.FormatSettings.FormatSettings_Resources.FmtTime,
 
             // The large-range unit is checked on its own, so metres and miles can be mixed with
             // the small-range unit.
-            if (sett.LargeRangeGeographicUnit != MetricUnit.MKilometer)
+            if (sett.LargeRangeGeographicUnit != SizeFloatConverterMeasurementUnit.Km)
             {
                 // Only miles have labels here; any other unit keeps the kilometre labels after the
                 // assertion.
-                if (sett.LargeRangeGeographicUnit == MetricUnit.USAMeile)
+                if (sett.LargeRangeGeographicUnit == SizeFloatConverterMeasurementUnit.UsMile)
                 {
                     ChangeDescription(SonderformatType.Kilometer, Common.FormatSettings.FormatSettings_Resources.FmtMiles);
                     ChangeDescription(SonderformatType.Quadratkilometer, Common.FormatSettings.FormatSettings_Resources.FmtSquareMiles);
@@ -135,6 +135,16 @@ Common.FormatSettings.FormatSettings_Resources.FmtTime,
                     TraceHelper.Assert(false, "Für diese Einstellung liegen keine Bezeichnungen vor", false);
                 }
             }
+        }
+
+        /// <summary>
+        /// Replaces the display name of one format type; types not in the list stay unchanged.
+        /// </summary>
+        private void ChangeDescription(SonderformatType type, string description)
+        {
+            int index = Array.IndexOf(m_Values, type);
+            if (index >= 0 && index < m_Descriptions.Length)
+                m_Descriptions[index] = description;
         }
 	}
 }

@@ -61,6 +61,20 @@ namespace BriveVik.BrinoVik
             return (uint)(Layer.Borders.Count - 1);
         }
 
+        /// <summary>
+        /// Adds a border as above that also carries a border text (ID in the template's
+        /// Grenztexte) and the island flag. The last flag has no counterpart in the stand-in's
+        /// border model and is not stored.
+        /// </summary>
+        public uint AddBorder(MAreaID[] nachbarn, PointF[] pts, ushort wGrenztext, ushort wGrenztyp, bool bInsel, bool bFlag)
+        {
+            uint n = AddBorder(nachbarn, pts, wGrenztyp);
+            GeoBorder b = Layer.Borders[(int)n];
+            b.TextID = wGrenztext;
+            b.Insel = bInsel;
+            return n;
+        }
+
         /// <summary>The next finer area level (the level with the next higher number).</summary>
         public MGeoEbene GetFeinereEbene()
         {

@@ -44,5 +44,15 @@ namespace BriveVik.BrinoVik
             }
             return false;
         }
+
+        /// <summary>
+        /// The template level of this template for the level with the ID (or, with bIndex, the
+        /// index) in the geography; null if there is no such level.
+        /// </summary>
+        public MGeoTemplateEbene GetEbene(ushort wEbene, [MarshalAs(UnmanagedType.U1)] bool bIndex)
+        {
+            MGeoEbene eb = GetMyGeo().GetEbene(wEbene, bIndex);
+            return eb == null ? null : eb.GetMyTemplateEbene(this);
+        }
     }
 }

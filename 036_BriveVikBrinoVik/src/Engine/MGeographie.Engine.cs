@@ -128,6 +128,24 @@ namespace BriveVik.BrinoVik
             raise_GeopathChanged();
         }
 
+        /// <summary>
+        /// Makes the folder the current one (index 0); the folders used before move down the recent
+        /// list, which keeps MaxRecentGeoPath earlier folders.
+        /// </summary>
+        public static void SetGeoPath(string path)
+        {
+            lock (s_geoPaths)
+            {
+                s_geoPaths.RemoveAll(p => p != null && string.Equals(p, path, StringComparison.OrdinalIgnoreCase));
+                s_geoPaths.Insert(0, path);
+                while (s_geoPaths.Count > MaxRecentGeoPath + 1)
+                {
+                    s_geoPaths.RemoveAt(s_geoPaths.Count - 1);
+                }
+            }
+            raise_GeopathChanged();
+        }
+
         /// <summary>The engine stores style sizes as whole map units: the nearest storable size.</summary>
         public double GetStorableDarstellungSize(double size)
         {

@@ -311,12 +311,13 @@ namespace BriveVik.BrinoVik
             nPointsPerPolygon = counts.ToArray();
         }
 
-        /// <summary>The points of a border; returns their number.</summary>
-        public uint GetBorderKoord(uint dwBorderIndex, out PointF[] koords)
+        /// <summary>The points of a border; returns whether it has any.</summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetBorderKoord(uint dwBorderIndex, out PointF[] koords)
         {
             CheckBorderIndex(dwBorderIndex);
             koords = (PointF[])Layer.Borders[(int)dwBorderIndex].Points.Clone();
-            return (uint)koords.Length;
+            return koords.Length > 0;
         }
 
         /// <summary>Index of the area left of the border; NullIndex outside the map.</summary>

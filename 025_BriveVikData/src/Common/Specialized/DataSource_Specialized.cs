@@ -198,7 +198,7 @@ namespace BriveVik.Data.Common.Specialized
 			{
 				if(_LeftColumn == null)
 				{
-					var ls = ((JoinedDataSource)DataSource).LeftInnerList;
+					var ls = (IDataSource)((JoinedDataSource)DataSource).LeftInnerList;
 					if(ls == null)
 						return null;
 					_LeftColumn = ls.Columns[RowStateColumn.RowStateColumnName];
@@ -212,7 +212,7 @@ namespace BriveVik.Data.Common.Specialized
 			{
 				if(_RightColumn == null)
 				{
-					var ls = ((JoinedDataSource)DataSource).RightInnerList;
+					var ls = (IDataSource)((JoinedDataSource)DataSource).RightInnerList;
 					if(ls == null)
 						return null;
 					_RightColumn = ls.Columns[RowStateColumn.RowStateColumnName];
@@ -319,7 +319,7 @@ namespace BriveVik.Data.Common.Specialized
 			{
 				if(m_InnerColumn == null)
 				{
-					IDataSource list = ((UnionDataSource)DataSource).LeftInnerList;
+					IDataSource list = (IDataSource)((UnionDataSource)DataSource).LeftInnerList;
 					if(list != null)
 						m_InnerColumn = list.Columns[InnerColumnName];
 				}
@@ -370,7 +370,7 @@ namespace BriveVik.Data.Common.Specialized
 			{
 				if(m_RightInnerColumn == null)
 				{
-					IDataSource list = ((UnionDataSource)DataSource).RightInnerList;
+					IDataSource list = (IDataSource)((UnionDataSource)DataSource).RightInnerList;
 					if(list != null)
 						m_RightInnerColumn = list.Columns[m_RightInnerColumnName];
 				}

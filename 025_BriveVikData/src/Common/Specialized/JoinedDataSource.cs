@@ -271,7 +271,7 @@ namespace BriveVik.Data.Common.Specialized
                 // back to zero.
                 if (DataBatchUpdateRunning || ((IDataSource)m_LeftInnerList).DataBatchUpdateRunning)
                 {
-                    TraceHelper.TraceAndReportError("161225012012 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.");
+                    TraceHelper.TraceAndReportError("161225012012 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.", null);
                     m_BatchUpdateRunning = 0;
                 }
                 AttachLeftInnerList(m_LeftInnerList);
@@ -343,7 +343,7 @@ namespace BriveVik.Data.Common.Specialized
                 }
                 if (DataBatchUpdateRunning || ((IDataSource)m_RightInnerList).DataBatchUpdateRunning)
                 {
-                    TraceHelper.TraceAndReportError("1612250120122 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.");
+                    TraceHelper.TraceAndReportError("1612250120122 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.", null);
                     m_BatchUpdateRunning = 0;
                 }
                 AttachRightInnerList(m_RightInnerList);
@@ -1344,7 +1344,7 @@ namespace BriveVik.Data.Common.Specialized
                 try
                 {
                     var col = new List<PropertyDescriptor>();
-                    foreach (var column in Columns)
+                    foreach (Column column in Columns)
                     {
                         var ipd = column.InnerPropertyDescriptor;
                         if (ipd != null)
@@ -1803,7 +1803,7 @@ namespace BriveVik.Data.Common.Specialized
                         // All left columns are generated first, then all right columns, with
                         // prefixes that keep their names distinct. Nothing is generated unless
                         // both sources can be resolved.
-                        foreach (var col in ((IColumnCollection)left).Columns)
+                        foreach (Column col in ((IColumnCollection)left).Columns)
                         {
                             var newCol = new JoinedColumn(col, JoinedColumnSource.Left);
                             newCol.Name = "L." + col.Name;
@@ -1814,7 +1814,7 @@ namespace BriveVik.Data.Common.Specialized
                             }
                             yield return newCol;
                         }
-                        foreach (var col in ((IColumnCollection)right).Columns)
+                        foreach (Column col in ((IColumnCollection)right).Columns)
                         {
                             var newCol = new JoinedColumn(col, JoinedColumnSource.Right);
                             newCol.Name = "R." + col.Name;

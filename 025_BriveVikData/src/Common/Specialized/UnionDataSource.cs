@@ -117,7 +117,7 @@ namespace BriveVik.Data.Common.Specialized
                 // outer batch counter is then forced to 0 and assignment still goes on.
                 if (DataBatchUpdateRunning || ((IDataSource)m_LeftInnerList).DataBatchUpdateRunning)
                 {
-                    TraceHelper.TraceAndReportError("161225012012 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.");
+                    TraceHelper.TraceAndReportError("161225012012 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.", null);
                     m_BatchUpdateRunning = 0;
                 }
 
@@ -185,7 +185,7 @@ namespace BriveVik.Data.Common.Specialized
 
                 if (DataBatchUpdateRunning || ((IDataSource)m_RightInnerList).DataBatchUpdateRunning)
                 {
-                    TraceHelper.TraceAndReportError("1612250120122 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.");
+                    TraceHelper.TraceAndReportError("1612250120122 Das Setzen der inneren Datenquelle ist nicht erlaubt, wenn DataBatchUpdateRunning==true ist.", null);
                     m_BatchUpdateRunning = 0;
 
                 }

@@ -8,7 +8,7 @@ using BriveVik.Common.TypeConverter;
 
 namespace BriveVik.Data.Common.TypeConverters
 {
-	[ConvertAlways(ConvertAlwaysMode.No)]
+	[ConvertAlways(ConvertAlwaysMode.Never)]
 	public class ObjectListConverter : FliesskommazahllFormatSetting
 	{
 		/// <summary>

@@ -252,7 +252,7 @@ namespace BriveVik.Data.Common.Views
 			// remember the name here.
 			m_dsSerializedName = readHelper.GetAttribute("DataSourceName", GetDefaultDatasourceName());
 
-			readHelper.AddCustomHandler("ColumnProperties", m_groupByModes);
+			readHelper.AddCustomHandler("ColumnProperties", m_groupByModes.ReadXml);
 
 			JoinViewItem typedJoinChild = new JoinViewItem();
 			readHelper.ReadElements(base.ReadXml);

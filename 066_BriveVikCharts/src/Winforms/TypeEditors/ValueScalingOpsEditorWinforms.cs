@@ -31,7 +31,7 @@ namespace BriveVik.Charts.Winforms.TypeEditors {
             var editingControl = new ValueScalingOpsEditControl();
             // A null value starts the control at None; any other value must be a ValueScalingOps
             // or the cast throws.
-            editingControl.ValueScalingOps = value == null ? ValueScalingOps.None : (ValueScalingOps)value;
+            editingControl.ValueScalingOps = value == null ? ValueScalingOps.Default : (ValueScalingOps)value;
             editingControl.CloseRequested += new EventHandler(OnChartSizingModelSelected);
             // This call blocks until the drop-down closes, so the value read next is the user's
             // final choice.

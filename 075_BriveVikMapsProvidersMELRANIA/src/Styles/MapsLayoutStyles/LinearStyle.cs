@@ -347,7 +347,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 				// Without a geography the raw value is stored unrasterised. The assertion above
 				// only traces this case.
 				if (geo != null)
-					f = geo.GetStorableDarstellungSize(f);
+					f = (float)geo.GetStorableDarstellungSize(f);
 
 				// A cloned pen is modified and assigned back, so the setter of LineStyle runs
 				// instead of the shared pen being changed in place.

@@ -190,8 +190,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 					// The size is snapped to the storable raster and kept at least five times the
 					// smallest storable size; e.g. with a minimum of 0.5 a requested 1.2 becomes
 					// 2.5.
-					emSize = geo.GetStorableDarstellungSize(emSize);
-					emSize = Math.Max(emSize, 5 * geo.GetMinimumStorableDarstellungSize());
+					emSize = (float)geo.GetStorableDarstellungSize(emSize);
+					emSize = Math.Max(emSize, 5 * (float)geo.GetMinimumStorableDarstellungSize());
 				}
 				// GraphicsUnit.World is used, so the size is in map units rather than points.
 				Textdarstellung.Schriftart = new Font(value.FontFamily, emSize, value.Style, GraphicsUnit.World);

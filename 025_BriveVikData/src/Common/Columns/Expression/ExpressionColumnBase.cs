@@ -47,6 +47,17 @@ namespace BriveVik.Data.Common.Columns.Expression
             }
         }
 
+        /// <summary>
+        /// When set, verifying the expression may also give the column the type converter that
+        /// fits the result type (used when the definition names no format of its own).
+        /// </summary>
+        public bool InitializeTypeConverterOnVerify { get; set; }
+
+        /// <summary>
+        /// Compiles the expression and throws when it has an error; deriving classes do the work.
+        /// </summary>
+        public abstract void VerifyExpression();
+
         protected virtual void OnExpressionChanged()
         {
             Reset();

@@ -156,7 +156,7 @@ namespace BriveVik.Data.Common.Matching.UI
 
                 using (var pn = new Pen(fc))
                 {
-                    var m = rtAmpel.GetTransformation(rt);
+                    var m = ((RectangleF)rtAmpel).GetTransformation(rt);
                     // Everything drawn after this point uses model coordinates.
                     g.MultiplyTransform(m, MatrixOrder.Prepend);
                     // Invalid fills all three lights, each with the invalid colour.

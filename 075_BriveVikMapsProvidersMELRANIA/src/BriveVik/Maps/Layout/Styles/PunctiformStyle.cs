@@ -223,7 +223,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
                 // storable units, and the assertion only reports this.
                 BriveVik.BrinoVik.MGeographie geo = this.GetService<BriveVik.BrinoVik.MGeographie>();
                 TraceHelper.Assert(geo != null, "Über GetService kann keine Geographie ermittelt werden: Rasterung der speicherbaren Einheiten kann nicht vorgenommen werden.", false);
-                float toset = (geo != null) ? geo.GetStorableDarstellungSize(value) : value;
+                float toset = (geo != null) ? (float)geo.GetStorableDarstellungSize(value) : value;
                 this.Symboldarstellung.Size = toset;
                 RaisePropertyChanged("Symbolsize");
             }

@@ -1,0 +1,27 @@
+using BriveVik.Projection;
+using Xunit;
+
+namespace Easymap.Tests.Geometry
+{
+    public class ProjectionTests
+    {
+        [Fact]
+        public void Wgs84IsTransformedToWebMercatorAndUtmAndBack()
+        {
+            var mercator = new Projection(SpatialReference.LatLonWGS84, SpatialReference.FromEpsg(3857));
+            (double x, double y) m = mercator.Transform(9.0, 50.0);
+            Assert.Equal(1001875.4, m.x, 1);
+            Assert.Equal(6446275.8, m.y, 1);
+
+            var utm = new Projection(SpatialReference.LatLonWGS84, SpatialReference.FromEpsg(25832));
+            (double x, double y) u = utm.Transform(9.0, 50.0);
+            Assert.Equal(500000.0, u.x, 1);
+            Assert.Equal(5538630.7, u.y, 1);
+
+            (double lon, double lat) back = utm.Retransform(u.x, u.y);
+            Assert.Equal(9.0, back.lon, 6);
+            Assert.Equal(50.0, back.lat, 6);
+            Assert.True(SpatialReference.IsEquivalent(SpatialReference.GoogleMercator, SpatialReference.FromEpsg(3857)));
+        }
+    }
+}
