@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using Resources = BriveVik.Data.Providers.Properties.Resources;
 using System;

@@ -8,7 +8,6 @@ using BriveVik.Common.Controls;
 using BriveVik.Data.Providers.Properties;
 using BriveVik.Data.Providers.DMPDataProvider;
 using BriveVik.Common.PropertyGrid;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 using BriveVik.Common.UIElements;
 
 namespace BriveVik.Data.Providers

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Converter;
 using BriveVik.BrinoVik;
+using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;
 
 namespace BriveVik.Maps.Providers.MELRANIA
 {

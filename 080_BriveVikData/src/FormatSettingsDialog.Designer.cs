@@ -127,7 +127,7 @@ namespace BriveVik.Data {
             this.Icon = null;
             this.Name = "FormatSettingsDialog";
             this.Title = null;
-            this.WizardMode = BriveVik.Common.Controls.Wizard.WizardModes.WizardPage;
+            this.WizardMode = BriveVik.Common.Controls.Wizard.WizardModes.Tabbed;
             this.Load += new System.EventHandler(this.FormatSettingsDialog_Load);
             this.wizardPage1.ResumeLayout(false);
             this.wizardPage1.PerformLayout();

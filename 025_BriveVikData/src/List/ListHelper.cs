@@ -101,6 +101,41 @@ namespace BriveVik.Data.List
     }
 
     /// <summary>
+    /// Order of lookup: key column of an IKeyList, then a provider's KeyColumnName, then the
+    /// first primary key column of the table. Returns null if none applies.
+    /// </summary>
+    public static string GetKeyColumnNameFromList(object list)
+    {
+      // Throws for objects that GetTypedList cannot resolve.
+      var typedList = GetTypedList(list);
+      if (typedList is BriveVik.Common.List.IKeyList)
+      {
+        string keyColumnName = ((BriveVik.Common.List.IKeyList)typedList).KeyColumnName;
+        // An empty key name falls through to the other sources.
+        if (!string.IsNullOrEmpty(keyColumnName)) return keyColumnName;
+      }
+      if (list is IKeyColumnNameProvider)
+      {
+        // Returned even if null or empty; the table is then not checked.
+        return ((IKeyColumnNameProvider)list).KeyColumnName;
+      }
+      if (list is IResultTableProvider)
+      {
+        list = ((IResultTableProvider)list).GetResultTable();
+      }
+      if (list is IDataTable)
+      {
+        var table = (IDataTable)list;
+        if (table.PrimaryKey != null && table.PrimaryKey.GetLength(0) > 0)
+        {
+          return table.PrimaryKey[0].ColumnName;
+        }
+      }
+
+      return null;
+    }
+
+    /// <summary>
     /// Override CreatePropertyDescriptor to return a subclass of ProxyPropertyDescriptor with other
     /// caption or hide rules.
     /// </summary>

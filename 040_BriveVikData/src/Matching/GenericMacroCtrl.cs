@@ -154,7 +154,7 @@ namespace BriveVik.Data.Matching
             else
             {
                 // Without AutoSize the preferred size is computed from a fixed base of 500 by 365.
-                return this.CalcPreferredSizeFixed(500, 365, proposedSize);
+                return PreferredSizeCalculations.CalcPreferredSizeFixed(this, 500, 365, proposedSize);
             }
         }
 

@@ -10,7 +10,6 @@ namespace BriveVik.Data.Matching
 	using BriveVik.Common.Controls;
 	using System.ComponentModel;
 	using BriveVik.Data.Aggregation;
-	using BriveVik.Common.Controls.Textfields.Bausteine;
 	using BriveVik.Common.Logging;
 	using BriveVik.Common.Controls.Localization;
 	using BriveVik.Common.Controls.Containers;
@@ -40,7 +39,7 @@ namespace BriveVik.Data.Matching
 			if (AutoSize)
 				return AutoSizeHelper.GetPreferredAutoSize(this);
 			else
-				return this.CalcPreferredSizeFixed(500, 365, proposedSize);
+				return PreferredSizeCalculations.CalcPreferredSizeFixed(this, 500, 365, proposedSize);
 		}
 
 		Size IMinimumSizeEx.GetScrollFreeMinimumSize()

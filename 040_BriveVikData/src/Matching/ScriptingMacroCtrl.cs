@@ -79,7 +79,7 @@ namespace BriveVik.Data.Matching
             }
             else
             {
-                return this.CalcPreferredSizeFixed(500, 200, proposedSize);
+                return PreferredSizeCalculations.CalcPreferredSizeFixed(this, 500, 200, proposedSize);
             }
         }
 

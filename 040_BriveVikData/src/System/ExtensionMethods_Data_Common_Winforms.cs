@@ -22,7 +22,7 @@ namespace System
         {
             // The scale factor is read on every call, so the result follows the DPI in effect at
             // that moment. Only the horizontal factor is used, because this is a width.
-            var af = Windows.Forms.HighDPIExtensionMethods.GetAutoScaleFactor();
+            var af = Windows.Forms.HighDPIExtensionMethods.GetAutoScaleFactor(IntPtr.Zero);
             return column.GetDisplayWidth(af.Width, defaultValue);
         }
 
@@ -32,7 +32,7 @@ namespace System
         /// </summary>
         public static int GetDisplayWidth(this PropertyDescriptor pd, int defaultValue = -1)
         {
-            var af = Windows.Forms.HighDPIExtensionMethods.GetAutoScaleFactor();
+            var af = Windows.Forms.HighDPIExtensionMethods.GetAutoScaleFactor(IntPtr.Zero);
             return pd.GetDisplayWidth(af.Width, defaultValue);
         }
 
@@ -42,7 +42,7 @@ namespace System
         /// </summary>
         public static void SetDisplayWidth(this Column column, int width)
         {
-            var af = Windows.Forms.HighDPIExtensionMethods.GetAutoScaleFactor();
+            var af = Windows.Forms.HighDPIExtensionMethods.GetAutoScaleFactor(IntPtr.Zero);
             column.SetDisplayWidth(af.Width, width);
         }
 

@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using BriveVik.Common.Diagnostics;
-using BriveVik.Common.Windows.Forms;
-using BriveVik.Common.Windows.Forms.WizardForm;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;

@@ -12,7 +12,6 @@ using System.Xml;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Graphics;
 using LumenWorks.Framework.IO.Csv;
-using BriveVik.Common.Str;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Drawing;

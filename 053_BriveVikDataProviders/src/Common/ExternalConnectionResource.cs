@@ -1,5 +1,4 @@
 using BriveVik.Common.Interfaces.ExternalResources;
-using BriveVik.Common.Stammdaten;
 
 namespace BriveVik.Data.Providers.Common
 {

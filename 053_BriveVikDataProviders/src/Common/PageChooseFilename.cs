@@ -1,4 +1,5 @@
 #region Using Directives
+using System.Threading.Tasks;
 
 using System;
 using System.Windows.Forms;

@@ -5,10 +5,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using BriveVik.Common.Drawing;
 using BriveVik.Data.Providers;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Utilities.Extensions;
 
 #endregion
 namespace BriveVik.Data.Providers.Common

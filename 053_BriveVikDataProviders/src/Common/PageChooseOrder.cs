@@ -11,10 +11,7 @@ using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
 using BriveVik.Common.Utilities;
-using BriveVik.Common.Utilities.IO;
 using BriveVik.Common.Winforms;
-using BriveVik.Common.ViewModels;
-using BriveVik.Common.Windows;
 
 namespace BriveVik.Data.Providers.Common
 {

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Resources = BriveVik.Data.Providers.Properties.Resources;
 using System;
 using System.ComponentModel;
@@ -13,7 +14,6 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.IO;
 using BriveVik.Common.IO.FileProviders;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Storage;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Providers.Properties;

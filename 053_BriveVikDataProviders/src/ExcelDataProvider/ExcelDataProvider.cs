@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using IImage = BriveVik.Drawing.IImage;
 using Resources = BriveVik.Data.Providers.Properties.Resources;
 using System;
@@ -13,7 +14,6 @@ using BriveVik.C1Excel;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Exceptions;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ExternalResources;
@@ -30,8 +30,6 @@ using BriveVik.Data.FormatSettings;
 using BriveVik.Data.Providers.Properties;
 using BriveVik.Data.Providers.UI.WinformsPropertyEditors;
 using C1.C1Excel;
-using BriveVik.Primitives;
-using BriveVik.WinApi.Application;
 
 
 namespace BriveVik.Data.Providers.ExcelDataProvider

@@ -81,7 +81,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 			_s.IgnoreZoomLevel = !UseZoomdependentDetails;
 			if (Mask != null && !Mask.IsInfinite) {
 				// insert mask in style:
-				_s.Mask = new Geometry.PolygonF(Mask.Mask.BoundingBox);
+				_s.Mask = new BriveVik.Geometry.PolygonF(Mask.Mask.BoundingBox);
 			}
 			return _s;
 		}

@@ -34,11 +34,3 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element.Helper
     {
     }
 }
-
-namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
-{
-    /// <summary>Resource class of the layer creation properties' texts (named by DefaultResourceClass).</summary>
-    internal static class Physical_Creation_Resources
-    {
-    }
-}

@@ -1,3 +1,4 @@
+using AmpelValues = BriveVik.Data.Common.Matching.MatchCalculator.AmpelValues;
 using System;
 using System.Data;
 using System.Drawing;
@@ -488,11 +489,11 @@ namespace BriveVik.Data.Matching {
             // (0) for no matched targets or under 50% of records; otherwise yellow (1). Example:
             // 60% targets and 90% records give 1.
             if (MatchedMapElementsPercent > 50.0 && MatchedRecordsPercent > 95.0f) {
-                ampel1.Wert = 2;
+                ampel1.Wert = AmpelValues.Green;
             } else if (MatchedMapElementsPercent == 0.0 || MatchedRecordsPercent < 50f) {
-                ampel1.Wert = 0;
+                ampel1.Wert = AmpelValues.Red;
             } else {
-                ampel1.Wert = 1;
+                ampel1.Wert = AmpelValues.Yellow;
             }
         }
 
@@ -530,7 +531,7 @@ namespace BriveVik.Data.Matching {
             }
 
             // 255 marks the cleared state, outside the 0 to 2 range used for results.
-            ampel1.Wert = 255;
+            ampel1.Wert = (AmpelValues)255;
         }
 
         #region Ereignisse

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using BriveVik.Data.Common.Aggregation;
 using BriveVik.Data.Common.Columns.RowState;

@@ -1,9 +1,6 @@
 using System.ComponentModel;
 using BriveVik.Common.Controls.TypeEditors;
-using BriveVik.Common.Forms;
-using BriveVik.Common.Resources;
 using BriveVik.Common.UIElements;
-using SRCMN = BriveVik.Common.Resources.SRCommon;
 
 namespace BriveVik.Data.Common.TypeConverters
 {

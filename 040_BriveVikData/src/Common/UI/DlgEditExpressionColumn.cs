@@ -3,7 +3,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Textfields;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Help;
 using BriveVik.Common.Logging;

@@ -1,7 +1,5 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Exceptions;
-using BriveVik.Common.Layout;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Common.Graphics;
 

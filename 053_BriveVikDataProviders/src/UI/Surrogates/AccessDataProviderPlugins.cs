@@ -20,7 +20,6 @@ using TableType = BriveVik.Data.Providers.ExcelDataProvider.TableType;
 using BriveVik.Data.Providers.ClipboardDataProvider;
 using BriveVik.Common.Controls;
 using System.Windows.Forms.Design;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Providers.DMPDataProvider;
 

@@ -6,7 +6,6 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Providers.Common;
 using BriveVik.Data.Providers.DMPDataProvider;
 using BriveVik.Data.Providers.Properties;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 
 namespace BriveVik.Data.Providers.UI.Surrogates
 {

@@ -10,7 +10,6 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Data.Providers.Common;
 using BriveVik.Data.Providers.ExcelDataProvider;
 using BriveVik.Data.Providers.Properties;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 using TableType = BriveVik.Data.Providers.ExcelDataProvider.TableType;
 
 namespace BriveVik.Data.Providers.UI.Surrogates

@@ -7,7 +7,6 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Data.Providers.Common;
 using BriveVik.Data.Providers.ExcelDataProvider_old;
 using BriveVik.Data.Providers.Properties;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 
 namespace BriveVik.Data.Providers.UI.Surrogates
 {

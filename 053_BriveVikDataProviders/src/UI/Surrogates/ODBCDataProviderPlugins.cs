@@ -12,7 +12,6 @@ using BriveVik.Common.UIElements;
 using BriveVik.Data.Providers.Common;
 using BriveVik.Data.Providers.ODBCDataProvider;
 using BriveVik.Data.Providers.Properties;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 using BriveVik.Drawing.Design;
 
 namespace BriveVik.Data.Providers.UI.Surrogates

@@ -15,7 +15,6 @@ using BriveVik.Common;
 using BriveVik.Data.Providers.Properties;
 using BriveVik.Common.UIElements;
 using BriveVik.Drawing.Design;
-using CC=BriveVik.Common.PropertyGrid.LtPropertySpec;
 
 namespace BriveVik.Data.Providers.UI.Surrogates
 {

@@ -11,7 +11,6 @@ using BriveVik.Common;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Common.Controls.TypeEditors._Aggregation;
 using BriveVik.Common.Controls.TypeEditors.Services;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Graphics;
@@ -51,7 +50,7 @@ namespace BriveVik.Data.Common.Views.Editors
             CaptionXamlImageDefinition = BriveVik.Common.Resources.AbfrageBearbeiten;
 
             // do dpi settings
-            var sf=GetAutoScaleFactor();
+            var sf=this.GetAutoScaleFactor();
             // The designer distance is given in 96-DPI units and is scaled by the page's
             // auto-scale factor.
             splitContainer1.SplitterDistance = splitContainer1.SplitterDistance.Scale(sf);
@@ -612,7 +611,7 @@ namespace BriveVik.Data.Common.Views.Editors
                 var desc = (IUITypeDescriptor)factory;
 
                 var desc2 = new TypeDescription();
-                if (desc.GetTypeDescription(desc2, null, size, false))
+                if (desc.GetTypeDescription(desc2, null, size))
                 {
                     ToolStripMenuItem item = new ToolStripMenuItem(desc2.Caption,
                         desc2.GetIcon(new IconProviderArgs(size, BackColor.FromGDI(), WinformsFactory.Default)).ToGDI());

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Data;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.UIElements;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common.Extensions;
 using BriveVik.Data.Common.Specialized;
@@ -412,7 +411,7 @@ namespace BriveVik.Data.Common.Views.Editors
         isNew = true;
       }
       var wiz = new BriveVik.Common.Controls.Wizard.WizardDialog();
-      wiz.WizardMode = BriveVik.Common.Controls.Wizard.WizardModes.Help;
+      wiz.WizardMode = BriveVik.Common.Controls.Wizard.WizardModes.Tabbed;
       wiz.SetHelpProvider("Dialog_Join");
 
       var edit = editor;

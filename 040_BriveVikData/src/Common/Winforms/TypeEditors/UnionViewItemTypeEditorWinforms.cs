@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms.Design;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.LiveUpdate.Models;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common.Specialized;

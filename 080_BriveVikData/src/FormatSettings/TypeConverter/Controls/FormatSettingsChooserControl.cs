@@ -114,7 +114,7 @@ namespace BriveVik.Data.FormatSettings.TypeConverter.Controls
 			}
 			// The dialog edits the selected instance in place; ValueChanged is raised whatever the
 			// dialog result is.
-			FormatSettingsProvider.Current.DisplaySettingsDialog(this, fs);
+			(FormatSettingsProvider.Current as BriveVik.Data.Common.Winforms.IFormatSettingsProviderUI)?.DisplaySettingsDialog(this.ToIWindow(), fs);
 			if (ValueChanged != null)
 			{
 				ValueChanged(this, EventArgs.Empty);

@@ -4,7 +4,7 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
     {
 		public DlgEditScriptedText()
 		{
-			WizardMode = BriveVik.Common.Controls.Wizard.WizardModes.HelpVisible;
+			WizardMode = BriveVik.Common.Controls.Wizard.WizardModes.Tabbed;
 			// The dialog keeps its own title and description instead of taking them from the page.
 			ApplyPageCaption = false;      
 			ApplyPageDescription = false;

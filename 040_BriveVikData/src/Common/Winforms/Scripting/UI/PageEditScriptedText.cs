@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.TypeEditors.Forms.FontEditForm_Controls;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Resources;
 using BriveVik.Data.Common.Scripting;
 
 namespace BriveVik.Data.Common.Winforms.Scripting.UI

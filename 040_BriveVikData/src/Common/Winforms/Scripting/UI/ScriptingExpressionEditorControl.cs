@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Common;
-using BriveVik.Common.Applications.Tasks;
 using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common.Scripting;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Forms;
 using BriveVik.Common;
-using BriveVik.Common.Applications.Tasks;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Common.UI;
