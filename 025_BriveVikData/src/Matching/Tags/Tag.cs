@@ -43,7 +43,7 @@ namespace BriveVik.Data.Matching.Tags
 		{
 		}
 
-		public Tag(string columnName, string ColumnCaption, AggregationMode? mode)
+		public Tag(string columnName, string ColumnCaption, AggregationMode? mode = null)
 		{
 			m_ColumnName=columnName;
 			m_ColumnCaption=ColumnCaption;

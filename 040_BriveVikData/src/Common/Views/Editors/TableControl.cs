@@ -202,7 +202,7 @@ namespace BriveVik.Data.Common.Views.Editors
 
 			// Scplate auf dem Tabellennamen herumstellen
 			Control control =
-				panelColumns.Controls.OfType<TableColumnItem>().Where(itm => itm.AllColumns).FirstOrDefault() ?? panelTitle;
+				(Control)panelColumns.Controls.OfType<TableColumnItem>().Where(itm => itm.AllColumns).FirstOrDefault() ?? panelTitle;
 
 			return GetControlLocation(control);
 		}
@@ -509,7 +509,7 @@ namespace BriveVik.Data.Common.Views.Editors
 			lblTitle.Cursor = Cursors.SizeAll;
 			resources.ApplyResources(lblTitle, "lblTitle");
 			lblTitle.Name = "lblTitle";
-			lblTitle.SkipCategories = (UIElementFlags)1;
+			lblTitle.SkipCategories = 1;
 			lblTitle.UseVisualStyleRenderer = false;
 			lblTitle.Click += lblTitle_Click;
 			lblTitle.MouseDown += lblTitle_MouseDown;

@@ -1,0 +1,34 @@
+using System;
+using System.Globalization;
+using BriveVik.Common.Interfaces;
+using BriveVik.Common.TypeConverter;
+using Xunit;
+
+namespace Easymap.Tests.Common
+{
+    public class TypeConverterTests
+    {
+        [Fact]
+        public void DegreeConverterFormatsAndParsesAngles()
+        {
+            var converter = new DegreeFloatConverter();
+            bool decimalDegree = DegreeFormatter.UseDecimalDegree;
+            try
+            {
+                DegreeFormatter.UseDecimalDegree = false;
+                string text = (string)converter.ConvertTo(null, CultureInfo.InvariantCulture, 9.5f, typeof(string));
+                Assert.Contains("°", text);
+                Assert.Equal(9.5f, (float)converter.ConvertFrom(null, CultureInfo.InvariantCulture, text), 3);
+
+                DegreeFormatter.UseDecimalDegree = true;
+                Assert.EndsWith("°", (string)converter.ConvertTo(null, CultureInfo.InvariantCulture, 12.25, typeof(string)));
+
+                Assert.Equal(0f, converter.ConvertFrom(null, CultureInfo.InvariantCulture, DBNull.Value));
+            }
+            finally
+            {
+                DegreeFormatter.UseDecimalDegree = decimalDegree;
+            }
+        }
+    }
+}
