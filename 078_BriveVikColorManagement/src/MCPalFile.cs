@@ -3,7 +3,7 @@ namespace BriveVik.ColorManagement
     /// <summary>
     /// Declared here with no members.
     /// </summary>
-    public class MCPalFile
+    public partial class MCPalFile
     {
     }
 }

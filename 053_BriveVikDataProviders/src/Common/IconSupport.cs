@@ -1,5 +1,5 @@
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resources;
+using Resources = BriveVik.Common.Resources;
 using BriveVik.Drawing;
 using System.Drawing;
 

@@ -3,7 +3,6 @@ using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Resources;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Providers.Common;
