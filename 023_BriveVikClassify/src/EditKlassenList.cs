@@ -563,12 +563,12 @@ namespace BriveVik.Classify
             // when ShowFormattedVonBis is on, so by default the cell shows the full value text.
             r.Cells[ColumnVon.Index].Value = 
                 wk.von == null ? m_offeneKlassengrenze :
-                (wk.von is IFormattable && m_showFormattedVonBis ? (wk.von as IFormattable).ToString(Klassifizierung.FormatString, null) : wk.von.ToString());
+                FormatVonBis(wk.von);
             // The rest class bounds are read-only, with the grey read-only style set below.
             r.Cells[ColumnVon.Index].ReadOnly = isRestKlasse;
             r.Cells[ColumnBis.Index].Value = 
                 wk.bis == null ? m_offeneKlassengrenze :
-                (wk.bis is IFormattable && m_showFormattedVonBis ? (wk.bis as IFormattable).ToString(Klassifizierung.FormatString, null) : wk.bis.ToString());
+                FormatVonBis(wk.bis);
             r.Cells[ColumnBis.Index].ReadOnly = isRestKlasse;
             // These are placeholders; UpdateBelegungen fills in the real counts and sums later.
             r.Cells[ColumnBelegung.Index].Value = "0";
@@ -1108,6 +1108,7 @@ namespace BriveVik.Classify
                 wk.FarbeExplizit = true;
                 Klassifizierung.EndInit();
                 Klassifizierung.RaiseChanged();
+                RaiseExplizitFlagChanged();
             }
             else if (cell.ColumnIndex == ColumnBild.Index && ColumnBild.Visible)
             {
@@ -1134,6 +1135,7 @@ namespace BriveVik.Classify
                 wk.SymbolsizeExplizit = true;
                 Klassifizierung.EndInit();
                 Klassifizierung.RaiseChanged();
+                RaiseExplizitFlagChanged();
             }
         }
 

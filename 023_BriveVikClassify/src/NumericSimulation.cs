@@ -97,7 +97,7 @@ namespace BriveVik.Classify
 			return float.NaN;
 		}
 
-		public static object GetFromDouble(double d, Type t)
+		public static object GetFromDouble(this double d, Type t)
 		{
 			if(!System.MathEx.IsFinite(d))
 				return null;

@@ -15,8 +15,8 @@ namespace BriveVik.WindowlessComponents
   public GetAtEventArgs(  EventArgs             e,
                           LTDrawingF.PointF     point,
                           MessageTypes     messageType,
-                          bool             handled,
-                          bool             catched): base(e)
+                          bool             handled = false,
+                          bool             catched = false): base(e)
   {
    this.Point    = point;
    this.Handled  = handled;

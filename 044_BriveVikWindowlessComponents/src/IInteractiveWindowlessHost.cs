@@ -6,7 +6,6 @@ using System.Collections;
 
 
 
-using gfd= BriveVik.Geometry.Drawing;
 using System.Xml.Serialization;
 
 using BriveVik.Geometry;
@@ -18,13 +17,11 @@ using System.ComponentModel;
 using lt= BriveVik;
 
 
-using BriveVik.Geometry.Drawing.LDDocument;
 
 using lwc= BriveVik.WindowlessComponents;
 using BriveVik.Drawing;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics.Metric;
-using ggd=BriveVik.Geometry.Drawing;
 using BriveVik.Common;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.EventHandlers;

@@ -1,5 +1,4 @@
 using System;
-using gfd=BriveVik.Geometry.Drawing;
 using BriveVik.Geometry;
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.Graphics.Metric;

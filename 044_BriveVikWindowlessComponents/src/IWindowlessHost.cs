@@ -10,7 +10,7 @@ namespace BriveVik.WindowlessComponents
 	/// <summary>
 	/// Defines the behaviour of a control hosting windowless components.
 	/// </summary>
-	public interface IWindowlessHost : IDisposable, ILTContainer, IXmlSerializable
+	public interface IWindowlessHost : IDisposable, ILTContainer, IXmlSerializable, IHasDrawingFactory
 	{
 		/// <summary>
 		/// Gets or sets the measurement target.

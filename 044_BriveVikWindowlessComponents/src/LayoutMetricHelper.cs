@@ -1,7 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.PathExtended;
 using System;
 using SD = System.Drawing;
 using System.Drawing.Imaging;

@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.PathExtended;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Common.ComponentModel;
 

@@ -5,7 +5,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
-using BriveVik.Geometry.IO;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 #endregion
 

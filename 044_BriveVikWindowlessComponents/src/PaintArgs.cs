@@ -72,8 +72,8 @@ namespace BriveVik.WindowlessComponents
    {
     // Factors from display units to the page unit, worked out separately for each axis since DpiX
     // and DpiY can differ.
-    var unitxf = GraphicsUnitSupport.GetDestPerSrcUnits(GraphicsUnit.Display, pageArgs.Graphics.PageUnit, pageArgs.Graphics.DpiX);
-    var unityf = GraphicsUnitSupport.GetDestPerSrcUnits(GraphicsUnit.Display,  pageArgs.Graphics.PageUnit, pageArgs.Graphics.DpiY);
+    var unitxf = GraphicsUnitSupport.GetDestPerSrcUnits(GraphicsUnit.Display, (GraphicsUnit)pageArgs.Graphics.PageUnit, pageArgs.Graphics.DpiX);
+    var unityf = GraphicsUnitSupport.GetDestPerSrcUnits(GraphicsUnit.Display,  (GraphicsUnit)pageArgs.Graphics.PageUnit, pageArgs.Graphics.DpiY);
 
     m_PhysicalBounds.X = (int)Math.Round(m_PhysicalBounds.X * unitxf);
     m_PhysicalBounds.Y = (int)Math.Round(m_PhysicalBounds.Y * unityf);

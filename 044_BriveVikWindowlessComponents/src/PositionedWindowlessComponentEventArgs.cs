@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using LTDrawingF = BriveVik.Drawing;
+using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Shapes;
 using BriveVik.Geometry;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents
 {

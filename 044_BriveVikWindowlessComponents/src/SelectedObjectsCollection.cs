@@ -17,6 +17,14 @@ namespace BriveVik.WindowlessComponents
             // Sorted by Name, so two components with the same name compare as equal in the tree.
             Comparer = WCByNameComparer.Instance;
         }
+
+        /// <summary>
+        /// Das Element an der Stelle index, in der Reihenfolge nach Name.
+        /// </summary>
+        public WindowlessComponent this[int index]
+        {
+            get { return ((IList<WindowlessComponent>)this)[index]; }
+        }
     }
 
     internal class WCByNameComparer : IComparer<WindowlessComponent>

@@ -14,7 +14,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Metafiles;
 using BriveVik.Geometry;
 using BriveVik.WindowlessComponents.Factories;
 using BriveVik.WindowlessComponents.Theming;
@@ -3289,6 +3288,15 @@ namespace BriveVik.WindowlessComponents
                 lwr.Write("CustomVisibilityController", (IXmlSerializable)m_customVisibilityController, new LTXmlWriterHelper.WriteOptions() { OmitTypeAttribute = true } );
             if (this.m_customSignatureScalingController is IXmlSerializable)
                 lwr.Write("CustomSignatureScalingController", (IXmlSerializable)this.m_customSignatureScalingController, new LTXmlWriterHelper.WriteOptions() { OmitTypeAttribute = true });
+        }
+
+        /// <summary>
+        /// Zentimeter je Koordinateneinheit (1, wenn keine Layout-Metrik gilt); MeasurementUnits rechnet damit.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public float MeasurementScale
+        {
+            get { return this.GetCmPerCoord(); }
         }
 
         public virtual SizeMode SizeMode

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Utilities;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Common.GDI;
 
 namespace BriveVik.WindowlessComponents
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Common.Utilities;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;

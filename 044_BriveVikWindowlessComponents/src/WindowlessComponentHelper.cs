@@ -3,9 +3,7 @@ using System.ComponentModel;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Drawing2D.ExtensionMethods;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Winforms.ExtensionMethods;
 
 namespace BriveVik.WindowlessComponents
 {

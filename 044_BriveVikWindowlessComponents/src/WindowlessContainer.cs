@@ -12,16 +12,15 @@ using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
+using DrawActionEnum = BriveVik.WindowlessComponents.DrawAction;
 using BriveVik.Common;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using BriveVik.WinApi;
 using BriveVik.WindowlessComponents.Theming;
-using BriveVik.Common.Selection;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Attributes;
-using BriveVik.Common.Theming;
 using BriveVik.WindowlessComponents.Events;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 

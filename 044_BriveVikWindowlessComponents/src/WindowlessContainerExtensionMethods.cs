@@ -6,7 +6,6 @@ using BriveVik.WindowlessComponents;
 using BriveVik.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using BriveVik.Drawing.Helper;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 

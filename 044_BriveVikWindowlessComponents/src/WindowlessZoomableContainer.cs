@@ -136,8 +136,8 @@ namespace BriveVik.WindowlessComponents
       if (tc == null)
         return (1.0f, 1.0f);
 
-      float scaleWe = Math.Abs(tc.GetScaleX());
-      float scaleNs = Math.Abs(tc.GetScaleY());
+      float scaleWe = Math.Abs(MatrixExtensions.GetScaleX(tc));
+      float scaleNs = Math.Abs(MatrixExtensions.GetScaleY(tc));
       return (scaleWe, scaleNs);
     }
 

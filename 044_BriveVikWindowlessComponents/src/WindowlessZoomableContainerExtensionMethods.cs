@@ -135,7 +135,7 @@ namespace BriveVik.WindowlessComponents
 
         public static void ZoomWidenedRect(this IWindowlessZoomableContainer zoomableContainer, RectangleF frtneu)
         {
-            frtneu = frtneu.Scale(1 + ZoomWidenedFactor, 1 + ZoomWidenedFactor);
+            frtneu = RectangleFExtensions.Scale(frtneu, 1 + ZoomWidenedFactor, 1 + ZoomWidenedFactor);
             ZoomRect(zoomableContainer, frtneu);
         }
 
@@ -157,7 +157,7 @@ namespace BriveVik.WindowlessComponents
                     if (fScaleHor > ipsc.GetMaxSupportedScale())
                     {
                         var fScale2 = fScaleHor * 1.1F / ipsc.GetMaxSupportedScale();
-                        frtneu = frtneu.Scale(fScale2, fScale2);
+                        frtneu = RectangleFExtensions.Scale(frtneu, fScale2, fScale2);
                     }
                 }
                 zoomableContainer.Viewport = new ParallelogramF(frtneu);

@@ -1,9 +1,7 @@
 using System;
 using BriveVik.Maps.Providers;
-using BriveVik.Common.Drawing.Collections;
 using BriveVik.Geometry;
 using BriveVik.Drawing;
-using BriveVik.Common.Drawing.Graphics;
 using BriveVik.Common;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Providers.Browsing;

@@ -1,7 +1,6 @@
 using BriveVik.Drawing;
 using BriveVik.Maps;
 using BriveVik.Projection;
-using BriveVik.Projection.OGC_WKT;
 
 namespace BriveVik.Maps.Providers
 {

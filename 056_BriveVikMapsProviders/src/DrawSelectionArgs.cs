@@ -1,6 +1,5 @@
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Styles;
-using BriveVik.Maps.Providers.Rendering;
 using BriveVik.Maps.Layout.Styles;
 
 namespace BriveVik.Maps.Providers

@@ -1,6 +1,5 @@
 using BriveVik.Drawing;
 using BriveVik.Projection;
-using BriveVik.Projection.OGC_WKT;
 
 namespace BriveVik.Maps.Providers
 {

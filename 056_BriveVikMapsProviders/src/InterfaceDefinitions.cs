@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
-using BriveVik.Configuration;
-using BriveVik.Display;
 using BriveVik.Drawing;
 using System.ComponentModel;
 using BriveVik.Maps.Providers.Browsing;
-using BriveVik.Maps.DataManagement;
 using BriveVik.Common;
 using BriveVik.Data.Common;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Low.Metadata;
 using System.Collections;
 
 namespace BriveVik.Maps.Providers

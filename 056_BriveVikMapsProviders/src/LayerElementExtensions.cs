@@ -1,7 +1,5 @@
-using BriveVik.Common.Drawing;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
-using BriveVik.Maps.Layout.GpsMaps;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.Coordinates;
 using BriveVik.Maps.Providers.Layout;

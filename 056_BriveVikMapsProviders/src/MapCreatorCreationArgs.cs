@@ -1,5 +1,4 @@
 using BriveVik.Common.ComponentModel;
-using BriveVik.Maps.Providers.Layers;
 
 namespace BriveVik.Maps.Providers
 {

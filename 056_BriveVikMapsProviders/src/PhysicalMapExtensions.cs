@@ -1,7 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.Strings;
 using BriveVik.Maps.Providers.Browsing;
-using BriveVik.Maps.Providers.Browsing.ConnectionModification;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Projection;
 using System;

@@ -4,7 +4,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
 using BriveVik.Common.Strings;
 using BriveVik.Maps.Providers.Properties;
-using BriveVik.Maps.Providers.SimpleReaders;
 using BriveVik.Projection;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using BriveVik.Common.Drawing;
 
 
 namespace BriveVik.Maps.Providers

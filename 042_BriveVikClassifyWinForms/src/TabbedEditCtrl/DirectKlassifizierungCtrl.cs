@@ -5,6 +5,7 @@ using BriveVik.Classify.WinForms.UI;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Containers;
+using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Classify.WinForms.TabbedEditCtrl

@@ -625,6 +625,15 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl {
 				new string[] { BriveVik.Classify.WinForms.Properties.Resources.txtFlächeninhalt, BriveVik.Classify.WinForms.Properties.Resources.txtHöheBreite }) {
 
 		}
+
+		/// <summary>
+		/// Replaces the display text of one mode; modes not in the list stay unchanged.
+		/// </summary>
+		public void ChangeDescription(ProportinalKlassifizierungPropModes mode, string description) {
+			int index = Array.IndexOf(m_Values, mode);
+			if (index >= 0 && index < m_Descriptions.Length)
+				m_Descriptions[index] = description;
+		}
 	}
 
 	class ProportinalKlassifizierungPropModesEditor : BriveVik.Drawing.Design.LTTypeEditor {

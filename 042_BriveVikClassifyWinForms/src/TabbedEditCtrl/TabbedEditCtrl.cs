@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using BriveVik.Classify;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Standard;
 using BriveVik.Common.Registry;
 using BriveVik.Classify.WinForms.UI.EditCtrlCommands;
 using BriveVik.Common.Controls.Containers;

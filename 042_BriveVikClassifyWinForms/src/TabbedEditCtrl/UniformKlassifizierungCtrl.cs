@@ -13,7 +13,6 @@ using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.TypeConverter;
-using BriveVik.Common.Winforms.Controls;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Common.Winforms;

@@ -13,7 +13,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
         private System.Windows.Forms.ToolTip toolTip1;
         private BriveVik.Common.Controls.PropertyEditors.SettingsGrid settingsGrid1;
         private BriveVik.Common.Controls.PropertyEditors.SettingsGridItem settingsGridItemAuchOhneDatenwert;
-        private BriveVik.Classify.WinForms.UI.EditKlassenList klassenliste;
+        private BriveVik.Classify.EditKlassenList klassenliste;
 
         private void InitializeComponent()
         {
@@ -24,7 +24,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.settingsGrid1 = new BriveVik.Common.Controls.PropertyEditors.SettingsGrid();
             this.settingsGridItemAuchOhneDatenwert = new BriveVik.Common.Controls.PropertyEditors.SettingsGridItem();
-            this.klassenliste = new BriveVik.Classify.WinForms.UI.EditKlassenList();
+            this.klassenliste = new BriveVik.Classify.EditKlassenList();
             ((System.ComponentModel.ISupportInitialize)(this.settingsGrid1)).BeginInit();
             this.SuspendLayout();
             // 
@@ -46,7 +46,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             // 
             this.klassenliste.CustomTagType = null;
             resources.ApplyResources(this.klassenliste, "klassenliste");
-            this.klassenliste.EditedFeature = BriveVik.Classify.WinForms.TabbedEditCtrl.EditedFeature.COLOR;
+            this.klassenliste.EditedFeature = BriveVik.Classify.EditedFeature.COLOR;
             this.klassenliste.AllowShowSum = false;
             this.klassenliste.Name = "klassenliste";
             // 

@@ -273,7 +273,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             m_klassifizierung.EndInit();
             m_klassifizierung.RaiseChanged();
 
-            TabbedEditCtrl.Internal.EditHelper.SyncKlassenbezeichnung(m_klassifizierung.Klassen[0], m_klassifizierungFuerKlassenliste.Restklasse);
+            Internal.EditHelper.SyncKlassenbezeichnung(m_klassifizierung.Klassen[0], m_klassifizierungFuerKlassenliste.Restklasse);
         }
 
         private void CheckSettingAuchOhneDatenwert(Klassifizierung k)

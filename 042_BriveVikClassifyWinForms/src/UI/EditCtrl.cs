@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Classify.Helper;
-using BriveVik.Classify.Utils;
 using BriveVik.Classify.WinForms.TabbedEditCtrl.AnalysebereichUI;
 using BriveVik.Classify.WinForms.UI.EditCtrlCommands;
 using BriveVik.Common;
@@ -22,11 +21,9 @@ using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.CommandSupport.Controls;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
-using BriveVik.Drawing.Winforms.Extensions;
 
 #pragma warning disable LT0005
 

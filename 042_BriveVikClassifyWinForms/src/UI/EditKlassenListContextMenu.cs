@@ -28,7 +28,7 @@ namespace BriveVik.Classify.WinForms.UI
             {
                 Items.Add(new ToolStripSeparator());
             }
-            Items.Add(Helper.CreateMenuItem(c));
+            Items.Add(c.CreateMenuItem());
             m_commands.Add(c);
         }
         public void AddSeparator()

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Classify;
 using BriveVik.Drawing.Winforms;
-using BriveVik.CommonResources;
 
 namespace BriveVik.Classify.WinForms.UI
 {
@@ -134,7 +133,7 @@ namespace BriveVik.Classify.WinForms.UI
 
             // Symbol bars are scaled against the larger of the symbol sizes at the two ends of the
             // range.
-            if (m_editedFeature == BriveVik.Classify.WinForms.EditedFeature.Symbolsizes)
+            if (m_editedFeature == BriveVik.Classify.EditedFeature.Symbolsizes)
             {
                 maxSym = m_klassifizierung.Analyse(vmin).Symbolsize;
                 maxSym = Math.Max(m_klassifizierung.Analyse(vmax).Symbolsize, maxSym);

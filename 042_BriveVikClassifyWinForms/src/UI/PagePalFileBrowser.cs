@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using BriveVik.CommonResources;
 
 using BriveVik.Common.Graphics;
+using BriveVik.Drawing;
 using BriveVik.Classify.WinForms.Properties;
 
 namespace BriveVik.Classify.WinForms.UI

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using BriveVik.Classify;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
-using BriveVik.CommonResources;
 
 using BriveVik.Classify.WinForms.Properties;
 

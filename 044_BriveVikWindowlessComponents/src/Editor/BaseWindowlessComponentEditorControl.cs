@@ -4,8 +4,6 @@ using lwc= BriveVik.WindowlessComponents;
 using BriveVik.Common;
 using ltd= BriveVik.Drawing;
 using ltd2d= BriveVik.Drawing.Drawing2D;
-using ggd= BriveVik.Geometry.Drawing;
-using gfd= BriveVik.Geometry.Drawing;
 
 namespace BriveVik.WindowlessComponents.Editor
 {

@@ -8,8 +8,6 @@ using lwc= BriveVik.WindowlessComponents;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using gfd= BriveVik.Geometry.Drawing;
-using ggd= BriveVik.Geometry.Drawing;
 using BriveVik.Common.Graphics.Metric;
 
 namespace BriveVik.WindowlessComponents.Editor

@@ -18,7 +18,7 @@ namespace BriveVik.WindowlessComponents.Factories {
 		/// </summary>
 		static CustomSignatureScalingControllerFactory() {
 			Current= new CustomSignatureScalingControllerFactory();
-			AssemblyGlobalProperties.Initialize();
+			Properties.AssemblyGlobalProperties.Initialize();
 		}
 
 		public static CustomSignatureScalingControllerFactory Current {

@@ -17,7 +17,7 @@ namespace BriveVik.WindowlessComponents.Factories {
 		/// </summary>
 		static CustomVisibilityControllerFactory() {
 			Current= new CustomVisibilityControllerFactory();
-			AssemblyGlobalProperties.Initialize();
+			Properties.AssemblyGlobalProperties.Initialize();
 		}
 
 		public static CustomVisibilityControllerFactory Current {

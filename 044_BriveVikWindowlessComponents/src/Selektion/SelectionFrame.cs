@@ -10,7 +10,6 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.Common.Design;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
-using BriveVik.Common.ResourceLoader;
 using BriveVik.Common;
 using System.Windows.Forms;
 using WF= System.Windows.Forms;

@@ -103,7 +103,7 @@ namespace BriveVik.WindowlessComponents.Theming {
 				transformPixelToWorld= wc.InverseCompositeTransform;
 			}
 
-			MetricUnit unit= args.Unit.FromGraphicsUnit();
+			MetricUnit unit= MetricUnitExtensions.FromGraphicsUnit(args.Unit);
 
 			// Layout metrics ignore the output scale factor. Only the layout metric's
 			// world-per-unit ratio applies.

@@ -53,6 +53,7 @@ namespace BriveVik.Common.Controls.DataGridView
             ctl.Descriptor = GetDescriptor(rowIndex);
             UITypeDescriptorColumn column = DescriptorColumn;
             ctl.DataSource = column != null ? column.GetDataSource(rowIndex) : null;
+            ctl.CanDeleteValue = column != null && column.CanDeleteValue;
             ((IDataGridViewEditingControl)ctl).EditingControlFormattedValue = GetValue(rowIndex);
             ((IDataGridViewEditingControl)ctl).EditingControlValueChanged = false;
         }

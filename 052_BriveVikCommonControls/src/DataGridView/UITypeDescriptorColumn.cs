@@ -8,8 +8,9 @@ namespace BriveVik.Common.Controls.DataGridView
     /// <summary>
     /// Grid column whose cells show their value through a <see cref="UITypeDescriptor"/> and are
     /// edited with a drop-down tree of the values the <see cref="DataSourceRequested"/> handler
-    /// offers for the row. The descriptor comes from <see cref="UITypeDescriptorRequested"/>;
-    /// without a handler <see cref="UITypeDescriptor.Default"/> is used.
+    /// offers for the row (or <see cref="DataSource"/>). The descriptor is <see cref="Descriptor"/>,
+    /// replaceable per row by <see cref="UITypeDescriptorRequested"/>; without either
+    /// <see cref="UITypeDescriptor.Default"/> is used.
     /// </summary>
     public class UITypeDescriptorColumn : DataGridViewColumn
     {
@@ -48,6 +49,37 @@ namespace BriveVik.Common.Controls.DataGridView
 
         public event UITypeDescriptorRequestedHandler UITypeDescriptorRequested;
 
+        /// <summary>
+        /// Descriptor for every row; a <see cref="UITypeDescriptorRequested"/> handler can replace
+        /// it per row.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public UITypeDescriptor Descriptor { get; set; }
+
+        /// <summary>
+        /// Values offered in every row's drop-down; a <see cref="DataSourceRequested"/> handler
+        /// can replace them per row.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public object DataSource { get; set; }
+
+        /// <summary>
+        /// True when Delete in the cell's editor clears the value.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool CanDeleteValue { get; set; }
+
+        public override object Clone()
+        {
+            UITypeDescriptorColumn column = (UITypeDescriptorColumn)base.Clone();
+            column.Descriptor = Descriptor;
+            column.DataSource = DataSource;
+            column.CanDeleteValue = CanDeleteValue;
+            return column;
+        }
+
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public override DataGridViewCell CellTemplate
@@ -64,18 +96,20 @@ namespace BriveVik.Common.Controls.DataGridView
         internal object GetDataSource(int rowIndex)
         {
             if (DataSourceRequested == null)
-                return null;
+                return DataSource;
             DataSourceRequestedEventArgs e = new DataSourceRequestedEventArgs(Index, rowIndex);
+            e.DataSource = DataSource;
             DataSourceRequested(this, e);
             return e.DataSource;
         }
 
         internal UITypeDescriptor GetDescriptor(int rowIndex)
         {
-            UITypeDescriptor descriptor = null;
+            UITypeDescriptor descriptor = Descriptor;
             if (UITypeDescriptorRequested != null)
             {
                 UITypeDescriptorRequestedEventArgs e = new UITypeDescriptorRequestedEventArgs(Index, rowIndex);
+                e.Descriptor = descriptor;
                 UITypeDescriptorRequested(this, e);
                 descriptor = e.Descriptor;
             }

@@ -1,4 +1,4 @@
-using Extensions = BriveVik.Drawing.Extensions;
+using Extensions = BriveVik.Drawing.Winforms.Extensions;
 using System;
 using System.Windows.Forms;
 using BriveVik.Common.Graphics;

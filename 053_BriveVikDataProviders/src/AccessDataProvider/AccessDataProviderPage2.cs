@@ -19,7 +19,7 @@ namespace BriveVik.Data.Providers.AccessDataProvider
 
       public AccessDataProviderPage2()
       {
-         CaptionXamlImageDefinition = Resources.MSACCESS;
+         CaptionImageIconProvider = new IconSupport(BriveVik.Drawing.Winforms.Extensions.FromGDI(Resources.MSACCESS));
          this.chkUseSpaltenbeschriftungen.Visible = false;
          this.comboTyp.Items.Clear();
          this.comboTyp.Items.AddRange(new object[] { "Tabellen", "Abfragen" });

@@ -1,13 +1,30 @@
 namespace BriveVik.Data.Providers.Properties {
     /// <summary>
     /// Texts, connection strings and SQL templates of the data providers. The icons are XAML image
-    /// definitions, here blank placeholders of 16 x 16.
+    /// definitions, here blank placeholders of 16 x 16; DISTMAN, LTSPEZIAL, MSACCESS and MSEXCEL are
+    /// icons, blank placeholders of 32 x 32.
     /// Connection strings: {0} file (or server), {1} open mode (or database); the SQL Server string
     /// takes {2} integrated security, {3} user, {4} password and the token [timeout].
     /// SQL templates: {0} table, {1} column list; the preview templates take {2} the row limit.
     /// </summary>
     public static class Resources {
         private const string BlankXaml = "<Canvas xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" Width=\"16\" Height=\"16\" />";
+
+        private static System.Drawing.Icon s_BlankIcon;
+
+        /// <summary>
+        /// Blank 32 x 32 placeholder for the icons the providers use as <see cref="System.Drawing.Icon"/>.
+        /// </summary>
+        private static System.Drawing.Icon BlankIcon {
+            get {
+                if (s_BlankIcon == null) {
+                    using (var bmp = new System.Drawing.Bitmap(32, 32)) {
+                        s_BlankIcon = System.Drawing.Icon.FromHandle(bmp.GetHicon());
+                    }
+                }
+                return s_BlankIcon;
+            }
+        }
 
         public static string Access12DataProviderDefaultConnectionString => "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};Mode={1};OLE DB Services={oledbservices};Persist Security Info=False";
         public static string AccessDataProviderCaption => "Microsoft Access";
@@ -24,7 +41,7 @@ namespace BriveVik.Data.Providers.Properties {
         public static string ClipboardDataProviderCaption => "Zwischenablage";
         public static string ClipboardDataProviderDescription => "Daten aus der Zwischenablage";
         public static string ClipboardDataProviderTablename => "Zwischenablage";
-        public static string DISTMAN => BlankXaml;
+        public static System.Drawing.Icon DISTMAN => BlankIcon;
         public static string DMPDataProviderCaption => "DMP-Datei";
         public static string DMPDataProviderDefaultExtension => ".dmp";
         public static string DMPDataProviderFilter => "DMP-Dateien (*.dmp)|*.dmp|Alle Dateien (*.*)|*.*";
@@ -56,9 +73,9 @@ namespace BriveVik.Data.Providers.Properties {
         public static string File0NotFound => "Die Datei {0} wurde nicht gefunden.";
         public static string File0NotFound2 => "Die Datei \"{0}\" wurde nicht gefunden.";
         public static string Keins => "(keins)";
-        public static string LTSPEZIAL => BlankXaml;
-        public static string MSACCESS => BlankXaml;
-        public static string MSEXCEL => BlankXaml;
+        public static System.Drawing.Icon LTSPEZIAL => BlankIcon;
+        public static System.Drawing.Icon MSACCESS => BlankIcon;
+        public static System.Drawing.Icon MSEXCEL => BlankIcon;
         public static string ODBC => BlankXaml;
         public static string ODBCDataProviderCaption => "ODBC-Datenquelle";
         public static string ODBCDataProviderDefaultSQL => "SELECT {1} FROM [{0}]";

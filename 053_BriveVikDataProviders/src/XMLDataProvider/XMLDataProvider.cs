@@ -12,6 +12,7 @@ using BriveVik.Common.IO;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Data.Providers.Properties;
+using BriveVik.Data.Providers.Common;
 using BriveVik.Drawing;
 
 namespace BriveVik.Data.Providers.XMLDataProvider

@@ -5,7 +5,6 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Strings;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
-using BriveVik.Data.DatenDok.Formate;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.Data;

@@ -1,5 +1,4 @@
 using System.Xml;
-using BriveVik.Common.PropertyGrid.Attributes;
 using BriveVik.Common.Xml;
 
 namespace BriveVik.Maps.Providers.Creation;

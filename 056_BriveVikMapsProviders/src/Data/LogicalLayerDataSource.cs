@@ -9,7 +9,6 @@ using System.Xml.Schema;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;

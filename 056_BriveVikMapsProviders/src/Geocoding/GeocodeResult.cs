@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 
 
 using BriveVik.Common.Xml;
-using BriveVik.Projection.Crs;
 
 namespace BriveVik.Maps.Providers.Geocoding {
     public class GeocodeResult :IXmlSerializable {

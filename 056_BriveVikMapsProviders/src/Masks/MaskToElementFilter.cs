@@ -3,7 +3,6 @@ using System.Collections;
 
 using BriveVik.Geometry;
 using BriveVik.Drawing;
-using BriveVik.CommonResources;
 
 namespace BriveVik.Maps.Providers.Masks
 {

@@ -1,5 +1,4 @@
 using BriveVik.Drawing;
-using BriveVik.Common.Messaging;
 using BriveVik.Common.Logging;
 
 

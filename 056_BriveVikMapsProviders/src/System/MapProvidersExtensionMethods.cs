@@ -6,7 +6,6 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Projection;
-using BriveVik.Maps.Providers.Rendering;
 using BriveVik.Maps.Providers.Styles;
 using BriveVik.Maps.Providers.SpecialSupports;
 

@@ -4,8 +4,6 @@ using BriveVik.Common;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Transformations;
-using BriveVik.Maps.Providers.Rendering;
 
 
 namespace System

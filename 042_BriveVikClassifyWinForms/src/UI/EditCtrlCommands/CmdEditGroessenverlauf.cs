@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Common;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.CommandSupport;
 
 namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.ComponentModel;
 
 namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands

@@ -7,7 +7,6 @@ using BriveVik.Classify.WinForms.UI;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Localization;
-using BriveVik.Common.Drawing;
 
 namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 {

@@ -7,7 +7,6 @@ using System.Xml;
 using BriveVik.Common.Xml;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Dialogs;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Controls.Localization;
 

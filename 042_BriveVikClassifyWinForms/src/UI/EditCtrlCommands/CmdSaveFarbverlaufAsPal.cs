@@ -7,6 +7,8 @@ using BriveVik.Common.Strings;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using GarlaRio = BriveVik.Common.GarlaRio;
+using DialogViewTypes = System.Windows.Forms.FileDialogExtender.DialogViewTypes;
 
 namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 {

@@ -1,4 +1,3 @@
-using BriveVik.Common.Numeric;
 using BriveVik.Projection;
 using BriveVik.Geometry;
 using BriveVik.Drawing;

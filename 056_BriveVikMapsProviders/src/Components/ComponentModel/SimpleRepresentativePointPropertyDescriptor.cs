@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using BriveVik.Projection;
 using BriveVik.Maps.Providers.Data;
-using BriveVik.Data.DatenDok.Formate;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Drawing;
 
