@@ -3,6 +3,7 @@ using BriveVik.Drawing;
 using BriveVik.Projection;
 using System;
 using System.Diagnostics;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers
 {

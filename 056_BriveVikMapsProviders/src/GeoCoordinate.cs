@@ -4,6 +4,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Spatial;
 using BriveVik.Drawing;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers
 {

@@ -5,6 +5,7 @@ using BriveVik.Drawing;
 using BriveVik.Common;
 
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.Browsing
 {

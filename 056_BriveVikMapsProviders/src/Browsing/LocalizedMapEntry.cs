@@ -8,6 +8,7 @@ using BriveVik.Common;
 using BriveVik.Common.Logging;
 using System.Globalization;
 using BriveVik.Maps.Providers.Properties;
+using Resources = BriveVik.Maps.Providers.Properties.Resources;
 
 namespace BriveVik.Maps.Providers.Browsing
 {

@@ -6,6 +6,7 @@ using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.Coordinates
 {
@@ -124,7 +125,7 @@ namespace BriveVik.Maps.Providers.Coordinates
 		public static IGeoBounds Scale(this IGeoBounds bounds, float factor)
 		{
 			var frt = bounds.ToRectangle(bounds.GetNativeSpatialReference());
-			frt.Scale(factor, factor);
+			RectangleFExtensions.Scale(frt, factor, factor);
 
 			if (bounds is GeoBoundsWithCache)
 			{
@@ -149,7 +150,7 @@ namespace BriveVik.Maps.Providers.Coordinates
 			var frtIntersect = RectangleF.Intersect(frt1, frt2);
 			// The share is relative to the area of bounds. A 10×10 bounds overlapping another by
 			// 5×10 gives 0.5, and 1 means bounds lies wholly inside other.
-			var result = frtIntersect.GetArea() / frt1.GetArea();
+			var result = RectangleFExtensions.GetArea(frtIntersect) / RectangleFExtensions.GetArea(frt1);
 			return result;
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SpecialSupports
 {

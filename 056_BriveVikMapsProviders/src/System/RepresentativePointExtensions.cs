@@ -4,6 +4,7 @@ using BriveVik.Common;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace System

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BriveVik.Geometry;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.Creation.Snapping
 {

@@ -9,6 +9,7 @@ using BriveVik.Maps.Providers.Data.Indices.Impementation;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
 using System.Collections.Generic;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.Data.Indices
 {

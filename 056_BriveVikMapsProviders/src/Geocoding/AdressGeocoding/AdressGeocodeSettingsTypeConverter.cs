@@ -1,4 +1,4 @@
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Data.Common;
 using System;

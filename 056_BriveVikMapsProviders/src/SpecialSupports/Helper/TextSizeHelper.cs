@@ -1,6 +1,7 @@
 using System;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.SpecialSupports.Helper
 {
