@@ -3,6 +3,7 @@ using System.Linq;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common;
 using BriveVik.Common.Registry;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Providers
 {

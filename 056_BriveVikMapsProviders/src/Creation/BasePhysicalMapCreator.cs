@@ -17,6 +17,7 @@ using Log = BriveVik.Common.Logging.CommandLog.Log;
 using BriveVik.Maps.Providers.Properties;
 using ProgressEventArgs = BriveVik.Common.Interfaces.ProgressEventArgs;
 using BriveVik.Projection;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Maps.Providers.Creation {
 	/// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Specialized.JoinedDataSource;
+using static BriveVik.Data.Common.Specialized.JoinedDataSource;
 
 namespace BriveVik.Maps.Providers.Data
 {

@@ -10,5 +10,7 @@ namespace BriveVik.Maps.Providers.Masks
         AlterUnion,
         AlterIntersection,
         AlterWithout,
+        /// <summary>Maske aufheben, zurück zur Grundkarte (= AlterRemove).</summary>
+        AlterBasic = AlterRemove,
     }
 }

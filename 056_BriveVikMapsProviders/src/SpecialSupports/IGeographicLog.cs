@@ -1,5 +1,6 @@
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
+using CommandLog = BriveVik.Common.Logging.CommandLog;
 
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BriveVik.Geometry;
 using BriveVik.Drawing;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using PointFExtensions = BriveVik.Drawing.PointFExtensions;
 
 namespace BriveVik.Maps.Providers.Creation.Snapping
 {

@@ -3,6 +3,7 @@ using System.IO;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
+using CommandLog = BriveVik.Common.Logging.CommandLog;
 
 namespace BriveVik.Maps.Providers.SpecialSupports.BasicImplementations
 {

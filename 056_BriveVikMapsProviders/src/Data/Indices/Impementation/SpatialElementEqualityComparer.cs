@@ -1,4 +1,5 @@
 using BriveVik.Common.Spatial;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
