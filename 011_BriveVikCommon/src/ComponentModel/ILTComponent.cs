@@ -71,6 +71,16 @@ namespace BriveVik.Common.ComponentModel
 		Modified               = UnspecificChange,
 		All                    = AllChanged,
 		Everything             = AllChanged,
+		Delete                 = DeleteStateChanged,
+		VisibilityFlag         = VisibilityChanged,
+		Selection              = SelectionChanged,
+		ComponentInserted      = InsertChange,
+		ComponentRemoved       = RemoveChange,
+		ReorderComponents      = MovedChange,
+		Error                  = ErrorStateChanged,
+		WhcInvalidate          = VisualOutputChanged,
+		Host                   = VisualOutputChanged,
+		HostDisplay            = SelectionChanged,
 	}
 
 	public interface IAllowDelete

@@ -11,6 +11,7 @@ namespace BriveVik.Common.ComponentModel
     {
         Default = 0,
         Initialization = 0x01,
+        Initialize = Initialization,
         ImplicitChange = 0x02
     }
 }

@@ -7,7 +7,10 @@ namespace BriveVik.Common.EventHandlers
     {
         BeginAction,
         EndAction,
-        CancelAction
+        CancelAction,
+        Begin = BeginAction,
+        End = EndAction,
+        Cancel = CancelAction
     }
 
     /// <summary>

@@ -476,7 +476,8 @@ namespace BriveVik.Common.Controls.UIElements
         {
             First,
             All,
-            None
+            None,
+            CategoryFirstLevel = First
         };
 
         /// <summary>

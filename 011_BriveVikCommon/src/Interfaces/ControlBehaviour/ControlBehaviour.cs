@@ -9,7 +9,8 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         /// Fixed (0) is the default, so diagram objects do not move unless set otherwise.
         /// </summary>
         Fixed,
-        Moveable
+        Moveable,
+        Free = Moveable
     }
 
     /// <summary>
@@ -36,6 +37,13 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         /// </summary>
         Fixed,
         Sizeable,
-        KeepAspectRatio
+        KeepAspectRatio,
+        /// <summary>
+        /// Not sizable by the user; a proposed location is fitted into the current aspect ratio.
+        /// </summary>
+        AutoIsotrop,
+        Free = Sizeable,
+        Concentric = KeepAspectRatio,
+        Unsizable = Fixed
     }
 }

@@ -11,6 +11,8 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour {
         /// <summary>
         /// <see cref="IDrawingHints.DrawingQuality"/>
         /// </summary>
-        High
+        High,
+
+        HighSpeed = Quick
     }
 }

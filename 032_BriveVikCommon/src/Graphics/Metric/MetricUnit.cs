@@ -61,5 +61,10 @@ namespace BriveVik.Common.Graphics.Metric
         /// css-Pixel
         /// </summary>
         CssPixel,
+        Centimeter = Cm,
+        Millimeter = Mm,
+        Meter = M,
+        Pixel = CssPixel,
+        Dot = CssPixel,
     };
 }
