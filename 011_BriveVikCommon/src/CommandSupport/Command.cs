@@ -313,6 +313,10 @@ namespace BriveVik.Common.CommandSupport
 			{
 				return m_supportsMultiselect;
 			}
+			set
+			{
+				m_supportsMultiselect = value;
+			}
 		}
 
 		private System.Drawing.Image m_image;

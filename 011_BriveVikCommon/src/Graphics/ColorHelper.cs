@@ -100,6 +100,7 @@ namespace BriveVik.Common.Graphics
 		All=AllBrushTypes,
 		AlleTypen=AllBrushTypes,
 		All_KnownTypes=AllBrushTypes,
+		AnyValid=AllBrushTypes,
 	}
 
 	public static class BrushTypesHelper

@@ -82,7 +82,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
         public override Size GetPreferredSize(Size proposedSize)
         {
             // The preferred size is based on a fixed 350 by 240.
-            Size sz = this.CalcPreferredSizeFixed(350, 240, proposedSize);
+            Size sz = BriveVik.Common.Controls.Containers.PreferredSizeCalculations.CalcPreferredSizeFixed(this, 350, 240, proposedSize);
             return sz;
         }
 
@@ -134,11 +134,11 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             //----------------------
 
             // Menüitems im ContextMenü von den Menü-Items der Toolbuttons bereitstellen.
-            CommandBoundItemCloner.CopyItems(contextMenuFarbfeld.Items, toolStripDropDownButtonKlassifizierung.DropDownItems);
+            CommandBoundItemCloner.CopyItems<CommandBoundToolStripMenuItem>(contextMenuFarbfeld.Items, toolStripDropDownButtonKlassifizierung.DropDownItems);
             // The context menu reuses both drop-down menus, with a separator between the
             // classification items and the color items.
             contextMenuFarbfeld.Items.Add(new ToolStripSeparator());
-            CommandBoundItemCloner.CopyItems(contextMenuFarbfeld.Items, toolStripDropDownButtonFarben.DropDownItems);
+            CommandBoundItemCloner.CopyItems<CommandBoundToolStripMenuItem>(contextMenuFarbfeld.Items, toolStripDropDownButtonFarben.DropDownItems);
 
             //-----------------
             // Buttons updaten

@@ -100,7 +100,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             }
             else
             {
-                return this.CalcPreferredSizeFixed(440, 275, proposedSize);
+                return BriveVik.Common.Controls.Containers.PreferredSizeCalculations.CalcPreferredSizeFixed(this, 440, 275, proposedSize);
             }
         }
 

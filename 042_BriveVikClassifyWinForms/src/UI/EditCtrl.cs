@@ -647,7 +647,7 @@ namespace BriveVik.Classify.WinForms.UI
       if (this.AutoSize)
         return System.Windows.Forms.AutoSizeHelper.GetPreferredAutoSize(this);
 
-      return this.CalcPreferredSizeFixed(440, 275, proposedSize);
+      return BriveVik.Common.Controls.Containers.PreferredSizeCalculations.CalcPreferredSizeFixed(this, 440, 275, proposedSize);
     }
 
     #region IMinimumSizeEx Members

@@ -4,6 +4,10 @@ namespace BriveVik.Common.Controls.Toolstrips {
 	/// </summary>
 	public enum ImageSizingModes {
 		AdaptPadding,
-		AdaptImageSize
+		AdaptImageSize,
+
+		// Other names the callers use for the values above.
+		UseImageScalingSize = AdaptPadding,
+		DpiDependent = AdaptImageSize
 	}
 }

@@ -126,6 +126,7 @@ namespace BriveVik.Common
 			AfterLayot = Medium,
 			Lowest = Low,
 			Idle = Low,
+			Dispose = Low,
 		}
 
 		public static void EnqueueDeferredAction(Action action, Priority priority = Priority.Medium)
