@@ -23,7 +23,7 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
                 {
                     // An unparsable format falls back to a plain number with 2 decimals and no
                     // thousands separator.
-                    fss.NumberType = NumberType.Number;
+                    fss.NumberType = NumberType.Zahl;
                     fss.Dezimalstellen = 2;
                     fss.Tausendertrennzeichen = false;
                 }
@@ -31,15 +31,15 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
                 {
                     // When several flags are set, the first in this order wins: percent,
                     // scientific, free input, currency.
-                    fss.NumberType = NumberType.Number;
+                    fss.NumberType = NumberType.Zahl;
                     if (pr.Prozent)
                         fss.NumberType = NumberType.Prozent;
                     else if (pr.Wissenschaftlich)
-                        fss.NumberType = NumberType.Wissenschaftlich;
+                        fss.NumberType = NumberType.Wissenschaft;
                     else if (pr.DontFormat)
-                        fss.NumberType = NumberType.FreieEingabe;
+                        fss.NumberType = NumberType.Text;
                     else if (pr.Currency)
-                        fss.NumberType = NumberType.Currency;
+                        fss.NumberType = NumberType.Waehrung;
                     // The minimum decimal count is used, so optional digits in the format are not
                     // shown as fixed decimals.
                     fss.Dezimalstellen = pr.NachkommastellenMin;
@@ -55,11 +55,11 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
                 DateTimeFormatSetting dtfs = (DateTimeFormatSetting) fmt;
                 if (!pr.HasError)
                 {
-                    dtfs.FormatType = DateTimeFormatType.Komplett;
+                    dtfs.FormatType = DateTimeFormatType.DatumUhrzeitLang;
                 }
                 else
                 {
-                    dtfs.FormatType = DateTimeFormatType.Komplett;
+                    dtfs.FormatType = DateTimeFormatType.DatumUhrzeitLang;
                 }
                 return true;
             }
@@ -96,7 +96,7 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
                 }
                 else
                 {
-                    dtfs.FormatType = DateTimeFormatType.Komplett;
+                    dtfs.FormatType = DateTimeFormatType.DatumUhrzeitLang;
                 }
                 return true;
             }

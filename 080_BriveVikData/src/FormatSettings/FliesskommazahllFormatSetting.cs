@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Xml;
@@ -14,6 +15,10 @@ namespace BriveVik.Data.FormatSettings
     {
         int m_Dezimalstellen = 2;
         bool m_Tausendertrennzeichen = true;
+        /// <summary>
+        /// The additional text, stored escaped.
+        /// </summary>
+        string m_AditionalText = "";
 
         #region Standardeinstellung
         public static int DefaultDezimalstellen = 2;
@@ -45,6 +50,7 @@ namespace BriveVik.Data.FormatSettings
         {
             this.m_Dezimalstellen = 2;
             this.m_Tausendertrennzeichen = true;
+            this.m_AditionalText = "";
         }
         public override string Name
         {
@@ -86,6 +92,79 @@ namespace BriveVik.Data.FormatSettings
             set { m_Tausendertrennzeichen = value; }
         }
 
+        private NumberType _NumberType;
+        /// <summary>
+        /// Gets or sets the number type.
+        /// </summary>
+        public NumberType NumberType
+        {
+            get { return this._NumberType; }
+            set { this._NumberType = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the additional text. Each character is stored behind a backslash so that,
+        /// once appended to a .NET custom numeric format string, it is printed literally; for
+        /// example "kg" is stored as "\k\g". The getter strips one backslash before each character.
+        /// </summary>
+        public String AditionalText
+        {
+            get
+            {
+                String str = "";
+                bool next_newline = false;
+                foreach (char c in m_AditionalText)
+                {
+                    if (c == '\\' && !next_newline)
+                    {
+                        next_newline = true;
+                    }
+                    else
+                    {
+                        str += c;
+                        next_newline = false;
+                    }
+                }
+                return str;
+            }
+            set
+            {
+                String str = "";
+                if (value != null)
+                {
+                    foreach (char c in value)
+                    {
+                        str += "\\" + c;
+                    }
+                }
+                m_AditionalText = str;
+            }
+        }
+
+        private CultureInfo _CurrencyCulture;
+        /// <summary>
+        /// Without its own culture, the name follows the current thread culture. An unknown
+        /// culture name makes new CultureInfo throw, and the previous culture is then kept.
+        /// </summary>
+        public string CurrencyCultureName
+        {
+            get
+            {
+                if (_CurrencyCulture != null)
+                    return _CurrencyCulture.Name;
+                return CultureInfo.CurrentCulture.Name;
+            }
+            set
+            {
+                if (String.IsNullOrEmpty(value))
+                {
+                    _CurrencyCulture = null;
+                    return;
+                }
+                _CurrencyCulture = new CultureInfo(value);
+            }
+        }
+
         /// <summary>
         /// Builds a custom .NET pattern. With 2 places and separator it is "#,0.00", so 1234.5
         /// shows as "1,234.50" in an English culture.
@@ -121,6 +200,17 @@ namespace BriveVik.Data.FormatSettings
             LTXmlReaderHelper helper = new LTXmlReaderHelper(reader);
             this.Dezimalstellen = helper.GetAttribute("Dezimalstellen", this.Dezimalstellen);
             this.Tausendertrennzeichen = helper.GetAttribute("Tausendertrennzeichen", this.Tausendertrennzeichen);
+            this.NumberType = (NumberType)(object)helper.GetAttribute("NumberType", (Enum)NumberType.Zahl);
+            // The text is stored in its escaped form, matching WriteXml, so it goes into the field.
+            this.m_AditionalText = helper.GetAttribute("Text", "");
+            // A missing or unknown culture name is ignored, and the culture then stays as it was.
+            try
+            {
+                this.CurrencyCultureName = helper.GetAttribute("CurrencyCultureName", (String)null);
+            }
+            catch
+            {
+            }
             helper.ReadElements(base.ReadXml);
         }
 
@@ -132,6 +222,9 @@ namespace BriveVik.Data.FormatSettings
             LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
             helper.WriteAttributeString("Dezimalstellen", this.Dezimalstellen);
             helper.WriteAttributeString("Tausendertrennzeichen", this.Tausendertrennzeichen);
+            helper.WriteAttributeString("NumberType", this.NumberType);
+            helper.WriteAttributeString("Text", this.m_AditionalText, "", false);
+            helper.WriteAttributeString("CurrencyCultureName", this.CurrencyCultureName);
             helper.WriteBaseClass(base.WriteXml);
         }
         #endregion
