@@ -1,9 +1,7 @@
 using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.Encryption;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Helper;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ExternalResources;
 using BriveVik.Common.Logging;

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Winforms.Controller;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls;
 using BriveVik.Common;
@@ -108,7 +107,7 @@ namespace BriveVik.Data.Providers.Oracle
     private void LoadFromRegistry()
     {
       string ss;
-      ss = Registry.Default.ReadValueUser("OracleProvider");
+      ss = Registry.Default.ReadValueUser("", "OracleProvider", null);
       if (string.IsNullOrEmpty(ss)) return;
       LTXmlReaderHelper.DeserializeSerializableObject(Provider, ss);
     }
