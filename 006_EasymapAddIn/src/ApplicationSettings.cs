@@ -1,6 +1,5 @@
 using BriveVik.Services.WinForms.UpdateClient;
 using BriveVik.Common.Logging;
-using BriveVik.Easymap.Resources;
 using BriveVik.Easymap;
 
 namespace Easymap.AddIn

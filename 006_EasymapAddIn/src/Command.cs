@@ -9,7 +9,6 @@ using System.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Common.Threading;
 using BriveVik.Easymap.App;
-using BriveVik.Common.Collections.Generic;
 
 namespace Easymap.AddIn
 {

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Drawing;
 using BriveVik.Common;
 using BriveVik.Common.Strings;
-using BriveVik.Easymap.Abstractions;
 using EMApp = BriveVik.Easymap.App.EMApplication;
 
 namespace Easymap.AddIn

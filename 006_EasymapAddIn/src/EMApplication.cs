@@ -13,8 +13,6 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Common.Threading;
 using BriveVik.Common.IO;
 using BriveVik.Easymap.App.Autosave;
-using BriveVik.Easymap.App.Autosave.AutosaveProperties;
-using BriveVik.Common.Windows.WindowsApi;
 using BriveVik.Services.WinForms.UpdateClient;
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Easymap;

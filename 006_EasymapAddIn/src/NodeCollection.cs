@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using BriveVik.Easymap.App.Doc.Nodes;
 using BriveVik.Common.ComponentModel;
 using Easymap.AddIn.COM;
 using Easymap.AddIn.Common;

@@ -28,6 +28,7 @@ using RectangleF = Easymap.AddIn.Common.Graphics.RectangleF;
 using WindowlessComponent = Easymap.AddIn.Common.WindowlessComponent;
 using WindowlessContainer = BriveVik.WindowlessComponents.WindowlessContainer;
 using MapView_ = BriveVik.Easymap.Controls.MapView_;
+using Zoomautomatik = BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 
 namespace Easymap.AddIn
 {

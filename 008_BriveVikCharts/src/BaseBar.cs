@@ -17,6 +17,7 @@ using BriveVik.Data.Aggregation;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
+using TextAngleEditor = BriveVik.Common.Controls.TypeEditors.TextAngleEditor;
 
 namespace BriveVik.Charts
 {

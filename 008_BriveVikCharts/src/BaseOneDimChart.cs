@@ -7,10 +7,8 @@ using System.Text;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using BriveVik.Charts.AddIn;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
-using BriveVik.Common.Conversions;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Text;
 using BriveVik.Common.Interfaces;
@@ -36,7 +34,6 @@ using MathEx=System.MathEx;
 using System.ComponentModel.Design;
 using IObjectReference = System.Runtime.Serialization.IObjectReference;
 using System.Runtime.Serialization;
-using BriveVik.Common.MonoTouch;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Charts
@@ -954,7 +951,7 @@ namespace BriveVik.Charts
 			FliesskommazahllFormatSetting d = fs as FliesskommazahllFormatSetting;
 			if (d != null)
 			{
-				d.NumberType = NumberType.Percent;
+				d.NumberType = NumberType.Prozent;
 
 				d.Dezimalstellen = dezimalstellen;
 			}

@@ -7,7 +7,6 @@ using System.Data;
 using System.Linq;
 using BriveVik.Common;
 using System.Windows.Forms;
-using BriveVik.Common.DataGridView;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Charts.EditorHelper;
 using BriveVik.Classify;
@@ -27,6 +26,11 @@ using LTComponent = BriveVik.Common.ComponentModel.LTComponent;
 using BriveVik.Common.Graphics;
 using Keys = System.Windows.Forms.Keys;
 using DlgFarbverlauf = BriveVik.Classify.WinForms.UI.DlgFarbverlauf;
+using Brush = BriveVik.Drawing.Brush;
+using Color = BriveVik.Drawing.Color;
+using SolidBrush = BriveVik.Drawing.SolidBrush;
+using Win32 = BriveVik.WinApi.Win32;
+using PropertyGridHelper = BriveVik.Common.Controls.PropertyEditors.PropertyGridHelper;
 
 namespace BriveVik.Charts
 {
@@ -103,7 +107,7 @@ namespace BriveVik.Charts
 		{
 			// The 700 x 370 design size is scaled by the DPI factor and never returned smaller
 			// than the proposed size; Ceiling rounds fractional pixels up.
-			SizeF scale = HighDPIExtensionMethods.AutoScaleFactor;
+			SizeF scale = HighDPIExtensionMethods.GetAutoScaleFactor(IntPtr.Zero);
 			Size designSize = new Size(700, 370);
 			SizeF scaledSize = new SizeF(designSize.Width * scale.Width, designSize.Height * scale.Height);
 			SizeF preferred = new SizeF(Math.Max((float)proposedSize.Width, scaledSize.Width), Math.Max((float)proposedSize.Height, scaledSize.Height));
@@ -447,7 +451,7 @@ namespace BriveVik.Charts
 			// n = 3 gives 210; n = 6 gives 468 % 360 = 108. Lightness and saturation stay at 0.5.
 			int step = n <= 5 ? 70 : 78;
             double hue = n * step % 360;
-			Color clr = HLSConvert.FromHLS((float)hue, 0.5f, 0.5f).ToGDI();
+			Color clr = HLSConvert.FromHLS((float)hue, 0.5f, 0.5f);
             Brush brBack;
             brBack = new SolidBrush(clr);
             return brBack;
@@ -502,7 +506,7 @@ namespace BriveVik.Charts
 
 		private void panel1_Paint(object sender, PaintEventArgs e)
 		{
-			m_pie.PaintLegend(e.Graphics, new RectangleF(0, 0, panel1.Size.Width, panel1.Size.Height));
+			m_pie.PaintLegend(new WFGraphics(e.Graphics), new BriveVik.Drawing.RectangleF(0, 0, panel1.Size.Width, panel1.Size.Height));
 		}
 
 		private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
@@ -516,7 +520,7 @@ namespace BriveVik.Charts
 			if (m_pie == null || m_bSettingNewPie == true) 
 				return;
 
-			List<ChartPart> l = new List<ChartPart>();
+			ChartPartCollection l = new ChartPartCollection();
 			for (int i=0; i<dataGridView1.Rows.Count; i++)
 			{
 				if (dataGridView1.Rows[i].IsNewRow)
@@ -842,7 +846,7 @@ namespace BriveVik.Charts
 		private System.Windows.Forms.Button button3;
 		private System.Windows.Forms.Button button2;
 		private System.Windows.Forms.Button button1;
-		private BriveVik.Common.DataGridView.BrushColumn ColFarbe;
+		private BriveVik.Common.Controls.DataGridView.BrushColumn ColFarbe;
 		private BriveVik.Common.Controls.DataGridView.UITypeDescriptorColumn ColDaten;
 		private System.Windows.Forms.DataGridViewTextBoxColumn ColBezeichnung;
 		private System.Windows.Forms.PropertyGrid propertyGridSizing;
@@ -853,7 +857,7 @@ namespace BriveVik.Charts
 		private BriveVik.Common.Controls.Boxes.HorizontalRule horizontalRule1;
 		private System.Windows.Forms.Label label2;
 		private BriveVik.Common.Controls.Localization.LocalizedText localizedTextFmt_0_einfuegen;
-		private BriveVik.Common.DataGridView.MultiSelectDataGridView dataGridView1;
+		private BriveVik.Common.Controls.DataGridView.MultiSelectDataGridView dataGridView1;
 		private BriveVik.Common.Controls.Localization.LocalizedText localizedTextErrKeineNumSpalten;
 		private BriveVik.Common.Controls.Localization.LocalizedText localizedTextPALFilefilter;
 		private System.Windows.Forms.Button btnAddAll;
@@ -882,8 +886,8 @@ namespace BriveVik.Charts
 			this.button2 = new System.Windows.Forms.Button();
 			this.button1 = new System.Windows.Forms.Button();
 			this.propertyGridSizing = new System.Windows.Forms.PropertyGrid();
-			this.dataGridView1 = new BriveVik.Common.DataGridView.MultiSelectDataGridView();
-			this.ColFarbe = new BriveVik.Common.DataGridView.BrushColumn();
+			this.dataGridView1 = new BriveVik.Common.Controls.DataGridView.MultiSelectDataGridView();
+			this.ColFarbe = new BriveVik.Common.Controls.DataGridView.BrushColumn();
 			this.ColDaten = new BriveVik.Common.Controls.DataGridView.UITypeDescriptorColumn();
 			this.ColBezeichnung = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.textBoxAnzahlSegmente = new BriveVik.Common.Controls.Textfields.NumericUpDownCommit();
@@ -1016,8 +1020,8 @@ namespace BriveVik.Charts
 			this.ColDaten.DefaultCellStyle = dataGridViewCellStyle1;
 			resources.ApplyResources(this.ColDaten, "ColDaten");
 			this.ColDaten.Name = "ColDaten";
-			this.ColDaten.DataSourceRequested += new System.EventHandler<BriveVik.Common.Controls.DataGridView.UITypeDescriptorColumn.DataSourceRequestedEventArgs>(this.ColDaten_DataSourceRequested);
-			this.ColDaten.UITypeDescriptorRequested += new System.EventHandler<BriveVik.Common.Controls.DataGridView.UITypeDescriptorColumn.UITypeDescriptorRequestedEventArgs>(this.ColDaten_UITypeDescriptorRequested);
+			this.ColDaten.DataSourceRequested += new BriveVik.Common.Controls.DataGridView.UITypeDescriptorColumn.DataSourceRequestedHandler(this.ColDaten_DataSourceRequested);
+			this.ColDaten.UITypeDescriptorRequested += new BriveVik.Common.Controls.DataGridView.UITypeDescriptorColumn.UITypeDescriptorRequestedHandler(this.ColDaten_UITypeDescriptorRequested);
 			// 
 			// ColBezeichnung
 			// 
@@ -1033,7 +1037,7 @@ namespace BriveVik.Charts
             0,
             0});
 			this.textBoxAnzahlSegmente.Name = "textBoxAnzahlSegmente";
-			this.textBoxAnzahlSegmente.CommitChange += new System.EventHandler(this.textBoxAnzahlSegmente_CommitChange);
+			this.textBoxAnzahlSegmente.CommitChange += new BriveVik.Common.Controls.Textfields.NumericUpDownCommitChangeEventHandler(this.textBoxAnzahlSegmente_CommitChange);
 			// 
 			// btnDel
 			// 

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -60,7 +61,7 @@ namespace BriveVik.Charts
         /// </summary>
         public RectangleF RotateBounds(RectangleF frt)
         {
-            return frt.TransformRect(m_transform);
+            return GeometryExtensionMethods.TransformRect(frt, m_transform);
         }
 
         public static RectangleF RotateBounds(RectangleF frt, Orientation o, PointF fptPivot)

@@ -27,10 +27,10 @@ namespace BriveVik.Charts {
             // so the shared list shows the wording for whichever context was queried last.
             if (IsEinzeldiagramm(context)) {
                 // für einzelne Diagramme
-                m_Bezeichnungen[1] = Charts.DiagrammgroesseErhalten;
+                m_Descriptions[1] = Charts.DiagrammgroesseErhalten;
             } else {
                 // für die Kollektivdiagramme
-                m_Bezeichnungen[1] = Charts.MaxDiagrammgroesseErhalten;
+                m_Descriptions[1] = Charts.MaxDiagrammgroesseErhalten;
             }
 
             return ret;

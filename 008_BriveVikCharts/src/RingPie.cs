@@ -1,3 +1,4 @@
+using MathEx = System.MathEx;
 using BriveVik.Charts.Internal;
 using BriveVik.Common;
 using BriveVik.Common.Graphics;

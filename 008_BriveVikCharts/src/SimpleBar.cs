@@ -8,7 +8,6 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Transformation;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Xml;
-using BriveVik.Data.Aggregation.Exceptions;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Data.Aggregation;

@@ -751,7 +751,7 @@ namespace BriveVik.Charts
 
 			var rtBoundingBox = new RectangleF(ptCenter.X - sizeTotal.Width / 2, ptCenter.Y - sizeTotal.Height / 2, sizeTotal.Width, sizeTotal.Height);
 
-            if (rtBoundingBox.IsAreaEmpty())
+            if (BriveVik.Drawing.RectangleFExtensions.IsAreaEmpty(rtBoundingBox))
             {
                 return Get0SizeRect(g, ptCenter);
             }

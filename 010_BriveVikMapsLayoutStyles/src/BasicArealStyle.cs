@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Xml;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Entities;
-using BriveVik.Common.Entities.Filter;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;

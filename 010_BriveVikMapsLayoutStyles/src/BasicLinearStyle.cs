@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Xml;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Entities;
-using BriveVik.Common.Entities.Filter;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
@@ -19,7 +17,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Styles.Renderer;
 using BriveVik.Maps.Layout.Styles.UI;
 using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
-using BriveVik.Common.Symbol;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles
 {

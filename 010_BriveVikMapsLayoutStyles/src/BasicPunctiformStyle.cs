@@ -20,6 +20,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Geometry;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles
 {

@@ -21,7 +21,7 @@ namespace BriveVik.Maps.Layout.Styles
     /// </summary>
     [DefaultResourceClass(typeof(PropertiesResources))]
     [UnitProperty("Unit")]
-    public abstract class BasicStyle : IStyleWithVisibility
+    public abstract class BasicStyle : IStyleWithVisibility, IStyleWithEditableUnit, IScaleDependentStyle
     {
         /// <summary>
         /// Each new style gets its own Guid. Clones copy it, and ReadXml replaces it with the Guid

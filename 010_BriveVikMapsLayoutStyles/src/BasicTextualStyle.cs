@@ -4,10 +4,8 @@ using System.Xml;
 using System.Xml.Schema;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.Text.FormattedText;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ExternalResources;
-using BriveVik.Common.Math;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Layout.Styles.UI;
@@ -17,6 +15,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Drawing.Design;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles
 {

@@ -26,7 +26,7 @@ namespace BriveVik.Maps.Layout.Styles
 	///  It is possible to set a  <see cref="T:BriveVik.Drawing.StringAlignment" /> value for a horizontal and a vertical alignment.
 	/// </summary>
 	[DefaultResourceClass(typeof(Styles_Resources))]
-	public class BasicTextualStyle2 : BasicTextualStyle, IMutualTextualStyle2 {
+	public class BasicTextualStyle2 : BasicTextualStyle, IMutualTextualStyle2, ITextualStyleDrawSupport {
 		Pen m_penBoxBorder = new Pen(Color.Transparent, 0);
 		Brush m_brushBoxFill = PredefinedBrushes.Transparent;
 		Brush m_brShadowBrush = PredefinedBrushes.Transparent;
@@ -260,7 +260,7 @@ namespace BriveVik.Maps.Layout.Styles
 		{
 			// Effect color and width are only offered for editing when an effect other than Plain
 			// is chosen.
-			get { return TextEffect != TextEffect.Plain; }
+			get { return TextEffect != TextEffect.None; }
 		}
 
 
@@ -508,7 +508,7 @@ namespace BriveVik.Maps.Layout.Styles
 
 			// The margin is only added when a border or fill is visible. Otherwise the rectangle
 			// keeps the plain measured size.
-			if (m_penBoxBorder.IsVisible() || m_brushBoxFill.IsVisible()) {
+			if (BriveVik.Common.Graphics.Text.DrawString.IsVisible(m_penBoxBorder) || BriveVik.Common.Graphics.Text.DrawString.IsVisible(m_brushBoxFill)) {
 				// internal enlargement calculation -> Lines and Filling
 				// Enlarge
 				fEnlargement = Font.Size * fScale * (sEnlarge - 1);
@@ -685,7 +685,7 @@ namespace BriveVik.Maps.Layout.Styles
 				// output size here, and the font is only replaced when the converted size differs.
 				float fSize = e.StylingContext.ToOutputSize(Font.Size, Unit);
 				if (fSize != Font.Size) {
-					Font = FontHelper.GetWithNewSize(Font, fSize);
+					Font = System.FontHelper.GetWithNewSize(Font, fSize, Font.Unit);
 				}
 				EffectWidth = e.StylingContext.ToOutputSize(EffectWidth, Unit);
 			}

@@ -5,6 +5,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Common;
 using BriveVik.Maps.Layout.Properties;
+using Resources = BriveVik.Maps.Layout.Properties.Resources;
 
 namespace BriveVik.Maps.Layout.Styles
 {
@@ -99,7 +100,7 @@ namespace BriveVik.Maps.Layout.Styles
             // owns only the returned bitmap.
             using (var img = image.TransformColors(
                 CreateColorMap(cReplaceBlack, cReplaceMagenta)))
-                return img.GetBitmap(s, antiAlias: true);
+                return img.GetBitmap(s, false);
         }
 
         public static IImage GetArealIcon(Color cLine, Color cFill, Size s, bool topographic)

@@ -17,6 +17,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Styles.UI;
+using BriveVik.Drawing.Design;
 
 namespace BriveVik.Maps.Layout.Styles
 {

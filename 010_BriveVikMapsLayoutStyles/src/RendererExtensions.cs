@@ -52,7 +52,7 @@ namespace BriveVik.Maps.Layout.Styles
 
             // Alternate fill mode uses the even-odd rule, so areas where a polygon crosses itself
             // alternate between filled and unfilled.
-            using (var path = g.DrawingFactory.CreateGraphicsPath(Drawing.Drawing2D.FillMode.Alternate))
+            using (var path = g.DrawingFactory.CreateGraphicsPath(BriveVik.Drawing.Drawing2D.FillMode.Alternate))
             {
                 path.AddPolygon(points);
                 ArealStyleDrawArgs args = new ArealStyleDrawArgs(g, path) { StylingContext = stylingContext };

@@ -1,5 +1,6 @@
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using System;
 
 namespace BriveVik.Maps.Layout.Styles
 {

@@ -19,6 +19,7 @@ namespace BriveVik.Maps.Layout.Styles
         Pixel = Coordinates,
         RelativeScale = Coordinates,
         geo = Coordinates,
+        Scale = Coordinates,
 
         /// <summary>Meters on the earth's surface; scale with the map.</summary>
         MetersOnEarth = 1,
@@ -29,6 +30,7 @@ namespace BriveVik.Maps.Layout.Styles
         m = MetersOnEarth,
         MetricGeoDistance = MetersOnEarth,
         AbsoluteMetric = MetersOnEarth,
+        metric = MetersOnEarth,
 
         /// <summary>Typographic points in the layout (on paper); do not scale with the map.</summary>
         Points = 2,
@@ -37,6 +39,9 @@ namespace BriveVik.Maps.Layout.Styles
         RealWorld = Points,
         /// <summary>Screen sizes of imported styles (SLD pixels), converted to points on import.</summary>
         ScreenPixels = Points,
+        Window = Points,
+        Display = Points,
+        Document = Points,
 
         /// <summary>Hundredths of a millimeter in the layout.</summary>
         Mm100 = 3,

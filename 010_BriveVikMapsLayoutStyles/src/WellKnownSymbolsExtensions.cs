@@ -16,6 +16,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Maps.Layout.Styles;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Layout.Styles
 {

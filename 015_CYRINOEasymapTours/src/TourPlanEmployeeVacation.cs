@@ -7,7 +7,6 @@ using CYRINO.Easymap.Tours.Internal;
 using CYRINO.Easymap.Tours.Properties;
 using CYRINO.XServer.Client;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Scripting;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Common.Logging;
-using BriveVik.Common.CollectionHelpers;
 using CYRINO.Easymap.Tours.Data;
-using BriveVik.Maps.Analysis.Routing.YAours;
 using BriveVik.Data.Common.Scripting;
 using System.Xml.Serialization;
 using System.Xml;
@@ -18,8 +16,6 @@ using System.Windows.Forms;
 using System.Threading.Tasks;
 using CYRINO.XServer.Client;
 using BriveVik.Common;
-using BriveVik.Maps.Providers.XServer;
-using BriveVik.Maps.Analysis.Routing;
 
 namespace CYRINO.Easymap.Tours {
 	public class TourPlanSettings : IXmlSerializable {

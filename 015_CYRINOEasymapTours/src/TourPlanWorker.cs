@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using BriveVik.Common;
-using BriveVik.Common.Messaging;
 using BriveVik.Common.Spatial;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;

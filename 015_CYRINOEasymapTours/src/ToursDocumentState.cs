@@ -5,6 +5,7 @@ using CYRINO.Easymap.Tours.UI;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Common.CommandSupport.Controls;
 
 namespace CYRINO.Easymap.Tours {
     /// <summary>

@@ -1,4 +1,3 @@
-using BriveVik.Common.Resource;
 using BriveVik.Drawing;
 
 namespace BriveVik.WindowlessComponents.Special

@@ -8,7 +8,6 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Projection;
 using BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal;
-using BriveVik.Common.Diagnostics;
 using System.Threading;
 using CYRINO.OgcApi.Models;
 using BriveVik.Common.Web;

@@ -17,7 +17,6 @@ using BriveVik.Maps.Providers.SHP.Layer.Data;
 using BriveVik.Maps.Providers.SHP.Physical;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.OGR;
 using BriveVik.Projection;
 using System;
 using System.Collections.Generic;
@@ -265,9 +264,10 @@ public class MapApiPhysicalMap : MapApiBasePhysicalMap, IPhysicalMapLayerDefault
 
 	string IFixedNameColumn.NameColumnName => ((_PhysicalMap as IFixedNameColumn)?.NameColumnName);
 
-	public static BoolRegistrySwitch UseGeopackage { get; } = new BoolRegistrySwitch(subKeyName: "Settings",
-	                                                                                 valueName: "ShpMapApiUseGeopackage",
-	                                                                                 defaultValue: true);
+	public static BoolRegistrySwitch UseGeopackage { get; } = new BoolRegistrySwitch(path: "Settings",
+	                                                                                 name: "ShpMapApiUseGeopackage",
+	                                                                                 defaultValue: true,
+	                                                                                 registry: BriveVik.Common.Registry.Registry.Default);
 
 	public static bool AlwaysUseOGCApiInInfoMode { get; set; } = false;
 

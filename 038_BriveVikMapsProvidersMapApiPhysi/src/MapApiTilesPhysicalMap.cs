@@ -233,13 +233,13 @@ internal class MapApiTilesPhysicalMap : MapApiBasePhysicalMap, IWmtsPhysicalMap
                     if (arr.Length == 4)
                     {
                         result.Bounds = new GeoBounds(
-                            bbox: BriveVik.Drawing.RectangleF.FromLTRB(
+                            bounds: BriveVik.Drawing.RectangleF.FromLTRB(
                                 arr[0], // LEFT
                                 arr[1], // TOP
                                 arr[2], // RIGHT
                                 arr[3]  // BOTTOM
                                 ),
-                            sRef: BriveVik.Projection.SpatialReference.LatLonWGS84);
+                            spatialReference: BriveVik.Projection.SpatialReference.LatLonWGS84);
                     }
                 }
             }

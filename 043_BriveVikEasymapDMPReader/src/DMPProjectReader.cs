@@ -313,7 +313,7 @@ namespace BriveVik.Easymap.DMPReader
             // When the file is not found as given, the path is resolved through the MELRANIA provider.
             if (!BriveVik.Common.IO.FileHelper.Exists(m_kundenprojektMelrania))
             {
-                var provider = Maps.Providers.PhysicalMapFactory.GetProviderFromFilename(m_kundenprojektMelrania)
+                var provider = Maps.Providers.PhysicalMapFactory.GetProviderFromFilename(doc, m_kundenprojektMelrania)
                     as BriveVik.Maps.Providers.MELRANIA.Physical.MelraniaBasedPhysicalMap;
                 m_kundenprojektMelrania = provider.ResolveFilename(m_kundenprojektMelrania);
             }
@@ -484,7 +484,7 @@ namespace BriveVik.Easymap.DMPReader
 
             try
             {
-                pm.Open(connectionString);
+                pm.Open(connectionString, System.Threading.CancellationToken.None);
             }
             catch (Exception ex)
             {

@@ -336,7 +336,7 @@ namespace BriveVik.Easymap.DMPReader
                     keyliste.Add(n.InnerText.Trim());
                 // The mask built from the listed keys is ORed into the existing mask. This must
                 // happen before the other layers are added so they are drawn with it.
-                InseldarstellungHelper.Map.AlterMask(ga, ((BriveVik.Maps.Providers.Masks.IMaskProvider)gebietsEbene.LogicalLayer).GetMask(keyliste), BriveVik.Maps.Providers.Masks.MaskAlterOp.Or);
+                InseldarstellungHelper.Map.AlterMask(ga, ((BriveVik.Maps.Providers.Masks.IMaskProvider)gebietsEbene.LogicalLayer).GetMask(keyliste), BriveVik.Maps.Providers.Masks.MaskAlterOp.AlterUnion);
             }
         }
 
@@ -354,6 +354,40 @@ namespace BriveVik.Easymap.DMPReader
                     if (gc.Name == "Nummer" || gc.Name == "GehoertZu")
                         gc.ColumnHandler = new DistManKeyColumnHandler();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Inserts the base geography of the map file named in the project (KARTE/PATH) at the
+        /// given base layer (KARTE/LAYER) into the map of the document; only its area layers are
+        /// visible.
+        /// </summary>
+        private void InitPages(EMDocument doc, string layerpath, int layer)
+        {
+            if (string.IsNullOrEmpty(layerpath))
+            {
+                return;
+            }
+
+            var mapViews = doc.NodeManager.FindByType<MapView>(false);
+            if (mapViews.Count == 0)
+            {
+                return;
+            }
+            var mv = mapViews[0];
+
+            var basefac = new DMPBaseGeoLayerFactory();
+            basefac.ConnectionString = string.Format("Provider=MELRANIA;DSN={0};Base-Layer={1}", layerpath, layer);
+            basefac.Document = doc;
+            try
+            {
+                var gebiete = LTComponentHelper.FindByType<GeographicArea>(mv.MapContainer.Zeichenflaeche, false);
+                var c = gebiete.Count > 0 ? (BriveVik.WindowlessComponents.WindowlessContainer)gebiete[0] : mv.MapContainer.Zeichenflaeche;
+                basefac.CreateAndInsert(c);
+            }
+            catch (Exception ex)
+            {
+                TraceHelper.TraceAndReportError(ex);
             }
         }
 

@@ -19,7 +19,6 @@ using System.Xml;
 using System.Collections.Generic;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Controls.Editors;
 using BriveVik.Easymap.Controls.FlexGrid;
 using BriveVik.Common.UIElements;
 using BriveVik.Easymap.Controls.Toolstrips;
@@ -29,12 +28,10 @@ using BriveVik.Easymap.Controls.TreeNodeExplorer.Commands;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.CommandSupport.Controls;
 using BriveVik.Common.Controls.HighDPI;
-using BriveVik.Common.Xml.XmlDocumentTransform;
 using BriveVik.Services;
 
 using WClipboard = System.Windows.Forms.Clipboard;
 using BriveVik.Common.Logging;
-using BriveVik.Common.UnitConversion;
 
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;

@@ -149,7 +149,7 @@ namespace BriveVik.Maps.Providers
         {
             // Style parts are packed into a nested argument list, which then becomes the single
             // value of the Style key.
-            var ds = new ArgumentDictionary(caseInsensitiveValues: true, isValueRequiredAfterEveryKeyword: true);
+            var ds = new ArgumentDictionary(keysIgnoreCase: true);
             ds.Set(ConnectionStringParts.StyleId, styleId);
             ds.Set(ConnectionStringParts.StyleLink, styleLink);
             ds.Set(ConnectionStringParts.StyleTitle, styleTitle);
@@ -171,8 +171,8 @@ namespace BriveVik.Maps.Providers
             }
             // Separator and case settings here mirror those used in SetStyle; changing one side
             // alone breaks the round trip.
-            var styleArgs = ArgumentParser.ParseToDictionary(styleStr, true, isValueRequiredAfterEveryKeyword: true,
-                keywordsSeparator: ';', caseInsensitive: true);
+            var styleArgs = ArgumentParser.ParseToDictionary(styleStr, true,
+                separator: ';', keysIgnoreCase: true);
 
             // Parts missing from the nested list are left at the out default.
             styleArgs.TryGetFirstValue(ConnectionStringParts.StyleId, out var id);

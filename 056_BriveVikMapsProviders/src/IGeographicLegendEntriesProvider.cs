@@ -38,6 +38,13 @@ namespace BriveVik.Maps.Providers
     public enum LegendEntryType
     {
         Linear = 1,
-        Symbolic = 2
+        Symbolic = 2,
+        Parent = 4,
+        Thematics = 8,
+        eletCategory = 16,
+
+        // Other names the callers use for the values above.
+        LinearOrSurface = Linear,
+        Punctiform = Symbolic
     }
 }

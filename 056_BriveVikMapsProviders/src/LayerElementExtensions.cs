@@ -2,7 +2,6 @@ using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.Coordinates;
-using BriveVik.Maps.Providers.Layout;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Providers

@@ -8,5 +8,17 @@ namespace BriveVik.Maps.Providers
         Complete = 0,
         AsRequested = 1,
         Partial = 2,
+        AllExceptLayerElements = 3,
+        Subset = 4,
+        Local = 5,
+        Model = 6,
+        Generic = 7,
+        Undefinded = 8,
+        ViewField = 9,
+
+        // Other names the callers use for the values above.
+        None = Complete,
+        All = Complete,
+        FirstLayerElements = Partial,
     }
 }

@@ -8,6 +8,15 @@ namespace BriveVik.Maps.Providers
         AreaKey,
         AreaName,
         EntitySingular,
-        EntityPlural
+        EntityPlural,
+        Caption,
+
+        // Other names the callers use for the values above.
+        Number = AreaKey,
+        Name = AreaName,
+        pmKey = AreaKey,
+        pmLabel = Caption,
+        pmEntitySingular = EntitySingular,
+        pmEntityPlural = EntityPlural
     }
 }

@@ -7,6 +7,13 @@ namespace BriveVik.Maps.Providers
     {
         ProjWkt,
         SemicolonSeparated,
-        LegacyConnectionStrings
+        LegacyConnectionStrings,
+
+        // Other names the callers use for the values above: the "+proj=..." parameter string
+        // (what SpatialReference calls its WKT string), as the MELRANIA files hold it.
+        Proj4 = ProjWkt,
+        Proj4Str = ProjWkt,
+        Proj4_Legacy = ProjWkt,
+        ProjectionSettingsFor_FormProjectionSettings = ProjWkt
     }
 }

@@ -7,7 +7,6 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Easymap.Controls.PropertyView;
 using BriveVik.Common.Logging;
-using BriveVik.Common.WinFormsHelpers;
 using static BriveVik.Easymap.App.MainFormStatic;
 using BriveVik.Common.Help;
 using BriveVik.Common.Controls.Dialogs.WelcomeScreen;

@@ -10,29 +10,15 @@ using EMColorsEx = BriveVik.Common.Extensions.EMColors;
 
 using BriveVik.Common;
 using BriveVik.Common.Controls;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App;
-using BriveVik.Easymap.App.Controls;
-using BriveVik.Easymap.Aggregation.Layouts.Properties;
-using BriveVik.Easymap.Aggregation.Maps;
 using BriveVik.Easymap.Aggregation.Properties;
-using BriveVik.Easymap.Aggregation.Thematik;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
-using BriveVik.Maps.Layout.Layer;
-using BriveVik.Easymap.App.UI.Toolstrips;
 using BriveVik.Maps.Aggregation.Layer;
-using BriveVik.Maps.Aggregation.PluginState;
-using BriveVik.Maps.Common;
 using BriveVik.Maps.Layout;
-using BriveVik.Maps.Layout.Drawables;
-using BriveVik.Maps.Layout.Providers.CDF;
-using BriveVik.Maps.Layout.Providers.HSHTML;
-using BriveVik.Maps.Layout.StdLayerRenderers;
-using BriveVik.Maps.Layout.TextPlacements;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
 

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Generic;
-using BriveVik.Common.Packaging;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands.Upgrade;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics;
-using BriveVik.Easymap.Aggregation.Commands.UncategorizedNetCommands;
 using BriveVik.Easymap.Aggregation.Components.PropertyPages;
 using BriveVik.Easymap.Aggregation.Conversion;
 using BriveVik.Easymap.Aggregation.Factories;
@@ -17,14 +14,9 @@ using BriveVik.Easymap.Aggregation.UI.TypeConverters;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Forms;
 using BriveVik.Easymap.App.UpgradeWizard;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems;
-using BriveVik.Easymap.App.Utilities;
 using BriveVik.Easymap.Controls;
-using BriveVik.Easymap.Controls.Dialogs.WindowsForm;
-using BriveVik.Easymap.Controls.TypeConverters;
-using BriveVik.Easymap.Controls.WindowlessComponents.InputComposers;
 using BriveVik.Maps.Providers;
 
 namespace BriveVik.Easymap.Aggregation

@@ -2,13 +2,10 @@ using System;
 using System.Windows.Forms;
 
 using LTTimerBase = System.Windows.Forms.Timer;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Aggregation.Configuration;
 using BriveVik.Maps.Aggregation.Layer;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Physical.Settings;
 
 namespace BriveVik.Easymap.Aggregation
 {

@@ -4,8 +4,7 @@ using System.Xml.Serialization;
 namespace EasyView.WorkbookInfo
 {
     /// <summary>
-    /// The XML names are numbers and 4 is not used. XML containing "4" cannot be mapped to any
-    /// member.
+    /// The XML names are the numbers "0" to "5".
     /// </summary>
     [DataContract]
     public enum InitialTab
@@ -18,7 +17,19 @@ namespace EasyView.WorkbookInfo
         legends = 2,
         [XmlEnum(Name = "3")]
         search = 3,
+        [XmlEnum(Name = "4")]
+        reports = 4,
         [XmlEnum(Name = "5")]
         info = 5,
+        [XmlIgnore]
+        None = none,
+        [XmlIgnore]
+        Layer = layers,
+        [XmlIgnore]
+        Legend = legends,
+        [XmlIgnore]
+        Search = search,
+        [XmlIgnore]
+        Reports = reports,
     }
 }

@@ -18,5 +18,7 @@ namespace EasyView.WorkbookInfo
         underTitle = 2,
         [XmlEnum(Name = "3")]
         leftTitle = 3,
+        [XmlEnum(Name = "4")]
+        Center = 4,
     }
 }

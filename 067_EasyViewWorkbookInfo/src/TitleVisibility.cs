@@ -18,5 +18,7 @@ namespace EasyView.WorkbookInfo
         LogoOnly = 2,
         [XmlEnum(Name = "3")]
         TextAndLogo = 3,
+        [XmlIgnore]
+        Hidden = None,
     }
 }

@@ -11,19 +11,14 @@ using Image = System.Drawing.Image;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Easymap.App.Classification;
 using BriveVik.Maps.Analysis;
 using UserControl = System.Windows.Controls.UserControl;
 using BriveVik.Easymap.App.Analysen;
-using BriveVik.Easymap.License.LicenseManagement;
-using BriveVik.Easymap.App.Printing.Legendendruck;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Maps.Enumerations;
 using System.Resources;
 using System.Windows.Markup;
 using MenuItem = System.Windows.Controls.MenuItem;
-using BriveVik.WindowlessComponents.AnalyseShapes;
 
 #nullable enable
 

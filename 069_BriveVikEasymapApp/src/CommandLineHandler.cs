@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Properties;
-using BriveVik.Easymap.Melrania.App;
 using BriveVik.Easymap.Melrania.Customizing;
-using BriveVik.Easymap.Melrania.Customizing.Reports;
-using BriveVik.Easymap.Melrania.Data;
 using BriveVik.Maps.Analysis;
 using System;
 

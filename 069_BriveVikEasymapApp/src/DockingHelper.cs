@@ -21,6 +21,7 @@ using BriveVik.Drawing.Winforms;
 using DrawingSizeF = BriveVik.Drawing.SizeF;
 using DrawingSize = BriveVik.Drawing.Size;
 using Size = System.Drawing.Size;
+using Extensions = BriveVik.Drawing.Winforms.Extensions;
 
 namespace BriveVik.Easymap.App
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using BriveVik.Common;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Properties;
+using Resources = BriveVik.Easymap.App.Properties.Resources;
 
 namespace BriveVik.Easymap.App
 {

@@ -8,9 +8,7 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.MenuSupport;
 using BriveVik.Easymap.Controls.Docking;
 using BriveVik.Easymap.Controls.Controls;
-using BriveVik.WindowlessComponents.Stamps;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Drawing.Winforms.Constants;
 
 namespace BriveVik.Easymap.App {
     /// <summary>

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Docking;
+using Crownwood.DotNetMagic.Menus;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.CommandSupport.Controls;
@@ -45,6 +46,7 @@ using BriveVik.Easymap.Controls.Suche;
 using BriveVik.Easymap.Controls.Toolstrips;
 using BriveVik.Drawing.Winforms;
 using WinFormsApplication = System.Windows.Forms.Application;
+using BriveVik.Easymap.App.Printing;
 
 namespace BriveVik.Easymap.App
 {
@@ -645,7 +647,7 @@ namespace BriveVik.Easymap.App
         #endregion
 
         #region Tabs and docking
-        private void OnTabPagesSelectionChanged(object sender, EventArgs e)
+        private void OnTabPagesSelectionChanged(object sender, TabControlSelectionChangedArgs e)
         {
             if (m_LockedDockingLayout)
                 return;
@@ -667,7 +669,7 @@ namespace BriveVik.Easymap.App
             cmdInsertPage.ExecuteAsync(this, false).AssertCompleted();
         }
 
-        private void tabPages_PageMoved(Crownwood.DotNetMagic.Controls.TabPage page, int newIndex)
+        private void tabPages_PageMoved(Crownwood.DotNetMagic.Controls.TabControl sender, Crownwood.DotNetMagic.Controls.TabPage page, int oldIndex, int newIndex)
         {
             if (Document != null)
                 Document.Modified = true;
@@ -693,6 +695,184 @@ namespace BriveVik.Easymap.App
         {
             // The docking manager's own context menu lists the contents; a click brings one to the
             // front (dockingManager_ContextMenu_itm_Click).
+            if (pm == null || DockingManager == null)
+                return;
+            if (pm.Items.Count > 0)
+                pm.Items.Add(new ToolStripSeparator());
+            foreach (Content content in DockingManager.Contents)
+            {
+                ToolStripMenuItem itm = new ToolStripMenuItem(content.Title) { Tag = content };
+                itm.Click += dockingManager_ContextMenu_itm_Click;
+                pm.Items.Add(itm);
+            }
+        }
+
+        /// <summary>
+        /// Creates the themed parts of the docking windows (stubs, captions, tab controls).
+        /// </summary>
+        internal sealed class MainFormDockingFactory : DockingFactory
+        {
+            private readonly MainForm m_Form;
+
+            public MainFormDockingFactory(MainForm form)
+            {
+                m_Form = form;
+            }
+
+            public override TabStub CreateTabStub(VisualStyle style, bool stubsShowAll)
+            {
+                return new EMTabStub(style, stubsShowAll);
+            }
+
+            public override WindowDetailCaption CreateWindowDetailCaption(DockingManager manager, WindowContent wc, EventHandler closeHandler, EventHandler restoreHandler, EventHandler invertAutoHideHandler, ContextHandler contextHandler)
+            {
+                return new EMWindowDetailCaption(manager, wc, closeHandler, restoreHandler, invertAutoHideHandler, contextHandler);
+            }
+
+            public override Crownwood.DotNetMagic.Controls.TabControl CreateTabControl()
+            {
+                Crownwood.DotNetMagic.Controls.TabControl tc = new EMTabControl();
+                SetTabControlMultiline(tc, GlobalSettings.Current.MultilineTabs);
+                return tc;
+            }
+
+            /// <summary>
+            /// Shows the tabs of a docking window in several rows or in one.
+            /// </summary>
+            public static void SetTabControlMultiline(Crownwood.DotNetMagic.Controls.TabControl tc, bool multiline)
+            {
+                if (tc == null)
+                    return;
+                tc.Multiline = multiline;
+            }
+        }
+        #endregion
+
+        #region File, print and toolbar
+        /// <summary>
+        /// The print document of this window; it keeps the printer settings between print runs.
+        /// </summary>
+        internal MultiMapViewPrintDocument PrintDocument => m_mmpd;
+
+        /// <summary>
+        /// Lets the focused control take over a pending input before a command runs.
+        /// </summary>
+        internal void DoValidation()
+        {
+            Validate();
+        }
+
+        /// <summary>
+        /// Closes the document of this window; unsaved changes are asked for.
+        /// </summary>
+        internal void CloseDoc()
+        {
+            EMDocument doc = Document;
+            if (doc != null)
+                EMApplication.Current.CloseDocument(doc, true);
+            else
+                Close();
+        }
+
+        /// <summary>
+        /// Opens a document in a new window. An unchanged start document in this window is closed.
+        /// </summary>
+        internal void FileOpen(EMDocumentFileMoniker moniker)
+        {
+            if (moniker == null)
+                return;
+            EMDocument doc = EMApplication.Current.CreateDoc(new CreateEMDocumentArgs(moniker, true), false);
+            if (doc != null && Document != null && Document != doc && !Document.Modified && Document.IsDefaultDoc)
+                CloseDocForced();
+        }
+
+        internal void FileSave()
+        {
+            if (Document == null)
+                return;
+            DoValidation();
+            if (Document.Save(false))
+                AddFilenameToMruList(Document, Document.Filename);
+        }
+
+        internal void FileSaveAs()
+        {
+            if (Document == null)
+                return;
+            DoValidation();
+            if (Document.Save(true))
+                AddFilenameToMruList(Document, Document.Filename);
+        }
+
+        /// <summary>
+        /// Shows the dialog in which the user picks the toolbar buttons, and applies the choice:
+        /// chosen buttons are shown (command buttons that are missing are created), the others
+        /// are hidden.
+        /// </summary>
+        internal void ShowToolbarAnpassenDlg()
+        {
+            List<ToolStripItem> items = toolStripSymbolleiste.Items.Cast<ToolStripItem>().ToList();
+            using (var dlg = new Dialogs.ToolbarAnpassen.DlgToolbarAnpassen())
+            {
+                dlg.CommandSupport = this;
+                dlg.CurrentToolStripItems = items;
+                dlg.NonCommandItems = items.Where(i => !(i is ICommandBoundToolstripItem) && !(i is ToolStripSeparator) && !string.IsNullOrEmpty(i.Name)).ToList();
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                    return;
+
+                List<Dialogs.ToolbarAnpassen.Entry> selected = dlg.SelectedItems.ToList();
+                toolStripSymbolleiste.SuspendLayout();
+                try
+                {
+                    foreach (ToolStripItem item in items)
+                    {
+                        if (item is ToolStripSeparator)
+                            continue;
+                        item.Visible = false;
+                    }
+                    foreach (Dialogs.ToolbarAnpassen.Entry e in selected)
+                    {
+                        ToolStripItem item = Dialogs.ToolbarAnpassen.DlgToolbarAnpassen.Find(items, e);
+                        if (item == null && e.EntrySource == Dialogs.ToolbarAnpassen.EntrySources.Command)
+                        {
+                            item = dlg.CreateFromEntry(e);
+                            toolStripSymbolleiste.Items.Add(item);
+                        }
+                        if (item != null)
+                            item.Visible = true;
+                    }
+                }
+                finally
+                {
+                    toolStripSymbolleiste.ResumeLayout(true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts the toolbar back to the buttons of the program: created buttons are removed, the
+        /// others are shown again.
+        /// </summary>
+        internal void ResetToolbarItems()
+        {
+            toolStripSymbolleiste.SuspendLayout();
+            try
+            {
+                foreach (ToolStripItem item in toolStripSymbolleiste.Items.Cast<ToolStripItem>().ToList())
+                {
+                    if (item.Name != null && item.Name.StartsWith("AutoCreated_Cmd_", StringComparison.Ordinal))
+                    {
+                        toolStripSymbolleiste.Items.Remove(item);
+                        item.Dispose();
+                        continue;
+                    }
+                    item.Visible = true;
+                }
+            }
+            finally
+            {
+                toolStripSymbolleiste.ResumeLayout(true);
+            }
         }
 
         void IHelpHandler.SuspendHandleHelpRequests()

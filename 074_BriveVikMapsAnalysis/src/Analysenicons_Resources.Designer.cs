@@ -44,6 +44,24 @@ namespace BriveVik.Maps.Analysis {
             }
         }
 
+        internal static System.Drawing.Bitmap bigicon_beziehungen_differenziert
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("bigicon_beziehungen_differenziert", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap mediumicon_beziehungen_differenziert
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("mediumicon_beziehungen_differenziert", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
         public static string BeziehungenXaml {
             get {
                 return ResourceManager.GetString("BeziehungenXaml", resourceCulture);

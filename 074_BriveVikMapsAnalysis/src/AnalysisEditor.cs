@@ -146,6 +146,15 @@ namespace BriveVik.Maps.Analysis
                 throw new EditorSetupException("775437504: Die im Analyse-Editor zusammengestellten Eigenschaften sind ungültig.");
         }
 
+        /// <summary>Erzeuge eine Seite des angegebenen Typs und setze ihre Beschriftung, wenn eine angegeben ist.</summary>
+        protected T CreatePage<T>(string name) where T : UserControl, new()
+        {
+            T page = new T();
+            if (name != null)
+                SetPropertyPageText(page, name);
+            return page;
+        }
+
         protected void SetPropertyPageText(Control c, string s)
         {
             c.Text = s;

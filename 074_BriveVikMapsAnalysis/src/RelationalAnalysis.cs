@@ -1,10 +1,6 @@
 using BriveVik.Classify;
-using BriveVik.Common.Campaigns;
-using BriveVik.Common.Classify.Extendibility;
-using BriveVik.Common.Data;
 using BriveVik.Common.Reflection;
 using BriveVik.Common.Serialization;
-using BriveVik.Maps.MapObjects;
 using System;
 
 namespace BriveVik.Maps.Analysis

@@ -1,14 +1,11 @@
 using System.Reflection;
 using System.Xml.Serialization;
 using BriveVik.Common;
-using BriveVik.Common.AddIns;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Resourcen;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
-using BriveVik.Maps.Aggregation.Serialization;
 using BriveVik.Maps.Providers;
 
 namespace BriveVik.Maps.Aggregation

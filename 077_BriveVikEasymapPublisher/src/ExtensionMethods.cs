@@ -28,6 +28,7 @@ using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
 using BriveVik.Easymap.Publisher.Model.Treeview.Layer;
 using System.Drawing;
 using System.Drawing.Imaging;
+using BriveVik.Drawing.Winforms;
 using BriveVik.Data.Common;
 
 namespace BriveVik.Easymap.Publisher
@@ -207,7 +208,7 @@ namespace BriveVik.Easymap.Publisher
         /// <summary>
         /// An object that matches more than one test is added once per match.
         /// </summary>
-        public static IEnumerable<object> GetNotSupportedObjects(EasyMap.MapView sheet, GeographicArea map)
+        public static IEnumerable<object> GetNotSupportedObjects(this Easymap.Controls.MapView sheet, GeographicArea map)
         {
             var result = new List<object>();
             
@@ -232,7 +233,7 @@ namespace BriveVik.Easymap.Publisher
         /// <summary>
         /// True as soon as one report block is both not deleted and visible.
         /// </summary>
-        public static bool HasDocumentReports(EasyMap.MapView map)
+        public static bool HasDocumentReports(Easymap.Controls.MapView map)
         {            
             bool result = false;
             var reportBlocks = map.MapContainer.Zeichenflaeche.FindByType<EMReportWindowlessComponent>();

@@ -1732,7 +1732,7 @@ namespace BriveVik.Easymap.Publisher
                 var oldMod = originalDocument.Modified;
                 var oldFilename = originalDocument.Filename;
                 originalDocument.Filename = CurrentTempPath;
-                originalDocument.Save(saveas: false);
+                originalDocument.Save(SaveAs: false);
                 originalDocument.Filename = oldFilename;
                 originalDocument.Modified = oldMod;
                 originalDocument?.MainForm?.StatusBar?.PreventRestore(null);

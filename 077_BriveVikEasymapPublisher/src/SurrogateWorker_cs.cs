@@ -11,13 +11,10 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Xml.XPath;
 
-using BriveVik.Easymap.App.DataSearch;
 using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.IterationController;
-using BriveVik.TextDom;
 using BriveVik.Common.Logging;
 using EasyView.WorkbookInfo;
-using BriveVik.DataDom;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.ComponentModel;
@@ -28,20 +25,14 @@ using BriveVik.Common.Controls;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
-using BriveVik.Windows.Forms.Common.MsgBox;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.WindowlessComponents.Special.Special.Skalierung;
-using BriveVik.Easymap.Publisher.Design.ControllbableLegends;
-using BriveVik.Easymap.App.Reporting.Data;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 using MODEL = BriveVik.Easymap.Publisher.Model.Treeview;
 using PRM = System.Collections.Generic.KeyValuePair<string, string>;
 using CL = BriveVik.Common.ComponentModel;
-using WF = BriveVik.Windows.Forms;
 using TFC = EasyView.WorkbookInfo.Layers.ColumnFormatAlignment;
-using TDA = EasyView.WorkbookInfo.Legends.DisplayArea;
-using LLT = EasyView.WorkbookInfo.Layers.LayerInformationType;
 using IterationControllers = BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
 using IDataSource = BriveVik.Data.Common.IDataSource;
 using RectangleF = BriveVik.Drawing.RectangleF;
@@ -117,14 +108,14 @@ namespace BriveVik.Easymap.Publisher
 				{
 					layerInfo.Mode = EasyView.WorkbookInfo.Layers.LayerInfoMode.Gliederungsebene;
 
-					layerInfo.DataInfo.Mode = layer.DataViewAction;
+					layerInfo.DataInfo.Mode = (EasyView.WorkbookInfo.Layers.DataInfoMode)layer.DataViewAction;
 					// OrderColumns is filled once. The same check after the district block covers
 					// layers that never enter it.
 					if (layerInfo.DataInfo.OrderColumns.Count == 0)
 					{
 						layerInfo.DataInfo.OrderColumns.AddRange(layer.ColumnsOrder);
 					}
-					if (layer.DataViewAction != EasyView.WorkbookInfo.Layers.DataInfoMode.None)
+					if ((EasyView.WorkbookInfo.Layers.DataInfoMode)layer.DataViewAction != EasyView.WorkbookInfo.Layers.DataInfoMode.None)
 					{
 						layerInfo.DataInfo.TableCaption = layer.TableCaption;
 						layerInfo.DataInfo.TableName = "__N" + layer.TableName;
@@ -132,12 +123,12 @@ namespace BriveVik.Easymap.Publisher
 
 						layerInfo.DataInfo.LinkHrefColumnName = layer.LinkHrefColumnName;
 						layerInfo.DataInfo.LinkTargetColumnName = layer.LinkTargetColumnName;
-						layerInfo.DataInfo.ColumnAlignment = layer.ColumnsAlignment;
+						layerInfo.DataInfo.ColumnAlignment = (TFC)layer.ColumnsAlignment;
 
 						layerInfo.FilterInfo.SortColumnName = ds?.SortProperty?.Name;
 						if (ds != null)
 						{
-							layerInfo.FilterInfo.SortDirection = ds.SortDirection;
+							layerInfo.FilterInfo.SortDirection = (EasyView.WorkbookInfo.Layers.SortDirection)ds.SortDirection;
 						}
 
 						foreach (MODEL.DataColumns.DataColumnModel c in layer.ColumnsDataView)
@@ -207,11 +198,11 @@ namespace BriveVik.Easymap.Publisher
 					layerInfo.FilterInfo.KeyColumnName = layer.TableKeyColumnName;
 					layerInfo.FilterInfo.TableCaption = layer.TableCaption;
 					layerInfo.FilterInfo.TableName = "__N" + layer.TableName;
-					layerInfo.FilterInfo.ColumnAlignment = layer.ColumnsAlignment;
+					layerInfo.FilterInfo.ColumnAlignment = (TFC)layer.ColumnsAlignment;
 					layerInfo.FilterInfo.SortColumnName = ds?.SortProperty?.Name;
 					if (ds != null)
 					{
-						layerInfo.FilterInfo.SortDirection = ds.SortDirection;
+						layerInfo.FilterInfo.SortDirection = (EasyView.WorkbookInfo.Layers.SortDirection)ds.SortDirection;
 					}
 
 					if (!layer.FilterEnabled)
@@ -330,7 +321,7 @@ namespace BriveVik.Easymap.Publisher
 			layerInfo.FilterInfo.SortColumnName = ds?.SortProperty?.Name;
 			if (ds != null)
 			{
-				layerInfo.FilterInfo.SortDirection = ds.SortDirection;
+				layerInfo.FilterInfo.SortDirection = (EasyView.WorkbookInfo.Layers.SortDirection)ds.SortDirection;
 			}
 
 			foreach (MODEL.DataColumns.DataColumnModel c in layer.ColumnsSearch)

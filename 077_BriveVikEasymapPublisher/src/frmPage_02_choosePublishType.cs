@@ -8,8 +8,6 @@ using BriveVik.Common.Winforms;
 using BriveVik.Easymap.Publisher.Exceptions;
 using BriveVik.Easymap.Publisher.Model;
 using BriveVik.Easymap.Publisher.Properties;
-using BriveVik.Easymap.App.Model;
-using BriveVik.Easymap.Publisher.UploadService;
 using BriveVik.Easymap.Controls.Toolstrips;
 using BriveVik.Common.Graphics;
 using Resources = BriveVik.Easymap.Publisher.Properties.Resources;

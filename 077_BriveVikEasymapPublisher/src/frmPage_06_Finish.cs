@@ -2,20 +2,13 @@ using System;
 using System.ComponentModel;
 using System.Resources;
 using System.Windows.Forms;
-using BriveVik.Common.CleanQueries;
-using BriveVik.Common.CommandlineArgs;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.WinForms;
 using BriveVik.Easymap.Publisher.Args;
-using BriveVik.Easymap.Publisher.Helpers;
 using BriveVik.Easymap.Publisher.Model.Treeview;
 using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
-using BriveVik.Easymap.Settings;
 using System.IO.Compression;
 using EasyView.Api.V1.Plugin;
-using EasyView.Api.V1.Plugin.Helpers;
 using BriveVik.Common.Logging;
-using BriveVik.Easymap.AggregatedFiles;
 using HighDPIControls = BriveVik.Common.Controls.HighDPI;
 
 namespace BriveVik.Easymap.Publisher

@@ -6,16 +6,10 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
 using System.Runtime.InteropServices;
 using System.Web;
-using BriveVik.Common.DataConversion;
 using BriveVik.Easymap.Publisher.Model.Treeview;
-using BriveVik.Common.Api.V11.Export.PrintPresets;
 using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
 using EasyView.Api.V1.Plugin;
 using Newtonsoft.Json;
-using EasyView.Api.V1.Plugin.Helpers;
-using EasyView.Api.V1.Plugin.Helpers.Basemaps;
-using BriveVik.Common.Microsoft;
-using BriveVik.Config;
 using System.Resources;
 using BriveVik.Common.Logging;
 

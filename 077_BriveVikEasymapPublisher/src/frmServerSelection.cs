@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.WinForms;
-using BriveVik.Easymap.Publisher.Helpers;
 using BriveVik.Easymap.Publisher.Model.Login;
 
 namespace BriveVik.Easymap.Publisher

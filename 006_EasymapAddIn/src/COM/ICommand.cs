@@ -10,7 +10,7 @@ namespace Easymap.AddIn.COM
 	{
 		string	Caption{get;set;}
 		CommandType CommandType{get;set;}
-		System.Drawing.Image	Image{get;set;}
+		System.Drawing.Image	Image{set;}
 		System.Windows.Forms.Keys ShortcutKeys{get;set;}
 	}
 }

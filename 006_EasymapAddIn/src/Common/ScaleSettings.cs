@@ -3,7 +3,6 @@ using Easymap.AddIn.COM;
 using System.Runtime.InteropServices;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Easymap.Services;
 using BriveVik.WindowlessComponents.Special.Special.Skalierung;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 

@@ -6,17 +6,11 @@ using Easymap.AddIn.Graph;
 using BriveVik.Common;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Maps.Analysis.LegendComponents;
-using BriveVik.Maps.Analysis.Legends;
-using BriveVik.WindowlessComponents.PropertyModel;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.Legend;
 using BriveVik.WindowlessComponents.Theming;
 using System.Collections.Generic;
-using BriveVik.WindowlessComponents.PropertyModel.PropertyElements;
-using BriveVik.Easymap.Presentation;
 using BriveVik.Maps.Analysis.LegendComponents.PropertyPages;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.VisibilityControllers;
-using BriveVik.Easymap.Controls.MapViewHelper.Visualization;
 using Easymap.AddIn.Analyse;
 using Easymap.AddIn.Elements.Internal;
 

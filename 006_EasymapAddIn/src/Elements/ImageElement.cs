@@ -9,14 +9,10 @@ using BriveVik.Easymap.Controls.MapViewHelper;
 using BriveVik.Drawing.Winforms;
 using WcImageElement = BriveVik.WindowlessComponents.Special.Predefined.Decoration.ImageElement;
 using System.Reflection.Emit;
-using BriveVik.WindowlessComponents.Presentation;
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Easymap.Controls.MapViewHelper.ConversionSupport;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.WindowlessComponents.PropertyModel;
 using BriveVik.WindowlessComponents.Theming;
-using BriveVik.WindowlessComponents.PropertyModel.PropertyElements;
 using Easymap.AddIn.Common.Graphics;
 
 namespace Easymap.AddIn.Elements

@@ -22,7 +22,7 @@ namespace Easymap.AddIn.Export
       /// Defaults: the generated image is kept, and the world file describes the canvas rather than
       /// map coordinates.
       /// </summary>
-      internal MapExtractImageFormatInfo() : base(Export.ImageFormat.Tile)
+      internal MapExtractImageFormatInfo() : base(Easymap.AddIn.Export.ImageFormat.Tile)
       {
          SaveImage = true;
          BoundsInMapCoordinates = false;

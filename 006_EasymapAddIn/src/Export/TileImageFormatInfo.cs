@@ -27,7 +27,7 @@ namespace Easymap.AddIn.Export
       /// Checks the license, then sets up a tile document that renders every requested tile: empty
       /// and existing tiles are not skipped.
       /// </summary>
-      internal TileImageFormatInfo() : base(Export.ImageFormat.Tile)
+      internal TileImageFormatInfo() : base(Easymap.AddIn.Export.ImageFormat.Tile)
       {
          LicenseManager.Validate(typeof(TileImageFormatInfo));
          _TileDoc = new MercatorTileExportDocument(BriveVik.Drawing.Winforms.WinformsFactory.Default);

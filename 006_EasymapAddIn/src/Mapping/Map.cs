@@ -125,10 +125,10 @@ namespace Easymap.AddIn.Mapping {
           throw new ArgumentNullException();
         }
       }
-      Document.EMDocument.UndoManager.BeginContainer();
+      Document.EMDocument.UndoManager.BeginContainer(nameof(SetClip));
       try {
         InseldarstellungHelper.LayerCollection.AlterMask(
-          new BriveVik.WindowlessComponents.WindowlessComponent[] { GeographicArea }, op, referenceLayer?.GeographicLayer, keys);
+          new BriveVik.WindowlessComponents.WindowlessComponent[] { GeographicArea }, (BriveVik.Maps.Providers.Masks.MaskAlterOp)op, referenceLayer?.GeographicLayer, keys);
 
         if (zoomTo) {
           // The view zooms to the mask's bounding box only when a mask exists, is not infinite and

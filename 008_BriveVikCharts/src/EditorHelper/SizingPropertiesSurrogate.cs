@@ -12,6 +12,7 @@ using BriveVik.Common.Conversion;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data;
 using BriveVik.Drawing;
+using BriveVik.Drawing.Design;
 
 namespace BriveVik.Charts.EditorHelper
 {
@@ -962,11 +963,11 @@ namespace BriveVik.Charts.EditorHelper
                 ChartSizingModel model = (ChartSizingModel) (m_Values[i]);
                 if (sps.AllowedSizingModels == null || sps.AllowedSizingModels.Contains(model))
                 {
-                    displayNames.Add(m_Bezeichnungen[i]);
+                    displayNames.Add(m_Descriptions[i]);
                     values.Add(m_Values[i]);
                 }
             }
-            m_Bezeichnungen = displayNames.ToArray();
+            m_Descriptions = displayNames.ToArray();
             m_Values = values.ToArray();
             m_bReduced = true;
         }

@@ -46,7 +46,7 @@ namespace BriveVik.Charts.EditorHelper
                 return;
 
             // Part of the image to draw, derived from the cell bounds and the image size.
-            Rectangle srcrect = e.Bounds.IsotropicFitEnlarge(new Rectangle(Point.Empty, img.Size));
+            RectangleF srcrect = ((RectangleF)e.Bounds).IsotropicFitEnlarge(new RectangleF(PointF.Empty, img.Size));
             InterpolationMode originalMode = e.Graphics.InterpolationMode;
             e.Graphics.InterpolationMode = InterpolationMode.HighQualityBilinear;
             e.Graphics.DrawImage(img, e.Bounds, srcrect, BriveVik.Drawing.GraphicsUnit.Pixel);

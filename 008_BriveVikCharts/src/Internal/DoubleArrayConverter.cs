@@ -15,7 +15,7 @@ namespace BriveVik.Charts.Internal
         /// </summary>
         /// <param name="array">array to convert</param>
         /// <returns>an array of unboxed, nullable <c>Double?</c> values</returns>
-        public static Double?[] ToDoubleNullableArray(double[] array)
+        public static Double?[] ToDoubleNullableArray(this double[] array)
         {
 			// A null input yields null rather than an empty array.
 			if (array == null)

@@ -14,7 +14,7 @@ namespace BriveVik.Charts.Internal
 		/// </summary>
 		/// <param name="d">the value the convert</param>
 		/// <returns>an unboxed <see cref="System.Double"/></returns>
-		public static double ToDouble(double? d)
+		public static double ToDouble(this double? d)
 		{
 			// Null, NaN and both infinities all become 0, so callers always get a finite number.
 			if (d.HasValue == false || d.HasValue == false || double.IsNaN(d.Value) || double.IsInfinity(d.Value))
@@ -30,7 +30,7 @@ namespace BriveVik.Charts.Internal
         /// </summary>
         /// <param name="d">the value the convert</param>
         /// <returns>an unboxed <see cref="System.Double"/></returns>
-		public static double ToDouble(object d)
+		public static double ToDouble(this object d)
 		{
             return BriveVik.Common.Conversion.LTConvert.ToFiniteDoubleOrDefault(d);
 		}

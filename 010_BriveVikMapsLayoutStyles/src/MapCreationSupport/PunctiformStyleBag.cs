@@ -61,7 +61,7 @@ namespace BriveVik.Maps.Layout.Styles.MapCreationSupport
 
 				var psObj = obj as BriveVik.Maps.Layout.Styles.BasicPunctiformStyle;
 				if (psObj != null)
-					ret = (psObj.Size.GetHashCode() ^ psObj.Brush.BrushToStringRepresentation().GetHashCode() ^ (psObj.TransparentImage == null ? 0 : psObj.TransparentImage.GetHashCode()));
+					ret = (psObj.Size.GetHashCode() ^ CommonBrush.BrushToStringRepresentation(psObj.Brush).GetHashCode() ^ (psObj.TransparentImage == null ? 0 : psObj.TransparentImage.GetHashCode()));
 
 				var spsObj = obj as IPunctiformStyle;
 				if (spsObj != null)

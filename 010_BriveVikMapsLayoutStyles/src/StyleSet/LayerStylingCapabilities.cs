@@ -14,5 +14,12 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
         PointLabelPlacement = 0x2,
         LineLabelPlacement = 0x4,
         AreaLabelPlacement = 0x8,
+        AppliesToText = 0x10,
+        Postscript = 0x20,
+
+        // Other names the callers use for the values above.
+        AppliesToPoint = PointLabelPlacement,
+        SupportsLinearAlignment = LineLabelPlacement,
+        AppliesToArea = AreaLabelPlacement,
     }
 }

@@ -3,6 +3,7 @@ using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using System;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet
 {

@@ -49,6 +49,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
         Punctiform = Symbol,
         Linear = Line,
         Polygon = Areal,
+        Area = Areal,
 
         //Bei Erweiterungen auch Funktion SelectionColorStyle aktualisieren
     }

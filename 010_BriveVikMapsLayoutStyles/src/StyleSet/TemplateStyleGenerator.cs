@@ -8,7 +8,6 @@ using System.ComponentModel;
 
 using Newtonsoft.Json;
 
-using BriveVik.CommonResources;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
@@ -25,6 +24,8 @@ using BriveVik.Common.Serialization;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using PropertyChangeArgs = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.PropertyChangeArgs;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet
 {
@@ -201,7 +202,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
       {
         // The service provider is set before the filter is evaluated and before the caller uses
         // the template. Each template is updated only as the lazy enumeration reaches it.
-        sg.ServiceProvider = args.ServiceProvider;
+        ((IServiceProviderSite)sg).ServiceProvider = args.ServiceProvider;
 
         // A template without a filter expression always passes. EvalOrDefault falls back to true,
         // so a filter that cannot be evaluated keeps the template rather than dropping it.
@@ -325,6 +326,26 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
 
       // Siehe Klassendefinition
       helper.Write("StyleTemplates", StyleTemplates, new LTXmlWriterHelper.WriteOptions() { OmitTypeAttribute = true });
+    }
+
+
+    /// <summary>
+    /// Reads what WriteXml writes: the attributes, then the list of style templates; the ranks
+    /// of the templates are assigned again afterwards.
+    /// </summary>
+    public virtual void ReadXml(XmlReader reader)
+    {
+      LTXmlReaderHelper helper = new LTXmlReaderHelper(reader);
+
+      this.LayerCount = helper.GetAttribute("LayerCount", this.LayerCount);
+      this.HintTopographicIcons = helper.GetAttribute("HintTopographicIcons", this.HintTopographicIcons);
+
+      this.StyleTemplates = new SerializableList<IStyleTemplate>();
+      helper.ReadDelayed<SerializableList<IStyleTemplate>>("StyleTemplates", list => this.StyleTemplates = list ?? new SerializableList<IStyleTemplate>());
+
+      helper.ReadElements(null);
+
+      AssignBasePriorities();
     }
 
     #endregion

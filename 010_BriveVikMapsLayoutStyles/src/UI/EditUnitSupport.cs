@@ -27,7 +27,7 @@ namespace BriveVik.Maps.Layout.Styles.UI
 		{
 			Units oldUnit = style.Unit;
 			// The old unit is read before SetUnit so the scale factor can be computed from it.
-			style.SetUnit(unit, useGlobalFormatter: true);
+			style.SetUnit(unit);
 			float scale = GetScaleValuesFactor(oldUnit, unit, style.ServiceProvider);
 
 			// A factor of exactly 1 skips Scale, leaving values untouched.

@@ -52,11 +52,11 @@ namespace BriveVik.Maps.Layout.Styles.UI
 			if (unit == Units.mEarth)
 			{
 				var gerätegröße = effektiveGröße * Scale;
-				effektiveGröße = SizeFloatConverter.ChangeUnit(gerätegröße, MetricUnit.mEarth, MetricUnit.pt);
+				effektiveGröße = SizeFloatConverter.ChangeUnit(gerätegröße, MetricUnit.mEarth, MetricUnit.Pt);
 				unit = Units.pt;
 			}
 
-			return new MetricFloat((float)effektiveGröße, MetricUnit.pt);
+			return new MetricFloat((float)effektiveGröße, MetricUnit.Pt);
 		}
 
 		/// <summary>
@@ -65,13 +65,13 @@ namespace BriveVik.Maps.Layout.Styles.UI
 		/// </summary>
 		public double FromUserFormattedSize(MetricFloat size, Units unit)
 		{
-			float ptSize = size.ToScalar(MetricUnit.pt);
+			float ptSize = size.ToScalar(MetricUnit.Pt);
 			if (unit == Units.pt)
 			{
 				return ptSize;
 			}
 
-			float ptWide = ptSize.ChangeUnit(MetricUnit.pt, MetricUnit.mEarth);
+			float ptWide = MetricUnitExtensions.ChangeUnit(ptSize, MetricUnit.Pt, MetricUnit.mEarth);
 			double result = ptWide / this.Scale;
 			if (unit == Units.mEarth)
 			{

@@ -7,21 +7,18 @@ using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 
 using BriveVik.Common.Graphics.Brushes;
-using BriveVik.Common.Globalization;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Graphics.Metric;
-using BriveVik.Common.UndoFramework;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Common.Graphics.Image;
 using System.Windows.Forms;
 using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Resources;
 using BriveVik.Common;
 using BriveVik.Drawing.Design;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.UI
 {
@@ -375,11 +372,11 @@ namespace BriveVik.Maps.Layout.Styles.UI
 			return proposedScale;
 		}
 
-		static SizeFloatConverter _instancePt = new SizeFloatConverter(MetricUnit.pt);
+		static SizeFloatConverter _instancePt = new SizeFloatConverter(MetricUnit.Pt.ToSizeFloatConverterMeasurementUnit());
 		/// <summary>
 		/// Meters on the ground are shown with FixedDigits 0.
 		/// </summary>
-		static SizeFloatConverter _instanceM = new SizeFloatConverter(MetricUnit.mEarth)
+		static SizeFloatConverter _instanceM = new SizeFloatConverter(MetricUnit.mEarth.ToSizeFloatConverterMeasurementUnit())
 		{
 			FixedDigits = 0,
 		};

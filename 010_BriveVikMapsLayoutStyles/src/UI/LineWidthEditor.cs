@@ -11,6 +11,7 @@ using BriveVik.Drawing.Design;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.UI
 {

@@ -6,6 +6,11 @@ namespace BriveVik.Common.Logging
         /// Default (0) is used unless MessageBox is chosen.
         /// </summary>
         Default,
-        MessageBox
+        MessageBox,
+        /// <summary>
+        /// Further names the callers use: a short message box instead of the error dialog.
+        /// </summary>
+        CompactMessage = MessageBox,
+        HarmlessError = MessageBox
     }
 }

@@ -31,12 +31,12 @@ namespace BriveVik.Common.Logging
 
 		public static int AssertionCount;
 
-        public static void DisplayError(IWindow wnd, Exception e)
+        public static void DisplayError(this IWindow wnd, Exception e)
         {
             DisplayError(wnd, e, null, false);
         }
 
-        public static void DisplayError(IWindow wnd, Exception e, bool showOkOnly)
+        public static void DisplayError(this IWindow wnd, Exception e, bool showOkOnly)
         {
             DisplayError(wnd, e, null, showOkOnly);
         }
@@ -44,6 +44,40 @@ namespace BriveVik.Common.Logging
         public static void DisplayError(IWindow wnd, Exception e, string Title)
         {
             DisplayError(wnd, e, Title, false);
+        }
+
+        public static DisplayErrorMessageModes GetDisplayErrorMessageMode(this Exception ex)
+        {
+            return DisplayErrorMessageAttribute.GetDisplayErrorMessageMode(ex);
+        }
+
+        public static void DisplayError(this Exception e, IWindow wnd)
+        {
+            DisplayError(wnd, e, null, false);
+        }
+
+        public static void DisplayError(this Exception e, IWindow wnd, string Title)
+        {
+            DisplayError(wnd, e, Title, false);
+        }
+
+        /// <summary>
+        /// displayStackTrace opens the dialog with its details (message and stack trace) shown;
+        /// addExceptionMessage appends the exception's message to the title.
+        /// </summary>
+        public static void DisplayError(IWindow wnd, Exception e, string Title, bool displayStackTrace, bool addExceptionMessage = false, bool showOkOnly = false, bool showTitleOnly = false)
+        {
+            var options = GlobalConfig.Application.CreateErrorDialogOptions();
+            options.ParentWindow = wnd;
+            options.Title = addExceptionMessage && e != null
+                ? (string.IsNullOrEmpty(Title) ? e.Message : Title + Environment.NewLine + e.Message)
+                : Title;
+            options.ShowOkOnly = showOkOnly;
+            options.Exception = e;
+            options.ShowTitleOnly = showTitleOnly;
+            if (displayStackTrace)
+                options.ShowDetails = true;
+            DisplayError(options);
         }
 
         public static void DisplayError(IWindow wnd, Exception e, string Title, bool showOkOnly)
@@ -136,17 +170,23 @@ namespace BriveVik.Common.Logging
         /// Builds the text once and passes the same string to assert, trace and the TracingError
         /// event. The event's sender is that string, not an object.
         /// </summary>
+        /// <remarks>
+        /// catched marks an exception that the caller has handled: it is traced without an assert.
+        /// throwException throws the exception on after tracing (keeping its stack trace).
+        /// </remarks>
         [Conditional("TRACE")]
-        public static void TraceError(this Exception exc, bool assert = true)
+        public static void TraceError(this Exception exc, bool assert = true, bool throwException = false, bool catched = false)
         {
             if (exc == null)
                 return;
 
             var errorText = GetExceptionInfo(exc);
-            if (assert)
+            if (assert && !catched)
                 Assert(errorText, true);
             Trace.TraceError(errorText);
             TracingError?.Invoke(errorText, EventArgs.Empty);
+            if (throwException)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exc).Throw();
         }
 
         [Conditional("TRACE")]
@@ -449,12 +489,28 @@ namespace BriveVik.Common.Logging
             --s_suspendedDisplayDebugErrors;
         }
 
-        public static void TraceAndReportError(this Exception ex, bool assert = true, bool debugMsg = true)
+        /// <remarks>
+        /// silent: no debug dialog; showMessageBox: the error is shown to the user (unless silent).
+        /// Programming errors, warnings and function-related errors are traced and reported like
+        /// any other error.
+        /// </remarks>
+        public static void TraceAndReportError(this Exception ex, bool assert = true, bool debugMsg = true, bool silent = false, bool showMessageBox = false,
+            bool isProgrammingError = false, bool isProgrammingWarning = false, bool isFunctionRelated = false)
         {
-            TraceAndReportError(null, ex, assert, debugMsg);
+            TraceAndReportError(null, ex, assert, debugMsg && !silent);
+            if (showMessageBox && !silent && GlobalConfig.UserInteractive)
+                DisplayError((IWindow)null, ex);
         }
 
-        public static void TraceAndReportError(string msg, Exception ex, TimeSpanErrorReporting tser, bool assert = true, bool debugMsg = true)
+        public static void TraceAndReportError(string msg)
+        {
+            TraceAndReportError(msg, new Exception(msg));
+        }
+
+        /// <remarks>
+        /// The trace always goes to the log file, so writeToLogfile changes nothing.
+        /// </remarks>
+        public static void TraceAndReportError(string msg, Exception ex, TimeSpanErrorReporting tser, bool assert = true, bool debugMsg = true, bool writeToLogfile = true)
         {
             // The rate limiter can drop the whole call, including tracing, until its time span has
             // passed.
@@ -468,8 +524,10 @@ namespace BriveVik.Common.Logging
         /// The trace always asserts, whatever the assert argument is. That argument only gates the
         /// debug dialog and the assert inside the report failure trace.
         /// </summary>
-        public static void TraceAndReportError(string msg, Exception ex, bool assert = true, bool debugMsg = true)
+        public static void TraceAndReportError(string msg, Exception ex, bool assert = true, bool debugMsg = true, bool silent = false)
         {
+            if (silent)
+                debugMsg = false;
          
                 if (string.IsNullOrEmpty(msg))
                     TraceError(ex, true);

@@ -80,7 +80,7 @@ namespace BriveVik.Common.Strings
         /// Used only to provoke path validation by GetDirectoryName and to rethrow its errors with
         /// the path included.
         /// </summary>
-        public static void ThrowIfPathTooLong( string pathName )
+        public static void ThrowIfPathTooLong( this string pathName )
         {
             if ( string.IsNullOrEmpty( pathName ) )
                 return;

@@ -16,6 +16,25 @@ namespace BriveVik.Common.TypeConverter
     }
 
     /// <summary>
+    /// When false, a text that is no bool converts to null instead of raising an exception.
+    /// </summary>
+    public bool ThrowException { get; set; } = true;
+
+    public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, CultureInfo culture, object value)
+    {
+      if (ThrowException)
+        return base.ConvertFrom(context, culture, value);
+      try
+      {
+        return base.ConvertFrom(context, culture, value);
+      }
+      catch (System.FormatException)
+      {
+        return null;
+      }
+    }
+
+    /// <summary>
     /// The text always comes from the invariant resources, whatever the current resource culture
     /// is.
     /// </summary>

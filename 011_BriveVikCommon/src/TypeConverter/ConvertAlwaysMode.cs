@@ -7,6 +7,13 @@ namespace BriveVik.Common.TypeConverter
     {
         None,
         Always,
-        Never
+        Never,
+
+        // Further names the callers use for the values above.
+        FormatString = None,
+        Display = Always,
+        ParseAlways = Always,
+        DesignTimeSerialization = Never,
+        BlockFromString = Never
     }
 }

@@ -135,6 +135,9 @@ namespace CYRINO.Easymap.Tours.Data
 
         #region IUITypeDescriptor
 
+        bool IUITypeDescriptor.GetTypeDescription(TypeDescription desc, object context, Size imageSize)
+            => GetTypeDescription(desc, context, imageSize, false);
+
         /// <summary>
         /// Always returns true; without noImage the shared tour-table icon is attached, and the
         /// category reuses whatever icon provider is set.

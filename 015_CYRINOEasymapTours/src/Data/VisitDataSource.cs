@@ -147,6 +147,9 @@ namespace CYRINO.Easymap.Tours.Data
 
         #region IUITypeDescriptor
 
+        bool IUITypeDescriptor.GetTypeDescription(TypeDescription desc, object context, Size imageSize)
+            => GetTypeDescription(desc, context, imageSize, false);
+
         public bool GetTypeDescription(TypeDescription desc, object context, Size imageSize, bool noImage)
         {
             //Get the basic information

@@ -7,7 +7,6 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Easymap.App.Winforms.Editors;
 using CYRINO.Easymap.Tours.Data;
 
 namespace CYRINO.Easymap.Tours.Editors

@@ -49,7 +49,7 @@ namespace CYRINO.Easymap.Tours.Internal
 
         public bool UseDailyWorkload { get; private set; }
 
-        public bool CompactVisitDistribution { get; private set; }
+        public bool CompactVisitDistribution { get; set; }
 
         /// <summary>
         /// Road distances of the visits are calculated only when the plan uses a road profile.

@@ -1,10 +1,8 @@
 using CYRINO.Easymap.Tours.UI;
 using BriveVik.Common.Collections;
-using BriveVik.Common.Config;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Schema;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Common.TypeConverters;
 using BriveVik.Data.Common.Winforms.Scripting;
@@ -13,7 +11,6 @@ using BriveVik.Easymap.App.Dialogs;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Tools.Tours;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
-using BriveVik.Easymap.Controls.Kopplung.Help;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

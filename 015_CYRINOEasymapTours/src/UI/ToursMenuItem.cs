@@ -2,8 +2,9 @@ namespace CYRINO.Easymap.Tours.UI
 {
     using CYRINO.Easymap.Tours.Commands;
     using BriveVik.Common.CommandSupport;
-    using BriveVik.Common.CommandSupport.Helper;
+    using static BriveVik.Common.CommandSupport.Controls.Helper;
     using BriveVik.Easymap.App.Doc;
+    using BriveVik.Easymap.App.ControlUI.ContextMenus;
     using BriveVik.Easymap.Controls;
     using System;
     using System.Windows.Forms;

@@ -17,7 +17,6 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Common.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Resource;
 using BriveVik.Common.Serialization;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
@@ -39,16 +38,9 @@ using BriveVik.Maps.Providers;
 using BriveVik.OGRWrapper;
 using BriveVik.OGRWrapper.GeoTiff;
 using BriveVik.Projection;
-using BriveVik.Projection.MapInfo;
-using BriveVik.Projection.Proj4.GeoTiff;
-using BriveVik.Proj4;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.GeoTiff.Dialogs;
-using BriveVik.WindowlessComponents.Special.GeoTiff.PropertyPages;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.Line;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
-using BriveVik.WindowlessComponents.Special.Serialization;
 
 namespace BriveVik.WindowlessComponents.Special.GeoTiff
 {
@@ -201,7 +193,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 			// Once a load has failed, the file is not read again.
 			if (m_bImageNotFound)
 				return;
-			SearchPaths.ResourcePath = Path.Combine(Application.StartupPath, @"resources\gdal");
+			SearchPaths.ResourcePath = System.IO.Path.Combine(Application.StartupPath, @"resources\gdal");
 			GeoTiffInfos infos = BriveVik.OGRWrapper.GeoTiff.GeoTiff.GetInfos(filename);
 			// A projection chosen by the user when inserting takes priority over the one in the
 			// file.
@@ -423,7 +415,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 		{
 			yield return new Common.Interfaces.ExternalResources.ExternalFileResource(this.Filename);
 			//try to find a world file
-			string wld = this.Filename.Replace(Path.GetExtension(this.Filename), ".TFW");
+			string wld = this.Filename.Replace(System.IO.Path.GetExtension(this.Filename), ".TFW");
 			if (FileHelper.Exists(wld))
 				yield return new Common.Interfaces.ExternalResources.ExternalFileResource(wld);
 		}

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.WindowlessComponents.Special.Database.Factory;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;

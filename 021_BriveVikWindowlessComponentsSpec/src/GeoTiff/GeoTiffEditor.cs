@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.PropertyEditors;
-using BriveVik.Common.Resource;
 using BriveVik.Common.Winforms.ComponentModel;
 
 namespace BriveVik.WindowlessComponents.Special.GeoTiff

@@ -10,14 +10,11 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
-using BriveVik.WindowlessComponents.Special.Serialization;
-using BriveVik.OGRWrapper.Shape;
+using BriveVik.WindowlessComponents.Special.GeoTiff.Dialogs;
 using System.IO;
 using BriveVik.Easymap.App;
-using BriveVik.WindowlessComponents.Special.GeoTiff.Dialogs;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Factories;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using BriveVik.Common.Strings;
@@ -76,7 +73,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 							DlgRequestProjection dlg = new DlgRequestProjection();
 							dlg.SampleCoordinates = infos.GeographicBounds;
 							if (ce is GeographicArea)
-								dlg.MapGeographicCoordinates = (ce as GeographicArea).CoveredGeographicArea.ToRectangle(SpatialReference.LatLonWGS84);
+								dlg.MapGeographicCoordinates = (ce as GeographicArea).CoveredGeographicArea;
 							if (dlg.ShowDialog() == DialogResult.OK)
 							{
 								infos.Proj4Params = dlg.ProjectionSettings;

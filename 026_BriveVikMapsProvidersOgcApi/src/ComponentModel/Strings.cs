@@ -1,5 +1,4 @@
 using BriveVik.Common;
-using BriveVik.Common.ObjectModel;
 using BriveVik.Common.TypeConverter;
 using System.CodeDom.Compiler;
 

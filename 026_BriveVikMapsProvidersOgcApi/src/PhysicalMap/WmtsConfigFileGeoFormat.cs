@@ -3,7 +3,6 @@ using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.OgcApi.PhysicalMap.Browsing;
 using BriveVik.Maps.Providers.OgcApi.Properties;
 using BriveVik.Maps.Providers.OgcApi.Wmts.Model;
-using BriveVik.Maps.Providers.Utility;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Providers.OgcApi.PhysicalMap

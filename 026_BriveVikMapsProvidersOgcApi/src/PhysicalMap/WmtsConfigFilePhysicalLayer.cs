@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.OgcApi.Wmts.Model;
-using BriveVik.Maps.Providers.Utility;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Providers.OgcApi.PhysicalMap

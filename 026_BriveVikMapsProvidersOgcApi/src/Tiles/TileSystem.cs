@@ -1,4 +1,3 @@
-using BriveVik.Common.Tools;
 using BriveVik.Drawing;
 using BriveVik.Projection;
 using System;

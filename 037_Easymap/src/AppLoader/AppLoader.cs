@@ -20,6 +20,8 @@ using BriveVik.Common.Utilities.UI_Helper;
 using BriveVik.Easymap.App;
 using Microsoft.Win32;
 using Registry = BriveVik.Common.Registry.Registry;
+using Application = System.Windows.Forms.Application;
+using UnhandledExceptionArgs = BriveVik.Common.Logging.UnhandledExceptionArgs;
 
 namespace Easymap.AppLoader
     {

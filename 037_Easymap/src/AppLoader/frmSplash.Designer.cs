@@ -12,6 +12,7 @@ using BriveVik.Drawing.Wpf;
 using BriveVik.WinApi;
 using Microsoft.Win32;
 using Easymap.AppLoader.Properties;
+using XamlImage = BriveVik.Common.Graphics.XamlImage;
 
 namespace Easymap.AppLoader
 {

@@ -283,7 +283,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Browsing
 
             BrowseResult browseResult = new BrowseResult();
             UpdateBrowseResultFromCollection(browseResult, collection, styleLnk, styleLnks, pathPrefix);
-            string displayPath = browseResult.GetDisplayPath(true);
+            string displayPath = BrowseResugaltaTix.GetDisplayPath(browseResult, true);
             args.Set("Path", displayPath);
             // Only dependency entries (depth 1 and deeper) are marked unique; the top-level layer
             // of each style is not.

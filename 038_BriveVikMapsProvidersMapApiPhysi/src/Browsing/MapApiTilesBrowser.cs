@@ -89,7 +89,7 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Browsing
                         browseResult.boundingBoxProj = SpatialReference.LatLonWGS84.WktString;
                     }
 
-                    args.Set("Path", browseResult.GetDisplayPath(true));
+                    args.Set("Path", BrowseResugaltaTix.GetDisplayPath(browseResult, true));
                     browseResult.connectionString = ConnectionStringParser.ToString(args);
 
                     browseContext.BrowseResultHandler(this, browseResult, new List<BrowseResult>() { browseResult });

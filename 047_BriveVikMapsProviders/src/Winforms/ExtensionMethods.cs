@@ -2,10 +2,8 @@ using BriveVik.Common;
 using BriveVik.Maps.Providers.Browsing;
 using System.Text.RegularExpressions;
 using BriveVik.Maps.Providers.Masks;
-using BriveVik.Common.Changing;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Maps.Providers.Managing;
 
 namespace BriveVik.Maps.Providers.Winforms
 {

@@ -13,6 +13,8 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.Drawing;
 using System.Windows.Forms;
 using SizeF = System.Drawing.SizeF;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Color = System.Drawing.Color;
 
 namespace BriveVik.Maps.Providers.Winforms
 {
@@ -320,10 +322,10 @@ namespace BriveVik.Maps.Providers.Winforms
 
                 foreach (var providerItem in PhysicalMapFactory.GetInstalledProviders())
                 {
-                    IPhysicalMap pm = PhysicalMapFactory.Create(providerItem.Key, true);
+                    IPhysicalMap pm = PhysicalMapFactory.Create(null, providerItem.Name, true);
                     if (pm != null)
                     {
-                        if (pm.IsFileBased)
+                        if (pm.IsFileBased())
                         {
                             foreach (var name in folderNames)
                                 this._ThreadCollectResults(pm, name);
@@ -357,22 +359,24 @@ namespace BriveVik.Maps.Providers.Winforms
                 if (pm == null)
                     return;
 
-                using (var bc = this.BrowseContextFactory?.Invoke())
+                // The provider reports its results through a map browser to the browse context.
+                using (var browser = pm.GeoDataFormat.CreateMapBrowser(new MapBrowserCreationArgs(null)))
+                using (var bc = this.BrowseContextFactory?.Invoke() ?? new DefaultBrowseContext())
                 {
-                    if (bc != null)
-                        bc.BeginUpdates();
+                    if (browser == null)
+                        return;
+                    bc.BeginUpdates();
                     // The handler is attached only for the length of this Browse call, so the
                     // provider does not keep the control alive afterwards.
-                    pm.BrowseResult += pm_BrowseResult;
+                    bc.BrowseResultHandler = pm_BrowseResult;
                     try
                     {
-                        pm.Browse(folderName, bc);
+                        browser.BrowseAsync(folderName, bc).Wait();
                     }
                     finally
                     {
-                        pm.BrowseResult -= pm_BrowseResult;
-                        if (bc != null)
-                            bc.EndUpdates();
+                        bc.BrowseResultHandler = null;
+                        bc.EndUpdates();
                     }
                 }
             }
@@ -498,7 +502,7 @@ namespace BriveVik.Maps.Providers.Winforms
                     return tn;
             }
 
-            string descr = LocalizedMapEntry.TranslateMapEntry(map.zeitstand, null, map.filename);
+            string descr = LocalizedMapEntry.Instance.TranslateMapEntry(map.zeitstand, null, map.filename);
 
             TreeNode nNew = new TreeNode(descr);
             nNew.Tag = map.zeitstand;
@@ -649,7 +653,7 @@ namespace BriveVik.Maps.Providers.Winforms
             string rv = null;
             foreach (var item in PhysicalMapFactory.GetInstalledProviders())
             {
-                using (IPhysicalMap pm = PhysicalMapFactory.Create(item.Key))
+                using (IPhysicalMap pm = PhysicalMapFactory.Create(null, item.Name))
                 {
                     if (!(pm is IBrowseResultImageProvider))
                         continue;
@@ -735,7 +739,7 @@ namespace BriveVik.Maps.Providers.Winforms
             BrowseResultEntry entry = null;
             try
             {
-                this.SetRedraw(false);
+                BriveVik.Common.Controls.Containers.RedrawInterruption.SetRedraw(this, false);
                 try
                 {
                     while (_ResultQueue.TryDequeue(out entry))
@@ -743,7 +747,7 @@ namespace BriveVik.Maps.Providers.Winforms
                 }
                 finally
                 {
-                    this.SetRedraw(true);
+                    BriveVik.Common.Controls.Containers.RedrawInterruption.SetRedraw(this, true);
                 }
             }
             catch (Exception ex)
@@ -766,7 +770,7 @@ namespace BriveVik.Maps.Providers.Winforms
                 try
                 {
                     string rProviderName = PhysicalMapFactory.GetProvider(map.connectionString);
-                    IPhysicalMap rPM = PhysicalMapFactory.Create(rProviderName);
+                    IPhysicalMap rPM = PhysicalMapFactory.Create(null, rProviderName);
                     if (rPM != null)
                     {
                         bool isCompat = true;
@@ -790,7 +794,7 @@ namespace BriveVik.Maps.Providers.Winforms
             string descr = map.description;
             if (CompleteMapsOnly)
                 descr = map.descriptionExt;
-            descr = LocalizedMapEntry.TranslateMapEntry(descr, null, map.filename);
+            descr = LocalizedMapEntry.Instance.TranslateMapEntry(descr, null, map.filename);
 
             TreeNode tnNew = new TreeNode(descr);
             tnNew.Tag = map;
@@ -812,7 +816,7 @@ namespace BriveVik.Maps.Providers.Winforms
             {
                 foreach (BrowseResult layer in layers)
                 {
-                    string layerDescr = LocalizedMapEntry.TranslateMapEntry(layer.description, null, layer.filename);
+                    string layerDescr = LocalizedMapEntry.Instance.TranslateMapEntry(layer.description, null, layer.filename);
                     TreeNode tn = new TreeNode(layerDescr);
                     tn.Tag = layer;
                     tn.ToolTipText = layer.descriptionExt;

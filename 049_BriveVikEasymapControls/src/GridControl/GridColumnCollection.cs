@@ -160,6 +160,33 @@ public partial class GridColumnCollection : IXmlSerializable, IEnumerable<GridCo
         }
         l.WriteXml(writer);
     }
+    /// <summary>
+    /// Reads the columns in the order WriteXml wrote them: the grid gets as many columns, and each
+    /// read column takes over the grid column at its position (its saved settings are applied when
+    /// it is attached). The wrappers of the previous columns are detached.
+    /// </summary>
+    public void ReadXml(XmlReader reader)
+    {
+        SerializableList<GridColumn> l = new SerializableList<GridColumn>();
+        l.ReadXml(reader);
+
+        foreach (GridColumn old in m_List.ToArray())
+        {
+            old.Detach();
+        }
+        m_List.Clear();
+
+        m_Grid.Grid.Cols.Count = l.Count;
+        for (int i = 0; i < l.Count; i++)
+        {
+            Column col = m_Grid.Grid.Cols[i];
+            col.UserData = null;
+            RaiseBeforeCreatingColumn(col);
+            l[i].Attach(m_Grid, col);
+            m_List.Add(l[i]);
+            RaiseAfterCreatingColumn(l[i]);
+        }
+    }
     #endregion IXmlSerializable Members
 
     #region IEnumerable<GridColumn> Members

@@ -13,12 +13,12 @@ using C1.Win.C1FlexGrid.Util;
 
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Deferrer;
+using static BriveVik.Common.Deferrer;
 using BriveVik.Common.Logging;
 using BriveVik.Projection;
 using BriveVik.Data.Common;
-using System.ExtensionMethods_Data_Common;
-using System.ExtensionMethods_Data_Common_Winforms;
+using static System.ExtensionMethods_Data_Common;
+using static System.ExtensionMethods_Data_Common_Winforms;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Controls.Forms;
@@ -501,7 +501,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 					bool showAverage = xmlHelper.GetAttribute("ShowAverage", false);
 
 					// If both flags are set, the sum row wins over the average row.
-					_topRowSpecial = (TopRowSpecial)(showSum ? (int)TopRowSpecial.ShowSum : (showAverage ? (int)TopRowSpecial.ShowAverage : 0));
+					_topRowSpecial = (TopRowSpecial)(showSum ? (int)TopRowSpecial.Sum : (showAverage ? (int)TopRowSpecial.Average : 0));
 
 					m_SavedFilterExpression = xmlHelper.GetAttribute("Filter", (string)null);
 					FilterInselPath = xmlHelper.GetAttribute("FilterClipPath", (string)null);

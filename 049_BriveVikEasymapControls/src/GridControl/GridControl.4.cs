@@ -304,7 +304,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 				{
 					e.Style.Font = m_Grid.Styles.Fixed.Font;
 					var gridColumn = m_GridColumns[e.Col];
-					gridColumn.ColumnHandler.HandleDrawHeaderCell(sender, e);
+					((IGridColumnHandler)gridColumn.ColumnHandler).HandleDrawHeaderCell(sender, e);
 				}
 
 				// The row header column shows the selection colour, and the current row also gets
@@ -461,7 +461,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 					try
 					{
 						GridColumn gridColumn = m_GridColumns[e.Col];
-						gridColumn.ColumnHandler.HandleDrawCell(sender, e);
+						((IGridColumnHandler)gridColumn.ColumnHandler).HandleDrawCell(sender, e);
 						if (!e.Handled)
 						{
 							e.DrawCell();
@@ -505,7 +505,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 						m_Grid.SetData(e.Row, e.Col, DBNull.Value);
 					}
 				}
-				gridColumn.ColumnHandler.HandleValidateEdit(sender, e);
+				((IGridColumnHandler)gridColumn.ColumnHandler).HandleValidateEdit(sender, e);
 			}
 			finally
 			{
@@ -866,7 +866,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 				return;
 			}
 			var gridColumn = m_GridColumns[column];
-			gridColumn.ColumnHandler.HandleColumnHeaderClick(this, e);
+			((IGridColumnHandler)gridColumn.ColumnHandler).HandleColumnHeaderClick(this, e);
 		}
 
 		public int FindRow(string text, int rowStart, int col, bool caseSensitive, bool fullMatch, bool wrap)

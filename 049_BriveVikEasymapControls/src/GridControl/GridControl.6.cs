@@ -638,21 +638,21 @@ namespace BriveVik.Easymap.Controls.GridControl
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleAfterEdit(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleAfterEdit(sender, e);
         }
 
         private void m_Grid_BeforeEdit(object sender, C1.Win.C1FlexGrid.RowColEventArgs e)
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleBeforeEdit(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleBeforeEdit(sender, e);
         }
 
         private void m_Grid_StartEdit(object sender, C1.Win.C1FlexGrid.RowColEventArgs e)
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleStartEdit(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleStartEdit(sender, e);
         }
 
         private void m_Grid_GetCellErrorInfo(object sender, C1.Win.C1FlexGrid.GetErrorInfoEventArgs e)
@@ -774,7 +774,7 @@ namespace BriveVik.Easymap.Controls.GridControl
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleCellButtonClick(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleCellButtonClick(sender, e);
         }
 
 
@@ -782,14 +782,14 @@ namespace BriveVik.Easymap.Controls.GridControl
         {
             GridColumn col = m_GridColumns[e.Col];
             
-            col.ColumnHandler.HandleComboCloseUp(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleComboCloseUp(sender, e);
         }
 
         private void m_Grid_ComboDropDown(object sender, C1.Win.C1FlexGrid.RowColEventArgs e)
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleComboDropDown(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleComboDropDown(sender, e);
         }
         #endregion Cell Button
 
@@ -816,7 +816,7 @@ namespace BriveVik.Easymap.Controls.GridControl
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleLeaveEdit(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleLeaveEdit(sender, e);
         }
 
 
@@ -824,7 +824,7 @@ namespace BriveVik.Easymap.Controls.GridControl
         {
             GridColumn col = m_GridColumns[e.Col];
 
-            col.ColumnHandler.HandleSetupEditor(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleSetupEditor(sender, e);
         }
         #endregion Edit in Progress
 
@@ -846,7 +846,7 @@ namespace BriveVik.Easymap.Controls.GridControl
             if (col == null || col.FlexGrid.CursorCell.c1 != col.FlexGridColumn.Index)
                 return;
 
-            col.ColumnHandler.HandleSelChange(sender, e);
+            ((IGridColumnHandler)col.ColumnHandler).HandleSelChange(sender, e);
         }
         #endregion Selection Changed
 
@@ -861,7 +861,7 @@ namespace BriveVik.Easymap.Controls.GridControl
             {
                 GridColumn col = m_GridColumns[e.Col];
 
-                col.ColumnHandler.HandleApplyEdit(sender, e);
+                ((IGridColumnHandler)col.ColumnHandler).HandleApplyEdit(sender, e);
             }
             finally
             {

@@ -7,6 +7,7 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.FormatSettings;
 using BriveVik.Easymap.Controls.FlexGrid;
+using BriveVik.Common.PropertyGrid;
 
 namespace BriveVik.Easymap.Controls.GridControl;
 using ApplyEditEventArgs = BriveVik.Easymap.Controls.FlexGrid.ApplyEditEventArgs;

@@ -21,5 +21,13 @@ namespace BriveVik.Easymap.Controls.Kopplung
         /// The icon also reflects the geocoder type and the temporary state.
         /// </summary>
         MatchQualityGeocoderTypeTemporary,
+        /// <summary>
+        /// Wide slot: traffic light, geocoder symbol and temporary marker side by side.
+        /// </summary>
+        Horizontal,
+        /// <summary>
+        /// Square slot: the traffic light only.
+        /// </summary>
+        Square,
     }
 }

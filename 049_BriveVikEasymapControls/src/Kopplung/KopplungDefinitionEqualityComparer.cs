@@ -18,14 +18,14 @@ namespace BriveVik.Easymap.Controls.Kopplung
         {
             if (pd.Name == nameof(IStructuralKopplungDefinition.MatchQualitiesProvider)) return false;
             if (pd.Name == nameof(IStructuralKopplungDefinition.State)) return false;
-            if (pd.Name == nameof(IStructuralKopplungDefinition.Tag)) return false;
+            if (pd.Name == nameof(StructuralKopplungDefinition.Tag)) return false;
             return base.UseProperty(pd);
         }
 
         protected override bool PropertyEquals(string propertyName, object value1, object value2)
         {
             // The sample structure is compared by layer, not by instance.
-            if (propertyName == nameof(IStructuralAdressDefinition.SampleStructure))
+            if (propertyName == nameof(StructuralKopplungDefinition.SampleStructure))
             {
                 var a = (IGeographicStructure)value1;
                 var b = (IGeographicStructure)value2;

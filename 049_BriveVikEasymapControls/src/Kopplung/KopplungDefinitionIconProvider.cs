@@ -3,6 +3,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Data.Common.Matching;
+using MatchCalculator = BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Data.Common.Matching.UI;
 using BriveVik.Easymap.Controls.Properties;
 using Factories = BriveVik.Drawing.Factories;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.TypeEditors.Helpers;
+using BriveVik.Common.Controls.TypeEditors.Helper;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI;

@@ -73,5 +73,55 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
         {
             get { return ResourceManager.GetString("NoUndo", resourceCulture); }
         }
+
+        internal static string Delete
+        {
+            get { return ResourceManager.GetString("Delete", resourceCulture); }
+        }
+
+        internal static string DeletedLayer
+        {
+            get { return ResourceManager.GetString("DeletedLayer", resourceCulture); }
+        }
+
+        internal static string GO_Grundbausteine
+        {
+            get { return ResourceManager.GetString("GO_Grundbausteine", resourceCulture); }
+        }
+
+        internal static string MessageNoMapChangeItems
+        {
+            get { return ResourceManager.GetString("MessageNoMapChangeItems", resourceCulture); }
+        }
+
+        internal static string ReplacementDeleteTooltip
+        {
+            get { return ResourceManager.GetString("ReplacementDeleteTooltip", resourceCulture); }
+        }
+
+        internal static string StatusDoNothing
+        {
+            get { return ResourceManager.GetString("StatusDoNothing", resourceCulture); }
+        }
+
+        internal static string StatusErrorNoRuleFound
+        {
+            get { return ResourceManager.GetString("StatusErrorNoRuleFound", resourceCulture); }
+        }
+
+        internal static string StatusNoMatchLayerFound
+        {
+            get { return ResourceManager.GetString("StatusNoMatchLayerFound", resourceCulture); }
+        }
+
+        internal static string StatusNoMatchingDatasetFound
+        {
+            get { return ResourceManager.GetString("StatusNoMatchingDatasetFound", resourceCulture); }
+        }
+
+        internal static string StatusPending
+        {
+            get { return ResourceManager.GetString("StatusPending", resourceCulture); }
+        }
     }
 }

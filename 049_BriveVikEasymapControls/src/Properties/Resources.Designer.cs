@@ -573,5 +573,30 @@ namespace BriveVik.Easymap.Controls.Properties
                 return ResourceManager.GetString("ZoomAutomatikdisabledXaml", resourceCulture);
             }
         }
+
+        internal static string DescKartengrundlageWechseln
+        {
+            get
+            {
+                return ResourceManager.GetString("DescKartengrundlageWechseln", resourceCulture);
+            }
+        }
+
+        internal static string KartengrundlagenWechseln
+        {
+            get
+            {
+                return ResourceManager.GetString("KartengrundlagenWechseln", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap Kartengrundlage_wechseln
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("Kartengrundlage_wechseln", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

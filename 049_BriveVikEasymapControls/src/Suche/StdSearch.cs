@@ -17,7 +17,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Drawing2D.Pathes;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Providers;

@@ -3,7 +3,6 @@ using System.Drawing;
 using BriveVik.Common.Logging;
 using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
-using System.Windows.Extensions;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Toolstrips;
 using static System.Windows.Forms.ToolstripExtensions;

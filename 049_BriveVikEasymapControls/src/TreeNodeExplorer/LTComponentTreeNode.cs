@@ -69,7 +69,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
         /// <summary>
         /// OnTreeViewChanged
         /// </summary>
-        protected override void OnTreeViewChanged()
+        protected internal override void OnTreeViewChanged()
         {
             base.OnTreeViewChanged();
             // InitIcon is empty, so changing the tree view does not clear the cached icon.
@@ -193,7 +193,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
         /// Event Handler für das LabelEdit Ereignis
         /// </summary>
         /// <param name="newText"></param>
-        protected override void OnTextEdited(string newText)
+        protected internal override void OnTextEdited(string newText)
         {
             // The edited text is written back to the component, which may then raise a Caption
             // change and reset Text through GetText.

@@ -3,7 +3,7 @@ using System.Xml;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Help;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Analysis;

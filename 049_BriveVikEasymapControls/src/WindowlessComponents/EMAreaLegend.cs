@@ -5,7 +5,7 @@ using System.Xml;
 using BriveVik.Common.Collections;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Help;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Providers;

@@ -34,6 +34,7 @@ using BriveVik.Easymap.Controls.WindowlessComponents.VectorTiles;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.Maps.Providers;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using ImageCorners = BriveVik.Maps.Providers.OgcApi.Tiles.ImageCorners;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {

@@ -9,6 +9,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Geometry;
 using BriveVik.Maps.Layout.Styles.StyleSet;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
 using static BriveVik.Maps.VectorTiles.Graphics.Internal.VectorTileFeatureConversion;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Selektion;

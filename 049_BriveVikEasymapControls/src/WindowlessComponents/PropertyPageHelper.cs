@@ -3,7 +3,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridInternals;
 using BriveVik.Common.Interfaces;
-using BriveVik.Maps.Analysis.Analysis;
+using static BriveVik.Maps.Analysis.Analysis;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -13,6 +13,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Resources = BriveVik.Easymap.Controls.WindowlessComponents;
 
 public static class PropertyPageHelper
   {

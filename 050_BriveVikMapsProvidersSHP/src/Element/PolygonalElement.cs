@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.GraphicsSupport.Rendering;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Drawing;
@@ -73,7 +72,7 @@ namespace BriveVik.Maps.Providers.SHP.Element
         [LTPropertyRes("Teilpolygone", "", Order = 4)]
         [CalculatedElementProperty]
         [MergableProperty(false)]
-        [TypeConverter(typeof(Data.FormatSettings.GanzzahlFormatSetting))]
+        [TypeConverter(typeof(BriveVik.Data.FormatSettings.GanzzahlFormatSetting))]
         [Maps.Providers.SpecialSupports.InitialTableVisibility(false)]
         public int AnzahlTeilpolygone
         {
@@ -93,7 +92,7 @@ namespace BriveVik.Maps.Providers.SHP.Element
         [LTPropertyRes("Koordinaten", "", Order = 5, CacheValues = true)]
         [CalculatedElementProperty]
         [MergableProperty(false)]
-        [TypeConverter(typeof(Data.FormatSettings.GanzzahlFormatSetting))]
+        [TypeConverter(typeof(BriveVik.Data.FormatSettings.GanzzahlFormatSetting))]
         [Maps.Providers.SpecialSupports.InitialTableVisibility(false)]
         [Maps.Providers.SpecialSupports.PreferredTableColumnDisplayWidth(120)]
         public int AnzahlKoordinaten

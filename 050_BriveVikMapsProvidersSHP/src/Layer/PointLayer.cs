@@ -1,7 +1,5 @@
-using BriveVik.Colors;
 using BriveVik.Common;
 using BriveVik.Common.Controls.Dialogs;
-using BriveVik.Common.Data;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Transformation;
 using BriveVik.Common.Graphics.TransparentImage;

@@ -40,8 +40,8 @@ using FeatureInfos = BriveVik.OGRWrapper.FeatureInfos;
 using OgrGeometry = BriveVik.OGRWrapper.Geometries.Geometry;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
+using System.Linq;
 
-using IEntityNameByStyleType = BriveVik.Maps.Layout.ISupportsEntityNameByStyleType<BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes>;
 
 namespace BriveVik.Maps.Providers.SHP.Layer {
 	/// <summary>
@@ -508,7 +508,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer {
 				}
 				else {
 					RenderScriptingContext.SetFeatureProperties(featureInfos);
-					IStyle[] stys = Layer.GetStyles(RenderScriptingContext);
+					IStyle[] stys = Layer.GetStyles(RenderScriptingContext).ToArray();
 					foreach (IStyle sty in stys) {
 						IArealStyle jms = sty as IArealStyle;
 						if (jms != null) {
@@ -561,7 +561,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer {
 		private bool m_preventPsmp = true;
 
 		public IMask GetMask(IEnumerable enumObjects) {
-			List<Geometry.PolyPolygonF> polps = new List<PolyPolygonF>();
+			List<BriveVik.Geometry.PolyPolygonF> polps = new List<BriveVik.Geometry.PolyPolygonF>();
 			List<string> strings = new List<string>();
 			foreach (object o in enumObjects) {
 				if (EvolvingIndex == null) {
@@ -672,7 +672,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer {
 				}
 			}
 			if (polyUnions.Count > 0) {
-				bool parallel = Geometry.Config.UseParallelComputing;
+				bool parallel = BriveVik.Geometry.Config.UseParallelComputing;
 				if (parallel == false) {
 					for (int i = 0; i < polyUnions.Count; i++) {
 						polyUnions[i].Union = PolyPolygonF.MeshUnion(polyUnions[i].Teilpolygone.ToArray());

@@ -1,4 +1,3 @@
-using AlgoFab;
 using BriveVik.Common;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
@@ -9,7 +8,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Optimization;
 using BriveVik.Geometry;
-using BriveVik.GeoUtils;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.Scaling;
 using BriveVik.Maps.Layout.Styles.StyleSet;
@@ -33,6 +31,7 @@ using System.Linq;
 using System.Xml;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
+using BriveVik.Common.Graphics;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {
@@ -344,7 +343,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         {
             public FeatureID FID { get; set; }
             public object Key { get; set; }
-            public Geometry Geometry { get; set; }
+            public BriveVik.OGRWrapper.Geometries.Geometry Geometry { get; set; }
             public Priority Priority { get; set; }
 
             public ILinearStyle Style { get; set; }
@@ -401,7 +400,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                 width = applyTransform.TransformSize(width);
             }
 
-            var pen = ((ICloneable<Pen>)srcPen).CloneTyped();
+            var pen = srcPen.CloneTyped();
             WideLineCapSupport.PreparePenInplace(graphics.DrawingFactory, pen, 2);
 
             graphics.DrawingFactory.EnsureDisplayableInplace(pen);
@@ -831,7 +830,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         /// Keys that are unknown or have no geometry are skipped. The sequence is empty without an
         /// index.
         /// </summary>
-        private IEnumerable<Geometry> GetGeometriesFor(IEnumerable keys)
+        private IEnumerable<BriveVik.OGRWrapper.Geometries.Geometry> GetGeometriesFor(IEnumerable keys)
         {
             if (EvolvingIndex == null)
                 yield break;

@@ -46,7 +46,6 @@ using BriveVik.Maps.Providers.Collections;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.Maps.Providers.Exceptions;
 using BriveVik.Maps.Providers.Geometry;
-using BriveVik.Maps.Providers.HierarchySupport;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.Masks.VisibilityCache;
 using BriveVik.Maps.Providers.Properties;
@@ -66,6 +65,7 @@ using BriveVik.OGRWrapper;
 using BriveVik.OGRWrapper.Geometries;
 using BriveVik.Projection;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Providers.SHP.Layer
 {
@@ -1970,7 +1970,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                     // The polyline simplification can limit clipping to the region actually drawn,
                     // which is given by GetDrawnRegion. That returns null unless a derived class
                     // overrides it.
-                    bool usePolyline = RegionFuncs.PolylineLayerMaskSimplification.ShouldUse(g);
+                    bool usePolyline = BriveVik.Maps.Providers.Masks.RegionFuncs.PolylineLayerMaskSimplification.ShouldUse(g);
 
                     if (usePolyline)
                     {
@@ -2303,7 +2303,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                 return pl.GetRoots(this);
             }
 
-            var root = this.GetRoot();
+            var root = BriveVik.Maps.Providers.SHP.HierarchieSupport.LexHierarchieSupport.GetRoot(this);
             var collection = new HierarchicalRootNodeCollection(root);
             return collection;
         }
@@ -2759,7 +2759,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             if (PhysicalMap == null)
                 return null;
 
-            string physKey = this.GetPhysicalKey();
+            string physKey = PhysicalKeyHelper.GetPhysicalKey(this);
             return physKey;
         }
 
@@ -3373,14 +3373,14 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                     // at least 20 features are assumed. Example: 10000 m and 400 features give
                     // 10000 / (7.5 × 20) ≈ 66.7.
                     fFontSize = (float)(metersForWidth / (7.5 * Math.Sqrt(objects)));
-                    fFontSize = (float)((double)fFontSize).Glaetten(2);
+                    fFontSize = (float)MathEx.Glaetten((double)fFontSize, 2);
 
                     fontUnit = Units.World;
                 }
                 else
                 {
                     // Without a projection the size is in 1/100 mm. Example: 70 / √100 = 7.
-                    fFontSize = (float)(70.0 / Math.Sqrt(Math.Max(20u, OgrLayer.GetFeatureCount()))).Glaetten(1);
+                    fFontSize = (float)MathEx.Glaetten(70.0 / Math.Sqrt(Math.Max(20u, OgrLayer.GetFeatureCount())), 1);
                     fontUnit = Units.Mm100;
                 }
 

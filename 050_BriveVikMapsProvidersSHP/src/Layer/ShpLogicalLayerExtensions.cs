@@ -17,11 +17,11 @@ namespace BriveVik.Maps.Providers.SHP.Layer
 		/// to be painted for each feature instance, or null if this layer
 		/// doesn't have particular text.
 		/// </returns>
-		public static Data.DataColumn GetTextColumn(this ShpLogicalLayer logicalLayer)
+		public static System.Data.DataColumn GetTextColumn(this ShpLogicalLayer logicalLayer)
 		{
 			// Assert.
 			//
-			Data.DataColumn RC = (logicalLayer.NameColumnIndex < 0 ||
+			System.Data.DataColumn RC = (logicalLayer.NameColumnIndex < 0 ||
 				logicalLayer.NameColumnIndex >= logicalLayer.FeatureDataTable.Columns.Count) ?
 				null : logicalLayer.FeatureDataTable.Columns[
 				logicalLayer.NameColumnIndex];

@@ -25,13 +25,12 @@ using BriveVik.Maps.Providers.Internal;
 using BriveVik.Maps.Providers.SHP.Internal;
 using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
-using BriveVik.Maps.Providers.SHP.Physical.Browsing;
 using BriveVik.Maps.Providers.SHP.Properties;
 using BriveVik.OGRWrapper;
 using BriveVik.Projection;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Settings;
 using Helper = BriveVik.Maps.Providers.SHP.Physical.Internal.Helper;
+using BriveVik.Maps.Providers.SHP.Physical.Browsing;
 
 namespace BriveVik.Maps.Providers.SHP.Physical
 {
@@ -977,7 +976,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
         public BrowseResult GetBrowseResult()
         {
-            using MapBrowser mapBrowser = GetGeoDataFormat().CreateMapBrowser(new MapBrowserCreationArgs(ServiceProvider));
+            using IPhysicalMapBrowser mapBrowser = GetGeoDataFormat().CreateMapBrowser(new MapBrowserCreationArgs(ServiceProvider));
 
             OgrBaseBrowser browser = (OgrBaseBrowser)(object)mapBrowser;
             BrowseResult browserResult = browser.GetBrowseResult(this, Filename, ConnectionString);

@@ -224,7 +224,7 @@ namespace BriveVik.Common.Controls.Toolstrips
 				// The minimum height is the image height plus the scaled border width plus one
 				// pixel; the width part is discarded because the width always comes from the base
 				// preferred size.
-				Size defaultSize = ImageScalingSize + new Size(10, DefaultSizeMenuStrip.PreferredBorderWidth + 1).Scale(autoScaleFactor);
+				Size defaultSize = ImageScalingSize + SizeOps.Scale(new Size(10, DefaultSizeMenuStrip.PreferredBorderWidth + 1), autoScaleFactor);
 				Size preferredSize = base.GetPreferredSize(proposedSize);
 				if (preferredSize.Height > defaultSize.Height)
 					defaultSize = preferredSize;

@@ -101,7 +101,14 @@ namespace BriveVik.Common.Controls.Wizard
 			m_labelCaption.AutoSize = false;
 			m_labelCaption.Height = 22;
 			m_labelCaption.Padding = new Padding(8, 6, 0, 0);
-			m_labelCaption.Font = new Font(Control.DefaultFont, FontStyle.Bold);
+			m_labelCaption.Font = WizardTitle.DefaultFontCaption ?? new Font(Control.DefaultFont, FontStyle.Bold);
+			if (!WizardTitle.DefaultColorCaption.IsEmpty)
+				m_labelCaption.ForeColor = WizardTitle.DefaultColorCaption;
+			if (WizardTitle.DefaultBackgroundImage != null)
+			{
+				m_panelTitle.BackgroundImage = WizardTitle.DefaultBackgroundImage;
+				m_panelTitle.BackgroundImageLayout = ImageLayout.Stretch;
+			}
 
 			m_labelDescription = new Label();
 			m_labelDescription.Dock = DockStyle.Fill;

@@ -10,6 +10,12 @@ namespace BriveVik.Common.Controls.Wizard {
 		Cancel,
 		Next,
 		Finish,
-		Back
+		Back,
+		/// <summary>
+		/// No navigation took place (the dialog was not shown).
+		/// </summary>
+		None,
+		Nothing = None,
+		GotoPreviousPage = Back
 	}
 }

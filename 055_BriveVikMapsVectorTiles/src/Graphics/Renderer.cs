@@ -37,6 +37,8 @@ using GraphicsState = BriveVik.Drawing.Drawing2D.GraphicsState;
 using Resources = BriveVik.Maps.VectorTiles.Properties.Resources;
 using Rectangle = BriveVik.Drawing.Rectangle;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
+using static BriveVik.Maps.Layout.Styles.StyleSet.StyleTypesExtensions;
 
 namespace BriveVik.Maps.VectorTiles.Graphics
 {
@@ -538,16 +540,16 @@ namespace BriveVik.Maps.VectorTiles.Graphics
             Rectangle sourceBounds = Rectangle.EmptyGstv;
 
             (int x, int y) corner = inverseTransformation(destinationBounds.Location);
-            sourceBounds.Insert(corner.x, corner.y);
+            sourceBounds.Insert(new Point(corner.x, corner.y));
 
             corner = inverseTransformation(destinationBounds.TopRight());
-            sourceBounds.Insert(corner.x, corner.y);
+            sourceBounds.Insert(new Point(corner.x, corner.y));
 
             corner = inverseTransformation(destinationBounds.BottomRight);
-            sourceBounds.Insert(corner.x, corner.y);
+            sourceBounds.Insert(new Point(corner.x, corner.y));
 
             corner = inverseTransformation(destinationBounds.BottomLeft());
-            sourceBounds.Insert(corner.x, corner.y);
+            sourceBounds.Insert(new Point(corner.x, corner.y));
 
             return sourceBounds;
         }

@@ -106,6 +106,27 @@ namespace BriveVik.Maps.Providers.Browsing
         public BrowseResultImageTypes image;
 
         /// <summary>
+        /// Image keys of the entry's tree node (collapsed and expanded), when the browser names its
+        /// own images instead of an image type; null means the selector's default image.
+        /// </summary>
+        public string imageCollapsed;
+        public string imageExpanded;
+        /// <summary>
+        /// Image keys of the Zeitstand (category) node the entry is sorted under.
+        /// </summary>
+        public string imageZeitstandCollapsed;
+        public string imageZeitstandExpanded;
+
+        /// <summary>
+        /// The Zeitstand under the name the map selector uses; the same value as stand.
+        /// </summary>
+        public string zeitstand
+        {
+            get { return stand; }
+            set { stand = value; }
+        }
+
+        /// <summary>
         /// Read from "IsAdditionalLayer"; a missing attribute resets it to false.
         /// </summary>
         public bool isAdditionalLayer;

@@ -9,6 +9,10 @@ namespace BriveVik.Maps.Providers.Browsing
     {
         add,
         remove,
-        refresh
+        refresh,
+
+        // Other names the callers use for the values above.
+        Add = add,
+        Delete = remove
     }
 }

@@ -100,6 +100,11 @@ namespace BriveVik.Maps.Providers.Browsing
                 case BrowseResultImageTypes.LayerCollection: return MULTIPLE_LAYERS;
                 case BrowseResultImageTypes.Style:        return STYLE;
                 case BrowseResultImageTypes.VectorTile:   return VEKTORKACHELN;
+                case BrowseResultImageTypes.Text:         return MIXED;
+                case BrowseResultImageTypes.ShapeFile:    return MIXED;
+                case BrowseResultImageTypes.StyleDirectory: return expanded ? FOLDER_OPENED : FOLDER_CLOSED;
+                case BrowseResultImageTypes.Raumbezugsstruktur: return AREA;
+                case BrowseResultImageTypes.Sachdatenstruktur:  return DATENBANK;
             }
 
             // Any enum value not listed above, including new ones, throws here rather than falling
@@ -138,9 +143,17 @@ namespace BriveVik.Maps.Providers.Browsing
             // The size is not stored separately; the next cache check compares against the size of
             // the bitmap itself.
             xi.LastBackgroundColor = backColor;
-            xi.LastBitmap = (IBitmap)xi.XamlImage.GetBitmap(s, backColor);
+            xi.LastBitmap = (IBitmap)xi.XamlImage.GetBitmap(s, backColor, false);
             TraceHelper.Assert(xi.LastBitmap != null);
             return (xi.LastBitmap);
+        }
+
+        /// <summary>
+        /// The image registered under key (see AddImage), drawn at size s on backColor.
+        /// </summary>
+        public static IImage GetImage(string key, Size s, Color backColor)
+        {
+            return GetImageByKey(key, s, backColor);
         }
 
         public static XamlImage GetXamlImage(string key)

@@ -21,7 +21,34 @@ namespace BriveVik.Maps.Providers.Browsing
         RasterMap,
         LayerCollection,
         Style,
-        VectorTile
+        VectorTile,
+        Text,
+        ShapeFile,
+        StyleDirectory,
+        Raumbezugsstruktur,
+        Sachdatenstruktur,
+
+        // Other names the callers use for the values above.
+        None = Empty,
+        Keine = Empty,
+        Unknown = Empty,
+        Undefined = Empty,
+        NoShape = Empty,
+        Layer = Mixed,
+        EBENE = Mixed,
+        Polygon = Area,
+        PolygonShape = Area,
+        LayerPolygon = Area,
+        MatteSurface = Area,
+        Polyline = Line,
+        PolylineShape = Line,
+        LayerPolyline = Line,
+        PointShape = Point,
+        LayerPoint = Point,
+        GeoTif = RasterMap,
+        MapService = InternetMap,
+        TileMapServiceFile = InternetMap,
+        WmtsFile = InternetMap
     }
     public interface IBrowseResultImageProvider
     {

@@ -8,6 +8,25 @@ namespace BriveVik.Maps.Providers.Browsing
         PhysicalMap,
         PhysicalLayer,
         PhysicalMapCollection,
-		Style = 4
+		Style = 4,
+        Unknown = 5,
+
+        // Other names the callers use for the values above.
+        Map = PhysicalMap,
+        MapService = PhysicalMap,
+        DatasourceData = PhysicalMap,
+        Success = PhysicalMap,
+        Layer = PhysicalLayer,
+        Ebene = PhysicalLayer,
+        EBENE = PhysicalLayer,
+        PhysicalMapLayer = PhysicalLayer,
+        SingleLayer = PhysicalLayer,
+        LayerData = PhysicalLayer,
+        Leaf = PhysicalLayer,
+        Directory = PhysicalMapCollection,
+        VERZEICHNIS = PhysicalMapCollection,
+        Container = PhysicalMapCollection,
+        Gruppe = PhysicalMapCollection,
+        unknown = Unknown
     }
 }

@@ -204,7 +204,7 @@ namespace BriveVik.Maps.Providers.Creation {
 			// after-export weight reserves the remaining share.
 			foreach (IPhysicalLayerCreator pvl in m_layerCreators)
 			{
-				gesamtObjekt += pvl.LogicalLayer.Elements.Count;
+				gesamtObjekt += (int)pvl.LogicalLayer.Elements.Count;
 			}
 			gesamtObjekt += this.GetAfterExportLayersProgressWeight();
 
@@ -220,7 +220,7 @@ namespace BriveVik.Maps.Providers.Creation {
 				int vorherigeObjektAnzahlen = 0;
 				foreach (IPhysicalLayerCreator iplc in m_layerCreators)
 				{
-					int aktuelleObjektAnzahl = iplc.LogicalLayer.Elements.Count;
+					int aktuelleObjektAnzahl = (int)iplc.LogicalLayer.Elements.Count;
 
 					// Progress-Delegator erzeugen
 					ProgressHelper.ProgressDelegator pd = new ProgressHelper.ProgressDelegator(this, m_pea);

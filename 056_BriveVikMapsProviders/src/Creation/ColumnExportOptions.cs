@@ -7,6 +7,12 @@ namespace BriveVik.Maps.Providers.Creation
 	{
 		NameAndNumber,
 		Full,
-		VisibleColumnsOnly
+		VisibleColumnsOnly,
+
+		// Other names the callers use for the values above.
+		None = NameAndNumber,
+		All = Full,
+		AllAdditionaData = Full,
+		OnlyVisibleColumns = VisibleColumnsOnly
 	}
 }

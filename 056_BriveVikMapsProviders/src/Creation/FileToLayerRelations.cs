@@ -6,6 +6,10 @@ namespace BriveVik.Maps.Providers.Creation
     public enum FileToLayerRelations
     {
         OneLayerInFile,
-        MultipleLayersInFile
+        MultipleLayersInFile,
+
+        // Other names the callers use for the values above.
+        SingleLayer = OneLayerInFile,
+        MultiLayers = MultipleLayersInFile
     }
 }

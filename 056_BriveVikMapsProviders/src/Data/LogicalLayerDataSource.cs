@@ -521,7 +521,7 @@ namespace BriveVik.Maps.Providers.Data
             var prefWidth = PreferredTableColumnDisplayWidth.GetPreferredTableColumnDisplayWidth(pd);
             // Example: a preferred width of 120 is applied only if the column has no positive
             // width at scale 1.0; an existing width is kept.
-            if (prefWidth > 0 && c.GetDisplayWidth(NoScaling) <= 0) // respektiert bereits gesetzte Breiten
+            if (prefWidth > 0 && c.GetDisplayWidth(NoScaling, -1) <= 0) // respektiert bereits gesetzte Breiten
             {
                 c.SetDisplayWidth(NoScaling, prefWidth);
             }

@@ -13,7 +13,7 @@ namespace BriveVik.Maps.Providers.Data
             if (tc == null) { return null; }
             // Kilometer-based converters are replaced by a double format setting that carries the
             // matching special format.
-            if (tc is QuadratSizeFloatConverterQKm) { return GetSonderformatConverter(SonderformatType.SquareKilometer); }
+            if (tc is QuadratSizeFloatConverterQKm) { return GetSonderformatConverter(SonderformatType.Quadratkilometer); }
             if (tc is SizeFloatConverterKm) { return GetSonderformatConverter(SonderformatType.Kilometer); }
             return tc;
         }
@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.Data
             TypeConverter tc = (TypeConverter)FormatSettingsProvider.Current.GetDefaultFormatSetting(typeof(double));
             if (tc is FliesskommazahllFormatSetting doubleTC)
             {
-                doubleTC.NumberType = NumberType.Kilometer;
+                doubleTC.NumberType = NumberType.Sonderformat;
                 doubleTC.SonderformatType = sft;
             }
             return tc;

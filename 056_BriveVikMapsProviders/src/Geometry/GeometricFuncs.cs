@@ -36,8 +36,8 @@ namespace BriveVik.Maps.Providers.Geometry
                 // from the trace.
                 string dump = string.Format(
                     "Touches:\nPoly1 = {0} \n\nPoly2 = {1}\n",
-                    maske.Dump(),
-                    entity.Dump());
+                    maske.Dump(true),
+                    entity.Dump(true));
                 Trace.TraceError(dump);
 
                 // The SEHException is wrapped in a plain Exception, so callers cannot catch

@@ -48,7 +48,7 @@ namespace BriveVik.Maps.Providers.Geometry
             /// </summary>
             public PointF Transform(PointF value)
             {
-                var ret = Projection.Transform(value, ErrorResult);
+                var ret = Projection.Transform(value, ErrorResult, false);
                 if (ret == ErrorResult)
                     ErrorOccured = true;
                 return ret;

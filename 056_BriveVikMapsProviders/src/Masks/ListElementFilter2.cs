@@ -28,7 +28,7 @@ namespace BriveVik.Maps.Providers.Masks
             if (key is System.DBNull)
                 return string.Empty;
 
-            return LTGeneralKeyComparer.GetNormalizedString(key);
+            return (string)LTGeneralKeyComparer.GetNormalizedString(key);
         }
 
         /// <summary>

@@ -9,6 +9,18 @@ namespace BriveVik.Maps.Providers.Masks
         SelectionCount,
         TotalCount,
         SelectionList,
-        IsDynamic
+        IsDynamic,
+        GeneratingFileName,
+        Malfunction,
+
+        // Other names the callers use for the values above.
+        SelectedElements = SelectionCount,
+        CoveredElements = TotalCount,
+        Tags = SelectionList,
+        Name = GeneratingFileName,
+        ContentsDescriptor = SelectionCount,
+        ContentsCount = TotalCount,
+        ContentTitle = SelectionList,
+        Disabled = Malfunction
     }
 }

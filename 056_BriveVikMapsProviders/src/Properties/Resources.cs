@@ -9,6 +9,7 @@ namespace BriveVik.Maps.Providers.Properties
         private const string BlankXaml = "<Canvas xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" Width=\"16\" Height=\"16\" />";
 
         internal static string Alle => "Alle";
+        internal static string DieAngegebeneInseldarstellungWaereLeer => "Die angegebene Inseldarstellung wäre leer.";
         internal static string AddColorRuleForElement => "Farbregel für {0} hinzufügen";
         internal static string AddColorRuleForElements => "Farbregel für Elemente hinzufügen";
         internal static string CaptionMapScaleMercatorTiles => "Kachelmaßstab";

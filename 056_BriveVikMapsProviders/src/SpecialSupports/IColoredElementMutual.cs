@@ -5,7 +5,7 @@ namespace BriveVik.Maps.Providers.SpecialSupports
     /// <summary>
     /// Element whose fill can be set from outside.
     /// </summary>
-    public interface IColoredElementMutual
+    public interface IColoredElementMutual : IColoredElement
     {
         void SetBrush(Brush b);
     }

@@ -8,7 +8,16 @@ namespace BriveVik.Maps.Providers.SpecialSupports
         None,
         Text,
         Symbol,
-        Line
+        Line,
+        Border,
+
+        // Other names the callers use for the values above.
+        Unknown = None,
+        NotSpecifiedScaleDependentStyleCategory = None,
+        Textual = Text,
+        Punctiform = Symbol,
+        Symbols = Symbol,
+        Linear = Line
     }
 
     /// <summary>

@@ -9,5 +9,11 @@ namespace BriveVik.Maps.Providers.SpecialSupports
         True,
         TrueIfExtendedEditing,
         FalseIfExtendedEditing,
+
+        // Other names the callers use for the values above.
+        Default = False,
+        Visible = True,
+        Active = True,
+        FeatureData = True,
     }
 }

@@ -484,6 +484,24 @@ namespace BriveVik.Maps.Providers.SpecialSupports
 		public int ScaleDenominatorMax { get; set; }
 
 		/// <summary>
+		/// The same as <see cref="ScaleDenominatorMin"/>.
+		/// </summary>
+		public int ScaleMin
+		{
+			get { return ScaleDenominatorMin; }
+			set { ScaleDenominatorMin = value; }
+		}
+
+		/// <summary>
+		/// The same as <see cref="ScaleDenominatorMax"/>.
+		/// </summary>
+		public int ScaleMax
+		{
+			get { return ScaleDenominatorMax; }
+			set { ScaleDenominatorMax = value; }
+		}
+
+		/// <summary>
 		/// Gets the description.
 		/// </summary>
 		/// <value>

@@ -6,6 +6,14 @@ namespace BriveVik.Maps.Providers.SpecialSupports
     public enum ScaleDependentStylesChangedArgsReason
     {
         ListChanged,
-        StyleChanged
+        StyleChanged,
+        Unknown,
+        DefaultStyleChanged,
+        MinMaxChanged,
+        Elements,
+
+        // Other names the callers use for the values above.
+        None = Unknown,
+        StylesChanged = ListChanged
     }
 }

@@ -10,7 +10,7 @@ namespace BriveVik.Maps.Providers.SpecialSupports
 		/// </summary>
 		/// <param name="physicalMap">The physical map.</param>
 		/// <returns></returns>
-		public static double GetUniformCoordinatesPerMeterFactor(IPhysicalMap physicalMap)
+		public static double GetUniformCoordinatesPerMeterFactor(this IPhysicalMap physicalMap)
 		{
 			// A map that reports its own uniform factor always wins over the bounds check below.
 			IUniformCoordinatesPerMeterFactor uniform = physicalMap as IUniformCoordinatesPerMeterFactor;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.CommandSupport.Helper;
+using static BriveVik.Common.CommandSupport.Controls.Helper;
 
 using BriveVik.Easymap;
 using BriveVik.Easymap.App;
@@ -64,7 +64,7 @@ namespace CYRINO.Easymap.Chat.Commands
 
 			var cmd = new CmdChatWindow( doc );
 			var menuitem = MapViewHelper.MapViewContextMenu.InsertCommandItem( doc.MainForm.MainMenuStrip, mnuWin.DropDownItems, cmd, null, menupos, ItemTypes.MenuItem );
-			var toolitem = MapViewHelper.MapViewContextMenu.InsertCommandItem( doc.MainForm.MainToolStrip, doc.MainForm.MainToolStrip.Items, cmd, null, toolpos, ItemTypes.Button );
+			var toolitem = MapViewHelper.MapViewContextMenu.InsertCommandItem( doc.MainForm.MainToolStrip, doc.MainForm.MainToolStrip.Items, cmd, null, toolpos, ItemTypes.Toolbar );
 			toolitem.Alignment = ToolStripItemAlignment.Right;
 			// Marks the toolbar button as not bound to the command, so its state is refreshed here
 			// by hand through Update.

@@ -95,7 +95,7 @@ namespace CYRINO.Easymap.Chat.Script
 		public string? getHistoryId()
 		{
 			var doc = _chatWindow?.ServiceProvider?.GetService<EMDocument>();
-			var id = doc?.DocumentProperties[GetDocumentPropertyName()];
+			var id = doc?.DocumentProperties[GetDocumentPropertyName(), (string)null];
 
 			return id;
 		}
@@ -108,8 +108,8 @@ namespace CYRINO.Easymap.Chat.Script
 				return;
 			}
 
-			var currentValue = doc.DocumentProperties[GetDocumentPropertyName()];
-			doc.DocumentProperties[GetDocumentPropertyName()] = value;
+			var currentValue = doc.DocumentProperties[GetDocumentPropertyName(), (string)null];
+			doc.DocumentProperties[GetDocumentPropertyName(), (string)null] = value;
 
 			// Marks the document modified only on a real change, so storing the same id again
 			// doesn't prompt for saving.

@@ -24,16 +24,13 @@ using BriveVik.Maps.Aggregation.Calculations;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Bindings;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Filter;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.WindowlessComponents;
-using BriveVik.WinGeometry;
 using BriveVik.Common.Help;
-using BriveVik.Maps.Aggregation.AggregationAnalysis;
 #endregion
 
 
@@ -111,7 +108,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis {
 		protected override System.Collections.IEnumerable GetCurrentDataForDynamicKlassifizierung(int finalColumnIndex) {
 			// Source-column values come from the calculation's result column "VAL" rather than
 			// from the aggregated table; other modes use the base data.
-			if(AgrregationModes[finalColumnIndex] == Data.Aggregation.AggregationMode.SourceColumn) {
+			if(AgrregationModes[finalColumnIndex] == BriveVik.Data.Aggregation.AggregationMode.SourceColumn) {
 				return m_implantat.Berechnung.ToDataSource().Columns["VAL"];
 			} else {
 				return base.GetCurrentDataForDynamicKlassifizierung(finalColumnIndex);

@@ -5,7 +5,6 @@ using System.Linq;
 using BriveVik.Maps.Aggregation.Calculations;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Providers.Masks;
-using BriveVik.Maps.Aggregation.Calculations.DistanceCalculation;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Help;
 using BriveVik.Common.Interfaces;
@@ -18,11 +17,9 @@ using BriveVik.Maps.Analysis.Bindings;
 using BriveVik.Maps.Analysis.Data.ResultTables.TypeConverters;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Common.Data;
-using BriveVik.Maps.Aggregation.Calculations.Internal;
 using BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors;
 using BriveVik.Easymap.Aggregation.AggregationAnalysis.BindingDescriptors;
 
-using BriveVik.Common.Xml.Interfaces;
 using BriveVik.Data.Common;
 using System.ComponentModel;
 using BriveVik.Common;
@@ -34,8 +31,6 @@ using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Classify;
 using BriveVik.Common.Collections;
-using BriveVik.Common.Drawing;
-using BriveVik.Maps.Aggregation.Calculations.Aggregation;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics;
 using System.Windows.Forms;
 

@@ -1,15 +1,12 @@
 using BriveVik.Classify;
 using BriveVik.Common.Interfaces;
-using BriveVik.CommonResources.Data.RecorSetConversion;
 using BriveVik.Data.Common.Exceptions;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.Integrity;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
-using BriveVik.Maps.Propositions;
 using BriveVik.Maps.Providers;
 using BriveVik.Projection;
 using BriveVik.Undo;

@@ -1,7 +1,6 @@
 using BriveVik.Classify;
 using BriveVik.Services;
 using BriveVik.Common.Interfaces;
-using BriveVik.Maps.Aggregation.Interfaces;
 using EMDoc = BriveVik.Easymap.App.Doc.EMDocument;
 
 namespace BriveVik.Easymap.Aggregation.Assignment

@@ -1,10 +1,8 @@
 using BriveVik.Common;
 using BriveVik.Common.Interfaces;
 using BriveVik.Geometry;
-using BriveVik.Geometry.Transforming;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
-using BriveVik.Maps.Master;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Projection;

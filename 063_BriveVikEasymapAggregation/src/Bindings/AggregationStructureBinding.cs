@@ -9,18 +9,12 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation;
-using BriveVik.Maps.Aggregation.Analysis;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.Data;
-using BriveVik.Maps.Geometry.Base;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Graphics;
-using BriveVik.Maps.Providers.TableRelations;
 using BriveVik.Data.Common;
 using BriveVik.Common.Controls;
-using BriveVik.Maps.Gsp;
 using BriveVik.Geometry;
-using BriveVik.Maps.Grid;
 
 namespace BriveVik.Easymap.Aggregation.Bindings
 {

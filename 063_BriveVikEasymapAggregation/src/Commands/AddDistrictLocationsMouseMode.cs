@@ -3,10 +3,6 @@ using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.Graphics.Cursors;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Geometry;
-using BriveVik.WindowlessComponents.Layers;
-using BriveVik.WindowlessComponents.Special.Layers;
-using BriveVik.WindowlessComponents.Special.MapLayers;
 using BriveVik.WindowlessComponents.Special.Mouse;
 using BriveVik.Maps.Layout;
 

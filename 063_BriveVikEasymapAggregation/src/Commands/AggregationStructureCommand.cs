@@ -8,7 +8,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Generic.Comparing;
 using BriveVik.Common.Interfaces;
 
 using BriveVik.Maps.Providers;
@@ -22,10 +21,8 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Data.Common;
 
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.Aggregation.AggregationOperations;
 using BriveVik.Easymap.Aggregation.UI.Logging;
 using BriveVik.Easymap.Aggregation.UI.ControlUI;
-using BriveVik.Easymap.Aggregation.UI.StructureView;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming;
 using BriveVik.Easymap.Aggregation.Factories;
@@ -33,18 +30,13 @@ using BriveVik.Easymap.Aggregation.Factories.Internal;
 
 using BriveVik.Undo;
 
-using BriveVik.Easymap.Aggregation.UI.AggregationAlgorithmsCommands;
-using BriveVik.Easymap.Aggregation.UI.AggregationOperationsCommands;
-using BriveVik.Easymap.Aggregation.UI.Other;
 
 using Command_Resources = BriveVik.Easymap.Aggregation.Commands.Command_Resources;
 using Components_Resources = BriveVik.Easymap.Aggregation.Components.Components_Resources;
 
-using BriveVik.Easymap.Aggregation.Commands.AlgorithmsTakeover;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung;
 using BriveVik.Easymap.Aggregation.Components;
 
-using BriveVik.Easymap.Aggregation.AggregationOperations.Optimierung;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

@@ -5,8 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Windows.Forms;
-using BriveVik.Common.Components.Data;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.DataBinding;

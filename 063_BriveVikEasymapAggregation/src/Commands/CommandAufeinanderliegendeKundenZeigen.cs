@@ -41,6 +41,7 @@ using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views;
 using BriveVik.Data.Common.Views.Editors;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Size = System.Drawing.Size;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

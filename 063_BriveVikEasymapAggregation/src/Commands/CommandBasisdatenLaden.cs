@@ -21,7 +21,6 @@ using BriveVik.Easymap.Aggregation.Data.CalculatedData;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.Factories.Bindings;
 using BriveVik.Easymap.Aggregation.Factories.Internal;
-using BriveVik.Easymap.Aggregation.Utilities.Test;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages;

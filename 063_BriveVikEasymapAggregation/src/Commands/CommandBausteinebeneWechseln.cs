@@ -18,7 +18,6 @@ using BriveVik.Easymap.Aggregation.AggregationAnalysis.Internal;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal;
-using BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.CompleteReference;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.Factories.Bindings;
@@ -33,6 +32,7 @@ using AggPhys = BriveVik.Maps.Aggregation.Physical;
 using AggLayer = BriveVik.Maps.Aggregation.Layer;
 using AggCmd = BriveVik.Easymap.Aggregation.Commands;
 using AggUI=BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
+using AvailableRootsRequestedArgs = BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls.LayerPyramide.AvailableRootsRequestedArgs;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

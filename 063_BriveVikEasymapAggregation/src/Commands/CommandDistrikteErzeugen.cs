@@ -10,6 +10,7 @@ using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Easymap.Aggregation.Commands.LayerElementCommands;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Components;
+using BriveVik.Maps.Providers;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

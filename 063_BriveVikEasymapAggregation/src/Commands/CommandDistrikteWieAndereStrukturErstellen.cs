@@ -21,16 +21,12 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 
 using BriveVik.Projection;
-using BriveVik.Projection.GeometryProjection;
-
-using BriveVik.GeoLib;
 
 
-using BriveVik.Easymap.Controls.NodeHandling;
+
 
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.MELRANIA.Shapes;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Aggregation.Elements;
@@ -38,7 +34,6 @@ using BriveVik.Maps.Aggregation.Layer;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Structures;
 using BriveVik.Maps.Aggregation.AggregateData;
 
 using BriveVik.WindowlessComponents;
@@ -52,9 +47,7 @@ using BriveVik.Easymap.App.Dialogs;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.Containers;
 using BriveVik.Easymap.Aggregation.Factories;
-using BriveVik.Easymap.Aggregation.Nodes;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming;
 using BriveVik.Easymap.App.Theming;
 

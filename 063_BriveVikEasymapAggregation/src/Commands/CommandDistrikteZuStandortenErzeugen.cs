@@ -11,6 +11,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using BriveVik.Easymap.Aggregation.Assignment;
+using BriveVik.Maps.Aggregation.Elements;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

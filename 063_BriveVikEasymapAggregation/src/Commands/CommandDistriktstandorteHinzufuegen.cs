@@ -1,7 +1,6 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Interfaces;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.Aggregation.Commands.Resources;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;

@@ -1,7 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Controls.Labels;
 using BriveVik.Easymap.Aggregation.UI;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.UI;

@@ -11,7 +11,6 @@ using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.UI.Dialogs.Farboptimierung;
-using BriveVik.Easymap.Aggregation.UI.Struktur;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Aggregation.Physical;

@@ -23,7 +23,6 @@ using BriveVik.Easymap.Aggregation.Sperrung;
 using BriveVik.Easymap.Aggregation.UI.HierachicalKeyError;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.Aggregation.UI.Optimierungswizard;
-using BriveVik.Easymap.Aggregation.UI.Statistik;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Aggregation.Algorithms.Optimierungsoptionen;

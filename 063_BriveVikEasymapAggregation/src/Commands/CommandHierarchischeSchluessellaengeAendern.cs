@@ -11,7 +11,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.UI.ResizeIntermediateLevels;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Doc;
 

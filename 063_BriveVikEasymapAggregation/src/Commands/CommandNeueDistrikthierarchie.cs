@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
@@ -11,29 +10,20 @@ using BriveVik.Common.Logging;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.DependencyGraph.Petrinet;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 
 using BriveVik.Easymap.App;
-using BriveVik.Easymap.App.Bindings;
 using BriveVik.Easymap.App.DataBinding;
-using BriveVik.Easymap.App.DependencyGraph;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Jobs;
 
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Aggregation.Physical;
 
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Base;
-using BriveVik.Maps.Base.AdditionalValues.Linked;
-using BriveVik.Maps.Base.Layout;
-using BriveVik.Maps.DataBase.Cache;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA;
-using BriveVik.Maps.XmlInterface.FileBased;
 
 using BriveVik.Geometry;
 using BriveVik.Common.ComponentModel;

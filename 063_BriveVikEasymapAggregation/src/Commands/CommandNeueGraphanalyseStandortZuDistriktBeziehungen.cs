@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
-using BriveVik.Common.CommandSupport.Implementation;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views.Editors;
@@ -10,8 +9,8 @@ using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Recordbased;
-using BriveVik.Maps.Aggregation.Layer.AggregationBaseLayers;
 using BriveVik.Maps.Aggregation.Layer.DistrictLocations;
+using BriveVik.Common.CommandSupport;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {
@@ -91,7 +90,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
             // The reference data source is the left side of a left join, so every reference row
             // stays even when no location matches.
-            Data.Common.Views.SourceItem siRef = new Data.Common.Views.SourceItem(adsRefing.InvariantDataSource)
+            BriveVik.Data.Common.Views.SourceItem siRef = new BriveVik.Data.Common.Views.SourceItem(adsRefing.InvariantDataSource)
             {
                 DataSourceCaption = UITypeDescriptor.Default.GetTypeDescription(adsRefing.InvariantDataSource).Caption,
                 View = ctx.View
@@ -99,7 +98,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                         
             ctx.Host.SelectedSourceItems.Add(siRef);
 
-            Data.Common.Views.SourceItem siLocationData = new Data.Common.Views.SourceItem(theStructure)
+            BriveVik.Data.Common.Views.SourceItem siLocationData = new BriveVik.Data.Common.Views.SourceItem(theStructure)
             {
                 DataSourceCaption = UITypeDescriptor.Default.GetTypeDescription(theStructure).Caption,
                 View = ctx.View
@@ -160,7 +159,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
             if (ctx.ExtendedProperties.ContainsKey("LiegtInColOuterIndex"))
             {
-                var ds = (Data.Common.DataSource)ctx.View.GetList();
+                var ds = (BriveVik.Data.Common.DataSource)ctx.View.GetList();
                 // If no column matched, the index key is absent and no column name is stored,
                 // which leaves the analysis column unchanged later.
                 ctx.ExtendedProperties["LiegtInColName"] = ds.Columns[(int)ctx.ExtendedProperties["LiegtInColOuterIndex"]].Name;

@@ -1,7 +1,6 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.Controls.Aggregate;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation;
 using BriveVik.Maps.Aggregation.AggregateData;

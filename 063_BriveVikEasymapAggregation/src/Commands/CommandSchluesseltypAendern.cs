@@ -20,7 +20,6 @@ using BriveVik.Common.ComponentModel;
 
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Undo;
-using BriveVik.Usermessages;
 using System.Threading.Tasks;
 
 namespace BriveVik.Easymap.Aggregation.Commands

@@ -2,7 +2,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics;
-using BriveVik.Easymap.Aggregation.Commands.Resources;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard;
 using BriveVik.Maps.Aggregation.Algorithms;

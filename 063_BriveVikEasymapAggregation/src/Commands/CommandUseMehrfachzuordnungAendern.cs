@@ -14,6 +14,7 @@ using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
+using BriveVik.Easymap.Aggregation.Components;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

@@ -10,7 +10,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Views;
-using BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.CompleteReference;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;

@@ -9,13 +9,10 @@ using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Windows.Forms;
 using BriveVik.Data.Aggregation;
 using BriveVik.Easymap.Aggregation.Commands.Extras.UI;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.Bindings.Events;
-using BriveVik.Maps.Aggregation.References.AssignmentIntervals;
 using BriveVik.Maps.Providers;
 
 namespace BriveVik.Easymap.Aggregation.Commands

@@ -275,5 +275,11 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string txtError => "txt Error";
         internal static string txtListChanges => "txt List Changes";
         internal static string undoMehrfachzuordnung => "undo Mehrfachzuordnung {0} {1}";
+        internal static string CommandDistriktSperrenDesc => "[S_SINGULAR] sperren";
+        internal static string CommandDistriktFreigebenDesc => "[S_SINGULAR] freigeben";
+        internal static string CommandDistriktFlachenschutzSetzenDesc => "Flächenschutz für [S_SINGULAR] setzen";
+        internal static string CommandDistriktFlachenschutzEntfernenDesc => "Flächenschutz für [S_SINGULAR] entfernen";
+        internal static string CommandDistriktLoeschenDesc => "[S_SINGULAR] löschen";
+        internal static string CommandLeereDistrikteLoeschenDesc => "Leere Distrikte löschen";
     }
 }

@@ -222,7 +222,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			host.SelectedSourceItems.Add(siRight);
 
 			Relation r = new Relation();
-			r.LeftIndexType = typeof(Data.Common.Indexing.LTKeyComparerIndex);
+			r.LeftIndexType = typeof(BriveVik.Data.Common.Indexing.LTKeyComparerIndex);
 			r.RightIndexType = r.LeftIndexType;
 			r.Left = siLeft;
 			r.LeftKeyColumnName = ds1.InvariantFromColumnName;
@@ -312,7 +312,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			host.SelectedSourceItems.Add(siSchluesselTab1);
 
 			Relation rel = new Relation();
-			rel.LeftIndexType = typeof(Data.Common.Indexing.LTKeyComparerIndex);
+			rel.LeftIndexType = typeof(BriveVik.Data.Common.Indexing.LTKeyComparerIndex);
 			rel.RightIndexType = rel.LeftIndexType;
 			rel.Left = unionItem;
 			rel.LeftKeyColumnName = cSchluesselSpalte;
@@ -327,7 +327,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			host.SelectedSourceItems.Add(siSchluesselTab2);
 
 			Relation rs = new Relation();
-			rs.LeftIndexType = typeof(Data.Common.Indexing.LTKeyComparerIndex);
+			rs.LeftIndexType = typeof(BriveVik.Data.Common.Indexing.LTKeyComparerIndex);
 			rs.RightIndexType = rs.LeftIndexType;
 			rs.Left = unionItem;
 			rs.LeftKeyColumnName = cSchluesselSpalte;

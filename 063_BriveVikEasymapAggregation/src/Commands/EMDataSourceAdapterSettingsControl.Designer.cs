@@ -1,4 +1,4 @@
-namespace BriveVik.Easymap.Aggregation.Commands
+namespace BriveVik.Easymap.Aggregation.Commands.Internal
 {
    partial class EMDataSourceAdapterSettingsControl
    {

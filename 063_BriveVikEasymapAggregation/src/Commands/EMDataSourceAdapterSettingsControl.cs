@@ -1,6 +1,5 @@
 using BriveVik.Common;
 using BriveVik.Data.Aggregation;
-using BriveVik.Data.Aggregation.ValuesMapping;
 using BriveVik.Data.Common;
 using System;
 using System.Collections;
@@ -11,32 +10,19 @@ using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.UIElements;
-using BriveVik.Common.Controls.UIElements.Templates;
-using BriveVik.Common.Errors;
-using BriveVik.Common.Text;
 using BriveVik.Data.Aggregation.UIDescriptor;
-using BriveVik.Data.Common.Errors;
-using BriveVik.Data.Filtering;
 using BriveVik.Data.List;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.Aggregation.UI;
 using BriveVik.Easymap.App;
-using BriveVik.Easymap.App.ComponentModel;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.Commands;
-using BriveVik.Easymap.App.Errorparts;
 using BriveVik.Easymap.App.Kopplung;
-using BriveVik.Easymap.App.Kopplung.EditController;
-using BriveVik.Easymap.App.Kopplung.Mapping;
-using BriveVik.Easymap.App.ShapeClassifier;
 using BriveVik.Easymap.App.UIDescriptors;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.Maps.Aggregation;
 using BriveVik.Maps.Aggregation.AggregateData;
-using BriveVik.Maps.Aggregation.Algorithms.Methods;
 using BriveVik.Maps.Aggregation.Common;
-using BriveVik.Maps.Aggregation.Exceptions;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Data;
@@ -46,7 +32,7 @@ using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Maps.Analysis.Common.UI;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 
-namespace BriveVik.Easymap.Aggregation.Commands
+namespace BriveVik.Easymap.Aggregation.Commands.Internal
 {
    [ToolboxItem(false)]
    public partial class EMDataSourceAdapterSettingsControl : AutoScaleUserControl

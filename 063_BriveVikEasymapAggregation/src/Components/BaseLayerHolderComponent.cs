@@ -20,7 +20,6 @@ using BriveVik.Maps.Aggregation.Layer.Helper;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Browsing;
-using BriveVik.Maps.Providers.Common;
 using BriveVik.Maps.Providers.Components;
 using BriveVik.Undo;
 

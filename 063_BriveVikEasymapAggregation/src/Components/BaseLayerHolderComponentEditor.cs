@@ -6,7 +6,6 @@ using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.Aggregation.Components.PropertyPages;
 using BriveVik.Geometry;
-using BriveVik.Maps.Aggregation.Bindings;
 
 namespace BriveVik.Easymap.Aggregation.Components;
 

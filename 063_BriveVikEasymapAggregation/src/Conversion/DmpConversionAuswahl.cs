@@ -7,10 +7,8 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA;
 
 using BriveVik.Common;
-using BriveVik.Common.ErrorHandling.UI;
 using BriveVik.Data.Providers;
 using BriveVik.Easymap.App;
-using BriveVik.Easymap.App.Analysen.Crosstables;
 
 namespace BriveVik.Easymap.Aggregation.Conversion
 {

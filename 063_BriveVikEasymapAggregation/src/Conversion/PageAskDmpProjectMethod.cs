@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.Aggregation.Properties;
+using Resources = BriveVik.Easymap.Aggregation.Properties.Resources;
 
 namespace BriveVik.Easymap.Aggregation.Conversion;
 

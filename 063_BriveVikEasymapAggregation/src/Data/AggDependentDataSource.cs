@@ -8,15 +8,12 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common;
 
 using BriveVik.Data.Common.Specialized;
-using BriveVik.Data.Common.Sorting;
-using BriveVik.Data.Common.Specification;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.Data;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Maps.Providers.MELRANIA.MELRANIALocation;
 using BriveVik.Common.ComponentModel;
 
 

@@ -2,26 +2,17 @@ using System.Windows.Forms;
 
 
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Data;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Specification;
 
 using BriveVik.Data.Common.Specialized;
-using BriveVik.Data.Common.Specialized.WriteableCalculatedColumns;
 using BriveVik.Data.Common.Columns;
-using BriveVik.Easymap.App.FieldOptions;
-using BriveVik.Easymap.App.DataManager.CalculatedData;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Data.Common.Columns.Reference;
-using BriveVik.Maps.Aggregation.Physical.PropertyStores;
-using BriveVik.Easymap.App.Collections;
-using BriveVik.Data.Common.Columns.DBNullWrapper;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Easymap.Aggregation.Data.CalculatedData;
 using BriveVik.Data.Aggregation;
-using BriveVik.Maps.Aggregation.Physical.AggregateMapWizard;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Easymap.App.UpgradeWizard;
 

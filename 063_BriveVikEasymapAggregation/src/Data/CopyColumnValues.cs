@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Sorting;
-using BriveVik.Data.Common.Specialized.WriteableCalculatedColumns;
 using BriveVik.Easymap.Aggregation.Data.CalculatedData;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Easymap.App.DataManager.CalculatedData;
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Common.Columns.Reference;
 

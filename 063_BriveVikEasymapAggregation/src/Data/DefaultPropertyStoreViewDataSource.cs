@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Data;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Reflection;
@@ -11,7 +10,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.List;
 
-using BriveVik.Data.Common.Specialized.WriteableCalculatedColumns;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Maps.Aggregation.AggregateData;

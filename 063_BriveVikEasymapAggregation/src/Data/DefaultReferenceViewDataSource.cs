@@ -2,15 +2,12 @@ using System;
 using System.Xml.Serialization;
 
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Data;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Reflection;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.List;
-using BriveVik.Data.Common.Specification;
-using BriveVik.Data.Common.Specialized.WriteableCalculatedColumns;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Maps.Aggregation.AggregateData;

@@ -4,13 +4,11 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Collections.Generic;
 
-using BriveVik.Common.Data;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Reflection;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns;
-using BriveVik.Data.Common.Specification;
 using BriveVik.Data.List;
 using BriveVik.Easymap.App.DataManager;
 

@@ -6,7 +6,6 @@ using System.Xml;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Hierarchy;
-using BriveVik.Common.Win32;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;

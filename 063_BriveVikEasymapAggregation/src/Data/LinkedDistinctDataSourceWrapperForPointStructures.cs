@@ -2,7 +2,6 @@ using System;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Hierarchy;
-using BriveVik.Common.Win32;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;

@@ -14,7 +14,6 @@ using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Data.Providers;
-using BriveVik.Data.Types;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.Aggregation.Data.LinkedReferenceIntegrityCheckedDataSource_Internal;
 using BriveVik.Maps.Aggregation.AggregateData;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BriveVik.Easymap.App.GlobalSettings;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -9,7 +8,6 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.Common.Logging;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Easymap.Aggregation.Controls;
 using BriveVik.Maps.Providers;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.WindowlessComponents.Special;
@@ -38,9 +36,6 @@ using BriveVik.Easymap.Aggregation.Components.PointStructures;
 using BriveVik.Easymap.Aggregation.Components.PropertyPages;
 using BriveVik.Maps.Aggregation.Layer.DistrictLocations;
 using BriveVik.Maps.Aggregation.Layer.SpecialStyles;
-using BriveVik.Maps.Aggregation.Structure;
-using BriveVik.Maps.Providers.Standard;
-using BriveVik.WindowlessComponents.ImageExport;
 using Factories_Resources = BriveVik.Easymap.Aggregation.Factories.Factories_Resources;
 
 namespace BriveVik.Easymap.Aggregation.Factories

@@ -29,7 +29,6 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Geometry;
 using BriveVik.Easymap.Aggregation.Factories.PointStructures;
-using BriveVik.Easymap.App.Sys;
 using BriveVik.Common.Logging;
 using EM = BriveVik.Easymap.Aggregation.Factories.Factories_Resources;
 using AggregationExt = BriveVik.Easymap.Aggregation;

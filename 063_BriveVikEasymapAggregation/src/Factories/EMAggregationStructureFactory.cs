@@ -24,18 +24,13 @@ using BriveVik.Data.Common.Columns;
 using BriveVik.Data.Common.Indexing;
 using BriveVik.Data.Common.Columns.Expression;
 using BriveVik.Data.Common.Columns.Reference;
-using BriveVik.Data.Common.Columns.Lookup;
-using BriveVik.Data.Common.Columns.Aggregation;
 //
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.DataManager.FormatSettings;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.Easymap.App.Bindings;
-using BriveVik.Easymap.App.Bindings.Data;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.DataBinding.DataSourceDependencies;
-using BriveVik.Easymap.App.DataBinding.GridControlDataBinding;
 using BriveVik.Easymap.App.Geocoder.AnalysisGeocoder;
 using BriveVik.Easymap.App.CalculatedData;
 using BriveVik.Easymap.Aggregation.Components;
@@ -43,9 +38,7 @@ using BriveVik.Easymap.Aggregation.UI.ControlUI;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Factories.Bindings;
 using BriveVik.Easymap.Aggregation.Factories.Internal;
-using BriveVik.Easymap.Aggregation.Bindings.Data.CalculatedData;
 using BriveVik.Easymap.Aggregation.AggregateData;
-using BriveVik.Easymap.Aggregation.AggregateData.DistrictMapObjectLocations;
 using BriveVik.Easymap.Aggregation.Data;
 using BriveVik.Easymap.Aggregation.Data.CalculatedData;
 using BriveVik.Easymap.Aggregation.References;
@@ -636,23 +629,23 @@ namespace BriveVik.Easymap.Aggregation.Factories
       // Each local column is created when there is no external source for it, or when
       // CopyAndChange copies the values into it. In the other modes a lookup column is added later
       // instead.
-      if (!useExternalName || selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (!useExternalName || selops == CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         DataColumn name = t.Columns.Add();
         name.ColumnName = NameColumnName;
         name.Caption = ColumnCaptureService.GetColumnCaption(ColumnCaptureService.ColumnMeaning.Name, ast.StructureType);
         name.DataType = typeof(string);
       }
-      if (useExternalName && selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange) colCopies.Add(new CopyColumnPair(this.ExternalPropertyStoreDefinition.ExternalNameColumn, NameColumnName));
-      if (!useExternalFill || selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (useExternalName && selops == CreateSelectedPropertyStoreCopyOps.CreateCopy) colCopies.Add(new CopyColumnPair(this.ExternalPropertyStoreDefinition.ExternalNameColumn, NameColumnName));
+      if (!useExternalFill || selops == CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         DataColumn fill = t.Columns.Add();
         fill.ColumnName = FillColumnName;
         fill.Caption = ColumnCaptureService.GetColumnCaption(ColumnCaptureService.ColumnMeaning.Color, ast.StructureType);
         fill.DataType = typeof(string);
       }
-      if (useExternalFill && selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange) colCopies.Add(new CopyColumnPair(this.ExternalPropertyStoreDefinition.ExternalFillColumn, FillColumnName));
-      if (!useExternalWeight || selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (useExternalFill && selops == CreateSelectedPropertyStoreCopyOps.CreateCopy) colCopies.Add(new CopyColumnPair(this.ExternalPropertyStoreDefinition.ExternalFillColumn, FillColumnName));
+      if (!useExternalWeight || selops == CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         DataColumn weight = t.Columns.Add();
         weight.ColumnName = WeightColumnName;
@@ -661,7 +654,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
         weight.DefaultValue = (double)AggregationStructure.GetDefaultAggregateWeight();
         weight.DataType = typeof(double);
       }
-      if (useExternalWeight && selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange) colCopies.Add(new CopyColumnPair(this.ExternalPropertyStoreDefinition.ExternalWeightColumn, WeightColumnName));
+      if (useExternalWeight && selops == CreateSelectedPropertyStoreCopyOps.CreateCopy) colCopies.Add(new CopyColumnPair(this.ExternalPropertyStoreDefinition.ExternalWeightColumn, WeightColumnName));
 
       //LockStates wegen Identität
       DataColumn c = t.Columns.Add();
@@ -676,7 +669,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
       if (geo)
       {
         //Location
-        if (!useExternalLocation || selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+        if (!useExternalLocation || selops == CreateSelectedPropertyStoreCopyOps.CreateCopy)
         {
           DataColumn cLat = t.Columns.Add();
           cLat.ColumnName = EMAggregationStructureFactory.LocLatColumnName;
@@ -688,7 +681,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
           cLon.Caption = ColumnCaptureService.GetColumnCaption(ColumnCaptureService.ColumnMeaning.Loc_Lon, ast.StructureType);
           cLon.DataType = typeof(float);
         }
-        if (useExternalLocation && selops == CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+        if (useExternalLocation && selops == CreateSelectedPropertyStoreCopyOps.CreateCopy)
         {
           var pCopyLat = 
             new CopyColumnPair(LocationLatLonGeocoder.m_FieldLat, EMAggregationStructureFactory.LocLatColumnName, false);
@@ -718,7 +711,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
 
 
       //Add further info columns
-      if (useExternalName && selops != CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (useExternalName && selops != CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         string cap = ColumnCaptureService.GetColumnCaption(ColumnCaptureService.ColumnMeaning.Name, ast.StructureType);
         var rc = new AggregateMetadataReferenceColumn(cap, AggregateMetadataReferenceColumn.MetadataTypes.Name);
@@ -736,7 +729,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
         rc.SetErrorIfMismatch = false;
         ds.Columns.Add(rc);
       }
-      if (useExternalFill && selops != CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (useExternalFill && selops != CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         string cap = ColumnCaptureService.GetColumnCaption(ColumnCaptureService.ColumnMeaning.Color, ast.StructureType);
         var rc = new AggregateMetadataReferenceColumn(cap, AggregateMetadataReferenceColumn.MetadataTypes.Farbe);
@@ -751,7 +744,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
         rc.SetErrorIfMismatch = false;
         ds.Columns.Add(rc);
       }
-      if (useExternalWeight && selops != CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (useExternalWeight && selops != CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         string cap = ColumnCaptureService.GetColumnCaption(ColumnCaptureService.ColumnMeaning.Weight, ast.StructureType);
         var rc = new AggregateMetadataReferenceColumn(cap, AggregateMetadataReferenceColumn.MetadataTypes.Gewichtung);
@@ -766,7 +759,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
         rc.SetErrorIfMismatch = false;
         ds.Columns.Add(rc);
       }
-      if (useExternalLocation && selops != CreateSelectedPropertyStoreCopyOps.CopyAndChange)
+      if (useExternalLocation && selops != CreateSelectedPropertyStoreCopyOps.CreateCopy)
       {
         //Location
         {

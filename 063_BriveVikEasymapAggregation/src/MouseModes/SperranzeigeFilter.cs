@@ -6,6 +6,7 @@ using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Easymap.Aggregation.UI.WindowlessComponents.Sperrungsanzeige;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.Easymap.Aggregation.UI.WindowlessComponents;
 
 namespace BriveVik.Easymap.Aggregation.MouseModes
 {

@@ -37,7 +37,6 @@ using System.Drawing.Printing;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Drawing.CanvasDrawing;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;

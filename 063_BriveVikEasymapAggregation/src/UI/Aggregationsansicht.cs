@@ -20,12 +20,11 @@ using BriveVik.Easymap.Aggregation.Properties;
 using BriveVik.Easymap.Aggregation.UI.Menu;
 using BriveVik.Easymap.Aggregation.UI.OrganigramView;
 using BriveVik.Maps.Aggregation;
-using BriveVik.Maps.Aggregation.Commands;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.UI;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.UI;
 using BriveVik.Theming.Winforms;
+using Size = System.Drawing.Size;
 namespace BriveVik.Easymap.Aggregation.UI {
   [LTHelp("Aggregationsansicht")]
   public partial class Aggregationsansicht : LTComponentUserControl, IIconProvider, ILTMenuStripSupport, ILTToolStripSupport {

@@ -12,5 +12,8 @@ namespace EasyView.WorkbookInfo.Layers
         MouseOver,
         Link,
         ClickHighlight,
+        ReadOnly,
+        [System.Xml.Serialization.XmlIgnore]
+        LinkList = Link,
     }
 }

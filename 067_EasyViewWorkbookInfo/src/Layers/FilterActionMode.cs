@@ -9,6 +9,8 @@ namespace EasyView.WorkbookInfo.Layers
     {
         Expert,
         Simple,
-        SimpleForced
+        SimpleForced,
+        None,
+        ReadOnly
     }
 }

@@ -8,6 +8,7 @@ namespace EasyView.WorkbookInfo.Layers
     public enum FilterInfoMode
     {
         None,
-        Enabled
+        Enabled,
+        ReadOnly
     }
 }

@@ -13,5 +13,11 @@ namespace EasyView.WorkbookInfo.Layers
         Optional = 3,
         AreaShading = 4,
         MapLayer = 5,
+        MapGrid = 6,
+        ScaleBar = 7,
+        [System.Xml.Serialization.XmlIgnore]
+        StreetMap = Background,
+        [System.Xml.Serialization.XmlIgnore]
+        Geographic = Base,
     }
 }

@@ -12,6 +12,12 @@ namespace EasyView.WorkbookInfo.Layers
     {
         None,
         Areal,
-        Symbol
+        Symbol,
+        ReadOnly,
+        /// <summary>
+        /// A district (Gliederung) layer: shown as an area layer.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        Gliederungsebene = Areal
     }
 }

@@ -10,6 +10,12 @@ namespace EasyView.WorkbookInfo.Layers
     public enum SearchAction
     {
         Default,
-        SimulateClick
+        SimulateClick,
+        None,
+        /// <summary>
+        /// The default action: the map pans to the first hit.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        PanToFirstSearchHit = Default
     }
 }

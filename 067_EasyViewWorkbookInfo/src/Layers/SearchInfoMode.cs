@@ -12,6 +12,13 @@ namespace EasyView.WorkbookInfo.Layers
     {
         None,
         Area,
-        Analysis
+        Analysis,
+        ColumnValue,
+        FullOptions,
+        /// <summary>
+        /// Search in the geographic areas of the layer.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        Geographic = Area
     }
 }

@@ -25,6 +25,11 @@ namespace EasyView.WorkbookInfo.Reports
         /// Currently there is no way to preset the SameScale but it depends on the content of the report
         /// map. 
         /// </remarks>
-        SameScale = 1
+        SameScale = 1,
+
+        [System.Xml.Serialization.XmlIgnore]
+        Variable = MaximumScale,
+        [System.Xml.Serialization.XmlIgnore]
+        Fixed = SameScale
     }
 }

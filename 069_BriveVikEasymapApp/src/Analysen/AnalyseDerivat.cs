@@ -6,6 +6,7 @@ using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Analysen
 {

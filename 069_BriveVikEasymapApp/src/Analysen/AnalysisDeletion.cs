@@ -1,5 +1,4 @@
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Messaging;
 using BriveVik.Easymap.App.Doc;
 using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 

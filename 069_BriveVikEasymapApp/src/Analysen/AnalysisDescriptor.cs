@@ -1,4 +1,3 @@
-using BriveVik.Maps.Enumerations;
 using BriveVik.Maps.Analysis;
 
 namespace BriveVik.Easymap.App.Analysen {

@@ -6,7 +6,6 @@ using BriveVik.Data.Common;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Algorithms;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Providers;

@@ -1,26 +1,15 @@
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Plugins.PluginContainers;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.App.Application;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Special;
-using BriveVik.WindowlessComponents.Shapes;
-using BriveVik.Easymap.App.Classification;
-using BriveVik.License;
-using BriveVik.WindowlessComponents.Settings.Enumerations;
-using BriveVik.WindowlessComponents.Settings.ColorPointRange;
-using BriveVik.WindowlessComponents.WindowlessComponents;
-using BriveVik.Easymap.App.Analysen.Tables;
-using BriveVik.WindowlessComponents.AnalyseShapes;
-using BriveVik.Easymap.License.LicenseManagement;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Analysen.Bindings;
-using BriveVik.Maps.Enumerations;
-using BriveVik.Easymap.App.Analysen.Surrogates;
+using GeographicLayer = BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;
 
 #nullable enable
 namespace BriveVik.Easymap.App.Analysen {

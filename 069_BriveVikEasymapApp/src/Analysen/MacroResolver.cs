@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Xml.XPath;
-using BriveVik.WindowlessComponents.Special.Analysis;
 
 namespace BriveVik.Easymap.App.Analysen
 {

@@ -1,13 +1,9 @@
 using BriveVik.Data;
-using BriveVik.Data.Relations;
-using BriveVik.Data.Filters;
 using BriveVik.Data.FormatSettings;
 using System.Drawing.Design;
 using BriveVik.Common.Xml;
 using System.Xml;
-using BriveVik.Common.Xaml;
 using BriveVik.Data.Common;
-using BriveVik.Common.Xml.Exceptions;
 using BriveVik.Common.Resources.Localization;
 using BriveVik.Common;
 

@@ -17,7 +17,6 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Data.Common.Columns.Editor;
 using BriveVik.Data.Common.Converter;
-using BriveVik.Data.Common.Schemas;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.DataManager.FormatSettings;

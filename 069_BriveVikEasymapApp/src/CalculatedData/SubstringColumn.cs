@@ -15,7 +15,6 @@ using BriveVik.Data.Common.Columns.Substring;
 using BriveVik.Data.Common.Converter;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Easymap.App.CalculatedData.Factories;
-using BriveVik.Common.Images.IO;
 using BriveVik.Drawing;
 using Image = BriveVik.Drawing.Image;
 using BriveVik.Easymap.App.DataManager;

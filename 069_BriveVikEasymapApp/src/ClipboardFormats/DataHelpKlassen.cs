@@ -7,7 +7,6 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
     using System.Windows.Forms;
 
     using BriveVik.Common.ComponentModel;
-    using BriveVik.Common.Component.Container;
     using BriveVik.Common.Help;
     using BriveVik.Common.IO;
     using BriveVik.Common.Logging;
@@ -22,12 +21,10 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
     using BriveVik.Easymap.App.Doc;
     using BriveVik.Easymap.App.ControlUI;
     using BriveVik.Easymap.App.Factories.Kopieren;
-    using BriveVik.Easymap.App.Factories.Kopieren.Admin;
     using BriveVik.Easymap.App.Properties;
 
     using BriveVik.Services;
     using System.Collections;
-    using BriveVik.Easymap.App.Doc.Admin;
     using BriveVik.Maps.Analysis.Layers;
     using BriveVik.WindowlessComponents.Special;
     using BriveVik.Common.DragDropHelper;
@@ -83,8 +80,8 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
             // overload; only several components become a name list.
             if (components.GetLength(0) == 1)
             {
-                var dobj = new DocProvidingProxyFormat(components[0], doc);
-                var mydobj = new EmfProvidingProxyFormat(dobj);
+                var singleDobj = new DocProvidingProxyFormat(components[0], doc);
+                var mydobj = new EmfProvidingProxyFormat(singleDobj);
                 Clipboard.SetDataObject(mydobj);
 
                 //kopie nach EMF-Clip

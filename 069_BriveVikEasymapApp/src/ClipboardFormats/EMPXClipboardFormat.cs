@@ -12,8 +12,6 @@ using BriveVik.Drawing.Drawing2D;
 
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Special;
-using BriveVik.WindowlessComponents.Wizards;
-using BriveVik.WindowlessComponents.Wizards.Local;
 
 using Clipboard = BriveVik.WindowlessComponents.Special.Special.Clipboard;
 

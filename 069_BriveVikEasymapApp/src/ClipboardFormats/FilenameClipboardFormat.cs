@@ -26,6 +26,7 @@ using BriveVik.Maps.Providers.Browsing;
 
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.Properties;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 namespace BriveVik.Easymap.App.ClipboardFormats
 {

@@ -21,6 +21,7 @@ using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.App.Factories.WindowlessComponents;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ClipboardFormats
 {

@@ -15,6 +15,9 @@ using System.Linq;
 using Brush = BriveVik.Drawing.Brush;
 using Pen = BriveVik.Drawing.Pen;
 using Point = System.Drawing.Point;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Rectangle = System.Drawing.Rectangle;
+using GraphicsUnit = System.Drawing.GraphicsUnit;
 
 namespace BriveVik.Easymap.App.ClipboardFormats
 {

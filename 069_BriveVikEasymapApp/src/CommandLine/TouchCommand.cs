@@ -7,7 +7,7 @@ namespace BriveVik.Easymap.App.CommandLine
 {
     using Common.ComponentModel;
     using Common.Logging;
-    using Data.Common;
+    using BriveVik.Data.Common;
     using BriveVik.Easymap.App.Doc;
     using BriveVik.WindowlessComponents.Special.Predefined;
     using Services;

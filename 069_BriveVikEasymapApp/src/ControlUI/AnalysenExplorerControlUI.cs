@@ -4,8 +4,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Xml;
-using BriveVik.Easymap.App.Doc.Results;
-using BriveVik.Easymap.App.DataManager.Analysis;
 using BriveVik.Easymap.App.DataManager.Commands;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Doc.Attributes;

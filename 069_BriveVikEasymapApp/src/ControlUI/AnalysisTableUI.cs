@@ -6,8 +6,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Analysis;
 using BriveVik.Common;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.Data.Analysis;
-using BriveVik.Data.Architecture;
 using BriveVik.Data.Common;
 using BriveVik.Data.List;
 

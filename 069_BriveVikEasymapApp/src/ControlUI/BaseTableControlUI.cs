@@ -17,6 +17,7 @@ using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Undo;
 using CommandSupport = BriveVik.Common.CommandSupport;
 using PropertyView = BriveVik.Easymap.Controls.PropertyView;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ControlUI;
 

@@ -15,7 +15,6 @@ using BriveVik.Easymap.App.Diagnostics;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.Easymap.App.ReadWriteXML;
 using BriveVik.Easymap.App.Resources;
 using BriveVik.Easymap.Controls;
 using BriveVik.Undo;
@@ -30,6 +29,9 @@ namespace BriveVik.Easymap.App.ControlUI
 {
     using SpecialCommands.PaperCommands;
     using App.Resources;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+    using Paper = BriveVik.WindowlessComponents.Special.Predefined.Paper;
+    using GeographicLayer = BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;
 
     /// <summary>
     /// Displays a deviceindependent drawing sheet.

@@ -16,16 +16,12 @@ using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Dialogs;
 using BriveVik.Easymap.App.Dialogs.TableSettings;
-using BriveVik.Easymap.App.Dialogs.Wizard;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.UndoHandling;
 using BriveVik.Easymap.App.Document;
 using BriveVik.Easymap.App.Factories.Extended;
 using BriveVik.Easymap.App.MainFormCommands.Extras;
-using BriveVik.Easymap.App.Res;
 using BriveVik.Easymap.App.UndoItems;
 using BriveVik.Easymap.App.UIDescriptors;
-using BriveVik.Easymap.App.Util;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Easymap.Controls.Tabellenauswahl;
@@ -36,7 +32,6 @@ using BriveVik.Maps.Providers;
 using BriveVik.Services;
 using BriveVik.Theming.Winforms;
 using BriveVik.Undo;
-using BriveVik.Undo.Atomic.Winforms;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System;
 using System.Collections.Generic;
@@ -44,6 +39,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Keys = System.Windows.Forms.Keys;
 
 
 

@@ -108,7 +108,7 @@ namespace BriveVik.Easymap.App.DataBinding
             CheckAutoKopplung(document, a, GetKopplungTarget(a));
         }
 
-        public static Data.Common.IDataSource InitializeAnalysisDataSource(EMDocument doc, Analysis a)
+        public static BriveVik.Data.Common.IDataSource InitializeAnalysisDataSource(EMDocument doc, Analysis a)
         {
             if (a == null) return null;
             EMDataSourceValidation.ValidateTable(a, doc);

@@ -104,6 +104,17 @@ namespace BriveVik.Easymap.App.DataBinding
         #endregion
 
         #region Binding
+        /// <summary>
+        /// Gives the binding a caption from the captions of the two bound components (their names
+        /// where the document does not know them).
+        /// </summary>
+        protected void GenerateAutoCaption()
+        {
+            string from = m_Document?.FindNamedObject(m_BindFrom)?.Caption ?? m_BindFrom;
+            string to = m_Document?.FindNamedObject(m_BindTo)?.Caption ?? m_BindTo;
+            Caption = string.Format("{0} -> {1}", from, to);
+        }
+
         protected virtual void OnDocumentChanged()
         {
         }

@@ -7,12 +7,10 @@ using BriveVik.Data.Common;
 using System.Diagnostics;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Easymap.App.Doc;
-using Easymap.Properties;
 using TableResources = BriveVik.Easymap.App.DataManager.Table_Resources;
 using System.ComponentModel;
 using BriveVik.Data;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Easymap.App.DataManager.PropertyPageEditors;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Common.Interfaces;
@@ -31,15 +29,12 @@ using BriveVik.Easymap.App.CalculatedData;
 using Resources = BriveVik.Easymap.App.Properties.Resources;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Common.UIElements;
-using BriveVik.Common.Xml.Serialization;
 using BriveVik.Undo;
 using BriveVik.Common.ComponentModel.Common;
 using BriveVik.Data.Common.Columns.RowState;
-using BriveVik.Data.Common.Columns.WebLinks;
 using BriveVik.Undo.Special;
 using BriveVik.Common;
-using BriveVik.Common.Portability.Xml;
-using BriveVik.Common.General.Interfaces;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.DataManager {
     [Editor(typeof(EMDataSourceEditor), typeof(Common.Winforms.ComponentModel.WinformsPropertyPageEditor))]

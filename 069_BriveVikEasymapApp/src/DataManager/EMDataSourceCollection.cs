@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using BriveVik.Data.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Expressions;
 using BriveVik.Maps.Analysis;
 using BriveVik.Common;
 using BriveVik.Common.Graphics;

@@ -5,7 +5,6 @@ using BriveVik.Data.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BriveVik.Data.Common.Mathematics;
 using System.ComponentModel;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Data.Common.Indexing;

@@ -31,7 +31,7 @@ using BriveVik.Easymap.App.CalculatedData.SubstringExpression;
 using BriveVik.Easymap.App.CalculatedData.TransformExpression;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.Easymap.Data.Common;
+using IDefaultView = BriveVik.Data.Common.Views.IDefaultView;
 
 namespace BriveVik.Easymap.App.DataManager
 {

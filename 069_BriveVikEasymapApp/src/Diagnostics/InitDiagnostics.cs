@@ -14,7 +14,6 @@ using BriveVik.WinApi;
 
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.Easymap.App.StateManagement;
 
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Logging.CommandLog;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using BriveVik.Common.Controls;
-using BriveVik.Common.Winforms.Win32;
 
 namespace BriveVik.Easymap.App.Dialogs
 {

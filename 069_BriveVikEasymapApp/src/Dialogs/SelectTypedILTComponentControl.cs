@@ -16,6 +16,7 @@ using BriveVik.Common.UIElements;
 using BriveVik.Common.Utilities;
 using BriveVik.Drawing.Winforms;
 using BriveVik.WindowlessComponents;
+using Keys = System.Windows.Forms.Keys;
 
 #pragma warning disable 1591
 

@@ -1,45 +1,25 @@
-using BriveVik.Geodesy.Tools.Operations;
 using System.Windows.Forms;
-using BriveVik.Common.Streams;
-using BriveVik.Geodesy.Geometry;
-using BriveVik.Maps.Analysis.PointBased;
 using BriveVik.Easymap.App.Kopplung.GeoEditor;
 using BriveVik.Easymap.App.Kopplung.GeoEditor.Surrogate;
 using BriveVik.Common;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.WindowlessComponents.AnalyseShapes;
 using BriveVik.Easymap.Controls.Helper;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.ControlUI;
-using BriveVik.Easymap.Controls.Digitize;
-using BriveVik.WindowlessComponents.Special.Iterators;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Controls.Kopplung;
-using BriveVik.WindowlessComponents.Stamps;
-using BriveVik.Geodesy.Tools;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.ComponentModel.Collection;
-using BriveVik.Easymap.App.Misc;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Drawing;
 using System.Windows.Input;
 using Cursors = System.Windows.Forms.Cursors;
 using Keyboard = System.Windows.Input.Keyboard;
 using WinformClipboard = System.Windows.Forms.Clipboard;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
-using BriveVik.WindowlessComponents.Settings.ColorPointRange;
-using BriveVik.WindowlessComponents.Settings.Enumerations;
 using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis;
-using BriveVik.WindowlessComponents.BaseClasses;
 using BriveVik.Easymap.App.Kopplung;
-using BriveVik.Easymap.Properties;
-using BriveVik.WindowlessComponents.AnalyseShapes.Specifications;
-using BriveVik.WindowlessComponents.Shapes;
-using BriveVik.WindowlessComponents.WindowlessComponents.Defaults;
-using BriveVik.Easymap.App.Reporting.Basics;
 
 namespace BriveVik.Easymap.App.Digitize {
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.DataBinding;
 
@@ -26,6 +28,21 @@ namespace BriveVik.Easymap.App.Doc
         public void RecaptionDataSource(ILTComponent component, string newCaption)
         {
             DocumentHelper.RecaptionDataSource(this, component, newCaption);
+        }
+
+        public BriveVik.Easymap.Controls.MapView CreateMapView()
+        {
+            return DocumentHelper.CreateMapView(this);
+        }
+
+        public Task DoEditPropertiesAsync(object obj)
+        {
+            return DocumentHelper.DoEditPropertiesAsync(this, obj);
+        }
+
+        public Task DoEditPropertiesAsync(IEnumerable<object> objects)
+        {
+            return DocumentHelper.DoEditPropertiesAsync(this, objects);
         }
     }
 }

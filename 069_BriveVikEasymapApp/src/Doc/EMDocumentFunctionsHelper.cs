@@ -93,9 +93,9 @@ namespace BriveVik.Easymap.App.Doc
 			}
 			GrafikExportProzess.DoExportSilent(doc, component, format, filename);
 		}
-		public static void ExportData(EMDocument doc, Data.Providers.Export.IDataExportProvider provider, IEnumerable<Data.Providers.Export.IDataSourceProvider> dataSourceProviders)
+		public static void ExportData(EMDocument doc, BriveVik.Data.Providers.Export.IDataExportProvider provider, IEnumerable<BriveVik.Data.Providers.Export.IDataSourceProvider> dataSourceProviders)
 		{
-			Data.Providers.Export.DataExportProcess dataExportProcess = new Data.Providers.Export.DataExportProcess();
+			BriveVik.Data.Providers.Export.DataExportProcess dataExportProcess = new BriveVik.Data.Providers.Export.DataExportProcess();
 			dataExportProcess.DataExportProvider = provider;
 			dataExportProcess.DataSourceProviders = dataSourceProviders;
 			dataExportProcess.ServiceProvider = doc;

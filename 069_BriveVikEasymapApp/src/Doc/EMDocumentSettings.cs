@@ -7,7 +7,6 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.Dialogs;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Collections;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 using System;

@@ -11,6 +11,7 @@ using BriveVik.WindowlessComponents;
 using System;
 using System.Xml;
 using System.Xml.Schema;
+using Resources = BriveVik.Easymap.App.Properties.Resources;
 namespace BriveVik.Easymap.App.Doc
 {
 	[HideNode]

@@ -1,6 +1,7 @@
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
+using Factories_ExtensionMethods = System.Factories_ExtensionMethods;
 
 namespace BriveVik.Easymap.App.Factories
 {

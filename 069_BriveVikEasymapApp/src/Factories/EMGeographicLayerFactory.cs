@@ -15,7 +15,6 @@ using BriveVik.Maps.Providers.SpecialSupports;
 
 using BriveVik.Common.Controls.Dialogs;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 
 using BriveVik.Maps.Providers.Winforms.Dialogs;
@@ -23,7 +22,6 @@ using BriveVik.Maps.Providers.Winforms.Dialogs;
 using BriveVik.Common.Graphics;
 
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.App.Commands;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Easymap.App.Analysen;
@@ -38,6 +36,7 @@ using BriveVik.Easymap.App.Factories.Dialogs;
 using BriveVik.Easymap.App.Dialogs.SelectKeyColumns;
 using BriveVik.Common.Registry;
 using BriveVik.Maps.Providers.Winforms.MapBrowserControls;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Factories {
 /// <summary>

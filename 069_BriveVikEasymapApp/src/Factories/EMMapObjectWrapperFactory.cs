@@ -4,15 +4,12 @@ using BriveVik.Easymap.App.Analysen.Factory;
 using BriveVik.Data.Common;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.Controls;
-using BriveVik.Easymap.Controls.Helpers;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.App.Commands;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Analysen;
 using BriveVik.Easymap.App.Analysen.Bindings;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
-using BriveVik.Easymap.Controls.Geopoint;
 
 namespace BriveVik.Easymap.App.Factories
 {

@@ -3,24 +3,16 @@ using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.Misc;
-using BriveVik.Maps.Enumerations;
 using BriveVik.WindowlessComponents.Special.Special;
 using System.ComponentModel.Design;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Easymap.Controls;
-using BriveVik.Easymap.App.Description;
-using BriveVik.WindowlessComponents.Enumerations;
-using BriveVik.WindowlessComponents.Stamps;
 using BriveVik.Maps.Providers.Stamps;
-using BriveVik.Maps.Providers.Stamps.TextResolver;
-using BriveVik.Common.Drawing.Extended;
-using BriveVik.WindowlessComponents.Stamps.TextResolver;
-using BriveVik.Easymap.Properties;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.App.Factories.Kopieren;
+using WindowlessContainer = BriveVik.WindowlessComponents.WindowlessContainer;
 
 
 

@@ -22,6 +22,7 @@ using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using Extensions = BriveVik.WindowlessComponents.Special.Special.Extensions;
+using Resources = BriveVik.Easymap.App.Properties.Resources;
 
 
 namespace BriveVik.Easymap.App.Factories

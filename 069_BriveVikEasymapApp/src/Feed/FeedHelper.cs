@@ -11,7 +11,6 @@ using System.Xml;
 using System.Threading;
 using BriveVik.Common.Logging;
 using BriveVik.Services.WinForms.UpdateClient;
-using BriveVik.Common.Security;
 using BriveVik.Theming;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Services.Api;

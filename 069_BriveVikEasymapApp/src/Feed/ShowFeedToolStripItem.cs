@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Common.Security;
 using BriveVik.Common.Web;
 using BriveVik.Services.WinForms.UpdateClient;
 using BriveVik.Theming.Winforms;

@@ -27,7 +27,9 @@ namespace BriveVik.Easymap.App.Geocoder
     using System.Xml;
     using System.Xml.Schema;
     using System.Xml.Serialization;
-    using Theming.Winforms;
+    using Resources = BriveVik.Easymap.App.Properties.Resources;
+    using QuotaResponse = BriveVik.GeocoderService.Models.Common.QuotaResponse;
+    using Column = BriveVik.Data.Common.Column;
 
     internal class ForcedGeocodingProgressDialog : ProgressDlg
     {

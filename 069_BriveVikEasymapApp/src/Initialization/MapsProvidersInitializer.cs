@@ -1,6 +1,5 @@
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Services;
 using BriveVik.Maps.Services;
 using BriveVik.Maps.Providers.OgcApi;
 

@@ -1,5 +1,5 @@
+using System;
 using System.Collections.Generic;
- using BriveVik.Easymap.Controls.MapWrap;
  using BriveVik.Common.ComponentModel;
  using BriveVik.Maps.Providers;
  namespace BriveVik.Easymap.App.Kopplung

@@ -1,5 +1,4 @@
 using BriveVik.Data;
-using BriveVik.Data.Providers.Desktop;
 using BriveVik.Easymap.App.Properties;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Layout;
@@ -7,10 +6,11 @@ using BriveVik.WindowlessComponents.Special;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Excel;
-using BriveVik.Easymap.App.Controllers;
 using BriveVik.Common.Help;
 using BriveVik.Easymap.Controls;
 using BriveVik.Common;
+using Resources = BriveVik.Easymap.App.Properties.Resources;
+using KopplungList = BriveVik.Easymap.Controls.Kopplung.KopplungList;
 
 namespace BriveVik.Easymap.App.Kopplung
 {

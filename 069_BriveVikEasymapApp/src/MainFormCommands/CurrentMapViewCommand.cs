@@ -8,10 +8,11 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms.CommandSupport;
-using BriveVik.Easymap.Contexts;
 using BriveVik.Easymap.Controls.MapView_.Commands;
 using Windows=System.Windows;
 using BriveVik.Common;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using BriveVik.Easymap.App.ControlUI.ContextMenus;
 
 namespace BriveVik.Easymap.App.MainFormCommands
 {

@@ -10,8 +10,8 @@ using BriveVik.Common;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
-using BriveVik.Easymap.Contexts;
 using Task=System.Threading.Tasks.Task;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.MainFormCommands
 {

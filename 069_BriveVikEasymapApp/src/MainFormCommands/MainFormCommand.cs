@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.WinApi;
+using BriveVik.Easymap.App.ControlUI.ContextMenus;
 
 namespace BriveVik.Easymap.App.MainFormCommands
 {

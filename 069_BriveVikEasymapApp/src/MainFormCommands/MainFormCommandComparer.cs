@@ -1,4 +1,5 @@
 using BriveVik.Common.CommandSupport;
+using BriveVik.Easymap.App.ControlUI.ContextMenus;
 
 namespace BriveVik.Easymap.App.MainFormCommands
 {

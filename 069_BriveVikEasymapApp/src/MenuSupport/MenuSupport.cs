@@ -6,11 +6,12 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.CommandSupport.Controls;
 using BriveVik.Common.Winforms.ComponentModel;
-using BriveVik.Common.Winforms.Settings.Toolbars;
-using BriveVik.Easymap.Contexts;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.App.MainFormCommands;
 using MainFormCommand = BriveVik.Easymap.App.MainFormCommands.MainFormCommand;
+using ILTMenuStripSupport = BriveVik.Common.Winforms.ComponentModel.ILTMenuStripSupport;
+using ILTStatusStripSupport = BriveVik.Common.Winforms.ComponentModel.ILTStatusStripSupport;
+using ILTToolStripSupport = BriveVik.Common.Winforms.ComponentModel.ILTToolStripSupport;
 
 namespace BriveVik.Easymap.App.MenuSupport
 {

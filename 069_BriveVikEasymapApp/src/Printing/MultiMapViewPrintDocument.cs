@@ -23,6 +23,10 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
 using BriveVik.Common;
 using BriveVik.Easymap.App.Reporting;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using ProgressEventArgs = BriveVik.Common.Interfaces.ProgressEventArgs;
+using ProgressEventHandler = BriveVik.Common.Interfaces.ProgressEventHandler;
+using GraphicsExtensions = System.Drawing.GraphicsExtensions;
 
 
 namespace BriveVik.Easymap.App.Printing

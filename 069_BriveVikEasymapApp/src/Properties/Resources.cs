@@ -30,6 +30,11 @@ namespace BriveVik.Easymap.App.Properties
         internal static Icon GeoEditor => BlankIcon;
         internal static Icon DMIco => BlankIcon;
 
+        /// <summary>
+        /// Blank 16x16 placeholder of the window image.
+        /// </summary>
+        internal static Bitmap Window => new Bitmap(16, 16);
+
         // XAML image definitions of menu items: empty, so no image is drawn.
         internal static string API_Referenz => string.Empty;
         internal static string Kontakt_Hotline => string.Empty;
@@ -55,6 +60,7 @@ namespace BriveVik.Easymap.App.Properties
 
         #region Texts
         internal static string AddInError => "Fehler im Add-In";
+        internal static string AskSaveChanges0 => "Sollen die Änderungen an \"{0}\" gespeichert werden?";
         internal static string AnzahlInExpressionName => "Anzahl in";
         internal static string Bilddatei => "Bilddatei";
         internal static string CannotPasteInThisContainer => "In diesen Container kann nicht eingefügt werden.";
@@ -65,6 +71,8 @@ namespace BriveVik.Easymap.App.Properties
         internal static string DocumentTitle => "Kartenmappe";
         internal static string EasyMapObjekt => "EasyMap-Objekt";
         internal static string EasyMapObjekte => "EasyMap-Objekte";
+        internal static string ErrPrimaryKey => "Tabelle {0}: Der Primärschlüssel ({1}) ist nicht eindeutig.";
+        internal static string ErrReadingTable => "Fehler beim Lesen der Tabelle {0}.";
         internal static string ErrEMLicenseNotValid => "Die Lizenz für EasyMap {0} ist nicht gültig.";
         internal static string ErrEMLicenseTimedOut => "Die Lizenz für EasyMap {0} ist am {1} abgelaufen.";
         internal static string ErrNoEMLicense => "Es ist keine Lizenz für EasyMap {0} vorhanden.";
@@ -80,22 +88,27 @@ namespace BriveVik.Easymap.App.Properties
         internal static string ImportWizardFinishPageTablenameErrorMessage => "Bitte geben Sie einen gültigen Tabellennamen ein.";
         internal static string InfoCompatibleDocVersionDescription => "Die Kartenmappe wurde mit einer neueren Programmversion erstellt. Einige Inhalte werden eventuell nicht angezeigt.";
         internal static string InfoCompatibleDocVersionTitle => "Kartenmappe der Version {0}";
+        internal static string JumpListNewWindow => "Neues Fenster";
         internal static string Karte_Tabelle_verknuepfen => "Karte und Tabelle verknüpfen";
         internal static string Kartengrundlage => "Kartengrundlage";
         internal static string KartenmappeSchliessen => "Kartenmappe wird geschlossen...";
         internal static string LeseReports => "Lese Berichte...";
         internal static string LeseTabelle0 => "Lese Tabelle {0}...";
+        internal static string PageCaption => "Karte";
         internal static string PluginKonnteNichtInitialisiertWerden => "Ein Plugin konnte nicht initialisiert werden.";
         internal static string ReadOnlyWindowTitleText => "[Schreibgeschützt]";
         internal static string RestoredDocWindowTitleText => "[Wiederhergestellt]";
         internal static string RichtextDatei => "Richtext-Datei";
         internal static string Schluessel_Wiz => "Schlüssel auswählen";
+        internal static string SchreibeTabelle0 => "Schreibe Tabelle {0}...";
         internal static string StatusTextDataBind => "Fehler bei der Datenbindung";
         internal static string StatusTextLoadData => "Lade Daten...";
         internal static string StatusTextLoadFinished => "Laden abgeschlossen";
         internal static string StatusTextRunDeferrerAfterRead => "Initialisiere...";
         internal static string StatusTextWriteData => "Schreibe Daten...";
         internal static string StatusTextWriteObjects => "Schreibe Objekte...";
+        internal static string TabelleLese0 => "Tabelle {0} lesen";
+        internal static string TabellenzeileAendern => "Tabellenzeile ändern";
         internal static string Textdatei => "Textdatei";
         internal static string TouchCommandHelp => "touch [Merkmal] [Kartenmappe]: liest alle Tabellen (1), erzeugt alle Blätter (2) oder beides (3).";
         internal static string UndoTextChangeComponent => "Objekt ändern";

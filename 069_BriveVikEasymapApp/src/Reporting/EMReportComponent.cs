@@ -12,7 +12,6 @@ namespace BriveVik.Easymap.App.Reporting
     using Easymap.App.Doc;
     using Easymap.App.Reporting.IterationController;
     using Easymap.App.Reporting.UI.Editors;
-    using Easymap.App.Scripting.Editors;
     using System;
     using System.Collections;
     using System.Collections.Generic;

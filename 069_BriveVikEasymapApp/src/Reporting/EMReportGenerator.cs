@@ -13,6 +13,7 @@ namespace BriveVik.Easymap.App.Reporting
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
 
     using wc = BriveVik.WindowlessComponents;
+    using Paper = BriveVik.WindowlessComponents.Special.Predefined.Paper;
 
     /// <summary>
     /// Generator with a document, optional UI freeze, a cached controller wrapper, a lazily built

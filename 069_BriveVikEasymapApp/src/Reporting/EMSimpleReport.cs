@@ -22,7 +22,6 @@ namespace BriveVik.Easymap.App.Reporting
     using BriveVik.Common.Help;
     using BriveVik.Common.Interfaces;
     using BriveVik.Common.PropertyGrid;
-    using BriveVik.Common.PropertyGrid.CommitablePropertyGrid;
     using BriveVik.Common.Reflection;
     using BriveVik.Common.TypeConverter;
     using BriveVik.Common.Xml;
@@ -30,7 +29,6 @@ namespace BriveVik.Easymap.App.Reporting
     using BriveVik.Easymap.App.Doc;
     using BriveVik.Easymap.App.Factories;
     using BriveVik.Easymap.App.Reporting;
-    using BriveVik.Easymap.App.Reporting.ReportPropertyPages;
     using BriveVik.Easymap.App.Reporting.UI;
     using BriveVik.Easymap.App.Reporting.WindowlessComponents;
     using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
@@ -40,11 +38,11 @@ namespace BriveVik.Easymap.App.Reporting
     using BriveVik.Maps.Providers.MELRANIA;
     using BriveVik.Maps.Providers.Masks;
     using BriveVik.WindowlessComponents;
-    using BriveVik.WindowlessComponents.Services.Reports;
     using BriveVik.WindowlessComponents.Special.Predefined;
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
     using BriveVik.WindowlessComponents.TypeConverter;
     using BriveVik.WindowlessComponents.TypeEditor;
+    using CommitablePropertyGrid = BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid;
     #endregion
     [DefaultResourceClass(typeof(Report_Resources))]
     [HideNode]

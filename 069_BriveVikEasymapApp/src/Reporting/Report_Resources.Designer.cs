@@ -118,6 +118,36 @@
                 }
             }
             
+            internal static System.Drawing.Bitmap Report {
+                get {
+                    return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Report", resourceCulture)));
+                }
+            }
+            
+            internal static System.Drawing.Bitmap Report_klein {
+                get {
+                    return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Report_klein", resourceCulture)));
+                }
+            }
+            
+            internal static System.Drawing.Bitmap Report_mittel {
+                get {
+                    return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Report_mittel", resourceCulture)));
+                }
+            }
+            
+            internal static string Datenverknuepfung {
+                get {
+                    return ResourceManager.GetString("Datenverknuepfung", resourceCulture);
+                }
+            }
+            
+            internal static string Steuerung {
+                get {
+                    return ResourceManager.GetString("Steuerung", resourceCulture);
+                }
+            }
+            
             internal static string Report1 {
                 get {
                     return ResourceManager.GetString("Report1", resourceCulture);

@@ -2,14 +2,10 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.Maps.Providers;
 using BriveVik.Data.Matching.Tags;
-using BriveVik.Data.Matching.CrossReferences;
 using BriveVik.Data.Matching;
 using BriveVik.Common.ComponentModel;
-using System.ErrorHandling;
 using BriveVik.WindowlessComponents.Special;
 using System.Collections.Generic;
-using BriveVik.WindowlessComponents.Scripting;
-using BriveVik.Easymap.App.Lng;
 
 
 namespace BriveVik.Easymap.App.Reporting

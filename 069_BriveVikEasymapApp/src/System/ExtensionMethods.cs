@@ -1,5 +1,4 @@
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Docking.WinForms;
 using BriveVik.Common.UIElements;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Views;

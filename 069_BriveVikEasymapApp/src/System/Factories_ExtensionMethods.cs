@@ -9,7 +9,6 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.Data;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Components;
 using BriveVik.WindowlessComponents;

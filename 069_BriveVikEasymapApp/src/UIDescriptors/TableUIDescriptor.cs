@@ -18,6 +18,7 @@ namespace BriveVik.Easymap.App.UIDescriptors
    using BriveVik.Data.Common;
    using BriveVik.Maps.Analysis.Layers;
    using BriveVik.Common.Logging;
+   using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
    /// <summary>
    /// Resolves a display name, caption, icon and category path for tables, views, layers, analysis

@@ -7,7 +7,6 @@ using BriveVik.Drawing.Skia;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Interfaces.Settings;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse

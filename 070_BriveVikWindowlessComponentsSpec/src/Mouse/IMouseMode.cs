@@ -7,7 +7,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
     /// <summary>
     /// Beschreibt den Modus, in den versetzt wird, wenn ein non-Hover-Tool gewählt wird.
     /// </summary>
-    public interface IMouseMode : IMessageConsumer
+    public interface IMouseMode : IMessageConsumer, System.IDisposable
     {
         /// <summary>
         /// Der Cursor, der angezeigt wird.

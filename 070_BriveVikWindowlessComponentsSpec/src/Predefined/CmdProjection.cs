@@ -6,9 +6,9 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
+using BriveVik.WindowlessComponents.Special.UI;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
-using BriveVik.WindowlessComponents.Special.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -158,7 +158,7 @@ public class CmdProjectGeo : Command
     {
         // A preset destination shows the command even when reprojecting layers is switched off
         // globally.
-        Visible = (Destination != null || AssemblyGlobalProperties.AllowReprojectLayers);
+        Visible = (Destination != null || Maps.Providers.AssemblyGlobalProperties.AllowReprojectLayers);
         Enabled = Visible && IsAllowed();
     }
     protected override void OnExecute(CommandExecuteArgs executeArgs)
@@ -175,7 +175,7 @@ public class CmdProjectGeo : Command
             {
                 // Without UI the missing projection surfaces as an exception instead of a message
                 // box.
-                if (!executeArgs.AllowUI())
+                if (!executeArgs.AllowUI)
                 {
                     throw new NotSupportedException(Properties.Resources.KeineGemeinsameProjektionGefunden);
                 }

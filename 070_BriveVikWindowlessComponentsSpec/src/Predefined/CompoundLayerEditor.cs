@@ -2,7 +2,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Drawing;
-using BriveVik.Maps.Layout.Styles.Providers;
 using BriveVik.WindowlessComponents.Special.Properties;
 using System;
 using System.Collections.Generic;

@@ -211,8 +211,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             return m;
         }
 
-        /// <summary>Projiziert die Karte und alle Ebenen in das angegebene Koordinatensystem.</summary>
-        public void Reproject(SpatialReference projectionSettings)
+        /// <summary>Projiziert die Karte und alle Ebenen in das angegebene Koordinatensystem; liefert das bisherige (für Rückgängig).</summary>
+        public SpatialReference Reproject(SpatialReference projectionSettings)
         {
             if (projectionSettings == null)
                 throw new ArgumentNullException("projectionSettings");
@@ -235,6 +235,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 this.Viewport = new ParallelogramF(proj.TransformBounds(oldViewport.Bounds));
             else
                 this.ResetView();
+            return previous;
         }
 
         /// <summary>Rechnet einen Bereich in Kartenkoordinaten nach Länge/Breite um.</summary>

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Providers;

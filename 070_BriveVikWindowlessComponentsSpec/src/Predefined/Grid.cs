@@ -7,7 +7,6 @@ using System.ComponentModel.Design;
 using System.Xml;
 using System.Xml.Serialization;
 
-using BriveVik.Additions;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
@@ -23,7 +22,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Controls;
 using BriveVik.WindowlessComponents.Theming;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
@@ -710,7 +708,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
         }
 
-        private HeaderSizeMode m_headerSizeMode = HeaderSizeMode.Centered;
+        private HeaderSizeMode m_headerSizeMode = HeaderSizeMode.CenterBelowHeader;
         public HeaderSizeMode HeaderSizeMode
         {
             get => m_headerSizeMode;
@@ -1564,7 +1562,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                         {
                             fLeft = m_header.Location.Width;
                         }
-                        else if (HeaderSizeMode == HeaderSizeMode.Centered)
+                        else if (HeaderSizeMode == HeaderSizeMode.CenterBelowHeader)
                         {
                             // Centered and AlignRight move the cell content only when the header
                             // is wider than the cells; a wider cell area moves the header instead,
@@ -1679,7 +1677,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                             {
                                 fHeaderSpace = 0f;
                             }
-                            else if (HeaderSizeMode == HeaderSizeMode.Centered)
+                            else if (HeaderSizeMode == HeaderSizeMode.CenterBelowHeader)
                             {
                                 fHeaderSpace /= 2f;
                             }

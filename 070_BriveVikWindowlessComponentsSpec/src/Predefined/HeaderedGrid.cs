@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Services;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Xml;
 using BriveVik.Common.TypeEditors;

@@ -1,10 +1,7 @@
 using System;
 using BriveVik.Maps.Providers;
-using BriveVik.Common.Interfaces.DataSourceBehaviour;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Interfaces.ControlBehaviour;
-using BriveVik.Common.Interfaces.Painting;
-using BriveVik.Common.Interfaces.Controls;
 using BriveVik.Maps.Layout.Styles;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined

@@ -10,7 +10,6 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Providers;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.Prototype;
 using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.WindowlessComponents.TypeConverter;
 using BriveVik.WindowlessComponents.TypeEditor;

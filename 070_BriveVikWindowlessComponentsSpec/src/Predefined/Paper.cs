@@ -881,7 +881,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 		/// The clip saved here must be restored in AfterDrawChilds; the two must be called in
 		/// pairs. Children are clipped to the inner bounds only while the paper fill is shown.
 		/// </summary>
-		protected override bool BeforeDrawChilds(PaintArgs e)
+		protected internal override bool BeforeDrawChilds(PaintArgs e)
 		{
 			m_gsSaved = e.Graphics.SaveClip();
 			if (ClipAtLocation)
@@ -892,7 +892,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			return base.BeforeDrawChilds(e);
 		}
 
-		protected override bool AfterDrawChilds(PaintArgs e)
+		protected internal override bool AfterDrawChilds(PaintArgs e)
 		{
 			if (m_gsSaved == null)
 				throw new InvalidOperationException("196543769: AfterDrawChilds ohne BeforeDrawChilds");
@@ -1006,7 +1006,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			//for v3.8.15, the old attribute must be readable
 			if (xrh.GetAttribute("UseScreenBasedMetricScaling") != null)
 			{
-				ScaleCalculationMode = xrh.GetAttribute("UseScreenBasedMetricScaling", false) ? ScaleCalculationModes.ScreenBasedMetricScaling : ScaleCalculationModes.AnnotationScaling;
+				ScaleCalculationMode = xrh.GetAttribute("UseScreenBasedMetricScaling", false) ? ScaleCalculationModes.MeasurementTarget : ScaleCalculationModes.Root;
 			}
 			float fOverlapW = xrh.GetAttribute<float>("OverlapW", this.m_overlap.Width);
 			float fOverlapH = xrh.GetAttribute<float>("OverlapH", this.m_overlap.Height);

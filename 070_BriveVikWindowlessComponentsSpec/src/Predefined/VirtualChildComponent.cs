@@ -3,7 +3,6 @@ using System.Xml;
 using BriveVik.Common;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Xml;
-using BriveVik.Scaffolding;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined
 {

@@ -1826,6 +1826,24 @@ namespace BriveVik.WindowlessComponents.Special.Properties {
         }
         
         /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die Diskret ähnelt.
+        /// </summary>
+        public static string Diskret {
+            get {
+                return ResourceManager.GetString("Diskret", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die ShowLineSpacing ähnelt.
+        /// </summary>
+        public static string ShowLineSpacing {
+            get {
+                return ResourceManager.GetString("ShowLineSpacing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge, die Bildblatt-ID ähnelt.
         /// </summary>
         public static string SpaltenreportXaml {

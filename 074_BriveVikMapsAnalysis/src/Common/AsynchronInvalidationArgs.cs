@@ -1,5 +1,4 @@
 using BriveVik.Maps.Providers;
-using BriveVik.Window.Common;
 using System.Collections.Generic;
 
 

@@ -20,6 +20,7 @@ using BriveVik.Maps.Analysis.Common.Converters.Transportation;
 using BriveVik.Maps.Analysis.Common.Editors;
 using BriveVik.Maps.Analysis.Common.Internal.Routing;
 using BriveVik.Maps.Services;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 

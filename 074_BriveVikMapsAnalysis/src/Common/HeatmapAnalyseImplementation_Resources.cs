@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using BriveVik.Classify;
 using BriveVik.Common.Collections;
 using BriveVik.Data.Aggregation;
-using BriveVik.Data.Common.Models;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Analysis.Common

@@ -4,10 +4,8 @@ using System.Text;
 using BriveVik.Classify;
 using BriveVik.Common.Collections;
 using BriveVik.Data.Aggregation;
-using BriveVik.Data.Common.Models;
 using BriveVik.Projection;
 using BriveVik.Maps.Analysis.Mapbased;
-using BriveVik.Maps.Analysis.Classified;
 using BriveVik.Common.Logging;
 
 namespace BriveVik.Maps.Analysis.Common

@@ -8,11 +8,9 @@ using System.Xml.Serialization;
 using System.Data;
 using System.Threading.Tasks;
 using BriveVik.Common;
-using BriveVik.Common.Common;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ExternalResources;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Measuring;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using System.Collections;
@@ -32,7 +30,8 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Services;
 using BriveVik.Projection;
 using BriveVik.Services.GeoJson;
-using BriveVik.Maps.Analysis.Common.LogicalLayerModel.GraphicsLinking;
+using IsolineSettings = BriveVik.Maps.Analysis.Common.Services.IsolineSettings;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Common
 {
@@ -96,7 +95,7 @@ namespace BriveVik.Maps.Analysis.Common
             if (IsolinienanalyseDefaults.Current.InitialCalculationMode == CalculationModes.Luftlinie)
             {
                 CalculationMode = CalculationModes.Luftlinie;
-                RangeType = RangeTypes.distance;
+                RangeType = RangeTypes.Distance;
             }
             else
             {
@@ -438,13 +437,13 @@ namespace BriveVik.Maps.Analysis.Common
         /// <returns></returns>
         public RoutingModes GetRoutingMode()
         {
-            if (this.CalculationMode == Editors.CalculationModes.Luftlinie)
+            if (this.CalculationMode == CalculationModes.Luftlinie)
             {
                 return RoutingModes.Linear;
             }
             else
             {
-                if (this.RangeType == RangeTypes.time)
+                if (this.RangeType == RangeTypes.Time)
                 {
                     return RoutingModes.Fastest;
                 }
@@ -746,7 +745,7 @@ namespace BriveVik.Maps.Analysis.Common
             // These properties must be read before the polygon data, because
             // FillPolygonsFromSerializableList keys the restored entries with them. Each setter
             // that sees a changed value also cancels pending work and clears the cache.
-            this.CalculationMode = xmlReader.GetEnumValue("CalculationMode", Editors.CalculationModes.Routen);
+            this.CalculationMode = xmlReader.GetEnumValue("CalculationMode", CalculationModes.Routen);
             this.RangeType = xmlReader.GetEnumValue("RangeType", RangeType);
             this.TransportMode = xmlReader.GetAttribute("TransportMode", TransportMode);
 

@@ -11,7 +11,6 @@ namespace BriveVik.Maps.Analysis.Common
     using BriveVik.Common.Logging;
     using BriveVik.Common.PropertyGrid;
     using BriveVik.Common.TypeConverter;
-    using BriveVik.Common.TypeDescription;
     using BriveVik.Common.TypeEditors;
     using BriveVik.Common.Xml;
     using BriveVik.Data.Aggregation;
@@ -25,6 +24,7 @@ namespace BriveVik.Maps.Analysis.Common
 
     using IImage = BriveVik.Drawing.IImage;
     using Point = Drawing.Point;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
     using SizeF = Drawing.SizeF;
 
     [DebuggerDisplay("Klassifizierung = {Klassifizierung}, Type = {GetType()}"), DefaultResourceClass(typeof(RasteranalyseImplementation_Resources))]

@@ -12,7 +12,6 @@ namespace BriveVik.Maps.Analysis.Common
 
     using BriveVik.Common.Collections;
     using BriveVik.Common.Logging;
-    using BriveVik.Common.TypeDescription;
     using BriveVik.Common.Xml;
     using BriveVik.Drawing;
 

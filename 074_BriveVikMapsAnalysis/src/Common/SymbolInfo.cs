@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using System;
 
 namespace BriveVik.Maps.Analysis.Common
 {

@@ -4,14 +4,10 @@ using System;
 
 using BriveVik.Common;
 using BriveVik.Common.Graphics;
-using BriveVik.Data.Common.Analysis;
-using BriveVik.Data.Common.Shapes;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Maps.Analysis.Common.LogicalLayerModel;
-using BriveVik.Maps.Analysis.Common.Properties;
-using BriveVik.Maps.Analysis.Common.Reporting;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
 using BriveVik.Projection;

@@ -4,11 +4,10 @@ using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.Recordbased.Datenschnittstellen;
 using BriveVik.Common;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Geometry;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Error;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Analysis.Recordbased.Editors;
 using BriveVik.Drawing;
@@ -18,7 +17,6 @@ using BriveVik.Projection;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Providers;
 using BriveVik.Charts;
-using BriveVik.Window.Common;
 using BriveVik.Maps.Analysis.Common.LogicalLayerModel;
 
 namespace BriveVik.Maps.Analysis.Common

@@ -25,6 +25,9 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
 using UsedIPerformanceMonitor = BriveVik.Common.Logging.IPerformanceMonitor;
 using System.Xml;
+using PhysicalKeyHelper = BriveVik.Maps.Analysis.Layers.Internal.PhysicalKeyHelper;
+using Resources = BriveVik.Maps.Analysis.Properties.Resources;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Layers
 {

@@ -20,7 +20,7 @@ namespace BriveVik.Maps.Analysis.Layers
 	/// <summary>
 	/// Layer für Speichen
 	/// </summary>
-	[Common.Hierarchy.PreventSerializeChilds]
+	[BriveVik.Common.Hierarchy.PreventSerializeChilds]
 	public class GraphAnalysisLayer : SelfDrawnAnalysisLayer
 	{
 		/// <summary>

@@ -24,7 +24,6 @@ using BriveVik.Maps.Analysis.Data.ResultTables;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.Maps.Analysis.Layers.Internal;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.IbbVectors;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.Providers.SpecialSupports;
@@ -33,12 +32,15 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.ElementInfo;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
+using IGeographicRasterImageProvider = BriveVik.WindowlessComponents.Special.Predefined.Raster.IGeographicRasterImageProvider;
+using PhysicalKeyHelper = BriveVik.Maps.Analysis.Layers.Internal.PhysicalKeyHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Layers
 {
     [PreventSerializeChilds]
     public class HeatmapanalyseLayer
-        : RasterLayer
+        : BriveVik.WindowlessComponents.Special.Predefined.Raster.RasterLayer
         , IAnalysisLayer
         , IReadyState
         , IPerformanceMonitorSource
@@ -338,7 +340,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
         private IGeoBounds GetViewportGeoBounds()
         {
-            return GetViewportGeoBounds(FindTypedParent<GeographicArea>());
+            return GetViewportGeoBounds(this.FindTypedParent<GeographicArea>());
         }
 
         /// <summary>
@@ -356,7 +358,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
         private IGeoBounds GetIntendedViewportGeoBounds()
         {
-            return GetIntendedViewportGeoBounds(FindTypedParent<GeographicArea>());
+            return GetIntendedViewportGeoBounds(this.FindTypedParent<GeographicArea>());
         }
 
         internal static IGeoBounds GetIntendedViewportGeoBounds(GeographicArea ga)
@@ -388,7 +390,7 @@ namespace BriveVik.Maps.Analysis.Layers
                 return lRet;
             }
 
-            var m_geoArea = FindTypedParent<GeographicArea>();
+            var m_geoArea = this.FindTypedParent<GeographicArea>();
             var imgArgs = HeatmapanalyseRasterProvider.CreateHeatmapImageArgs(
                 GetIntendedViewportGeoBounds(),
                 GetViewportGeoBounds());
@@ -671,7 +673,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
             PointF pt = pktA.ObjectPosition(key2).ToPoint(ProjectionSettings);
 
-            var m_geoArea = FindTypedParent<GeographicArea>();
+            var m_geoArea = this.FindTypedParent<GeographicArea>();
 
             var imgArgs = HeatmapanalyseRasterProvider.CreateHeatmapImageArgs(
                 GetIntendedViewportGeoBounds(),

@@ -1,21 +1,11 @@
-using BriveVik.Common.Drawing.Dsr.DRaster;
-using BriveVik.Common.Expressions;
 using BriveVik.Common.Geometry;
-using BriveVik.Common.Globalization;
 using BriveVik.Common.Serialization;
-using BriveVik.Common.Serialization.Attributes;
-using BriveVik.Common.Serialization.Attributes.MemberSerialization;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Extended;
-using BriveVik.Drawing.Internal;
-using BriveVik.Drawing.Internal.MaskDrawer;
-using BriveVik.Drawing.Internal.RasterPainter.Raster;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.ChartItems;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 

@@ -1,12 +1,7 @@
-using BriveVik.Common.Expressions;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Extended;
-using BriveVik.Drawing.Internal;
-using BriveVik.Drawing.Internal.RasterPainter.Raster;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Layouting;
 
 namespace BriveVik.Maps.Analysis.Layers
 {

@@ -6,7 +6,6 @@ using BriveVik.Common.Collections;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Logging;
-using BriveVik.CommonResources;
 using BriveVik.Data.Common;
 using BriveVik.Data.Aggregation;
 using BriveVik.Drawing;
@@ -16,7 +15,6 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
-using BriveVik.Maps.Layout.Masks;
 using BriveVik.Maps.Providers.Geometry;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Services;
@@ -26,6 +24,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.ElementInfo;
 using LTDrawing = BriveVik.Drawing;
 using RasterLocation = BriveVik.Maps.Analysis.Common.Rasterizer.RasterLocation;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Layers
 {

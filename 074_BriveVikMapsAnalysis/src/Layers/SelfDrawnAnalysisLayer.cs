@@ -7,23 +7,19 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using BriveVik.Common;
-using BriveVik.Common.CodeGeneration;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.ComponentModel.ReadyStatePattern;
-using BriveVik.Common.Definitions;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;
-using BriveVik.Common.Linq;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Geometry;
 using BriveVik.Maps.Analysis.Data;
 using BriveVik.Maps.Analysis.Data.ResultTables;
 using BriveVik.Maps.Analysis.Layers.Internal;
@@ -31,7 +27,6 @@ using BriveVik.Maps.Analysis.Properties;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
-using BriveVik.Maps.Projection;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
@@ -42,6 +37,8 @@ using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.ElementInfo;
 using BriveVik.WindowlessComponents.Special.Predefined.VirtualChildProvidingLayer.Support;
+using PhysicalKeyHelper = BriveVik.Maps.Analysis.Layers.Internal.PhysicalKeyHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Layers
 {
@@ -313,7 +310,7 @@ namespace BriveVik.Maps.Analysis.Layers
             }
         }
 
-        public GeographicArea GeographicArea => FindTypedParent<GeographicArea>();
+        public GeographicArea GeographicArea => this.FindTypedParent<GeographicArea>();
 
         protected virtual void BeforeSetNewAnalyse()
         {
@@ -783,7 +780,7 @@ namespace BriveVik.Maps.Analysis.Layers
             var es = Analyse;
             if (es != null)
             {
-                foreach (var esi in es.GetErrors()) yield return esi;
+                foreach (var esi in ((IErrorState)es).GetErrors()) yield return esi;
             }
             foreach (var esi in base.InternalGetErrors()) yield return esi;
         }

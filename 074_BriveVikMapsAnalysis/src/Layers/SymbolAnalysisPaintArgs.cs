@@ -1,7 +1,6 @@
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Internal;
 
 namespace BriveVik.Maps.Analysis.Layers
 {

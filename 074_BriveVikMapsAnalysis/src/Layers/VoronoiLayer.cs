@@ -1,6 +1,4 @@
 using BriveVik.Common.Logging;
-using BriveVik.Common.Math;
-using BriveVik.Common.Win32;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Geometry;

@@ -10,10 +10,8 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Maps.Analysis.Layers;
 using System.Xml;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Filter;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Classify.DynamicValueSource;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Maps.Analysis.LegendComponents

@@ -25,6 +25,7 @@ using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Threading;
+using FontHelper = System.FontHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Xml;
 using System.Xml.Serialization;
 using BriveVik.Classify;
-using BriveVik.Classify.Winforms;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
@@ -14,10 +13,8 @@ using BriveVik.Common.Winforms;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
-using BriveVik.Maps.Analysis.LegendComponents.Properties;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
 using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
-using BriveVik.Maps.Layout.Core.Data;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Maps.Analysis.LegendComponents

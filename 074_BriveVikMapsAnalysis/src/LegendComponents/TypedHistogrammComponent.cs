@@ -1,12 +1,9 @@
 using System.Xml;
-using BriveVik.Classify.Winforms;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
-using BriveVik.Maps.Analysis.LegendComponents.Properties;
-using BriveVik.Maps.Layout.Core.Analysis;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Threading;

@@ -19,6 +19,7 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Mapbased {
     public class AreatextAnalysis : MapBasedAnalysis, IXmlSerializable {
@@ -116,7 +117,7 @@ namespace BriveVik.Maps.Analysis.Mapbased {
                 return lst;
             }
 
-            bd.bdType = BindingDescriptorType.Weak;
+            bd.bdType = BriveVik.Maps.Analysis.Bindings.BindingDescriptorType.Weak;
 
             return lst;
         }

@@ -19,6 +19,7 @@ using BriveVik.Maps.Analysis.Data.ResultTables.Columns;
 using BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen;
 using BriveVik.Maps.Analysis.Mapbased.Editors;
 using BriveVik.Maps.Providers;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Mapbased {
 	/// <summary>

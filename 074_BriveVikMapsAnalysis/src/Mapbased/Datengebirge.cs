@@ -12,6 +12,7 @@ using BriveVik.Maps.Analysis.Data.Common;
 using BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl;
 using BriveVik.Maps.Analysis.Mapbased.Editors;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Mapbased {
 	public class Datengebirge : EinfacheFlaechenfarbung {

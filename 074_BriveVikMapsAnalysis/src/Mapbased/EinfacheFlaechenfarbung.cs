@@ -16,6 +16,8 @@ using BriveVik.Maps.Analysis.Mapbased.EinfacheFlaechenfaerbungImpl;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Common.Logging;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using System.Xml.Serialization;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {

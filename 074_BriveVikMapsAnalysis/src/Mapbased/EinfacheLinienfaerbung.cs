@@ -11,11 +11,11 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Common.Editors;
-using BriveVik.Maps.Analysis.Differenzen;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
 using System.Xml.Serialization;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {
@@ -64,7 +64,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
       this.DataColumnNames.AddRange(new string[ASPECT_CNT]);
 
       // The aggregation list holds one entry more than the column list: four in multivariate mode.
-      this.AgrregationModes.AddRange(new Data.Aggregation.AggregationMode[ASPECT_CNT + 1]);
+      this.AgrregationModes.AddRange(new BriveVik.Data.Aggregation.AggregationMode[ASPECT_CNT + 1]);
 
       // Name
       this.Caption = this.TypeDescription;
@@ -518,7 +518,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
         {
           this.DataColumnNames.Add(c0);
         }
-        Data.Aggregation.AggregationMode am = this.AgrregationModes[1];
+        BriveVik.Data.Aggregation.AggregationMode am = this.AgrregationModes[1];
         while (this.AgrregationModes.Count < ASPECT_CNT + 1)
         {
           this.AgrregationModes.Add(am);

@@ -9,7 +9,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Maps.Analysis.Differenzen;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
@@ -17,6 +16,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Layers;
 using System.Xml.Serialization;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {

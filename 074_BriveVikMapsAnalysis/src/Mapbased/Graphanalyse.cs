@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BriveVik.Common;
 using BriveVik.Common.Xml;
 using System.Drawing;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Data;
 using System.IO;
@@ -19,10 +18,9 @@ using BriveVik.Classify;
 using System.Xml.Serialization;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing.Methods;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.Elements;
 using BriveVik.Maps.Analysis.Data;
+using BriveVik.Maps.Analysis.Common.Data;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {

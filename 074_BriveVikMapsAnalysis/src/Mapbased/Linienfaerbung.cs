@@ -122,17 +122,17 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		public override void ReadXml(XmlReader reader)
 		{
-			Common.Xml.LTXmlReaderHelper xmlHelper = new BriveVik.Common.Xml.LTXmlReaderHelper(reader);
+			BriveVik.Common.Xml.LTXmlReaderHelper xmlHelper = new BriveVik.Common.Xml.LTXmlReaderHelper(reader);
 
 			// Only the base class settings are stored; this class adds no XML elements of its own.
-			xmlHelper.ReadElements(new Common.Xml.XmlReaderDelegate(base.ReadXml));
+			xmlHelper.ReadElements(new BriveVik.Common.Xml.XmlReaderDelegate(base.ReadXml));
 		}
 
 		public override void WriteXml(XmlWriter writer)
 		{
-			Common.Xml.LTXmlWriterHelper xmlHelper = new BriveVik.Common.Xml.LTXmlWriterHelper(writer);
+			BriveVik.Common.Xml.LTXmlWriterHelper xmlHelper = new BriveVik.Common.Xml.LTXmlWriterHelper(writer);
 
-			xmlHelper.WriteBaseClass(new Common.Xml.XmlWriterDelegate(base.WriteXml));
+			xmlHelper.WriteBaseClass(new BriveVik.Common.Xml.XmlWriterDelegate(base.WriteXml));
 		}
 
 		#endregion						

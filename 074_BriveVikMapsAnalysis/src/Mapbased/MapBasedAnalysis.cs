@@ -47,6 +47,9 @@ using BriveVik.WindowlessComponents.Special;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Indexing;
+using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+using Scaling = BriveVik.Common.Graphics.Transformation.Scaling;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {

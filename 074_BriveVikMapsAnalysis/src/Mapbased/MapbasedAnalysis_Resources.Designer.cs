@@ -47,6 +47,38 @@ namespace BriveVik.Maps.Analysis.Mapbased {
             }
         }
         
+        internal static string ProportionalsymboleEinfach
+        {
+            get
+            {
+                return ResourceManager.GetString("ProportionalsymboleEinfach", resourceCulture);
+            }
+        }
+
+        internal static string TexteEinfach
+        {
+            get
+            {
+                return ResourceManager.GetString("TexteEinfach", resourceCulture);
+            }
+        }
+
+        internal static string LiniendarstellungEinfach
+        {
+            get
+            {
+                return ResourceManager.GetString("LiniendarstellungEinfach", resourceCulture);
+            }
+        }
+
+        internal static string BeziehungenDifferenziert
+        {
+            get
+            {
+                return ResourceManager.GetString("BeziehungenDifferenziert", resourceCulture);
+            }
+        }
+
         /// <summary>
         ///   Looks up a localized string similar to (keine Angabe).
         /// </summary>

@@ -3,7 +3,6 @@ using BriveVik.Maps;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Common.Editors;
 using BriveVik.Classify;
-using BriveVik.Classify.Condition;
 using BriveVik.Maps.Analysis.Mapbased;
 using System.Windows.Forms;
 using System.Drawing;

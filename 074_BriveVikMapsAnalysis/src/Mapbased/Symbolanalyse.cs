@@ -209,7 +209,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		}
 		#region IInormalFaerbungsAnalyseImplementationProvider Member
 
-		BriveVik.Maps.Analysis.Common.IKlassifizierteAnalyseImplementation Mapbased.IKlassifizierteAnalyseImplementationProvider.AnalysisImplementation
+		BriveVik.Maps.Analysis.Common.IKlassifizierteAnalyseImplementation BriveVik.Maps.Analysis.IKlassifizierteAnalyseImplementationProvider.AnalysisImplementation
 		{
 			get
 			{

@@ -13,7 +13,6 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Classify;
 
 using BriveVik.Common;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
@@ -23,6 +22,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.Drawing;
 
 using BriveVik.GeocoderService.Models;
+using BriveVik.Maps.Analysis.Data.ResultTables;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {

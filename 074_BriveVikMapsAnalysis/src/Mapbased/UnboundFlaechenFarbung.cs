@@ -12,15 +12,14 @@ namespace BriveVik.Maps.Analysis.Mapbased
 	using BriveVik.Common.PropertyGrid;
 	using BriveVik.Maps.Analysis.Mapbased.Editors;
 	using BriveVik.Maps.Analysis.Common;
-	using BriveVik.Maps.Analysis.Common.Helpers;
     using BriveVik.Maps.Providers;
 	using BriveVik.Maps.Analysis.Common.Editors;
 	using BriveVik.Common.ComponentModel;
-	using BriveVik.Charts.Common;
 	using BriveVik.Maps.Analysis.Properties;
 	using System.Collections.Generic;
     using BriveVik.Common;
     using BriveVik.WindowlessComponents.Special.Predefined;
+    using BriveVik.Maps.Analysis.Bindings;
 
 	public class UnboundFlaechenfarbung : Flaechenfaerbung, IIconProvider
 	{
@@ -291,7 +290,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		{
             Bitmap bmp = new Bitmap(s.Width, s.Height);
             Graphics g = Graphics.FromImage(bmp);
-            g.DrawImage(Resources.UnboundFlaechenfaerbung, new Rectangle(0, 0, s.Width,s.Height));
+            g.DrawImage(AnalysisResources.UnboundFlaechenfaerbung, new Rectangle(0, 0, s.Width,s.Height));
             g.Dispose();
             g = null;
 

@@ -3,7 +3,6 @@ using System.Xml;
 
 using BriveVik.WindowlessComponents;
 using BriveVik.Classify;
-using BriveVik.Classify.Tooltips;
 using BriveVik.Maps.Analysis.PropertyPages;
 
 using BriveVik.Common.PropertyGrid;
@@ -17,9 +16,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TransparentImage;
-using BriveVik.Common.Graphics.CommonSymbol;
 
-using BriveVik.Maps.Analysis.Accessories;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen;
 using BriveVik.Maps.Analysis.Mapbased.Editors;
@@ -71,7 +68,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		#region + Description of analysis type
 		public override string TypeDescription
 		{
-			get { return BriveVik.Maps.Analysis.Mapbased.Resources.MapbasedAnalysis_Resources.EinheitlicheSymbole; }
+			get { return BriveVik.Maps.Analysis.Mapbased.MapbasedAnalysis_Resources.EinheitlicheSymbole; }
 		}
 		#endregion
 
@@ -79,7 +76,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		protected override string GetXamlImageContent()
 		{
-			return BriveVik.Maps.Analysis.Analysenicons.Resources.Analysenicons_Resources.SymboleEinheitlichXaml;
+			return BriveVik.Maps.Analysis.Analysenicons_Resources.SymboleEinheitlichXaml;
 		}
 
 		/// <summary>

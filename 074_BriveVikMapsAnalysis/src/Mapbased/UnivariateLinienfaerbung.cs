@@ -6,9 +6,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 	using System.Drawing.Design;
 
 	using BriveVik.Common.Xml;
-	using BriveVik.Common.XmlDocumentation;
-	using BriveVik.Common.Resources;
-	using BriveVik.Common.Windows;
+	using static BriveVik.Common.Resources;
 	using BriveVik.Common.Graphics;
 	using BriveVik.Common.PropertyGrid;
 
@@ -21,12 +19,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
 	using BriveVik.Geometry;
 
 	using BriveVik.Classify;
-	using BriveVik.Classify.DefaultKlassencomparers;
 
 	using BriveVik.Maps;
-	using BriveVik.Maps.Projection;
-	using BriveVik.Maps.Layout.Elements;
-	using BriveVik.Maps.Layout.Elements.Results;
 	using BriveVik.Maps.Providers;
 	using BriveVik.Maps.Analysis.Mapbased.Editors;
 	using BriveVik.Maps.Analysis.Common;
@@ -94,10 +88,10 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		}
 		#endregion
 		#region Editor
-		public
+		protected
 		override
 		AnalysisEditor
-			GetEditor()
+			InternalGetEditor()
 		{
 			return new Editors.UnivariateLinienfaerbungEditor(this);
 		}

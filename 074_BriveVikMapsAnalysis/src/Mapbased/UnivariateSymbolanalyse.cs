@@ -8,12 +8,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 	using BriveVik.Common.ComponentModel;
 	using BriveVik.Common.PropertyGrid;
-	using BriveVik.Common.XmlDocumentation;
 	using BriveVik.Common.Graphics;
-	using BriveVik.Common.Resources;
-	using BriveVik.Common.Windows;
+	using static BriveVik.Common.Resources;
 	using BriveVik.Common.Xml;
-	using BriveVik.Common.SimpleTypes;
 
 	using BriveVik.Data.Common;
 
@@ -23,21 +20,19 @@ namespace BriveVik.Maps.Analysis.Mapbased
 	using BriveVik.Geometry;
 
 	using BriveVik.Classify;
-	using BriveVik.Classify.DefaultKlassencomparers;
 
 	using BriveVik.WindowlessComponents;
 
 
 	using BriveVik.Maps;
-	using BriveVik.Maps.Layout.Elements;
 	using BriveVik.Maps.Providers;
-	using BriveVik.Maps.Charting.Asb;
 	using BriveVik.Maps.Analysis.Mapbased.Editors;
 	using BriveVik.Maps.Analysis.Common;
 
 	using DD = BriveVik.Data.Common;
 	using BriveVik.Maps.Analysis.Layers;
 	using BriveVik.Charts;
+	using BriveVik.Data.Aggregation;
 
 	/// <summary>
 	/// Proportional symbols from one data column; drawing, icon and sizes are delegated to a
@@ -151,10 +146,10 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			UpdateDynamicKlassifizierung(SymbolanalyseImplementation.KlassifizierungFarbe, 1);
 		}
 
-		public
+		protected
 		override
 		AnalysisEditor
-			GetEditor()
+			InternalGetEditor()
 		{
 			return new Editors.UnivariateSymbolanalyseEditor(this);
 		}

@@ -6,12 +6,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 	using System.Drawing.Design;
 
 	using BriveVik.Common.PropertyGrid;
-	using BriveVik.Common.XmlDocumentation;
-	using BriveVik.Common.Resources;
+	using static BriveVik.Common.Resources;
 	using BriveVik.Common.Graphics;
-	using BriveVik.Common.Windows;
 	using BriveVik.Common.Xml;
-	using BriveVik.Common.SimpleTypes;
 
 	using BriveVik.Data.Common;
 	using BriveVik.Data.Aggregation;
@@ -21,14 +18,11 @@ namespace BriveVik.Maps.Analysis.Mapbased
 	using BriveVik.Charts;
 
 	using BriveVik.WindowlessComponents;
-	using BriveVik.WindowlessComponents.Xml;
 
 	using BriveVik.Drawing;
 	using BriveVik.Drawing.Winforms;
 
 	using BriveVik.Classify;
-	using BriveVik.Classify.DefaultKlassencomparers;
-	using BriveVik.Classify.WinForms.UI.CtrlKlassifizierungChooser;
 
 	using BriveVik.Maps.Analysis.Layers;
 	using BriveVik.Maps.Analysis.Common;

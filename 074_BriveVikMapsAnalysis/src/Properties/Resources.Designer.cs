@@ -44,6 +44,24 @@ namespace BriveVik.Maps.Analysis.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap Alphabetisch
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("Alphabetisch", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static System.Drawing.Bitmap Numerisch
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("Numerisch", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
         /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge.
         /// </summary>

@@ -12,6 +12,8 @@ using BriveVik.Classify.WinForms.UI;
 using TypeConverter = BriveVik.Common.TypeConverter.BrushRGBTypeConverter;
 using Brush = BriveVik.Drawing.Brush;
 using Color = BriveVik.Drawing.Color;
+using Size = System.Drawing.Size;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Analysis.PropertyPages
 {

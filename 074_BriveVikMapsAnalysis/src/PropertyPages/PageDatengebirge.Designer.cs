@@ -17,15 +17,11 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 	using BriveVik.Common;
 	using BriveVik.Common.Conversion;
 	using BriveVik.Common.Graphics;
-	using BriveVik.Common.Resources;
-	using BriveVik.Common.XmlDocumentation;
-	using BriveVik.Common.Windows;
-	using BriveVik.Common.Windows.Forms;
+	using static BriveVik.Common.Resources;
 	using BriveVik.Common.Controls.HighDPI;
 	using BriveVik.Common.Controls.Localization;
 	using BriveVik.Common.Controls.PropertyEditors;
 	using BriveVik.Common.TypeConverter;
-	using BriveVik.Common.Exceptions;
 
 	using BriveVik.Data.Common;
 	using BriveVik.Data.Aggregation;
@@ -37,11 +33,10 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 	using BriveVik.Classify.WinForms.UI;
 
 	using BriveVik.Maps.Providers;
-	using BriveVik.Maps.Layout.Elements;
-	using BriveVik.Maps.Projection;
 	using BriveVik.Maps.Analysis.Common;
 	using BriveVik.Maps.Analysis.Mapbased;
 	using BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl;
+	using DatengebirgeImpl = BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl;
 
 	[System.ComponentModel.ToolboxItem(false)]
 	public class PageDatengebirge : PageKlassifizierung
@@ -82,7 +77,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 
 			conv = new KlassifizierungMeasuremtUnitsSpecialConverter();
 			this.settingsGridComboboxItemBezug.Converter = conv;
-			this.settingsGridComboboxItemBezug.Editor = new KlassifizierungMeasuremtUnitsSpecialEditor();
+			this.settingsGridComboboxItemBezug.Editor = new BriveVik.Drawing.Winforms.Design.Generic.LTOnUITypeEditor<KlassifizierungMeasuremtUnitsSpecialEditor>();
 			grid.GridItems.Add(this.settingsGridComboboxItemBezug);
 
 			this.settingsGridItemGewichtungsmodus.PropertyValue = DatengebirgeImpl.WeightingMode.WeightConstant;

@@ -27,13 +27,12 @@ using BriveVik.Data.FormatSettings.TypeConverter;
 
 using TypeConverter = System.ComponentModel.TypeConverter;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Common.CustomTags;
 using BriveVik.Maps.Analysis.Common.CustomTags.Settings;
 using BriveVik.Maps.Analysis.Common.UI;
 using BriveVik.Common.EventsHandling;
-using BriveVik.Classify.Utility;
 using BriveVik.Maps.Analysis.Common.Editors;
 using BriveVik.Maps.Analysis.PropertyPages.Internal;
+using FormatSettingTypeEditor = BriveVik.Data.Common.TypeEditors.FormatSettingTypeEditor;
 
 namespace BriveVik.Maps.Analysis.PropertyPages {
     [System.ComponentModel.ToolboxItem(false)]
@@ -89,6 +88,23 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
 
         protected override AutoScaleMode DefaultAutoScaleMode {
             get { return AutoScaleMode.Inherit; }
+        }
+
+        /// <summary>
+        /// Called by derived pages before their own InitializeComponent: the layout is suspended
+        /// while the derived controls are added.
+        /// </summary>
+        protected void BeforeDerivateInitialize() {
+            SuspendLayout();
+        }
+
+        /// <summary>
+        /// Called by derived pages after their own InitializeComponent: resumes the layout
+        /// suspended in BeforeDerivateInitialize.
+        /// </summary>
+        protected void AfterDerivateInitialize() {
+            ResumeLayout(false);
+            PerformLayout();
         }
 
         private void Init() {
@@ -698,7 +714,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
                     var oldKlass = this.Klassifizierung;
                     var newKlass = this.Klassifizierung.CloneTyped();
                     this.Klassifizierung = newKlass;
-                    KlassifizierungHelper.SetDataBound(oldKlass, isDataBound: false, this.m_editControl.CustomTagType, this.m_editControl.EditedFeature);
+                    KlassifizierungHelper.SetDataBound(oldKlass, false, this.m_editControl.CustomTagType, this.m_editControl.EditedFeature);
                     TraceHelper.Assert(KlassifizierungHelper.IsRestklasseGleichKlasse0(oldKlass, this.m_editControl.EditedFeature), false);
                     this.Klassifizierung = oldKlass;
                 }
@@ -719,7 +735,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
                         oldKlass.ExtendedProperties.Remove("UserMode");
                     }
 
-                    KlassifizierungHelper.SetDataBound(oldKlass, isDataBound: true, this.m_editControl.CustomTagType, this.m_editControl.EditedFeature);
+                    KlassifizierungHelper.SetDataBound(oldKlass, true, this.m_editControl.CustomTagType, this.m_editControl.EditedFeature);
 
                     // With data, three equal-count classes are generated and the saved class
                     // properties are reapplied on top, so existing styles are kept.

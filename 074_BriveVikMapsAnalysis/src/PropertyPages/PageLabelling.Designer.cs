@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			this.cbAggregat = new BriveVik.Common.Controls.Boxes.ImageComboBox();
 			this.button1 = new System.Windows.Forms.Button();
 			this.cbSpalte = new BriveVik.Common.Controls.Boxes.ImageComboBox();
-			this.propertyGrid1 = new BriveVik.Common.PropertyGrid.CommitablePropertyGrid.CommitablePropertyGrid(this.components);
+			this.propertyGrid1 = new BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid(this.components);
 			this.btnInsertMapMakro = new System.Windows.Forms.Button();
 			this.cbMapMakros = new System.Windows.Forms.ComboBox();
 			this.horizontalRule1 = new BriveVik.Common.Controls.Boxes.HorizontalRule();
@@ -224,7 +224,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 		protected BriveVik.Common.Controls.Boxes.ImageComboBox cbSpalte;
 		protected System.Windows.Forms.Button button1;
 		protected BriveVik.Common.Controls.Boxes.ImageComboBox cbAggregat;
-		private BriveVik.Common.PropertyGrid.CommitablePropertyGrid.CommitablePropertyGrid propertyGrid1;
+		private BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid propertyGrid1;
 		private System.Windows.Forms.Button btnInsertMapMakro;
 		private System.Windows.Forms.ComboBox cbMapMakros;
 		private BriveVik.Common.Controls.Boxes.HorizontalRule horizontalRule1;

@@ -84,7 +84,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 		/// <summary>
 		/// Kartenmakros werden als deren Klartext angezeigt.
 		/// </summary>
-		public Data.Matching.IMacroTranslation MacroTranslation { get; set; }
+		public BriveVik.Data.Matching.IMacroTranslation MacroTranslation { get; set; }
 
 		/// <summary>
 		/// Gibt/Legt die auswählbaren Kartenmakros fest, sofern sie unterstützt werden
@@ -329,22 +329,22 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			string r = s;
 
 			// Zunächst müssen wir einmal die Tags herausfinden.
-			List<Tag> tags = Tag.ParseTags(s, "");
+			List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(s, "");
 			// Alle Spalten aus der verlinkten Tabelle
 			IEnumerable<DataColumn> dataColumns = m_analysis.AvailableLabellingColumns.Cast<DataColumn>();
-			List<Tag> allTags = Tag.TagsFromDataColumnCollection(dataColumns);
+			List<Tag> allTags = BriveVik.Data.Matching.Tags.Tag.TagsFromDataColumnCollection(dataColumns);
 
 			foreach (Tag tag in tags)
 			{
 				// Finde Tag zum Namen. Wir schauen zunächst nach ob eine Tabellenspalte mit diesem Klartext existiert,
 				// ersatzweise nach einer Spalte mit diesem Namen.
 
-				Tag tagExists = Tag.FindTagByDisplayName(allTags, tag.ColumnCaption, tag.AggregationModeRequired);
+				Tag tagExists = BriveVik.Data.Matching.Tags.Tag.FindTagByDisplayName(allTags, tag.ColumnCaption, tag.AggregationModeRequired);
 				// Texts that store the full column name instead of the caption are matched through
 				// the column name.
 				if (tagExists == null)
 				{
-					tagExists = Tag.FindTagByColumnName(allTags, tag.ColumnName, tag.AggregationModeRequired);
+					tagExists = BriveVik.Data.Matching.Tags.Tag.FindTagByColumnName(allTags, tag.ColumnName, tag.AggregationModeRequired);
 				}
 				if (tagExists != null)
 				{
@@ -364,16 +364,16 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			string r = s;
 
 			// Zunächst müssen wir einmal die Tags herausfinden.
-			List<Tag> tags = Tag.ParseTags(r, "");
+			List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(r, "");
 			// Alle Spalten aus der verlinkten Tabelle
 			IEnumerable<DataColumn> dataColumns = m_analysis.AvailableLabellingColumns.Cast<DataColumn>();
-			List<Tag> allTags = Tag.TagsFromDataColumnCollection(dataColumns);
+			List<Tag> allTags = BriveVik.Data.Matching.Tags.Tag.TagsFromDataColumnCollection(dataColumns);
 
 			foreach (Tag tag in tags)
 			{
 				// Finde Tag zum Klartext der Spalte.
 
-				Tag tagExists = Tag.FindTagByDisplayName(allTags, tag.ColumnCaption, tag.AggregationModeRequired);
+				Tag tagExists = BriveVik.Data.Matching.Tags.Tag.FindTagByDisplayName(allTags, tag.ColumnCaption, tag.AggregationModeRequired);
 				if (tagExists != null)
 				{
 					tag.ColumnName = tagExists.ColumnName;

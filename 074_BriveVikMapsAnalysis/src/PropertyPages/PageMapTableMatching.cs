@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using BriveVik.Classify;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.ComponentModel.Collections;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Geometry;

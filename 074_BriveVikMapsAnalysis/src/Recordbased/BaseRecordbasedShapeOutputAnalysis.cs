@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml;
+using BriveVik.Common.ComponentModel;
 
 namespace BriveVik.Maps.Analysis.Recordbased
 {

@@ -14,7 +14,6 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.EventHandlers;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Analysis.Common.Services;
@@ -28,6 +27,8 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Services.Geocoding;
 using BriveVik.Services.Web;
 using BriveVik.WindowlessComponents;
+using AsynchronInvalidationArgs = BriveVik.Maps.Analysis.Common.AsynchronInvalidationArgs;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Recordbased
 {

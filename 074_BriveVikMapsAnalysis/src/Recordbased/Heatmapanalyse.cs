@@ -23,18 +23,16 @@ using BriveVik.Maps.Analysis.Data.ResultTables.Columns;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Recordbased.Editors;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
-using BriveVik.Maps.Analysis.Recordbased.Geocoder.Implementation;
-using BriveVik.Maps.Analysis.Recordbased.Import;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
-using BriveVik.Misc;
 using BriveVik.Projection;
-using BriveVik.Resources;
-using BriveVik.TypeConverter;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
+using BriveVik.Maps.Analysis.Layers.PendingUpdateSyncSupport;
+using BriveVik.Maps.Analysis.Data.ResultTables;
+using BriveVik.Common.TypeConverter;
 
 namespace BriveVik.Maps.Analysis.Recordbased
 {

@@ -13,9 +13,7 @@ using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.GeocoderService.Models.Isoline;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Common.External;
 using BriveVik.Maps.Analysis.Common.LogicalLayerModel;
-using BriveVik.Maps.Markers;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Services.Geocoding;
 using BriveVik.Projection;
@@ -27,6 +25,9 @@ using BriveVik.Services.Web;
 using BriveVik.Maps.Analysis.Recordbased.Datenschnittstellen;
 using BriveVik.Common;
 using BriveVik.Maps.Analysis.Recordbased.Editors;
+using AsynchronInvalidationArgs = BriveVik.Maps.Analysis.Common.AsynchronInvalidationArgs;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using BriveVik.Maps.Analysis.Layers;
 
 namespace BriveVik.Maps.Analysis.Recordbased
 {

@@ -10,15 +10,12 @@ using BriveVik.Data;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Common.Serialization;
 using BriveVik.Maps.Analysis.Common.Services;
 using BriveVik.Maps.Analysis.Data;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Services;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Providers;
-using BriveVik.Classify.Specs;
-using BriveVik.Classify.Utility;
 using BriveVik.Projection;
 using System.Xml;
 using System.Xml.Serialization;
@@ -26,7 +23,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Maps.Analysis.Recordbased.Editors;
 using ColorConverter = System.Drawing.ColorConverter;
-using BriveVik.Maps.Analysis.Common.Graphics;
 using BriveVik.Common.Graphics;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
@@ -125,7 +121,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
                 m_raImpl.KlassifizierungChanged += SomeKlassifizierung_Changed;
                 m_raImpl.PropertyChanged += Impl_PropertiesChanged;
                 m_raImpl.m_lastGeographicArea = Map;
-                m_raImpl.PendingKlassifizierungAccessChecker = new PendingUpdateSyncSupport.PendingKlassifizierungAccessChecker(this);
+                m_raImpl.PendingKlassifizierungAccessChecker = new BriveVik.Maps.Analysis.Layers.PendingUpdateSyncSupport.PendingKlassifizierungAccessChecker(this);
             }
         }
 

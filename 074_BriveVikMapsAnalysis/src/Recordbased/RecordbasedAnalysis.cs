@@ -11,15 +11,12 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.ComponentModel.ReadyStatePattern;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Utilities;
-using BriveVik.Common.Metadata;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Annotations.TypeConverters;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Analysis.Data.Common;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Editor;
 using BriveVik.Maps.Analysis.Bindings;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Common.Data;
@@ -35,10 +32,7 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Drawing;
-using BriveVik.Maps.Analysis.Common.Data.TableData;
 using BriveVik.Maps.Services.Geocoding;
-using BriveVik.Data.Common.Data.Utilities;
-using BriveVik.Common.Text.Utilities;
 using BriveVik.Data.Matching.Tags;
 using BriveVik.Maps.Analysis.Recordbased.Makros;
 using BriveVik.Drawing.Drawing2D;
@@ -46,6 +40,8 @@ using BriveVik.Projection;
 using BriveVik.Common.Collections;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
+using FontHelper = System.FontHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Recordbased
 {
@@ -279,7 +275,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
                 // The error state is sampled before and after the change, so ErrorStateChanged
                 // fires only when errors appear or disappear.
-                bool hadErrors = HasErrors();
+                bool hadErrors = ((IErrorState)this).HasErrors();
 
                 m_baseTableProvider = value;
 
@@ -318,7 +314,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
                     GetResultTable(); // needed for the search index
                 }
 
-                bool hasErrors = HasErrors();
+                bool hasErrors = ((IErrorState)this).HasErrors();
                 if (hasErrors != hadErrors)
                 {
                     RaiseErrorStateChanged();
@@ -1234,7 +1230,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             List<BindingDescriptor> bindings = new List<BindingDescriptor>();
             bindings.Add(new AnalysisDataSourceBindingDescriptor(this, (ILTComponent)DataSource));
             bindings.Add(new AnalysisLayerBindingDescriptor(this, AnalyseLayer));
-            bindings.Add(new BindingDescriptor(this, "Map", Map, BindingDescriptorType.Uses));
+            bindings.Add(new BindingDescriptor(this, "Map", Map, BriveVik.Maps.Analysis.Bindings.BindingDescriptorType.Uses));
             // A geocoder is required to describe bindings.
             if (m_geocoder == null)
             {

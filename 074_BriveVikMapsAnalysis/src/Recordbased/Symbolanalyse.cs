@@ -69,6 +69,38 @@ namespace BriveVik.Maps.Analysis.Recordbased
             }
         }
 
+        internal static string BeziehungenEinfach
+        {
+            get
+            {
+                return ResourceManager.GetString("BeziehungenEinfach", resourceCulture);
+            }
+        }
+
+        internal static string EinheitlicheSymbole
+        {
+            get
+            {
+                return ResourceManager.GetString("EinheitlicheSymbole", resourceCulture);
+            }
+        }
+
+        internal static string ProportionalsymboleEinfach
+        {
+            get
+            {
+                return ResourceManager.GetString("ProportionalsymboleEinfach", resourceCulture);
+            }
+        }
+
+        internal static string TexteEinfach
+        {
+            get
+            {
+                return ResourceManager.GetString("TexteEinfach", resourceCulture);
+            }
+        }
+
         /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge, die &quot;-&quot; ähnelt.
         /// </summary>

@@ -2,7 +2,7 @@ using BriveVik.Classify;
 using BriveVik.Common;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
@@ -10,18 +10,13 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Common.LogicalLayerModel;
-using BriveVik.Maps.Analysis.Error;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Analysis.Recordbased.Datenschnittstellen;
 using BriveVik.Maps.Analysis.Recordbased.Editors;
-using BriveVik.Maps.Common;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Osm;
-using BriveVik.Maps.Providers.Proxies;
 using BriveVik.Projection;
-using BriveVik.Window.Common;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Maps.Analysis.Recordbased

@@ -5,7 +5,6 @@ using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Common.Graphics;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen;
-using Resources;
 using BriveVik.Classify;
 using BriveVik.Common.Graphics.TransparentImage;
 using System.Xml;

@@ -8,7 +8,6 @@ using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
-using Resources;
 using  BriveVik.Maps.Analysis.Recordbased.Datenschnittstellen;
 using BriveVik.Classify;
 
@@ -96,7 +95,7 @@ namespace BriveVik.Maps.Analysis.Recordbased{
             this.UpdateDynamicKlassifizierung(this.SymbolanalyseImplementation.KlassifizierungFarbe,1);
         }
 
-        public override AnalysisEditor GetEditor(){
+        protected override AnalysisEditor InternalGetEditor(){
             return new Editors.UnivariateSymbolanalyseEditor(this);
         }
 

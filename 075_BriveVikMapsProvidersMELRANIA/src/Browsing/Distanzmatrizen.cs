@@ -15,7 +15,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Browsing
         {
             // The same file can be found by several lookups, so duplicates are removed ignoring
             // case.
-            return InternalEnumerateDistanzmatrizen(melrania, searchPaths).Distinct(System.StringComparer.CurrentCultureIgnoreCase);
+            return System.Linq.Enumerable.Distinct(InternalEnumerateDistanzmatrizen(melrania, searchPaths), System.StringComparer.CurrentCultureIgnoreCase);
         }
 
         #region internal

@@ -31,7 +31,6 @@ using BriveVik.BrinoVik;
 using System.ComponentModel;
 using BriveVik.Maps.Providers.MELRANIA.Element.Helper;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
-using BriveVik.Maps.Providers.Providers;
 using IPlaceable = BriveVik.Maps.Providers.SpecialSupports.IPlaceable;
 using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;

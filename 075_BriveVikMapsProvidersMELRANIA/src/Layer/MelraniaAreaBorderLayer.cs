@@ -12,7 +12,6 @@ using BriveVik.BrinoVik.GeoStyles;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.PropertyGrid.CustomPropertiesSupport;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Layout.Styles;

@@ -10,7 +10,6 @@ using BriveVik.Data.Matching;
 using BriveVik.Data.Matching.Tags;
 using BriveVik.Drawing;
 using BriveVik.BrinoVik;
-using BriveVik.BrinoVik.Drawing;
 using BriveVik.BrinoVik.GeoStyles;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.MELRANIA.Element;

@@ -8,7 +8,6 @@ using System.Xml.XPath;
 
 using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
-using BriveVik.Data.Common.ConnectionSettings;
 
 using BriveVik.Drawing;
 using BriveVik.Geometry;
@@ -18,7 +17,6 @@ using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.Creation;
-using BriveVik.Maps.Providers.ExtensionMethods;
 using BriveVik.Maps.Providers.Licensing;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Browsing;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;

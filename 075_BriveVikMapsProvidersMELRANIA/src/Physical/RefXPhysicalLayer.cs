@@ -1,10 +1,7 @@
 using CommonResources;
 using BriveVik.Common;
-using BriveVik.Common.Localization;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Utility;
 using BriveVik.Drawing;
-using BriveVik.GeoMap;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.Layer;

@@ -4,7 +4,6 @@ using System.Linq;
 using BriveVik.Common;
 using BriveVik.Geometry;
 using BriveVik.Projection;
-using BriveVik.GeoMap;
 using BriveVik.Maps.Providers;
 using CommonResources;
 using System.Threading;
@@ -22,7 +21,6 @@ using BriveVik.Maps.Providers.Exceptions;
 
 using BriveVik.Drawing;
 using static CommonResources.CommonToolTips;
-using BriveVik.Common.Localization;
 using static BriveVik.Maps.Providers.Browsing.LocalizedMapEntry;
 using static BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using BriveVik.Common.LicenseManager;

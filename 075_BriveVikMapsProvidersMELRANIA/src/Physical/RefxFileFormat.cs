@@ -1,5 +1,4 @@
 using BriveVik.Geometry;
-using BriveVik.GeoMap;
 using BriveVik.Projection;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
@@ -7,7 +6,6 @@ using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
-using BriveVik.Geometry.Extensions;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical
 {

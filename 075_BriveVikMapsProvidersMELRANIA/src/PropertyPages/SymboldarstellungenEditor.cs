@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Controls.Containers;
-using BriveVik.Common.Controls.Toolstrips.Resources;
 using BriveVik.Common.Interfaces;
 
 using BriveVik.Drawing;

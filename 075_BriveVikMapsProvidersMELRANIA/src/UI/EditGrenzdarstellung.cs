@@ -5,6 +5,7 @@ using BriveVik.Common.Controls.SimplePropertyGrid;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Controls.TypeEditors.Controls;
 using BriveVik.BrinoVik;
+using BriveVik.Maps.Providers.MELRANIA.Winforms.UI;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using BriveVik.BrinoVik;
 using BriveVik.Common.Controls.SimplePropertyGrid;
 using BriveVik.Common.Controls.TypeEditors;
+using BriveVik.Maps.Providers.MELRANIA.Winforms.UI;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI
 {

@@ -1,13 +1,10 @@
 using BriveVik.Common;
-using BriveVik.Common.Globalization;
 using BriveVik.Common.Interfaces;
 using BriveVik.Drawing;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Sample.AggregateData;
 using System;
-using BriveVik.Maps.Aggregation.SpatialData;
 
 namespace BriveVik.Maps.Aggregation.AggregateData
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using BriveVik.Common;
+using BriveVik.Common.ComponentModel;
 
 namespace BriveVik.Maps.Aggregation.Calculations
 {

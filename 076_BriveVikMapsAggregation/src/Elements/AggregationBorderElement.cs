@@ -4,17 +4,11 @@ using BriveVik.Common;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Commands;
-using BriveVik.Common.Interfaces.PropertyHandling;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
-using BriveVik.Maps.Layout.Commands;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Editing;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.MapCanvas.Editing;
-using BriveVik.Maps.Layer;
 using BriveVik.Maps.Aggregation.Layer;
 using System.Drawing.Drawing2D;
 

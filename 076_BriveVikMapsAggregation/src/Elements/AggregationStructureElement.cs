@@ -38,7 +38,7 @@ namespace BriveVik.Maps.Aggregation.Elements
         /// Die Struktur, zu der der Distrikt gehört
         /// </summary>
         [Browsable(false)]
-        public AggregationStructure PhysicalStructure
+        public AggregationStructure Struktur
         {
             get { return m_structure; }
         }

@@ -288,7 +288,7 @@ namespace BriveVik.Maps.Aggregation.Layer
                     {
                         var brushMod = (Brush)evaArgs.Brush.Clone();
                         brushMod = brushMod.ReplaceColor(pbRes.Brush.GetRepresentativeColor(), true);
-                        brushMod = brushMod.ReplaceSecondaryColor(pbRes.Brush.GetSecondaryColor(), true);
+                        brushMod = CommonBrush.ReplaceSecondaryColor(brushMod, CommonBrush.GetSecondaryColor(pbRes.Brush), true);
                         pbRes.ReplaceBrush(brushMod);
                     }
                     else
@@ -1021,7 +1021,7 @@ namespace BriveVik.Maps.Aggregation.Layer
                         // decorative, so it stays visible underneath.
                         if (penbr.Brush.GetRepresentativeColor().A != 255)
                             lpwDeko.Add(pp);
-                        else if (penbr.Brush.GetSecondaryColor().A != 255)
+                        else if (CommonBrush.GetSecondaryColor(penbr.Brush).A != 255)
                             lpwDeko.Add(pp);
                         else if (penbr.Brush == null) // gecachet
                         {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Controls._Internal.PropertyGrid;
 using BriveVik.Maps.Layout;
 
 namespace BriveVik.Maps.Aggregation.Layer {

@@ -2100,7 +2100,7 @@ namespace BriveVik.Maps.Aggregation.Layer
         IEnumerable<IExternalResource> IExternalResourceDependent.GetExternalResources()
         {
             List<IExternalResource> ret = new List<IExternalResource>();
-            AddExternalResources(ret, Structure);
+            AddExternalResources(ret, Structure as IExternalResourceDependent);
             AddExternalResources(ret, PersistanceSupport as IExternalResourceDependent);
             return ret;
         }
@@ -2285,6 +2285,8 @@ namespace BriveVik.Maps.Aggregation.Layer
 
         #region IZoomDependentPainter Members
 
+        public event EventHandler<VisibilityRequestEventArgs> CurrentVisibilityRequested;
+
         /// <summary>
         /// Ermittelt die maßstabsabhängige Sichtbarkeit eines Stils.
         /// </summary>
@@ -2326,7 +2328,7 @@ namespace BriveVik.Maps.Aggregation.Layer
             }
         }
 
-        protected void RaiseScaleDependentStylesChanged(ScaleDependentStylesChangedArgsReason reason)
+        protected void RaiseScaleDependentStylesChanged(ScaleDependentStylesChangedArgsReason reason = ScaleDependentStylesChangedArgsReason.Unknown)
         {
             if (m_scaleDependentStylesChanged != null)
                 m_scaleDependentStylesChanged(this, new ScaleDependentStylesChangedArgs(reason));

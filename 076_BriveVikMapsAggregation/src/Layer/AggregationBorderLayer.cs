@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using BriveVik.Common;
-using BriveVik.Common.Controls.UiHelps;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
@@ -31,7 +30,6 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.Masks.RegionFuncs;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Providers.StylingContexts;
 using BriveVik.Projection;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 

@@ -9,16 +9,14 @@ using System.Xml.Serialization;
 using BriveVik.Common;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Controls;
-using BriveVik.Common.Events;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Types;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Extensions;
+using static BriveVik.Drawing.Extensions;
 using BriveVik.Drawing.SpecialBrushes;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.AggregateData;
@@ -389,14 +387,14 @@ namespace BriveVik.Maps.Aggregation.Layer {
 
                 // Colours go in the order of the aggregate keys, so the hatch pattern for a given
                 // border stays stable between draws.
-                Brush res = colors.ToArray().CreateWideHatchBrushOptimized(5f, HatchStyle.BackwardDiagonal);
+                Brush res = BriveVik.Drawing.SpecialBrushes.WideHatchBrushExtensions.CreateWideHatchBrushOptimized(colors.ToArray(), 5f, HatchStyle.BackwardDiagonal);
                 return new Pen(res, resPenWidth);
             }
         }
 
         static IEnumerable<object> GetLineKeysToDraw(IGraphics g, ILogicalLayer layer, Predicate<object> doDraw) {
             // relevante Linien zusammenstellen
-            foreach (var el in layer.Elements) {
+            foreach (ILayerElement el in layer.Elements) {
                 if (g.IsVisibleSafe(el.ParentPlacement)) {
                     if (doDraw == null || doDraw(el.Key)) {
                         yield return el.Key;

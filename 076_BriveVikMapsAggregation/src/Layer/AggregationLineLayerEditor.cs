@@ -1,6 +1,5 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Winforms.ComponentModel;
-using BriveVik.Common.Winforms.Editing.Style;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using BriveVik.Common;
 using BriveVik.Drawing;
-using BriveVik.Drawing.Binding;
 using BriveVik.Drawing.Text;
 using BriveVik.Maps.Aggregation.Layer.Internal;
 using BriveVik.Maps.Layout.Styles;

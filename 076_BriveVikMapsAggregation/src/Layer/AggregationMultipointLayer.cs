@@ -480,7 +480,7 @@ namespace BriveVik.Maps.Aggregation.Layer
 
         public override void ReadXml(XmlReader reader)
         {
-            var readHelper = new Common.Xml.LTXmlReaderHelper(reader);
+            var readHelper = new BriveVik.Common.Xml.LTXmlReaderHelper(reader);
             // A missing attribute keeps the current value.
             m_bDoClipAtDistrictArea = readHelper.GetAttribute("DoClipAtDistrictArea", m_bDoClipAtDistrictArea);
 
@@ -490,7 +490,7 @@ namespace BriveVik.Maps.Aggregation.Layer
 
         public override void WriteXml(XmlWriter writer)
         {
-            var writeHelper = new Common.Xml.LTXmlWriterHelper(writer);
+            var writeHelper = new BriveVik.Common.Xml.LTXmlWriterHelper(writer);
             writeHelper.WriteAttributeString("DoClipAtDistrictArea", m_bDoClipAtDistrictArea);
 
             writeHelper.WriteBaseClass(base.WriteXml);

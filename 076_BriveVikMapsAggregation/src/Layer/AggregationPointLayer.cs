@@ -8,34 +8,24 @@ using System.Xml.Serialization;
 using BriveVik.Common.Collections.GenericBinaryTree;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing;
-using BriveVik.Common.Drawing.Winforms;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Transformation;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Patterns.Visitor;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
-using BriveVik.CommonResources;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Winforms.Drawing2D;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Layer.Helper;
 using BriveVik.Maps.Aggregation.Layer.SpecialStyles;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
-using BriveVik.Maps.Aggregation.Projection;
 using BriveVik.Maps.Layout;
-using BriveVik.Maps.Layout.Labels;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Geometry;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Space;
-using BriveVik.Maps.Tools;
-using BriveVik.Maps.Tools.Controllers;
 using BriveVik.Projection;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
@@ -231,7 +221,7 @@ namespace BriveVik.Maps.Aggregation.Layer {
     /// representative colour. With neither, the colour is transparent.
     /// </summary>
     public static void DrawSymbolWithBrush(DrawArgs drawArgs, PointF fptCentroid, BasicPunctiformStyle ps, Brush br, Pen p) {
-      Common.Graphics.TransparentImage.HardcodedImages.IHardcodedGraphicsOutput hgo
+      BriveVik.Common.Graphics.TransparentImage.HardcodedImages.IHardcodedGraphicsOutput hgo
         = ps.TransparentImage.GetAsHardcodedGraphicsOutput();
 
       // Width-to-height ratio of the image. The output height equals the styled width and the
@@ -263,8 +253,8 @@ namespace BriveVik.Maps.Aggregation.Layer {
         }
         col = CommonBrush.GetRepresentativeColor(br);
       }
-      Common.Graphics.TransparentImage.TransparentImageDrawArgs drawArgsTI
-        = new Common.Graphics.TransparentImage.TransparentImageDrawArgs(
+      BriveVik.Common.Graphics.TransparentImage.TransparentImageDrawArgs drawArgsTI
+        = new BriveVik.Common.Graphics.TransparentImage.TransparentImageDrawArgs(
                                         drawArgs.Graphics,
                                         sizeOutput,
                                         fptCentroid,
@@ -567,20 +557,20 @@ namespace BriveVik.Maps.Aggregation.Layer {
   /// Stellt einen Editor für AggregationPointLayer bereit.
   /// </summary>
   [EditorFor(typeof(AggregationPointLayer), typeof(BriveVik.Common.Winforms.ComponentModel.WinformsPropertyPageEditor))]
-  public class AggregationPointLayerEditor : Common.Winforms.ComponentModel.BaseLayerEditor {
+  public class AggregationPointLayerEditor : BriveVik.Common.Winforms.ComponentModel.BaseLayerEditor {
 
     protected override Type GetLayerType() {
       return typeof(AggregationPointLayer);
     }
 
-    protected override BriveVik.Common.Winforms.ComponentModel.CreatePropertyPagesResult InternalCreatePropertyPages(Common.Winforms.ComponentModel.PropertyPageEditorArgs args) {
+    protected override BriveVik.Common.Winforms.ComponentModel.CreatePropertyPagesResult InternalCreatePropertyPages(BriveVik.Common.Winforms.ComponentModel.PropertyPageEditorArgs args) {
       // The pages are built from the first edited instance only. Any other object type gets no
       // pages.
       AggregationPointLayer apl = args.Instances.FirstOrDefault() as AggregationPointLayer;
       if (apl == null) {
         return BriveVik.Common.Winforms.ComponentModel.CreatePropertyPagesResult.Empty;
       }
-      return new Common.Winforms.ComponentModel.CreatePropertyPagesResult(
+      return new BriveVik.Common.Winforms.ComponentModel.CreatePropertyPagesResult(
                             apl.GetPropertyPages(null, Layer_Resources.Layout), true);
     }
   }

@@ -21,6 +21,7 @@ using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Maps.Aggregation.Layer.Helper;
 using BriveVik.Maps.Aggregation.Layer.Internal;
 using BriveVik.Maps.Aggregation.Physical;
+using BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using BriveVik.Common.Settings;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.SpecialSupports;
 

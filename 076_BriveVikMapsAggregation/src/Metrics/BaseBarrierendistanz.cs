@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Aggregation.Metrics.Internal;
-using BriveVik.Maps.Aggregation.Routing;
-using BriveVik.Maps.Aggregation.Routing.Criteria;
 using BriveVik.Maps.Providers;
 
 

@@ -1,5 +1,3 @@
-using BriveVik.Maps.Aggregation.Routing;
-using BriveVik.Maps.Aggregation.Routing.Criteria;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;

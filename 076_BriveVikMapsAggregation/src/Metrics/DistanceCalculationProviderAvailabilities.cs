@@ -11,5 +11,10 @@ namespace BriveVik.Maps.Aggregation.Metrics
     Available,
 
     Unavailable,
+
+    /// <summary>
+    /// The provider cannot be used yet: its context (root layer, distance matrix file, licence for previews) is not available.
+    /// </summary>
+    NotYetInitialized,
   }//public enum DistanceCalculationProviderAvailabilities
 }

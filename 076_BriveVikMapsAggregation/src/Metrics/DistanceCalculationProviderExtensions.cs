@@ -15,7 +15,7 @@ namespace BriveVik.Maps.Aggregation.Metrics {
         public static bool IsAvailable(this IDistanceCalculationProvider provider, IDistanceCalculationContext context) {
            // Only the exact IsAvailable state counts; any other availability value gives false, as
            // does a null provider, which is never called.
-           return provider != null && provider.GetAvailability(context) == DistanceCalculationProviderAvailability.IsAvailable;
+           return provider != null && provider.GetAvailability(context) == DistanceCalculationProviderAvailabilities.Available;
         }
     }
 }

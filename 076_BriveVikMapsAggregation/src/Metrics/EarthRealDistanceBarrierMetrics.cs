@@ -1,8 +1,6 @@
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Metrics.Internal;
-using BriveVik.Maps.Aggregation.Routing;
-using BriveVik.Maps.Aggregation.Routing.Criteria;
 using BriveVik.Maps.Providers;
 using BriveVik.Projection;
 

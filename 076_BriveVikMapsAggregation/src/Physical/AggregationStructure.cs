@@ -414,7 +414,27 @@ namespace BriveVik.Maps.Aggregation.Physical
             get { return m_elements; }
         }
 
-        public virtual IPhysicalLayer PhysicalLayer { get; set; }
+        /// <summary>
+        /// Ohne gesetzten Layer zeigt die Struktur sich selbst in einer eigenen, dateilosen Karte
+        /// (<see cref="AggregationStructurePhysicalMap"/>).
+        /// </summary>
+        public virtual IPhysicalLayer PhysicalLayer
+        {
+            get
+            {
+                if (m_physicalLayer == null && !m_disposed)
+                    new AggregationStructurePhysicalMap(this);
+                return m_physicalLayer;
+            }
+            set { m_physicalLayer = value; }
+        }
+        private IPhysicalLayer m_physicalLayer;
+
+        internal void SetDefaultPhysicalLayer(IPhysicalLayer layer)
+        {
+            if (m_physicalLayer == null)
+                m_physicalLayer = layer;
+        }
 
         public IPhysicalMap PhysicalMap
         {

@@ -24,7 +24,6 @@ using BriveVik.Data.Common.Exceptions;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Data.Common.Indexing;
 
-using BriveVik.CommonResources;
 
 namespace BriveVik.Maps.Aggregation.References
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
@@ -259,7 +260,7 @@ namespace BriveVik.Maps.Aggregation.References
 		private void m_dsr_Changed(object sender, ChangeReferenceEventArgs e)
 		{
 			// Simulated reference changes never mark state or queue a run.
-			if (e.IsSimulation)
+			if (e.IsForPretestOnly)
 			{
 				return;
 			}
@@ -746,7 +747,7 @@ namespace BriveVik.Maps.Aggregation.References
 			public String Message;
 		}
 
-		public Common.EventsHandling.WeakEvent<BriveVik.Common.Interfaces.ProgressEventHandler> ProgressChanged { get; set; }
+		public BriveVik.Common.EventsHandling.WeakEvent<BriveVik.Common.Interfaces.ProgressEventHandler> ProgressChanged { get; set; }
 
 		private void RaiseProgressAction(string action)
 		{

@@ -4,7 +4,6 @@ using BriveVik.Common.Collections;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Common.Internal;
-using BriveVik.Maps.Aggregation.Logical;
 using BriveVik.Maps.Aggregation.References;
 
 namespace BriveVik.Maps.Aggregation.References

@@ -1,6 +1,5 @@
 using System.Collections;
 using System;
-using BriveVik.Maps.Providers.Maps.LogicalLayers;
 
 
 namespace BriveVik.Maps.Aggregation.References

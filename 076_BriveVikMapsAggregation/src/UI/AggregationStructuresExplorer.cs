@@ -10,7 +10,6 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.DragDrop;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resourcen;
 using BriveVik.Common.UIElements;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Maps.Aggregation.Common;
@@ -19,6 +18,7 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Browsing;
+using Keys = System.Windows.Forms.Keys;
 
 namespace BriveVik.Maps.Aggregation.UI
 {
@@ -195,7 +195,7 @@ namespace BriveVik.Maps.Aggregation.UI
     {
       try
       {
-        if(f.DoesGlyphExist('→'))
+        if(BriveVik.Common.Graphics.FontHelper.DoesGlyphExist(f, '→'))
           return s;
       }
       catch

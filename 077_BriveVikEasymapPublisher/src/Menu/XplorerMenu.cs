@@ -20,6 +20,7 @@ namespace BriveVik.Easymap.Publisher.Menu
     using BriveVik.Easymap.Publisher.Properties;
     using BriveVik.Services;
     using BriveVik.Theming.Winforms;
+using BriveVik.Common.CommandSupport.Controls;
     using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
     public class XplorerMenu : ToolStripMenuItem

@@ -572,5 +572,174 @@ namespace BriveVik.Easymap.Publisher.Properties {
                 return ResourceManager.GetString("titleZugangeinrichten", resourceCulture);
             }
         }
+
+        internal static string AlleMitLinkNichtPasswortgeschuetzt {
+            get {
+                return ResourceManager.GetString("AlleMitLinkNichtPasswortgeschuetzt", resourceCulture);
+            }
+        }
+
+        internal static string BitteGebenSieEineBezeichnungFuerDieKartenmappeAn {
+            get {
+                return ResourceManager.GetString("BitteGebenSieEineBezeichnungFuerDieKartenmappeAn", resourceCulture);
+            }
+        }
+
+        internal static string BitteGebenSieEinenOrdnerAn {
+            get {
+                return ResourceManager.GetString("BitteGebenSieEinenOrdnerAn", resourceCulture);
+            }
+        }
+
+        internal static string DieKartenmappeKonnteNichtHochgeladenWerden {
+            get {
+                return ResourceManager.GetString("DieKartenmappeKonnteNichtHochgeladenWerden", resourceCulture);
+            }
+        }
+
+        internal static string DieMaximaleAnzahlVonFreigegebenenKartenmappenIstErreicht {
+            get {
+                return ResourceManager.GetString("DieMaximaleAnzahlVonFreigegebenenKartenmappenIstErreicht", resourceCulture);
+            }
+        }
+
+        internal static string Fehlermeldung_Angaben {
+            get {
+                return ResourceManager.GetString("Fehlermeldung_Angaben", resourceCulture);
+            }
+        }
+
+        internal static string GemäßZoomautomatik {
+            get {
+                return ResourceManager.GetString("GemäßZoomautomatik", resourceCulture);
+            }
+        }
+
+        internal static string H1 {
+            get {
+                return ResourceManager.GetString("H1", resourceCulture);
+            }
+        }
+
+        internal static string H2 {
+            get {
+                return ResourceManager.GetString("H2", resourceCulture);
+            }
+        }
+
+        internal static string HinweisNameKartenmappeBereitsVorhandenSimpleModel {
+            get {
+                return ResourceManager.GetString("HinweisNameKartenmappeBereitsVorhandenSimpleModel", resourceCulture);
+            }
+        }
+
+        internal static string InOeffentlicherListeNichtPasswortgeschuetzt {
+            get {
+                return ResourceManager.GetString("InOeffentlicherListeNichtPasswortgeschuetzt", resourceCulture);
+            }
+        }
+
+        internal static string KartenmappeWirdVorbereitet {
+            get {
+                return ResourceManager.GetString("KartenmappeWirdVorbereitet", resourceCulture);
+            }
+        }
+
+        internal static string Keine {
+            get {
+                return ResourceManager.GetString("Keine", resourceCulture);
+            }
+        }
+
+        internal static string KlickenSieAufWiederholenUmNeuenVersuchZuUnternehmen {
+            get {
+                return ResourceManager.GetString("KlickenSieAufWiederholenUmNeuenVersuchZuUnternehmen", resourceCulture);
+            }
+        }
+
+        internal static string Link {
+            get {
+                return ResourceManager.GetString("Link", resourceCulture);
+            }
+        }
+
+        internal static string MaxAnzahlKartenmappenErreichtTitel {
+            get {
+                return ResourceManager.GetString("MaxAnzahlKartenmappenErreichtTitel", resourceCulture);
+            }
+        }
+
+        internal static string MichPersoenlich {
+            get {
+                return ResourceManager.GetString("MichPersoenlich", resourceCulture);
+            }
+        }
+
+        internal static string SettingsGroupNotFound {
+            get {
+                return ResourceManager.GetString("SettingsGroupNotFound", resourceCulture);
+            }
+        }
+
+        internal static string SettingsInfoCategoryNotFound {
+            get {
+                return ResourceManager.GetString("SettingsInfoCategoryNotFound", resourceCulture);
+            }
+        }
+
+        internal static string SettingsInfoGroupNoUsers {
+            get {
+                return ResourceManager.GetString("SettingsInfoGroupNoUsers", resourceCulture);
+            }
+        }
+
+        internal static string SettingsInfoRubricNoWorkbooks {
+            get {
+                return ResourceManager.GetString("SettingsInfoRubricNoWorkbooks", resourceCulture);
+            }
+        }
+
+        internal static string SettingsInfoTextUsers {
+            get {
+                return ResourceManager.GetString("SettingsInfoTextUsers", resourceCulture);
+            }
+        }
+
+        internal static string SettingsInfoTextWorkbook {
+            get {
+                return ResourceManager.GetString("SettingsInfoTextWorkbook", resourceCulture);
+            }
+        }
+
+        internal static string SettingsInfoTitel {
+            get {
+                return ResourceManager.GetString("SettingsInfoTitel", resourceCulture);
+            }
+        }
+
+        internal static string SettingsNoWorkbook {
+            get {
+                return ResourceManager.GetString("SettingsNoWorkbook", resourceCulture);
+            }
+        }
+
+        internal static string Speichern {
+            get {
+                return ResourceManager.GetString("Speichern", resourceCulture);
+            }
+        }
+
+        internal static string WollenSieDieAenderungenTemporaerSpeichern {
+            get {
+                return ResourceManager.GetString("WollenSieDieAenderungenTemporaerSpeichern", resourceCulture);
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap report_thumbnail {
+            get {
+                object obj = ResourceManager.GetObject("report_thumbnail", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

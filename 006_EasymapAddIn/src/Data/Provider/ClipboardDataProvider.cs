@@ -24,7 +24,7 @@ namespace Easymap.AddIn.Data.Provider
         /// </summary>
         internal BriveVik.Data.Providers.ClipboardDataProvider.ClipboardDataProvider EMDataProvider
         {
-            get { return (BriveVik.Data.Providers.ClipboardDataProvider.ClipboardDataProvider)base.EMDataProvider; }
+            get { return (BriveVik.Data.Providers.ClipboardDataProvider.ClipboardDataProvider)Object; }
         }
     }
 }

@@ -22,10 +22,10 @@ namespace Easymap.AddIn.Data.Provider
         {
             // Starts with its own bag; the host replaces it with the host's bag when attaching, so
             // values set here before attaching are not kept.
-            Properties = new PropertyBag();
+            Properties = new BriveVik.Common.Collections.PropertyBag();
         }
 
-        public PropertyBag Properties { get; internal set; }
+        public BriveVik.Common.Collections.PropertyBag Properties { get; internal set; }
 
         #region IDataProvider Members
 

@@ -9,6 +9,7 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Styles.SLD.Internal;
 using BriveVik.Maps.Layout.Styles.StyleSet.Scripting;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 {

@@ -5,7 +5,6 @@ using LtW = BriveVik.Drawing;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Maps.Layout.Styles.StyleSet.Scripting;
 using System.Text;
-using BriveVik.Data.Common.Scripting.Base;
 using LtWs = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates;
 using BriveVik.Common.Logging;

@@ -15,6 +15,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates.Surrog
 using BriveVik.Common.Graphics.TransparentImage.HardcodedImages;
 using BriveVik.Drawing;
 using BriveVik.Maps.Providers.SpecialSupports;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
 {
@@ -59,7 +60,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
          if (styleTypes.Contains(StyleTypes.Areal))
          {
             var areaStyle = new AreaStyleTemplate();
-            var areaStyleSurrogate = new LtWs.AreaStyleTemplateSurrogate(areaStyle);
+            var areaStyleSurrogate = new LtWs.AreaStyleTemplateSurrogate(areaStyle, null);
             areaStyleSurrogate.Fill = defaults.Fill;
             areaStyle.Unit = defaults.Units;
             // A border is enabled only when the stroke is both visible (alpha above 0) and has a
@@ -100,7 +101,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
             foreach (var ltPen in colPens)
             {
                var lineStyle = new LineStyleTemplate();
-               var lineStyleSurrogate = new LtWs.LineStyleTemplateSurrogate(lineStyle);
+               var lineStyleSurrogate = new LtWs.LineStyleTemplateSurrogate(lineStyle, null);
                lineStyleSurrogate.StrokeColor = ltPen.Color;
                lineStyleSurrogate.StrokeWidthExpression = ToDoubleExpression(ltPen.Width);
                lineStyleSurrogate.StrokeDashStyleExpression = ToStringExpression(ltPen.DashStyle.ToString());
@@ -122,7 +123,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
          else if (styleTypes.Contains(StyleTypes.Symbol))
          {
             var pointStyle = new PunctiformStyleTemplate();
-            var pointStyleSurrogate = new LtWs.PunctiformStyleTemplateSurrogate(pointStyle);
+            var pointStyleSurrogate = new LtWs.PunctiformStyleTemplateSurrogate(pointStyle, null);
             pointStyle.Unit = defaults.Units;
             // Symbols with no known shape fall back to "circle".
             var wellKnownType = ToSldWellKnownType(defaults.Symbol, "circle");
@@ -154,7 +155,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
          else if (styleTypes.Contains(StyleTypes.Text))
          {
             var textStyle = new TextStyleTemplate();
-            var textStyleSurrogate = new LtWs.TextStyleTemplateSurrogate(textStyle);
+            var textStyleSurrogate = new LtWs.TextStyleTemplateSurrogate(textStyle, null);
             textStyle.Unit = defaults.Units;
             textStyleSurrogate.Font = defaults.Font;
             textStyleSurrogate.VerticalAlignmentExpression = defaults.LabelVAlign.ToString().LiteralToExpression();
@@ -276,7 +277,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
                {
                   if (style1 is LineStyleTemplate lineStyle)
                   {
-                     var surrogate = new LtWs.LineStyleTemplateSurrogate(lineStyle);
+                     var surrogate = new LtWs.LineStyleTemplateSurrogate(lineStyle, null);
                      // A literal width is rounded to 2 digits before the scaling is wrapped around
                      // it; a zero or non-literal width gets the scaling applied to the whole
                      // expression.

@@ -9,10 +9,8 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Schema;
 using BriveVik.Common.Serialization;
 using BriveVik.Common.Xml;
-using BriveVik.CommonResources;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel;
@@ -22,6 +20,9 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates;
 using BriveVik.Maps.Layout.Styles.UI;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal.Helper;
+using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.TypeConverters;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
 {

@@ -9,6 +9,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.TypeCon
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal.Helper;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
 {

@@ -9,6 +9,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
         /// Continue lets later templates also match; Break stops after this one.
         /// </summary>
         Continue,
-        Break
+        Break,
+
+        // Another name the callers use for the value above.
+        Abort = Break
     }
 }

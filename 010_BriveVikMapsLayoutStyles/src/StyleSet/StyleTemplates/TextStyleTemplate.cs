@@ -1,6 +1,5 @@
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Drawing;
-using BriveVik.Graphics;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel;
@@ -9,10 +8,10 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates;
 using BriveVik.Maps.Layout.Styles.UI;
-using BriveVik.Maps.Providers.Shapes;
-using BriveVik.Maps.Providers.Shapes.Types;
 using System.Collections.Generic;
 using System.Xml;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal.Helper;
+using System;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
 {
@@ -243,7 +242,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             if(base.IsAlwaysInvisible()) return true;
 
             double fontOpacity;
-            if(TypeConverters.StyleTemplateExpressionConverter< double>.TryExpressionToLiteral(this.FontOpacityExpressionObject.Expression, out fontOpacity))
+            if(ComponentModel.TypeConverters.StyleTemplateExpressionConverter< double>.TryExpressionToLiteral(this.FontOpacityExpressionObject.Expression, out fontOpacity))
             {
                 if (fontOpacity == 0.0) return true;
             }
@@ -418,7 +417,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             }
 
             string fontName;
-            if(TypeConverters.StyleTemplateExpressionConverter<string>.TryExpressionToLiteral(FontNameExpressionObject.Expression, out fontName))
+            if(ComponentModel.TypeConverters.StyleTemplateExpressionConverter<string>.TryExpressionToLiteral(FontNameExpressionObject.Expression, out fontName))
 			{
                 yield return new Common.Interfaces.ExternalResources.ExternalFontResource(fontName);
             }

@@ -13,6 +13,16 @@ namespace BriveVik.Common.Graphics.TransparentImage {
         Colorize = ColorizeAll,
         Full = ColorizeAll,
         Bitmap = ColorizeAll,
-        ColorizeToForeColorAndRemoveAlpha = ColorizeArea
+        ColorizeToForeColorAndRemoveAlpha = ColorizeArea,
+        ImageColors = NoColorize,
+        TemplateStyle = ReplaceOne,
+        AlwaysReplaceColor = ReplaceOne,
+        PlainReplace = ReplaceOne,
+        Overlay = ReplaceOne,
+        Multiply = ColorizeAll,
+        Raster = ColorizeAll,
+        TintToCombinationColors = ColorizeAll,
+        True = ColorizeAll,
+        NonTransparentArea = ColorizeArea
     }
 }

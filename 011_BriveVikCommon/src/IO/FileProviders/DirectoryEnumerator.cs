@@ -25,7 +25,11 @@ namespace BriveVik.Common.IO.FileProviders
         File,
         Other,
         Drive,
-        Link
+        Link,
+        /// <summary>
+        /// A folder that stands for a package (e.g. a OneNote notebook): not browsed like a folder.
+        /// </summary>
+        PackagedFolder
     }
 
     /// <summary>

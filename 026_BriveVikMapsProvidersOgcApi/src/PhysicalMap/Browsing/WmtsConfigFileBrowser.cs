@@ -1,7 +1,5 @@
 using BriveVik.Common.Logging;
-using BriveVik.Common.ObjectModel;
 using BriveVik.Maps.Providers.Browsing;
-using BriveVik.Maps.Providers.Browsing.GDataBrowsing;
 using System;
 using System.Threading.Tasks;
 

@@ -1,4 +1,3 @@
-using BriveVik.Common.Maps;
 using System;
 
 namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider

@@ -1,4 +1,3 @@
-using BriveVik.Maps.Common.Ogc;
 
 namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
 {

@@ -10,7 +10,6 @@ using System.Net.Cache;
 
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
-using BriveVik.Common.Services;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.OgcApi.Common;
@@ -430,7 +429,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
             var nZoomlevel = (int) Math.Round(dZoom);
             if (!AllowZoomlevel(nZoomlevel))
                 return new Zoom(ZOOMLEVEL_INVALID);
-            nZoomlevel = nZoomlevel.ForceInto(m_nMinZoomLevel, m_nMaxZoomLevel);
+            nZoomlevel = MathEx.ForceInto(nZoomlevel, m_nMinZoomLevel, m_nMaxZoomLevel);
 
             return new Zoom((float) dZoom, nZoomlevel);
         }

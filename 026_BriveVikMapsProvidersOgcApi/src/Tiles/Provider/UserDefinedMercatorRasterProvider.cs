@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Projection;
-using BriveVik.Maps.Providers.Misc;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider.Special;
 
 namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider

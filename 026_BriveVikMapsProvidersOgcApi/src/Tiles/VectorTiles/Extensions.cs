@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
-using BriveVik.Maps.Providers.Vector;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles

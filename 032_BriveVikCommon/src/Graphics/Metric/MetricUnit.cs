@@ -66,5 +66,45 @@ namespace BriveVik.Common.Graphics.Metric
         Meter = M,
         Pixel = CssPixel,
         Dot = CssPixel,
+
+        // Further names the callers use for the values above.
+        cm = Cm,
+        CentiMetres = Cm,
+        Centimeters = Cm,
+        Cm_ = Cm,
+        mm = Mm,
+        MM = Mm,
+        MapMillimeter = Mm,
+        Point = Pt,
+        PointUnits = Pt,
+        DTP_Points = Pt,
+        TypographicPoint1cm3528 = Pt,
+        /// <summary>
+        /// Measurement units of the layout (font and symbol sizes): points.
+        /// </summary>
+        Means = Pt,
+        Measurement = Pt,
+        DisplayUnit = Pt,
+        meter = M,
+        METER = M,
+        /// <summary>
+        /// Metres on the earth (map units).
+        /// </summary>
+        mEarth = M,
+        EarthBound = M,
+        Kilometer = Km,
+        Inches = Inch,
+        Zoll = Inch,
+        TransportInch4583cm = Inch,
+        Mile = UsMile,
+        Miles = UsMile,
+        MILE = UsMile,
+        Yards = Yard,
+        px = CssPixel,
+        Pixels = CssPixel,
+        /// <summary>
+        /// Keeps the value as it is (the slide's own units scale one to one).
+        /// </summary>
+        Percentage = Cm,
     };
 }

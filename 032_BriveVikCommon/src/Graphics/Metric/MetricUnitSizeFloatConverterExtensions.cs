@@ -10,10 +10,15 @@ namespace BriveVik.Common.Graphics.Metric
     {
         public static SizeFloatConverterMeasurementUnit ToSizeFloatConverterMeasurementUnit(this MetricUnit unit)
         {
-            SizeFloatConverterMeasurementUnit result;
-            if (!Enum.TryParse(unit.ToString(), out result))
-                throw new ArgumentException("Die Einheit " + unit + " wird hier nicht unterstützt.", "unit");
-            return result;
+            // Matched by name: a unit with several names (aliases) prints any of them, so each
+            // converter unit's name is looked up in MetricUnit instead.
+            foreach (SizeFloatConverterMeasurementUnit result in Enum.GetValues(typeof(SizeFloatConverterMeasurementUnit)))
+            {
+                MetricUnit named;
+                if (Enum.TryParse(result.ToString(), out named) && named == unit)
+                    return result;
+            }
+            throw new ArgumentException("Die Einheit " + unit + " wird hier nicht unterstützt.", "unit");
         }
 
         public static MetricUnit ToMetricUnit(this SizeFloatConverterMeasurementUnit unit)

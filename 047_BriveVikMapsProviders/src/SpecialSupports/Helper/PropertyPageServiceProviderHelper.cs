@@ -1,6 +1,5 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Maps.Providers.Managing;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
 using BriveVik.Common;
 using System.Collections.Generic;
+using Resources = BriveVik.Maps.Providers.Winforms.Properties.Resources;
 
 namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls {
 

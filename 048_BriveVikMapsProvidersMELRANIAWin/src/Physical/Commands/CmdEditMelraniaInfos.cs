@@ -101,7 +101,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.Physical.Commands
                 melraniaProps.SetKoordinatensystemEditable(geo.GetProj4Settings());
 
                 if (geo.IsTopoMelrania() == true)
-                    melraniaProps.Ebenenzuordnungen = new MelraniaLayerPropertiesCollection(geo.Ebenen().Cast<MGeoEbene>().Where(_eb => _eb.GetEbenentyp() != (short)(int)Grenztypen.TOPO));
+                    melraniaProps.Ebenenzuordnungen = new MelraniaLayerPropertiesCollection(geo.Ebenen().Cast<MGeoEbene>().Where(_eb => _eb.GetEbenentyp() != (short)(int)EbenentypEx.Topoebene));
                 else
                     melraniaProps.Ebenenzuordnungen = new MelraniaLayerPropertiesCollection(geo.Ebenen().Cast<MGeoEbene>());
             }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Winforms.UI;
 using BriveVik.Common.Winforms.Utilities;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Layout.Styles;

@@ -113,10 +113,10 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
                     textBoxBreite.Value = m_logicalPageSettings.OuterBounds.Width;
                     textBoxHöhe.Value = m_logicalPageSettings.OuterBounds.Height;
 
-                    textBoxLinks.Value = m_logicalPageSettings.Margins[(int)SizeConstants.Margins.Left];
-                    textBoxRechts.Value = m_logicalPageSettings.Margins[(int)SizeConstants.Margins.Right];
-                    textBoxOben.Value = m_logicalPageSettings.Margins[(int)SizeConstants.Margins.Top];
-                    textBoxUnten.Value = m_logicalPageSettings.Margins[(int)SizeConstants.Margins.Bottom];
+                    textBoxLinks.Value = m_logicalPageSettings.Margins[DeviceIndependentPageSettings.LeftMargin];
+                    textBoxRechts.Value = m_logicalPageSettings.Margins[DeviceIndependentPageSettings.RightMargin];
+                    textBoxOben.Value = m_logicalPageSettings.Margins[DeviceIndependentPageSettings.TopMargin];
+                    textBoxUnten.Value = m_logicalPageSettings.Margins[DeviceIndependentPageSettings.BottomMargin];
 
                     UpdateNutzbarFields();
                 }
@@ -440,10 +440,10 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
             // entry keeps the margins the user has already set.
             if ((object)selectedItem == m_entryCurrentPrinter)
             {
-                textBoxLinks.Value = m_physicalPageSettings.Margins[(int)SizeConstants.Margins.Left];
-                textBoxOben.Value = m_physicalPageSettings.Margins[(int)SizeConstants.Margins.Top];
-                textBoxRechts.Value = m_physicalPageSettings.Margins[(int)SizeConstants.Margins.Right];
-                textBoxUnten.Value = m_physicalPageSettings.Margins[(int)SizeConstants.Margins.Bottom];
+                textBoxLinks.Value = m_physicalPageSettings.Margins[DeviceIndependentPageSettings.LeftMargin];
+                textBoxOben.Value = m_physicalPageSettings.Margins[DeviceIndependentPageSettings.TopMargin];
+                textBoxRechts.Value = m_physicalPageSettings.Margins[DeviceIndependentPageSettings.RightMargin];
+                textBoxUnten.Value = m_physicalPageSettings.Margins[DeviceIndependentPageSettings.BottomMargin];
             }
 
             return;

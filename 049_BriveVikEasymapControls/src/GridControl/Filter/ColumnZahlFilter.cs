@@ -70,7 +70,7 @@ namespace BriveVik.Easymap.Controls.GridControl.Filter {
             string columnname = pd.DisplayName;
 
             // Null means this column adds no filter. It is different from an empty expression.
-            if(ZahlFilterType1 == ZahlFilterType.Undefined && ZahlFilterType2 == ZahlFilterType.Undefined){
+            if(ZahlFilterType1 == ZahlFilterType.None && ZahlFilterType2 == ZahlFilterType.None){
                 return null;
             }
 

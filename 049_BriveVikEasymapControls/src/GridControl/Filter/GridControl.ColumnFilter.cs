@@ -68,7 +68,7 @@ namespace BriveVik.Easymap.Controls.GridControl.Filter
             // Contains mode lists values to exclude, joined with AND "!=", for example
             // !IsEmpty([A]) AND [A] != 1 when NullValues is false. Other modes list values to
             // include, joined with OR "=".
-            if (this.FilterListMode == FilterListMode.Contains)
+            if (this.FilterListMode == FilterListMode.Exclude)
             {
                 if (this.NullValues.HasValue)
                 {

@@ -1,6 +1,7 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Data.Common.Matching;
+using MatchCalculator = BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Data.Common.Matching.UI;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;

@@ -16,7 +16,7 @@ using System.Text;
 using System.Threading;
 using System.Collections.Generic;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using static BriveVik.Data.Common.Matching.MatchCalculator;
+using BriveVik.Data.Common.Matching.MatchCalculator;
 
 namespace BriveVik.Easymap.Controls.Suche.GeocoderSearch
 {

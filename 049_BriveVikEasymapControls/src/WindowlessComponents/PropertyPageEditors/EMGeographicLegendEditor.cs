@@ -7,7 +7,7 @@ using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Winforms.Styles.UI;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;
+using static BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;
 using TransparentImage = BriveVik.Common.Graphics.TransparentImage.TransparentImage;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;

@@ -7,6 +7,7 @@ using BriveVik.Common.Help;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
+using BriveVik.Easymap.Controls.Dialogs;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors
 {

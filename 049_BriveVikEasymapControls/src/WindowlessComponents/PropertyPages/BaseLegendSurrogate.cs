@@ -1,5 +1,5 @@
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents;
@@ -23,7 +23,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// <summary>
         /// Every change made through the grid goes straight to this grid, with no copy in between.
         /// </summary>
-        protected HeaderedGrid m_gridControl;
+        protected global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid m_gridControl;
 
         #region Constructor
 
@@ -31,7 +31,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// Erstellt einen Surrogate-Wrapper und initialisiert ihn mit einer Kartenlegende oder von ihr abgeleiteten Objekt.
         /// </summary>
         /// <param name="gridControl">Die Kartenlegende, dessen HeaderedGrid formatiert werden soll</param>
-        public BaseLegendSurrogate(HeaderedGrid gridControl)
+        public BaseLegendSurrogate(global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid gridControl)
         {
             m_gridControl = gridControl;
         }
@@ -42,7 +42,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// <summary>
         /// Das gewrappte
         /// </summary>
-        public HeaderedGrid WrappedObject
+        public global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid WrappedObject
         {
             get
             {

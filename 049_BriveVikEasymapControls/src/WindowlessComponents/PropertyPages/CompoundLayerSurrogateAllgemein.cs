@@ -25,6 +25,9 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.WindowlessComponents.Special.Special.Skalierung;
+using BriveVik.Common.TypeConverter;
+using GeographicLayerCommands = BriveVik.Easymap.Controls.WindowlessComponents.Commands.GeographicLayerCommands;
+using Predefined = BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

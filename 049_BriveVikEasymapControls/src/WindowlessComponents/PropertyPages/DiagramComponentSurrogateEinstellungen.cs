@@ -14,7 +14,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 	[DefaultResourceClass(typeof(PropertyPages_Resources))]
 	internal class DiagramComponentSurrogateEinstellungen : LegendSurrogateEinstellungen
 	{
-		HeaderedGrid m_hg;
+		global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid m_hg;
 
 		public BaseDiagramComponent Diagramm
 		{
@@ -22,7 +22,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 			get { return m_hg as BaseDiagramComponent; }
 		}
 
-		public DiagramComponentSurrogateEinstellungen(HeaderedGrid legende) :
+		public DiagramComponentSurrogateEinstellungen(global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid legende) :
 			base(legende)
 		{
 			m_hg = legende;

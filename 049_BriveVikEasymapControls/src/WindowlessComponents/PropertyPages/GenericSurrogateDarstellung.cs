@@ -1,5 +1,6 @@
 using System;
 using BriveVik.Common.PropertyGrid;
+using BriveVik.Common.Controls.PropertyEditors;
 using WindowlessComponent = BriveVik.WindowlessComponents.WindowlessComponent;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
@@ -25,11 +26,17 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         public GenericSurrogateDarstellung(WindowlessComponent wc)
         {
             if (wc == null) throw new ArgumentNullException(nameof(wc));
+            ShowExtendedProperties = SettingsGrid.GetShowExtendedProperties();
             m_wc = wc;
             GenericSurrogate.AutoAddVerbs(this, m_wc);
         }
 
         public WindowlessComponent WindowlessComponent => m_wc;
+
+        /// <summary>
+        /// If some general properties need not be shown, set this to false.
+        /// </summary>
+        public bool ShowExtendedProperties { get; protected set; }
 
         /// <inheritdoc/>
         protected override object InternalGetService(Type serviceType)

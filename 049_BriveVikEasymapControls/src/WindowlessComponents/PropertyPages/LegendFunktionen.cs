@@ -396,7 +396,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
                     ILTComponent origDataSource = SourceTable as ILTComponent;
                     // The header counts as automatic only while it still equals the old source's
                     // caption; a header the user changed by hand is kept.
-                    bool wasEqualHeader = origDataSource != null && object.Equals(((HeaderedGrid)Tabelle).Header, origDataSource.Caption);
+                    bool wasEqualHeader = origDataSource != null && object.Equals(((global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid)Tabelle).Header, origDataSource.Caption);
                     string oldFilter = Tabelle.FilterExpression;
 
                     Tabelle.OriginalDataSource = value;
@@ -457,7 +457,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
             LtPropertySpecTypeDescriptionProvider.Register(typeof(TableElementSurrogateEinstellungen));
         }
 
-        private HeaderedGrid m_hg;
+        private global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid m_hg;
 
         /// <summary>
         /// Null when the grid passed in is not an EMTableElement.
@@ -468,7 +468,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// <summary>
         /// The grid is also kept here as HeaderedGrid, so the table cast above is possible.
         /// </summary>
-        public TableElementSurrogateEinstellungen(HeaderedGrid legende) : base(legende) { m_hg = legende; }
+        public TableElementSurrogateEinstellungen(global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid legende) : base(legende) { m_hg = legende; }
      }
 
 

@@ -7,7 +7,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.LegendComponents;
-using BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend;
+using static BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend;
 using BriveVik.WindowlessComponents.TypeEditor;
 using BriveVik.Data.Common.TypeConverters;
 using BriveVik.Data.Common.Winforms.TypeEditors;

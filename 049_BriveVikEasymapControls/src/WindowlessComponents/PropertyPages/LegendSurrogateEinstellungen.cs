@@ -13,6 +13,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using System;
 using System.ComponentModel;
+using BriveVik.Data.Common.TypeEditors;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
@@ -28,7 +29,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// Erstellt einen Surrogate und initialisiert ihn für die übergebenen Legende.
         /// </summary>
         /// <param name="legende">Eine Legende deren Kopf formatiert werden soll.</param>
-        public LegendSurrogateEinstellungen(HeaderedGrid legende) : base(legende)
+        public LegendSurrogateEinstellungen(global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid legende) : base(legende)
         {
         }
         #endregion

@@ -11,6 +11,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
+using Zoomautomatik = BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {

@@ -30,7 +30,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
                 // Values and labels are appended in the same order so each value keeps the label
                 // at the same index; Union also drops an entry that is already present.
                 m_Values = ((object[])m_Values).Union(new object[] {RectElementAppearance.UserDefinedPolygon}).ToArray();
-                m_Bezeichnungen = m_Bezeichnungen.Union(new string[] { PropertyPages_Resources.BenutzerdefinierteForm }).ToArray();
+                m_Descriptions = m_Descriptions.Union(new string[] { PropertyPages_Resources.BenutzerdefinierteForm }).ToArray();
             }
         }
 

@@ -15,6 +15,7 @@ using BriveVik.Drawing.Design;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Table;
+using TextAngleEditor = BriveVik.Common.Controls.TypeEditors.TextAngleEditor;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages {
 	//! TableElementSurrogates

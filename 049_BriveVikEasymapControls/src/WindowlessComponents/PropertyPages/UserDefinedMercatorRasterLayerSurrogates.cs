@@ -34,6 +34,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 	using ZoomlevelConverter = BriveVik.WindowlessComponents.Special.Predefined.Raster.ZoomlevelConverter;
 	using PredefinedWmtsService = BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems.PredefinedWmtsService;
 	using Keys = System.Windows.Forms.Keys;
+	using LocalizedResources = BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 	[DefaultResourceClass(typeof(LocalizedResources.PropertyPages_Resources))]
 	public class UserDefinedMercatorRasterLayerSurrogates : GenericSurrogateDarstellung, INotifyPropertyChanged, ICommitablePage
 	{

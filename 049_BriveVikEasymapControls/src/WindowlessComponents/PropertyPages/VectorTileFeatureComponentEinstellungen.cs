@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using BriveVik.Maps.Layout.Styles.StyleSet;
+using StyleSet = BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.PropertyGrid.Diagnostics;
 

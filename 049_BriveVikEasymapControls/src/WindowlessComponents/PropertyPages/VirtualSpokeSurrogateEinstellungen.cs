@@ -1,7 +1,7 @@
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Layers.Elements;
-using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClassAttribute;
+using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClass;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Common.Winforms;
 using BriveVik.Data.FormatSettings;

@@ -3,7 +3,7 @@ using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.Maps.Analysis.Mapbased;
 using System;
-using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClassAttribute;
+using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClass;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.WindowlessComponents;

@@ -8,6 +8,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Layout.Styles.SLD;
 using System.IO;
+using System;
 
 namespace BriveVik.Maps.Providers.SHP.Layer.Commands
 {

@@ -99,6 +99,16 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Scripting
             _data = null;
         }
 
+        /// <summary>
+        /// Drops the feature the context refers to; the feature itself belongs to the caller that
+        /// set it.
+        /// </summary>
+        public void Dispose()
+        {
+            _featureInfos = null;
+            _data = null;
+        }
+
         protected override ITypedList InternalGetTypedList()
         {
             return this.LogicalLayer.FeatureDataTable;

@@ -103,8 +103,8 @@ namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual
 				TextEffect  = bts2.TextEffect;
 				BoxBorder	= bts2.BoxBorder;
 				BoxFill  	= bts2.BoxFill;
-				ShadowBrush	= bts2.ShadowBrush;
-				ShadowWidth	= bts2.ShadowWidth;
+				EffectBrush	= bts2.EffectBrush;
+				EffectWidth	= bts2.EffectWidth;
 				HorizontalAlignment=bts2.HorizontalAlignment;
 			}
 		}

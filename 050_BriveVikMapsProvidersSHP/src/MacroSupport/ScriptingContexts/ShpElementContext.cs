@@ -1,9 +1,9 @@
 using System;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Maps.Providers.MacroSupport;
 using BriveVik.Maps.Providers.SHP.Element;
 using BriveVik.Maps.Providers.SHP.Layer;
+using BriveVik.Maps.Providers.MacroSupport;
 
 namespace BriveVik.Maps.Providers.SHP.MacroSupport.ScriptingContexts
 {

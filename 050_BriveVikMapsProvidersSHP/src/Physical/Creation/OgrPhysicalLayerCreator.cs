@@ -8,7 +8,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
-using BriveVik.Maps.External.IO;
 using BriveVik.Maps.Layout.ElementProperties;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Components.ComponentModel;
@@ -380,7 +379,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation {
           var fs = GetFeatureStyle(lel);
 
           if (vcp != null) {
-            PolyPolygonF pp = vcp.GetVoronoiArea(lel.Key);
+            PolyPolygonF pp = vcp.GetVoronoiArea(lel.Key, null);
             pp = GetExportPolygon(pp);
             if (!pp.IsEmpty) {
               ogrLayerCreator.AddFeature(pp, feldInhalte); // fs entfernt 20.10.2012

@@ -10,11 +10,8 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
-using BriveVik.Maps.Layout.Elements;
 using BriveVik.Maps.Layout.ElementProperties;
-using BriveVik.Maps.Layout.Layers;
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Maps.Layout.Symbols;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.SHP.Physical.Internal;
 using BriveVik.Projection;
@@ -57,6 +54,92 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
                 m_borderLayerNearby = this.TryGetNearbyLayer<ILogicalBorderLayer>();
                 m_textLayerNearby = this.TryGetNearbyLayer<ILogicalAreatextLayer>();
             }
+        }
+
+        /// <summary>
+        /// Writes the layer as one group ("g", id = layer name) into the export document: areas as
+        /// paths, lines as polylines, text elements as text at their representative point, all
+        /// other elements as small circles. Each shape gets its style attribute and, for OGR
+        /// compatible output, its data. With scaled coordinates the points are transformed here;
+        /// otherwise the transform groups of the document do it.
+        /// </summary>
+        public override void Create(IPhysicalMapCreator pmc, PhysicalMapCreationArgs e)
+        {
+            if (m_mapCreator == null)
+                throw new InvalidOperationException();
+
+            this.BeginProgress();
+
+            XmlDocument doc = m_mapCreator.GetExportDocument();
+            XmlElement parent = m_mapCreator.GetInsertGeometriesNode();
+            Matrix mPoints = m_mapCreator.SkalierteKoordinaten ? m_mapCreator.GetExportMatrix() : new Matrix();
+
+            XmlElement layerGroup = doc.CreateElement("g");
+            layerGroup.SetAttribute("id", GetLayerName());
+            parent.AppendChild(layerGroup);
+
+            ILayerElement lelExample = SomeElement;
+            var props = (lelExample == null)
+                ? new List<PropertyDescriptor>()
+                : TypeDescriptor.GetProperties(lelExample).Cast<PropertyDescriptor>().Where(DoExportData).ToList();
+
+            int progress = 0;
+            foreach (ILayerElement lel in LogicalLayer.Elements)
+            {
+                if (!RaiseProgressChanged((float)Math.Floor(progress++ * 100f / LogicalLayer.Elements.Count)))
+                    throw new OperationCanceledException();
+
+                XmlElement node = null;
+                if (lel is IPolygonBound pb && pb.Shape != null && !pb.Shape.IsEmpty)
+                {
+                    node = doc.CreateElement("path");
+                    node.SetAttribute("d", ToPathPoints(new PolyPolygonF(pb.Shape), mPoints));
+                }
+                else if (lel is IPolylineBound pl && pl.Outline != null)
+                {
+                    node = doc.CreateElement("g");
+                    foreach (PolylineF line in pl.Outline.Polylines)
+                    {
+                        if (line.PointCount < 2)
+                            continue;
+                        XmlElement lineNode = doc.CreateElement("polyline");
+                        lineNode.SetAttribute("points", ToCommaSepPoints(line.Points, mPoints));
+                        node.AppendChild(lineNode);
+                    }
+                }
+                else if (lel is IElementAreatext)
+                {
+                    var pt = TransformPoint(lel.RepresentativePoint, mPoints);
+                    node = doc.CreateElement("text");
+                    node.SetAttribute("x", FormatCoordPart(pt.X));
+                    node.SetAttribute("y", FormatCoordPart(pt.Y));
+                    node.InnerText = (lel as INameProperty)?.Name ?? lel.Key?.ToString() ?? string.Empty;
+                }
+                else if (lel.RepresentativePoint != PointF.Empty)
+                {
+                    var pt = TransformPoint(lel.RepresentativePoint, mPoints);
+                    node = doc.CreateElement("circle");
+                    node.SetAttribute("cx", FormatCoordPart(pt.X));
+                    node.SetAttribute("cy", FormatCoordPart(pt.Y));
+                    node.SetAttribute("r", XmlConvert.ToString(1f / m_mapCreator.GetOutputScale()));
+                }
+
+                if (node == null)
+                    continue;
+
+                var style = GetFeatureStyle(lel, mPoints);
+                if (style.Length != 0)
+                    node.SetAttribute("style", style);
+                AppendData(node, lel, props);
+                layerGroup.AppendChild(node);
+            }
+        }
+
+        private static PointF TransformPoint(PointF pt, Matrix m)
+        {
+            if (m.IsIdentity)
+                return pt;
+            return m.TransformPointsCopy(new[] { pt })[0];
         }
 
         private static PropertyDescriptor GetProperty(PropertyDescriptorCollection pds, string s)

@@ -173,7 +173,7 @@ public static class DelayDrawingHelpers
         return true;
     }
 
-    public static IEnumerable<double> GetAmountsFromLength(double length, double step)
+    public static IEnumerable<double> GetAmountsFromLength(this double length, double step)
     {
         // A step longer than the length, or zero or negative, yields a single midpoint, 0.5.
         if (step > length || step <= 0)

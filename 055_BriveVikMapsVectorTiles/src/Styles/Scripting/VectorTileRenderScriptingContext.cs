@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Maps.Layout.Utilities;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.Providers.OgcApi.Tiles.VectorTiles;
 using static BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle.Converter;

@@ -53,7 +53,7 @@ namespace BriveVik.Maps.Providers.Browsing.UIDescriptor
             {
                 // Inserting at 0 in reverse order keeps the map path in its original order ahead
                 // of any existing categories.
-                foreach (var s in BrowseResugaltaTix.GetCombinedPath(brRaster).GetPathParts().Reverse())
+                foreach (var s in Enumerable.Reverse(BrowseResugaltaTix.GetCombinedPath(brRaster).GetPathParts()))
                 {
                     // GetPathParts already decodes, so this is a second decode; a literal "%" or
                     // "+" in a part can be altered.

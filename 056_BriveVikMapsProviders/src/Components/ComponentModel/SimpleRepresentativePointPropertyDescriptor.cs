@@ -13,7 +13,7 @@ namespace BriveVik.Maps.Providers.Components.ComponentModel
 	/// </summary>
 	public class SimpleRepresentativePointPropertyDescriptor : PropertyDescriptor
 	{
-		public enum CoordinateParts{Rechtswert, Hochwert}
+		public enum CoordinateParts{Rechtswert, Hochwert, X = Rechtswert, Y = Hochwert}
 
 		String m_displayName;
 

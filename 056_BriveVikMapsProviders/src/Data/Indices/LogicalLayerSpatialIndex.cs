@@ -178,7 +178,7 @@ namespace BriveVik.Maps.Providers.Data.Indices
                 // element is scanned, which costs linear time.
                 if (ls != null)
                 {
-                    var args = new ElementsInRectArgs(bereich, Factories.Instance.GetMeasurementGraphicsSource());
+                    var args = new ElementsInRectArgs(bereich, Factories.Instance.GetMeasurementGraphicsSource(), null, true);
                     foreach (ILayerElement obj in ls.GetIn(args))
                     {
                         yield return SimpleSpatialIndex.CreateSpatialElement(obj);

@@ -5,6 +5,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Maps.Layout.Styles.LegendEntries;
 using BriveVik.Maps.Providers;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.UI
 {

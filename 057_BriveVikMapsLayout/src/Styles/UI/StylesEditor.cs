@@ -9,7 +9,6 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Serialization;
 using BriveVik.Common.UIServices;
-using BriveVik.Common.Windows.Clipboard;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Layout.Styles;
 using System;
@@ -19,6 +18,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using IPropertyGrid = BriveVik.Common.UIServices.IPropertyGrid;
 namespace BriveVik.Maps.Layout.Styles.UI {
   [System.ComponentModel.ToolboxItem(false)]
   public partial class StylesEditor : System.Windows.Forms.UserControl, ICommitablePage, IMinimumSizeEx {

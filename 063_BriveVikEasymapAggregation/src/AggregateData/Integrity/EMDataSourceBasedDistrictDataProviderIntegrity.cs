@@ -8,7 +8,6 @@ using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Maps.Aggregation.Physical;
 
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.Aggregation;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Assignment.ComplexActions;

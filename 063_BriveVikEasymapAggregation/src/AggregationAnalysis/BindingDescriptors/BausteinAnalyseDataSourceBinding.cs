@@ -1,7 +1,6 @@
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Calculations;
-using BriveVik.Easymap.App.Doc.Aggregation;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Common.Xml;

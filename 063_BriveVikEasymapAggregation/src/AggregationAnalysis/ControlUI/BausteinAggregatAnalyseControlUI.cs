@@ -4,7 +4,6 @@ using System.Xml;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Aggregation.Calculations;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Doc.Aggregation;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Maps.Analysis.Mapbased;

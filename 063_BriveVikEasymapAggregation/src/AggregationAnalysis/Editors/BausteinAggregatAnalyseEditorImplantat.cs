@@ -8,10 +8,8 @@ using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Data.Common;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Uml;
 using BriveVik.Maps.Aggregation.Calculations;
 using BriveVik.Classify;
-using BriveVik.Common.Data.Filter;
 
 
 namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors

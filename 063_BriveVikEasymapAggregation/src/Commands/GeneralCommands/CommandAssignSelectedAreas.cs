@@ -15,7 +15,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands;
-using BriveVik.Easymap.Aggregation.Commands.GeometryAlgebraCommands;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Properties;
 using BriveVik.Easymap.Aggregation.UI.Dialogs;
@@ -23,12 +22,10 @@ using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Algorithms;
-using BriveVik.Maps.Aggregation.Algorithms.Interception;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
-using BriveVik.Maps.Layout.Core;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Projection;
@@ -36,6 +33,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.Easymap.Aggregation.Properties.Resources;
 
 namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 {

@@ -9,7 +9,6 @@ using BriveVik.Easymap.Aggregation.UI.TypeEditors;
 using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Elements;
-using BriveVik.Maps.Aggregation.ItemManagement;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Aggregation.UI.TypeConverters;

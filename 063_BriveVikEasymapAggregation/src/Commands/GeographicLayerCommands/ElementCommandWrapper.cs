@@ -1,18 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
-using Easymap.Resources;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.Doc;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Services.Common.Misc;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common;
 using BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands;
 using BriveVik.Easymap.Aggregation.Commands.LayerElementCommands;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Aggregation.Providers;
 using BriveVik.Maps.Aggregation.Layer;
 using System.Collections;
 using BriveVik.Common.Logging;
@@ -41,7 +37,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands
 		}
 
 
-        public ElementCommandWrapper(EMDocument document, GeographicLayer gl, object[] constructionArgs)
+        public ElementCommandWrapper(EMDocument document, GeographicLayer gl, params object[] constructionArgs)
 		{
 			m_gl = gl;
 			Document = document;

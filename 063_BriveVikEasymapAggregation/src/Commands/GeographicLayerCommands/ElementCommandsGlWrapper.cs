@@ -5,7 +5,6 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Commands;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 

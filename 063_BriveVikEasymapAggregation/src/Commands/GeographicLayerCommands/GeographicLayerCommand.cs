@@ -1,6 +1,5 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.MapControl;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
 using BriveVik.Projection;

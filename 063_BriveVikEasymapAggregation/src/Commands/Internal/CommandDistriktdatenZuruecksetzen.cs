@@ -4,11 +4,7 @@ using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Maps.Aggregation.Analysis;
-using BriveVik.Easymap.Aggregation.Archive;
 using BriveVik.Easymap.Aggregation.Data;
-using BriveVik.Recursion.ExpressionParser.Attributes.Recursive;
-using BriveVik.Recursion.ExpressionParser.Attributes;
 using BriveVik.Data.Common;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.App.Doc;
@@ -19,29 +15,21 @@ using DataRow = System.Data.DataRow;
 
 using BriveVik.Common.Collections;
 using BriveVik.Maps.Aggregation;
-using System.Ext;
 using BriveVik.Common.Conversion;
 using BriveVik.Easymap.Controls.Toolstrips;
 using BriveVik.Common.Controls.ClipboardSupport;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Common.Controls.Common;
 using BriveVik.Common.Controls;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.Data.Aggregation;
 using BriveVik.Common.Collections.GenericBinaryTree;
-using BriveVik.Easymap.App.Doc.Actions;
-using BriveVik.Common.Graphics.GraphicsPath;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
-using BriveVik.Drawing.Shaders;
-using BriveVik.ElectionSupport.ReallocationApportionment;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Easymap.Aggregation.UI;
 using BriveVik.Maps.Aggregation.Algorithms;
-using BriveVik.Common.Types;
 using BriveVik.Maps.Providers;
 using BriveVik.Easymap.App.CalculatedData;
-using BriveVik.Easymap.App.Doc.Actions.Compound;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Internal
 {

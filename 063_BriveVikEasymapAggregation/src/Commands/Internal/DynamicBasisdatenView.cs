@@ -1,7 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
-using BriveVik.Common.Document;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
@@ -30,7 +29,6 @@ using System.Linq;
 using System.LTComponentExtensions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.WinFormsUI_System_Extensions;
 using System.Xml;
 using System.Xml.Serialization;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Types;
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Reference;
@@ -16,8 +15,8 @@ using System;
 using BriveVik.Common.Collections.GenericBinaryTree;
 using BriveVik.Common.Comparison;
 using BriveVik.Maps.Providers.Data;
+using BriveVik.Maps.Providers;
 
-using System.Ext;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Internal
 {

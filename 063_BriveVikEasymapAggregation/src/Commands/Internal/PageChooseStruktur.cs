@@ -1,5 +1,4 @@
 using System;
-using BriveVik.Classify.WinForms.Other;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
@@ -7,7 +6,6 @@ using BriveVik.Common.UIElements;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Controls.UI.Controls;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Common.Graphics.BitmapHelper;
 using BriveVik.WinApi;

@@ -7,7 +7,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.Aggregation.Datasrc;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Aggregation.Physical.Data;

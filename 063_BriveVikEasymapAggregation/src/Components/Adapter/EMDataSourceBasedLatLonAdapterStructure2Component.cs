@@ -1,26 +1,19 @@
 using BriveVik.Maps.Aggregation.Physical;
 using System;
 using BriveVik.Easymap.App.DataBinding;
-using BriveVik.Easymap.App.Settings;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Data;
-using BriveVik.Drawing.EmbeddedResources;
 using BriveVik;
 using BriveVik.Common;
-using BriveVik.Common.Logging.Loggers.DefaultLoggers;
-using BriveVik.Common.Component.Interfaces;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
-using BriveVik.Maps.Aggregation.Physical.VirtualAdapterStructures.LatLon;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.Data.Common;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Easymap.Aggregation.Properties;
 using Raster = BriveVik.Drawing.RasterImage;
 

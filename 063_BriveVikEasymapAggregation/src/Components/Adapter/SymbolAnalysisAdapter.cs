@@ -1,11 +1,9 @@
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Data.Common;
-using BriveVik.Maps.Aggregation.Physical.VirtualAdapterStructures.LatLon;
 using BriveVik.Drawing;
 using BriveVik.Common;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Layers.Elements;
-using BriveVik.Drawing.Advanced;
 using BriveVik.Common.Graphics;
 using System;
 using System.Collections;
@@ -15,13 +13,11 @@ using BriveVik.Maps.Analysis;
 using BriveVik.Common.ComponentModel;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.SpecialSupports.WindowlessComponentEntities;
 using BriveVik.Projection;
-using BriveVik.Maps.Providers.Descriptions;
 using BriveVik.WindowlessComponents;
-using BriveVik.Easymap.Aggregation.Components.PropertyPages.Internal;
 using BriveVik.Common.Controls.PropertyEditors;
 using Raster = BriveVik.Drawing.RasterImage;
+using IElementData = BriveVik.Maps.Aggregation.Physical.PointStructures.PointStructureBase.IElementData;
 
 namespace BriveVik.Easymap.Aggregation.Components.Adapter
 {

@@ -1,13 +1,11 @@
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Interfaces;
-using BriveVik.Easymap.App.Interfaces.Doc;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms.ComponentModel;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BriveVik.Easymap.Aggregation.Components.PropertyPages;
-using BriveVik.Easymap.Aggregation.Components.PropertyPages.Internal;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation;

@@ -5,21 +5,19 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Easymap.Aggregation.Commands;
-using BriveVik.Easymap.Aggregation.Components.PropertyPages.Internal;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.UI;
-using BriveVik.Maps.CoordinateLayouting;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
-using BriveVik.Services.FileLocations;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using UITypeDescriptor = BriveVik.Common.UIElements.UITypeDescriptor;
 
 namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 {

@@ -19,25 +19,15 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Locations;
-using BriveVik.Easymap.App.Presenter;
-using BriveVik.Easymap.App.Tools;
 using BriveVik.Maps.Aggregation;
 using BriveVik.Maps.Aggregation.AggregateData;
-using BriveVik.Maps.Aggregation.Location;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Aggregation.UI;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
-using BriveVik.Maps.DisplayProviderSupport.LayerHierarchyInformation;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.GDI32.Table;
-using BriveVik.Maps.Services.BusinessCase;
-using BriveVik.Maps.Tiff;
-using BriveVik.Maps.UIElementCustomization;
-using BriveVik.Services.BusinessCase;
 
 namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 {

@@ -12,8 +12,7 @@ using BriveVik.Easymap.App.Factories;
 using System.Xml;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Maps.Services.Referencing.Physical;
-using BriveVik.Easymap.Aggregation.Components.Reference;
+using AggregationStructureTypes = BriveVik.Maps.Aggregation.Physical.AggregationStructure.AggregationStructureTypes;
 
 namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 {

@@ -12,7 +12,7 @@ using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using System.Xml;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Maps.Aggregation.Data;
+using BriveVik.Easymap.Aggregation.Factories;
 
 namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 {
@@ -48,7 +48,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 				// shown as Reference.
 				ExternalPropertyStoreAccessMode = (props.DataAccessMode ==
 					EMPointStructureFactory.InitProperties.DataAccessModes.CopyTable ? 
-					CreateSelectedPropertyStoreCopyOps.CopyTable : CreateSelectedPropertyStoreCopyOps.Reference
+					CreateSelectedPropertyStoreCopyOps.CreateCopy : CreateSelectedPropertyStoreCopyOps.DirectUse
 					);
 				ExternalKeyColumn = props.KeyColumnName;
 				ExternalNameColumn = props.NameColumnName;

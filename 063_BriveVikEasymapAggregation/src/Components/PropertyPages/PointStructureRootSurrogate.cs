@@ -3,18 +3,14 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Easymap.Aggregation.Commands;
-using BriveVik.Easymap.Aggregation.Docking;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.Controls.Table;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BriveVik.Easymap.Controls;
 using BriveVik.Common.Undo;
-using BriveVik.Maps.Aggregation.Data;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Maps.DistanceMatrix;
-using BriveVik.Easymap.Aggregation.Algorithms;
 
 namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 {

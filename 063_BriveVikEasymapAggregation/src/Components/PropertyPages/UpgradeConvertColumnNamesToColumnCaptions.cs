@@ -1,7 +1,6 @@
 using BriveVik.Data.Common;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems;
-using BriveVik.Maps.Services.Referencing.Physical;
 using System;
 using System.Windows.Forms;
 using System.Xml;

@@ -1,6 +1,4 @@
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.FeatureData;
-using BriveVik.Maps.FeatureData.Interfaces;
 
 using BriveVik.Easymap.App.CalculatedData;
 

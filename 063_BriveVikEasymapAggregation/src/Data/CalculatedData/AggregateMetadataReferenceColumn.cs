@@ -2,13 +2,11 @@ using System;
 using System.Linq;
 
 using BriveVik.Common.Xml;
-using BriveVik.Common.Runtime;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Data.Common.Columns.Reference;
 using BriveVik.Data.Providers;
 using BriveVik.Maps.Aggregation.Physical.Data;
-using BriveVik.Data.Common.Columns.Calculation;
 using System.Xml;
 using BriveVik.Data.Common;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Linq;
 using BriveVik.Common.Xml;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Columns.Calculation;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.Data;

@@ -2,7 +2,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Easymap.App.DataReferences;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories.Dialogs.PageSelectDropTableModeInternals;
 using BriveVik.Easymap.Controls.Kopplung;

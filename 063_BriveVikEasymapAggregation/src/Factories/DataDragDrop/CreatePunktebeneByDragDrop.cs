@@ -15,7 +15,6 @@ using BriveVik.Common.Graphics;
 using System.Drawing;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Common;
-using BriveVik.Easymap.Common.Factories.Dialogs;
 using BriveVik.Easymap.App.ControlUI.CommonCommands;
 using BriveVik.Maps.Providers;
 using BriveVik.Data.Common;

@@ -9,20 +9,14 @@ using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.Aggregation.Commands.PointStructures;
 using BriveVik.Easymap.Aggregation.Components;
-using BriveVik.Easymap.Aggregation.Menu;
 using BriveVik.Easymap.Aggregation.UI.Dialogs.AggregatedTable;
 using BriveVik.Easymap.Aggregation.UI.Logging;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.Easymap.App.ModalCommands;
 using BriveVik.Easymap.Aggregation.UI.Menu;
-using BriveVik.Easymap.Aggregation.Dialogs;
-using BriveVik.Easymap.Aggregation.Analysis.Result;
-using BriveVik.Easymap.Aggregation.Analysis.Generator;
 using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Common.ApplicationJobs;
 namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 {
     [BoundPropertyAttribute("ControlName", BindingType.Description)]

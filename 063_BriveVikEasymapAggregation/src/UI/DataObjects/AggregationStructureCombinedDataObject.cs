@@ -2,7 +2,6 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Projection;
 using BriveVik.Geometry;
-using BriveVik.Maps.Aggregation.Implementation;
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special;

@@ -21,6 +21,7 @@ using BriveVik.Easymap.Aggregation.Properties;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 using BriveVik.Common.Controls.Textfields;
 using BriveVik.Common.Controls.Buttons;
+using Resources = BriveVik.Easymap.Aggregation.Properties.Resources;
 
 namespace BriveVik.Easymap.Aggregation.UI.Dialogs
 {

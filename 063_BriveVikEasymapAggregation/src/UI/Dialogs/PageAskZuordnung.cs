@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Buttons;
-using BriveVik.Common.Controls.Messaging;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation;
@@ -19,7 +18,6 @@ using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Easymap.Aggregation.Properties;
-using BriveVik.Maps.Providers.ComponentModel;
 
 namespace BriveVik.Easymap.Aggregation.UI.Dialogs
 {

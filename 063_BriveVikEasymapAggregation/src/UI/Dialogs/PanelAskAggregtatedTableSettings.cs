@@ -14,7 +14,6 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Easymap.App;
 using BriveVik.Maps.Layout;
-using BriveVik.Maps.Analysis.Common.FormatHandling;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Maps.Aggregation.References;
-using BriveVik.Maps.Aggregation.Virtual;
 using BriveVik.Maps.Aggregation.Physical;
 
 namespace BriveVik.Easymap.Aggregation.UI.GridColumnHandlers

@@ -7,7 +7,6 @@ using C1.Win.C1FlexGrid;
 
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.CommandSupport.Controls;
-using BriveVik.Common.Graphics.Presentation;
 using BriveVik.Common.Logging;
 
 using BriveVik.Easymap.Aggregation.Commands;
@@ -26,6 +25,7 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 
 using Resources = BriveVik.Easymap.Aggregation.Properties.AggregationGlobalSettings_Resources;
+using BriveVik.Easymap.App.ControlUI.ContextMenus;
 
 namespace BriveVik.Easymap.Aggregation.UI.Menu
 {

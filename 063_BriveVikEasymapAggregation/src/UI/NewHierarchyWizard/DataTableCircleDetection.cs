@@ -10,6 +10,7 @@ using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.Aggregation.References;
 
 using BriveVik.Maps.Aggregation.Physical;
+using System;
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard
 {

@@ -8,7 +8,6 @@ using BriveVik.Common;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Windows.Error;
 
 using BriveVik.Data.Common;
 
@@ -17,10 +16,7 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.Factories;
 
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Analysis.Algorithms.Regiomap;
-using BriveVik.Maps.Analysis.LayerBased.Geomap;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.AppFlow;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocations;

@@ -7,7 +7,6 @@ using BriveVik.Common.ComponentModel;
 
 using BriveVik.Data.Common;
 
-using BriveVik.Easymap.App.ComponentModel;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories;
 
@@ -24,6 +23,7 @@ using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Services;
 
 using BriveVik.WindowlessComponents.Special.Predefined;
+using AggregationStructureTypes = BriveVik.Maps.Aggregation.Physical.AggregationStructure.AggregationStructureTypes;
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard
 {

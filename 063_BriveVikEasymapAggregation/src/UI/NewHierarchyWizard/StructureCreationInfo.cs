@@ -5,7 +5,6 @@ using System.Linq;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Windows.Error;
 
 using BriveVik.Data.Common;
 
@@ -14,10 +13,8 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming;
 
-using BriveVik.Maps.Aggregation.Externalize;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
-using BriveVik.Maps.Analysis.Services;
 using BriveVik.Maps.Providers;
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard

@@ -14,7 +14,6 @@ using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Maps.Aggregation.Metrics;
 using BriveVik.Maps.Aggregation.Metrics.Converter;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Layout.Special;
 using BriveVik.Maps.Providers;
 using System.Windows.Forms;
 

@@ -8,12 +8,9 @@ using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal;
 using BriveVik.Easymap.Aggregation.Properties;
-using BriveVik.Easymap.Properties;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
 using BriveVik.Common;
-using BriveVik.Maps.Basics;
-using BriveVik.Maps.Aggregation.DataSources;
 
 namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
 {

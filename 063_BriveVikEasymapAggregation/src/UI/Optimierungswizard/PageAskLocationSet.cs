@@ -6,15 +6,9 @@ using BriveVik.Common.Controls.Localization;
 using BriveVik.Data.Providers;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.Providers;
-using BriveVik.BrinoVik.Elements;
 using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Maps.Aggregation.Layer.DistrictLocations;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Aggregation.UI.AggregationOptions;
-using BriveVik.Maps.Aggregation.UI.AggregationStructureEvaluation;
-using BriveVik.Maps.Aggregation.UI.LocationIteration;
-using BriveVik.Maps.Aggregation.Wizard.LocationIteration.Options;
-using BriveVik.Maps.Core;
 using BriveVik.Maps.Providers;
 using System;
 using System.Collections;
@@ -24,6 +18,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Lt;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
 {

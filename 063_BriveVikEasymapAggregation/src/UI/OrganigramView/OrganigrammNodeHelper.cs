@@ -1,4 +1,3 @@
-using BriveVik.Common.Enums;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Easymap.Aggregation.UI.TypeEditors;

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Common.Graphics.IO;
-using BriveVik.Common.References;
 using BriveVik.Easymap.Controls.Toolstrips;
 
 namespace BriveVik.Easymap.Aggregation.UI.OrganigramView

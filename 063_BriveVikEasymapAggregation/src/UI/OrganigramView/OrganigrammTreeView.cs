@@ -10,7 +10,6 @@ using BriveVik.Common;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.Controls.DragDrop;
 using BriveVik.Common.Controls.TreeViews;
-using BriveVik.Common.Enums;
 using BriveVik.Common.Graphics.SpecialForms;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
@@ -31,6 +30,7 @@ using BriveVik.WindowlessComponents.Selektion;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.Aggregation.UI.TypeEditors;
+using Resources = BriveVik.Easymap.Aggregation.Properties.Resources;
 
 namespace BriveVik.Easymap.Aggregation.UI.OrganigramView
 {

@@ -7,9 +7,6 @@ using WizardDialog = BriveVik.Common.Controls.Wizard.WizardDialog;
 using WizardModes = BriveVik.Common.Controls.Wizard.WizardModes;
 using WizardModeMask = BriveVik.Common.Controls.Wizard.WizardModeMask;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Data;
-using BriveVik.WindowlessComponents.ComponentModel;
-using BriveVik.Easymap.App.UIElements;
 using BriveVik.Easymap.Aggregation.Factories.PointStructures;
 
 namespace BriveVik.Easymap.Aggregation.UI.PointStructures

@@ -3,10 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using BriveVik.Easymap.App;
-using BriveVik.Easymap.App.Analysen.Crosstables;
 using BriveVik.Easymap.App.Analysen.PropertyPages;
-using BriveVik.Maps.Aggregation.Analysis;
-using BriveVik.Maps.Aggregation.AggregationAnalysis.Crosstabs;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Providers;
 

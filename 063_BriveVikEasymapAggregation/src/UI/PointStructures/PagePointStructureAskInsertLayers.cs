@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Evnetro = BriveVik;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Connectors;
-using BriveVik.WindowlessComponents.ComponentModel;
 using BriveVik.Projection;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents;

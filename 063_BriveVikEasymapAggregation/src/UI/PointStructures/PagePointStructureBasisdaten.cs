@@ -10,8 +10,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
 using BriveVik.Data.Common;
 using BriveVik.Data.List;
-using BriveVik.Easymap.App.Dialogs.TemporaryTableImport;
-using BriveVik.Easymap.Aggregation.Datamodel;
 using BriveVik.Easymap.Aggregation.Factories.PointStructures;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.DataManager;

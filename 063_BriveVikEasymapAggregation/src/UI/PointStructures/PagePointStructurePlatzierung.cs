@@ -9,7 +9,6 @@ using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Logging;
 using BriveVik.Data.List;
-using BriveVik.Easymap.App.Kopplung.EditController;
 using BriveVik.Easymap.App.Kopplung.UI;
 using BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands.BegrenzungFestlegen;
 using BriveVik.Easymap.Controls.Kopplung;

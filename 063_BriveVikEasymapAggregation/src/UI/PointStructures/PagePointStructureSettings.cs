@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Controls.Help;
 using BriveVik.Common.Controls.Textfields;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Common.Graphics;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.Controls.PropertyEditors;
-using BriveVik.Common.Localization;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Registry;
 using BriveVik.Easymap.Aggregation.Commands.Internal;

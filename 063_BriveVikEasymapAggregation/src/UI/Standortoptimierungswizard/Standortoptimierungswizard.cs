@@ -7,12 +7,6 @@ using WizardModeMask = BriveVik.Common.Controls.Wizard.WizardModeMask;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.UIElements;
-using BriveVik.WindowlessComponents.UIElements.Toolbars;
-using BriveVik.WindowlessComponents.UIElements.Browsers.ListView;
-using BriveVik.WindowlessComponents.ComponentModel;
-using BriveVik.WindowlessComponents.Data;
-using BriveVik.WindowlessComponents.Projection;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard

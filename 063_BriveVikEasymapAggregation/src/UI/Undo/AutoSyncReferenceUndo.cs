@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using BriveVik.Undo.Special;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Undo;

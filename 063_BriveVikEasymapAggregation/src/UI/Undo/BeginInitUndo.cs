@@ -1,9 +1,9 @@
+using System.Diagnostics;
 using BriveVik.Undo.Special;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Undo;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.Aggregation;
-using BriveVik.CommonResources;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Aggregation.AggregateData;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Generic;
 using BriveVik.Undo;
 using BriveVik.Undo.Special;

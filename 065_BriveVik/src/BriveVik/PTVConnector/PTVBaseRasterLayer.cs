@@ -5,11 +5,9 @@ namespace BriveVik.PTVConnector {
 
 	using BriveVik.Drawing;
 	using BriveVik.Projection;
-	using BriveVik.Projection.ProjectionDefinitions.Predefined;
 	using BriveVik.Common;
 	using BriveVik.Common.PropertyGrid;
 	using BriveVik.Common.Interfaces.ControlBehaviour;
-	using BriveVik.Common.Interfaces.XmlIO;
 	using BriveVik.Common.Xml;
 	using BriveVik.Common.TypeConverter;
 	using BriveVik.WindowlessComponents;
@@ -167,7 +165,7 @@ namespace BriveVik.PTVConnector {
 		/// Size on the output device in its own pixels, clipped to the physical bounds.
 		/// </summary>
 		Size CalcOutputDeviceSize(PaintArgs e) {
-			RectangleF rt = this.Location.Bounds.TransformRect(e.Graphics);
+			RectangleF rt = RectangleFExtensions.TransformRect(this.Location.Bounds, e.Graphics);
 			rt = rt.GetNormalized();
 			Rectangle rtPhysical = e.PhysicalBounds;
 

@@ -3,7 +3,6 @@ namespace BriveVik.PTVConnector {
 
 	using BriveVik.Common;
 	using BriveVik.Common.PropertyGrid;
-	using BriveVik.Common.Interfaces.XmlIO;
 	using BriveVik.Common.Interfaces;
 	using BriveVik.Common.Xml;
 	using BriveVik.Drawing.Winforms;

@@ -31,7 +31,6 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using Brushes = BriveVik.Drawing.Brushes;
 using Color = BriveVik.Drawing.Color;
 using Font = BriveVik.Drawing.Font;
-using Graphics = BriveVik.Drawing.Graphics;
 using GraphicsState = BriveVik.Drawing.Drawing2D.GraphicsState;
 using Pen = BriveVik.Drawing.Pen;
 using Point = BriveVik.Drawing.Point;
@@ -44,8 +43,8 @@ using StringAlignment = BriveVik.Drawing.StringAlignment;
 using StringFormat = BriveVik.Drawing.StringFormat;
 
 using MapServerLayer = BriveVik.PTVConnector.mapserver.MapServerLayer;
-using RectangleExtensions = BriveVik.Drawing.RectangleExtensions;
 using IImage = BriveVik.Drawing.IImage;
+using AppHelper = BriveVik.Common.AppHelper;
 
 namespace BriveVik.PTVConnector
 {
@@ -860,7 +859,7 @@ namespace BriveVik.PTVConnector
         /// Reports the map file and the add-on software as dependencies, and nothing when the
         /// provider or the file name is null.
         /// </summary>
-        IList<IExternalResource> IExternalResourceDependent.GetExternalResources()
+        IEnumerable<IExternalResource> IExternalResourceDependent.GetExternalResources()
         {
             List<IExternalResource> l = new List<IExternalResource>();
 

@@ -7,10 +7,9 @@ using System.Text;
 using KERNELLib;
 using BriveVik.Common;
 using BriveVik.Common.Controls.TypeEditors;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Printing;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Winforms;
@@ -44,7 +43,7 @@ namespace BriveVik.PTVConnector
             m_LicenseKeys = new List<string>();
             m_LicenseKeys = new List<string>();
             m_LicenseKeys.Add("");
-            m_LicenseKeys.AddRange(LicenseManager.Licenses.Current.GetKeys("ptv"));
+            m_LicenseKeys.AddRange(BriveVik.Common.LicenseManager.Licenses.Current.GetKeys("ptv"));
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using BriveVik.Easymap.App.Analysen.Surrogates;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis.Bindings;
 using BriveVik.Maps.Analysis.Mapbased;
@@ -10,26 +9,17 @@ using XmlDocument = System.Xml.XmlDocument;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.DataBinding;
-using BriveVik.Easymap.App.DataBinding.ContentComponentAwareBinding;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.App.Analysen.Basemaps;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Basemaps;
 using BriveVik.Easymap.App.DataBinding.GenericBinding;
-using BriveVik.Maps.Analysis.SQLExpressions;
 using BriveVik.WindowlessComponents.Special;
-using BriveVik.Drawing.Extended.Rendering;
 using BriveVik.Easymap.App.Application;
-using BriveVik.WindowlessComponents.Shapes;
 using BriveVik.Common;
-using BriveVik.Easymap.App.Analysen.Tables;
-using BriveVik.Easymap.App.Misc;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Common.ComponentModel.Collection;
-using BriveVik.Common.Docking.WinForms;
+using BindingDescriptorType = BriveVik.Maps.Analysis.Bindings.BindingDescriptorType;
 
 namespace BriveVik.Easymap.App.Analysen.Bindings
 {

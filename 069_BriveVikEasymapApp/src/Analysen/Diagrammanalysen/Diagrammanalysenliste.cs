@@ -2,11 +2,9 @@ using System;
 using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Winforms.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Reflection;
 using BriveVik.Common.Strings;
-using BriveVik.Common.Commands;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Mapbased;
 

@@ -5,12 +5,10 @@ using System.Linq;
 using BriveVik.Classify;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Utilities;
-using BriveVik.Common.Winforms.Forms;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.Analysen.Internal;
 using BriveVik.Easymap.App.Analysen.PropertyPages;
-using BriveVik.Easymap.App.Analysen.PropertyPages.Internal;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Geocoder.AnalysisGeocoder;
 using BriveVik.Easymap.App.Kopplung;
@@ -28,6 +26,7 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
 using BriveVik.Undo;
 using BriveVik.WindowlessComponents;
+using PropertyPageHelper = BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageHelper;
 
 namespace BriveVik.Easymap.App.Analysen.Factory
 {

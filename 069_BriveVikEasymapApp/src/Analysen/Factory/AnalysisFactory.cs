@@ -1,9 +1,6 @@
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.Easymap.App.License;
 using BriveVik.Easymap.App.Document;
-using BriveVik.Easymap.Properties;
-using BriveVik.License;
 using BriveVik.Maps.Analysis;
 using System;
 

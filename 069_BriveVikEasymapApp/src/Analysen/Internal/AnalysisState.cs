@@ -79,7 +79,7 @@ namespace BriveVik.Easymap.App.Analysen.Internal
 			StreamWriter sw = new StreamWriter(ms);
 			LTXmlTextWriter xmlw = new LTXmlTextWriter(sw);
 			xmlw.ServiceProvider = doc;
-			xmlw.Formatting = Formatting.Indented;
+			xmlw.Formatting = System.Xml.Formatting.Indented;
 			xmlw.WriteStartDocument();
 			LTXmlWriterHelper h = new LTXmlWriterHelper(xmlw);
 

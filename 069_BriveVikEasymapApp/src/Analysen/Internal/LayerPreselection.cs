@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.App.Doc;

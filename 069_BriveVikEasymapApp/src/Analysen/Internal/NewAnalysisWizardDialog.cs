@@ -4,12 +4,10 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Classify.WinForms.UI;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Controls.DataView;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Analysis.Mapbased;
-using BriveVik.Maps.Analysis.Routing;
 using BriveVik.Maps.Analysis.PropertyPages.AutomaticInitialization;
 using ITable = BriveVik.Data.Common.ITable;    // der iTable-Typ wird in diesem Namensraum bereits verwendet.
 using BriveVik.Common.Graphics;

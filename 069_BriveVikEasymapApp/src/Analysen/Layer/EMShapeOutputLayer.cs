@@ -1,7 +1,6 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Log;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 

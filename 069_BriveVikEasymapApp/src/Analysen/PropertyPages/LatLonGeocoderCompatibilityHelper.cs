@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;

@@ -16,6 +16,7 @@ using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Analysis.Recordbased;
+using AnchorStyles = System.Windows.Forms.AnchorStyles;
 
 
 namespace BriveVik.Easymap.App.Analysen.PropertyPages {

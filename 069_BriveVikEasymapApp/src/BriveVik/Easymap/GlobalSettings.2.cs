@@ -32,6 +32,7 @@ using BriveVik.Data.Common.Columns.RowState;
 using BriveVik.Services;
 using BriveVik.Easymap.Controls.Suche;
 using BriveVik.Data.Matching;
+using AssemblyGlobalProperties = BriveVik.Maps.Analysis.AssemblyGlobalProperties;
 
 namespace BriveVik.Easymap
 {

@@ -1,13 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Net.Cache;
-using BriveVik.Colors;
 using BriveVik.Common;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Registry;
-using BriveVik.Common.Ribbon;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Control;
 using BriveVik.Drawing;
@@ -16,12 +14,10 @@ using BriveVik.Drawing.Winforms.Design.Generic;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Printing.TypeConverter;
 using BriveVik.Easymap.App.Printing.TypeEditors;
-using BriveVik.Easymap.App.Services;
 using BriveVik.Easymap.Controls.MapViewHelper.ExportFormats;
 using BriveVik.Export.ImageFormats;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Aggregation;
-using BriveVik.Maps.Layout.Winforms.Diagram;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
 using BriveVik.Maps.Providers.MapApi.PhysicalMap;
@@ -35,7 +31,7 @@ using MapViewHelperRessources = BriveVik.Easymap.Controls.MapViewHelper.Ressourc
 using BriveVik.WindowlessComponents;
 using Predefined = BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.TypeConverter;
-using BriveVik.WindowlessComponents.Special.Special.Factories.Network;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 namespace BriveVik.Easymap
 {
@@ -90,6 +86,27 @@ namespace BriveVik.Easymap
             }
         }
 
+
+        /// <summary>
+        /// Drawing quality of the maps. The quality in effect is stored in the registry, so it
+        /// applies again at the next start (InitMelraniaDefaults).
+        /// </summary>
+        [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
+        [CategoryRes("Cat_LTIntern", 0)]
+        [LTPropertyRes("DrawingQuality", Order = 11, Condition = "ShowExtendedProperties")]
+        [ExtendedProperty]
+        public AssemblyGlobalProperties.DrawingQuality DrawingQuality
+        {
+            get
+            {
+                return AssemblyGlobalProperties.DefaultDrawingQuality;
+            }
+            set
+            {
+                AssemblyGlobalProperties.DrawingQuality applied = SetDrawingQuality(value);
+                Registry.Default.WriteValue("Settings", "DrawingQuality", (int)applied);
+            }
+        }
 
         private bool ShouldSerializeDrawingQuality()
         {

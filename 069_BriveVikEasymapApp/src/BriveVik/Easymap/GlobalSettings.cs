@@ -11,12 +11,10 @@ using BriveVik.Classify;
 using BriveVik.Common;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Registry;
-using BriveVik.Drawing.Project;
 using BriveVik.Drawing;
 
 using BriveVik.Export.ImageFormats;
 
-using BriveVik.GO.Designer.ElementFormatTypes;
 
 using BriveVik.Services.GeoJson;
 using BriveVik.WindowlessComponents.Special.Predefined.Table;

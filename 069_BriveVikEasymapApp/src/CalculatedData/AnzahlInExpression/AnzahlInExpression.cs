@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
@@ -33,6 +34,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Resources = BriveVik.Easymap.App.Properties.Resources;
 
 namespace BriveVik.Easymap.App.CalculatedData.AnzahlInExpression
 {

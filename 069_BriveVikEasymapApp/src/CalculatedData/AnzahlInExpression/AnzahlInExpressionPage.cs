@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Easymap.App.Kopplung.UI;
+using ILTComponent = BriveVik.Common.ComponentModel.ILTComponent;
 
 namespace BriveVik.Easymap.App.CalculatedData.AnzahlInExpression
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.App.CalculatedData.AnzahlInExpression;

@@ -12,15 +12,10 @@ using BriveVik.Easymap.App.Geocoder.AnalysisGeocoder.Matching;
 using BriveVik.Maps.Providers;
 using BriveVik.Easymap.App.Scripting;
 using BriveVik.Maps.Services;
-using BriveVik.Maps.Providers.MELRANIA.ClientServer;
-using BriveVik.Services.Request;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.ObjektCoreCalculator;
 using BriveVik.Easymap.App.Geocoder;
 using BriveVik.Easymap.App.Doc;
 using static BriveVik.Easymap.Controls.Kopplung.KopplungDefinitionIconProvider;
-using BriveVik.Easymap.App.CalculatedData.Interfaces;
-using BriveVik.Easymap.App.Geocoder.AnalysisGeocoder.Matching.Expressions;
 
 namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
 {

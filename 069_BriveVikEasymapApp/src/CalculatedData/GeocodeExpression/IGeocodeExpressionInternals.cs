@@ -1,4 +1,3 @@
-using BriveVik.Common.Cache;
 using BriveVik.Data.Common;
 
 namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression {

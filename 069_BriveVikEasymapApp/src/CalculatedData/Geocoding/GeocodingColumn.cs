@@ -15,21 +15,19 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Collections;
 using BriveVik.Data.Common.Columns.Editor;
 using BriveVik.Common.Resources;
-using BriveVik.WindowlessComponents.Catalogs;
 using System.Collections.Generic;
 using BriveVik.Undo;
 using System.Windows.Forms;
 using BriveVik.Drawing;
-using BriveVik.Common.Testing;
-using BriveVik.Easymap.App.AddIn;
 using BriveVik.Common.Serialization;
 using BriveVik.Maps.Analysis;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Easymap.App.DataManager.Providers;
 using BriveVik.Common.Controls;
 using BriveVik.Geometry;
 using BriveVik.Data.Providers.AccessDataProvider;
 using BriveVik.Maps.Providers.Geocoding;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using PointF = BriveVik.Drawing.PointF;
 
 namespace BriveVik.Easymap.App.CalculatedData.Geocoding
 {

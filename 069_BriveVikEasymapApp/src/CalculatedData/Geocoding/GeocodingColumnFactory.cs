@@ -1,7 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Hierarchy;
-using BriveVik.Data.Analysis;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Drawing;

@@ -10,35 +10,24 @@ using System.Windows.Forms;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Editor;
 using BriveVik.Data.Common.Columns;
-using BriveVik.Data.Common.Collections;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.TypeHolder;
 using BriveVik.Common.Help;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.ResourceHandling;
 using BriveVik.Drawing;
-using BriveVik.Easymap.App.DocumentTypePlugin;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog;
-using BriveVik.Easymap.Data.DatabaseLoad;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Data.CalculatedColumns;
-using BriveVik.Maps.Analysis.Data.CalculatedColumns.Editors;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Layouts;
 using BriveVik.Maps.Providers.Symbolization;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Basics;
-using BriveVik.WindowlessComponents.MapWindow;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.LegendListener.Legend;
 using BriveVik.Easymap.App.DataManager;
 using Microsoft.Win32;
-using BriveVik.Common.Licensing;
 
 namespace BriveVik.Easymap.App.CalculatedData.Geographic
 {

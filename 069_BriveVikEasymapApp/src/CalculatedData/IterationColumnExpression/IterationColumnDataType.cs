@@ -1,6 +1,5 @@
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Extensions;
-using BriveVik.Easymap.App.Misc;
 using BriveVik.Common.Winforms;
 using System.Windows.Forms;
 

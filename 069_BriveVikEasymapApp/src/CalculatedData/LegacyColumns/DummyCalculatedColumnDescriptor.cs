@@ -3,7 +3,6 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Substring;
 using BriveVik.Common;
 using BriveVik.Projection;
-using BriveVik.Data.Common.Columns.Calculated;
 using BriveVik.Data.Common.Columns;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Recordbased.SearchIndex;
@@ -14,9 +13,7 @@ using System.IO.Compression;
 using Microsoft.SqlServer.Server;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.CalculatedData.TransformExpression;
-using BriveVik.Extensions;
 using BriveVik.Easymap.App.CalculatedData.SubstringExpression;
-using BriveVik.Easymap.App.Exceptions;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.DataManager.FormatSettings;
 using BriveVik.Easymap.App.CalculatedData.Factories;
@@ -25,7 +22,6 @@ using BriveVik.Easymap.App.CalculatedData.LiegtInExpression;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Properties;
 using BriveVik.Easymap.App.CalculatedData.AnzahlInExpression;
-using BriveVik.Common.Instrumentation.Tracing;
 
 namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 {

@@ -4,7 +4,6 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Substring;
 using BriveVik.Common;
 using BriveVik.Projection;
-using BriveVik.Data.Common.Columns.Calculated;
 using BriveVik.Data.Common.Columns;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Recordbased.SearchIndex;
@@ -15,9 +14,7 @@ using System.IO.Compression;
 using Microsoft.SqlServer.Server;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.CalculatedData.TransformExpression;
-using BriveVik.Extensions;
 using BriveVik.Easymap.App.CalculatedData.SubstringExpression;
-using BriveVik.Easymap.App.Exceptions;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.DataManager.FormatSettings;
 using BriveVik.Easymap.App.CalculatedData.Factories;
@@ -27,7 +24,6 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Properties;
 using System.Xml;
 using BriveVik.Easymap.App.CalculatedData.AnzahlInExpression;
-using BriveVik.Common.Instrumentation.Tracing;
 
 namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 {

@@ -6,7 +6,6 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Substring;
 using BriveVik.Common;
 using BriveVik.Projection;
-using BriveVik.Data.Common.Columns.Calculated;
 using BriveVik.Easymap.App.CalculatedData.Factories;
 using BriveVik.Data.Common.Columns;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -20,13 +19,11 @@ using Microsoft.SqlServer.Server;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.CalculatedData.TransformExpression;
 using BriveVik.Easymap.App.CalculatedData.SubstringExpression;
-using BriveVik.Easymap.App.Exceptions;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.DataManager.FormatSettings;
 using BriveVik.Easymap.App.CalculatedData.LookupExpression;
 using BriveVik.Easymap.App.CalculatedData.LiegtInExpression;
 using BriveVik.Easymap.App.CalculatedData.AnzahlInExpression;
-using BriveVik.Extensions;
 using BriveVik.Easymap.App.Doc;
 using System.Xml.Linq;
 using BriveVik.Easymap.App.Properties;
@@ -143,7 +140,7 @@ namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 			{
 				return null;
 			}
-			result.Expression = SubstringExpression.GetExpression(mode, baseColumn.PropertyDescriptor, sc.Start, sc.Length);
+			result.Expression = SubstringExpression.SubstringExpression.GetExpression(mode, baseColumn.PropertyDescriptor, sc.Start, sc.Length);
 #pragma warning restore CS0618, CS0612 // Type or member is obsolete
 			return result;
 		}

@@ -1,3 +1,4 @@
+using System;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using BriveVik.Maps.Analysis;
@@ -16,8 +17,6 @@ using Newtonsoft.Json.Linq;
 using BriveVik.Easymap.App.Properties;
 using System.ComponentModel.Design;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.SymbolLayers;
-using BriveVik.Common.Projects;
 using BriveVik.WindowlessComponents.TypeConverter;
 using BriveVik.Easymap.App;
 using System.Xml;

@@ -1,5 +1,3 @@
-using BriveVik.Common.Streams;
-using BriveVik.Common.Winforms.Controls;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Extensions;
 using BriveVik.WindowlessComponents.Special;
@@ -8,9 +6,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using InnerElement = BriveVik.WindowlessComponents.Special.Special.ChoroplethMap;
 using Platform = BriveVik.Common.Platform;
-using BriveVik.Easymap.App.Misc;
 using BriveVik.Easymap.App.CalculatedData.LookupExpression;
-using BriveVik.Easymap.Misc;
 #nullable enable
 
 namespace BriveVik.Easymap.App.CalculatedData.LookupExpression {

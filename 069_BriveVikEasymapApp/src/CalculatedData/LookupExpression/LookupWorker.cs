@@ -3,7 +3,6 @@ using System.Linq;
 using BriveVik.Common.ComponentModel;
 using System.ComponentModel;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Linq.Helper;
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Common.Indexing;
 using BriveVik.Data.Common.Columns.Reference;

@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System;
+using Rectangle = System.Drawing.Rectangle;
+using ColorTranslator = System.Drawing.ColorTranslator;
 
 namespace BriveVik.Easymap.App.CalculatedData.Score
 {

@@ -1,4 +1,3 @@
-using BriveVik.Data.Common.Data;
 
 namespace BriveVik.Easymap.App.CalculatedData.SubstringExpression {
     /// <summary>

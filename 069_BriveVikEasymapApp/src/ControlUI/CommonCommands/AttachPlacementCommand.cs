@@ -1,4 +1,3 @@
-using BriveVik.Common.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.CommandSupport;
@@ -11,7 +10,6 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.WindowlessComponents.Special.Special.AutoPlacement;
 using BriveVik.Maps.Analysis.Mapbased;
-using BriveVik.Maps.Analysis.LegendComponents.LegendEntries;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.Maps.Analysis.Layers;

@@ -3,7 +3,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common.Interfaces;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.WindowlessComponents.Special.Predefined.Texts;
 using System;
 using BriveVik.WindowlessComponents;
 using System.Collections.Generic;
@@ -13,10 +12,8 @@ using BriveVik.Common.Graphics.Metric;
 using System.Windows.Forms;
 using BriveVik.Easymap.Controls.PropertyView;
 using BriveVik.Easymap.App.Analysen;
-using BriveVik.Easymap.App.Documents;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.ModalDialog;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands
 {

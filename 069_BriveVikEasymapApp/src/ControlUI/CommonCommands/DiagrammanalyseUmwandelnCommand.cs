@@ -10,7 +10,6 @@ using BriveVik.Easymap.App.ControlUI.AnalyseLayer.Helper;
 using BriveVik.Common.Reflection;
 using BriveVik.Data.Common;
 using BriveVik.RTree;
-using BriveVik.Maps.MapProjections;
 using System.Collections;
 using BriveVik.Common.CommandSupport;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -22,9 +21,6 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Recordbased.Geocoder.Data;
-using BriveVik.Easymap.App.ControlUI.MapWindow.DragDrop.Droppers.Special;
-using BriveVik.Easymap.Controls.MapWindowControl;
 using BriveVik.GDI;
 using BriveVik.Maps.Analysis.Layers.Elements;
 

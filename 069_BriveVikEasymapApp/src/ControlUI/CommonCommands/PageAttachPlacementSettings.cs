@@ -11,8 +11,6 @@ using BriveVik.Common.Graphics;
 using BriveVik.Easymap.App.Dialogs.SelectWindowlessComponents;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing.Textprocessing;
-using BriveVik.Common.Controls.Helpers;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics.Metric;

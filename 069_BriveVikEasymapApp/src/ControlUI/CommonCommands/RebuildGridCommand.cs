@@ -1,6 +1,5 @@
 using BriveVik.Data.Common;
 using BriveVik.Common;
-using BriveVik.Common.Tasks;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Drawing;

@@ -1,10 +1,8 @@
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Maps.SpecialControl;
 using BriveVik.Charts;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.Easymap.App.ControlUI.WindowlessHost;
-using BriveVik.Maps.Aggregation.LegendComponents;
 using BriveVik.Maps.Layout.Winforms; 
 
 namespace BriveVik.Easymap.App.ControlUI.ContentLegends

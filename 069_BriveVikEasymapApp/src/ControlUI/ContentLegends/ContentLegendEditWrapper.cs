@@ -8,8 +8,6 @@ using BriveVik.Common.Winforms.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
 using BriveVik.WindowlessComponents;
-using BriveVik.Common.Graphics.GDI;
-using BriveVik.Common.Graphics.GDI.Widgets;
 using System.Xml.Schema;
 using BriveVik.WindowlessComponents.Special.Predefined;
 

@@ -5,7 +5,6 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Maps.SpecialControl;
 using BriveVik.Charts;
 using BriveVik.Common.UIServices;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;

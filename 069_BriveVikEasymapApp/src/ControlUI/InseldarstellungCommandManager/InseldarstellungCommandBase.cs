@@ -4,10 +4,7 @@ using BriveVik.WindowlessComponents;
 
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Windows.Forms;
-using BriveVik.WindowlessComponents.Layout;
-using BriveVik.WindowlessComponents.Geometry;
 using BriveVik.Undo;
-using BriveVik.Maps.Core;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Layers.Elements;

@@ -12,6 +12,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Commands
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CommandSetMaskByList = BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapBased.CommandSetMaskByList;
 
 namespace BriveVik.Easymap.App.ControlUI.InseldarstellungCommandManager {
     /// <summary>

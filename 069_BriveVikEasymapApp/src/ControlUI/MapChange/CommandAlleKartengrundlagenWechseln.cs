@@ -3,7 +3,6 @@ using BriveVik.Maps.Providers.Components;
 using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Maps.Providers.Services;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Easymap.App.ControlUI.MapChange

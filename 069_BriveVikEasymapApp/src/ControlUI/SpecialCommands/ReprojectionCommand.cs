@@ -11,7 +11,6 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.App.ControlUI.CommonCommands;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Specials;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using BriveVik.Projection;

@@ -7,20 +7,18 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.EventHandlers;
 using BriveVik.Common.Logging;
-using BriveVik.Data.Common.Logging;
 using BriveVik.Drawing.Winforms;
-using BriveVik.Easymap.App.Commands;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents.Internal;
 using BriveVik.Easymap.App.DataBinding.WindowlessComponents;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.Easymap.App.ScriptingUI.Internals;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;
 using BriveVik.WindowlessComponents.Special.Scripting;
+using WindowlessComponent = BriveVik.WindowlessComponents.WindowlessComponent;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
     [BoundProperty("ControlName",BindingType.forceDeletion)]

@@ -4,26 +4,19 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Common.EventHandlers;
-using BriveVik.Common.Function;
-using BriveVik.Common.Ids;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Data.Winforms;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
-using BriveVik.Easymap.App.Commands;
-using BriveVik.Easymap.App.ControlUI.Common;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 using BriveVik.Easymap.App.ControlUI.InseldarstellungCommandManager;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents.Internal;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.DataBinding.WindowlessComponents;
 using BriveVik.Easymap.App.Doc.Attributes;
-using BriveVik.Easymap.App.Resources.StringResources.Custom.BaseLegendUI;
 using BriveVik.Easymap.App.Scripting.WindowlessComponents.Special;
-using BriveVik.Easymap.App.ScriptingUI.Internals;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Services;
@@ -31,9 +24,9 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands;
-using BriveVik.WindowlessComponents.Special.Predefined.Legends.Connectors;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends;
 using BriveVik.WindowlessComponents.Special.Scripting;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
     [BoundProperty("ControlName",BindingType.forceDeletion)]

@@ -9,12 +9,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Classify;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.ComponentModel;
-using BriveVik.Maps.Analysis.Controls;
-using BriveVik.WindowlessComponents.Controls;
-using BriveVik.WindowlessComponents.Templates;
 
-using BriveVik.Easymap.App.Doc.Base;
 using BriveVik.Easymap.App.Doc.Attributes;
 
 
@@ -28,7 +23,6 @@ using BriveVik.Easymap.App.ControlUI.CommonCommands;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 using BriveVik.Easymap.App.Scripting.WindowlessComponents.Special;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Controls.CustomDialogs;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Maps.Analysis.LegendComponents.Interfaces;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;

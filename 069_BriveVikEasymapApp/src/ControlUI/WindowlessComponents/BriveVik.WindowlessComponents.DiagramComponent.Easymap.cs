@@ -4,12 +4,7 @@ using static System.Windows.Forms.WinformsCommandExtensions;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Classify;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.ComponentModel;
-using BriveVik.Maps.Analysis.Controls;
-using BriveVik.WindowlessComponents.Controls;
-using BriveVik.WindowlessComponents.Templates;
 
-using BriveVik.Easymap.App.Doc.Base;
 using BriveVik.Easymap.App.Doc.Attributes;
 
 
@@ -26,7 +21,6 @@ using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 using BriveVik.Easymap.App.ControlUI.SpecialCommands.DiagramComponentCommands;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Easymap.App.Scripting.WindowlessComponents.Special.HeaderedGrid;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands;
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
 	[BoundProperty("ControlName", BindingType.forceDeletion)]

@@ -4,15 +4,9 @@ using static System.Windows.Forms.WinformsCommandExtensions;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Classify;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.ComponentModel;
-using BriveVik.Maps.Analysis.Controls;
-using BriveVik.WindowlessComponents.Controls;
-using BriveVik.WindowlessComponents.Templates;
 
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Controls;
 
-using BriveVik.Easymap.App.Doc.Base;
 using BriveVik.Easymap.App.Doc.Attributes;
 
 

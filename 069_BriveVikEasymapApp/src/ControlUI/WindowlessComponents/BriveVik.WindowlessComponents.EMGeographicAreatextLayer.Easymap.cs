@@ -4,12 +4,7 @@ using static System.Windows.Forms.WinformsCommandExtensions;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Classify;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.ComponentModel;
-using BriveVik.Maps.Analysis.Controls;
-using BriveVik.WindowlessComponents.Controls;
-using BriveVik.WindowlessComponents.Templates;
 
-using BriveVik.Easymap.App.Doc.Base;
 using BriveVik.Easymap.App.Doc.Attributes;
 
 
@@ -26,7 +21,6 @@ using BriveVik.Easymap.App.ControlUI.CommonCommands;
 using BriveVik.Easymap.App.Analysen.PropertyPages;
 using System.Diagnostics.Contracts;
 using BriveVik.Common.Logging;
-using BriveVik.Easymap.App.Doc.Macros;
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class EMGeographicAreatextLayerControlUI: EMGeographicLayerControlUI {

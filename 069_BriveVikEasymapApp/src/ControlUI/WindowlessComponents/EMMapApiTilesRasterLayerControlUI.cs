@@ -1,10 +1,7 @@
-using BriveVik.Common.Commons;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.GeographicLayerCommands;
-using BriveVik.Easymap.App.ControlUI.WindowlessComponents.ContinuousTileRasterLayer;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Maps.Providers.Raster;
 using BriveVik.Maps.Providers.RasterAPI;
 using BriveVik.WindowlessComponents;
 

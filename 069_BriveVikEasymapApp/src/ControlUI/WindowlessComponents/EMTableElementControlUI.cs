@@ -15,10 +15,7 @@ using BriveVik.Data.Common.Scripting;
 using BriveVik.Common.Logging;
 using BriveVik.WindowlessComponents.Special.Predefined.Table;
 using BriveVik.Easymap.App.ControlUI.SpecialCommands.TableElementCommands;
-using BriveVik.QueryInterfaces;
 using BriveVik.WindowlessComponents;
-using BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMTableElementWrapperCommands;
-using BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMTableElementWrapperCommands.EMExportableTableElementWrapperCommands;
 using BriveVik.Easymap.App.Scripting.WindowlessComponents.Special;
 using System.Linq;
 

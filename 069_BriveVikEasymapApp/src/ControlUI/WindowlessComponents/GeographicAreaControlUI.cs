@@ -18,6 +18,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Services;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
 {

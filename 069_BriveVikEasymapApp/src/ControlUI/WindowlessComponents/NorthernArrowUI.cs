@@ -4,7 +4,6 @@ using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.App;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.Easymap.App.WindowlessComponents.SpecialComponentConventions.Groups;
 
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents

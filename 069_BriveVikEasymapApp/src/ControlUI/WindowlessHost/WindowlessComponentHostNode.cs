@@ -24,6 +24,8 @@ using Size = System.Drawing.Size;
 using SizeF = System.Drawing.SizeF;
 using Font = BriveVik.Drawing.Font;
 using GraphicsUnit = BriveVik.Drawing.GraphicsUnit;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using SolidBrush = System.Drawing.SolidBrush;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessHost
 {

@@ -12,11 +12,12 @@ using BriveVik.Common.EventHandlers;
 using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Drawing;
-using BriveVik.Drawing.Factories;
+using Drawing2D = BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
 using BriveVik.WindowlessComponents;
 using GDI=System.Drawing;
 using Icons=BriveVik.Common.Controls.Resources.Icons;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessHost {
 
@@ -236,7 +237,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessHost {
 		IGraphics IWindowlessHost.CreateGraphics() {
 			if(CurrentControl==null) {
 				TraceHelper.Assert(false,"Kann während des Undos passieren",false);
-				return Factories.Instance.CreateGraphics();
+				return BriveVik.Drawing.Factories.Instance.CreateGraphics();
 			} else {
 				var gDi=CurrentControl.CreateGraphics();
 				var g2=new WFGraphics(gDi);
@@ -301,7 +302,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessHost {
 			}
 			Root.Draw(e);
 			var gdi=e.Graphics.ToGDI();
-			CustomPaint?.Invoke(this,new PaintEventArgsF(new PaintEventArgs(gdi,GDI.Rectangle.Ceiling(gdi.ClipBounds))));
+			CustomPaint?.Invoke(this,new PaintEventArgsF(new PaintEventArgs(gdi,GDI::Rectangle.Ceiling(gdi.ClipBounds))));
 		}
 
 		public void DrawHighlights(PaintArgs e) {

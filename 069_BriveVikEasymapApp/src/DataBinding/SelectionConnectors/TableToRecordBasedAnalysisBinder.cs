@@ -4,7 +4,6 @@ using System.Linq;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.RTree;
-using BriveVik.Maps.Analysis.Recordbased.Geocoder.Data;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Common.ComponentModel;
@@ -19,6 +18,7 @@ using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.Maps.Analysis;
+using MapBoundGeocodableTable = BriveVik.Maps.Analysis.Data.Common.MapBoundGeocodableTable;
 
 namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
     /// <summary>
@@ -89,7 +89,7 @@ namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
         /// The key is a row index as a string. It is empty only for a null component, and any other
         /// component type throws.
         /// </summary>
-        protected override string GetKey(WindowlessComponents.WindowlessComponent wc, ITypedList typedList) {
+        protected override string GetKey(BriveVik.WindowlessComponents.WindowlessComponent wc, ITypedList typedList) {
             if (wc == null)
                 return string.Empty;
 

@@ -97,7 +97,7 @@ namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
         /// </summary>
         /// <param name="wc"></param>
         /// <param name="typedList"></param>
-        public override void HighlightRows(WindowlessComponents.WindowlessComponent wc, ITypedList typedList) {
+        public override void HighlightRows(BriveVik.WindowlessComponents.WindowlessComponent wc, ITypedList typedList) {
             VirtualRasterCell cell = wc as VirtualRasterCell;
             if (cell == null)
                 return;

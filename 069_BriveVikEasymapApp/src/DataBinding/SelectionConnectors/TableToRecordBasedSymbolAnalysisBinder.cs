@@ -3,24 +3,18 @@ using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Data;
-using BriveVik.Maps.Core;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Data.Common;
 using BriveVik.Common.Reflection;
 using BriveVik.Data.List;
-using BriveVik.Data.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Data.Expressions;
 using BriveVik.Data;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.GDI;
-using BriveVik.Maps.Projection;
-using BriveVik.Maps.Geocoder;
 using BriveVik.Maps.Analysis.Recordbased;
-using BriveVik.Maps.Analysis.Recordbased.Geocoder.Data;
 
 namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
     /// <summary>

@@ -37,11 +37,11 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState
         /// Returns null only for a null source; any source that leads to no document throws
         /// NotSupportedException.
         /// </summary>
-        private static Doc.EMDocument RetrieveDoc(Data.Common.IDataSource ds)
+        private static Doc.EMDocument RetrieveDoc(BriveVik.Data.Common.IDataSource ds)
         {
             if (ds == null) return null;
             if (ds is Factories.IEMDocumentProperty documentProperty) return documentProperty.Document;
-            else if (ds is Data.Common.Views.IViewProperty viewProperty && viewProperty.View is IViewManagerProperty viewManagerProperty) return viewManagerProperty.ViewManager.Document;
+            else if (ds is BriveVik.Data.Common.Views.IViewProperty viewProperty && viewProperty.View is IViewManagerProperty viewManagerProperty) return viewManagerProperty.ViewManager.Document;
             if (ds is IDataManagerProperty dataManagerProperty) return dataManagerProperty.DataManager.Document;
             throw new NotSupportedException("141514062012: Dokument ist über DataSource nicht erreichbar!");
         }
@@ -70,7 +70,7 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState
         {
             private EMRowState _RowState;
 
-            public EMRowStateColumnPropertyDescriptor(EMRowStateColumn column) : base(column, typeof(Data.Common.Columns.RowState.RowState))
+            public EMRowStateColumnPropertyDescriptor(EMRowStateColumn column) : base(column, typeof(BriveVik.Data.Common.Columns.RowState.RowState))
             {
                 // One shared EMRowState serves every row; GetValue moves its CurrentRow, so a
                 // returned value is only valid until the next GetValue or SetValue call.
@@ -99,7 +99,7 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState
                 _RowState.SetRowState((RowStateValue)value);
             }
 
-            protected class EMRowState : Data.Common.Columns.RowState.RowState
+            protected class EMRowState : BriveVik.Data.Common.Columns.RowState.RowState
             {
                 protected EMRowStateColumnPropertyDescriptor _PropertyDescriptor;
 

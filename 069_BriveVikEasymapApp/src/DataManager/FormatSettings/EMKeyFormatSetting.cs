@@ -122,7 +122,7 @@ namespace BriveVik.Easymap.App.DataManager.FormatSettings
 			return val;
 		}
 
-        public override FormatAlignment FormatAllignment
+        public override FormatAlignment FormatAlignment
         {
             get { return FormatAlignment.Left; }
         }

@@ -5,10 +5,10 @@ using BriveVik.Common.Controls;
 
 using BriveVik.Easymap.App.Doc;
 
-using BriveVik.Services.GlobalDatastores.DocumentStores;
 
 
 using System.Windows.Forms;
+using CheckState = BriveVik.Common.UIElements.CheckState;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands {
 	/// <summary>

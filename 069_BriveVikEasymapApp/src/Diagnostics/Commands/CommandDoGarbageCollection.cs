@@ -5,7 +5,6 @@ using BriveVik.Common.Controls;
 
 using BriveVik.Easymap.App.Doc;
 
-using BriveVik.Services.GlobalDatastores.DocumentStores;
 
 using System;
 

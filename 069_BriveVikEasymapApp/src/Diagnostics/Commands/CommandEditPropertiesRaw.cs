@@ -6,6 +6,7 @@ using BriveVik.Common.ComponentModel;
 
 using BriveVik.Common.Controls.Wizard.Special;
 using BriveVik.Common.PropertyGrid;
+using System.Windows.Forms;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands {
 	

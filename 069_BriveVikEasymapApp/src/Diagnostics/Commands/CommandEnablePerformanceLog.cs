@@ -2,7 +2,6 @@ using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.UIElements;
 
-using BriveVik.Easymap.App.Diagnostics.Logging;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands {
 	internal class CommandEnablePerformanceLog : XamlCommand {

@@ -6,7 +6,6 @@ using BriveVik.Data.Common;
 
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.MainFormCommands.File;
-using BriveVik.Easymap.App.ViewIds;
 using System;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands {

@@ -2,6 +2,8 @@ using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.UIElements;
 using BriveVik.Services;
+using PleaseWait = System.Windows.Forms.PleaseWait;
+using System.Windows.Forms;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands {
 	internal class CommandSendTelemetryLog : Command {

@@ -6,9 +6,7 @@ using BriveVik.Common.Controls.Buttons;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Touch;
 
-using BriveVik.DeepZoom;
 
-using BriveVik.Easymap.App.Diagnostics.WindowlessComponents.Dialogs;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.WindowlessComponents;

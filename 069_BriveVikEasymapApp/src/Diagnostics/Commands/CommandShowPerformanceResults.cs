@@ -1,7 +1,6 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.PerformanceDiag;
 using System.Windows.Forms;
 using System.Linq;
 using BriveVik.Common.UIElements;

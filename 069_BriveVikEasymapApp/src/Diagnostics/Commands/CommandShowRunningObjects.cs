@@ -267,10 +267,10 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
           if (m_object is App.DataBinding.IDataBinding)
             return "Bindung";
 
-          if (m_object is Data.Common.IDataSource)
+          if (m_object is BriveVik.Data.Common.IDataSource)
             return "Datenquelle";
 
-          if (m_object is Data.Common.Views.IView)
+          if (m_object is BriveVik.Data.Common.Views.IView)
             return "Abfrage";
 
           if (m_object is Maps.Aggregation.Physical.AggregationStructure)

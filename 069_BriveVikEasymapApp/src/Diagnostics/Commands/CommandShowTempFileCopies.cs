@@ -1,8 +1,6 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Controls.Wizard.Special;
-using BriveVik.Maps.Analysis.Routing;
-using BriveVik.Maps.Layout.Geometry;
 using System.Linq;
 using System.Windows.Forms;
 

@@ -15,14 +15,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 	using Maps.Services;
 	using Maps.Analysis;
 	using Maps.Layout;
-	using Maps.Layout.Columns;
-	using Maps.Layout.Legend;
-	using Maps.Layout.Text;
 	using ComponentModel;
-	using BriveVik.Common.UI;
-	using BriveVik.Maps.Layout.Geometry;
-	using BriveVik.Maps.Layout.Linestyles;
-	using BriveVik.Maps.Presentation;
 	using System.Linq;
 	using Drawing;
 

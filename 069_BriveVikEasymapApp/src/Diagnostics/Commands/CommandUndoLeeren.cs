@@ -1,19 +1,16 @@
-using BriveVik.Common.Commands;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Controls.Wizard.Special;
 using BriveVik.Drawing;
-using BriveVik.Maps.Analysis.Routing;
-using BriveVik.Maps.Layout.Geometry;
-using BriveVik.Maps.Presentation;
 using BriveVik.Undo;
 using System;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
+using Resources = BriveVik.Common.Resources;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands
 {

@@ -26,6 +26,7 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.TypeConverter;
 using IWindow = BriveVik.Common.Winforms.IWindow;
+using CheckState = System.Windows.Forms.CheckState;
 
 namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
 {

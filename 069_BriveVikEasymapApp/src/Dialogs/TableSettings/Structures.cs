@@ -16,14 +16,9 @@ using BriveVik.Common.Drawing;
 
 using BriveVik.Undo;
 
-using BriveVik.Common.Storage.Xamls;
-using BriveVik.Common.Storage.Xml;
-using BriveVik.Common.Storage.Xamls.Primitives;
-using BriveVik.Maps.Storage;
 
 using BriveVik.Data.Common;
 using BriveVik.Data.Providers;
-using BriveVik.Data.Providers.SQLite;
 
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
@@ -32,9 +27,7 @@ using BriveVik.Projection;
 
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Winforms;
-using BriveVik.Maps.Renderer;
 
-using BriveVik.Easymap.ApplicationTypes;
 
 using BriveVik.Maps.Analysis;
 

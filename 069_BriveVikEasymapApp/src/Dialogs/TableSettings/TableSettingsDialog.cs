@@ -8,7 +8,6 @@ using BriveVik.Common.Compat;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.Documents;
 
-using BriveVik.Easymap.ApplicationTypes;
 
 using BriveVik.Common;
 

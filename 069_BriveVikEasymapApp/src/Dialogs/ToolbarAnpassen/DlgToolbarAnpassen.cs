@@ -13,6 +13,7 @@ using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing.Winforms;
+using BriveVik.Easymap.App.ControlUI.ContextMenus;
 
 namespace BriveVik.Easymap.App.Dialogs.ToolbarAnpassen
 {

@@ -5,9 +5,7 @@ using System.Drawing.Design;
 
 using BriveVik.Easymap.Controls.MapViewHelper.GraphicsExportModel;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Windows;
 
-using BriveVik.WindowlessComponents.Special.GraphicsProvider;
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.ComponentModel;
 

@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
-using BriveVik.Common.Infrastructure;
 using BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.WindowlessComponents.Special.Predefined;

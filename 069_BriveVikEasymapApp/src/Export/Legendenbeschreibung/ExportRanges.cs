@@ -1,7 +1,5 @@
-using BriveVik.Common.Drawing.Extended;
 using System;
 using System.Windows;
-using BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization.Example;
 using BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization;
 #nullable enable
 namespace BriveVik.Easymap.App.Export.Legendenbeschreibung {

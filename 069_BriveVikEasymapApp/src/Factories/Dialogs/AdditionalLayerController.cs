@@ -10,6 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using LeafNodeInformation = BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree.LeafNodeInformation;
+using ChooseRemovedBrowseResultHandler = BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree.ChooseRemovedBrowseResultHandler;
 
 namespace BriveVik.Easymap.App.Factories.Dialogs
 {

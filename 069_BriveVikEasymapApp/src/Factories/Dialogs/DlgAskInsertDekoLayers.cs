@@ -7,6 +7,8 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree;
 using System.ComponentModel;
 using BriveVik.Maps.Providers.SpecialSupports;
+using LeafNodeInformation = BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree.LeafNodeInformation;
+using ChooseRemovedBrowseResultHandler = BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree.ChooseRemovedBrowseResultHandler;
 
 namespace BriveVik.Easymap.App.Factories.Dialogs
 {

@@ -11,7 +11,6 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Textfields;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
-using BriveVik.Common.Controls.Treeviews;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Drawing;
 using BriveVik.Common.Logging;

@@ -7,9 +7,7 @@ using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Easymap.App.Documentation;
 using BriveVik.Easymap.App.Properties;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Serialization;
 using BriveVik.Easymap.Controls;
-using BriveVik.WindowlessComponents.Special.ConstrainedElements.WindowlessComponents;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
@@ -20,7 +18,6 @@ using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.UIDescriptors;
-using BriveVik.WindowlessComponents.Special.Predefined.Frame;
 
 
 

@@ -21,11 +21,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Strings;
-using BriveVik.Maps.VectorTiles.VectorTileOptions;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.OgcApi.PhysicalMap;
 using IServiceProvider = System.IServiceProvider;
 using raster = BriveVik.WindowlessComponents.Special.Predefined.Raster;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents;
 

@@ -14,6 +14,9 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Keys = System.Windows.Forms.Keys;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 {

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
@@ -48,7 +49,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 
         public override object Create(WindowlessComponentFactory factory)
         {
-            Dialogs.SelectTreeItem ds = CreateElementSelectorDialog(typeof(GeographicArea)
+            App.Dialogs.SelectTreeItem ds = CreateElementSelectorDialog(typeof(GeographicArea)
                 , Factories_WindowlessComponents_Resources.Bezugskarte
                 , Factories_WindowlessComponents_Resources.BezugskarteDescription
                 , Factories_WindowlessComponents_Resources.InsertBeikarte

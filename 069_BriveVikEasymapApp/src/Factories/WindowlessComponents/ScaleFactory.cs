@@ -9,6 +9,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 {

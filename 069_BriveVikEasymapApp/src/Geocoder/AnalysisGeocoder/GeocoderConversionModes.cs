@@ -1,16 +1,10 @@
-using BriveVik.Geodesy.Tools.PositionMatching;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Extensions;
-using BriveVik.Geodesy.Geometry;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Services.Geocoding.AdressGeocoding;
-using BriveVik.Maps.Enumerations;
-using BriveVik.Easymap.App.Misc;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
-using BriveVik.Geodesy.Tools;
 using BriveVik.Maps.Analysis;
-using BriveVik.Services.Geocoding;
 using BriveVik.Classify;
 using BriveVik.BrinoVik;
 using IDataSource = BriveVik.Data.Common.IDataSource;

@@ -8,21 +8,17 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Easymap.App.DataManager;
-using BriveVik.Easymap.Controls.LayoutPage;
 using BriveVik.Easymap.Controls;
-using BriveVik.Easymap.Common;
-using BriveVik.Easymap.Controls.Tabellenspalten;
 using BriveVik.Easymap.App.Kopplung;
 using BriveVik.Easymap.Controls.Kopplung;
-using BriveVik.Easymap.App.Utilities;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Controls.Environment;
 using BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.UIDescriptors;
 using BriveVik.Common.Controls.Localization;
+using ItemRemovedEventArgs = BriveVik.Easymap.Controls.Kopplung.ItemRemovedEventArgs;
 
 #endregion
 

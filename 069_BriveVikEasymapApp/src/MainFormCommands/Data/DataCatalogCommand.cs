@@ -4,6 +4,7 @@ using System.ComponentModel;
 using BriveVik.Easymap.App.MainFormCommands.Extras;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using System.Windows.Forms;
 
 namespace BriveVik.Easymap.App.MainFormCommands.Data;
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using System.Windows.Forms;
 
 namespace BriveVik.Easymap.App.MainFormCommands.Data;
 

@@ -14,6 +14,7 @@ using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.App.Factories.Kopieren;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Logging;
 
 namespace BriveVik.Easymap.App.MainFormCommands.Edit;
 

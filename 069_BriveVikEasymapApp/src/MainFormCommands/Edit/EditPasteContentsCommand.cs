@@ -11,6 +11,7 @@ using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.WindowlessComponents.Special.Special.Clipboard;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Logging;
 
 namespace BriveVik.Easymap.App.MainFormCommands.Edit;
 

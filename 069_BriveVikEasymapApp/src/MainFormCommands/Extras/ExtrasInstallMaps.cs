@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Logging;
 
 namespace BriveVik.Easymap.App.MainFormCommands.Extras;
 

@@ -2,7 +2,6 @@ using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Utilities;
-using BriveVik.Easymap.App.Controls;
 using BriveVik.Easymap.App.Printing;
 using System.ComponentModel;
 

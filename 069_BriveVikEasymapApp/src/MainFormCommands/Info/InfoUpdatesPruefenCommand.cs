@@ -1,6 +1,5 @@
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.ExtendedMap;
 using BriveVik.Common.UIElements;
 using BriveVik.Easymap.App.Factories;
 using System.ComponentModel;

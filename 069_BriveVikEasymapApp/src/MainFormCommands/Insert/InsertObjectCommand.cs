@@ -3,7 +3,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.GeocoderService.Data;
 using BriveVik.BrinoVik;
 using BriveVik.Services;
 using BriveVik.WindowlessComponents.Special;

@@ -9,6 +9,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
+using ImageComboBox = BriveVik.Common.Controls.Boxes.ImageComboBox;
 
 namespace BriveVik.Easymap.App.Printing.Dialogs
 {

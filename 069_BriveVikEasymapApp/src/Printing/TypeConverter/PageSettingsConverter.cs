@@ -5,7 +5,6 @@ using System.Globalization;
 using BriveVik.Common.Printing;
 
 using BriveVik.Common.TypeConverter;
-using BriveVik.Common.Utility;
 
 namespace BriveVik.Easymap.App.Printing.TypeConverter
 {

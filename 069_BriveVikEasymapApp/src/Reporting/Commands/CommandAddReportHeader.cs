@@ -6,11 +6,9 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Easymap.App.Commands;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.Gtl;
 using BriveVik.Easymap.App.Doc;
 
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;

@@ -3,7 +3,6 @@ namespace BriveVik.Easymap.App.Reporting.DataBindings
     using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Data.Common;
-    using BriveVik.Data.Common.Arrays;
     using BriveVik.Data.Common.Columns.Editor;
     using BriveVik.Drawing;
     using BriveVik.Easymap.App.CalculatedData;
@@ -14,7 +13,6 @@ using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Maps.Analysis;
 using BriveVik.Theming.Winforms;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Aggregation;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;

@@ -15,13 +15,10 @@ using BriveVik.Easymap.Controls.WindowlessComponents;
 
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.App.Reporting.ControlUI;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Reporting.DataBindings;
 
-using BriveVik.Common.Controls.ControlComponentModel;
-using BriveVik.Common.GlobalResources;
 
 using BriveVik.Common.Controls.Forms;
 using BriveVik.Easymap.App.Resources;

@@ -12,6 +12,7 @@ using BriveVik.Data.Common.Interfaces;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Analysis.Common.Data;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Reporting.Internal
 {

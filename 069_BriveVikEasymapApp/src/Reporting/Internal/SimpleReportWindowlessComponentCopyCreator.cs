@@ -15,6 +15,7 @@ using BriveVik.Common.Logging;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.ComponentModel;
 using BriveVik.Common.Xml;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Reporting.Internal
 {

@@ -1,12 +1,8 @@
-using BriveVik.Common.Winforms.Controls;
 using BriveVik.WindowlessComponents.Report;
 using System.Windows.Forms;
 using BriveVik.Easymap.App.Application;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Reporting.Basics;
-using BriveVik.Easymap.App.Reporting.Basics.KopplungSupport;
 using BriveVik.Easymap.App.Reporting.DataBindings;
-using BriveVik.Easymap.App.Reporting.DataBindings.NodeGenericBindings;
 using BriveVik.Easymap.App.UndoItems;
 using BriveVik.Easymap.Controls;
 #nullable enable

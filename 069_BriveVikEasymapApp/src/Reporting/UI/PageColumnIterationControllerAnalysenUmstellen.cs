@@ -6,8 +6,6 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Customizing.ClassificationPlans;
-using BriveVik.Common.Controls.Charts;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Common.ComponentModel;
@@ -21,8 +19,8 @@ using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
-using BriveVik.Drawing.Resources;
 using BriveVik.Easymap.App.Reporting.IterationController;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Reporting.UI
 {

@@ -37,6 +37,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
+    using IterationController_Resources = BriveVik.Easymap.App.Reporting.IterationController.IterationController_Resources;
 
     [LTHelp("Filterreport")]
     public partial class PageDataFilterIterationController : WizardPage, IReportPage, ISupportInitialize, IMinimumSizeEx

@@ -22,10 +22,7 @@ using BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
 using Internal = BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.Internal;
-using BriveVik.Easymap.App.Reporting.UI.DataAccess;
-using BriveVik.Data.Common.Dedublification;
 using BriveVik.Common.Controls.Containers;
-using BriveVik.Common.Diagnostics;
 
 
 namespace BriveVik.Easymap.App.Reporting.UI

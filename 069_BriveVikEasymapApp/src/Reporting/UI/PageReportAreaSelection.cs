@@ -11,14 +11,12 @@ using System.Windows.Forms;
 
 
 
-using BriveVik.Common.StringServices;
 using BriveVik.Common.Collections;
 using BriveVik.Common.Collections.GenericBinaryTree;
 
 using BriveVik.Common.ComponentModel;
 
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.ComponentModel;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
@@ -28,20 +26,13 @@ using BriveVik.Maps.Layout;
 using BriveVik.Data;
 using BriveVik.Data.Matching;
 using BriveVik.Data.Common;
-using BriveVik.Data.Geo;
 using BriveVik.Data.Providers;
-using BriveVik.Geometry.Descriptor;
 
 using BriveVik.Maps.Analysis.Common.UI;
 using BriveVik.Maps.Analysis.Layers;
 
-using BriveVik.Easymap.Controls.TopMenuBar;
 
-using BriveVik.Lng;
-using BriveVik.Lng.UI.Controls.PropertyPages;
-using BriveVik.Lng.UI.Controls.Special;
 
-using BriveVik.Common.Controls.Graphics;
 
 using BriveVik.Common.Hierarchy;
 using BriveVik.Easymap.Controls.Dialogs.Hierarchical;

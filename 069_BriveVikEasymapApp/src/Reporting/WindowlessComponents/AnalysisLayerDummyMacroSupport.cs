@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Geometry;
 
@@ -13,8 +12,6 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.Common.Controls.ControlComponentModel;
-using BriveVik.Common.GlobalResources;
 
 using BriveVik.Easymap.App.Properties;
 

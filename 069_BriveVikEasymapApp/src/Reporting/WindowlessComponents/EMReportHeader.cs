@@ -8,7 +8,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents.PropertyPages;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.Extensions;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Editor;
 using BriveVik.WindowlessComponents.Special.Predefined;

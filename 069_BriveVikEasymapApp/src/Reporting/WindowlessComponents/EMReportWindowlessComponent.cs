@@ -12,11 +12,11 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
     using BriveVik.Drawing;
     using BriveVik.Drawing.Drawing2D;
     using BriveVik.Easymap.Controls.WindowlessComponents;
-    using BriveVik.Easymap.Extensions;
     using BriveVik.WindowlessComponents;
     using BriveVik.WindowlessComponents.Special.Predefined;
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
+    using TextElement = BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement;
 
     [AuxiliaryComponent(false)]
     [DefaultResourceClass(typeof(Reports_WindowlessComponents_Resources))]

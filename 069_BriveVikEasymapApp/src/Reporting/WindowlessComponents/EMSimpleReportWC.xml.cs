@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Geometry;
 
@@ -14,8 +13,6 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.Common.Controls.ControlComponentModel;
-using BriveVik.Common.GlobalResources;
 
 using BriveVik.Easymap.App.Properties;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;

@@ -2,8 +2,8 @@ namespace BriveVik.Easymap.App.Scripting.Export
 {
     using Common.PropertyGrid;
     using Common.Strings;
-    using Data.Common.Scripting;
-    using Data.Providers.Export;
+    using BriveVik.Data.Common.Scripting;
+    using BriveVik.Data.Providers.Export;
     using Doc;
     using Scripting;
     using System;

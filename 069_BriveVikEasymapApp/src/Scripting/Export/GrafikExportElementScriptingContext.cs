@@ -3,8 +3,8 @@ namespace BriveVik.Easymap.App.Scripting.Export
     using System;
     using System.ComponentModel;
     using Common.PropertyGrid;
-    using Data.Common.Scripting;
-    using Data.Providers.Export;
+    using BriveVik.Data.Common.Scripting;
+    using BriveVik.Data.Providers.Export;
     using Easymap.App.Export.Grafikexport;
 
     /// <summary>

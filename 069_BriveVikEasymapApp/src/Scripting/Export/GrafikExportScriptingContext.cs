@@ -3,7 +3,7 @@ namespace BriveVik.Easymap.App.Scripting.Export
     using System.ComponentModel;
     using Common.PropertyGrid;
     using Common.Strings;
-    using Data.Common.Scripting;
+    using BriveVik.Data.Common.Scripting;
     using Easymap.App.Doc;
     using Easymap.App.Export.Grafikexport;
 

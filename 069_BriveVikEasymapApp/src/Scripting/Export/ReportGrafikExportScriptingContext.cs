@@ -2,7 +2,7 @@ namespace BriveVik.Easymap.App.Scripting.Export
 {
     using System.ComponentModel;
     using Common.PropertyGrid;
-    using Data.Common.Scripting;
+    using BriveVik.Data.Common.Scripting;
     using Doc;
     using Easymap.App.Export.Grafikexport;
     using Reporting.WindowlessComponents;

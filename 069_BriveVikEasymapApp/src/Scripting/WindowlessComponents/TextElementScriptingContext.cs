@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.GDI.GraphicsEx;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 

@@ -8,6 +8,11 @@ using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Forms;
 using BriveVik.Theming;
 using BriveVik.Drawing;
+using Color = System.Drawing.Color;
+using Size = System.Drawing.Size;
+using Point = System.Drawing.Point;
+using Brush = System.Drawing.Brush;
+using SolidBrush = System.Drawing.SolidBrush;
 
 namespace BriveVik.Easymap.App.Theming.Crownwood
 {

@@ -5,6 +5,8 @@ using Crownwood.DotNetMagic.Docking;
 using BriveVik.Theming;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
+using Pen = System.Drawing.Pen;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace BriveVik.Easymap.App.Theming.Crownwood
 {

@@ -7,6 +7,9 @@ using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Docking;
 using BriveVik.Theming;
 using BriveVik.Drawing;
+using Size = System.Drawing.Size;
+using Point = System.Drawing.Point;
+using SizeF = System.Drawing.SizeF;
 
 namespace BriveVik.Easymap.App.Theming.Crownwood
 {

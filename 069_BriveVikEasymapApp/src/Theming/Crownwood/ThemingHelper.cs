@@ -7,6 +7,7 @@ using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.Drawing;
 using System.Windows.Forms;
+using TabControl = Crownwood.DotNetMagic.Controls.TabControl;
 
 namespace BriveVik.Easymap.App.Theming.Crownwood;
 

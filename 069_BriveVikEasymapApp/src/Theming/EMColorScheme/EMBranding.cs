@@ -1,8 +1,6 @@
-using BriveVik.Common.Docking.WinForms.DappDSegn;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Theming;
-using BriveVik.Theming.CustomTypes;
 using BriveVik.Theming.Defaults;
 using BriveVik.Theming.Winforms;
 

@@ -1,9 +1,9 @@
 using C1.Win.C1FlexGrid;
-using BriveVik.Common.Docking.WinForms;
 using BriveVik.Easymap.Controls.FlexGrid;
 using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.Windows.Forms;
+using StockImages = BriveVik.Common.Controls.StockImages;
 
 namespace BriveVik.Easymap.App.Theming.Flexgrid
 {

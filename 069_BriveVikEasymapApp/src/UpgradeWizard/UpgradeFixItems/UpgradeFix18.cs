@@ -7,7 +7,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.LegendComponentCommands;
-using BriveVik.Easymap.App.CustomizedToolbutton;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories.WindowlessComponents;
 using BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements;

@@ -11,8 +11,6 @@ using BriveVik.Drawing.Drawing2D;
 using BriveVik.Services;
 using BriveVik.Common.Collections.GenericBinaryTree;
 using BriveVik.Drawing.Winforms;
-using BriveVik.WindowlessComponents.Basic;
-using BriveVik.Common.Controls.EventArguments;
 
 namespace BriveVik.WindowlessComponents.Special.Mouse.SelectionMode
 {

@@ -9,7 +9,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Services;
-using BriveVik.WindowlessComponents.Basic;
 
 
 namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion

@@ -820,7 +820,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
             if (SizeSelectionHandler.IsClick(cp.FromGDI(), ptMouseDown) == false)
                 return;
 
-            StartEditingMode(ptMouseDown.Ceiling());
+            StartEditingMode(Point.Ceiling(ptMouseDown));
         }
 
         /// <summary>

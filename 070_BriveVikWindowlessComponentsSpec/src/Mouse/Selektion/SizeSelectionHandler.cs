@@ -4,6 +4,7 @@ using BriveVik.Common.Controls.HighDPI;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Drawing;
+using BriveVik.Drawing.Winforms;
 using BriveVik.Services;
 using BriveVik.WindowlessComponents.Selektion;
 using BriveVik.WindowlessComponents.Special.Mouse.SelectionMode;
@@ -462,7 +463,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                 bnd = bnd.TransformRect(outerMatrix); 
                 lastRevRect = bnd.Ceiling();
                 startRectAngle = rotBase.Angle;
-                if (outerMatrix.IsYMirrored())
+                if (BriveVik.Drawing.Drawing2D.MatrixExtensions.IsYMirrored(outerMatrix))
                     startRectAngle = -startRectAngle;
                 lastRectAngle = startRectAngle;
                 }
@@ -890,7 +891,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                 componentRootLocationBounds.Width = componentBoundsNotScaled.Width;
             // With a mirrored Y axis, frame top and bottom swap roles in component space, so each
             // maps to the opposite edge.
-            if (wc.OuterInverseCompositeTransform.IsYMirrored())
+            if (BriveVik.Drawing.Drawing2D.MatrixExtensions.IsYMirrored(wc.OuterInverseCompositeTransform))
             {
                 if (startBounds.Top == rect.Top)
                     componentRootLocationBounds.Height = componentBoundsNotScaled.Bottom - componentRootLocationBounds.Top; 
@@ -923,9 +924,9 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                 if (startBounds.Right == rect.Right)
                     comptemp.Origin = new PointF(componentRootLocationBounds.Right - comptemp.Width, comptemp.Origin.Y);
 
-                if (wc.OuterInverseCompositeTransform.IsYMirrored() && startBounds.Top == rect.Top)
+                if (BriveVik.Drawing.Drawing2D.MatrixExtensions.IsYMirrored(wc.OuterInverseCompositeTransform) && startBounds.Top == rect.Top)
                     comptemp.Origin = new PointF(comptemp.Origin.X, componentRootLocationBounds.Bottom - comptemp.Height);
-                else if (!wc.OuterInverseCompositeTransform.IsYMirrored() && startBounds.Bottom == rect.Bottom)
+                else if (!BriveVik.Drawing.Drawing2D.MatrixExtensions.IsYMirrored(wc.OuterInverseCompositeTransform) && startBounds.Bottom == rect.Bottom)
                     comptemp.Origin = new PointF(comptemp.Origin.X, componentRootLocationBounds.Bottom - comptemp.Height);
             }
 
@@ -952,7 +953,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                     comptemp.Origin = new PointF(componentRootLocationBounds.Left, comptemp.Origin.Y);
                 else if (startBounds.Right == rect.Right)
                     comptemp.Origin = new PointF(componentRootLocationBounds.Right - comptemp.Width, comptemp.Origin.Y);
-                if (!wc.OuterInverseCompositeTransform.IsYMirrored())
+                if (!BriveVik.Drawing.Drawing2D.MatrixExtensions.IsYMirrored(wc.OuterInverseCompositeTransform))
                 {
                     if (startBounds.Top == rect.Top)
                         comptemp.Origin = new PointF(comptemp.Origin.X, componentRootLocationBounds.Top);
@@ -1011,7 +1012,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
             double angle = GetRotationAngle(start, ende);
             // Mirrored Y flips the rotation direction, so the component turns the way the mouse
             // did.
-            if (wc.OuterCompositeTransform.IsYMirrored())
+            if (BriveVik.Drawing.Drawing2D.MatrixExtensions.IsYMirrored(wc.OuterCompositeTransform))
                 angle *= -1;
 
             Rectangle oldLocation = CurrentBounds;

@@ -3,18 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BriveVik.Common.Conversion;
-using BriveVik.Common.Conversion.Culture;
-using BriveVik.Common.Diagnostics;
 using BriveVik.Data.Common;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
-using BriveVik.Geometry.GeometryAlgorithm;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
-using BriveVik.WindowlessComponents.Special.Predefined.GeographicLayerSupports;
 using BriveVik.WindowlessComponents.Special.Properties;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.ComponentModel
@@ -84,7 +80,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.ComponentModel
         private bool m_bPlacableObjects;
 
         private bool m_bLastReadOnly;
-        TypeConverter m_converter;
+        System.ComponentModel.TypeConverter m_converter;
 
 
 
@@ -485,7 +481,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.ComponentModel
 
         #region public override TypeConverter Converter
 
-        public override TypeConverter Converter
+        public override System.ComponentModel.TypeConverter Converter
         {
             get { return m_converter; }
         }

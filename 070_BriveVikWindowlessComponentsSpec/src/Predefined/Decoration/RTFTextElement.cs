@@ -22,8 +22,6 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
     using BriveVik.Drawing.Imaging;
     using BriveVik.Drawing.Winforms;
     using BriveVik.GDI.Rtf;
-    using BriveVik.WindowlessComponents.Special.GUI.Cursor;
-    using BriveVik.WindowlessComponents.Special.Interfaces;
     using BriveVik.WindowlessComponents.Special.Mouse.Selektion;
     using BriveVik.WindowlessComponents.Special.Properties;
     using BriveVik.WindowlessComponents.Special.Special;
@@ -33,6 +31,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
     using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
     using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
     using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+    using RTFTextReadOnlyConverter = BriveVik.Common.TypeConverter.RTFTextReadOnlyConverter;
 
     /// <summary>
     ///   Base class for a component that displays a RTF text
@@ -207,7 +206,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
                             // follows the text. Example: 3 cm wide at 96 DPI gives a 113 px
                             // measure width; a measured 226 px height makes the height twice the
                             // width, 6 cm.
-                            corrected.Height = corrected.Width * min_height / (double)measure_rect.Width;
+                            corrected.Height = (float)(corrected.Width * min_height / (double)measure_rect.Width);
                         }
                     }
                     finally

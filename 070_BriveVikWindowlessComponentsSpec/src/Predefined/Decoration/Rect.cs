@@ -8,9 +8,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Transformation;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.UnitsOfMeasure;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Xml.XmlReaderHelper;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
@@ -18,7 +16,6 @@ using BriveVik.Maps.Providers.Masks;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Mouse.SelectionMode;
 using BriveVik.WindowlessComponents.Special.Properties;
-using BriveVik.WindowlessComponents.Special.Signature.Skaleverhalten;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
@@ -246,7 +243,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			float scale = this.GetSignatureScaleAdaption();
 			RectangleF result = GetFormBounds(g);
 			if (scale != 1)
-				return result.Scale(scale);
+				return BriveVik.Drawing.RectangleFExtensions.Scale(result, scale);
 			return result;
 		}
 
@@ -393,7 +390,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			{
 				SimpleMask mask = new SimpleMask(new PolyPolygonF(path), null);
 				mask.DefinedBy = Caption;
-				GeographicArea area = FindTypedParent<GeographicArea>();
+				GeographicArea area = this.FindTypedParent<GeographicArea>();
 				// Without a surrounding geographic area the mask carries no projection settings.
 				mask.ProjectionSettings = area?.ProjectionSettings;
 				return mask;

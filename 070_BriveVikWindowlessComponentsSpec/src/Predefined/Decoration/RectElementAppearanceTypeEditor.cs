@@ -2,15 +2,13 @@ using System;
 using System.ComponentModel;
 
 using BriveVik.Common.Graphics;
-using BriveVik.Common.HelperFunctions;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.TypeEditors;
-using BriveVik.Common.TypeEditors.Helpers;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
 
-using CommonResources = BriveVik.CommonResources.Properties.Resources;
+using TypeEditorDrawingHelper = BriveVik.Common.Controls.TypeEditors.Helper.TypeEditorDrawingHelper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 {

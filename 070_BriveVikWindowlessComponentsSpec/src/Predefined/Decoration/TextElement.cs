@@ -227,7 +227,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			if (!m_bIgnoreResizeLogic && sizeOld.Height != 0
 			    && !float.IsNaN(sizeOld.Height) //damned! possible...
 			    && !m_bFixedLoactaion
-			    && AutomaticResizing == AutomaticResizingButton.None)
+			    && AutomaticResizing == 0)
 			{
 				float fNewFontSize = m_font.Size;
 

@@ -9,8 +9,6 @@ using BriveVik.Maps.Providers.Geometry;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Events;
-using BriveVik.WindowlessControls;
-using BriveVik.WindowlessControls.Helper;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 {
@@ -257,7 +255,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
                 // that the end call can restore it.
                 if (!Mask.IsInfinite)
                 {
-                    e.Graphics.IntersectClip(Mask.Mask);
+                    PolygonClippingOps.IntersectClip(e.Graphics, Mask.Mask);
                 }
             }
             base.internalBeginDrawContent(e);
@@ -298,7 +296,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 
             // The base content is written before the mask, and ReadXml reads it in the same order.
             helper.WriteBaseClass(base.WriteXml);
-            this.WriteMask(helper);
+            MaskSerialization.WriteMask(this, helper);
         }
 
         /// <summary>
@@ -314,9 +312,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
             MaskMode = helper.GetEnumValue("MaskMode", MaskMode.Inherited);
             // Must run before the base elements are read, with ReadMask following afterwards,
             // mirroring the write order.
-            this.PrepareReadMask(helper);
+            MaskSerialization.PrepareReadMask(this, helper);
             helper.ReadElements(base.ReadXml);
-            this.ReadMask(helper);
+            MaskSerialization.ReadMask(this, helper);
         }
 
         #endregion

@@ -1,7 +1,4 @@
 using BriveVik.Drawing;
-using BriveVik.Maps.Providers.Vector;
-using BriveVik.WindowlessComponents.Serialization;
-using BriveVik.WindowlessControls;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 {

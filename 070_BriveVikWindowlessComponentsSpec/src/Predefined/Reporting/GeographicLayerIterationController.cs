@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using BriveVik.Common.Interfaces.ControlBehaviour;

@@ -1,11 +1,6 @@
-using BriveVik.WindowlessComponents.Demo;
-using BriveVik.Maps.Tile;
 using BriveVik.Geometry;
-using BriveVik.WindowlessComponents.Static;
 using BriveVik.Data.Common;
-using BriveVik.Common.StdExt;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Maps.Vector;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung;
 using BriveVik.Maps.Providers.Masks;
-using BriveVik.WindowlessComponents.Special.Copy;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;

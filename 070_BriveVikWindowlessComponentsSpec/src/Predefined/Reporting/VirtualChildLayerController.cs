@@ -6,8 +6,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Geometry;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Providers;
-using BriveVik.WindowlessComponents.Special.Symbolization;
-using BriveVik.WindowlessComponents.Special.Symbolization.Themed;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {

@@ -1,5 +1,3 @@
-using BriveVik.Common.ComponentModel.Help;
-using BriveVik.Common.Resources;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 {

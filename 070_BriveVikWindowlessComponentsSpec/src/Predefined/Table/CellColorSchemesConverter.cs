@@ -2,12 +2,8 @@ using System.Windows.Forms.Design;
 using BriveVik.Common;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Scaffolding;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
-using BriveVik.Common.DebugWindows;
-using BriveVik.Common.DebugWindows.CrossPlatform;
-using BriveVik.Common.Winforms.DebugWindows;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 {

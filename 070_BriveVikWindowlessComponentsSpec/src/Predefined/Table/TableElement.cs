@@ -1201,7 +1201,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
             wxml.WriteAttributeString("HeaderAngle", HeaderAngle);
             // Default colour scheme and frame style are not written. ReadXml then keeps the
             // current value when the attribute is missing.
-            if (CellColorScheme != CellColorSchemes.None)
+            if (CellColorScheme != CellColorSchemes.Default)
             {
                 wxml.WriteEnumValue<CellColorSchemes>("CellColorScheme", CellColorScheme);
             }
@@ -1256,7 +1256,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
         /// <summary>
         /// Calculates the pixel font before the children are drawn.
         /// </summary>
-        protected override bool BeforeDrawChilds(PaintArgs e)
+        protected internal override bool BeforeDrawChilds(PaintArgs e)
         {
             if (this.Font != null)
             {
@@ -1271,7 +1271,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
             return base.BeforeDrawChilds(e);
         }
 
-        protected override bool AfterDrawChilds(PaintArgs e)
+        protected internal override bool AfterDrawChilds(PaintArgs e)
         {
             return base.AfterDrawChilds(e);
         }
@@ -1435,7 +1435,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
             }
         }
 
-        private CellColorSchemes m_CellColorScheme = CellColorSchemes.None;
+        private CellColorSchemes m_CellColorScheme = CellColorSchemes.Default;
         public CellColorSchemes CellColorScheme
         {
             get { return m_CellColorScheme; }

@@ -5,7 +5,6 @@ using BriveVik.Drawing.Drawing2D;
 
 using BriveVik.Common.Collections.GenericBinaryTree;
 using BriveVik.Maps.Providers;
-using BriveVik.WindowlessComponents.Special.Primitive;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
 

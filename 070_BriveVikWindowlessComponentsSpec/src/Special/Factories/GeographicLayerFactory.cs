@@ -12,32 +12,23 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 	using System.Threading.Tasks;
 	using System.Windows.Forms;
 
-	using BriveVik.Common.ArrayExtensions;
-	using BriveVik.Common.Base;
 	using BriveVik.Common.CommandSupport;
 	using BriveVik.Common.ComponentModel;
 	using BriveVik.Common.Interfaces;
 	using BriveVik.Common.Logging;
-	using BriveVik.Common.Messaging;
-	using BriveVik.Common.Services;
 	using BriveVik.Common.Strings;
-	using BriveVik.Common.Tasks;
 	using BriveVik.Common.Winforms;
-	using BriveVik.Data.Common.DataInfo;
 	using BriveVik.Drawing;
 	using BriveVik.Drawing.Drawing2D;
 	using BriveVik.Maps.Layout;
 	using BriveVik.Maps.Providers;
 	using BriveVik.Maps.Providers.Browsing;
-	using BriveVik.Maps.Providers.Database;
 	using BriveVik.Maps.Providers.Exceptions;
 	using BriveVik.Maps.Providers.Masks;
 	using BriveVik.Maps.Providers.SpecialSupports;
-	using BriveVik.Maps.Providers.Services;
 	using BriveVik.Projection;
 	using BriveVik.Services;
 	using BriveVik.WindowlessComponents.Special.Predefined;
-	using BriveVik.WindowlessComponents.Special.Predefined.Design;
 	using BriveVik.WindowlessComponents.Special.Properties;
 	using IPhysicalMapList=System.Collections.Generic.List<BriveVik.Maps.Providers.IPhysicalMap>;
 	using TraceHelper = BriveVik.Common.Logging.TraceHelper;
@@ -731,7 +722,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 				return null;
 			}
 
-			if (!Maps.Providers.Properties.AssemblyGlobalProperties.AllowReprojectLayers)
+			if (!Maps.Providers.AssemblyGlobalProperties.AllowReprojectLayers)
 			{
 				return physicalProjectionSettings;
 			}
@@ -967,7 +958,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 		/// <returns>True wenn ok, False wenn alles abgebrochen werden soll</returns>
 		protected virtual bool BeforeInsertLayer(WindowlessComponent wc, GeographicArea gArea, IPhysicalMap map, InsertInfo info)
 		{
-			if (Maps.Providers.Properties.AssemblyGlobalProperties.AllowReprojectLayers)
+			if (Maps.Providers.AssemblyGlobalProperties.AllowReprojectLayers)
 			{
 				AdaptProjection(wc, gArea);
 			}
@@ -1009,12 +1000,12 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 				}
 				if (mx != null)
 				{
-					TraceHelper.Assert(mx.IsTranslation(), "Verwendung einer affinen Transformation trotz unterschiedlicher Projektionen");
+					TraceHelper.Assert(BriveVik.Drawing.Drawing2D.MatrixExtensions.IsTranslation(mx), "Verwendung einer affinen Transformation trotz unterschiedlicher Projektionen");
 				}
 				else if (!ProjectionComparer.Instance.Equals(gArea.ProjectionSettings, logLayer.ProjectionSettings))
 				{
 					var _geoProj = logLayer as IGeoProjectionSupport;
-					if (_geoProj != null && _geoProj.SupportsProjecting && Maps.Providers.Properties.AssemblyGlobalProperties.AllowReprojectLayers)
+					if (_geoProj != null && _geoProj.SupportsProjecting && Maps.Providers.AssemblyGlobalProperties.AllowReprojectLayers)
 					{
 						_geoProj.ProjectTo(new GeoProjectionArgs(logLayer.ProjectionSettings, gArea.ProjectionSettings, logLayer.ParentPlacement));
 					}

@@ -4,7 +4,6 @@ using BriveVik.Maps.Providers.OgcApi;
 using BriveVik.Maps.VectorTiles;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Primitive;
 
 namespace BriveVik.WindowlessComponents.Special.Special.Factories
 {

@@ -7,8 +7,6 @@ using BriveVik.Common.Controls;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
-using BriveVik.Common.Uom;
-using BriveVik.Common.UomConverters;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;

@@ -9,6 +9,7 @@ using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Analysis.PropertyPages.Internal;
 using BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl;
 using BriveVik.Maps.Analysis.Recordbased.Editors;
+using MatchCalculator = BriveVik.Data.Common.Matching.MatchCalculator;
 
 namespace BriveVik.Maps.Analysis.Common.Editors
 {

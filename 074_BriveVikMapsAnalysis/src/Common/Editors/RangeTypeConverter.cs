@@ -18,8 +18,8 @@ namespace BriveVik.Maps.Analysis.Common.Editors
                      },
                  new[]
                      {
-                         Editors_Resources.RangeTypes_Time,
-                         Editors_Resources.RangeTypes_Distance
+                         BriveVik.Maps.Analysis.Common.Converters.Common_Converters_Resources.RangeTypes_Time,
+                         BriveVik.Maps.Analysis.Common.Converters.Common_Converters_Resources.RangeTypes_Distance
                      })
         {
         }

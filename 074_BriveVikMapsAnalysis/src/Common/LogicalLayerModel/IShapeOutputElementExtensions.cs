@@ -1,11 +1,5 @@
-using BriveVik.Common.Debugging;
-using BriveVik.Common.Exceptions;
-using BriveVik.Common.Geodesy;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Layout.MapElements;
-using BriveVik.Maps.Projection;
-using BriveVik.Maps.WindowlessUserInterface;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel

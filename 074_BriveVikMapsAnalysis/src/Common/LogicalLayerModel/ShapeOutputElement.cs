@@ -1,5 +1,4 @@
 using BriveVik.Common;
-using BriveVik.Common.Base;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Common.EventHandlers;
@@ -10,7 +9,6 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.ShapeOutput;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Geography;
 using BriveVik.Maps.Providers.Masks;

@@ -9,7 +9,6 @@ using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
 using BriveVik.Data.Common;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Tasking;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Common.LogicalLayerModel.Internal;
 

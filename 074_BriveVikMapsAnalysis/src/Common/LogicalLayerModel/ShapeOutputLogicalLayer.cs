@@ -25,20 +25,17 @@ using BriveVik.Maps.Analysis.Common.LogicalLayerModel.Internal;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.AttributedModel;
 using BriveVik.Maps.Providers.Collections;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.Maps.Providers.Geometry;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.Masks.VisibilityCache;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Services.HummingbirdServices;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
 
-using BriveVik.Geometry.Polygons;
-using BriveVik.Common.ComponentModel.Internal;
 using BriveVik.Classify;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
 {

@@ -1,5 +1,4 @@
 using BriveVik.Common.Logging;
-using BriveVik.Common.Services;
 using BriveVik.Common.Threading;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Providers;

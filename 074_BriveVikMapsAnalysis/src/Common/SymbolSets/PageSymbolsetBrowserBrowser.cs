@@ -1,11 +1,11 @@
 using System;
 
 using BriveVik.Common.Controls.Dialogs;
-using BriveVik.Common.Exceptions;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Common.SymbolSets
 {

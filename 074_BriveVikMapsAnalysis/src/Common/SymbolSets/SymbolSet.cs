@@ -8,7 +8,6 @@ using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 
-using BriveVik.Services.OGC;
 
 namespace BriveVik.Maps.Analysis.Common.SymbolSets
 {

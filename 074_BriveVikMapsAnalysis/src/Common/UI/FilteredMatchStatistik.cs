@@ -3,6 +3,7 @@ namespace BriveVik.Maps.Analysis.Common.UI
 	using BriveVik.Common.ComponentModel;
 	using BriveVik.Data.Common.Matching;
 	using BriveVik.Data.Matching;
+	using MatchCalculator = BriveVik.Data.Common.Matching.MatchCalculator;
 	using BriveVik.Maps.Providers;
 
 	/// <summary>

@@ -6,8 +6,8 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using Data.Common;
-using Data.Common.Matching.MatchCalculator;
+using BriveVik.Data.Common;
+using BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Comparison;
@@ -427,7 +427,7 @@ public class MatchViewPage : WizardPage
         var values = new ArrayList();
 
         // determine type to convert values to:
-        var convType = Data.Matching.MatchComparison.GetCompareType(keyColumn.DataType);
+        var convType = BriveVik.Data.Matching.MatchComparison.GetCompareType(keyColumn.DataType);
 
         // At most one key per row is collected.
         values.Capacity = this.m_table.Count * 1;

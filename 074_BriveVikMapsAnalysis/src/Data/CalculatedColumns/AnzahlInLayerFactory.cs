@@ -3,6 +3,7 @@ using System.Linq;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.Common.Interfaces.ControlBehaviour;
 
 namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
     public static class AnzahlInLayerFactory {

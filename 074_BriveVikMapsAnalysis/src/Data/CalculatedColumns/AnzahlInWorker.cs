@@ -138,7 +138,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
                 _CurrentPoints.insert(_pt);
             }
             // The key comparer decides which row keys share one cached count.
-            m_datencache = new Dictionary<object, int>(1000, Common.Comparison.LTGeneralKeyComparer.Instance);
+            m_datencache = new Dictionary<object, int>(1000, BriveVik.Common.Comparison.LTGeneralKeyComparer.Instance);
         }
 
         public IAnzahlInTarget Layer { get; set; }

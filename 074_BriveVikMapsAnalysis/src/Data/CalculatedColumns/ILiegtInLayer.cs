@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using BriveVik.Common.Components.HistoryManagement;
-using BriveVik.Common.Services;
 using BriveVik.Drawing;
 
 namespace BriveVik.Maps.Analysis.Data.CalculatedColumns;

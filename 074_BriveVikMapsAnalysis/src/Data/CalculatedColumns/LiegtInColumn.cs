@@ -156,13 +156,13 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
         /// </summary>
         public override void ReadXml(XmlReader reader)
         {
-            var _helper = new Common.Xml.LTXmlReaderHelper(reader);
+            var _helper = new BriveVik.Common.Xml.LTXmlReaderHelper(reader);
             _helper.ReadElements(base.ReadXml);
         }
 
         public override void WriteXml(XmlWriter writer)
         {
-            var _helper = new Common.Xml.LTXmlWriterHelper(writer);
+            var _helper = new BriveVik.Common.Xml.LTXmlWriterHelper(writer);
             _helper.WriteBaseClass(base.WriteXml);
         }
 

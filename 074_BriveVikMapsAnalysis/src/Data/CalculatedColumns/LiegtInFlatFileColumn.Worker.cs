@@ -4,10 +4,8 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Data;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Aggregation;
-using BriveVik.Maps.Analysis.Data.Metadata;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Providers;
@@ -18,7 +16,6 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Common.Logging;
-using BriveVik.Data.Common.Deprecated;
 
 namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
 {

@@ -6,11 +6,9 @@ using BriveVik.Drawing.Drawing2D;
 using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.ComponentModel.ReadyStatePattern;
-using BriveVik.Common.Data;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Aggregation;
-using BriveVik.Maps.Analysis.Data.Metadata;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Providers;
@@ -22,6 +20,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Layout.Styles;
 using System.Linq;
 using BriveVik.Maps.Layout;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
 {

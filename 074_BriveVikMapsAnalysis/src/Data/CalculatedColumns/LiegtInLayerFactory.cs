@@ -1,10 +1,8 @@
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Data;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Aggregation;
-using BriveVik.Maps.Analysis.Data.Metadata;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;
 using BriveVik.Maps.Providers;

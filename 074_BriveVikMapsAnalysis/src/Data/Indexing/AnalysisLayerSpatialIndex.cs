@@ -5,7 +5,6 @@ using System.Linq;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Projection;
-using BriveVik.Maps.Analysis.Data.Analysis;
 using BriveVik.Maps.Analysis.Data.ResultTables;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Providers;
@@ -17,6 +16,7 @@ using BriveVik.Maps.Analysis.Data.ResultTables.Internal;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.WindowlessComponents.Special;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Data.Indexing
 {

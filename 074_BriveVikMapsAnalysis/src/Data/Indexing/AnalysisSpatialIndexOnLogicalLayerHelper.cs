@@ -1,8 +1,6 @@
 using BriveVik.Maps.Analysis.Data;
-using BriveVik.Maps.Analysis.Data.Analysis;
 using BriveVik.Maps.Analysis.Data.ResultTables;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Workspace;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.Maps.Providers.Data.Indices;

@@ -7,5 +7,7 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
         public static string Datensatz { get { return "Datensatz"; } }
         public static string DiagrammSymbol { get { return "Diagrammsymbol"; } }
         public static string Fmt_DiagrammSymbolZu_0_1 { get { return "Diagrammsymbol zu {0} {1}"; } }
+        public static string Speiche { get { return "Speiche"; } }
+        public static string Rasterzelle { get { return "Rasterzelle"; } }
     }
 }

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
 
-using System.LTComponentExtensions;
+using static System.LTComponentExtensions;
 
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
@@ -33,6 +33,7 @@ using BriveVik.Maps.Providers.SpecialSupports;
 
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Layers.Elements
 {

@@ -20,6 +20,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DescriptionCache;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using BriveVik.Common.Extensions.Geometry;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;

@@ -26,6 +26,7 @@ using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Internal;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Editors;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues;
 using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
 {

@@ -9,7 +9,6 @@ using System.Xml;
 using BriveVik.Charts;
 using BriveVik.Classify;
 using BriveVik.Common;
-using BriveVik.Common.Components;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Design;
 using BriveVik.Common.Conversion;
@@ -20,7 +19,6 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Winforms;
 using BriveVik.Common.Xml;
-using BriveVik.CommonResources;
 using BriveVik.Data;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.AnalysisLegendDescriptionSupport;
@@ -35,6 +33,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
 using Color = BriveVik.Drawing.Color;
 using Pen = BriveVik.Drawing.Pen;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
 {

@@ -14,6 +14,7 @@ using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
+using BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 

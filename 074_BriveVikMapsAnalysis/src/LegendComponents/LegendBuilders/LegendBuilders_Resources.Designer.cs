@@ -44,6 +44,14 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders {
             }
         }
         
+        internal static string Layout
+        {
+            get
+            {
+                return ResourceManager.GetString("Layout", resourceCulture);
+            }
+        }
+
         /// <summary>
         ///   Looks up a localized string similar to Nicht klassifizierte Merkmale ebenfalls darstellen.
         /// </summary>

@@ -4,6 +4,7 @@ using BriveVik.Classify;
 using BriveVik.Common;
 using BriveVik.Common.Graphics;
 using BriveVik.Maps.Analysis.Properties;
+using Resources = BriveVik.Maps.Analysis.Properties.Resources;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
 {
@@ -63,7 +64,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
          if ( t == typeof ( ChartSizeLegendBuilder))
             return Resources.ChartSizeLegendBuilderXaml;
          // Unknown types get the shared error image, not null.
-         return Common.Resources.Error;
+         return BriveVik.Common.Resources.Error;
       }
 
       public static IIconProvider GetIconProvider( Type t)

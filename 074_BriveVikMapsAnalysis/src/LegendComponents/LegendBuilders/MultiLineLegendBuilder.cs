@@ -17,7 +17,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Common.Scripting.UI;
 using BriveVik.Drawing;
-using BriveVik.Drawing.Serialization;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Internal;
@@ -36,6 +35,8 @@ using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementa
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilders;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
 using BriveVik.Drawing.Design;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders {
 
@@ -190,7 +191,7 @@ public class MultiLineLegendBuilder :
 
 		// In manual mode the user's values drive the conversion. Otherwise the values of size and
 		// gradient descriptions are copied into the manual list so they can be edited later.
-		if (IsManual(LegendSampleValueMode)) {
+		if (LegendSampleValueMode.IsManual()) {
 			converter.SampleValues = ManualSampleValues.GetValues();
 		} else {
 			if ((description is SizeCalculationDescription) || (description is ColorGradientDescription)) {
@@ -456,7 +457,7 @@ public class MultiLineLegendBuilder :
 			doesSupportUiD = true;
 		}
 
-		if (IsManual(LegendSampleValueMode)) {
+		if (LegendSampleValueMode.IsManual()) {
 			doesSupportUiD = true;
 		}
 
@@ -1066,7 +1067,7 @@ public class MultiLineLegendBuilder :
 	/// </summary>
 	public bool PseudoValsHaveEffect(ILegendDescription ld) =>
 			ld.IsStetig()
-			&& IsManual(LegendSampleValueMode);
+			&& LegendSampleValueMode.IsManual();
 
 	[CategoryResAttribute("Inhalt")]
 						[LTPropertyResAttribute("PseudoValueLabelling", Condition = "Stetig")]

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using BriveVik.Common.Collections;
 using BriveVik.Common.Conversion;
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
 using BriveVik.WindowlessComponents.Special.Predefined;

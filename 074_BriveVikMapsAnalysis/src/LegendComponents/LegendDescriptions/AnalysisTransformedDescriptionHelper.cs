@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Internal;
 using BriveVik.WindowlessComponents.Special.Predefined;

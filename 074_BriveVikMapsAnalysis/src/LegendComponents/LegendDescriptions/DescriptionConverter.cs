@@ -7,6 +7,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.Drawing;
 using System.ComponentModel;
+using System.Collections.Generic;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions {
 

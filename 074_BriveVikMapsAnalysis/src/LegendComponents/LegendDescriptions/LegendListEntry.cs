@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using BriveVik.Common.Collections;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
+using DrawSampleArgs = BriveVik.WindowlessComponents.Special.Predefined.Legends.DrawSampleArgs;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 {

@@ -4,6 +4,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilders;
+using DrawSampleArgs = BriveVik.WindowlessComponents.Special.Predefined.Legends.DrawSampleArgs;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 {

@@ -1,6 +1,6 @@
 namespace BriveVik.Maps.Analysis.LegendComponents.VisibilityControllers
 {
-    using Common.ComponentModel;
+    using BriveVik.Common.ComponentModel;
     using WindowlessComponents;
     using WindowlessComponents.Special.Predefined.Legends;
     using WindowlessComponents.Special.Predefined.Legends.VisibilityControllers;

@@ -22,11 +22,13 @@ using BriveVik.Drawing.Winforms;
 using System.Linq;
 using Special = BriveVik.WindowlessComponents.Special;
 using Intervall = BriveVik.Maps.Analysis.LegendComponents.WindowlessControls.BostonGridMatrixInternals.IntervallManager.Intervall;
+using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 {
-    public class BostonGridMatrix : WindowlessComponent, Special.Predefined.Decoration.IFixableLocation,
-        Special.Predefined.ITextualMultilineElement, ISubordinateComponent, Special.Predefined.Legends.Mouse.ILegendEntryHitInfo, IHighlightableRegions
+    public class BostonGridMatrix : WindowlessComponent, BriveVik.WindowlessComponents.Special.Predefined.Decoration.IFixableLocation,
+        BriveVik.WindowlessComponents.Special.Predefined.ITextualMultilineElement, ISubordinateComponent, BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse.ILegendEntryHitInfo, IHighlightableRegions
     {
         [Flags]
         public enum AxisCaptionSpaceParts
@@ -551,7 +553,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
         /// Hit regions are only filled while drawing, and internalDrawContent clears them at its
         /// start, so results reflect the last paint.
         /// </summary>
-        LegendBuilderHitInfo Special.Predefined.Legends.Mouse.ILegendEntryHitInfo.GetHitInfosForPoint(PointF pt)
+        LegendBuilderHitInfo BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse.ILegendEntryHitInfo.GetHitInfosForPoint(PointF pt)
         {
             return this.EntryHitInfoManager.GetHitInfo(pt);
         }
@@ -821,7 +823,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
                     g.DrawLine(penLines, frtCell.Right, frtCell.Top, frtCell.Right, frtCell.Bottom);
                 }
             }
-            this.EntryHitInfoManager.Add(frtCell, new Special.Predefined.Legends.Mouse.LegendBuilderHitInfo(this.KlassifizierungDescription, entry));
+            this.EntryHitInfoManager.Add(frtCell, new BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse.LegendBuilderHitInfo(this.KlassifizierungDescription, entry));
 
             if (!string.IsNullOrWhiteSpace(this.BoxLabel) && hitCount >= 0)
             {
@@ -830,7 +832,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
                 {
                     // Tab stops are set on the shared static format before drawing so
                     // pipe-separated columns line up; this changes s_sfCenter for every instance.
-                    Special.Predefined.Legends.DefaultImplementations.Scripting.ColumnSplitter.SetTabStops(this.BoxLabel, this.Font, s_sfCenter);
+                    BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.Scripting.ColumnSplitter.SetTabStops(this.BoxLabel, this.Font, s_sfCenter);
                 }
 
                 TextPaint.Draw(g, text, Font, TextBrush, frtCell, s_sfCenter);
@@ -1559,7 +1561,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
         /// The scripting context is set only for this call and reset afterwards, so no entry
         /// context is kept.
         /// </summary>
-        private string GetBoxLabelEvaluated(Special.Predefined.Legends.ILegendListEntry entry)
+        private string GetBoxLabelEvaluated(BriveVik.WindowlessComponents.Special.Predefined.Legends.ILegendListEntry entry)
         {
             IScriptingContextProvider ecp = this.WerteklasseEntryContextProvider?.GetWerteklasseEntryContextProvider(KlassifizierungDescription, entry);
 
@@ -1589,7 +1591,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             {
                 if (TreatPipesAsTabstops)
                 {
-                    Special.Predefined.Legends.DefaultImplementations.Scripting.ColumnSplitter.SetTabStops(this.BoxLabel, this.Font, s_sfCenter);
+                    BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.Scripting.ColumnSplitter.SetTabStops(this.BoxLabel, this.Font, s_sfCenter);
                 }
 
                 foreach (ClassEntry entry in KlassifizierungDescription.Entries)

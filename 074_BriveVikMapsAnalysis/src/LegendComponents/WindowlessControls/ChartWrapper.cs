@@ -11,6 +11,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
 using Matrix = BriveVik.Drawing.Drawing2D.Matrix;
+using ControlBehaviour = BriveVik.Common.Interfaces.ControlBehaviour;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
 

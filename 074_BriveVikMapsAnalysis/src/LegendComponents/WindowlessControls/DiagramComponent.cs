@@ -3,6 +3,7 @@ using BriveVik.Charts;
 using BriveVik.Charts.Internal;
 using BriveVik.Drawing;
 using BriveVik.WindowlessComponents;
+using DoubleArrayConverter = BriveVik.Charts.Internal.DoubleArrayConverter;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 {

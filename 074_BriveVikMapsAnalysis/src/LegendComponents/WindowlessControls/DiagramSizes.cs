@@ -12,6 +12,8 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
+using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+using ControlBehaviour = BriveVik.Common.Interfaces.ControlBehaviour;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 {

@@ -1,16 +1,12 @@
 using BriveVik.Common;
-using BriveVik.Common.ComponentModel.Localization;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.Localization;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.IO;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;
-using BriveVik.Common.Localization;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Drawing;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Localization;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {

@@ -1,8 +1,6 @@
 using BriveVik.Common;
-using BriveVik.Common.ComponentModel.Localization;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.Localization;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Interfaces;
@@ -13,7 +11,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Localization;
 using System;
 using System.Xml;
 using Rectangle = BriveVik.Drawing.Rectangle;

@@ -1,11 +1,8 @@
 using BriveVik.Common;
-using BriveVik.Common.ComponentModel.Localization;
-using BriveVik.Common.Graphics.Localization;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.WindowlessComponents.Localization;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Graphics;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.LegendComponents;

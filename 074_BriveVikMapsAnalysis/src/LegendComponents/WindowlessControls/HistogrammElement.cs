@@ -14,7 +14,6 @@ using BriveVik.Drawing.Text;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
-using BriveVik.WindowlessComponents.Special.Predefined.Legends.Internal;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.Scripting;
 using BriveVik.WindowlessComponents.Special.Scripting;

@@ -21,6 +21,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
     using System.ComponentModel;
     using System.Linq;
     using System.Xml;
+    using FontHelper = System.FontHelper;
+    using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+    using Mirroring = BriveVik.WindowlessComponents.Special.Predefined.Mirroring;
+    using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
     /// <summary>
     /// Draws the gradient bar with labelled sample values and tick lines, and registers one hit

@@ -4,13 +4,9 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.ComponentModel;
 
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.Placeable;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.LegendComponents;
 
-using BriveVik.Maps.Analysis.WindowlessControls;
-using BriveVik.Maps.Analysis.WindowlessControls.Wizzards;
-using BriveVik.Maps.Layout.Config;
 using BriveVik.Maps.Layout;
 
 using BriveVik.Drawing;

@@ -5,15 +5,12 @@ using BriveVik.Common.Conversion;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Geometry;
-using BriveVik.Common.Enclosure;
-using BriveVik.Common.Graphics.Diagram;
 using BriveVik.Common.Graphics.Text;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Special.Selektion;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls

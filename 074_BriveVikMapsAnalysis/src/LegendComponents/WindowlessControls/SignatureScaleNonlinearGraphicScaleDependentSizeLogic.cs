@@ -4,8 +4,6 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
-using BriveVik.WindowlessComponents.Special.Predefined.Symbology;
-using BriveVik.Maps.Transformation.Model;
 
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {

@@ -5,5 +5,8 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
     {
         public static string KlassifizierungMeasuremtUnits_LayerMetric { get { return "Kartenmaßeinheit"; } }
         public static string KlassifizierungMeasuremtUnits_MeasurementTarget { get { return "Ausgabemaßeinheit"; } }
+        public static string WeightingMode_WeightConstant { get { return "Konstant"; } }
+        public static string WeightingMode_WeightLinearDegressive { get { return "Linear abnehmend"; } }
+        public static string WeightingMode_WeightQuadraticDegressive { get { return "Quadratisch abnehmend"; } }
     }
 }

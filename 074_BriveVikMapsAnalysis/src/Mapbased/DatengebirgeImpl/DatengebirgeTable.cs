@@ -24,6 +24,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Maps.Analysis.Data.Common;
 
 
 namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl

@@ -614,7 +614,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			// Only a fresh initialization with exactly one classification gets 10 equidistant
 			// classes. The colors are saved and restored around that step so the user's colors
 			// survive.
-			if ((reason == InitializeAnalysisWithDefaultsReasons.Initialization) && (dat.Klassifizierung.Count == 1))
+			if ((reason == InitializeAnalysisWithDefaultsReasons.InitializeNew) && (dat.Klassifizierung.Count == 1))
 			{
 				try
 				{

@@ -23,7 +23,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			elf.Properties.ReferenceComponent = elf.Layer;
 			return elf;
 		}
-		protected override void SpecialInitLabellingPage(PageLabelling2 page)
+		protected override void SpecialInitLabellingPage(PageLabelling page)
 		{
 			base.SpecialInitLabellingPage(page);
 			SetPropertyPageText(page, MapbasedAnalysisEditors_Resources.Linienbeschriftung);

@@ -6,7 +6,6 @@ using BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Common.Graphics;
 using BriveVik.Classify;
-using BriveVik.Maps.Analysis.Mapbased.Resources;
 
 
 namespace BriveVik.Maps.Analysis.Mapbased.Editors

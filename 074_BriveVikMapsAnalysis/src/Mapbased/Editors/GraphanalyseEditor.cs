@@ -1,16 +1,11 @@
 using BriveVik.Common;
-using BriveVik.Common.Base.Commanding;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Providers;
-using BriveVik.Common.Graphics.TextData;
 using System.Windows.Forms;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Common.Controls.Ui.Editors;
-using BriveVik.Maps.Analysis.Common.Data.Ui.Editors;
 using BriveVik.Data;
 using BriveVik.Common.Graphics.BitmapHelper;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.MapObjects.MapObjectHelpers;
 
 namespace BriveVik.Maps.Analysis.Mapbased.Editors
 {

@@ -146,10 +146,10 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			// zu konfigurieren
 			return false;
 		}
-		protected virtual void SpecialInitLabellingPage(PageLabelling2 page)
+		protected virtual void SpecialInitLabellingPage(PageLabelling page)
 		{
 		}
-		protected ltWinForm.Control/*true type: PageLabelling2*/ InsertLabellingPage(List<ltWinForm.UserControl> l, string name, string erlaeuterung)
+		protected ltWinForm.Control/*true type: PageLabelling*/ InsertLabellingPage(List<ltWinForm.UserControl> l, string name, string erlaeuterung)
 		{
 			var la = m_analysis as ILabelledAnalysis;
 			// Returns null and adds no page when the analysis cannot be labelled; callers must
@@ -157,7 +157,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			if(la == null || !la.SupportsLabelling())
 				return null;
 
-			var pLab = new PageLabelling2();
+			var pLab = new PageLabelling();
 			SetPropertyPageText(pLab, name);
 			pLab.Analyse = m_analysis;
 			if(erlaeuterung != null)
@@ -167,7 +167,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			l.Add(pLab);
 			return pLab;
 		}
-		protected ltWinForm.Control InsertTooltipPage(List<ltWinForm.UserControl> l, string name, string erlaeuterung)
+		protected ltWinForm.Control InsertTooltipPage(List<ltWinForm.UserControl> l, string name, string erlaeuterung = null)
 		{
 			var pLab = new PageTooltip();
 			SetPropertyPageText(pLab, name);

@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			pkl.EditCtrl.CustomTagType = typeof(SizelessFont);
 			pkl.EditCtrl.SetSizeTypeConverter(new Lt.Common.TypeConverter.SizeDoubleConverterCmButShowPt());
 		}
-		protected override void SpecialInitLabellingPage(PageLabelling2 page)
+		protected override void SpecialInitLabellingPage(PageLabelling page)
 		{
 			base.SpecialInitLabellingPage(page);
 			// The labelling page is titled as the text page, and its property section is hidden.

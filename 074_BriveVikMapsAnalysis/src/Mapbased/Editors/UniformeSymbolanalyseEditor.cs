@@ -8,10 +8,8 @@ using System.Collections.Generic;
 using BriveVik.Classify;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics.TransparentImage;
-using BriveVik.Maps.Analysis.Accessories;
 using BriveVik.Maps.Analysis.PropertyPages;
 
-using BriveVik.Maps.Analysis.Mapbased.Resources;
 
 using BriveVik.Common.Winforms;
 

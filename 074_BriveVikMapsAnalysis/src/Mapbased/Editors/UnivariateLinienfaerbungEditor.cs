@@ -9,7 +9,6 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Common.Graphics;
-using BriveVik.Maps.Analysis.Mapbased.Resources;
 using BriveVik.Common.Winforms;
 
 

@@ -3,13 +3,10 @@ using System.Windows.Forms;
 
 using BriveVik.Classify.WinForms.UI.EditCtrlCommands;
 
-using BriveVik.Maps.Analysis.Accessories;
 
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.Common.SymbolSets;
-using BriveVik.Maps.Analysis.AnalyseMapObjects.Editors;
 using BriveVik.Maps.Analysis.PropertyPages;
-using BriveVik.Maps.Analysis.Mapbased.Resources;
 using BriveVik.Maps.Analysis.Layers;
 
 

@@ -3,15 +3,12 @@ using System.Windows.Forms;
 using BriveVik.Classify;
 using BriveVik.Classify.WinForms.UI;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.Fonts;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Common.TypeConverter;
-using BriveVik.Maps.Analysis.Accessories;
 
-using BriveVik.Maps.Analysis.Mapbased.Resources;
 
 
 namespace BriveVik.Maps.Analysis.Mapbased.Editors
@@ -47,7 +44,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 					pk.EditCtrl.SetSizeTypeConverter(new SizeDoubleConverterCmButShowPt());
 				}
 
-				PageLabelling2 pl = ucs[i]  as PageLabelling2;
+				PageLabelling pl = ucs[i]  as PageLabelling;
 				if (pl != null)
 				{
 					SetPropertyPageText(pl, MapbasedAnalysisEditors_Resources.TextSymAnalysisTextPage);

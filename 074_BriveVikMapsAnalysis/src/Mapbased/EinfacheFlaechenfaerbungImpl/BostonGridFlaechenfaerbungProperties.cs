@@ -7,27 +7,20 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Data.ResultTables;
 
 using BriveVik.Maps;
-using BriveVik.Maps.Layout.Fills;
 using BriveVik.Maps.Layout.Styles;
 
 using BriveVik.Classify;
-using BriveVik.Classify.FillColorizer;
 using BriveVik.Classify.WinForms;
-using BriveVik.Classify.WinForms.Colorizer;
 
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TypeEditors;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.ReadStatusInfo;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
-using BriveVik.Common.Windows;
-using BriveVik.Common.Windows.Forms;
 using BriveVik.Common.Xml;
 
 using BriveVik.WindowlessComponents;

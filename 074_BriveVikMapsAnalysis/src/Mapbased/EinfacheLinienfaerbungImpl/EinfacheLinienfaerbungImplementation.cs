@@ -7,22 +7,18 @@ using System.Xml.Serialization;
 using BriveVik.Data.Aggregation;
 using BriveVik.Maps.Analysis.Common;
 
-using BriveVik.Maps.Layout.Fills;
 using BriveVik.Maps.Layout.Styles;
 
 
 using BriveVik.Classify;
-using BriveVik.Classify.WinForms.Colorizer;
-using BriveVik.Classify.FillColorizer;
 
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TypeEditors;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Xml;

@@ -5,14 +5,10 @@ using System.ComponentModel;
 using BriveVik.Maps.Providers;
 
 using BriveVik.Common;
-using BriveVik.Common.Compatibility;
-using BriveVik.Common.Drawing;
 
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.EntityModel;
 using BriveVik.Data.Matching;
-using BriveVik.Data.Matching.Filters;
 using BriveVik.Data.Matching.Tags;
 
 using BriveVik.GeocoderService.Models;

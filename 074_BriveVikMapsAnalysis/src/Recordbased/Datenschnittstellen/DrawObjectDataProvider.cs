@@ -2,8 +2,6 @@ namespace BriveVik.Maps.Analysis.Recordbased.Datenschnittstellen
 {
   using System;
 
-  using BriveVik.Common.Drawing;
-  using BriveVik.Common.Drawing.SizeCalculation;
   using BriveVik.Common.Logging;
   using BriveVik.Common.TypeConverter;
   using BriveVik.Data.Common;

@@ -40,7 +40,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       if (m_ppKlass == null || m_resultTable == null) return;
       // change in der Datentabelle --> Klasseneditor aktulisieren
       m_ppKlass.SetDaten(
-        m_resultTable.Columns[1] as TypedData,
+        (TypedData)m_resultTable.Columns[1],
         PageKlassifizierung.DataChangeModes.Change);
     }
 
@@ -104,7 +104,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       SetPropertyPageText(m_ppKlass, RecordbasedAnalysisEditors_Resources.Rasterfaerbung);
 
       m_ppKlass.EditCtrl.EditedFeature = EditedFeature.Color;
-      m_ppKlass.EditCtrl.FilterVerteilungen = this.AllowVerteilung;
+      m_ppKlass.EditCtrl.FilterVerteilungen = AllowVerteilung;
       m_ppKlass.DataColumnName = m_ra.DataColumnNames[0];
       m_ppKlass.ShowAggregationMode = true;
       m_ppKlass.AggregationMode = m_ra.RasteranalyseImplementation.AggregationMode;
@@ -115,7 +115,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       // Column 1 of the result table is the data the class editor classifies. The change handlers
       // reload the same column.
       m_ppKlass.SetDaten(
-        m_resultTable.Columns[1] as TypedData,
+        (TypedData)m_resultTable.Columns[1],
         PageKlassifizierung.DataChangeModes.Initialization);
 
       base.SetEditCtrlDescription(m_ppKlass, this.m_ra);
@@ -174,7 +174,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       this.m_ra.DataColumnNames[0] = pkl.DataColumnName;
       this.m_ra.RasteranalyseImplementation.AggregationMode = pkl.AggregationMode;
       this.m_ppKlass.SetDaten(
-        m_resultTable.Columns[1] as TypedData,
+        (TypedData)m_resultTable.Columns[1],
         PageKlassifizierung.DataChangeModes.Change);
     }
 

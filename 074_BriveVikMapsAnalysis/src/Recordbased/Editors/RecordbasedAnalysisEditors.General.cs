@@ -23,7 +23,8 @@ using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Analysis.Common.Editors;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Maps.Analysis.PropertyPages.AutomaticInitialization;
-using BriveVik.Maps.Analysis.AutomaticDataAnalyzer.Helpers;
+using IMultiChartEditor = BriveVik.Charts.Winforms.IMultiChartEditor;
+using BriveVik.Maps.Analysis.Common.LogicalLayerModel;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Editors
 {
@@ -508,7 +509,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
         {
         }
 
-        protected override void SpecialInitLabellingPage(PageLabelling2 page)
+        protected override void SpecialInitLabellingPage(PageLabelling page)
         {
             base.SpecialInitLabellingPage(page);
             SetPropertyPageText(page, RecordbasedAnalysisEditors_Resources.Linienbeschriftung);

@@ -34,6 +34,14 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       }
     }
     
+    internal static string EinheitlicheSymbole
+    {
+        get
+        {
+            return ResourceManager.GetString("EinheitlicheSymbole", resourceCulture);
+        }
+    }
+
     internal static string AmpelFast {
       get {
         return ResourceManager.GetString("AmpelFast", resourceCulture);

@@ -4,15 +4,12 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
   using System.Windows.Forms;
 
   using BriveVik.Classify.WinForms.UI.EditCtrlCommands;
-  using BriveVik.Common.Drawing;
   using BriveVik.Common.TypeConverter;
   using BriveVik.Data.Common;
-  using BriveVik.Data.Expressions;
   using BriveVik.Data.Matching.Tags;
   using BriveVik.Maps.Analysis.Common;
   using BriveVik.Maps.Analysis.Common.SymbolSets;
   using BriveVik.Maps.Analysis.PropertyPages;
-  using BriveVik.Maps.Analysis.Recordbased.Analysen;
 
   /// <summary>
   /// Zuständig für das Zeichnen der Daten-Symbole
@@ -62,7 +59,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       pkl.EditCtrl.SetSizeTypeConverter(new SizeDoubleConverterCmButShowPt());
     }
 
-    protected override void SpecialInitLabellingPage(PageLabelling2 page)
+    protected override void SpecialInitLabellingPage(PageLabelling page)
     {
       base.SpecialInitLabellingPage(page);
       SetPropertyPageText(page, RecordbasedAnalysisEditors_Resources.Text);
@@ -97,7 +94,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
         // pages.
         if (uc is PageKlassifizierung)
           RemovePage(uc, retVal);
-        if (uc is PageLabelling2)
+        if (uc is PageLabelling)
           RemovePage(uc, retVal);
       }
       return retVal;

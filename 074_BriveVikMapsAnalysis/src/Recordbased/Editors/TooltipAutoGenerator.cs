@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
       // The caption is null for a column not in the table, and AppendFormat writes null as empty
       // text.
       tag.ColumnCaption = (col == null) ? null : col.Caption;
-      tag.AggregationModeRequired = Tag.TriBool.Dontcare;
+      tag.AggregationModeRequired = Tag.TriBool.DontKnow;
       string text = tag.ToStringColumnName();
       if (hsColumns.Contains(text))
         return;

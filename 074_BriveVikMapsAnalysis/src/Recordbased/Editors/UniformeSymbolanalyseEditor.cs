@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using BriveVik.Maps.Analysis.PropertyPages;
 using BriveVik.Classify;
 using BriveVik.Common.Graphics.TransparentImage;
-using Resources;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Editors{
     public class UniformeSymbolanalyseEditor:UnivariateSymbolanalyseEditor{

@@ -34,7 +34,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors{
                     pk.EditCtrl.SetSizeTypeConverter(new BriveVik.Common.TypeConverter.SizeDoubleConverterCmButShowPt());
                 }
 
-                PageLabelling2 pl=coll[lcv] as PageLabelling2;
+                PageLabelling pl=coll[lcv] as PageLabelling;
                 if(pl!=null){
                     SetPropertyPageText(pl,RecordbasedAnalysisEditors_Resources.Text);
                     // The labelling page is renamed to Text and its properties are hidden.

@@ -4,6 +4,7 @@ using BriveVik.Data;
 using BriveVik.Common.ComponentModel;
 using System.Xml.Serialization;
 using System.Drawing;
+using BriveVik.Maps.Analysis.Bindings;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
@@ -13,7 +12,6 @@ using BriveVik.Common.ComponentModel.ReadyStatePattern;
 using BriveVik.Data.Common;
 using System.Data;
 using BriveVik.Data.Common.Indexing;
-using BriveVik.Data.Common.Sorting;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Bindings;
 using BriveVik.Maps.Providers;
@@ -21,6 +19,7 @@ using BriveVik.Maps.Providers.Data.Indices;
 using BriveVik.Maps.Services.Geocoding;
 using BriveVik.Projection;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder.Internal;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 {

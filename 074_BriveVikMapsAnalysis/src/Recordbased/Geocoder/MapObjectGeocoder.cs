@@ -67,7 +67,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
     {
       List<BindingDescriptor> lst = new List<BindingDescriptor>();
       // Reports the layer as a used dependency so that bindings can track it.
-      lst.Add(new BindingDescriptor(this, nameof(Layer), Layer, BindingDescriptorType.Uses));
+      lst.Add(new BindingDescriptor(this, nameof(Layer), Layer, BriveVik.Maps.Analysis.Bindings.BindingDescriptorType.Uses));
       return lst;
     }
 

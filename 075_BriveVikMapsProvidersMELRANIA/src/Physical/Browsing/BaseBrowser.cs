@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using BriveVik.BrinoVik;
-using BriveVik.Maps.Providers.Physical;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Browsing
 {

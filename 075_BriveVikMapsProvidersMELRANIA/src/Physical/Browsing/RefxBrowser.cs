@@ -52,7 +52,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Browsing
 
                String strFileNameWithoutExtension = Path.GetFileNameWithoutExtension(file).ToUpperInvariant();
                // Tier numbers start at 1 and stop before LayerCount.
-               for (ushort ebene = 1; ebene < refxInfo.LayerCount; ebene++)
+               for (ushort ebene = 1; ebene < refxInfo.Value.LayerCount; ebene++)
                {
                   physical.SetFinestTier(ebene);
 
@@ -61,7 +61,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Browsing
                   var addBr = new List<BrowseResult>();
                   // Layer infos run in the reverse order of tier numbers. With a LayerCount of 4,
                   // tier 1 reads index 3 and tier 3 reads index 1.
-                  RefxLayerInfo layer = refxInfo.LayerInfos[(Int32)refxInfo.LayerCount - ebene];
+                  RefxLayerInfo layer = refxInfo.Value.LayerInfos[(Int32)refxInfo.Value.LayerCount - ebene];
                   BrowseResult refxBrowseResult = new BrowseResult();
                   refxBrowseResult.provider = "MELRANIA";
                   // The layer result uses the full connection string, not the info-mode one, with

@@ -2,7 +2,7 @@ using System.IO;
 using BriveVik.Common.Interfaces;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Physical;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 {

@@ -19,7 +19,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Maps.Layout.Styles.MapCreationSupport;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.Creation.Snapping;
-using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.HardcodedSymbols;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
 using BriveVik.Maps.Providers.Masks;
@@ -27,6 +26,7 @@ using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Projection;
 using static BriveVik.Projection.DistanceCalculation;
 using FontHelper = System.FontHelper;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 	/// <summary>

@@ -10,7 +10,6 @@ using BriveVik.Maps.Providers.Creation;
 using BriveVik.Common;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
-using BriveVik.Maps.Providers.MELRANIA.Physical.Creation.Grenztypen;
 using Physical_Creation_Resources = BriveVik.Maps.Providers.MELRANIA.Physical.Creation.Physical_Creation_Resources;
 using BriveVik.Common.PropertyGrid;
 

@@ -7,11 +7,9 @@ using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.TypeEditors;
-using BriveVik.Common.Drawing;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers.MELRANIA.Physical;
-using BriveVik.Common.ItemModel;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 {

@@ -11,7 +11,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
-using BriveVik.GeoMap;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Layout;
@@ -21,7 +20,6 @@ using BriveVik.Maps.Providers.MELRANIA.Physical.Refx;
 using BriveVik.Projection;
 
 using System.Globalization;
-using BriveVik.Common.Localization;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 {

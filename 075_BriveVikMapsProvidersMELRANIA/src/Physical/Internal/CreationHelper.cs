@@ -8,7 +8,6 @@ using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Layout.ElementProperties;
-using BriveVik.Maps.Layout.Interfaces;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.MELRANIA.Converter;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;

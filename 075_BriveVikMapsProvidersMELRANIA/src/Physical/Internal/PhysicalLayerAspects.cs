@@ -12,6 +12,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
         Areas,
         Borders,
         Texts,
-        Symbols
+        Symbols,
+
+        // Other names the callers use for the value above: no aspect, i.e. the whole layer.
+        Undefined = Unspecified,
+        All = Unspecified
     }
 }

@@ -8,7 +8,6 @@ using System.Xml;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.Browsing;
-using BriveVik.Maps.Providers.Event.ProgressEvent;
 using BriveVik.Maps.Providers.MELRANIA.Browsing;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using BriveVik.Common.Logging;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
-using BriveVik.GeoMap;
 using BriveVik.Geometry;
 using BriveVik.BrinoVik;
 using System;

@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 
-using BriveVik.Common.ItemModel;
 using BriveVik.BrinoVik;
 
 namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects

@@ -6,7 +6,6 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Graphics.Win32;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
 using BriveVik.Common.TypeConverter;

@@ -15,7 +15,6 @@ using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
-using BriveVik.CommonResources;
 using BriveVik.Drawing.Design;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Xml;

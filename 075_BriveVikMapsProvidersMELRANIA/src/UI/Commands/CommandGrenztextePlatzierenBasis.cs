@@ -5,7 +5,6 @@ using BriveVik.Common.Graphics;
 using System.Windows.Forms;
 using BriveVik.Geometry;
 using BriveVik.Drawing;
-using BriveVik.CommonResources;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Maps.Providers.Properties;
 

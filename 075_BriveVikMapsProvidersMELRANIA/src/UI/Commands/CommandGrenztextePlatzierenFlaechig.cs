@@ -7,7 +7,6 @@ using System.Linq;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.ObjectModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.UIElements;

@@ -9,7 +9,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.ObjectModel;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.UIServices;
 using BriveVik.Drawing;

@@ -2,7 +2,6 @@ using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Common.Interfaces.ControlBehaviour;
-using BriveVik.Common.Interfaces.Behaviour;
 using BriveVik.Common.EventHandlers;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands

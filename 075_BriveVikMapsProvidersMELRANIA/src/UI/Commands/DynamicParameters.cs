@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using BriveVik.UI;
-using BriveVik.UI.Creation.DynamicParameters;
 using BriveVik.Common.Resources;
 using BriveVik.BrinoVik;
 using BriveVik.Common;
 using BriveVik.Common.Controls;
-using BriveVik.CommonResources.Control.TypeEditor;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 {

@@ -10,7 +10,6 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Sample.AggregateData;
 using BriveVik.Data.Common;
 
 namespace BriveVik.Maps.Aggregation.AggregateData.Integrity

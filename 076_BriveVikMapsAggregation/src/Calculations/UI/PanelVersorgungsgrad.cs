@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using BriveVik.Projection.Spatial;
 using BriveVik.Geometry;
 using BriveVik.Maps.Layout;
 using BriveVik.Common.Conversion;

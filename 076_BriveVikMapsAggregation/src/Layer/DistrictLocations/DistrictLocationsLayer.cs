@@ -9,17 +9,13 @@ using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Common;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Interfaces.PropertyHandling;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.ComponentModel.Miscellaneous;
-using BriveVik.Maps.Layer;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Providers.Masks;
-using BriveVik.Maps.MapCanvas;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Aggregation.Layer.DistrictLocations.Layout;
@@ -202,7 +198,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DistrictLocations
 			IDualReference referenceDualReference = this.Structure.DualReference;
 			foreach(object keySeg in referenceDualReference.ContainedSegments(key))
 			{
-				IReferenceLock lockc = referenceCapabilities.GetSpecificReferenceLock(keySeg, key);
+				ReferenceLockStates lockc = referenceCapabilities.GetSpecificReferenceLock(keySeg, key);
 				// A new brush is created on every call that finds a lock.
 				if(lockc.Locked)
 					return new SolidBrush(Color.DarkGray);
@@ -242,7 +238,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DistrictLocations
 			// One pixel less in each direction keeps the anti-aliased symbol edge inside the
 			// bitmap.
 			s.Width-=1;s.Height-=1;
-			Common.Graphics.TransparentImage.TransparentImageDrawArgs di = new Common.Graphics.TransparentImage.TransparentImageDrawArgs(gr, s, new PointF(s.Width/2.0f, s.Height/2.0f), Color.Gray);
+			BriveVik.Common.Graphics.TransparentImage.TransparentImageDrawArgs di = new BriveVik.Common.Graphics.TransparentImage.TransparentImageDrawArgs(gr, s, new PointF(s.Width/2.0f, s.Height/2.0f), Color.Gray);
 			
 			pl.TransparentImage.DrawImages(di);
 

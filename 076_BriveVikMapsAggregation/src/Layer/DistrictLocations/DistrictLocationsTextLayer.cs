@@ -7,9 +7,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TypeEditors;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Commands;
 
-using BriveVik.Maps.Layer;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
@@ -17,7 +15,6 @@ using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
 using BriveVik.Maps.Aggregation.Elements.DistrictLocations;
-using BriveVik.Maps.Aggregation.Helper;
 using BriveVik.Maps.Aggregation.Layer.Helper;
 using BriveVik.Maps.Aggregation.Physical;
 using AggregationStructureEvents = BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents;

@@ -2,25 +2,20 @@ using System;
 
 using BriveVik.Common;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Commands;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.Labelling;
 using BriveVik.Common.Graphics.TypeEditors;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Interfaces.ControlBehaviour;
-using BriveVik.Common.ComponentModel.UndoRedo;
 
-using BriveVik.Maps.Layer;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Layout.Styles;
-using BriveVik.Maps.Layout.Commands;
 using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.Drawing;
 using BriveVik.Maps.Aggregation.Elements.DistrictLocations;
 using BriveVik.Maps.Aggregation.Layer.Helper;
-using BriveVik.Maps.Aggregation.Helper;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Aggregation.Physical;
 

@@ -8,7 +8,6 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Geometry;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
-using BriveVik.Drawing.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Projection;
@@ -51,7 +50,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
          if (args.BorderLayer.DefaultStyle.Equals(args.BorderLayer.OutwardStyle))
             return false;
 
-         if (args.DrawArgs.DrawingQuality == Common.Interfaces.ControlBehaviour.DrawingQualities.HighSpeed)
+         if (args.DrawArgs.DrawingQuality == BriveVik.Common.Interfaces.ControlBehaviour.DrawingQualities.HighSpeed)
             return false;
          
          return true;
@@ -198,7 +197,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
 
          // 1. Alle Punkte von Außenlinien in Hashtable
          Dictionary<PointF, LineTypes> hashAllePunkte =
-            new Dictionary<PointF, LineTypes>(args.BorderLayer.Structure.Elements.Count * 100);
+            new Dictionary<PointF, LineTypes>((int)args.BorderLayer.Structure.Elements.Count * 100);
 
          // The hairline width passed to Inflate. A transform element of 2 gives 50.
          float fScale = 100 / args.DrawArgs.Graphics.Transform.Elements[0];
@@ -214,7 +213,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
          if (!bInnenVisible && !bAussenVisible)
             return;
 
-         foreach (var district in args.BorderLayer.Elements)
+         foreach (ILayerElement district in args.BorderLayer.Elements)
          {
             if (!args.DrawArgs.Graphics.IsVisibleSafe(district.ParentPlacement))
                continue;
@@ -292,7 +291,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
          var ptsAussen = new List<PointF>(nCapacity);
          var typesAussen = new List<byte>(nCapacity);
          
-         foreach (var district in args.BorderLayer.Elements)
+         foreach (ILayerElement district in args.BorderLayer.Elements)
          {
             if (!args.DrawArgs.Graphics.IsVisibleSafe(district.ParentPlacement))
                continue;

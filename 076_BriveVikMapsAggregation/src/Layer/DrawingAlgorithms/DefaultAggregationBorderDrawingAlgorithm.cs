@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 
+using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles;
 
 

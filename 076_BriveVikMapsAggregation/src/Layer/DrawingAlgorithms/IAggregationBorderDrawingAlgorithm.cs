@@ -1,4 +1,3 @@
-using BriveVik.Maps.Providers.PhysicalLayers;
 
 namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
 {

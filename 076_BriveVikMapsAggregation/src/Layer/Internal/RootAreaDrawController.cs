@@ -190,7 +190,7 @@ namespace BriveVik.Maps.Aggregation.Layer.Internal
                 return (Brush)letzterMultiBrush.Clone();
             }
 
-            var retval = colors.ToArray().CreateWideHatchBrushOptimized(this.m_fMultiBrushHatchWidth, this.m_MultiBrushHatchStyle);
+            var retval = WideHatchBrushExtensions.CreateWideHatchBrushOptimized(colors.ToArray(), this.m_fMultiBrushHatchWidth, this.m_MultiBrushHatchStyle);
 
             letzteFarben = colors;
 

@@ -9,12 +9,10 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Defensive;
 using BriveVik.Common.EventHandlers;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Util;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Matching;
@@ -1106,6 +1104,8 @@ public abstract class PointStructureLogicalLayer : ILogicalLayer, IGeographicStr
             yield return new ScaleDependentStyleDescription(sds, OnGetScaleDependentStyleDescriptionChanging, OnGetScaleDependentStyleDescriptionChanged);
         }
     }
+
+    public event EventHandler<VisibilityRequestEventArgs> CurrentVisibilityRequested;
 
     protected internal bool IsVisibleScaleDependent(IStylingContext displayContext, IStyle s)
     {

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Linq;
 
 using BriveVik.Common;
-using BriveVik.Common.Collections.Generic;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
@@ -26,7 +25,6 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Providers.Winforms.Print;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Aggregation.Layer.PointStructures

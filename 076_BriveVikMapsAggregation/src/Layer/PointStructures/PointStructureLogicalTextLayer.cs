@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml;
 
-using BriveVik.Common.Collections.Generic;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
@@ -22,7 +21,6 @@ using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Providers.Winforms.Print;
 using BriveVik.Projection;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 

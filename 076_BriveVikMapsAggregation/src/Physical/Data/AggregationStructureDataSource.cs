@@ -189,7 +189,7 @@ public class AggregationStructureDataSource : DataSourceBase, IStructureBound, I
     ///     of rows returned after <see cref="ListChangedType.Reset" /> will be the same as the count of objects in a subsequent
     ///     call like <see cref="DataSourceBase.GetOuter" />. We cannot guarantee this for a non-ready <see cref="AggregationStructureDataSource.Struktur" />.
     /// </summary>
-    protected override int InternalCount
+    protected internal override int InternalCount
     {
         get
         {

@@ -95,7 +95,7 @@ namespace BriveVik.Maps.Aggregation.Physical.Data
         }
 
 
-        protected override int InternalCount
+        protected internal override int InternalCount
         {
             get
             {

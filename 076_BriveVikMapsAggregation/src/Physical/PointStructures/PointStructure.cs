@@ -1,7 +1,9 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 
+using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Physical.Data;
@@ -12,10 +14,9 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
     /// Punktstruktur des Dokuments; ihre Punkte stehen auch als Tabelle (<see cref="PointStructureDataSource"/>)
     /// zur Verfügung.
     /// </summary>
-    public class PointStructure : PointStructureBase, IListSource
+    public class PointStructure : PointStructureBase, IListSource, ILTComponent
     {
         private PointStructureDataSource m_dataSource;
-        private readonly List<string> m_matchingDmxFiles = new List<string>();
 
         public PointStructure()
         {
@@ -35,14 +36,6 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
         /// Begrenzung des Gebiets, in dem Punkte platziert werden dürfen (in <see cref="PointStructureBase.ProjectionSettings"/>)
         /// </summary>
         public PolyPolygonF Begrenzung { get; set; }
-
-        /// <summary>
-        /// Dateinamen der Kartengrundlagen (.dmx), zu denen die Struktur passt
-        /// </summary>
-        public List<string> MatchingDmxFiles
-        {
-            get { return m_matchingDmxFiles; }
-        }
 
         /// <summary>
         /// Tabelle der Punkte (wird beim ersten Zugriff erzeugt)
@@ -71,6 +64,70 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
                 m_dataSource = CreatePointStructureDataSource();
             return m_dataSource;
         }
+
+        #region ILTComponent
+
+        public event LTComponentChangedEventHandler Changed;
+
+        public event EventHandler Disposed;
+
+        public override string Name
+        {
+            get { return base.Name; }
+            set
+            {
+                if (base.Name == value)
+                    return;
+                base.Name = value;
+                OnChanged(ChangeCategory.NameChanged);
+            }
+        }
+
+        public override string Caption
+        {
+            get { return base.Caption; }
+            set
+            {
+                if (base.Caption == value)
+                    return;
+                base.Caption = value;
+                OnChanged(ChangeCategory.CaptionChanged);
+            }
+        }
+
+        bool m_deleted;
+
+        public bool Deleted
+        {
+            get { return m_deleted; }
+            set
+            {
+                if (m_deleted == value)
+                    return;
+                m_deleted = value;
+                OnChanged(ChangeCategory.DeleteStateChanged);
+            }
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        protected virtual void OnChanged(ChangeCategory category)
+        {
+            if (Changed != null)
+                Changed(this, new LTComponentChangedEventArgs(category));
+        }
+
+        public override void Dispose()
+        {
+            if (IsDisposed)
+                return;
+            base.Dispose();
+            IsDisposed = true;
+            if (Disposed != null)
+                Disposed(this, EventArgs.Empty);
+        }
+
+        #endregion
 
         bool IListSource.ContainsListCollection
         {

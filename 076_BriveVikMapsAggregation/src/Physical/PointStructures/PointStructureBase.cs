@@ -149,6 +149,16 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
 
         public virtual string Caption { get; set; }
 
+        private readonly List<string> m_matchingDmxFiles = new List<string>();
+
+        /// <summary>
+        /// Dateinamen der Kartengrundlagen (.dmx), zu denen die Struktur passt
+        /// </summary>
+        public List<string> MatchingDmxFiles
+        {
+            get { return m_matchingDmxFiles; }
+        }
+
         public bool ReadOnly { get; set; }
 
         public virtual bool Ready

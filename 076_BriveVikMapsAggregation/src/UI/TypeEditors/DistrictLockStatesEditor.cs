@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 using BriveVik.Common.Controls.TypeEditors.Attributes;
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Resourcen;
 using BriveVik.Common.TypeEditors.Attributes;
+using PreferredDisplaySizeAttribute = BriveVik.Common.TypeEditors.Attributes.PreferredDisplaySizeAttribute;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 

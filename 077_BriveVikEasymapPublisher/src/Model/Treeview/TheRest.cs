@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EasyView.Api.V1;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Easymap.Publisher.Controls.Maps;
 using BriveVik.Easymap.Publisher.Model.Attributes;
 using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
 using BriveVik.Easymap.Publisher.Properties;

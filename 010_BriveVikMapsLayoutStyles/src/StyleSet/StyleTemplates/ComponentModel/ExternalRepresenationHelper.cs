@@ -24,7 +24,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel
         {
             string? result = null;
 
-            var scriptingContextProvider = context.GetScriptingContextProvider();
+            var scriptingContextProvider = ScriptingContextProviderPropertyAttributeExtensions.GetScriptingContextProvider(context);
 
             if (scriptingContextProvider != null)
             {

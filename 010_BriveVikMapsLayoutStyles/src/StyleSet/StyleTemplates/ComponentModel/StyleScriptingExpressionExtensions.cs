@@ -1,4 +1,5 @@
 using System.Linq;
+using BriveVik.Data.Common.Scripting;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel
 {
@@ -33,6 +34,16 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel
         public static StyleScriptingExpression<T> CreateForLiteral<T>(T expressionContent)
         {
             return CreateForLiteral(expressionContent, expressionContent);
+        }
+    
+
+        /// <summary>
+        /// Evaluates the expression; an empty expression gives default(T) (see
+        /// ScriptingExpressionExtensions.EvalOrDefault).
+        /// </summary>
+        public static T EvalOrDefault<T>(this ScriptingExpression<T> expression, IScriptingContext scriptingContext)
+        {
+            return ScriptingExpressionExtensions.EvalOrDefault(expression, scriptingContext, default(T));
         }
     }
 }

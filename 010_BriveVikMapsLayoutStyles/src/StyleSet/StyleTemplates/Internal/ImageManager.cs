@@ -6,6 +6,8 @@ using BriveVik.Common.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.ExternalResources;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal
 {

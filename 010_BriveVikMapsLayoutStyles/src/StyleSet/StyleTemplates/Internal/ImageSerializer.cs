@@ -6,6 +6,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal

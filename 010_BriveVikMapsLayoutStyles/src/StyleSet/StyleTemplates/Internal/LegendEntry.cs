@@ -1,4 +1,3 @@
-using BriveVik.Common.Mapping;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;

@@ -1,5 +1,3 @@
-using BriveVik.Common.Mapping.Styling;
-using BriveVik.Data.Common.RuntimeObjectHandling;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Common.Scripting.UI;
 using BriveVik.Drawing;

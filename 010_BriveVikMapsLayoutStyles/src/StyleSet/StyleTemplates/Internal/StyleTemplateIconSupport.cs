@@ -1,7 +1,4 @@
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Mapping;
-using BriveVik.Common.Mapping.Styling;
-using BriveVik.Data.Common.RuntimeObjectHandling;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Data.Common.Scripting.UI;
 using BriveVik.Drawing;
@@ -39,7 +36,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal
                 return null;
             }
 
-            return style.GetIcon(args, hintTopographicIcons);
+            return IconSupport.GetIcon(style, args, hintTopographicIcons);
         }
 
         /// <summary>

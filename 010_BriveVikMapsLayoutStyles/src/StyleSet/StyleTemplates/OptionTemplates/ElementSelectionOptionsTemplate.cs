@@ -9,7 +9,7 @@ using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.PropertyChangeArgs;
 using BriveVik.Maps.Layout.Placement;
-using BriveVik.Maps.Script;
+using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates
 {

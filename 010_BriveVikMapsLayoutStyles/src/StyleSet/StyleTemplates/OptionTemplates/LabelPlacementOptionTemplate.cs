@@ -3,12 +3,12 @@ using System.Diagnostics;
 using System.Xml;
 using System.Xml.Serialization;
 using BriveVik.Common.Xml;
-using BriveVik.Common.Xml.Serialization;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.LabelPlacement;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal.Helper;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates
 {

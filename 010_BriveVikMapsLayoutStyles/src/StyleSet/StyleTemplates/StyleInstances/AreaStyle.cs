@@ -5,6 +5,8 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal;
 using System.Xml.Schema;
 using BriveVik.Common.Graphics;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal.Helper;
+using System;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances
 {

@@ -7,6 +7,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal.Helper;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances
 {

@@ -11,7 +11,9 @@ using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Layout.Placement;
-using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal.ImageManager;
+using static BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal.ImageManager;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal.Helper;
+using BriveVik.Data.Common.Scripting;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances
 {

@@ -11,11 +11,13 @@ using BriveVik.Maps.Layout.LabelPlacement;
 using BriveVik.Maps.Layout.Placement;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal;
 using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal;
-using BriveVik.Maps.Script;
 using Color = BriveVik.Drawing.Color;
 using Font = BriveVik.Drawing.Font;
 using static System.Math;
 using FontStyle = BriveVik.Drawing.FontStyle;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using Helper = BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Internal.Helper;
+using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances
 {

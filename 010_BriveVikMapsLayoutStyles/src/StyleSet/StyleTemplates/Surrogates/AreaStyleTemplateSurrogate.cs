@@ -14,6 +14,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal;
 using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
 using BriveVik.Common.Logging;
 using System;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
 {

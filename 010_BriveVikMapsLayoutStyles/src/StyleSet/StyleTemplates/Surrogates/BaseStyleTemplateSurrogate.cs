@@ -20,6 +20,8 @@ using BriveVik.Common.Logging;
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using PropertyFilterAttribute = BriveVik.Maps.Layout.Styles.UI.CommonProperties.PropertyFilterAttribute;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
 {
@@ -314,12 +316,12 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
             {
                 // Maps the bool onto MultiMatchBehaviour: true means Continue and false means
                 // Abort.
-                return Template.MultiMatchBehaviour == BriveVik.Maps.Providers.MultiMatchBehaviour.Continue;
+                return Template.MultiMatchBehaviour == BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.MultiMatchBehaviour.Continue;
             }
             set
             {
                 RaisePropertyChangingEvent(nameof(InspectFurtherStylesAfterMatch));
-                Template.MultiMatchBehaviour = value ? BriveVik.Maps.Providers.MultiMatchBehaviour.Continue : BriveVik.Maps.Providers.MultiMatchBehaviour.Abort;
+                Template.MultiMatchBehaviour = value ? BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.MultiMatchBehaviour.Continue : BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.MultiMatchBehaviour.Abort;
                 RaisePropertyChangedEvent(nameof(InspectFurtherStylesAfterMatch));
             }
         }

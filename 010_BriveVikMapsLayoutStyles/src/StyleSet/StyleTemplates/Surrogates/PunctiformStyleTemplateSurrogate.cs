@@ -19,6 +19,7 @@ using BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances;
 using BriveVik.Maps.Layout.Styles.UI;
 using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
 using Color = BriveVik.Drawing.Color;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
 {

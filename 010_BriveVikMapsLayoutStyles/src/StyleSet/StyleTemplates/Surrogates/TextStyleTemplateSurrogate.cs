@@ -398,7 +398,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
                 if (StyleTemplateExpressionConverter<float>.TryExpressionToLiteral(HaloWidthExpression,
                     out haloWidthLiteral) && haloWidthLiteral <= 0.0f)
                 {
-                    return BriveVik.Common.Graphics.Text.TextEffect.NoTextEffect;
+                    return BriveVik.Common.Graphics.Text.TextEffect.None;
                 }
                 else
                 {
@@ -461,7 +461,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
             {
                 // With no effect, the halo color picker is hidden even when its expressions are
                 // literals.
-                if (this.TextEffect == BriveVik.Common.Graphics.Text.TextEffect.NoTextEffect)
+                if (this.TextEffect == BriveVik.Common.Graphics.Text.TextEffect.None)
                 {
                     return false;
                 }
@@ -565,7 +565,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
         {
             // Hidden only for NoTextEffect. A non-literal width counts as Halo, so the width field
             // stays editable.
-            get { return this.TextEffect != BriveVik.Common.Graphics.Text.TextEffect.NoTextEffect; }
+            get { return this.TextEffect != BriveVik.Common.Graphics.Text.TextEffect.None; }
         }
 
         [BriveVik.Maps.Layout.Styles.UI.CommonProperties.CategoryTextEffect]
@@ -898,7 +898,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
                 // The entry at index 2 is dropped from both the labels and the values with the
                 // same index filter, so the two arrays stay paired position by position. Changing
                 // one filter without the other would put the wrong label next to a value.
-                m_Bezeichnungen = m_Bezeichnungen.Where((val, idx) => (idx != 2)).ToArray();
+                m_Descriptions = m_Descriptions.Where((val, idx) => (idx != 2)).ToArray();
                 m_Values = ((object[])m_Values).Where((val, idx) => (idx != 2)).ToArray();
             }
             #endregion Konstruktor

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using BriveVik.Drawing.TypeConverters;
 using BriveVik.Geometry;
 using BriveVik.Services.GeoJson;
 

@@ -26,7 +26,7 @@ namespace BriveVik.Maps.Providers.Shp.Winforms.Layer
                 return CreatePropertyPagesResult.Empty;
 
             var pages = LayerHelper.DefGetPropertyPages(new List<System.Windows.Forms.Control>(),
-                  Layer_Resources.Punktsignatur, layer);
+                  Layer_Resources.Punktsignatur, layer, args.ServiceProvider);
 
             return new CreatePropertyPagesResult(pages, true);
         }

@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.Shp.Winforms.Layer
                 return CreatePropertyPagesResult.Empty;
 
             var pages = LayerHelper.DefGetPropertyPages(new List<System.Windows.Forms.Control>(),
-                Layer_Resources.Fuellung, layer);
+                Layer_Resources.Fuellung, layer, args.ServiceProvider);
 
             return new CreatePropertyPagesResult(pages, true);
         }

@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.Shp.Winforms.Layer
                 return CreatePropertyPagesResult.Empty;
 
             var pages = LayerHelper.DefGetPropertyPages(new List<System.Windows.Forms.Control>(),
-                Layer_Resources.Linie, layer);
+                Layer_Resources.Linie, layer, args.ServiceProvider);
 
             return new CreatePropertyPagesResult(pages, true);
         }

@@ -6,8 +6,6 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
     using BriveVik.Common.Controls.Localization;
     using BriveVik.Common.Logging;
     using BriveVik.Common.UIElements;
-    using BriveVik.Common.Util;
-    using BriveVik.Common.Util.Linq;
     using BriveVik.Data.Common;
     using BriveVik.Easymap.Controls.Kopplung.EditController;
     using BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI.Controls;

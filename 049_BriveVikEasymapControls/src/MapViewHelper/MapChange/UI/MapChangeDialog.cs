@@ -8,7 +8,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Help;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Maps.Providers;
-using static BriveVik.Easymap.Controls.MapViewHelper.MapChange.UI.CommandKartengrundlagenWechseln;
+using static BriveVik.Easymap.Controls.MapViewHelper.MapChange.CommandKartengrundlagenWechseln;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.UI
 {

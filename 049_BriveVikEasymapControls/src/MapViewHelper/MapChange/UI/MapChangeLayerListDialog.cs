@@ -6,7 +6,7 @@ using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Browsing;
-using static BriveVik.Easymap.Controls.MapViewHelper.MapChange.UI.CommandKartengrundlagenWechseln;
+using static BriveVik.Easymap.Controls.MapViewHelper.MapChange.CommandKartengrundlagenWechseln;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.UI
 {

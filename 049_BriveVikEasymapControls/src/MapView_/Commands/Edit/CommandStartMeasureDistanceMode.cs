@@ -12,6 +12,7 @@ using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using System.Windows.Forms;
 using SysColor = System.Drawing.Color;
+using BriveVik.Common.Graphics;
 
 namespace BriveVik.Easymap.Controls.MapView_.Commands.Edit
 {

@@ -135,7 +135,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisL
 
 
         [CategoryMusterfeld]
-        [TypeConverter(typeof(Common.TypeConverter.PercentConverter))]
+        [TypeConverter(typeof(PercentConverter))]
         [LTPropertyRes("Musterfeld_Breite", Order = 24)]
         [Editor(typeof(CellSizeScaleEditor), typeof(BriveVik.Drawing.Design.LTTypeEditor))]
         public float CellSizeScaleX
@@ -151,7 +151,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisL
         }
 
         [CategoryMusterfeld]
-        [TypeConverter(typeof(Common.TypeConverter.PercentConverter))]
+        [TypeConverter(typeof(PercentConverter))]
         [LTPropertyRes("Musterfeld_Hoehe", Order = 25)]
         [Editor(typeof(CellSizeScaleEditor), typeof(BriveVik.Drawing.Design.LTTypeEditor))]
         public float CellSizeScaleY

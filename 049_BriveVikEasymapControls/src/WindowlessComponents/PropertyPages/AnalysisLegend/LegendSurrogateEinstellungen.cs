@@ -17,7 +17,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisL
     [DefaultResourceClass(typeof(PropertyPages_Resources))]
     public class LegendSurrogateEinstellungen : HeaderedGridSurrogateEinstellungen
     {
-        public LegendSurrogateEinstellungen(HeaderedGrid legende)
+        public LegendSurrogateEinstellungen(global::BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid legende)
             : base(legende)
         {
         }

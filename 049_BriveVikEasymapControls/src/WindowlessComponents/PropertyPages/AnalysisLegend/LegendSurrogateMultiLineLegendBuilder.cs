@@ -13,6 +13,7 @@ using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.Scripting;
 using Brush = BriveVik.Drawing.Brush;
+using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisLegend
 {

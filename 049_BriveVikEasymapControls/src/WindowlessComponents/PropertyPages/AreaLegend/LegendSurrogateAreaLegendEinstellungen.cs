@@ -26,6 +26,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
 using DefaultImplementations = BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations;
+using ShowOnlyMaskedAreasConverter = BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend.ShowOnlyMaskedAreasConverter;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AreaLegend
 {

@@ -12,7 +12,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClassAttribute;
+using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClass;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Generic;
 using BriveVik.Common.TypeConverter;
 using BriveVik.WindowlessComponents.Special.Predefined.Table;

@@ -1,6 +1,6 @@
 using BriveVik.Common.PropertyGrid;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClassAttribute;
+using DefaultResourceClass= BriveVik.Common.PropertyGrid.DefaultResourceClass;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.HeaderedGrid;
 using BriveVik.WindowlessComponents;
 using System.Windows.Forms;

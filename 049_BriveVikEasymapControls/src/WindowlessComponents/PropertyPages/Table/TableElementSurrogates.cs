@@ -12,6 +12,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Table;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using TextAngleEditor = BriveVik.Common.Controls.TypeEditors.TextAngleEditor;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Table
 {

@@ -51,7 +51,7 @@ public class TopoJsonPhysicalLayerCreator : BasePhysicalLayerCreator
 
         //Berechnen der Flächen
         BriveVik.Geometry.PolygonSplitterF oSuche = new BriveVik.Geometry.PolygonSplitterF();
-        RaiseProgressChanged(Resources.StatusDeterminePolygons);
+        RaiseProgressChanged(Resources.StatusDeterminePolygons, null);
         foreach (ILayerElement logicalElem in LogicalLayer.Elements)
         {
             BriveVik.Geometry.PolyPolygonF polyPolyF = GetExportPolygon(logicalElem.Shape);
@@ -70,7 +70,7 @@ public class TopoJsonPhysicalLayerCreator : BasePhysicalLayerCreator
         }
 
 
-        RaiseProgressChanged(Resources.StatusDetermineBorders);
+        RaiseProgressChanged(Resources.StatusDetermineBorders, null);
 
         //
         //Sammlung aller exportierten Polylinien holen und in das Dictionary pro Gebiet eintragen.
@@ -117,7 +117,7 @@ public class TopoJsonPhysicalLayerCreator : BasePhysicalLayerCreator
         m.Scale(fScale, fScale);
         m.Translate(-fOffsetX, -fOffsetY);
 
-        RaiseProgressChanged(Resources.StatusBuildAreaInformation);
+        RaiseProgressChanged(Resources.StatusBuildAreaInformation, null);
         foreach (ILayerElement logicalElem in LogicalLayer.Elements)
         {
             // Areas with no border lines are left out of the output.
@@ -176,7 +176,7 @@ public class TopoJsonPhysicalLayerCreator : BasePhysicalLayerCreator
 
         p2.geometries = tempListGeometry.ToArray();
 
-        RaiseProgressChanged(Resources.StatusDetermineBorderInformation);
+        RaiseProgressChanged(Resources.StatusDetermineBorderInformation, null);
 
         if (bLayerAdded)
         {

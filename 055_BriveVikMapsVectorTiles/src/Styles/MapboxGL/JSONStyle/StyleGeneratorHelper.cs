@@ -1,5 +1,4 @@
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Maps.Layout.CoordinateTransform;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq.Expressions;

@@ -8,7 +8,7 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.Special
     using Common.Controls.TypeEditors.Forms;
     using Common.Graphics;
     using Common.TypeEditors;
-    using Drawing.Design;
+    using BriveVik.Drawing.Design;
     using Layout.Styles.Special;
 
     /// <summary>

@@ -1,6 +1,7 @@
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Controls.TypeEditors;
+using LineWidthEditorPt = BriveVik.Common.TypeEditors.LineWidthEditorPt;
 
 namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 {
@@ -12,7 +13,7 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 			var result = new LineWidthEditorPtWinforms();
 			// Earth-bound widths are entered in meters; metric widths keep the editor's default
 			// unit.
-			result.MeasurementUnit = MetricUnit.Meters;
+			result.MeasurementUnit = MetricUnit.M;
 			return result;
 		}
 

@@ -4,12 +4,11 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using BriveVik.Common.Controls.TypeEditors.Helper;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Text;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Drawing.Design;
 using BriveVik.Maps.Layout.Styles.UI;
-using BriveVik.Maps.Layout.Winforms.Properties;
 using BriveVik.Maps.Providers.SpecialSupports;
+using BriveVik.Maps.Layout.Winforms.Properties;
 
 namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 {

@@ -1,5 +1,6 @@
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Controls.TypeEditors;
+using FontEditor = BriveVik.Common.TypeEditors.FontEditor;
 
 namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 {

@@ -21,6 +21,8 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using IPropertyGrid = BriveVik.Common.UIServices.IPropertyGrid;
+using CheckState = System.Windows.Forms.CheckState;
 
 namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 {
@@ -167,7 +169,7 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 		protected override void OnAutoSizeChanged(EventArgs e)
 		{
 			base.OnAutoSizeChanged(e);
-			this.HandleAutoSizeChanged();
+			AutoSizeHelper.HandleAutoSizeChanged(this);
 			this.propertyGrid1.AutoSize = this.AutoSize;
 		}
 

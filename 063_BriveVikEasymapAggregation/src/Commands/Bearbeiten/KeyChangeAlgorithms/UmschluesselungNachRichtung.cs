@@ -9,7 +9,6 @@ using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Providers;
 
-using BriveVik.Common.Localization;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.ComponentModel;
 

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using BriveVik.Common.Charting.Base;
 using BriveVik.Common.Collections;
-using BriveVik.Common.Definition;
-using BriveVik.Common.Framework.WinForms;
-using BriveVik.Common.Framework.WinForms.Menus;
 using BriveVik.Common.List;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;

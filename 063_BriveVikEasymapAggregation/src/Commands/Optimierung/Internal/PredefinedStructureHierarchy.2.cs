@@ -7,18 +7,11 @@ using System.ComponentModel.Design;
 using BriveVik.Common.Graphics;
 using BriveVik.Common;
 using BriveVik.Common.Comparison;
-using BriveVik.Docked;
 using BriveVik.Maps.Aggregation.AggregateData;
-using BriveVik.Maps.Aggregation.Comparison;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Common;
-using BriveVik.Maps.Common.Converters;
 using BriveVik.Maps.Aggregation.Elements;
-using BriveVik.Maps.Aggregation.Layout;
-using BriveVik.Maps.Aggregation.Providers;
 using BriveVik.Easymap.Aggregation.Assignment;
-using BriveVik.Easymap.App.Documents;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Common.Interfaces;
 

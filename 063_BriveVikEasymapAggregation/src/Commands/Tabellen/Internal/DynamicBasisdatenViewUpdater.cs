@@ -18,17 +18,13 @@ using BriveVik.Easymap.App.DataManager;
 using System.ExtensionMethods;
 using BriveVik.Data;
 using BriveVik.Easymap.App.CalculatedData;
-using BriveVik.Data.Common.Factories;
 using BriveVik.Easymap.Aggregation.Data;
-using BriveVik.Common.Diagnostics;
 using System.Diagnostics;
 using System.ComponentModel;
 using BriveVik.Data.Common.Columns;
-using BriveVik.Maps.Aggregation.Dbio;
 using BriveVik.Data.Common.Columns.Expression;
 using BriveVik.Data.List;
 using BriveVik.Maps.Providers;
-using BriveVik.Data.Common.ExtensionMethods;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 

@@ -18,7 +18,6 @@ using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Factories;
 
 using BriveVik.Easymap.Aggregation.Data;
-using BriveVik.Easymap.Aggregation.Algorithms;
 
 using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
@@ -28,10 +27,8 @@ using BriveVik.Maps.Aggregation.Physical.AggregationStructure;
 using BriveVik.Common.Collections;
 
 using BriveVik.Common.ComponentModel;
-using BriveVik.Applications;
 
 using BriveVik.Maps.Aggregation.AggregateData;
-using BriveVik.Maps.Aggregation.Layouting;
 
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.WindowlessComponents.Special.Predefined;

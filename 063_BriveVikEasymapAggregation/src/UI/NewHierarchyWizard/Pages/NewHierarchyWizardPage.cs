@@ -1,6 +1,5 @@
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Controls.Wizard.Special;
-using BriveVik.Common.Forms;
 
 using BriveVik.Easymap.App.Doc;
 

@@ -9,10 +9,10 @@ using C1.Win.C1FlexGrid;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Utilities;
 using BriveVik.Data.Common;
-using BriveVik.Data.Providers.DataMatching;
 using BriveVik.Easymap.App.UIDescriptors;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls;
+using Column = BriveVik.Data.Common.Column;
 #endregion
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages

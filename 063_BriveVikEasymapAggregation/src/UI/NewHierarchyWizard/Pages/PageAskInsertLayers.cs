@@ -9,13 +9,13 @@ using BriveVik.Maps.Providers;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Easymap.Aggregation.Algorithms.SubsumeRules;
 using BriveVik.Maps.Providers.Properties;
 using WC = BriveVik.WindowlessComponents;
 using BriveVik.Maps.Aggregation.Layer;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
 using System.Linq;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 {

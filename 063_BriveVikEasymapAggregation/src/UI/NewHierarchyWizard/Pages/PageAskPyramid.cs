@@ -11,11 +11,8 @@ using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls;
 	using System.Linq;
     using System.Windows.Forms;
     using BriveVik.Common.Controls.Localization;
-    using BriveVik.Common.Localization;
     using BriveVik.Common.Logging;
-    using BriveVik.Easymap.Aggregation.AggregationCommands.Maintenance;
     using BriveVik.Easymap.Aggregation.Commands.PointStructures;
-    using BriveVik.Maps.Aggregation.LayerAttribution;
     using BriveVik.Maps.Aggregation.Layer;
     using BriveVik.Maps.Aggregation.Physical;
     using BriveVik.Maps.Providers;
@@ -25,14 +22,8 @@ using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls;
     using BriveVik.Easymap.Aggregation.Components;
     using BriveVik.Common;
     using BriveVik.WinApi;
-    using BriveVik.Common.Components;
-    using Easymap.Common;
-    using BriveVik.Maps.Aggregation.GUIService;
     using BriveVik.Common.ComponentModel;
-    using BriveVik.Easymap.Aggregation.AggregationCommands.StructureImport;
     using BriveVik.Maps.Layout;
-    using BriveVik.Maps.Layout.Layers;
-    using BriveVik.TwmDialect;
 
 	#endregion
 

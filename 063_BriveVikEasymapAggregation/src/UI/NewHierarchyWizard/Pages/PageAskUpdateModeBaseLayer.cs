@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.Aggregation.Commands.PointStructures;
-using BriveVik.Maps.Aggregation.LayerAttribution;
 using BriveVik.Maps.Aggregation.Layer;
-using BriveVik.Maps.Aggregation.GUIService;
 using BriveVik.Maps.Providers;
 using System;
 

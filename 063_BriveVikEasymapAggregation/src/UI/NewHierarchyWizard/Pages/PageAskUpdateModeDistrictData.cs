@@ -1,21 +1,15 @@
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 {
 	#region Usings
-using BriveVik.Common.Components;
 using BriveVik.Common.Logging;
-using BriveVik.Easymap.Aggregation.AggregationCommands;
-using BriveVik.Easymap.Aggregation.AggregationCommands.Maintenance;
 using BriveVik.Easymap.Aggregation.Commands.PointStructures;
-using BriveVik.Maps.Aggregation.LayerAttribution;
 using BriveVik.Maps.Aggregation.Layer;
-using BriveVik.Maps.Aggregation.GUIService;
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Maps.Providers;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using BriveVik.Common.Localization;
 using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Maps.Aggregation.Physical;
 

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using BriveVik.Common.Controls.TreeViews.Commands;
 using BriveVik.Common.Graphics;
 using BriveVik.Easymap.Aggregation.UI.OrganigramView;
 using BriveVik.Drawing;

@@ -134,7 +134,7 @@ namespace BriveVik.PTVConnector.Mapserver
             PTVMapserverRasterLayer mlayer = new PTVMapserverRasterLayer();
             mlayer.DataDictionary = dataDirectory;
             mlayer.Location = BriveVik.Drawing.Drawing2D.ParallelogramF.Empty;
-            m_backup = BriveVik.Common.Xml.ObjectToStringConverter.ToXmlString(mlayer);   
+            m_backup = BriveVik.Common.Xml.ObjectToStringConverter.ToXmlString(mlayer, null);   
             mlayer.Dispose();
         }
         /// <summary>
@@ -145,7 +145,7 @@ namespace BriveVik.PTVConnector.Mapserver
             if(m_backup == null) return false;
             try
             {
-                PTVMapserverRasterLayer mLayer = BriveVik.Common.Xml.ObjectToStringConverter.FromXmlString(m_backup) as PTVMapserverRasterLayer;
+                PTVMapserverRasterLayer mLayer = BriveVik.Common.Xml.ObjectToStringConverter.FromXmlString(m_backup, null) as PTVMapserverRasterLayer;
                 if (mLayer != null)
                     mLayer.UseHost();
                 mLayer.Dispose();

@@ -13,7 +13,6 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Mapbased.Editors;
 using BriveVik.Maps.Analysis.PropertyPages;
-using BriveVik.Classify.Editors;
 using BriveVik.Easymap.App.CalculatedData.Geographic.Editors;
 using BriveVik.Projection;
 using BriveVik.Data.Common;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BriveVik.Classify.Editors;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.PropertyPages;

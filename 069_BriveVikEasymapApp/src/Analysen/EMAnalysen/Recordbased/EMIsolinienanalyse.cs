@@ -12,10 +12,9 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Recordbased;
-using BriveVik.Maps.Analysis.Symbolising;
 using BriveVik.Maps.Providers;
-using BriveVik.Common.Services.Interfaces;
 using System.CodeDom;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Analysen.EMAnalysen.Recordbased
 {

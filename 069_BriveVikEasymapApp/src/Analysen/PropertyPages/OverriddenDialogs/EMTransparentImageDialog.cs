@@ -8,6 +8,7 @@ using Ltgi = BriveVik.Drawing;
 using Melrania  = BriveVik.Drawing.Winforms;
 
 using BriveVik.Common.Graphics.TransparentImage;
+using BriveVik.Common.Graphics.TransparentImage.UI;
 using BriveVik.Common.Help;
 
 namespace BriveVik.Easymap.App.Analysen.PropertyPages.OverriddenDialogs

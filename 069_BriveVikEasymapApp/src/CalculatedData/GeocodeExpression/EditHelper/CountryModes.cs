@@ -1,11 +1,6 @@
-using BriveVik.Geodesy.Tools.PositionMatching;
-using BriveVik.Common.Winforms.Controls;
 using BriveVik.Maps.Services.Geocoding.AdressGeocoding;
 using System.Windows.Forms;
 using BriveVik.Data.Common;
-using BriveVik.Easymap.Misc;
-using BriveVik.Maps.Enumerations;
-using BriveVik.Easymap.App.CalculatedData.GeocodeExpression.UI;
 using Platform = BriveVik.Common.Platform;
 namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
     /// <summary>

@@ -4,17 +4,14 @@ using System.ComponentModel;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Collections;
 using BriveVik.Data.Common.Columns.Editor;
 using BriveVik.Easymap.App.Accounting;
-using BriveVik.Easymap.App.CalculatedData.CalculatedDataFactories;
 using BriveVik.Easymap.App.CalculatedData.Geographic.Bindings;
 using BriveVik.Easymap.App.CalculatedData.Geographic.Editors;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Data.CalculatedColumns;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Easymap.App.CalculatedData.CalculatedDataFactories;
 using BriveVik.Easymap.App.CalculatedData.Geographic;
 
 namespace BriveVik.Easymap.App.CalculatedData.Geographic.Factories

@@ -33,6 +33,12 @@ namespace BriveVik.Easymap.App {
             }
         }
         
+        internal static string CommandNeueLegendeBlatt {
+            get {
+                return ResourceManager.GetString("CommandNeueLegendeBlatt", resourceCulture);
+            }
+        }
+        
         internal static string CommandNeueLegendeInInhaltsansicht {
             get {
                 return ResourceManager.GetString("CommandNeueLegendeInInhaltsansicht", resourceCulture);

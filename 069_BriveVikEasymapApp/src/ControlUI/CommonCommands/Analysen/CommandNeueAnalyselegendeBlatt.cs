@@ -4,7 +4,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Disaggregators;
 using BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements;
 using BriveVik.Easymap.App.Factories.WindowlessComponents.MapElements;
 using BriveVik.WindowlessComponents.Special.Special;

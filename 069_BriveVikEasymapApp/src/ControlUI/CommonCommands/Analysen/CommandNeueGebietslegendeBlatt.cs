@@ -4,7 +4,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.Maps.Analysis.Disaggregators;
 using BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements;
 using BriveVik.Easymap.App.Factories.WindowlessComponents.MapElements;
 using BriveVik.WindowlessComponents.Special.Special;
@@ -14,8 +13,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors;
-using BriveVik.Maps.Layout.Legends;
-using BriveVik.Maps.Layout.LegendComponents.MapLegends.Connectors;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 

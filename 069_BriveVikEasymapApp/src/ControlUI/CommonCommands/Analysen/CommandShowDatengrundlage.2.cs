@@ -11,6 +11,7 @@ using BriveVik.Drawing.Design;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Layers;
+using DataSourceEditor = BriveVik.Data.Common.TypeConverters.DataSourceEditor;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 {

@@ -6,10 +6,8 @@ using BriveVik.Easymap.App.ControlUI.AnalyseLayer;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Classification;
-using BriveVik.Maps.Analysis.Disaggregators;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.ContentLegends;
 using BriveVik.WindowlessComponents.Special.Special;
 
 using CommandItem=BriveVik.Common.CommandSupport.Command;

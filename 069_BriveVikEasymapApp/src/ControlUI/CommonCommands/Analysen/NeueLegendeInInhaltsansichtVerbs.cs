@@ -5,21 +5,17 @@ using BriveVik.Easymap.App.Analysen;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Classification;
-using BriveVik.Maps.Analysis.Disaggregators;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal;
-using BriveVik.Maps.Analysis.Legends;
 using BriveVik.Maps.Layout;
-using BriveVik.Maps.Layout.Legends;
 using BriveVik.WindowlessComponents;
-using BriveVik.WindowlessComponents.Special.ContentLegends;
 using BriveVik.WindowlessComponents.Special.Special;
 
 using CommandItem=BriveVik.Common.CommandSupport.Command;
 using Resource=BriveVik.Easymap.App.AnalyseCommands_Resources;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements;
-using BriveVik.Maps.Layout.LegendComponents.MapLegends.Connectors;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;
+using IAnalysisLayer = BriveVik.Maps.Analysis.Layers.IAnalysisLayer;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 /// <summary>

@@ -9,6 +9,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.Undo;
 using BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLayerCommands;
 using BriveVik.Easymap.App.Doc;
+using CommandReset = BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLayerCommands.CommandReset;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands.GeographicLayerCommands
 {

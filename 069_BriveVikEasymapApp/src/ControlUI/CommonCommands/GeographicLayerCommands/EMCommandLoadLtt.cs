@@ -10,9 +10,6 @@ using BriveVik.Undo;
 using BriveVik.BrinoVik;
 using BriveVik.Common.IO;
 using System.IO;
-using BriveVik.Common.Drawing.Support.Markers;
-using BriveVik.Common.Tools;
-using BriveVik.Common.Templates.LTT;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands.GeographicLayerCommands
 {

@@ -1,14 +1,12 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.ComponentModel;
-using BriveVik.Common.Controls.FileDialogs.Classes;
 using BriveVik.Common.Controls.FileDialogs.UI;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Editor;
-using BriveVik.Data.Common.CommonClasses;
 using BriveVik.Data.Common.Views;
 using BriveVik.Data.Common.Views.Editors;
 using BriveVik.Drawing;
@@ -22,6 +20,7 @@ using BriveVik.Easymap.Controls.GridControl.Commands;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands.GridControlCommands
 {

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.App;

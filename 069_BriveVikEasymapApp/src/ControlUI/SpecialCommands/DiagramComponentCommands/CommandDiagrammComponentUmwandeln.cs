@@ -1,7 +1,6 @@
 using BriveVik.Charts;
 using BriveVik.Charts.Conversion;
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.Commands;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Reflection;
 using BriveVik.Drawing;

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.Properties;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.ExportPermissions
 {

@@ -16,6 +16,7 @@ using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WinApi;
 using Resources = BriveVik.Common.Resources;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicLayerCommands
 {

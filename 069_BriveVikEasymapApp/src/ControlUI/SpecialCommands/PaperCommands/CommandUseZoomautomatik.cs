@@ -3,6 +3,7 @@ using BriveVik.Common.UIElements;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Special;
+using Zoomautomatik = BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 
 
 namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.PaperCommands

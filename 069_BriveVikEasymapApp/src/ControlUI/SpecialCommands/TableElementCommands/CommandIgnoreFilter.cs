@@ -7,17 +7,13 @@ using BriveVik.Common.UIElements;
 using BriveVik.Easymap.App.ControlUI.AnalyseLayer;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Easymap.App.DataBinding;
-using BriveVik.Easymap.App.DataBinding.EasyTableBindings;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Undo;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.ColorAssignment;
 using BriveVik.WindowlessComponents.Special.Predefined.Table;
-using BriveVik.WindowlessComponents.Special.Predefined.Table.Format;
-using BriveVik.WindowlessComponents.Special.Predefined.TableStructure;
 
 #endregion
 

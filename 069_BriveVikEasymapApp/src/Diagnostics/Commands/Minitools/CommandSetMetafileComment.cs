@@ -9,6 +9,7 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing.Imaging;
 using BriveVik.Drawing.Winforms;
 using BriveVik.GDI.Interop;
+using IDrawingFactory = BriveVik.Drawing.IDrawingFactory;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands.Minitools
 {

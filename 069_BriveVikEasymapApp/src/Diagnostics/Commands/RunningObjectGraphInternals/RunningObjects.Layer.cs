@@ -10,7 +10,6 @@ using BriveVik.Easymap.App.Doc.Attributes;
 using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Aggregation.Virtual;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;

@@ -1,5 +1,4 @@
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Graphics.TextRenderer;
 using BriveVik.Common.Graphics.Transformation;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Data.Common.Views;
@@ -12,12 +11,12 @@ using BriveVik.Easymap.App.Doc.Attributes;
 using static BriveVik.Easymap.App.Doc.RunningObjectTable;
 using BriveVik.Geometry;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Aggregation.Virtual;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.SpecialSupports;
 using System;
 using System.Windows.Forms;
+using IPlaceable = BriveVik.Maps.Providers.SpecialSupports.IPlaceable;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands.RunningObjectGraphInternals
 {

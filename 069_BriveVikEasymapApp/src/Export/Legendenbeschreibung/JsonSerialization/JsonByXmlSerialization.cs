@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using BriveVik.Common.FileSystem;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Xml.Special;
 using BriveVik.Drawing;

@@ -3,7 +3,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
-using BriveVik.Maps.Analysis.LayerDecorations;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;

@@ -4,8 +4,6 @@ using BriveVik.Data.Common;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Easymap.App.Analysen;
 using BriveVik.Easymap.App.Analysen.Factory;
-using BriveVik.Easymap.App.Analysen.PropertyPages.Internal;
-using BriveVik.Easymap.App.Analysen.Resources;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.Maps.Analysis;

@@ -3,12 +3,12 @@ using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Easymap.App.ControlUI;
-using BriveVik.Easymap.App.Controls_UI.Settings;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 {

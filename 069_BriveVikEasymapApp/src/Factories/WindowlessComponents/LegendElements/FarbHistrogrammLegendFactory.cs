@@ -1,6 +1,5 @@
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.LegendComponents;
-using BriveVik.Maps.Analysis.LegendComponents.Common;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 

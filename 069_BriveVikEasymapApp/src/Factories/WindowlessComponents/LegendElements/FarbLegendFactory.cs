@@ -1,6 +1,5 @@
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.LegendComponents;
-using BriveVik.Maps.Analysis.LegendComponents.Common;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 {

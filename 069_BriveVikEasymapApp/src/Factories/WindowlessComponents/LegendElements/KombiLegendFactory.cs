@@ -1,5 +1,4 @@
 using BriveVik.Classify;
-using BriveVik.Maps.Analysis.LegendComponents.Common;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations;
 

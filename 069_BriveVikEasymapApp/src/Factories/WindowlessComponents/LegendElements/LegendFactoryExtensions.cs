@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.LegendComponents;
-using BriveVik.Maps.Analysis.LegendComponents.Common;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;

@@ -1,7 +1,4 @@
-using BriveVik.Geodesy.Geometry;
 using BriveVik.Common;
-using BriveVik.Easymap.Controls.Surrogates;
-using BriveVik.Easymap.App.Basic;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Common.ComponentModel;

@@ -1,4 +1,4 @@
-using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.DataFilterIterationController;
+using static BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.DataFilterIterationController;
 using BriveVik.Common.Xml;
 using System.Xml;
 using System.Xml.Schema;
@@ -57,7 +57,7 @@ namespace BriveVik.Easymap.App.Reporting.IterationController.FilterValueCollecti
         {
             if (m_bKlassifizierungModValid)    // nur updaten, wenn Klassendefinition oder Datentabelle geändert wird
                 return;
-            Data.Common.Column face = this.GetIteratedColumn(dataSource);
+            BriveVik.Data.Common.Column face = this.GetIteratedColumn(dataSource);
             if (face == null) return;
             
             // Wenn die iterierte Spalte zur gefilterten Datenstelle zUGreift, so wird die originale iterierte Spalte gewählt.
@@ -200,7 +200,7 @@ namespace BriveVik.Easymap.App.Reporting.IterationController.FilterValueCollecti
 
         private string GetVergleichExpression(BriveVik.Data.Common.IDataSource dataSource, string op, object wert)
         {
-            Data.Common.Column col = dataSource == null ? null : dataSource.Columns[FilteredDataSourceColumnName];
+            BriveVik.Data.Common.Column col = dataSource == null ? null : dataSource.Columns[FilteredDataSourceColumnName];
             if (col == null)
             {
                 col = TableFilter.GetDummyColumn(FilteredDataSourceColumnName, wert);
@@ -210,7 +210,7 @@ namespace BriveVik.Easymap.App.Reporting.IterationController.FilterValueCollecti
             return FilterRow.GetFormattedExpressionText(col, wert, op);
         }
 
-        private Data.Common.Column GetIteratedColumn(BriveVik.Data.Common.IDataSource dataSource)
+        private BriveVik.Data.Common.Column GetIteratedColumn(BriveVik.Data.Common.IDataSource dataSource)
         {
             if (dataSource == null) return null;
             return dataSource.Columns[FilteredDataSourceColumnName];

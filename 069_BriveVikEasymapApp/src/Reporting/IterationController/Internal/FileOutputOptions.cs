@@ -1,4 +1,3 @@
-using BriveVik.Client.Services.PathCreation;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.App.Reporting.IterationController.Internal {

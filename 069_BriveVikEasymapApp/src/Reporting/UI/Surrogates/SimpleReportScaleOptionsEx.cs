@@ -4,7 +4,6 @@ using BriveVik.Common.Winforms;
 using System.ComponentModel;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.DataBinding;
-using BriveVik.Easymap.App.DataBinding.ContentComponentAwareBinding;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.App.Factories.Kopieren;
 #nullable enable

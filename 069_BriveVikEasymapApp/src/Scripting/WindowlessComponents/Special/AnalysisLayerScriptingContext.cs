@@ -3,10 +3,8 @@ using BriveVik.Classify;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Easymap.App.Helpers;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Common.Utilities;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.WindowlessComponents;
 

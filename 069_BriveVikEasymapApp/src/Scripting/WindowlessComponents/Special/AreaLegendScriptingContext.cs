@@ -1,6 +1,5 @@
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Easymap.Controls.WindowlessComponents.LegendComponents.Special.AreaLegend;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;

@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Easymap.Controls.WindowlessComponents.LegendComponents.Special;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Easymap.App.Common.Library;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis.Mapbased;
 

@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using System.Xml;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Systren;
-using BriveVik.Easymap.App.Common.Library;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.DataManager.FormatSettings;
 using BriveVik.Easymap.App.Doc;

@@ -6,9 +6,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.List;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.FeatureSelection;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Aggregation.Structure;
 using BriveVik.Maps.Aggregation.Physical;
 using TableLayoutPanel = BriveVik.WindowlessComponents.Special.TableLayoutPanel;
 

@@ -1,4 +1,3 @@
-using BriveVik.Easymap.App.NodeManagement;
 using C1.Win.C1FlexGrid;
 using System;
 using System.Data;
@@ -22,7 +21,6 @@ using System.ComponentModel;
 using BriveVik.Maps.Aggregation.Components;
 using BriveVik.Easymap.App.Diagnostics.Commands.Korrekturen;
 using BriveVik.Common.Graphics.Metric;
-using BriveVik.Easymap.App.Diagnostics.Util;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM102
 {

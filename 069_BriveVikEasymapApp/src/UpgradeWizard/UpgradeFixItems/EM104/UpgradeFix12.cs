@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using BriveVik.Easymap.App.Bezeichnungen;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Common;
@@ -23,7 +22,6 @@ using BriveVik.Common;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
-using BriveVik.Maps.Layout.Window;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM104
 {

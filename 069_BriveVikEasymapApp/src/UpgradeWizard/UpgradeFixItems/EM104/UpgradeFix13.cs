@@ -1,6 +1,5 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.LTComponentPersistor;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using C1.Win.C1FlexGrid;

@@ -2,7 +2,6 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Diagnostics.Commands.Korrekturen;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.LTComponentPersistor;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.WindowlessComponents.Special.Predefined;

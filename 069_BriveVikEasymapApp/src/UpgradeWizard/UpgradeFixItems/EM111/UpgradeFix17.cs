@@ -23,6 +23,7 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using Analysis = BriveVik.Maps.Analysis.Analysis;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM111
 {

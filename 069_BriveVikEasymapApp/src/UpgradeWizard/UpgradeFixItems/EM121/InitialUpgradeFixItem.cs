@@ -64,9 +64,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM121
                         {
                             // ACHTUNG: ich gehe davon aus, dass ein Converter, der nicht vom Typ Maps.Analysis.Data.ResultTables.TypeConverters.ObjectListTypeConverter ist, falsch ist,
                             // weil ConcatenateDistinctValuesContentAsc vorher nie zulässig war!
-                            Data.Common.Column col = mba.GeoSelectedTable.Columns[colIndex];
-                            Data.Common.Specialized.AggregatedColumn aggcol = col as Data.Common.Specialized.AggregatedColumn;
-                            TraceHelper.Assert(aggcol != null && aggcol.GroupByMode == Data.Common.Specialized.GroupByMode.ConcatenateDistinctValuesContentAsc, false);
+                            BriveVik.Data.Common.Column col = mba.GeoSelectedTable.Columns[colIndex];
+                            BriveVik.Data.Common.Specialized.AggregatedColumn aggcol = col as BriveVik.Data.Common.Specialized.AggregatedColumn;
+                            TraceHelper.Assert(aggcol != null && aggcol.GroupByMode == BriveVik.Data.Common.Specialized.GroupByMode.ConcatenateDistinctValuesContentAsc, false);
                             // Setting null first and then reading the converter gets the default
                             // one, an ObjectListTypeConverter, which is then stored explicitly.
                             mba.SetTypeConverter(colIndex, null);

@@ -19,12 +19,10 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
-using BriveVik.Maps.Analysis.Diagrammanalyse;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
-using BriveVik.Maps.Layout.Styles.Names;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
-using BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaStructures;
 using BriveVik.Projection;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM123
 {

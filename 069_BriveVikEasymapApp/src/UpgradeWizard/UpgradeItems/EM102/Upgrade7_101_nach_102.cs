@@ -6,7 +6,6 @@ using BriveVik.Common;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
-using BriveVik.Easymap.App.DataBinding.AbstractClasses;
 using BriveVik.Easymap.App.DataBinding.GenericBinding;
 using BriveVik.Easymap.App.Analysen.Bindings;
 

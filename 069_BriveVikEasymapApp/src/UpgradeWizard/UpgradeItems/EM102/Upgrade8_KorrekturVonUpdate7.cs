@@ -10,7 +10,6 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM102
 
     using BriveVik.Easymap.App.Analysen.Bindings;
     using BriveVik.Easymap.App.DataManager;
-    using BriveVik.Easymap.App.DataSet;
 
     /// <summary>
     /// Korrektur von Upgrade 7: Bindungen an Layer datenbasierter Analysen werden

@@ -6,7 +6,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Easymap.App.Analysen.Bindings;
-using BriveVik.Easymap.App.DataBinding.AbstractClasses;
 using BriveVik.Easymap.App.Reporting.DataBindings;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM103

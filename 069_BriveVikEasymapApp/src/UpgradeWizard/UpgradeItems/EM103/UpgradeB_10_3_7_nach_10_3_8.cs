@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BriveVik.Drawing;
 using BriveVik.Common;
 using BriveVik.Common.Xml;
-using BriveVik.Easymap.App.DataBinding.AbstractClasses;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 

@@ -4,10 +4,8 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Windows.Forms;
 using BriveVik.Drawing;
-using BriveVik.Easymap.App.GeographicRasterProvider;
 using BriveVik.Common;
 using BriveVik.Common.Xml;
-using BriveVik.Easymap.App.DataBinding.AbstractClasses;
 #endregion
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM104

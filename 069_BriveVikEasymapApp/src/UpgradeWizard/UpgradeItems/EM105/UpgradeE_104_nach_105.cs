@@ -6,7 +6,6 @@ using System.Xml.XPath;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.DataBindings;
-using BriveVik.Easymap.App.Reporting.Factories.CalculatedColumns;
 using BriveVik.Easymap.App.Reporting.IterationController;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.InternalData;

@@ -4,7 +4,6 @@ using System.Xml.XPath;
 
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.DataManager.FormatSettings;
-using BriveVik.Easymap.App.Reporting.Factories.CalculatedColumns;
 using BriveVik.Easymap.App.Reporting.IterationController;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.InternalData;
 using BriveVik.Easymap.Controls.WindowlessComponents;
@@ -13,7 +12,6 @@ using BriveVik.Common.IO;
 using BriveVik.Common.Xml;
 
 using BriveVik.Data;
-using BriveVik.Data.Columns;
 using BriveVik.Data.FormatSettings;
 using System.Windows.Forms;
 

@@ -2,8 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 
-using BriveVik.Easymap.App.Data.FormatSettings;
-using BriveVik.Easymap.App.ImportExport;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.InternalData;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.WindowlessComponents;

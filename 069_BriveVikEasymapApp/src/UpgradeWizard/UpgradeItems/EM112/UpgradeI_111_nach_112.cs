@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.XPath;
 
 using BriveVik.Easymap.App.CalculatedData.Geographic;
-using BriveVik.Easymap.App.Reporting.WindowlessComponents.Circlechart;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.InternalData;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Maps.Analysis;

@@ -10,9 +10,9 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.OgcApi;
 using BriveVik.Common.Xml;
 using BriveVik.Common.Strings;
-using BriveVik.Common.Graphics.Labelling;
 
 using BriveVik.Easymap.App.UpgradeWizard;
+using LabellingHelper = BriveVik.Common.Graphics.Labelling.LabellingHelper;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 {

@@ -16,7 +16,9 @@ namespace BriveVik.Export.ImageFormats
 			Title,
 			Author,
 			Subject,
-			Keywords
+			Keywords,
+			Comment,
+			Description
 		}
 		public ImageMetaInformationTypes ImageMetaInformationType { get; private set; }
 		/// <summary>

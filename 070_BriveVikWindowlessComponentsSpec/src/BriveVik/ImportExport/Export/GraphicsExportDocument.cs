@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BriveVik.Common.Controls.Contracts;
-using BriveVik.Common.GlobalOptions;
 using BriveVik.Common.IO;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Controls.Dialogs;

@@ -48,7 +48,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
             bool available = IsAvailable();
             // The command is shown only with extended editing allowed, but stays enabled whenever
             // the layer type fits.
-            Visible = AssemblyGlobalProperties.AllowExtendedEditing() && available;
+            Visible = Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing() && available;
             Enabled = available;
         }
 

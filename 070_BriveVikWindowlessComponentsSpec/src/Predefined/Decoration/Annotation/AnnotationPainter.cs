@@ -166,7 +166,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Annotation
 
                 // Shrinks the area by 1% so the outline does not touch the edge of the visible
                 // area.
-                RectangleF R = r.Scale(0.99f);
+                RectangleF R = BriveVik.Drawing.RectangleFExtensions.Scale(r, 0.99f);
 
                 IGraphicsPath gp1 = g.DrawingFactory.CreateGraphicsPath();
                 gp1.AddString(

@@ -377,7 +377,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
             // If the header cell reports empty bounds, the content's own location is used instead.
             if (aid == Drawing.RectangleF.Empty)
                 aid = c.Location.Bounds;
-            Drawing.RectangleF rcCell = aid.TransformRect(c.CompositeTransform);
+            Drawing.RectangleF rcCell = BriveVik.Drawing.RectangleFExtensions.TransformRect(aid, c.CompositeTransform);
             Drawing.Point ptLo = rcCell.Location.Ceiling();
             // The cell position is in host coordinates; subtracting the element origin makes it
             // relative to this control.

@@ -233,7 +233,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
 			var host = m_Wc.Control as IInteractiveWindowlessHost;
 			if (host == null)
 				return;
-			host.BeginComponentAction(string.Format(Special.Properties.Resources.AenderungAn0, m_Wc.Caption));
+			host.BeginComponentAction(string.Format(WindowlessComponents.Special.Properties.Resources.AenderungAn0, m_Wc.Caption));
 			try
 			{
 				m_Wc.Text = ConvertToComponentText(textBox1.Text);

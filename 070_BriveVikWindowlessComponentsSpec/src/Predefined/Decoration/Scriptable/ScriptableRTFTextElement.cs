@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.ComponentModel.Definitions;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.WindowlessComponents.Special.Scripting;
@@ -9,7 +8,6 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Undo;
 using BriveVik.Drawing;
 using System.Drawing.Design;
-using BriveVik.Common.Graphics.UITypeEditors;
 using BriveVik.Data.Common;
 using BriveVik.Drawing.Drawing2D;
 

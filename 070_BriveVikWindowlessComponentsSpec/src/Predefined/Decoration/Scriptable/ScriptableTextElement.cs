@@ -1,5 +1,4 @@
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.ComponentModel.Definitions;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.WindowlessComponents.Special.Scripting;

@@ -8,7 +8,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Mous
     /// <summary>
     /// Mouse mode that lets the user drag a circle and hands it on as a polygon mask.
     /// </summary>
-    public class CircularMode : Special.Mouse.DragCircleMode, IInseldarstellungMode
+    public class CircularMode : WindowlessComponents.Special.Mouse.DragCircleMode, IInseldarstellungMode
     {
         PolygonF m_fPoly;
         object m_tag;

@@ -9,7 +9,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Mous
     /// <summary>
     /// Mouse mode that lets the user click out a polygon and hands it on unchanged as the mask.
     /// </summary>
-    public class PolygonalMode: Special.Mouse.ClickPolyMode, IInseldarstellungMode
+    public class PolygonalMode: WindowlessComponents.Special.Mouse.ClickPolyMode, IInseldarstellungMode
     {
         PolygonF m_fPoly;
         object m_tag;

@@ -8,7 +8,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Mous
     /// <summary>
     /// Mouse mode that lets the user drag a rectangle and hands it on as a polygon mask.
     /// </summary>
-    public class RectangularMode: Special.Mouse.DragRectMode, IInseldarstellungMode
+    public class RectangularMode: WindowlessComponents.Special.Mouse.DragRectMode, IInseldarstellungMode
     {
         PolygonF m_fPoly;
         object m_tag;

@@ -4,8 +4,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TransparentImage;
-using BriveVik.Common.Ressources;
-using BriveVik.WindowlessComponents.Special.Predefined.Styles;
 using ResourcesStandard = BriveVik.Common.Properties.Resources;
 using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
 

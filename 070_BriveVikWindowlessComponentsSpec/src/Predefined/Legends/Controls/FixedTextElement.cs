@@ -1,5 +1,4 @@
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Text;
 using BriveVik.Drawing;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scriptable;

@@ -5,7 +5,6 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Controls.TypeEditors;
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Interfaces.ControlBehaviour;
@@ -201,7 +200,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls
         {
             Drawing.SizeF displaySize = this.m_extent;
 
-            Drawing.SizeF displaySizeTransformed = displaySize.TransformSize(e.Graphics.Transform);
+            Drawing.SizeF displaySizeTransformed = Drawing.SizeFExtensions.TransformSize(displaySize, e.Graphics.Transform);
             // Width is tested after the graphics transform, height in untransformed units.
             if (displaySizeTransformed.Width < s_minDrawPixSize || displaySize.Height < s_minDrawPixSize)
                 return;

@@ -5,6 +5,7 @@ using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Graphics.TransparentImage;
 using Drawing = BriveVik.Drawing;
+using BriveVik.Drawing;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls
 {

@@ -57,7 +57,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls
 
             // Same device-unit painting as the editor path in SamplePainter.Draw, with the
             // transform restored in finally.
-            Drwg.RectangleF frtBoundsTransformed = e.Bounds.TransformRect(e.Graphics.Transform);
+            Drwg.RectangleF frtBoundsTransformed = Drwg.RectangleFExtensions.TransformRect(e.Bounds, e.Graphics.Transform);
 
             Drwg.IGraphicsStateEx state = Drwg.GraphicsStateHelper.SaveTransform(e.Graphics);
             try

@@ -101,7 +101,7 @@ public class SampleValueStyle : IXmlSerializable
 /// <summary>
 /// Display-only converter: values can be shown as strings but never parsed back.
 /// </summary>
-public class SampleValueReadOnlyStyleConverter : TypeConverter
+public class SampleValueReadOnlyStyleConverter : System.ComponentModel.TypeConverter
 {
     public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => false;
 

@@ -1,5 +1,4 @@
 using BriveVik.Common.Graphics;
-using BriveVik.Common.Tools;
 using BriveVik.Drawing;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.UI;

@@ -16,7 +16,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
 {
 	public partial class PageLegendColumnDefinition : UserControl
 	{
-		private TypeConverter TypeConverter { get; set; } = new StringConverter();
+		private System.ComponentModel.TypeConverter TypeConverter { get; set; } = new StringConverter();
 		private ITypeDescriptorContext _editContext;
 		private string _currentValue;
 
@@ -415,8 +415,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
         public ITypeDescriptorContext Context => (DataGridView?.Parent as PageLegendColumnDefinition)?.TypeDescriptorContext;
 
         protected override object GetFormattedValue(
-            object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter,
-            TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+            object value, int rowIndex, ref DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter valueTypeConverter,
+            System.ComponentModel.TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
         {
 
 			if (value is _ValueWithCaption u)
@@ -429,7 +429,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
                    ?? value;
         }
 
-        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
         {
             try
             {

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Graphics.TransparentImage;
+using TransparentImage = BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Common.Graphics.TransparentImage.HardcodedImages;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Drawing.Drawing2D;

@@ -572,7 +572,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 
                 // The capacity is only a hint. With a filter it uses the filter size, even though
                 // fewer elements may match.
-                this.m_pageIndexToElementIndex = new List<uint>((int)(this.m_filter != null ? this.m_filter.Count : this.InternalGetCount()));
+                this.m_pageIndexToElementIndex = new List<uint>(this.m_filter != null ? (int)this.m_filter.Count : (int)this.InternalGetCount());
                 // Stays true while every key seen so far is >= the previous one. In that case a
                 // sort by key would not change the order, so the list can be dropped.
                 bool bSkippable = true;
@@ -1313,7 +1313,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 
             ParallelogramF vp = ga.Viewport;
             this.InsertViewportRollback(ga, v);
-            if (this.IndentUnit == MarginUnit.Millimeter)
+            if (this.IndentUnit == MarginUnit.MapKilometer)
             {
                 float dMaximale_Abweichung = (float)(this.IndentValue * ga.CoordinatesPerMeter * 1000.0);
                 vp = vp.Inflate(dMaximale_Abweichung);

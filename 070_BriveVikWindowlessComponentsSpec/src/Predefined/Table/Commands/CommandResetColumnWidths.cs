@@ -1,6 +1,4 @@
 using BriveVik.Common.CommandSupport;
-using BriveVik.Common.CommandSupport.UpdateAlgorithms;
-using BriveVik.Common.Commands;
 using BriveVik.Drawing.Drawing2D;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Table.Commands

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls.TypeEditors.Attributes;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.TypeEditors.Attributes;
+using PreferredDisplaySizeAttribute = BriveVik.Common.TypeEditors.Attributes.PreferredDisplaySizeAttribute;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Winforms;

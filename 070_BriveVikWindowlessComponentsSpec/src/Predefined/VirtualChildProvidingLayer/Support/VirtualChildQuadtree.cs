@@ -1,9 +1,9 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 using BriveVik.Maps.Providers;
-using BriveVik.Scaffolding;
 
 using BriveVik.Drawing;
 using BriveVik.Geometry;

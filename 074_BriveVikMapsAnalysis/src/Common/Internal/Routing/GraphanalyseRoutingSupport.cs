@@ -17,7 +17,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers;
 using BriveVik.GeocoderService.Models.Common.Transportation;
 using BriveVik.GeocoderService.Models.Routing;
-using BriveVik.GeocoderService.Models.Isogram;
 using BriveVik.Services.GeoJson;
 using BriveVik.Maps.Services;
 using BriveVik.Common.Interfaces;

@@ -1,4 +1,3 @@
-using BriveVik.Common.Services;
 
 namespace BriveVik.Maps.Analysis.Common.Internal.Routing;
 

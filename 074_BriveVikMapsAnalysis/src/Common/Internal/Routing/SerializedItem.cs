@@ -10,7 +10,6 @@ using BriveVik.GeocoderService.Models.Common.Transportation;
 using BriveVik.GeocoderService.Models.Routing;
 using BriveVik.Maps.Analysis.Common.Internal.Routing.Services;
 using BriveVik.Projection;
-using BriveVik.Services.GeoJson.Geometries;
 
 namespace BriveVik.Maps.Analysis.Common.Internal.Routing
 {

@@ -6,7 +6,6 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Providers;
 using BriveVik.Projection;
-using BriveVik.Common.Drawing;
 using BriveVik.Drawing.Winforms;
 using System.Xml.Serialization;
 using BriveVik.Common.Xml;

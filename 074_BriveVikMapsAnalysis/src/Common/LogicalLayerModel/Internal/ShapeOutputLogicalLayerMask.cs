@@ -4,7 +4,6 @@ using System.Linq;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
-using BriveVik.CommonResources;
 using System.Xml;
 using BriveVik.Common.Xml;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns;
-using BriveVik.Data.Common.Providers;
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Providers;

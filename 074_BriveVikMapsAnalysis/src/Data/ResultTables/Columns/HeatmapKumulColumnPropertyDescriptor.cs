@@ -1,5 +1,6 @@
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Columns.CalculatedColumn;
+using BriveVik.Data.Common.Columns;
+using static BriveVik.Data.Common.Columns.CalculatedColumn;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Providers;

@@ -143,12 +143,12 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
 
             if (EditedFeature == EditedFeature.Color)
             {
-                TypeConverter = new Common.TypeConverter.BrushRGBTypeConverter();
-                TypeEditor = typeof(Common.TypeEditors.BrushEditor);
+                TypeConverter = new BriveVik.Common.TypeConverter.BrushRGBTypeConverter();
+                TypeEditor = typeof(BriveVik.Common.TypeEditors.BrushEditor);
             }
             else if (EditedFeature == EditedFeature.Symbolgroesse)
             {
-                TypeConverter = new Common.TypeConverter.SizeFloatConverterCm();
+                TypeConverter = new BriveVik.Common.TypeConverter.SizeFloatConverterCm();
             }
             else if (EditedFeature == EditedFeature.Klasse)
             {

@@ -93,7 +93,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
         }
     }
 
-    class GeographicCombinedPenStyleColorizedEditor : Common.TypeEditors.GeographicCombinedPenStyleEditor
+    class GeographicCombinedPenStyleColorizedEditor : BriveVik.Common.TypeEditors.GeographicCombinedPenStyleEditor
     {
         Drawing.Color m_c;
         public GeographicCombinedPenStyleColorizedEditor(Drawing.Color c)

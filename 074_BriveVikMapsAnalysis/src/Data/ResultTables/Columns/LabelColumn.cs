@@ -1,5 +1,6 @@
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Columns.CalculatedColumn;
+using BriveVik.Data.Common.Columns;
+using static BriveVik.Data.Common.Columns.CalculatedColumn;
 using System;
 using System.ComponentModel;
 

@@ -1,8 +1,6 @@
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Data.Common.Extensions;
-using BriveVik.Maps.Layout.Extensions;
-using BriveVik.Services.Contract;
 using System.ComponentModel;
 
 namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.InternalLogging;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;

@@ -11,8 +11,8 @@ using BriveVik.Classify.Helper;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
-using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions.WindowlessMarkers.Descriptions;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.AnalysisLegendDescriptionSupport
     {

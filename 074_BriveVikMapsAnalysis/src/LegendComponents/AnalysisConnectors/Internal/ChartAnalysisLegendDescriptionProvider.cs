@@ -6,10 +6,8 @@ using BriveVik.Charts;
 using BriveVik.Classify;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.Common;
-using BriveVik.Maps.Analysis.Common.Layers.Charts;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
-using BriveVik.WindowlessComponents.Special.Predefined.Maps;
 using static BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.AnalysisLegendDescriptionSupport.ChartDescriptionSupport;
 namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
 {

@@ -1,7 +1,5 @@
 using System.IO;
 using BriveVik.Common;
-using BriveVik.Common.TextRendering;
-using BriveVik.Maps.Projection;
 using BriveVik.Classify;
 using BriveVik.Classify.Helper;
 using BriveVik.Maps.Analysis.Common;
@@ -9,6 +7,7 @@ using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Editors;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
+using GarlaRio = BriveVik.Common.GarlaRio;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
 {

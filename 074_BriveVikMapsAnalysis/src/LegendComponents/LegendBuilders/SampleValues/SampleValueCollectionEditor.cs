@@ -11,7 +11,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Windows.Forms.Design;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues.UI;
-using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.AttributeBased;
 using BriveVik.WindowlessComponents;
 using BriveVik.Classify;
 

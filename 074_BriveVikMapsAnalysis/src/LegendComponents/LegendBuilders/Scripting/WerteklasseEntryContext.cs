@@ -10,7 +10,6 @@ using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Editors;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions.BostonGrid;
-using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions.RenderUtils;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.Scripting;

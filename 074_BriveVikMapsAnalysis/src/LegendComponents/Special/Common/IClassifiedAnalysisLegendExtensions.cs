@@ -1,6 +1,5 @@
 using BriveVik.Maps.Analysis.Common;
 using System.Drawing.Design;
-using BriveVik.Common.Extensions;
 using BriveVik.Classify;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common

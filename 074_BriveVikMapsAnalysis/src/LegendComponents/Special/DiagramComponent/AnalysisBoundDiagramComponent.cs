@@ -28,6 +28,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using System.Xml;
 using IBoundLegendVisibilityControllerProperty = BriveVik.WindowlessComponents.Special.Predefined.Legends.VisibilityControllers.IBoundLegendVisibilityControllerProperty;
+using BriveVik.Common.TypeConverter;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
 {

@@ -11,7 +11,6 @@ using BriveVik.Drawing.Drawing2D;
 
 using BriveVik.Data.Common;
 using BriveVik.Data.Aggregation;
-using BriveVik.Data.Xml;
 
 using BriveVik.Charts;
 

@@ -476,7 +476,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 		/// <summary>
 		/// Optische Repräsentation des Gitters.
 		/// </summary>
-		Classify.WinForms.UI.Edit2dGrid m_e2g = new Classify.WinForms.UI.Edit2dGrid ();
+		BriveVik.Classify.Edit2dGrid m_e2g = new BriveVik.Classify.Edit2dGrid ();
 
         public BostonGridLegendGrid()
         {

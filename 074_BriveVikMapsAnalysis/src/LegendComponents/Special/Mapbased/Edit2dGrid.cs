@@ -16,7 +16,6 @@ using BriveVik.Common.Controls.Containers;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.TypeEditors.Forms;
 using BriveVik.WindowlessComponents;
-using BriveVik.CommonResources;
 
 using System;
 using System.ComponentModel;
@@ -24,6 +23,9 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using IWerteklasseEntryContextProvider = BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.IWerteklasseEntryContextProvider;
+using GraphicsUnit = System.Drawing.GraphicsUnit;
+using Size = System.Drawing.Size;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 #nullable enable
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased

@@ -7,7 +7,6 @@ using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
 using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Classify;
-using BriveVik.Maps.Analysis.LegendComponents.CompositeGraphics;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 {

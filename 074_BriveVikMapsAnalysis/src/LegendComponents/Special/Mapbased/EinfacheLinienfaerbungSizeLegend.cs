@@ -7,7 +7,6 @@ using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.Classify;
-using BriveVik.Maps.Analysis.LegendComponents.CompositeGraphics;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 {

@@ -11,12 +11,10 @@ using BriveVik.Data.Common;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
-using BriveVik.Maps.Analysis.LegendComponents.Special.Charting;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
-using BriveVik.Maps.Analysis.LegendComponents.Special.LabeledSymbol;
 using BriveVik.Maps.Analysis.Mapbased;
-using BriveVik.Maps.Analysis.Symbols.Predefined;
 using BriveVik.WindowlessComponents;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 {

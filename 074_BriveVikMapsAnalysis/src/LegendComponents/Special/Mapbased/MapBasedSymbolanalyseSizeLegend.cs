@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using BriveVik.Common.Xml;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Descriptors;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased;
@@ -18,7 +17,6 @@ using Klassifizierung = BriveVik.Classify.Klassifizierung;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
-using BriveVik.Maps.Analysis.LegendComponents.CompositeGraphics;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 {

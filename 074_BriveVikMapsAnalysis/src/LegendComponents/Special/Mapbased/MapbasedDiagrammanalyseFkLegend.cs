@@ -1,6 +1,5 @@
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Descriptors;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
@@ -9,9 +8,7 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Descriptors;
 using BriveVik.Projection;
-using BriveVik.Projection.Descriptors;
 using System;
 using System.ComponentModel;
 using System.Xml;
@@ -19,7 +16,6 @@ using BriveVik.Charts;
 using BriveVik.Classify;
 using Klassifizierung = BriveVik.Classify.Klassifizierung;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
-using BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased.Internal;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -6,7 +6,6 @@ using System.Xml;
 using BriveVik.Classify;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Xml;
@@ -14,8 +13,6 @@ using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Maps.Analysis.Data;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
-using BriveVik.Maps.Analysis.Symbology;
-using BriveVik.Maps.Analysis.Symbology.Complex;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.Maps.Analysis.LegendComponents.WindowlessControls;
 

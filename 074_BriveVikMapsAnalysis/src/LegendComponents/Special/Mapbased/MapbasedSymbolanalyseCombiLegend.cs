@@ -12,7 +12,6 @@ using BriveVik.Charts;
 using BriveVik.Classify;
 
 using Klassifizierung = BriveVik.Classify.Klassifizierung;
-using BriveVik.Maps.Analysis.LegendComponents.CompositeGraphics;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased

@@ -7,7 +7,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.Data.Common;
 using System.Collections;
 using BriveVik.Classify;
-using BriveVik.Maps.Analysis.LegendComponents.CompositeGraphics;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 {

@@ -5,7 +5,6 @@ using BriveVik.Maps.Analysis.LegendComponents.Internal;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Analysis.Common;
 using BriveVik.Classify;
-using BriveVik.Common.Changes;
 using BriveVik.Data.Common;
 using BriveVik.Common.Logging;
 

@@ -4,7 +4,6 @@ using BriveVik.Maps.Analysis.Common;
 using System.Collections;
 using System.Collections.Generic;
 using BriveVik.Common;
-using BriveVik.Common.Changes;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased;
@@ -18,14 +17,13 @@ using BriveVik.Common.Conversion;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Geometry;
-using BriveVik.Common.Graphics.Diagram;
 using BriveVik.Common.Graphics.Text;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Special.Selektion;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 {

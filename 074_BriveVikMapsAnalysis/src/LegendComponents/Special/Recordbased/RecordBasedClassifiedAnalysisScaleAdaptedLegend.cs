@@ -1,5 +1,3 @@
-using BriveVik.Common.Changes;
-using BriveVik.Common.ExtensionMethods;
 using BriveVik.Data.Common;
 using BriveVik.Classify;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
@@ -10,7 +8,6 @@ using BriveVik.Common.Conversion;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Geometry;
-using BriveVik.Common.Graphics.Diagram;
 using BriveVik.Common.Graphics.Text;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Logging;
@@ -19,7 +16,6 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Xml;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Special.Selektion;
 using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased

@@ -9,7 +9,6 @@ using BriveVik.Common;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
 using BriveVik.Classify;
-using BriveVik.Common.Changes;
 using BriveVik.Drawing;
 using BriveVik.Common.Conversion;
 using BriveVik.Common.Graphics;

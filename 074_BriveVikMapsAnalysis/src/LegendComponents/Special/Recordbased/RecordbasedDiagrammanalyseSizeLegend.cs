@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Conversion;
-using BriveVik.Common.Exceptions;
 using BriveVik.Charts;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Logging;

@@ -12,7 +12,6 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 	using Drawing;
 	using BriveVik.Common.PropertyGrid;
 	using BriveVik.Common.Xml;
-	using Maps.LegendComponents.Special;
 	using WindowlessComponents;
 	using WindowlessComponents.Special.Predefined;
 	using WindowlessControls;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BriveVik.Drawing;
-using BriveVik.Geometry.Envelopes;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Data.Indices;
 using BriveVik.Maps.Services.Geocoding;

@@ -142,14 +142,14 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
         private System.Windows.Forms.Panel panelOben;
         private System.Windows.Forms.RadioButton rbMapObjectGeocoder;
         private System.Windows.Forms.RadioButton rbLatLonGeocoder;
-        protected Common.Controls.Boxes.HorizontalRule horizontalRuleDaten;
-        private Common.Controls.Containers.CardLayoutPanel cardLayoutPanelGeocoders;
+        protected BriveVik.Common.Controls.Boxes.HorizontalRule horizontalRuleDaten;
+        private BriveVik.Common.Controls.Containers.CardLayoutPanel cardLayoutPanelGeocoders;
         private LatLonGeocoderSettings panelLatLonGeocoder;
         private MapObjectGeocoderSettings panelMapObjectGeocoder;
         private System.Windows.Forms.TabPage tpMapObjectGeocoder;
         private System.Windows.Forms.TabPage tpLatLonGeocoder;
         private System.Windows.Forms.Panel panelUnten;
         private System.Windows.Forms.Button buttonSwitchGeocoder;
-        private Common.Controls.Localization.LocalizedText localizedTextSwitchKeyGeocoder;
+        private BriveVik.Common.Controls.Localization.LocalizedText localizedTextSwitchKeyGeocoder;
     }
 }

@@ -1,26 +1,23 @@
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using System.Linq;
 using System.Windows;
 using System.Drawing;
-using BriveVik.Windowless.ComponentModel;
 using System.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Common;
 using System.Collections.Generic;
 using System;
-using BriveVik.Base.Controls;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Data.Matching;
 using BriveVik.Common.UIElements;
 using System.Windows.Forms;
-using System.Windows.Forms.Filters;
-using BriveVik.Data.Common.Filter;
 using BriveVik.Common.Logging;
 using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Layout;
+using Size = System.Drawing.Size;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
   [ToolboxItem(false)]

@@ -11,7 +11,6 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Matching;
 using BriveVik.Drawing;
 using BriveVik.Maps.Analysis.Common.UI;
-using BriveVik.Maps.Analysis.Recordbased.Geocoder.UI.UITypeDescriptors;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Maps.Analysis.Common.UI;
-using BriveVik.Maps.Analysis.Common.UI.Wizard;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI
 {

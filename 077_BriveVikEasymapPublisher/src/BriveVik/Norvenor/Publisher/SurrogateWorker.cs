@@ -1,34 +1,28 @@
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Drawing;
-using BriveVik.Norvenor.App.Doc;
-using BriveVik.Norvenor.Publisher.Model.Treeview;
-using BriveVik.Norvenor.Publisher.Model.Treeview.DataColumns;
-using BriveVik.Norvenor.Publisher.Model.Treeview.Interfaces;
-using BriveVik.Norvenor.Publisher.Model.Treeview.Layer;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Publisher.Model.Treeview;
+using BriveVik.Easymap.Publisher.Model.Treeview.DataColumns;
+using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
+using BriveVik.Easymap.Publisher.Model.Treeview.Layer;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.WindowlessComponents.Special.Predefined.MapObjects;
 using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using EasyView.WorkbookInfo;
-using BriveVik.Norvenor.Aggregation.Model.Nodes;
-using BriveVik.Common.Extensions;
 using EasyView.WorkbookInfo.Reports;
 using EasyView.WorkbookInfo.Layers;
+using Column = EasyView.WorkbookInfo.Layers.Column;
 using BriveVik.Common.Collections;
-using BriveVik.Maps.Analysis.Maps;
-using BriveVik.Maps.Analysis.Provider.Abstraction;
-using BriveVik.Norvenor.Publisher.Model.Treeview.Analysis;
 using BriveVik.WindowlessComponents.Special.GeoTiff;
 using BriveVik.Common;
 using System.Security.Policy;
-using BriveVik.Maps.Analysis.Application.Feature;
-using BriveVik.Norvenor.Controls.WindowlessComponents;
+using BriveVik.Easymap.Controls.WindowlessComponents;
 
-namespace BriveVik.Norvenor.Publisher
+namespace BriveVik.Easymap.Publisher
 {
 	public partial class SurrogateWorker
 	{
@@ -425,7 +419,7 @@ namespace BriveVik.Norvenor.Publisher
 								{
 									// This branch runs only when table is non-null, so the
 									// nullable cast always has a value.
-									info.SearchInfo.SortDirection = (System.ComponentModel.ListSortDirection)(table == null ? null : (System.ComponentModel.ListSortDirection?)table.SortDirection);
+									info.SearchInfo.SortDirection = (EasyView.WorkbookInfo.Layers.SortDirection)(System.ComponentModel.ListSortDirection)(table == null ? null : (System.ComponentModel.ListSortDirection?)table.SortDirection);
 								}
 
 								if (model.TableMaster != null)

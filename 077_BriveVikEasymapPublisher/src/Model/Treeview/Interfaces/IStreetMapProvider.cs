@@ -1,4 +1,3 @@
-using BriveVik.Easymap.Publisher.Model.Treeview.Database;
 using System;
 
 namespace BriveVik.Easymap.Publisher.Model.Treeview.Interfaces

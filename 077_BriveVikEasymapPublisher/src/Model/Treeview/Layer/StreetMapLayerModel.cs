@@ -1,13 +1,10 @@
 using EasyView.WorkbookInfo;
 using EasyView.WorkbookInfo.Layers;
 using BriveVik.Common;
-using BriveVik.Common.Environment;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Services;
 using BriveVik.Common.Strings;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Easymap.Publisher.Model.Attributes;
-using BriveVik.Easymap.Publisher.Model.Container;
 using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
 using BriveVik.Easymap.Publisher.Model.Treeview.TypeConverter;
 using BriveVik.Easymap.Publisher.Properties;

@@ -197,6 +197,16 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.Layer
             return false;
         }
 
+        public void ResetUpload()
+        {
+            Upload = true;
+        }
+
+        public void ResetVisible()
+        {
+            Visible = true;
+        }
+
         #region IBaseElement Member
 
         public Management Management { get; set; }

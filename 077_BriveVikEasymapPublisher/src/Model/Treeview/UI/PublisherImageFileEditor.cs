@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
+using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Dialogs;
+using BriveVik.Common.Controls.FileDialogs.UI;
 using BriveVik.Drawing.Design;
 
 namespace BriveVik.Easymap.Publisher.Model.Treeview.UI

@@ -147,7 +147,7 @@ namespace BriveVik.Maps.Layout.ElementProperties
             var dv = new NotifyingCollection<T>();
             dv.Add(DefaultValue);
             // The write options allow the default collection to be written even when it is empty.
-            wh.Write("DefVal", dv, new LTXmlWriterHelper.WriteOptions(false, failIfContainerIsEmpty: false));
+            wh.Write("DefVal", dv, new LTXmlWriterHelper.WriteOptions(false));
         }
     }
 }

@@ -62,9 +62,8 @@ namespace BriveVik.Maps.Layout.ExternalResources
             }
             catch (Exception e)
             {
-                e.TraceAndReportError(
-                    showMessageBox: true,
-                    rethrow: true);
+                e.TraceAndReportError();
+                throw;
 
                 return null;
             }

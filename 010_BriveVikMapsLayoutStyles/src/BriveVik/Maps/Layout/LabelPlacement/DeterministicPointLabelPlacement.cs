@@ -5,6 +5,7 @@ using BriveVik.Common.Graphics.Labelling;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.LabelPlacement {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BriveVik.Common.Extensions;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles;
 

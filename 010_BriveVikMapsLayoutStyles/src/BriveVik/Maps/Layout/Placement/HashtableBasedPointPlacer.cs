@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Placement {
     /// <summary>

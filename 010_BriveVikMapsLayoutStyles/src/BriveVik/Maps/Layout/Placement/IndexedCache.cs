@@ -4,6 +4,7 @@ using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Common.Logging;
 using System.ComponentModel;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Layout.Placement {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using BriveVik.Common;
 using BriveVik.Data.Common.Scripting;
-using BriveVik.Geometry.ComponentModel.TypeConverters;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.TypeConverters
 {

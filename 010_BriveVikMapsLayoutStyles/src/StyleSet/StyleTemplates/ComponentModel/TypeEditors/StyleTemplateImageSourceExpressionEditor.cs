@@ -1,7 +1,5 @@
 using System;
-using BriveVik.Common.Mapping;
 using BriveVik.Common.TypeEditors;
-using BriveVik.Data.Common.RuntimeObjectHandling;
 using BriveVik.Data.Common.Scripting.UI;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.TypeEditors
@@ -14,7 +12,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
         /// </summary>
         public static string ExpressionLiteralToFilename(string literal)
         {
-            var wellknownSymbol = literal.FromString();
+            var wellknownSymbol = WellKnownSymbolsExtensions.FromString(literal);
             if (wellknownSymbol != WellKnownSymbols.None)
             {
                 var result = wellknownSymbol.TryGetEquivalentImage(null);
@@ -44,7 +42,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
         protected override string ConvertToExpression(string obj)
         {
             var image = obj;
-            var symbol = image.TryGetEquivalentWellKnownSymbol();
+            var symbol = WellKnownSymbolsExtensions.TryGetEquivalentWellKnownSymbol(image);
             if (symbol != WellKnownSymbols.None)
             {
                 image = symbol.ToString();

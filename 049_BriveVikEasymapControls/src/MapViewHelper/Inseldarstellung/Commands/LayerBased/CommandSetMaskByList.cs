@@ -8,7 +8,6 @@ using System.ComponentModel;
 
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.GeomUtilities;
 using BriveVik.WindowlessComponents.Special.Mouse;
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung;
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.MouseModes;
@@ -17,6 +16,7 @@ using BriveVik.Drawing;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.Controls.Dialogs.Hierarchical;
 using BriveVik.Common.Hierarchy;
+using BriveVik.Common.ComponentModel;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.LayerBased {
    using WindowlessComponents = global::BriveVik.WindowlessComponents;

@@ -10,7 +10,6 @@ using System.ComponentModel;
 
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.GeomUtilities;
 using BriveVik.WindowlessComponents.Special.Mouse;
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung;
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.MouseModes;

@@ -13,7 +13,6 @@ using BriveVik.Easymap.Aggregation.UI;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls;
-using BriveVik.Common.Localization;
 using BriveVik.Common.Collections;
 using BriveVik.Maps.Aggregation.Physical;
 

@@ -7,7 +7,6 @@ using BriveVik.Maps.Aggregation.Algorithms;
 using BriveVik.Maps.Aggregation.Metrics;
 using System.Diagnostics;
 using BriveVik.Maps.DistanceMatrix;
-using BriveVik.Maps.DistanceMatrix.OSRM;
 using BriveVik.Maps.DistanceMatrix.Model;
 using BriveVik.Projection;
 using System.IO;

@@ -17,6 +17,7 @@ using BriveVik.Maps.DistanceMatrix;
 using BriveVik.Maps.DistanceMatrix.Model;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.SpecialSupports;
+using Settings = BriveVik.Easymap.Aggregation.Properties.Settings;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 {

@@ -5,7 +5,6 @@ using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Workspace;
 using BriveVik.Maps.Providers;
 using System;
 using System.Linq;

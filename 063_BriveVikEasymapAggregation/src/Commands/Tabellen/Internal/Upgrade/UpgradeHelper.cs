@@ -10,7 +10,6 @@ using BriveVik.Easymap.Aggregation.Data;
 using BriveVik.Easymap.App.CalculatedData;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
-using BriveVik.Easymap.App.Workspace;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.References;
@@ -19,6 +18,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Column = BriveVik.Data.Common.Column;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Upgrade
 {

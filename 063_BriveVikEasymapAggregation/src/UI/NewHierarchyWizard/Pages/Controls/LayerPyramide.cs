@@ -7,8 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls.LayerPyramideParts;
-using BriveVik.Maps.Providers.WinForms;
-using BriveVik.Maps.Aggregation.Synthetic;
 using BriveVik.Maps.Providers;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.Containers;

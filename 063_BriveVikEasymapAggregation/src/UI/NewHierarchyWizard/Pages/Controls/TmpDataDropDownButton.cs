@@ -128,12 +128,12 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls
 
         private void ImportTempData()
         {
-            Data.Common.DataSource ds = NewHierarchyWizard.AddTemporaryDataSource(false);
+            BriveVik.Data.Common.DataSource ds = NewHierarchyWizard.AddTemporaryDataSource(false);
             RaiseDataSourceAdded(ds);
         }
         private void ImportClipboardTempData()
         {
-            Data.Common.DataSource ds = NewHierarchyWizard.AddTemporaryClipboardDataSource();
+            BriveVik.Data.Common.DataSource ds = NewHierarchyWizard.AddTemporaryClipboardDataSource();
             // A result of at most one column and one row holds no usable values and is dropped, so
             // no event is raised.
             if (ds!= null && (ds.Columns.Count <= 1) && (ds.Rows.Count<=1)) ds = null; // hat keine Werte
@@ -141,11 +141,11 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls
         }
         private void LinkTempData()
         {
-            Data.Common.DataSource ds = NewHierarchyWizard.AddLinkedDataSource();
+            BriveVik.Data.Common.DataSource ds = NewHierarchyWizard.AddLinkedDataSource();
             RaiseDataSourceAdded(ds);
         }
 
-        private void RaiseDataSourceAdded(Data.Common.DataSource ds)
+        private void RaiseDataSourceAdded(BriveVik.Data.Common.DataSource ds)
         {
             // A null source covers cancelled or empty imports; nothing is raised then.
             if ((ds == null) || (DataSourceAdded == null)) return;

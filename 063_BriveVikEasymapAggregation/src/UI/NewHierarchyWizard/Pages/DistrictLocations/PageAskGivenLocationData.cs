@@ -6,16 +6,12 @@ using BriveVik.Maps.Aggregation.Physical;
 
 using BriveVik.Maps.Providers;
 using BriveVik.Geometry;
-using BriveVik.Maps.Aggregation.References.Locations;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Providers.Data;
 using BriveVik.Maps.Aggregation;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Aggregation.Physical.Borders;
-using BriveVik.Data.Algorithms;
 using BriveVik.Maps.Aggregation.References;
-using BriveVik.Maps.Aggregation.References.Values;
 using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming;

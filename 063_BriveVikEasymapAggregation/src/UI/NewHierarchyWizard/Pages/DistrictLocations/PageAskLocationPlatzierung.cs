@@ -3,22 +3,16 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using BriveVik.Common.Controls.Localization;
-using BriveVik.Common.Winforms.Controls;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.App.Kopplung.UI;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Easymap.App.Kopplung.EditController;
 using BriveVik.Maps.Aggregation;
-using BriveVik.Common.RectGeometry;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Serialization;
-using BriveVik.Easymap.Data;
-using BriveVik.Common.Data.LtDataSet;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Common.Controls.Serialization;
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocations {
 	/// <summary>

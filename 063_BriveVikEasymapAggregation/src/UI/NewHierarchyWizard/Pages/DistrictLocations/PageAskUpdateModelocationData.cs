@@ -3,29 +3,17 @@ using System.Windows.Forms;
 
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.Localization;
-using BriveVik.Common.Controls.Controls;
 using BriveVik.WindowlessComponents.Special;
-using BriveVik.Common.Controls.Serialization;
 using BriveVik.Easymap.App.Kopplung.UI;
 using BriveVik.Easymap.App;
-using BriveVik.Common.RectGeometry;
 using BriveVik.Common.Geometry;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Maps.Providers.WinForms;
 using BriveVik.Maps.Providers;
 using BriveVik.Easymap.Aggregation.Data;
-using BriveVik.Easymap.Data;
-using BriveVik.Classify.ClassResult.Factories;
 using BriveVik.Maps.Aggregation.Algorithms;
-using BriveVik.Common.Winforms.Controls;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls;
-using BriveVik.Maps.Aggregation.Synthetic.Factories;
 using BriveVik.Easymap.Aggregation.Factories;
-using BriveVik.Easymap.App.Kopplung.Views;
-using BriveVik.Data.Config;
-using BriveVik.Maps.Aggregation.Synthetic;
 using BriveVik.WindowlessComponents;
-using BriveVik.Maps.Providers.Hooks;
 
 namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocations {
 	/// <summary>

@@ -16,7 +16,6 @@ using BriveVik.Common.EventHandlers;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Projection;
 using BriveVik.Common;
-using BriveVik.Common.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Data.Common.Indexing;
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Drawing;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.PTVConnector.mapserver.Command

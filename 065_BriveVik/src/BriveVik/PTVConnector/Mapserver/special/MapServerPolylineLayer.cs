@@ -658,8 +658,9 @@ namespace BriveVik.PTVConnector.mapserver.special
                 get { return this.ToString(); }
             }
 
-            void IGeographicLegendEntry.Draw(BriveVik.Drawing.IGraphics g, BriveVik.Drawing.RectangleF frt, float fScale)
+            void IGeographicLegendEntry.Draw(BriveVik.Maps.Providers.DrawArgs drawArgs, BriveVik.Drawing.RectangleF frt, float fScale)
             {
+                BriveVik.Drawing.IGraphics g = drawArgs.Graphics;
                 // Areal layers draw a filled circle with a hairline outline. Other layers draw a
                 // thick line in OuterColor and then a hairline in FillColor on top.
                 if (m_mssl.IsAreal)

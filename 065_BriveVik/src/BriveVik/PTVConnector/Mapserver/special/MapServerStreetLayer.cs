@@ -716,8 +716,9 @@ namespace BriveVik.PTVConnector.mapserver.special
                 get { return this.ToString(); }
             }
 
-            void IGeographicLegendEntry.Draw(BriveVik.Drawing.IGraphics g, BriveVik.Drawing.RectangleF frt, float fScale)
+            void IGeographicLegendEntry.Draw(BriveVik.Maps.Providers.DrawArgs drawArgs, BriveVik.Drawing.RectangleF frt, float fScale)
             {
+                BriveVik.Drawing.IGraphics g = drawArgs.Graphics;
                 PTVMapserverRasterLayer ptvMapserverRasterLayer = this.m_mssl.Parent as PTVMapserverRasterLayer;
                 // Without a raster layer parent there is no map scaling to size the line from, so
                 // nothing is drawn.

@@ -7,7 +7,6 @@ using BriveVik.Common.Controls.Boxes;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.UIElements;
 using BriveVik.Easymap.App.Dialogs;
-using BriveVik.Maps.Analysis.Common.UIDescriptors;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements.UI
 {

@@ -1,12 +1,9 @@
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Context;
 using BriveVik.Maps.Layout;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.WindowlessComponents.Special.Predefined.ElementInfo;
-using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Properties;
-using BriveVik.WindowlessComponents.Special.Predefined.Maps.Layout;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Commands.LayerBased
 {

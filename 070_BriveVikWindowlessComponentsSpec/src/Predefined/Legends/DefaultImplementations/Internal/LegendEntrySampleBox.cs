@@ -157,7 +157,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplem
 			{
 				// A failing sample is replaced by an error mark over its bounds, so one bad entry
 				// does not break the whole legend drawing.
-				Common.TypeEditors.Helpers.EditorServiceHelper.PaintError(e.Graphics, paraTemp.Bounds.Ceiling());
+				Common.Controls.TypeEditors.Helper.EditorServiceHelper.PaintError(e.Graphics, paraTemp.Bounds.Ceiling());
 			}
 			finally
 			{

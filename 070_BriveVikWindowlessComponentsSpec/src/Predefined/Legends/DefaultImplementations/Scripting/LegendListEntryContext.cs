@@ -1,7 +1,5 @@
 using BriveVik.Common;
-using BriveVik.Common.Graphics.Symbolizer;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Text;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Scripting;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.Scripting;

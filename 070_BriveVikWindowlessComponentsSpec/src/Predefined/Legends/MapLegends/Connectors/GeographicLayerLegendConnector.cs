@@ -11,6 +11,7 @@ using BriveVik.WindowlessComponents.Special.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IImage = BriveVik.Drawing.IImage;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors
 {
@@ -53,7 +54,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Co
 					// so later transform changes show without rebuilding entries.
 					ret.GetDrawMatrix = () => gl.CompositeTransform;
 					ret.GetDisplayContext
-						= () => Internal.StylingContextHelper.GetStylingContext(gl);
+						= () => StylingContextHelper.GetStylingContext(gl);
 					yield return ret;
 				}
 			}

@@ -1,8 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;
-using BriveVik.Common.Type;
-using BriveVik.Common.UI.Winforms;
 
 using System;
 using System.Collections;

@@ -5,6 +5,7 @@ namespace BriveVik.Maps.Layout.LabelPlacement.Internal
     using System.Linq;
     using Geometry;
     using Drawing;
+    using BriveVik.Drawing;
 
     /// <summary>
     /// Simple proximity checker engine. If there are less than 10 points we just keep points

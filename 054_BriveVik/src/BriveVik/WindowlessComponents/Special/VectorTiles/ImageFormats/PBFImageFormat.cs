@@ -395,7 +395,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
       // Points are changed in place, so the caller's array ends up in device pixels.
       this.CurrentTransform.TransformPoints(points);
       // Shapes whose bounds miss the image box are dropped before snapping and simplifying.
-      if (!points.GetBoundingBox().IntersectsWith(this.GetBoundingBox()))
+      if (!PolygonF.GetBounds(points).IntersectsWith(this.GetBoundingBox()))
         return new PointF[0];
 
       this.Rasterize(points);
@@ -446,7 +446,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
           // by winding.
           var currentDrehsinn = s.RotationDirection;
           if (currentDrehsinn != drehsinn)
-            pts = pts.Reverse().ToArray();
+            pts = Enumerable.Reverse(pts).ToArray();
 
           // Rings are closed by repeating the first point when the clipper leaves them open.
           if (pts[0] == pts[pts.Length - 1])

@@ -1,0 +1,12 @@
+using BriveVik.Easymap.App.Doc.Attributes;
+
+namespace BriveVik.Easymap.App.ControlUI.AnalyseLayer
+{
+	/// <summary>
+	/// Control UI of a graph analysis layer.
+	/// </summary>
+	[BoundProperty("ControlName", BindingType.forceDeletion)]
+	public class EMGraphAnalysisControlUI : EMAnalysisLayerControlUI
+	{
+	}
+}

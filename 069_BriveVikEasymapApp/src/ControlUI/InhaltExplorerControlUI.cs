@@ -1,0 +1,199 @@
+using System;
+using BriveVik.Common.ComponentModel;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Easymap.App.Doc.Attributes;
+using BriveVik.Easymap.Controls;
+using BriveVik.Easymap.Controls.TreeNodeExplorer;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special.Zoomautomatik;
+
+namespace BriveVik.Easymap.App.ControlUI
+{
+	/// <summary>
+	/// Control UI of the content explorer (Inhaltsansicht): docks on the left with the other
+	/// explorers and carries out the scale changes made in the explorer's scale column (the current
+	/// map scale, or the visibility range of a node).
+	/// </summary>
+	[BoundProperty("ControlName", BindingType.forceDeletion)]
+	public class InhaltExplorerControlUI : DockingControlUI
+	{
+		private NodeExplorer m_Explorer;
+
+		public InhaltExplorerControlUI()
+			: base()
+		{
+			TraceCreation("InhaltExplorerControlUI()");
+		}
+
+		/// <summary>
+		/// Whether the explorer offers the additional (content view) commands.
+		/// </summary>
+		protected virtual bool UseExtraCommands => true;
+
+		#region Docking defaults
+
+		public override Type[] DockingFindWindow
+		{
+			get
+			{
+				return new Type[] {
+					typeof(Controls.LayerAuswahl),
+					typeof(Controls.InhaltExplorer),
+					typeof(Controls.MapObjectToolbox),
+					typeof(Controls.ScaleExplorer)
+				};
+			}
+		}
+
+		public override Type[] DockingFindZone
+		{
+			get { return DockingFindWindow; }
+		}
+
+		public override Crownwood.DotNetMagic.Docking.State[] DockingFindZoneExcludeStates
+		{
+			get
+			{
+				return new Crownwood.DotNetMagic.Docking.State[] {
+					Crownwood.DotNetMagic.Docking.State.DockBottom,
+					Crownwood.DotNetMagic.Docking.State.DockTop
+				};
+			}
+		}
+
+		public override Crownwood.DotNetMagic.Docking.State DockingState
+		{
+			get { return Crownwood.DotNetMagic.Docking.State.DockLeft; }
+		}
+
+		public override bool DockingAutoHiddenDefault
+		{
+			get { return false; }
+		}
+
+		#endregion
+
+		public override void Bind(ILTComponent o)
+		{
+			if (m_Explorer != null)
+				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+			base.Bind(o);
+			m_Explorer = o as NodeExplorer;
+			if (m_Explorer != null)
+				m_Explorer.ScaleChanged += Explorer_ScaleChanged;
+		}
+
+		/// <summary>
+		/// Shows the document's components in the explorer, starting at the active page.
+		/// </summary>
+		public void Initialize()
+		{
+			if (m_Explorer == null || Document == null)
+				return;
+			if (m_Explorer.RootNode == null)
+				m_Explorer.RootNode = Document.NodeManager;
+			if (m_Explorer.ActiveRoot == null && Document.ActivePage != null)
+				m_Explorer.ActiveRoot = Document.ActivePage;
+		}
+
+		private void Explorer_ScaleChanged(object sender, ScaleChangedArgs e)
+		{
+			if (e?.Node == null)
+				return;
+			if (e.Mode == MoveScaleMode.None)
+			{
+				if (e.Node.Item is GeographicArea ga)
+					SetCurrentScale(m_Explorer, ga, e.NewScale);
+				return;
+			}
+			e.Node.SetScale(e.Mode, e.NewScale);
+			m_Explorer?.Grid.Invalidate();
+		}
+
+		/// <summary>
+		/// Zooms the map about its centre so that it shows the scale 1 : currentScale.
+		/// </summary>
+		public static void SetCurrentScale(NodeExplorer explorer, GeographicArea ga, int currentScale)
+		{
+			if (ga == null || currentScale <= 0)
+				return;
+			double checkScale = ga.GetScaleForVisibilityIntervalCheck(ScaleCalculationModes.OutputMeasurementSettings);
+			ParallelogramF viewport = ga.Viewport;
+			if (checkScale <= 0 || viewport == null)
+				return;
+			double factor = currentScale * checkScale;
+			RectangleF bounds = viewport.Bounds;
+			float w = (float)(bounds.Width * factor);
+			float h = (float)(bounds.Height * factor);
+			float cx = bounds.X + bounds.Width / 2;
+			float cy = bounds.Y + bounds.Height / 2;
+			ga.ZoomRect(new RectangleF(cx - w / 2, cy - h / 2, w, h));
+			explorer?.Grid.Invalidate();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && m_Explorer != null)
+			{
+				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+				m_Explorer = null;
+			}
+			base.Dispose(disposing);
+		}
+	}
+
+	/// <summary>
+	/// Control UI of the map basis selection (Kartengrundlagen); docks on the left with the
+	/// explorers.
+	/// </summary>
+	[BoundProperty("ControlName", BindingType.forceDeletion)]
+	public class LayerAuswahlControlUI : DockingControlUI
+	{
+		public LayerAuswahlControlUI()
+			: base()
+		{
+			TraceCreation("LayerAuswahlControlUI()");
+		}
+
+		public override Type[] DockingFindWindow
+		{
+			get
+			{
+				return new Type[] {
+					typeof(Controls.LayerAuswahl),
+					typeof(Controls.InhaltExplorer),
+					typeof(Controls.MapObjectToolbox),
+					typeof(Controls.ScaleExplorer)
+				};
+			}
+		}
+
+		public override Type[] DockingFindZone
+		{
+			get { return DockingFindWindow; }
+		}
+
+		public override Crownwood.DotNetMagic.Docking.State[] DockingFindZoneExcludeStates
+		{
+			get
+			{
+				return new Crownwood.DotNetMagic.Docking.State[] {
+					Crownwood.DotNetMagic.Docking.State.DockBottom,
+					Crownwood.DotNetMagic.Docking.State.DockTop
+				};
+			}
+		}
+
+		public override Crownwood.DotNetMagic.Docking.State DockingState
+		{
+			get { return Crownwood.DotNetMagic.Docking.State.DockLeft; }
+		}
+
+		public override bool DockingAutoHiddenDefault
+		{
+			get { return false; }
+		}
+	}
+}

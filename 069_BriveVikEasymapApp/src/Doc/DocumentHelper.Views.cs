@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using BriveVik.Common.ComponentModel;
+using BriveVik.Data.Common;
+using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.ControlUI.CommonCommands;
+using BriveVik.Easymap.App.DataBinding;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Dialogs.EMImportWizard;
+using BriveVik.Easymap.Controls;
+using BriveVik.Easymap.Controls.Controls;
+using BriveVik.Easymap.Controls.GridControl;
+using BriveVik.Maps.Providers;
+using Resources = BriveVik.Easymap.App.Properties.Resources;
+
+namespace BriveVik.Easymap.App.Doc
+{
+    /// <summary>
+    /// The views of a document (pages, panels, tables), saving questions, the import wizard and the
+    /// reload of the map lists.
+    /// </summary>
+    public static partial class DocumentHelper
+    {
+        #region Arguments of the import wizard
+        /// <summary>
+        /// Window, document and mode (import or link) of an import wizard run.
+        /// </summary>
+        public class ShowImportWizardArgs
+        {
+            public ShowImportWizardArgs(IWin32Window owner, EMDocument document, bool verknuepfen)
+            {
+                Owner = owner;
+                Document = document;
+                Verknuepfen = verknuepfen;
+            }
+
+            public IWin32Window Owner { get; private set; }
+
+            public EMDocument Document { get; private set; }
+
+            /// <summary>
+            /// True: the table stays linked to its source; false: the rows are imported.
+            /// </summary>
+            public bool Verknuepfen { get; private set; }
+
+            /// <summary>
+            /// The table created by the wizard, null when it was cancelled.
+            /// </summary>
+            public EMDataSource Result { get; set; }
+        }
+        #endregion
+
+        #region Views
+        /// <summary>
+        /// Puts a component into the document and shows it through its control UI, under the
+        /// given caption.
+        /// </summary>
+        public static void CreateView(EMDocument doc, ILTComponent component, IControlUI controlUI, string caption)
+        {
+            if (doc == null || component == null || controlUI == null)
+            {
+                throw new ArgumentNullException();
+            }
+            if (caption != null)
+            {
+                component.Caption = caption;
+            }
+            doc.NodeManager.Items.Add(component);
+
+            controlUI.Document = doc;
+            controlUI.Bind(component);
+            controlUI.InsertUI();
+            doc.ControlUIManager.Items.Add(controlUI);
+        }
+
+        /// <summary>
+        /// Adds a new page (map view) to the document and makes it the active page.
+        /// </summary>
+        public static MapView CreateMapView(EMDocument doc)
+        {
+            MapView mapView = new MapView();
+            string caption = LTComponentHelper.GetNextCaption(doc.NodeManager, Resources.PageCaption, false);
+            CreateView(doc, mapView, new MapViewUI(doc), caption);
+            doc.ActivePage = mapView;
+            return mapView;
+        }
+
+        /// <summary>
+        /// Shows a table (data source, view or structure) in a new table window, bound to the
+        /// source by name.
+        /// </summary>
+        public static GridControl CreateTableView(EMDocument doc, ILTComponent source)
+        {
+            if (doc == null || source == null)
+            {
+                throw new ArgumentNullException();
+            }
+            GridControl grid = new GridControl();
+            CreateView(doc, grid, new GridControlUI(), source.Caption);
+            CreateBinding(doc, new GridControlDataBinder(), source.Name, grid.Name, false, true);
+            return grid;
+        }
+
+        /// <summary>
+        /// Shows the table with the given name in a new table window.
+        /// </summary>
+        public static GridControl CreateTableView(EMDocument doc, string sourceName)
+        {
+            ILTComponent source = doc.FindNamedObject(sourceName);
+            if (source == null)
+            {
+                throw new ArgumentException(sourceName, nameof(sourceName));
+            }
+            return CreateTableView(doc, source);
+        }
+
+        /// <summary>
+        /// Shows the attribute table of a geographic structure in a new table window.
+        /// </summary>
+        public static GridControl CreateStructureTableView(EMDocument doc, IGeographicStructure structure)
+        {
+            return CreateTableView(doc, (ILTComponent)structure);
+        }
+
+        /// <summary>
+        /// Brings the pages of the document into the order of the tabs of its window. Only the
+        /// places held by pages change; the other components keep theirs.
+        /// </summary>
+        public static void SortMapviewLikeTabControls(EMDocument doc, ITabControl tabControl)
+        {
+            if (doc == null || tabControl == null)
+            {
+                return;
+            }
+            LTComponentCollection items = doc.NodeManager.Items;
+            List<ILTComponent> current = new List<ILTComponent>();
+            foreach (ILTComponent c in items)
+            {
+                current.Add(c);
+            }
+            List<MapView> tabOrder = new List<MapView>();
+            foreach (ITabPage page in tabControl.TabPages)
+            {
+                if (page.Control is MapView mv && current.Contains(mv))
+                {
+                    tabOrder.Add(mv);
+                }
+            }
+
+            // The places of the pages in the list, filled in the order of the tabs.
+            List<ILTComponent> target = new List<ILTComponent>(current);
+            int next = 0;
+            for (int i = 0; i < target.Count && next < tabOrder.Count; i++)
+            {
+                if (target[i] is MapView)
+                {
+                    target[i] = tabOrder[next++];
+                }
+            }
+            for (int i = 0; i < target.Count; i++)
+            {
+                if (!ReferenceEquals(items[i], target[i]))
+                {
+                    items.MoveTo(target[i], i);
+                }
+            }
+        }
+        #endregion
+
+        #region Dialogs
+        /// <summary>
+        /// Asks whether the changes of the document are to be saved.
+        /// </summary>
+        public static DialogResult AskSave(EMDocument doc)
+        {
+            string text = string.Format(Resources.AskSaveChanges0, doc.Caption);
+            return MessageBox.Show(doc.Form as IWin32Window, text, EMApplication.ProductName,
+                MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+        }
+
+        /// <summary>
+        /// Lets the user choose the file the document is saved to. False when cancelled.
+        /// </summary>
+        public static bool GetProjektFilename(EMDocument doc)
+        {
+            using (SaveFileDialog dlg = new SaveFileDialog())
+            {
+                dlg.Filter = EMApplication.Current.SaveFileFormats.Filter;
+                dlg.DefaultExt = Resources.DefaultExtension;
+                dlg.AddExtension = true;
+                dlg.OverwritePrompt = true;
+                dlg.CheckPathExists = true;
+                dlg.SupportMultiDottedExtensions = true;
+                if (!string.IsNullOrEmpty(doc.Filename))
+                {
+                    dlg.InitialDirectory = Path.GetDirectoryName(doc.Filename);
+                    dlg.FileName = Path.GetFileName(doc.Filename);
+                }
+                else
+                {
+                    dlg.InitialDirectory = GlobalSettings.Current.InitialOpenFileDirectory;
+                    dlg.FileName = doc.Title;
+                }
+                if (dlg.ShowDialog(doc.Form as IWin32Window) != DialogResult.OK)
+                {
+                    return false;
+                }
+                doc.Filename = dlg.FileName;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Shows the page setup of a page (the page's own command).
+        /// </summary>
+        public static void ShowPageSettingsDialog(EMDocument doc, MapView mapView)
+        {
+            if (mapView == null)
+            {
+                return;
+            }
+            BriveVik.Common.CommandSupport.Command cmd = mapView.Commands[BriveVik.Easymap.Controls.MapView_.Commands.CommandPageSetup.CommandName];
+            if (cmd == null)
+            {
+                return;
+            }
+            if (doc?.Form is MainForm mainForm)
+            {
+                mainForm.PrinterSettingsChanged = true;
+            }
+            cmd.BeginExecute(mapView, true);
+        }
+
+        /// <summary>
+        /// Shows the property editor for the objects; the changes are one undo step.
+        /// </summary>
+        public static async Task DoEditPropertiesAsync(EMDocument doc, IEnumerable<object> objects)
+        {
+            using (EMCommandEditProperties cmd = new EMCommandEditProperties(objects, doc))
+            {
+                await cmd.ExecuteAsync(doc?.Form as IWin32Window, false);
+            }
+        }
+
+        public static Task DoEditPropertiesAsync(EMDocument doc, object obj)
+        {
+            return DoEditPropertiesAsync(doc, new object[] { obj });
+        }
+
+        /// <summary>
+        /// Runs the import wizard; the new table is added to the document and shown.
+        /// </summary>
+        public static Task RunImportWizardAsync(ShowImportWizardArgs args)
+        {
+            EMDocument doc = args.Document;
+            using (EMStdImportWizard wizard = new EMStdImportWizard())
+            {
+                wizard.Document = doc;
+                wizard.Verknuepfen = args.Verknuepfen;
+                if (wizard.ShowDialog(args.Owner) != DialogResult.OK)
+                {
+                    return Task.CompletedTask;
+                }
+                EMDataSource ds = wizard.CreateDataSource();
+                doc.DataManager.DataSources.Add(ds);
+                AddCreateUndo(doc, ds, doc.DataManager);
+                args.Result = ds;
+                CreateTableView(doc, ds);
+            }
+            return Task.CompletedTask;
+        }
+        #endregion
+
+        #region Maps
+        /// <summary>
+        /// Lists the available maps anew in the map panels of all open documents (after maps were
+        /// installed or the map service changed).
+        /// </summary>
+        public static void ReloadMaps()
+        {
+            EMApplication app = EMApplication.Current;
+            if (app == null)
+            {
+                return;
+            }
+            foreach (EMDocument doc in app.Documents)
+            {
+                foreach (LayerAuswahl la in doc.NodeManager.FindByType<LayerAuswahl>())
+                {
+                    la.ReloadMaps(false);
+                }
+            }
+        }
+        #endregion
+    }
+}

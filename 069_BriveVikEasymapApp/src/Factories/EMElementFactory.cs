@@ -1,0 +1,238 @@
+using System;
+using BriveVik.Common.Graphics;
+using BriveVik.Common.Hierarchy;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Special;
+using SelectTreeItem = BriveVik.Easymap.App.Dialogs.SelectTreeItem;
+using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
+using PointF = BriveVik.Drawing.PointF;
+using SizeF = BriveVik.Drawing.SizeF;
+using RectangleF = BriveVik.Drawing.RectangleF;
+
+namespace BriveVik.Easymap.App.Factories
+{
+	/// <summary>
+	/// Base of the program's element factories: creates an element of ElementType (or of the type
+	/// chosen for this run), gives it its control UI of ControlUIType in the document, places it in
+	/// the container and, once inserted, applies the program's defaults (pen, fill, ...).
+	/// </summary>
+	public abstract class EMElementFactory<ElementType, ControlUIType> : ElementFactory, IEMDocumentProperty, IIconProvider
+		where ElementType : WindowlessComponent, new()
+		where ControlUIType : IControlUI, new()
+	{
+		/// <summary>
+		/// Type to create in this run instead of ElementType; cleared by ResetType.
+		/// </summary>
+		protected Type m_typeCreate;
+
+		/// <summary>
+		/// The control UI made for the element of the current run.
+		/// </summary>
+		protected ControlUIType m_ControlUI;
+
+		private object m_InnerObject;
+
+		public EMDocument Document { get; set; }
+
+		#region Hooks
+
+		/// <summary>
+		/// The type of the element to create.
+		/// </summary>
+		protected virtual Type GetTypeForCreation()
+		{
+			return m_typeCreate ?? typeof(ElementType);
+		}
+
+		protected void ResetType()
+		{
+			m_typeCreate = null;
+		}
+
+		/// <summary>
+		/// Border given to new elements; null keeps the element's own.
+		/// </summary>
+		protected virtual Pen DefaultBorderPen
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// Fill given to new elements; null keeps the element's own.
+		/// </summary>
+		protected virtual Brush DefaultFill
+		{
+			get { return null; }
+		}
+
+		protected virtual ControlUIType CreateControlUI()
+		{
+			return new ControlUIType();
+		}
+
+		/// <summary>
+		/// Applies the program's defaults to a new element.
+		/// </summary>
+		protected virtual void InitWithAppDefaults(WindowlessComponent wc)
+		{
+			if (wc == null)
+				return;
+			Pen pen = DefaultBorderPen;
+			if (pen != null)
+				wc.Border = (Pen)pen.Clone();
+			Brush fill = DefaultFill;
+			if (fill != null)
+				wc.Fill = (Brush)fill.Clone();
+		}
+
+		/// <summary>
+		/// Icon of the element type; null when the factory has none.
+		/// </summary>
+		protected virtual IImage InternalGetIcon(IconProviderArgs args)
+		{
+			return null;
+		}
+
+		public IImage GetIcon(IconProviderArgs args)
+		{
+			return InternalGetIcon(args);
+		}
+
+		#endregion
+
+		#region Element selection
+
+		/// <summary>
+		/// Dialog to pick the document's object (of the given type) that the new element refers
+		/// to.
+		/// </summary>
+		protected SelectTreeItem CreateElementSelectorDialog(Type type, string caption, string description, string title)
+		{
+			return CreateElementSelectorDialog(Document, new Type[] { type }, caption, description, title);
+		}
+
+		protected SelectTreeItem CreateElementSelectorDialog(EMDocument document, Type[] types, string caption, string description, string title)
+		{
+			return InitSelector(new SelectTreeItem(types, document), caption, description, title);
+		}
+
+		protected SelectTreeItem CreateElementSelectorDialog(IObjectNavigator navigator, Type[] types, string caption, string description, string title)
+		{
+			return InitSelector(new SelectTreeItem(types, navigator), caption, description, title);
+		}
+
+		private SelectTreeItem InitSelector(SelectTreeItem dlg, string caption, string description, string title)
+		{
+			dlg.Caption = caption;
+			dlg.Description = description;
+			dlg.Text = title;
+			dlg.CaptionImageIconProvider = this;
+			dlg.CurrentContainer = Document?.ActivePage?.MapContainer?.Root;
+			return dlg;
+		}
+
+		#endregion
+
+		#region ElementFactory
+
+		public override object Create(WindowlessComponentFactory factory)
+		{
+			Type t = GetTypeForCreation();
+			WindowlessComponent wc = factory?.Create(t);
+			if (wc == null)
+				wc = (WindowlessComponent)Activator.CreateInstance(t);
+
+			m_ControlUI = CreateControlUI();
+			if (m_ControlUI != null)
+			{
+				m_ControlUI.Document = Document;
+				m_ControlUI.ControlName = wc.Name;
+				Document?.ControlUIManager.ControlUIs.Add(m_ControlUI);
+			}
+			m_InnerObject = wc;
+			return wc;
+		}
+
+		public override bool CanInsertInto(WindowlessContainer ce)
+		{
+			return ce != null;
+		}
+
+		public override bool Insert(WindowlessComponent wc, WindowlessContainer ce)
+		{
+			return Insert(wc, ce, GetDefaultRootLocation(ce));
+		}
+
+		public override bool Insert(WindowlessComponent wc, WindowlessContainer ce, PointF Origin)
+		{
+			SizeF size = GetDefaultRootSize(ce);
+			return Insert(wc, ce, new ParallelogramF(new RectangleF(Origin, size)));
+		}
+
+		public override bool Insert(WindowlessComponent wc, WindowlessContainer ce, ParallelogramF Rect)
+		{
+			if (wc == null || ce == null || !CanInsertInto(ce))
+				return false;
+			ce.AddChild(wc);
+			wc.RootLocation = Rect;
+			return true;
+		}
+
+		public override bool CreateAndInsert(WindowlessContainer ce)
+		{
+			return CreateAndInsert(ce, GetDefaultRootLocation(ce));
+		}
+
+		public override bool CreateAndInsert(WindowlessContainer ce, PointF Origin)
+		{
+			SizeF size = GetDefaultRootSize(ce);
+			return CreateAndInsert(ce, new ParallelogramF(new RectangleF(Origin, size)));
+		}
+
+		public override bool CreateAndInsert(WindowlessContainer ce, ParallelogramF par)
+		{
+			if (ce == null || ce.Control == null)
+				return false;
+			WindowlessComponent wc = Create(ce.Control.Factory) as WindowlessComponent;
+			if (wc == null)
+				return false;
+			if (!Insert(wc, ce, par))
+				return false;
+			Finish(new object[] { wc });
+			return true;
+		}
+
+		/// <summary>
+		/// Applies the program's defaults to the inserted elements.
+		/// </summary>
+		public override void Finish(object[] createdObjects)
+		{
+			base.Finish(createdObjects);
+			if (createdObjects == null)
+				return;
+			foreach (object o in createdObjects)
+			{
+				WindowlessComponent wc = o as WindowlessComponent;
+				if (wc != null && wc.GetType() == GetTypeForCreation())
+					InitWithAppDefaults(wc);
+			}
+		}
+
+		public override Type GetInnerType()
+		{
+			return GetTypeForCreation();
+		}
+
+		public override object InnerObject
+		{
+			get { return m_InnerObject; }
+			set { m_InnerObject = value; }
+		}
+
+		#endregion
+	}
+}
