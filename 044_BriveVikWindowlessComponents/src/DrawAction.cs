@@ -12,6 +12,27 @@ namespace BriveVik.WindowlessComponents
         /// <summary>Ausgabe auf den Drucker (= Print).</summary>
         PaintToPrinter = Print,
         /// <summary>Ausgabe in ein Bild/eine Grafikdatei (= Grafikexport).</summary>
-        RenderBitmap = Grafikexport
+        RenderBitmap = Grafikexport,
+        Default = DrawNormal,
+        Normal = DrawNormal,
+        Zeichnen = DrawNormal,
+        PaintView = DrawNormal,
+        DrawHighlighted = DrawNormal,
+        PrintFormColors = Print,
+        NonInteractive = Print,
+        Export = Grafikexport,
+        ExportPaint = Grafikexport,
+        ExportLike = Grafikexport,
+        Output = Grafikexport,
+        Hires = Grafikexport,
+
+        // Passes of their own: the components that look for them skip their children.
+        /// <summary>Nur die Auswahl zeichnen.</summary>
+        Select = 3,
+        /// <summary>Nur die Breite bestimmen.</summary>
+        Width = 4,
+        /// <summary>Beginn und Ende einer Metafile-Ausgabe.</summary>
+        BeginMetafile = 5,
+        EndMetafile = 6
     }
 }

@@ -16,6 +16,26 @@ namespace BriveVik.WindowlessComponents
 		/// nur wirkliche nicht transparente Flächen sind als Sensoren wirksam.
 		/// </summary>
 		Komplex=1,
-		
+
+		// Further names the callers use for the values above.
+		Default = Simple,
+		DefaultAccurasy = Simple,
+		Low = Simple,
+		Basic = Simple,
+		Fast = Simple,
+		BoundingRect = Simple,
+		NoSize = Simple,
+		Location = Simple,
+		Root = Simple,
+		Selection = Simple,
+		VisibleOnly = Simple,
+		ApproximateVisible = Simple,
+		BelowMousePointer = Simple,
+		Intersect = Simple,
+		Fine = Komplex,
+		High = Komplex,
+		Exact = Komplex,
+		Precise = Komplex,
+		Geometric = Komplex,
 	}
 }

@@ -4,10 +4,12 @@ namespace BriveVik.Maps.Providers.MELRANIA
 {
 	public class LookupDataSourceConverter : DataSourceConverter
 	{
-		public LookupDataSourceConverter()
+		/// <summary>
+		/// Adds an empty choice so the lookup data source can be cleared.
+		/// </summary>
+		protected override bool AddNullValue()
 		{
-			// Adds an empty choice so the lookup data source can be cleared.
-			AddNullValue = true;
+			return true;
 		}
 	}
 }

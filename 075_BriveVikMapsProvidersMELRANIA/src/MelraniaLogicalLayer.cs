@@ -855,6 +855,24 @@ namespace BriveVik.Maps.Providers.MELRANIA
 			drawArgs.Graphics.Restore(m_savedStates.Pop());
 		}
 
+		/// <summary>
+		/// <see cref="PrepareGraphics(DrawArgs)"/> for drawing a single element with its style.
+		/// </summary>
+		protected internal void PrepareGraphics(BriveVik.Maps.Layout.Styles.SpecialSupports.DrawWithStyleArgs e)
+		{
+			m_savedStates.Push(e.Graphics.Save());
+		}
+
+		/// <summary>
+		/// <see cref="RestoreGraphics(DrawArgs)"/> for drawing a single element with its style.
+		/// </summary>
+		protected internal void RestoreGraphics(BriveVik.Maps.Layout.Styles.SpecialSupports.DrawWithStyleArgs e)
+		{
+			if (m_savedStates.Count == 0)
+				throw new InvalidOperationException("RestoreGraphics ohne PrepareGraphics");
+			e.Graphics.Restore(m_savedStates.Pop());
+		}
+
 		private readonly Stack<IGraphicsStateEx> m_savedClipRgns = new Stack<IGraphicsStateEx>();
 		private readonly Stack<bool> m_appliedMasks = new Stack<bool>();
 

@@ -60,7 +60,7 @@ namespace MelraniaEngine
                 map.Proj4 = r.ReadString();
                 map.SourceFileName = r.ReadString();
                 map.FileID = new Guid(r.ReadString());
-                map.Masstab = r.ReadSingle();
+                map.Masstab = r.ReadString();
                 map.TopoMelrania = r.ReadBoolean();
                 map.ConversionRights = r.ReadInt32();
                 map.KoorSystem = r.ReadUInt32();
@@ -149,7 +149,7 @@ namespace MelraniaEngine
                 w.Write(map.Proj4 ?? "");
                 w.Write(map.SourceFileName ?? "");
                 w.Write(map.FileID.ToString());
-                w.Write(map.Masstab);
+                w.Write(map.Masstab ?? "");
                 w.Write(map.TopoMelrania);
                 w.Write(map.ConversionRights);
                 w.Write(map.KoorSystem);

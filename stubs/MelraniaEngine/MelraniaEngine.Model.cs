@@ -30,7 +30,7 @@ namespace MelraniaEngine
         public string DistanceMatrices = "";
         public short GKZone;
         public string OpenInfos = "";
-        public float Masstab;
+        public string Masstab;
         public float SourceMappingScale;
         public float Koein = 1f;
         public bool Closed = true;

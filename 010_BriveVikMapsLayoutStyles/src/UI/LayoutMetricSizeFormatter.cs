@@ -52,7 +52,7 @@ namespace BriveVik.Maps.Layout.Styles.UI
 			if (unit == Units.mEarth)
 			{
 				var gerätegröße = effektiveGröße * Scale;
-				effektiveGröße = SizeFloatConverter.ChangeUnit(gerätegröße, MetricUnit.mEarth, MetricUnit.Pt);
+				effektiveGröße = MetricUnitExtensions.ChangeUnit((float)gerätegröße, MetricUnit.mEarth, MetricUnit.Pt);
 				unit = Units.pt;
 			}
 

@@ -308,7 +308,7 @@ namespace BriveVik.Common.ComponentModel
         /// Generic form: the container itself is never included, and a null container gives an
         /// empty list.
         /// </summary>
-        public static List<T> FindByType<T>(ILTContainer container, bool bEnumDeletedOnes)
+        public static List<T> FindByType<T>(ILTContainer container, bool bEnumDeletedOnes = false)
             where T : class
         {
             var ret = new List<T>();
@@ -343,7 +343,7 @@ namespace BriveVik.Common.ComponentModel
             return ret;
         }
 
-        public static T FindFirstByType<T>(ILTContainer container, bool bEnumDeletedOnes)
+        public static T FindFirstByType<T>(ILTContainer container, bool bEnumDeletedOnes = false)
             where T : class
         {
             // Collects the whole tree before taking the first, so the cost is the same as

@@ -14,5 +14,33 @@ namespace System
         {
             return LTComponentHelper.FindByType<T>(container, bEnumDeletedOnes);
         }
+
+        /// <summary>
+        /// All components of type T below the container that are not deleted.
+        /// </summary>
+        public static List<T> FindByType<T>(this ILTContainer container)
+            where T : class
+        {
+            return LTComponentHelper.FindByType<T>(container, false);
+        }
+
+        public static List<ILTComponent> FindByType(this ILTContainer container, Type t, bool bEnumDeletedOnes)
+        {
+            return LTComponentHelper.FindByType(container, t, bEnumDeletedOnes);
+        }
+
+        /// <summary>
+        /// The first component of type T below the container, or null.
+        /// </summary>
+        public static T FindFirstByType<T>(this ILTContainer container, bool bEnumDeletedOnes = false)
+            where T : class
+        {
+            return LTComponentHelper.FindFirstByType<T>(container, bEnumDeletedOnes);
+        }
+
+        public static ILTComponent FindComponentByName(this ILTContainer container, string Name)
+        {
+            return LTComponentHelper.FindComponentByName(container, Name);
+        }
     }
 }

@@ -320,7 +320,7 @@ namespace BriveVik.Common.Xml
 
         public void WriteAttributeString(String Name, Enum val)
         {
-            WriteAttributeString(Name, val.ToString());
+            WriteAttributeString(Name, val.ToDeclaredName());
         }
 
         /// <summary>

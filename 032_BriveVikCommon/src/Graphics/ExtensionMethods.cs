@@ -257,7 +257,7 @@ namespace BriveVik.Common.Graphics
         {
             // Writes the value in its current unit in the "<number> <unit>" form that GetAttribute
             // parses.
-            string w = System.Xml.XmlConvert.ToString(mf.ToScalar(mf.GetCurrentUnit())) + " " + mf.GetCurrentUnit().ToString();
+            string w = System.Xml.XmlConvert.ToString(mf.ToScalar(mf.GetCurrentUnit())) + " " + mf.GetCurrentUnit().ToDeclaredName();
             helper.WriteAttributeString(Name, w);
         }
         #endregion

@@ -146,7 +146,7 @@ namespace BriveVik.BrinoVik
         public string GetHierarchieDescription() { return Map.HierarchieDescription; }
         public string GetCustomerInfo() { return Map.CustomerInfo; }
         public string GetStand() { return Map.Stand; }
-        public string GetLanguage() { return Map.Language; }
+        public System.Globalization.CultureInfo GetLanguage() { return string.IsNullOrEmpty(Map.Language) ? null : new System.Globalization.CultureInfo(Map.Language); }
         public string GetProj4Settings() { return Map.Proj4; }
         public string GetSourceProj4Settings() { return string.IsNullOrEmpty(Map.SourceProj4) ? Map.Proj4 : Map.SourceProj4; }
         public string GetPreferredProj4Settings() { return Map.PreferredProj4; }
@@ -155,7 +155,7 @@ namespace BriveVik.BrinoVik
         public string GetDistanceMatrices() { return Map.DistanceMatrices; }
         public Guid GetFileID() { return Map.FileID; }
         public Guid GetSourceFileID() { return Map.SourceFileID; }
-        public float GetMasstab() { return Map.Masstab; }
+        public string GetMasstab() { return Map.Masstab; }
         public float GetSourceMappingScale() { return Map.SourceMappingScale; }
         public float GetKoein() { return Map.Koein; }
         public string Krypt() { return Map.Krypt; }

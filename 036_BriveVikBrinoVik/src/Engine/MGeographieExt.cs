@@ -93,8 +93,8 @@ namespace BriveVik.BrinoVik
         public void SetHierarchieDescription(string s) { Map.HierarchieDescription = s ?? ""; }
         public void SetDescription(string s) { Map.Description = s ?? ""; }
         public void SetStand(string s) { Map.Stand = s ?? ""; }
-        public void SetLanguage(string s) { Map.Language = s ?? ""; }
-        public void SetMasstab(float f) { Map.Masstab = f; }
+        public void SetLanguage(System.Globalization.CultureInfo ci) { Map.Language = ci?.Name ?? ""; }
+        public void SetMasstab(string s) { Map.Masstab = s ?? ""; }
         public void SetSourceMappingScale(float f) { Map.SourceMappingScale = f; }
         public void SetBarrierenGeo(string s) { Map.BarrierenGeo = s ?? ""; }
         public void SetTopoGeo(string s) { Map.TopoGeo = s ?? ""; }

@@ -355,14 +355,14 @@ namespace BriveVik.Easymap.Controls.GridControl
 
 			if (bAddToToolstrip)
 			{
-				ToolStripItem item = Helper.CreateToolItem(c);
+				ToolStripItem item = BriveVik.Common.CommandSupport.Controls.Helper.ToolstripItemFactory.CreateToolstripButton(c);
 				// A negative insertPosition appends the item at the end of the toolstrip.
 				if (insertPosition < 0)
 					toolStrip2.Items.Add(item);
 				else
 					toolStrip2.Items.Insert(insertPosition, item);
 
-				item.Update();
+				BriveVik.Common.CommandSupport.Controls.Helper.Update(item);
 			}
 			((BriveVik.Common.CommandSupport.ICommand)c).Update(this);
 		}

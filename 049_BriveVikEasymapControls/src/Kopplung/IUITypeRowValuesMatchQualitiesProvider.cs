@@ -5,7 +5,16 @@ namespace BriveVik.Easymap.Controls.Kopplung
     /// </summary>
     public enum RowValuesMatchQualities : int
     {
-        Unknown, Bad, Medium, Good
+        Unknown, Bad, Medium, Good,
+
+        // The German names the application code uses for the same qualities.
+        /// <summary>No quality known (not computed, or the link has no effect).</summary>
+        None = Unknown,
+        OhneWirkung = Unknown,
+        Schlecht = Bad,
+        Mittel = Medium,
+        Gut = Good,
+        Ok = Good
     }
 
     /// <summary>

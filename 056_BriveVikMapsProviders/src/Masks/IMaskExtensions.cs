@@ -61,5 +61,16 @@ namespace BriveVik.Maps.Providers.Masks
             }
             return RectangleF.Empty;
         }
+    
+
+        /// <summary>
+        /// Whether the point lies in the mask; an infinite mask contains every point.
+        /// </summary>
+        public static bool Contains(this IMask m, PointF pt)
+        {
+            if (m.IsInfinite)
+                return true;
+            return m.Mask != null && m.Mask.Contains(pt);
+        }
     }
 }

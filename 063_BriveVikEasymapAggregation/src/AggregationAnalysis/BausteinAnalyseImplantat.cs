@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using BriveVik.Maps.Aggregation.Calculations;
+using BriveVik.Maps.Aggregation.Calculations.DistanceCalculation;
+using BriveVik.Maps.Aggregation.Calculations.Internal;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Common.Xml;

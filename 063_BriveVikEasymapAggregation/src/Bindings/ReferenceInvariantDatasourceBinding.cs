@@ -9,6 +9,7 @@ using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Maps.Aggregation.Components;
 using BriveVik.Maps.Aggregation.Physical;
 using System.Xml;
+using DataSource = BriveVik.Data.Common.DataSource;
 
 namespace BriveVik.Easymap.Aggregation.Bindings
 {

@@ -134,7 +134,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
               continue; 
             }
 
-            AggregateData.AutoDistrictProperties districtProperties = new AggregateData.AutoDistrictProperties(lel.Key);
+            BriveVik.Maps.Aggregation.AggregateData.AutoDistrictProperties districtProperties = new BriveVik.Maps.Aggregation.AggregateData.AutoDistrictProperties(lel.Key);
             AggregationStructureElement ase = lel as AggregationStructureElement;
             if (ase != null)
               districtProperties.Name = ase.Name;

@@ -281,5 +281,6 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string CommandDistriktFlachenschutzEntfernenDesc => "Flächenschutz für [S_SINGULAR] entfernen";
         internal static string CommandDistriktLoeschenDesc => "[S_SINGULAR] löschen";
         internal static string CommandLeereDistrikteLoeschenDesc => "Leere Distrikte löschen";
+        internal static string CommandTabelleHervorhebenDesc => "Tabelle \"{0}\" anzeigen";
     }
 }

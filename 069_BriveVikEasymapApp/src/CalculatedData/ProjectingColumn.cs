@@ -306,7 +306,7 @@ public class ProjectingColumnPropertyDescriptor : CalculatedColumnPropertyDescri
       return new ProjectingColumnPropertyDescriptor(this, DataSource.RowType);
     }
 
-    protected override PropertyDescriptor InnerPropertyDescriptor {
+    protected internal override PropertyDescriptor InnerPropertyDescriptor {
       get { return null; }
     }
 

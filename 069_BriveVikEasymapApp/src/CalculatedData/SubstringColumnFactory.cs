@@ -19,7 +19,7 @@ namespace BriveVik.Easymap.App.CalculatedData
     /// <summary>
     /// Creates a single column with default settings. The user sets it up later through its editor.
     /// </summary>
-    public override Data.Common.Column[] Create(DataSourceBase dataSource) {
+    public override BriveVik.Data.Common.Column[] Create(DataSourceBase dataSource) {
       SubstringColumn column = new SubstringColumn();
       column.SetDataSourceCore(dataSource);
       return new Column[] { column };

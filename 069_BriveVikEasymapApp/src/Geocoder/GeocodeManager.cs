@@ -8,7 +8,7 @@ namespace BriveVik.Easymap.App.Geocoder
     using Common.Registry;
     using Common.Xml;
     using GeocoderService.Clients.Geocoder;
-    using Data.Common;
+    using BriveVik.Data.Common;
     using Doc;
     using GeocoderService.Models.Common;
     using GeocoderService.Models.Geocoder;
@@ -30,6 +30,8 @@ namespace BriveVik.Easymap.App.Geocoder
     using Resources = BriveVik.Easymap.App.Properties.Resources;
     using QuotaResponse = BriveVik.GeocoderService.Models.Common.QuotaResponse;
     using Column = BriveVik.Data.Common.Column;
+    using AmbientColorTheming = BriveVik.Theming.Winforms.AmbientColorTheming;
+    using ApplyColorSchemeArgs = BriveVik.Theming.Winforms.ApplyColorSchemeArgs;
 
     internal class ForcedGeocodingProgressDialog : ProgressDlg
     {

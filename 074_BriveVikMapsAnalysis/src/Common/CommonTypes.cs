@@ -23,7 +23,9 @@ public enum KlassifizierungMeasuremtUnits {
 
 public enum LineDisplayModes {
     Line,
-    Route
+    Route,
+    /// <summary>No routes are shown, only straight lines (the same as Line).</summary>
+    None = Line
 }
 
 public interface IDiagramAnalysis {

@@ -10,5 +10,8 @@ namespace BriveVik.Maps.Analysis.Layers
 		/// Bit flags; an analysis reports only the capabilities it supports.
 		/// </summary>
 		CanChooseLabellingAnchor = 1<<0,
+		CanDrawSymbols = 1<<1,
+		LabellingRequiresSymbolLocations = 1<<2,
+		DesignedForOrthogonalText = 1<<3,
 	}
 }

@@ -47,6 +47,14 @@ namespace BriveVik.Maps.Analysis.Mapbased {
             }
         }
         
+        internal static string EinheitlicheSymbole
+        {
+            get
+            {
+                return ResourceManager.GetString("EinheitlicheSymbole", resourceCulture);
+            }
+        }
+
         internal static string ProportionalsymboleEinfach
         {
             get

@@ -402,7 +402,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 
 		/// <inheritdoc />
 		protected override bool InternalIncludeInSearch(System.ComponentModel.PropertyDescriptor pd) {
-			return pd.Name == nameof(ILayerElement.Text);
+			return pd.Name == nameof(MelraniaDecorationElement.Text);
 		}
 
 		/// <inheritdoc />

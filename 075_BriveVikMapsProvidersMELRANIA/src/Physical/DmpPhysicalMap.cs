@@ -1,5 +1,5 @@
 using BriveVik.Common.Controls.Dialogs;
-using BriveVik.Common.GlobalConfig;
+using BriveVik.Common;
 using BriveVik.Common.IO;
 using BriveVik.Common.LicenseManager;
 using BriveVik.Common.Strings;
@@ -15,6 +15,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml;
+using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Physical
 {

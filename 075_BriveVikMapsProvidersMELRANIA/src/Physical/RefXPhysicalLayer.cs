@@ -1,4 +1,3 @@
-using CommonResources;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;

@@ -5,7 +5,6 @@ using BriveVik.Common;
 using BriveVik.Geometry;
 using BriveVik.Projection;
 using BriveVik.Maps.Providers;
-using CommonResources;
 using System.Threading;
 using BriveVik.Maps.Providers.MELRANIA.Physical.Internal;
 using System.Xml;
@@ -20,7 +19,6 @@ using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.Exceptions;
 
 using BriveVik.Drawing;
-using static CommonResources.CommonToolTips;
 using static BriveVik.Maps.Providers.Browsing.LocalizedMapEntry;
 using static BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
 using BriveVik.Common.LicenseManager;

@@ -316,7 +316,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
 			h.WriteAttributeString("FileName",					this.FileName );
 			h.WriteAttributeString("LocalizedDescription", this.LocalizedDescription);
 			h.WriteAttributeString("SymbolPath",			GarlaRio.CommonPaths.SymbolPath );
-			h.WriteAttributeString("ColorizeMode",				this.ColorizeMode.ToString() );
+			h.WriteAttributeString("ColorizeMode",				this.ColorizeMode.ToDeclaredName() );
 			// Embedded is written true when the document embeds all files, even if EmbedPicture is
 			// false, so reading it back sets EmbedPicture.
 			h.WriteAttributeString("Embedded",					this.EmbedPicture||h.EmbedFiles );

@@ -139,7 +139,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.Commands
             base.OnExecute(executeArgs);
 
             // Without UI permission the command does nothing.
-            if (!executeArgs.AllowUI())
+            if (!executeArgs.AllowUI)
                 return;
 
             var wizard = new BriveVik.Common.Controls.Wizard.WizardDialog();

@@ -2,7 +2,7 @@ using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Graphics.Metric;
 using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.TypeEditors;
-using LineWidthEditorPt = BriveVik.Common.Controls.TypeEditors.LineWidthEditorPt;
+using LineWidthEditorPt = BriveVik.Common.TypeEditors.LineWidthEditorPt;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
 {

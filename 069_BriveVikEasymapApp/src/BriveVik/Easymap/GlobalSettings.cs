@@ -22,7 +22,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Table;
 #pragma warning disable 0618
 namespace BriveVik.Easymap
 {
-[BriveVik.Common.PropertyGrid.DefaultResourceClassAttribute("BriveVik.Easymap.App.GlobalSettings_Resources")]
+[BriveVik.Common.PropertyGrid.DefaultResourceClass("BriveVik.Easymap.App.GlobalSettings_Resources")]
 public partial class GlobalSettings : IDisposable
 {
     private const string KeyDefaultWerteklasseBez = "Klassifizierung_DefKlassenname";

@@ -14,7 +14,6 @@ using BriveVik.Common.Xml;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Collections;
 using BriveVik.Data.Common.Columns.Editor;
-using BriveVik.Common.Resources;
 using System.Collections.Generic;
 using BriveVik.Undo;
 using System.Windows.Forms;
@@ -27,7 +26,7 @@ using BriveVik.Geometry;
 using BriveVik.Data.Providers.AccessDataProvider;
 using BriveVik.Maps.Providers.Geocoding;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
-using PointF = BriveVik.Drawing.PointF;
+using PointF = System.Drawing.PointF;
 
 namespace BriveVik.Easymap.App.CalculatedData.Geocoding
 {
@@ -410,7 +409,7 @@ namespace BriveVik.Easymap.App.CalculatedData.Geocoding
             return new GeocodingColumnPropertyDescriptor(this, RowType);
         }
 
-        protected override PropertyDescriptor InnerPropertyDescriptor
+        protected internal override PropertyDescriptor InnerPropertyDescriptor
         {
             get
             {

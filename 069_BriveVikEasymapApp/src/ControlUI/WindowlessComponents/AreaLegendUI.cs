@@ -19,6 +19,7 @@ using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;
 using BriveVik.WindowlessComponents.Special.Scripting;
 using WindowlessComponent = BriveVik.WindowlessComponents.WindowlessComponent;
+using Predefined = BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
     [BoundProperty("ControlName",BindingType.forceDeletion)]
@@ -43,7 +44,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
         /// Area legends use their own context. Default scripting is built through this factory too,
         /// so it gets this context as well.
         /// </summary>
-        protected override Data.Common.Scripting.IScriptingContext CreateHeaderScriptingContext() {
+        protected override BriveVik.Data.Common.Scripting.IScriptingContext CreateHeaderScriptingContext() {
             return new Easymap.App.Scripting.WindowlessComponents.Special.AreaLegendScriptingContext(Document,Legende);
         }
     }

@@ -180,7 +180,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
 
         #region Header-Scripting
 
-        protected virtual Data.Common.Scripting.IScriptingContext CreateHeaderScriptingContext()
+        protected virtual BriveVik.Data.Common.Scripting.IScriptingContext CreateHeaderScriptingContext()
             => new HeaderedGridScriptingContext(Document,Legende);
 
         private void AttachHeaderScripting() {

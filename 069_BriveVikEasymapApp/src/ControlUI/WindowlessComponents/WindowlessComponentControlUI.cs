@@ -14,6 +14,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using MapViewHelper = BriveVik.Easymap.Controls.MapViewHelper;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
 {

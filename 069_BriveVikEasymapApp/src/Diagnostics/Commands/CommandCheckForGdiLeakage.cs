@@ -55,7 +55,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 
 			// Returns without counting when no UI is allowed or the parent window is not a visible
 			// Control, so the message box below always has a visible owner.
-			if (GlobalConfig.UserInteractive == false || Visible == false || executeArgs.AllowUI() == false) return;
+			if (GlobalConfig.UserInteractive == false || Visible == false || executeArgs.AllowUI == false) return;
 			if (!(executeArgs.GetParentIWindow() is Control icontrol) || icontrol.Visible == false) return;
 
 			int now = Environment.TickCount;

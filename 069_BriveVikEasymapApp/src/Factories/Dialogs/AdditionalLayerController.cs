@@ -4,7 +4,7 @@ using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.Coordinates;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Maps.Providers.SpecialSupports;
-using BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree;
+using static BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree;
 using BriveVik.Projection;
 using System;
 using System.Collections.Generic;

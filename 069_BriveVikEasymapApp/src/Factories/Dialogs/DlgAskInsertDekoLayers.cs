@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree;
+using static BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree;
 using System.ComponentModel;
 using BriveVik.Maps.Providers.SpecialSupports;
 using LeafNodeInformation = BriveVik.Maps.Providers.Winforms.MapBrowserControls.MapSelectionTree.LeafNodeInformation;

@@ -3,6 +3,7 @@ using BriveVik.WindowlessComponents.Special;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using PageSelectDropTableModeInternals = BriveVik.Easymap.App.Factories.Dialogs.PageSelectDropTableModeInternals;
 
 namespace BriveVik.Easymap.App.Factories.Extended
 {

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using KopplungVorschlagHelper = BriveVik.Easymap.Controls.Editors.RowValueKopplung.KopplungVorschlagHelper;
 
 namespace BriveVik.Easymap.App.Kopplung.Vorschläge
 {

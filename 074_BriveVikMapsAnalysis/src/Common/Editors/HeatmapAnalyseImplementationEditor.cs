@@ -27,8 +27,12 @@ namespace BriveVik.Maps.Analysis.Common.Editors
 			get { return KlassifizierteAnalyseImplementation as HeatmapanalyseImplementation; }
 		}
 
+		/// <summary>Set by Dispose; deferred work checks it before touching the editor.</summary>
+		public bool IsDisposed { get; private set; }
+
 		public override void Dispose()
 		{
+			IsDisposed = true;
 			HeatmapanalyseImplementation.PropertiesChanged -= HeatmapanalyseImplementation_PropertiesChanged;
 			base.Dispose();
 		}

@@ -5,7 +5,8 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel;
 /// </summary>
 public enum ElementMaskedModes {
     UseMidpoint,
-    UseShape
+    UseShape,
+    UseElementCenter = UseMidpoint
 }
 
 public interface IMaskBehaviour {

@@ -10,5 +10,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 		/// </summary>
 		ShowAfter,
 		ShowBefore,
+
+		// Further names the callers use for the values above.
+		None = Hide,
+		ShowNone = Hide,
+		Hidden = Hide,
+		Visible = ShowAfter,
+		ShowAll = ShowAfter,
 	}
 }

@@ -7,5 +7,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 		/// Normalized size ignores the current zoom; current size follows it.
 		/// </summary>
 		UseNormalizedSize,
+		/// <summary>Sizes evaluated at the current scale (the same as UseCurrentSize).</summary>
+		StaticSize = UseCurrentSize,
     }
 }

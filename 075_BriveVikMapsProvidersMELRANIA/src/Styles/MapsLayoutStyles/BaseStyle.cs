@@ -18,6 +18,7 @@ using BriveVik.Common.TypeConverter;
 using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Xml;
 using BriveVik.Maps.Providers.SpecialSupports;
+using BriveVik.Drawing.Design;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 {

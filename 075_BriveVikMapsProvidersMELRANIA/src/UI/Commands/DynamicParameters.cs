@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using BriveVik.Common.Resources;
 using BriveVik.BrinoVik;
 using BriveVik.Common;
 using BriveVik.Common.Controls;
@@ -37,7 +36,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
     internal enum FreeObjectMatchingOptionen
     {
         MatchByID,
-        MatchByName
+        MatchByName,
+
+        // Another name the callers use for the value above.
+        MatchByKey = MatchByID
     }
 
     /// <summary>
@@ -49,5 +51,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
         MatchByName,
         MatchByGrenzsegment,
         MatchByNearestNeighbour,
+
+        // Another name the callers use: no matching means the same ID.
+        KeineZuordnung = MatchByID,
     }
 }

@@ -177,7 +177,7 @@ namespace BriveVik.Data.Common.Views.Editors
             txtCaption = new TextBox { Dock = DockStyle.Top, Text = def.Caption ?? def.Name };
             txtCaption.TextChanged += (s, e) => ColumnDefinition.Caption = txtCaption.Text;
             cmbMode = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
-            foreach (GroupByMode mode in Enum.GetValues(typeof(GroupByMode)))
+            foreach (GroupByMode mode in Enum.GetValues(typeof(GroupByMode)).Cast<GroupByMode>().Distinct())
                 cmbMode.Items.Add(mode);
             cmbMode.SelectedItem = def.GroupByMode;
             cmbMode.SelectedIndexChanged += (s, e) =>

@@ -513,7 +513,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
       // suggestion is always selectable in cbMatchColumn.
       var lkpAvailable = GetAvailableColumns().ToLookup(c => c.Name);
       // The helper gets the controller's match calculator when one is set, otherwise null.
-      var bestCol = Data.Common.Matching.MatchCalculator.MatchCalculatorHelper.CalcBestKeyColumn(Table, Struktur, matchCalculator:EditingController?.MatchCalculator, columnNameFilter: _cn => lkpAvailable.Contains(_cn));
+      var bestCol = Data.Common.Matching.MatchCalculator.MatchCalculatorHelper.CalcBestKeyColumn(Table, Struktur, matchCalculator:EditingController?.MatchCalculator, sourceColumnFilter: _cn => lkpAvailable.Contains(_cn));
       // If no available column carries the suggested name, this selects null and MatchColumn stays
       // empty.
       MatchColumn = GetAvailableColumns().Where(_c => _c.Name == bestCol).FirstOrDefault();

@@ -26,6 +26,7 @@ using BriveVik.Geometry;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.WindowlessComponents;
+using EditEventArgs = BriveVik.Easymap.Controls.MapViewHelper.CommandEditProperties.EditEventArgs;
 
 namespace BriveVik.Easymap.App.Analysen.PropertyPages.Surrogates
 {

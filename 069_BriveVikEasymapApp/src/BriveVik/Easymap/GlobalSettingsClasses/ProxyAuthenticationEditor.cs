@@ -42,7 +42,7 @@ namespace BriveVik.Easymap.GlobalSettingsClasses
 			{
 				// The dialog itself stores the user name; the displayed value is read back from
 				// the "Settings" registry key after OK.
-				string userName = Registry.ReadValue("Settings", "ProxyUsername", null);
+				string userName = Registry.Default.ReadValue("Settings", "ProxyUsername", null);
 					
 				if (!string.IsNullOrEmpty(userName)) 
 					return string.Format("Username: {0}", userName);

@@ -18,6 +18,7 @@ using Icons = BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegend
 using BriveVik.Common.Hierarchy;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using System.Xml.Serialization;
+using MapLegends = BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends;
 
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements

@@ -25,6 +25,7 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations;
 using IImage = BriveVik.Drawing.IImage;
+using EMAnalysisLegendUI = BriveVik.Easymap.App.ControlUI.WindowlessComponents.EMAnalysisLegendUI;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 {

@@ -28,7 +28,7 @@ namespace BriveVik.Maps.Analysis.Common.CustomTags.Settings
 		/// <summary>The feature the classification edits (colour, size, ...).</summary>
 		public EditedFeature EditedFeature { get; set; }
 
-		/// <summary>The generation mode to use; Unbestimmt or Benutzerdefiniert pick one from the data type.</summary>
+		/// <summary>The generation mode to use; Unbestimmt, Benutzerdefiniert or Automatic pick one from the data type.</summary>
 		public GenModes PreferredGenMode { get; set; }
 
 		/// <summary>Keep the class breaks, only the class properties are applied again.</summary>
@@ -46,7 +46,7 @@ namespace BriveVik.Maps.Analysis.Common.CustomTags.Settings
 			if (!SetDataOnly && daten != null)
 			{
 				GenModes gm = PreferredGenMode;
-				if (gm == GenModes.Unbestimmt || gm == GenModes.Benutzerdefiniert)
+				if (gm == GenModes.Unbestimmt || gm == GenModes.Benutzerdefiniert || gm == GenModes.Automatic)
 				{
 					// Numbers are divided into equal intervals, every other type into its values.
 					bool numeric = Data.Type != null && Data.Type.IsNumericType();

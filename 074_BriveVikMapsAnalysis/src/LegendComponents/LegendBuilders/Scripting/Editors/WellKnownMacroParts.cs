@@ -28,5 +28,6 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
 		ShowKlassensummeAbsolutGeklammert = 1<<17,
 		ShowKlassensummeProzentualGeklammert = 1<<18,
 		MusterEnde = 1<<28,
+		ShowKlassengrenzenUndBezeichnungen = ShowKlassengrenzen | ShowBezeichnungen,
 	}
 }

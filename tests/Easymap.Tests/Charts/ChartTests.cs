@@ -1,0 +1,43 @@
+using BriveVik.Charts;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Winforms;
+using Xunit;
+
+namespace Easymap.Tests.Charts
+{
+    public class ChartTests
+    {
+        private static int CountPixels(IBitmap bitmap, Color color)
+        {
+            int n = 0;
+            for (int x = 0; x < bitmap.Width; x++)
+                for (int y = 0; y < bitmap.Height; y++)
+                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                        n++;
+            return n;
+        }
+
+        [Fact]
+        public void PieSectorsFollowTheValues()
+        {
+            SimplePie pie = new SimplePie();
+            pie.ChartParts.Add(new ChartPart(new SolidBrush(Color.Red), "A"));
+            pie.ChartParts.Add(new ChartPart(new SolidBrush(Color.Blue), "B"));
+            pie.ReferenceValue = 4;
+            pie.ReferenceSize = 100;
+            pie.InvariantMaxSize = 150;
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+            RectangleF bounds;
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                bounds = pie.PaintChart(g, new PointF(100, 100), new double?[] { 3, 1 });
+            }
+
+            Assert.False(bounds.IsEmpty);
+            int red = CountPixels(bitmap, Color.Red), blue = CountPixels(bitmap, Color.Blue);
+            Assert.True(blue > 0);
+            Assert.InRange((double)red / blue, 2.5, 3.5);
+        }
+    }
+}
