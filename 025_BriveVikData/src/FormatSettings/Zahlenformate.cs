@@ -11,6 +11,12 @@ namespace BriveVik.Data.FormatSettings
         Text = 4,
         Sonderformat = 5,
         Benutzerdefiniert = 6,
+
+        // Further names the callers use for the values above.
+        Fliesskommazahl = Zahl,
+        Prozentzahl = Prozent,
+        Sonderformat_Numerisch = Sonderformat,
+        Sonderzeichen = Sonderformat,
     }
 
     // Sonderformate
@@ -71,6 +77,22 @@ namespace BriveVik.Data.FormatSettings
 
         SekundenAlsTimespan = 23,
 
-        SekundenAlsUhrzeit = 24
+        SekundenAlsUhrzeit = 24,
+
+        // Further names the callers use for the values above.
+        Produktlevel = Milliarden,
+        Distanz = MeterAutoFormat,
+        EntfernungKmM = MeterAutoFormat,
+        DoubleViertelZahlenOhneTausendertrennerMitAlwaysPlusAndEinsToHundredSignificantMitEinheit = MeterAutoFormat,
+        Rechtswert = Meter,
+        Fixed_Dec_Coordinat_15_7 = GradDezimal,
+        Minute = SekundenAlsMinuten,
+        Minutensekunden = SekundenAlsMinuten,
+        Zeitspanne = SekundenAlsTimespan,
+        Dauer = SekundenAlsTimespan,
+        Arbeitszeit = SekundenAlsTimespan,
+        ZeitLangHM = SekundenAlsTimespan,
+        Zeit = SekundenAlsUhrzeit,
+        UhrzeitHHmm = SekundenAlsUhrzeit
     }
 }

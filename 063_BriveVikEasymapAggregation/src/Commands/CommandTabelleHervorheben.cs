@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
@@ -21,7 +22,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 	/// Tabellenansicht an. Je Tabelle der Ebene gibt es einen solchen Befehl; <see cref="AutoAssociateTables(EMDocument, IGeographicStructure)"/>
 	/// hält die Befehle einer Ebene mit den Tabellen des Dokuments abgeglichen.
 	/// </summary>
-	[Category("12_Tabellen")]
+	[System.ComponentModel.Category("12_Tabellen")]
 	[CommandOrdinal(30)]
 	public class CommandTabelleHervorheben : GeographicStructureCommand
 	{
