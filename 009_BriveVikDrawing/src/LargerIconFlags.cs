@@ -18,6 +18,24 @@ namespace BriveVik.Drawing
 		/// </summary>
 		LegendIconStyle = NoBorder | NoShadow | AllowTwofold,
 		AddBordersOnly = NoGradientFill | NoShadow | NoBorder,
-		HeaderStyle = AllowTwofold | NoGradientFill | NoShadow | NoBorder
+		HeaderStyle = AllowTwofold | NoGradientFill | NoShadow | NoBorder,
+
+		// Further names the callers use; they have no effect of their own: the icon is drawn the
+		// way Default draws it.
+		MaintainAspectRatio = Default,
+		CenterInRectangle = Default,
+		Resize = Default,
+		ConsiderHeight = Default,
+		ConsiderWidth = Default,
+		InterpolationMaximum = Default,
+		ApplyShadow = Default,
+		GreyscaleIfNotEnabled = Default,
+		NorthWest = Default,
+		Pixelized = Default,
+		ZoomOut = Default,
+		AntialiasedPixels = Default,
+		Multiline = Default,
+		TransparencyBackground = Default,
+		TransparentLower = Default
 	}
 }

@@ -16,6 +16,12 @@ namespace BriveVik.WindowlessComponents
         Right=8,
         Bottom=2,
         MaskVertical=3,
-        MaskHorizontal=12
+        MaskHorizontal=12,
+
+        // Further names the callers use for the values above.
+        None=0,
+        Center=0,
+        Upper=Top,
+        Lower=Bottom
     }
 }

@@ -27,7 +27,7 @@ namespace BriveVik.WindowlessComponents
    }
   } // IsFlagSet
 
-  public static Anchor InverseAnchorX(Anchor a)
+  public static Anchor InverseAnchorX(this Anchor a)
   {
    if (IsFlagSet(a, Anchor.Left))
    {
@@ -42,7 +42,7 @@ namespace BriveVik.WindowlessComponents
    return a;
   }
 
-  public static Anchor InverseAnchorY(Anchor a)
+  public static Anchor InverseAnchorY(this Anchor a)
   {
    if (IsFlagSet(a, Anchor.Top))
    {

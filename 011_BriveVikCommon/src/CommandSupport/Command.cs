@@ -486,6 +486,14 @@ namespace BriveVik.Common.CommandSupport
 			OnUpdate(new CommandUpdateArgs(executionContext));
 		}
 
+		/// <summary>
+		/// Computes the command state without a context (a command that knows its document itself).
+		/// </summary>
+		public void Update()
+		{
+			Update(null);
+		}
+
 		protected virtual void OnUpdate(CommandUpdateArgs updateArgs)
 		{
 		}
@@ -506,6 +514,15 @@ namespace BriveVik.Common.CommandSupport
 		public async Task ExecuteAsync(IExecutionContext executionContext)
 		{
 			await ExecuteAsyncWithResult(executionContext);
+		}
+
+		/// <summary>
+		/// Runs the command without a context (no parent window; a command that knows its document
+		/// itself).
+		/// </summary>
+		public Task ExecuteAsync()
+		{
+			return ExecuteAsync(null);
 		}
 
 		/// <summary>

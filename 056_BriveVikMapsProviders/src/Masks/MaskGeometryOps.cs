@@ -1,6 +1,7 @@
 using System;
 
 using BriveVik.Drawing;
+using BriveVik.Geometry;
 using BriveVik.Maps.Providers.Geometry;
 
 namespace BriveVik.Maps.Providers.Masks

@@ -282,5 +282,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string CommandDistriktLoeschenDesc => "[S_SINGULAR] löschen";
         internal static string CommandLeereDistrikteLoeschenDesc => "Leere Distrikte löschen";
         internal static string CommandTabelleHervorhebenDesc => "Tabelle \"{0}\" anzeigen";
+        internal static string CommandZuordnungLadenDesc => "Zuordnung laden...";
+        internal static string ZuordnungLaden => "Zuordnung Laden";
     }
 }

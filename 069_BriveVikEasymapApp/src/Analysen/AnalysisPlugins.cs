@@ -2,7 +2,6 @@ using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;
-using BriveVik.Easymap.App.Application;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using BriveVik.WindowlessComponents.Special;

@@ -24,7 +24,7 @@ namespace BriveVik.Easymap.App.CalculatedData
 	/// optional expression function (lookup, geocoding, substring, ...) builds the expression and
 	/// provides its editor; it is saved with the column.
 	/// </summary>
-	public class ExpressionColumn : ExpressionColumnBase, ICalculatedColumnEditor
+	public class ExpressionColumn : ExpressionColumnBase, ICalculatedColumnEditor, IExpressionColumnInternalExpression
 	{
 		private Delegate m_Compiled;
 		private Type m_CompiledContextType;
@@ -44,6 +44,53 @@ namespace BriveVik.Easymap.App.CalculatedData
 		/// The function that made the expression; null for a plain formula.
 		/// </summary>
 		public IExpressionFunction ExpressionFunction { get; set; }
+
+		/// <summary>
+		/// Name of the expression function (e.g. "LookupExpression"); null for a plain formula.
+		/// </summary>
+		public string ExpressionName
+		{
+			get { return ExpressionFunction?.ExpressionName; }
+		}
+
+		/// <summary>
+		/// The expression in its stored form, where columns are named by name instead of by the
+		/// caption shown to the user; converted with the rules of the table's filter row.
+		/// </summary>
+		public string InternalExpression
+		{
+			get
+			{
+				if (DataSource == null || string.IsNullOrEmpty(Expression))
+					return Expression;
+				FilterRow row = DataSource.CreateFilterRow();
+				try
+				{
+					return row.PatchExpressionForInternalRespresentation(Expression);
+				}
+				finally
+				{
+					((IDisposable)row).Dispose();
+				}
+			}
+			set
+			{
+				if (DataSource == null || string.IsNullOrEmpty(value))
+				{
+					Expression = value;
+					return;
+				}
+				FilterRow row = DataSource.CreateFilterRow();
+				try
+				{
+					Expression = row.PatchExpressionForExternalRepresentation(value);
+				}
+				finally
+				{
+					((IDisposable)row).Dispose();
+				}
+			}
+		}
 
 		/// <summary>
 		/// True when the column's expression comes from a function whose settings are saved with
@@ -111,6 +158,8 @@ namespace BriveVik.Easymap.App.CalculatedData
 				if (compiled == null)
 					return DefaultValue ?? DBNull.Value;
 				row.CurrentException = null;
+				if (row is EMFilterRow emRow)
+					emRow.CurrentColumn = this;
 				value = compiled.DynamicInvoke(row);
 			}
 			catch (TargetInvocationException e)

@@ -41,7 +41,7 @@ namespace BriveVik.Easymap.App.Doc
 			if (m_permRepState != null && m_permRepState.ActiveReport != null)
 			{
 				// Only reports through the trace assertion; the save is not stopped.
-				Logging.TraceHelper.Assert(false, "WARNUNG: Kartenmappe wird während eines aktiven Reports gespeichert!", false);
+				BriveVik.Common.Logging.TraceHelper.Assert(false, "WARNUNG: Kartenmappe wird während eines aktiven Reports gespeichert!", false);
 			}
 		}
 		#region IDisposable Members

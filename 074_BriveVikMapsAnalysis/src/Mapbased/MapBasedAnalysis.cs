@@ -1512,6 +1512,41 @@ namespace BriveVik.Maps.Analysis.Mapbased
         }
         #endregion
 
+        /// <summary>
+        /// Draws (or, with MeasureOnly, only measures) the label of an object beside its bounds, on the
+        /// side the anchor names, with the text layer's style when the layer defaults are used and
+        /// with the analysis' own labelling style otherwise. Returns the rectangle of the label.
+        /// </summary>
+        public virtual RectangleF DrawLabel(DrawAnalysisLabelArgs labellingArgs) {
+            if (labellingArgs == null)
+                throw new ArgumentNullException(nameof(labellingArgs));
+            string text = GetObjectLabel(labellingArgs.ObjectIndex);
+            if (string.IsNullOrEmpty(text))
+                return RectangleF.Empty;
+
+            BriveVik.Drawing.AnchorStyles anchor = labellingArgs.LabellingAnchor.ToAnchorStyles(LabellingAnchor);
+            RectangleF rect = labellingArgs.ObjectBounds;
+            float fPadding = GetLabelPadding(labellingArgs);
+            rect.Inflate(fPadding, fPadding);
+
+            StringFormat sf = null;
+            BriveVik.Common.Graphics.Labelling.LabellingHelper.InitFromAnchor(rect, anchor, ref sf, out PointF fpt, false);
+            try {
+                IGraphics g = labellingArgs.MeasureOnly ? null : labellingArgs.Graphics;
+                RectangleF rtResult;
+                if (DrawStringWithLayerDefs(g, labellingArgs.GraphicsTransform, labellingArgs.StylingContext,
+                        labellingArgs.GetTransformToOtherComponent, labellingArgs.ObjectIndex, text, fpt, sf, out rtResult,
+                        labellingArgs.SignatureAdaptionScale))
+                    return rtResult;
+                if (DrawStringWithOwnDefs(g, labellingArgs.GraphicsTransform, labellingArgs.StylingContext, text, fpt, sf,
+                        out rtResult, labellingArgs.SignatureAdaptionScale))
+                    return rtResult;
+                return RectangleF.Empty;
+            } finally {
+                sf.Dispose();
+            }
+        }
+
         #region Beschriftung
         protected virtual bool InternalGetSupportsLabelling() {
             return true;

@@ -1602,6 +1602,65 @@ namespace BriveVik.Maps.Analysis.Recordbased
             return Math.Min(labellingArgs.MaxLabelPadding, labelPadding);
         }
 
+        /// <summary>
+        /// Draws (or, with MeasureOnly, only measures) the label of an object beside its bounds, on the
+        /// side the anchor names, with the analysis' labelling style. Returns the rectangle of the label.
+        /// </summary>
+        public virtual RectangleF DrawLabel(DrawAnalysisLabelArgs labellingArgs)
+        {
+            if (labellingArgs == null)
+                throw new ArgumentNullException(nameof(labellingArgs));
+            BasicTextualStyle2 bts = LabellingStyle as BasicTextualStyle2;
+            if (bts == null || AllObjectLabelsAreEmpty)
+                return RectangleF.Empty;
+            string text = GetObjectLabel(labellingArgs.ObjectIndex);
+            if (string.IsNullOrEmpty(text))
+                return RectangleF.Empty;
+
+            AnchorStyles anchor = labellingArgs.LabellingAnchor.ToAnchorStyles(LabellingAnchor);
+            RectangleF rect = labellingArgs.ObjectBounds;
+            float fPadding = GetLabelPadding(labellingArgs);
+            rect.Inflate(fPadding, fPadding);
+
+            StringFormat sf = null;
+            BriveVik.Common.Graphics.Labelling.LabellingHelper.InitFromAnchor(rect, anchor, ref sf, out PointF fpt, false);
+            try
+            {
+                // Without a graphics only the size is wanted: a desktop graphics with the
+                // transform of the call measures.
+                if (labellingArgs.MeasureOnly || labellingArgs.Graphics == null)
+                {
+                    using (IGraphics g2 = BriveVik.Drawing.Winforms.Desktop.GetGraphics())
+                    {
+                        if (labellingArgs.GraphicsTransform != null)
+                            g2.Transform = labellingArgs.GraphicsTransform;
+                        return bts.MeasureString(g2, labellingArgs.StylingContext, text, fpt, sf, labellingArgs.SignatureAdaptionScale);
+                    }
+                }
+
+                IGraphics g = labellingArgs.Graphics;
+                RectangleF rtResult = bts.MeasureString(g, labellingArgs.StylingContext, text, fpt, sf, labellingArgs.SignatureAdaptionScale);
+                if (LabellingStyle is ITextualStyleDrawSupport drawSupport)
+                {
+                    TextualStyleDrawArgs args = new TextualStyleDrawArgs(g, text, fpt);
+                    args.StylingContext = labellingArgs.StylingContext;
+                    args.OverrideHorizontalAlignment = sf.Alignment;
+                    args.OverrideVerticalAlignment = sf.LineAlignment;
+                    args.OffsetRectByAlignment = false;
+                    drawSupport.DrawString(args);
+                }
+                else
+                {
+                    bts.DrawString(g, text, fpt, sf, labellingArgs.SignatureAdaptionScale, true);
+                }
+                return rtResult;
+            }
+            finally
+            {
+                sf.Dispose();
+            }
+        }
+
         #region Labelling
 
         /// <summary>

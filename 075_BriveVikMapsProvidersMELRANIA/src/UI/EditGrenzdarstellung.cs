@@ -6,6 +6,7 @@ using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.Controls.TypeEditors.Controls;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.UI;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI
 {
@@ -42,17 +43,17 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI
             switch (property)
             {
                 case propLinienfarbe:
-                    m_gd.m_penLineStyle.Color = (Color)newValue;
+                    m_gd.m_penLineStyle.Color = ((Color)newValue).FromGDI();
                     break;
                 case propFuellfarbe:
                 // Both labels write the same fill brush; only one of them is offered, depending on
                 // IsFlaechenebene.
                 case propAussenfarbe:
-                    SolidBrush sb = m_gd.m_brFillStyle as SolidBrush;
+                    BriveVik.Drawing.SolidBrush sb = m_gd.m_brFillStyle as BriveVik.Drawing.SolidBrush;
 
                     // A fill that is not a SolidBrush is left untouched.
                     if (sb != null)
-                        sb.Color = (Color)newValue;
+                        sb.Color = ((Color)newValue).FromGDI();
                     break;
                 case propBezeichnung:
                     m_gd.m_strLegendentext = (string)newValue;
@@ -62,7 +63,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI
                     m_gd.m_penLineStyle.Width = (float)newValue;
                     break;
                 case propStrichlierung:
-                    m_gd.m_penLineStyle.DashStyle = (DashStyle)newValue;
+                    m_gd.m_penLineStyle.DashStyle = (BriveVik.Drawing.Drawing2D.DashStyle)(DashStyle)newValue;
                     break;
                 case propDoppellinie:
                     // Unboxed as byte, so the HighwayStyleCombo must supply a byte.
@@ -99,7 +100,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI
                 AddObjectProperty(propLinienfarbe, m_gd.m_penLineStyle.Color, new ColorEditor(), null);
 
                 // Without a solid fill brush no colour row is shown at all.
-                SolidBrush sb = m_gd.m_brFillStyle as SolidBrush;
+                BriveVik.Drawing.SolidBrush sb = m_gd.m_brFillStyle as BriveVik.Drawing.SolidBrush;
 
                 if (IsFlaechenebene && sb != null)
                     AddObjectProperty(propFuellfarbe, sb.Color, new ColorEditor(), null);

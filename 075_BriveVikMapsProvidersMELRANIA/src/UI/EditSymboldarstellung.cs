@@ -4,6 +4,7 @@ using BriveVik.BrinoVik;
 using BriveVik.Common.Controls.SimplePropertyGrid;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Maps.Providers.MELRANIA.Winforms.UI;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI
 {
@@ -37,10 +38,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI
             switch (property)
             {
                 case propLinienfarbe:
-                    m_sd.m_crVg = (Color)newValue;
+                    m_sd.m_crVg = ((Color)newValue).FromGDI();
                     break;
                 case propFuellfarbe:
-                    m_sd.m_crHg = (Color)newValue;
+                    m_sd.m_crHg = ((Color)newValue).FromGDI();
                     break;
                 case propBezeichnung:
                     m_sd.m_strLegendentext = (string)newValue;

@@ -4,6 +4,7 @@ using BriveVik.BrinoVik;
 using BriveVik.Common.Controls.SimplePropertyGrid;
 using BriveVik.Common.Controls.TypeEditors;
 using BriveVik.Common.TypeConverter;
+using BriveVik.Drawing.Winforms;
 
 namespace BriveVik.Maps.Providers.MELRANIA.UI
 {
@@ -45,13 +46,13 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI
                 case propSchriftart:
                     // The casts assume each editor returns exactly the field's type; a different
                     // boxed type throws InvalidCastException.
-                    m_td.m_lfSchriftart = (Font)newValue;
+                    m_td.m_lfSchriftart = ((Font)newValue).FromGDI();
                     break;
                 case propTextfarbe:
-                    m_td.m_crVg = (Color)newValue;
+                    m_td.m_crVg = ((Color)newValue).FromGDI();
                     break;
                 case propHintergrundfarbe:
-                    m_td.m_crHg = (Color)newValue;
+                    m_td.m_crHg = ((Color)newValue).FromGDI();
                     break;
                 case propBezeichnung:
                     m_td.m_strLegendentext = (string)newValue;

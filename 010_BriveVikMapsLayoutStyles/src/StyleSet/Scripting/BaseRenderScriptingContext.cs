@@ -5,6 +5,7 @@ using System.Globalization;
 using BriveVik.Common.Conversion;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Scripting;
+using BriveVik.Maps.Layout.Styles.Scaling;
 using BriveVik.Maps.Providers.SpecialSupports;
 
 namespace BriveVik.Maps.Layout.Styles.StyleSet.Scripting
@@ -39,6 +40,22 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Scripting
                     return 0;
                 return (float)MapScale.ScaleToMercatorTileZoomLevel(scale, 0d);
             }
+        }
+
+        /// <summary>
+        /// Melrania-compatible width scaling of a size given in metres on the map (the legacy MELRANIA
+        /// line widths): the width is taken in mm as drawn at the current scale, capped like
+        /// <see cref="MelraniaCompatiblePenScaling.ScaleMelraniaLikeCore"/> (square root above 1 mm)
+        /// and returned in metres again. Without a scale the value stays as it is.
+        /// </summary>
+        public double MelraniaScaledSize(double meter)
+        {
+            var scale = Scale;
+            if (scale <= 0 || meter <= 0)
+                return meter;
+            double mm = meter * 1000d * scale;
+            double mmScaled = MelraniaCompatiblePenScaling.ScaleMelraniaLikeCore((float)mm);
+            return mmScaled / (1000d * scale);
         }
 
         /// <summary>

@@ -158,5 +158,15 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Scripting
             }
             return ex;
         }
+            /// <summary>
+        /// Wraps a size expression (metres on the map) in the Melrania-compatible width scaling of
+        /// <see cref="BaseRenderScriptingContext.MelraniaScaledSize"/>; an empty expression stays as it is.
+        /// </summary>
+        public static string ApplyMelraniaScalingOnSizeExpression(this string expression)
+        {
+            if (string.IsNullOrWhiteSpace(expression))
+                return expression;
+            return "MelraniaScaledSize(" + expression + ")";
+        }
     }
 }

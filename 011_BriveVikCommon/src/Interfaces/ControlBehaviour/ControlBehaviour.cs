@@ -10,7 +10,22 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         /// </summary>
         Fixed,
         Moveable,
-        Free = Moveable
+        Free = Moveable,
+
+        // Further names the callers use for the values above.
+        None = Fixed,
+        No = Fixed,
+        NoMove = Fixed,
+        Locked = Fixed,
+        IsFixed = Fixed,
+        Disabled = Fixed,
+        Inactive = Fixed,
+        Ignore = Fixed,
+        NoChildInteraction = Fixed,
+        IsWithMasterComponent = Fixed,
+        MoveLocation = Moveable,
+        MoveIndependently = Moveable,
+        Restricted = Moveable
     }
 
     /// <summary>

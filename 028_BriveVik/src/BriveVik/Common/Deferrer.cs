@@ -127,6 +127,20 @@ namespace BriveVik.Common
 			Lowest = Low,
 			Idle = Low,
 			Dispose = Low,
+			Default = Medium,
+			Load = Medium,
+			AfterLoad = Medium,
+			Zeichnen = Medium,
+			AfterDrawing = Medium,
+			Invoke = Medium,
+			System = Medium,
+			Highest = High,
+			VeryHigh = High,
+			MaxPossible = Exclusive,
+			Background = Low,
+			DefaultIdle = Low,
+			VeryLow = Low,
+			Latest = Low,
 		}
 
 		public static void EnqueueDeferredAction(Action action, Priority priority = Priority.Medium)

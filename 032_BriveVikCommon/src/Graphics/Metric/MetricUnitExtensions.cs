@@ -115,14 +115,14 @@ namespace BriveVik.Common.Graphics.Metric
         }
 
         // converts a value from one MetricUnit to another
-        public static float ChangeUnit(float value, MetricUnit from, MetricUnit to)
+        public static float ChangeUnit(this float value, MetricUnit from, MetricUnit to)
         {
             // All conversions go through SizeFloatConverter, so the factors above are not used
             // here.
             return SizeFloatConverter.ChangeUnit(value, from.ToSizeFloatConverterMeasurementUnit(), to.ToSizeFloatConverterMeasurementUnit());
         }
 
-        public static double ChangeUnit(double value, MetricUnit from, MetricUnit to)
+        public static double ChangeUnit(this double value, MetricUnit from, MetricUnit to)
         {
             return SizeFloatConverter.ChangeUnit(value, from.ToSizeFloatConverterMeasurementUnit(), to.ToSizeFloatConverterMeasurementUnit());
         }

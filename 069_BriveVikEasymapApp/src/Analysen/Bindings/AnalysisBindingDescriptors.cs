@@ -16,7 +16,6 @@ using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Maps.Analysis;
 using BriveVik.Easymap.App.DataBinding.GenericBinding;
 using BriveVik.WindowlessComponents.Special;
-using BriveVik.Easymap.App.Application;
 using BriveVik.Common;
 using BriveVik.Easymap.App.DataManager;
 using BindingDescriptorType = BriveVik.Maps.Analysis.Bindings.BindingDescriptorType;

@@ -303,7 +303,7 @@ namespace BriveVik.Easymap.App.CalculatedData.AnzahlInExpression
 			Settings.KeyColumnTag = args.DataSource.Columns.FromTag(Settings.KeyColumnTag).ToTag();
 			var res=Edit(wndParent.ToWin32(),args.DataSource, Settings, args,isNewExpression);
 			if (res != DialogResult.OK)
-				return res;
+				return (DlgResult)res;
 			// An OK without a target, a symbol layer or a key column produces no expression and
 			// returns Cancel.
 			if (Settings.TargetLayer == null || Settings.SymbolAnalysisLayer==null || string.IsNullOrEmpty(Settings.KeyColumnTag))

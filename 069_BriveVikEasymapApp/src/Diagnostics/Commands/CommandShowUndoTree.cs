@@ -15,7 +15,6 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 	using Maps.Services;
 	using Maps.Analysis;
 	using Maps.Layout;
-	using ComponentModel;
 	using System.Linq;
 	using Drawing;
 

@@ -25,7 +25,7 @@ namespace BriveVik.Easymap.App.MainFormCommands.Data
         /// </summary>
         private bool ShouldShowDialog()
         {
-            return ModifierKeys == (Keys.Shift | Keys.Control);
+            return Control.ModifierKeys == (Keys.Shift | Keys.Control);
         }
 
         protected override async Task OnExecuteAsync(CommandExecuteArgs commandExecuteArgs)

@@ -34,7 +34,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
             /// <summary>Verzerrt über alle vier Eckpunkte.</summary>
             FourPointWarp,
             /// <summary>Affin, die Bilder werden übereinander gezeichnet (ohne Ausschluss bereits gezeichneter Flächen).</summary>
-            DrawOver
+            DrawOver,
+            /// <summary>Das Bild wird in seine Eckpunkte eingepasst (affin, wie <see cref="ThreePointAffine"/>).</summary>
+            Fit
         }
 
         public class DrawReferencedImageModeConverter : KlartextTypeConverter
@@ -43,6 +45,55 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
                 : base(new object[] { DrawReferencedImageModes.ThreePointAffine, DrawReferencedImageModes.FourPointWarp },
                     new string[] { Properties.Resources.DrawReferencedImageModes_ThreePointAffine, Properties.Resources.DrawReferencedImageModes_FourPointWarp })
             { }
+        }
+
+        /// <summary>
+        /// Klartext der automatischen Zoomverschiebung der Kacheln: -1 größere, 0 normale, 1 kleinere Kacheln.
+        /// </summary>
+        public class ZoomShiftConverter : KlartextTypeConverter
+        {
+            public ZoomShiftConverter()
+                : base(new object[] { -1, 0, 1 },
+                    new string[] { Raster_Resources.ZoomShiftGroesser, Raster_Resources.ZoomShiftStandard, Raster_Resources.ZoomShiftKleiner })
+            { }
+        }
+
+        /// <summary>
+        /// Zeigt die Deckkraft (0..255) als Transparenz in Prozent an und liest sie so wieder ein.
+        /// </summary>
+        public class TransparenzConverter : System.ComponentModel.TypeConverter
+        {
+            public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+            {
+                return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+            }
+
+            public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+            {
+                return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
+            }
+
+            public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+            {
+                string s = value as string;
+                if (s == null)
+                    return base.ConvertFrom(context, culture, value);
+                s = s.Replace("%", string.Empty).Trim();
+                double percent = double.Parse(s, culture ?? System.Globalization.CultureInfo.CurrentCulture);
+                percent = Math.Max(0, Math.Min(100, percent));
+                return (int)Math.Round(255 - percent * 2.55);
+            }
+
+            public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
+            {
+                if (destinationType == typeof(string) && value is int)
+                {
+                    int alpha = Math.Max(0, Math.Min(255, (int)value));
+                    double percent = Math.Round((255 - alpha) / 2.55);
+                    return percent.ToString(culture ?? System.Globalization.CultureInfo.CurrentCulture) + " %";
+                }
+                return base.ConvertTo(context, culture, value, destinationType);
+            }
         }
 
         private IGeographicRasterImageProvider m_imageProvider;

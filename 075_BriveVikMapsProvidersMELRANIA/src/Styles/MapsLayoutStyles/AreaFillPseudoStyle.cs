@@ -155,6 +155,16 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
         public float VisibleFrom { get; set; } = SpecialVisibilities.Unlimited;
 
         public MStyleUnits StyleUnit { get; set; }
+
+        /// <summary>
+        /// A copy with its own brush.
+        /// </summary>
+        public object Clone()
+        {
+            var clone = (AreaFillPseudoDarstellung)MemberwiseClone();
+            clone.AllAreasBrush = (Brush)AllAreasBrush?.Clone();
+            return clone;
+        }
     }
 
     internal static class AreaFillPseudoStyleExtensions

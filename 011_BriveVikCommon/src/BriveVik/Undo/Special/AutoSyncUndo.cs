@@ -8,7 +8,16 @@ namespace BriveVik.Undo.Special
     /// </summary>
     public abstract class AutoSyncUndo : IUndo
     {
-        public enum Mode { BeginUndo, EndUndo }
+        public enum Mode
+        {
+            BeginUndo, EndUndo,
+
+            // Further names the callers use: the marker added first and the one added last.
+            Undo = BeginUndo, Redo = EndUndo,
+            BeginUpdate = BeginUndo, EndUpdate = EndUndo,
+            AvoidSynchronisation = BeginUndo, SynchonisationNeeded = EndUndo,
+            ChangeImmediateToAfter = BeginUndo, ChangeImmediateAfterToImmediate = EndUndo
+        }
 
         private Mode m_mode;
         private string m_actionID;

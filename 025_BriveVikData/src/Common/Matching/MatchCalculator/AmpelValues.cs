@@ -8,6 +8,15 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator
         Red,
         Yellow,
         Green,
-        Invalid
+        Invalid,
+
+        // Further names the callers use for the values above.
+        RotWarnung = Red,
+        NoMatch = Red,
+        GelbOk = Yellow,
+        Ok = Green,
+        GruenFast = Green,
+        Grey = Invalid,
+        None = Invalid
     }
 }

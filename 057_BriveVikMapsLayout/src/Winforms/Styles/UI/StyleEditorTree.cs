@@ -47,7 +47,7 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 		readonly Debouncer _debouncer = new(TimeSpan.FromMilliseconds(500)); //debounce time in ms
 		List<ILayerEditor> _editedStyles;
 		List<int> _styleFilterItemToValue = [];
-		StyleTypes _styleTypeFilter = StyleTypes.Paint | StyleTypes.Layout | StyleTypes.Filter;
+		StyleTypes _styleTypeFilter = StyleTypes.MaskBasic;
 		StyleTypeEditor _styleTypeEditor;
 		bool _SortAlpha;
 
