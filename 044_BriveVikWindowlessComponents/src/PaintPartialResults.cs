@@ -7,5 +7,11 @@ namespace BriveVik.WindowlessComponents
 	{
 		Continue,
 		Break,
+
+		// Further names the callers use for the values above.
+		Ok = Continue,
+		Interrupt = Break,
+		BreakPaint = Break,
+		PartialDone = Break,
 	}
 }

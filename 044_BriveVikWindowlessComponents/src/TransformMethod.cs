@@ -9,6 +9,15 @@ namespace BriveVik.WindowlessComponents
 	{
 		FromPixel,
 		ToChilds,
-		ToComponent
+		ToComponent,
+
+		// Further names the callers use for the values above.
+		Direct = FromPixel,
+		ApplyTransparent = FromPixel,
+		Setup = FromPixel,
+		Calculate = FromPixel,
+		Inverted = ToChilds,
+		Local = ToComponent,
+		NativeToParentToClient = ToComponent
 	}
 }

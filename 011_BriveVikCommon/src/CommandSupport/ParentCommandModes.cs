@@ -11,6 +11,12 @@ namespace BriveVik.Common.CommandSupport
 		ShowAsParentCommand,
 		ShowAsChildsCommand,
 		ShowOnlyAsChildsCommand,
-		Hide
+		Hide,
+
+		// Further names the callers use: shown for the children in menus and context menus.
+		AllLevels = ShowAsChildsCommand,
+		AllParents = ShowAsChildsCommand,
+		Context = ShowAsChildsCommand,
+		MainMenu = ShowAsChildsCommand
 	}
 }

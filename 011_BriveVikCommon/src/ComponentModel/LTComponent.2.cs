@@ -100,6 +100,17 @@ namespace BriveVik.Common.ComponentModel
         {
             m_category = category;
         }
+
+        /// <summary>
+        /// The older names of the change categories, for testing Category.
+        /// </summary>
+        public static class LTComponentChanges
+        {
+            public const ChangeCategory Caption = ChangeCategory.CaptionChanged;
+            public const ChangeCategory Visible = ChangeCategory.VisibilityChanged;
+            public const ChangeCategory Selected = ChangeCategory.SelectionChanged;
+            public const ChangeCategory Icon = ChangeCategory.IconChanged;
+        }
     }
 
     public static class LTComponentChangedEventArgsExtensions

@@ -17,5 +17,12 @@ namespace BriveVik.GeocoderService.Models.Geocoder
 		Pending,
 
 		ErrorLicense,
+
+		// Further names the callers use for the values above (no data members of their own).
+		None = NoResult,
+		Success = Result,
+		Ok = Result,
+		Failed = Error,
+		Busy = Pending,
 	}
 }

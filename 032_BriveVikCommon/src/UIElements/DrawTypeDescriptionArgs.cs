@@ -15,6 +15,20 @@ namespace BriveVik.Common.UIElements
         public RectangleF Bounds { get; set; }
 
         public UIElementItemStates State { get; set; }
+
+        /// <summary>
+        /// Arguments for a square icon of the given edge length, on BackColor, drawn with the
+        /// factory of Graphics.
+        /// </summary>
+        public BriveVik.Common.Graphics.IconProviderArgs GetIconProviderArgs(int size)
+        {
+            return GetIconProviderArgs(new Size(size, size));
+        }
+
+        public BriveVik.Common.Graphics.IconProviderArgs GetIconProviderArgs(Size size)
+        {
+            return new BriveVik.Common.Graphics.IconProviderArgs(size, BackColor, Graphics?.DrawingFactory);
+        }
     }
 
     /// <summary>

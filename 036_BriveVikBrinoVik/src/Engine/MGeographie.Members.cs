@@ -160,6 +160,15 @@ namespace BriveVik.BrinoVik
         public float GetKoein() { return Map.Koein; }
         public string Krypt() { return Map.Krypt; }
 
+        /// <summary>
+        /// The engine's transformation of licence keys. It is native code of the engine that is not in the
+        /// source; the stand-in transforms nothing, so whatever needs a transformed key fails here.
+        /// </summary>
+        public static string Krypt(string text, int mode)
+        {
+            throw new NotSupportedException("The engine's licence key transformation is not part of this build.");
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsTopoMelrania() { return Map.TopoMelrania; }
 

@@ -36,6 +36,38 @@ namespace BriveVik.Easymap.Controls.Dialogs
             this.button1.Enabled = InstalledPrinters.HasInstalledPrinters;
         }
 
+        private BriveVik.WindowlessComponents.Special.Predefined.Paper m_paper;
+
+        /// <summary>
+        /// The paper whose page settings the panel edits: setting it shows copies of the paper's
+        /// physical and logical page settings and its overlap; applying the page passes them back
+        /// to the paper.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public BriveVik.WindowlessComponents.Special.Predefined.Paper Paper
+        {
+            get { return m_paper; }
+            set
+            {
+                m_paper = value;
+                if (m_paper == null)
+                    return;
+                this.PhysicalPageSettings = (DeviceIndependentPageSettings)(object)m_paper.PhysicalPageSettings.Clone();
+                this.LogicalPageSettings = (DeviceIndependentPageSettings)(object)m_paper.LogicalPageSettings.Clone();
+                this.Overlapping = m_paper.Overlap;
+            }
+        }
+
+        protected override bool OnPageApply(ApplyReasons r)
+        {
+            if (!base.OnPageApply(r))
+                return false;
+            if (m_paper != null)
+                m_paper.SetPageParameters(this.LogicalPageSettings, this.PhysicalPageSettings, this.Overlapping, this.AdaptElementsToNewSize);
+            return true;
+        }
+
         private void button1_Click(object sender, System.EventArgs e)
         {
             // Only one printer dialog exists at a time; another click shows the open one again.

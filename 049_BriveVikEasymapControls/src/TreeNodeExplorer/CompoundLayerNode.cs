@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;

@@ -15,6 +15,7 @@ using BriveVik.Maps.Layout.Styles.Renderer;
 using BriveVik.Maps.Layout.Styles.StyleSet;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SHP.Element;
+using BriveVik.Maps.Providers.SHP.Internal;
 using BriveVik.Maps.Providers.SHP.Layer.Scripting;
 using BriveVik.OGRWrapper;
 using System;
@@ -271,27 +272,32 @@ namespace BriveVik.Maps.Providers.SHP.Layer
 
             var renderScriptingContext = new ShpLogicalLayerScriptingContext(me, stylingContext.GetMapScale());
             me.OgrLayer.ForEachFeatureIn(visibleArea, RequiredFeatureInfos.All,
-                                         (fid, geometry, featureInfos, filterResult) =>
+                                         featureInfos =>
                                          {
-                                             renderScriptingContext.CurrentObject = new ScriptingContext(geometry, featureInfos);
-                                             // Features whose styling gives no punctiform style
-                                             // are left out entirely, not marked as skipped.
-                                             var style = me.m_layerStyler.GetStyle(renderScriptingContext) as IPunctiformStyle;
-                                             if (style == null)
+                                             using (featureInfos)
+                                             using (var geometry = featureInfos.CreateGeometry())
                                              {
-                                                 return IterationCommand.Continue;
+                                                 renderScriptingContext.SetFeatureProperties(featureInfos);
+                                                 // Features whose styling gives no punctiform style
+                                                 // are left out entirely, not marked as skipped.
+                                                 var style = me.GetStyles(renderScriptingContext).OfType<IPunctiformStyle>().FirstOrDefault();
+                                                 if (style == null)
+                                                 {
+                                                     return FeatureOperationResult.TakeNext;
+                                                 }
+                                                 var centroid = GeometryHelper.GetRepresentativePoint(geometry);
+                                                 var hasPriority = style as IHasPriority;
+
+                                                 pointsToDraw.Add(new _DrawPointSettings
+                                                                  {
+                                                                      FID = featureInfos.FID,
+                                                                      Style = style,
+                                                                      Priority = hasPriority != null && hasPriority.SupportsPriority() ? hasPriority.GetPriority() : Priority.Default,
+                                                                      Centroid = centroid
+                                                                  });
+
+                                                 return FeatureOperationResult.TakeNext;
                                              }
-                                             var centroid = me.ProjectToLayerCoordinates(me.GetCentroid(geometry) as IPointXY);
-
-                                             pointsToDraw.Add(new _DrawPointSettings
-                                                              {
-                                                                  FID = fid,
-                                                                  Style = style,
-                                                                  Priority = style.Priority,
-                                                                  Centroid = centroid
-                                                              });
-
-                                             return IterationCommand.Continue;
                                          });
             // The sort must come before selection. The selector keeps whichever point it sees
             // first, so sorting lets higher priority points win over nearby lower ones.

@@ -50,6 +50,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         /// </summary>
         private static int QueryContinuePaintInterval = 1000;
         private BorderPaintHandler m_bph;
+        private readonly object m_stylingLock = new object();
         private PolygonLayer m_polygonLayer;
         private LinesVoronoiMaskProvider m_maskProvider;
 
@@ -239,7 +240,8 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         /// </summary>
         private IEnumerable<_DrawGeometrySettings> InternalGetGeometriesToDraw(IStylingContext stylingContext,
                                                                                 RectangleF drawingBounds,
-                                                                                IInterruptableDraw interruptable, PolylineLayerBrokenPaintData brokenPaintData)
+                                                                                IInterruptableDraw interruptable, PolylineLayerBrokenPaintData brokenPaintData,
+                                                                                IDrawingFactory drawingFactory)
         {
             if (brokenPaintData == null)
             {
@@ -291,22 +293,19 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                         var geometry = _featureInfo.CreateGeometry();
                         Debug.Assert(geometry != null);
 
-                        var priority = GetPriority(_featureInfo.FID, geometry, stylingContext);
                         var currentGeometryRepresentation = new _DrawGeometrySettings
                         {
                             FID = _featureInfo.FID,
                             Key = key,
-                            Geometry = geometry,
-                            Priority = priority
+                            Geometry = geometry
                         };
 
-                        // GetStyleFor and BorderPaint share the display rule factory's state, so
-                        // all windows drawing with that factory run this part one at a time.
-                        lock (stylingContext.DisplayRuleFactory.ConcurrencyLock) // Achtung: Blockt!
+                        // GetStyleFor and BorderPaint share the layer's styling state, so
+                        // all windows drawing this layer run this part one at a time.
+                        lock (m_stylingLock) // Achtung: Blockt!
                         {
                             currentGeometryRepresentation.Style = GetStyleFor(geometry, _featureInfo, stylingContext, renderScriptingContext);
-                            stylingContext.DisplayRuleFactory.ApplyOneTimeActionsOnStyle(
-                                currentGeometryRepresentation.Style, key.ToString());
+                            currentGeometryRepresentation.Priority = GetPriority(currentGeometryRepresentation.Style);
 
                             // Achtung: this.evalState wird von _featureInfo.RecalculateGeometry() manipuliert, das ist aber auch notwendig
                             // Das sollte derzeit nur für das zeitgleiche Zeichnen von zwei Fenstern ggf. Probleme machen
@@ -320,7 +319,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                                                     stylingContext,
                                                     () => currentGeometryRepresentation.Key?.ToString() ?? EvolvingIndex?.FIDToKey(currentGeometryRepresentation.FID)?.ToString(),
                                                     () => EvolvingIndex?.FIDToIndex(currentGeometryRepresentation.FID) ?? uint.MaxValue,
-                                                    stylingContext.DrawingFactory))
+                                                    drawingFactory))
                                 );
                         }
 
@@ -332,6 +331,29 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             brokenPaintData.GeometriesToDraw = geometriesToDraw;
 
             return geometriesToDraw;
+        }
+
+        /// <summary>
+        /// The first linear style the layer's styling gives for the feature, or null.
+        /// </summary>
+        private ILinearStyle GetStyleFor(BriveVik.OGRWrapper.Geometries.Geometry geometry, FeatureInfos featureInfos,
+                                         IStylingContext stylingContext, ShpLogicalLayerScriptingContext renderScriptingContext)
+        {
+            renderScriptingContext.SetFeatureProperties(featureInfos);
+            return GetStyles(renderScriptingContext).OfType<ILinearStyle>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The style's priority where it has one, otherwise the default priority.
+        /// </summary>
+        private static Priority GetPriority(ILinearStyle style)
+        {
+            var hasPriority = style as IHasPriority;
+            if (hasPriority != null && hasPriority.SupportsPriority())
+            {
+                return hasPriority.GetPriority();
+            }
+            return Priority.Default;
         }
 
         /// <summary>
@@ -480,7 +502,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             {
                 var drawingBounds = graphics.ClipBounds;
 
-                var geometriesToDraw = InternalGetGeometriesToDraw(dh.StylingContext, drawingBounds, interruptable, brokenPaintData).ToList();
+                var geometriesToDraw = InternalGetGeometriesToDraw(dh.StylingContext, drawingBounds, interruptable, brokenPaintData, graphics.DrawingFactory).ToList();
                 // Interrupted during collection, so the partial list is saved and painting waits
                 // for the next call.
                 if (brokenPaintData.Interrupted)
@@ -860,7 +882,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         public IPolylineGroup GetOutlineFor(IEnumerable keys)
         {
             var geometries = GetGeometriesFor(keys).ToArray();
-            var combined = Geometry.GetCombinedPolylinesFor(geometries);
+            var combined = BriveVik.OGRWrapper.Geometries.Geometry.GetCombinedPolylinesFor(geometries);
             foreach (var item in geometries)
                 item.Dispose();
             return new DefaultPolylineGroup(combined);

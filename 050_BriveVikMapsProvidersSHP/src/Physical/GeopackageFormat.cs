@@ -187,8 +187,8 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 
 					var style = ConnectionStringHelper.GetStyle(dict);
 					// If both were set, StyleResult would be used.
-					var styleResult = style.StyleResult;
-					var styleResultFile = style.StyleResultFile;
+					var styleResult = style.styleId;
+					var styleResultFile = style.styleLink;
 					// both are exclusive, so we can even decide which to pick
 					if (styleResult != null)
 						styleIDFromConnectionString = styleResult;

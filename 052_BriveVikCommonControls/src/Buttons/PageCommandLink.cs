@@ -81,6 +81,14 @@ namespace BriveVik.Common.Controls.Buttons
             m_preferredHeight += l.Height + flowLayoutPanel1.Padding.Vertical;
         }
 
+        /// <summary>
+        /// Adds an option whose Tag (the page's Result when clicked) is actionTag.
+        /// </summary>
+        public CommandLink AddOption(string header, string description, object actionTag, Bitmap icon = null, bool defaultButton = false)
+        {
+            return AddOption(header, description, icon, actionTag, defaultButton);
+        }
+
         public CommandLink AddOption(string header, string description, Bitmap icon = null, object result = null,
             bool defaultButton = false, System.Windows.Forms.DialogResult dialogResult = System.Windows.Forms.DialogResult.None)
         {

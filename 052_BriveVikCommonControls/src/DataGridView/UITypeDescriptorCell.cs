@@ -96,6 +96,13 @@ namespace BriveVik.Common.Controls.DataGridView
             TypeDescription td = GetDescriptor(rowIndex).GetTypeDescription(value, null, default(BriveVik.Drawing.Size), false);
             if (td == null)
                 return;
+            UITypeDescriptorColumn column = OwningColumn as UITypeDescriptorColumn;
+            if (column != null && column.DrawStyle == UITypeDescriptorColumn.DrawStyles.None)
+            {
+                TextRenderer.DrawText(graphics, td.Caption, cellStyle.Font, content, fore,
+                    TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+                return;
+            }
             DrawTypeDescriptionArgs dra = new DrawTypeDescriptionArgs();
             dra.Graphics = graphics.FromGDI();
             dra.Font = cellStyle.Font.FromGDI();

@@ -71,12 +71,25 @@ namespace BriveVik.Common.Controls.DataGridView
         [DefaultValue(false)]
         public bool CanDeleteValue { get; set; }
 
+        /// <summary>
+        /// How a cell shows its value: with the type's image and caption, or the caption only.
+        /// </summary>
+        public enum DrawStyles
+        {
+            ImageAndText,
+            None
+        }
+
+        [DefaultValue(DrawStyles.ImageAndText)]
+        public DrawStyles DrawStyle { get; set; }
+
         public override object Clone()
         {
             UITypeDescriptorColumn column = (UITypeDescriptorColumn)base.Clone();
             column.Descriptor = Descriptor;
             column.DataSource = DataSource;
             column.CanDeleteValue = CanDeleteValue;
+            column.DrawStyle = DrawStyle;
             return column;
         }
 

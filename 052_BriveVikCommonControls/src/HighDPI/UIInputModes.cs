@@ -19,6 +19,8 @@ namespace BriveVik.Common.Controls.HighDPI
 
         Physical = Mouse,
         Touch = Finger,
-        Metro = Finger
+        Metro = Finger,
+        Desktop = Mouse,
+        Untouched = Mouse
     }
 }

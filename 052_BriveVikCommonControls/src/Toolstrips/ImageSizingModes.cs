@@ -8,6 +8,8 @@ namespace BriveVik.Common.Controls.Toolstrips {
 
 		// Other names the callers use for the values above.
 		UseImageScalingSize = AdaptPadding,
-		DpiDependent = AdaptImageSize
+		DpiDependent = AdaptImageSize,
+		Grow = AdaptImageSize,
+		Automatic = AdaptImageSize
 	}
 }

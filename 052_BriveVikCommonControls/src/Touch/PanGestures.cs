@@ -11,6 +11,14 @@ namespace BriveVik.Common.Controls.Touch {
 		SingleFingerVertical = 0x00000002,
 		SingleFingerHorizontal = 0x00000004,
 		UseGutter = 0x00000008,
-		UseInertia = 0x00000010
+		UseInertia = 0x00000010,
+
+		// Further names the callers use for the values above.
+		Vertical = SingleFingerVertical,
+		PanWithSingleFingerVertically = SingleFingerVertical,
+		PanWithSingleFingerHorizontally = SingleFingerHorizontal,
+		PanWithGutter = UseGutter,
+		AnyDirection = SingleFingerVertical | SingleFingerHorizontal,
+		All = SingleFingerVertical | SingleFingerHorizontal | UseGutter | UseInertia
 	}
 }

@@ -93,7 +93,7 @@ namespace BriveVik.Easymap.App.Doc
         /// Shows a table (data source, view or structure) in a new table window, bound to the
         /// source by name.
         /// </summary>
-        public static GridControl CreateTableView(EMDocument doc, ILTComponent source)
+        public static GridControl CreateTableView(this EMDocument doc, ILTComponent source)
         {
             if (doc == null || source == null)
             {
@@ -103,6 +103,56 @@ namespace BriveVik.Easymap.App.Doc
             CreateView(doc, grid, new GridControlUI(), source.Caption);
             CreateBinding(doc, new GridControlDataBinder(), source.Name, grid.Name, false, true);
             return grid;
+        }
+
+        /// <summary>
+        /// Puts a query into the document's view list (undoable), links it to the tables it reads
+        /// and, with showTable, shows it in a new table window.
+        /// </summary>
+        public static Task CreateEMViewAsync(this EMDocument doc, EMView view, bool showTable)
+        {
+            if (doc == null || view == null)
+            {
+                throw new ArgumentNullException();
+            }
+            if (view.ViewManager == null)
+            {
+                view.ViewManager = doc.ViewManager;
+            }
+            doc.ViewManager.Views.Add(view);
+            view.UpdateSourceItemBindings();
+            AddCreateUndo(doc, view, doc.ViewManager);
+            doc.FireDocumentChanged();
+
+            if (showTable)
+            {
+                CreateTableView(doc, view);
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Creates a new query in the query editor; on OK it is put into the document and shown in
+        /// a table window. Returns the new query, null when the editor was cancelled.
+        /// </summary>
+        public static async Task<EMView> CreateEMViewAsync(this EMDocument doc, IWin32Window owner)
+        {
+            if (doc == null)
+            {
+                throw new ArgumentNullException();
+            }
+            EMView view = new EMView(doc);
+            view.Caption = LTComponentHelper.GetNextCaption(doc.ViewManager, Resources.NeueAbfrage, false);
+
+            DialogResult result = await view.EditAsync(doc, owner);
+            if (result != DialogResult.OK)
+            {
+                view.Dispose();
+                return null;
+            }
+
+            await CreateEMViewAsync(doc, view, true);
+            return view;
         }
 
         /// <summary>

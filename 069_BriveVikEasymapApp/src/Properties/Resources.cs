@@ -67,6 +67,7 @@ namespace BriveVik.Easymap.App.Properties
         internal static string CmdEditQuery => "Abfrage bearbeiten";
         internal static string DatenAktualisieren => "Daten aktualisieren";
         internal static string Datenbindung0 => "Datenbindung {0}";
+        internal static string NeueAbfrage => "Abfrage";
         internal static string DefaultStatusText => "Bereit";
         internal static string DocumentTitle => "Kartenmappe";
         internal static string EasyMapObjekt => "EasyMap-Objekt";

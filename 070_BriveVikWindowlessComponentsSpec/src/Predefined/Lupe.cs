@@ -193,7 +193,7 @@ public class Lupe : WindowlessZoomableContainer, IMapScaleObject, IIconProvider
     void Host_SomeComponent_Changed(object sender, LTComponentChangedEventArgs e)
         {
         // Only invalidation events matter; other change categories cannot make the inset stale.
-        if ((e.Category & LTComponentChangedCategory.Invalidate) != LTComponentChangedCategory.Invalidate)
+        if ((e.Category & ChangeCategory.WhcInvalidate) != ChangeCategory.WhcInvalidate)
             return;
 
         LtWindowlessComponentInvalidatedArgs wciargs = e as LtWindowlessComponentInvalidatedArgs;

@@ -169,6 +169,45 @@ namespace BriveVik.Maps.Analysis.Data
 			m_indexverschiebung = null;
 		}
 
+		/// <summary>
+		/// Follows the row changes of a base table that reports them: the mapping is rebuilt on the
+		/// next read. A null table is accepted.
+		/// </summary>
+		private void ConnectToExtendedListChanged(IExtendedListChanged elc)
+		{
+			if (elc != null)
+				elc.ExtendedListChanged += BaseTable_ExtendedListChanged;
+		}
+
+		private void DisconnectToExtendedListChanged(IExtendedListChanged elc)
+		{
+			if (elc != null)
+				elc.ExtendedListChanged -= BaseTable_ExtendedListChanged;
+		}
+
+		private void BaseTable_ExtendedListChanged(object sender, ExtendedListChangedEventArgs e)
+		{
+			InvalidateIndexverschiebung();
+		}
+
+		/// <summary>
+		/// Equal when both filter the same base table on the same layer.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(this, obj))
+				return true;
+			LayerBoundFilteredTable other = obj as LayerBoundFilteredTable;
+			if (other == null || m_baseTable == null)
+				return false;
+			return m_baseTable.Equals(other.m_baseTable) && object.Equals(m_layer, other.m_layer);
+		}
+
+		public override int GetHashCode()
+		{
+			return m_baseTable == null ? 0 : m_baseTable.GetHashCode();
+		}
+
 		private void UpdateIndexverschiebung()
 		{
 			// Leaves the mapping null; RowCount then reports 0 rows.
@@ -217,7 +256,7 @@ namespace BriveVik.Maps.Analysis.Data
 		{
 			// MissingData bypasses the mapping, so row indices pass straight through to the base
 			// table.
-			if (this.DataInspectionOptions == DataInspectionOps.MissingData)
+			if (this.DataInspectionOptions == DataInspectionOps.ConsiderAll)
 				return nSelectedIndex;
 			return Indexverschiebung[nSelectedIndex];
 		}
@@ -247,7 +286,7 @@ namespace BriveVik.Maps.Analysis.Data
 		{
 			get
 			{
-				if (this.DataInspectionOptions == DataInspectionOps.MissingData)
+				if (this.DataInspectionOptions == DataInspectionOps.ConsiderAll)
 					return BaseTable.RowCount;
 				else
 				{

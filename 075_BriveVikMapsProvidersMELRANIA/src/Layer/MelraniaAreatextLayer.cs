@@ -26,7 +26,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 namespace BriveVik.Maps.Providers.MELRANIA.Layer {
 	[HideNode]
 	public class
-		MelraniaAreatextLayer : MelraniaLogicalLayer, ILogicalAreatextLayer, ILayerElements, IAreaBasedMacroSupport, ISimpleMaskable, IPickSupport, IIconProvider,
+		MelraniaAreatextLayer : MelraniaLogicalLayer, ILogicalAreatextLayer, ILayerElements, IAreaBasedMacroSupport, ILocalizableMacroSupport, ISimpleMaskable, IPickSupport, IIconProvider,
 			ILocationResetable, IHierarchySupport {
 		protected AreaTextPaintHandler m_areaTextPaint = null;
 

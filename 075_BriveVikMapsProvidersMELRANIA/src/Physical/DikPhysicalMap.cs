@@ -114,7 +114,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
 			// Both layer lists are set before Open is called.
 			geo.FlaechigeLayerList = "0,9103,9104";
 			geo.LayersWithInconsistantKeysAllowedList = "*";
-			geo.Open(dsn, of, ArgumentParser.GetFirstValue(htConn, "Key", false));
+			geo.Open(dsn, of, 0, null, ArgumentParser.GetFirstValue(htConn, "Key", false));
 
 			return geo;
 		}

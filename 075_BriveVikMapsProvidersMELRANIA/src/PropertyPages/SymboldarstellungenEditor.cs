@@ -46,7 +46,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages
 			if( AutoSize ) {
 				s = AutoSizeHelper.GetPreferredAutoSize( this );
 			} else {
-				s = this.CalcPreferredSizeFixed( 400, 400, proposedSize );
+				s = PreferredSizeCalculationsExtensions.CalcPreferredSizeFixed( this, 400, 400, proposedSize );
 			}
 			return s;
 		}

@@ -21,6 +21,9 @@ namespace BriveVik.Maps.Aggregation.Metrics
 
         readonly List<Func<string, IDistanceCalculationProvider>> m_resolvers = new List<Func<string, IDistanceCalculationProvider>>();
 
+        readonly List<Func<Providers.IGeographicStructure, IEnumerable<IDistanceCalculationProvider>>> m_sources =
+            new List<Func<Providers.IGeographicStructure, IEnumerable<IDistanceCalculationProvider>>>();
+
         MetricsRegistry()
         {
             m_providers.Add(DefaultDistanceCalculationProvider);
@@ -54,6 +57,46 @@ namespace BriveVik.Maps.Aggregation.Metrics
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Meldet eine Funktion an, die die für eine Wurzelebene zusätzlich verfügbaren Berechnungen liefert.
+        /// </summary>
+        public void RegisterProviderSource(Func<Providers.IGeographicStructure, IEnumerable<IDistanceCalculationProvider>> source)
+        {
+            if (source == null)
+                throw new ArgumentNullException(nameof(source));
+            lock (m_providers)
+            {
+                if (!m_sources.Contains(source))
+                    m_sources.Add(source);
+            }
+        }
+
+        /// <summary>
+        /// Die fest registrierten Berechnungen und die für <paramref name="rootLayer"/> zusätzlich verfügbaren.
+        /// </summary>
+        public IList<IDistanceCalculationProvider> GetProviders(Providers.IGeographicStructure rootLayer)
+        {
+            var result = new List<IDistanceCalculationProvider>();
+            Func<Providers.IGeographicStructure, IEnumerable<IDistanceCalculationProvider>>[] sources;
+            lock (m_providers)
+            {
+                result.AddRange(m_providers);
+                sources = m_sources.ToArray();
+            }
+            if (rootLayer != null)
+            {
+                foreach (var source in sources)
+                {
+                    foreach (var p in source(rootLayer))
+                    {
+                        if (p != null && !result.Exists(r => string.Equals(r.GetID(), p.GetID(), StringComparison.Ordinal)))
+                            result.Add(p);
+                    }
+                }
+            }
+            return result;
         }
 
         /// <summary>

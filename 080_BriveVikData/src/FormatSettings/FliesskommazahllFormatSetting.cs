@@ -41,6 +41,16 @@ namespace BriveVik.Data.FormatSettings
             m_Tausendertrennzeichen = tausendertrennzeichen;
         }
 
+        /// <summary>
+        /// A special format (Sonderformat) of the given type.
+        /// </summary>
+        public FliesskommazahllFormatSetting(SonderformatType sonderformatType)
+            : this()
+        {
+            _NumberType = NumberType.Sonderformat;
+            _SonderformatType = sonderformatType;
+        }
+
 
         #region IFormatSetting Members
         /// <summary>
@@ -100,6 +110,16 @@ namespace BriveVik.Data.FormatSettings
         {
             get { return this._NumberType; }
             set { this._NumberType = value; }
+        }
+
+        private SonderformatType _SonderformatType = SonderformatType.Tausend;
+        /// <summary>
+        /// Gets or sets the kind of special format, used when NumberType is Sonderformat.
+        /// </summary>
+        public SonderformatType SonderformatType
+        {
+            get { return this._SonderformatType; }
+            set { this._SonderformatType = value; }
         }
 
         /// <summary>
@@ -201,6 +221,7 @@ namespace BriveVik.Data.FormatSettings
             this.Dezimalstellen = helper.GetAttribute("Dezimalstellen", this.Dezimalstellen);
             this.Tausendertrennzeichen = helper.GetAttribute("Tausendertrennzeichen", this.Tausendertrennzeichen);
             this.NumberType = (NumberType)(object)helper.GetAttribute("NumberType", (Enum)NumberType.Zahl);
+            this.SonderformatType = (SonderformatType)(object)helper.GetAttribute("SonderformatType", (Enum)SonderformatType.Tausend);
             // The text is stored in its escaped form, matching WriteXml, so it goes into the field.
             this.m_AditionalText = helper.GetAttribute("Text", "");
             // A missing or unknown culture name is ignored, and the culture then stays as it was.
@@ -223,6 +244,7 @@ namespace BriveVik.Data.FormatSettings
             helper.WriteAttributeString("Dezimalstellen", this.Dezimalstellen);
             helper.WriteAttributeString("Tausendertrennzeichen", this.Tausendertrennzeichen);
             helper.WriteAttributeString("NumberType", this.NumberType);
+            helper.WriteAttributeString("SonderformatType", this.SonderformatType);
             helper.WriteAttributeString("Text", this.m_AditionalText, "", false);
             helper.WriteAttributeString("CurrencyCultureName", this.CurrencyCultureName);
             helper.WriteBaseClass(base.WriteXml);

@@ -158,7 +158,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Scripting
             }
             return ex;
         }
-            /// <summary>
+
+        /// <summary>
         /// Wraps a size expression (metres on the map) in the Melrania-compatible width scaling of
         /// <see cref="BaseRenderScriptingContext.MelraniaScaledSize"/>; an empty expression stays as it is.
         /// </summary>

@@ -11,6 +11,12 @@ namespace BriveVik.Common.Logging.CommandLog
         Default,
         Error = 0x10,
         Warning = 0x30,
-        Hidden = 0x400
+        Hidden = 0x400,
+
+        // Further names the callers use for the values above.
+        Information = Default,
+        Ok = Default,
+        Joined = Default,
+        Bad = Error
     }
 }

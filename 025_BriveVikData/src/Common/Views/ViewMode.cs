@@ -10,5 +10,11 @@ namespace BriveVik.Data.Common.Views
         // Names the editor pages use for the same modes.
         Sorted = Default,
         Aggregated = Aggregate,
+        Normal = Default,
+        Item = Default,
+        ViewDefEditor = Default,
+        IndependentSource = Default,
+        DataCollect = Aggregate,
+        Integral = Aggregate,
     }
 }

@@ -16,6 +16,22 @@ namespace BriveVik.Common.Graphics.BitmapHelper
     public static class BitmapHelper
     {
         /// <summary>
+        /// The two colours of the background GetLargerIcon puts behind an enlarged small icon
+        /// (shared with BriveVik.Drawing.Extensions).
+        /// </summary>
+        public static Color EnlargedBitmapColor1
+        {
+            get { return BriveVik.Drawing.Extensions.EnlargedBitmapColor1; }
+            set { BriveVik.Drawing.Extensions.EnlargedBitmapColor1 = value; }
+        }
+
+        public static Color EnlargedBitmapColor2
+        {
+            get { return BriveVik.Drawing.Extensions.EnlargedBitmapColor2; }
+            set { BriveVik.Drawing.Extensions.EnlargedBitmapColor2 = value; }
+        }
+
+        /// <summary>
         /// The stream wraps the caller's buffer and is not disposed here, so the buffer must stay
         /// unchanged while the metafile is in use.
         /// </summary>

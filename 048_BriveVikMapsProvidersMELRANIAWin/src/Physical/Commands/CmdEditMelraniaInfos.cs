@@ -64,7 +64,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.Physical.Commands
         /// </summary>
         void OpenGeo(MGeographie geo, OpenFlags of)
         {
-            var keys = LicenseManager.Licenses.Current.GetKeys("melrania");
+            var keys = BriveVik.Common.LicenseManager.Licenses.Current.GetKeys("melrania");
 
             // With no keys the file is opened without one, and the empty loop then leaves.
             if (keys.Count == 0)

@@ -535,7 +535,7 @@ namespace BriveVik.Easymap.Controls.GridControl.Commands {
 
             // aktuellen Filterstatus anpassen
             GridControl.FilterMode newMode
-                = (bChecked == true) ? GridControl.FilterMode.Normal : filterMode;
+                = (bChecked == true) ? GridControl.FilterMode.None : filterMode;
 
             // The new mode is applied to the control passed in. The check above reads the mode
             // through GridControl.

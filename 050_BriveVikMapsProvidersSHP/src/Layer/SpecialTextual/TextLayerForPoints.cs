@@ -228,7 +228,7 @@ public class TextLayerForPoints : TextLayer, ICompoundContextDependent
         foreach (var pair in fixedCovers)
         {
             // Covers are scaled by 1.9 to leave room around each marker.
-            var rect = pair.Value.Scale(1.9f);
+            var rect = RectangleFExtensions.Scale(pair.Value, 1.9f);
             m_labelPlacement.AddFixedCover(rect, pair.Key);
         }
 

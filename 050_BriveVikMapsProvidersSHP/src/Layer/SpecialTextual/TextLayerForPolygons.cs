@@ -92,15 +92,15 @@ public class TextLayerForPolygons : TextLayer
             }
 
             // Outside the extent, only placements with geometry can be moved.
-            if (lp.Geometry == null)
+            if (lp.Line == null)
             {
                 continue;
             }
 
-            var poly2 = new PolyPolygonF(lp.Geometry);
+            var poly2 = new PolyPolygonF(lp.Line.ToArray());
             // The label moves to the centroid of the first piece of the polygon inside the extent;
             // if none overlaps, the label is dropped.
-            var result = Overlay.Intersect(poly2, args.ExtentOfAll, Fillrule.Nonzero, true);
+            var result = PolyPolygonF.Intersection(poly2, args.ExtentOfAll).Shells;
             var polyG = result.FirstOrDefault();
 
             if (polyG == null)
@@ -108,8 +108,8 @@ public class TextLayerForPolygons : TextLayer
                 continue;
             }
 
-            var ptNew = polyG.Centroid();
-            var lpNew = new LabelPosition(ptNew, lp.Angle, polyG.Contours.FirstOrDefault());
+            var ptNew = polyG.Centroid;
+            var lpNew = new LabelPosition(ptNew, lp.Angle, polyG.GetPolygon(0).Points);
             yield return lpNew;
         }
     }

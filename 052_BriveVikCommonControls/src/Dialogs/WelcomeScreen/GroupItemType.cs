@@ -42,6 +42,11 @@ namespace BriveVik.Common.Controls.Dialogs.WelcomeScreen
         /// This is used to create filter lists, in which entrly can be toggled on or off.
         /// </remarks>
         TagControl,
+
+        /// <summary>
+        /// A command button: shown like <see cref="ImageButton"/>.
+        /// </summary>
+        CommandButton = ImageButton,
     }
 
 

@@ -19,7 +19,7 @@ namespace BriveVik.Easymap.Aggregation.Assignment.DragDrop
 
 		public Collections.IEnumerable<object> MarkedKeys { get; set; }
 
-		public Assignment.ZuordnungSelectedKeysType SelectedKeysType { get; set; }
+		public ZuordnungSelectedKeysType SelectedKeysType { get; set; }
 
 		public Collections.IEnumerable<object> SelectedKeys
 		{

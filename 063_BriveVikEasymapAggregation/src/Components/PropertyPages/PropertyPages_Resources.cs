@@ -66,5 +66,8 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
         internal static string ZuordnungAenderbar => "Zuordnung Änderbar";
         internal static string Zuordnungsdaten => "Zuordnungsdaten";
         internal static string ZusatzdateienFuerOptimierung => "Zusatzdateien für Optimierung";
+        internal static string DatenzugriffKopie => "Kopie der Tabelle";
+        internal static string DatenzugriffVerknuepfung => "Verknüpfung mit der Tabelle";
+        internal static string DatenzugriffDirekt => "Direkter Zugriff auf die Tabelle";
     }
 }

@@ -40,7 +40,7 @@ namespace BriveVik.Easymap.App.DataManager.Commands
         {
             // The editor is parented to the calling window; the edit result becomes the command
             // result.
-            CommandResult = await View.EditAsync(Document, executeArgs.ExecutionContext.GetCallingWindow().ToWin32());
+            CommandResult = (CommandResult)await View.EditAsync(Document, executeArgs.ExecutionContext.GetCallingWindow().ToWin32());
         }
     }
 }

@@ -5,7 +5,9 @@ namespace BriveVik.Easymap.App.Doc.Attributes {
     /// </summary>
     public enum BindingType {
         normal = 1,
-        forceDeletion = 2
+        forceDeletion = 2,
+        // A link that neither deletes nor keeps alive the other end (no dependency).
+        Weak = 3
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 namespace BriveVik.Easymap.App.Reporting.DataBindings
 {
+using System;
 using System.Collections.Generic;
 
     using BriveVik.Common.ComponentModel;

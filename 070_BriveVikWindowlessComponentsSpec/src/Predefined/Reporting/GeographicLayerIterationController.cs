@@ -1,6 +1,6 @@
 using System;
-using System.Drawing;
-using System.Drawing.Drawing2D;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
@@ -20,7 +20,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 
 		public GeographicLayer Layer { get; set; }
 
-		public uint Count
+		public int Count
 		{
 			get
 			{
@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 				if (!this.IsValid)
 					return 0;
 
-				return this.Layer.LogicalLayer.Elements.Count;
+				return (int)this.Layer.LogicalLayer.Elements.Count;
 			}
 		}
 
@@ -47,7 +47,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 				return false;
 
 			RectangleF rect = this.Layer.LogicalLayer.Elements[n].ParentPlacement;
-			rect = RectangleOps.TransformRect(rect, this.Layer.Transform);
+			rect = rect.TransformRect(this.Layer.Transform);
 
 			if (!rect.IntersectsWith(this.Layer.GeographicArea.Viewport.Bounds))
 				return false;
@@ -97,5 +97,45 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 				return np.Name;
 			return null;
 		}
+	
+		#region Seiten (Seite n ist Element n)
+
+		private readonly ElementPageSupport m_pageSupport = new ElementPageSupport();
+
+		public bool IsPageDisplayable(int n)
+		{
+			return n >= 0 && n < this.Count && this.IsElementDisplayable((uint)n);
+		}
+
+		public IOuputState PreparePage(PreparePageArgs args)
+		{
+			return m_pageSupport.PreparePage(this, args, this.GetElementBounds, this.GetMatrixToMap);
+		}
+
+		public void RestorePage(RestorePageArgs args)
+		{
+			m_pageSupport.RestorePage(args);
+		}
+
+		public int LastPreparedPageIndex
+		{
+			get { return m_pageSupport.LastPreparedPageIndex; }
+		}
+
+		/// <summary>Name des Elements, sonst Objektbezeichnung und laufende Nummer.</summary>
+		public string GetPageCaption(int n)
+		{
+			string name = this.SupportElementNames ? this.GetElementName((uint)n) : null;
+			return !string.IsNullOrEmpty(name) ? name : this.EntitySingularName + " " + (n + 1);
+		}
+
+		/// <summary>Schlüssel des Elements als Text.</summary>
+		public string GetPageTag(int n)
+		{
+			object key = this.GetElementKey((uint)n);
+			return key == null ? n.ToString() : key.ToString();
+		}
+
+		#endregion
 	}
 }

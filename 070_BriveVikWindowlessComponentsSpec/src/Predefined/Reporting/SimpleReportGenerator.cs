@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Drawing2D;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
 
 using BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung;
 using BriveVik.Maps.Providers.Masks;
@@ -10,6 +10,7 @@ using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;
 using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
 using RectangleOps = System.RectangleOps;
+using GstvF = BriveVik.Drawing.RectangleF;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 {
@@ -69,7 +70,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 		{
 			// Only list changes alter which elements become pages, so other changes keep the
 			// current selection.
-			if (e.Category == LTComponentChangeCategory.List)
+			if ((e.Category & ChangeCategory.StructuralChange) != 0)
 				BuildPageSelection();
 		}
 
@@ -308,7 +309,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 
 			ParallelogramF pf = ga.Viewport;
 
-			if (iir.IndentUnit == MarginUnit.CartographicMeter)
+			if (iir.IndentUnit == MarginUnit.MapKilometer)
 			{
 				// Scaled by 1000 from the indent value via the area's coordinates per meter.
 				float offs = (float)(iir.IndentValue * ga.CoordinatesPerMeter * 1000.0);
@@ -469,7 +470,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 					RectangleF rec = this.Report.IterationController.GetElementBounds(index);
 					Matrix transf = this.Report.IterationController.GetMatrixToMap(this.Report.IterationArea);
 
-					GstvF bounding = (GstvF)RectangleOps.TransformRect(rec, transf);
+					GstvF bounding = (GstvF)rec.TransformRect(transf);
 
 					// The element bounds are enlarged to the viewport's aspect ratio, then
 					// inflated by 5% per side.

@@ -1,6 +1,6 @@
 using System;
-using System.Drawing;
-using Drawing2D = System.Drawing.Drawing2D;
+using BriveVik.Drawing;
+using Drawing2D = BriveVik.Drawing.Drawing2D;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Geometry;
@@ -34,12 +34,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 
 		#region Systeminterface
 
-		public uint Count
+		public int Count
 		{
 			get
 			{
-				// A negative VChildCount would wrap to a very large uint here.
-				return (uint)Layer.VChildCount;
+				return Layer.VChildCount;
 			}
 		}
 
@@ -55,7 +54,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 		public RectangleF GetElementBounds(uint n)
 		{
 			// Indices pass through as int; values above int.MaxValue turn negative.
-			WindowlessComponent wc = Layer.GetVChild((int)n);
+			IVirtualChild wc = Layer.GetVChild((int)n);
 			if (wc==null) return RectangleF.Empty;
 			return wc.Location.Bounds;
 		}
@@ -87,7 +86,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 		public object GetElementKey(uint n)
 		{
 			if (!SupportElementKeys) throw new InvalidOperationException("Check SupportElementKeys before calling this");
-			WindowlessComponent wca = Layer.GetVChild((int)n);
+			IVirtualChild wca = Layer.GetVChild((int)n);
 			if (wca==null) return null;
 			var prop = wca.GetType().GetProperty(ChildsKeyMember);
 			if (prop==null) throw new InvalidOperationException("Objekt hat die bei ChildsKeyMember gelieferte Eigenschaft nicht.");
@@ -103,7 +102,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 		public string GetElementName(uint n)
 		{
 			if (!SupportElementNames) throw new InvalidOperationException("Check SupportElementNames before calling this");
-			WindowlessComponent wca = Layer.GetVChild((int)n);
+			IVirtualChild wca = Layer.GetVChild((int)n);
 			if (wca==null) return null;
 			var prop = wca.GetType().GetProperty(ChildsNameMember);
 			if (prop==null) throw new InvalidOperationException("Objekt hat die bei ChildsNameMember gelieferte Eigenschaft nicht.");
@@ -118,7 +117,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 			WindowlessComponent wc = Layer as WindowlessComponent;
 			// A layer that is not a WindowlessComponent gets the identity matrix, so coordinates
 			// stay unchanged.
-			if (wc==null) return new System.Drawing.Drawing2D.Matrix();
+			if (wc==null) return new Drawing2D.Matrix();
 			return ga.GetChildSpecificTransform(wc);
 		}
 
@@ -128,6 +127,46 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 		{
 			get { return Reporting_Resources.Objekt; }
 		}
+
+		#region Seiten (Seite n ist Element n)
+
+		private readonly ElementPageSupport m_pageSupport = new ElementPageSupport();
+
+		public bool IsPageDisplayable(int n)
+		{
+			return n >= 0 && n < Count && IsElementDisplayable((uint)n);
+		}
+
+		public IOuputState PreparePage(PreparePageArgs args)
+		{
+			return m_pageSupport.PreparePage(this, args, GetElementBounds, GetMatrixToMap);
+		}
+
+		public void RestorePage(RestorePageArgs args)
+		{
+			m_pageSupport.RestorePage(args);
+		}
+
+		public int LastPreparedPageIndex
+		{
+			get { return m_pageSupport.LastPreparedPageIndex; }
+		}
+
+		/// <summary>Name des Elements, sonst Objektbezeichnung und laufende Nummer.</summary>
+		public string GetPageCaption(int n)
+		{
+			string name = SupportElementNames ? GetElementName((uint)n) : null;
+			return !string.IsNullOrEmpty(name) ? name : EntitySingularName + " " + (n + 1);
+		}
+
+		/// <summary>Schlüssel des Elements als Text, ohne Schlüssel die Seitennummer.</summary>
+		public string GetPageTag(int n)
+		{
+			object key = SupportElementKeys ? GetElementKey((uint)n) : null;
+			return key == null ? n.ToString() : key.ToString();
+		}
+
+		#endregion
 	}
 
 	#endregion

@@ -9,7 +9,8 @@ using System.Xml.Serialization;
 
 
 using BriveVik.Geometry;
-using BriveVik.Geometry.Float;
+using PointF = BriveVik.Drawing.PointF;
+using RectangleF = BriveVik.Drawing.RectangleF;
 
 using BriveVik.Data;
 using BriveVik.Data.AbstractTables;
@@ -49,7 +50,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 
 		private float m_kilometer = 0;
 
-		private BriveVik.Maps.Analysis.Common.Data.DataInspectionOps m_diOps = Analysis.Common.Data.DataInspectionOps.Matched;
+		private BriveVik.Maps.Analysis.Common.Data.DataInspectionOps m_diOps = BriveVik.Maps.Analysis.Common.Data.DataInspectionOps.Matched;
 
 		private DgWeightingFunc m_glocke = new DgWeightingFunc(GlockeIdent);
 		/// <summary>
@@ -78,8 +79,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 		{
 			m_baum = new M2DTree();			
 
-			Changed += new AbstractDataTableChangedEventHandler(DatengebirgeTable_Changed);
-			this.UseCache = true;
+			Changed += new LTComponentChangedEventHandler(DatengebirgeTable_Changed);
 		}
 
 		public override void Dispose()
@@ -89,7 +89,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 			base.Dispose();
 		}
 
-		void DatengebirgeTable_Changed(object sender, AbstractDataTableChangedEventArgs e)
+		void DatengebirgeTable_Changed(object sender, LTComponentChangedEventArgs e)
 		{
 			m_cache = null;
 		}
@@ -140,22 +140,22 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 					m_layer.Changed += new BriveVik.Common.ComponentModel.LTComponentChangedEventHandler(m_layer_Changed);
                 // The tree must be rebuilt for the new layer's points before listeners are told.
                 BuildLookupTree();
-				RaiseChanged(AbstractDataTableChangedEventArgs.AllChanged);
+				RaiseChanged(LTComponentChangedEventArgs.AllChanged);
 			}
 		}
 
 		void m_layer_Changed(object sender, LTComponentChangedEventArgs e)
 		{
 			// Only visibility changes matter, and only when sums are limited to visible areas.
-			if((e.Category & LTComponentChangedCategories.Visible) == 0)
+			if((e.Category & ChangeCategory.VisibilityChanged) == 0)
 				return;
-			if(DataInspectionOptions != Analysis.Common.Data.DataInspectionOps.VisibleMatched)
+			if(DataInspectionOptions != BriveVik.Maps.Analysis.Common.Data.DataInspectionOps.VisibleMatched)
 				return;
 			LTComponentPropertyChangedEventArgs lpeArgs = (LTComponentPropertyChangedEventArgs)e;
 			if ((lpeArgs.PropertyName == "Mask") || (lpeArgs.PropertyName == "ElementFilter"))
 			{
 				m_cache = null;
-				RaiseChanged(AbstractDataTableChangedEventArgs.AllChanged);
+				RaiseChanged(LTComponentChangedEventArgs.AllChanged);
 			}
 		}
 
@@ -203,7 +203,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 						break;
 				}
 				m_cache = null;
-				RaiseChanged(AbstractDataTableChangedEventArgs.AllChanged);
+				RaiseChanged(LTComponentChangedEventArgs.AllChanged);
 			}
 		}
 
@@ -216,7 +216,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 					return;
 				m_kilometer = value;
 				m_cache = null;
-				RaiseChanged(AbstractDataTableChangedEventArgs.AllChanged);
+				RaiseChanged(LTComponentChangedEventArgs.AllChanged);
 			}
 		}
 
@@ -247,7 +247,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 				if (m_diOps == value)
 					return;
 				m_diOps = value;
-				RaiseChanged(AbstractDataTableChangedEventArgs.AllChanged);
+				RaiseChanged(LTComponentChangedEventArgs.AllChanged);
 			}
 		}
 
@@ -306,7 +306,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 		private bool IgnoreOtherArea(object elemKey, HashSet<object> sichtbarkeitscache)
 		{
 			// Other modes include every area regardless of visibility.
-			if(m_diOps != Analysis.Common.Data.DataInspectionOps.VisibleMatched)
+			if(m_diOps != BriveVik.Maps.Analysis.Common.Data.DataInspectionOps.VisibleMatched)
 				return false;
 			if (sichtbarkeitscache != null)
 				return !sichtbarkeitscache.Contains(elemKey);
@@ -322,7 +322,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 		private double? GetBaseValue(object elemKey, int c, out bool isNull)
 		{
 			isNull = true;
-			object d = base[elemKey, c];
+			object d = base.GetValueByKey(elemKey, c);
 			if (d == null)
 				return null;
             isNull = false;
@@ -348,7 +348,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 		/// </summary>
 		public double? Calc(object elemKey, int c, Dictionary<object, double?> datencache, HashSet<object> sichtbarkeitscache)
 		{
-			XYPointF pt = (XYPointF)LogicalLayer.Elements[elemKey].RepresentativePoint;
+			TaggedPoint pt = new TaggedPoint(LogicalLayer.Elements[elemKey].RepresentativePoint);
 			float fEntfMax = MapKoorUmkreis;
 			RectangleF r = new RectangleF(pt.X - fEntfMax, pt.Y - fEntfMax, 2 * fEntfMax, 2 * fEntfMax);
 
@@ -389,7 +389,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
         }
         private int m_AreaKeyColumnIndex;
 
-        public override int RowCount
+        public int RowCount
         {
             get
             {
@@ -399,7 +399,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
             }
         }
 
-        public override bool ContainsKey(object key)
+        public new bool ContainsKey(object key)
         {
             if (m_layer == null)
                 return base.ContainsKey(key);
@@ -407,7 +407,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
             return le != null;
         }
 
-        public override object this[int r, int c]
+        public new object this[int r, int c]
 		{
             get 
 			{
@@ -416,13 +416,13 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 			}
 		}
 
-        public override object this[object key, int c]
+        public object this[object key, int c]
 		{
 			get
 			{
 				if (m_layer == null)
 				{
-					object d = base[key, c];
+					object d = base.GetValueByKey(key, c);
 					return d;
 				}
                 // The key column returns the key itself instead of a sum.
@@ -444,11 +444,11 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 			}
 		}
 
-		public override string TableName
+		public string TableName
 		{
 			get
 			{
-				return "Datengebirge auf " + base.TableName;
+				return "Datengebirge auf " + base.Caption;
 			}
 		}
 

@@ -46,6 +46,26 @@ namespace BriveVik.Maps.Analysis.Mapbased.GraphanalyseImpl
 			this.RaiseChanged(new AbstractDataTableChangedEventArgsBuilder(null, e.ChangedCols));
 		}
 
+		/// <summary>
+		/// Equal when both pair the same columns of the same table.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(this, obj))
+				return true;
+			Hashing2In1Table other = obj as Hashing2In1Table;
+			if (other == null || m_dt == null)
+				return false;
+			return m_dt.Equals(other.m_dt)
+				&& m_groupbyColumnName1 == other.m_groupbyColumnName1
+				&& m_groupbyColumnName2 == other.m_groupbyColumnName2;
+		}
+
+		public override int GetHashCode()
+		{
+			return m_dt == null ? 0 : m_dt.GetHashCode();
+		}
+
 		public override string TableName
 		{
 			get

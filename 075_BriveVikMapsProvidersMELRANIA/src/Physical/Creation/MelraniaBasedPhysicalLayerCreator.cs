@@ -1587,7 +1587,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
                     srcAreaTextTemplateEbene.GetAreatext(lel.Index, out ausgabeString, out textPunkt, out textStyleIdx, out textAusrichtung, out textOption, out textQuelle, out textFormat);
                     srcAreaSymbolTemplateEbene.GetAreasymbol(lel.Index, out symbolPunkt, out symIndex);
 
-                    string kurzBuchstabe = CreationHelper.ToMelraniaText(lal.GetAreaName(lel.Key));
+                    string kurzBuchstabe = CreationHelper.ToMelraniaText(lal.GetAreaName(lel.Index));
 
                     uint areaIndex = ebene.AddArea(areaId);
                     ebene.SetTabletext(areaIndex, kurzBuchstabe);

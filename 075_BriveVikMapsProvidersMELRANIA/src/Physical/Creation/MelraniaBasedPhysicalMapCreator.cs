@@ -639,8 +639,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 								 });
 
 			return (T)(object)res
-				.WhereMax(_ll => _ll.PhysicalLayer.ID, null)
-				.FirstOrDefault();
+				.WhereMax(_ll => _ll.PhysicalLayer.ID, null);
 		}
 
 		private static void CopyMetadataSource(ILogicalLayer src, ILogicalLayer dst) {

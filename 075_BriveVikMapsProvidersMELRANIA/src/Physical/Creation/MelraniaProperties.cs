@@ -238,7 +238,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 
 			if (srcTemplate != null)
 			{
-				Schattenbreite = srcTemplate.Schattenbreite;
+				Schattenbreite = new SizeF(srcTemplate.Schattenbreite, srcTemplate.Schattenbreite);
 				Schattenfarbe = srcTemplate.Schattenfarbe;
 				Gebietsfuellfarbe = srcTemplate.DefaultAreaColor;
 				GebietsfuellfarbeGegraut = srcTemplate.DefaultAreaColorDesel;
@@ -582,7 +582,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 			// scheint ebenfalls nicht von Maptive unterstützt zu sein
 			geo.SetMasstab(Masstab);
 
-			geo.GetStandardTemplate().Schattenbreite = Schattenbreite;
+			geo.GetStandardTemplate().Schattenbreite = Schattenbreite.Width;
 			geo.GetStandardTemplate().Schattenfarbe = Schattenfarbe;
 			geo.GetStandardTemplate().DefaultAreaColor = Gebietsfuellfarbe;
 			geo.GetStandardTemplate().DefaultAreaColorDesel = GebietsfuellfarbeGegraut;

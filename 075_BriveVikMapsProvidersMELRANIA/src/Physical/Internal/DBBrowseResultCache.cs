@@ -258,7 +258,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 				m_cmdSelectMelraniaInfo.CommandText = this.CommandBuilder.GetSelectStatement(
 					MelraniaInfosTableName,
 					new string[] { MelraniaInfos_IdColumnName, MelraniaInfos_ChangeTimeName, MelraniaInfos_FileSizeName },
-					new WhereClause[] { new WhereClause(MelraniaInfos_IdColumnName, strIPathParamName) }
+					new WhereClause(MelraniaInfos_IdColumnName, strIPathParamName)
 				);
 				m_cmdSelectMelraniaInfo.AddParam(strIPathParamName, DbType.String);
 			}
@@ -278,7 +278,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 				this.m_cmdSelectBrowseResults.CommandText = this.CommandBuilder.GetSelectStatement(
 					BrowseResultsTableName,
 					new string[] { BrowseResults_ContentColumnName },
-					new WhereClause[] { new WhereClause(BrowseResults_MelraniaInfosColumnName, strPathParamName) }
+					new WhereClause(BrowseResults_MelraniaInfosColumnName, strPathParamName)
 				);
 				this.m_cmdSelectBrowseResults.AddParam(strPathParamName, DbType.String);
 			}
@@ -326,10 +326,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 							new ColumnValuePair(DBBrowseResultCache.MelraniaInfos_FileSizeName, strFileSizeParamName),
 							new ColumnValuePair(DBBrowseResultCache.MelraniaInfos_FilePathName, strPathParamName)
 						},
-						new WhereClause[]
-						{
-						   new WhereClause(DBBrowseResultCache.MelraniaInfos_IdColumnName, strIdParamName)
-						}
+						new WhereClause(DBBrowseResultCache.MelraniaInfos_IdColumnName, strIdParamName)
 					);
 				}
 
@@ -372,7 +369,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 				m_cmdRemoveBrowseResults = this._Context.BrowseResultStore.CreateCommand();
 				m_cmdRemoveBrowseResults.CommandText = this.CommandBuilder.GetDeleteStatement(
 					BrowseResultsTableName,
-					new WhereClause[] { new WhereClause(BrowseResults_MelraniaInfosColumnName, strPathParamName) }
+					new WhereClause(BrowseResults_MelraniaInfosColumnName, strPathParamName)
 				);
 				m_cmdRemoveBrowseResults.AddParam(strPathParamName, DbType.String);
 			}
@@ -413,14 +410,14 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 		/// </summary>
 		static string BrowseResultToString(Providers.Browsing.BrowseResult br)
 		{
-			var s = Common.Xml.ObjectToStringConverter.ToXmlString(br);
+			var s = Common.Xml.ObjectToStringConverter.ToXmlString(br, null);
 			s = s.Replace("\n", "");
 			return s;
 		}
 
 		static Providers.Browsing.BrowseResult StringToBrowseResult(string s)
 		{
-			var obj = Common.Xml.ObjectToStringConverter.FromXmlString(s);
+			var obj = Common.Xml.ObjectToStringConverter.FromXmlString(s, (IServiceProvider)null);
 			return obj as Providers.Browsing.BrowseResult;
 		}
 

@@ -252,7 +252,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
                 // The hint is shown once per process because the flag is static and is set before
                 // the answer. Cancel drops only the current edit, and later edits pass without
                 // asking.
-                if (GlobalConfig.AllowUI && !HinweisShadowColorShown)
+                if (GlobalConfig.UserInteractive && !HinweisShadowColorShown)
                 {
                     HinweisShadowColorShown = true;
                     if (System.Windows.Forms.MessageBox.Show(SurrogateMelraniaObjects_Resources.PropShadowColor_HinweisLang,
@@ -279,7 +279,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
                 if (!RaisePropertyChanging(nameof(TextEffectBreite), value)) return;
                 // Same once-per-process hint as for the effect colour; the flag is set even when
                 // the user cancels.
-                if (GlobalConfig.AllowUI && !HinweisSchattenbreiteShown)
+                if (GlobalConfig.UserInteractive && !HinweisSchattenbreiteShown)
                 {
                     HinweisSchattenbreiteShown = true;
                     if (System.Windows.Forms.MessageBox.Show(SurrogateMelraniaObjects_Resources.PropSchattenbreite_HinweisLang,

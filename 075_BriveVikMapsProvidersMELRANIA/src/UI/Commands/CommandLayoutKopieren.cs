@@ -1239,7 +1239,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 					// The match is suspect when the two border-group extents overlap by less than
 					// half of the smaller one. For example, boxes of 100 and 80 that overlap by 30
 					// fail, because 30 < 40.
-					bool bBorderwahlGescheitert = arInter.GetArea() < Math.Min(arDst.GetArea(), arSrc.GetArea()) * 0.5f;
+					bool bBorderwahlGescheitert = RectangleFExtensions.GetArea(arInter) < Math.Min(RectangleFExtensions.GetArea(arDst), RectangleFExtensions.GetArea(arSrc)) * 0.5f;
 					// A zero-width or zero-height extent has no area, so the offset is checked
 					// instead. It fails when the offset exceeds 1/20 of the placement width.
 					bBorderwahlGescheitert |= (arSrc.Width == 0 && Math.Abs(arSrc.X - arDst.X) > Destination.ParentPlacement.Width / 20.0f);

@@ -200,7 +200,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
             }
 
             // A null ColorizeMode is never equal to OnlyTransparent, so it yields false.
-            return ColorizeMode == ColorizeMode.OnlyTransparent;
+            return ColorizeMode == BriveVik.Common.Graphics.TransparentImage.ColorizeMode.OnlyTransparent;
         }
 
 

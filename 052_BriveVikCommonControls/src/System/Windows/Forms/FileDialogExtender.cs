@@ -26,6 +26,13 @@ namespace System.Windows.Forms
             FocusAningAndDisableMapping = 0x200,
             ResolveShellLinks = 0x400,
             VirtualFileSystem = 0x800,
+            /// <summary>
+            /// Preview pane and keeping the chosen view: the dialog handles these itself, the
+            /// extender only sets the view.
+            /// </summary>
+            Preview = 0x1000,
+            ViewMask = 0x2000,
+            ListView = List,
         }
 
         private const int WM_ENTERIDLE = 0x0121;

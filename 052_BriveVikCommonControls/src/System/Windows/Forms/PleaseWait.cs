@@ -14,6 +14,14 @@ namespace System.Windows.Forms
     public class PleaseWait : Progress
     {
         /// <summary>
+        /// Creates the dialog Window without a parent given: the form is looked up as for a null
+        /// parent.
+        /// </summary>
+        public PleaseWait()
+            : base((IWin32Window)null, null, false)
+        { }
+
+        /// <summary>
         /// Creates the dialog Window without a static text.
         /// </summary>
         /// <param name="parent">Handle needed to create the background ModalProgress dialog.</param>

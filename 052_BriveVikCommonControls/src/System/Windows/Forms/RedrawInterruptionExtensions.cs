@@ -24,12 +24,23 @@ namespace System.Windows.Forms
         /// <summary>
         /// Resumes drawing on c, refreshing it if <paramref name="refresh"/> is true.
         /// </summary>
-        public static void ResumeDrawing(this Control c, bool refresh)
+        public static void ResumeDrawing(this Control c, bool refresh = true)
         {
             if (c == null || c.IsDisposed || !c.IsHandleCreated)
                 return;
 
             RedrawInterruption.ResumeDrawing(c, refresh);
+        }
+
+        /// <summary>
+        /// Turns drawing of c off (false) or on again (true), without a refresh.
+        /// </summary>
+        public static void SetRedraw(this Control c, bool value)
+        {
+            if (c == null || c.IsDisposed || !c.IsHandleCreated)
+                return;
+
+            RedrawInterruption.SetRedraw(c, value);
         }
     }
 }

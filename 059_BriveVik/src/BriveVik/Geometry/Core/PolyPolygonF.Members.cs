@@ -23,6 +23,33 @@ namespace BriveVik.Geometry
         }
 
         /// <summary>
+        /// Alle Ringe als ein einziges Polygon: jeder weitere Ring wird ueber eine Bruecke ohne
+        /// Breite (hin und zurueck) an den ersten Punkt des ersten Rings gehaengt, so bleiben
+        /// Loecher bei alternierender Fuellung Loecher.
+        /// </summary>
+        public PolygonF ConnectedPolygon
+        {
+            get
+            {
+                var points = new System.Collections.Generic.List<PointF>();
+                PointF? anchor = null;
+                for (int i = 0; i < PolygonCount; i++)
+                {
+                    PointF[] ring = GetPolygon(i).Points;
+                    if (ring == null || ring.Length == 0)
+                        continue;
+                    points.AddRange(ring);
+                    points.Add(ring[0]);
+                    if (anchor == null)
+                        anchor = ring[0];
+                    else
+                        points.Add(anchor.Value);
+                }
+                return new PolygonF(points.ToArray());
+            }
+        }
+
+        /// <summary>
         /// Ein zentraler Punkt: der Schwerpunkt, wenn er in der Flaeche liegt, sonst ein sicher innen liegender Punkt.
         /// </summary>
         public PointF CentralPoint

@@ -56,7 +56,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.Commands
 			// size unchanged.
 			if (items.Length > 1)
 			{
-				mt = ChooseItemDialog.ChooseItem(executeArgs.ExecutionContext.GetParentWindow(), MapsLayoutStyles_Resources.SelectTextStyleTitle, MapsLayoutStyles_Resources.SelectTextStyleQuestion, items) as TextualStyle;
+				mt = ChooseItemDialog.ChooseItem(executeArgs.ExecutionContext.GetParentWindow(), MapsLayoutStyles_Resources.SelectTextStyleTitle, MapsLayoutStyles_Resources.SelectTextStyleQuestion, items, null) as TextualStyle;
 				if (mt == null)
 					return;
 			}

@@ -99,7 +99,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
             }
             // Preview use needs a Pro license; without one the provider reports itself as not
             // initialized.
-            if (context.Hints.HasFlag(DistanceCalculationProviderUsageHint.AsPreview) && !IsEmPro)
+            if (context.Hints.HasFlag(DistanceCalculationContextHints.AsPreview) && !IsEmPro)
             {
 				return DistanceCalculationProviderAvailabilities.NotYetInitialized;
 			}

@@ -31,6 +31,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
                 return;
             s_registered = true;
             MetricsRegistry.Instance.RegisterResolver(ResolveDistanceMatrixProvider);
+            MetricsRegistry.Instance.RegisterProviderSource(DistanceMatrixProviderHelper.GetAvailableDistanceCalculationProviders);
         }
 
         private static IDistanceCalculationProvider ResolveDistanceMatrixProvider(string id)

@@ -1,0 +1,70 @@
+namespace BriveVik.WindowlessComponents.Special
+{
+    using System;
+    using BriveVik.Drawing;
+    using BriveVik.Drawing.Drawing2D;
+
+    /// <summary>
+    /// Gemeinsame Umsetzung von <see cref="IMapScaleObject.SetMapScale"/> und
+    /// <see cref="IMapScaleObject.PutOn"/> für zoombare Container: der Maßstab wird entweder über den
+    /// Kartenausschnitt (Viewport) oder über die Größe des Objekts (Location) eingestellt.
+    /// </summary>
+    public static class MapScaleObjectImplementation
+    {
+        /// <summary>
+        /// Stellt den Maßstab des Objekts auf <paramref name="value"/>; ohne gültigen aktuellen
+        /// Maßstab geschieht nichts.
+        /// </summary>
+        public static void SetMapScale(WindowlessZoomableContainer obj, double value, ScaleChangeMode scm)
+        {
+            if (obj == null)
+                throw new ArgumentNullException("obj");
+            if (double.IsNaN(value) || value <= 0)
+                throw new ArgumentOutOfRangeException("value");
+
+            IMapScaleObject mso = obj as IMapScaleObject;
+            if (mso == null)
+                return;
+            double current = mso.GetMapScale();
+            if (double.IsNaN(current) || current <= 0 || current == value)
+                return;
+
+            switch (scm)
+            {
+                case ScaleChangeMode.ChangeViewport:
+                    {
+                        // Größerer Maßstab: kleinerer Ausschnitt um dieselbe Mitte.
+                        ParallelogramF vp = obj.Viewport;
+                        if (vp == null)
+                            return;
+                        RectangleF b = vp.Bounds;
+                        PointF center = new PointF(b.X + b.Width / 2f, b.Y + b.Height / 2f);
+                        obj.Viewport = vp.Scale((float)(current / value), center);
+                    }
+                    break;
+                case ScaleChangeMode.ChangeLocation:
+                    {
+                        // Der Ausschnitt bleibt, das Objekt wird um seine Mitte vergrößert bzw. verkleinert.
+                        ParallelogramF loc = obj.Location;
+                        if (loc == null)
+                            return;
+                        RectangleF b = loc.Bounds;
+                        PointF center = new PointF(b.X + b.Width / 2f, b.Y + b.Height / 2f);
+                        obj.Location = loc.Scale((float)(value / current), center);
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>Übernimmt den Maßstab von <paramref name="ga"/>.</summary>
+        public static void PutOn(WindowlessZoomableContainer obj, IMapScaleObject ga, ScaleChangeMode scm)
+        {
+            if (ga == null)
+                throw new ArgumentNullException("ga");
+            double value = ga.GetMapScale();
+            if (double.IsNaN(value) || value <= 0)
+                return;
+            SetMapScale(obj, value, scm);
+        }
+    }
+}
