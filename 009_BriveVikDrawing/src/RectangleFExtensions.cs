@@ -135,6 +135,14 @@ namespace BriveVik.Drawing
         /// Scales about the centre. Example: (0,0,10,10) with ScaleX 2 becomes X -5, width 20, and
         /// the centre stays at 5.
         /// </summary>
+        /// <summary>
+        /// Rectangle.Truncate as an extension.
+        /// </summary>
+        public static Rectangle Truncate(this RectangleF rt)
+        {
+            return Rectangle.Truncate(rt);
+        }
+
         public static RectangleF Scale(this RectangleF rt, float ScaleX, float ScaleY)
         {
             RectangleF rtRet = new RectangleF()

@@ -11,5 +11,13 @@ namespace BriveVik.Drawing
         {
             return new Size((int)Math.Round(size.Width * factor.Width), (int)Math.Round(size.Height * factor.Height));
         }
+
+        /// <summary>
+        /// Scales both sides by the same factor, rounded to whole pixels.
+        /// </summary>
+        public static Size Scale(this Size size, float factor)
+        {
+            return new Size((int)Math.Round(size.Width * factor), (int)Math.Round(size.Height * factor));
+        }
     }
 }

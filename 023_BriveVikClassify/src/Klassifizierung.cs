@@ -2121,6 +2121,14 @@ namespace BriveVik.Classify
 
 		#region ICloneable Members
 
+        /// <summary>
+        /// Clone, typed.
+        /// </summary>
+        public Klassifizierung CloneTyped()
+        {
+            return (Klassifizierung)Clone();
+        }
+
         public object Clone()
         {
             Klassifizierung c = new Klassifizierung();

@@ -13,8 +13,8 @@ namespace BriveVik.WindowlessComponents
  {
   public MouseEventArgsF(WF.MouseEventArgs e,
                          LTDrawingF.PointF point,
-                         bool handled,
-                         bool catched) : base(e)
+                         bool handled = false,
+                         bool catched = false) : base(e)
   {
    this.Point    = point;
    this.Handled  = handled;

@@ -325,7 +325,8 @@ namespace BriveVik.WindowlessComponents
             /// <summary>
             /// Hinter dem relativen Element
             /// </summary>
-            Behind
+            Behind,
+            After = Behind
         }
 
 

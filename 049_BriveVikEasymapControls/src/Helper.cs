@@ -18,5 +18,13 @@ namespace BriveVik.Easymap.Controls
 				yield return grp.First();
 			}
 		}
+
+		/// <summary>
+		/// The elements that are of type T (others are skipped), in their order. Evaluation is lazy.
+		/// </summary>
+		public static IEnumerable<T> WhereType<T>(this System.Collections.IEnumerable source)
+		{
+			return source.OfType<T>();
+		}
 	}
 }

@@ -3,6 +3,7 @@ namespace BriveVik.WindowlessComponents.Special
     using System;
     using BriveVik.Drawing;
     using BriveVik.Drawing.Drawing2D;
+    using BriveVik.WindowlessComponents.Special.Predefined;
 
     /// <summary>
     /// Gemeinsame Umsetzung von <see cref="IMapScaleObject.SetMapScale"/> und

@@ -39,6 +39,25 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 		    return m_colName;
 	    }
 	
+	    /// <summary>
+	    /// In den zählenden Modi wird der Wert eines Bausteins durch seinen Beitrag zur Anzahl ersetzt (1 oder 0);
+	    /// die Summe über die Bausteine ist dann die Anzahl. Summe und Erster Wert lassen den Wert unverändert.
+	    /// </summary>
+	    private object ApplyCountingMode(object value)
+	    {
+		    switch (m_aggMode)
+		    {
+			    case AGGMODES.AGGMODE_COUNT:
+				    return CanGetAsDouble(value) ? 1.0 : 0.0;
+			    case AGGMODES.AGGMODE_ANZAHLBAUSTEINE:
+				    return 1.0;
+			    case AGGMODES.AGGMODE_NUMBERWITHSPECIFICATTRIBUTE:
+				    return (CanGetAsDouble(value) && GetAsDouble(value) != 0.0) ? 1.0 : 0.0;
+			    default:
+				    return value;
+		    }
+	    }
+
 	    public AGGMODES GetAggregationMode()
 	    {
 		    return m_aggMode;
@@ -178,6 +197,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 object pRow = m_pDaten.GetRow(index, pEbene);
 
                 coldata = (pRow == null) ? null : GetPropertyDescriptor().GetValue(pRow);
+                coldata = ApplyCountingMode(coldata);
             }
             else if(pEbene.GetEbenenID() < pEbeneDerDaten.GetEbenenID())
 		    {
@@ -195,6 +215,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     object pRow = m_pDaten.GetRow(i, pEbeneDerDaten);
 
                     object childData = (pRow == null) ? null : GetPropertyDescriptor().GetValue(pRow);
+                    childData = ApplyCountingMode(childData);
 
                     // Null or non-convertible child values are skipped. The result stays null only
                     // if no child contributed, for example children 3, null and 4 give 7.

@@ -11,4 +11,10 @@ public enum DataSourceAdapterAggregationModes
 {
   Sum,
   First,
+  /// <summary>Anzahl der Bausteine mit einem Wert.</summary>
+  Count,
+  /// <summary>Anzahl der Bausteine, ob mit Wert oder ohne.</summary>
+  AnzahlBausteine,
+  /// <summary>Anzahl der Bausteine, deren Wert ungleich 0 ist.</summary>
+  NumberWithSpecificAttribute,
 }

@@ -707,7 +707,29 @@ namespace BriveVik.Maps.Analysis
             this.LastRealizedMeasurementFactor = GetMeasurementFactor();
         }
 
-        public bool IsUpdateDynamicKlassifizierungPending { get; protected set; }
+        bool m_bUpdateDynamicKlassifizierungPending;
+
+        /// <summary>
+        /// True while a dynamic reclassification has been deferred. Becoming true raises
+        /// UpdateDynamicKlassifizierungPending, so the layer can schedule the update.
+        /// </summary>
+        public bool IsUpdateDynamicKlassifizierungPending
+        {
+            get { return m_bUpdateDynamicKlassifizierungPending; }
+            protected set
+            {
+                if (m_bUpdateDynamicKlassifizierungPending == value)
+                    return;
+                m_bUpdateDynamicKlassifizierungPending = value;
+                if (value)
+                    UpdateDynamicKlassifizierungPending?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Raised when a dynamic reclassification has been deferred.
+        /// </summary>
+        public event EventHandler UpdateDynamicKlassifizierungPending;
 
         protected internal void AssertKlassifizierungUpToDate()
         {

@@ -74,6 +74,12 @@ namespace C1.Win.C1FlexGrid
 		private int _resizeCol = -1;
 		private int _resizeStartX;
 		private int _resizeStartWidth;
+		private int _resizeRow = -1;
+		private int _resizeStartY;
+		private int _resizeStartHeight;
+		private int _dragCol = -1;
+		private int _dragStartX;
+		private bool _dragging;
 		private bool _selecting;
 		private int _mouseRow = -1;
 		private int _mouseCol = -1;
@@ -338,12 +344,17 @@ namespace C1.Win.C1FlexGrid
 		public event GridErrorEventHandler GridError;
 		public event RowColEventHandler BeforeAutosizeColumn;
 		public event RowColEventHandler BeforeAutosizeRow;
+		public event RowColEventHandler BeforeResizeColumn;
 		public event RowColEventHandler AfterResizeColumn;
+		public event RowColEventHandler BeforeResizeRow;
+		public event RowColEventHandler AfterResizeRow;
+		public event DragRowColEventHandler BeforeDragColumn;
+		public event DragRowColEventHandler AfterDragColumn;
 		public event RowColEventHandler BeforeFreezeColumn;
 		public event RowColEventHandler AfterFreezeColumn;
 		public event RowColEventHandler BeforeFreezeRow;
 		public event RowColEventHandler AfterFreezeRow;
-		public event EventHandler AfterDataRefresh;
+		public event ListChangedEventHandler AfterDataRefresh;
 		public event EventHandler AfterScroll;
 
 		internal void RaiseBeforeCollapse(RowColEventArgs e)
@@ -831,6 +842,15 @@ namespace C1.Win.C1FlexGrid
 				if (resizeCol >= 0)
 					return new HitTestInfo(row, resizeCol, HitTestTypeEnum.ColumnResize, pt);
 			}
+			if (row >= _rows.Fixed && col < _cols.Fixed && (AllowResizing == AllowResizingEnum.Rows || AllowResizing == AllowResizingEnum.Both))
+			{
+				// The lower edge of a row header (or the upper edge, meaning the row above) resizes that row.
+				Rectangle rh = GetCellRect(row, col);
+				if (rh.Bottom - y <= 2)
+					return new HitTestInfo(row, col, HitTestTypeEnum.RowResize, pt);
+				if (y - rh.Top <= 2 && row - 1 >= _rows.Fixed)
+					return new HitTestInfo(row - 1, col, HitTestTypeEnum.RowResize, pt);
+			}
 			if (row < _rows.Fixed && col < _cols.Fixed)
 				type = HitTestTypeEnum.TopLeftCell;
 			else if (row < _rows.Fixed)
@@ -1133,7 +1153,7 @@ namespace C1.Win.C1FlexGrid
 				GenerateColumns();
 			RefreshProperties();
 			RebuildBoundRows();
-			AfterDataRefresh?.Invoke(this, EventArgs.Empty);
+			AfterDataRefresh?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
 		}
 
 		private void Unbind()
@@ -1258,7 +1278,7 @@ namespace C1.Win.C1FlexGrid
 						Invalidate();
 					break;
 			}
-			AfterDataRefresh?.Invoke(this, EventArgs.Empty);
+			AfterDataRefresh?.Invoke(this, e);
 		}
 
 		private void OnSourcePositionChanged(object sender, EventArgs e)
@@ -2332,6 +2352,12 @@ namespace C1.Win.C1FlexGrid
 			switch (hit.Type)
 			{
 				case HitTestTypeEnum.ColumnResize:
+				{
+					RowColEventArgs before = new RowColEventArgs(-1, hit.Column);
+					BeforeResizeColumn?.Invoke(this, before);
+					if (before.Cancel)
+						return;
+				}
 					_resizeCol = hit.Column;
 					_resizeStartX = e.X;
 					_resizeStartWidth = _cols._list[hit.Column].WidthDisplay;
@@ -2352,7 +2378,27 @@ namespace C1.Win.C1FlexGrid
 					Select(hit.Row, hit.Column, false);
 					CellButtonClick?.Invoke(this, new RowColEventArgs(hit.Row, hit.Column));
 					return;
+				case HitTestTypeEnum.RowResize:
+				{
+					RowColEventArgs before = new RowColEventArgs(hit.Row, -1);
+					BeforeResizeRow?.Invoke(this, before);
+					if (before.Cancel)
+						return;
+					_resizeRow = hit.Row;
+					_resizeStartY = e.Y;
+					_resizeStartHeight = _rows._list[hit.Row].HeightDisplay;
+					Capture = true;
+					return;
+				}
 				case HitTestTypeEnum.ColumnHeader:
+					// A column header may be dragged to another position; the drag starts once the mouse moves.
+					if ((AllowDragging == AllowDraggingEnum.Columns || AllowDragging == AllowDraggingEnum.Both)
+						&& hit.Column >= _cols.Fixed && _cols._list[hit.Column].AllowDragging)
+					{
+						_dragCol = hit.Column;
+						_dragStartX = e.X;
+					}
+					return;
 				case HitTestTypeEnum.TopLeftCell:
 					return;
 				case HitTestTypeEnum.RowHeader:
@@ -2424,6 +2470,26 @@ namespace C1.Win.C1FlexGrid
 				int w = Math.Max(0, _resizeStartWidth + e.X - _resizeStartX);
 				_cols._list[_resizeCol].Width = w;
 			}
+			else if (_resizeRow >= 0)
+			{
+				_rows._list[_resizeRow].Height = Math.Max(0, _resizeStartHeight + e.Y - _resizeStartY);
+			}
+			else if (_dragCol >= 0 && (e.Button & MouseButtons.Left) != 0)
+			{
+				if (!_dragging && Math.Abs(e.X - _dragStartX) > SystemInformation.DragSize.Width / 2)
+				{
+					DragRowColEventArgs before = new DragRowColEventArgs(-1, _dragCol);
+					BeforeDragColumn?.Invoke(this, before);
+					if (before.Cancel)
+						_dragCol = -1;
+					else
+					{
+						_dragging = true;
+						Capture = true;
+						Cursor = Cursors.SizeWE;
+					}
+				}
+			}
 			else if (_selecting && (e.Button & MouseButtons.Left) != 0)
 			{
 				int row = RowAtY(Math.Max(0, Math.Min(e.Y, DataArea.Bottom - 1)));
@@ -2438,7 +2504,7 @@ namespace C1.Win.C1FlexGrid
 			else
 			{
 				HitTestInfo hit = HitTest(e.X, e.Y);
-				Cursor = hit.Type == HitTestTypeEnum.ColumnResize ? Cursors.VSplit : Cursors.Default;
+				Cursor = hit.Type == HitTestTypeEnum.ColumnResize ? Cursors.VSplit : hit.Type == HitTestTypeEnum.RowResize ? Cursors.HSplit : Cursors.Default;
 				TrackMouseCell(hit.Row, hit.Column);
 			}
 			base.OnMouseMove(e);
@@ -2471,6 +2537,30 @@ namespace C1.Win.C1FlexGrid
 				Capture = false;
 				AfterResizeColumn?.Invoke(this, new RowColEventArgs(-1, col));
 			}
+			else if (_resizeRow >= 0)
+			{
+				int row = _resizeRow;
+				_resizeRow = -1;
+				Capture = false;
+				AfterResizeRow?.Invoke(this, new RowColEventArgs(row, -1));
+			}
+			else if (_dragging)
+			{
+				// The column moves to the column under the mouse; AfterDragColumn always follows a started drag.
+				int from = _dragCol;
+				int to = ColAtX(Math.Max(0, Math.Min(e.X, DataArea.Right - 1)));
+				if (to < _cols.Fixed)
+					to = _cols.Fixed;
+				if (to < 0 || to >= _cols.Count)
+					to = from;
+				_dragging = false;
+				_dragCol = -1;
+				Capture = false;
+				Cursor = Cursors.Default;
+				if (to != from)
+					_cols.Move(from, to);
+				AfterDragColumn?.Invoke(this, new DragRowColEventArgs(-1, from, to));
+			}
 			else if (e.Button == MouseButtons.Left && (_downType == HitTestTypeEnum.ColumnHeader) && _downCol >= 0)
 			{
 				HitTestInfo hit = HitTest(e.X, e.Y);
@@ -2485,6 +2575,7 @@ namespace C1.Win.C1FlexGrid
 					ShowCell(_row, _col);
 			}
 			_downType = HitTestTypeEnum.None;
+			_dragCol = -1;
 			base.OnMouseUp(e);
 		}
 

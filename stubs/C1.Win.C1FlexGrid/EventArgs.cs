@@ -22,6 +22,8 @@ namespace C1.Win.C1FlexGrid
 
 	public delegate void OwnerDrawCellEventHandler(object sender, OwnerDrawCellEventArgs e);
 
+	public delegate void DragRowColEventHandler(object sender, DragRowColEventArgs e);
+
 	/// <summary>A cell (or a whole row or column, with -1 for the other index); Cancel stops the action.</summary>
 	public class RowColEventArgs : EventArgs
 	{
@@ -36,6 +38,21 @@ namespace C1.Win.C1FlexGrid
 		public int Col { get; set; }
 
 		public bool Cancel { get; set; }
+	}
+
+	/// <summary>A column (or row) dragged to another place: Col/Row is where it was, Position where it went; Cancel stops the drag.</summary>
+	public class DragRowColEventArgs : RowColEventArgs
+	{
+		public DragRowColEventArgs(int row, int col) : this(row, col, col >= 0 ? col : row)
+		{
+		}
+
+		public DragRowColEventArgs(int row, int col, int position) : base(row, col)
+		{
+			Position = position;
+		}
+
+		public int Position { get; set; }
 	}
 
 	/// <summary>Old and new selection of a selection change; Cancel keeps the old one.</summary>

@@ -38,7 +38,7 @@ namespace Easymap.AddIn.Data
 				{
 					// Requires the view to be a DefaultView; any other view throws
 					// InvalidCastException.
-					return ((DefaultView)EMView).ViewMode;
+					return (ViewMode)((DefaultView)EMView).ViewMode;
 				}
 			}
 

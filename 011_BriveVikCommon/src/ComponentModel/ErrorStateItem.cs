@@ -9,7 +9,7 @@ namespace BriveVik.Common.ComponentModel
     {
         #region Constructors
 
-        public ErrorStateItem(object component, ErrorSeverity severity, string caption, string description)
+        public ErrorStateItem(object component, ErrorSeverity severity, string caption, string description = null)
         {
             Component = component;
             Severity = severity;

@@ -27,5 +27,12 @@ namespace BriveVik.Common.EventHandlers
     /// <summary>
     /// Chooses whether an error is rethrown or treated as handled.
     /// </summary>
-    public enum ErrorProcessingOptions { Throw, Handled }
+    public enum ErrorProcessingOptions
+    {
+        Throw, Handled,
+
+        // Further names the callers use for the values above.
+        NotProccessed = Throw,
+        ErrorProcessed = Handled, Held = Handled, Handled_KeineAuswirkungen = Handled
+    }
 }

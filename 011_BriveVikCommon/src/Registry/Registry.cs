@@ -370,6 +370,14 @@ namespace BriveVik.Common.Registry
                 return _default;
             }
         }
+        /// <summary>
+        /// The stored object, or the type's default when nothing (readable) is stored.
+        /// </summary>
+        public T ReadValue<T>(string path, string name) where T : IXmlSerializable
+        {
+            return ReadValue<T>(path, name, null, default(T));
+        }
+
         public T ReadValue<T>(string path, string name, IServiceProvider serviceProvider, T _default) where T : IXmlSerializable
         {
             string xml = Provider.ReadValue(CurrentRegistryPath, path, name, string.Empty);

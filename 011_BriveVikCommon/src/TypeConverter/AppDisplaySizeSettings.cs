@@ -76,6 +76,13 @@ namespace BriveVik.Common.TypeConverter {
         /// <summary>
         /// Gets or sets the current settings.
         /// </summary>
+        /// <summary>
+        /// The current settings; the service provider may be null (the settings are global).
+        /// </summary>
+        public static AppDisplaySizeSettings GetCurrent(IServiceProvider serviceProvider) {
+            return Current;
+        }
+
         public static AppDisplaySizeSettings Current {
             get {
                 return _current;

@@ -5,7 +5,13 @@ namespace BriveVik.Common.TypeConverter
         Left,
         Center,
         Right,
-        Horizontal
+        Horizontal,
+
+        // Further names the callers use for the values above.
+        Links = Left,
+        Mittig = Center,
+        Rechts = Right,
+        Unknown = Left
     }
 
     /// <summary>

@@ -7,6 +7,16 @@ namespace BriveVik.Common.UIElements {
         bool GetTypeDescription(TypeDescription desc, object context, Size imageSize);
     }
 
+    public static class UITypeDescriptorExtensions {
+        /// <summary>
+        /// Describes like GetTypeDescription(desc, context, imageSize); the descriptor gives its
+        /// icon either way (callers that want none don't draw it).
+        /// </summary>
+        public static bool GetTypeDescription(this IUITypeDescriptor descriptor, TypeDescription desc, object context, Size imageSize, bool noImage) {
+            return descriptor.GetTypeDescription(desc, context, imageSize);
+        }
+    }
+
     public interface IUITypeDescriptorEditService {
         UITypeDescriptor GetUITypeDescriptor(PropertyDescriptor pd);
 

@@ -976,7 +976,15 @@ namespace BriveVik.Data.Common
 			return CalcReverseIndex(sender, innerRowIndex);
 		}
 
-		protected int GetInnerIndex(int outerRowIndex)
+		/// <summary>
+		/// The outer (visible) row index of an inner row index.
+		/// </summary>
+		public int GetOuterIndex(int innerRowIndex)
+		{
+			return GetOuterIndex(this, innerRowIndex);
+		}
+
+		public int GetInnerIndex(int outerRowIndex)
 		{
 			ThrowOnInvalidInnerList();
 			return this.m_IndexChain.GetIndex(outerRowIndex);

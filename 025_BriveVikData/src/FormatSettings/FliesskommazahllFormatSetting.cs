@@ -16,7 +16,7 @@ namespace BriveVik.Data.FormatSettings
     /// Format setting for floating-point numbers.
     /// </summary>
     [ConvertAlwaysAttribute(ConvertAlwaysMode.ParseAlways)]
-    public class FliesskommazahllFormatSetting : BaseFormatSetting, IRoundingFormatSetting
+    public class FliesskommazahllFormatSetting : BaseFormatSetting, IRoundingFormatSetting, BriveVik.Data.Common.Winforms.IFormatSettingUI
         {
         /// <summary>
         /// The built-in default number of decimal places.
@@ -226,7 +226,7 @@ namespace BriveVik.Data.FormatSettings
             {
             get
                 {
-                return FormatAlignment.Far;
+                return FormatAlignment.Right;
                 }
             }
         /// <summary>
@@ -805,40 +805,40 @@ namespace BriveVik.Data.FormatSettings
 
             // The display units come from the application-wide size setting at call time, so the
             // same instance can format differently when that setting changes.
-            AppDisplaySizeSettings sizeSetting = AppDisplaySizeSettings.GetCurrent(null);
+            AppDisplaySizeSettings sizeSetting = AppDisplaySizeSettings.Current;
 
             switch (this.SonderformatType)
                 {
                 case SonderformatType.Meter:
                     sourceUnit = MetricUnit.Meter;
-                    newUnit = sizeSetting.GeographicUnit;
+                    newUnit = sizeSetting.GeographicUnit.ToMetricUnit();
                     break;
                 case SonderformatType.Kilometer:
                     sourceUnit = MetricUnit.Meter;
-                    newUnit = sizeSetting.LargeRangeGeographicUnit;
+                    newUnit = sizeSetting.LargeRangeGeographicUnit.ToMetricUnit();
                     break;
                 case SonderformatType.KilometerAlsKilometer:
                     sourceUnit = MetricUnit.Kilometer;
-                    newUnit = sizeSetting.LargeRangeGeographicUnit;
+                    newUnit = sizeSetting.LargeRangeGeographicUnit.ToMetricUnit();
                     break;
                 case SonderformatType.KilometerAlsMeter:
                     sourceUnit = MetricUnit.Kilometer;
-                    newUnit = sizeSetting.GeographicUnit;
+                    newUnit = sizeSetting.GeographicUnit.ToMetricUnit();
                     break;
                 case SonderformatType.Quadratkilometer:
                     quadrat = true;
                     sourceUnit = MetricUnit.Meter;
-                    newUnit = sizeSetting.LargeRangeGeographicUnit;
+                    newUnit = sizeSetting.LargeRangeGeographicUnit.ToMetricUnit();
                     break;
                 case SonderformatType.QuadratkilometerAlsQuadratkilometer:
                     quadrat = true;
                     sourceUnit = MetricUnit.Kilometer;
-                    newUnit = sizeSetting.LargeRangeGeographicUnit;
+                    newUnit = sizeSetting.LargeRangeGeographicUnit.ToMetricUnit();
                     break;
                 case SonderformatType.QuadratkilometerAlsQuadratmeter:
                     quadrat = true;
                     sourceUnit = MetricUnit.Kilometer;
-                    newUnit = sizeSetting.GeographicUnit;
+                    newUnit = sizeSetting.GeographicUnit.ToMetricUnit();
                     break;
                 }
 
@@ -1244,6 +1244,17 @@ namespace BriveVik.Data.FormatSettings
             else
                 {
                 throw new Exception("Type Not Supported");
+                }
+            }
+
+        /// <summary>
+        /// Gets the page on which the decimal places and the thousands separator are set.
+        /// </summary>
+        public BriveVik.Common.Controls.Wizard.WizardPage SettingsControl
+            {
+            get
+                {
+                return new FliesskommazahlFormatSettingControl(this);
                 }
             }
 

@@ -61,6 +61,7 @@ namespace System {
 		/// </summary>
 		public static Size Scale (this Size val, SizeF factor) => new Size((int)(val.Width * factor.Width), (int)(val.Height * factor.Height));
 		public static SizeF Scale (this SizeF val, SizeF factor) => new SizeF(val.Width * factor.Width, val.Height * factor.Height);
+		public static Size Scale (this Size val, float factor) => new Size((int)(val.Width * factor), (int)(val.Height * factor));
 
 		public static Padding Scale (this Padding padding, SizeF factor) => new Padding((int)(padding.Left * factor.Width), (int)(padding.Top * factor.Height), (int)(padding.Right * factor.Width), (int)(padding.Bottom * factor.Height));
 

@@ -29,6 +29,22 @@ namespace BriveVik.Data.Matching
         }
 
         /// <summary>
+        /// Starts a batch of changes (ISupportInitialize.BeginInit).
+        /// </summary>
+        public void BeginInit()
+        {
+            ((ISupportInitialize)this).BeginInit();
+        }
+
+        /// <summary>
+        /// Ends the batch started by BeginInit (ISupportInitialize.EndInit).
+        /// </summary>
+        public void EndInit()
+        {
+            ((ISupportInitialize)this).EndInit();
+        }
+
+        /// <summary>
         /// Reagiert bei Änderung einer Datenquelle.
         /// </summary>
         /// <param name="e"></param>

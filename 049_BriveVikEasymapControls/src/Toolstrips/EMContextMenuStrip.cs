@@ -5,7 +5,7 @@ using BriveVik.Theming;
 using BriveVik.Theming.Winforms;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Toolstrips;
-using static System.Windows.Forms.ToolstripExtensions;
+using System;
 
 namespace BriveVik.Easymap.Controls.Toolstrips
 {

@@ -4,7 +4,6 @@ using BriveVik.Theming.Winforms;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using static System.Windows.Forms.ToolstripExtensions;
 
 namespace BriveVik.Easymap.Controls.Toolstrips
 {

@@ -1,3 +1,4 @@
+using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Help;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;

@@ -101,7 +101,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 string oldVal = this._GroupExclusive;
                 _GroupExclusive = value;
                 if (_GroupExclusive != oldVal)
-                    RaisePropertyChanged((ChangeCategory)ChangeCategories.Properties, "GroupExclusive", oldVal, _GroupExclusive);
+                    RaisePropertyChanged(BriveVik.Common.ComponentModel.ChangeCategory.PropertyChanged, "GroupExclusive", oldVal, _GroupExclusive);
             }
         }
 
@@ -113,7 +113,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 string oldVal = this._GroupUniform;
                 _GroupUniform = value;
                 if (_GroupUniform != oldVal)
-                    RaisePropertyChanged((ChangeCategory)ChangeCategories.Properties, "GroupUniform", oldVal, _GroupUniform);
+                    RaisePropertyChanged(BriveVik.Common.ComponentModel.ChangeCategory.PropertyChanged, "GroupUniform", oldVal, _GroupUniform);
             }
         }
 

@@ -334,7 +334,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 string oldVal = this._GroupExclusive;
                 _GroupExclusive = value;
                 if (_GroupExclusive != oldVal)
-                    RaisePropertyChanged((ChangeCategory)ChangeCategories.Properties, "GroupExclusive", oldVal, _GroupExclusive);
+                    RaisePropertyChanged(ChangeCategory.PropertyChanged, "GroupExclusive", oldVal, _GroupExclusive);
             }
         }
 
@@ -346,7 +346,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 string oldVal = this._GroupUniform;
                 _GroupUniform = value;
                 if (_GroupUniform != oldVal)
-                    RaisePropertyChanged((ChangeCategory)ChangeCategories.Properties, "GroupUniform", oldVal, _GroupUniform);
+                    RaisePropertyChanged(ChangeCategory.PropertyChanged, "GroupUniform", oldVal, _GroupUniform);
             }
         }
 
@@ -375,6 +375,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             AllowChangeProviderSettings = 0x00000002,
             AllowChangeZoomRange = 0x00000004,
             AllowChangeOutputDetails = 0x00000008,
+            StyleFile = 0x00000010,
+            RasterTransparency = 0x00000020,
             /// <summary>
             /// Default sets all bits, so every edit option is allowed, including ones added later.
             /// </summary>

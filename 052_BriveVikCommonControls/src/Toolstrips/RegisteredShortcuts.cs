@@ -45,7 +45,7 @@ namespace BriveVik.Common.Controls.Toolstrips
 		/// <summary>
 		/// Registers a RegisteredShortcut object.
 		/// </summary>
-		public void RegisterShortcut(Keys key, KeyEventHandler handler, Avalablility availability)
+		public void RegisterShortcut(Keys key, KeyEventHandler handler, Avalablility availability = Avalablility.Always)
 		{
 			RegisteredShortcut toAdd = new RegisteredShortcut();
 			toAdd.Key = key;

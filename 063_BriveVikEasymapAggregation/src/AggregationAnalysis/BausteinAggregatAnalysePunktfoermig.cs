@@ -1,4 +1,5 @@
 #region using
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -41,6 +42,19 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis {
 		private BausteinAnalyseImplantat m_implantat;
 
 		static BausteinAggregatAnalysePunktfoermig() => LtPropertySpecTypeDescriptionProvider.Register(typeof(BausteinAggregatAnalysePunktfoermig));
+
+		/// <summary>
+		/// Das Implantat trägt die Berechnung; nach jeder Änderung wird die Maske der Berechnung nachgezogen.
+		/// </summary>
+		public BausteinAggregatAnalysePunktfoermig() {
+			m_implantat = new BausteinAnalyseImplantat(this);
+			m_implantat.AnalyseUpdateTables = () => {
+				InitAggregationTable();
+				InvalidateResultTable();
+			};
+			Changed += BausteinAggregatAnalyseFlaechig_Changed;
+			ChangedWhileEditing += BausteinAggregatAnalyseFlaechig_Changed;
+		}
 
 		public override void Dispose() {
 			// Detaches the analysis and its update tables from the implant so it no longer refers

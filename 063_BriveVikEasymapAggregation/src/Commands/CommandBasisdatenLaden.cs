@@ -321,7 +321,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 currentKeys.AddRange(oldMetaData.StoredKeys.Cast<object>());
 
                 // Aktualisierung durchführen
-                if (sci.UpdateMode == UpdateModes.ReplaceAll)
+                if (sci.UpdateMode == UpdateModes.NewTable)
                 {
                     // Alle alte Schlüssel löschen (unvorteilhaft für Union-Operatoren)
                     pea.Text = Command_Resources.BasisdatenLaden_Progress_AlteLoeschen;
@@ -401,7 +401,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 }
 
                 // #53120: Altes Initialisierungsdatenobjekt ersetzen
-                if (sci.UpdateMode == UpdateModes.ReplaceAll)
+                if (sci.UpdateMode == UpdateModes.NewTable)
                 {
                     // Undo-Objekt erstellen: Initialisierungsdaten für Metadaten-Eigenschaftsspeicher
                     var dd = new InformationalDistrictPropertyStoreInitializationData(Document, factory.ExternalPropertyStoreDefinition, Struktur.StructureType);

@@ -149,7 +149,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
             // Only the chromatic-distance type reports a failure; a failed neighbour run shows
             // nothing.
-            if (ops.Typ == FarboptimierungOptionen.Optimierungstyp.ChromatischerAbstand)
+            if (ops.Typ == FarboptimierungOptionen.Optimierungstyp.Farbsatz)
             {
                 var msg = string.Format(Command_Resources.CommandFarboptimierung_FarbsatzFailed, Struktur.GetEntityName(EntityNameArgs.Plural));
                 MessageBox.Show(parentWindow, msg, SolidCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -135,7 +135,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             if (baseMapAsAsc != null)
             {
                 scci.RootKeysAreHierarchical = baseMapAsAsc.IsKeyHierarchisch;
-                scci.KeyType = baseMapAsAsc.IsKeyHierarchisch ? KeyTypes.Hierarchical : KeyTypes.Normal;
+                scci.KeyType = baseMapAsAsc.IsKeyHierarchisch ? KeyTypes.Hierarchical : KeyTypes.NonHierarchical;
                 
                 if (HierarchicalKeyLenMode == HierarchicalKeyLenModes.SplitCurrentKeys)
                 {
@@ -163,7 +163,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             else
             {
                 scci.RootKeysAreHierarchical = Struktur.IsKeyHierarchisch;
-                scci.KeyType = Struktur.IsKeyHierarchisch ? KeyTypes.Hierarchical : KeyTypes.Normal;
+                scci.KeyType = Struktur.IsKeyHierarchisch ? KeyTypes.Hierarchical : KeyTypes.NonHierarchical;
                 // Without an aggregated base layer the new level gets three characters more than
                 // this structure, e.g. 4 becomes 7; -1 is kept, so non-hierarchical keys stay
                 // without a length.

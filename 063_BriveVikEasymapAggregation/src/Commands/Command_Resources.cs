@@ -284,5 +284,6 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string CommandTabelleHervorhebenDesc => "Tabelle \"{0}\" anzeigen";
         internal static string CommandZuordnungLadenDesc => "Zuordnung laden...";
         internal static string ZuordnungLaden => "Zuordnung Laden";
+        internal static string CommandSwitchPlanungsmodusDesc => "Planungsmodus";
     }
 }

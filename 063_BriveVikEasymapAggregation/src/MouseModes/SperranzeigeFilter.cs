@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Easymap.Aggregation.UI.WindowlessComponents.Sperrungsanzeige;
+using static BriveVik.Easymap.Aggregation.UI.WindowlessComponents.Sperrungsanzeige;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.Aggregation.UI.WindowlessComponents;
 

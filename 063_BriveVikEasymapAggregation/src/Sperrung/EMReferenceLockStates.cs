@@ -6,14 +6,12 @@ using BriveVik.Maps.Aggregation.References;
 namespace BriveVik.Easymap.Aggregation.Sperrung
 {
 	/// <summary>
-	/// Sperrungszustand einer Zuordnung mit den Erweiterungen der Anwendung:
-	/// EMExplicitLocked - vom Anwender auf dieser Ebene gesperrt;
-	/// EMDisabledLocked - gesperrt, weil die Zuordnungstabelle nicht geändert werden kann (Bestandsschutz).
-	/// Jede der beiden Erweiterungen setzt auch die Sperre <see cref="ReferenceLockStates.Locked"/>.
+	/// Sperrungszustand einer Zuordnung mit der Erweiterung der Anwendung:
+	/// EMDisabledLocked - gesperrt, weil die Zuordnungstabelle nicht geändert werden kann (Bestandsschutz);
+	/// EMExplicitLocked - jede andere Sperre (vom Anwender gesetzt).
 	/// </summary>
 	public class EMReferenceLockStates : ReferenceLockStates
 	{
-		private const UInt16 FLAGPOS_EX_EM_EXPLICIT_LOCKED = 0x0100;
 		private const UInt16 FLAGPOS_EX_EM_DISABLED_LOCKED = 0x0200;
 
 		public EMReferenceLockStates() : base()
@@ -29,23 +27,22 @@ namespace BriveVik.Easymap.Aggregation.Sperrung
 		}
 
 		/// <summary>
-		/// Vom Anwender direkt gesperrt.
+		/// Vom Anwender gesperrt (gesperrt, aber nicht wegen des Bestandsschutzes).
 		/// </summary>
 		public bool EMExplicitLocked
 		{
 			get
 			{
-				return GetFlag(FLAGPOS_EX_EM_EXPLICIT_LOCKED);
+				return Locked && !EMDisabledLocked;
 			}
 			set
 			{
-				SetFlag(FLAGPOS_EX_EM_EXPLICIT_LOCKED, value);
-				UpdateLocked();
+				Locked = value || EMDisabledLocked;
 			}
 		}
 
 		/// <summary>
-		/// Gesperrt, weil die Zuordnung nicht geändert werden kann.
+		/// Gesperrt, weil die Zuordnung nicht geändert werden kann (Bestandsschutz); setzt auch die Sperre.
 		/// </summary>
 		public bool EMDisabledLocked
 		{
@@ -56,23 +53,16 @@ namespace BriveVik.Easymap.Aggregation.Sperrung
 			set
 			{
 				SetFlag(FLAGPOS_EX_EM_DISABLED_LOCKED, value);
-				UpdateLocked();
+				if (value)
+					Locked = true;
 			}
-		}
-
-		private void UpdateLocked()
-		{
-			if (EMExplicitLocked || EMDisabledLocked)
-				Locked = true;
-			else
-				Locked = false;
 		}
 
 		public override string ToString()
 		{
-			if (Locked && !EMExplicitLocked && !EMDisabledLocked)
+			if (EMDisabledLocked)
 			{
-				return Sperrung_Resources.IndirektGesperrt;
+				return Sperrung_Resources.Bestandsschutz;
 			}
 			return base.ToString();
 		}

@@ -8,5 +8,6 @@ namespace BriveVik.Easymap.Aggregation.Sperrung
         internal static string Flaechenschutz => "Flächenschutz";
         internal static string Gesperrt => "Gesperrt";
         internal static string IndirektGesperrt => "Indirekt Gesperrt";
+        internal static string Bestandsschutz => "Bestandsschutz";
     }
 }

@@ -22,6 +22,7 @@ namespace BriveVik.Easymap.App.Analysen {
     /// </summary>
     public enum DerivatAvailabilities {
         Default = 0,
+        Available = Default,
         Hidden = 1,
         Disabled = 2
     }

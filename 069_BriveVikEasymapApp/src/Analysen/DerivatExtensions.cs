@@ -29,7 +29,7 @@ namespace BriveVik.Easymap.App.Analysen
 			return tResult;
 		}
 
-		public static DerivatAvailabilities CanInsertDerivat(AnalyseDerivat ad, EMDocument nav)
+		public static DerivatAvailabilities CanInsertDerivat(this AnalyseDerivat ad, EMDocument nav)
         {
 			Analysis a = Activator.CreateInstance(ad.ImplementingType) as Analysis;
 			if (a == null)
@@ -51,7 +51,7 @@ namespace BriveVik.Easymap.App.Analysen
 			}
 
 			var siblingNavigator = AnalysisDependentObjectNavigator.GetForAnalysis(a, nav);
-			if (EditorPreselectionHelper.GetInitialTableProvider(siblingNavigator) == null)
+			if (EditorPreselectionHelper.GetInitialTableProvider(siblingNavigator, null) == null)
 				return DerivatAvailabilities.Disabled;
 			var gls = nav.FindTypedObject(typeof(GeographicLayer), false).Cast<GeographicLayer>();
 			if (a is BriveVik.Maps.Analysis.Recordbased.RecordbasedAnalysis)

@@ -51,7 +51,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse {
 			int startTicks = Environment.TickCount;
 			PointF transperentPoint = this.Host.SelectionTarget.InverseCompositeTransform.TransformPoint(e.Point);
 			HitTestArgs htx = new HitTestArgs(HitTestAccuracy.BelowMousePointer, e);
-			htx.Transform(this.Host.SelectionTarget, HostComponentBase.TransformMethod.Composite);
+			htx.Transform(this.Host.SelectionTarget, TransformMethod.FromPixel);
 			List<WindowlessComponent> wcs = this.Host.SelectionTarget.GetChildsAt(htx);
 			WindowlessComponent wcParent = this.Host.SelectionTarget;
 			PointF fptTrans = transperentPoint;

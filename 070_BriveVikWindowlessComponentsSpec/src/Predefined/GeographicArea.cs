@@ -361,12 +361,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             return 2 * R * Math.Asin(Math.Min(1.0, Math.Sqrt(a)));
         }
 
-        /// <summary>Misst die Strecke zwischen zwei Kartenkoordinaten in der angegebenen Einheit (Breite: Ost-West, Höhe: Nord-Süd).</summary>
-        public SizeF Measure(PointF pt1, PointF pt2, MetricUnit unit)
+        /// <summary>Misst die Strecke zwischen zwei Kartenkoordinaten in der angegebenen Einheit.</summary>
+        public double Measure(PointF pt1, PointF pt2, MetricUnit unit)
         {
             double dx = Math.Abs(pt2.X - pt1.X) / this.GetCoordinatesPerMeterXAt(pt1);
             double dy = Math.Abs(pt2.Y - pt1.Y) / this.GetCoordinatesPerMeterYAt(pt1);
-            return new SizeF(MetricUnitExtensions.ChangeUnit((float)dx, MetricUnit.M, unit), MetricUnitExtensions.ChangeUnit((float)dy, MetricUnit.M, unit));
+            return MetricUnitExtensions.ChangeUnit((float)Math.Sqrt(dx * dx + dy * dy), MetricUnit.M, unit);
         }
 
         /// <summary>Zentimeter auf der Seite je Kartenkoordinate.</summary>

@@ -50,7 +50,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined {
 				// Dots and numbers are drawn after the fill and border so they stay on top. The
 				// numbers restart at 0 for each polygon and show its point order.
 				for (int i = 0; i < polygon.PolygonCount; i++) {
-					PolygonF p = polygon[i];
+					PolygonF p = polygon.GetPolygon(i);
 
 					PointF[] points = p.Points;
 					for (int j = 0; j < p.PointCount; j++) {

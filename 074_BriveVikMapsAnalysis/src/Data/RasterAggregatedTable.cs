@@ -19,7 +19,6 @@ using Point = BriveVik.Drawing.PointF;
 using BriveVik.Classify;
 using BriveVik.Common.Xml;
 using System.Drawing;
-using Map = BriveVik.Maps.Analysis.Common.Map;
 
 namespace BriveVik.Maps.Analysis.Data
 {
@@ -493,7 +492,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// <summary>
         /// the _ internal count
         /// </summary>
-        protected override int InternalCount
+        protected internal override int InternalCount
         {
             get
             {
@@ -504,7 +503,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// <summary>
         /// the _ internal row
         /// </summary>
-        protected override object InternalRow(int index)
+        protected internal override object InternalRow(int index)
         {
             return Rows[index];
         }
@@ -512,7 +511,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// <summary>
         /// the _ internal property descriptors
         /// </summary>
-        protected override PropertyDescriptorCollection InternalPropertyDescriptors
+        protected internal override PropertyDescriptorCollection InternalPropertyDescriptors
         {
             get
             {
@@ -524,7 +523,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// Rows the index from row.
         /// </summary>
         /// <param name="outerRow">The outer row.</param>
-        protected override int RowIndexFromRow(object outerRow)
+        protected internal override int RowIndexFromRow(object outerRow)
         {
             if (outerRow is RasterAggregatedTableRow)
                 return ((RasterAggregatedTableRow)outerRow).RowIndex;
@@ -535,7 +534,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// Rows the from row.
         /// </summary>
         /// <param name="outerRow">The outer row.</param>
-        protected override object InternalRowFromRow(object outerRow)
+        protected internal override object InternalRowFromRow(object outerRow)
         {
             return outerRow;
         }
@@ -544,7 +543,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// Rows the index from row.
         /// </summary>
         /// <param name="outerRow">The outer row.</param>
-        protected override int InternalRowIndexFromRow(object outerRow)
+        protected internal override int InternalRowIndexFromRow(object outerRow)
         {
             if (outerRow is RasterAggregatedTableRow)
                 return ((RasterAggregatedTableRow)outerRow).InternalRowIndex;
@@ -556,7 +555,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// </summary>
         /// <param name="outerRow">The outer row.</param>
         /// <returns><c>true</c> if [contains row] [the specified outer row]; otherwise, <c>false</c>.</returns>
-        protected override bool ContainsRow(object outerRow)
+        protected internal override bool ContainsRow(object outerRow)
         {
             // Assumes the passed row is a RasterAggregatedTableRow; other objects throw an invalid
             // cast.
@@ -566,11 +565,11 @@ namespace BriveVik.Maps.Analysis.Data
         /// <summary>
         /// the _ internal begin init
         /// </summary>
-        protected override void InternalBeginInit() { m_nInitializing++; }
+        protected internal override void InternalBeginInit() { m_nInitializing++; }
         /// <summary>
         /// the _ internal end init
         /// </summary>
-        protected override void InternalEndInit() { m_nInitializing--; }
+        protected internal override void InternalEndInit() { m_nInitializing--; }
         /// <summary>
         /// a value indicating whether Initializing
         /// </summary>
@@ -703,7 +702,7 @@ namespace BriveVik.Maps.Analysis.Data
         /// <summary>
         /// a value indicating whether Identity
         /// </summary>
-        protected override bool HasIdentity
+        protected internal override bool HasIdentity
         {
             get { return true; }
         }

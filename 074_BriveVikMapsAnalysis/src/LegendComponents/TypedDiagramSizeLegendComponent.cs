@@ -272,7 +272,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents
         /// </summary>
         public virtual string LegendGenericName
         {
-            get { return Analysis.Properties.Resources.Legende; }
+            get { return BriveVik.Maps.Analysis.Properties.Resources.Legende; }
         }
 
         protected override void CreateCustomSignatureScalingController()

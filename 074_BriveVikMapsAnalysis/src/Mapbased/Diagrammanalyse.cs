@@ -164,7 +164,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 				return RectangleF.Empty;
 
 			var extendedPaint = m_multiChart as IMultiChartExtendedPaint;
-			if (extendedPaint != null && !extendedPaint.IsSomethingToDraw(papa.DrawAspects))
+			if (extendedPaint != null && !extendedPaint.IsSomethingToDraw((PaintChartAspects)papa.DrawAspects))
 				return RectangleF.Empty;
 
 			IKeyData data = GetData(ObjectID(papa.ObjectIndex));
@@ -187,7 +187,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			}
 
 			if (extendedPaint != null)
-				return extendedPaint.PaintChart(papa.Graphics, papa.Midpoint, m_dataCache, papa.DrawAspects);
+				return extendedPaint.PaintChart(papa.Graphics, papa.Midpoint, m_dataCache, (PaintChartAspects)papa.DrawAspects);
 			return m_multiChart.PaintChart(papa.Graphics, papa.Midpoint, m_dataCache);
 		}
 
@@ -303,7 +303,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		bool ILayerBoundPointAnalysisPerformanceHints.DrawsShadows
 		{
-			get { return (m_multiChart as IMultiChartExtendedPaint) != null ? ((IMultiChartExtendedPaint)m_multiChart).IsSomethingToDraw(PaintChartAspects.Shadow) : true; }
+			get { return (m_multiChart as IMultiChartExtendedPaint) != null ? ((IMultiChartExtendedPaint)m_multiChart).IsSomethingToDraw(PaintChartAspects.PaintShadow) : true; }
 		}
 
 		bool ILayerBoundPointAnalysisPerformanceHints.SymbolsHaveEqualSize

@@ -21,6 +21,11 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Maps.Analysis.Data;
 using BriveVik.Maps.Analysis.Common.Data;
+using BriveVik.Data.AbstractTables;
+using BriveVik.Data.Common;
+using IImage = BriveVik.Drawing.IImage;
+using BriveVik.Drawing.Winforms;
+using GroupByMode = BriveVik.Data.Common.Specialized.GroupByMode;
 
 namespace BriveVik.Maps.Analysis.Mapbased
 {
@@ -54,9 +59,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			this.AgrregationModes.AddRange(new AggregationMode[6]);
 			// The key and both region columns share one value per group, so any value stands for
 			// the group.
-			this.AgrregationModes[0] = AggregationMode.AnyValue;
-			this.AgrregationModes[1] = AggregationMode.AnyValue;
-			this.AgrregationModes[2] = AggregationMode.AnyValue;
+			this.AgrregationModes[0] = AggregationMode.First;
+			this.AgrregationModes[1] = AggregationMode.First;
+			this.AgrregationModes[2] = AggregationMode.First;
 
 			ga_impl.KlassifizierungChanged += new KlassifizierungEventHandler(SomeKlassifizierung_Changed);
 
@@ -67,12 +72,16 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		protected BriveVik.Maps.Analysis.Common.GraphanalyseImplementation ga_impl = new GraphanalyseImplementation();
 		private Hashing2In1Table m_hashing2In1Table = new Hashing2In1Table();
 		private LayerBoundFilteredTable m_layerBoundFilteredTable = new LayerBoundFilteredTable();
+		/// <summary>Auswahl der Basistabelle: Gebiet von, Gebiet nach, dann die Datenspalten.</summary>
+		private SelectedTable m_selTab = new SelectedTable();
+		/// <summary>Die nach dem Layer gefilterte Tabelle als Datenquelle.</summary>
+		private DataSource m_geoSelectedTable = new DataSource();
 
-		public override BriveVik.Data.IDataTable GeoSelectedTable
+		public override IDataSource GeoSelectedTable
 		{
 			get
 			{
-				return m_layerBoundFilteredTable;
+				return m_geoSelectedTable;
 			}
 		}
 
@@ -92,9 +101,10 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			// layer-bound filter.
 			m_hashing2In1Table.Table = m_selTab;
 
-			this.m_aggTable.Table = this.m_hashing2In1Table;
+			this.m_aggTable.SetDataSource(this.m_hashing2In1Table);
 
-			m_layerBoundFilteredTable.BaseTable = m_aggTable;
+			m_layerBoundFilteredTable.BaseTable = new DataSourceBasedIDataTable(m_aggTable);
+			m_geoSelectedTable.SetDataSource(m_layerBoundFilteredTable);
 			m_layerBoundFilteredTable.Layer = this.Layer;
 			m_layerBoundFilteredTable.DataInspectionOptions = this.DataInspectionOps;
 
@@ -121,9 +131,15 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		}
 
 
-		protected override void InitSelectedTable()
+		protected virtual void InitSelectedTable()
 		{
-			base.InitSelectedTable();
+			// Die Auswahl liest aus der Basistabelle die Gruppierungsspalte und die Datenspalten.
+			IDataSource baseTable = BaseTable;
+			m_selTab.Table = baseTable == null ? null : new DataSourceBasedIDataTable(baseTable);
+			m_selTab.ColumnNames.Clear();
+			m_selTab.ColumnNames.Add(GroupByColumnName);
+			foreach (string name in DataColumnNames)
+				m_selTab.ColumnNames.Add(name);
 			// The second grouping column is inserted right after the first so both region columns
 			// lead the selection.
 			this.m_selTab.ColumnNames.InsertAt(1, m_groupByColumn2);
@@ -131,9 +147,23 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		protected override void InitAggregationTable()
 		{
-			base.InitAggregationTable();
+			InitSelectedTable();
+			if (m_aggTable.InnerDataSource != m_hashing2In1Table)
+				m_aggTable.SetDataSource(m_hashing2In1Table);
 			// Groups by the combined key, so each source/target pair gives one line.
-			m_aggTable.GroupByColumnName = m_hashing2In1Table.Columns[0].ColumnName;
+			m_aggTable.BeginDataBatchUpdate();
+			try
+			{
+				m_aggTable.Columns.Clear();
+				m_aggTable.AddColumn(m_hashing2In1Table.Columns[0].ColumnName, GroupByMode.GroupBy);
+				for (int i = 1; i < m_hashing2In1Table.Columns.Count; i++)
+					m_aggTable.AddColumn(m_hashing2In1Table.Columns[i].ColumnName,
+						i < AgrregationModes.Count ? AgrregationModes[i] : AggregationMode.First);
+			}
+			finally
+			{
+				m_aggTable.EndDataBatchUpdate();
+			}
 		}
 
 		protected override void OnLayerChanged(GeographicLayer previousLayer)
@@ -198,9 +228,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		private static bool s_boolTracedGetDataErr;
 
-		public Image GetIcon(Size s)
+		public IImage GetIcon(IconProviderArgs args)
 		{
-			return ga_impl.GetIcon(s);
+			return ga_impl.GetIcon(args);
 		}
 
 
@@ -212,10 +242,10 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			}
 		}
 
-		protected override Image GetTypeIcon(Size s)
+		protected override IIconProvider InternalGetTypeIconProvider()
 		{
-			return BriveVik.Common.Graphics.BitmapHelper.BitmapHelper.GetMostFittingImage(s, BriveVik.Maps.Analysis.Analysenicons_Resources.bigicon_beziehungen_differenziert,
-				BriveVik.Maps.Analysis.Analysenicons_Resources.mediumicon_beziehungen_differenziert);
+			return new StaticImageIconProvider(args => BriveVik.Common.Graphics.BitmapHelper.BitmapHelper.GetMostFittingImage(args.Size, BriveVik.Maps.Analysis.Analysenicons_Resources.bigicon_beziehungen_differenziert.FromGDI(),
+				BriveVik.Maps.Analysis.Analysenicons_Resources.mediumicon_beziehungen_differenziert.FromGDI()));
 		}
 
 		public override string GroupByColumnName
@@ -260,32 +290,31 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		{
 			get
 			{
-				return this.AggregatedTable.RowCount;
+				return this.AggregatedTable.Count;
 			}
 		}
 
-		public bool GetLine(int nID, out PointF ptStart, out PointF ptEnde)
+		public bool GetLine(int nID, out IGeoCoordinate cStart, out IGeoCoordinate cEnde)
 		{
-			// If either region is not found, the catch sets both points to empty and the line is
-			// reported as undrawable.
+			// If either region is not found, the catch sets both ends to the error coordinate and
+			// the line is reported as undrawable.
 			object oHash = this.ObjectID(nID);
-			object o1 = this.AggregatedTable[oHash, COL_VON];
-			object o2 = this.AggregatedTable[oHash, COL_NACH];
+			object o1 = this.AggregatedTable.GetValueByKey(oHash, COL_VON);
+			object o2 = this.AggregatedTable.GetValueByKey(oHash, COL_NACH);
 			try
 			{
 				ILayerElement el1 = Layer.LogicalLayer.Elements[o1];
 				ILayerElement el2 = Layer.LogicalLayer.Elements[o2];
 
-				ptStart = el1.RepresentativePoint;
-				ptEnde = el2.RepresentativePoint;
+				cStart = el1.GetRepresentativeGeoCoordinate();
+				cEnde = el2.GetRepresentativeGeoCoordinate();
 			}
 			catch
 			{
-				ptEnde = ptStart = PointF.Empty;
+				cEnde = cStart = ErrorCoordinate.Instance;
 			}
 
-			// A representative point at the origin also counts as empty and is treated as missing.
-			return !ptStart.IsEmpty && !ptEnde.IsEmpty;
+			return cStart.IsValid() && cEnde.IsValid();
 		}
 
 		public bool GetData(int nID, out object data1, out object data2, out object data3)
@@ -293,7 +322,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			try
 			{
 				object oHash = this.ObjectID(nID);
-				data1 = this.AggregatedTable[oHash, COL_DATA_FARBE];
+				data1 = this.AggregatedTable.GetValueByKey(oHash, COL_DATA_FARBE);
 				// In univariate mode the colour value drives size and stroke too.
 				if (GraphanalyseImplementation.Univariat)
 				{
@@ -302,8 +331,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
 				}
 				else
 				{
-					data2 = this.AggregatedTable[oHash, COL_DATA_SIZE];
-					data3 = this.AggregatedTable[oHash, COL_DATA_STRICH];
+					data2 = this.AggregatedTable.GetValueByKey(oHash, COL_DATA_SIZE);
+					data3 = this.AggregatedTable.GetValueByKey(oHash, COL_DATA_STRICH);
 				}
 				return true;
 			}
@@ -347,7 +376,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		}
 
 
-		public override AnalysisEditor GetEditor()
+		protected override AnalysisEditor InternalGetEditor()
 		{
 			return new GraphanalyseEditor(this);
 		}

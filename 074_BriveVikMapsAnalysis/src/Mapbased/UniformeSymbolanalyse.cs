@@ -82,7 +82,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		/// <summary>
 		/// Gibt einen zugehörigen Editor zurück
 		/// </summary>
-		public override AnalysisEditor GetEditor()
+		protected override AnalysisEditor InternalGetEditor()
 		{
 			return new UniformeSymbolanalyseEditor(this);
 		}

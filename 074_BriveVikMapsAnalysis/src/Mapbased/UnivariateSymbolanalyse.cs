@@ -120,7 +120,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 				SymbolanalyseImplementation.KlassifizierungGroesseUnit, Layer, papa.CoordinateMidpoint);
 
 			// Index 0 selects the single value of this univariate analysis.
-			return SymbolanalyseImplementation.DrawObject(papa, papa.Midpoint, new DrawObjectDataProvider(z, 0), papa.DrawAspects
+			return SymbolanalyseImplementation.DrawObject(papa, papa.Midpoint, new Datenschnittstellen.DrawObjectDataProvider(z, true), papa.DrawAspects
 													, sizeScale);
 		}
 
@@ -249,6 +249,11 @@ namespace BriveVik.Maps.Analysis.Mapbased
 				return SymbolanalyseImplementation != null && SymbolanalyseImplementation.SymbolsHaveEqualSize;
 			}
 		}
+		bool ILayerBoundPointAnalysisPerformanceHints.UsesClassifiedSymbols
+		{
+			get { return SymbolanalyseImplementation?.UsesClassifiedSymbols ?? false; }
+		}
+
 		bool ILayerBoundPointAnalysisPerformanceHints.SymbolsDifferInHeight
 		{
 			get { return false; }

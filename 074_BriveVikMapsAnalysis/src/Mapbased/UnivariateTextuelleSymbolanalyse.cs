@@ -80,10 +80,10 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		}
 
 		#region Editor
-		public
+		protected
 		override
 		AnalysisEditor
-			GetEditor()
+			InternalGetEditor()
 		{
 			return new UnivariateTextuelleSymbolanalyseEditor(this);
 }

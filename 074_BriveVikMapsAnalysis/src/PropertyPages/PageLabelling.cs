@@ -199,9 +199,9 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 				Analysis analysis = m_analysis as Analysis;
 				// The table box is only filled for Analysis instances; otherwise it keeps its
 				// previous text.
-				if (analysis != null && analysis.BaseTableProvider != null)
+				if (analysis != null && analysis.DataSource is BriveVik.Common.ComponentModel.ILTComponent baseTableProvider)
 				{
-					textBoxTabelle.Text = analysis.BaseTableProvider.Caption;
+					textBoxTabelle.Text = baseTableProvider.Caption;
 				}
 
 				m_labellingProperties.Analyse = value;

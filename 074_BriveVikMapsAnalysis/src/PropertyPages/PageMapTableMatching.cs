@@ -329,7 +329,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
         private void button2_Click(object sender, EventArgs e) {
             // Opens a detail view of how the current table, key column and layer match.
             MatchViewDialog dlg = new MatchViewDialog();
-            dlg.Layer = MapLayer;
+            dlg.Struktur = MapLayer?.LogicalLayer as IGeographicStructure;
             dlg.Table = DataSource.ToDataSource();
             dlg.ColumnName = KeyColumnName;
             dlg.ShowDialog(this);

@@ -217,7 +217,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             // A chart that reports nothing to draw for the requested aspects returns an empty
             // rectangle before any cell is read, so the filter and data lookups are skipped for
             // that pass.
-            if (extendedPaintM != null && !extendedPaintM.IsSomethingToDraw(papa.DrawAspects))
+            if (extendedPaintM != null && !extendedPaintM.IsSomethingToDraw((PaintChartAspects)papa.DrawAspects))
             {
                 return RectangleF.Empty;
             }
@@ -270,7 +270,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             // requested parts; other charts paint everything in one call.
             if (extendedPaintM != null)
             {
-                result = extendedPaintM.PaintChart(papa.Graphics, papa.Midpoint, m_dataCache, papa.DrawAspects);
+                result = extendedPaintM.PaintChart(papa.Graphics, papa.Midpoint, m_dataCache, (PaintChartAspects)papa.DrawAspects);
             }
             else
             {
@@ -475,7 +475,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         bool ILayerBoundPointAnalysisPerformanceHints.DrawsShadows
         {
             // Without extended paint the analysis cannot tell, so shadows are assumed to be drawn.
-            get { return (m_multiChart as IMultiChartExtendedPaint) != null ? ((IMultiChartExtendedPaint) m_multiChart).IsSomethingToDraw(PaintChartAspects.Shadow) : true; }
+            get { return (m_multiChart as IMultiChartExtendedPaint) != null ? ((IMultiChartExtendedPaint) m_multiChart).IsSomethingToDraw(PaintChartAspects.PaintShadow) : true; }
         }
 
         bool ILayerBoundPointAnalysisPerformanceHints.SymbolsHaveEqualSize

@@ -623,7 +623,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
       // classes are regenerated only in that case and when the scaled radius is in use.
       if (HeatmapanalyseImplementation.UpdateKlassifizierungAfterZoom
         && e.UsesScaledRadius
-        && HeatmapanalyseImplementation.KlassifizierungGroesseUnit == RadiusUnit.Metres)
+        && HeatmapanalyseImplementation.KlassifizierungGroesseUnit == KlassifizierungMeasuremtUnits.LayerMetric)
       {
         e.Midpoints = Midpoints;
         InitValues(e, true);

@@ -119,6 +119,11 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
       private UmkreisanalyseImplementation UmkreisanalysImplementation { get; set; }
 
+      /// <summary>
+      /// The implementation that sizes and draws the circles (the symbol implementation of this analysis).
+      /// </summary>
+      public UmkreisanalyseImplementation SymbolanalyseImplementation => UmkreisanalysImplementation;
+
       #endregion
 
       #region ShapeOutputAnalysis

@@ -28,7 +28,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         /// </summary>
         protected override ShapeOutputAnalysisImplementation CreateImplementation()
         {
-            this.UmkreisanalysImplementation = new UmkreisanalyseNeuImplementation();
+            this.UmkreisanalysImplementation = new UmkreisanalyseImplementation();
             return this.UmkreisanalysImplementation;
         }
 
@@ -78,7 +78,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             return ret;
         }
 
-        private UmkreisanalyseNeuImplementation UmkreisanalysImplementation
+        private UmkreisanalyseImplementation UmkreisanalysImplementation
         {
             get;
             set;

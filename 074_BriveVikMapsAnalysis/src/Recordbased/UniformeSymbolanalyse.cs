@@ -60,7 +60,7 @@ namespace BriveVik.Maps.Analysis.Recordbased{
             return Analysenicons_Resources.SymboleEinheitlichXaml;
         }
 
-        public override AnalysisEditor GetEditor(){
+        protected override AnalysisEditor InternalGetEditor(){
             return new Editors.UniformeSymbolanalyseEditor(this);
         }
 

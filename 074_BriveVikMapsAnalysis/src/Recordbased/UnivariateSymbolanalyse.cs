@@ -86,7 +86,7 @@ namespace BriveVik.Maps.Analysis.Recordbased{
             // coordinate, so the symbol size can depend on the location.
             SizeScale f=this.SymbolanalyseImplementation.KlassifizierungGroesseUnit.GetFactorKlassifizierungToMeasurement(this.Map,papa.CoordinateMidpoint);
 
-            return this.SymbolanalyseImplementation.DrawObject(papa,papa.Midpoint,new DrawObjectDataProvider(this,papa.ObjectIndex,0),papa.DrawAspects,f);
+            return this.SymbolanalyseImplementation.DrawObject(papa,papa.Midpoint,new DrawObjectDataProvider(this,papa.ObjectIndex,true),papa.DrawAspects,f);
         }
 
 
@@ -173,5 +173,7 @@ namespace BriveVik.Maps.Analysis.Recordbased{
         /// Always false here; symbols are not reported as differing in height.
         /// </summary>
         bool BriveVik.Maps.Analysis.Layers.ILayerBoundPointAnalysisPerformanceHints.SymbolsDifferInHeight => false;
+
+        bool BriveVik.Maps.Analysis.Layers.ILayerBoundPointAnalysisPerformanceHints.UsesClassifiedSymbols => SymbolanalyseImplementation?.UsesClassifiedSymbols ?? false;
     }
 }

@@ -33,7 +33,7 @@ namespace BriveVik.Maps.Analysis.Recordbased{
         /// </summary>
         public override  Layers.LayerBoundPointAnalysisCapabilities PointAnalysisCapabilities => base.PointAnalysisCapabilities & ~Layers.LayerBoundPointAnalysisCapabilities.DesignedForOrthogonalText;
 
-    	public override AnalysisEditor GetEditor(){
+    	protected override AnalysisEditor InternalGetEditor(){
             return new Editors.UnivariateTextuelleSymbolanalyseEditor(this);
         }
 

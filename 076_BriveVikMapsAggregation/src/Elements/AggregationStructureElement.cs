@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 
 using BriveVik.Common.EventHandlers;
 using BriveVik.Common.Graphics;
@@ -154,6 +155,38 @@ namespace BriveVik.Maps.Aggregation.Elements
                 dd.Weight = value;
                 RaiseComponentPropertyChanged("PropWeight", old, value);
             }
+        }
+
+        /// <summary>
+        /// Anzahl der Bausteine (Elemente der Basisebene), die dem Distrikt zugeordnet sind.
+        /// </summary>
+        [Browsable(false)]
+        public int AnzahlBausteine
+        {
+            get
+            {
+                if (m_structure == null || m_key == null)
+                    return 0;
+                return AggregationStructure.GetBaseAreaKeysIn(m_structure, m_key).Count();
+            }
+        }
+
+        /// <summary>
+        /// Setzt Name, Füllung und Gewicht des Distrikts auf die Voreinstellungen zurück; Kategorien, die der
+        /// Datenspeicher nicht ändern lässt, bleiben.
+        /// </summary>
+        public virtual void Reset()
+        {
+            var dd = DistrictData;
+            var store = m_structure == null ? null : m_structure.DistrictPropertyStore;
+            if (dd == null || store == null)
+                return;
+            if (store.CanModify(DistrictMetadataCategories.Name))
+                Name = AggregationStructure.GetDefaultAggregateName(m_structure, m_key);
+            if (store.CanModify(DistrictMetadataCategories.Fill))
+                PropFill = new EditableBrush(AggregationStructure.GetDefaultAggregateFill(m_key));
+            if (store.CanModify(DistrictMetadataCategories.Weight))
+                PropWeight = AggregationStructure.GetDefaultAggregateWeight();
         }
 
         /// <summary>

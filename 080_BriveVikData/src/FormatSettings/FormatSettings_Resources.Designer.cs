@@ -66,6 +66,15 @@ namespace BriveVik.Data.FormatSettings {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Der Wert ist keine gültige {0}..
+        /// </summary>
+        internal static string FmtError {
+            get {
+                return ResourceManager.GetString("FmtError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Ganzzahl.
         /// </summary>
         internal static string Ganzzahl {
@@ -80,6 +89,15 @@ namespace BriveVik.Data.FormatSettings {
         internal static string JaNein {
             get {
                 return ResourceManager.GetString("JaNein", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Zahl.
+        /// </summary>
+        internal static string NumTypeZahl {
+            get {
+                return ResourceManager.GetString("NumTypeZahl", resourceCulture);
             }
         }
         

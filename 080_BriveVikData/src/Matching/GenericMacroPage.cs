@@ -50,9 +50,9 @@ namespace BriveVik.Data.Matching
 		private LocalizedText localizedTextKeineTabelleAusgewaehlt;
 		private HorizontalRule horizontalRule1;
 		protected Panel grpSourceTable;
-		private Label label6;
-		private Label labelTopHeader;
-		private HorizontalRule horizontalRule2;
+		protected Label label6;
+		protected Label labelTopHeader;
+		protected HorizontalRule horizontalRule2;
 		private Panel pnlPlaceholder = new Panel();
 
 		protected bool m_UseMapMakros = true;
@@ -98,7 +98,7 @@ namespace BriveVik.Data.Matching
 			
 			pdc = ListHelper.FilterVisibleColumns(pdc);
 			this.cbMapMakros.DataSource = pdc;
-			m_CurrentTargetTags = Tag.TagsFromPropertyDescriptorCollection(pdc);
+			m_CurrentTargetTags = Tags.Tag.TagsFromPropertyDescriptorCollection(pdc);
 			// TagTextBox alle Tags anbieten
 			List<Tag> AllTags = new List<Tag>();
 			AllTags.AddRange(this.m_CurrentSourceTags);
@@ -133,7 +133,7 @@ namespace BriveVik.Data.Matching
 					this.cbMapMakros.Items.Add(makroDisplayName);
 					tmpTag = new Tag(strMakro, makroDisplayName);
 					// Predefined macros never take an aggregation mode.
-					tmpTag.AggregationModeRequired = Tag.TriBool.False;
+					tmpTag.AggregationModeRequired = Tags.Tag.TriBool.False;
 					this.m_CurrentTargetTags.Add(tmpTag);
 				}
 			}
@@ -163,7 +163,7 @@ namespace BriveVik.Data.Matching
 			}
 			if (this.cbDataMakros.Items.Count > 0)
 				this.cbDataMakros.SelectedIndex = 0;
-			m_CurrentSourceTags = Tag.TagsFromPropertyDescriptorCollection(pdc);
+			m_CurrentSourceTags = Tags.Tag.TagsFromPropertyDescriptorCollection(pdc);
 			// TagTextBox alle Tags anbieten
 			List<Tag> AllTags = new List<Tag>();
 			AllTags.AddRange(this.m_CurrentSourceTags);
@@ -400,7 +400,7 @@ namespace BriveVik.Data.Matching
 			// holds display strings, which are used as name and caption.
 			if (this.cbMapMakros.SelectedItem is PropertyDescriptor)
 			{
-				zielTag = Tag.TagFromPropertyDescriptor(
+				zielTag = Tags.Tag.TagFromPropertyDescriptor(
 					(PropertyDescriptor)this.cbMapMakros.SelectedItem);
 			}
 			else
@@ -415,15 +415,23 @@ namespace BriveVik.Data.Matching
 			this.txtTagTextBox.InsertTag(zielTag);
 		}
 
-		private void btnReset_Click(object sender, EventArgs e)
+		/// <summary>
+		/// The text the reset button puts into the text box; derived pages can offer their own.
+		/// </summary>
+		protected virtual string GetDefaultMacroText()
 		{
 			IMacroSupport macroSupport = this.m_TargetTable as IMacroSupport;
 			if (macroSupport == null && m_TargetTable is IMacroSupportProvider)
 				macroSupport = ((IMacroSupportProvider)m_TargetTable).MacroSupport;
 			if (macroSupport != null)
-				txtTagTextBox.Text = string.Format("[{0}]", GetMacroTranslation().ConvertMacroToKlartext(macroSupport.DefaultMacro));
+				return string.Format("[{0}]", GetMacroTranslation().ConvertMacroToKlartext(macroSupport.DefaultMacro));
 			else
-				txtTagTextBox.Text = "";
+				return "";
+		}
+
+		private void btnReset_Click(object sender, EventArgs e)
+		{
+			txtTagTextBox.Text = GetDefaultMacroText();
 		}
 		
 		protected virtual PageChooseMatchingTable CreatePageChooseMatchingTable()

@@ -13,6 +13,9 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour {
         /// </summary>
         High,
 
-        HighSpeed = Quick
+        HighSpeed = Quick,
+        Fast = Quick,
+        Good = High,
+        Quality = High
     }
 }

@@ -6,6 +6,10 @@ namespace BriveVik.Data.Common.Scripting
     public enum Language
     {
         neutral,
-        en
+        en,
+        /// <summary>
+        /// German: the neutral (default) language of the syntax attributes.
+        /// </summary>
+        De = neutral
     }
 }

@@ -27,6 +27,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
 {
+    using Helper = Internal.Helper;
     /// <summary>
     /// Base command that swaps the base geography of layers. Subclasses decide which layers are
     /// offered through GetLayers, and only those passing IsValidLayerForMapChange are used.

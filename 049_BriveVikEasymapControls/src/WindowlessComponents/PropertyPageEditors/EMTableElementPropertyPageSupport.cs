@@ -92,14 +92,14 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors {
 	}
 
 	//! GeographicLayerLegend
-	class EMGeographicLayerLegendEditor : BaseWinformsPropertyPageEditor<GeographicLayerLegend> {
+	class EMGeographicLayerLegendEditor : BaseWinformsPropertyPageEditor<EMGeographicLegendComponent> {
 		public EMGeographicLayerLegendEditor() { }
 
-		protected override object CreatePageAllgemein(GeographicLayerLegend t) {
-			return new GeographicLayerLegendSurrogateAllgemein(t);
+		protected override object CreatePageAllgemein(EMGeographicLegendComponent t) {
+			return new PropertyPages.GeographicLayerLegend.GeographicLayerLegendSurrogateAllgemein(t);
 		}
 
-		protected override object CreateSpecificPage(GeographicLayerLegend t) {
+		protected override object CreateSpecificPage(EMGeographicLegendComponent t) {
 			return new LegendSurrogateEinstellungen(t);
 		}
 	}

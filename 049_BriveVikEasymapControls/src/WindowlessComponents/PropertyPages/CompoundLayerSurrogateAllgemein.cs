@@ -8,7 +8,6 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Help;
 using BriveVik.Common.Interfaces;
-using BriveVik.Common.Interfaces.RP;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Utilities;
 using BriveVik.Easymap.Controls.WindowlessComponents.Commands.GeographicLayerCommands;

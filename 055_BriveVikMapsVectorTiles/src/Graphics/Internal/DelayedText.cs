@@ -130,7 +130,7 @@ namespace BriveVik.Maps.VectorTiles.Graphics.Internal
         {
             var t = Text;
             // A halo is drawn only when it has both a brush and a non-zero width.
-            var e = HaloBrush != null && HaloWidth != 0 ? TextEffect.Effect : TextEffect.None;
+            var e = HaloBrush != null && HaloWidth != 0 ? TextEffect.Halo : TextEffect.None;
             TextPaint.Draw(g, t, font, Brush, new SolidBrush(Color.Transparent), Position, TextFormat, HaloWidth, e, HaloBrush, Extension, Line);
         }
 

@@ -95,7 +95,7 @@ internal class TextSettingsGenerator
             var c20 = Converter.ToColor(_style.Paint.TextHaloColor, 255, parameters);
             c20 = Converter.Apply(c20, _colorTranslation);
             var width = _style.Paint.TextHaloWidth?.GetValue(parameters) ?? 0;
-            e = TextEffect.Effect;
+            e = TextEffect.Halo;
             halowidth = Converter.ToPointSize(width);
             halobrush = new SolidBrush(c20);
         }

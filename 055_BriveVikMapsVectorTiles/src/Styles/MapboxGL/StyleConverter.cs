@@ -91,16 +91,16 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL
 
 				if (litType == RenderScriptingContextExpressionHelper.FieldTypes.String)
 				{
-					return RenderScriptingContextExpressionHelper.FormatFieldAccess(a, litType) + operand + FormatLiteral(literal);
+					return RenderScriptingContextExpressionHelper.FormatFieldAccess((string)a, litType) + operand + FormatLiteral(literal);
 				}
 
 				if (litType == RenderScriptingContextExpressionHelper.FieldTypes.Int)
 				{
-					return "CInt(" + RenderScriptingContextExpressionHelper.FormatFieldAccess(a, litType) + ")" + operand + FormatLiteral(literal);
+					return "CInt(" + RenderScriptingContextExpressionHelper.FormatFieldAccess((string)a, litType) + ")" + operand + FormatLiteral(literal);
 				}
 
 				// Float and every undetermined type fall back to CVal.
-				return "CVal(" + RenderScriptingContextExpressionHelper.FormatFieldAccess(a, litType) + ")" + operand + FormatLiteral(literal);
+				return "CVal(" + RenderScriptingContextExpressionHelper.FormatFieldAccess((string)a, litType) + ")" + operand + FormatLiteral(literal);
 			}
 		}
 
@@ -196,15 +196,15 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL
 
 				if (literalType == RenderScriptingContextExpressionHelper.FieldTypes.String)
 				{
-					sb.Append(RenderScriptingContextExpressionHelper.FormatFieldAccess(sArr[1], literalType));
+					sb.Append(RenderScriptingContextExpressionHelper.FormatFieldAccess((string)sArr[1], literalType));
 				}
 				else if (literalType == RenderScriptingContextExpressionHelper.FieldTypes.Int)
 				{
-					sb.Append("CInt(" + RenderScriptingContextExpressionHelper.FormatFieldAccess(sArr[1], literalType) + ")");
+					sb.Append("CInt(" + RenderScriptingContextExpressionHelper.FormatFieldAccess((string)sArr[1], literalType) + ")");
 				}
 				else
 				{
-					sb.Append("CVal(" + RenderScriptingContextExpressionHelper.FormatFieldAccess(sArr[1], literalType) + ")");
+					sb.Append("CVal(" + RenderScriptingContextExpressionHelper.FormatFieldAccess((string)sArr[1], literalType) + ")");
 				}
 
 				for (var i = 2; i < sArr.Count; i++)
@@ -286,7 +286,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL
 			public override string Convert(JArray sArr, Dictionary<string, Type> collectRequiredFields)
 			{
 				// IstLeer tests the field for emptiness; "has" negates it and "!has" keeps it.
-				var s = "IstLeer(" + RenderScriptingContextExpressionHelper.FormatFieldAccess(sArr[1], RenderScriptingContextExpressionHelper.FieldTypes.Error) + ")";
+				var s = "IstLeer(" + RenderScriptingContextExpressionHelper.FormatFieldAccess((string)sArr[1], RenderScriptingContextExpressionHelper.FieldTypes.Error) + ")";
 
 				if (EqualsString(sArr[0], "has"))
 				{

@@ -9,7 +9,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung
 {
 	public static class MStructureHierarchyUIConnector
 	{
-		public static void ConnectUI(MStructureHierarchy sh)
+		public static void ConnectUI(this MStructureHierarchy sh)
 		{
 			if (sh != null)
 			{

@@ -444,7 +444,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard
 				if (p != null)
 					p.ShowSonstigeEinstellungen =
 						m_mode == NewHierarchyModes.AskReference
-						&& (p.ThisStructureCreationInfo.UpdateMode == UpdateModes.NewCreate || p.ThisStructureCreationInfo.UpdateMode == UpdateModes.MergeReplaceOld);
+						&& (p.ThisStructureCreationInfo.UpdateMode == UpdateModes.NewTable || p.ThisStructureCreationInfo.UpdateMode == UpdateModes.MergeReplaceOld);
 			}
 
 			if (UpdateModeChanged != null)
@@ -636,6 +636,11 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard
 			/// From datenquelle-Dialog, to create and add a new layer to a map
 			/// </summary>
             CaptionsAndInsertMapsOnly,
+			/// <summary>
+			/// New hierarchy whose levels are filled by the best-fit (optimization) wizard; the base
+			/// layer stays editable and no further levels can be added.
+			/// </summary>
+			NewHierarchyWithBestFitWizard,
 		}
 	}
 }

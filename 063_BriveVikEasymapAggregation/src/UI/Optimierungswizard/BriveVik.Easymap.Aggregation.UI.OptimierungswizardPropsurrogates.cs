@@ -553,7 +553,7 @@ public class PropertiesSurrogates : ISettingsRootLayerProvider
             return;
         }
 
-        if (oldUnit == DistanceResultUnits.Meters && newUnit == DistanceResultUnits.SecondsOfTime)
+        if (oldUnit == DistanceResultUnits.Meters && newUnit == DistanceResultUnits.Seconds)
         {
             // Divides by 16.666666 (1000 m per 60 s). Example: 10000 m becomes about 600 seconds,
             // which is 10 minutes. Changing from seconds back to metres multiplies by the same
@@ -562,7 +562,7 @@ public class PropertiesSurrogates : ISettingsRootLayerProvider
             Optimierungswizard.Optionen.ConstraintMaxDistance /= 16.666666f; // 1 Minute will mean 1000m
         }
 
-        if (oldUnit == DistanceResultUnits.SecondsOfTime && newUnit == DistanceResultUnits.Meters)
+        if (oldUnit == DistanceResultUnits.Seconds && newUnit == DistanceResultUnits.Meters)
         {
             Optimierungswizard.Optionen.ConstraintMaxDistance *= 16.666666f; // 1000m will mean 1 Minute
         }

@@ -184,7 +184,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
             // survive; EbenenOptionenOk compares the entry count with the selected structures.
             Optionen.EbenenOptionen.Clear();
             foreach(var ast in SelectedStructures) {
-                Optionen.EbenenOptionen[ast] = new EbenenOptimierungsoptionen();
+                Optionen.EbenenOptionen[ast] = new Optimierungsoptionen.EbenenOptimierungsoptionen();
                 if(ast.Elements.Count > 1)
                     Optionen.EbenenOptionen[ast].AnzahlGebiete = ast.Elements.Count - 1;
                 else if(!(ast.BaseLayer is AggregationStructure) || !Optionen.EbenenOptionen.ContainsKey(ast.BaseLayer))

@@ -18,9 +18,9 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
 
         private void InitNextPage()
         {
-            // The data criterion page is used for every optimisation type except ErfzahlLongLat,
+            // The data criterion page is used for every optimisation type except Matchen,
             // which finishes directly instead.
-            var b = (Standortoptimierungswizard.Optionen.Optimierungstyp != Standortoptimierungsoptionen.Optimierungstypen.ErfzahlLongLat);
+            var b = (Standortoptimierungswizard.Optionen.Optimierungstyp != Standortoptimierungsoptionen.Optimierungstypen.Matchen);
             foreach (WizardPage p in ParentWizard.Pages)
                 if (p is PageAskDatenKriterium pLoc)
                 {
@@ -49,13 +49,13 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
             // Focus goes to the button of the type chosen last time.
             switch (Standortoptimierungswizard.Optionen.Optimierungstyp)
             {
-                case Standortoptimierungsoptionen.Optimierungstypen.ErfzahlAufteilung:
+                case Standortoptimierungsoptionen.Optimierungstypen.Generieren:
                     btnStandorteGenerieren.Focus();
                     break;
-                case Standortoptimierungsoptionen.Optimierungstypen.ErfzahlPoints:
+                case Standortoptimierungsoptionen.Optimierungstypen.Positionieren:
                     btnStandortePositionieren.Focus();
                     break;
-                case Standortoptimierungsoptionen.Optimierungstypen.ErfzahlLongLat:
+                case Standortoptimierungsoptionen.Optimierungstypen.Matchen:
                     btnStandorteMatchen.Focus();
                     break;
             }
@@ -73,7 +73,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
         {
             // The type must be set before InitNextPage, which decides from it whether the data
             // page is skipped.
-            Standortoptimierungswizard.Optionen.Optimierungstyp = Standortoptimierungsoptionen.Optimierungstypen.ErfzahlAufteilung;
+            Standortoptimierungswizard.Optionen.Optimierungstyp = Standortoptimierungsoptionen.Optimierungstypen.Generieren;
             InitNextPage();
             FireNextPressed();
             ParentWizard.GoNext();
@@ -81,7 +81,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
 
         private void btnStandortePositionieren_Click(object sender, EventArgs e)
         {
-            Standortoptimierungswizard.Optionen.Optimierungstyp = Standortoptimierungsoptionen.Optimierungstypen.ErfzahlPoints;
+            Standortoptimierungswizard.Optionen.Optimierungstyp = Standortoptimierungsoptionen.Optimierungstypen.Positionieren;
             InitNextPage();
             FireNextPressed();
             ParentWizard.GoNext();
@@ -89,7 +89,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
 
         private void btnStandorteMatchen_Click(object sender, EventArgs e)
         {
-            Standortoptimierungswizard.Optionen.Optimierungstyp = Standortoptimierungsoptionen.Optimierungstypen.ErfzahlLongLat;
+            Standortoptimierungswizard.Optionen.Optimierungstyp = Standortoptimierungsoptionen.Optimierungstypen.Matchen;
             InitNextPage();
             // Matching goes straight to finish, since InitNextPage leaves no next page for this
             // type.

@@ -5,7 +5,7 @@ using BriveVik.Maps.Aggregation.UI.TypeEditors;
 namespace BriveVik.Easymap.Aggregation.UI.TypeEditors
 {
 	/// <summary>
-	/// Editor für Zuordnungssperrungen in der Anwendung: eine hier gesetzte Sperre ist eine direkte
+	/// Editor für Zuordnungssperrungen in der Anwendung: eine hier gesetzte Sperre ist eine Anwendersperre
 	/// (<see cref="EMReferenceLockStates.EMExplicitLocked"/>); der Bestandsschutz bleibt unverändert.
 	/// </summary>
 	public class EMReferenceLockStatesEditor : ReferenceLockStatesEditor
@@ -20,10 +20,8 @@ namespace BriveVik.Easymap.Aggregation.UI.TypeEditors
 			if (value == null)
 				return null;
 			var em = value.ToEMLockStates();
-			bool locked = value.Locked;
-			em.EMExplicitLocked = locked && !em.EMDisabledLocked;
-			if (em.EMDisabledLocked)
-				em.Locked = true;
+			// Der Bestandsschutz bleibt gesperrt, was immer gewählt wurde.
+			em.EMExplicitLocked = value.Locked;
 			return em;
 		}
 	}

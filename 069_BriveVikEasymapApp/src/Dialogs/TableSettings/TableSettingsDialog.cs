@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Compat;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.Documents;
 
@@ -20,15 +19,11 @@ using BriveVik.Maps.Layout.Winforms;
 
 using BriveVik.Data.Common;
 
-using Boundary = BriveVik.Maps.Layout.Boundary;
 
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Help;
 
-using Item = BriveVik.Common.Controls.UIElements.Item;
-using SortOrder = BriveVik.Common.Winforms.SortOrder;
 
-using Group = BriveVik.Common.Controls.UIElements.Group;
 
 using Resources = BriveVik.Common.Resources;
 

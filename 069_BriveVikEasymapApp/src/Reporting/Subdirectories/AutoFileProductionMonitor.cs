@@ -1,6 +1,5 @@
 using System;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
-using BriveVik.Easymap.Maps.Analysis.Productor;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Common.Strings;

@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 
 using BriveVik.Common;
+using AppHelper = BriveVik.Common.AppHelper;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Common.Controls.Wizard;
 

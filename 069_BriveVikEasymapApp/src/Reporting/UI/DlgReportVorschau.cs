@@ -1,4 +1,5 @@
 using BriveVik.Common;
+using AppHelper = BriveVik.Common.AppHelper;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Help;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;

@@ -172,7 +172,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 			// An undefined FreehandSelectionType leaves the current mode untouched.
 			if(rsm == null) return;
 
-			mmMgr.EditMode = rsm;
+			mmMgr.EditMode = (IMouseMode)rsm;
 			rsm.ModeFinished += new System.EventHandler(mmSetMask_Finished);
 			rsm.Tag = new InseldarstellungMouseDefInfo { alterOp = alterOp, gls = gls, mmMgr = mmMgr, mmCurrent = mmCurrent, beforeOperation =  beforeOperation, afterOperation = afterOperation, maskMode = MaskMode.Exclude};
 		}
@@ -260,7 +260,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 			{
 				System.Collections.Generic.List<WindowlessComponent> gls = new System.Collections.Generic.List<WindowlessComponent>();
 				gls.Add(ga);
-				AlterMask(mmMgr, gls, alterOp, fst, beforeOperation, afterOperation);
+				InseldarstellungHelper.AlterMask(mmMgr, gls, alterOp, fst, beforeOperation, afterOperation);
 			}
 		}
 		#endregion

@@ -73,7 +73,6 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 
         protected TileSetRasterLayer()
         {
-            FillGeographicArea = true;
         }
 
         /// <summary>Erzeugt den Kachellieferanten der Ebene.</summary>

@@ -1,4 +1,5 @@
-using System.Drawing;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.Graphics;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;
@@ -57,13 +58,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 		{
 			// The clip is saved before the null check so the finally block can restore it; with no
 			// hole nothing is drawn at all.
-			Region backupedClipRegion = e.Graphics.Clip.Clone();
+			IRegion backupedClipRegion = (IRegion)e.Graphics.Clip.Clone();
 			if (Loch == null) return;
 			try {
 				// Excluding the hole from the clip leaves it at full strength while the fill
 				// lightens only the surroundings.
-				e.Graphics.ExcludeClip(new Region(Loch.GraphicsPath));
-				this.Viewport.Fill(e.Graphics,s_brush);
+				using (IGraphicsPath path = Loch.GetPath(e.Graphics.DrawingFactory))
+				using (IRegion hole = e.Graphics.DrawingFactory.CreateRegion(path))
+					e.Graphics.ExcludeClip(hole);
+				e.Graphics.FillPolygon(s_brush, this.Viewport.Corners);
 			}finally{
 				e.Graphics.Clip=backupedClipRegion;
 			}

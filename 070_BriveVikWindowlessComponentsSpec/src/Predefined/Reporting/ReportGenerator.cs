@@ -49,7 +49,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
         private void Report_Changed(object sender, LTComponentChangedEventArgs e)
         {
             // Only parameter changes affect which pages exist.
-            if (e.Category == PropertyCategory.Parameter)
+            if ((e.Category & ChangeCategory.PropertyChanged) != 0)
             {
                 BuildPageSelection();
                 OnReportChanged();

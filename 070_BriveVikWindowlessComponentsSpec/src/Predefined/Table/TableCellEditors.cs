@@ -443,7 +443,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 			// height.
 			if (sZellwert.Length>t.MaxCharsForColumnSizeCalculation)
 				{
-				string sMeasure=sZellwert.Substring(t.MaxCharsForColumnSizeCalculation).FilterIncluding('\n');
+				string sMeasure=sZellwert.Substring(t.MaxCharsForColumnSizeCalculation).FilterIncluding(new[] { '\n' });
 				sZellwert=sZellwert.Substring(0, t.MaxCharsForColumnSizeCalculation);
 				if (!String.IsNullOrEmpty(sMeasure)) sZellwert+=sMeasure;
 				}

@@ -1702,7 +1702,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
                 {
                     // The grid is emptied before Clear, so no cell is still set when rows and
                     // columns are removed.
-                    SetChild(colIndex, rowIndex, null);
+                    SetChild(colIndex, rowIndex, (WindowlessComponent)null);
                 }
             }
             Columns.Clear();

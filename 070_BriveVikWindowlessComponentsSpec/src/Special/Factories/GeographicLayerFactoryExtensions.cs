@@ -6,7 +6,7 @@ using System.Linq;
 namespace BriveVik.WindowlessComponents.Special.Special.Factories {
 	public static class GeographicLayerFactoryExtensions {
 		public static GeographicArea CreateEmptyGeographicArea(this GeographicLayerFactory factory, WindowlessContainer ce) {
-			List<WindowlessComponent> components = new List<WindowlessComponent>();
+			List<GeographicLayerFactory._WcEntry> components = new List<GeographicLayerFactory._WcEntry>();
 			// Captured before Insert so the new area shows up as the difference.
 			var before = LTComponentHelper.FindByType<GeographicArea>(ce, false);
 			var geoAreaInserted = factory.Insert(components, ce);

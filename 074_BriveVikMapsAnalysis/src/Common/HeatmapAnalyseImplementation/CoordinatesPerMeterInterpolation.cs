@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace BriveVik.Maps.Analysis.Common.HeatmapAnalyseImplementation
 {
+    using CoordinatesPerMeter = BriveVik.Projection.DistanceCalculation.CoordinatesPerMeter;
+
     /// <summary>
     /// Interpolates coordinates per metre from the four surrounding raster corners, caching one
     /// lookup per corner until the raster or projection changes.

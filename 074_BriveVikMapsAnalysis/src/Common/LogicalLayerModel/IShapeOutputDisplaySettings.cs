@@ -5,7 +5,7 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
   /// <summary>
   /// Pen and brush for drawing a shape's outline and interior.
   /// </summary>
-  interface IShapeOutputDisplaySettings
+  public interface IShapeOutputDisplaySettings
   {
     Pen Border { get; set; }
     Brush Fill { get; set; }

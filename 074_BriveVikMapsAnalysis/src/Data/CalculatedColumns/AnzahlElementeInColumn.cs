@@ -73,7 +73,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
                 m_layer = value;
                 AttachLayer();
                 LayerChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Layer)));
-                Invalidate();
+                ResetList();
             }
         }
         private void DetachLayer() {
@@ -90,7 +90,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
         /// A physical map change can move or reshape the target areas, so cached counts are
         /// dropped.
         /// </summary>
-        private void pmb_PhysicalMapChanged(object sender, System.EventArgs e) { Invalidate(); }
+        private void pmb_PhysicalMapChanged(object sender, System.EventArgs e) { ResetList(); }
         /// <summary>
         /// Tritt auf, wenn sich die Eigenschaft Layer geändert hat
         /// </summary>
@@ -114,7 +114,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
                 m_analyse = value;
                 AttachAnalyse();
                 AnalyseChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Analyse)));
-                Invalidate();
+                ResetList();
             }
         }
         private void DetachAnalyse() {
@@ -144,13 +144,13 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
             DetachAnalyselayer();
             m_currentAnalyseLayer = m_analyse.AnalyseLayer;
             AttachAnalyselayer();
-            Invalidate();
+            ResetList();
         }
         private void m_currentAnalyseLayer_Changed(object sender, LTComponentChangedEventArgs e) {
             // Only changes whose category has flag 0x20000 set invalidate the cache. All other
             // layer changes leave the counts in place.
             if(((int)e.Category & 0x20000) != 0x20000) return;
-            Invalidate();
+            ResetList();
         }
 
         private List<object> GetCurrentState() {

@@ -138,7 +138,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
             return _ar;
         }
 
-        protected override void Reset()
+        protected internal override void Reset()
         {
             base.Reset();
         }

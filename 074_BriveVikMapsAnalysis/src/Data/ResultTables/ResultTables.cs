@@ -154,7 +154,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables
         /// <summary>
         /// a value indicating whether Identity
         /// </summary>
-        protected override bool HasIdentity
+        protected internal override bool HasIdentity
         {
             get { return true; }
         }

@@ -12,5 +12,9 @@ namespace BriveVik.Maps.Analysis.Layers.PendingUpdateSyncSupport
 		/// Runs a deferred reclassification immediately, so readers see current classes.
 		/// </summary>
 		void ForcePendingUpdateDynamicKlassifizierung();
+		/// <summary>
+		/// Raised when a dynamic reclassification has been deferred.
+		/// </summary>
+		event System.EventHandler UpdateDynamicKlassifizierungPending;
 	}
 }

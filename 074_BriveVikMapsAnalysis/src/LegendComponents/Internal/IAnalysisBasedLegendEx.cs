@@ -3,8 +3,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 	/// <summary>
 	/// Legende, deren Analyse auch gesetzt werden kann.
 	/// </summary>
-	public interface IAnalysisBasedLegendEx
+	public interface IAnalysisBasedLegendEx : IAnalysisBasedLegend
 	{
-		Analysis Analyse { get; set; }
+		new Analysis Analyse { get; set; }
 	}
 }

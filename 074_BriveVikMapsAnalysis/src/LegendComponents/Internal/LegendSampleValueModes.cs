@@ -25,6 +25,14 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
         }
 
         /// <summary>
+        /// The same mode without its Auto flag (the stored values are kept, not recomputed).
+        /// </summary>
+        public static LegendSampleValueModes ToNonAuto(this LegendSampleValueModes lsvm)
+        {
+            return lsvm & ~LegendSampleValueModes.Auto;
+        }
+
+        /// <summary>
         /// Ceck if mode is minavgmax
         /// </summary>
         public static bool IsMinAvgMax(this LegendSampleValueModes lsvm)

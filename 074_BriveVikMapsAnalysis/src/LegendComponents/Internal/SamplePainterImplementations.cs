@@ -8,8 +8,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls;
 
 using LTImage = BriveVik.Common.Graphics.TransparentImage.TransparentImage;
-using LTPointF = BriveVik.Common.Geometry.PointF;
-using LTRectangeF = BriveVik.Common.Geometry.RectangleF;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.Internal {
     public static class SamplePainterImplementations {

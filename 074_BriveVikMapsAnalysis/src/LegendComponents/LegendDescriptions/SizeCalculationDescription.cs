@@ -44,7 +44,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 				// converted back, so the result stays in the context's unit.
 				if (ctx.MelraniaCompatiblePenScaling) // Backwards compatibility
 				{
-					var tmp1 = MetricUnitExtensions.ChangeUnit((float) d, ctx.MetricUnitEx, MetricUnit.px);
+					var tmp1 = MetricUnitExtensions.ChangeUnit((float) d, ctx.MetricUnitEx.ToMetricUnit(), MetricUnit.px);
 					var tmp2 = ctx.CurrentOutputDpI * tmp1;
 					var tmp3 = (float)(tmp2 / ctx.VirtualUnitsPerRealUnit);
 					tmp3 = BriveVik.Maps.Layout.Styles.Scaling.MelraniaCompatiblePenScaling.Scale(
@@ -52,16 +52,16 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 					tmp3 = (float)(tmp3 * ctx.VirtualUnitsPerRealUnit);
 					tmp1 = tmp3 / ctx.CurrentOutputDpI;
 
-					d = MetricUnitExtensions.ChangeUnit(tmp1, MetricUnit.px,  ctx.MetricUnitEx);
+					d = MetricUnitExtensions.ChangeUnit(tmp1, MetricUnit.px,  ctx.MetricUnitEx.ToMetricUnit());
 				}
 
-				sd.Virtual = new MetricFloat((float)d, ctx.MetricUnitEx);
+				sd.Virtual = new MetricFloat((float)d, ctx.MetricUnitEx.ToMetricUnit());
 
 				// Output size is the virtual size divided by the virtual-to-real ratio; e.g. 2 cm
 				// at ratio 2 gives 10 mm.
 				var d2 = d / ctx.VirtualUnitsPerRealUnit;
 				sd.Output = new MetricFloat(
-					MetricUnitExtensions.ChangeUnit((float) d2, ctx.MetricUnitEx, MetricUnit.mm),
+					MetricUnitExtensions.ChangeUnit((float) d2, ctx.MetricUnitEx.ToMetricUnit(), MetricUnit.mm),
 					MetricUnit.mm);
 			}
 			else

@@ -120,7 +120,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
             float res = fMetric * LayoutMetricHelper.GetCoordsPerCm(this);
             // The value is first scaled as if in centimetres and then converted from the set unit
             // for any other metric unit.
-            if(MeasurementUnit != MetricUnitEx.Cm) res = res.ChangeUnit(MeasurementUnit, MetricUnit.Pixel);
+            if(MeasurementUnit != MetricUnitEx.Cm) res = res.ChangeUnit(MeasurementUnit.ToMetricUnit(), MetricUnit.Pixel);
             return res;
         }
 

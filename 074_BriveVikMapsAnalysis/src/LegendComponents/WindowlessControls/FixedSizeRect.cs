@@ -76,7 +76,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
             // centimetre scaling.
             if(MeasurementUnit == MetricUnitEx.Pixel) return InverseCompositeTransform.TransformSize(fMetric);
             float res = fMetric * LayoutMetricHelper.GetCoordsPerCm(this);
-            if(MeasurementUnit != MetricUnitEx.Cm) res = res.ChangeUnit(MeasurementUnit, MetricUnit.Pixel);
+            if(MeasurementUnit != MetricUnitEx.Cm) res = res.ChangeUnit(MeasurementUnit.ToMetricUnit(), MetricUnit.Pixel);
             return res;
         }
 

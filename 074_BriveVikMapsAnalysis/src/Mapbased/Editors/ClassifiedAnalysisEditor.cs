@@ -88,7 +88,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 
 
 		private AnalysisEditor m_implEditor;
-		private List<PageKlassifizierung> m_ppsKlass;
+		protected List<PageKlassifizierung> m_ppsKlass;
 
 		protected override void InitializeAnalysisWithDefaults(IAnalysisEditingController oNav, InitializeAnalysisWithDefaultsReasons reason)
 		{

@@ -21,13 +21,13 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			this.FirstDataColumnIndex = 3;
 		}
 
-		protected override BriveVik.Data.IDataTable TableForInitialization
+		protected override BriveVik.Data.Common.IDataSource TableForInitialization
 		{
 			get
 			{
 				// Initializes from the table carrying the combined pair key instead of the plain
 				// selection.
-				return ((Graphanalyse)m_analysis).Hashing2In1Table;
+				return ((Graphanalyse)m_analysis).AggregatedTable;
 			}
 		}
 

@@ -46,6 +46,9 @@ namespace BriveVik.Maps.Analysis.Mapbased.EinfacheFlaechenfaerbungImpl
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
+		/// <summary>The component the settings refer to (the coloured layer); set by the editor.</summary>
+		public BriveVik.WindowlessComponents.WindowlessComponent ReferenceComponent { get; set; }
+
 		[CategoryRes("Darstellung")]
 		[LTPropertyRes("Flaechenstil", Order = 1)]
 		public AreaStyles Style

@@ -14,7 +14,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
     /// Ready defaults to true. Subclasses that depend on settings override it and call
     /// RaiseReadyStateChanged after changing them.
     /// </summary>
-    public abstract class BaseGeocoder : LTComponent, IGeocoderComponent
+    public abstract class BaseGeocoder : LTComponent, IGeocoderComponent, IGeocoder2
     {
         public BaseGeocoder()
         {
@@ -22,6 +22,21 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
         }
         
         public abstract IGeoCoordinate GetPosition(ITypedList table, object row);
+
+        /// <summary>
+        /// Called before a new run of GetPosition calls: drops what was cached for the previous run.
+        /// </summary>
+        public virtual void StartNewGeocoding()
+        {
+        }
+
+        /// <summary>
+        /// The binding descriptors of the geocoder; empty unless it provides some.
+        /// </summary>
+        System.Collections.Generic.List<BindingDescriptor> IGeocoder2.GetBindingDesriptors()
+        {
+            return GeocoderExtensions.GetBindingDesriptors(this);
+        }
         public virtual bool Ready
         {
             get { return true; }

@@ -11,6 +11,7 @@ using BriveVik.Common.Reflection;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Projection;
+using BriveVik.Maps.Providers;
 
 namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 {
@@ -46,13 +47,13 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
             set { m_geocoderLatLon.ProjectionSettings = value; }
         }
 
-        public override PointF GetPosition(ITypedList table, Object row)
+        public override IGeoCoordinate GetPosition(ITypedList table, Object row)
         {
             // Returns an empty point only when no key field is set either.
             if ((m_FieldLat == null) || (m_FieldLon == null))
             {
                 if (this.m_FieldKey == null)
-                    return PointF.Empty;
+                    return ErrorCoordinate.Instance;
             }
 
             Object lat = table.GetPropertyDescriptor(m_FieldLat).GetValue(row);

@@ -133,6 +133,20 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 
         private static SpatialReference SpatialReferenceLatLonWGS84 = SpatialReference.LatLonWGS84;
 
+        /// <summary>
+        /// Projection of the map the positions are used on. The positions themselves are WGS84 geo
+        /// coordinates that carry their own reference, so it is only kept for the callers.
+        /// </summary>
+        public SpatialReference ProjectionSettings { get; set; }
+
+        /// <summary>
+        /// A new run builds its spatial index afresh.
+        /// </summary>
+        public override void StartNewGeocoding()
+        {
+            InvalidateSpatialIndex();
+        }
+
         public override bool Ready
         {
             get { return base.Ready && m_FieldLat != null && m_FieldLon != null; }

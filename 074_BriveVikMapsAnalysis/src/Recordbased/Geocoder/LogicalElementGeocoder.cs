@@ -131,6 +131,14 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
       return m_elemLast;
     }
 
+    /// <summary>
+    /// A new run looks its layer elements up afresh.
+    /// </summary>
+    public override void StartNewGeocoding()
+    {
+      InvalidateCachedElement();
+    }
+
     private void InvalidateCachedElement()
     {
       m_elemLast = null;

@@ -20,11 +20,20 @@ namespace BriveVik.Common.Printing
 	public class DeviceIndependentPageSettings : System.ICloneable, IXmlSerializable
 	{
 		#region Fields
-		public enum MeasurementUnit { Centimeter, Millimeter, Inches, HundrethInches };
+		public enum MeasurementUnit { Centimeter, Millimeter, Inches, HundrethInches, Inch = Inches, inch = Inches };
 		public const int LeftMargin = 0;
 		public const int TopMargin = 1;
 		public const int RightMargin = 2;
 		public const int BottomMargin = 3;
+
+		/// <summary>Die Indizes in Margins, nach Seite benannt.</summary>
+		public static class Sides
+		{
+			public const int Left = LeftMargin;
+			public const int Top = TopMargin;
+			public const int Right = RightMargin;
+			public const int Bottom = BottomMargin;
+		}
 
 		private MeasurementUnit m_unit;
 		private RectangleF m_physicalOuterBounds = new RectangleF(0, 0, 21, 29.7f);

@@ -93,7 +93,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal {
             var gl = sourceLayer as GeographicLayer;
             if (gl != null) {
                 TraceHelper.Assert(ProjectionComparer.Instance.Equals(gl.LogicalLayer.ProjectionSettings, newLayer.ProjectionSettings));
-                TraceHelper.Assert(Maps.Providers.Comparison.LogicalLayerBaseTypeEqualityComparer.Instance.Equals(gl.LogicalLayer, newLayer) ||
+                TraceHelper.Assert(global::BriveVik.Maps.Providers.Comparison.LogicalLayerBaseTypeEqualityComparer.Instance.Equals(gl.LogicalLayer, newLayer) ||
                                    MelraniaToMapApiCompatibility.IsAllowedReplacementLayerType(gl.LogicalLayer, newLayer, false));
                 gl.SetLogicalLayer(newLayer);
                 // Resets the layer's list after the logical layer has been swapped.
@@ -103,7 +103,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal {
             var ll = sourceLayer as LogicalLayerComponentWrapper;
             if (ll != null) {
                 TraceHelper.Assert(ProjectionComparer.Instance.Equals(ll.LogicalLayer.ProjectionSettings, newLayer.ProjectionSettings));
-                TraceHelper.Assert(Maps.Providers.Comparison.LogicalLayerBaseTypeEqualityComparer.Instance.Equals(ll.LogicalLayer, newLayer) ||
+                TraceHelper.Assert(global::BriveVik.Maps.Providers.Comparison.LogicalLayerBaseTypeEqualityComparer.Instance.Equals(ll.LogicalLayer, newLayer) ||
                                    MelraniaToMapApiCompatibility.IsAllowedReplacementLayerType(ll.LogicalLayer, newLayer, false));
                 ll.LogicalLayer = newLayer;
                 return;

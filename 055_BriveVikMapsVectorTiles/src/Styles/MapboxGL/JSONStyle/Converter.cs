@@ -40,14 +40,14 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle {
         public static float ToPointSize(this double width) {
             // Style sizes are in pixels while fonts take points, so sizes are converted before a
             // font is built.
-            double R = Common.TypeConverter.SizeFloatConverter.ChangeUnit(width, Common.Graphics.Metric.MetricUnit.Pixel, Common.Graphics.Metric.MetricUnit.Point);
+            double R = Common.Graphics.Metric.MetricUnitExtensions.ChangeUnit(width, Common.Graphics.Metric.MetricUnit.Pixel, Common.Graphics.Metric.MetricUnit.Point);
             return (float)R;
         }
 
         public static float FromPointSize(this float width)
             => FromPointSize((double)width);
         public static float FromPointSize(this double width) {
-            double R = Common.TypeConverter.SizeFloatConverter.ChangeUnit(width, Common.Graphics.Metric.MetricUnit.Point, Common.Graphics.Metric.MetricUnit.Pixel);
+            double R = Common.Graphics.Metric.MetricUnitExtensions.ChangeUnit(width, Common.Graphics.Metric.MetricUnit.Point, Common.Graphics.Metric.MetricUnit.Pixel);
             return (float)R;
         }
 

@@ -60,7 +60,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Farboptimierung
 				} else {
 					// Any state other than the two named buttons counts as using the custom colour
 					// list.
-					m_optionen.Typ = FarboptimierungOptionen.Optimierungstyp.FarbsatzVerwenden;
+					m_optionen.Typ = FarboptimierungOptionen.Optimierungstyp.Farbsatz;
 				}
 
 				if(rbFarbsatzOptBalancePriority.Checked) {
@@ -86,7 +86,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Farboptimierung
 					case FarboptimierungOptionen.Optimierungstyp.Bunt:
 						rbBunt.Checked = true;
 						break;
-					case FarboptimierungOptionen.Optimierungstyp.FarbsatzVerwenden:
+					case FarboptimierungOptionen.Optimierungstyp.Farbsatz:
 						rbFarbsatz.Checked = true;
 						break;
 				}

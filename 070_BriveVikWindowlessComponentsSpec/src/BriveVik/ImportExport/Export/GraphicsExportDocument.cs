@@ -19,6 +19,7 @@ using ResourcesWF = BriveVik.WindowlessComponents.Special.ImportExport.Resources
 using BriveVik.Data.Common.Scripting;
 using System.Diagnostics;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.ImportExport.Export
 {

@@ -206,7 +206,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
                     // callers must fully enumerate or dispose the iterator.
                     using (PolyPolygonF poly = l.Shape)
                     using (PolyPolygonF polyTrans = poly.Transform(trans))
-                    using (PolyPolygonF polyTransFixed = polyTrans.Fix(PolygonFixFlags.All))
+                    using (PolyPolygonF polyTransFixed = polyTrans.Fix())
                     {
                         if (normalizeOrientation)
                         {

@@ -498,7 +498,7 @@ public class LegendEntryListBuilder
 
     private void ApplyPaddingRight()
     {
-        foreach (var co in Legende.Columns)
+        foreach (GridColumn co in Legende.Columns)
         {
             // Padding is half the font size, e.g. 5 units at 10pt.
             co.PaddingRight = Legende.Font.Size / 2;

@@ -176,7 +176,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands
 					}
 					else
 					{
-						getTileUrlScheme = OGCToLtConverter.GetLtFormattedUrl(layer);
+						getTileUrlScheme = OGCToLtConverter.GetLtFormattedUrl(layer, null);
 					}
 					if(!string.IsNullOrEmpty(getTileUrlScheme))
 					{

@@ -252,7 +252,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
         {
             var objValue = objValues[valueIndex];
             var dv = NumericSimulation.ForceToDouble(objValue, dataType);
-            if (!IsFinite(dv))
+            if (double.IsNaN(dv) || double.IsInfinity(dv))
                 return;
             if (dv > dMax)
             {

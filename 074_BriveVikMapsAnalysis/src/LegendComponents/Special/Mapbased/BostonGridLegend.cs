@@ -339,7 +339,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             get
             {
                 // Null when no matrix exists.
-                return BostonGridMatrixElement?.BelegungLabel;
+                return BostonGridMatrixElement?.BoxLabel;
             }
            
             set
@@ -347,7 +347,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 				if (object.Equals(this.BelegungLabel, value)) return;
 				RaisePropertyChanged( "BelegungLabel", this.BelegungLabel, value );
                 if( BostonGridMatrixElement != null )
-                    BostonGridMatrixElement.BelegungLabel = value;
+                    BostonGridMatrixElement.BoxLabel = value;
                 Rebuild();
             }
         }

@@ -384,7 +384,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI
         private void btnShowMatchDetails_Click(object sender, EventArgs e)
         {
             var dlg = new MatchViewDialog();
-            dlg.Layer = Layer;
+            dlg.Struktur = Layer?.LogicalLayer as BriveVik.Maps.Providers.IGeographicStructure;
             dlg.Table = TabelAsIDataSource;
             dlg.ColumnName = MatchColumn.Name;
             dlg.VisibleAreasOnly = matchStatistik1.VisibleAreasOnly;

@@ -44,7 +44,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocat
             if (pagePlatzierung != null)
             {
                 // Placement is only offered when moving forward with territory data chosen.
-                pagePlatzierung.Skip = (ThisStructureCreationInfo.DistrictDataDataSource == null || m != ExitPageModes.NextPage);
+                pagePlatzierung.Skip = (ThisStructureCreationInfo.DistrictDataDataSource == null || m != ExitPageModes.Next);
                 bShouldUpdateNextPage |= pagePlatzierung.Skip;
             }
 

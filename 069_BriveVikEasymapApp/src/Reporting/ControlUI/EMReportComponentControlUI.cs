@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Controls.Wizard;
+using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.Reporting.IterationController;
+using BriveVik.Easymap.App.Reporting.UI;
+using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
+using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
+
+namespace BriveVik.Easymap.App.Reporting.ControlUI
+{
+	/// <summary>
+	/// Control UI of a report (EMReportComponent, held by the document's ReportsManager): edits the
+	/// report in a wizard with the pages of its iteration controller. An edit (wizard or property
+	/// pages, BeginEditReport...EndEditReport) is one undo step.
+	/// </summary>
+	public class EMReportComponentControlUI : BaseControlUI
+	{
+		/// <summary>
+		/// Arguments of an edit: UseWizard shows the pages one after the other (new report),
+		/// otherwise as tabs; Result tells whether the edit was confirmed.
+		/// </summary>
+		public class ReportEditEventArgs : EventArgs
+		{
+			public bool UseWizard { get; set; }
+
+			public bool Result { get; set; }
+		}
+
+		private readonly Dictionary<EMReportComponent, int> m_EditCounts = new Dictionary<EMReportComponent, int>();
+
+		public EMReportComponentControlUI()
+		{
+		}
+
+		/// <summary>
+		/// Reports are found in the document's ReportsManager.
+		/// </summary>
+		protected override ILTContainer ComponentSearchRoot
+		{
+			get
+			{
+				ThrowIfDocumentNull();
+				return Document.ReportsManager;
+			}
+		}
+
+		private EMReportComponent Report => Control as EMReportComponent;
+
+		/// <summary>
+		/// Starts an edit of the report: the changes up to EndEditReport form one undo step.
+		/// Nested calls for the same report are counted.
+		/// </summary>
+		public void BeginEditReport(EMReportComponent report)
+		{
+			if (report == null || Document == null)
+			{
+				return;
+			}
+			int count;
+			m_EditCounts.TryGetValue(report, out count);
+			m_EditCounts[report] = count + 1;
+			if (count == 0)
+			{
+				Document.UndoManager.BeginContainer(string.Format("Report \"{0}\" bearbeiten", report.Caption));
+			}
+		}
+
+		/// <summary>
+		/// Ends the edit begun by BeginEditReport; the outermost call closes the undo step and
+		/// reports the document as changed.
+		/// </summary>
+		public void EndEditReport(EMReportComponent report)
+		{
+			int count;
+			if (report == null || Document == null || !m_EditCounts.TryGetValue(report, out count))
+			{
+				return;
+			}
+			if (count > 1)
+			{
+				m_EditCounts[report] = count - 1;
+				return;
+			}
+			m_EditCounts.Remove(report);
+			Document.UndoManager.EndContainer();
+			Document.FireDocumentChanged();
+		}
+
+		/// <summary>
+		/// Shows the report's settings (the pages of its iteration controller; they apply their
+		/// settings on OK). e may be a ReportEditEventArgs, which receives the result.
+		/// </summary>
+		public async Task DoEditAsync(object src, EventArgs e)
+		{
+			await Task.Yield();
+
+			EMReportComponent report = Report;
+			ReportEditEventArgs args = e as ReportEditEventArgs;
+			if (report == null || Document == null)
+			{
+				if (args != null)
+				{
+					args.Result = false;
+				}
+				return;
+			}
+
+			if (report.IterationController == null)
+			{
+				report.IterationController = new EMInseldarstellungIterationController();
+			}
+
+			bool result = false;
+			BeginEditReport(report);
+			try
+			{
+				using (WizardDialog wizard = new WizardDialog())
+				{
+					wizard.WizardMode = (args != null && args.UseWizard) ? WizardModes.Wizard : WizardModes.Tabbed;
+					wizard.Caption = report.Caption;
+					wizard.Title = report.Caption;
+					foreach (WizardPage page in CreatePages(report))
+					{
+						IReportPage reportPage = page as IReportPage;
+						if (reportPage != null)
+						{
+							reportPage.Document = Document;
+							reportPage.Report = report;
+						}
+						wizard.Pages.Add(page);
+					}
+					IWin32Window owner = src as IWin32Window ?? Document.Form;
+					result = wizard.ShowDialog(owner) == DialogResult.OK;
+				}
+			}
+			finally
+			{
+				EndEditReport(report);
+			}
+			if (args != null)
+			{
+				args.Result = result;
+			}
+		}
+
+		/// <summary>
+		/// The settings pages for the report's kind of iteration.
+		/// </summary>
+		private static IEnumerable<WizardPage> CreatePages(EMReportComponent report)
+		{
+			IIterationController ic = report.IterationController;
+			if (ic is EMCombinedIterationController)
+			{
+				yield return new PageCombinedIterationController();
+			}
+			else if (ic is DataFilterIterationController)
+			{
+				yield return new PageDataFilterIterationController();
+			}
+			else if (ic is ColumnIterationController)
+			{
+				yield return new PageColumnIterationControllerAnalysenUmstellen();
+			}
+			else
+			{
+				yield return new PageInseldarstellungIterationController();
+				yield return new PageInseldarstellungIterationControllerDataSettings();
+			}
+		}
+	}
+}
