@@ -569,7 +569,9 @@ namespace BriveVik.Drawing
 		public enum AutoInvertOptions
 		{
 			Default,		//! Invert based on back color - default operation
-			OnlyIfMandatory	//! Only inverts under the condition described in AutoInvert(Color) - contrast check
+			OnlyIfMandatory,	//! Only inverts under the condition described in AutoInvert(Color) - contrast check
+			KeepHue = OnlyIfMandatory,	//! the contrast check inverts the brightness only, so the hue stays
+			DontTryAlpha = Default
 		}
 
 		/// <summary>

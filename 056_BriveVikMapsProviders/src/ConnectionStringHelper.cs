@@ -91,7 +91,7 @@ namespace BriveVik.Maps.Providers
         /// </summary>
         /// <param name="connectionString">The connection string.</param>
         /// <returns></returns>
-        public static string GetDisplayFileName(string connectionString)
+        public static string GetDisplayFileName(this string connectionString)
         {
             var b = new StringBuilder();
             // A combined connection string may hold several entries; each one's DSN is joined with

@@ -14,6 +14,8 @@ namespace BriveVik.Maps.Providers
         Proj4 = ProjWkt,
         Proj4Str = ProjWkt,
         Proj4_Legacy = ProjWkt,
-        ProjectionSettingsFor_FormProjectionSettings = ProjWkt
+        ProjectionSettingsFor_FormProjectionSettings = ProjWkt,
+        // The program's own older form, the semicolon-separated string.
+        LTStyle = SemicolonSeparated
     }
 }

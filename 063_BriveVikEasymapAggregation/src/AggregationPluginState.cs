@@ -13,7 +13,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Resources;
+using static BriveVik.Common.Resources;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.Aggregation.Assignment;

@@ -5,6 +5,7 @@
 
 using System.Collections.Generic;
 using System.Linq;
+using BriveVik.Easymap.App.Reporting;
 
 namespace BriveVik.Easymap.Publisher
 {

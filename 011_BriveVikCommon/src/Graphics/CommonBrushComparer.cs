@@ -16,6 +16,23 @@ namespace BriveVik.Common.Graphics
 		public static CommonBrushComparer Instance = new CommonBrushComparer();
 
 		/// <summary>
+		/// Also tells apart gradient and texture brushes that differ only in their placement
+		/// (transform), for output that draws with the brushes as they are.
+		/// </summary>
+		public static CommonBrushComparer InstanceRespectOutputDependentSettings = new CommonBrushComparer() { RespectOutputDependentSettings = true };
+
+		public bool RespectOutputDependentSettings { get; protected set; }
+
+		static int CmpMatrix(Drawing.Drawing2D.Matrix m1, Drawing.Drawing2D.Matrix m2)
+		{
+			if (m1 == null || m2 == null) return (m1 == null).CompareTo(m2 == null);
+			float[] e1 = m1.Elements, e2 = m2.Elements;
+			for (int i = 0; i < e1.Length; i++)
+				if (e1[i] != e2[i]) return e1[i].CompareTo(e2[i]);
+			return 0;
+		}
+
+		/// <summary>
 		/// Perceptual colour order: hue, then brightness, saturation and alpha, with the ARGB value
 		/// as the final tie-breaker so distinct colours never compare equal.
 		/// </summary>
@@ -91,6 +108,8 @@ namespace BriveVik.Common.Graphics
 				// transforms with the same angle compare equal.
 				if (!object.Equals(lgb1.Transform, lgb2.Transform))
 				{
+					if (RespectOutputDependentSettings && CmpMatrix(lgb1.Transform, lgb2.Transform) != 0)
+						return CmpMatrix(lgb1.Transform, lgb2.Transform);
 					float f1 = CommonBrush.GetLinearGradientBrushAngle(lgb1);
 					float f2 = CommonBrush.GetLinearGradientBrushAngle(lgb2);
 					if (f1 != f2)

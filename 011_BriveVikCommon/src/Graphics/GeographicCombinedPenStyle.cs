@@ -12,6 +12,11 @@ namespace BriveVik.Common.Graphics {
         Highway = 100,
         Street = 101,
         Railway = 102,
+
+        // The combined styles under their generic names: 4 and 5 combined, 6 combined and dashed.
+        Custom4 = Highway,
+        Custom5 = Street,
+        Custom6 = Railway,
     }
 
     public interface IGeographicCombinedPenStyleProvider {

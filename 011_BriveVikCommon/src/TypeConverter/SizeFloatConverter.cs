@@ -276,6 +276,12 @@ namespace BriveVik.Common.TypeConverter
 
         public int AdditionalDigits { get; set; }
 
+        /// <summary>
+        /// A fixed number of decimal places for the shown value; null shows as many as the unit and
+        /// the value need.
+        /// </summary>
+        public int? FixedDigits { get; set; }
+
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
             if (value == null || value.GetType() != typeof(float) && value.GetType() != typeof(double))
@@ -305,6 +311,8 @@ namespace BriveVik.Common.TypeConverter
             // Keeps AdditionalDigits significant places after the leading digit. Example: 0.0123
             // gives exponent ≈ -1.9, so (int)(1.9 + 2) = 3 digits.
             digits = Math.Max(digits, (int)(-exponent + AdditionalDigits));
+            if (FixedDigits.HasValue)
+                digits = FixedDigits.Value;
 
             string sNumerical = user.ToString("F" + digits); // F = Fix - auf 2 Nachkommastellen auf und abgerundet // n = number = 1000er
 

@@ -126,7 +126,7 @@ namespace CYRINO.Easymap.Tours.Commands
                 res = DialogResult.None;
                 //run with progress
                 var prgTitle = string.Format(Properties.Resources.prgTitle, this.ModeTitle);
-                if (executeArgs.AllowUI())
+                if (executeArgs.AllowUI)
                 {
                     var prgForm = new AsyncProgressDialog(prgTitle,
                         (parentWindow, op) => RunTourPlan(parentWindow, op, worker), new CancellationTokenSource());
@@ -145,7 +145,7 @@ namespace CYRINO.Easymap.Tours.Commands
                 }
                 if (res == DialogResult.OK)
                 {
-                    if (worker.Warnings.Count > 0 && executeArgs.AllowUI())
+                    if (worker.Warnings.Count > 0 && executeArgs.AllowUI)
                     {
                         pageWarnings warnings = new pageWarnings();
                         warnings.TourPlanWorker = worker;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using BriveVik.Data.Common.Scripting;
 using DayOfWeek = System.DayOfWeek;
 using CYRINO.Easymap.Tours.Data;
-using BriveVik.Data.Common.Filtering;
 using BriveVik.Data.Common.Specialized;
 
 namespace CYRINO.Easymap.Tours.Internal

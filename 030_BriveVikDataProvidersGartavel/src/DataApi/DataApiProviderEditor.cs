@@ -6,7 +6,6 @@ using BriveVik.Data.Providers.UI.WinformsPropertyEditors;
 using System;
 using System.Collections.Generic;
 using BriveVik.Data.Providers.Gartavel.Properties;
-using BriveVik.Data.Providers.UI.WinformsPropertyEditors.PropertyGrid;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Services;
 

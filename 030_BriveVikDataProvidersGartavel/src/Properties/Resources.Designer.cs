@@ -64,6 +64,8 @@ namespace BriveVik.Data.Providers.Gartavel.Properties
 		internal static string OData1 => ResourceManager.GetString("OData1", resourceCulture);
 		internal static string Primaerschlüssel => ResourceManager.GetString("Primaerschlüssel", resourceCulture);
 		internal static string Rows => ResourceManager.GetString("Rows", resourceCulture);
+		internal static string SavedQueries => ResourceManager.GetString("SavedQueries", resourceCulture);
+		internal static string Columns => ResourceManager.GetString("Columns", resourceCulture);
 		internal static string SelectionID => ResourceManager.GetString("SelectionID", resourceCulture);
 		internal static string Waiting => ResourceManager.GetString("Waiting", resourceCulture);
 		internal static string WarningCredits => ResourceManager.GetString("WarningCredits", resourceCulture);

@@ -28,6 +28,10 @@ namespace BriveVik.Easymap.Controls.GridControl
     using BriveVik.Data.FormatSettings;
     using BriveVik.Common.Graphics;
     using BriveVik.Drawing;
+    using Color = System.Drawing.Color;
+    using Font = System.Drawing.Font;
+    using Point = System.Drawing.Point;
+    using SizeF = System.Drawing.SizeF;
 
     using BriveVik.Charts;
 

@@ -6,6 +6,7 @@ using BriveVik.Common.UIElements;
 using BriveVik.Common.Controls.TreeViews;
 using BriveVik.Common.Graphics.BitmapHelper;
 using BriveVik.Common.Logging;
+using BriveVik.Drawing.Winforms;
 namespace BriveVik.Easymap.Controls.TreeNodeExplorer
 {
     /// <summary>
@@ -246,7 +247,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
                 return null;
 
             TypeDescription td = UITypeDescriptor.Default.GetTypeDescription(m_comp,
-                typeof(ILTComponent), new Size(), false);
+                typeof(ILTComponent), new BriveVik.Drawing.Size(), false);
             if (td == null)
                 return null;
             else
@@ -263,18 +264,18 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
             // The icon is cached until an Icon change clears m_cachedIcon.
             if (m_cachedIcon != null)
                 return m_cachedIcon;
-            Color save1, save2;
+            BriveVik.Drawing.Color save1, save2;
             // The shared BitmapHelper colours are set to the tree background only while the
             // description is built, and the finally block puts them back even if that fails.
             save1 = BitmapHelper.EnlargedBitmapColor1;
             save2 = BitmapHelper.EnlargedBitmapColor2;
-            BitmapHelper.EnlargedBitmapColor1 = this.TreeView.BackColor;
-            BitmapHelper.EnlargedBitmapColor2 = this.TreeView.BackColor;
+            BitmapHelper.EnlargedBitmapColor1 = this.TreeView.BackColor.FromGDI();
+            BitmapHelper.EnlargedBitmapColor2 = this.TreeView.BackColor.FromGDI();
             TypeDescription td = null;
             try
             {
                 td = UITypeDescriptor.Default.GetTypeDescription(this.m_comp,
-                    typeof(ILTComponent), new Size(), false);
+                    typeof(ILTComponent), new BriveVik.Drawing.Size(), false);
             }
             finally
             {

@@ -231,6 +231,35 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 
         public string LayerCaption { get; private set; }
 
+        /// <summary>
+        /// With createTemp the provider is opened anew (the cache is ignored) and the fresh settings
+        /// are returned as a temporary object: the layer keeps its connection string, caption and
+        /// cached settings. Without createTemp this is GetWmtsSettings(forceRefresh).
+        /// </summary>
+        public BriveVik.Maps.Providers.OgcApi.PhysicalMap.WmtsSettings GetWmtsSettings(bool createTemp, bool forceRefresh = false)
+        {
+            if (!createTemp)
+            {
+                return GetWmtsSettings(forceRefresh);
+            }
+
+            var cachedSettings = WmtsSettings;
+            var connectionString = ConnectionString;
+            var layerCaption = LayerCaption;
+            WmtsSettings = null;
+            try
+            {
+                return GetWmtsSettings(forceRefresh);
+            }
+            finally
+            {
+                // The setter clears the cache, so the cached settings are put back after it.
+                ConnectionString = connectionString;
+                WmtsSettings = cachedSettings;
+                LayerCaption = layerCaption;
+            }
+        }
+
         #region ReadXml and WriteXml
 
         public override void ReadXml(XmlReader reader)

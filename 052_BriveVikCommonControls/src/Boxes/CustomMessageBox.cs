@@ -28,6 +28,7 @@ namespace BriveVik.Common.Controls.Boxes
 		private string m_HelpFilePath;
 		private HelpNavigator m_HelpNavigator = HelpNavigator.Topic;
 		private object m_HelpParam;
+		private bool m_DisplayDontShowAgain;
 
 		public CustomMessageBox()
 		{
@@ -78,6 +79,9 @@ namespace BriveVik.Common.Controls.Boxes
 			box.Text = caption ?? string.Empty;
 			Label label = new Label { Text = text ?? string.Empty, AutoSize = false, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft };
 			box.SetContent(label);
+			// The box grows with the text: lines wrap at about 400 pixels.
+			Size textSize = TextRenderer.MeasureText(label.Text, label.Font, new Size(400, 0), TextFormatFlags.WordBreak);
+			box.ClientSize = new Size(Math.Max(300, textSize.Width + 80), Math.Max(120, textSize.Height + 90));
 			box.SetButtons(buttons);
 			box.IconType = icon;
 			box.DefaultButton = defaultButton;
@@ -96,8 +100,12 @@ namespace BriveVik.Common.Controls.Boxes
 		/// </summary>
 		public bool DisplayDontShowAgain
 		{
-			get { return m_DontShowAgain.Visible; }
-			set { m_DontShowAgain.Visible = value; }
+			get { return m_DisplayDontShowAgain; }
+			set
+			{
+				m_DisplayDontShowAgain = value;
+				m_DontShowAgain.Visible = value;
+			}
 		}
 
 		/// <summary>

@@ -35,6 +35,17 @@ namespace BriveVik.Common.Controls.Boxes
 			set { Text = value; }
 		}
 
+		/// <summary>
+		/// Space in pixels left of the caption.
+		/// </summary>
+		[DefaultValue(0)]
+		public int TextLeftSpace
+		{
+			get { return m_textLeftSpace; }
+			set { m_textLeftSpace = value; Invalidate(); }
+		}
+		private int m_textLeftSpace;
+
 		protected override void OnTextChanged(EventArgs e)
 		{
 			base.OnTextChanged(e);
@@ -57,9 +68,9 @@ namespace BriveVik.Common.Controls.Boxes
 			if (!string.IsNullOrEmpty(Text))
 			{
 				Size ts = TextRenderer.MeasureText(e.Graphics, Text, Font, r.Size, TextFormatFlags.NoPadding | TextFormatFlags.SingleLine);
-				TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(r.Left, r.Top, ts.Width, r.Height),
+				TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(r.Left + m_textLeftSpace, r.Top, ts.Width, r.Height),
 					Enabled ? ForeColor : SystemColors.GrayText, TextFormatFlags.NoPadding | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter);
-				x += ts.Width + 4;
+				x += m_textLeftSpace + ts.Width + 4;
 			}
 			if (x < r.Right)
 			{

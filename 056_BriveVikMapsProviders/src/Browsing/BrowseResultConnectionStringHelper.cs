@@ -14,7 +14,7 @@ namespace BriveVik.Maps.Providers.Browsing
         /// </summary>
         /// <param name="connectionString">The <see cref="BrowseResult.connectionString"/></param>
         /// <returns>A list of all nested connection strings including the global properties</returns>
-        public static List<(ArgumentString Connection, ArgumentDictionary Arguments)> ExtractConnectionStrings(string connectionString)
+        public static List<(ArgumentString Connection, ArgumentDictionary Arguments)> ExtractConnectionStrings(this string connectionString)
         {
             ArgumentDictionary cb = ConnectionStringParser.Parse(connectionString);
 

@@ -19,6 +19,14 @@ namespace BriveVik.Maps.Providers.Masks
            return m.GetTransformedInstance(tt, newProjectionSettings);
         }
 
+        /// <summary>
+        /// Applies the matrix and keeps the mask's spatial reference.
+        /// </summary>
+        public static IMask GetTransformedInstance(this IMask m, Matrix trans)
+        {
+            return m.GetTransformedInstance(trans, m.ProjectionSettings);
+        }
+
         public static IMask GetProjectedInstance(this IMask m, SpatialReference newProjectionSettings)
         {
             // A null target projection throws.

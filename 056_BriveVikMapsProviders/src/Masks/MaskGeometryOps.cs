@@ -76,7 +76,7 @@ namespace BriveVik.Maps.Providers.Masks
 		/// <summary>
 		/// Returns the mask polygon itself, or null for no mask.
 		/// </summary>
-		public static BriveVik.Geometry.PolyPolygonF ToPolyPolygon(IMask m)
+		public static BriveVik.Geometry.PolyPolygonF ToPolyPolygon(this IMask m)
 		{
 			if (m == null)
 			{

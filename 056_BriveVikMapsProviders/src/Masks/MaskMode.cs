@@ -11,6 +11,21 @@ namespace BriveVik.Maps.Providers.Masks
         Default,
 
         [Description("Das Objekt definiert selbst keine Maske, sondern übernimmt die Maske des übergeordneten Objekts")]
-        Inherited
+        Inherited,
+
+        /// <summary>Eigene Maske (= Default).</summary>
+        Own = Default,
+        Self = Default,
+        /// <summary>Abweichende, eigene Maske; ohne Maske wird nichts maskiert (= Default).</summary>
+        Exclude = Default,
+        Hide = Default,
+        Overlays = Default,
+
+        /// <summary>Maske des übergeordneten Objekts (= Inherited).</summary>
+        FollowParent = Inherited,
+        Inherit = Inherited,
+        Normal = Inherited,
+        Underys = Inherited,
+        Add = Inherited
     }
 }

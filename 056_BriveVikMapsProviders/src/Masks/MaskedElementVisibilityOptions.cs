@@ -37,5 +37,13 @@ namespace BriveVik.Maps.Providers.Masks
         /// Festlegung nach Rangordnung der Ableitung.
         /// </summary>
         Default = ShowIfOriginalMidpointVisible | ShowIfCurrentMidpointVisible | NeverShowIfEmptyPoint,
+
+        // Names of the newer callers for the single checks above; the three together are Default.
+        /// <summary>Der (neue) Punkt muss in der Maske liegen (= ShowIfCurrentMidpointVisible).</summary>
+        RequirePointsAcuteAngledToWindowAxisVisible = ShowIfCurrentMidpointVisible,
+        /// <summary>Der ursprüngliche Punkt muss in der Maske liegen (= ShowIfOriginalMidpointVisible).</summary>
+        RequirePointsObtuseAngledToWindowAxisVisible = ShowIfOriginalMidpointVisible,
+        /// <summary>Leere Punkte zählen nicht als sichtbar (= NeverShowIfEmptyPoint).</summary>
+        RequirePointsSideToWindowAxisVisible = NeverShowIfEmptyPoint,
     }
 }

@@ -26,6 +26,13 @@ namespace BriveVik.Maps.Providers.Masks
 			m_htProj = null;
 		}
 
+		/// <summary>
+		/// Mask without spatial reference (e.g. in screen coordinates).
+		/// </summary>
+		public SimpleMask(PolyPolygonF mask) : this(mask, null)
+		{
+		}
+
 		public SimpleMask(PolyPolygonF mask, SpatialReference ht)
 		{
 			m_mask = mask;

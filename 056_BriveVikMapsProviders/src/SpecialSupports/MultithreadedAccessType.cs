@@ -6,6 +6,8 @@ namespace BriveVik.Maps.Providers.SpecialSupports
     public enum MultithreadedAccessType
     {
         None,
-        GetElement
+        GetElement,
+        /// <summary>Reading the polygons of the areas (e.g. GetAreaFPolygon).</summary>
+        PolygonAccess
     }
 }

@@ -28,6 +28,14 @@ namespace BriveVik.Maps.Providers.SpecialSupports
 	public class PickArgs
 	{
 		/// <summary>
+		/// Point and styling context only: no measurement graphics source, no tolerance.
+		/// </summary>
+		public PickArgs(PointF fpt, BriveVik.Maps.Layout.Styles.IStylingContext displayContext)
+			: this(fpt, displayContext, null, 0.0f, false)
+		{
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="PickArgs"/> class.
 		/// </summary>
 		/// <param name="fpt">The fpt.</param>

@@ -7,7 +7,7 @@ using System.Xml;
 using BriveVik.Common.Comparison;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.ComponentModel.ReadyStatePattern;
-using BriveVik.Common.Deferrer;
+using static BriveVik.Common.Deferrer;
 using BriveVik.Common.EventHandlers;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common.Interfaces;
@@ -1112,7 +1112,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
             CheckDeleted();
             // Simulated changes leave the cached synchronization state alone, because nothing is
             // actually written.
-            if (!e.IsSimulation)
+            if (!e.IsForPretestOnly)
                 SetSynchronizationInvalid();
             if (Suspended)
                 return;
@@ -1169,7 +1169,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
 
             // The check runs in the Before handler too. A simulation still goes through the same
             // failure reporting, but no key is rewritten.
-            if (e.IsSimulation)
+            if (e.IsForPretestOnly)
                 return;
 
             // Suspend is called before the key is renamed. Renaming fires

@@ -21,7 +21,7 @@ using BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.Easymap.Aggregation.Factories.Bindings;
-using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls.LayerPyramide;
+using static BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls.LayerPyramide;
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Maps.Providers;

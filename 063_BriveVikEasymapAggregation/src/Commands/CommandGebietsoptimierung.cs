@@ -25,7 +25,7 @@ using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.Aggregation.UI.Optimierungswizard;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.Algorithms;
-using BriveVik.Maps.Aggregation.Algorithms.Optimierungsoptionen;
+using static BriveVik.Maps.Aggregation.Algorithms.Optimierungsoptionen;
 using BriveVik.Maps.Aggregation.Layer;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;

@@ -285,5 +285,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string CommandZuordnungLadenDesc => "Zuordnung laden...";
         internal static string ZuordnungLaden => "Zuordnung Laden";
         internal static string CommandSwitchPlanungsmodusDesc => "Planungsmodus";
+        internal static string CommandUnterdistrikteErzeugenDesc => "Unterdistrikte erzeugen...";
+        internal static string AnzahlNeueDistrikte => "Anzahl:";
     }
 }

@@ -517,6 +517,24 @@ namespace BriveVik.Easymap.Aggregation.Factories
         }
 
         /// <summary>
+        /// Erzeugt (bzw. erweitert) die Basisdatentabelle der Grundebene der neuen Strukturen, mit den Zuordnungen der
+        /// erzeugten Strukturen. Nichts geschieht, wenn keine Tabellen gewünscht sind.
+        /// </summary>
+        private void AddViews(StructureCommonCreationInfo commonCreationInfo, List<AggregationStructureComponent> createdComponents)
+        {
+            if (commonCreationInfo == null || !commonCreationInfo.CreateViews || createdComponents == null || createdComponents.Count == 0)
+            {
+                return;
+            }
+            IGeographicStructure gs = commonCreationInfo.RootStructure ?? createdComponents[0].BaseLayer;
+            if (gs == null)
+            {
+                return;
+            }
+            this.AddView(commonCreationInfo, gs, ast => createdComponents.Any(c => ReferenceEquals(c, ast)));
+        }
+
+        /// <summary>
         /// Zugehörige Basisdatentabelle erzeugen und ggf. Zusatzdaten und Zuordnungsinfos einfügen.
         /// </summary>
         /// <param name="commonCreationInfo">Die Struktur-Erzeugungsinfo</param>

@@ -33,6 +33,45 @@ namespace BriveVik.Easymap.App.CalculatedData
     }
 
     /// <summary>
+    /// Lookup column of an Easymap table: takes values from another table of the same document, the
+    /// foreign table being found by <see cref="ReferenceColumn.ForeignTableName"/>.
+    /// </summary>
+    public class EMReferenceColumn : BriveVik.Data.Common.Columns.Reference.ReferenceColumn
+    {
+        public EMReferenceColumn()
+        {
+        }
+
+        public EMReferenceColumn(DataSourceBase dataSource)
+            : base(dataSource)
+        {
+        }
+
+        public EMReferenceColumn(string columnCaption)
+            : base(columnCaption)
+        {
+        }
+
+        /// <summary>
+        /// The table named <see cref="ReferenceColumn.ForeignTableName"/> in the document of this
+        /// column's table; null outside a document or if there is no such table.
+        /// </summary>
+        protected override System.ComponentModel.IBindingList FindForeignDataSource()
+        {
+            if (string.IsNullOrEmpty(ForeignTableName))
+                return null;
+            var dmp = DataSource as BriveVik.Easymap.App.DataManager.IDataManagerProperty;
+            var doc = dmp?.DataManager?.Document;
+            if (doc == null)
+                return null;
+            var found = doc.FindNamedObject(ForeignTableName);
+            if (found == null)
+                return null;
+            return System.ExtensionMethods_Data_Common.ToDataSource(found);
+        }
+    }
+
+    /// <summary>
     /// Lookup column whose XML stores its settings under its own attribute names; for example the
     /// local key is read from "LookupColumn".
     /// </summary>

@@ -117,12 +117,12 @@ namespace BriveVik.Easymap.App.DataManager
 		}
 
 		/// <summary>
-		/// Links each table of the view's tree to the view (DataSourceToViewBinder) and drops the
-		/// links of tables the view no longer reads.
+		/// Links each table of the view's tree to the view (DataSourceToViewBinder) in the document
+		/// (null: the view manager's) and drops the links of tables the view no longer reads.
 		/// </summary>
-		internal void UpdateSourceItemBindings()
+		public void UpdateEMViewBindings(EMDocument document)
 		{
-			EMDocument doc = m_ViewManager == null ? null : m_ViewManager.Document;
+			EMDocument doc = document ?? (m_ViewManager == null ? null : m_ViewManager.Document);
 			if (doc == null || doc.DataBindingManager == null)
 			{
 				return;
@@ -204,7 +204,7 @@ namespace BriveVik.Easymap.App.DataManager
 			{
 				InternalResetFilteredView();
 				Reset();
-				UpdateSourceItemBindings();
+				UpdateEMViewBindings(document);
 				if (m_ViewManager != null)
 				{
 					m_ViewManager.UpdateDatabindings(this);

@@ -120,7 +120,7 @@ namespace BriveVik.Easymap.App.Doc
                 view.ViewManager = doc.ViewManager;
             }
             doc.ViewManager.Views.Add(view);
-            view.UpdateSourceItemBindings();
+            view.UpdateEMViewBindings(doc);
             AddCreateUndo(doc, view, doc.ViewManager);
             doc.FireDocumentChanged();
 

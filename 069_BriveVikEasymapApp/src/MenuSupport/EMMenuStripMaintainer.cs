@@ -6,7 +6,6 @@ using BriveVik.Easymap.App.Printing;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.Winforms.ComponentModel;
-using BriveVik.Easymap.App.Application;
 using System.Windows.Forms;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 using MenuItem = System.Windows.Forms.MenuItem;

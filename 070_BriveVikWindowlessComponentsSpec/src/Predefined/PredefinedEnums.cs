@@ -29,7 +29,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
     {
         FitViewport = 0,
         ScaleVieport = 1,
-        LeaveViewport = 2
+        LeaveViewport = 2,
+
+        // Other names the callers use for the values above.
+        Auto = FitViewport,
+        AlignToParent = FitViewport,
+        MaintainProportions = ScaleVieport,
+        Clip = LeaveViewport
     }
 
     /// <summary>
@@ -51,6 +57,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         /// <summary>
         /// The value 64 is far from the other modes.
         /// </summary>
-        ChildResizeProportional = 64
+        ChildResizeProportional = 64,
+
+        // Other names the callers use for the values above.
+        None = NoChildResizeTopLeftAnchor,
+        DoNotResize = UseParentPartialArea,
+        LayerAllowed = UseParentPartialArea,
+        HorizontalResize = ChildResizeProportional,
+        VerticalResize = ChildResizeProportional
     }
 }

@@ -5,6 +5,7 @@ namespace BriveVik.Common.Graphics.Text {
     public enum TextEffect {
         None,
         Halo,
-        Shadow
+        Shadow,
+        Border
     }
 }

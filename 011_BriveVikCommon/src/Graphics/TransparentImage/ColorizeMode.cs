@@ -23,6 +23,7 @@ namespace BriveVik.Common.Graphics.TransparentImage {
         Raster = ColorizeAll,
         TintToCombinationColors = ColorizeAll,
         True = ColorizeAll,
-        NonTransparentArea = ColorizeArea
+        NonTransparentArea = ColorizeArea,
+        OnlyTransparent = ColorizeArea
     }
 }

@@ -200,7 +200,7 @@ namespace BriveVik.Data.Providers.Gartavel.B2BSelect.Commands
 			frm.ShowInTaskbar = false;
 			var bmp = XamlImageCache.Instance.GetBitmap(GetXamlImageContent(), new BriveVik.Drawing.Size(16, 16), BriveVik.Drawing.Color.White);
 			if (bmp != null)
-				frm.Icon = bmp.ToIcon().ToGDI();
+				frm.Icon = BitmapHelper.ToIcon(bmp).ToGDI();
 			frm.DialogResult = DialogResult.Cancel;
 			frm.Text = SolidCaption;
 			Control control = parentWindow as Control;

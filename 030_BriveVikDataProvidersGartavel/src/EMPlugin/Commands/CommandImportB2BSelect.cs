@@ -1,4 +1,5 @@
 using BriveVik.B2BSelect.Models;
+using BriveVik.Common.CommandSupport;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.Internal.Views;
 using BriveVik.Easymap.App;

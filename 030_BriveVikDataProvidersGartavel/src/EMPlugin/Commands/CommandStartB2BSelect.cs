@@ -143,7 +143,7 @@ namespace BriveVik.Data.Providers.Gartavel.EMPlugin.Commands
                                 // Masks in any other projection are transformed to WGS84 before
                                 // they are sent to the shop.
                                 var transformation = ProjectionCache.Instance.Get(m.ProjectionSettings, SpatialReference.LatLonWGS84);
-                                selectionPolygon = m.Mask.Transform(transformation.Transform);
+                                selectionPolygon = m.Mask.Transform((PointArrayFTransformation)transformation.Transform);
                                 break;
                         }
                         break;

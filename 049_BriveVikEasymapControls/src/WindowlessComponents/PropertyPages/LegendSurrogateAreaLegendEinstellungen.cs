@@ -8,6 +8,7 @@ using BriveVik.Drawing.Design;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.LegendComponents;
 using static BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend;
+using SortCriteriaConverter = BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend.SortCriteriaConverter;
 using BriveVik.WindowlessComponents.TypeEditor;
 using BriveVik.Data.Common.TypeConverters;
 using BriveVik.Data.Common.Winforms.TypeEditors;

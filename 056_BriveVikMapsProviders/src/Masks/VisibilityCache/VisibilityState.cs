@@ -10,6 +10,12 @@ namespace BriveVik.Maps.Providers.Masks.VisibilityCache
     {
 		Unknown = 0,
 		True = 1,
-		False = 2
+		False = 2,
+
+		// Other names the callers use for the values above: not yet in the cache, visible, not visible.
+		Invalid = Unknown,
+		NotInMemory = Unknown,
+		Visible = True,
+		Invisible = False
 	}
 }

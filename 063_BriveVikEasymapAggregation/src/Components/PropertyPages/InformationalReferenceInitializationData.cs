@@ -7,7 +7,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.Factories;
-using BriveVik.Maps.Aggregation.Physical.AggregationStructure;
+using static BriveVik.Maps.Aggregation.Physical.AggregationStructure;
 using BriveVik.Easymap.App.Factories;
 using System.Xml;
 using BriveVik.Maps.Providers.MELRANIA;

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Columns.CalculatedColumn;
+using static BriveVik.Data.Common.Columns.CalculatedColumn;
 using BriveVik.Data.Common.Columns.Reference;
 using BriveVik.Easymap.App.CalculatedData;
 using BriveVik.Common.Xml;

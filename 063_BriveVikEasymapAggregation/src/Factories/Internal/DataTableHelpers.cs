@@ -8,7 +8,7 @@ using BriveVik.Data.Common.Indexing;
 using BriveVik.Common.Conversion;
 using BriveVik.Common.Comparison;
 using BriveVik.Data;
-using BriveVik.Maps.Aggregation.Physical.AggregationStructure;
+using static BriveVik.Maps.Aggregation.Physical.AggregationStructure;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.App.DataManager;
 

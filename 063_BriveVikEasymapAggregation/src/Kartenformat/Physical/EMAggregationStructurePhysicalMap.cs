@@ -14,7 +14,7 @@ using BriveVik.Common.Strings;
 using BriveVik.Common.Utilities;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
-using BriveVik.Drawing.Extensions;
+using static BriveVik.Drawing.Extensions;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation;

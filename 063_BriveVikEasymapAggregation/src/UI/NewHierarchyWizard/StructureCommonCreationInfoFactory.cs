@@ -12,7 +12,7 @@ using BriveVik.Easymap.App.Factories;
 
 using BriveVik.Maps.Aggregation.Common;
 using BriveVik.Maps.Aggregation.Physical;
-using BriveVik.Maps.Aggregation.Physical.AggregationStructure;
+using static BriveVik.Maps.Aggregation.Physical.AggregationStructure;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 
 using BriveVik.Maps.Analysis.Layers;

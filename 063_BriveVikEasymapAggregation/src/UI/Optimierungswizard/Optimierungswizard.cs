@@ -17,7 +17,7 @@ using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation;
 using BriveVik.Maps.Aggregation.Algorithms;
-using BriveVik.Maps.Aggregation.Algorithms.Optimierungsoptionen;
+using static BriveVik.Maps.Aggregation.Algorithms.Optimierungsoptionen;
 using BriveVik.Maps.Aggregation.Elements;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;

@@ -47,7 +47,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands
         {
             // All grid views bound to this layer are deleted within one undo step.
             Document.UndoManager.BeginContainer(Text, null);
-            foreach (ILTComponent c in Document.FindBoundComponents(Layer, typeof (GeographicLayerTableViewBinder),
+            foreach (ILTComponent c in Document.FindBoundComponents(Layer, typeof (BriveVik.Easymap.App.DataBinding.LayerBoundGridControlBinder),
                                                                     typeof (GridControl)))
             {
                 DocumentHelper.DeleteComponent(Document, c);

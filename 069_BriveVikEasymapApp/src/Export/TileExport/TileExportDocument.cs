@@ -9,6 +9,7 @@ using BriveVik.Common.Interfaces;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Imaging;
+using BriveVik.Export.ImageFormats;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using Registry = BriveVik.Common.Registry.Registry;
@@ -57,6 +58,7 @@ namespace BriveVik.Easymap.App.Export.TileExport
             SkipExistingTiles = Registry.Default.ReadValue(RegistrySection, "SkipExistingTiles", false);
             AntiAlias = Registry.Default.ReadValue(RegistrySection, "AntiAlias", true);
             TileSize = new Size(256, 256);
+            ImageFormat = new PNGImageFormat(drawingFactory);
             SaveImage = true;
         }
 
@@ -144,6 +146,12 @@ namespace BriveVik.Easymap.App.Export.TileExport
 
         [Browsable(false)]
         public Size TileSize { get; set; }
+
+        /// <summary>
+        /// The image format of the tiles (PNG; its size follows the tile size set by the caller).
+        /// </summary>
+        [Browsable(false)]
+        public BaseImageFormat ImageFormat { get; private set; }
 
         /// <summary>
         /// When set, ExportTile writes the image into this stream instead of a file.
@@ -293,6 +301,11 @@ namespace BriveVik.Easymap.App.Export.TileExport
                 throw new InvalidOperationException("Keine Karte gewählt.");
             }
 
+            if (TileExportFormat != TileExportFormats.Png)
+            {
+                throw new NotSupportedException("Vektorkacheln werden nicht erzeugt; wählen Sie das Format Png.");
+            }
+
             string filename = null;
             if (SaveImage && OutputStream == null)
             {
@@ -327,7 +340,7 @@ namespace BriveVik.Easymap.App.Export.TileExport
             }
             if (OutputStream != null)
             {
-                bitmap.Save(OutputStream, ImageFormat.Png);
+                bitmap.Save(OutputStream, BriveVik.Drawing.Imaging.ImageFormat.Png);
                 return;
             }
             string dir = Path.GetDirectoryName(filename);
@@ -335,7 +348,7 @@ namespace BriveVik.Easymap.App.Export.TileExport
             {
                 Directory.CreateDirectory(dir);
             }
-            bitmap.Save(filename, ImageFormat.Png);
+            bitmap.Save(filename, BriveVik.Drawing.Imaging.ImageFormat.Png);
         }
 
         /// <summary>

@@ -7,7 +7,9 @@ namespace BriveVik.Easymap.App.Export.TileExport {
     /// </summary>
     public enum TileExportFormats {
          Png  = 0,
-         Pbf  = 1
+         Pbf  = 1,
+         // Vector tiles as PDF pages (the add-in's vector output).
+         Pdf  = 2
     }
 
 }

@@ -120,6 +120,30 @@ namespace BriveVik.Easymap.App.Factories.Extended
 
         public override object InnerObject { get; set; }
 
+        /// <summary>
+        /// Creating and inserting on their own hand on to the factory chosen in the dialog (nothing
+        /// before the choice was made).
+        /// </summary>
+        public override object Create(BriveVik.WindowlessComponents.WindowlessComponentFactory factory)
+        {
+            return InnerFactory?.Create(factory);
+        }
+
+        public override bool Insert(BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.WindowlessComponents.WindowlessContainer ce)
+        {
+            return InnerFactory != null && InnerFactory.Insert(wc, ce);
+        }
+
+        public override bool Insert(BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.WindowlessComponents.WindowlessContainer ce, BriveVik.Drawing.PointF origin)
+        {
+            return InnerFactory != null && InnerFactory.Insert(wc, ce, origin);
+        }
+
+        public override bool Insert(BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.WindowlessComponents.WindowlessContainer ce, BriveVik.Drawing.Drawing2D.ParallelogramF rect)
+        {
+            return InnerFactory != null && InnerFactory.Insert(wc, ce, rect);
+        }
+
         public bool IsPreferedContainer(BriveVik.WindowlessComponents.WindowlessContainer wc)
         {
             return wc is BriveVik.WindowlessComponents.Special.Predefined.GeographicArea;

@@ -6,7 +6,7 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
-using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.DataFilterIterationController;
+using static BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.DataFilterIterationController;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.Internal;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Xml;

@@ -1,6 +1,4 @@
-using BriveVik.WindowlessComponents.Report;
 using System.Windows.Forms;
-using BriveVik.Easymap.App.Application;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Reporting.DataBindings;
 using BriveVik.Easymap.App.UndoItems;

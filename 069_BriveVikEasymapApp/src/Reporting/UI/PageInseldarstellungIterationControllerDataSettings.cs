@@ -21,12 +21,13 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
-using Internal = BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.Internal;
 using BriveVik.Common.Controls.Containers;
 
 
 namespace BriveVik.Easymap.App.Reporting.UI
 {
+	 // Inside the namespace, so it wins over the namespace BriveVik.Easymap.App.Reporting.Internal.
+	 using Internal = BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.Internal;
 	 /// <summary>
 	 /// Wizard page that maps each data table linked to the iterated layer onto the key column used
 	 /// to filter that table per area.

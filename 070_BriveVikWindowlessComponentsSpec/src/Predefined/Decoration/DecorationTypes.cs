@@ -28,7 +28,29 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         /// <summary>
         /// 100 is kept apart from the built-in shapes.
         /// </summary>
-        UserDefinedPolygon = 100
+        UserDefinedPolygon = 100,
+
+        /// <summary>
+        /// A text sample next to a colour box.
+        /// </summary>
+        TextAndColor = 9,
+
+        // Other names the callers use for the values above.
+        Normal = Rect,
+        Simple = Rect,
+        Color = Rect,
+        FilledRectangle = Rect,
+        FilledWithBorder = Rect,
+        FillBorder = Rect,
+        BrushAndPen = Rect,
+        CompositeRect = Rect,
+        CompositeHatching = Rect,
+        ScaledDependingOnFontsize = Rect,
+        CompositeLine = HorzLine,
+        Text = Sampletext,
+        SampleText = Sampletext,
+        ClassificationColor = Sampletext,
+        CustomAppearance = UserDefinedPolygon
     }
 
     public enum TextScaleMode

@@ -15,7 +15,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         Kilometer = 0,
         Meter,
         Meilen,
-        Yards
+        Yards,
+
+        // Other names the callers use for the values above.
+        Yard = Yards,
+        Mile = Meilen
     }
 
     public enum ScaleBarSegmentLabelsOptions

@@ -285,7 +285,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         protected virtual void DrawImageUnavailable(PaintArgs e)
         {
             e.Graphics.Fill(Location, Brushes.LightGray);
-            e.Graphics.DrawImage(MetafileResources.ImageNotFound, Location.Bounds);
+            e.Graphics.DrawImage(BriveVik.Maps.Providers.OgcApi.Properties.MetafileResources.ImageNotFound, Location.Bounds);
         }
 
         protected override bool OnPerformLayout()

@@ -11,6 +11,18 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 		FirstCells,
 		FirstCellsExceptHeader,
 		Headers,
-		UserDefined
+		UserDefined,
+
+		// Other names the callers use for the values above.
+		Benutzerdefiniert = UserDefined,
+		Autofit = AllCells,
+		Autofit_Header = Headers,
+		Autofit_NoHeader = AllCellsExceptHeader,
+		Fixed = FirstCells,
+		Fixed_NoHeader = FirstCellsExceptHeader,
+		MaximumAndHeaders = AllCells,
+		MaximumOnly = AllCellsExceptHeader,
+		ContentOnly = FirstCellsExceptHeader,
+		UserDefinedAndHeaders = UserDefined
 	}
 }

@@ -1325,6 +1325,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
             Ueberschrift,
             Inhalt,
             Summenzeile,
+            Header = Ueberschrift,
         }
 
         public enum SumRowModes
@@ -1332,6 +1333,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
             Hide, 
             ShowAbove,
             ShowBelow,
+            // Other names the callers use for the values above.
+            No = Hide,
+            None = Hide,
+            FirstRow = ShowAbove,
+            First = ShowAbove,
+            LastRow = ShowBelow,
+            Last = ShowBelow,
         }
 
         /// <summary>

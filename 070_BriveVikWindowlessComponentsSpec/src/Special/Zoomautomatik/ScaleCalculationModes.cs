@@ -9,6 +9,22 @@ namespace BriveVik.WindowlessComponents.Special.Special.Zoomautomatik
 		/// The scale is computed from the measurement target or from the root.
 		/// </summary>
 		MeasurementTarget,
-		Root
+		Root,
+
+		// Other names the callers use: the scale follows the output (automatic zoom) ...
+		Display = MeasurementTarget,
+		Automatic = MeasurementTarget,
+		Optimized = MeasurementTarget,
+		OutputMeasurement = MeasurementTarget,
+		OutputMeasurementSettings = MeasurementTarget,
+		DiagonalPivots = MeasurementTarget,
+		ByZoomlevel = MeasurementTarget,
+		// ... or is taken from the sheet.
+		Paper = Root,
+		Fixed = Root,
+		Simple = Root,
+		None = Root,
+		Scale = Root,
+		Custom = Root
 	}
 }

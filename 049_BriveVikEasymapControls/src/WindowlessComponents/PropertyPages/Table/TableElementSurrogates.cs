@@ -83,7 +83,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Table
         {
             try
             {
-                if (PropertyChanged != null && e.Category == LTComponentChangeCategory.Property)
+                if (PropertyChanged != null && e.Category == ChangeCategory.PropertyChanged)
                 {
                     var args = e as LTComponentPropertyChangedEventArgs;
                     if (args != null && args.PropertyName == "SortOrder")

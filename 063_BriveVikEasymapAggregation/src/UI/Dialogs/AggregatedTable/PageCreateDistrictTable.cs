@@ -270,7 +270,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.AggregatedTable
             this.cbZusatzdaten = new System.Windows.Forms.CheckBox();
             this.horizontalRule2 = new BriveVik.Common.Controls.Boxes.HorizontalRule();
             this.textBoxTableCaption = new System.Windows.Forms.TextBox();
-            this.panelZusatzdaten = new BriveVik.Easymap.Aggregation.UI.Dialogs.AggregatedTable.PanelAskAggregtatedTableSettings();
+            this.panelZusatzdaten = new BriveVik.Easymap.Aggregation.UI.Dialogs.PanelAskAggregtatedTableSettings();
             this.horizontalRule3 = new BriveVik.Common.Controls.Boxes.HorizontalRule();
             this.cbKopplungsebene = new BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxTree();
             this.errorProvider1 = new BriveVik.Common.Controls.HighDPI.ErrorProvider(this.components);

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using System.Windows.Forms.WinFormsUI_System_Extensions;
+using static System.Windows.Forms.WinFormsUI_System_Extensions;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Farboptimierung

@@ -22,7 +22,7 @@ using BriveVik.Easymap.Aggregation.Data;
 using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 
-using BriveVik.Maps.Aggregation.Physical.AggregationStructure;
+using static BriveVik.Maps.Aggregation.Physical.AggregationStructure;
 
 using BriveVik.Common.Collections;
 

@@ -1,3 +1,4 @@
+using System;
 using static BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.DataFilterIterationController;
 using BriveVik.Common.Xml;
 using System.Xml;
@@ -108,7 +109,7 @@ namespace BriveVik.Easymap.App.Reporting.IterationController.FilterValueCollecti
         void OnDataSourceForKlassifizierungChanged(object sender, EventArgs e)
         {
             BriveVik.Data.Common.IDataSource ds = sender as BriveVik.Data.Common.IDataSource;
-            TraceHelper.Assert(ds != null, false, "");
+            TraceHelper.Assert(ds != null, "", false);
             if (ds != null)
             {
                 // Klassifizierung geändert -> f muss neu durchlaufen werden

@@ -134,7 +134,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Caching
 			{
 				// A zero-length file yields the placeholder image instead of a decode failure.
 				if (fs.Length == 0)
-					return MetafileResources.ImageNotFound;
+					return BriveVik.Maps.Providers.OgcApi.Properties.MetafileResources.ImageNotFound;
 				var img = fact.CreateImage(fs);
 				return img;
 			}

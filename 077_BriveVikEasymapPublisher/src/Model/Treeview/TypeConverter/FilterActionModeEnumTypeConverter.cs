@@ -1,4 +1,5 @@
 using BriveVik.Common.TypeConverter;
+using EasyView.WorkbookInfo.Layers;
 using BriveVik.Easymap.Publisher.Model.Treeview.Layer;
 using BriveVik.Easymap.Publisher.Model.Treeview.TypeConverter;
 

@@ -89,7 +89,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.ClipboardFormat
             }
 
             string tmpFile = null;
-            using (new WaitCursor(m_Document.Form as Form))
+            using (new WaitCursor(Document.Form as Form))
             {
                 try
                 {

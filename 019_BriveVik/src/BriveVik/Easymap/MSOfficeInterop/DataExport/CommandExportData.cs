@@ -79,7 +79,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
             {
                 if (!ShowUI(executeArgs.GetParentWindow()))
                     return;
-            } while (!DoExport(executeArgs.GetParentWindow()) && executeArgs.AllowUI());
+            } while (!DoExport(executeArgs.GetParentWindow()) && executeArgs.AllowUI);
         }
 
         private IEnumerable<ILTComponent> GetDataReports()
@@ -314,7 +314,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
                             }
                         }
                         else
-                            Document.ExportData(Settings.Provider, Settings.DataSources.ToProviderEnum());
+                            Document.ExportData(Settings.Provider, DataSourceProvider.ToProviderEnum(Settings.DataSources));
                     }
                     finally
                     {

@@ -270,7 +270,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 
 		public class EditCalculatedColumnArgs : EventArgs
 		{
-			public BriveVik.Easymap.Aggregation.Commands.Tabellen.BasisdatenViewFactoryProperties.BerechneteSpalteColumnProperty CalcProperties { get; set; }
+			public BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.BerechneteSpalteColumnProperty CalcProperties { get; set; }
 			public bool Cancel { get; set; }
 			public IExpressionFunction ExpressionFunction { get; set; }
 		}

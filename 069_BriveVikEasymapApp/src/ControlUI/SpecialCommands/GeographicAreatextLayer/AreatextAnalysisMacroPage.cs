@@ -1,0 +1,48 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Maps.Analysis.Mapbased;
+using BriveVik.Maps.Analysis.PropertyPages;
+
+namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicAreatextLayer
+{
+	/// <summary>
+	/// Property page of a data-dependent areatext layer: edits the text (macros and table columns) of
+	/// its areatext analysis with the labelling page of the analyses. Built in code.
+	/// </summary>
+	public class AreatextAnalysisMacroPage : UserControl
+	{
+		private PageLabelling pageLabelling;
+		private AreatextAnalysis m_analysis;
+
+		public AreatextAnalysisMacroPage()
+		{
+			this.pageLabelling = new PageLabelling();
+			this.SuspendLayout();
+			this.pageLabelling.Dock = DockStyle.Fill;
+			this.pageLabelling.Name = "pageLabelling";
+			this.Controls.Add(this.pageLabelling);
+			this.Name = "AreatextAnalysisMacroPage";
+			this.Size = new System.Drawing.Size(400, 320);
+			this.ResumeLayout(false);
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
+		public EMDocument Document { get; set; }
+
+		/// <summary>
+		/// The areatext analysis whose text is edited; changes go straight to the analysis.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
+		public AreatextAnalysis Analysis
+		{
+			get { return m_analysis; }
+			set
+			{
+				m_analysis = value;
+				if (value != null)
+					pageLabelling.Analyse = value;
+			}
+		}
+	}
+}
