@@ -59,7 +59,7 @@ namespace Easymap.AddIn
       }
       set
       {
-        GlobalSettings.Current.SetDrawingQuality((BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.DrawingQuality)value);
+        GlobalSettings.Current.SetDrawingQuality((BriveVik.Maps.Providers.AssemblyGlobalProperties.DrawingQuality)value);
       }
     }
     public bool ParallelCompute

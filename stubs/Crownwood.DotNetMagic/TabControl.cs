@@ -567,7 +567,8 @@ namespace Crownwood.DotNetMagic.Controls
 
 		protected virtual Color GetOffice2007BorderColor()
 		{
-			return SystemColors.ControlDark;
+			Color mod = LtOffice2007ColorTableMods.GetBorderColor(Style);
+			return mod.IsEmpty ? SystemColors.ControlDark : mod;
 		}
 
 		/// <summary>Draws the lines between the tab strip and the page area.</summary>

@@ -372,7 +372,7 @@ namespace Easymap.AddIn.Common
 		{
 			if (windowlessComponent == null) return null;
 			if (windowlessComponent.Control == null) return null;
-			if (windowlessComponent.Control.Wrapper != null) return (Sheet)windowlessComponent.Control.Wrapper;
+			if ((windowlessComponent.Control as BriveVik.WindowlessComponents.Special.Special.PaperBasedContainerCtrl)?.Wrapper is object wrapper) return (Sheet)wrapper;
 
 			//Wenn kein Sheet uebergeben wurde, dann koennen wir nach dem Sheet im du
 			if (document == null) return null;

@@ -61,7 +61,7 @@ namespace Easymap.AddIn.Export
             if (value is AddIn.Mapping.Map)
             {
                // Choosing a Map clears any previously chosen layer, so the whole map is rendered.
-               _TileDoc.Map = ((AddIn.Mapping.Map)value).Component;
+               _TileDoc.Map = ((AddIn.Mapping.Map)value).GeographicArea;
                _TileDoc.Layer = null;
             }
             else if (value is AddIn.Common.WindowlessComponent)
@@ -76,7 +76,7 @@ namespace Easymap.AddIn.Export
                // needs both.
                if (comp.Parent is AddIn.Mapping.Map)
                {
-                  _TileDoc.Map = ((AddIn.Mapping.Map)comp.Parent).Component;
+                  _TileDoc.Map = ((AddIn.Mapping.Map)comp.Parent).GeographicArea;
                   _TileDoc.Layer = comp.Component;
                }
                else

@@ -29,6 +29,7 @@ namespace BriveVik.Common.CommandSupport
 		private CheckState m_checkState = CheckState.Unchecked;
 		private bool m_checkOnClick;
 		private System.Windows.Forms.Keys m_shortcutKeys;
+		private bool m_shortcutKeysSet;
 		private bool m_supportsMultiselect;
 		private Dictionary<string, string> m_operationProperties;
 
@@ -287,15 +288,31 @@ namespace BriveVik.Common.CommandSupport
 		{
 			get
 			{
+				if (!m_shortcutKeysSet)
+				{
+					return (System.Windows.Forms.Keys)DefaultShortcutKeys;
+				}
 				return m_shortcutKeys;
 			}
 			set
 			{
-				if (m_shortcutKeys != value)
+				if (!m_shortcutKeysSet || m_shortcutKeys != value)
 				{
+					m_shortcutKeysSet = true;
 					m_shortcutKeys = value;
 					OnPropertyChanged(nameof(ShortcutKeys));
 				}
+			}
+		}
+
+		/// <summary>
+		/// Shortcut of the command type, used until ShortcutKeys is set.
+		/// </summary>
+		protected virtual Keys DefaultShortcutKeys
+		{
+			get
+			{
+				return Keys.None;
 			}
 		}
 
@@ -367,6 +384,18 @@ namespace BriveVik.Common.CommandSupport
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public CommandResult CommandResult { get; set; }
+
+		/// <summary>
+		/// Whether the last run was cancelled.
+		/// </summary>
+		[Browsable(false)]
+		public bool Cancelled
+		{
+			get
+			{
+				return CommandResult == CommandResult.Cancel;
+			}
+		}
 
 		[Browsable(false)]
 		public bool IsDisposed { get; private set; }

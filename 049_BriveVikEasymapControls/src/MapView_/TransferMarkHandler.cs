@@ -335,11 +335,11 @@ namespace BriveVik.Easymap.Controls.MapView_
 
             MapContainer.SelectionTarget = wcon;
 
-            ProgressExDelegator progress = null;
+            ProgressDelegator progress = null;
             
             if(ipro != null )
             {
-                progress = new ProgressExDelegator(ipro, pea);
+                progress = new ProgressDelegator(ipro, pea);
                 // Selection progress is mapped onto 20 to 100 percent, after the 20 percent
                 // already reported.
                 progress.ProzentIntervall = new ProzentIntervall(20, 100);

@@ -286,7 +286,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
             if (td == null)
                 return null;
             else
-                m_cachedIcon = td.Icon;
+                m_cachedIcon = td.GetIcon(new BriveVik.Common.Graphics.IconProviderArgs(this.TreeView.ImageList.ImageSize.FromGDI(), this.TreeView.BackColor.FromGDI(), WinformsFactory.Default))?.ToGDI();
             return m_cachedIcon;
         }
         /// <summary>

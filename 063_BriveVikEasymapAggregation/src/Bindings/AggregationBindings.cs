@@ -9,6 +9,7 @@ using BriveVik.Data.Common;
 using BriveVik.Data.Common.Views;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Aggregation.Components;
+using BriveVik.Maps.Aggregation.Physical.VirtualAdapterStructures.LatLon;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Maps.Aggregation.Physical;

@@ -11,7 +11,7 @@ namespace BriveVik.Easymap.App.CalculatedData
 	/// Scripting context of one row of an Easymap table: a FilterRow that also knows the document,
 	/// so expressions can reach the document's tables and layers.
 	/// </summary>
-	public class EMFilterRow : FilterRow
+	public class EMFilterRow : FilterRow, BriveVik.Data.Common.Scripting.IScriptingContext
 	{
 		public EMFilterRow(EMDocument document, IDataSource dataSource)
 			: base(dataSource)
@@ -33,6 +33,32 @@ namespace BriveVik.Easymap.App.CalculatedData
 			if (component == null)
 				return null;
 			return new Tag(component.Name, component.Caption, null);
+		}
+
+		/// <summary>
+		/// Raised by <see cref="Invalidate"/>, when cached results of expressions are out of date.
+		/// </summary>
+		public event EventHandler<EventArgs> Invalidated;
+
+		public void Invalidate()
+		{
+			Invalidated?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Offers the document, the row's table and this context.
+		/// </summary>
+		public object GetService(Type serviceType)
+		{
+			if (serviceType == null)
+				return null;
+			if (Document != null && serviceType.IsInstanceOfType(Document))
+				return Document;
+			if (DataSource != null && serviceType.IsInstanceOfType(DataSource))
+				return DataSource;
+			if (serviceType.IsInstanceOfType(this))
+				return this;
+			return null;
 		}
 
 		/// <summary>
@@ -74,6 +100,85 @@ namespace BriveVik.Easymap.App.CalculatedData
 			if (!BriveVik.Easymap.App.Geocoder.AnalysisGeocoder.AdressGeocoder.MeetsMinimumQuality(settings, result))
 				return null;
 			return result;
+		}
+
+		/// <summary>
+		/// The coordinates (x, y) transformed from the source into the target coordinate system (both
+		/// given as in <see cref="BriveVik.Projection.SpatialReference.SemicolonSeparatedString"/>);
+		/// target 0 gives the x value, 1 the y value. Text values may be written in degrees. Null for
+		/// an empty or unreadable value or when the transformation fails.
+		/// </summary>
+		public double? Transform(object x, object y, string sourceProjection, string targetProjection, int target)
+		{
+			var dest = TransformPoint(x, y, sourceProjection, targetProjection);
+			if (dest == null)
+				return null;
+			return target == 1 ? dest.Value.y : dest.Value.x;
+		}
+
+		/// <summary>
+		/// The coordinates (x, y) transformed from the source coordinate system into geographic
+		/// coordinates (WGS84, EPSG 4326). Null for an empty or unreadable value or when the
+		/// transformation fails.
+		/// </summary>
+		public LatLng TransformLatLng(object x, object y, string sourceProjection)
+		{
+			var dest = TransformPoint(x, y, sourceProjection, null);
+			if (dest == null)
+				return null;
+			return new LatLng() { Lon = dest.Value.x, Lat = dest.Value.y };
+		}
+
+		private static readonly System.ComponentModel.TypeConverter s_degreeConverter = new BriveVik.Common.TypeConverter.DegreeFloatConverter();
+
+		private static double? ToCoordinate(object value)
+		{
+			if (value == null || value == DBNull.Value)
+				return null;
+			if (value is string text)
+			{
+				if (string.IsNullOrWhiteSpace(text))
+					return null;
+				if (text.Contains("\u00b0"))
+					value = s_degreeConverter.ConvertFromString(text);
+				else
+				{
+					double d;
+					if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out d)
+						|| double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+						return d;
+					return null;
+				}
+			}
+			try
+			{
+				return Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		private (double x, double y)? TransformPoint(object x, object y, string sourceProjection, string targetProjection)
+		{
+			double? dx = ToCoordinate(x);
+			double? dy = ToCoordinate(y);
+			if (dx == null || dy == null)
+				return null;
+			var src = BriveVik.Projection.SpatialReference.FromStringAutodetectFormat(sourceProjection);
+			var dst = string.IsNullOrEmpty(targetProjection)
+				? BriveVik.Projection.SpatialReference.FromEpsg(4326)
+				: BriveVik.Projection.SpatialReference.FromStringAutodetectFormat(targetProjection);
+			if (src == null || dst == null || !src.IsValid || !dst.IsValid)
+				return null;
+			using (var projection = new BriveVik.Projection.Projection(src, dst))
+			{
+				var result = projection.Transform(dx.Value, dy.Value, double.NaN, false);
+				if (double.IsNaN(result.x) || double.IsNaN(result.y))
+					return null;
+				return result;
+			}
 		}
 
 		private string GetAddressPart(string column)

@@ -9,7 +9,13 @@ namespace BriveVik.Maps.Analysis.Bindings;
 public enum BindingDescriptorType {
     Owns,
     Uses,
-    Weak
+    Weak,
+
+    // Names the app's binding factory uses for the kinds above: the owner forces its values
+    // onto the owned component, a used component is a dependency, a weak binding is independent.
+    ForceFrom = Owns,
+    DependentBinding = Uses,
+    WeakBinding = Weak
 }
 
 /// <summary>

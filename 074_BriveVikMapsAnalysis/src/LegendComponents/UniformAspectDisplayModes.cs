@@ -11,5 +11,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents
 		/// Analysis settings are used only when they are uniform across all objects.
 		/// </summary>
 		UseAnalysisSettingIfUniform = 1,
+
+		// German names the property pages use for the values above.
+		NutzeEinstellungLegende = AlwaysUseLegendSettings,
+		NutzeEinstellungAuswertung = UseAnalysisSettingIfUniform,
 	}
 }

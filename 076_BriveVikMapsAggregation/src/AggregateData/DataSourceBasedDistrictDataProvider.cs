@@ -904,7 +904,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
     /// Die Position ist (X = Länge, Y = Breite) in Grad (WGS84).
     /// </summary>
     [Serializable]
-    public class DataSourceBasedDistrictLocationDataProvider : DataSourceBasedDistrictDataProvider
+    public class DataSourceBasedDistrictLocationDataProvider : DataSourceBasedDistrictDataProvider, IDistrictLocationDataProvider
     {
         private string m_latColumn;
         private string m_lonColumn;

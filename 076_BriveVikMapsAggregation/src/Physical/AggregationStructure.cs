@@ -927,7 +927,7 @@ namespace BriveVik.Maps.Aggregation.Physical
             var ast = gs as AggregationStructure;
             if (ast != null)
                 return ast.GeometryType;
-            if (gs is ILogicalPointLayer || gs is PointStructures.PointStructureBase)
+            if (gs is ILogicalPointLayer || gs is PointStructures.PointStructureBase || gs is VirtualAdapterStructures.LatLon.LatLonAdapterStructure)
                 return GeometricDimension.Point;
             if (gs is ILogicalDeadBorderLayer)
                 return GeometricDimension.Linear;

@@ -1,13 +1,10 @@
 using System.Linq;
-using BriveVik.Common.Exceptions;
 using BriveVik.Common.Logging;
-using BriveVik.Common.MetaData;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.RowState;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.List;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Elements;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals
 {
@@ -54,7 +51,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals
             // expression mentions Visible.
             if (e.ExtendedListChangedType != ExtendedListChangedType.RowStateChanged) return false;
             if (FilterExpression == null) return false;
-            if (!FilterExpression.Contains(nameof(IDataSourceRow.Visible))) return false;
+            if (!FilterExpression.Contains(nameof(FilterRow.Visible))) return false;
             RowStateExtendedListChangedEventArgs r = (RowStateExtendedListChangedEventArgs)e;
             return r.ChangeType == RowStateChangedType.VisibleChanged;
         }

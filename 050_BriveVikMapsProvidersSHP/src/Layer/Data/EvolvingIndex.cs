@@ -40,7 +40,8 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         internal EvolvingIndex( OGRWrapper.Layer ogrLayer, int keyColumnIndex )
         {
             this.OgrLayer = ogrLayer;
-            _keyColumnIndex = keyColumnIndex;
+            // The layer passes -1 when it has no key column (its keys are the indices).
+            _keyColumnIndex = keyColumnIndex < 0 ? int.MaxValue : keyColumnIndex;
         }
 
         #region Changed-Event

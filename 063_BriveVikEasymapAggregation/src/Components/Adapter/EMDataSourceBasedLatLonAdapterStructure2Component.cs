@@ -9,13 +9,13 @@ using BriveVik.Common;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
+using BriveVik.Maps.Aggregation.Physical.VirtualAdapterStructures.LatLon;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.Aggregation.Factories;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Aggregation.Properties;
-using Raster = BriveVik.Drawing.RasterImage;
 
 namespace BriveVik.Easymap.Aggregation.Components.Adapter
 {

@@ -1,5 +1,6 @@
 using BriveVik.Maps.Aggregation.AggregateData;
 using BriveVik.Data.Common;
+using BriveVik.Maps.Aggregation.Physical.VirtualAdapterStructures.LatLon;
 using BriveVik.Drawing;
 using BriveVik.Common;
 using BriveVik.Maps.Analysis.Layers;
@@ -16,8 +17,6 @@ using BriveVik.Maps.Providers;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
 using BriveVik.Common.Controls.PropertyEditors;
-using Raster = BriveVik.Drawing.RasterImage;
-using IElementData = BriveVik.Maps.Aggregation.Physical.PointStructures.PointStructureBase.IElementData;
 
 namespace BriveVik.Easymap.Aggregation.Components.Adapter
 {

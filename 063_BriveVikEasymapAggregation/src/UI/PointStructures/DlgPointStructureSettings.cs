@@ -2,10 +2,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Evnetro = BriveVik;
 using WizardPage = BriveVik.Common.Controls.Wizard.WizardPage;
-using WizardPageContainer = BriveVik.Common.Controls.Wizard.WizardPageContainer;
 using WizardDialog = BriveVik.Common.Controls.Wizard.WizardDialog;
 using WizardModes = BriveVik.Common.Controls.Wizard.WizardModes;
-using WizardModeMask = BriveVik.Common.Controls.Wizard.WizardModeMask;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.Aggregation.Factories.PointStructures;
 

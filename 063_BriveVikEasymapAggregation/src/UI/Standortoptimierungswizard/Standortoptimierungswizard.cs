@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Evnetro = BriveVik;
 using WizardPage = BriveVik.Common.Controls.Wizard.WizardPage;
-using WizardModeMask = BriveVik.Common.Controls.Wizard.WizardModeMask;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Imaging;
 using BriveVik.WindowlessComponents;

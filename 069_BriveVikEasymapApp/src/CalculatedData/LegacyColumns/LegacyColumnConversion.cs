@@ -160,7 +160,7 @@ namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 			tes.SourceProjection = pc.ProjSrc;
 			tes.TargetProjection = pc.ProjDst;
 			// Any ProjDim other than DimX becomes a Y target.
-			tes.Target = (pc.ProjDim == ProjDim.DimX) ? ProjectionColumnTarget.X : ProjectionColumnTarget.Y;
+			tes.Target = (pc.ProjDim == ProjDim.X) ? ProjectionColumnTarget.X : ProjectionColumnTarget.Y;
 			tes.XColumnTag = ds.Columns[pc.XColumn].ToTag();
 			tes.YColumnTag = ds.Columns[pc.YColumn].ToTag();
 #pragma warning restore CS0618, CS0612 // Type or member is obsolete

@@ -123,14 +123,8 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 					wizard.WizardMode = (args != null && args.UseWizard) ? WizardModes.Wizard : WizardModes.Tabbed;
 					wizard.Caption = report.Caption;
 					wizard.Title = report.Caption;
-					foreach (WizardPage page in CreatePages(report))
+					foreach (WizardPage page in UI.Editors.EMReportComponentEditor.CreateReportPages(report, Document))
 					{
-						IReportPage reportPage = page as IReportPage;
-						if (reportPage != null)
-						{
-							reportPage.Document = Document;
-							reportPage.Report = report;
-						}
 						wizard.Pages.Add(page);
 					}
 					IWin32Window owner = src as IWin32Window ?? Document.Form;
@@ -144,31 +138,6 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 			if (args != null)
 			{
 				args.Result = result;
-			}
-		}
-
-		/// <summary>
-		/// The settings pages for the report's kind of iteration.
-		/// </summary>
-		private static IEnumerable<WizardPage> CreatePages(EMReportComponent report)
-		{
-			IIterationController ic = report.IterationController;
-			if (ic is EMCombinedIterationController)
-			{
-				yield return new PageCombinedIterationController();
-			}
-			else if (ic is DataFilterIterationController)
-			{
-				yield return new PageDataFilterIterationController();
-			}
-			else if (ic is ColumnIterationController)
-			{
-				yield return new PageColumnIterationControllerAnalysenUmstellen();
-			}
-			else
-			{
-				yield return new PageInseldarstellungIterationController();
-				yield return new PageInseldarstellungIterationControllerDataSettings();
 			}
 		}
 	}

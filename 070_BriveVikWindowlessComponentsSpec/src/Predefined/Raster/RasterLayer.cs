@@ -353,8 +353,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
             DrawReferencedImageArgs args = new DrawReferencedImageArgs();
             args.Graphics = e.Graphics;
             args.Image = img;
-            // Die Provider liefern die Bildecken in Länge/Breite WGS84.
-            args.ImageCorners = new GeoImageCorners(ToTileCorners(ic), SpatialReference.LatLonWGS84);
+            // Die Provider liefern die Bildecken in Länge/Breite WGS84, sofern eine abgeleitete
+            // Klasse kein anderes Quellsystem angibt.
+            BriveVik.Projection.Projection cornersProj = this.GetImageCornersToOutputProjection();
+            SpatialReference cornersSystem = cornersProj?.Source ?? SpatialReference.LatLonWGS84;
+            args.ImageCorners = new GeoImageCorners(ToTileCorners(ic), cornersSystem);
             args.OutputSystem = outputSystem;
             args.ImageAttributes = attr;
             args.Quality = e.DrawAction == DrawAction.DrawNormal ? Quality.Low : Quality.High;
@@ -364,6 +367,28 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
                 || RasterLayerHelper.IsTransparentPixelFormat(img.PixelFormat, () => img.Palette);
             args.AllowSplitting = true;
             renderer.DrawReferencedImage(args);
+            if (this.DisposeImagesAfterPaint())
+                img.Dispose();
+        }
+
+        /// <summary>
+        /// Projektion von den Bildecken, wie der Provider sie liefert, in das Ausgabesystem der
+        /// Karte. Die Provider liefern Länge/Breite WGS84; abgeleitete Klassen, deren Bilder schon
+        /// im Ausgabesystem vorliegen, geben eine identische Projektion zurück.
+        /// </summary>
+        protected virtual BriveVik.Projection.Projection GetImageCornersToOutputProjection()
+        {
+            SpatialReference output = this.GeographicArea?.ProjectionSettings ?? SpatialReference.LatLonWGS84;
+            return ProjectionCache.Instance.Get(SpatialReference.LatLonWGS84, output);
+        }
+
+        /// <summary>
+        /// Ob die Bilder nach dem Zeichnen freigegeben werden. Die Bilder gehören den Providern
+        /// (die sie meist zwischenspeichern), darum behält sie die Grundklasse.
+        /// </summary>
+        protected virtual bool DisposeImagesAfterPaint()
+        {
+            return false;
         }
 
         /// <summary>Art der Abbildung; abgeleitete Klassen können sie anders bestimmen.</summary>

@@ -664,7 +664,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 					// Editor output is painted in a space enlarged by s_scaleTypeEditorOutput (8).
 					// The Font of ITypeDescriptorContextDisplayStyle is multiplied by the same
 					// factor, so the two must stay in step.
-					Matrix mxBigger=Scaling.GetScaleMatrix(Location.Pivot, 1f/s_scaleTypeEditorOutput);
+					Matrix mxBigger=BriveVik.Common.Graphics.Transformation.Scaling.GetScaleMatrix(Location.Pivot, 1f/s_scaleTypeEditorOutput);
 
 					//Verkleinern, um Rahmen um Zelle weitergeben
 					ParallelogramF pf=Location.Inflate(-t.CellCoordMargins);
@@ -874,7 +874,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 				if (Tabelle.Font!=null)
 					{
 					float fSizePixels=mxCurrentPaint.TransformSize(Tabelle.Font.Size);
-					c.Font=new System.Drawing.Font(Tabelle.Font.FontFamily.Name, fSizePixels, Tabelle.Font.Style, System.Drawing.GraphicsUnit.Pixel);
+					c.Font=new System.Drawing.Font(Tabelle.Font.FontFamily.Name, fSizePixels, (System.Drawing.FontStyle)Tabelle.Font.Style, System.Drawing.GraphicsUnit.Pixel);
 					}
 
 				return c;

@@ -17,5 +17,6 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 		Hidden = Hide,
 		Visible = ShowAfter,
 		ShowAll = ShowAfter,
+		Nein = Hide,
 	}
 }

@@ -10,5 +10,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents.PropertyPages
 		/// Visibility follows the visibility of the linked analysis.
 		/// </summary>
 		FollowsAnalysis,
+
+		// Names the tree view uses for the values above.
+		ShowAlways = Visible,
+		ShowAllwaysExceptNoData = FollowsAnalysis,
 	}
 }

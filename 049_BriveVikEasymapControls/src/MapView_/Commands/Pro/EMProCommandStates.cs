@@ -21,6 +21,16 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Pro
         /// <summary>
         /// Der Status für ein nicht verfügbares Kommando.
         /// </summary>
-        Hidden
+        Hidden,
+
+        /// <summary>
+        /// Der Status ohne EasyMap-Professional: Kommandos, die nur ohne Professional angeboten werden, sind verfügbar.
+        /// </summary>
+        NotPro,
+
+        /// <summary>
+        /// Der Status bei widersprüchlicher Konfiguration: solche Kommandos werden ausgeblendet.
+        /// </summary>
+        Contradiction
     }
 }

@@ -19,7 +19,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 			{
 				// Conversion commands are only offered when the component really is a
 				// SymbolAnalysisLayer; the placement commands below are added for any component.
-				foreach(var cmdDiaUmwandelnList in CommandDiagrammanalyseUmwandeln.GetUmwandelnCommands(tl, this.Document))
+				foreach(var cmdDiaUmwandelnList in DiagrammanalyseUmwandelnCommand.GetUmwandelnCommands(tl, this.Document))
 				{
 					this.Component.Commands.Add(cmdDiaUmwandelnList);
 				}
@@ -55,7 +55,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 				return true;
 			}
 
-			if (c is CommandDiagrammanalyseUmwandeln)
+			if (c is DiagrammanalyseUmwandelnCommand)
 			{
 				return true;
 			}

@@ -227,7 +227,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
             // roughly matches the rendered table.
             this.dataGridView1.Font = new Font(m_Wc.Font.FontFamily.Name,
                                                GetGridFontSize() * 0.9f,
-                                               m_Wc.Font.Style,
+                                               (System.Drawing.FontStyle)m_Wc.Font.Style,
                                                GraphicsUnit.Pixel);
 
             this.dataGridView1.EnableHeadersVisualStyles = false;

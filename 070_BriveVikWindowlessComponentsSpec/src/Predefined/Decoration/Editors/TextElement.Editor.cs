@@ -55,7 +55,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
 			float fontSize = m_Wc.CompositeTransform.TransformSize(m_Wc.Font.Size);
 			var gdiFont = new System.Drawing.Font(m_Wc.Font.FontFamily.Name,
 			                                      fontSize,
-			                                      m_Wc.Font.Style,
+			                                      (FontStyle)m_Wc.Font.Style,
 			                                      GraphicsUnit.Pixel);
 			textBox1.Font = gdiFont;
 
@@ -254,7 +254,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
 					                                   MetricUnit.TypographicPoint1cm3528);
 					var newFont = new Font(textBox1.Font.FontFamily.Name,
 					                       newSizeGDI,
-					                       textBox1.Font.Style);
+					                       (BriveVik.Drawing.FontStyle)textBox1.Font.Style);
 					m_Wc.Font = LayoutMetricHelper.GetPointFontInCoords(newFont, m_Wc);
 					// Returning inside try still runs EndComponentAction in finally.
 					return;
@@ -266,7 +266,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
 				var fontInPoints = LayoutMetricHelper.GetCoordsFontInPoints(m_Wc.Font, m_Wc);
 				var editedFontInPoints = new Font(textBox1.Font.FontFamily.Name,
 				                                  fontInPoints.Size,
-				                                  textBox1.Font.Style);
+				                                  (BriveVik.Drawing.FontStyle)textBox1.Font.Style);
 				m_Wc.Font = LayoutMetricHelper.GetPointFontInCoords(editedFontInPoints, m_Wc);
 			}
 			finally
