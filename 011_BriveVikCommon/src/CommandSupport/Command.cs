@@ -32,6 +32,7 @@ namespace BriveVik.Common.CommandSupport
 		private bool m_shortcutKeysSet;
 		private bool m_supportsMultiselect;
 		private Dictionary<string, string> m_operationProperties;
+		private EventHandler m_onClick;
 
 		public Command()
 		{
@@ -81,6 +82,21 @@ namespace BriveVik.Common.CommandSupport
 			: this(Name, Text)
 		{
 			m_supportsMultiselect = bSupportsMultiselect;
+		}
+
+		/// <summary>
+		/// Creates the command with a handler that runs when the command is executed.
+		/// </summary>
+		public Command(string Name, string Text, EventHandler onClick)
+			: this(Name, Text)
+		{
+			m_onClick = onClick;
+		}
+
+		public Command(string Name, string Text, bool bSupportsMultiselect, EventHandler onClick)
+			: this(Name, Text, bSupportsMultiselect)
+		{
+			m_onClick = onClick;
 		}
 
 		#region properties
@@ -601,6 +617,7 @@ namespace BriveVik.Common.CommandSupport
 
 		protected virtual void OnExecute(CommandExecuteArgs executeArgs)
 		{
+			m_onClick?.Invoke(this, executeArgs);
 		}
 
 		/// <summary>

@@ -565,7 +565,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             }
             Document.UndoManager.BeginContainer(s, null);
         }
-        protected void EndUndoAction(bool cancel)
+        protected void EndUndoAction(bool cancel = false)
         {
             if (Document == null || Document.UndoManager == null)
             {

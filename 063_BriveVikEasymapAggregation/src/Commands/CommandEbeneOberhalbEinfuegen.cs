@@ -11,7 +11,7 @@ using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
-using Command_Resources = BriveVik.Easymap.Aggregation.UI.CommandsResources.Command_Resources;
+using Command_Resources = BriveVik.Easymap.Aggregation.Commands.Command_Resources;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {
@@ -125,7 +125,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             sci.RootStructure = Struktur;
             int hke = -1; //KeinSchluessel
             sci.RootKeysAreHierarchical = Struktur.IsKeyHierarchisch;
-            sci.KeyType = Struktur.IsKeyHierarchisch ? KeyTypes.HierarchisiertesKey : KeyTypes.KeinKey;
+            sci.KeyType = Struktur.IsKeyHierarchisch ? KeyTypes.Hierarchical : KeyTypes.NonHierarchical;
             if (Struktur.IsKeyHierarchisch)
             {
                 // The level above uses a key one character shorter. Example: a key length of 5

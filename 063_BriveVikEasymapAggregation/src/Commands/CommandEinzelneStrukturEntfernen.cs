@@ -14,7 +14,7 @@ using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Aggregation.References;
 using BriveVik.Data.Common.Exceptions;
-using Command_Resources = BriveVik.Easymap.Aggregation.UI.CommandsResources.Command_Resources;
+using Command_Resources = BriveVik.Easymap.Aggregation.Commands.Command_Resources;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Easymap.Aggregation.Bindings;
 using BriveVik.Easymap.App.Document;

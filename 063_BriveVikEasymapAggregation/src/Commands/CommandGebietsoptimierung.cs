@@ -564,7 +564,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 return;
             }
 
-            if (oo.Method == Optimierungsoptionen.Optimierungstyp.Zuordnung)
+            if (oo.Method == Optimierungsoptionen.Optimierungstyp.NachStandorten)
             {
                 foreach (AggregationStructure ast in wiz.SelectedStructures)
                 {
@@ -683,7 +683,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                         {
                             using (new ComplexActionAutoWrapper(Document))
                             {
-                                if (oo.Method == Optimierungsoptionen.Optimierungstyp.Optimierung)
+                                if (oo.Method == Optimierungsoptionen.Optimierungstyp.AllesNeu)
                                 {
                                     // Only levels with options that are not skipped get new keys.
                                     Predicate<IGeographicStructure> canRegenerateFor = _ast => oo.EbenenOptionen.ContainsKey(_ast) && !(oo.EbenenOptionen[_ast].Skip);

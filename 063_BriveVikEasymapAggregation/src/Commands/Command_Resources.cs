@@ -5,6 +5,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
     /// </summary>
     internal class Command_Resources
     {
+        internal static string CommandExportierenDesc => "Als Gebietsorganisation speichern...";
+        internal static string CommandImportierenStukturContextDesc => "Gebietsorganisation importieren...";
+        internal static string ImportNichtErlaubt => "Die Datei darf nicht importiert werden.";
         internal static string AVonBGebietsnummernKonntenNichtGeaendertWerden => "AVon BGebietsnummern Konnten nicht Geändert werden {0} {1}";
         internal static string AbhaengigeEbenen_Plural => "Abhängige Ebenen Plural";
         internal static string AenderungDerGebietsnummernformatierung => "Änderung der Gebietsnummernformatierung";

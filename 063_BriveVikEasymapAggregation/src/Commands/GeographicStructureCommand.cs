@@ -66,7 +66,20 @@ namespace BriveVik.Easymap.Aggregation.Commands
         public IGeographicStructure GeographicStructure
         {
             get { return m_gs; }
-            set { m_gs = value; }
+            set
+            {
+                if (ReferenceEquals(m_gs, value))
+                    return;
+                m_gs = value;
+                OnGeographicStructureChanged();
+            }
+        }
+
+        /// <summary>
+        /// Nach dem Wechsel der Struktur (über <see cref="GeographicStructure"/>).
+        /// </summary>
+        protected virtual void OnGeographicStructureChanged()
+        {
         }
 
         /// <summary>
@@ -181,7 +194,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             Document.UndoManager.BeginContainer(s ?? Text, null);
         }
 
-        protected void EndUndoAction(bool cancel)
+        protected void EndUndoAction(bool cancel = false)
         {
             if (Document == null || Document.UndoManager == null)
             {

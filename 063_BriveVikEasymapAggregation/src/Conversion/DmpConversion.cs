@@ -476,7 +476,7 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
          bool hasHierarchicalKeys = m_nDistriktEbenenCount > 2;
 
          var creationInfo = new StructureCommonCreationInfo();
-         creationInfo.KeyType = hasHierarchicalKeys ? KeyTypes.Common : KeyTypes.NonHierarchical;
+         creationInfo.KeyType = hasHierarchicalKeys ? KeyTypes.Hierarchical : KeyTypes.NonHierarchical;
          creationInfo.RootKeysAreHierarchical = false;
          creationInfo.RootLayerType = RootLayerTypes.LogicalLayer;
 

@@ -129,6 +129,65 @@ namespace BriveVik.Easymap.App.CalculatedData
 			return new LatLng() { Lon = dest.Value.x, Lat = dest.Value.y };
 		}
 
+		private readonly System.Collections.Generic.Dictionary<string, BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker> m_liegtInWorkers =
+			new System.Collections.Generic.Dictionary<string, BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker>();
+
+		/// <summary>
+		/// The objects of the target layer (named) in which the current row lies, as a comma
+		/// separated list; the row is placed on the object of the source layer whose key is in the key
+		/// column. Null if the row has no position or lies in no object.
+		/// </summary>
+		public string LiegtIn(string targetLayerName, string sourceLayerName, string keyColumnName)
+		{
+			string cacheKey = "K\n" + targetLayerName + "\n" + sourceLayerName + "\n" + keyColumnName;
+			BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker worker;
+			if (!m_liegtInWorkers.TryGetValue(cacheKey, out worker))
+			{
+				var target = GetLiegtInTarget(targetLayerName);
+				var source = Document?.FindNamedObject(sourceLayerName) as BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;
+				if (target != null && source != null && !string.IsNullOrEmpty(keyColumnName))
+					worker = new BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInKeyWorker(source, target, keyColumnName);
+				m_liegtInWorkers[cacheKey] = worker;
+			}
+			return GetLiegtInValue(worker);
+		}
+
+		/// <summary>
+		/// The objects of the target layer (named) in which the position given by the latitude and
+		/// longitude columns of the current row lies, as a comma separated list. Null if the row has
+		/// no position or lies in no object.
+		/// </summary>
+		public string LiegtInLatLon(string targetLayerName, string latColumnName, string lonColumnName)
+		{
+			string cacheKey = "L\n" + targetLayerName + "\n" + latColumnName + "\n" + lonColumnName;
+			BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker worker;
+			if (!m_liegtInWorkers.TryGetValue(cacheKey, out worker))
+			{
+				var target = GetLiegtInTarget(targetLayerName);
+				if (target != null && !string.IsNullOrEmpty(latColumnName) && !string.IsNullOrEmpty(lonColumnName))
+					worker = new BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInLatLonWorker(null, target, latColumnName, lonColumnName);
+				m_liegtInWorkers[cacheKey] = worker;
+			}
+			return GetLiegtInValue(worker);
+		}
+
+		private BriveVik.Maps.Analysis.Data.CalculatedColumns.ILiegtInLayer GetLiegtInTarget(string targetLayerName)
+		{
+			if (Document == null || string.IsNullOrEmpty(targetLayerName))
+				return null;
+			var target = Document.FindNamedObject(targetLayerName);
+			if (target == null)
+				return null;
+			return BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInLayerFactory.GetImplementation(target, true);
+		}
+
+		private string GetLiegtInValue(BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker worker)
+		{
+			if (worker == null || Row == null || DataSource == null)
+				return null;
+			return worker.GetValue(DataSource, Row) as string;
+		}
+
 		private static readonly System.ComponentModel.TypeConverter s_degreeConverter = new BriveVik.Common.TypeConverter.DegreeFloatConverter();
 
 		private static double? ToCoordinate(object value)

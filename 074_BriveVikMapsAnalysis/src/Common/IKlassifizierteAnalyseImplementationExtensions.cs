@@ -220,7 +220,7 @@ namespace BriveVik.Maps.Analysis.Common
 
 			while(mba.AgrregationModes.Count < countClasses)
 			{
-				mba.AgrregationModes.Add(AggregationMode.Mean);
+				mba.AgrregationModes.Add(AggregationMode.Average);
 			}
 
 			TraceHelper.Assert(mba.AgrregationModes.Count == countClasses);

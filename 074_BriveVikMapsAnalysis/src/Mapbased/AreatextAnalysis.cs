@@ -49,7 +49,7 @@ namespace BriveVik.Maps.Analysis.Mapbased {
 
         public AreatextAnalysis() {
             Caption = TypeDescription;
-            AgrregationModes.AddRange(new AggregationMode[] { AggregationMode.ConcatenatedValues });
+            AgrregationModes.AddRange(new AggregationMode[] { AggregationMode.SeparatedList });
             TextFormat = AreatextAnalysis.Bracked(s_defaultFormat);
         }
 
@@ -144,7 +144,7 @@ namespace BriveVik.Maps.Analysis.Mapbased {
                     return am;
                 }
             }
-            return AggregationMode.ConcatenatedValues;
+            return AggregationMode.SeparatedList;
         }
 
         public override IDataSource GetResultTable() {

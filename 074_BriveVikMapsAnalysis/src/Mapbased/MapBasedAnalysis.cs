@@ -1037,7 +1037,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 AgrregationModes.Clear();
                 for (int i = 0; i < nModes; i++)
                     AgrregationModes.Add((AggregationMode)Enum.Parse(typeof(AggregationMode),
-                         LTReader.GetAttribute("AggMode" + i.ToString(), AggregationMode.Default.ToString())));
+                         LTReader.GetAttribute("AggMode" + i.ToString(), AggregationMode.Sum.ToString())));
             } finally {
                 AgrregationModes.EndInit();
             }
@@ -1268,7 +1268,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
             if (!ti.IsMapMacro) {
                 Column c = BaseTable == null || t == null ? null : GetColumnForTag(BaseTable, t);
                 ti.PropertyDescriptor = c?.PropertyDescriptor;
-                AggregationMode mode = AggregationMode.Default;
+                AggregationMode mode = AggregationMode.Sum;
                 if (t.AggregationMode != null)
                     mode = t.AggregationMode.Value;
                 ti.AggregationModeObject = AggregationModeProvider.GetAggregationModeObject(mode);

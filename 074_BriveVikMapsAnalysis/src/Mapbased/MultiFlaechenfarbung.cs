@@ -56,7 +56,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			
 			// Both data columns are aggregated as concatenated strings, so an area with several
 			// rows yields a vector of values, which Fill needs.
-			AgrregationModes[1] = BriveVik.Data.Aggregation.AggregationMode.ConcatString;
+			AgrregationModes[1] = BriveVik.Data.Aggregation.AggregationMode.SeparatedList;
 			
 			m_mfProperties = CreateProperties();
 			
@@ -69,7 +69,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			// Adds the width column, so DataColumnNames and AgrregationModes stay the same length.
 			DataColumnNames.AddRange(new string[1]);
 			AgrregationModes.AddRange(new BriveVik.Data.Aggregation.AggregationMode[1]);
-			AgrregationModes[2] = BriveVik.Data.Aggregation.AggregationMode.ConcatString;
+			AgrregationModes[2] = BriveVik.Data.Aggregation.AggregationMode.SeparatedList;
 		}
 		
 		public override void Dispose()
@@ -393,13 +393,13 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			bool bAfterKlassifizierung = false;
 
 			// Fill depends on ConcatString for both columns and restores it if it was changed.
-			BriveVik.Common.Logging.TraceHelper.Assert(AgrregationModes[1] == BriveVik.Data.Aggregation.AggregationMode.ConcatString, false);
-			if (AgrregationModes[1] != BriveVik.Data.Aggregation.AggregationMode.ConcatString)
-				AgrregationModes[1] = BriveVik.Data.Aggregation.AggregationMode.ConcatString;
+			BriveVik.Common.Logging.TraceHelper.Assert(AgrregationModes[1] == BriveVik.Data.Aggregation.AggregationMode.SeparatedList, false);
+			if (AgrregationModes[1] != BriveVik.Data.Aggregation.AggregationMode.SeparatedList)
+				AgrregationModes[1] = BriveVik.Data.Aggregation.AggregationMode.SeparatedList;
 
-			BriveVik.Common.Logging.TraceHelper.Assert(AgrregationModes[2] == BriveVik.Data.Aggregation.AggregationMode.ConcatString, false);
-			if (AgrregationModes[2] != BriveVik.Data.Aggregation.AggregationMode.ConcatString)
-				AgrregationModes[2] = BriveVik.Data.Aggregation.AggregationMode.ConcatString;
+			BriveVik.Common.Logging.TraceHelper.Assert(AgrregationModes[2] == BriveVik.Data.Aggregation.AggregationMode.SeparatedList, false);
+			if (AgrregationModes[2] != BriveVik.Data.Aggregation.AggregationMode.SeparatedList)
+				AgrregationModes[2] = BriveVik.Data.Aggregation.AggregationMode.SeparatedList;
 
 			Datenschnittstellen.IKeyData data = GetData(args.AreaKey);
 			BriveVik.Common.Logging.TraceHelper.Assert(data == null ||data.Length == 2, false);
@@ -599,11 +599,11 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 			KlassifizierungHatchWidths = (Klassifizierung)helper.Read("KlassifizierungHatchWidths", KlassifizierungHatchWidths);
 
-			if (AgrregationModes[1] != BriveVik.Data.Aggregation.AggregationMode.ConcatString ||
-				AgrregationModes[2] != BriveVik.Data.Aggregation.AggregationMode.ConcatString)
+			if (AgrregationModes[1] != BriveVik.Data.Aggregation.AggregationMode.SeparatedList ||
+				AgrregationModes[2] != BriveVik.Data.Aggregation.AggregationMode.SeparatedList)
 			{
-				AgrregationModes[1] = BriveVik.Data.Aggregation.AggregationMode.ConcatString;
-				AgrregationModes[2] = BriveVik.Data.Aggregation.AggregationMode.ConcatString;
+				AgrregationModes[1] = BriveVik.Data.Aggregation.AggregationMode.SeparatedList;
+				AgrregationModes[2] = BriveVik.Data.Aggregation.AggregationMode.SeparatedList;
 
 				this.AddReadStatusInfoAutoCorrection(reader);
 			}

@@ -288,6 +288,17 @@ namespace BriveVik.Maps.Aggregation.AggregateData
             return m_dataSource.Find(KeyColumnDescriptor, typeof(LTKeyComparerIndex), k);
         }
 
+        public bool ContainsKey(object key)
+        {
+            return FindRowIndex(key) >= 0;
+        }
+
+        public void CommitRemove()
+        {
+            if (m_dataSource != null)
+                m_dataSource.CommitRemove();
+        }
+
         protected internal object FindRow(object key)
         {
             int ix = FindRowIndex(key);

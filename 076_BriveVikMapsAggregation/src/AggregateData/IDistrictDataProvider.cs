@@ -27,6 +27,16 @@ namespace BriveVik.Maps.Aggregation.AggregateData
 
         bool RemoveDistrict(object key);
 
+        /// <summary>
+        /// True, wenn zum Schlüssel ein Distrikt gespeichert ist.
+        /// </summary>
+        bool ContainsKey(object key);
+
+        /// <summary>
+        /// Schließt gesammelte Löschungen (RemoveDistrict) endgültig ab.
+        /// </summary>
+        void CommitRemove();
+
         bool ChangeDistrictKey(object keyOld, object keyNew);
 
         string GetLastErrorReason { get; }

@@ -20,7 +20,7 @@ namespace BriveVik.Maps.Aggregation.Elements
     public class AggregationStructureElement : ILayerElement, IDisposable
     {
         private readonly AggregationStructure m_structure;
-        private readonly object m_key;
+        private object m_key;
 
         public AggregationStructureElement()
         {
@@ -48,6 +48,15 @@ namespace BriveVik.Maps.Aggregation.Elements
         public object Key
         {
             get { return m_key; }
+            set
+            {
+                // Umschlüsseln über den Distriktdatenspeicher; das Element folgt seinem Distrikt nur,
+                // wenn der Speicher die Änderung angenommen hat.
+                if (m_structure == null || m_structure.DistrictPropertyStore == null || Equals(m_key, value))
+                    return;
+                if (m_structure.DistrictPropertyStore.ChangeDistrictKey(m_key, value))
+                    m_key = value;
+            }
         }
 
         [Browsable(false)]

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.SHP.Physical;
 using BriveVik.Maps.Providers.SpecialSupports;
 using Xunit;
@@ -10,7 +11,7 @@ namespace Easymap.Tests.Maps
     public class GeoFormatTests
     {
         [Fact]
-        public void GeoJsonFileOpensWithItsLayerAndBounds()
+        public void GeoJsonAreasAreReadAndWrittenBackAsShapefile()
         {
             string path = Path.Combine(Path.GetTempPath(), "easymap-test-areas.geojson");
             File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
@@ -29,6 +30,25 @@ namespace Easymap.Tests.Maps
             Assert.Equal(2u, areas.Elements.Count);
             ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
             Assert.EndsWith(" B", areas.Elements["B"].ToString());
+
+            // Written back as a shapefile through the format's creator, then read again through the OGR wrapper.
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-shp");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            string shp = Path.Combine(folder, "areas.shp");
+            using (var creator = (BaseFileBasedPhysicalMapCreator)ShpFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+            {
+                creator.Filename = shp;
+                creator.AddLayer(areas);
+                creator.AddLayersComplete();
+                creator.Create(new PhysicalMapCreationArgs());
+            }
+            var copy = (OgrBasePhysicalMap)ShpFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            copy.Open("Provider=SHP;DSN=" + shp);
+            ILogicalLayer copied = copy.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            Assert.Equal(2u, copied.Elements.Count);
+            Assert.Equal(10, copy.Bounds.Right, 3);
         }
     }
 }

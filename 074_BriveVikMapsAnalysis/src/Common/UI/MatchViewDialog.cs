@@ -41,6 +41,21 @@ namespace BriveVik.Maps.Analysis.Common.UI
             set { m_MatchView.Struktur = value; }
         }
 
+        /// <summary>
+        /// The layer whose areas are matched; its logical layer is the structure the page uses.
+        /// </summary>
+        public BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer Layer
+        {
+            get { return m_layer; }
+            set
+            {
+                m_layer = value;
+                Struktur = value?.LogicalLayer as IGeographicStructure;
+            }
+        }
+
+        private BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer m_layer;
+
         public IDataSource Table
         {
             get { return m_MatchView.Table; }

@@ -109,6 +109,16 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
             {
                 return m_layer;
             }
+            set
+            {
+                if (m_layer == value) return;
+                m_layer = value;
+                // Map objects that were moved or turned stand as wrapper children of the layer;
+                // only then is the hit test done on the displayed children.
+                m_bLayerHasTransforms = m_layer != null && m_layer.Childs.Count > 0;
+                Reset();
+                RaisePropertyChanged(nameof(Layer));
+            }
         }
 
 
@@ -130,7 +140,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
             else
             {
                 var _pargs = new PickArgs(fpt, StylingContextExtensions.CreateDummyContext(), this.Layer.GetService<Drawing.IMeasurementGraphicsSource>(), 0.0f);
-                foreach (var _p in this.Layer.LogicalLayer.Pick(_pargs))
+                foreach (BriveVik.Maps.Providers.ILayerElement _p in this.Layer.LogicalLayer.Pick(_pargs))
                 {
                     _ar.Add(_p.Key);
                 }

@@ -35,7 +35,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 		{
 			// Every data column is aggregated as a sorted list, whatever its type. The mode
 			// selector is hidden on the classification page.
-			return AggregationMode.SortedList;
+			return AggregationMode.SeparatedList;
 		}
 		protected override object GetDetailsObject()
 		{

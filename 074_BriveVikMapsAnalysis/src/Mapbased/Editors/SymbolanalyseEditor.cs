@@ -44,11 +44,11 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			m_analysis.BeginSetDataSettings();
 			try
 			{
-				Lt.Common.Logging.TraceHelper.Assert(m_analysis.AgrregationModes[FirstDataColumnIndex] == AggregationMode.SortedList);
+				Lt.Common.Logging.TraceHelper.Assert(m_analysis.AgrregationModes[FirstDataColumnIndex] == AggregationMode.SeparatedList);
 				base.InitializeAnalysisWithDefaults(oNav, reason);
 				// The first data column is forced back to SortedList in case the base defaults
 				// changed it.
-				m_analysis.AgrregationModes[FirstDataColumnIndex] = AggregationMode.SortedList;
+				m_analysis.AgrregationModes[FirstDataColumnIndex] = AggregationMode.SeparatedList;
 			}
 			finally
 			{
@@ -61,7 +61,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			var m_sa = (Symbolanalyse)this.m_sa;
 			// A sorted-list column is classified from the raw base table column, looked up by
 			// name. Other modes use the regular current data.
-			if(m_sa.AgrregationModes[mycol] == AggregationMode.SortedList)
+			if(m_sa.AgrregationModes[mycol] == AggregationMode.SeparatedList)
 				return m_sa.BaseTable.Columns[m_sa.DataColumnNames[i]];
 			return GetCurrentDataForKlassifizierung(i);
 		}

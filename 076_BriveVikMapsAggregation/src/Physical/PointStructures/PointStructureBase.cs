@@ -62,6 +62,7 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
             bool AddElement(object key);
             bool RemoveElement(object key);
             void SetElementName(object key, string name);
+            void SetElementKey(object key, object newKey);
             void SetElementLatLonParentPlacement(object key, PointF latLon);
         }
 
@@ -98,6 +99,11 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
                     throw new ArgumentException(string.Format("Unbekannter Schlüssel {0}", key));
                 ed.Name = name;
                 m_owner.OnElementsChanged();
+            }
+
+            public void SetElementKey(object key, object newKey)
+            {
+                m_owner.InternalChangeKey(key, newKey);
             }
 
             public void SetElementLatLonParentPlacement(object key, PointF latLon)
@@ -388,6 +394,20 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
             m_keyToIndexMapper = mapper;
             OnElementsChanged();
             return true;
+        }
+
+        private void InternalChangeKey(object key, object newKey)
+        {
+            var ed = Find(key);
+            if (ed == null)
+                throw new ArgumentException(string.Format("Unbekannter Schlüssel {0}", key));
+            if (newKey == null || newKey is DBNull || m_keyToIndexMapper.ContainsKey(newKey))
+                throw new ArgumentException(string.Format("Schlüssel {0} ist ungültig oder schon vergeben", newKey));
+            ed.Key = newKey;
+            var mapper = new IndexToKeyMapper();
+            mapper.AddKeys(m_elements.Select(e => e.Key));
+            m_keyToIndexMapper = mapper;
+            OnElementsChanged();
         }
 
         protected virtual void OnElementsChanged()

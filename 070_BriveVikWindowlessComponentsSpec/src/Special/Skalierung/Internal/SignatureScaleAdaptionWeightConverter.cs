@@ -8,7 +8,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Skalierung.Internal
 	/// Shows the signature scale adaption weight (0 = signatures keep their size, 1 = they follow
 	/// the scale fully) as a percentage and offers the usual steps.
 	/// </summary>
-	public class SignatureScaleAdaptionWeightConverter : TypeConverter
+	public class SignatureScaleAdaptionWeightConverter : System.ComponentModel.TypeConverter
 	{
 		private static readonly float[] s_standardWeights = { 0f, 0.25f, 0.5f, 0.75f, 1f };
 

@@ -559,7 +559,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
         protected override AggregationMode GetAggregationMode()
         {
             // This component always aggregates by sum.
-            return AggregationMode.Summe;
+            return AggregationMode.Sum;
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
         private object _dataSource;
         private IDataSource _internalDataSource;
         private IMultiChart m_multiChart;
-        private AggregationMode m_aggMode = AggregationMode.Summe;
+        private AggregationMode m_aggMode = AggregationMode.Sum;
 
         static DataSourceBoundDiagramComponent()
         {
@@ -374,7 +374,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
 
             // Assigning through the property runs OnDataChanged on the chart as it is at this
             // point, before the saved chart is read.
-            AggregationMode = LTReader.GetEnumValue<AggregationMode>("AggregationMode", AggregationMode.Summe);
+            AggregationMode = LTReader.GetEnumValue<AggregationMode>("AggregationMode", AggregationMode.Sum);
             ReadDataColumnNames(LTReader);
 
             LTReader.ReadElements(base.ReadXml);
