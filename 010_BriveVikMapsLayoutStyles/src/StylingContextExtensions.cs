@@ -19,12 +19,12 @@ namespace BriveVik.Maps.Layout.Styles
             return new StyleSizeConversion.DefaultStylingContext(() => 1e-7f, () => 0);
         }
 
-        public static IStylingContext CreateForScaledOutput(IStylingContext defaultStylingContext, float scaleFactor)
+        public static IStylingContext CreateForScaledOutput(this IStylingContext defaultStylingContext, float scaleFactor)
         {
             return new StyleSizeConversion.ScaledOutputStylingContext(defaultStylingContext, scaleFactor);
         }
         
-        public static IStylingContext CreateForScaledOutput(IStylingContext defaultStylingContext, Matrix appliedGraphicsTransform)
+        public static IStylingContext CreateForScaledOutput(this IStylingContext defaultStylingContext, Matrix appliedGraphicsTransform)
         {
             // The average scale of the transform is inverted. For example, an average scale of 2
             // gives a factor of 0.5, and a zero scale gives infinity.

@@ -19,7 +19,7 @@ namespace BriveVik.Classify
 		/// </summary>
 		static int MaxChars = 5;
 
-		public static double ForceToDouble(object s, Type t)
+		public static double ForceToDouble(this object s, Type t)
 		{
 			if (s == null || s is DBNull)
 				return float.NaN;

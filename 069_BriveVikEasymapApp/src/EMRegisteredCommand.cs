@@ -27,6 +27,12 @@ namespace BriveVik.Easymap.App
 		private bool m_Checked;
 		private string m_Category;
 		private int m_ordinal;
+
+		/// <summary>
+		/// Category of the place where commands of add-ins (extensions) are put, after the
+		/// built-in places "10" to "40".
+		/// </summary>
+		public const string COMMANDPLACE_Extension = "90";
 		private object m_Wrapper;
 
 		/// <summary>

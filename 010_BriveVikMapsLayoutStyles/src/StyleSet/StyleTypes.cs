@@ -50,6 +50,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
         Linear = Line,
         Polygon = Areal,
         Area = Areal,
+        PointShape = Symbol,
+        PointText = Text,
+        Unknown = None,
 
         //Bei Erweiterungen auch Funktion SelectionColorStyle aktualisieren
     }

@@ -66,7 +66,7 @@ namespace BriveVik.Common.Conversion
             return true;
         }
 
-        public static bool TryToFiniteDouble(object obj, out double d)
+        public static bool TryToFiniteDouble(this object obj, out double d)
         {
             return TryToFiniteDouble(obj, CultureInfo.CurrentCulture, out d);
         }

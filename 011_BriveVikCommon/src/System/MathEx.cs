@@ -54,7 +54,7 @@ namespace System
         /// dem Komma nutze ich eine Implementierung (ist eine Kopie aus PivotIe, welche seinerseits
         /// eine Kopie aus dem Lyrikgenerator ist.05.05.08
         /// </remarks>
-        public static double Glaetten(double d, int relevantDigits)
+        public static double Glaetten(this double d, int relevantDigits)
         {
             if (d == 0)
                 return d;
@@ -110,7 +110,7 @@ namespace System
         /// <param name="min"></param>
         /// <param name="max"></param>
         /// <returns></returns>
-        public static int ForceInto(int d, int min, int max)
+        public static int ForceInto(this int d, int min, int max)
         {
             if (max < min)
                 throw new ArgumentException("max < min");

@@ -204,7 +204,7 @@ namespace System
             return sz;
         }
 
-        public static RectangleF DrawIcon(IImage image, float imageSize, DrawTypeDescriptionArgs args, RectangleF bounds)
+        public static RectangleF DrawIcon(this IImage image, float imageSize, DrawTypeDescriptionArgs args, RectangleF bounds)
         {
             if (image == null)
                 return bounds;
@@ -228,7 +228,7 @@ namespace System
             bounds.Width -= imageSize + 2;
             return bounds;
         }
-        public static RectangleF DrawText(string text, DrawTypeDescriptionArgs args, RectangleF bounds, string separator, bool returnNewBounds)
+        public static RectangleF DrawText(this string text, DrawTypeDescriptionArgs args, RectangleF bounds, string separator, bool returnNewBounds)
         {
             RectangleF newBounds = bounds;
             Brush brush = args.Brush;

@@ -13,6 +13,12 @@ namespace BriveVik.Maps.Providers.Masks
         [Description("Das Objekt definiert selbst keine Maske, sondern übernimmt die Maske des übergeordneten Objekts")]
         Inherited,
 
+        [Description("Das Objekt wird ohne jede Maske dargestellt")]
+        ShowNoMaskAtAll,
+
+        /// <summary>Ungemaskt, die ganze Welt (= ShowNoMaskAtAll).</summary>
+        UnmaskedFullWorld = ShowNoMaskAtAll,
+
         /// <summary>Eigene Maske (= Default).</summary>
         Own = Default,
         Self = Default,
@@ -20,11 +26,13 @@ namespace BriveVik.Maps.Providers.Masks
         Exclude = Default,
         Hide = Default,
         Overlays = Default,
+        Intersection = Default,
 
         /// <summary>Maske des übergeordneten Objekts (= Inherited).</summary>
         FollowParent = Inherited,
         Inherit = Inherited,
         Normal = Inherited,
+        None = Inherited,
         Underys = Inherited,
         Add = Inherited
     }

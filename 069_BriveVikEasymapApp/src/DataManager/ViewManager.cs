@@ -34,9 +34,9 @@ namespace BriveVik.Easymap.App.DataManager
 			return LTComponentHelper.FindComponentByName(this, name);
 		}
 
-		public string GetNextCaptionLocal(string caption)
+		public string GetNextCaptionLocal(string caption, bool oldSheme = false)
 		{
-			return LTComponentHelper.GetNextCaptionLocal(this, caption);
+			return LTComponentHelper.GetNextCaptionLocal(this, caption, oldSheme);
 		}
 
 		public EMDocument Document

@@ -9,6 +9,9 @@ namespace BriveVik.Easymap.App.Dialogs {
     public enum ApplyMethod {
         Cancel = 0,
         Document = 2,
-        Global = 4
+        Global = 4,
+        // Names the add-ins use for the same flags.
+        ThisDocument = Document,
+        GlobalSettings = Global
     }
 }

@@ -12,6 +12,9 @@ namespace BriveVik.Easymap.App.Export {
         Kartenexport = 2,
         Kachelexport = 4,
         Officeexport = 8,
-        EasymapXplorer = 16
+        EasymapXplorer = 16,
+        // Publisher: a whole sheet, and the background of a layer.
+        Sheet = 32,
+        LayerBackground = 64
     }
 }

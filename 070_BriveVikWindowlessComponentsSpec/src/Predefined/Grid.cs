@@ -102,6 +102,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             Userdefined,
             [System.ComponentModel.Description("Ränder werden auf die halbe Fontgröße gesetzt.")]
             HalfFontSize,
+            // Other names the callers use for the values above.
+            UseActualMargins = Userdefined,
+            Absolute = Userdefined
         }
 
         private float m_marginLeft = 0;

@@ -9,7 +9,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         /// <summary>
         /// 255 stays well away from the explicit alignments.
         /// </summary>
-        Auto = 255
+        Auto = 255,
+        // Other names the callers use for the values above.
+        Justify = Fill
     }
 
     /// <summary>

@@ -125,6 +125,31 @@ namespace BriveVik.Maps.Aggregation.Elements
         }
 
         /// <summary>
+        /// Geographische Länge des Standorts (WGS84); 0 für einen Distrikt ohne Standort.
+        /// </summary>
+        public double LocationLonProperty
+        {
+            get { return LocationWgs84.X; }
+        }
+
+        /// <summary>
+        /// Geographische Breite des Standorts (WGS84); 0 für einen Distrikt ohne Standort.
+        /// </summary>
+        public double LocationLatProperty
+        {
+            get { return LocationWgs84.Y; }
+        }
+
+        private PointF LocationWgs84
+        {
+            get
+            {
+                IGeoCoordinate c = m_structure == null ? null : m_structure.Loc_GetLocation(m_key);
+                return c == null ? PointF.Empty : c.ToPoint(BriveVik.Projection.SpatialReference.LatLonWGS84);
+            }
+        }
+
+        /// <summary>
         /// Sperrzustand des Distrikts
         /// </summary>
         public virtual DistrictLockStates PropSperrung

@@ -557,7 +557,7 @@ namespace BriveVik.Maps.Aggregation.Physical
 
         #region Namen
 
-        public string GetEntityName(EntityNameArgs args)
+        public string GetEntityName(EntityNameArgs args = EntityNameArgs.Singular)
         {
             string name;
             if (m_entityNames.TryGetValue(Convert.ToString(args), out name) && !string.IsNullOrEmpty(name))

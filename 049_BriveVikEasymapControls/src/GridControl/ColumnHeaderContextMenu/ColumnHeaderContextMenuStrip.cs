@@ -261,7 +261,7 @@ namespace BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu
                     {
                         // Duplicates are removed with the default comparer. The list order follows
                         // Statistik.Werte.
-                        var distinctWerte = this.Statistik.Werte.Distinct(Comparison.DefaultComparer.Default);
+                        var distinctWerte = this.Statistik.Werte.Distinct(BriveVik.Common.Comparison.DefaultComparer.Default);
                         this.DistinctWerte = new List<object>(distinctWerte);
                     }
                     if (this.MainControl != null)

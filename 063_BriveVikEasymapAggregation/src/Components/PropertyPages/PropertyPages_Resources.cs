@@ -9,6 +9,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
         internal static string AnzahlBausteine => "Anzahl Bausteine";
         internal static string AnzahlDistrikte => "Anzahl Distrikte";
         internal static string AnzahlStellen => "Anzahl Stellen";
+        internal static string AnzahlStandorte => "Anzahl Standorte";
         internal static string Barrieren => "Barrieren";
         internal static string Basisdaten => "Basisdaten";
         internal static string Bausteinebene => "Bausteinebene";

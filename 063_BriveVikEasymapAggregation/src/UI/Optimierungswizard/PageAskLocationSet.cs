@@ -1,4 +1,3 @@
-using LinqTools;
 using BriveVik.Classify;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Boxes;

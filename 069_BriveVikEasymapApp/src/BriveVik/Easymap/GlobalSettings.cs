@@ -125,6 +125,7 @@ public partial class GlobalSettings : IDisposable
         None,
         Tiny,
         All,
+        Autohide,
     }
 
     // Analysen-Tab

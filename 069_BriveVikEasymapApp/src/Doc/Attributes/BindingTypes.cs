@@ -7,7 +7,28 @@ namespace BriveVik.Easymap.App.Doc.Attributes {
         normal = 1,
         forceDeletion = 2,
         // A link that neither deletes nor keeps alive the other end (no dependency).
-        Weak = 3
+        Weak = 3,
+        // Names the add-ins use for the side of a binding; the binding engine only stores the
+        // kind, so these behave like normal (the bound component is not deleted with it).
+        AtRunTime = normal,
+        Shadow = normal,
+        ReadWrite = normal,
+        ReadOnly = normal,
+        Input = normal,
+        Output = normal,
+        Dynamic = normal,
+        Static = normal,
+        To = normal,
+        From = normal,
+        BindFrom = normal,
+        BindTo = normal,
+        Unidirectional = normal,
+        OneWay = normal,
+        Immutable = normal,
+        Layer = normal,
+        LTDocument = normal,
+        Description = normal,
+        SelectFromTargetDoc = normal
     }
 
     /// <summary>
@@ -18,6 +39,10 @@ namespace BriveVik.Easymap.App.Doc.Attributes {
         BindFrom = 1,
         BindTo = 2,
         Both = 3,
-        SingletonType = 4
+        SingletonType = 4,
+        // Only one binding per BindFrom component: the same as BindFrom.
+        PerBindFromComponent = BindFrom,
+        PerBindFrom = BindFrom,
+        From = BindFrom
     }
 }

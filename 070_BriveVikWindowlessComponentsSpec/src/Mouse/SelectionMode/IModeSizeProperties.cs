@@ -6,7 +6,11 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.SelectionMode
     public enum SizeModeProperties
     {
         ClientAreaNormal,
-        ClientAreaMoveable
+        ClientAreaMoveable,
+        // Other names the callers use for the values above.
+        Link = ClientAreaNormal,
+        Independent = ClientAreaMoveable,
+        TranslateOnly = ClientAreaMoveable
     }
     public interface ISizeModeProperties
     {

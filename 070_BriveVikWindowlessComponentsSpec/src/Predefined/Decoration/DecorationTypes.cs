@@ -56,7 +56,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
     public enum TextScaleMode
     {
         FitRectToText = 0,
-        AllowStretching = 1
+        AllowStretching = 1,
+        // Other names the callers use for the values above.
+        Normal = FitRectToText,
+        WorldSize = FitRectToText,
+        Anisotropic = AllowStretching
     }
 
     public enum TextShadow

@@ -7,7 +7,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         /// </summary>
         Kilometer,
         Massstab,
-        Unsichtbar
+        Unsichtbar,
+        // Other names the callers use for the values above.
+        OnSegments = Kilometer
     }
 
     public enum ScaleUnit
@@ -25,7 +27,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
     public enum ScaleBarSegmentLabelsOptions
     {
         LabelEveryTick = 0,
-        LabelFirstAndLastTick = 1
+        LabelFirstAndLastTick = 1,
+        // Other names the callers use for the values above.
+        ShowFirstAndLastTick = LabelFirstAndLastTick
     }
 
     /// <summary>

@@ -262,6 +262,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 		{
 			TreatAsCharacter,
 			TreatAsMinimalBox,
+			// Other names the callers use for the values above.
+			GiveHint = TreatAsCharacter,
+			Twips = TreatAsMinimalBox
 		}
 
 		public EmptyStringSizingModes EmptyStringSizing { get; set; }

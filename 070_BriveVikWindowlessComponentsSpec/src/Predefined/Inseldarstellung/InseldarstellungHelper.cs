@@ -269,7 +269,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 		{
 			Radius=1,
 			Rectangular=2,
-			Polygonal=4
+			Polygonal=4,
+			// Other names the callers use for the values above.
+			Ellipse = Radius,
+			Rectangle = Rectangular,
+			Polygon = Polygonal
 		}
 
 		#region LayerCollection

@@ -6,6 +6,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends
 	public enum InitDefaultsModes
 	{
 		Default,
-		Minimal
+		Minimal,
+		// Other names the callers use for the values above.
+		Visible = Default,
+		UseLegendDescription = Default,
+		WithoutLegendEntries = Minimal
 	}
 }

@@ -9,6 +9,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 	public enum MarginUnit
 	{
 		MapKilometer,
-		MapPercent
+		MapPercent,
+		// Other names the callers use for the values above.
+		Meters = MapKilometer,
+		Percent = MapPercent
 	}
 }

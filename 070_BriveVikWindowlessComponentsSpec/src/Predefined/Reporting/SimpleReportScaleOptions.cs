@@ -9,6 +9,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 	public enum SimpleReportScaleOptions
 	{
 		UseSameScale,
-		UseMaxScale
+		UseMaxScale,
+		// Other names the callers use for the values above.
+		FixedScale = UseSameScale,
+		AdjustablePageScale = UseMaxScale
 	}
 }

@@ -10,6 +10,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 	{
 		Hide,
 		Show,
-		ShowPartial
+		ShowPartial,
+		// Other names the callers use for the values above.
+		NoInseldarstellung = Show,
+		Inseldarstellung = Hide,
+		EinzelneInseln = Hide,
+		EinheitlichesGebiet = ShowPartial
 	}
 }

@@ -12,6 +12,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 		/// </summary>
 		Uniform,
 		Alternate,
-		Default = Uniform
+		Default = Uniform,
+		// Other names the callers use for the values above.
+		Columnwise = Alternate
 	}
 }

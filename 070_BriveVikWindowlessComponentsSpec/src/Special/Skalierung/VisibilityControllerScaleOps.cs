@@ -6,6 +6,8 @@ namespace BriveVik.WindowlessComponents.Special.Special.Skalierung
 	public enum VisibilityControllerScaleOps
 	{
 		SetNew,
-		Intersection
+		Intersection,
+		// Other names the callers use for the values above.
+		Replace = SetNew
 	}
 }

@@ -11,7 +11,7 @@ public static class ScriptingContextProviderPropertyAttributeExtensions
     /// Lookup order: the instance itself, then the owners in a multi-object selection, then the
     /// property named by the attribute. Returns null when none of these applies.
     /// </summary>
-    public static IScriptingContextProvider GetScriptingContextProvider(ITypeDescriptorContext context)
+    public static IScriptingContextProvider GetScriptingContextProvider(this ITypeDescriptorContext context)
     {
         var instanceProperty = context.Instance as IScriptingContextProviderProperty;
         if (instanceProperty != null)

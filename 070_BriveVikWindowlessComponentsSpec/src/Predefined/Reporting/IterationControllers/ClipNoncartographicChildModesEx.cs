@@ -12,6 +12,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 		NoClip,
 		ShowOrHide,
 		Clip,
-		Inherit = 999
+		Inherit = 999,
+		// Other names the callers use for the values above.
+		VinB = ShowOrHide
 	}
 }

@@ -6,7 +6,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 	public enum ElementSortModes
 	{
 		SortByKey,
-		SortByName
+		SortByName,
+		// Other names the callers use for the values above.
+		NoSort = SortByKey,
+		AlphabeticalOrder = SortByName
 	}
 
 

@@ -11,6 +11,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 		/// <summary>
 		/// Prepend puts the whole map in front of the iterated pages.
 		/// </summary>
-		Prepend
+		Prepend,
+		// Other names the callers use for the values above.
+		AtFront = Prepend,
+		IncludeWholeMap = Prepend,
+		allways = Prepend,
+		ForAllPages = DontInclude,
+		never = DontInclude
 	}
 }

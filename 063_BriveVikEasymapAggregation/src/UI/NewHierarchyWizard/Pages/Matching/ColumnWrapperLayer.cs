@@ -132,6 +132,22 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Matching
             get { return m_column.DataType; }
         }
 
+        /// <summary>
+        /// Eine Spalte hat keinen physischen Layer.
+        /// </summary>
+        public IPhysicalLayer PhysicalLayer
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// Die Elemente heißen wie die Spalte.
+        /// </summary>
+        public string GetEntityName(EntityNameArgs args)
+        {
+            return m_column.Caption;
+        }
+
 #endregion
 
         #region ILogicalLayer Members
@@ -189,8 +205,8 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Matching
 
                 var t = new ColumnWrapperElement();
                 t.Index = n;
-                t.Key = ((ILogicalLayer)this).IndexToKey(n);
-                t.Name = ((ILogicalLayer)this).IndexToName(n);
+                t.Key = IndexToKey(n);
+                t.Name = IndexToName(n);
                 return t;
             }
         }
