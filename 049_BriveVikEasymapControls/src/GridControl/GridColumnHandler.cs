@@ -24,6 +24,7 @@ using Extensions = BriveVik.Drawing.Winforms.Extensions;
 using Image = System.Drawing.Image;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
+using static BriveVik.Drawing.SizeScaleExtensions;
 
 namespace BriveVik.Easymap.Controls.GridControl
 {
@@ -636,7 +637,7 @@ namespace BriveVik.Easymap.Controls.GridControl
                                 continue;
                             }
                             double tmp;
-                            if (val.TryToDouble(out tmp))
+                            if (LTConvert.TryToDouble(val, out tmp))
                             {
 
                                 t.IncludeValue(tmp);

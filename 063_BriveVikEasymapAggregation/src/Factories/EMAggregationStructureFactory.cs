@@ -41,6 +41,7 @@ using BriveVik.Easymap.Aggregation.Factories.Internal;
 using BriveVik.Easymap.Aggregation.AggregateData;
 using BriveVik.Easymap.Aggregation.Data;
 using BriveVik.Easymap.Aggregation.Data.CalculatedData;
+using LinkedReferenceIntegrityCheckedDataSource_Internal = BriveVik.Easymap.Aggregation.Data.LinkedReferenceIntegrityCheckedDataSource_Internal;
 using BriveVik.Easymap.Aggregation.References;
 using BriveVik.Easymap.Aggregation.Sperrung;
 using BriveVik.Easymap.Aggregation.Bindings;
