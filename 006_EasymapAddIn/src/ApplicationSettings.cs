@@ -55,7 +55,7 @@ namespace Easymap.AddIn
     {
       get
       {
-        return (int)BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.DefaultDrawingQuality;
+        return (int)BriveVik.Maps.Providers.AssemblyGlobalProperties.DefaultDrawingQuality;
       }
       set
       {

@@ -121,7 +121,7 @@ namespace BriveVik.Charts {
         /// If true, the <see cref="ChartSizeLegendParams.ShowNullLabel"/> property has an affect
         /// </summary>
         /// <param name="mc">Chart</param>
-        public static bool ShowNullLabelPropertyHasEffect(IMultiChart mc) {
+        public static bool ShowNullLabelPropertyHasEffect(this IMultiChart mc) {
             // Only bar charts (BaseBar) use ShowNullLabel; a null chart also yields false.
             return (mc as BaseBar) != null;
         }

@@ -9,5 +9,13 @@ namespace BriveVik.Charts
         WidthProportional = 0,
         AreaProportional = 1,
         VolumeProportional = 2,
+
+        // Names the legends use for the same models (after the names above, which are written
+        // to files): constant size, size proportional to the value, to its square root, to its
+        // cube root.
+        Constant = Unproportional,
+        Proportional = WidthProportional,
+        SquareRoot = AreaProportional,
+        CubeRoot = VolumeProportional,
     }
 }

@@ -12,6 +12,11 @@ namespace BriveVik.Charts
         /// <summary>
         /// PaintAll sets every bit, so later aspects are included too.
         /// </summary>
-        PaintAll = 0xFFFFFFFF
+        PaintAll = 0xFFFFFFFF,
+
+        /// <summary>
+        /// Same as PaintAll.
+        /// </summary>
+        All = PaintAll
     }
 }

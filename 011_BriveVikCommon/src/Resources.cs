@@ -166,6 +166,21 @@ namespace BriveVik.Common
 		public static string speichern => BlankXaml;
 		public static string zoomautomatik => BlankXaml;
 
+		// Menu images of the main form commands and the grid's key column (blank placeholders).
+		public static string DocumentProperties => BlankXaml;
+		public static string Download => BlankXaml;
+		public static string Internet => BlankXaml;
+		public static string NeueAbfrage => BlankXaml;
+		public static string NeueKarte => BlankXaml;
+		public static string NewWindow => BlankXaml;
+		public static string OpenExplorer => BlankXaml;
+		public static string PDF => BlankXaml;
+		public static string Primaerschluessel => BlankXaml;
+		public static string Repair => BlankXaml;
+		public static string Shop => BlankXaml;
+		public static string UpdatesPruefen => BlankXaml;
+		public static string speichern_unter => BlankXaml;
+
 		#region texts of the Properties resources, for code in BriveVik.Common.* that names them as Resources.X
 
 		internal static string BoolDefaultFalse => BriveVik.Common.Properties.Resources.BoolDefaultFalse;

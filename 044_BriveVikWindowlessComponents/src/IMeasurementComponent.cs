@@ -12,5 +12,10 @@ namespace BriveVik.WindowlessComponents
     {
 		IMetric GetMetricFor( WindowlessComponent wc );
 		event EventHandler MetricChanged;
+
+		/// <summary>
+		/// Transformation from the component's coordinates to the host's (as on WindowlessComponent).
+		/// </summary>
+		BriveVik.Drawing.Drawing2D.Matrix CompositeTransform { get; }
     }
 }

@@ -97,6 +97,20 @@ namespace BriveVik.WindowlessComponents
 
   private Rectangle m_PhysicalBounds;
 
+  /// <summary>
+  /// PhysicalBounds (device units) in the current world coordinates of Graphics, so they can be
+  /// intersected with component bounds; empty when there are no physical bounds.
+  /// </summary>
+  public RectangleF ScaledPhysicalBounds
+  {
+   get
+   {
+    if (m_PhysicalBounds.IsEmpty || Graphics == null)
+     return RectangleF.Empty;
+    return ((RectangleF)m_PhysicalBounds).TransformRect(Graphics, Drawing.Drawing2D.CoordinateSpace.World, Drawing.Drawing2D.CoordinateSpace.Device);
+   }
+  }
+
   public Stack<WindowlessComponent> PaintStack { get; } = new Stack<WindowlessComponent>();
 
   [DefaultValue( 1.0f )]

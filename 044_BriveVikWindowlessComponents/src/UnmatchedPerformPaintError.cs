@@ -211,7 +211,7 @@ namespace BriveVik.WindowlessComponents
         /// 
         /// </summary>
         /// <param name="sender">Sender; bei null geschieht nichts.</param>
-        public static void InformOutputMeasurementChanged(WindowlessComponent sender)
+        public static void InformOutputMeasurementChanged(this WindowlessComponent sender)
         {
             var root = sender?.Root;
             if (root == null)

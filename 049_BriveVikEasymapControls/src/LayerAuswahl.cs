@@ -509,7 +509,7 @@ namespace BriveVik.Easymap.Controls
             var dragdropOperation = new DragDropOperation();
 
             // A node with no image index drags without a picture.
-            dragdropOperation.Image = tn.ImageIndex < 0 ? null : tn.TreeView.ImageList.Images[tn.ImageIndex].FromGDI();
+            dragdropOperation.Image = tn.ImageIndex < 0 ? null : tn.TreeView.ImageList.Images[tn.ImageIndex].FromGDI() as IBitmap;
             dragdropOperation.ElementCaption = tn.Text;
             dragdropOperation.LinkEffectText = locTextLinkEffect;
             dragdropOperation.NoneEffectText = locTextNoneEffect;

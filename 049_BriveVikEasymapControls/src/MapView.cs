@@ -325,7 +325,7 @@ namespace BriveVik.Easymap.Controls
         if (c is BriveVik.Easymap.Controls.MapView_.Commands.MapViewCommand mvc)
         {
           var lSc = mvc.ShortcutKeys;
-          if (lSc != BriveVik.Common.UIElements.Keys.None)
+          if (lSc != System.Windows.Forms.Keys.None)
           {
             this.m_RegisteredShortcuts.RegisterShortcut(lSc, async (_s, _a) => { await mvc.ExecuteAsync((IWin32Window)_s, false); });
           }

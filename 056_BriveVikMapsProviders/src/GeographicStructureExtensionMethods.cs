@@ -9,5 +9,15 @@ namespace BriveVik.Maps.Providers
 			// Produces the singular entity name followed by the key, separated by one space.
 			return String.Format("{0} {1}", gs.GetEntityName(EntityNameArgs.Singular), key);
 		}
+
+		/// <summary>
+		/// Short description of the structure for trace messages: its entity name and its type.
+		/// </summary>
+		public static string Info(this IGeographicStructure gs)
+		{
+			if (gs == null)
+				return "null";
+			return String.Format("{0} ({1})", gs.GetEntityName(EntityNameArgs.Singular), gs.GetType().Name);
+		}
 	}
 }

@@ -216,6 +216,19 @@ namespace BriveVik.Maps.Providers
 		/// </summary>
 		public static int HttpMaxRetries { get; set; } = 3;
 
+		/// <summary>
+		/// Smallest width of the area in which a click hits a small map object, as a pixel size
+		/// (<see cref="GlobalGisSettings.MinimumSensitiveLocationPixelWidth"/>).
+		/// </summary>
+		public static BriveVik.Common.Graphics.Metric.MetricFloat MinimumSensitiveLocationPixelWidth
+		{
+			get
+			{
+				return new BriveVik.Common.Graphics.Metric.MetricFloat(GlobalGisSettings.MinimumSensitiveLocationPixelWidth,
+					BriveVik.Common.Graphics.Metric.MetricUnit.Pixel);
+			}
+		}
+
 	}
 
 	#endregion public 

@@ -107,6 +107,11 @@ namespace BriveVik.Common.PropertyGrid
             get { return m_nLeadingTabs; }
         }
 
+        /// <summary>
+        /// Position of the category among the categories of the object (lower comes first).
+        /// </summary>
+        public int Order { get; set; }
+
         private static string Convert(System.Type tClass, string resMember)
         {
             try

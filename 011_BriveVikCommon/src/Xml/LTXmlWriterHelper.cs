@@ -268,8 +268,10 @@ namespace BriveVik.Common.Xml
         {
             // The enum name is written, then checked by parsing it back as TEnum; the check only
             // asserts and does not stop the write.
-            WriteAttributeString(Name, value.ToString());
-            TraceHelper.Assert(Enum.Parse(typeof(TEnum), value.ToString()) != null);
+            // An enum with several names for one value writes the first declared one.
+            string s = value is Enum e ? e.ToDeclaredName() : value.ToString();
+            WriteAttributeString(Name, s);
+            TraceHelper.Assert(Enum.Parse(typeof(TEnum), s) != null);
         }
 
         /// <summary>

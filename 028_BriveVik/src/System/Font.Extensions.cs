@@ -14,7 +14,7 @@ namespace System {
 		/// Zeichen als Pfad existiert: viele Fonts stellen durch Bildmaterial Zeichen dar, die dann
 		/// im Pfad nicht vorhanden sind (und in der Zeichendarstellung durch einen "default-Character" ersetzt werden).
 		/// </summary>
-		public static bool DoesGlyphExist (this Font font, char c) {
+		public static bool DoesGlyphExist (Font font, char c) {
 			// On Windows NT with a major version above 5, the GDI check is skipped and every
 			// character is reported as present.
 			var os = System.Environment.OSVersion;

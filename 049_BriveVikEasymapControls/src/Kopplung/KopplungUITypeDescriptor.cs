@@ -338,7 +338,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
             var dpi = args.Graphics.DpiY;
             // The icon is 1.3 times the font size in world units, but never taller than the row.
             var szIcon = Math.Min(small * 1.3f, bounds.Height);
-            var icp = args.GetIconProviderArgs(szIcon);
+            var icp = args.GetIconProviderArgs((int)szIcon);
             var icon = ctd.IconProvider?.GetIcon(icp);
             bounds = icon.DrawIcon(szIcon, args, bounds);
             // Pulls back about one pixel so the caption sits closer to the icon.

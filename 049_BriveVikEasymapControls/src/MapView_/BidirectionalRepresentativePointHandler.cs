@@ -91,7 +91,7 @@ namespace BriveVik.Easymap.Controls.MapView_
 				}
 				// The tree narrows the candidates to the shape's bounding box before the exact
 				// Contains test.
-				IList<BriveVik.Geometry.IPointF> points = transformedPivots.getPointsInRect(component.BoundingBox);
+				IEnumerable<BriveVik.Geometry.IPointF> points = transformedPivots.getPointsInRect(component.BoundingBox);
 				foreach (BriveVik.Geometry.IPointF p in points)
 				{
 					if (component.Contains(new BriveVik.Drawing.PointF(p.X, p.Y)))

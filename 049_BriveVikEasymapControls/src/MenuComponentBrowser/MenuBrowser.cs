@@ -130,7 +130,7 @@ namespace BriveVik.Easymap.Controls.MenuComponentBrowser
             {
                 // Passed with a null container and a null menu item so subscribers can tell this
                 // query about the empty container apart from per-item queries.
-                QueryItemEventArgs e = new QueryItemEventArgs(null,container,null);
+                QueryItemEventArgs e = new QueryItemEventArgs(null,container as ILTComponent,null);
 
                 FireQueryItem(e);
                 if (!e.CancelChilds)

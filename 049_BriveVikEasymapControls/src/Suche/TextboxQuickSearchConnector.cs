@@ -149,7 +149,7 @@ namespace BriveVik.Easymap.Controls.Suche {
 			this.m_activeSearch.IgnoreCase = true;
 			this.m_activeSearch.SearchIndication = SearchIndications.ZoomTo;
 			this.m_activeSearch.SearchResultsCollected += new SearchResultsHandler(activeSearch_SearchResultsCollected);
-			this.m_activeSearch.IncludeLayer = new Predicate<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(DefaultIncludeLayer);
+			this.m_activeSearch.IncludeLayer = new Predicate<BriveVik.WindowlessComponents.Special.Predefined.IVirtualChildProvidingLayer>(l => DefaultIncludeLayer(l as BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer));
 
 			this.m_activeSearch.ManualStartSearch();
 		}

@@ -79,7 +79,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
                 {
                     if (ctrl.LockSelectionTarget)
                         ctrl.LockSelectionTarget = false;
-                    ctrl.SelectionTarget = (IWindowlessContainer)m_wc.Parent;
+                    ctrl.SelectionTarget = (WindowlessContainer)m_wc.Parent;
                 }
                 if (!m_wc.Visible)
                 {

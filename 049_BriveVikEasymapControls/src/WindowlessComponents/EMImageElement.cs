@@ -65,7 +65,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             {
                 try
                 {
-                    m_oldFilenameQuoted = string.Format("\"{0}\"", Path.GetFileName(ImageSource));
+                    m_oldFilenameQuoted = string.Format("\"{0}\"", System.IO.Path.GetFileName(ImageSource));
                 }
                 catch
                 { }
@@ -77,7 +77,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             base.OnAfterSetImageSource();
             try
             {
-                var fileName = Path.GetFileName(m_imageSrc);
+                var fileName = System.IO.Path.GetFileName(m_imageSrc);
                 // Captions still in the default form (the default caption, then optional non-word
                 // characters or underscores, then optional digits at the end, such as the " 1" the
                 // constructor adds) are replaced by the default caption plus the quoted file name.

@@ -124,8 +124,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 // A rectangle of fMapMeter in master coordinates, e.g. 100 m at 0.5 units per
                 // meter gives a 50 x 50 rectangle.
                 BriveVik.Drawing.RectangleF oMaster = new BriveVik.Drawing.RectangleF(0, 0,
-                        this.Master.CoordinatesPerMeterX * fMapMeter,
-                        this.Master.CoordinatesPerMeterY * fMapMeter);
+                        (float)(this.Master.CoordinatesPerMeterX * fMapMeter),
+                        (float)(this.Master.CoordinatesPerMeterY * fMapMeter));
                 // The cross-control conversion below depends on both controls being paper based;
                 // any other control throws.
                 if (!(this.Control is BriveVik.WindowlessComponents.Special.Special.PaperBasedContainerCtrl))

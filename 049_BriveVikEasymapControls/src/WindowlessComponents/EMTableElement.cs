@@ -99,7 +99,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             // Snapshot the current settings before AutoGenerateColumns, which regenerates the
             // column set the old settings live in.
             List<Column> copyCols = new List<Column>();
-            foreach (var oldcol in m_wrapperDataSource.Columns)
+            foreach (Column oldcol in m_wrapperDataSource.Columns)
             {
                 var newcol = new Column();
                 newcol.HasIdentity = true;
@@ -239,7 +239,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                     m_wrapperDataSource = new TableElementInternals.TableElementDataSource(value, true);
                     m_wrapperDataSource.CreateFilterRowFunc = this.CreateFilterRowFunc;
 
-                    foreach (var wcol in m_wrapperDataSource.Columns)
+                    foreach (Column wcol in m_wrapperDataSource.Columns)
                     {
                         if (wcol.InnerColumn != null)
                         {
@@ -454,7 +454,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             var basefont = base.InternalGetPixelFont(colStyle, fs, pd);
             if (basefont != null)
             {
-                var fstyle = GridColumnHandler.GetFontStyleFromTextStyle(tse.Value);
+                var fstyle = (FontStyle)GridColumnHandler.GetFontStyleFromTextStyle(tse.Value);
                 toreturn = new Font(basefont.FontFamily, basefont.Size, fstyle, GraphicsUnit.Pixel);
                 m_pixelFontCache[key] = toreturn;
             }

@@ -145,9 +145,9 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 // is ignored, so callers may get a path that does not exist.
                 if (string.IsNullOrEmpty(_bitmapCacheFolder))
                 {
-                    var path = Path.Combine(FileCopyManager.GetFCMPath(),
+                    var path = System.IO.Path.Combine(FileCopyManager.GetFCMPath(),
                         "RenderedVectorTiles");
-                    path = Path.Combine(path, _layerSessionGuid.ToString());
+                    path = System.IO.Path.Combine(path, _layerSessionGuid.ToString());
                     _bitmapCacheFolder = path;
                     try
                     {
@@ -169,7 +169,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             // same tile. Because string.GetHashCode is used, two different tile names can map to
             // the same file, and the names are not guaranteed to match across processes.
             var filename = "VT_" + tileFilename.GetHashCode().ToString("X") + "_" + this.StyleTypeFilter.ToString() + ".png";
-            filename = Path.Combine(BitmapCacheFolder, filename);
+            filename = System.IO.Path.Combine(BitmapCacheFolder, filename);
             return filename;
         }
 

@@ -212,7 +212,7 @@ namespace BriveVik.Common.Controls.Containers
 		/// <summary>
 		/// Calcuate fixed size based on given design preferred width and indicated autoscale mode properties 
 		/// </summary>
-		public static Size CalcPreferredSizeFixed(this Control c, int preferred96DpiDesignWidth, int preferred96DpiDesignHeight, Size proposedSize)
+		public static Size CalcPreferredSizeFixed(Control c, int preferred96DpiDesignWidth, int preferred96DpiDesignHeight, Size proposedSize)
 		{
 			// The proposed size is ignored here, and Size.Empty is passed so the scaled design
 			// size alone decides the result.
@@ -259,7 +259,7 @@ namespace BriveVik.Common.Controls.Containers
 		/// <summary>
 		/// Calcuate fixed size based on given design preferred size and indicated autoscale mode properties 
 		/// </summary>
-		public static Size CalcPreferredSizeFixed(this Control c, Size preferred96DpiDesignSize, Size proposedSize)
+		public static Size CalcPreferredSizeFixed(Control c, Size preferred96DpiDesignSize, Size proposedSize)
 		{
 			SizeF scaleModeScaleFactor = GetScaleFactor(c);
 			SizeF cs = new SizeF(preferred96DpiDesignSize.Width * scaleModeScaleFactor.Width,

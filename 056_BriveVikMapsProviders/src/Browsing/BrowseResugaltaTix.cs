@@ -72,6 +72,12 @@ namespace BriveVik.Maps.Providers.Browsing
 			Style       = 1 << 2,
 			Layer       = 1 << 3,
 
+			// Other names the callers use: the map (its base path, the topic) and the layer (its name).
+			PhysicalMap   = Base,
+			Topic         = Base,
+			PhysicalLayer = Layer,
+			Name          = Layer,
+
 			/// <summary>
 			/// All covers the low 16 bits, which includes every flag defined above; a flag added at
 			/// bit 16 or higher would not be part of All.

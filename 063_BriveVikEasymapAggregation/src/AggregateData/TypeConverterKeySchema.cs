@@ -18,7 +18,7 @@ namespace BriveVik.Easymap.Aggregation.AggregateData
   /// Therefore, we normally don't want anyone to rely on this functioning, but it
   /// throws exceptions on every occasion where we might have a weird result.
   /// </summary>
-  internal class TypeConverterKeySchema : IKeySchema
+  internal class TypeConverterKeySchema : IKeySchema, System.Xml.Serialization.IXmlSerializable
   {
     public TypeConverterKeySchema()
     {

@@ -182,7 +182,7 @@ namespace BriveVik.Easymap.Aggregation.Assignment {
             }
 
             //@t Geometrien in die derzeitige Datenbasis transformieren, falls die nötig ist
-            int iUpdatePercentage = Math.Max( Struktur.BaseLayer.Elements.Count / 100, 50 );
+            int iUpdatePercentage = Math.Max( (int)Struktur.BaseLayer.Elements.Count / 100, 50 );
             int refCounter = -1;
             // Shapes are transformed in place, which changes the saved entries themselves; this is
             // done once before the loop.

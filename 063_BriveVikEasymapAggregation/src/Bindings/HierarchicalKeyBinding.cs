@@ -574,7 +574,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
             HashSet<string> usedNewKeys = new HashSet<string>(LTKeyComparer.Instance);
 
 
-            Dictionary<object, object> oldKeyToNewKey = new Dictionary<object, object>(BaseStructure.Elements.Count);
+            Dictionary<object, object> oldKeyToNewKey = new Dictionary<object, object>((int)BaseStructure.Elements.Count);
 
             // Die Gebietsnummer DBNull soll bergangslos ersetzt werden, egal ob exisitert oder nicht.
             oldKeyToNewKey[DBNull.Value] = DBNull.Value;

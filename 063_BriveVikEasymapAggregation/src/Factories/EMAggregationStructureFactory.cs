@@ -918,6 +918,11 @@ namespace BriveVik.Easymap.Aggregation.Factories
       // Regions (raw)".
       return String.Format("{0} -> {1}{2}", baseLayer.GetDisplayCaption(), ast.GetDisplayCaption(), sZusatz);
     }
+    /// <summary>Wie <see cref="GetReferenceCaption(AggregationStructure)"/>, aber mit dem angegebenen Basislayer.</summary>
+    public static string GetReferenceCaption(AggregationStructure ast, IGeographicStructure baseLayer)
+    {
+      return GetReferenceCaption(ast, baseLayer, String.Format("({0})", Factories_Resources.Rohdaten));
+    }
     /// <summary>Erstellt eine lesbare Bezeichnung für die Zuordnung zwischen Basislayer und der Aggregationsstruktur.</summary>
     public static string GetReferenceCaption(AggregationStructure ast, string zusatz)
     {
@@ -939,7 +944,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
         else
           return;
       }
-      r.InvariantDataSource.Caption = GetReferenceCaption(ast, null);
+      r.InvariantDataSource.Caption = GetReferenceCaption(ast, (string)null);
       r.InvariantFromColumnName = DefaultInvariantFromColumnName;
       r.InvariantToColumnName = DefaultInvariantToColumnName;
       r.InvariantLockColumnName = DefaultInvariantLockColumnName;

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using BriveVik.Common.Xml;
 using System.Xml;
 using BriveVik.Data.Common;
-using BriveVik.Common.Resources.Localization;
 using BriveVik.Common;
 
 namespace BriveVik.Easymap.App.CalculatedData

@@ -12,6 +12,7 @@ namespace BriveVik.Easymap.App.Dialogs {
         Global = 4,
         // Names the add-ins use for the same flags.
         ThisDocument = Document,
-        GlobalSettings = Global
+        GlobalSettings = Global,
+        Settings = Global
     }
 }

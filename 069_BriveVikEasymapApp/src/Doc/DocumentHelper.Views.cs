@@ -31,12 +31,27 @@ namespace BriveVik.Easymap.App.Doc
         /// </summary>
         public class ShowImportWizardArgs
         {
-            public ShowImportWizardArgs(IWin32Window owner, EMDocument document, bool verknuepfen)
+            public ShowImportWizardArgs(IWin32Window owner, EMDocument document, bool link)
             {
                 Owner = owner;
                 Document = document;
-                Verknuepfen = verknuepfen;
+                Verknuepfen = link;
             }
+
+            /// <summary>
+            /// The wizard starts with the given provider; the page choosing the provider is left
+            /// out.
+            /// </summary>
+            public ShowImportWizardArgs(IWin32Window owner, EMDocument document, bool link, BriveVik.Data.Common.Winforms.IDataProviderUI provider)
+                : this(owner, document, link)
+            {
+                Provider = provider;
+            }
+
+            /// <summary>
+            /// The provider the wizard is fixed to, null: the user chooses one.
+            /// </summary>
+            public BriveVik.Data.Common.Winforms.IDataProviderUI Provider { get; private set; }
 
             public IWin32Window Owner { get; private set; }
 
@@ -51,6 +66,15 @@ namespace BriveVik.Easymap.App.Doc
             /// The table created by the wizard, null when it was cancelled.
             /// </summary>
             public EMDataSource Result { get; set; }
+
+            /// <summary>
+            /// The table created by the wizard (the same as Result).
+            /// </summary>
+            public EMDataSource DataSource
+            {
+                get { return Result; }
+                set { Result = value; }
+            }
         }
         #endregion
 
@@ -171,7 +195,7 @@ namespace BriveVik.Easymap.App.Doc
         /// <summary>
         /// Shows the attribute table of a geographic structure in a new table window.
         /// </summary>
-        public static GridControl CreateStructureTableView(EMDocument doc, IGeographicStructure structure)
+        public static GridControl CreateStructureTableView(this EMDocument doc, IGeographicStructure structure)
         {
             return CreateTableView(doc, (ILTComponent)structure);
         }
@@ -267,22 +291,49 @@ namespace BriveVik.Easymap.App.Doc
         /// <summary>
         /// Shows the page setup of a page (the page's own command).
         /// </summary>
-        public static void ShowPageSettingsDialog(EMDocument doc, MapView mapView)
+        public static DialogResult ShowPageSettingsDialog(EMDocument doc, MapView mapView)
         {
-            if (mapView == null)
+            if (mapView == null || mapView.MapContainer == null)
             {
-                return;
+                return DialogResult.Cancel;
             }
-            BriveVik.Common.CommandSupport.Command cmd = mapView.Commands[BriveVik.Easymap.Controls.MapView_.Commands.CommandPageSetup.CommandName];
-            if (cmd == null)
+            var zeichenflaeche = mapView.MapContainer.Zeichenflaeche;
+            // The same steps as the page's own command (CommandPageSetup), here with the result
+            // of the dialog given back.
+            using (var dlg = new BriveVik.Easymap.Controls.Dialogs.PageSetup.DlgPageSetup())
             {
-                return;
+                if (mapView.CurrentPrintDocument != null)
+                {
+                    dlg.PhysicalPrinterSettings = mapView.CurrentPrintDocument.PrinterSettings;
+                }
+                dlg.PhysicalPageSettings = (BriveVik.Common.Printing.DeviceIndependentPageSettings)(object)zeichenflaeche.PhysicalPageSettings.Clone();
+                dlg.LogicalPageSettings = (BriveVik.Common.Printing.DeviceIndependentPageSettings)(object)zeichenflaeche.LogicalPageSettings.Clone();
+                dlg.Overlapping = zeichenflaeche.Overlap;
+
+                DialogResult result = dlg.ShowDialog(doc?.Form as IWin32Window);
+                if (result == DialogResult.Cancel)
+                {
+                    return result;
+                }
+                if (doc?.Form is MainForm mainForm)
+                {
+                    mainForm.PrinterSettingsChanged = true;
+                }
+                doc?.UndoManager?.BeginContainer(Resources.SeiteEinrichten, null);
+                try
+                {
+                    zeichenflaeche.SetPageParameters(
+                        dlg.LogicalPageSettings,
+                        dlg.PhysicalPageSettings,
+                        dlg.Overlapping,
+                        dlg.AdaptElementsToNewSize);
+                }
+                finally
+                {
+                    doc?.UndoManager?.EndContainer();
+                }
+                return result;
             }
-            if (doc?.Form is MainForm mainForm)
-            {
-                mainForm.PrinterSettingsChanged = true;
-            }
-            cmd.BeginExecute(mapView, true);
         }
 
         /// <summary>
@@ -306,22 +357,40 @@ namespace BriveVik.Easymap.App.Doc
         /// </summary>
         public static Task RunImportWizardAsync(ShowImportWizardArgs args)
         {
+            if (ShowImportWizard(args))
+            {
+                CreateNewDataSource(args.Document, args.DataSource, true);
+            }
+            return Task.CompletedTask;
+        }
+
+        public static Task RunImportWizardAsync(this EMDocument doc, ShowImportWizardArgs args)
+        {
+            return RunImportWizardAsync(args);
+        }
+
+        /// <summary>
+        /// Runs the import wizard and gives the new table in args.DataSource, not yet added to the
+        /// document (see CreateNewDataSource). False when the wizard was cancelled.
+        /// </summary>
+        public static bool ShowImportWizard(ShowImportWizardArgs args)
+        {
             EMDocument doc = args.Document;
             using (EMStdImportWizard wizard = new EMStdImportWizard())
             {
                 wizard.Document = doc;
                 wizard.Verknuepfen = args.Verknuepfen;
+                if (args.Provider != null)
+                {
+                    wizard.ForceProvider(args.Provider);
+                }
                 if (wizard.ShowDialog(args.Owner) != DialogResult.OK)
                 {
-                    return Task.CompletedTask;
+                    return false;
                 }
-                EMDataSource ds = wizard.CreateDataSource();
-                doc.DataManager.DataSources.Add(ds);
-                AddCreateUndo(doc, ds, doc.DataManager);
-                args.Result = ds;
-                CreateTableView(doc, ds);
+                args.Result = wizard.CreateDataSource();
+                return args.Result != null;
             }
-            return Task.CompletedTask;
         }
         #endregion
 

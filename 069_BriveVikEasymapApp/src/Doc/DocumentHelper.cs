@@ -268,7 +268,7 @@ namespace BriveVik.Easymap.App.Doc
         /// <summary>
         /// The binding objects (bindings, control UIs) of the type that refer to the component.
         /// </summary>
-        public static ILTComponent[] FindBindings(EMDocument doc, ILTComponent component, Type bindingType)
+        public static ILTComponent[] FindBindings(this EMDocument doc, ILTComponent component, Type bindingType)
         {
             if (doc == null || component == null)
             {

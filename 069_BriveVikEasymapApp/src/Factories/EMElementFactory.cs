@@ -20,7 +20,7 @@ namespace BriveVik.Easymap.App.Factories
 	/// chosen for this run), gives it its control UI of ControlUIType in the document, places it in
 	/// the container and, once inserted, applies the program's defaults (pen, fill, ...).
 	/// </summary>
-	public abstract class EMElementFactory<ElementType, ControlUIType> : ElementFactory, IEMDocumentProperty, IIconProvider
+	public abstract class EMElementFactory<ElementType, ControlUIType> : ElementFactory, IEMDocumentProperty, IIconProvider, BriveVik.WindowlessComponents.Special.Special.Factories.IAddPropertySetter
 		where ElementType : WindowlessComponent, new()
 		where ControlUIType : IControlUI, new()
 	{
@@ -137,6 +137,37 @@ namespace BriveVik.Easymap.App.Factories
 
 		#endregion
 
+		private readonly System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, object>> m_propertySetters =
+			new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, object>>();
+
+		/// <summary>
+		/// Records a value that each created element gets for the named property (e.g. the text of a
+		/// pasted text element).
+		/// </summary>
+		public void AddPropertySetter(string propertyName, object value)
+		{
+			if (string.IsNullOrEmpty(propertyName))
+				throw new ArgumentNullException(nameof(propertyName));
+			m_propertySetters.Add(new System.Collections.Generic.KeyValuePair<string, object>(propertyName, value));
+		}
+
+		private void ApplyPropertySetters(WindowlessComponent wc)
+		{
+			if (m_propertySetters.Count == 0)
+				return;
+			var props = System.ComponentModel.TypeDescriptor.GetProperties(wc);
+			foreach (var setter in m_propertySetters)
+			{
+				var pd = props[setter.Key];
+				if (pd == null || pd.IsReadOnly)
+					continue;
+				object value = setter.Value;
+				if (value != null && !pd.PropertyType.IsInstanceOfType(value) && pd.Converter != null && pd.Converter.CanConvertFrom(value.GetType()))
+					value = pd.Converter.ConvertFrom(value);
+				pd.SetValue(wc, value);
+			}
+		}
+
 		#region ElementFactory
 
 		public override object Create(WindowlessComponentFactory factory)
@@ -145,6 +176,8 @@ namespace BriveVik.Easymap.App.Factories
 			WindowlessComponent wc = factory?.Create(t);
 			if (wc == null)
 				wc = (WindowlessComponent)Activator.CreateInstance(t);
+
+			ApplyPropertySetters(wc);
 
 			m_ControlUI = CreateControlUI();
 			if (m_ControlUI != null)

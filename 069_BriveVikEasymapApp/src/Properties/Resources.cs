@@ -96,7 +96,9 @@ namespace BriveVik.Easymap.App.Properties
         internal static string LeseReports => "Lese Berichte...";
         internal static string LeseTabelle0 => "Lese Tabelle {0}...";
         internal static string PageCaption => "Karte";
+        internal static string SeiteEinrichten => "Seite einrichten";
         internal static string PluginKonnteNichtInitialisiertWerden => "Ein Plugin konnte nicht initialisiert werden.";
+        internal static string ReadGeocodeDB => "Lese Geokodierungsdaten...";
         internal static string ReadOnlyWindowTitleText => "[Schreibgeschützt]";
         internal static string RestoredDocWindowTitleText => "[Wiederhergestellt]";
         internal static string RichtextDatei => "Richtext-Datei";

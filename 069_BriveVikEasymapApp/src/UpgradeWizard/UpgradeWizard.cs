@@ -21,6 +21,7 @@ using BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM120;
 using BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123;
 
 using Props = BriveVik.Easymap.App.Properties;
+using FixItems = BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems;
 
 namespace BriveVik.Easymap.App.UpgradeWizard
 {
@@ -34,6 +35,11 @@ namespace BriveVik.Easymap.App.UpgradeWizard
     /// </summary>
     public static class UpgradeWizard
     {
+        /// <summary>
+        /// The object fixes run after reading a document; plug-ins add their own.
+        /// </summary>
+        public static List<UpgradeFixItem> UpgradeFixItems { get; } = CreateUpgradeFixItems();
+
         /// <summary>
         /// XML-Schritte, nach der höchsten bearbeiteten Version geordnet.
         /// </summary>
@@ -76,27 +82,27 @@ namespace BriveVik.Easymap.App.UpgradeWizard
         {
             return new List<UpgradeFixItem>
             {
-                new UpgradeFixItems.EM90.UpgradeFix1(),
-                new UpgradeFixItems.EM90.UpgradeFix2(),
-                new UpgradeFixItems.EM93.UpgradeFix3(),
-                new UpgradeFixItems.EM100.UpgradeFix4(),
-                new UpgradeFixItems.EM100.UpgradeFix5(),
-                new UpgradeFixItems.EM100.UpgradeFix6(),
-                new UpgradeFixItems.EM101.UpgradeFix7(),
-                new UpgradeFixItems.EM102.UpgradeFix8(),
-                new UpgradeFixItems.EM102.UpgradeFix9(),
-                new UpgradeFixItems.EM102.UpgradeFix10(),
-                new UpgradeFixItems.EM103.UpgradeFix11(),
-                new UpgradeFixItems.EM104.UpgradeFix12(),
-                new UpgradeFixItems.EM104.UpgradeFix13(),
-                new UpgradeFixItems.EM105.UpgradeFix14(),
-                new UpgradeFixItems.EM105.UpgradeFix15(),
-                new UpgradeFixItems.EM105.UpgradeFix16(),
-                new UpgradeFixItems.EM111.UpgradeFix17(),
-                new UpgradeFixItems.EM120.UpgradeFix18(),
-                new UpgradeFixItems.EM120.UpgradeFix19(),
-                new UpgradeFixItems.EM121.InitialUpgradeFixItem(),
-                new UpgradeFixItems.EM123.UpgradeFixStyling()
+                new FixItems.EM90.UpgradeFix1(),
+                new FixItems.EM90.UpgradeFix2(),
+                new FixItems.EM93.UpgradeFix3(),
+                new FixItems.EM100.UpgradeFix4(),
+                new FixItems.EM100.UpgradeFix5(),
+                new FixItems.EM100.UpgradeFix6(),
+                new FixItems.EM101.UpgradeFix7(),
+                new FixItems.EM102.UpgradeFix8(),
+                new FixItems.EM102.UpgradeFix9(),
+                new FixItems.EM102.UpgradeFix10(),
+                new FixItems.EM103.UpgradeFix11(),
+                new FixItems.EM104.UpgradeFix12(),
+                new FixItems.EM104.UpgradeFix13(),
+                new FixItems.EM105.UpgradeFix14(),
+                new FixItems.EM105.UpgradeFix15(),
+                new FixItems.EM105.UpgradeFix16(),
+                new FixItems.EM111.UpgradeFix17(),
+                new FixItems.EM120.UpgradeFix18(),
+                new FixItems.EM120.UpgradeFix19(),
+                new FixItems.EM121.InitialUpgradeFixItem(),
+                new FixItems.EM123.UpgradeFixStyling()
             };
         }
 
@@ -260,7 +266,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard
         public static void RunUpgradeFixes(IWin32Window wnd, EMDocument doc, XmlReader reader)
         {
             Version docVersion = doc.DocVersion;
-            foreach (UpgradeFixItem fix in CreateUpgradeFixItems())
+            foreach (UpgradeFixItem fix in UpgradeFixItems)
             {
                 if (fix.CheckUpgrade(docVersion))
                 {

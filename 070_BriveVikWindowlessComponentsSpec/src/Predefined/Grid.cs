@@ -11,6 +11,7 @@ using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Interfaces;
+using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.Interfaces.ExternalResources;
 using BriveVik.Common.Logging;
 using BriveVik.Common.PropertyGrid;

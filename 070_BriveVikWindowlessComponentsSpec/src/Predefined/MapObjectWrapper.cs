@@ -839,7 +839,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			if (Layer is ILogicalBorderLayer || Layer is ILogicalPointLayer)
 			{
 				// Sonst lassen sich Symbole nicht erwischen.
-				return Maps.Providers.Properties.AssemblyGlobalProperties.MinimumSensitiveLocationPixelWidth;
+				return Maps.Providers.AssemblyGlobalProperties.MinimumSensitiveLocationPixelWidth;
 			}
 			if (Layer is ILogicalAreaLayer)
 			{

@@ -542,7 +542,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents
             List<object> itemsRow = new List<object>();
             IAggregationMode aggMode = AggregationModeProvider.GetAggregationModeObject(am);
 
-            foreach (var col in table.Columns)
+            foreach (Column col in table.Columns)
             {
                 if (col.CanUseForCharts() && aggMode.CanUseFor(col.DataType))
                 {

@@ -168,6 +168,14 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			}
 		}
 
+		/// <summary>
+		/// This class writes nothing of its own, so the saved element is the base class's.
+		/// </summary>
+		private void xrh_ReadElement(XmlReader reader)
+		{
+			base.ReadXml(reader);
+		}
+
 		public override void ReadXml(XmlReader reader)
 		{
 			LTXmlReaderHelper xrh = new LTXmlReaderHelper(reader);

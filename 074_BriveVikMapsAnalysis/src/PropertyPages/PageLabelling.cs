@@ -167,11 +167,11 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 				// Columns marked "Hidden" are left out of the picker, but the tag resolution below
 				// still uses all columns. Existing tags for hidden columns therefore keep
 				// resolving.
-				for (int i = 0; i < m_analysis.AvailableLabellingColumns.Count; i++)
+				foreach (var column in m_analysis.AvailableLabellingColumns)
 				{
-					if (!m_analysis.AvailableLabellingColumns[i].ExtendedProperties.Contains("Hidden"))
+					if (!column.ExtendedProperties.Contains("Hidden"))
 					{
-						cbSpalte.Items.Add(m_analysis.AvailableLabellingColumns[i]);
+						cbSpalte.Items.Add(column);
 					}
 				}
 

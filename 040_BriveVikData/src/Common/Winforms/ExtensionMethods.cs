@@ -14,7 +14,7 @@ namespace BriveVik.Data.Common.Winforms
 		/// <param name="column">The column.</param>
 		/// <param name="defaultValue">The default value.</param>
 		/// <returns>The differnce is value usually different if screenresolution is different between design and runtime</returns>
-		public static int GetDisplayWidth(this Data.Common.Column column, int defaultValue = -1)
+		public static int GetDisplayWidth(Data.Common.Column column, int defaultValue = -1)
 		{
 			if (column == null)
 				return defaultValue;
@@ -37,7 +37,7 @@ namespace BriveVik.Data.Common.Winforms
 		/// <param name="pd">The Property descriptor.</param>
 		/// <param name="defaultValue">The default value.</param>
 		/// <returns>The differnce is value usually different if screenresolution is different between design and runtime</returns>
-		public static int  GetDisplayWidth(this System.ComponentModel.PropertyDescriptor pd, int defaultValue = -1)
+		public static int  GetDisplayWidth(System.ComponentModel.PropertyDescriptor pd, int defaultValue = -1)
 		{
 			ColumnPropertyDescriptor cpd = pd as ColumnPropertyDescriptor;
 			// Returns -1 rather than defaultValue when the descriptor is not a column descriptor.
@@ -46,7 +46,7 @@ namespace BriveVik.Data.Common.Winforms
 			return GetDisplayWidth(cpd.Column, defaultValue);
 		}
 
-		public static void SetDisplayWidth(this Data.Common.Column column, int width)
+		public static void SetDisplayWidth(Data.Common.Column column, int width)
 		{
 			if (column == null)
 				throw new ArgumentNullException("20170802: column");

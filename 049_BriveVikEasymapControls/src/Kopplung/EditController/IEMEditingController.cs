@@ -23,7 +23,35 @@ namespace BriveVik.Easymap.Controls.Kopplung.EditController
         /// <summary>
         /// Definitions bound to the map are left out.
         /// </summary>
-        ExceptMapBound = 2
+        ExceptMapBound = 2,
+        /// <summary>
+        /// Only the active geocoder definitions.
+        /// </summary>
+        Active = 3,
+        /// <summary>
+        /// Only the definitions of the selected region.
+        /// </summary>
+        SelectedRegion = 4,
+        /// <summary>
+        /// Only map object geocoders may be used.
+        /// </summary>
+        OnlyMapGeocoders = 5,
+        /// <summary>
+        /// Map object geocoders may not be used.
+        /// </summary>
+        NoMapGeocoders = 6,
+        /// <summary>
+        /// Only definitions that give logical points.
+        /// </summary>
+        OnlyLogicalPoints = 7,
+        /// <summary>
+        /// The definitions as originally given, unchanged.
+        /// </summary>
+        AsOriginallyGiven = 8,
+        /// <summary>
+        /// No geocoder definition may be chosen.
+        /// </summary>
+        Disallow = 9
     }
 
     /// <summary>
@@ -87,6 +115,46 @@ namespace BriveVik.Easymap.Controls.Kopplung.EditController
         /// </summary>
         Default = 0,
         Structural = 1,
-        StructuralWithGeographicLayers = 2
+        StructuralWithGeographicLayers = 2,
+        /// <summary>
+        /// No structural link: the records are placed through the geocoder alone.
+        /// </summary>
+        None = 3,
+        /// <summary>
+        /// Link to the objects of a map.
+        /// </summary>
+        Object = 4,
+        /// <summary>
+        /// Link to anchor points.
+        /// </summary>
+        Anchor = 5,
+        /// <summary>
+        /// Link to geocoded layers.
+        /// </summary>
+        GeocodedEbenen = 6,
+        /// <summary>
+        /// Link to displayable layers.
+        /// </summary>
+        AnzeigbareEbenen = 7,
+        /// <summary>
+        /// Link of an analysis table.
+        /// </summary>
+        AnalysisTable = 8,
+        /// <summary>
+        /// Link of an analysis layer.
+        /// </summary>
+        AnalysisLayer = 9,
+        /// <summary>
+        /// Plain coupling of a table.
+        /// </summary>
+        Kopplung = 10,
+        /// <summary>
+        /// Link used for positioning (placement of locations).
+        /// </summary>
+        Positioning = 11,
+        /// <summary>
+        /// Link by matching structure keys.
+        /// </summary>
+        StructureKeyMatch = 12
     }
 }

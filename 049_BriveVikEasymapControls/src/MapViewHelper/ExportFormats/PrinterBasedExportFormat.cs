@@ -379,7 +379,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
 
             // PageBounds is in display units (1/100 inch), so at 600 dpi the factor is 6 and
             // 827x1169 becomes 4962x7014.
-            float factor = GraphicsUnitSupport.GetDestPerSrcUnits(GraphicsUnit.Display, e.Graphics.PageUnit, e.Graphics.DpiX);
+            float factor = GraphicsUnitSupport.GetDestPerSrcUnits(GraphicsUnit.Display, (GraphicsUnit)e.Graphics.PageUnit, e.Graphics.DpiX);
 
             SizeF szInDevUnits = new SizeF(e.PageBounds.Size.Width * factor, e.PageBounds.Size.Height * factor);
             this.Size = Size.Ceiling(szInDevUnits);

@@ -31,7 +31,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Kartenexport {
 			m_additionalMask = gst.GetMask(gl.LogicalLayer.Elements.Cast<Maps.Providers.ILayerElement>().Select(_el => _el.Key).Where(o => o.IsNotNullOrDBNull()));
 		}
 		private static bool IsAreaEmpty(Maps.Providers.ILayerElement lel) {
-			if (lel is Common.Interfaces.ControlBehaviour.IRectBound) return (lel as Common.Interfaces.ControlBehaviour.IRectBound).ParentPlacement.IsAreaEmpty();
+			if (lel is Common.Interfaces.ControlBehaviour.IRectBound) return BriveVik.Drawing.RectangleFExtensions.IsAreaEmpty((lel as Common.Interfaces.ControlBehaviour.IRectBound).ParentPlacement);
 			// Assumes any element that is not IRectBound is IPolygonBound; otherwise this
 			// dereferences null.
 			return (lel as Maps.Providers.IPolygonBound).Shape.Area == 0;

@@ -48,7 +48,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 
             // Read once at construction; later changes to the global setting only take effect when
             // the page is rebuilt.
-            ShowGeoEditProperties = BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing();
+            ShowGeoEditProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing();
 
             // Refreshes the compound replace command's state so it matches the layer before the
             // grid first queries it.

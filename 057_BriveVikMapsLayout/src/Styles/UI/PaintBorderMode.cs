@@ -18,6 +18,10 @@ namespace BriveVik.Maps.Layout.Styles.UI
 		None = 0,
 		Top,
 		Bottom,
-		Both
+		Both,
+		// Other names the callers use for the values above.
+		Left = Top,
+		Right = Bottom,
+		LeftRight = Both
 	}
 }

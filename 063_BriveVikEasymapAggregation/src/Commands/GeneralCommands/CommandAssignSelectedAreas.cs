@@ -405,7 +405,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 			{
 				TableLayoutSettings tlsDropdown = tsmi.DropDown.LayoutSettings as TableLayoutSettings;
 				if (tlsDropdown != null)
-					tlsDropdown.ColumnCount = Math.Max(1, cas.Destination.Elements.Count / 30);
+					tlsDropdown.ColumnCount = Math.Max(1, (int)cas.Destination.Elements.Count / 30);
 			}
 
 			ToolStrip tsParent = tsmi.GetCurrentParent();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.ComponentModel;
 using System.Threading.Tasks;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;

@@ -2,6 +2,7 @@ using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms.ComponentModel;
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

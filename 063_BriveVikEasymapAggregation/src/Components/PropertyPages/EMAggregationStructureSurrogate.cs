@@ -329,7 +329,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
                 // Base areas whose district key is DBNull count as unassigned.
                 StatUnassignedBausteine = AggregationStructure.GetBaseAreaKeysIn(m_struktur, DBNull.Value, AggregationStructure.CheckAreaInFlags.UseAttachTestParents).Cast<object>().Count();
 
-                var cntAll = m_struktur.BaseLayer.Elements.Count;
+                var cntAll = (int)m_struktur.BaseLayer.Elements.Count;
                 var unass = StatUnassignedBausteine;
                 // Assigned = all base-layer elements minus unassigned, e.g. 120 - 15 = 105; stays
                 // null when the unassigned count is null.

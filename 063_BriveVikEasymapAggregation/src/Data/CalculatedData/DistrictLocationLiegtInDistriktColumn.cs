@@ -184,6 +184,12 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				}
 			}
 
+			// Die Spalte wird nur berechnet, nicht geschrieben.
+			protected override void SetCalculatedValue(object row, object value)
+			{
+				throw new NotSupportedException();
+			}
+
 			/// <summary>
 			/// Returns DBNull when the column, structure, base layer, either key column or either
 			/// element is missing, and false when the location has no shape.

@@ -172,19 +172,19 @@ namespace BriveVik.Easymap.Aggregation.References.Integrity
 			if (Locations) return;
 			var dsr = DataSourceReferenz;
 			if (dsr == null) return;
-			if (!dsr.CanModifyReference) return;
+			if (!((IWritableReference)dsr).CanModifyReference) return;
 
 			if (!DataSourceReferenz.SourceKeys.Cast<Object>().Contains(DBNull.Value)) return;
 			try
 			{
 				// Only EMDisabledLocked is switched on; the other lock flags are written back as
 				// read. Errors are traced and not rethrown, so the run still finishes.
-				var lockstates = dsr.GetSpecificReferenceLock(DBNull.Value, DBNull.Value).ToEMLockStates();
+				var lockstates = ((IWritableReference)dsr).GetSpecificReferenceLock(DBNull.Value, DBNull.Value).ToEMLockStates();
 
 				if (lockstates.EMDisabledLocked)
 					return;
 				lockstates.EMDisabledLocked = true;
-				dsr.SetSpecificReferenceLock(DBNull.Value, DBNull.Value, lockstates);
+				((IWritableReference)dsr).SetSpecificReferenceLock(DBNull.Value, DBNull.Value, lockstates);
 			}
 			catch (Exception ex)
 			{

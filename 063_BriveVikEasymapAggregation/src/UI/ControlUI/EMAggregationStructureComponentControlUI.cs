@@ -808,7 +808,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 			{
 				if (ast.Name.Equals(this.ControlName))
 				{
-					return ast;
+					return ast as ILTComponent;
 				}
 			}
 			return null;

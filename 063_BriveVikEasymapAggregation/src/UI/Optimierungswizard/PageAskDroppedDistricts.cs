@@ -470,17 +470,17 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
                 // The "- 1" mirrors AnzahlDistrikteVorher. With 21 elements and a target of 15,
                 // six rows must be cleared. A zero result exits at once; a negative one is never
                 // met by the loops, so all rows stay checked.
-                int nToUnselect = Struktur.Elements.Count - 1 - (int)Optimierungswizard.Optionen.EbenenOptionen[Struktur].AnzahlGebiete;
+                int nToUnselect = (int)Struktur.Elements.Count - 1 - (int)Optimierungswizard.Optionen.EbenenOptionen[Struktur].AnzahlGebiete;
                 if (nToUnselect == 0)
                     return;
 
                 if (ast == null)
                 {
-                    int nAllowed = Struktur.Elements.Count - 1;
+                    int nAllowed = (int)Struktur.Elements.Count - 1;
                     // This is the stride for spreading the removals. With 21 elements and six to
                     // clear, it is 21 / 6 = 3, so rows 0, 3, 6 and so on are tried first. Math.Max
                     // keeps the stride at least 1 when nToUnselect exceeds the count.
-                    int nWegscheiben = Math.Max(1, Struktur.Elements.Count / nToUnselect);
+                    int nWegscheiben = Math.Max(1, (int)Struktur.Elements.Count / nToUnselect);
 
                     for (int i = 0; i < nAllowed; i += nWegscheiben)
                     {

@@ -302,7 +302,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
             // Uses the same key comparer as Distinct, so that keys counted equal during the build
             // also match on lookup. Capacity is the row count, an upper bound on distinct keys.
             m_datencache = new Dictionary<object, int>(((BriveVik.Data.Common.Column)this).DataSource.Rows.Count, BriveVik.Common.Comparison.LTGeneralKeyComparer.Instance);
-            foreach(var key in KeyValues.Distinct(BriveVik.Common.Comparison.LTGeneralKeyComparer.Instance)) {
+            foreach(var key in KeyValues.Distinct((IEqualityComparer<object>)BriveVik.Common.Comparison.LTGeneralKeyComparer.Instance)) {
                 var lel = Layer.LogicalLayer.Elements[key];
                 // A key with no matching layer element counts 0 rather than DBNull.
                 var anz = lel == null ? 0 : GetAnzChildsIn(punktecache, GetShape(lel));

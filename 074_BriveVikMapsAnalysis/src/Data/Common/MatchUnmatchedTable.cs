@@ -231,7 +231,7 @@ namespace BriveVik.Maps.Analysis.Data.Common
  
                 var doMatch = false;
 
-                innerRow = GetInnerRow(index);
+                innerRow = GetInnerRow(index, -1);
                 
                 object groupValue = groupByColumn.PropertyDescriptor.GetValue(innerRow);
 
@@ -450,6 +450,23 @@ namespace BriveVik.Maps.Analysis.Data.Common
             m_geocoder = null;
 
             base.Dispose();
+        }
+
+        /// <summary>
+        /// Row index in the underlying table of a row of this (filtered) table.
+        /// </summary>
+        public int GetOriginalIndex(int selectedIndex)
+        {
+            return GetInnerIndex(selectedIndex);
+        }
+
+        /// <summary>
+        /// Row index in this (filtered) table of a row of the underlying table; negative when the
+        /// row is filtered out.
+        /// </summary>
+        public int GetSelectedIndex(int originalIndex)
+        {
+            return GetOuterIndex(originalIndex);
         }
 
         public Recordbased.Geocoder.IGeocoderComponent Geocoder
@@ -672,7 +689,7 @@ namespace BriveVik.Maps.Analysis.Data.Common
                 
                 // The inner row is a DataSourceRow wrapper; the geocoder is given the row it
                 // wraps, together with InnerTypedList, to compute the position.
-                innerRow = ((DataSourceRow)GetInnerRow(index)).InnerRow;
+                innerRow = ((DataSourceRow)GetInnerRow(index, -1)).InnerRow;
 
                 IGeoCoordinate position = m_geocoder.GetPosition(InnerTypedList, innerRow);
 

@@ -27,7 +27,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 {
-    public class BostonGridMatrix : WindowlessComponent, BriveVik.WindowlessComponents.Special.Predefined.Decoration.IFixableLocation,
+    public partial class BostonGridMatrix : WindowlessComponent, BriveVik.WindowlessComponents.Special.Predefined.Decoration.IFixableLocation,
         BriveVik.WindowlessComponents.Special.Predefined.ITextualMultilineElement, ISubordinateComponent, BriveVik.WindowlessComponents.Special.Predefined.Legends.Mouse.ILegendEntryHitInfo, IHighlightableRegions
     {
         [Flags]
@@ -114,12 +114,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 
         private RectangleF GetCellRect(RectangleF gridBounds, DiscreteClassEntry we)
         {
-            return GetCellRect(gridBounds, we.Value, we.Value);
+            return GetCellRect(gridBounds, we.Value as IComparable, we.Value as IComparable);
         }
 
         private RectangleF GetCellRect(RectangleF gridBounds, IntervalClassEntry we)
         {
-            return GetCellRect(gridBounds, we.From, we.To);
+            return GetCellRect(gridBounds, we.From as IComparable, we.To as IComparable);
         }
 
         /// <summary>
@@ -281,8 +281,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 
             if (ice != null)
             {
-                var from = valueSelector(ice.From, this.Orientation);
-                var to = valueSelector(ice.To, this.Orientation);
+                var from = valueSelector(ice.From as IComparable, this.Orientation);
+                var to = valueSelector(ice.To as IComparable, this.Orientation);
 
                 // An interval entry becomes Von..Bis, and either bound may be null for an open
                 // class.
@@ -290,7 +290,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             }
             else if (dce != null)
             {
-                var value = valueSelector(dce.Value, this.Orientation);
+                var value = valueSelector(dce.Value as IComparable, this.Orientation);
                 if (value != null)
                 {
                     return IntervallManager.ToIntervall(value);
@@ -342,14 +342,14 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             m_intervalleX = new IntervallManager();
             // Statistics may be absent; the range then stays null and only the class bounds define
             // the axis.
-            m_intervalleX.Minimum = Dim1ValueSelector(KlassifizierungDescription.Statistics?.Minimum, this.Orientation);
-            m_intervalleX.Maximum = Dim1ValueSelector(KlassifizierungDescription.Statistics?.Maximum, this.Orientation);
+            m_intervalleX.Minimum = Dim1ValueSelector(KlassifizierungDescription.Statistics?.Minimum as IComparable, this.Orientation);
+            m_intervalleX.Maximum = Dim1ValueSelector(KlassifizierungDescription.Statistics?.Maximum as IComparable, this.Orientation);
             FillIntervallManager(m_intervalleX, Dim1ValueSelector);
 
 
             m_intervalleY = new IntervallManager();
-            m_intervalleY.Minimum = Dim2ValueSelector(KlassifizierungDescription.Statistics?.Minimum, this.Orientation);
-            m_intervalleY.Maximum = Dim2ValueSelector(KlassifizierungDescription.Statistics?.Maximum, this.Orientation);
+            m_intervalleY.Minimum = Dim2ValueSelector(KlassifizierungDescription.Statistics?.Minimum as IComparable, this.Orientation);
+            m_intervalleY.Maximum = Dim2ValueSelector(KlassifizierungDescription.Statistics?.Maximum as IComparable, this.Orientation);
             FillIntervallManager(m_intervalleY, Dim2ValueSelector);
         }
 

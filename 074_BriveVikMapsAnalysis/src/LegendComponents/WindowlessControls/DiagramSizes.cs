@@ -18,7 +18,7 @@ using ControlBehaviour = BriveVik.Common.Interfaces.ControlBehaviour;
 namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
 {
     [System.Drawing.ToolboxBitmap(typeof(Rect), "Resources.Rechteck.png")]
-    public class DiagramSizes : WindowlessComponent, ISubordinateComponent, ILegendEntryHitInfo, IHighlightableRegions
+    public partial class DiagramSizes : WindowlessComponent, ISubordinateComponent, ILegendEntryHitInfo, IHighlightableRegions
     {
         #region private attributes
         private Charts.BaseOneDimChart m_chart;
@@ -230,6 +230,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             // Unlike ChartWrapper, no cm conversion or margin is applied; the measured size is
             // used as is.
             SizeF fptChartSize = PreferredSize;
+            if (NonlinearGraphicScaleSizingBehaviour == NonlinearGraphicScaleSizingBehaviours.ResizeLocation && ObjNonlinearSizeLogic != null)
+            {
+                fptChartSize = new SizeF(ObjNonlinearSizeLogic.GetSize(null, fptChartSize.Width), ObjNonlinearSizeLogic.GetSize(null, fptChartSize.Height));
+            }
             objResPar.Width = fptChartSize.Width;
             objResPar.Height = fptChartSize.Height;
             objResPar.Pivot = fptPivot;

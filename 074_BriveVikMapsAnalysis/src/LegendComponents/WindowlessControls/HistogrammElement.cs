@@ -30,7 +30,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
     /// Stellt ein  Histogramm dar.
     /// Die Anzahl der Balken ist gleich der Anzahl der Klassen
     /// </summary>
-    public class HistogrammElement : WindowlessComponent, IFixableLocation,
+    public partial class HistogrammElement : WindowlessComponent, IFixableLocation,
                                      ISubordinateComponent, ILegendEntryHitInfo, IHighlightableRegions {
 
         #region static fields

@@ -21,21 +21,14 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 		}
 
 		/// <summary>
-		/// Builds the page list directly instead of using the base editor's pages; only the line
-		/// colour classification is edited.
+		/// The classification page (built by the base editor from the implementation editor) edits
+		/// only the line colour classification: line style tags, width and dash columns, solid
+		/// and hatch brushes.
 		/// </summary>
-		public override List<UserControl> GetPropertyPages(IAnalysisEditingController oNav)
+		protected override void SpecialInitPageKlassifizierung(PageKlassifizierung pk)
 		{
-			List<UserControl> controls = GetPropertyPagesFromBase(oNav);
+			base.SpecialInitPageKlassifizierung(pk);
 
-			// Pages are created and initialised between BeginInit and EndInit, and only afterwards
-			// added to the list.
-			BeginInit();
-
-			InitializeAnalysisWithDefaults(oNav);
-
-			m_ppsKlass = new List<PageKlassifizierung>();
-			PageKlassifizierung pk = CreatePage<PageKlassifizierung>(EditedFeature.Symbolformfarbe);
 			SetPropertyPageText(pk, MapbasedAnalysisEditors_Resources.Liniendarstellung);
 			pk.EditCtrl.CustomTagType = typeof(EditableLineStyle);
 			pk.EditCtrl.SetFeatureColumnHeader(EditedFeature.Symbolsize, MapbasedAnalysisEditors_Resources.Breite);
@@ -43,30 +36,6 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			// Only solid and hatch brushes are allowed for line colouring.
 			pk.EditCtrl.AllowedBrushTypes = BrushTypes.SolidBrushes|BrushTypes.HatchBrushes;
 			pk.EditCtrl.EditedFeature = EditedFeature.Symbolformfarbe;
-			pk.EditCtrl.Klassifizierung = m_elf.GetKlassifizierung(EinfacheLinienfaerbung.Aspect.Farbe);
-			SetEditCtrlDescription(pk.EditCtrl, m_elf, EditedFeature.Symbolformfarbe);
-			m_ppsKlass.Add(pk);
-
-			for (int i=0; i < m_ppsKlass.Count; i++)
-			{
-				InitializePropertyPage(i);
-			}
-
-			EndInit();
-
-			// und jetzt den PageKlass einfügen
-			for (int i=0; i < m_ppsKlass.Count; i++)
-			{
-				controls.Add(m_ppsKlass[i]);
-			}
-
-			// die generischen, analysentypübergreifenden Seiten...
-			InsertGenericPage(controls);
-
-			// Nur für Editormodus
-			InsertTooltipPage(controls, MapbasedAnalysisEditors_Resources.Tooltipps);
-
-			return controls;
 		}
 
 	}

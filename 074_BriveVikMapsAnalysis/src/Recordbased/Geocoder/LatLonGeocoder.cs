@@ -140,6 +140,12 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
         public SpatialReference ProjectionSettings { get; set; }
 
         /// <summary>
+        /// Projection into the map the positions are shown on; the editor clears it, since the
+        /// positions carry their own WGS84 reference.
+        /// </summary>
+        public BriveVik.Projection.Projection ProjectionObject { get; set; }
+
+        /// <summary>
         /// A new run builds its spatial index afresh.
         /// </summary>
         public override void StartNewGeocoding()

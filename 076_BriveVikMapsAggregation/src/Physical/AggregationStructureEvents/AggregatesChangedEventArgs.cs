@@ -10,7 +10,9 @@ namespace BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents
 		/// </summary>
 		public enum SenderStates : int
 		{
-			Default = 0, InBatchMode = 1, BatchModeFinished = 2
+			Default = 0, InBatchMode = 1, BatchModeFinished = 2,
+			// Ebenen werden umsortiert (z. B. eine Kopplung verschoben)
+			ResortLayer = 3
 		};
 
 		/// <summary>

@@ -14,5 +14,8 @@ namespace BriveVik.Data.Common.Columns.RowState
         Undefined = False,
         Normal = False,
         Yes = True,
+
+        // Name used for Tri where two flags disagree.
+        Unknown = Tri,
     }
 }

@@ -28,7 +28,7 @@ namespace BriveVik.Data.Common.Columns.RowState
 			return ztriState;
 		}
 
-		public static TriState ToTriState(bool b1, bool b2)
+		public static TriState ToTriState(this bool b1, bool b2)
 		{
 			return ToTriState(
 				new[] { b1, b2 }

@@ -228,7 +228,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
       if (TabelAsIDataSource == null)
         yield break;
 
-      foreach (var col in TabelAsIDataSource.Columns)
+      foreach (Column col in TabelAsIDataSource.Columns)
       {
         if (col.Hidden)
           continue;

@@ -26,7 +26,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMMapObjectWra
         protected override void OnUpdate(Common.CommandSupport.CommandUpdateArgs updateArgs)
         {
             // Hidden unless extended editing is allowed; Enabled is left unchanged while hidden.
-            this.Visible = BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties
+            this.Visible = BriveVik.Maps.Providers.AssemblyGlobalProperties
                 .AllowExtendedEditing();
 
             if (!Visible)
@@ -69,7 +69,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMMapObjectWra
         protected override void OnUpdate(Common.CommandSupport.CommandUpdateArgs updateArgs)
         {
             
-            this.Visible = BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing();
+            this.Visible = BriveVik.Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing();
             if (!Visible)
                 return;
 

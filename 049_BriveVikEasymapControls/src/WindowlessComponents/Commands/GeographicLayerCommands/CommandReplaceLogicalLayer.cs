@@ -123,7 +123,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.GeographicLaye
 
         public static bool IsAvailable()
         {
-            var result = Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing();
+            var result = Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing();
             result |= Use.Common.GlobalConfig.DebugFeatures;
             return result;
         }

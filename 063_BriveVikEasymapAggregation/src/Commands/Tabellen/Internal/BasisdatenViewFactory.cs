@@ -8,6 +8,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Views;
+using View = BriveVik.Data.Common.Views.View;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Aggregation.Bindings;

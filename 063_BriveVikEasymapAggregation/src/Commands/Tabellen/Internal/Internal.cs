@@ -210,7 +210,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 		{
 		}
 
-		override protected Object GetMismatchValue(Type t)
+		protected internal override Object GetMismatchValue(Type t)
 		{
 			if(t == typeof(string))
 			{

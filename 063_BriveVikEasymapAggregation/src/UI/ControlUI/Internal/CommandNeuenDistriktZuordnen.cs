@@ -169,7 +169,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI.Internal
 					if (wr == null || !wr.CanModifyReference)
 						return;
 
-					IEnumerable<object> enumBelongsToKeys = child.Reference.BelongsTo(Key);
+					IEnumerable<object> enumBelongsToKeys = child.Reference.BelongsTo(Key)?.Cast<object>();
 					if (enumBelongsToKeys != null)
 					{
 						// A key that belongs only to DBNull still counts as unassigned.

@@ -9,6 +9,7 @@ using BriveVik.Common.Controls.Wizard;
 
 using BriveVik.Maps.Providers.Properties;
 using BriveVik.Maps.Providers;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 using BriveVik.Common.Logging;
 

@@ -65,7 +65,7 @@ public class TransportModeConverter : KlartextTypeConverter {
                 // Duplicates are removed ignoring case, keeping the first spelling. The offered
                 // values then come only from this list.
                 var distinctModes = transportation.Select(_cmb => _cmb.TransportMode).
-                    Distinct(StringComparer.OrdinalIgnoreCase).ToHashSet();
+                    Distinct((IEqualityComparer<string>)StringComparer.OrdinalIgnoreCase).ToHashSet();
 
                 return new StandardValuesCollection(
                     distinctModes.ToArray());

@@ -20,22 +20,22 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
 
         public static IBitmap GetFarblegendeIcon(IconProviderArgs args)
         {
-            return IconHelper.GeticonFromXamlDef(IconKeyFarblegende, Resources.FarblegendeXaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef(IconKeyFarblegende, Resources.FarblegendeXaml, args.Size, args.BackColor);
         }
 
         public static IBitmap GetBostonGridLegendeIcon(IconProviderArgs args)
         {
-            return IconHelper.GeticonFromXamlDef("BostonGridLegende", Resources.BostonGridLegendeXaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef("BostonGridLegende", Resources.BostonGridLegendeXaml, args.Size, args.BackColor);
         }
 
         public static IBitmap GetGroessenlegendeIcon(IconProviderArgs args)
         {
-            return IconHelper.GeticonFromXamlDef(IconKeyGroessenlegende, Resources.GroessenlegendeXaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef(IconKeyGroessenlegende, Resources.GroessenlegendeXaml, args.Size, args.BackColor);
         }
 
         public static IBitmap GetKombilegendeIcon(IconProviderArgs args)
         {
-            return IconHelper.GeticonFromXamlDef(IconKeyKombilegende, Resources.KombinierteLegendeXaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef(IconKeyKombilegende, Resources.KombinierteLegendeXaml, args.Size, args.BackColor);
         }
 
         /// <summary>
@@ -49,12 +49,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
 
         public static IBitmap GetFormlegendeIcon(IconProviderArgs args)
         {
-            return IconHelper.GeticonFromXamlDef(IconKeyFormlegende, Resources.SymbollegendeXaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef(IconKeyFormlegende, Resources.SymbollegendeXaml, args.Size, args.BackColor);
         }
 
         public static IBitmap GetHistogrammIcon(IconProviderArgs args)
         {
-            return IconHelper.GeticonFromXamlDef("Histogramm", Resources.HistogrammXaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef("Histogramm", Resources.HistogrammXaml, args.Size, args.BackColor);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
             var key = GetLegendIconXamlKey(ef);
             var xaml = GetLegendIconXaml(ef);
 
-            return IconHelper.GeticonFromXamlDef(key, xaml, args.Size, args.BackColor);
+            return (IBitmap)IconHelper.GeticonFromXamlDef(key, xaml, args.Size, args.BackColor);
         }
     }
 }

@@ -252,7 +252,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
             // resulting reference size and value are kept so later rebuilds keep them.
             if (ae != null && ae.IsDataChange && SizeSource == DiagramSizeSources.DiagramDefined && myVorlage != null)
             {
-                using (IDataSource ds = InternalGetDataSourceDummy())
+                using (IDataSource ds = InternalGetDataSourceDummy(GetAggregationMode()))
                 {
                     myVorlage.InformDataChanged(ds, GetDataColumnNames());
                     m_dLastReferenceSize = m_modifiedChart.ReferenceSize;

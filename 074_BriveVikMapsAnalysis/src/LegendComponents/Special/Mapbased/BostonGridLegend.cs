@@ -540,7 +540,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             // m_analyse must not be null here, and the selected table needs at least three
             // columns, because columns 1 and 2 are read.
             var src = m_analyse.GeoSelectedTable;
-            m_e2g.Daten = BostonGridMatrix.GetMultiDaten(src, new [] { 1, 2 });
+            m_e2g.Daten = BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal.BostonGridAnalysisLegendDescriptionProvider.GetMultiDaten(src, new [] { 1, 2 });
             m_e2g.Daten1 = src.Columns[1];
             m_e2g.Daten2 = src.Columns[2];
             

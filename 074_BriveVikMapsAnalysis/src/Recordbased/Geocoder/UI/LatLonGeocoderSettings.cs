@@ -168,7 +168,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
     IEnumerable<Column> GetAvailableColumns() {
       if (TabelAsIDataSource == null) yield break;
 
-      foreach (var col in TabelAsIDataSource.Columns) {
+      foreach (Column col in TabelAsIDataSource.Columns) {
         if (col.Hidden) continue;
         if (ColumnFilter != null && !ColumnFilter(col)) continue;
         // Unless text columns are allowed, only numeric columns are offered for latitude and

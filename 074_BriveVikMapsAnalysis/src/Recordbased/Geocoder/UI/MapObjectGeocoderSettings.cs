@@ -189,7 +189,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI
             if (TabelAsIDataSource == null)
                 yield break;
 
-            foreach (var column in TabelAsIDataSource.Columns)
+            foreach (Column column in TabelAsIDataSource.Columns)
                 if (!column.Hidden)
                 {
                     if (ColumnFilter == null || ColumnFilter(column))

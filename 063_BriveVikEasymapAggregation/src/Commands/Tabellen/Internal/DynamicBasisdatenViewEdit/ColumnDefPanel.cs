@@ -83,6 +83,32 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 
 		public event EventHandler ColumnPropertiesModified;
 
+		/// <summary>
+		/// Fills the grid from ColumnProperties, the reverse of SyncFromGrid. The counter is raised,
+		/// so filling the grid does not sync back or raise ColumnPropertiesModified.
+		/// </summary>
+		void SyncToGrid()
+			{
+			++m_nCellValueChanging;
+			try
+				{
+				dataGridView1.Rows.Clear();
+				if (m_colProps == null) return;
+				foreach (BasisdatenViewFactoryProperties.SachdatenColumnProperty prop in m_colProps)
+					{
+					int nRow = dataGridView1.Rows.Add();
+					DataGridViewRow row = dataGridView1.Rows[nRow];
+					row.Cells[ColumnSpalte.Name].Value = Columns.FirstOrDefault(_c => _c.Name == prop.BaseColumnName);
+					row.Cells[ColumnCaption.Name].Value = prop.ExplicitCaption;
+					row.Cells[ColumnAggregat.Name].Value = prop.GroupByMode;
+					}
+				}
+			finally
+				{
+				--m_nCellValueChanging;
+				}
+			}
+
 		void SyncFromGrid()
 			{
 			// The list is rebuilt in place, so anyone holding the ColumnProperties reference sees

@@ -29,5 +29,17 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
 		ShowKlassensummeProzentualGeklammert = 1<<18,
 		MusterEnde = 1<<28,
 		ShowKlassengrenzenUndBezeichnungen = ShowKlassengrenzen | ShowBezeichnungen,
+
+		// Short names the upgrade of older legends uses for the parts above.
+		Klassengrenzen = ShowKlassengrenzen,
+		Bezeichnung = ShowBezeichnungen,
+		Belegung = ShowBelegung,
+		Absolut = ShowKlassensummeAbsolut,
+		Prozentual = ShowKlassensummeProzentual,
+
+		/// <summary>
+		/// The class sums, which only numeric data has.
+		/// </summary>
+		NumericOnlyFlags = ShowKlassensummeAbsolut | ShowKlassensummeProzentual | ShowKlassensummeAbsolutGeklammert | ShowKlassensummeProzentualGeklammert,
 	}
 }
