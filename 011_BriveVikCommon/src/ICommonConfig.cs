@@ -17,5 +17,5 @@ namespace BriveVik.Common
 
 	}
 
-	public enum SortOrder { None, Ascending, Descending }
+	public enum SortOrder { None, Ascending, Descending, TopLeftToBottomRight = Ascending }
 }

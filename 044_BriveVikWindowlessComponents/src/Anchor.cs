@@ -22,6 +22,7 @@ namespace BriveVik.WindowlessComponents
         None=0,
         Center=0,
         Upper=Top,
-        Lower=Bottom
+        Lower=Bottom,
+        Middle=0
     }
 }

@@ -147,6 +147,11 @@ namespace BriveVik.Common.Logging
             DisplayHarmlessError(wnd, new Exception(message), ErrorDialogIcon.Warning, Title, false);
         }
 
+        public static void DisplayHarmlessError(IWindow wnd, string message)
+        {
+            DisplayHarmlessError(wnd, message, null);
+        }
+
         public static void DisplayError(ErrorDialogOptions options)
         {
             GlobalConfig.Application.DisplayError(options);

@@ -5,7 +5,7 @@ namespace BriveVik.Common.Undo
     /// <summary>
     /// Ermöglicht das Rückgängig-Machen von Kommandos
     /// </summary>
-    public class CommandUndoScope
+    public class CommandUndoScope : IDisposable
     {
         /// <summary>
         /// The provider may be null. In that case BeginTransaction finds no IUndoTarget.
@@ -42,12 +42,25 @@ namespace BriveVik.Common.Undo
             }
             // Every BeginContainer needs a matching EndTransaction call.
             UndoTarget.BeginContainer(name, null);
+            m_transactionOpen = true;
         }
         public void EndTransaction()
         {
             // A missing target makes this a no-op, mirroring the skipped begin.
             if (UndoTarget != null)
                 UndoTarget.EndContainer();
+            m_transactionOpen = false;
+        }
+
+        private bool m_transactionOpen;
+
+        /// <summary>
+        /// Ends the scope: a transaction that is still open is closed here.
+        /// </summary>
+        public void Dispose()
+        {
+            if (m_transactionOpen)
+                EndTransaction();
         }
     }
 }

@@ -15,8 +15,24 @@ namespace BriveVik.Common.Xml
     /// files; status and service calls only take effect when the wrapped writer is an
     /// LTXmlTextWriter or service provider.
     /// </summary>
-    public sealed class LTXmlWriterHelper : IServiceProvider
+    public class LTXmlWriterHelper : IServiceProvider
     {
+        /// <summary>
+        /// Helper for the element being written at the current root; Create is the plain
+        /// constructor, like LTXmlReaderHelper.CurrentRoot.
+        /// </summary>
+        public sealed class CurrentRoot : LTXmlWriterHelper
+        {
+            private CurrentRoot(XmlWriter writer) : base(writer)
+            {
+            }
+
+            public static CurrentRoot Create(XmlWriter writer)
+            {
+                return new CurrentRoot(writer);
+            }
+        }
+
         private XmlWriter writer;
 
         public XmlWriter Writer

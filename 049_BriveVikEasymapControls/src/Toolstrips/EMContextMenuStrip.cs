@@ -69,6 +69,15 @@ namespace BriveVik.Easymap.Controls.Toolstrips
         }
 
         /// <summary>
+        /// Applies the current ambient colour scheme now. The theming above runs only on later
+        /// scheme changes, so a menu created after the last change is coloured through this call.
+        /// </summary>
+        public void ApplyAmbientColorScheme()
+        {
+            AmbientColorTheming.ApplyColorScheme(this, ApplyColorSchemeArgs.ThemedControlDefault(this));
+        }
+
+        /// <summary>
         /// Six pixels more than the icon size; at 24x24 icons an item is 30 pixels high.
         /// </summary>
         private Size DefaultItemHeight => new Size(this.ImageScalingSize.Width + 6, this.ImageScalingSize.Height + 6);

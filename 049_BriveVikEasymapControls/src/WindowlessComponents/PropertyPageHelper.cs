@@ -208,5 +208,18 @@ public static class PropertyPageHelper
 
       return headerElement;
       }
+
+
+    /// <summary>
+    /// Logs the insertion of an analysis (its type) as a telemetry action.
+    /// </summary>
+    public static void AddTelemetryLogs(BriveVik.Maps.Analysis.Analysis analysis)
+      {
+      if (analysis == null)
+        return;
+
+      BriveVik.Services.Telemetry.LogAction("Analysis Insert: " + analysis.GetType().Name,
+        new Dictionary<string, string> { { "Type", analysis.GetType().FullName } });
+      }
     }
 }

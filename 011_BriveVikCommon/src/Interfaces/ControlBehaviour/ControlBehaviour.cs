@@ -59,6 +59,26 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         AutoIsotrop,
         Free = Sizeable,
         Concentric = KeepAspectRatio,
-        Unsizable = Fixed
+        Unsizable = Fixed,
+
+        // Further names the callers use for the values above.
+        None = Fixed,
+        NoSize = Fixed,
+        SizableStretchable = Sizeable,
+        Anisotropic = Sizeable,
+        ChangeWidth = Sizeable,
+        ChangeWidthHeight = Sizeable,
+        RTFSizeModes = Sizeable,
+        Maximize = Sizeable,
+        /// <summary>
+        /// Line components get their end-point handles in this mode.
+        /// </summary>
+        Move = Sizeable,
+        SizableProportional = KeepAspectRatio,
+        Isotropic = KeepAspectRatio,
+        KeepRatio = KeepAspectRatio,
+        Normal = KeepAspectRatio,
+        RestrictNonUniform = KeepAspectRatio,
+        AutoSizeMinimum = AutoIsotrop
     }
 }

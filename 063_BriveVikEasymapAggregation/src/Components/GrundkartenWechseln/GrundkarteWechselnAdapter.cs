@@ -1,6 +1,7 @@
 using BriveVik.Easymap.Aggregation.Commands;
 using BriveVik.Easymap.App.ControlUI.MapChange;
 using BriveVik.Maps.Aggregation.Physical;
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 

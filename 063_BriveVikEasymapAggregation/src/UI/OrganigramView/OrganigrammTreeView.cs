@@ -149,7 +149,7 @@ namespace BriveVik.Easymap.Aggregation.UI.OrganigramView
             /// Left empty on purpose so that attaching to a tree view triggers none of the base
             /// class's work.
             /// </summary>
-            protected override void OnTreeViewChanged() { }
+            protected internal override void OnTreeViewChanged() { }
 
             /// <summary>
             /// Falls back to DrawBoth when the node is not hosted in an OrganigrammTreeView, for

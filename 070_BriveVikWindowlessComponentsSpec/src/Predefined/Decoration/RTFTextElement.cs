@@ -28,6 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
     using SizeMode = BriveVik.Common.Interfaces.ControlBehaviour.SizeMode;
     using SelektionSizeMode = BriveVik.WindowlessComponents.Special.Mouse.Selektion.SizeMode;
     using GraphicsStateHelper = BriveVik.Drawing.GraphicsStateHelper;
+    using static System.Drawing.GraphicsExtensions;
     using ParallelogramF = BriveVik.Drawing.Drawing2D.ParallelogramF;
     using Resources = BriveVik.WindowlessComponents.Special.Properties.Resources;
     using TraceHelper = BriveVik.Common.Logging.TraceHelper;

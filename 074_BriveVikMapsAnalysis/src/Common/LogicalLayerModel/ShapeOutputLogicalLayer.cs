@@ -724,7 +724,7 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
             get {
                 if( m_visCache == null ) {
                     // The capacity is the element count, but at least 50.
-                    m_visCache = new PointBasedVisibilityCache( Math.Max( Elements.Count, 50 ) );
+                    m_visCache = new PointBasedVisibilityCache( Math.Max( (int)Elements.Count, 50 ) );
                 }
                 return m_visCache;
             }

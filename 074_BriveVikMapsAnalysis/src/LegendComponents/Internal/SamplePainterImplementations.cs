@@ -88,7 +88,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal {
             Common.SizelessFont sizelessFont = GetSizelessFont(e.Value);
             // The font is created at the sample height and disposed in finally, even if DrawString
             // throws. A null font is skipped there.
-            var font = sizelessFont.CreateFont(e.Size.Height);
+            var font = sizelessFont.CreateFont(e.Size.Height, BriveVik.Drawing.GraphicsUnit.World);
             try {
                 e.Graphics.DrawString(GetSampleText(e.Value), font, e.Brush, e.Bounds, SamplePainter.StringFormatSampleText);
             }

@@ -12,7 +12,9 @@ namespace BriveVik.Maps.Aggregation.Physical.AggregationStructureEvents
 		{
 			Default = 0, InBatchMode = 1, BatchModeFinished = 2,
 			// Ebenen werden umsortiert (z. B. eine Kopplung verschoben)
-			ResortLayer = 3
+			ResortLayer = 3,
+			// Die Änderung kommt aus der Organigramm-Baumansicht
+			TREEVIEW = 4
 		};
 
 		/// <summary>

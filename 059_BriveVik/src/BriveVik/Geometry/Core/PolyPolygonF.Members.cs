@@ -23,6 +23,42 @@ namespace BriveVik.Geometry
         }
 
         /// <summary>
+        /// Alle Ringe mit Zwischenpunkten, Kanten hoechstens segmentLength lang (siehe
+        /// <see cref="PolygonF.Partition"/>).
+        /// </summary>
+        public PolyPolygonF Partition(float segmentLength)
+        {
+            var parts = new System.Collections.Generic.List<PolygonF>();
+            try
+            {
+                for (int i = 0; i < PolygonCount; i++)
+                    parts.Add(GetPolygon(i).Partition(segmentLength));
+                return new PolyPolygonF(parts);
+            }
+            finally
+            {
+                foreach (PolygonF p in parts)
+                    p.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Ob beide Flaechen mindestens einen Umrisspunkt gemeinsam haben (gleiche Koordinaten),
+        /// z.B. Nachbargebiete mit gemeinsamer Grenze.
+        /// </summary>
+        public bool HasCommonOutlinePoint(PolyPolygonF other)
+        {
+            if (other == null || IsEmpty || other.IsEmpty)
+                return false;
+            // Touching boxes count: neighbours may only share their border.
+            RectangleF a = BoundingBox, b = other.BoundingBox;
+            if (a.Right < b.Left || b.Right < a.Left || a.Bottom < b.Top || b.Bottom < a.Top)
+                return false;
+            var points = new System.Collections.Generic.HashSet<PointF>(TotalPoints);
+            return other.TotalPoints.Any(points.Contains);
+        }
+
+        /// <summary>
         /// Alle Ringe als ein einziges Polygon: jeder weitere Ring wird ueber eine Bruecke ohne
         /// Breite (hin und zurueck) an den ersten Punkt des ersten Rings gehaengt, so bleiben
         /// Loecher bei alternierender Fuellung Loecher.

@@ -16,6 +16,40 @@ namespace BriveVik.Geometry
         }
 
         /// <summary>
+        /// Der Umriss mit Zwischenpunkten: jede Kante (auch die schliessende) wird in gleich lange
+        /// Stuecke von hoechstens segmentLength geteilt, die Form bleibt dieselbe (z.B. damit sie
+        /// sich danach punktweise projizieren laesst).
+        /// </summary>
+        public PolygonF Partition(float segmentLength)
+        {
+            PointF[] pts = Points;
+            if (pts == null || pts.Length < 2 || !(segmentLength > 0))
+                return new PolygonF(this);
+
+            int n = pts.Length;
+            bool closed = pts[0] == pts[n - 1];
+            int edges = closed ? n - 1 : n;
+            var result = new List<PointF>(n);
+            for (int i = 0; i < edges; i++)
+            {
+                PointF a = pts[i];
+                PointF b = pts[(i + 1) % n];
+                result.Add(a);
+                double dx = b.X - a.X;
+                double dy = b.Y - a.Y;
+                int parts = (int)Math.Ceiling(Math.Sqrt(dx * dx + dy * dy) / segmentLength);
+                for (int k = 1; k < parts; k++)
+                {
+                    double t = (double)k / parts;
+                    result.Add(new PointF((float)(a.X + dx * t), (float)(a.Y + dy * t)));
+                }
+            }
+            if (closed)
+                result.Add(pts[n - 1]);
+            return new PolygonF(result);
+        }
+
+        /// <summary>
         /// Abstand des Punktes zur Flaeche: 0, wenn er darin liegt, sonst der kleinste Abstand zum Rand.
         /// </summary>
         public virtual double GetDistanceTo(PointF pt)

@@ -18,6 +18,7 @@ using BriveVik.Common.EventsHandling;
 using ResourcesWF = BriveVik.WindowlessComponents.Special.ImportExport.Resources;
 using BriveVik.Data.Common.Scripting;
 using System.Diagnostics;
+using System.Threading.Tasks;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 

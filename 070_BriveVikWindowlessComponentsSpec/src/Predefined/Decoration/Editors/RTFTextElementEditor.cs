@@ -157,7 +157,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
             var r = pWC.Bounds.Ceiling();
             // Positions the measured rectangle against the stored bounds using the element's
             // anchor, or Middle if none is set.
-            rectDisplay = PreserveAnchor(r, rectDisplay, m_Wc?.Anchor ?? Anchor.Middle);
+            rectDisplay = PreserveAnchor(r, rectDisplay, m_Wc?.Anchor ?? BriveVik.WindowlessComponents.Anchor.Middle);
 
             // The toolbar sits 5 px above the editor, with its left edge kept at 0 or more.
             m_toolbar.Left = Math.Max(rectDisplay.X, 0);

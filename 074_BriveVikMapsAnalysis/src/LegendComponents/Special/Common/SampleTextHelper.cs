@@ -56,7 +56,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
             }
 
             var nIdCol = 0;
-            DataSourceBase dsb = ma.GeoSelectedTable;
+            DataSourceBase dsb = (DataSourceBase)ma.GeoSelectedTable;
             if (!dsb.Ready)
             {
                 return string.Empty;

@@ -96,7 +96,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 				// The class tag carries the font, and a null tag falls back to
 				// SizelessFont.DefaultInstance. The size always comes from the legend font.
 				SizelessFont f = wert.Tag != null ? wert.Tag as SizelessFont : SizelessFont.DefaultInstance;
-				wc.Font = f.CreateFont(this.Font.Size);
+				wc.Font = f.CreateFont(this.Font.Size, this.Font.Unit);
 				wc.Text = wert.bezeichnung;
 
 				if (UseSampleTexts)
@@ -335,7 +335,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 			SizelessFont f = wert.Tag != null ? wert.Tag as SizelessFont : SizelessFont.DefaultInstance;
 			float size = (float)wert.Symbolsize;
 
-			wc.Font = f.CreateFont(this.Font.Size);
+			wc.Font = f.CreateFont(this.Font.Size, this.Font.Unit);
 			wc.Text = wert.bezeichnung;
 
 			// With scaleBox the extent is the class symbol size; a Symbolsize of 12 gives 12 x 12.

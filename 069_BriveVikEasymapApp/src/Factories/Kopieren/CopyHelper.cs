@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Xml;
+using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Doc.Attributes;
+
+namespace BriveVik.Easymap.App.Factories.Kopieren
+{
+    /// <summary>
+    /// Helpers for copying components between documents. A copy is the component written to XML
+    /// (as the document saves it) and read back in the target document; the copy and all its
+    /// children get new names (recorded in the renaming table) and the bindings (control UIs) of
+    /// the copied components are copied with them and bound again by name.
+    /// </summary>
+    public static class CopyHelper
+    {
+        /// <summary>
+        /// The top-level container of the document that holds the object: the page or view among
+        /// the node manager's items whose tree contains it, or the node manager or control UI
+        /// manager when the object is one of their own items. Null if none holds it.
+        /// </summary>
+        public static ILTContainer GetRootContainer(ILTComponent o, EMDocument doc)
+        {
+            if (o == null || doc == null)
+                return null;
+            foreach (ILTContainer manager in new ILTContainer[] { doc.NodeManager, doc.ControlUIManager })
+            {
+                if (manager == null || manager.Items == null)
+                    continue;
+                if (manager.Items.Contains(o))
+                    return manager;
+                foreach (ILTComponent top in manager.Items.ToArray())
+                {
+                    if (top is ILTContainer container && doc.RunningObjectTable.GetObjectTree(top).Contains(o))
+                        return container;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Writes the component to XML with the source document as service provider and reads it
+        /// back with the target document as service provider.
+        /// </summary>
+        internal static ILTComponent CloneByXml(ILTComponent source, EMDocument srcDoc, EMDocument targetDoc)
+        {
+            string xml = LTXmlWriterHelper.SerializeSerializableObject(source, srcDoc);
+            ILTComponent copy = LTXmlReaderHelper.DeserializeSerializableObject(xml, targetDoc) as ILTComponent;
+            if (copy == null)
+                throw new CopyException("Das Objekt " + source.Caption + " (" + source.Name + ") konnte nicht kopiert werden.", CopyException.CopyExceptionReasons.Unknown);
+            return copy;
+        }
+
+        /// <summary>
+        /// Gives the copy and every component below it a new name; the old names are the names of
+        /// the source components, as the copy was read from their XML.
+        /// </summary>
+        internal static void Rename(ILTComponent copy, EMDocument doc, IDictionary<string, string> renaming)
+        {
+            foreach (ILTComponent c in doc.RunningObjectTable.GetObjectTree(copy).ToArray())
+            {
+                string newName = Guid.NewGuid().ToString();
+                if (!string.IsNullOrEmpty(c.Name))
+                    renaming[c.Name] = newName;
+                c.Name = newName;
+            }
+        }
+
+        /// <summary>
+        /// The control UIs of the source document that bind one of the given source components
+        /// (or a component below them), each once.
+        /// </summary>
+        internal static List<IControlUI> FindBindings(EMDocument srcDoc, IEnumerable<ILTComponent> sources)
+        {
+            var refs = new BoundPropertyReferences(srcDoc.RunningObjectTable);
+            var result = new List<IControlUI>();
+            foreach (ILTComponent source in sources)
+            {
+                foreach (ILTComponent s in srcDoc.RunningObjectTable.GetObjectTree(source))
+                {
+                    foreach (BoundPropertyNode node in refs.GetBindingObjects(s))
+                    {
+                        if (srcDoc.RunningObjectTable[node.FromName] is IControlUI ui && !ui.Deleted && !result.Contains(ui))
+                            result.Add(ui);
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Points the bound properties (the names in the type's BoundProperty attributes) of a
+        /// copied binding at the renamed components. A name that was not copied stays when the
+        /// target document knows it; otherwise false is returned with the unresolved name.
+        /// </summary>
+        internal static bool Rebind(ILTComponent binding, EMDocument targetDoc, IDictionary<string, string> renaming, out string unresolved)
+        {
+            unresolved = null;
+            Type t = binding.GetType();
+            foreach (BoundPropertyAttribute bpa in t.GetCustomAttributes(typeof(BoundPropertyAttribute), true))
+            {
+                PropertyInfo pi = t.GetProperty(bpa.PropertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (pi == null || !pi.CanRead || pi.PropertyType != typeof(string))
+                    continue;
+                string target = pi.GetValue(binding, null) as string;
+                if (string.IsNullOrEmpty(target))
+                    continue;
+                string newName;
+                if (renaming.TryGetValue(target, out newName))
+                {
+                    if (pi.CanWrite)
+                        pi.SetValue(binding, newName, null);
+                }
+                else if (targetDoc.RunningObjectTable[target] == null)
+                {
+                    unresolved = target;
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Tells every copied object (and every object below it) that asks for it that it was
+        /// copied, so it can point its own name references at the new names.
+        /// </summary>
+        internal static void NotifyCopies(IEnumerable<ILTComponent> copies, RequestCopyNotificationArgs args, EMDocument targetDoc)
+        {
+            foreach (ILTComponent copy in copies)
+            {
+                foreach (ILTComponent c in targetDoc.RunningObjectTable.GetObjectTree(copy).ToArray())
+                {
+                    (c as IRequestCopyNotification)?.OnMadeCopy(args);
+                }
+            }
+        }
+    }
+}

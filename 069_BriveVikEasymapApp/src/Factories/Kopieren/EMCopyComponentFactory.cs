@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Logging;
+using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.WindowlessComponents;
+
+namespace BriveVik.Easymap.App.Factories.Kopieren
+{
+    /// <summary>
+    /// Copies named components of a source document into a target document (which may be the
+    /// same): CreateCopy writes each component to XML and reads it back for the target, with new
+    /// names, and copies the control UIs that bind them; Insert puts the copies into the target
+    /// document (beside the original when copying within one document) and binds the copied
+    /// control UIs again.
+    /// </summary>
+    public class EMCopyComponentFactory
+    {
+        private readonly EMDocument m_SourceDocument;
+        private readonly EMDocument m_TargetDocument;
+        private readonly string[] m_Names;
+        private readonly Dictionary<string, string> m_Renaming = new Dictionary<string, string>();
+        private readonly List<ILTComponent> m_Sources = new List<ILTComponent>();
+        private readonly List<ILTComponent> m_Copies = new List<ILTComponent>();
+        private readonly List<ILTComponent> m_CopiedBindings = new List<ILTComponent>();
+        private bool m_Created;
+
+        public EMCopyComponentFactory(EMDocument sourceDocument, EMDocument targetDocument, string name)
+            : this(sourceDocument, targetDocument, new[] { name })
+        {
+        }
+
+        public EMCopyComponentFactory(EMDocument sourceDocument, EMDocument targetDocument, IEnumerable<string> names)
+        {
+            if (sourceDocument == null)
+                throw new ArgumentNullException(nameof(sourceDocument));
+            m_SourceDocument = sourceDocument;
+            m_TargetDocument = targetDocument ?? sourceDocument;
+            m_Names = (names ?? Enumerable.Empty<string>()).Where(n => !string.IsNullOrEmpty(n)).ToArray();
+        }
+
+        public EMDocument SourceDocument
+        {
+            get { return m_SourceDocument; }
+        }
+
+        public EMDocument TargetDocument
+        {
+            get { return m_TargetDocument; }
+        }
+
+        /// <summary>
+        /// Names of the source components.
+        /// </summary>
+        public IEnumerable<string> ComponentNames
+        {
+            get { return m_Names; }
+        }
+
+        /// <summary>
+        /// Old name to new name of every copied component (children and bindings included).
+        /// </summary>
+        public IDictionary<string, string> Renaming
+        {
+            get { return m_Renaming; }
+        }
+
+        /// <summary>
+        /// The source components, in the order of ComponentNames.
+        /// </summary>
+        public IList<ILTComponent> Sources
+        {
+            get { return GetSources(); }
+        }
+
+        /// <summary>
+        /// The copies made by CreateCopy, in the order of the sources.
+        /// </summary>
+        public IList<ILTComponent> Copies
+        {
+            get { return m_Copies; }
+        }
+
+        internal IList<ILTComponent> GetSources()
+        {
+            if (m_Sources.Count == 0)
+            {
+                foreach (string name in m_Names)
+                {
+                    ILTComponent c = m_SourceDocument.FindNamedObject(name);
+                    if (c == null)
+                        throw new CopyException("Das Objekt " + name + " wurde nicht gefunden.", CopyException.CopyExceptionReasons.Unknown);
+                    m_Sources.Add(c);
+                }
+            }
+            return m_Sources;
+        }
+
+        /// <summary>
+        /// Makes the copies (once) of the components and of the control UIs that bind them.
+        /// </summary>
+        public void CreateCopy()
+        {
+            if (m_Created)
+                return;
+            IList<ILTComponent> sources = GetSources();
+            foreach (ILTComponent source in sources)
+            {
+                ILTComponent copy = CopyHelper.CloneByXml(source, m_SourceDocument, m_TargetDocument);
+                CopyHelper.Rename(copy, m_TargetDocument, m_Renaming);
+                m_Copies.Add(copy);
+            }
+            foreach (IControlUI ui in CopyHelper.FindBindings(m_SourceDocument, sources))
+            {
+                if (sources.Contains(ui))
+                    continue;
+                ILTComponent copy = CopyHelper.CloneByXml(ui, m_SourceDocument, m_TargetDocument);
+                CopyHelper.Rename(copy, m_TargetDocument, m_Renaming);
+                m_CopiedBindings.Add(copy);
+            }
+            m_Created = true;
+        }
+
+        /// <summary>
+        /// Puts the copies into the target document: a windowless component copied within one
+        /// document goes beside its original, everything else into the document's node manager.
+        /// Then the copied control UIs are bound.
+        /// </summary>
+        public void Insert()
+        {
+            CreateCopy();
+            for (int i = 0; i < m_Copies.Count; i++)
+            {
+                WindowlessComponent wc = m_Copies[i] as WindowlessComponent;
+                WindowlessComponent source = m_Sources[i] as WindowlessComponent;
+                if (wc != null && source != null && source.Parent != null && m_SourceDocument == m_TargetDocument)
+                {
+                    source.Parent.AddChild(wc, source.Location);
+                }
+                else
+                {
+                    m_TargetDocument.NodeManager.Items.Add(m_Copies[i]);
+                }
+            }
+            FinishInsert(null);
+        }
+
+        /// <summary>
+        /// After the copies stand in the target document: tells them about the copy and adds and
+        /// binds the copied control UIs. A control UI that cannot be bound is handed to onError
+        /// (when given; it returns whether to throw), else traced; it is then marked deleted, as
+        /// when a document is read.
+        /// </summary>
+        internal void FinishInsert(Func<ILTComponent, Exception, bool> onError)
+        {
+            CopyHelper.NotifyCopies(m_Copies, new RequestCopyNotificationArgs(m_SourceDocument, m_TargetDocument, m_Renaming), m_TargetDocument);
+            foreach (IControlUI ui in m_CopiedBindings.OfType<IControlUI>())
+            {
+                ui.Document = m_TargetDocument;
+                Exception error = null;
+                string unresolved;
+                if (!CopyHelper.Rebind(ui, m_TargetDocument, m_Renaming, out unresolved))
+                {
+                    error = new CopyException("Das gebundene Objekt " + unresolved + " ist im Zieldokument nicht vorhanden.", CopyException.CopyExceptionReasons.Unknown);
+                }
+                else
+                {
+                    m_TargetDocument.ControlUIManager.ControlUIs.Add(ui);
+                    try
+                    {
+                        ui.Bind();
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                }
+                if (error != null)
+                {
+                    if (onError != null)
+                    {
+                        if (onError(ui, error))
+                            throw error;
+                    }
+                    else
+                    {
+                        error.TraceAndReportError();
+                    }
+                    ui.Deleted = true;
+                }
+            }
+        }
+    }
+}
