@@ -215,6 +215,14 @@ namespace BriveVik.Drawing
             return rt;
         }
 
+        /// <summary>
+        /// IsotropicFit for whole pixels: the fitted rectangle is rounded.
+        /// </summary>
+        public static Rectangle IsotropicFit(this Rectangle master, Rectangle rt)
+        {
+            return Rectangle.Round(((RectangleF)master).IsotropicFit(rt));
+        }
+
         public static RectangleF IsotropicFitEnlarge(this RectangleF master, RectangleF rt)
         {
             // Grows the other side instead, so the result covers rt at master's aspect ratio.

@@ -643,6 +643,46 @@ namespace BriveVik.Projection
     }
 
     /// <summary>
+    /// Die vordefinierten Projektionen aus projections.xml, nach ihrem deutschen Namen (ohne
+    /// Namen nach ihrer ID).
+    /// </summary>
+    public static Dictionary<string, Hashtable> PredefinedProjections
+    {
+      get
+      {
+        var result = new Dictionary<string, Hashtable>();
+        foreach (PredefinedSpatialReference psr in SpatialReference.PredefinedSpatialReferences)
+        {
+          string key = string.IsNullOrEmpty(psr.DescriptionDE) ? psr.ID : psr.DescriptionDE;
+          if (!string.IsNullOrEmpty(key))
+            result[key] = psr;
+        }
+        return result;
+      }
+    }
+
+    /// <summary>
+    /// Liefert true, wenn beide Parametersätze die gleichen Projektionsergebnisse liefern
+    /// (siehe SpatialReference.IsEquivalent).
+    /// </summary>
+    public static bool CheckEquivalent(Hashtable settings1, Hashtable settings2)
+    {
+      if (settings1 == null || settings2 == null)
+        return settings1 == settings2;
+      return SpatialReference.IsEquivalent(SpatialReference.FromHashtable(settings1), SpatialReference.FromHashtable(settings2));
+    }
+
+    /// <summary>
+    /// Liefert die Klartextbezeichnung der Projektionsart (z.B. Mercatorprojektion) oder null.
+    /// </summary>
+    public static string GetBasicProjectionName(Hashtable settings)
+    {
+      if (settings == null)
+        return null;
+      return SpatialReference.FromHashtable(settings).Description;
+    }
+
+    /// <summary>
     /// Liefert den Fehler in Einheiten der Source-Koordinaten, der sich beim Hin- und Zurückprojizieren für die Koordinate ergibt.
     /// Ergebnis float.MaxValue it möglich, falls dieser Vorgang völlig fehlschlägt.
     /// </summary>

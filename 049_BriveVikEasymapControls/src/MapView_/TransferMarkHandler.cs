@@ -15,7 +15,6 @@ using BriveVik.WindowlessComponents.Special;
 using BriveVik.Easymap.Controls.Properties;
 using BriveVik.Undo;
 using BriveVik.Common.Interfaces;
-using BriveVik.WindowlessComponents.Special.Display;
 using BriveVik.WindowlessComponents.Special.Mouse.SelectionHelper;
 using BriveVik.Common.Interfaces.ProgressHelper;
 using BriveVik.Drawing.Winforms;

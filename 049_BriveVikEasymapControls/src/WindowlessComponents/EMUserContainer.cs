@@ -19,13 +19,7 @@ using
 BriveVik.Common;
 using 
 
-BriveVik.Common.Xml.Schema;
-using 
-
 BriveVik.Geometry;
-using 
-
-BriveVik.Maps.VectorTiles.HittestTools;
 using BriveVik.Common.Utilities;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 

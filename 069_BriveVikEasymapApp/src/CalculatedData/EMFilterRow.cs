@@ -171,6 +171,111 @@ namespace BriveVik.Easymap.App.CalculatedData
 			return GetLiegtInValue(worker);
 		}
 
+		/// <summary>
+		/// A tag that names no column of the row's table may name a table of the document (the
+		/// [Table] argument of the Lookup functions, written with the table's caption); it is read
+		/// through GetTable. Everything else is resolved as a column.
+		/// </summary>
+		protected override bool PatchTagInternal(BriveVik.Data.Common.Linq.Tag tag, bool throwOnError)
+		{
+			if (base.PatchTagInternal(tag, false))
+				return true;
+			ILTComponent table = FindTable(tag.Name) ?? FindTable(tag.Caption);
+			if (table != null)
+			{
+				tag.Name = table.Name;
+				tag.Caption = table.Caption;
+				tag.Mode = "GetTable";
+				return true;
+			}
+			return base.PatchTagInternal(tag, throwOnError);
+		}
+
+		/// <summary>
+		/// The table of the document with this name or caption, or null.
+		/// </summary>
+		public ILTComponent GetTable(string nameOrCaption)
+		{
+			return FindTable(nameOrCaption);
+		}
+
+		private ILTComponent FindTable(string nameOrCaption)
+		{
+			if (Document == null || string.IsNullOrEmpty(nameOrCaption))
+				return null;
+			ILTComponent c = Document.FindNamedObject(nameOrCaption) ?? Document.FindObjectByCaption(nameOrCaption);
+			if (c == null || c.ToDataSource() == null)
+				return null;
+			return c;
+		}
+
+		private readonly System.Collections.Generic.Dictionary<string, LookupExpression.LookupWorker> m_lookupWorkers =
+			new System.Collections.Generic.Dictionary<string, LookupExpression.LookupWorker>();
+
+		/// <summary>
+		/// The value of the foreign table's value column in the rows whose key column matches the
+		/// key, aggregated with the aggregation mode (name of an AggregationMode); the match type
+		/// names a ReferenceMatchType. The table is a table of the document or its name or caption;
+		/// the columns are given by tag text without brackets or by name. Errors are set on the row.
+		/// Written by the Lookup function editor as Lookup([Key], [Table], "FKey", "FValue",
+		/// "Sum", "ExactMatch").
+		/// </summary>
+		public object Lookup(object key, object table, string foreignKeyColumn, string foreignValueColumn, string aggregationMode, string matchType)
+		{
+			ILTComponent foreignTable = table as ILTComponent ?? FindTable(table as string);
+			string cacheKey = (foreignTable?.Name ?? Convert.ToString(table)) + "\n" + foreignKeyColumn + "\n" + foreignValueColumn + "\n" + aggregationMode + "\n" + matchType;
+			LookupExpression.LookupWorker worker;
+			if (!m_lookupWorkers.TryGetValue(cacheKey, out worker))
+			{
+				worker = new LookupExpression.LookupWorker();
+				worker.ErrorProvider = this;
+				worker.ForeignTable = foreignTable;
+				IDataSource ds = foreignTable?.ToDataSource();
+				if (ds != null)
+				{
+					worker.ForeignKeyColumn = ds.Columns.FromTagOrName(ToTagText(foreignKeyColumn));
+					worker.ForeignValueColumn = ds.Columns.FromTagOrName(ToTagText(foreignValueColumn));
+				}
+				BriveVik.Data.Aggregation.AggregationMode mode;
+				if (Enum.TryParse(aggregationMode, true, out mode))
+					worker.AggregationMode = mode;
+				BriveVik.Data.Common.Columns.Reference.ReferenceMatchType mt;
+				if (Enum.TryParse(matchType, true, out mt))
+					worker.MatchType = mt;
+				m_lookupWorkers[cacheKey] = worker;
+			}
+			if (!worker.Validate())
+				return DBNull.Value;
+			return worker.GetValueForKey(key, null);
+		}
+
+		public double? LookupDouble(object key, object table, string foreignKeyColumn, string foreignValueColumn, string aggregationMode, string matchType)
+		{
+			object value = Lookup(key, table, foreignKeyColumn, foreignValueColumn, aggregationMode, matchType);
+			if (value == null || value == DBNull.Value)
+				return null;
+			return Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public string LookupString(object key, object table, string foreignKeyColumn, string foreignValueColumn, string aggregationMode, string matchType)
+		{
+			object value = Lookup(key, table, foreignKeyColumn, foreignValueColumn, aggregationMode, matchType);
+			if (value == null || value == DBNull.Value)
+				return null;
+			return Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// The editor writes the column tags without their brackets; they are put back so the tag
+		/// is parsed (a plain name stays a name).
+		/// </summary>
+		private static string ToTagText(string column)
+		{
+			if (string.IsNullOrEmpty(column) || column.StartsWith("[", StringComparison.Ordinal))
+				return column;
+			return "[" + column + "]";
+		}
+
 		private BriveVik.Maps.Analysis.Data.CalculatedColumns.ILiegtInLayer GetLiegtInTarget(string targetLayerName)
 		{
 			if (Document == null || string.IsNullOrEmpty(targetLayerName))

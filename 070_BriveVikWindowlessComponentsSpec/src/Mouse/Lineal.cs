@@ -204,8 +204,8 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
 
                 RectangleF rw = new RectangleF(0, 0, Host.Width, Host.Height).TransformRect(Zeichenflaeche.OuterInverseCompositeTransform);
                 BriveVik.Common.TypeConverter.AppDisplaySizeSettings Settings = BriveVik.Common.TypeConverter.AppDisplaySizeSettings.GetCurrent(null);
-                MetricUnit unit = Settings.LayoutUnit;
-                var dx1mm = SizeFloatConverter.ChangeUnit(1.0, MetricUnit.mm, unit);
+                MetricUnit unit = Settings.LayoutUnit.ToMetricUnit();
+                var dx1mm = 1.0.ChangeUnit(MetricUnit.mm, unit);
                 double markWidth = 1 / (rw.Width / Host.Width);
                 double curPosition = 0;
                 double markCountStart = ClientArea.Left;

@@ -1072,7 +1072,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 		/// </summary>
 		private string FormatMetric(float dCm)
 		{
-			MetricUnit unit = AppDisplaySizeSettings.GetCurrent(null).LayoutUnit;
+			MetricUnit unit = AppDisplaySizeSettings.GetCurrent(null).LayoutUnit.ToMetricUnit();
 
 			float d = dCm.ChangeUnit(MetricUnit.Centimeter, unit);
 

@@ -169,7 +169,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 				// resolving.
 				foreach (var column in m_analysis.AvailableLabellingColumns)
 				{
-					if (!column.ExtendedProperties.Contains("Hidden"))
+					if (!column.ExtendedProperties.ContainsKey("Hidden"))
 					{
 						cbSpalte.Items.Add(column);
 					}

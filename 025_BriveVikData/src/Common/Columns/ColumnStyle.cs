@@ -9,7 +9,9 @@ namespace BriveVik.Data.Common.Columns
 			Auto,
 			Left,
 			Right,
-			Center
+			Center,
+			/// <summary>No explicit alignment (= Auto).</summary>
+			None = Auto
 		}
 
 		public static readonly string TextColorPropertyName = "GridTextColor";

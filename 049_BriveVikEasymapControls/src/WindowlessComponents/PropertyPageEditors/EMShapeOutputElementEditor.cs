@@ -7,7 +7,6 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Maps.Layout;
-using ConfigurationResources = BriveVik.Maps.Layout.Winforms.ConfigurationResources;
 using BriveVik.Common.Logging;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors

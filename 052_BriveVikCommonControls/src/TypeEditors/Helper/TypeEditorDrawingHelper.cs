@@ -36,5 +36,31 @@ namespace BriveVik.Common.Controls.TypeEditors.Helper
 
             g.SmoothingMode = oldSmoothingMode;
         }
+
+        /// <summary>
+        /// Margin left free on each side of a value preview, in pixels.
+        /// </summary>
+        public const float DefaultMargin = 2f;
+
+        public static BriveVik.Drawing.RectangleF ApplyDefaultMargins(BriveVik.Drawing.RectangleF bounds)
+        {
+            bounds.Inflate(-DefaultMargin, -DefaultMargin);
+            return bounds;
+        }
+
+        /// <summary>
+        /// The largest rectangle with the given width/height quotient, centred in bounds.
+        /// </summary>
+        public static BriveVik.Drawing.RectangleF GetBoundsForAspectRatio(BriveVik.Drawing.RectangleF bounds, float widthHeightQuotient)
+        {
+            float w = bounds.Width;
+            float h = w / widthHeightQuotient;
+            if (h > bounds.Height)
+            {
+                h = bounds.Height;
+                w = h * widthHeightQuotient;
+            }
+            return new BriveVik.Drawing.RectangleF(bounds.X + (bounds.Width - w) / 2f, bounds.Y + (bounds.Height - h) / 2f, w, h);
+        }
     }
 }

@@ -48,17 +48,25 @@ namespace BriveVik.Easymap.App.CalculatedData.LookupExpression {
 		}
 
 		public object GetValue(object row) {
+			PropertyDescriptor localKeyColumnDesc = LocalKeyColumn.PropertyDescriptor;
+			object localKeyColumnValue = localKeyColumnDesc.GetValue(row);
+			return GetValueForKey(localKeyColumnValue, LocalKeyColumn.Caption);
+		}
+
+		/// <summary>
+		/// The lookup for a key value already read (keyCaption names the key in error messages);
+		/// used by GetValue and by the Lookup functions of the filter row, which get the key as
+		/// argument.
+		/// </summary>
+		public object GetValueForKey(object localKeyColumnValue, string keyCaption) {
 			IDataSource foreignTable = ForeignTable.ToDataSource();
 			PropertyDescriptor foreignKeyColumnDesc = ForeignKeyColumn.PropertyDescriptor;
 			PropertyDescriptor foreignValueColumnDesc = ForeignValueColumn.PropertyDescriptor;
-
-			PropertyDescriptor localKeyColumnDesc = LocalKeyColumn.PropertyDescriptor;
-			object localKeyColumnValue = localKeyColumnDesc.GetValue(row);
 			// A null key is always an error. DBNull is looked up only when LookupDBNull is set,
 			// and otherwise it is also reported and yields DBNull.
 			if ((localKeyColumnValue == null) || (localKeyColumnValue == DBNull.Value)) {
 				if ((localKeyColumnValue == null) || (!LookupDBNull)) {
-					ErrorProvider.SetError(CalculatedData_Resources.fnLookup, String.Format(BriveVik.Data.Common.Properties.Resources.SchluesselInSpalte0IstUngueltig, LocalKeyColumn.Caption));
+					ErrorProvider.SetError(CalculatedData_Resources.fnLookup, String.Format(BriveVik.Data.Common.Properties.Resources.SchluesselInSpalte0IstUngueltig, keyCaption));
 					return DBNull.Value;
 				}
 			}

@@ -342,7 +342,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
                 wcs.Add(m_wc);
             }
 
-            if (commandExecuteArgs.AllowUI())
+            if (commandExecuteArgs.AllowUI)
             {
                 if (!AskPropertiesByUI(System.Windows.Forms.WinformsCommandExtensions.GetParentWindow(commandExecuteArgs), wcs))
                     return;

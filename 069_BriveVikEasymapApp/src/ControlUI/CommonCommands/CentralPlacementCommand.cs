@@ -54,7 +54,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
 
         protected override void OnExecute(CommandExecuteArgs commandExecuteArgs)
         {
-            if (!commandExecuteArgs.AllowUI()) throw new InvalidOperationException();
+            if (!commandExecuteArgs.AllowUI) throw new InvalidOperationException();
             var wcs = new List<WindowlessComponent>();
 
             var multiCommandExecutionContext = commandExecuteArgs.ExecutionContext as MultiCommandExecutionContext;

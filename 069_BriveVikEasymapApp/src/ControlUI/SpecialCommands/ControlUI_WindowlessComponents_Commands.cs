@@ -68,7 +68,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands
         {
             await base.OnExecuteAsync(executeArgs);
             // Does nothing without a document, a search root, or permission to show UI.
-            if (this.Document == null || !executeArgs.AllowUI() || SearchRoot == null)
+            if (this.Document == null || !executeArgs.AllowUI || SearchRoot == null)
                 return;
             // AutoChooseSearchRoot is off so the search stays limited to this command's layer.
             var cmd = new CommandSearch

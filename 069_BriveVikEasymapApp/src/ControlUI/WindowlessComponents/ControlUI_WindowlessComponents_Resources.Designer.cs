@@ -54,6 +54,8 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
 		internal static string LayoutInsert => ResourceManager.GetString("LayoutInsert", resourceCulture);
 
 		internal static string LayoutKopieren => ResourceManager.GetString("LayoutKopieren", resourceCulture);
+		internal static string LegendenbeschreibungExportieren => ResourceManager.GetString("LegendenbeschreibungExportieren", resourceCulture);
+		internal static string LegendenbeschreibungFilter => ResourceManager.GetString("LegendenbeschreibungFilter", resourceCulture);
 
 		internal static string Maximieren => ResourceManager.GetString("Maximieren", resourceCulture);
 

@@ -8,6 +8,7 @@ using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
+using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.App.Factories.Kopieren
 {
@@ -43,6 +44,18 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
             return null;
         }
 
+        [ThreadStatic]
+        private static int s_CopyDepth;
+
+        /// <summary>
+        /// True while a copy is being read: components created then keep the caption they bring
+        /// from the copied XML instead of getting a new caption unique in the document.
+        /// </summary>
+        public static bool ShouldAssignLocalCaption(WindowlessComponent wc)
+        {
+            return s_CopyDepth > 0;
+        }
+
         /// <summary>
         /// Writes the component to XML with the source document as service provider and reads it
         /// back with the target document as service provider.
@@ -50,7 +63,16 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         internal static ILTComponent CloneByXml(ILTComponent source, EMDocument srcDoc, EMDocument targetDoc)
         {
             string xml = LTXmlWriterHelper.SerializeSerializableObject(source, srcDoc);
-            ILTComponent copy = LTXmlReaderHelper.DeserializeSerializableObject(xml, targetDoc) as ILTComponent;
+            ILTComponent copy;
+            s_CopyDepth++;
+            try
+            {
+                copy = LTXmlReaderHelper.DeserializeSerializableObject(xml, targetDoc) as ILTComponent;
+            }
+            finally
+            {
+                s_CopyDepth--;
+            }
             if (copy == null)
                 throw new CopyException("Das Objekt " + source.Caption + " (" + source.Name + ") konnte nicht kopiert werden.", CopyException.CopyExceptionReasons.Unknown);
             return copy;

@@ -195,6 +195,14 @@ namespace BriveVik.Common.Printing
 			return new DeviceIndependentPageSettings(dops, unit);
 		}
 
+		/// <summary>
+		/// As above, in centimetres (the unit of the parameterless constructor).
+		/// </summary>
+		public static DeviceIndependentPageSettings GetForDefaultPrinter()
+		{
+			return GetForDefaultPrinter(MeasurementUnit.Centimeter);
+		}
+
 		#endregion
 
 		public object Clone()

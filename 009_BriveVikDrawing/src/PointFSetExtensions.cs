@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace BriveVik.Drawing
 {
-    public static class PointFExtensions
+    public static class PointFSetExtensions
     {
         /// <summary>
         /// The point of the set that lies nearest to the centre (mean) of all points, e.g. a
