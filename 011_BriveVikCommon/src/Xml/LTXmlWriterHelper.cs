@@ -312,6 +312,14 @@ namespace BriveVik.Common.Xml
         }
 
         /// <summary>
+        /// Schreibt einen Enumwert falls value ungleich defaultValue (Typ aus dem Wert)
+        /// </summary>
+        public void WriteEnumValue<TEnum>(String Name, TEnum value, TEnum defaultValue, bool serializeDefaultValue = false) where TEnum : struct
+        {
+            WriteEnumValue<TEnum>(Name, (Object)value, (Object)defaultValue, serializeDefaultValue);
+        }
+
+        /// <summary>
         /// A null type writes no attribute at all, unlike a null string.
         /// </summary>
         public void WriteAttributeString(String Name, Type t)
