@@ -77,7 +77,7 @@ namespace BriveVik.Drawing
         /// <summary>
         /// Determines if the area of the rectangle is empty. Returns true, if the Height or Width of the rectangle is zero.
         /// </summary>
-        public static bool IsAreaEmpty(this RectangleF src)
+        public static bool IsAreaEmpty(RectangleF src)
         {
             // A rectangle with a zero side but a nonzero position still counts as empty here.
             return (src.Height == 0 || src.Width == 0);
@@ -143,7 +143,7 @@ namespace BriveVik.Drawing
             return Rectangle.Truncate(rt);
         }
 
-        public static RectangleF Scale(this RectangleF rt, float ScaleX, float ScaleY)
+        public static RectangleF Scale(RectangleF rt, float ScaleX, float ScaleY)
         {
             RectangleF rtRet = new RectangleF()
             {
@@ -154,18 +154,18 @@ namespace BriveVik.Drawing
             return rtRet;
         }
 
-        public static RectangleF Scale(this RectangleF rt, float ScaleBoth)
+        public static RectangleF Scale(RectangleF rt, float ScaleBoth)
         {
             return Scale(rt, ScaleBoth, ScaleBoth);
         }
 
-        public static RectangleF TransformRect(this RectangleF src, IGraphics g)
+        public static RectangleF TransformRect(RectangleF src, IGraphics g)
         {
             // Defaults to converting from world space to device space.
             return TransformRect(src, g, Drawing2D.CoordinateSpace.Device);
         }
 
-        public static RectangleF TransformRect(this RectangleF src, IGraphics g, Drawing2D.CoordinateSpace csDestination)
+        public static RectangleF TransformRect(RectangleF src, IGraphics g, Drawing2D.CoordinateSpace csDestination)
         {
             return src.TransformRect(g, csDestination, Drawing2D.CoordinateSpace.World);
         }

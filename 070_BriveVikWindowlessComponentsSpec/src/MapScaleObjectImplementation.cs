@@ -57,6 +57,36 @@ namespace BriveVik.WindowlessComponents.Special
             }
         }
 
+        /// <summary>
+        /// Größte Maßstabszahl, die für das Objekt sinnvoll eingestellt werden kann: bei einer Karte
+        /// der Maßstab, bei dem der von ihren Ebenen abgedeckte Bereich gerade ganz im Ausschnitt liegt
+        /// (weiteres Verkleinern zeigt nur leeren Rand), mindestens aber der aktuelle Maßstab.
+        /// Ohne solche Grenze <see cref="double.MaxValue"/>.
+        /// </summary>
+        public static double GetMaxNonleavingScale(WindowlessComponent wc)
+        {
+            GeographicArea ga = wc as GeographicArea;
+            if (ga == null)
+                return double.MaxValue;
+
+            double current = ga.GetMapScale();
+            if (double.IsNaN(current) || current <= 0)
+                return double.MaxValue;
+
+            ParallelogramF vp = ga.Viewport;
+            ParallelogramF covered = ga.GetCoveredArea(GeographicArea.CoveredAreaModes.CoveredAreaModeIncludeInvisible);
+            if (vp == null || covered == null)
+                return double.MaxValue;
+
+            RectangleF rVp = vp.Bounds;
+            RectangleF rCovered = covered.Bounds;
+            if (!(rVp.Width > 0) || !(rVp.Height > 0) || !(rCovered.Width > 0) || !(rCovered.Height > 0))
+                return double.MaxValue;
+
+            double factor = Math.Max(rCovered.Width / rVp.Width, rCovered.Height / rVp.Height);
+            return Math.Max(current, current * factor);
+        }
+
         /// <summary>Übernimmt den Maßstab von <paramref name="ga"/>.</summary>
         public static void PutOn(WindowlessZoomableContainer obj, IMapScaleObject ga, ScaleChangeMode scm)
         {

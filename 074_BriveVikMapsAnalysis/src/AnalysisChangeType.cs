@@ -15,5 +15,11 @@ public enum AnalysisChangeType {
     FormattingChanged = 16,
     DetailsChanged = 32,
     TransactionRecommended = 64,
-    SomethingChanged = 0x0F000000
+    SomethingChanged = 0x0F000000,
+
+    // Names other parts test for. A display change is a change of the classification or of the
+    // formatting; a change that needs an update, or of the values only, is a data change.
+    DisplayChanged = KlassifizierungChanged | FormattingChanged,
+    NeedsToUpdate = DataChanged,
+    Value = DataChanged
 }

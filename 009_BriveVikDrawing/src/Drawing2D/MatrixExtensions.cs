@@ -143,7 +143,7 @@ namespace BriveVik.Drawing.Drawing2D {
 		/// <summary>
 		/// remove close-to-integer rounding errors
 		/// </summary>
-		public static Matrix Straighten(this Matrix m,float diff=0.00001f) {
+		public static Matrix Straighten(Matrix m,float diff=0.00001f) {
 #pragma warning disable CA1416
             float[] elements=m.Elements;
 #pragma warning restore CA1416

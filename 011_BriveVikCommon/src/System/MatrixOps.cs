@@ -189,7 +189,7 @@ namespace System
 		/// <param name="m">Die Ausgangsmatrix.</param>
 		/// <param name="diff">Die maximal tolerierte Difference (Default 0.00001).</param>
 		/// <returns>Die Ausgangsmatrix falls nichts geändert wurde, ansonsten die begradigte Kopie.</returns>
-		public static Matrix Straighten(Matrix m, float diff = 0.00001f)
+		public static Matrix Straighten(this Matrix m, float diff = 0.00001f)
 		{
 			// Elements returns an array, and that array is edited here; m itself is only replaced
 			// by a new Matrix if at least one value was snapped.

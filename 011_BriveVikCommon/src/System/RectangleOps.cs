@@ -364,7 +364,7 @@ namespace System
 		/// <param name="ScaleX">Factor for x Direction.</param>
 		/// <param name="ScaleY">Factor for y Direction.</param>
 		/// <returns>The scaled rectangle.</returns>
-		public static RectangleF Scale(RectangleF rt, float ScaleX, float ScaleY)
+		public static RectangleF Scale(this RectangleF rt, float ScaleX, float ScaleY)
 		{
 			// The scaling keeps the center in place. For example, X=0, W=10, ScaleX=2 gives X=-5,
 			// W=20.
@@ -382,7 +382,7 @@ namespace System
 		/// <param name="rt">The rectangle.</param>
 		/// <param name="ScaleBoth">The scale factor for both dimensions.</param>
 		/// <returns>The scaled rectangle.</returns>
-		public static RectangleF Scale(RectangleF rt, float ScaleBoth)
+		public static RectangleF Scale(this RectangleF rt, float ScaleBoth)
 		{
 			return Scale(rt,ScaleBoth,ScaleBoth);
 		}
@@ -393,7 +393,7 @@ namespace System
 		/// <param name="src">The source rectangle to transform.</param>
 		/// <param name="g">The graphics object.</param>
 		/// <returns>The transformed rectangle.</returns>
-		public static RectangleF TransformRect(RectangleF src, IGraphics g)
+		public static RectangleF TransformRect(this RectangleF src, IGraphics g)
 		{
 			// The overload without a space target converts from world to device coordinates.
 			return TransformRect(src,g, CoordinateSpace.Device);
@@ -411,7 +411,7 @@ namespace System
 		/// <returns>
 		///			das umgerechnete Rechteck.
 		///		</returns>
-		public static RectangleF TransformRect(RectangleF src, IGraphics g, CoordinateSpace csDestination)
+		public static RectangleF TransformRect(this RectangleF src, IGraphics g, CoordinateSpace csDestination)
 		{
 			if(g == null)
 				throw new ArgumentNullException("g");
@@ -750,7 +750,7 @@ namespace System
 		/// </summary>
 		/// <param name="src">Das Rech eck.</param>
 		/// <returns></returns>
-		public static bool IsAreaEmpty(RectangleF src)
+		public static bool IsAreaEmpty(this RectangleF src)
 		{
 			// Only an exact zero counts as empty; negative sizes count as non-empty.
 			return (src.Height == 0.0 || src.Width == 0.0);

@@ -78,7 +78,7 @@ namespace BriveVik.Easymap.Aggregation.Commands {
 		/// that are not holders or are already deleted are skipped.
 		/// </summary>
 		private void DeleteUnusedBaseLayerHolders() {
-			foreach (EMAggregationStructureHolder item in Document.AggregationStructureManager.Items) {
+			foreach (ILTComponent item in Document.AggregationStructureManager.Items) {
 				BaseLayerHolderComponent baseHolder = item as BaseLayerHolderComponent;
 				if (baseHolder.IsNotNullOrDeleted()) {
 					var used = false;

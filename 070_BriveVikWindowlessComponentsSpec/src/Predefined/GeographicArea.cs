@@ -27,7 +27,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
     /// Geographisches Gebiet (Karte): ein Ausschnitt, der die Kartenkoordinaten seiner Ebenen
     /// (Nord oben, y wächst nach Norden) auf seine Fläche auf der Seite abbildet.
     /// </summary>
-    public class GeographicArea : WindowlessZoomableContainer, IGeometricFormatter, IMeasurementComponent, IIconProvider
+    public class GeographicArea : WindowlessZoomableContainer, IGeometricFormatter, IMeasurementComponent, IIconProvider, IMapScaleObject
     {
         #region Nested types
 
@@ -405,6 +405,26 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             double denominator = this.Get100ProzentMapOutputScale();
             return denominator > 0 ? 1.0 / denominator : 0;
         }
+
+        #region IMapScaleObject
+
+        /// <summary>Der Kartenmaßstab (Maßstabszahl der Ausgabe in Originalgröße).</summary>
+        public double GetMapScale()
+        {
+            return this.Get100ProzentMapOutputScale();
+        }
+
+        public void SetMapScale(double value, ScaleChangeMode scm)
+        {
+            MapScaleObjectImplementation.SetMapScale(this, value, scm);
+        }
+
+        public void PutOn(IMapScaleObject ga, ScaleChangeMode scm)
+        {
+            MapScaleObjectImplementation.PutOn(this, ga, scm);
+        }
+
+        #endregion
 
         /// <summary>Die Maßstabsbereiche der Karte.</summary>
         public MapScale GetMapScaleRanges()

@@ -15,7 +15,9 @@ public enum BindingDescriptorType {
     // onto the owned component, a used component is a dependency, a weak binding is independent.
     ForceFrom = Owns,
     DependentBinding = Uses,
-    WeakBinding = Weak
+    WeakBinding = Weak,
+    // The aggregation's descriptors use it where the analysis descriptors use Uses (data source).
+    Static = Uses
 }
 
 /// <summary>

@@ -12,7 +12,9 @@ public enum CalculationModes {
 
 public enum EditedFeatureMatchMode {
     Exact,
-    Contained
+    Contained,
+    /// <summary>Every aspect matches, whatever its flags; the first aspect is taken.</summary>
+    EditedFeaturesMatchEvenIfNoFlagsMatch
 }
 
 public enum KlassifizierungMeasuremtUnits {

@@ -20,6 +20,8 @@ namespace BriveVik.Maps.Analysis.Common
 		{
 			if(matchMode == EditedFeatureMatchMode.Exact)
 				return efSearched == efFound;
+			if(matchMode == EditedFeatureMatchMode.EditedFeaturesMatchEvenIfNoFlagsMatch)
+				return true;
 			//else: ist in
 			return (efFound & efSearched) == efSearched;
 		}

@@ -9,5 +9,9 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 		/// Lets an editor request only the columns suitable for grouping.
 		/// </summary>
 		GroupByColumn = 1,
+		/// <summary>
+		/// The column that links the records to the geography, the one the analysis groups by.
+		/// </summary>
+		AsDataColumn = GroupByColumn,
 	}
 }

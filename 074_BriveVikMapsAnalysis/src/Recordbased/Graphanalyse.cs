@@ -353,7 +353,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             if (m_geocoder2 == null)
                 throw new InvalidOperationException();
 
-            result.Add(new LayoutTextGeocoderBindingDescriptor(this, nameof(Geocoder2), m_geocoder2));
+            result.Add(new AnalysisGeocoderBindingDescriptor(this, nameof(Geocoder2), m_geocoder2));
 
             result.AddRange(m_geocoder2.GetBindingDesriptors());
 

@@ -19,6 +19,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
         internal static string Datenquelle => "Datenqülle";
         internal static string Datenzugriff => "Datenzugriff";
         internal static string DistriktdatenAenderbar => "Distriktdaten Änderbar";
+        internal static string Distanzmatrizen => "Distanzmatrizen";
         internal static string Distriktebene => "Distriktebene";
         internal static string Ebene => "Ebene";
         internal static string EinGebiet => "Ein Gebiet";

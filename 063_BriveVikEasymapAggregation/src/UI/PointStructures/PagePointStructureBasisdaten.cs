@@ -13,6 +13,7 @@ using BriveVik.Data.List;
 using BriveVik.Easymap.Aggregation.Factories.PointStructures;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Dialogs.TemporaryTableImport;
 using BriveVik.Easymap.Aggregation;
 using BriveVik.Maps.Providers;
 using BriveVik.Common.Controls.Localization;

@@ -27,6 +27,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         private readonly List<ILTComponent> m_Copies = new List<ILTComponent>();
         private readonly List<ILTComponent> m_CopiedBindings = new List<ILTComponent>();
         private bool m_Created;
+        private bool m_Finished;
 
         public EMCopyComponentFactory(EMDocument sourceDocument, EMDocument targetDocument, string name)
             : this(sourceDocument, targetDocument, new[] { name })
@@ -156,6 +157,9 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// </summary>
         internal void FinishInsert(Func<ILTComponent, Exception, bool> onError)
         {
+            if (m_Finished)
+                return;
+            m_Finished = true;
             CopyHelper.NotifyCopies(m_Copies, new RequestCopyNotificationArgs(m_SourceDocument, m_TargetDocument, m_Renaming), m_TargetDocument);
             foreach (IControlUI ui in m_CopiedBindings.OfType<IControlUI>())
             {

@@ -28,5 +28,11 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 		/// Standard for new legends: automatic, equidistant, rounded.
 		/// </summary>
 		LegendStandard =	Auto | Aequidistant | RoundedValues,
+		/// <summary>
+		/// Names for the older UsePseudoKlassVal flag: true gave values calculated from the
+		/// classification (the standard), false the values the user entered.
+		/// </summary>
+		UseClassificationValues = LegendStandard,
+		UsePseudoClassifiers = Manual,
 	}
 }

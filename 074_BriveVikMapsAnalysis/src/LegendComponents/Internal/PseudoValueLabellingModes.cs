@@ -10,6 +10,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 		// Names the property pages use for the values above.
 		WertangabenInLegendeAnzeigen = UseValues,
 		NurLabel = UseDescriptions,
-		Labels = UseDescriptions
+		Labels = UseDescriptions,
+		// The default when no builder is there (as BostonGridBuilder does).
+		Auto = UseValues
 	}
 }

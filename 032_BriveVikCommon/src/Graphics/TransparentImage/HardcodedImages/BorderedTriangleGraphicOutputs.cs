@@ -1,6 +1,7 @@
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using static BriveVik.Drawing.Extensions;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 

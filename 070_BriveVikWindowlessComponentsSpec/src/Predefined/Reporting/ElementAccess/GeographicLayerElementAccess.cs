@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers;

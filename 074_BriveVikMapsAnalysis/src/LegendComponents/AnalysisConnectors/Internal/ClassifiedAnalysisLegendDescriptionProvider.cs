@@ -205,7 +205,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
 			// requirements to show the font.
 			if ((this.EditedFeature & EditedFeature.SizeVariableFontStyle) == EditedFeature.SizeVariableFontStyle)
 			{
-				ITag tag = k1.GetUniformTag();
+				object tag = k1.GetUniformTag();
 
 				if (tag is SizelessFont)
 				{

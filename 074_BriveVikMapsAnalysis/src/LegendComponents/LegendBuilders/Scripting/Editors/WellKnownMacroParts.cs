@@ -36,6 +36,18 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
 		Belegung = ShowBelegung,
 		Absolut = ShowKlassensummeAbsolut,
 		Prozentual = ShowKlassensummeProzentual,
+		/// <summary>
+		/// The empty start the upgrade adds the parts to.
+		/// </summary>
+		Value = KeinText,
+		/// <summary>
+		/// The one label of a legend without classes.
+		/// </summary>
+		ShowSingleLabel = ShowBezeichnungen,
+		/// <summary>
+		/// The radius of shape output analyses is their class value, so the class bounds show it.
+		/// </summary>
+		Umkreisradius = ShowKlassengrenzen,
 
 		/// <summary>
 		/// The class sums, which only numeric data has.

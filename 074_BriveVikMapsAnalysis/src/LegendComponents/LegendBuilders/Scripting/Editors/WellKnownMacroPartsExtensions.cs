@@ -32,7 +32,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
                 }
 
             var values = Enum.GetValues(typeof(WellKnownMacroParts));
-            foreach (WellKnownMacroParts wp2 in values)
+            // Members with other names for one value stand once.
+            foreach (WellKnownMacroParts wp2 in values.Cast<WellKnownMacroParts>().Distinct())
                 {
                 if (wp2 == WellKnownMacroParts.KeinText) continue;
                 // A part is yielded only when all of its bits are set in wp, so a combined enum
