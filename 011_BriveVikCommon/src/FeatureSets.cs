@@ -10,6 +10,8 @@ namespace BriveVik.Common {
         EM100 = 100,
         EM101,
         EM102,
-        Default = int.MaxValue
+        Default = int.MaxValue,
+        // The full feature set: below it (older feature sets) the business features such as data reports are off.
+        Business = Default
     }
 }

@@ -21,6 +21,8 @@ namespace BriveVik.WindowlessComponents
         PrintFormColors = Print,
         NonInteractive = Print,
         Export = Grafikexport,
+        /// <summary>Bildausgabe eines Bildformats (Vorgabe der DrawImage-Argumente, = Grafikexport).</summary>
+        Circle = Grafikexport,
         ExportPaint = Grafikexport,
         ExportLike = Grafikexport,
         Output = Grafikexport,

@@ -72,7 +72,7 @@ namespace Easymap.AddIn.Export
             ((PowerPointExportDocument)_DocumentFormat).ExportUngrouped = ExportElements;
          }
          // With no ReportElement, a null report is passed, so the export uses ExportRoot alone.
-         DocumentExportProzess.DoExport(_Document.EMDocument, Filename, _DocumentFormat, ExportRoot,
+         DocumentExportProzess.DoExport(_Document.EMDocument, Filename, _DocumentFormat, (DocumentExportRange)ExportRoot,
             ReportElement == null ? null : ReportElement.EMReport.Report, false);
       }
    }

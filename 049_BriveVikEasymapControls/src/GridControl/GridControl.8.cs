@@ -343,6 +343,53 @@ namespace BriveVik.Easymap.Controls.GridControl
 			HighlightRow(this, rowIndex);
 		}
 
+		private int[] _HighlightedRows;
+
+		/// <summary>
+		/// Grid rows (not data rows) shown highlighted. Setting it replaces the previous highlight;
+		/// null or an empty array clears it.
+		/// </summary>
+		public int[] HighlightedRows
+		{
+			get { return _HighlightedRows; }
+			set
+			{
+				_HighlightedRows = value;
+				BriveVik.Data.Common.Column rsCol = Filter?.Columns.RowStateColumn();
+				if (rsCol == null || Filter.Count <= 0)
+					return;
+				var dataRows = new List<int>();
+				foreach (int row in value ?? new int[0])
+				{
+					if (row >= 0 && row < m_Grid.Rows.Count && m_Grid.Rows[row].DataIndex >= 0)
+						dataRows.Add(m_Grid.Rows[row].DataIndex);
+				}
+				RowState rsFirst = rsCol[dataRows.Count > 0 ? dataRows[0] : 0] as RowState;
+				if (rsFirst == null)
+					return;
+				rsFirst.SetRowState(new RowStateValue(RowStateType.BeginUpdate, TriState.Yes));
+				try
+				{
+					if (dataRows.Count == 0)
+						rsFirst.SetRowState(new RowStateValue() { Mode = RowStateMode.Replace, Type = RowStateType.Highlighted, State = TriState.Undefined });
+					// The first row replaces the old highlight, the others are added to it.
+					RowStateMode mode = RowStateMode.Replace;
+					foreach (int dataRow in dataRows)
+					{
+						RowState rs = rsCol[dataRow] as RowState;
+						if (rs != null)
+							rs.SetRowState(new RowStateValue() { Mode = mode, Type = RowStateType.Highlighted, State = TriState.Yes });
+						mode = RowStateMode.Add;
+					}
+				}
+				finally
+				{
+					rsFirst.SetRowState(new RowStateValue(RowStateType.EndUpdate, TriState.Yes));
+				}
+				m_Grid.Invalidate();
+			}
+		}
+
 		/// <summary>
 		/// Sets the Mouse state on one data row. A negative index clears the hover instead, by
 		/// writing Undefined to row 0 with Set, and is skipped when the filter is empty.
@@ -622,7 +669,12 @@ namespace BriveVik.Easymap.Controls.GridControl
             None,
             Visible,
             Selected,
-            Modified
+            Modified,
+
+            // Names used by the data binder; implicit ("Visible") and explicit ("GetVisible(") are told apart by the expression.
+            FilterVisible = Visible,
+            FilterImplicitVisible = Visible,
+            FilterExplicitVisible = Visible
         }
         private enum SelectAllAction
         {

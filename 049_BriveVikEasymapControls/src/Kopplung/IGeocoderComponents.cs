@@ -10,7 +10,13 @@ namespace BriveVik.Easymap.Controls.Kopplung
     /// </summary>
     public enum ItemStates : int
     {
-        Default, Temporary
+        Default, Temporary,
+        /// <summary>Chosen on purpose; its match quality is not inspected.</summary>
+        Intended,
+        /// <summary>Taken over from existing settings, not yet checked.</summary>
+        Unvalidated,
+        /// <summary>Linked in the normal way (sorted first).</summary>
+        Valid = Default
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
         // gekoppelte zuerst
         private static int GetPriorityByState(IStructuralKopplungDefinition a)
         {
-            if (a.State == SetupState.Valid) return 10;
+            if (a.State == ItemStates.Valid) return 10;
             return 20;
         }
 

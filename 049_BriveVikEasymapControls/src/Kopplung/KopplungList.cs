@@ -23,7 +23,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.Controls.Kopplung
 {
-    public class KopplungList : UserControl, ISupportInitialize, IMinimumSizeEx
+    public class KopplungList : BriveVik.Common.Controls.Wizard.WizardPage, ISupportInitialize, IMinimumSizeEx
     {
         private IGeographicStructure m_presetLayer;
 

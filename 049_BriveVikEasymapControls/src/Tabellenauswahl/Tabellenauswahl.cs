@@ -22,6 +22,12 @@ namespace BriveVik.Easymap.Controls.Tabellenauswahl
     [ToolboxItem(false)]
     public class Tabellenauswahl : LTComponentUserControl
     {
+        /// <summary>
+        /// Category of the commands a data source offers to the table selection (e.g. its default
+        /// "show table window" command), in the "Group\SubGroup" form of the other command categories.
+        /// </summary>
+        public const string CommandCategory = "Data\\Tabellenauswahl";
+
         private readonly ToolStrip m_toolStrip;
         private readonly ToolStripButton m_toolImport;
         private readonly ToolStripButton m_toolLink;

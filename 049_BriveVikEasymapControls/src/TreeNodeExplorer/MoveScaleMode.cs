@@ -12,6 +12,10 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
         
         Min, 
         
-        Max
+        Max,
+
+        // Names used by the scale context menu: the lower bound is set with LeftToRight, the upper one with RightToLeft.
+        LeftToRight = Min,
+        RightToLeft = Max
     }
 }

@@ -293,7 +293,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			// Appends to the caption until no existing view uses it, because view captions must
 			// not collide.
 			while (Document.ViewManager.Views.FindByCaption(vw.Caption) != null)
-				vw.Caption = vw.Caption.GetNextName(false);
+				vw.Caption = LTComponentHelper.GetNextName(vw.Caption, false);
 			await DocumentHelper.CreateEMViewAsync(this.Document, vw, false);
 
 			GridControl gc = DocumentHelper.CreateTableView(this.Document, vw);

@@ -33,6 +33,7 @@ using AggLayer = BriveVik.Maps.Aggregation.Layer;
 using AggCmd = BriveVik.Easymap.Aggregation.Commands;
 using AggUI=BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard;
 using AvailableRootsRequestedArgs = BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls.LayerPyramide.AvailableRootsRequestedArgs;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {
@@ -517,7 +518,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             if (oldBaselayerName != null && newName != null && oldBaselayerName != newName && formerBasisdatenViewFactoryProperties != null)
             {
                 // Patch BasisdatenViewFactoryProperties
-                foreach (var item in formerBasisdatenViewFactoryProperties.Sachdaten)
+                foreach (BasisdatenViewFactoryProperties.SachdatenProperties item in formerBasisdatenViewFactoryProperties.Sachdaten)
                 {
                     if (item.SachdatenBezugName == oldBaselayerName)
                         item.SachdatenBezugName = newName;

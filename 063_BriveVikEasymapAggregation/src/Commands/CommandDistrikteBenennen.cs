@@ -18,6 +18,7 @@ using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Easymap.Aggregation.Commands.Bearbeiten;
 using BriveVik.Easymap.Aggregation.Commands.Bearbeiten.NamingAlgorithms;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

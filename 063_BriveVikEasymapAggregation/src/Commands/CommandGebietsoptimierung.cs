@@ -32,6 +32,7 @@ using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Undo;
 using BriveVik.Maps.Aggregation.Elements;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

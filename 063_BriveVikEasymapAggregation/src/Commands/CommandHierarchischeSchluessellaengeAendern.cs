@@ -20,6 +20,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.Aggregation.Components;
 using BriveVik.Common;
 using BriveVik.Maps.Providers;
+using ProgressHelper = BriveVik.Common.Interfaces.ProgressHelper;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

@@ -204,7 +204,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			vw.Caption = GetViewCaption(ctx);
 			// Appends successive names until the caption is unique among the document's views.
 			while (Document.ViewManager.Views.FindByCaption(vw.Caption) != null)
-				vw.Caption = vw.Caption.GetNextName(false);
+				vw.Caption = LTComponentHelper.GetNextName(vw.Caption, false);
 			// Abfrage im Dokument anlegen
 			await DocumentHelper.CreateEMViewAsync(Document, vw, false);
 

@@ -109,7 +109,7 @@ namespace BriveVik.Easymap.Aggregation.UI
         /// <param name="cb"></param>
         /// <param name="preferredNames"></param>
         /// <returns></returns>
-        public static bool SelectColumnWithName(this TypeDescriptionComboBoxFlat cb, IEnumerable<string> preferredNames)
+        public static bool SelectColumnWithName(this TypeDescriptionComboBoxFlat cb, params string[] preferredNames)
         {
             // Hidden columns are skipped; among visible columns, list order wins over the order of
             // preferredNames, so the first matching column is chosen even if a later name ranks
@@ -162,7 +162,7 @@ namespace BriveVik.Easymap.Aggregation.UI
         /// All columns are expected to share one DataSource; a mismatch only raises an assertion,
         /// and the first column's source is used for matching. An empty sequence returns null.
         /// </summary>
-        public static Column GetBestMatchingColumn(IEnumerable<Column> cols, IGeographicStructure gs)
+        public static Column GetBestMatchingColumn(this IEnumerable<Column> cols, IGeographicStructure gs)
         {
             DataSourceBase ds = cols.Select(_col => _col.DataSource).FirstOrDefault();
             if (ds == null)

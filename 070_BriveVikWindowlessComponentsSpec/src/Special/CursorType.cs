@@ -10,6 +10,10 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		/// Cursor shown for picking or for moving.
 		/// </summary>
 		Pick,
-		Move
+		Move,
+		/// <summary>
+		/// Cursor for the left mouse button (placing/picking); the same as <see cref="Pick"/>.
+		/// </summary>
+		LeftCursor = Pick
 	}
 }

@@ -15,7 +15,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 	/// Host control of a page: the root holds one <see cref="Paper"/> (the
 	/// <see cref="Zeichenflaeche"/>), on which maps and decorations are placed.
 	/// </summary>
-	public class PaperBasedContainerCtrl : WindowlessHostControl
+	public class PaperBasedContainerCtrl : Key.ScrollableWindowlessHostCtrl
 	{
 		/// <summary>Old and new page when the page of the control is replaced.</summary>
 		public class ZeichenflaecheChangedEventArgs : EventArgs

@@ -176,7 +176,7 @@ namespace BriveVik.Maps.Analysis.Common
 
 		#region Zugriff über Gestaltungsmerkmale
 
-		public Klassifizierung GetKlassifizierungByEditedFeature(EditedFeature ef, EditedFeatureMatchMode matchMode)
+		public Klassifizierung GetKlassifizierungByEditedFeature(EditedFeature ef, EditedFeatureMatchMode matchMode = EditedFeatureMatchMode.Contained)
 		{
 			return KlassifizierteAnalyseImplementationExtensions.GetKlassifizierungByEditedFeature(this, ef, matchMode);
 		}

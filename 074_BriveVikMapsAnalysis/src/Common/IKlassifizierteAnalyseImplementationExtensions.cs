@@ -30,7 +30,7 @@ namespace BriveVik.Maps.Analysis.Common
 		/// Returns the first matching aspect, so its order decides between several matches. Returns
 		/// -1 for a null implementation or when nothing matches.
 		/// </summary>
-		public static int GetAspectIndexByEditedFeature(this IKlassifizierteAnalyseImplementation kap, EditedFeature ef, EditedFeatureMatchMode matchMode)
+		public static int GetAspectIndexByEditedFeature(this IKlassifizierteAnalyseImplementation kap, EditedFeature ef, EditedFeatureMatchMode matchMode = EditedFeatureMatchMode.Contained)
 		{
 			if(kap == null) return -1;
 
@@ -50,7 +50,7 @@ namespace BriveVik.Maps.Analysis.Common
 		/// Null when nothing matches. A null kap gives -1 and therefore null too, because the
 		/// extension call is allowed on null.
 		/// </summary>
-		public static Klassifizierung GetKlassifizierungByEditedFeature(this IKlassifizierteAnalyseImplementation kap, EditedFeature ef, EditedFeatureMatchMode matchMode)
+		public static Klassifizierung GetKlassifizierungByEditedFeature(this IKlassifizierteAnalyseImplementation kap, EditedFeature ef, EditedFeatureMatchMode matchMode = EditedFeatureMatchMode.Contained)
 		{
 			int idx = kap.GetAspectIndexByEditedFeature(ef, matchMode);
 
@@ -107,7 +107,7 @@ namespace BriveVik.Maps.Analysis.Common
 		/// ("Besiedelt, Verkehr und Freiraum". sobald '&lt;Mehr&gt;' gebraucht wird, reicht
 		/// so eine Aufzählung nicht mehr aus
 		/// </summary>
-		public static string GetCaptionEnum(IKlassifizierteAnalyseImplementation kap)
+		public static string GetCaptionEnum(this IKlassifizierteAnalyseImplementation kap)
 		{
 			StringBuilder builder = new StringBuilder();
 			for(int i = 0; i < kap.Count; i++)

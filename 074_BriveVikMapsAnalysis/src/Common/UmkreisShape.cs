@@ -132,6 +132,14 @@ namespace BriveVik.Maps.Analysis.Common
             return EllipseBounds;
         }
 
+        /// <summary>
+        /// The circle is drawn in map coordinates, so its output bounds are its bounds.
+        /// </summary>
+        public RectangleF GetOutputBounds(BriveVik.Maps.Providers.SpecialSupports.OutputBoundsArgs outputBoundsArgs)
+        {
+            return GetBounds();
+        }
+
         public PolyPolygonF ToPolyPolygonF()
         {
             // The circle becomes a 360-point polygon, one vertex per degree.

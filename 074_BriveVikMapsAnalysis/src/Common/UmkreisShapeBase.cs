@@ -143,6 +143,14 @@ namespace BriveVik.Maps.Analysis.Common
          return InternalGetBounds();
       }
 
+      /// <summary>
+      /// The contour is drawn in map coordinates, so its output bounds are its bounds.
+      /// </summary>
+      public RectangleF GetOutputBounds(BriveVik.Maps.Providers.SpecialSupports.OutputBoundsArgs outputBoundsArgs)
+      {
+         return GetBounds();
+      }
+
       public PolyPolygonF ToPolyPolygonF()
       {
          return InternalToPolyPolygonF();

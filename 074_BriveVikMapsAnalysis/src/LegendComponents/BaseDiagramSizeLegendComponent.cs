@@ -255,12 +255,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents
             // Samples are added in min, mid, max order, with NoValue entries left out. For
             // example, 10, NoValue and 50 give the samples 10 and 50.
             if (this.m_minVal != NoValue)
-                diagramSizesComponent.SampleSizes.Add(this.m_minVal);
+                diagramSizesComponent.SampleSizes.Add((float)this.m_minVal);
             if (this.m_midVal != NoValue)
-                diagramSizesComponent.SampleSizes.Add(this.m_midVal);
+                diagramSizesComponent.SampleSizes.Add((float)this.m_midVal);
             if (this.m_maxVal == NoValue)
                 return;
-            diagramSizesComponent.SampleSizes.Add(this.m_maxVal);
+            diagramSizesComponent.SampleSizes.Add((float)this.m_maxVal);
         }
 
         /// <summary>

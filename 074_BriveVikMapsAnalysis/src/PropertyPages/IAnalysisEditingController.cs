@@ -16,6 +16,6 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 		/// <summary>
 		/// The column usage lets implementations narrow the columns offered.
 		/// </summary>
-		IEnumerable<Column> GetColumns(IDataSource table, ColumnUsages columnUsage);
+		IEnumerable<Column> GetColumns(IDataSource table, ColumnUsages columnUsage = ColumnUsages.Generic);
 	}
 }

@@ -12,6 +12,10 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// </summary>
         Filter,
 
-        None
+        None,
+
+        // Names used by the content legend editor: no attribute reads as Unknown.
+        All = AllProperties,
+        Unknown = None
     }
 }

@@ -12,6 +12,11 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// <summary>
         /// Visibility depends on the map scale.
         /// </summary>
-        ScaleDependent
+        ScaleDependent,
+
+        // Names used by the analysis pages for the same values.
+        Never = NotVisible,
+        Always = AlwaysVisible,
+        Custom = ScaleDependent
     }
 }

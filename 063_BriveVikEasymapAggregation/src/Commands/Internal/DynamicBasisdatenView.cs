@@ -127,7 +127,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             IGeographicStructure newStructure = e.NewValue as IGeographicStructure;
 
             var propsNew = (BasisdatenViewFactoryProperties)Properties.Clone();
-            foreach (var sd in propsNew.Sachdaten)
+            foreach (BasisdatenViewFactoryProperties.SachdatenProperties sd in propsNew.Sachdaten)
             {
                 string sLabel = DynamicBasisdatenViewUpdater.GetSourceItemName(sd);
                 var geoStruct = sd.GetSachdatenBezug(Document);
@@ -145,7 +145,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
                             // pointed to the old label are moved to the new one. Otherwise they
                             // would lose their source after rebuilding.
                             string sLabelNew = DynamicBasisdatenViewUpdater.GetSourceItemName(sd);
-                            foreach (var col in propsNew.Ergebnisspalten)
+                            foreach (OuterColumnNameDef col in propsNew.Ergebnisspalten)
                             {
                                 if (col.SourceItemName == sLabel)
                                     col.SourceItemName = sLabelNew;
@@ -325,7 +325,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             HashSet<ExpressionColumn> materialCalcCols = new();
             if (ViewItem?.GetIDataSource() != null)
             {
-                foreach (var col in ViewItem.GetIDataSource().Columns)
+                foreach (Column col in ViewItem.GetIDataSource().Columns)
                 {
                     if (col.Deleted)
                         continue;
@@ -337,7 +337,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             }
             // Check whether existing spalten still exist and update if caption/Expression differ
             List<BasisdatenViewFactoryProperties.BerechneteSpalteColumnProperty> delSpalten = new();
-            foreach (var bsp in Properties.BerechneteSpalten)
+            foreach (BasisdatenViewFactoryProperties.BerechneteSpalteColumnProperty bsp in Properties.BerechneteSpalten)
             {
                 // A stored calculated column whose name no longer matches any non-deleted live
                 // column is treated as removed outside the dialog and is dropped from the setup.
@@ -396,7 +396,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             Dictionary<Column, string> renamed = new Dictionary<Column, string>();
             if (ViewItem != null && ViewItem.GetIDataSource() != null)
             {
-                foreach (var c in ViewItem.GetIDataSource().Columns)
+                foreach (Column c in ViewItem.GetIDataSource().Columns)
                 {
                     // A column whose caption differs from its innermost source column was renamed
                     // in the table. The new caption is keyed by that source column so the
@@ -407,7 +407,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
                     }
                 }
             }
-            foreach (var sd in Properties.Sachdaten)
+            foreach (BasisdatenViewFactoryProperties.SachdatenProperties sd in Properties.Sachdaten)
             {
                 ILTComponent data = sd.GetSachdatenTable(Document);
                 IDataSource ds = data.ToDataSource();
@@ -445,7 +445,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             Properties.Umbenennungen = new ColumnCaptionRenamings();
             if (ViewItem != null && ViewItem.GetIDataSource() != null)
             {
-                foreach (var col in ViewItem.GetIDataSource().Columns)
+                foreach (Column col in ViewItem.GetIDataSource().Columns)
                 {
                     Properties.Umbenennungen.AddColumn(col);
                 }

@@ -92,7 +92,7 @@ namespace BriveVik.Easymap.Aggregation.Components.AutoKopplung
 					// the caller then skips coupling. With several such columns, the last one
 					// found is used.
 					keyColumn = null;
-					foreach (var c in ((IColumnCollection)v.GetList()).Columns)
+					foreach (Column c in ((IColumnCollection)v.GetList()).Columns)
 					{
 						if (c.InnerMostColumnName == "Key")
 							keyColumn = c.Name;

@@ -185,7 +185,7 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 		/// Ein Punkt je Zeile mit Schlüssel; die Lage liefert der Geocoder (ohne Geocoder oder
 		/// ungültige Lage: Punkt ohne Platzierung).
 		/// </summary>
-		private void FillElements(EMPointStructure st, IDataSource ds)
+		internal void FillElements(EMPointStructure st, IDataSource ds)
 		{
 			Column keyColumn = ds.Columns[Properties.KeyColumnName];
 			Column nameColumn = String.IsNullOrEmpty(Properties.NameColumnName) ? null : ds.Columns[Properties.NameColumnName];

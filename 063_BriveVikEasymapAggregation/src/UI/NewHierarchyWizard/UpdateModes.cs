@@ -13,6 +13,11 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard
 
 		PropertiesOnly,
 
-		GeometricAssignment
+		GeometricAssignment,
+
+		/// <summary>
+		/// Left to the wizard: the update page chooses the mode for the structure.
+		/// </summary>
+		Automatic
 	}
 }

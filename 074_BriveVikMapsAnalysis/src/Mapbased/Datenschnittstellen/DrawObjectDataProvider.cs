@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Datenschnittstellen
 			this.AllowCache = true;
 			this.Univariat = univariat;
 		}
-		public DrawObjectDataProvider(IKeyData data, int uniqueColId, bool univariat): this(data, univariat)
+		public DrawObjectDataProvider(IKeyData data, int uniqueColId, bool univariat = true): this(data, univariat)
 		{
 			// Setting Univariat later to a different value resets the ids to 0/1/2 or 0/0/0 and
 			// discards uniqueColId.

@@ -45,7 +45,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Datenschnittstellen
       this.Univariat = univariat;
     }
 
-    public DrawObjectDataProvider(RecordbasedAnalysis sa, int n, int uniqueColId, bool univariat) : this(sa, n, univariat)
+    public DrawObjectDataProvider(RecordbasedAnalysis sa, int n, int uniqueColId, bool univariat = true) : this(sa, n, univariat)
     {
       // All three values are read from the one given column, overriding the indices set by the
       // Univariat setter.

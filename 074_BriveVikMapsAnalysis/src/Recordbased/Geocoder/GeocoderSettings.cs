@@ -30,6 +30,15 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder {
             set { m_chooser.Geocoder = value; }
         }
 
+        /// <summary>
+        /// False keeps the type of the geocoder; only its settings can be changed.
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
+        public bool AllowChangeGeocoderType {
+            get { return m_chooser.AllowChangeGeocoderType; }
+            set { m_chooser.AllowChangeGeocoderType = value; }
+        }
+
         public event EventHandler GeocoderChanged;
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Bearbeiten.NamingAlgorithms
             var sourceLayer = m_namingSource as ILogicalAreaLayer;
             // Zero pick tolerance: only areas that actually contain the point match. With
             // overlapping areas the first one returned wins; no hit gives null.
-            var args = new PickArgs(pt, StylingContextExtensions.CreateDummyContext(),Factories.Instance.GetMeasurementGraphicsSource(),0f);
+            var args = new PickArgs(pt, StylingContextExtensions.CreateDummyContext(),BriveVik.Drawing.Factories.Instance.GetMeasurementGraphicsSource(),0f);
             var areas = sourceLayer.Pick(args);
             return areas.Cast<ILayerElement>().FirstOrDefault();
         }

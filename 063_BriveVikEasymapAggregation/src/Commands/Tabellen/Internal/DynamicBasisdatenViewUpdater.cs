@@ -801,7 +801,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
                     {
                         do
                         {
-                            c.Caption = c.Caption.GetNextName(false);
+                            c.Caption = LTComponentHelper.GetNextName(c.Caption, false);
                         } while (cols.FindByCaptionLocal(c.Caption) != null);
                     }
 
@@ -850,7 +850,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
                 return;
             }
 
-            foreach (var berSpalte in Properties.BerechneteSpalten)
+            foreach (BasisdatenViewFactoryProperties.BerechneteSpalteColumnProperty berSpalte in Properties.BerechneteSpalten)
             {
                 ExpressionColumn expCol = new ExpressionColumn();
                 expCol.Name = berSpalte.Name;
@@ -922,7 +922,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
             newDs.Columns.Add(new BriveVik.Easymap.App.DataManager.EMRowState.EMRowStateColumn(newDs));
 
 
-            foreach (var berSpalte in Properties.BerechneteSpalten)
+            foreach (BasisdatenViewFactoryProperties.BerechneteSpalteColumnProperty berSpalte in Properties.BerechneteSpalten)
             {
                 ExpressionColumn expCol = newDs.Columns[berSpalte.Name] as ExpressionColumn;
                 if (expCol != null)

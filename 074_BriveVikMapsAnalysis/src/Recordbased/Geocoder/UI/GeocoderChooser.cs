@@ -79,6 +79,22 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
             }
         }
 
+        private bool m_allowChangeGeocoderType = true;
+
+        /// <summary>
+        /// False hides the choice of the geocoder type (the radio buttons on top and the switch
+        /// button below), so the geocoder keeps its type.
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool AllowChangeGeocoderType {
+            get { return m_allowChangeGeocoderType; }
+            set {
+                m_allowChangeGeocoderType = value;
+                panelOben.Visible = value;
+                panelUnten.Visible = value;
+            }
+        }
+
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string LabelKarteText {
             get { return panelMapObjectGeocoder.LabelKarteText; }

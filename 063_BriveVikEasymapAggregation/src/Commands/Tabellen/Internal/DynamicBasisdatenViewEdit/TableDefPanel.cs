@@ -288,7 +288,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 
             // refill the grid with the information from
             m_nCellValueChanging++;
-            foreach (var prop in m_properties.Sachdaten)
+            foreach (BasisdatenViewFactoryProperties.SachdatenProperties prop in m_properties.Sachdaten)
             {
                 ILTComponent table = prop.GetSachdatenTable(Document);
 

@@ -32,6 +32,12 @@ namespace BriveVik.ImportExport.Export.DocumentFormat
             /// Größe der Seite in cm.
             /// </summary>
             public SizeF PageCmSize { get; private set; }
+
+            /// <summary>
+            /// Vom Dokument in <see cref="StartPage"/> gesetzt: Verhältnis der Ausgabegröße zur
+            /// Seitengröße. Die Bilder der Seite werden mit entsprechend angepasster Auflösung erzeugt.
+            /// </summary>
+            public float OutputScale { get; set; } = 1f;
         }
 
         /// <summary>
@@ -55,6 +61,7 @@ namespace BriveVik.ImportExport.Export.DocumentFormat
         protected const float ExportResolution = 300f;
 
         private readonly List<ExceptionEntry> m_exceptionEntries = new List<ExceptionEntry>();
+        private float m_outputScale = 1f;
 
         /// <summary>
         /// Die Komponente, die gerade exportiert wird (bei StartPage/EndPage das Blatt selbst).
@@ -145,7 +152,9 @@ namespace BriveVik.ImportExport.Export.DocumentFormat
                 fact = Factories.Instance;
 
             this.CurrentComponent = p;
-            this.StartPage(new StartPageArgs(GetPageCmSize(p)));
+            StartPageArgs args = new StartPageArgs(GetPageCmSize(p));
+            this.StartPage(args);
+            m_outputScale = (args.OutputScale > 0 && !float.IsInfinity(args.OutputScale)) ? args.OutputScale : 1f;
             try
             {
                 bool separateBackground = this.ExportBackground && (this.ExportUngrouped || this.AlwaysExportBackgroundUngrouped);
@@ -250,7 +259,7 @@ namespace BriveVik.ImportExport.Export.DocumentFormat
             {
                 RectangleF bounds = viewport.Bounds;
                 // Paper and its children use cm; other containers are treated the same way.
-                float pixPerCm = ExportResolution / 2.54f;
+                float pixPerCm = ExportResolution / 2.54f * m_outputScale;
                 fmt.Size = new Size(
                     Math.Max(1, (int)Math.Ceiling(bounds.Width * pixPerCm)),
                     Math.Max(1, (int)Math.Ceiling(bounds.Height * pixPerCm)));

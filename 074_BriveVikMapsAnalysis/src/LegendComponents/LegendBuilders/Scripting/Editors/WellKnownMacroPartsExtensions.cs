@@ -247,7 +247,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
         /// Both language forms of the searched part are replaced, so labels saved under either UI
         /// language are found; the replacement is written in the current UI language.
         /// </summary>
-        public static string ReplacePart(string s, WellKnownMacroParts wpSearch, WellKnownMacroParts wpReplace)
+        public static string ReplacePart(this string s, WellKnownMacroParts wpSearch, WellKnownMacroParts wpReplace)
             {
             if (s == null)
                 return s;
@@ -281,7 +281,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
         /// For a remainder class the class-boundary macro, in either language, is replaced by the
         /// label macro padded with hidden-by-span cells, so the column count stays the same.
         /// </summary>
-        public static string ChangeMacroForRestklasse(string s)
+        public static string ChangeMacroForRestklasse(this string s)
             {
             if (string.IsNullOrEmpty(s))
                 return s;
@@ -311,7 +311,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
         /// <summary>
         /// Gibt an, ob eine Klassenbezeichnung von .SetStatistics abhängt.
         /// </summary>
-        public static bool UsesStatistics(string classLabel)
+        public static bool UsesStatistics(this string classLabel)
             {
             if (string.IsNullOrWhiteSpace(classLabel))
                 {
