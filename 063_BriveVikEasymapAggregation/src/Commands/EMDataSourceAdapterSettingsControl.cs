@@ -30,6 +30,7 @@ using BriveVik.Services;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
 using BriveVik.Maps.Analysis.Common.UI;
+using BriveVik.Easymap.App.Kopplung.EditController;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Internal

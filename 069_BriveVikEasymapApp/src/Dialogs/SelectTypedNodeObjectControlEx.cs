@@ -10,7 +10,6 @@ using BriveVik.Common;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Controls.Textfields;
 using BriveVik.Maps.Analysis;
-using BriveVik.Common.Localization;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.UIElements;

@@ -8,7 +8,6 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories.Dialogs;
 using WinformsImage = System.Drawing.Image;
-using BriveVik.WindowlessComponents.Report;
 #nullable enable
 namespace BriveVik.Easymap.App.Docking {
 }

@@ -12,6 +12,7 @@ using BriveVik.Data.List;
 using BriveVik.Easymap.App.Kopplung.UI;
 using BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands.BegrenzungFestlegen;
 using BriveVik.Easymap.Controls.Kopplung;
+using BriveVik.Easymap.App.Kopplung.EditController;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.Maps.Analysis.Recordbased.Geocoder;

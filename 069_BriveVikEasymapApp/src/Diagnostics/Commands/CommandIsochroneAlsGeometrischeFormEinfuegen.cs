@@ -18,6 +18,7 @@ using BriveVik.Easymap.App.Factories.WindowlessComponents;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Projection;
 using BriveVik.Services.GeoJson;
+using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Special;
@@ -27,6 +28,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using IsolineSettings = BriveVik.Easymap.App.Providers.Routing.IsolineSettings;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands {
 

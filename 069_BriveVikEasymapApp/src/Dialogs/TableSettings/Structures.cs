@@ -8,11 +8,9 @@ using System.Windows.Forms;
 
 
 using BriveVik.Common.Controls.UIElements;
-using BriveVik.Common.Compat;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Utilities;
-using BriveVik.Common.Drawing;
 
 using BriveVik.Undo;
 

@@ -7,7 +7,6 @@ using BriveVik.Common;
 using BriveVik.Maps;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Services;
-using BriveVik.Common.Globalization;
 using BriveVik.Easymap.App.Analysen;
 
 

@@ -4,7 +4,6 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
     using System.Threading.Tasks;
     using System.Xml;
 
-    using BriveVik.Common.Compat.Cesi;
     using BriveVik.Common.ComponentModel;
     using BriveVik.Common.Interfaces;
     using BriveVik.Common.PropertyGrid;
@@ -17,6 +16,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
     using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
     using TextElement = BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement;
+    using ControlBehaviour = BriveVik.Common.Interfaces.ControlBehaviour;
 
     [AuxiliaryComponent(false)]
     [DefaultResourceClass(typeof(Reports_WindowlessComponents_Resources))]

@@ -27,7 +27,6 @@ using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Data.Common;
 using BriveVik.Maps.Analysis;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Common.Drawing;
 using BriveVik.Easymap.App.Export.Legendenbeschreibung;
 using BriveVik.Easymap.App.Export;
 using System.Drawing.Drawing2D;

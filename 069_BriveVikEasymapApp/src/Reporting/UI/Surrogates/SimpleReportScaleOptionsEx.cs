@@ -1,5 +1,3 @@
-using BriveVik.WindowlessComponents.Report;
-using BriveVik.WindowlessComponents.Report.Settings;
 using BriveVik.Common.Winforms;
 using System.ComponentModel;
 using BriveVik.Common.ComponentModel;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.App.Kopplung.UI;
+using BriveVik.Easymap.App.Kopplung.EditController;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Analysis.Layers;

@@ -1,0 +1,40 @@
+using System.IO;
+using System.Linq;
+using Mapbox.Vector.Tile;
+using ProtoBuf;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class VectorTileTests
+    {
+        [Fact]
+        public void PolygonFeatureIsDecodedWithItsAttributes()
+        {
+            // One layer with one square: MoveTo(10,10), LineTo +90,0 / 0,+90 / -90,0, ClosePath (vector tile 2.1 encoding).
+            var layer = new Tile.Layer { Name = "areas", Extent = 4096 };
+            layer.Keys.Add("KEY");
+            layer.Values.Add(new Tile.Value { StringValue = "A" });
+            var feature = new Tile.Feature { Id = 7, Type = Tile.GeomType.Polygon };
+            feature.Tags.AddRange(new uint[] { 0, 0 });
+            feature.Geometry.AddRange(new uint[] { 9, 20, 20, 26, 180, 0, 0, 180, 179, 0, 15 });
+            layer.Features.Add(feature);
+            var tile = new Tile();
+            tile.Layers.Add(layer);
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, tile);
+            stream.Position = 0;
+
+            var parsed = VectorTileParser.Parse(stream).Single();
+
+            Assert.Equal("areas", parsed.Name);
+            VectorTileFeature area = parsed.VectorTileFeatures.Single();
+            Assert.Equal("7", area.Id);
+            Assert.Equal(Tile.GeomType.Polygon, area.GeometryType);
+            Assert.Equal("A", area.Attributes.Single(a => a.Key == "KEY").Value);
+            var ring = area.Geometry.Single();
+            Assert.Contains(ring, c => c.X == 100 && c.Y == 100);
+            Assert.Equal(10, ring.Min(c => c.X));
+        }
+    }
+}
