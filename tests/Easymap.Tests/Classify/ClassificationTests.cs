@@ -20,5 +20,23 @@ namespace Easymap.Tests.Classify
             // The outer classes are open, so values beyond the range still fall into them.
             Assert.Equal(3, classification.AnalyseIndex(150.0));
         }
+
+        [Fact]
+        public void QuantileClassesHoldEqualCountsAndGiveOneLegendEntryEach()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            double[] values = { 8, 1, 7, 2, 6, 3, 5, 4 };
+
+            Assert.Equal(4, classification.GenGleichverteilt(4, values));
+
+            Assert.Equal(0, classification.AnalyseIndex(2.0));
+            Assert.Equal(1, classification.AnalyseIndex(3.0));
+            Assert.Equal(1, classification.AnalyseIndex(4.0));
+            Assert.Equal(3, classification.AnalyseIndex(8.0));
+            string legend = new ClassicLegendPainter().RenderLegendAsHtml(classification, "Umsatz");
+            Assert.Contains("Umsatz", legend);
+            Assert.Equal(4, legend.Split(new[] { "<v:rect" }, System.StringSplitOptions.None).Length - 1);
+        }
     }
 }
