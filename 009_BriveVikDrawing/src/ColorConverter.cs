@@ -23,6 +23,22 @@ namespace BriveVik.Drawing
             return StaticConvertFromString(context, s, culture);
         }
 
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// All known colours, system colours included, like System.Drawing.ColorConverter.
+        /// </summary>
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            var colors = new System.Collections.ArrayList();
+            foreach (KnownColor kc in Enum.GetValues(typeof(KnownColor)))
+                colors.Add(KnownColors.FromKnownColor(kc));
+            return new StandardValuesCollection(colors);
+        }
+
         /// <summary>
         /// An empty text gives Color.Empty; a value that matches a known colour gives that colour.
         /// </summary>

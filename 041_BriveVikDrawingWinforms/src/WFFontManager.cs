@@ -121,6 +121,11 @@ namespace BriveVik.Drawing.Winforms
 			{
 				family.Native = result.Native;
 			}
+			else if (family.Equals(FontFamily.GenericSegoeUI))
+			{
+				// The fallback itself is not installed (e.g. under Mono): the system's sans serif stands in.
+				family.Native = System.Drawing.FontFamily.GenericSansSerif;
+			}
 			else
 			{
 				// An unknown name is rewritten in place to the fallback family, so the caller's

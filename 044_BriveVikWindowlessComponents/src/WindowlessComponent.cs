@@ -1927,11 +1927,11 @@ namespace BriveVik.WindowlessComponents
         {
             get
             {
-                var mmWidth = this.GetMinimumSensitiveLocationWidth().ToScalar(MetricUnit.Pixel);
+                var mmWidth = this.GetMinimumSensitiveLocationWidth().ToScalar(MetricUnit.Inch);
                 var drs = this.Control?.GetOutputResolution().Width ?? 96F;
 
-                // Example: 1.5 mm at a resolution of 96 dpi. The metric value already in pixel
-                // terms times the resolution gives the pixel width; with no host, 96 is assumed.
+                // Example: 1.5 mm at a resolution of 96 dpi. The width in inches times the
+                // resolution gives the pixel width; with no host, 96 is assumed.
                 var mmPixelWidth = mmWidth * drs;
                 return mmPixelWidth;
             }

@@ -14,8 +14,9 @@ namespace BriveVik.Common.CommandSupport
 		{
 			if (command == null)
 				return defaultCategory;
-			if (command is ICommandCustomCategory custom)
-				return custom.GetCustomCategory();
+			string customCategory = (command as ICommandCustomCategory)?.GetCustomCategory();
+			if (customCategory != null)
+				return customCategory;
 			var cat = command.GetType().GetCustomAttributes(typeof(CategoryAttribute), true).Cast<CategoryAttribute>().FirstOrDefault();
 			return cat != null ? cat.Category : defaultCategory;
 		}

@@ -85,6 +85,11 @@ namespace BriveVik.GDI.Interop
             }
             if (fi == null)
             {
+                // Mono's System.Drawing keeps the handle under this name.
+                fi = g.GetType().GetField("nativeObject", BindingFlags.Instance | BindingFlags.NonPublic);
+            }
+            if (fi == null)
+            {
                 throw new InvalidOperationException(
                     "20210219: GetNativeGraphics failed");
             }

@@ -47,6 +47,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
+using GeographicLayerCommands = BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands;
 
 namespace BriveVik.Easymap.Aggregation.Conversion {
    class DmpConversion {

@@ -19,6 +19,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Graphics;
 using BriveVik.Data.Common;
 using System.ComponentModel;
+using UIDescriptors = BriveVik.Easymap.App.UIDescriptors;
 
 namespace BriveVik.Easymap.Aggregation.UI.Dialogs
 {

@@ -20,7 +20,6 @@ using BriveVik.Easymap.Aggregation.UI.ControlUI.PointStructures;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.MapViewHelper;
 
-using Maps = BriveVik.Maps.Locations;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 

@@ -10,7 +10,7 @@ using BriveVik.Common.Strings;
 
 using static BriveVik.WinApi.Win32;
 
-using BriveVik.ImportExport.Export.GraphicsExportDocument;
+using static BriveVik.ImportExport.Export.GraphicsExportDocument;
 
 using BriveVik.Easymap.Controls.MapViewHelper.GraphicsExportModel;
 
@@ -21,6 +21,7 @@ using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 
 using BriveVik.Maps.Providers.Properties;
+using AssemblyGlobalProperties = BriveVik.Maps.Providers.AssemblyGlobalProperties;
 
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -316,14 +317,14 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
 
           // A georeferenced export needs its map and export root on the generated page itself; a
           // lookup by name must return the very same instance, or the export stops.
-          GeographicArea mnewmap = LTComponentHelper.FindComponentByName(this.Component, format.GeographicArea.Name) as GeographicArea;
+          GeographicArea mnewmap = LTComponentHelper.FindComponentByName((ILTContainer)this.Component, format.GeographicArea.Name) as GeographicArea;
 
           if (mnewmap == null || mnewmap != format.GeographicArea)
           {
             throw new InvalidOperationException("1032195428: Beim Erzeugen einer georeferenzierten Reportseite wurde die Karte nicht gefunden.");
           }
 
-          WindowlessComponent mnewcomponent = LTComponentHelper.FindComponentByName(this.Component, format.ExportRoot.Name) as WindowlessComponent;
+          WindowlessComponent mnewcomponent = LTComponentHelper.FindComponentByName((ILTContainer)this.Component, format.ExportRoot.Name) as WindowlessComponent;
 
           if (mnewcomponent == null || mnewcomponent != format.ExportRoot)
           {

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Winforms;
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
+using BriveVik.Maps.Providers.OgcApi.Wmts.Helper;
+using BriveVik.Maps.Providers.OgcApi.Wmts.Model;
+using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
+using BriveVik.Maps.VectorTiles.Styles.Scripting;
+using BriveVik.Projection;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class WebMapTests
+    {
+        [Fact]
+        public void FillLayerOfMapboxStyleGivesItsColourToMatchingFeature()
+        {
+            const string style = @"{""version"":8,""sources"":{""t"":{""type"":""vector""}},""layers"":[
+ {""id"":""water"",""type"":""fill"",""source"":""t"",""source-layer"":""areas"",""filter"":[""=="",""class"",""water""],
+  ""paint"":{""fill-color"":""#3366cc"",""fill-opacity"":0.5}}]}";
+
+            var generator = MapBoxStyleGenerator.FromJSONAsText(style);
+
+            Assert.IsType<MapBoxStyleGenerator>(generator);
+            var layer = generator.GetAllLayerStyles().Single();
+            Assert.True(layer.IsPolygon);
+            Assert.Equal("areas", layer.SourceLayer);
+            Assert.True(generator.PassesZoom(layer, 10));
+            // The renderer filters each feature of the tile layer with the layer's compiled filter.
+            var filter = generator.GetFilterForLayer(layer);
+            var water = new Dictionary<string, object> { { "class", "water" } };
+            Assert.True(filter(new FilterData { Parameters = water, GeometryType = "Polygon" }));
+            Assert.False(filter(new FilterData { Parameters = new Dictionary<string, object> { { "class", "park" } }, GeometryType = "Polygon" }));
+
+            // ... and then paints it with the brush made from fill-color and fill-opacity.
+            var context = new VectorTileRenderScriptingContext(new Zoom(10), 50000);
+            context.SetFeatureProperties(() => water);
+            var brush = (SolidBrush)layer.Paint.FillColor.ToBrush(layer.Paint.FillOpacity, 10, context, null);
+
+            Assert.Equal(Color.FromArgb(0x33, 0x66, 0xCC).ToArgb() & 0xFFFFFF, brush.Color.ToArgb() & 0xFFFFFF);
+            Assert.InRange((int)brush.Color.A, 126, 128);
+        }
+
+        [Fact]
+        public void WmtsCapabilitiesAreReadAndTileIsFetchedFromLocalServer()
+        {
+            int port = FreePort();
+            string root = "http://127.0.0.1:" + port + "/" + Guid.NewGuid().ToString("N") + "/";
+            string capabilities = @"<Capabilities xmlns=""http://www.opengis.net/wmts/1.0"" xmlns:ows=""http://www.opengis.net/ows/1.1"" version=""1.0.0"">
+ <ows:ServiceIdentification><ows:Title>Test</ows:Title></ows:ServiceIdentification>
+ <Contents>
+  <Layer><ows:Title>Base</ows:Title><ows:Identifier>base</ows:Identifier>
+   <Style isDefault=""true""><ows:Identifier>default</ows:Identifier></Style><Format>image/png</Format>
+   <TileMatrixSetLink><TileMatrixSet>grid</TileMatrixSet></TileMatrixSetLink>
+   <ResourceURL format=""image/png"" resourceType=""tile"" template=""" + root + @"tiles/{Style}/{TileMatrixSet}/{TileMatrix}/{TileRow}/{TileCol}.png""/>
+  </Layer>
+  <TileMatrixSet><ows:Identifier>grid</ows:Identifier><ows:SupportedCRS>urn:ogc:def:crs:EPSG::3857</ows:SupportedCRS>
+   <TileMatrix><ows:Identifier>0</ows:Identifier><ScaleDenominator>559082264.0287178</ScaleDenominator>
+    <TopLeftCorner>-20037508.3427892 20037508.3427892</TopLeftCorner><TileWidth>256</TileWidth><TileHeight>256</TileHeight>
+    <MatrixWidth>1</MatrixWidth><MatrixHeight>1</MatrixHeight></TileMatrix>
+  </TileMatrixSet>
+ </Contents>
+</Capabilities>";
+            byte[] png;
+            using (var bmp = new System.Drawing.Bitmap(256, 256))
+            using (var ms = new MemoryStream())
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp))
+                    g.Clear(System.Drawing.Color.FromArgb(255, 0, 128, 0));
+                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                png = ms.ToArray();
+            }
+            var requested = new List<string>();
+            using (var server = Serve(root, requested, path => path.EndsWith("WMTSCapabilities.xml") ? Encoding.UTF8.GetBytes(capabilities)
+                : path.EndsWith("tiles/default/grid/0/0/0.png") ? png : null))
+            {
+                var doc = new WmtsCapabilitiesDocument();
+                doc.Open(root + "WMTSCapabilities.xml");
+                var layer = doc.Layers.Single();
+                var matrixSet = doc.TileMatrixSets.Single();
+                Assert.Equal("grid", layer.TileMatrixSetIDs.Single());
+                var tileSystem = OGCToLtConverter.GetLtTileSystem(matrixSet);
+                Assert.NotNull(tileSystem);
+
+                if (Factories.Instance == null)
+                    Factories.Instance = WinformsFactory.Default;
+                var provider = new UserDefinedMercatorRasterProvider(Factories.Instance)
+                {
+                    FormatString = OGCToLtConverter.GetLtFormattedUrl(layer, matrixSet.ID),
+                    TileSystem = tileSystem,
+                    FixedZoomLevel = 0
+                };
+                var arrived = new ManualResetEventSlim();
+                provider.TileAvailable = (s, e) => arrived.Set();
+                provider.BeginGetTiles();
+                var args = new GetTilesArgs(new GeoBounds(new PointF(8, 48), new PointF(9, 49), SpatialReference.LatLonWGS84), 50000000, null);
+                var result = provider.GetTiles(args).Single();
+
+                Assert.True(arrived.Wait(TimeSpan.FromSeconds(20)), "tile not delivered");
+                Assert.Contains(requested, p => p.EndsWith("tiles/default/grid/0/0/0.png"));
+                var image = (IBitmap)result.Tile.TileSource.ToImage(Factories.Instance);
+                Assert.Equal(256, image.Size.Width);
+                Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 128, 0).ToArgb(), image.GetPixel(100, 100).ToArgb());
+            }
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>Serves the bytes <paramref name="content"/> gives for a path (404 for null) until disposed.</summary>
+        private static HttpListener Serve(string prefix, List<string> requested, Func<string, byte[]> content)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    string path = ctx.Request.Url.AbsolutePath;
+                    lock (requested) requested.Add(path);
+                    byte[] body = content(path);
+                    ctx.Response.StatusCode = body == null ? 404 : 200;
+                    if (body != null)
+                        ctx.Response.OutputStream.Write(body, 0, body.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+    }
+}
