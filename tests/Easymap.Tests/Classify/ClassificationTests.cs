@@ -38,5 +38,18 @@ namespace Easymap.Tests.Classify
             Assert.Contains("Umsatz", legend);
             Assert.Equal(4, legend.Split(new[] { "<v:rect" }, System.StringSplitOptions.None).Length - 1);
         }
+
+        [Fact]
+        public void ManualClassBoundsDecideTheClass()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.InsertKlasse(0, new Werteklasse(classification) { von = 0.0, bis = 10.0 });
+            classification.InsertKlasse(1, new Werteklasse(classification) { von = 10.0, bis = 1000.0 });
+
+            Assert.Equal(0, classification.AnalyseIndex(9.5));
+            Assert.Equal(1, classification.AnalyseIndex(10.0));
+            Assert.Equal(1, classification.AnalyseIndex(999.0));
+        }
     }
 }
