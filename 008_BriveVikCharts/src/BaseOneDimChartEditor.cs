@@ -37,7 +37,7 @@ namespace BriveVik.Charts
 	/// <summary>
 	/// Base class for editors for primarily one-dimensional charts.
 	/// </summary>
-	public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, IPropertyPageValidator, EditorHelper.ISizeColumnNameProperty
+	public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, BriveVik.Charts.Winforms.IMultiChartEditor, IPropertyPageValidator, EditorHelper.ISizeColumnNameProperty
 	{
 		/// <summary>
 		/// A typed weak event listener for ChartSizingChanged event. 
@@ -197,6 +197,7 @@ namespace BriveVik.Charts
                 m_sizingProps.AllowedSizingModels.Add(ChartSizingModel.Unproportional);
                 m_sizingProps.AllowedSizingModels.Add(ChartSizingModel.WidthProportional);
                 m_sizingProps.AllowedSizingModels.Add(ChartSizingModel.AreaProportional);
+				m_sizingProps.SingleChartMode = SingleChartMode;
 
 				// A stored value of 0 counts as "not set", so the surrogate keeps its own
 				// reference value.
@@ -298,6 +299,23 @@ namespace BriveVik.Charts
 		private void ColDaten_UITypeDescriptorRequested(object sender, UITypeDescriptorColumn.UITypeDescriptorRequestedEventArgs e)
 		{
 			e.Descriptor = DataColumnUITypeDescriptor.Instance;
+		}
+
+		private bool m_bSingleChartMode;
+
+		/// <summary>
+		/// The mode is passed on to the sizing surrogate when one exists; OneDimChart copies it again
+		/// when it creates a new surrogate.
+		/// </summary>
+		public bool SingleChartMode
+		{
+			get { return m_bSingleChartMode; }
+			set
+			{
+				m_bSingleChartMode = value;
+				if (m_sizingProps != null)
+					m_sizingProps.SingleChartMode = value;
+			}
 		}
 
 		/// <summary>
@@ -710,6 +728,16 @@ namespace BriveVik.Charts
 				m_pie.EndInit();
 			}
 			panel1.Refresh();
+		}
+
+		/// <summary>
+		/// Only a chart with no segments gets one; calling this again changes nothing.
+		/// </summary>
+		public void EnsureValidSettings()
+		{
+			if (m_pie == null || m_pie.ChartParts.Count > 0)
+				return;
+			btnAdd_Click(this, EventArgs.Empty);
 		}
 
 		private void btnAdd_Click(object sender, EventArgs e)

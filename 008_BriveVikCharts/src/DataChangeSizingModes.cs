@@ -26,5 +26,9 @@ namespace BriveVik.Charts
 
         // Name the callers use: the average chart size sets the proportional factor.
         KeepAverageSize = MaintainProportionalFactor,
+
+        // Names the diagram property pages show for charts without a sizing mode of their own.
+        Change = MaintainProportionalFactor,
+        Wide = MaintainProportionalFactor,
     }
 }

@@ -43,5 +43,23 @@ namespace BriveVik.Drawing
             }
             return best;
         }
+
+        /// <summary>
+        /// The rectangle enclosing all points; RectangleF.Empty for no points.
+        /// </summary>
+        public static RectangleF GetBoundingBox(this PointF[] points)
+        {
+            if (points == null || points.Length == 0)
+                return RectangleF.Empty;
+            float minX = points[0].X, minY = points[0].Y, maxX = points[0].X, maxY = points[0].Y;
+            for (int i = 1; i < points.Length; i++)
+            {
+                minX = Math.Min(minX, points[i].X);
+                minY = Math.Min(minY, points[i].Y);
+                maxX = Math.Max(maxX, points[i].X);
+                maxY = Math.Max(maxY, points[i].Y);
+            }
+            return RectangleF.FromLTRB(minX, minY, maxX, maxY);
+        }
     }
 }

@@ -284,6 +284,14 @@ namespace BriveVik.Drawing
             this = Union(this, rect);
         }
 
+        /// <summary>
+        /// Same as Insert(Rectangle) for the rectangle given by its position and size.
+        /// </summary>
+        public void Insert(int x, int y, int width, int height)
+        {
+            Insert(new Rectangle(x, y, width, height));
+        }
+
         public void Offset(Point pos)
         {
             Offset(pos.X, pos.Y);

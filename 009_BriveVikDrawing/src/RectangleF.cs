@@ -259,6 +259,14 @@ namespace BriveVik.Drawing
             return r;
         }
 
+        /// <summary>
+        /// Enlarges the rectangle by a margin on each side (left, top, right, bottom).
+        /// </summary>
+        public static RectangleF Inflate(RectangleF rect, float left, float top, float right, float bottom)
+        {
+            return FromLTRB(rect.Left - left, rect.Top - top, rect.Right + right, rect.Bottom + bottom);
+        }
+
         public void Intersect(RectangleF rect)
         {
             RectangleF result = Intersect(rect, this);

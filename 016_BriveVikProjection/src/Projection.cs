@@ -102,8 +102,27 @@ namespace BriveVik.Projection
 
     #region Projection config interface
 
-    public SpatialReference Source { get { return m_paramsSrc; } }
-    public SpatialReference Destination { get { return m_paramsDest; } }
+    /// <summary>
+    /// Setting a system re-initializes the transformation once both systems are known.
+    /// </summary>
+    public SpatialReference Source { get { return m_paramsSrc; } set { SetSystems(value, m_paramsDest); } }
+    public SpatialReference Destination { get { return m_paramsDest; } set { SetSystems(m_paramsSrc, value); } }
+
+    private void SetSystems(SpatialReference paramsSrc, SpatialReference paramsDest)
+    {
+      if (paramsSrc != null && paramsDest != null)
+      {
+        this.Initialize(paramsSrc, paramsDest, true);
+        return;
+      }
+      m_paramsSrc = (SpatialReference) paramsSrc?.Clone();
+      m_paramsDest = (SpatialReference) paramsDest?.Clone();
+      m_projPJSrc = null;
+      m_projPJDest = null;
+      m_transformation = null;
+      m_bIsIdentity = false;
+    }
+
     public bool IsIdentity { get { return m_bIsIdentity; } }
     public bool IncludesDatumTransform
     {

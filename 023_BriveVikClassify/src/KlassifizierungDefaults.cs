@@ -20,6 +20,7 @@ namespace BriveVik.Classify
     public static double _DefaultLineWidthCmFrom = 0.1;
     public static double _DefaultLineWidthCmTo = 0.4;
     public static double _DefaultSizeCmRest = 0;
+    public static double _DefaultSizeCmUniform = 0.25;
     public static int _DefaultMaxKlassen = 100;
     public static string _DefaultWerteklassenBez = String.Format("{0} [n]", Klassifizierung_Resources.Klasse);
 
@@ -31,6 +32,7 @@ namespace BriveVik.Classify
     public double LineWidthCmFrom = _DefaultLineWidthCmFrom;
     public double LineWidthCmTo = _DefaultLineWidthCmTo;
     public double SizeCmRest = _DefaultSizeCmRest;
+    public double SizeCmUniform = _DefaultSizeCmUniform;
     public int MaxKlassen = _DefaultMaxKlassen;
 
     public Dictionary<Type, object> CustomDefaults = new Dictionary<Type, object>();

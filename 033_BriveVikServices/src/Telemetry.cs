@@ -101,6 +101,26 @@ namespace BriveVik.Services
         }
 
         /// <summary>
+        /// Hands what the handler has collected on; with send the handler transmits it now
+        /// instead of waiting for its next batch. Without a handler nothing happens.
+        /// </summary>
+        public static void SaveTelemetry(bool send)
+        {
+            var handler = GetHandler();
+            if (handler == null || !send)
+                return;
+
+            try
+            {
+                handler.SendTelemetry();
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError("Telemetry.SaveTelemetry: " + ex);
+            }
+        }
+
+        /// <summary>
         /// Reports an exception when <see cref="ExceptionsEnabled"/> allows it.
         /// </summary>
         public static void LogException(ExceptionInfo info)

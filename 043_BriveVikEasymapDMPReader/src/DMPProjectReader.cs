@@ -50,7 +50,7 @@ namespace BriveVik.Easymap.DMPReader
             var emDoc = App.EMApplication.Current.CreateEmptyDoc(false, true);
             e.Document = emDoc;
             emDoc.Caption = System.IO.Path.GetFileNameWithoutExtension(e.Filename);
-            using (Common.Controls.Dialogs.PleaseWait pw = new Common.Controls.Dialogs.PleaseWait(emDoc.Form))
+            using (System.Windows.Forms.PleaseWait pw = new System.Windows.Forms.PleaseWait(emDoc.Form))
             {
                 try
                 {
@@ -936,7 +936,7 @@ namespace BriveVik.Easymap.DMPReader
 
         private class DMPBaseGeoLayerFactory : Easymap.App.Factories.EMGeographicLayerFactory
         {
-            protected override bool SetVisible(BriveVik.WindowlessComponents.WindowlessComponent wc)
+            protected override bool SetVisible(BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.Maps.Providers.IPhysicalMap map, bool singleLayer)
             {
                 // Bei der Grundebene sind nur die Gebietsebenen sichtbar
                 var gl = wc as BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;

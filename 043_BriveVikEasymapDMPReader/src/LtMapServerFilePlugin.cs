@@ -26,6 +26,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
+using PleaseWait = System.Windows.Forms.PleaseWait;
 
 namespace BriveVik.Easymap.DMPReader
 {
@@ -396,7 +397,7 @@ namespace BriveVik.Easymap.DMPReader
             /// <summary>
             /// Only layers whose logical layer is an area layer are visible.
             /// </summary>
-            protected override bool SetVisible(BriveVik.WindowlessComponents.WindowlessComponent wc)
+            protected override bool SetVisible(BriveVik.WindowlessComponents.WindowlessComponent wc, BriveVik.Maps.Providers.IPhysicalMap map, bool singleLayer)
             {
                 GeographicLayer g = wc as GeographicLayer;
                 if (g != null && g.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer)
@@ -455,7 +456,7 @@ namespace BriveVik.Easymap.DMPReader
                 n = m_xdoc.SelectSingleNode("//TITEL");
                 // The page and its paper get the TITEL text, or "Blatt 1" when there is none.
                 meinMapview.Caption = n == null ? "Blatt 1" : n.InnerText;
-                meinMapview.FindFirstByType<BriveVik.Easymap.Controls.WindowlessComponents.EMPaper>().Caption = meinMapview.Caption;
+                ((ILTContainer)meinMapview).FindFirstByType<BriveVik.Easymap.Controls.WindowlessComponents.EMPaper>().Caption = meinMapview.Caption;
             }
 
             InitPages(doc, layerpath, layer);
@@ -682,7 +683,7 @@ namespace BriveVik.Easymap.DMPReader
                         BriveVik.Charts.BaseOneDimChart c = analyse.Chart as BriveVik.Charts.BaseOneDimChart;
                         XmlNode dn;
                         if ((dn = node.SelectSingleNode("DATENANZEIGE")) != null && dn.InnerText.ToLower().CompareTo("yes") == 0)
-                            c.LabellingMode = BriveVik.Charts.ChartLabellingMode.SummedValue;
+                            c.LabellingMode = BriveVik.Charts.ChartLabellingMode.Value;
                         n = node.SelectSingleNode(art.CompareTo("TORTEN") == 0 ? "MAXSUM" : "MAX");
                         // The chart's reference value is MAXSUM for pies and MAX for bars, and 1
                         // when it is missing.

@@ -171,6 +171,16 @@ namespace BriveVik.WindowlessComponents
 		/// Gives the host a chance to release temporary objects it no longer needs.
 		/// </summary>
 		void CheckReleaseTemporaryObjects();
+
+		/// <summary>
+		/// Converts a screen point into client coordinates of the hosting window.
+		/// </summary>
+		System.Drawing.Point PointToClient(System.Drawing.Point p);
+
+		/// <summary>
+		/// Converts a client point of the hosting window into screen coordinates.
+		/// </summary>
+		System.Drawing.Point PointToScreen(System.Drawing.Point p);
 	}
 
 }

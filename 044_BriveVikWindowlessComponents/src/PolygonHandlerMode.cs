@@ -7,6 +7,8 @@ namespace BriveVik.WindowlessComponents
 	{
 		Default,
 		Touches,
-		Contains
+		Contains,
+		// Old behaviour: an areal target is matched by the bounds of the source.
+		LegacyMode
 	}
 }

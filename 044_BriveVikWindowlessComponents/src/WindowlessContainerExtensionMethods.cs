@@ -62,6 +62,14 @@ namespace BriveVik.WindowlessComponents
             // The parallelogram is hit-tested as a polygon through its corners.
             return container.GetChildsIn(new PolygonF(par.Corners), accuracy);
         }
+
+        /// <summary>
+        /// The children in a rectangle, hit-tested simply.
+        /// </summary>
+        public static List<WindowlessComponent> GetChildsIn(this IWindowlessContainer container, RectangleF rect)
+        {
+            return container.GetChildsIn(new ParallelogramF(rect), HitTestAccuracy.Simple);
+        }
         #endregion
 
         public static PaintContainerState GetContainerState(this PaintArgs paintArgs)

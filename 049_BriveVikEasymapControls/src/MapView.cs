@@ -2961,7 +2961,7 @@ namespace BriveVik.Easymap.Controls
       this.cmdStartMeasureDistanceMode.Update(this);
       if (this.cmdStartMeasureDistanceMode.Enabled && this.cmdStartMeasureDistanceMode.Visible)
       {
-        await this.cmdStartMeasureDistanceMode.ExecuteAsync(this, isMenu: false);
+        await this.cmdStartMeasureDistanceMode.ExecuteAsync(this);
       }
     }
 

@@ -16,6 +16,10 @@ namespace BriveVik.Maps.Providers
         Proj4_Legacy = ProjWkt,
         ProjectionSettingsFor_FormProjectionSettings = ProjWkt,
         // The program's own older form, the semicolon-separated string.
-        LTStyle = SemicolonSeparated
+        LTStyle = SemicolonSeparated,
+        // The semicolon-separated form as the settings (output coordinate system) and the
+        // documents since 1.23 store it.
+        Coordinates = SemicolonSeparated,
+        MapApi = SemicolonSeparated
     }
 }

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using Drawing = BriveVik.Drawing.Winforms.Extensions;
-using EMColorsEx = BriveVik.Common.Extensions.EMColors;
 
 using BriveVik.Common;
 using BriveVik.Common.Controls;

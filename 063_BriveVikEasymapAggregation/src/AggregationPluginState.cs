@@ -46,7 +46,6 @@ using BriveVik.Maps.DistanceMatrix;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Masks;
 using BriveVik.Maps.Providers.SpecialSupports;
-using Queriers = BriveVik.Easymap.App.Querying.Queriers;
 
 namespace BriveVik.Easymap.Aggregation {
   /// <summary>

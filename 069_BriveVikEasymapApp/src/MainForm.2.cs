@@ -6,6 +6,8 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
 using BriveVik.Common.Utilities;
+using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Easymap.App.Diagnostics.Commands;
 using BriveVik.Easymap.App.Doc;
@@ -300,7 +302,7 @@ namespace BriveVik.Easymap.App
                 prerelease = string.Format( " ---PRERELEASE {2} {0}, {1}---", EMApplication.AppVersion, EMApplication.VersionDate.ToShortDateString(), Environment.Is64BitProcess ? "x64" : "x86" );
 			}
 
-            bool bGevNomos = BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing();
+            bool bGevNomos = BriveVik.Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing();
 			if(bGevNomos)
 			{
 				prerelease += " Geo-Editor-Modus";

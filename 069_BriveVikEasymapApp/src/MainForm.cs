@@ -29,7 +29,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Forms;
 using BriveVik.Common.Controls.HighDPI;
-using BriveVik.Common.Extensions;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.Help;
 using BriveVik.Common.Serialization;
@@ -735,8 +734,8 @@ namespace BriveVik.Easymap.App
 			int insertPos = mnuInsert.DropDownItems.IndexOf(toolStripSeparatorElements) + 1;
 
 			// Hier nur Liste mit Sonderobjekten (LayoutItems, s. cLayoutViewEDIT)
-			var list = new Dictionary<string, Dictionary<string, Special.ElementFactory>>();
-			ToolBoxControlUI.FillFactoryList(list);
+			var list = new Dictionary<string, Dictionary<string, BriveVik.WindowlessComponents.Special.Special.ElementFactory>>();
+			ToolBoxControlUI.FillFactoryList(list, Document);
 
 			IconProviderArgs providerArgs = new IconProviderArgs(
 				menuStrip.ImageScalingSize.FromGDI(), ((ToolStrip)menuStrip).BackColor.FromGDI(),

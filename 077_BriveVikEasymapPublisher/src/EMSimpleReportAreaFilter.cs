@@ -96,7 +96,7 @@ namespace BriveVik.Easymap.Publisher
 			if (report.Gebietsfilter == null)
 			{
 				for (int n = 0; n < layer.VChildCount; n++) { 
-					yield return ((IIdentifyableVirtualChild)layer.GetVChild(n)).Key.ToString();
+					yield return ((IVirtualChild)layer.GetVChild(n)).Key.ToString();
 				}
 			}
 			else

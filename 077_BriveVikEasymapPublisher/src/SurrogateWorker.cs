@@ -208,7 +208,7 @@ namespace BriveVik.Easymap.Publisher
                     var connectionStringParameters = BriveVik.Common.Strings.ConnectionStringParser.Parse(mapApiTilesRasterLayer.ConnectionString);
                     var styles = Maps.Providers.ConnectionStringHelper.GetStyle(connectionStringParameters);
 
-                    if (!string.IsNullOrEmpty(styles.ResourceUrl))
+                    if (!string.IsNullOrEmpty(styles.styleLink))
                     {
                         foreach (var provider in streetMapProviders)
                         {
@@ -216,7 +216,7 @@ namespace BriveVik.Easymap.Publisher
                             {
                                 foreach (var setting in provider.Settings)
                                 {
-                                    if (setting.Value.UrlHttps == styles.ResourceUrl || setting.Value.UrlHttp == styles.ResourceUrl)
+                                    if (setting.Value.UrlHttps == styles.styleLink || setting.Value.UrlHttp == styles.styleLink)
                                     {
                                         backgroundLayer.StreetMap = provider;
                                         backgroundLayer.StreetMapLayer = setting.Value;

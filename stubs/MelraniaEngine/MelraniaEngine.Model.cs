@@ -272,6 +272,8 @@ namespace MelraniaEngine
         public float Schattenbreite;
         public string Description = "";
         public Guid ID;
+        /// <summary>Level (Ebene) of a template made for one level only; 0 for a template of all levels.</summary>
+        public ushort OneEbeneTemplate;
         public readonly SortedDictionary<ushort, MTextdarstellung> Textdarstellungen = new SortedDictionary<ushort, MTextdarstellung>();
         public readonly SortedDictionary<ushort, MSymboldarstellung> Symboldarstellungen = new SortedDictionary<ushort, MSymboldarstellung>();
         public readonly SortedDictionary<ushort, MGrenzdarstellung> Grenzdarstellungen = new SortedDictionary<ushort, MGrenzdarstellung>();

@@ -13,7 +13,7 @@ namespace BriveVik.Charts.EditorHelper
 			return ok;
 		}
 
-		public static bool CanUseForCharts(Column c)
+		public static bool CanUseForCharts(this Column c)
 		{
 			// A column must exist, be visible and hold an arithmetic type to be charted.
 			return (c != null) && (c.Hidden == false) && CanUseForCharts(c.DataType, c.TypeConverter);

@@ -7,6 +7,10 @@ namespace BriveVik.Drawing.Design
 	{
 		None = 1,//System.Drawing.Design.UITypeEditorEditStyle.None
 		Modal = 2,//System.Drawing.Design.UITypeEditorEditStyle.Modal,
-		DropDown = 3//System.Drawing.Design.UITypeEditorEditStyle.DropDown
+		DropDown = 3,//System.Drawing.Design.UITypeEditorEditStyle.DropDown
+		/// <summary>
+		/// The editor is merged into the cell or field itself (no button, no drop-down); no UITypeEditorEditStyle counterpart.
+		/// </summary>
+		Merged = 4
 	}
 }

@@ -110,6 +110,14 @@ namespace BriveVik.Common.CommandSupport
 		public bool ShouldSerializeProperties { get; protected set; }
 
 		/// <summary>
+		/// Whether the operations of a run are written to the trace; commands that run very often
+		/// (checks on a timer) switch it off.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public bool ShouldLogExecution { get; set; } = true;
+
+		/// <summary>
 		/// The name identifies the command (tool bar settings, plugins); without one the type name
 		/// is used.
 		/// </summary>
@@ -632,10 +640,20 @@ namespace BriveVik.Common.CommandSupport
 			m_operationProperties[name] = value;
 		}
 
+		/// <summary>
+		/// Names the execution of this command in the log, "Execute_" plus the name; commands
+		/// override it with a shorter text.
+		/// </summary>
+		protected virtual string GetLogExecutionText()
+		{
+			return "Execute_" + Name;
+		}
+
 		private void TraceOperation()
 		{
-			if (m_operationProperties == null)
+			if (m_operationProperties == null || !ShouldLogExecution)
 			{
+				m_operationProperties = null;
 				return;
 			}
 			foreach (var kv in m_operationProperties)

@@ -39,6 +39,23 @@ namespace BriveVik.Common.CommandSupport
 		}
 
 		/// <summary>
+		/// Whether a command with the given name is in the collection.
+		/// </summary>
+		public bool Contains(string name)
+		{
+			return this[name] != null;
+		}
+
+		/// <summary>
+		/// Removes the command with the given name; false if there is none.
+		/// </summary>
+		public bool Remove(string name)
+		{
+			Command c = this[name];
+			return c != null && Remove(c);
+		}
+
+		/// <summary>
 		/// Raised before the commands are shown, so their owner can update them.
 		/// </summary>
 		public event System.EventHandler UpdateCommands;

@@ -29,6 +29,9 @@ namespace BriveVik.Common.CommandSupport
         public PredefinedCommand(string Name, string Text, bool bSupportsMultiselect) : base(Name, Text, bSupportsMultiselect) {
         }
 
+        public PredefinedCommand(string Name, string Text, bool bSupportsMultiselect, System.EventHandler onClick) : base(Name, Text, bSupportsMultiselect, onClick) {
+        }
+
         /// <summary>
         /// Constructor for creating a simple Command when a Name is not required.
         /// </summary>

@@ -306,9 +306,9 @@ namespace BriveVik.Common.ComponentModel
 
         /// <summary>
         /// Generic form: the container itself is never included, and a null container gives an
-        /// empty list.
+        /// empty list. With checkChilds false only the direct children are looked at.
         /// </summary>
-        public static List<T> FindByType<T>(ILTContainer container, bool bEnumDeletedOnes = false)
+        public static List<T> FindByType<T>(ILTContainer container, bool bEnumDeletedOnes = false, bool checkChilds = true)
             where T : class
         {
             var ret = new List<T>();
@@ -331,7 +331,7 @@ namespace BriveVik.Common.ComponentModel
                             ret.Add(c as T);
                         }
 
-                        if (c is ILTContainer)
+                        if (checkChilds && c is ILTContainer)
                         {
                             var childList = FindByType<T>((ILTContainer)c, bEnumDeletedOnes);
                             ret.AddRange(childList);

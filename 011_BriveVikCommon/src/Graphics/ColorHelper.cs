@@ -101,6 +101,10 @@ namespace BriveVik.Common.Graphics
 		AlleTypen=AllBrushTypes,
 		All_KnownTypes=AllBrushTypes,
 		AnyValid=AllBrushTypes,
+		Irgendwas=AllBrushTypes,
+		AllInternal=AllBrushTypes,
+		// Plain colours and hatches; gradients and textures are added by the caller where wanted.
+		Standard=AllSolidBrushes+HatchBrush,
 	}
 
 	public static class BrushTypesHelper

@@ -16,7 +16,13 @@ namespace BriveVik.Common.Interfaces
             ActionID = Guid.NewGuid();
         }
 
+        public ProgressEventArgs(object originalSender, string text, float? percent, bool finished)
+            : this(originalSender, text, percent, finished, Guid.NewGuid())
+        {
+        }
+
         public ProgressEventArgs(object originalSender, string text, float? percent, bool finished, Guid actionID)
+
         {
             OriginalSender = originalSender;
             Text = text;
@@ -46,7 +52,8 @@ namespace BriveVik.Common.Interfaces
 
         public Guid ActionID { get; set; }
 
-        public bool ProgressMarquee { get; set; }
+        /// <summary>True shows a running (marquee) bar, false ends it; null leaves the bar as it is.</summary>
+        public bool? ProgressMarquee { get; set; }
 
         /// <summary>
         /// Throws ProgressCanceledException if a listener asked to cancel.

@@ -332,6 +332,7 @@ namespace BriveVik.Common.Logging
             Daily,
             Monthly,
             Infinite,
+            WriteAlways,
         }
     }
 }

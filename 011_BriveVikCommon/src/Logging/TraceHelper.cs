@@ -206,6 +206,25 @@ namespace BriveVik.Common.Logging
         }
 
         [Conditional("TRACE")]
+        public static void TraceError(string msg)
+        {
+            Trace.TraceError(msg);
+            TracingError?.Invoke(msg, EventArgs.Empty);
+        }
+
+        [Conditional("TRACE")]
+        public static void TraceInformation(string msg)
+        {
+            Trace.TraceInformation(msg);
+        }
+
+        [Conditional("TRACE")]
+        public static void TraceWarning(string msg)
+        {
+            Trace.TraceWarning(msg);
+        }
+
+        [Conditional("TRACE")]
         public static void TraceInformation(Exception exc)
         {
             if (exc == null)
@@ -477,6 +496,13 @@ namespace BriveVik.Common.Logging
             if (!condition)
                 Assert(message, assertFail);
         }
+
+        public static void Assert(bool condition, bool assertFail, string message)
+        {
+            if (!condition)
+                Assert(message, assertFail);
+        }
+
 
         /// <summary>
         /// This is a nesting counter, so each Suspend needs a matching Resume. Display stays off

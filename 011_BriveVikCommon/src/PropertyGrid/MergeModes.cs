@@ -6,6 +6,9 @@ namespace BriveVik.Common.PropertyGrid
     public enum MergeModes
     {
         Union,
-        Intersect
+        Intersect,
+        // Pages (named groups) must be common to all objects; inside a page the properties are
+        // merged as in Union.
+        PropertiesHavingNamedGroup
     }
 }

@@ -297,6 +297,12 @@ namespace BriveVik.Common.Registry
             Provider.WriteValue(CurrentRegistryPath, path, name, xml);
         }        
 
+        public void WriteValue<T>(string path, string name, T obj) where T : IXmlSerializable
+        {
+            // Counterpart of ReadValue<T>(path, name): no service provider.
+            WriteValue<T>(path, name, obj, null);
+        }
+
         public void ResetValue(string path, string name)
         {
             // Writing null tells the provider to drop the user value so the default applies again.

@@ -61,11 +61,23 @@ namespace System
 		}
 
 		/// <summary>
+		/// Gibt einen neuen Font mit derselben Größenzahl in einer anderen Einheit (ohne Umrechnung).
+		/// </summary>
+		/// <param name="f">Der Font.</param>
+		/// <param name="newUnit">Die neue Einheit.</param>
+		/// <returns>Der neue Font, null für null.</returns>
+		public static Font AssignUnitRaw(this Font f, GraphicsUnit newUnit)
+		{
+			return GetWithNewSize(f, f?.Size ?? 0f, newUnit);
+		}
+
+		/// <summary>
 		/// Gibt einen neuen Font dessen Größe um die Angebebene Quote geändert wurde.
 		/// </summary>
 		/// <param name="f">Der alte Font.</param>
 		/// <param name="fScale">Der Skalierungsfaktor.</param>
 		/// <returns>der neue Font.</returns>
+
 		/// <exception cref="ArgumentOutOfRangeException">fScale muss größer 0 sein.</exception>
 		public static Font Scale(this Font f, float fScale)
 		{

@@ -24,6 +24,14 @@ namespace System
             return LTComponentHelper.FindByType<T>(container, false);
         }
 
+        /// <summary>
+        /// All components of type t below the container that are not deleted.
+        /// </summary>
+        public static List<ILTComponent> FindByType(this ILTContainer container, Type t)
+        {
+            return LTComponentHelper.FindByType(container, t, false);
+        }
+
         public static List<ILTComponent> FindByType(this ILTContainer container, Type t, bool bEnumDeletedOnes)
         {
             return LTComponentHelper.FindByType(container, t, bEnumDeletedOnes);

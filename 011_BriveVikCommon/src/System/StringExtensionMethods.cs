@@ -174,7 +174,7 @@ namespace System
 			return cnt;
 		}
 
-		public static string FilterExcluding(this string s, char[] exclude)
+		public static string FilterExcluding(this string s, params char[] exclude)
 		{
 			return new string(s.Where(_c => !exclude.Contains(_c)).ToArray());
 		}

@@ -14,6 +14,14 @@ namespace BriveVik.Common.TypeConverter
     protected object[] m_Values;
     protected string[] m_Descriptions;
 
+    /// <summary>
+    /// For converters that fill m_Values and m_Descriptions themselves.
+    /// </summary>
+    protected KlartextTypeConverter()
+      : this(new object[0], new string[0], true)
+    {
+    }
+
     public KlartextTypeConverter(object[] values, string[] descriptions)
       : this(values, descriptions, true)
     {
@@ -43,12 +51,20 @@ namespace BriveVik.Common.TypeConverter
     {
       for (int i = 0; i < m_Values.Length; i++)
       {
-        if (Equals(m_Values[i], value))
+        if (CompareObjects(m_Values[i], value))
         {
           return i < m_Descriptions.Length ? m_Descriptions[i] : Convert.ToString(value, CultureInfo.CurrentCulture);
         }
       }
       return value == null ? string.Empty : Convert.ToString(value, CultureInfo.CurrentCulture);
+    }
+
+    /// <summary>
+    /// Whether a standard value stands for the given value.
+    /// </summary>
+    protected virtual bool CompareObjects(object objStandardValue, object objValue)
+    {
+      return Equals(objStandardValue, objValue);
     }
 
     public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)

@@ -189,6 +189,18 @@ namespace BriveVik.Common.TypeConverter
             return f;
         }
 
+        /// <summary>
+        /// The same conversion for the MetricUnit names of the units.
+        /// </summary>
+        public static double ChangeUnit(double f,
+                                      BriveVik.Common.Graphics.Metric.MetricUnit unitFrom,
+                                      BriveVik.Common.Graphics.Metric.MetricUnit unitTo)
+        {
+            return ChangeUnit(f,
+                BriveVik.Common.Graphics.Metric.MetricUnitSizeFloatConverterExtensions.ToSizeFloatConverterMeasurementUnit(unitFrom),
+                BriveVik.Common.Graphics.Metric.MetricUnitSizeFloatConverterExtensions.ToSizeFloatConverterMeasurementUnit(unitTo));
+        }
+
         public static float ChangeUnit(float f,
                                   BriveVik.Drawing.GraphicsUnit unitFrom,
                                   BriveVik.Drawing.GraphicsUnit unitTo)

@@ -6,6 +6,7 @@ namespace CYRINO.Easymap.Tours.UI
     using BriveVik.Easymap.App.Doc;
     using BriveVik.Easymap.App.ControlUI.ContextMenus;
     using BriveVik.Easymap.Controls;
+    using MapViewHelper = BriveVik.Easymap.Controls.MapViewHelper;
     using System;
     using System.Windows.Forms;
 

@@ -56,7 +56,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 				// bounds, or cancels. Each rejected file shows a message.
 				while (true)
 				{
-					dr = Common.Controls.Dialogs.FileOpenHelper.ShowFileOpenWithAppearance.ShowDialog(ofd, Document.Form);
+					dr = Common.Controls.FileDialogs.UI.FileOpenHelper.ShowFileOpenWithAppearance.ShowDialog(ofd, Document.Form);
 					if (dr != DialogResult.OK)
 						break;
 					try

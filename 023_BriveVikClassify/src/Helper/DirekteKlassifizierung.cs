@@ -24,7 +24,7 @@ namespace BriveVik.Classify.Helper
         /// </summary>
         /// <param name="wert">Ein Wert, der durch Aufruf seiner ToString()-Methode eine mögliche Darstellungsform für doppelkodierte
         /// Aussagen ergibt.</param>
-        public static VirtualDirectInfos GetVirtualDirectInfos(object wert)
+        public static VirtualDirectInfos GetVirtualDirectInfos(this object wert)
         {
             // Returns null for null input or for a numeric value that cannot be converted; any
             // other value yields an object, possibly with no colours.

@@ -39,6 +39,10 @@ namespace BriveVik.Data.Aggregation
     CountValues,
     [System.ComponentModel.Browsable(false)]
     CountDistinct,
+
+    // The distinct values, ascending, as an object list (later versions); not offered here.
+    [System.ComponentModel.Browsable(false)]
+    ConcatenateDistinctValuesContentAsc = 12,
   }
 
   /// <summary>

@@ -396,6 +396,11 @@ namespace System
             return BriveVik.Data.List.ListHelper.GetTypedList(list);
         }
 
+        public static PropertyDescriptorCollection GetListColumns(this object list)
+        {
+            return BriveVik.Data.List.ListHelper.GetListColumns(list);
+        }
+
         public static bool IsRowStateColumn(this Column col)
 		{
 			if (col == null) return false;
@@ -431,6 +436,14 @@ namespace System
 			// return False.
 			RowState state = (RowState)col[row];
 			return state.RowStateValue(type);
+		}
+
+		/// <summary>
+		/// The selection state of the row (see <see cref="RowStateValue(ColumnCollection, object, RowStateType)"/>).
+		/// </summary>
+		public static TriState RowStateValue(this ColumnCollection cols, object row)
+		{
+			return cols.RowStateValue(row, RowStateType.Select);
 		}
 
 		/// <summary>

@@ -15,6 +15,9 @@ namespace BriveVik.GeocoderService.Models.Geocoder
         /// <summary>Categorize results as pois.</summary>
         Poi = 4,
 
+        /// <summary>Categorize results as streets.</summary>
+        Street = 8,
+
         /// <summary>
         /// Default is the default categories, which is Address and Area.
         /// </summary>

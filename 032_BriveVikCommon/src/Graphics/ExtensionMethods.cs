@@ -190,7 +190,7 @@ namespace BriveVik.Common.Graphics
         /// Writes eight hex digits with leading zeros kept, for example opaque red becomes
         /// "#FFFF0000". GetAttribute reads this back only with oldColor set.
         /// </summary>
-        public static string ToXmlString(Color c)
+        public static string ToXmlString(this Color c)
         {
             string theCol = "#" + c.ToArgb().ToString("X").PadLeft(8, '0');
             return theCol;

@@ -111,6 +111,16 @@ namespace BriveVik.Common.Graphics
 			
 		}
 
+        public IBitmap GetBitmap(Size s, SizeF dpi, bool realign)
+        {
+            IBitmap bitmap = GetBitmap(s, realign);
+            if (bitmap != null && dpi.Width > 0 && dpi.Height > 0)
+            {
+                bitmap.SetResolution(dpi.Width, dpi.Height);
+            }
+            return bitmap;
+        }
+
         public IBitmap GetBitmap(Size s, Color backColor, bool realign)
         {
             // The inverted path goes through GetInverted, which throws without an implementation

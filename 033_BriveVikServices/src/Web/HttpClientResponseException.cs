@@ -23,5 +23,17 @@ namespace BriveVik.Services.Web
         }
 
         public HttpResponseMessage ResponseMessage { get; internal set; }
+
+        /// <summary>
+        /// The message followed, on a new line, by the text of the response body, where the
+        /// service put its error description.
+        /// </summary>
+        public string GetWithErrorInBody()
+        {
+            string body = ResponseMessage?.Content?.ReadAsStringAsync().GetAwaiter().GetResult();
+            if (string.IsNullOrWhiteSpace(body))
+                return Message;
+            return Message + "\r\n" + body;
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace BriveVik.BrinoVik
 {
     /// <summary>A border style of a template: line pen (and desel pen), fill of double lines, highway type.</summary>
     [DebuggerDisplay("Id = {m_wID}, Name = {m_strLegendentext}, Type = {GetType()}")]
-    public class MGrenzdarstellung : ICloneable, IDarstellung
+    public class MGrenzdarstellung : ICloneable, IDarstellung, IComparable
     {
         public ushort m_wID;
         public string m_strLegendentext = "";
@@ -88,6 +88,12 @@ namespace BriveVik.BrinoVik
         public override string ToString()
         {
             return m_strLegendentext;
+        }
+
+        /// <summary>Border styles sort by ID (Array.Sort of a layer's border styles).</summary>
+        public int CompareTo(object obj)
+        {
+            return obj is MGrenzdarstellung other ? m_wID.CompareTo(other.m_wID) : 1;
         }
     }
 

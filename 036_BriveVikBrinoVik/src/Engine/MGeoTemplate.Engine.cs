@@ -185,6 +185,12 @@ namespace BriveVik.BrinoVik
 
     public partial class MMelraniaException
     {
+        /// <summary>Test aid: raises a MELRANIA exception with the given cause code for a file name.</summary>
+        public static void Dbg_RaiseMelraniaException(int cause, string filename)
+        {
+            throw new MMelraniaException(cause, new Exception(filename));
+        }
+
         /// <summary>Message of a MELRANIA cause code.</summary>
         private static string GetExcMessage(int cause)
         {

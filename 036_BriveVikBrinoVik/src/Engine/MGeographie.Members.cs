@@ -513,6 +513,13 @@ namespace BriveVik.BrinoVik
             set { Template.Schattenbreite = value; }
         }
 
+        /// <summary>Level (Ebene) of a template made for one level only; 0 for a template of all levels.</summary>
+        public ushort OneEbeneTemplate
+        {
+            get { return Template.OneEbeneTemplate; }
+            set { Template.OneEbeneTemplate = value; }
+        }
+
         public string Description
         {
             get { return Template.Description; }

@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing.Winforms;
-using BriveVik.Drawing.Wpf;
 using BriveVik.WinApi;
 using Microsoft.Win32;
 using Easymap.AppLoader.Properties;

@@ -45,9 +45,10 @@ namespace BriveVik.GeocoderService.Clients.Geocoder
 				{ "license", license }, { "provider", provider } }, CancellationToken.None);
 		}
 
-		public Task<QuotaResponse> GetQuotaAsync(string license, string language, CancellationToken token)
+		public Task<BriveVik.GeocoderService.Models.Common.QuotaResponse> GetQuotaAsync(string license, string language, CancellationToken token)
 		{
-			return GetAsync<QuotaResponse>("geocoder/quota", new Dictionary<string, object> {
+			return GetAsync<BriveVik.GeocoderService.Models.Common.QuotaResponse>("geocoder/quota", new Dictionary<string, object> {
+
 				{ "license", license }, { "language", language } }, token);
 		}
 

@@ -7,5 +7,10 @@ namespace BriveVik.WindowlessComponents.Theming
 	{
 		Layout,
 		Output,
+		/// <summary>
+		/// Neither layout nor output metrics: a theme applied only to find out the space it needs
+		/// beforehand.
+		/// </summary>
+		None,
 	}
 }

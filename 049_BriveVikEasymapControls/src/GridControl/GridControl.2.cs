@@ -805,7 +805,7 @@ namespace BriveVik.Easymap.Controls.GridControl
             {
                 // End handlers run in reverse order of subscription, so nested Begin/End pairs
                 // unwind like a stack.
-                foreach (EventHandler eventHandler in OnEndSetData.GetInvocationList().Reverse())
+                foreach (EventHandler eventHandler in Enumerable.Reverse(OnEndSetData.GetInvocationList()))
                 {
                     eventHandler(this, EventArgs.Empty);
                 }

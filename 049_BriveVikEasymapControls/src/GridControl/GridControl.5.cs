@@ -840,7 +840,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 								}
 								// Every clipboard row is committed as a new row, even if no value
 								// could be set.
-								Filter.EndNew(newRow.RowIndex);
+								((System.ComponentModel.ICancelAddNew)Filter).EndNew(newRow.RowIndex);
 							}
 						}
 						finally {

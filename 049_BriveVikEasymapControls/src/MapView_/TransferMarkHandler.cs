@@ -313,7 +313,7 @@ namespace BriveVik.Easymap.Controls.MapView_
 
             if (doNotUseMask)
             {
-               mask = MapContainer.SelectionTarget.Location.Bounds.ToPolyPolygon();
+               mask = BriveVik.Geometry.PolyPolygonFExtensions.ToPolyPolygonF(MapContainer.SelectionTarget.Location.Bounds);
                ip = BidirectionalRepresentativePointHandler.GetBidirectionalHandler(MapContainer.SelectionTarget as GeographicLayer, true);
             }
             

@@ -163,7 +163,7 @@ namespace BriveVik.Easymap.Controls.MouseModes
          // Mouse moves are sent as drag-over so the host can give feedback as if the factory were
          // being dragged in.
          Point screenPoint = Host.PointToScreen(e.Point.Ceiling().ToGDI());
-         System.Windows.Forms.DragEventArgs de = new System.Windows.Forms.DragEventArgs(m_ef, DragDropHelper.CurrentKeyState.Value, screenPoint.X, screenPoint.Y, m_effects, DragDropEffects.Link);
+         System.Windows.Forms.DragEventArgs de = new System.Windows.Forms.DragEventArgs(m_ef, BriveVik.Common.DragDropHelper.CurrentKeyState.Value, screenPoint.X, screenPoint.Y, m_effects, DragDropEffects.Link);
          DragEventArgsF nde = new DragEventArgsF(de, e.Point, false, false);
          Host.SendMessage(MessageTypes.WM_DRAGOVER, nde, nde.Point);
 
@@ -232,7 +232,7 @@ namespace BriveVik.Easymap.Controls.MouseModes
          }
 
          Point screenPoint = Host.PointToScreen(fpt.Ceiling().ToGDI());
-         System.Windows.Forms.DragEventArgs de = new System.Windows.Forms.DragEventArgs(m_ef, DragDropHelper.CurrentKeyState.Value, screenPoint.X, screenPoint.Y, m_effects, DragDropEffects.Link);
+         System.Windows.Forms.DragEventArgs de = new System.Windows.Forms.DragEventArgs(m_ef, BriveVik.Common.DragDropHelper.CurrentKeyState.Value, screenPoint.X, screenPoint.Y, m_effects, DragDropEffects.Link);
          DragEventArgsF nde = new DragEventArgsF(de, fpt, false, false);
 
          Host.SendMessage(MessageTypes.WM_DRAGOVER, nde, nde.Point);

@@ -344,7 +344,7 @@ namespace BriveVik.Easymap.Controls.Printing
 
             try
             {
-                Zeichenflaeche.SetVirtualUnitsPerRealUnit(new OutputSettings(pa.Graphics));
+                OutputMeasurementExtensions.SetVirtualUnitsPerRealUnit(Zeichenflaeche, new OutputSettings(pa.Graphics));
                 Zeichenflaeche.PerformLayout();
                 Zeichenflaeche.Draw(pa);
 

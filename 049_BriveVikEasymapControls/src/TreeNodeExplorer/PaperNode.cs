@@ -1,3 +1,4 @@
+using System;
 using C1.Win.C1FlexGrid;
 using BriveVik.Common.Graphics;
 using BriveVik.Drawing;

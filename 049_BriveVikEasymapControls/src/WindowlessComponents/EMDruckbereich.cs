@@ -22,7 +22,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
     /// Print-area frame: can only be moved, not resized, and is hit only near its border.
     /// </summary>
     [Editor(typeof(EMDruckbereichEditor), typeof(BriveVik.Common.Winforms.ComponentModel.WinformsPropertyPageEditor))]
-    [AuxiliaryComponent(true)]
+    [AuxiliaryComponentAttribute(true)]
     [LTHelp("Druckbereich")]
     public class EMDruckbereich : WindowlessComponent, IIconProvider, ISizeModeProperties
     {

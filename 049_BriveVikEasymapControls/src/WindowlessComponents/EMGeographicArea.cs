@@ -49,7 +49,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.WindowlessComponents.Special.Special;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 
-using Area = BriveVik.WindowlessComponents.Special.Predefined.Area;
 using PointF = BriveVik.Drawing.PointF;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
@@ -61,12 +60,9 @@ using BriveVik.Easymap.Controls.WindowlessComponents.Interfaces;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
 using BriveVik.Easymap.Controls.WindowlessComponents.StylesEditor;
 
-using ComTypeContainerWrapper = BriveVik.Common.COM.WrapperHelper<BriveVik.WindowlessComponents.WindowlessContainer>;
 using CompoundLayer = BriveVik.WindowlessComponents.Special.Predefined.CompoundLayer;
 using GeographicLayerDataSource = BriveVik.WindowlessComponents.Special.Predefined.GeographicLayerDataSource;
 using IDataRecord = System.Data.IDataRecord;
-using Length = BriveVik.Geometry.Length;
-using MapObject = BriveVik.WindowlessComponents.Special.Predefined.MapObject;
 using MapObjectWrapper = BriveVik.WindowlessComponents.Special.Predefined.MapObjectWrapper;
 
 

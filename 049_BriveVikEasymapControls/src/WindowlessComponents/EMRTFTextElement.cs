@@ -28,7 +28,6 @@ using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scriptable;
 using BriveVik.WindowlessComponents.Editor;
-using DataColumn = BriveVik.Data.Common.AugmentedDataColumn;
 using BriveVik.Classify;
 
 using System.Drawing.Drawing2D;

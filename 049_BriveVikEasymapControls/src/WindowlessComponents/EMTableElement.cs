@@ -129,7 +129,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 if (!isNewDataSource)
                 {
                     // Um neue Styling-Regeln aus dem OriginalDataSource zu übernehmen.
-                    Column.CopySettings(oldcol, newcol);
+                    Column.CopySettings(oldcol, newcol, false);
                 }
 
                 // Custom editors are keyed by column name, so the editor is moved from the old
@@ -344,7 +344,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 
 			if (this.Parent != null)
 			{
-				newCaption = this.Parent.GetNextCaption(newCaption);
+				newCaption = BriveVik.Common.ComponentModel.LTComponentHelper.GetNextCaption(this.Parent, newCaption);
 			}
 
 			this.Caption = newCaption;

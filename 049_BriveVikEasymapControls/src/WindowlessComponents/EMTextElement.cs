@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Help;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Common.Xml;
@@ -10,16 +9,12 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.Controls.WindowlessComponents.AutoCaptions;
 using BriveVik.Easymap.Controls.WindowlessComponents.Interfaces;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors;
-using BriveVik.Easymap.WindowlessComponents.Special.Drawing.Symbols;
 using BriveVik.GDI;
 using BriveVik.Geometry;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Editor;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scriptable;
-using BriveVik.WindowlessComponents.Special.Predefined.Drawing;
-using BriveVik.WindowlessComponents.Special.Predefined.Drawing.Editors;
-using BriveVik.WindowlessComponents.Special.Predefined.WindowlessComposition.Editors;
 
 namespace BriveVik.Easymap.Controls.WindowlessComponents
 {
@@ -140,8 +135,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             // Attributes must be written before the base class writes child content, and they
             // mirror the names ReadXml expects.
             h.WriteAttributeString("AutoSetCaption", m_tac.AutoSetCaption);
-            h.WriteAttributeString("GroupExclusive", _GroupExclusive, ValueConverters.SingleValueConverter);
-            h.WriteAttributeString("GroupUniform", _GroupUniform, ValueConverters.SingleValueConverter);
+            h.WriteAttributeString("GroupExclusive", _GroupExclusive, (string)null);
+            h.WriteAttributeString("GroupUniform", _GroupUniform, (string)null);
             h.WriteBaseClass(base.WriteXml);
         }
         #endregion

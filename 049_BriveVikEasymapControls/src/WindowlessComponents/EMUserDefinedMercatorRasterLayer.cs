@@ -223,9 +223,9 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 return false;
             // Extrusion and background layers are always drawn directly and never cached as
             // bitmaps.
-            if (StyleTypeFilter.HasFlag(LayerType.fill_extrusion))
+            if (StyleTypeFilter.HasFlag(BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes.Extrusion))
                 return false;
-            if (StyleTypeFilter.HasFlag(LayerType.background))
+            if (StyleTypeFilter.HasFlag(BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes.Background))
                 return false;
             var pA = imageCorners.NorthWest.TransformPoint(transform);
             var pB = imageCorners.NorthEast.TransformPoint(transform);

@@ -55,7 +55,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 			TraceHelper.Assert(sensitiveArea!=null);
 			#endregion
 			
-			TileName = tileName.GetDisplay();
+			TileName = UrlPath.GetDisplay(tileName);
 			MatrixToOutput = mxToOutput;
 			MatchedStyle = matchedStyle;
 			SensitiveArea = sensitiveArea;
@@ -89,7 +89,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 			// GetKey also throws for an empty matchedStyle, which the guard above lets through,
 			// and it reads feature.Layer.Name.
 			VirtualChildKey = GetKey(TileName, feature, MatchedStyle);
-			VectorTileFeatureGraphicsPathResult = feature.ToGraphicsPath(MatrixToOutput, WinformsFactory.Default);
+			VectorTileFeatureGraphicsPathResult = ToGraphicsPath(feature, MatrixToOutput, WinformsFactory.Default);
 
 			LayerName = feature.Layer?.Name;
 			LayerVersion = feature.Layer?.Version;

@@ -8,6 +8,7 @@ namespace BriveVik.Common.Controls.Boxes
         Hide,
         ShowForCropped,
         ShowAlways,
-        ShowItemTooltip
+        ShowItemTooltip,
+        All = ShowAlways
     }
 }

@@ -56,9 +56,16 @@ namespace BriveVik.Common.Controls.PropertyEditors {
 
     public static EventHandler<PropertyValueChangedEventArgs> _PropertyValueChanged;
 
+    /// <summary>
+    /// Raised after a value was changed in the grid; the grid items are no WinForms GridItems, so
+    /// the arguments carry none.
+    /// </summary>
+    public event PropertyValueChangedEventHandler PropertyValueChanged;
+
     protected override void OnPropertyChanged(SettingsGridItem item) {
       base.OnPropertyChanged(item);
       SetModifiedSinceCommit(true);
+      PropertyValueChanged?.Invoke(this, new PropertyValueChangedEventArgs(null, null));
     }
 
     protected override void OnSelectedObjectsChanged(EventArgs e) {

@@ -4,6 +4,8 @@ namespace BriveVik.Common.Controls.RadioButtonGroups {
 		/// <summary>
 		/// Marks an item as a separator between groups rather than a choice.
 		/// </summary>
-		GroupSeparator
+		GroupSeparator,
+		// Other name the callers use for the value above.
+		RadioButton = Default
 	}
 }

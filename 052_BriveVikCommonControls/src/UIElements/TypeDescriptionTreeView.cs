@@ -477,6 +477,8 @@ namespace BriveVik.Common.Controls.UIElements
             First,
             All,
             None,
+            // Only the path to the selected node is opened.
+            ShowPath,
             CategoryFirstLevel = First
         };
 

@@ -10,7 +10,7 @@ namespace BriveVik.Data.Providers.Export {
   /// <summary>
   /// Export-specific script settings; Tablename is only read when IsTablenameUsed is true.
   /// </summary>
-  public interface IDataExportScriptingContext : IScriptingContext {
+  public interface IDataExportScriptingContext : IScriptingContext, System.IDisposable {
     /// <summary>
     /// If true, a table name is used and given by Tablename.
     /// </summary>

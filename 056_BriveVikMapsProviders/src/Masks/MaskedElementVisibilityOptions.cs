@@ -45,5 +45,11 @@ namespace BriveVik.Maps.Providers.Masks
         RequirePointsObtuseAngledToWindowAxisVisible = ShowIfOriginalMidpointVisible,
         /// <summary>Leere Punkte zählen nicht als sichtbar (= NeverShowIfEmptyPoint).</summary>
         RequirePointsSideToWindowAxisVisible = NeverShowIfEmptyPoint,
+        /// <summary>Der ursprüngliche Punkt entscheidet, eine geänderte Projektion bleibt unbeachtet (= ShowIfOriginalMidpointVisible).</summary>
+        ChangedProjectionIgnored = ShowIfOriginalMidpointVisible,
+        /// <summary>Der (neue) Mittelpunkt entscheidet, auch wenn die Fläche sichtbar ist (= ShowIfCurrentMidpointVisible).</summary>
+        CenterPointIsRelevantForVisibilityEvenIfAreaIsVisible = ShowIfCurrentMidpointVisible,
+        /// <summary>Ein nicht projizierbarer (leerer) Punkt gilt als unsichtbar (= NeverShowIfEmptyPoint).</summary>
+        CanBeSeperatedProjection = NeverShowIfEmptyPoint,
     }
 }

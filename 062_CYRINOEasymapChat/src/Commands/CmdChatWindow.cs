@@ -11,6 +11,7 @@ using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.Controls;
+using MapViewHelper = BriveVik.Easymap.Controls.MapViewHelper;
 
 using CYRINO.Easymap.Chat.ControlUI;
 using CYRINO.Easymap.Chat.Controls;

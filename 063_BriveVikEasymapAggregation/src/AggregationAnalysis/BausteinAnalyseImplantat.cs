@@ -227,7 +227,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis
                     for (Int32 i = 0; i < nAggCount - 1; i++)
                     {
                         string sName = string.Format("Daten_{0}", i);
-                        ag = Analyse.AggregatedTable.AddColumn(BausteinAggregat.ClassifiedValueColumnName, sName, Analyse.AgrregationModes[i + 1]);
+                        ag = Analyse.AggregatedTable.AddColumn(BausteinAggregat.ClassifiedValueColumnName, sName, (BriveVik.Data.Common.Specialized.GroupByMode)Analyse.AgrregationModes[i + 1]);
                         var originalConverter = IConverterWrapper.ExtractConverter(Analyse.GetTypeConverter(i));
                         // Each value column gets a clone of the analysis converter so later edits
                         // on the aggregated column do not alter the analysis converter instance
@@ -273,7 +273,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis
             {
                 // falls wir den test in der async Version machen wollen, kommt immer wieder der Test. Das ist nicht wünschenswert.
                 _inHandleDistanceProviderChanged++;
-                var win = Analyse?.AnalyseLayer?.Control?.ToIWindow();
+                var win = (Analyse?.AnalyseLayer?.Control as System.Windows.Forms.IWin32Window)?.ToIWindow();
                 // The provider returned here may be the same unlicensed one or a substitute;
                 // either way no credits are billed on this path, so CreditsBilled stays false and
                 // a later provider change is checked again.

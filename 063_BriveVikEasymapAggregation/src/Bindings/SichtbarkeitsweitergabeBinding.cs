@@ -92,7 +92,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
     private void Layer_Changed(object sender, LTComponentChangedEventArgs e)
     {
       // Only visibility changes are handled; other change categories are ignored.
-      if ((e.Category & LTComponentChangedCategory.Visibility) != LTComponentChangedCategory.Visibility)
+      if ((e.Category & ChangeCategory.Visibility) != ChangeCategory.Visibility)
         return;
       this.OnVisibleChanged();
     }

@@ -1,3 +1,4 @@
+using PointF = BriveVik.Drawing.PointF;
 using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common;

@@ -459,7 +459,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
             // Keys are made distinct with the general key comparer, so keys the comparer treats as
             // equal are added only once.
-            return dsNew.Columns[colKeyNew].Distinct(LTGeneralKeyComparer.Instance);
+            return dsNew.Columns[colKeyNew].Distinct((System.Collections.Generic.IEqualityComparer<object>)LTGeneralKeyComparer.Instance);
         }
 
         private void AddMissingKeys(IDistrictDataProvider ddpOld, DataSource dsNew, string colKeyNew)

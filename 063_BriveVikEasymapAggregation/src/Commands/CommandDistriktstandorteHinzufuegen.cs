@@ -65,7 +65,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             NewHierarchyWizard dlg = new NewHierarchyWizard();
             dlg.StructureType = AggregationStructure.AggregationStructureTypes.Higher;
             dlg.Document = Document;
-            InitWizardDialog(dlg, GetXamlImageContent());
+            InitWizardDialog(dlg, GetXamlImageContent(), true);
             // The location defaults are filled in before the mode and handler run, so
             // ModifyCreationInfoHandler can override them.
             InitWithLocationStructure(dlg.CreationInfo);

@@ -267,7 +267,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             // structure down to index 1.
             for (int i = sh.Structures.Length - 1; i > 0; i--)
             {
-                m_pea.Text = string.Format(Command_Resources.PrgrGebOptZuruecksetzenDerTextverschiebungenFuerEbene0, sh.Structures[i].Caption);
+                m_pea.Text = string.Format(Command_Resources.PrgrGebOptZuruecksetzenDerTextverschiebungenFuerEbene0, sh.Structures[i].GetDisplayCaption());
                 // The nullable float cast avoids integer division. With 4 structures, cStt = 3 and
                 // the steps report 0 %, 33.3 % and 66.7 %.
                 m_pea.Percent = (cSt++ * 100) / (float?)cStt;
@@ -340,7 +340,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 // the widest down.
                 for (int i = sh.Structures.Length - 1; i > 0; i--)
                 {
-                    m_pea.Text = string.Format(Command_Resources.PrgrGebOptErzeugenNeuerNummernFuerEbene0, sh.Structures[i].Caption);
+                    m_pea.Text = string.Format(Command_Resources.PrgrGebOptErzeugenNeuerNummernFuerEbene0, sh.Structures[i].GetDisplayCaption());
                     ProgressChanged.Fire(this, m_pea);
                     if (m_pea.Cancel)
                     {
@@ -424,7 +424,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 }
                 foreach (var ast2 in ast.GetDependentLayersRecursive(AlleStrukturen).KeineStandorte())
                 {
-                    foreach (var astLel in ast2.Elements)
+                    foreach (ILayerElement astLel in ast2.Elements)
                     {
                         var astElement = astLel as AggregationStructureElement;
                         if (astElement != null)

@@ -28,7 +28,6 @@ using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Geometry;
 using BriveVik.Common.ComponentModel;
 
-using USTAT = BriveVik.Maps.Base.USTAT;
 using System.Threading.Tasks;
 
 namespace BriveVik.Easymap.Aggregation.Commands

@@ -168,7 +168,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
         protected override string GetViewCaption(InsertAbfrageContext ctx)
         {
-            return string.Format(Command_Resources.FmtZuordnung0Zu1, Struktur.Caption, (Struktur as Maps.Aggregation.Physical.AggregationStructure).BaseLayer.Caption);
+            return string.Format(Command_Resources.FmtZuordnung0Zu1, Struktur.GetDisplayCaption(), (Struktur as Maps.Aggregation.Physical.AggregationStructure).BaseLayer.GetDisplayCaption());
         }
 
         protected override void OnInitAnalysis(InsertAbfrageContext ctx, Graphanalyse analyse)

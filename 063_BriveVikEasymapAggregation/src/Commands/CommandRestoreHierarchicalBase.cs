@@ -48,7 +48,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
     {
       get
       {
-        if (!BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing())
+        if (!BriveVik.Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing())
           return false;
         if (!base.CalcVisible)
           return false;

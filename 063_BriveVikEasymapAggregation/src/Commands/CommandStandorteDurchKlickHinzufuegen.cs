@@ -35,7 +35,7 @@ using BriveVik.Maps.Aggregation.Layer.DistrictLocations;
 using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.References;
 using Keys = System.Windows.Forms.Keys;
-using Extensions = BriveVik.Drawing.Extensions;
+using Extensions = BriveVik.Drawing.Winforms.Extensions;
 
 namespace BriveVik.Easymap.Aggregation.Commands
 {

@@ -80,7 +80,7 @@ namespace BriveVik.Easymap.Aggregation.Commands {
 		private void DeleteUnusedBaseLayerHolders() {
 			foreach (ILTComponent item in Document.AggregationStructureManager.Items) {
 				BaseLayerHolderComponent baseHolder = item as BaseLayerHolderComponent;
-				if (baseHolder.IsNotNullOrDeleted()) {
+				if (!baseHolder.IsNullOrDeleted()) {
 					var used = false;
 					foreach (EMAggregationStructureComponent ast in Document.AggregationStructureManager.FindByType<EMAggregationStructureComponent>(false)) {
 						if (ast.BaseLayer == baseHolder.LogicalLayer)

@@ -118,8 +118,8 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             {
                daf.ValueColumnName = UIHelper.GetSelectedColumnName(cbSpalte);
                daf.KeyColumnName = skd.BoundColumn?.Name;
-               // Falls back to NoAggregationDefinition when nothing is selected in the mode box.
-               daf.AggregationMode = cbAggregation.SelectedItem != null ? (AggregationMode)cbAggregation.SelectedItem : AggregationMode.NoAggregationDefinition;
+               // Falls back to None when nothing is selected in the mode box.
+               daf.AggregationMode = cbAggregation.SelectedItem != null ? (AggregationMode)cbAggregation.SelectedItem : AggregationMode.None;
 
                var dsAbs = daf.DataSource as ILTComponent;
                if (dsAbs != null)

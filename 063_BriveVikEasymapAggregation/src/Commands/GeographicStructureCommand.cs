@@ -144,12 +144,22 @@ namespace BriveVik.Easymap.Aggregation.Commands
         }
 
         /// <summary>
+        /// Whether the command needs the planning mode (as in AggregationStructureCommand).
+        /// </summary>
+        protected virtual bool RequiresAllowAggregationOps
+        {
+            get { return true; }
+        }
+
+        /// <summary>
         /// Sichtbar nur im Planungsmodus.
         /// </summary>
         protected virtual bool CalcVisible
         {
             get
             {
+                if (!RequiresAllowAggregationOps)
+                    return true;
                 AggregationPluginState aps = AggregationPluginState.GetAggregationPluginState(Document);
                 return aps != null && aps.DocumentWideProperties.UsePlanungsmodus;
             }

@@ -232,7 +232,7 @@ public class BaseLayerHolderComponent : LogicalLayerComponentWrapper, IDynamicGe
         // Only a bitmap base icon receives the modifier. Other icons are returned unchanged.
         if (iconX2 is IBitmap bigIcon)
         {
-            bigIcon.AddModifierIcon(smallerRootIcon);
+            Helper.IconHelper.AddModifierIcon(bigIcon, smallerRootIcon);
         }
 
         return iconX2;

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using BriveVik.BrinoVik;
 using BriveVik.Classify;
 using BriveVik.Common;

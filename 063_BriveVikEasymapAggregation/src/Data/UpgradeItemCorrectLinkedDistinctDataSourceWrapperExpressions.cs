@@ -23,8 +23,8 @@ namespace BriveVik.Easymap.Aggregation.Data
         /// </summary>
         public UpgradeItemCorrectLinkedDistinctDataSourceWrapperExpressions()
             : base(
-                    minVersion: new Version(0, 0)
-                    , maxVersion: new Version(10, 3, 2)
+                    docVersionMin: new Version(0, 0)
+                    , docVersionMax: new Version(10, 3, 2)
             )
         { 
         }

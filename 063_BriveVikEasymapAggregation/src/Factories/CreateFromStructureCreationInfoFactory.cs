@@ -545,7 +545,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
             DynamicBasisdatenView bTableView = BasisdatenViewBinding.GetViewsForGeographicStructure(this.Document, gs).FirstOrDefault();
             // Sets the process-wide default mode, which also affects SachdatenProperties created
             // later elsewhere.
-            SachdatenProperties.AutoGenerateColumnPropertiesModes mode = (commonCreationInfo.JoinOnlyNumericSachdaten) ? SachdatenProperties.AutoGenerateColumnPropertiesModes.Float : SachdatenProperties.AutoGenerateColumnPropertiesModes.String;
+            SachdatenProperties.AutoGenerateColumnPropertiesModes mode = (commonCreationInfo.JoinOnlyNumericSachdaten) ? SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly : SachdatenProperties.AutoGenerateColumnPropertiesModes.All;
             SachdatenProperties.DefaultAutoGenerateColumnPropertiesModes = mode;
             // An existing view is changed and rebuilt later instead of a new table being created.
             // This happens only when merging is allowed.

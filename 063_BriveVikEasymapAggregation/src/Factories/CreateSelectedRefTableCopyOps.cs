@@ -5,6 +5,10 @@ namespace BriveVik.Easymap.Aggregation.Factories {
 	public enum CreateSelectedRefTableCopyOps {
 		CreateCopy,
 		CreateWrapper,
-		DirectUse
+		DirectUse,
+		/// <summary>
+		/// The table is cloned (calculated columns become fixed values); the factory's clone branch.
+		/// </summary>
+		CloneReference
 	}
 }

@@ -16,7 +16,6 @@ using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Mouse;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using EMColorsEx = BriveVik.Common.Extensions.EMColors;
 
 using Drawing = BriveVik.Drawing.Winforms.Extensions;
 

@@ -17,7 +17,7 @@ namespace System
             {
                 return asc.Caption;
             }
-            return ast.GetEntityName();
+            return ast.GetEntityName(EntityNameArgs.Plural);
         }
 
         /// <summary>

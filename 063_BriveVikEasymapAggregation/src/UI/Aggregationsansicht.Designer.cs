@@ -180,7 +180,7 @@ namespace BriveVik.Easymap.Aggregation.UI {
     private Common.Controls.Toolstrips.XamlImageItems.XamlToolStripButton btnShowAstTab;
     private Common.Controls.Toolstrips.XamlImageItems.XamlToolStripButton btnShowTreeTab;
     private System.Windows.Forms.SplitContainer splitContainer1;
-    private Controls.Toolstrips.EMToolbar toolStrip2;
+    private BriveVik.Easymap.Controls.Toolstrips.EMToolbar toolStrip2;
     private Common.Controls.Toolstrips.XamlImageItems.XamlToolStripButton btnPanelUp;
     private Common.Controls.Toolstrips.XamlImageItems.XamlToolStripButton btnPanelDown;
     private System.Windows.Forms.ToolStripLabel toolStripLabel1;

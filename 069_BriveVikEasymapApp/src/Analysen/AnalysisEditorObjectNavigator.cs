@@ -150,7 +150,7 @@ namespace BriveVik.Easymap.App.Analysen
         {
             var ds = rtp.ToDataSource();
             bool found = false;
-            foreach (var c in ds.Columns)
+            foreach (Column c in ds.Columns)
             {
                 if (!c.Hidden && c.DataType.IsArithmeticalType(c.TypeConverter))
                 {

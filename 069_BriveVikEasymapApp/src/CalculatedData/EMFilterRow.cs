@@ -129,7 +129,146 @@ namespace BriveVik.Easymap.App.CalculatedData
 			return new LatLng() { Lon = dest.Value.x, Lat = dest.Value.y };
 		}
 
+		/// <summary>
+		/// The great-circle distance in kilometres from the position (lat, lon in degrees, WGS84;
+		/// text values may be written in degrees) to the reference point. Null for an empty or
+		/// unreadable position.
+		/// </summary>
+		public double? Distance(object lat, object lon, double referenceLat, double referenceLon)
+		{
+			double? dLat = ToCoordinate(lat);
+			double? dLon = ToCoordinate(lon);
+			if (dLat == null || dLon == null)
+				return null;
+			return BriveVik.Projection.DistanceCalculation.CalcDistanceWGS84(dLon.Value, dLat.Value, referenceLon, referenceLat) / 1000.0;
+		}
+
+		/// <summary>
+		/// A value of a score: the number, 0 for an empty or unreadable value.
+		/// </summary>
+		public double ScoreValue(object value)
+		{
+			return ToNumber(value) ?? 0.0;
+		}
+
+		/// <summary>
+		/// A value of a score in percent: the current row's value of the named column in percent of
+		/// the column's largest value (0 when the column has no positive value).
+		/// </summary>
+		public double ScorePercent(string columnName)
+		{
+			Column column = DataSource?.Columns[columnName];
+			if (column == null || Row == null)
+				return 0.0;
+			double max = GetColumnMaximum(column);
+			if (max <= 0)
+				return 0.0;
+			double value = ToNumber(column.PropertyDescriptor.GetValue(Row)) ?? 0.0;
+			return value / max * 100.0;
+		}
+
+		private System.Collections.Generic.Dictionary<string, double> m_columnMaxima;
+
+		private double GetColumnMaximum(Column column)
+		{
+			if (m_columnMaxima == null)
+			{
+				m_columnMaxima = new System.Collections.Generic.Dictionary<string, double>();
+				// The maxima are found again after any change of the table.
+				DataSource.ListChanged += (s, e) => m_columnMaxima.Clear();
+			}
+			double max;
+			if (m_columnMaxima.TryGetValue(column.Name, out max))
+				return max;
+			max = double.MinValue;
+			foreach (object row in DataSource)
+			{
+				double? d = ToNumber(column.PropertyDescriptor.GetValue(row));
+				if (d != null && d.Value > max)
+					max = d.Value;
+			}
+			m_columnMaxima[column.Name] = max;
+			return max;
+		}
+
+		private static double? ToNumber(object value)
+		{
+			if (value == null || value == DBNull.Value)
+				return null;
+			try
+			{
+				return Convert.ToDouble(value, System.Globalization.CultureInfo.CurrentCulture);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The value of the current row in the column a column report (given by its tag) is
+
+
+		/// currently at; null without a report, a column or a row.
+		/// </summary>
+		private object GetColumnReportValue(object report)
+		{
+			var rc = report as BriveVik.WindowlessComponents.Special.Predefined.Reporting.ReportComponent;
+			var controller = rc?.IterationController as BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.ColumnIterationController;
+			Column column = controller?.CurrentColumn;
+			if (column == null || Row == null)
+				return null;
+			object value = column.PropertyDescriptor.GetValue(Row);
+			return value == DBNull.Value ? null : value;
+		}
+
+		/// <summary>
+		/// The column report's current column as number (null if not a number).
+		/// </summary>
+		public double? ValColumnReport(object report)
+		{
+			object value = GetColumnReportValue(report);
+			if (value == null)
+				return null;
+			try
+			{
+				return Convert.ToDouble(value, System.Globalization.CultureInfo.CurrentCulture);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The column report's current column as truth value (null if not one).
+		/// </summary>
+		public bool? BoolColumnReport(object report)
+		{
+			object value = GetColumnReportValue(report);
+			if (value == null)
+				return null;
+			try
+			{
+				return Convert.ToBoolean(value, System.Globalization.CultureInfo.CurrentCulture);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The column report's current column as text.
+		/// </summary>
+		public string StrColumnReport(object report)
+		{
+			object value = GetColumnReportValue(report);
+			return value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture);
+		}
+
 		private readonly System.Collections.Generic.Dictionary<string, BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker> m_liegtInWorkers =
+
 			new System.Collections.Generic.Dictionary<string, BriveVik.Maps.Analysis.Data.CalculatedColumns.LiegtInWorker>();
 
 		/// <summary>

@@ -89,7 +89,7 @@ public class ProjectingColumnPropertyDescriptor : CalculatedColumnPropertyDescri
       : base(column, componentType) { }
 
     public ProjectingColumn Column {
-      get { return (ProjectingColumn) m_Column; }
+      get { return (ProjectingColumn) base.Column; }
     }
 
     /// <summary>

@@ -59,7 +59,7 @@ namespace BriveVik.Easymap.App.CalculatedData
           ProjectingColumn.ProjectingColumnEditor editor =
                         new ProjectingColumn.ProjectingColumnEditor((ProjectingColumn) columns[0], (ProjectingColumn) columns[1]);
 
-      Control wnd = this.Document.Form;
+      Control wnd = this.Document.Form as Control;
 
           if (editor != null && !editor.Edit(wnd))
             return false;

@@ -1,5 +1,7 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
+
 using System.Resources;
 using System.Windows.Forms;
 using BriveVik.Common;
@@ -16,7 +18,6 @@ using BriveVik.Data.Common.Converter;
 using BriveVik.Data.FormatSettings;
 using BriveVik.Easymap.App.CalculatedData.Factories;
 using BriveVik.Drawing;
-using Image = BriveVik.Drawing.Image;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog;

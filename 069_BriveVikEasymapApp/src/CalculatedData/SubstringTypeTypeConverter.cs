@@ -7,10 +7,12 @@ namespace BriveVik.Easymap.App.CalculatedData {
   /// </summary>
   public class SubstringTypeTypeConverter : KlartextTypeConverter {
     public SubstringTypeTypeConverter()
-      : base(new object[]{SubstringType.Teil, SubstringType.Anfang, SubstringType.Ende},
+      : base(new object[]{SubstringType.Mid, SubstringType.Left, SubstringType.Right},
+             new string[]{
              CalculatedData_Resources.Teil,
              CalculatedData_Resources.Anfang,
-             CalculatedData_Resources.Ende) {
+             CalculatedData_Resources.Ende}) {
+
 
     }
   }

@@ -29,6 +29,7 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
     using BriveVik.WindowlessComponents.Special;
     using BriveVik.Common.DragDropHelper;
     using BriveVik.Maps.Analysis;
+    using BriveVik.Drawing.Winforms;
 
     public static class ClipboardHelper {
 

@@ -88,7 +88,7 @@ namespace BriveVik.Easymap.App.CommandLine
                 // columns, valcount becomes 40.
                 foreach (var dr in ds)
                 {
-                    foreach (var col in ds.Columns)
+                    foreach (Column col in ds.Columns)
                     {
                         var val = col[dr];
                         ++valcount;

@@ -19,7 +19,7 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// by name.
 	/// </summary>
 	[ToolboxItem(false)]
-	public abstract class BaseControlUI : LTComponentIComponent, IControlUI
+	public abstract class BaseControlUI : LTComponentIComponent, IControlUI, IServiceProvider
 	{
 	  #region fields
 

@@ -593,7 +593,7 @@ public class BaseTableControlUI : DockingControlUI, IIconProvider
 
         foreach (CommandSupport.Command cmd in cs.Commands)
         {
-            ToolStripMenuItem mi = CommandSupport.Helper.CreateMenuItem(cmd);
+            ToolStripMenuItem mi = cmd.CreateMenuItem();
             mi.Tag = m_Grid;
 
             strip.Items.Insert(++nStart, mi);

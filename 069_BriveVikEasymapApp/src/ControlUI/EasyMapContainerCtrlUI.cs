@@ -15,7 +15,6 @@ using BriveVik.Easymap.App.Diagnostics;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.Factories;
-using BriveVik.Easymap.App.Resources;
 using BriveVik.Easymap.Controls;
 using BriveVik.Undo;
 using BriveVik.WindowlessComponents;
@@ -28,7 +27,6 @@ using BriveVik.Common.EventHandlers;
 namespace BriveVik.Easymap.App.ControlUI
 {
     using SpecialCommands.PaperCommands;
-    using App.Resources;
     using TraceHelper = BriveVik.Common.Logging.TraceHelper;
     using Paper = BriveVik.WindowlessComponents.Special.Predefined.Paper;
     using GeographicLayer = BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer;
@@ -407,7 +405,7 @@ namespace BriveVik.Easymap.App.ControlUI
 
         private void m_ec_ComponentChanged(object sender, LTComponentChangedEventArgs e)
         {
-            if (e.Category == ActionCategory.Change)
+            if (e.Category == ChangeCategory.PropertyChanged)
             {
                 LTComponentPropertyChangedEventArgs args = (LTComponentPropertyChangedEventArgs)e;
                 // Only changes with the default flags become undo entries; changes raised with any

@@ -30,7 +30,6 @@ using Resources = BriveVik.Easymap.App.Properties.Resources;
 using BriveVik.Data.Common.Columns;
 using BriveVik.Common.UIElements;
 using BriveVik.Undo;
-using BriveVik.Common.ComponentModel.Common;
 using BriveVik.Data.Common.Columns.RowState;
 using BriveVik.Undo.Special;
 using BriveVik.Common;
@@ -1027,7 +1026,7 @@ namespace BriveVik.Easymap.App.DataManager {
             LTXmlReaderHelper hlp = new LTXmlReaderHelper(reader);
 
             hlp.SetStatusText(String.Format(Resources.LeseTabelle0, hlp.GetAttribute(XmlNames.Caption, "")));
-            PerformanceMonitorAction a = new PerformanceMonitorAction(FN.FN);
+            PerformanceMonitorAction a = new PerformanceMonitorAction(nameof(ReadXml));
             a.ReportToMonitor = hlp.PerformanceMonitor;
             a.Begin();
 

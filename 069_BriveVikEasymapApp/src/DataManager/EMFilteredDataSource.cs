@@ -1,6 +1,5 @@
 using BriveVik.Data.Common;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Data.Common.Filtering;
 
 namespace BriveVik.Easymap.App.DataManager {
     /// <summary>

@@ -16,6 +16,7 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories;
 
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.CommandSupport.Controls;
 using BriveVik.Common.Logging.CommandLog;
 
 using BriveVik.Easymap.App.Diagnostics.Commands;

@@ -3,7 +3,7 @@ using BriveVik.Easymap.App.Kopplung.GeoEditor;
 using BriveVik.Easymap.App.Kopplung.GeoEditor.Surrogate;
 using BriveVik.Common;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Easymap.Controls.Helper;
+using static BriveVik.Easymap.Controls.Helper;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.Controls.Kopplung.EditController;

@@ -15,7 +15,6 @@ using BriveVik.Maps.Aggregation;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Physical.PointStructures;
 using BriveVik.Maps.Providers;
-using Geometry = BriveVik.BrinoVik.Geometry.Geometry;
 using System.Collections.Concurrent;
 
 namespace BriveVik.Easymap.App.Doc

@@ -35,6 +35,14 @@ namespace BriveVik.Easymap.App.Doc
 			return LTComponentHelper.FindComponentByName(this, name);
 		}
 
+		/// <summary>
+		/// The caption with a number added so that no component below this manager has it yet.
+		/// </summary>
+		public string GetNextCaption(string caption, bool oldSheme = false)
+		{
+			return LTComponentHelper.GetNextCaption(this, caption, oldSheme);
+		}
+
 		private EMDocument doc;
 		private ContentContainer _ContentContainer;
 		public NodeManager(EMDocument Doc)
@@ -105,7 +113,7 @@ namespace BriveVik.Easymap.App.Doc
 		{
 			// Only property changes are recorded, and nothing is recorded while the document has
 			// no undo manager.
-			if (e.Category != LTComponentChangedKind.PropertiesChanged || doc?.UndoManager == null)
+			if (e.Category != ChangeCategory.PropertyChanged || doc?.UndoManager == null)
 			{
 				return;
 			}

@@ -12,8 +12,6 @@ using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Maps.Aggregation;
 using BriveVik.Drawing.Winforms;
-using BriveVik_DrawingLinepuffer = BriveVik.WindowlessComponents.Special.Special.LineBackgroundBrush;
-using BriveVik_DrawingLinepuffer_ScaleBasedWidth = BriveVik.WindowlessComponents.Special.Special.LineBackgroundBrushScaleBasedWidth;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
@@ -22,7 +20,6 @@ using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Common;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Special;
-using Dependencies = BriveVik.Easymap.App.Helper.Dependencies;
 using BriveVik.Easymap.App.Factories.Kopieren;
 
 namespace BriveVik.Easymap.App.Factories

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;

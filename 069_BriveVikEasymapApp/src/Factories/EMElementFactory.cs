@@ -34,6 +34,12 @@ namespace BriveVik.Easymap.App.Factories
 		/// </summary>
 		protected ControlUIType m_ControlUI;
 
+		/// <summary>
+		/// Set by factories whose elements get no control UI of their own (the UI is made elsewhere
+		/// or not at all).
+		/// </summary>
+		protected bool m_DoNotCreateControlUI;
+
 		private object m_InnerObject;
 
 		public EMDocument Document { get; set; }
@@ -179,7 +185,7 @@ namespace BriveVik.Easymap.App.Factories
 
 			ApplyPropertySetters(wc);
 
-			m_ControlUI = CreateControlUI();
+			m_ControlUI = m_DoNotCreateControlUI ? default(ControlUIType) : CreateControlUI();
 			if (m_ControlUI != null)
 			{
 				m_ControlUI.Document = Document;

@@ -8,7 +8,6 @@ using System.ComponentModel.Design;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Providers.MELRANIA;
 using BriveVik.Easymap.Controls;
-using BriveVik.Maps.Providers.Stamps;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.Easymap.App.Factories;
 using BriveVik.Easymap.App.Factories.Kopieren;

@@ -21,7 +21,6 @@ using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using Extensions = BriveVik.WindowlessComponents.Special.Special.Extensions;
 using Resources = BriveVik.Easymap.App.Properties.Resources;
 
 

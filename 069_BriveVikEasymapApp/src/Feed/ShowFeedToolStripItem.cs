@@ -112,7 +112,7 @@ namespace BriveVik.Easymap.App.Feed
 				if (FeedHelper.Current.ShowFeed)
 				{
 					FeedHelper.Current.ShowFeed = false;
-					Deferrer.EnqueueDeferredAction(ShowDropDown, Deferrer.HighPriority);
+					Deferrer.EnqueueDeferredAction(ShowDropDown, Deferrer.Priority.High);
 				}
 			}
 		}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Algorithm;
+using BriveVik.Maps.Analysis.Common.UIDescriptors;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Maps.Analysis.LegendComponents.Internal;
 using BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent;
@@ -217,7 +217,7 @@ namespace BriveVik.Easymap.App.LegendElements
 				// counts sources this factory can serve.
 				dlg.SelectObjectHandler = CheckInsertObject;
 
-				int iItemCount = dlg.ItemsAvailable;
+				int iItemCount = dlg.ItemsAvailable();
 				if (iItemCount == 0)
 				{
 					MessageBox.Show(Document.Form, LegendElements_Resources.ErrorInsertLegend, System.Windows.Forms.Application.ProductName,
@@ -276,7 +276,7 @@ namespace BriveVik.Easymap.App.LegendElements
 
 				if (classifiedLegend != null && klassifizierung != null)
 				{
-					Klassifizierung k = classifiedLegend.EditedFeature.GetKlassifizierung(Analyse as IKlassifizierteAnalyseImplementationProvider);
+					Klassifizierung k = IClassifiedAnalysisLegendExtensions.GetKlassifizierung(classifiedLegend.EditedFeature, Analyse as IKlassifizierteAnalyseImplementationProvider);
 
 					// No classification for the edited feature: class bounds and labels are
 					// hidden, and a classified analysis without a matching aspect is refused

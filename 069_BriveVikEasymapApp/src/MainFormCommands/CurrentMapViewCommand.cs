@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using TaskEx=System.Threading.Tasks.Task;
 using BriveVik.Drawing;
 using BriveVik.Common.CommandSupport;

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 using MenuItem = System.Windows.Forms.MenuItem;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using Platform = BriveVik.Common.Platform;
 using BriveVik.Services;
 using System.Runtime.Remoting.Channels;
 using BriveVik.Maps.Analysis;

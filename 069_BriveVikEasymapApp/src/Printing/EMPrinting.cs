@@ -244,7 +244,7 @@ namespace BriveVik.Easymap.App.Printing
             #region Check
             if(!mmpd.PrinterSettings.IsValid)
 			{
-                TraceHelper.DisplayHarmlessError(Document.Form.ToIWindow(), null, MainForm_Resources.EsIstKeinDruckerInstalliert );
+                TraceHelper.DisplayHarmlessError(Document.Form.ToIWindow(), (Exception)null, MainForm_Resources.EsIstKeinDruckerInstalliert );
                 
                 return DialogResult.Abort;
 			}
@@ -527,11 +527,11 @@ namespace BriveVik.Easymap.App.Printing
 			}
 
 			string status;
-			if( pce == PaintComponentEvent.FinishPaint )
+			if( pce == PaintComponentEvent.End )
 			{
 				status = String.Empty;
 			}
-			else if( pce == PaintComponentEvent.BeginPaint )
+			else if( pce == PaintComponentEvent.Start )
 			{
 				status = string.Format( MainForm_Resources.Drucke0ESCDruckAbbrechen, wc.Caption );
 			}

@@ -409,7 +409,7 @@ namespace BriveVik.Easymap.App.Printing
                     // The paper's own page settings are swapped for the printer's for the duration
                     // of the view, and they are restored once the view is complete. If no sheet of
                     // the view is printed, the restore happens only here.
-                    m_currentZeichenflaeche.PhysicalPageSettings = new DeviceIndependentPageSettings(this.PrinterSettings.DefaultPageSettings, DeviceIndependentPageSettings.MeasurementUnit.EDoesNotApplyToPrinter);
+                    m_currentZeichenflaeche.PhysicalPageSettings = new DeviceIndependentPageSettings(this.PrinterSettings.DefaultPageSettings, DeviceIndependentPageSettings.MeasurementUnit.Millimeter);
                     d.Zeichenflaeche = m_currentZeichenflaeche;
                     d.PrinterSettings = (System.Drawing.Printing.PrinterSettings)this.PrinterSettings.Clone();
                     d.StretchIntoOnePage = StretchIntoOnePage;

@@ -35,6 +35,11 @@ namespace BriveVik.Easymap.App.Properties
         /// </summary>
         internal static Bitmap Window => new Bitmap(16, 16);
 
+        /// <summary>
+        /// Blank 48x48 placeholder of the key-column wizard's caption image.
+        /// </summary>
+        internal static Bitmap Schluessel_Wiz => new Bitmap(48, 48);
+
         // XAML image definitions of menu items: empty, so no image is drawn.
         internal static string API_Referenz => string.Empty;
         internal static string Kontakt_Hotline => string.Empty;
@@ -102,7 +107,6 @@ namespace BriveVik.Easymap.App.Properties
         internal static string ReadOnlyWindowTitleText => "[Schreibgeschützt]";
         internal static string RestoredDocWindowTitleText => "[Wiederhergestellt]";
         internal static string RichtextDatei => "Richtext-Datei";
-        internal static string Schluessel_Wiz => "Schlüssel auswählen";
         internal static string SchreibeTabelle0 => "Schreibe Tabelle {0}...";
         internal static string StatusTextDataBind => "Fehler bei der Datenbindung";
         internal static string StatusTextLoadData => "Lade Daten...";

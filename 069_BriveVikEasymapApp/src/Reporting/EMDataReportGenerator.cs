@@ -26,7 +26,7 @@ namespace BriveVik.Easymap.App.Reporting
 			// macros can expand in the report's context without touching the real layout.
 			var container = new EMSimpleReportWC();
 			EMReportHeader wc = new BriveVik.Easymap.App.Reporting.WindowlessComponents.EMReportHeader();
-			container.AddChild (wc, new ParallelogramF (new System.Drawing.RectangleF (0, 0, 1, 1)));
+			container.AddChild (wc, new ParallelogramF (new BriveVik.Drawing.RectangleF (0, 0, 1, 1)));
 			container.Report = Report as EMSimpleReport;
 			// When the master holds several headers, the last one found provides the macro text.
 			foreach (EMReportHeader header in Report.Master.FindByType<EMReportHeader>(false))	{

@@ -30,6 +30,8 @@ namespace BriveVik.Easymap.App.Reporting
     using BriveVik.Easymap.App.Factories;
     using BriveVik.Easymap.App.Reporting;
     using BriveVik.Easymap.App.Reporting.UI;
+    using BriveVik.Easymap.App.Reporting.UI.Surrogates;
+
     using BriveVik.Easymap.App.Reporting.WindowlessComponents;
     using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
     using BriveVik.Maps.Analysis.Layers;
@@ -88,7 +90,7 @@ namespace BriveVik.Easymap.App.Reporting
             if (Gebietsfilter == null) return true;
             // Without element keys there is nothing to match against the filter, so every element
             // is kept instead of none.
-            if (!IterationController.SupportElementKeys) return true;
+            if (!IterationController.SupportElementKeys()) return true;
             var key = IterationController.GetElementKey(index);
             // An element without a key can never match the filter, so it is excluded.
             if (key == null) return false;
@@ -296,7 +298,10 @@ namespace BriveVik.Easymap.App.Reporting
 
         public static Image StcGetIcon(Size s)
         {
-            return BitmapHelper.GetMostFittingImage(s, Report_Resources.Report_klein, Report_Resources.Report, Report_Resources.Report_mittel);
+            return BriveVik.Drawing.Winforms.Extensions.ToGDI(BitmapHelper.GetMostFittingImage(BriveVik.Drawing.Winforms.Extensions.FromGDI(s),
+                BriveVik.Drawing.Winforms.Extensions.FromGDI(Report_Resources.Report_klein),
+                BriveVik.Drawing.Winforms.Extensions.FromGDI(Report_Resources.Report),
+                BriveVik.Drawing.Winforms.Extensions.FromGDI(Report_Resources.Report_mittel)));
         }
 
         #region IIconProvider Members
@@ -304,6 +309,14 @@ namespace BriveVik.Easymap.App.Reporting
         public Image GetIcon(Size s)
         {
             return StcGetIcon(s);
+        }
+
+        BriveVik.Drawing.IImage IIconProvider.GetIcon(IconProviderArgs args)
+        {
+            return BitmapHelper.GetMostFittingImage(args.Size,
+                BriveVik.Drawing.Winforms.Extensions.FromGDI(Report_Resources.Report_klein),
+                BriveVik.Drawing.Winforms.Extensions.FromGDI(Report_Resources.Report),
+                BriveVik.Drawing.Winforms.Extensions.FromGDI(Report_Resources.Report_mittel));
         }
         #endregion
 
@@ -388,6 +401,22 @@ namespace BriveVik.Easymap.App.Reporting
         {
             get { return GetPropertyPagesForList(new object[] { this }); }
         }
+
+        IEnumerable<Control> ISimplePropertyPageSupport.CreatePropertyPages()
+        {
+            return PropertyPages;
+        }
+
+        bool IExtendedPropertyPageSupport.SupportsCreatePropertyPagesForMultiple(IEnumerable<object> objs)
+        {
+            return SupportsGetPropertyPagesForList(objs.ToArray());
+        }
+
+        IEnumerable<Control> IExtendedPropertyPageSupport.CreatePropertyPagesForMultiple(IEnumerable<object> objs)
+        {
+            return GetPropertyPagesForList(objs.ToArray());
+        }
+
         #endregion
         [Browsable(false)]
         [LTPropertyRes("Kurzbeschreibung", "")]

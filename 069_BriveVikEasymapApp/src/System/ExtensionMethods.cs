@@ -408,7 +408,7 @@ namespace System
 			if (layer == null)
 				return null;
 
-			bool extended = BriveVik.Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing();
+			bool extended = BriveVik.Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing();
 			// Without extended editing a dead-border layer gets no key at all.
 			if (!extended && layer.LogicalLayer is ILogicalDeadBorderLayer)
 				return null;

@@ -177,6 +177,27 @@ namespace BriveVik.Easymap.App.UpgradeWizard
             }
             while (a.MoveToNextAttribute());
         }
+
+        /// <summary>
+        /// Copies the attributes of source whose name passes the filter onto target (existing ones
+        /// are overwritten).
+        /// </summary>
+        public static void CopyAttributes(XPathNavigator source, XPathNavigator target, Func<string, bool> filter)
+        {
+            XPathNavigator a = source.Clone();
+            if (!a.MoveToFirstAttribute())
+            {
+                return;
+            }
+            do
+            {
+                if (filter == null || filter(a.LocalName))
+                {
+                    SetAttribute(target, a.LocalName, a.Value);
+                }
+            }
+            while (a.MoveToNextAttribute());
+        }
         #endregion
 
         #region Nodes

@@ -161,7 +161,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             if (layer == null || area == null)
                 return null;
-            return GetProjectionAffineTransform(layer.ProjectionSettings, layer.ParentPlacement, area);
+            return GetProjectionAffineTransform(layer.ProjectionSettings, layer.ParentPlacement, area.ProjectionSettings);
         }
 
         /// <summary>
@@ -175,14 +175,30 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             // The map has no extent of its own here; the area's viewport, taken into the map's
             // system, is the region on which the affine approximation must hold.
             if (area.Viewport == null || SpatialReference.IsNullOrEmpty(map.ProjectionSettings) || SpatialReference.IsNullOrEmpty(area.ProjectionSettings))
-                return GetProjectionAffineTransform(map.ProjectionSettings, RectangleF.Empty, area);
+                return GetProjectionAffineTransform(map.ProjectionSettings, RectangleF.Empty, area.ProjectionSettings);
             RectangleF bounds = ProjectionCache.Instance.Get(area.ProjectionSettings, map.ProjectionSettings).TransformBounds(area.Viewport.Bounds);
-            return GetProjectionAffineTransform(map.ProjectionSettings, bounds, area);
+            return GetProjectionAffineTransform(map.ProjectionSettings, bounds, area.ProjectionSettings);
         }
 
-        private static Matrix GetProjectionAffineTransform(SpatialReference source, RectangleF sourceBounds, GeographicArea area)
+        /// <summary>
+        /// Liefert die affine Abbildung aus <paramref name="source"/> nach <paramref name="target"/>, die über dem
+        /// Bereich <paramref name="targetBounds"/> (im Zielsystem) gilt, oder null.
+        /// </summary>
+        public static Matrix GetProjectionAffineTransform(SpatialReference source, SpatialReference target, RectangleF targetBounds)
         {
-            SpatialReference target = area.ProjectionSettings;
+            if (SpatialReference.IsNullOrEmpty(source) || SpatialReference.IsNullOrEmpty(target))
+                return null;
+            if (SpatialReference.Equals(source, target))
+                return new Matrix();
+            if (targetBounds.IsEmpty)
+                return null;
+            // The region is taken into the source system, where the affine approximation is checked.
+            RectangleF sourceBounds = ProjectionCache.Instance.Get(target, source).TransformBounds(targetBounds);
+            return GetProjectionAffineTransform(source, sourceBounds, target);
+        }
+
+        private static Matrix GetProjectionAffineTransform(SpatialReference source, RectangleF sourceBounds, SpatialReference target)
+        {
             if (SpatialReference.IsNullOrEmpty(source) || SpatialReference.IsNullOrEmpty(target))
                 return null;
             if (SpatialReference.Equals(source, target))

@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
     /// eines <see cref="GeographicArea"/> dar. Ihre Elemente werden bei Bedarf als virtuelle
     /// Kindelemente (<see cref="MapObjectWrapper"/>) erzeugt.
     /// </summary>
-    public class GeographicLayer : WindowlessContainer, IVirtualChildProvidingLayer, IUseMirroredCoordinates, IGeoProjectionSupport, ICustomZOrderBlock, IMaskableEx, IIconProvider, IListSource, BriveVik.Common.Interfaces.IResetable, IHasScaleDependentStyles, IHierarchySupport
+    public class GeographicLayer : WindowlessContainer, IVirtualChildProvidingLayer, IUseMirroredCoordinates, IGeoProjectionSupport, ICustomZOrderBlock, IMaskableEx, IIconProvider, IListSource, BriveVik.Common.Interfaces.IResetable, IHasScaleDependentStyles, IHierarchySupport, IGeographicStructureBased, BriveVik.Common.Interfaces.IBatchUpdate
     {
         #region Nested types
 
@@ -159,6 +159,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             remove { ILogicalAreaLayer l = m_logicalLayer as ILogicalAreaLayer; if (l != null) l.AreaPaint -= value; }
         }
 
+        /// <summary>
+        /// Verbindet die Zeichen-Ereignisse mit der logischen Ebene. AreaPaint, AreaTextPaint und
+        /// BorderPaint werden beim Anmelden direkt an die logische Ebene weitergereicht, so dass
+        /// hier nichts nachzuholen ist.
+        /// </summary>
+        protected virtual void ConnectPaintEvents()
+        {
+        }
+
         /// <summary>Zeichnen der Flächentexte (an die logische Textebene weitergereicht).</summary>
         public event AreaTextPaintHandler AreaTextPaint
         {
@@ -218,6 +227,38 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             get { return m_logicalLayer; }
         }
+
+        /// <summary>The geographic structure shown is the logical layer.</summary>
+        public IGeographicStructure GetGeographicStructure()
+        {
+            return m_logicalLayer;
+        }
+
+        #region IBatchUpdate
+
+        private int m_batchUpdateCount;
+
+        /// <summary>
+        /// Opens a batch of changes: the layer stays in its init state until the matching
+        /// EndBatchUpdate, and a logical layer that supports batches opens one as well.
+        /// </summary>
+        public void BeginBatchUpdate()
+        {
+            m_batchUpdateCount++;
+            BeginInit();
+            (m_logicalLayer as BriveVik.Common.Interfaces.IBatchUpdate)?.BeginBatchUpdate();
+        }
+
+        public bool BatchUpdateInProgress => m_batchUpdateCount > 0;
+
+        public void EndBatchUpdate()
+        {
+            m_batchUpdateCount--;
+            (m_logicalLayer as BriveVik.Common.Interfaces.IBatchUpdate)?.EndBatchUpdate();
+            EndInit();
+        }
+
+        #endregion IBatchUpdate
 
         /// <summary>Setzt die dargestellte logische Ebene.</summary>
         public virtual void SetLogicalLayer(ILogicalLayer ll)

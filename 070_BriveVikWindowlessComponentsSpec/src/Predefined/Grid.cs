@@ -103,6 +103,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             Userdefined,
             [System.ComponentModel.Description("Ränder werden auf die halbe Fontgröße gesetzt.")]
             HalfFontSize,
+            [System.ComponentModel.Description("Ränder werden auf 0 gesetzt.")]
+            NoMargins,
             // Other names the callers use for the values above.
             UseActualMargins = Userdefined,
             Absolute = Userdefined
@@ -199,7 +201,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
             float fVeryFactor = 0.5f;
 
-            float w = m_font.Size * fVeryFactor;
+            float w = MarginSizeMode == MarginSizeModes.NoMargins ? 0f : m_font.Size * fVeryFactor;
 
             m_marginTop = w;
             m_marginBottom = w;
@@ -218,6 +220,30 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             new NotifyingCollection<GridColumn>();
 
         public NotifyingCollection<GridColumn> Columns => m_cols;
+
+        /// <summary>
+        /// The horizontal alignment of each column, in column order.
+        /// </summary>
+        public GridCellAlignment[] ColumnAlignments
+        {
+            get
+            {
+                var result = new System.Collections.Generic.List<GridCellAlignment>();
+                foreach (GridColumn col in m_cols)
+                {
+                    result.Add(col.HorizontalAlign);
+                }
+                return result.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// <see cref="ColumnAlignments"/> as text, the names separated by commas ("Left,Right").
+        /// </summary>
+        public string GetCellAlignmentString()
+        {
+            return string.Join(",", ColumnAlignments);
+        }
 
         private NotifyingCollection<GridRow> m_rows =
             new NotifyingCollection<GridRow>();
@@ -1677,7 +1703,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                             - m_header.Location.Width;
                         if (fHeaderSpace > 0)
                         {
-                            if (HeaderSizeMode == HeaderSizeMode.AlignLeft)
+                            if (HeaderSizeMode == HeaderSizeMode.AlignLeft || HeaderSizeMode == HeaderSizeMode.Content)
                             {
                                 fHeaderSpace = 0f;
                             }

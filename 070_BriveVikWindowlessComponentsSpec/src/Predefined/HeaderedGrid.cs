@@ -164,7 +164,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 				// and CenterBelowHeader both read as Center.
 				switch ( HeaderSizeMode )
 				{
-					case HeaderSizeMode.AlignLeft: return StringAlignment.Near;
+					case HeaderSizeMode.AlignLeft:
+					case HeaderSizeMode.Content: return StringAlignment.Near;
 					case HeaderSizeMode.AlignRight: return StringAlignment.Far;
 					default: return StringAlignment.Center;
 				}
@@ -252,6 +253,32 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 				if ( FontHeaderChanged != null )
 					FontHeaderChanged( this, EventArgs.Empty );
 			}
+		}
+
+		/// <summary>
+		/// Takes over the look of another headered grid: the header's font, colour and size mode
+		/// and the grid's font, text colour, line spacing, margins, sort order, blocks and inner
+		/// borders. Contents and position stay as they are.
+		/// </summary>
+		public void CopyHeaderedGridSettings( HeaderedGrid source )
+		{
+			FontHeader = source.FontHeader;
+			ColorHeader = source.ColorHeader;
+			HeaderSizeMode = source.HeaderSizeMode;
+
+			Font = source.Font;
+			TextColor = source.TextColor;
+			LineSpacing = source.LineSpacing;
+			MarginSizeMode = source.MarginSizeMode;
+			MarginLeftMScl = source.MarginLeftMScl;
+			MarginTopMScl = source.MarginTopMScl;
+			MarginRightMScl = source.MarginRightMScl;
+			MarginBottomMScl = source.MarginBottomMScl;
+			SortOrder = source.SortOrder;
+			Blocks = source.Blocks;
+			UseAutomaticInnerBorders = source.UseAutomaticInnerBorders;
+			if ( source.InnerBorders != null )
+				InnerBorders = (Pen) source.InnerBorders.Clone();
 		}
 
 		/// <summary>Ereignis beim Änderung der Font des Headers.</summary>

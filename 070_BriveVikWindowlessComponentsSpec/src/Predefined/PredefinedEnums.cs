@@ -22,7 +22,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         CenterBelowHeader = 0,
         EnlargeToHeaderWidth = 1,
         AlignLeft = 2,
-        AlignRight = 4
+        AlignRight = 4,
+        /// <summary>
+        /// The header keeps the size of its content and stands at the left, like AlignLeft.
+        /// </summary>
+        Content = 8
     }
 
     public delegate PaintPartialResults PerformPaintPartialDelegate(PaintArgs e);

@@ -70,7 +70,17 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		/// <summary>
 		/// The new page becomes selection and zoom target.
 		/// </summary>
+		/// <summary>
+		/// Whether a missing page may be reported to the user; hosts of temporary copies turn
+		/// this off.
+		/// </summary>
+		protected virtual bool ShowMissingPaperError
+		{
+			get { return true; }
+		}
+
 		protected virtual void OnZeichenflaecheChanged(Paper zfOld, Paper zfNew)
+
 		{
 			if (zfNew != null)
 			{

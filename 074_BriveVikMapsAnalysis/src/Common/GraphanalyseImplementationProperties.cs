@@ -35,7 +35,7 @@ namespace BriveVik.Maps.Analysis.Common
 
     private bool? _allowEditLineDisplayMode;
     private float fAusgangswinkel;
-    private RangeTypes _rangeType = RangeTypes.Fastest;
+    private RangeTypes _rangeType = RangeTypes.Time;
     private string _transportModes = "Car";
     private LineCap m_lineCapStart = LineCap.Round;
     private LineCap m_lineCapEnd = LineCap.ArrowAnchor;
@@ -210,7 +210,7 @@ namespace BriveVik.Maps.Analysis.Common
           return RoutingModes.Linear;
         }
 
-        return RangeType == RangeTypes.Shortest ? RoutingModes.Shortest : RoutingModes.Fastest;
+        return RangeType == RangeTypes.Distance ? RoutingModes.Shortest : RoutingModes.Fastest;
       }
 
       set
@@ -226,12 +226,12 @@ namespace BriveVik.Maps.Analysis.Common
             NotifyEditInTransactionalModeRecommended();
             // RangeType is set before LineDisplayMode. Switching from Linear to Shortest thus
             // raises the RangeType change first, then the mode change.
-            RangeType = RangeTypes.Shortest;
+            RangeType = RangeTypes.Distance;
             LineDisplayMode = LineDisplayModes.Route;
             break;
           case RoutingModes.Fastest:
             NotifyEditInTransactionalModeRecommended();
-            RangeType = RangeTypes.Fastest;
+            RangeType = RangeTypes.Time;
             LineDisplayMode = LineDisplayModes.Route;
             break;
         }

@@ -239,16 +239,17 @@ namespace BriveVik.Maps.Analysis.Common
 			return sum;
 		}
 
-		/// <summary>Der aufsummierte Wert an einer Stelle.</summary>
-		public double CalcValueAt(HeatmapImageArgs args, IGeoCoordinate gc)
+		/// <summary>Der aufsummierte Wert an einer Stelle; useCache liest und fuellt den Zwischenspeicher.</summary>
+		public double CalcValueAt(HeatmapImageArgs args, IGeoCoordinate gc, bool useCache = true)
 		{
 			var pt = gc.ToPoint(args.ProjectionSettings);
-			var cached = m_kumulCache.GetValue(pt);
+			var cached = useCache ? m_kumulCache.GetValue(pt) : null;
 			if (cached.HasValue)
 				return cached.Value;
 			var points = args.Midpoints?.ToArray() ?? new SymbolInfo[0];
 			double v = CalcValueAt(args, pt, points);
-			m_kumulCache.StoreValue(pt, v);
+			if (useCache)
+				m_kumulCache.StoreValue(pt, v);
 			return v;
 		}
 

@@ -212,7 +212,7 @@ namespace BriveVik.Maps.Analysis.Common
 			return (float)GetSize(dodp);
 		}
 
-		protected Brush GetSymbolBrush(IDrawObjectDataProvider dodp)
+		protected virtual Brush GetSymbolBrush(IDrawObjectDataProvider dodp)
 		{
 			var wk = KlassifizierungFarbe?.Analyse(dodp.WertFarbe);
 			return wk?.farbe;

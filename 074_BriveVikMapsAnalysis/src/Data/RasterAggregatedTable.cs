@@ -95,7 +95,7 @@ namespace BriveVik.Maps.Analysis.Data
                 RasterColumns.AggregatedValue,
                 RasterColumns.AggregatedValue.ToString(),
                 ResultTables.ResultTables_Resources.Value,
-                Rasteranalyse.AggregationTypeConverter.DefaultType);
+                ((IFormatSetting)Rasteranalyse.AggregationTypeConverter).DefaultType);
             col.TypeConverter = Rasteranalyse.AggregationTypeConverter;
             Columns.Add(col);
 

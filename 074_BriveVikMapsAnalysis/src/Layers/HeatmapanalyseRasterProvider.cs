@@ -21,13 +21,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
+using RasterIfc = BriveVik.WindowlessComponents.Special.Predefined.Raster;
+
 namespace BriveVik.Maps.Analysis.Layers
 {
     /// <summary>
     /// Supplies heatmap tiles for a layer by splitting the covered area into a grid and rendering
     /// one image per cell, either synchronously or on a background task.
     /// </summary>
-    public class HeatmapanalyseRasterProvider : IGeographicRasterImageProvider, IHasDrawingFactory
+    public class HeatmapanalyseRasterProvider : IGeographicRasterImageProvider, RasterIfc.IGeographicRasterImageProvider, IHasDrawingFactory
     {
         #region Konstruktor und Private Member
 
@@ -268,6 +270,83 @@ namespace BriveVik.Maps.Analysis.Layers
         /// Small shared 10x10 bitmap used as the placeholder for pending or failed cells.
         /// </summary>
         private static BriveVik.Maps.Providers.OgcApi.Common.ITileSource s_bmpDummy = new DefaultTileSource(BriveVik.Drawing.Factories.Instance.CreateBitmap(10, 10), false);
+
+        #region Bilder für die Rasterebene (RasterLayer)
+
+        // Die Rasterebene fragt Bilder über Index und Bildecken ab: die Kacheln des abgedeckten
+        // Bereichs werden dafür bei BeginGetImages synchron berechnet.
+        private RectangleF m_rasterCoveredArea;
+        private List<TileResult> m_rasterTiles;
+        private EventHandler<RasterIfc.ImageAvailableEventArgs> m_newImageAvailable;
+
+        RectangleF RasterIfc.IGeographicRasterImageProvider.CoveredArea
+        {
+            get { return m_rasterCoveredArea; }
+            set { m_rasterCoveredArea = value; }
+        }
+
+        bool RasterIfc.IGeographicRasterImageProvider.AreAllImagesAvailable
+        {
+            get { return m_rasterTiles != null; }
+        }
+
+        int RasterIfc.IGeographicRasterImageProvider.ImageCount
+        {
+            get { return m_rasterTiles == null ? 0 : m_rasterTiles.Count; }
+        }
+
+        bool RasterIfc.IGeographicRasterImageProvider.IsImageAvailable(int n)
+        {
+            return m_rasterTiles != null && n >= 0 && n < m_rasterTiles.Count && m_rasterTiles[n].Tile != null;
+        }
+
+        /// <summary>
+        /// Das Bild der n-ten Kachel, die Ecken in Länge/Breite WGS84.
+        /// </summary>
+        IImage RasterIfc.IGeographicRasterImageProvider.GetImage(int n, out RasterIfc.ImageCorners ic)
+        {
+            ic = new RasterIfc.ImageCorners();
+            if (!((RasterIfc.IGeographicRasterImageProvider)this).IsImageAvailable(n))
+                return null;
+            IGeographicRasterImageTile tile = m_rasterTiles[n].Tile;
+            var corners = tile.ImageCorners.ToImageCornersLatLonWgs84();
+            ic.NorthWest = corners.NorthWest;
+            ic.NorthEast = corners.NorthEast;
+            ic.SouthWest = corners.SouthWest;
+            ic.SouthEast = corners.SouthEast;
+            return tile.TileSource?.ToImage(DrawingFactory);
+        }
+
+        void RasterIfc.IGeographicRasterImageProvider.BeginGetImages()
+        {
+            bool bAsync = AsyncImages;
+            AsyncImages = false;
+            try
+            {
+                var args = new GetTilesArgs(new GeoBounds(m_rasterCoveredArea, SpatialReference.LatLonWGS84), 0, null);
+                m_rasterTiles = GetTiles(args).ToList();
+            }
+            finally
+            {
+                AsyncImages = bAsync;
+            }
+        }
+
+        event EventHandler<RasterIfc.ImageAvailableEventArgs> RasterIfc.IGeographicRasterImageProvider.NewImageAvailable
+        {
+            add { m_newImageAvailable += value; }
+            remove { m_newImageAvailable -= value; }
+        }
+
+        void RasterIfc.IGeographicRasterImageProvider.BeginDrawImages()
+        {
+        }
+
+        void RasterIfc.IGeographicRasterImageProvider.EndDrawImages(Action<int> paintHandler)
+        {
+        }
+
+        #endregion
 
         public void BeginDrawTiles()
         {

@@ -226,7 +226,7 @@ namespace BriveVik.Maps.Analysis.Layers
             if (this.Mask != null)
             {
                 gsFormerClip = e.Graphics.SaveClip();
-                e.Graphics.IntersectClip(this.Mask.ToPolyPolygon());
+                PolygonClippingOps.IntersectClip(e.Graphics, this.Mask.ToPolyPolygon());
             }
 
             base.internalBeginDrawContent(e);
@@ -417,7 +417,7 @@ namespace BriveVik.Maps.Analysis.Layers
             {
                 try
                 {
-                    key = RasterLocation.FromString((string)key);
+                    key = BriveVik.Maps.Analysis.Common.Rasterizer.RasterLocation.FromString((string)key);
                 }
                 catch
                 {

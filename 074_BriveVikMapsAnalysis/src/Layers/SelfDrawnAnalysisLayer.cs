@@ -165,7 +165,7 @@ namespace BriveVik.Maps.Analysis.Layers
             {
                 return StylingContextHelper.GetEditStyleUnitSupport(
                     this,
-                    StylingContextHelper.EditStyleUnitSupportModes.PureSizes);
+                    StylingContextHelper.EditStyleUnitSupportModes.Use100ProzentMapOutputScale);
             }
             return base.InternalGetService(serviceType);
         }

@@ -575,7 +575,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents
                     var col = table.Columns[newColumn.Name];
                     if (newColumn != null)
                     {
-                        Column.CopySettings(col, newColumn);
+                        Column.CopySettings(col, newColumn, false);
                     }
                 }
             }

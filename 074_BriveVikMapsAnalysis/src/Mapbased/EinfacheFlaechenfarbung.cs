@@ -54,7 +54,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
       DataColumnNames.AddRange(new string[] { null });
 
       // Both aggregation modes are offered for relating data to areas.
-      AgrregationModes.AddRange(new AggregationMode[] { AggregationMode.Intersection, AggregationMode.Containment });
+      AgrregationModes.AddRange(new AggregationMode[] { AggregationMode.Sum, AggregationMode.Sum });
       Caption = TypeDescription;
     }
 

@@ -198,7 +198,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 yield return new DataColumnInfo {
                     AggregationColumnName = string.Format(CnstFmtDataColumnName, nTabCol),
                     InnerColumnName = DataColumnNames[nTabCol],
-                    GroupByMode = AgrregationModes[nTabCol + 1],
+                    GroupByMode = (GroupByMode)AgrregationModes[nTabCol + 1],
                     AllowNullDataColumnName = AllowNullDataColumnNames(nTabCol),
                 };
             }
@@ -662,7 +662,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 return new ObjectListTypeConverter(baseConverter);
             }
 
-            return FormatSettingsProvider.Current.GetDefaultFormatSetting(tAggregated);
+            return (TypeConverter)FormatSettingsProvider.Current.GetDefaultFormatSetting(tAggregated);
         }
 
         static bool CanUseInnerColumnTypeConverter(Column c) {
@@ -674,7 +674,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
             GroupByMode eGroupMode = aggCol.GroupByMode;
             if (eGroupMode == GroupByMode.Default)
                 return true;
-            IAggregationMode aggMode = AggregationModeProvider.GetAggregationModeObject(eGroupMode);
+            IAggregationMode aggMode = AggregationModeProvider.GetAggregationModeObject((AggregationMode)eGroupMode);
             Type tBase = aggCol.InnerColumn.DataType;
             // The inner converter fits only when a single value passes through unchanged and the
             // result type equals the inner type; for example summing integers to a larger type
@@ -1276,7 +1276,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 // aggregation mode cannot handle that column's type.
                 ti.IsInvalidAggregationMode = c == null || !ti.AggregationModeObject.CanUseFor(c.DataType);
                 if (ti.PropertyDescriptor != null) {
-                    ti.TypeConverter = AggregatedDataSource.GetAggregatedTypeConverter(mode, 
+                    ti.TypeConverter = AggregatedDataSource.GetAggregatedTypeConverter((GroupByMode)mode, 
                         ti.PropertyDescriptor.PropertyType,c.TypeConverter);
                 }
             }
@@ -1443,7 +1443,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 g.Transform = mGraphics;
                 // This changes the line alignment on the shared StringFormat passed in, not on a
                 // copy.
-                sf.LineAlignment = sf.LineAlignment.MirrorAlignment();
+                sf.LineAlignment = BriveVik.Common.Graphics.Transformation.Mirroring.MirrorAlignment(sf.LineAlignment);
             }
 
             // For a scale other than 1 the transform is copied before scaling, so the shared
@@ -1605,7 +1605,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
         IMutualTextualStyle m_labellingStyle;
         void InitLabelling() {
-            m_labellingStyle = new BasicTextualStyle2() { Unit = Units.Point, AllowUserEditUnit = BasicStyle.AllowUserEditUnits.Point};
+            m_labellingStyle = new BasicTextualStyle2() { Unit = Units.Point, AllowUserEditUnit = 1};
             AttachLabellingStyle();
         }
 

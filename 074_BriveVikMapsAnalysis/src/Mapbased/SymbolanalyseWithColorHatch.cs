@@ -16,7 +16,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		{
 			// Slot 1 always holds the filter mode; ReadXml below enforces this again for loaded
 			// settings.
-			AgrregationModes[1] = AggregationMode.AggregationFilter;
+			AgrregationModes[1] = AggregationMode.SeparatedList;
 		}
 
 		protected override bool InternalAllowNullDataColumnNames(int n)
@@ -33,7 +33,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		protected override System.Collections.IEnumerable GetCurrentDataForDynamicKlassifizierung(int finalColumnIndex)
 		{
-			if (AgrregationModes[finalColumnIndex] == AggregationMode.AggregationFilter)
+			if (AgrregationModes[finalColumnIndex] == AggregationMode.SeparatedList)
 			{
 				// In filter mode the raw column one slot earlier supplies the values; e.g. final
 				// index 1 reads DataColumnNames[0] from the base table.
@@ -55,9 +55,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			base.ReadXml(reader);
 			// Settings saved with another mode in slot 1 are forced back to the filter and logged
 			// as an automatic correction.
-			if (AgrregationModes[1] != AggregationMode.AggregationFilter)
+			if (AgrregationModes[1] != AggregationMode.SeparatedList)
 			{
-				AgrregationModes[1] = AggregationMode.AggregationFilter;
+				AgrregationModes[1] = AggregationMode.SeparatedList;
 				AddReadStatusInfoAutoCorrection(reader);
 			}
 		}

@@ -616,8 +616,8 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             if(currentAggMode.CanUseFor(oldColType)) {
                 settingsGridComboboxItemAggMode.PropertyValue = currentAggMode;
             }
-            else if(AggregationMode.Definition.CanUseFor(oldColType)) {
-                settingsGridComboboxItemAggMode.PropertyValue = AggregationMode.Definition;
+            else if(AggregationMode.First.CanUseFor(oldColType)) {
+                settingsGridComboboxItemAggMode.PropertyValue = AggregationMode.First;
             }
             else {
                 settingsGridComboboxItemAggMode.PropertyValue = AggregationMode.None;

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using BriveVik.Common.Controls.Textfields;
 using BriveVik.Data.Aggregation;
 using BriveVik.Common.Controls.Boxes;
+using BriveVik.Drawing.Winforms;
 using BriveVik.Data.Matching.Tags;
 
 namespace BriveVik.Maps.Analysis.PropertyPages
@@ -264,7 +265,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 					{
 						// With no previous mode, take the first of Alle or Roh in enum order that
 						// can be used for this column type.
-						if (mode == AggregationMode.Alle || mode == AggregationMode.Roh)
+						if (mode == AggregationMode.Sum || mode == AggregationMode.First)
 						{
 							aggregationMode = am;
 						}
@@ -282,7 +283,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			}
 		}
 
-		private void cbSpalte_ImageRequested(object sender, object item, Size preferredSize, out Image image)
+		private void cbSpalte_ImageRequested(object sender, object item, BriveVik.Drawing.Size preferredSize, out BriveVik.Drawing.IImage image)
 		{
 			DataColumn dataColumn = item as DataColumn;
 			image = null;
@@ -293,11 +294,11 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 
 			if (dataColumn.DataType == typeof(string))
 			{
-				image = Properties.Resources.Alphabetisch;
+				image = Properties.Resources.Alphabetisch.FromGDI();
 			}
 			else
 			{
-				image = Properties.Resources.Numerisch;
+				image = Properties.Resources.Numerisch.FromGDI();
 			}
 		}
 

@@ -591,7 +591,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             return string.Empty;
         }
 
-        [LtNestedObject(typeof(ShowNestedPropertyAlwaysAttribute))]
+        [LtNestedObject(new Type[] { typeof(ShowNestedPropertyAlwaysAttribute) })]
         public override WindowlessComponent AnalyseLayer
         {
             get
@@ -1769,7 +1769,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         {
             BasicTextualStyle2 bts = new BasicTextualStyle2();
             bts.Unit = Units.Pixel;
-            bts.AllowUserEditUnit = false;
+            bts.AllowUserEditUnit = 0;
             m_labellingStyle = bts;
 
 

@@ -243,6 +243,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
         {
             CombineAspects = 0,
             SeparateAspects,
+            // Flächenebenen nicht in Teilebenen (Aspekte) aufgeteilt hinzufügen.
+            NoFlatLayersAdd = CombineAspects,
         }
 
         /// <summary>

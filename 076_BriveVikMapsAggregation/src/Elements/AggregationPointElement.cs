@@ -3,6 +3,7 @@ using BriveVik.Common.PropertyGrid;
 
 namespace BriveVik.Maps.Aggregation.Elements
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -1602,7 +1602,7 @@ namespace BriveVik.Maps.Aggregation.References
                 return true;
 
             // The index check does not throw when the index is missing.
-            m_bFromValuesAreUnique = DataSource.AreCurrentValuesUnique(FromColumnDescriptor, typeof(LTKeyComparerIndex), throwOnMissingIndex: false);
+            m_bFromValuesAreUnique = DataSource.AreCurrentValuesUnique(FromColumnDescriptor, typeof(LTKeyComparerIndex), false);
             m_bFromValuesAreUniqueValid = true;
 
             return m_bFromValuesAreUnique;

@@ -61,6 +61,11 @@ namespace BriveVik.Data.Matching {
         private bool m_bQuickTest = false;
         private Type m_typKeyCompare;
 
+		/// <summary>
+		/// Whether matches may be calculated on several threads; set from the global settings.
+		/// </summary>
+		public static bool AllowParallelCalculation { get; set; } = true;
+
 		#region Konstruktor
 		public MatchStatistik() {
 			InitializeComponent();

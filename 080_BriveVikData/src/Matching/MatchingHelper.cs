@@ -58,6 +58,22 @@ namespace BriveVik.Data.Matching
 			return CalcBestColumn(sourceTable, targetTable, null, items, resultImages, resultImageSize, matchStatistikInstance);
 		}
 
+		/// <summary>
+		/// As above, with the images and size in the program's own drawing types.
+		/// </summary>
+		public static Int32 CalcBestColumn(Object sourceTable, Object targetTable, List<String> items, Dictionary<String, BriveVik.Drawing.IImage> resultImages, BriveVik.Drawing.Size resultImageSize, MatchStatistik matchStatistikInstance)
+		{
+			Dictionary<String, Image> gdiImages = resultImages == null ? null : new Dictionary<String, Image>();
+			Int32 result = CalcBestColumn(sourceTable, targetTable, null, items, gdiImages, new Size(resultImageSize.Width, resultImageSize.Height), matchStatistikInstance);
+			if (resultImages != null)
+			{
+				resultImages.Clear();
+				foreach (KeyValuePair<String, Image> kv in gdiImages)
+					resultImages[kv.Key] = kv.Value == null ? null : BriveVik.Drawing.Winforms.Extensions.FromGDI(kv.Value);
+			}
+			return result;
+		}
+
 		public static Int32 CalcBestColumn(Object sourceTable, Object targetTable, String targetColumnName, List<String> items, Dictionary<String, Image> resultImages, Size resultImageSize, MatchStatistik matchStatistikInstance)
 		{
 			if (resultImages != null)
@@ -218,6 +234,58 @@ namespace BriveVik.Data.Matching
 		/// </summary>
 		/// <param name="dt">Tabelle, die untersucht werden soll.</param>
 		/// <param name="latLonArea">latLonArea</param>
+		/// <summary>
+		/// Ermittelt die Lat/Lon-Spalten einer Datenquelle: je Spalte wird bis zu etwa 100 Zeilen
+		/// lang gezählt, wie viele Werte im Breiten- bzw. Längenbereich von latLonArea liegen; die
+		/// Spalte mit dem größten Anteil gewinnt. Ohne Treffer bleibt der Name null.
+		/// </summary>
+		/// <param name="numericOnly">Textspalten werden nicht untersucht.</param>
+		public static void GetPredefLatLonCols(BriveVik.Data.Common.IDataSource ds, BriveVik.Drawing.RectangleF latLonArea, bool numericOnly, out string latCol, out string lonCol)
+		{
+			latCol = null;
+			lonCol = null;
+			if (ds == null || latLonArea.IsEmpty)
+				return;
+			System.Collections.IList rows = ds.ToIList();
+			PropertyDescriptorCollection pds = ListHelper.GetListColumns(ds);
+			if (rows == null || pds == null || rows.Count == 0)
+				return;
+
+			int step = Math.Max(1, rows.Count / 100);
+			float bestLat = 0, bestLon = 0;
+			foreach (PropertyDescriptor pd in pds)
+			{
+				Type t = pd.PropertyType;
+				if (t == typeof(string) ? numericOnly : !(t == typeof(Object) || LTComponentHelper.MatchType(t, typeof(IConvertible))))
+					continue;
+
+				int count = 0, inLat = 0, inLon = 0;
+				for (int i = 0; i < rows.Count; i += step)
+				{
+					object o = pd.GetValue(rows[i]);
+					double d;
+					if (o == null || o is DBNull || !Double.TryParse(Convert.ToString(o, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+						continue;
+					count++;
+					if (d >= latLonArea.Top && d <= latLonArea.Bottom) inLat++;
+					if (d >= latLonArea.Left && d <= latLonArea.Right) inLon++;
+				}
+				if (count == 0)
+					continue;
+				float quoteLat = (float)inLat / count, quoteLon = (float)inLon / count;
+				if (quoteLat > bestLat)
+				{
+					bestLat = quoteLat;
+					latCol = pd.Name;
+				}
+				if (quoteLon > bestLon)
+				{
+					bestLon = quoteLon;
+					lonCol = pd.Name;
+				}
+			}
+		}
+
 		public static void GetPredefLatLonCols(IDataTable dt, RectangleF latLonArea, out DataColumn dcLat, out DataColumn dcLon)
 		{
 			Single currentQuoteLat = 0.0f, currentQuoteLon = 0.0f;
@@ -250,6 +318,38 @@ namespace BriveVik.Data.Matching
 					dcLon = dc;
 				}
 			}
+		}
+			/// <summary>
+		/// Image of a column for the match lists: the match result (traffic light) on the left,
+		/// the icon of the column's data type beside it. Drawing errors leave the image partly blank.
+		/// </summary>
+		public static BriveVik.Drawing.IImage GetAmpelMitSpalteImage(BriveVik.Drawing.Size preferredSize, Type dataType, BriveVik.Drawing.IImage imgMatch, BriveVik.Drawing.Color backgroundColor)
+		{
+			var factory = BriveVik.Drawing.Winforms.WinformsFactory.Default;
+			var resultBitmap = factory.CreateBitmap(preferredSize.Width, preferredSize.Height);
+			// A null type is drawn with the string column icon.
+			if (dataType == null)
+				dataType = typeof(string);
+			try
+			{
+				BriveVik.Drawing.Size imgSize = new BriveVik.Drawing.Size(preferredSize.Width / 2, preferredSize.Height);
+				BriveVik.Common.Graphics.IconProviderArgs args = new BriveVik.Common.Graphics.IconProviderArgs(imgSize, backgroundColor, factory);
+				BriveVik.Drawing.IImage imgSpalte = dataType.ColumnTypeImage(args, true);
+
+				BriveVik.Drawing.IGraphics g = factory.CreateGraphics(resultBitmap);
+				g.InterpolationMode = BriveVik.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+				// The match image takes 8/34 of the width, the column icon starts right after it.
+				int imgMatchWidth = (preferredSize.Width * 8) / 34;
+				if (imgMatch != null)
+					BriveVik.Drawing.IGraphicsExtensions.DrawImage(g, imgMatch, new BriveVik.Drawing.Rectangle(BriveVik.Drawing.Point.Empty, new BriveVik.Drawing.Size(imgMatchWidth, preferredSize.Height)));
+				if (imgSpalte != null)
+					BriveVik.Drawing.IGraphicsExtensions.DrawImage(g, imgSpalte, new BriveVik.Drawing.Point(imgMatchWidth, 0));
+				g.Dispose();
+			}
+			catch
+			{
+			}
+			return resultBitmap;
 		}
 	}
 }

@@ -95,6 +95,24 @@ namespace BriveVik.Data.AbstractTables.JoinedTable
 			return c < m_AggregationModes.Count ? m_AggregationModes[c] : AggregationMode.First;
 		}
 
+		/// <summary>
+		/// Called for every column of the table when the columns are built: the table, the new
+		/// column and the source column it comes from (e.g. to set the new column's format).
+		/// </summary>
+		public static Action<AggregatedTable, DataColumn, DataColumn> AfterCreateColumn { get; set; }
+
+		/// <summary>
+		/// The aggregation mode of the column with this ordinal; the key column is taken as is
+		/// (First).
+		/// </summary>
+		public AggregationMode GetAggregationMode(int ordinal)
+		{
+			DataColumn sc = m_Source.Columns[ordinal];
+			if (sc.ColumnName == m_KeyColumnName)
+				return AggregationMode.First;
+			return GetMode(ordinal);
+		}
+
 		public override string TableName
 		{
 			get { return m_Source.TableName; }
@@ -122,6 +140,13 @@ namespace BriveVik.Data.AbstractTables.JoinedTable
 						t.Columns.Add(sc.ColumnName, type);
 					}
 					m_Columns = t.Columns;
+					var afterCreateColumn = AfterCreateColumn;
+					if (afterCreateColumn != null)
+					{
+						foreach (DataColumn dc in m_Columns)
+							afterCreateColumn(this, dc, m_Source.Columns[dc.Ordinal]);
+					}
+
 				}
 				return m_Columns;
 			}

@@ -70,6 +70,8 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         ChangeWidthHeight = Sizeable,
         RTFSizeModes = Sizeable,
         Maximize = Sizeable,
+        SizingBox = Sizeable,
+
         /// <summary>
         /// Line components get their end-point handles in this mode.
         /// </summary>
@@ -79,6 +81,13 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         KeepRatio = KeepAspectRatio,
         Normal = KeepAspectRatio,
         RestrictNonUniform = KeepAspectRatio,
-        AutoSizeMinimum = AutoIsotrop
+        AutoSizeMinimum = AutoIsotrop,
+        NoChange = Fixed,
+        Auto = AutoIsotrop,
+        AutoSize = AutoIsotrop,
+        UseAvailableSpace = Sizeable,
+        FixedSizeExpandable = Sizeable,
+        IsFixed = Fixed,
+        IsUserSizeable = Sizeable
     }
 }

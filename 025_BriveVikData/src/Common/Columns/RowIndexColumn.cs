@@ -20,6 +20,14 @@ namespace BriveVik.Data.Common.Columns
 			Hidden = true;
 		}
 
+		/// <summary>
+		/// Added to the internal row index to give the shown value.
+		/// </summary>
+		protected virtual int GetIncrement()
+		{
+			return 0;
+		}
+
 		protected override CalculatedColumnPropertyDescriptor CreateCalculatedColumnPropertyDescriptor()
 		{
 			return new RowIndexColumnPropertyDescriptor(this);
@@ -35,14 +43,15 @@ namespace BriveVik.Data.Common.Columns
 			protected override object GetCalculatedValue(object row)
 			{
 				var dataSourceRow = row as DataSourceRowBase;
+				int increment = ((RowIndexColumn)Column).GetIncrement();
 				if (dataSourceRow != null)
-					return dataSourceRow.InternalRowIndex;
+					return dataSourceRow.InternalRowIndex + increment;
 				var ds = Column.DataSource as DataSourceBase;
 				if (ds != null)
 				{
 					int index = ds.IndexOf(row);
 					if (index >= 0)
-						return index;
+						return index + increment;
 				}
 				return DBNull.Value;
 			}

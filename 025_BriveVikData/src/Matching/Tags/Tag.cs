@@ -226,6 +226,10 @@ namespace BriveVik.Data.Matching.Tags
 		/// <summary>
 		/// A null collection gives an empty list; every tag gets the same requirement value.
 		/// </summary>
+		public static List<Tag> TagsFromDataColumnCollection(IEnumerable<DataColumn> cols)
+		{
+			return TagsFromDataColumnCollection(cols,Tag.TriBool.False);
+		}
 		public static List<Tag> TagsFromDataColumnCollection(IEnumerable<DataColumn> cols,TriBool aggModeRequired)
 		{
 			List<Tag> ret = new List<Tag>();

@@ -27,6 +27,14 @@ namespace BriveVik.WinApi
 			PIDL = 0x00000008,
 			ICON = 0x00000100,
 		}
+
+		/// <summary>
+		/// The target of a shell link (.lnk); any other path is returned as it is.
+		/// </summary>
+		public static string ResolveShortcut(string path)
+		{
+			return BriveVik.GDI.Interop.FileShortcut.Resolve(path);
+		}
 	}
 
 	/// <summary>

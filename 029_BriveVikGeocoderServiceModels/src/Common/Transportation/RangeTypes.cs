@@ -8,6 +8,10 @@ namespace BriveVik.GeocoderService.Models.Common.Transportation
     [DataContract]
     public enum RangeTypes
     {
-        [EnumMember]Distance, [EnumMember]Time, [EnumMember]Consumption
+        [EnumMember]Distance, [EnumMember]Time, [EnumMember]Consumption,
+        /// <summary>
+        /// Cost ranges; no distance unit is mapped to them.
+        /// </summary>
+        [EnumMember]Cost
     }
 }

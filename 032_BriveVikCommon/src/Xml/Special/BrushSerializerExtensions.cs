@@ -5,7 +5,7 @@ namespace BriveVik.Common.Xml.Special
 {
     public static class BrushSerializerExtensions
     {
-        public static string BrushToStringRepresentation(Brush brush)
+        public static string BrushToStringRepresentation(this Brush brush)
         {
             var writeHelper = new XmlStringWriterHelper("brush");
             var xml = writeHelper.PrepareWrite();
@@ -16,7 +16,7 @@ namespace BriveVik.Common.Xml.Special
             return xmlDocument;
         }
 
-        public static Brush? StringRepresentationToBrush(string? s)
+        public static Brush? StringRepresentationToBrush(this string? s)
         {
             // Null or empty text gives no brush.
             if (string.IsNullOrEmpty(s))

@@ -10,7 +10,7 @@ namespace BriveVik.Common.Xml.Special
         /// Writes the pen under the element name "default_pen" inside a "pen" root;
         /// StringRepresentationToPen reads that same name, so both names must change together.
         /// </summary>
-        public static string PenToStringRepresentation(Pen p)
+        public static string PenToStringRepresentation(this Pen p)
         {
             XmlStringWriterHelper hlp = new XmlStringWriterHelper("pen");
             var r = hlp.PrepareWrite();

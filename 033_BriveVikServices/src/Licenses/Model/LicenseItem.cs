@@ -62,6 +62,14 @@ namespace BriveVik.Services.Licenses.Model
             get { return Count > 0 && !IsExpired; }
         }
 
+        /// <summary>
+        /// Whether the item has expired (its ValidUntil lies before today).
+        /// </summary>
+        public bool IsTimedOut
+        {
+            get { return IsExpired; }
+        }
+
         private bool IsExpired
         {
             get { return ValidUntil.HasValue && ValidUntil.Value.Date < DateTime.Today; }

@@ -26,11 +26,21 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
         public EditCtrlCommand(EditCtrl editCtrl)
         {
             EditCtrl = editCtrl;
+            Name = CommandName;
         }
 
         public EditCtrlCommand(IContainer container)
             : base(container)
         {
+            Name = CommandName;
+        }
+
+        /// <summary>
+        /// Name of the command; an editor adds a command only once per name.
+        /// </summary>
+        protected virtual string CommandName
+        {
+            get { return GetType().ToString(); }
         }
 
         protected override void Dispose(bool disposing)

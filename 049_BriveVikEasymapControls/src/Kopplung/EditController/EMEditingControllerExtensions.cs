@@ -33,11 +33,12 @@ namespace BriveVik.Easymap.Controls.Kopplung.EditController
 			IGeoBounds result = null;
 			foreach (var m in editingController.GetMaps())
 			{
+				IGeoBounds covered = new GeoBounds(m.CoveredGeographicArea, BriveVik.Projection.SpatialReference.LatLonWGS84);
 				// The first map seeds the result, because there is nothing to union it with yet.
 				if (result == null)
-					result = m.CoveredGeographicArea;
+					result = covered;
 				else
-					result = CoordinateOperations.Union(result, m.CoveredGeographicArea);
+					result = CoordinateOperations.Union(result, covered);
 			}
 			return result;
 		}

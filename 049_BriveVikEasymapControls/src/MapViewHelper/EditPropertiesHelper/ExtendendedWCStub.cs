@@ -64,12 +64,12 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.EditPropertiesHelper
 
 		public string ObjectDescription
 		{
-			get { return m_wc.ObjectDescription; }
+			get { return ((IEditingMetaDescription)m_wc).ObjectDescription; }
 		}
 
 		public string EditHints
 		{
-			get { return m_wc.EditHints; }
+			get { return ((IEditingMetaDescription)m_wc).EditHints; }
 		} 
 		#endregion
 		

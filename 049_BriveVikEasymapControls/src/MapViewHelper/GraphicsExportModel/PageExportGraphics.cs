@@ -90,6 +90,14 @@ public class PageExportGraphics : WizardPage
 		m_ImageFormats = null;
 	}
 
+	/// <summary>
+	/// Invalid parameters block the Next button.
+	/// </summary>
+	private bool InError {
+		get { return !CanNext; }
+		set { CanNext = !value; }
+	}
+
 	private void CheckAllowNext() {
 		InError = ImageHeight <= 0 || ImageWidth <= 0;
 		errorProviderInvalidParams.SetError( textBoxPixWidth, ImageWidth > 0?null:localizedTextBreiteMussGroesser0Sein.UnescapedValue );

@@ -4,6 +4,8 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.DragDropHelper;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Winforms;
 using BriveVik.Export.ImageFormats;
 using BriveVik.WindowlessComponents;
 

@@ -180,7 +180,7 @@ public class CommandDefineFreeShape : XamlCommand
                 // This undoes the signature scale around the shape's centre. For example, an
                 // adaption of 2 shrinks the polygon to half size, so it renders at the drawn size
                 // once the scale is applied again.
-                var mitMatrix = mit.BoundingBox.GetCenter().GetScaleMatrix(1.0f / scaleAdaption);
+                var mitMatrix = BriveVik.Common.Graphics.Transformation.Scaling.GetScaleMatrix(mit.BoundingBox.GetCenter(), 1.0f / scaleAdaption);
 
                 mit = mit.Transform(mitMatrix);
             }

@@ -69,7 +69,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors
                 {
                     // Any failure while reading the printer settings is ignored, so the page still
                     // opens without physical printer settings.
-                    MapView containerMapView = wc.Control.Parent as MapView;
+                    MapView containerMapView = (wc.Control as System.Windows.Forms.Control)?.Parent as MapView;
                     if (containerMapView != null)
                     {
                         pageSettings.PhysicalPrinterSettings = containerMapView.CurrentPrintDocument.PrinterSettings;

@@ -9,7 +9,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.Strings;
 using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Imaging;
-using BriveVik.WindowlessComponents.Special.Predefined.DrawButtons;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilders;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.UI;

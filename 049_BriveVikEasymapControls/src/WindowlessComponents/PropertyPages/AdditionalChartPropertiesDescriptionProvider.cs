@@ -40,7 +40,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// this implementation always returns an LtPropertySpecTypeDescriptor, 
         /// no matter if a XML description for the give type exists
         /// </summary>
-        protected class AdditionalChartPropertiesTypeDescriptor : LtPropertySpecTypeDescriptionProvider.LtPropertySpecTypeDescriptor
+        protected class AdditionalChartPropertiesTypeDescriptor : LtPropertySpecTypeDescriptor
         {
             /// <summary>
             /// ctor

@@ -87,7 +87,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         /// </summary>
         private IPolygonToWktTranslation GetPolygonToWktTranslation()
         {
-            return m_wc.GetService<IPolygonToWktTranslation>();
+            return m_wc.GetService(typeof(IPolygonToWktTranslation)) as IPolygonToWktTranslation;
         }
 
         /// <summary>

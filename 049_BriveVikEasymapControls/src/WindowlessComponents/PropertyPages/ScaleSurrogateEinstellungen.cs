@@ -192,7 +192,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
             // Shown as a whole number even when total width divided by sector width is not exact.
             get 
             {
-                return (float) Math.Round (Scale.SectorCount);
+                return (float) Math.Round ((double)Scale.SectorCount);
             }
             set 
             {
@@ -203,7 +203,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
                 // sector width changes. For example 4 to 5 sectors at width 1000 gives 250 / 1.25
                 // = 200.
                 float newSectorCount = (float) Math.Round (value);
-                float proportion = newSectorCount / (float) Math.Round (Scale.SectorCount);
+                float proportion = newSectorCount / (float) Math.Round ((double)Scale.SectorCount);
                 Scale.SectorRange = (float) Math.Round (Scale.SectorRange / proportion, 4);
 			}
 		}

@@ -22,7 +22,7 @@ using BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Projection;
 using BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.GenericDarstellung;
-using WindowlessComponents_Resources = BriveVik.WindowlessComponents.Resources;
+using WindowlessComponents_Resources = BriveVik.Easymap.Controls.WindowlessComponents.WindowlessComponents_Resources;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster;
 using BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands;
@@ -32,7 +32,7 @@ using static BriveVik.WindowlessComponents.Special.Predefined.Raster.RasterLayer
 namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 {
 	using ZoomlevelConverter = BriveVik.WindowlessComponents.Special.Predefined.Raster.ZoomlevelConverter;
-	using PredefinedWmtsService = BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRasterSystems.PredefinedWmtsService;
+	using PredefinedWmtsService = BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems.PredefinedWmtsService;
 	using Keys = System.Windows.Forms.Keys;
 	using LocalizedResources = BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages;
 	[DefaultResourceClass(typeof(LocalizedResources.PropertyPages_Resources))]

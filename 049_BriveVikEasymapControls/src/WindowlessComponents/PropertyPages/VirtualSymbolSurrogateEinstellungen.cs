@@ -122,7 +122,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 		public override int ShowBezeichnung => 0;
 
 		/// <summary>
-		/// Condition member for the individual-change rows. It returns a GlobalVisibility value as
+		/// Condition member for the individual-change rows. It returns a PropertyStates value as
 		/// int, not a bool.
 		/// </summary>
 		public int AllowIndividualChanges
@@ -130,8 +130,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 			get
 			{
 				if (!m_vs.AllowIndividualChanges)
-					return (int)GlobalVisibility.NotVisible;
-				return (int)GlobalVisibility.AlwaysVisible;
+					return (int)BriveVik.Common.PropertyGrid.LTPropertyAttribute.PropertyStates.Hide;
+				return (int)BriveVik.Common.PropertyGrid.LTPropertyAttribute.PropertyStates.Show;
 			}
 		}
 

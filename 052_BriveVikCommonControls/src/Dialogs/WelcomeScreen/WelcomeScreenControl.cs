@@ -65,6 +65,18 @@ namespace BriveVik.Common.Controls.Dialogs.WelcomeScreen
 			CenterPanel();
 		}
 
+		/// <summary>
+		/// Called by the hosting form when its title bar changes; the groups are centred again
+		/// and repainted.
+		/// </summary>
+		public void OnTitleBarChanged(EventArgs e)
+		{
+			if (!m_Built)
+				return;
+			CenterPanel();
+			Invalidate(true);
+		}
+
 		private void CenterPanel()
 		{
 			Size size = m_PanelCenter.Size;

@@ -15,6 +15,11 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
             /// On Windows the owner's window receives the dialog's idle message, and the dialog's
             /// file list is switched to the view once; elsewhere the dialog opens as it is.
             /// </summary>
+            public static DialogResult ShowDialog(OpenFileDialog dlg, IWin32Window owner)
+            {
+                return ShowDialog(dlg, owner, DialogViewTypes.Default);
+            }
+
             public static DialogResult ShowDialog(OpenFileDialog dlg, IWin32Window owner, DialogViewTypes viewType)
             {
                 if (viewType == DialogViewTypes.Default || viewType == DialogViewTypes.Lightbox
@@ -32,6 +37,45 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
                 finally
                 {
                     listener.ReleaseHandle();
+                }
+            }
+
+            /// <summary>
+            /// The same with the view flags of FileDialogExtender: the owner's messages go to an
+            /// extender that switches the dialog's view on Windows.
+            /// </summary>
+            public static DialogResult ShowDialog(OpenFileDialog dlg, IWin32Window owner, FileDialogExtender.DialogViewTypes viewType)
+            {
+                if (owner == null || Environment.OSVersion.Platform != PlatformID.Win32NT)
+                {
+                    return dlg.ShowDialog(owner);
+                }
+
+                var listener = new ExtenderListener(new FileDialogExtender { Enabled = true, DialogViewType = viewType });
+                listener.AssignHandle(owner.Handle);
+                try
+                {
+                    return dlg.ShowDialog(owner);
+                }
+                finally
+                {
+                    listener.ReleaseHandle();
+                }
+            }
+
+            private sealed class ExtenderListener : NativeWindow
+            {
+                private readonly FileDialogExtender m_extender;
+
+                public ExtenderListener(FileDialogExtender extender)
+                {
+                    m_extender = extender;
+                }
+
+                protected override void WndProc(ref Message m)
+                {
+                    base.WndProc(ref m);
+                    m_extender.WndProc(ref m);
                 }
             }
 

@@ -61,6 +61,26 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			set { m_image = value; }
 		}
 
+		/// <summary>
+		/// List the picker offers; the program-wide list when not set.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public TransparentImageMruList MruList { get; set; }
+
+		/// <summary>
+		/// Compares the current image with the list entries to mark the selected one; Equals when
+		/// not set.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public System.Collections.Generic.IEqualityComparer<TransparentImage> EqualityComparer { get; set; }
+
+		private TransparentImageMruList CurrentMruList
+		{
+			get { return MruList ?? TransparentImageMruList.Instance; }
+		}
+
 		public event EventHandler ImageSelected;
 
 		protected override void OnHandleCreated(EventArgs e)
@@ -71,7 +91,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 
 		public override D.Size GetPreferredSize(D.Size proposedSize)
 		{
-			int count = Math.Max(1, TransparentImageMruList.Instance.Count);
+			int count = Math.Max(1, CurrentMruList.Count);
 			int perRow = 6;
 			int rows = Math.Min(4, (count + perRow - 1) / perRow);
 			int width = perRow * (ThumbSize + 12) + SystemInformation.VerticalScrollBarWidth;
@@ -86,7 +106,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			{
 				listView.Items.Clear();
 				imageList.Images.Clear();
-				var mru = TransparentImageMruList.Instance;
+				var mru = CurrentMruList;
 				for (int i = 0; i < mru.Count; i++)
 				{
 					var ti = mru[i];
@@ -94,7 +114,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 					var item = new ListViewItem(string.Empty, imageList.Images.Count - 1);
 					item.Tag = ti;
 					item.ToolTipText = ti.LocalizedDescription ?? System.IO.Path.GetFileNameWithoutExtension(ti.FileName ?? string.Empty);
-					if (m_image != null && m_image.Equals(ti))
+					if (m_image != null && (EqualityComparer != null ? EqualityComparer.Equals(m_image, ti) : m_image.Equals(ti)))
 						item.Selected = true;
 					listView.Items.Add(item);
 				}

@@ -21,6 +21,10 @@ namespace BriveVik.OGRWrapper
             {
                 return s_gdalCsvPath;
             }
+            set
+            {
+                s_gdalCsvPath = value;
+            }
         }
 
         private static String s_gdalCsvPath = null;

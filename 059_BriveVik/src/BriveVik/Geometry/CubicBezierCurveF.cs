@@ -44,5 +44,23 @@ namespace BriveVik.Geometry
             double dx = ((double)pt2.X - pt1.X);
             return (float)(System.Math.Atan2(dy, dx) * 180 / System.Math.PI);
          }
+
+          /// <summary>
+          /// Liegt pt naeher als fToleranz an der Kurve? The curve is followed as nSegments straight
+          /// pieces.
+          /// </summary>
+          public static bool HitTest(PointF[] ptsBezier, PointF pt, float fToleranz, int nSegments)
+          {
+            if (nSegments < 1) nSegments = 1;
+            PointF ptPrev = GetPoint(ptsBezier, 0f);
+            for (int i = 1; i <= nSegments; i++)
+            {
+              PointF ptNext = GetPoint(ptsBezier, (float)i / nSegments);
+              if (new LineF(ptPrev, ptNext).PointNearLine(pt, fToleranz))
+                return true;
+              ptPrev = ptNext;
+            }
+            return false;
+          }
     }
 }

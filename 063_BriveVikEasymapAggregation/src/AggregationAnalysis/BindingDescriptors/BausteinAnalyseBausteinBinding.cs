@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Aggregation.Calculations;

@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.CommandSupport;
 using BriveVik.WindowlessComponents.Special.Predefined;

@@ -250,7 +250,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands
                 ProjectionSettings = SpatialReference
             };
 
-            if (districts.Shape is null || districts.Shape.IsRectangle())
+            if (districts.Shape is null || BriveVik.Geometry.PolyPolygonFExtensions.IsRectangle(districts.Shape))
                 return true;
 
             BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands.BegrenzungFestlegen.Helper helper = new(Document);

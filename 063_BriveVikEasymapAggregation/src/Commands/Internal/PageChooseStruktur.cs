@@ -237,7 +237,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
                 var bmp = tn.TreeView.ImageList.Images[tn.ImageIndex] as System.Drawing.Bitmap;
                 if (bmp != null)
                 {
-                    bmp = bmp.FromGDI().ToGreyscaleBitmap(WinformsFactory.Default).ToGDI();
+                    bmp = BriveVik.Common.Graphics.BitmapHelper.BitmapHelper.ToGreyscaleBitmap(bmp.FromGDI(), WinformsFactory.Default).ToGDI();
                     tn.TreeView.ImageList.Images.Add(bmp);
                     tn.ImageIndex = tn.TreeView.ImageList.Images.Count - 1;
                     tn.SelectedImageIndex = tn.ImageIndex;

@@ -90,7 +90,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             var ds = doc.FindNamedObject(dsName);
             if (ds == null) return false;
 
-            var functions = doc.RunningObjectTable.GetDependencyTree(ds);
+            var functions = doc.RunningObjectTable.GetDependencyTree(ds, null);
 
             foreach (var functor in functions)
             {

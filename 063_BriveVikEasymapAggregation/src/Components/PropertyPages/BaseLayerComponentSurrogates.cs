@@ -185,7 +185,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
                     return string.Empty;
                 }
 
-                var desc = UITypeDescriptor.StructuralUIDescriptor.Default;
+                var desc = BriveVik.Maps.Aggregation.UI.UITypeDescriptor.StructuralUIDescriptor.Default;
                 var caption = desc.GetTypeDescription(GeographicLayerSurrogateAllgemein.LogicalLayer, null, default(Drawing.Size), false);
                 if (caption == null)
                 {
@@ -194,7 +194,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 
                 // Clearing the skip hint makes FullCaption include every category of the layer
                 // description.
-                caption.SkipCategoriesHint = TypeDescriptionCategoryFlags.None;
+                caption.SkipCategoriesHint = 0;
                 return caption.FullCaption;
             }
         }

@@ -99,7 +99,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
         [LTPropertyRes("Bausteinebene", Order = 10)]
         public override string BaseTable
         {
-            get { TypeDescription desc = UITypeDescriptor.StructuralUIDescriptor.Default.GetTypeDescription(m_struktur.BaseLayer, null, default(BriveVik.Drawing.Size), false);
+            get { TypeDescription desc = BriveVik.Maps.Aggregation.UI.UITypeDescriptor.StructuralUIDescriptor.Default.GetTypeDescription(m_struktur.BaseLayer, null, default(BriveVik.Drawing.Size), false);
                 return desc.Caption;
             }
         }
@@ -402,7 +402,7 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
 
         [CategoryRes(typeof(PropertyPages_Resources), "Struktur", Order = 4)]
         [LTPropertyRes("Distriktebene", Order = 10)]
-        public override string BaseTable { get { TypeDescription desc = UITypeDescriptor.StructuralUIDescriptor.Default.GetTypeDescription(m_struktur.BaseLayer, null, default(BriveVik.Drawing.Size), false);
+        public override string BaseTable { get { TypeDescription desc = BriveVik.Maps.Aggregation.UI.UITypeDescriptor.StructuralUIDescriptor.Default.GetTypeDescription(m_struktur.BaseLayer, null, default(BriveVik.Drawing.Size), false);
                 return desc.Caption;
             }
         }

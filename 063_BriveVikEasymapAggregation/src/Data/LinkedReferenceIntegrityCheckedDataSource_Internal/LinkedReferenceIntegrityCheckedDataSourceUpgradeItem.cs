@@ -134,7 +134,7 @@ namespace BriveVik.Easymap.Aggregation.Data.LinkedReferenceIntegrityCheckedDataS
 							
 							bindingManager.InsertBindings(ast);
 
-							List<ILTComponent> idsDependencies = doc.RunningObjectTable.GetDependencyTree(idds);
+							List<ILTComponent> idsDependencies = doc.RunningObjectTable.GetDependencyTree(idds, null);
 							// More than two entries in the dependency tree means other components
 							// still depend on the old source, so deletion would break them and the
 							// upgrade aborts.

@@ -69,7 +69,7 @@ namespace BriveVik.Easymap.Aggregation.Data.LinkedReferenceIntegrityCheckedDataS
             var tr = BaseKeys;
 
             if (Distinct)
-                tr = tr.Distinct(new LTGeneralKeyComparer());
+                tr = tr.Distinct((System.Collections.Generic.IEqualityComparer<object>)new LTGeneralKeyComparer());
             return new ListBoundTypedList(tr);
         }
         public override object GetDataSource()

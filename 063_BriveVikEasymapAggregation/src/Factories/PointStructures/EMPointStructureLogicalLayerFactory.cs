@@ -1,3 +1,4 @@
+using BriveVik.Maps.Providers;
 using System;
 using System.Collections.Generic;
 using BriveVik.Common.Graphics.TransparentImage;

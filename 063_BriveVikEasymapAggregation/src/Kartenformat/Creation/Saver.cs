@@ -228,7 +228,7 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Creation
       // The user's backup setting is swapped out only for the duration of the save and restored in
       // finally, even if saving throws.
       CreateBackupsEnum cbe = EMApplication.Current.GlobalSettings.CreateBackups;
-      EMApplication.Current.GlobalSettings.CreateBackups = CreateBackupsEnum.Never;
+      EMApplication.Current.GlobalSettings.CreateBackups = CreateBackupsEnum.No;
 
       try
       {

@@ -102,7 +102,7 @@ namespace BriveVik.Easymap.Aggregation.References.Integrity
 			{
 				if (_deferredActionsBeforeReady == null)
 					_deferredActionsBeforeReady = new ActionCollection();
-				_deferredActionsBeforeReady.EnqueueAction(Run);
+				_deferredActionsBeforeReady.EnqueueAction(Run, (Int32)default(BriveVik.Common.Deferrer.Priority));
 			}
 		}
 

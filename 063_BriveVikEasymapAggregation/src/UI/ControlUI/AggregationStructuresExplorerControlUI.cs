@@ -274,7 +274,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
             var tn = (TreeNode)e.Item;
 
             #region   _  Datenübergabe vorbereiten
-            Special.Special.Factories.GeographicLayerFactory factory = null;
+            BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory factory = null;
 
             var s = tn.Tag as AggregationStructure;
             if (s != null)
@@ -331,7 +331,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 
             // The name of the source document goes along with the data, so the drop side can tell
             // where the structure came from.
-            dataObject.SetData(ClipboardFormats.DocProvidingProxyFormat.FormatSrcDocumentName, this.Document.Name);
+            dataObject.SetData(BriveVik.Easymap.App.ClipboardFormats.DocProvidingProxyFormat.FormatSrcDocumentName, this.Document.Name);
             #endregion
 
             // Counts drags started from this tree; while it is above zero, Explorer_DragOver and

@@ -179,7 +179,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 
 		private void SetDistrictSelectedGlobal(IGeographicStructure gs, object key, bool value, bool replace)
 		{
-			SetDistrictRowStateGlobal(gs, key, RowStateType.Selected, value, replace);
+			SetDistrictRowStateGlobal(gs, key, RowStateType.Select, value, replace);
 		}
 
 		public static void EnableRowState(EMDocument document, IGeographicStructure gs)
@@ -204,7 +204,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 			// untouched.
 			var row = ds[0];
 			RowStateValue rsv = new(RowStateType.Highlight, TriState.False);
-			Document!.RowStateManager.SetRowState((ILTComponent)ds, row, rsv);
+			Document!.RowStateManager.SetRowState(ds, row, rsv);
 		}
 
 		private void SetDistrictRowStateGlobal(IGeographicStructure gs, object key, RowStateType rst, bool bValue, bool bReplace)
@@ -428,7 +428,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 			if (e.RowIndex >= 0 && column != null)
 			{
 				var rs = column.PropertyDescriptor!.GetValue(ds[e.RowIndex]) as RowState;
-				if (rs != null && rs.RowStateValue(RowStateType.Selected) == TriState.True)
+				if (rs != null && rs.RowStateValue(RowStateType.Select) == TriState.True)
 				{
 					m_lastIndexedRowStateIndex = e.RowIndex;
 					m_lastIndexedRowStateDs = ds;
@@ -493,7 +493,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 			var layers = StructuralTree.GetDirectDependentLayers(tls, Document!.AggregationStructureManager.Strukturen);
 			foreach (var tlsChild in StructuralTree.NurStandorte(layers))
 			{
-				e.AnzahlStandorte += tlsChild.GetAggregationKeys(e.Key, tls).Where(k => ! k.IsNullOrDBNull()).Count();
+				e.AnzahlStandorte += AggregationStructure.GetAggregationKeys(tlsChild, e.Key, tls).Where(k => ! k.IsNullOrDBNull()).Count();
 			}
 		}
 

@@ -66,27 +66,27 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
       this.Items.Clear();
 
       var bc = new OrgaCommandGebietsnummerZeigen(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(bc));
+      Items.Add(bc.CreateMenuItem());
       m_cc.Add(bc);
 
       var bc2 = new OrgaCommandGebietsnamenZeigen(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(bc2));
+      Items.Add(bc2.CreateMenuItem());
       m_cc.Add(bc2);
 
       var bcs = new OrgaCommandSperrungenZeigen(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(bcs));
+      Items.Add(bcs.CreateMenuItem());
       m_cc.Add(bcs);
 
       var bc3 = new OrgaCommandAnzahlBausteineZeigen(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(bc3));
+      Items.Add(bc3.CreateMenuItem());
       m_cc.Add(bc3);
 
       var bc4 = new OrgaCommandAnzahlStandorteZeigen(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(bc4));
+      Items.Add(bc4.CreateMenuItem());
       m_cc.Add(bc4);
       
       var cmd = new OrgaCommandShowGrundbausteine(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(cmd));
+      Items.Add(cmd.CreateMenuItem());
       m_cc.Add(cmd);
 
       Items.Add(new ToolStripSeparator());
@@ -98,7 +98,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
       foreach (OrganigrammTreeView.SortOptions option in Enum.GetValues(typeof(OrganigrammTreeView.SortOptions)))
       {
         var bc6 = new OrgaCommandOrgaSortieren(OrgaTreeView, option);
-        tsmi.DropDownItems.Add(Helper.CreateMenuItem(bc6));
+        tsmi.DropDownItems.Add(bc6.CreateMenuItem());
         m_cc.Add(bc6);
       }
 
@@ -107,13 +107,13 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
       // Document is read at this point, so assigning a new Document afterwards does not reach this
       // command.
       var bc5 = new OrgaCommandDistrikteErzeugen(OrgaTreeView, Document);
-      Items.Add(Helper.CreateMenuItem(bc5));
+      Items.Add(bc5.CreateMenuItem());
       m_cc.Add(bc5);
 
       Items.Add(new ToolStripSeparator());
 
       var cp = new CommandCopyOrgaTreeAsBitmap(OrgaTreeView);
-      Items.Add(Helper.CreateMenuItem(cp));
+      Items.Add(cp.CreateMenuItem());
       m_cc.Add(cp);
 
       // Snapshot of the top-level items only. Sort entries in the submenu are not included.

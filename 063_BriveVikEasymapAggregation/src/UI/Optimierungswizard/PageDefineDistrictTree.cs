@@ -116,12 +116,12 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
 					DataSource dt = Optimierungswizard.Optionen.Data.DataTable as DataSource;
 					if (dt != null && dt.Columns.Contains(Optimierungswizard.Optionen.Data.ValueColumnName)) {
 						var col = dt.Columns[Optimierungswizard.Optionen.Data.ValueColumnName] as ReferenceColumn;
-						return col == null ? AggregationMode.Undefined : col.AggregationMode;
+						return col == null ? AggregationMode.None : col.AggregationMode;
 					}
-					return AggregationMode.Undefined;
+					return AggregationMode.None;
 				}
 				catch {
-					return AggregationMode.Undefined;
+					return AggregationMode.None;
 				}
 			}
 		}
@@ -291,7 +291,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
 				}
 				else if (EbeneFuerAnzahlBausteine != null) { // Auswahl der einflussnehmenden Bausteine:
 					if (StructuralTree.IsBaseOf(EbeneFuerAnzahlBausteine, ast) && EbeneFuerAnzahlBausteine != ast) {
-						return AggregationStructure.GetBaseAreaKeysIn(ast, key, EbeneFuerAnzahlBausteine, flags).Count();
+						return AggregationStructure.GetBaseAreaKeysIn(ast, new[] { key }, EbeneFuerAnzahlBausteine, flags).Count();
 					}
 					return null;
 				}

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using BriveVik.Undo.Special;
 using BriveVik.Maps.Aggregation.Physical;

@@ -440,7 +440,7 @@ namespace BriveVik.Easymap.Aggregation.UI.WindowlessComponents
                     {
                         dsa.UniformSperrungBrush = UniformSperrungBrush;
                     }
-                    dsa.DrawParts = DrawSperrungParts.BorderHatch | DrawSperrungParts.DistrictHatch;
+                    dsa.DrawParts = DrawSperrungParts.Zuordnungssperrung | DrawSperrungParts.Distriktsperrung;
                     if (!structuresAlreadyPainted.Contains(abl.Structure))
                     {
                         isp.DrawSperrung(dsa);
@@ -467,7 +467,7 @@ namespace BriveVik.Easymap.Aggregation.UI.WindowlessComponents
                         // pen width becomes 5 map units.
                         dsa.ZusatzSperrungPen.Width = 10 / e.Graphics.Transform.Elements[0];
                     }
-                    dsa.DrawParts = DrawSperrungParts.Zusatzsperrung;
+                    dsa.DrawParts = DrawSperrungParts.ZusatzSperrung;
                     FlaechenschutzFilter filter = new FlaechenschutzFilter(abl);
                     dsa.HasZusatzSperrung = filter.Filter;
                     isp.DrawSperrung(dsa);

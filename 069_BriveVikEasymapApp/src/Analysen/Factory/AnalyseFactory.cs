@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
+
 
 using BriveVik.Classify;
 using BriveVik.Common.ComponentModel;
@@ -120,7 +122,7 @@ namespace BriveVik.Easymap.App.Analysen.Factory
 				AddAutoContentLegend(a);
 
 				if (um != null)
-					um.AddUndoDirect(new CreateUndo(Document, a, Document.AnalysisManager));
+					um.AddUndoDirect(new CreateUndo(Document, a, Document.AnalysisManager, false));
 
 				PropertyPageHelper.AddTelemetryLogs(a);
 			}

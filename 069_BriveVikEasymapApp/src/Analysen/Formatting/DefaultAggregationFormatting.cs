@@ -2,6 +2,8 @@ using BriveVik.Easymap.App.DataManager.FormatSettings;
 using BriveVik.Data;
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.AbstractTables;
+using BriveVik.Data.AbstractTables.JoinedTable;
+
 using BriveVik.Data.FormatSettings;
 using System;
 using System.Data;

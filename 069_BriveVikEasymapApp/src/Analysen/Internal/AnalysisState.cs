@@ -123,7 +123,7 @@ namespace BriveVik.Easymap.App.Analysen.Internal
 				string typename = reader.GetAttribute("Type");
 				Type tp = Type.GetType(typename, false, true);
 				LTXmlReaderHelper xh = new LTXmlReaderHelper(reader);
-				object o = xh.ReadSerializableObject(Analyse);
+				object o = xh.ReadSerializableObject((System.Xml.Serialization.IXmlSerializable)Analyse);
 			}
 		}
 

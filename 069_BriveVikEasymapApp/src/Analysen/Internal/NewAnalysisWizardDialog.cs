@@ -9,7 +9,6 @@ using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.PropertyPages.AutomaticInitialization;
-using ITable = BriveVik.Data.Common.ITable;    // der iTable-Typ wird in diesem Namensraum bereits verwendet.
 using BriveVik.Common.Graphics;
 
 namespace BriveVik.Easymap.App.Analysen.Internal

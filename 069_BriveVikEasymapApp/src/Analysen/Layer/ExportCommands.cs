@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using System.Drawing;
-using BriveVik.Common.Drawing;
 using BriveVik.Services;
 using BriveVik.Easymap.App.Export;
 using BriveVik.Classify;

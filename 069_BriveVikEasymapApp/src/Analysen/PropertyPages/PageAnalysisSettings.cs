@@ -11,7 +11,6 @@ using BriveVik.Drawing;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
-using BriveVik.Easymap.Internal;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.PropertyPages;

@@ -361,6 +361,40 @@ namespace BriveVik.Easymap
         }
 
         /// <summary>
+        /// Button editor of the additional-layers entry: after asking, forgets the remembered
+        /// additional layers (the cache of "Topo-Ebenen einfügen").
+        /// </summary>
+        public class DeleteTopoEbenenEinfuegenCacheEditor : UITypeEditor
+        {
+            public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+            {
+                return UITypeEditorEditStyle.Modal;
+            }
+
+            public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+            {
+                if (MessageBox.Show(EMApplication.CurrentForm, "Sollen alle gemerkten zusätzlichen Ebenen gelöscht werden?",
+                        Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                {
+                    BriveVik.Easymap.App.Factories.Dialogs.AdditionalLayerRegistry.Clear();
+                }
+                return value;
+            }
+        }
+
+        /// <summary>
+        /// The algorithms that remove topo lines over area backgrounds, with their German names.
+        /// </summary>
+        public class MelraniaTopoBorderMaskAlgorithmsConverter : KlartextTypeConverter
+        {
+            public MelraniaTopoBorderMaskAlgorithmsConverter()
+                : base(new object[] { BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaTopoBorderLayer.MaskAlgorithms.Disabled },
+                    new string[] { "Deaktiviert" })
+            {
+            }
+        }
+
+        /// <summary>
         /// Button editor that removes the cached empty geocoding results, so those addresses are
         /// looked up again.
         /// </summary>

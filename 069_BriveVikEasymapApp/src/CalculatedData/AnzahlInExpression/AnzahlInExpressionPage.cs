@@ -9,8 +9,10 @@ using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.WindowlessComponents;
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+
 using System.Windows.Forms;
 using BriveVik.Easymap.App.Kopplung.UI;
 using ILTComponent = BriveVik.Common.ComponentModel.ILTComponent;

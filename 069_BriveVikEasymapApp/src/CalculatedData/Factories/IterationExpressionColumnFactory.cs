@@ -40,6 +40,8 @@ namespace BriveVik.Easymap.App.CalculatedData.Factories
             expressionFunction.SetReport(this.Report);
             // The column takes its data type from the column being iterated.
             expressionFunction.SetDataType(iterContr.IterationColumnDataType);
+            col.Expression = expressionFunction.GetExpression();
+
             Telemetry.LogAction($"ExpressionColumnFactory Create: {this.GetType()}");
 
             return new Column[] { col };

@@ -119,7 +119,7 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
             string text = string.Format(localizedTextFmtResult.Value, result.SuccessCount, result.CheckedCount, x);
             rtfLabelErgebnisbeschreibung.Text = text;
 
-            AmpelValues ampelWert = result.GetRowValuesMatchQuality().ToAmpelValue();
+            AmpelValues ampelWert = ToAmpelValue(result.GetRowValuesMatchQuality());
             ampel1.Wert = ampelWert;
         }
 
@@ -237,7 +237,7 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
 
         private System.ComponentModel.IContainer components = null;
         private Button buttonCheck;
-        private Controls.PanelWithRoundFrame panelZuordnungsergebnis;
+        private BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI.Controls.PanelWithRoundFrame panelZuordnungsergebnis;
         private Panel panelErgebnis;
         private Label labelZuordnungsergebnis;
         private BriveVik.Common.Controls.Textfields.RtfLabel rtfLabelErgebnisbeschreibung;

@@ -33,7 +33,7 @@ namespace BriveVik.Easymap.App.CalculatedData.Geocoding
         {
             get
             {
-                string sCS = AccessDataProvider.GetConnectionStringForFilename(DbPath, AccessDataProvider.ConnectionTypeEnum.ReadWrite);
+                string sCS = AccessDataProvider.GetConnectionStringForFilename(DbPath, AccessDataProvider.ConnectionTypeEnum.OLEDB);
                 // The sharing mode lets several running instances open the same cache file at
                 // once.
                 sCS = string.Format(sCS, DbPath, "Share Deny None"); // Allow multiple access

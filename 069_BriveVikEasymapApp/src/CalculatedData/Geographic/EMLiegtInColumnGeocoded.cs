@@ -12,8 +12,9 @@ using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Data.CalculatedColumns;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Recordbased;
+using BriveVik.Maps.Analysis.Recordbased.Geocoder;
+
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Symbolization;
 using BriveVik.Projection;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
@@ -96,9 +97,10 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic
 		/// Collects each binding of the Geocoder as source property to target name. Without a
 		/// Geocoder the result is empty.
 		/// </summary>
-		SpatialReference GetGeocoderBoundProperties ()
+		Hashtable GetGeocoderBoundProperties ()
 		{
-			var ht = new SpatialReference ();
+			var ht = new Hashtable ();
+
 			if (Geocoder == null)
 				return ht;
 			var bd = Geocoder.GetBindingDesriptors ();

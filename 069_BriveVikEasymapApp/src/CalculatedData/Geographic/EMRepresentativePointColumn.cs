@@ -20,7 +20,6 @@ using BriveVik.Maps.Analysis.Data.CalculatedColumns;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Symbolization;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -250,7 +249,7 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic
 				} else {
 					return null;
 				}
-				var col = mc.GetBestMatching (GetCols (), BriveVik.Data.Matching.Lite.MatchCalculator.BestMatchingModes.MostOneToOne) as Column;
+				var col = mc.GetBestMatching (GetCols (), BriveVik.Data.Matching.Lite.MatchCalculator.BestMatchingModes.FullTest) as Column;
 				if (col != null)
 					return col.Name;
 				return null;

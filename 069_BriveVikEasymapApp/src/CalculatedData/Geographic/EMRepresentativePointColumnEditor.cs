@@ -22,7 +22,6 @@ using BriveVik.Maps.Analysis.Data.CalculatedColumns;
 using BriveVik.Maps.Analysis.Mapbased;
 using BriveVik.Maps.Analysis.Recordbased;
 using BriveVik.Maps.Providers;
-using BriveVik.Maps.Providers.Symbolization;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;

@@ -5,7 +5,6 @@ using BriveVik.Common;
 using BriveVik.Projection;
 using BriveVik.Data.Common.Columns;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Maps.Analysis.Recordbased.SearchIndex;
 using BriveVik.Maps.Analysis.Data.CalculatedColumns;
 using static BriveVik.Data.Common.Columns.CalculatedColumn;
 using System.CodeDom;

@@ -9,7 +9,6 @@ using BriveVik.Projection;
 using BriveVik.Easymap.App.CalculatedData.Factories;
 using BriveVik.Data.Common.Columns;
 using BriveVik.WindowlessComponents.Special.Predefined;
-using BriveVik.Maps.Analysis.Recordbased.SearchIndex;
 using BriveVik.Maps.Analysis.Data.CalculatedColumns;
 using BriveVik.Maps.Analysis.Layers;
 using static BriveVik.Data.Common.Columns.CalculatedColumn;

@@ -4,8 +4,6 @@ using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Special;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using InnerElement = BriveVik.WindowlessComponents.Special.Special.ChoroplethMap;
-using Platform = BriveVik.Common.Platform;
 using BriveVik.Easymap.App.CalculatedData.LookupExpression;
 #nullable enable
 

@@ -362,7 +362,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
 
             // Progressbar
             int allcnt = 0;
-            foreach (var cont in wcs)
+            foreach (WindowlessContainer cont in wcs)
             {
                 allcnt += GetChildCount(cont);
             }

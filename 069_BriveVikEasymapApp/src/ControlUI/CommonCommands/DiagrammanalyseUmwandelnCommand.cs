@@ -9,7 +9,6 @@ using BriveVik.Easymap.App.ControlUI.CommonCommands;
 using BriveVik.Easymap.App.ControlUI.AnalyseLayer.Helper;
 using BriveVik.Common.Reflection;
 using BriveVik.Data.Common;
-using BriveVik.RTree;
 using System.Collections;
 using BriveVik.Common.CommandSupport;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -55,8 +54,8 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands {
             this.Image = StaticProperties.GetStaticPropertyValue(m_destinationType, "Icon") as System.Drawing.Image;
         }
 
-        protected override void OnUpdate(object sender, EventArgs e) {
-            base.OnUpdate(sender, e);
+        protected override void OnUpdate(CommandUpdateArgs updateArgs) {
+            base.OnUpdate(updateArgs);
 
             // The command is hidden as well as disabled when the layer has no diagram analysis, so
             // a menu built from all diagram types shows nothing for other layers.
@@ -64,7 +63,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands {
             this.Visible = this.Enabled;
         }
 
-        protected override void OnExecute(object sender, EventArgs args) {
+        protected override void OnExecute(CommandExecuteArgs executeArgs) {
             // The conversion is undoable because it runs through the document's undo manager.
             IDiagramAnalysis analysis = ((BriveVik.Maps.Analysis.Layers.SelfDrawnAnalysisLayer)m_sa).Analyse as IDiagramAnalysis;
             if (analysis == null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using BriveVik.Undo;
+using BriveVik.Projection;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Easymap.App.ControlUI.CommonCommands {
@@ -16,9 +17,9 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands {
         /// Reprojects inside an undo container so the reprojection appears as one undo step named
         /// after the resource text.
         /// </summary>
-        public override Hashtable Reproject(Hashtable projectionSettings) {
+        public override SpatialReference Reproject(SpatialReference projectionSettings) {
             UndoManager undomanager = m_doc.UndoManager;
-            Hashtable oldCTS = null;
+            SpatialReference oldCTS = null;
 
             bool success=true;
             undomanager.BeginContainer(
@@ -48,10 +49,10 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands {
     /// </summary>
     public class ReprojectUndo : IUndo, IDisposable {
         private CmdProjectGeo m_cmd;
-        private Hashtable m_oldProjectionSettings;
-        private Hashtable m_newProjectionSettings;
+        private SpatialReference m_oldProjectionSettings;
+        private SpatialReference m_newProjectionSettings;
 
-        public ReprojectUndo(CmdProjectGeo cmd, Hashtable oldProjectionSettings, Hashtable newProjectionSettings) {
+        public ReprojectUndo(CmdProjectGeo cmd, SpatialReference oldProjectionSettings, SpatialReference newProjectionSettings) {
             m_cmd = cmd;
             m_oldProjectionSettings = oldProjectionSettings;
             m_newProjectionSettings = newProjectionSettings;

@@ -4,7 +4,7 @@ using System.Linq;
 using BriveVik.Easymap.Controls.MapViewHelper;
 using System.Threading.Tasks;
 using BriveVik.Easymap.Controls.PropertyView;
-using BriveVik.Common.ComponentModel.Containers;
+using EditPropertiesHelper = BriveVik.Easymap.Controls.MapViewHelper.EditPropertiesHelper;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Registry;
 using System.Windows.Forms;

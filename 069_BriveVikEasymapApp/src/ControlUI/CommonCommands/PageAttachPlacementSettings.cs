@@ -12,7 +12,6 @@ using BriveVik.Easymap.App.Dialogs.SelectWindowlessComponents;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.TypeEditors;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Graphics.Metric;
 using AnchorStyles = BriveVik.Drawing.AnchorStyles;
 

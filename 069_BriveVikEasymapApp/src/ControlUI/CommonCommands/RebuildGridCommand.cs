@@ -51,7 +51,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
 
 			// Fits the viewport to the grid's location at equal scale on both axes, then moves its
 			// origin to zero.
-			m_grid.Viewport = ParallelogramF.IsotropicFitEnlarge(m_grid.Location, m_grid.Viewport);
+			m_grid.Viewport = BriveVik.Common.Geometry.Helper.IsotropicFitEnlarge(m_grid.Location, m_grid.Viewport);
 			m_grid.Viewport.Origin = PointF.Empty;
 
 		}

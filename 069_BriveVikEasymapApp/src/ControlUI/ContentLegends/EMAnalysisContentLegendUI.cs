@@ -84,7 +84,7 @@ namespace BriveVik.Easymap.App.ControlUI.ContentLegends
         {
             // Only UI property changes of LegendProvider trigger a rename; other changes leave the
             // caption alone.
-            if (e.Category.HasFlag(LTComponentChangedCategories.UI))
+            if (e.Category.HasFlag(ChangeCategory.PropertyChanged))
             {
                 LTComponentPropertyChangedEventArgs propEvent = e as LTComponentPropertyChangedEventArgs;
                 if (propEvent != null)

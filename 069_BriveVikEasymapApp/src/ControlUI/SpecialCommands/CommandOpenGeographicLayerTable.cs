@@ -1,5 +1,6 @@
 #region
 
+using System;
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
@@ -39,7 +40,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands
         {
             get
             {
-                if (Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing())
+                if (Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing())
                 {
                     return true;
                 }

@@ -22,7 +22,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands
 {
     internal class CommandEditKopplung : XamlCommand
     {
-        public CommandEditKopplung(EMDocument doc) : base(null, ControlUI_WindowlessComponents_Resources.TabelleUndKarteKoppeln)
+        public CommandEditKopplung(EMDocument doc) : base((System.ComponentModel.IContainer)null, ControlUI_WindowlessComponents_Resources.TabelleUndKarteKoppeln)
         {
             this.Document = doc;
         }
@@ -71,7 +71,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands
             if (this.Document == null || !executeArgs.AllowUI || SearchRoot == null)
                 return;
             // AutoChooseSearchRoot is off so the search stays limited to this command's layer.
-            var cmd = new CommandSearch
+            var cmd = new CommandSearch(null)
             {
                 BoundControl = Document.Form.ActivePage,
                 AutoChooseSearchRoot = false,

@@ -2,7 +2,6 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.GeographicLayerCommands;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.Controls.WindowlessComponents;
-using BriveVik.Maps.Providers.RasterAPI;
 using BriveVik.WindowlessComponents;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents

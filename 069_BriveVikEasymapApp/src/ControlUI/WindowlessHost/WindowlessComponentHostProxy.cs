@@ -16,7 +16,6 @@ using Drawing2D = BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
 using BriveVik.WindowlessComponents;
 using GDI=System.Drawing;
-using Icons=BriveVik.Common.Controls.Resources.Icons;
 using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
 namespace BriveVik.Easymap.App.ControlUI.WindowlessHost {
@@ -282,6 +281,42 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessHost {
 		#region interface IInteractiveWindowlessHost
 
 		public void DeselectAll() {
+		}
+
+		/// <summary>
+		/// The proxy keeps no selection, like DeselectAll.
+		/// </summary>
+		public void SelectRange(WindowlessComponent[] range) {
+		}
+
+		public void SelectRange(IEnumerable<WindowlessComponent> range) {
+		}
+
+		/// <summary>
+		/// The proxy starts no drag operations of its own.
+		/// </summary>
+		public DragDropEffects DoDragDrop(IEnumerable<WindowlessComponent> wcs, Func<WindowlessComponent, SizeF> getOffsetSize) {
+			return DragDropEffects.None;
+		}
+
+		public WindowlessComponentFactory Factory {
+			get;
+			set;
+		}
+
+		public void CheckReleaseTemporaryObjects() {
+			Root?.CheckReleaseTemporaryObjects();
+		}
+
+		/// <summary>
+		/// Coordinates refer to the current control.
+		/// </summary>
+		public GDI::Point PointToClient(GDI::Point p) {
+			return CurrentControl.PointToClient(p);
+		}
+
+		public GDI::Point PointToScreen(GDI::Point p) {
+			return CurrentControl.PointToScreen(p);
 		}
 
 		#endregion interface IInteractiveWindowlessHost

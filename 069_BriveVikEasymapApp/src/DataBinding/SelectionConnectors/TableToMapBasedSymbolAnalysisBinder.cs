@@ -69,7 +69,7 @@ namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors
 				{
 					return null;
 				}
-				WindowlessComponent wc = m_vcpl.GetVChild(GetValue(rowIndex, bl[rowIndex], pd));
+				WindowlessComponent wc = m_vcpl.GetVChild(GetValue(rowIndex, bl[rowIndex], pd)) as WindowlessComponent;
 				return wc;
 			}
 		}

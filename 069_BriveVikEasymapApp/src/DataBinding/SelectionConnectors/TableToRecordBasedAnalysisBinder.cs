@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.RTree;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Common.ComponentModel;

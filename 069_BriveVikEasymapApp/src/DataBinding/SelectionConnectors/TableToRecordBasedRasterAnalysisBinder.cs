@@ -1,7 +1,6 @@
 using System;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Maps.Analysis.Layers;
-using BriveVik.RTree;
 using BriveVik.Data;
 using BriveVik.Maps.Analysis.Layers.Elements;
 using BriveVik.WindowlessComponents;
@@ -30,7 +29,7 @@ namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
             m_rl = rl;
             // The result table is captured once at construction, so row-count checks use this
             // table even if the analysis changes later.
-            m_resultTable = m_rl.Analyse.GetResultTable();
+            m_resultTable = m_rl.Analyse.GetResultTable() as IDataTable;
         }
 
         /// <summary>

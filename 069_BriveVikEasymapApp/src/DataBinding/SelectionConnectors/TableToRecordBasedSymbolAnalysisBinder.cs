@@ -41,7 +41,7 @@ namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
         protected override WindowlessComponent GetComponentForRowIndex(int nRow) {
             // The row index is used directly as the child index; for result-table rows, the base
             // class has already translated it.
-            WindowlessComponent wc = m_sal.GetVChild(nRow);
+            WindowlessComponent wc = m_sal.GetVChild(nRow) as WindowlessComponent;
             return wc;
         }
     }

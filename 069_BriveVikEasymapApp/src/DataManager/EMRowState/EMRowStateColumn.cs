@@ -27,7 +27,7 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState
             Document = doc;
         }
 
-        protected override System.ComponentModel.PropertyDescriptor InnerPropertyDescriptor => null;
+        protected internal override System.ComponentModel.PropertyDescriptor InnerPropertyDescriptor => null;
 
         public override Column InnerColumn => null;
 

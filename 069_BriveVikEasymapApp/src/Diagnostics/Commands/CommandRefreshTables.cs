@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.UIElements;

@@ -16,6 +16,8 @@ using BriveVik.Data;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Winforms;
 using BriveVik.Data.Providers;
+using BriveVik.Drawing;
+using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;

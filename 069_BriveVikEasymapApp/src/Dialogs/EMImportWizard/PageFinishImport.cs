@@ -25,7 +25,7 @@ using BriveVik.Drawing.Winforms;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.Localization;
 using BriveVik.Common.TypeConverter;
-using IWindow = BriveVik.Common.Winforms.IWindow;
+using IWindow = BriveVik.Common.UIElements.IWindow;
 using CheckState = System.Windows.Forms.CheckState;
 
 namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
@@ -45,7 +45,7 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
             // current DPI differ. The fixed column width is left out here because FillPreview sets
             // every column width from FixedPreviewColumnWidth and the current scale factor.
             if (AutoScaleDimensions != CurrentAutoScaleDimensions && gridPreview != null && !gridScaled) {
-				gridPreview.ScaleControl(factor, scaleFixedPreviewColumnWidth: false);
+				gridPreview.ScaleControl(factor);
 				gridScaled = true;
 			}
 		}

@@ -63,7 +63,7 @@ namespace BriveVik.Easymap.App.Dialogs.GeocoderSettings
         return false;
 
       bool forbidden = false;
-      foreach(var t in ForbiddenLayerTypes)
+      foreach(Type t in ForbiddenLayerTypes)
         if(Common.ComponentModel.LTComponentHelper.MatchType(layer, t) || Common.ComponentModel.LTComponentHelper.MatchType(gl.GetType(), t))
         { forbidden = true; break; }
       if(forbidden)

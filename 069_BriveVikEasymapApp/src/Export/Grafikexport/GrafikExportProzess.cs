@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.MapViewHelper.ExportFormats;
@@ -59,6 +62,78 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// The graphics export with dialog: the user chooses the part of the active page, the
+        /// format and the size, then the file; the export runs afterwards and the file is opened
+        /// when asked for.
+        /// </summary>
+        public static void DoExport(EMDocument doc)
+        {
+            if (doc == null)
+            {
+                throw new ArgumentNullException(nameof(doc));
+            }
+            var view = doc.ActivePage;
+            if (view == null || view.MapContainer == null)
+            {
+                return;
+            }
+
+            using (var export = new EMWindowlessComponentGraphicsExportDocument())
+            using (var dlg = new EMExportGraphicsDialog())
+            {
+                export.Document = doc;
+
+                var page = new EMPageExportGraphics();
+                var savePage = new EMExportGraphicsSavePage();
+                page.ImageFormats = CreateFormats(null).ToArray();
+                page.Document = export;
+                page.Host = view.MapContainer;
+
+                // The file page offers the chosen format's extension and a name from the chosen
+                // part.
+                savePage.PageActivating += (sender, e) =>
+                {
+                    BaseImageFormat format = page.ImageFormat;
+                    if (format != null)
+                    {
+                        savePage.Filter = format.Filter;
+                        savePage.DefaultExtension = format.DefaultExtension;
+                        if (string.IsNullOrEmpty(savePage.Filename))
+                        {
+                            savePage.Filename = BriveVik.Common.Controls.Wizard.Special.FileChooseWizardPage.CreateFilename(page.SuggestedGraphicsName, format.DefaultExtension);
+                        }
+                    }
+                };
+
+                dlg.AddPage(page);
+                dlg.AddPage(savePage);
+
+                if (dlg.ShowDialog(doc.Form) != DialogResult.OK)
+                {
+                    return;
+                }
+
+                // Reading Document writes the page's settings into the export document.
+                var configured = page.Document;
+                configured.Filename = savePage.Filename;
+                configured.Export();
+
+                string produced = configured.LastProducedFilename ?? configured.Filename;
+                if (savePage.OpenInBrowser && !string.IsNullOrEmpty(produced) && File.Exists(produced))
+                {
+                    try
+                    {
+                        Process.Start(new ProcessStartInfo(produced) { UseShellExecute = true });
+                    }
+                    catch (Exception ex)
+                    {
+                        BriveVik.Common.Logging.TraceHelper.TraceError(ex, false);
+                    }
+                }
+            }
         }
 
         /// <summary>

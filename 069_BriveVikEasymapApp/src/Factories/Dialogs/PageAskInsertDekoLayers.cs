@@ -12,7 +12,6 @@ using BriveVik.Common.Controls.Textfields;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
 using BriveVik.Common.Controls.Wizard;
-using BriveVik.Common.Drawing;
 using BriveVik.Common.Logging;
 using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Providers;

@@ -1,9 +1,7 @@
 using System.Windows.Forms;
-using BriveVik.Common.Globalization;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
-using BriveVik.Easymap.App.Documentation;
 using BriveVik.Easymap.App.Properties;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.Controls;

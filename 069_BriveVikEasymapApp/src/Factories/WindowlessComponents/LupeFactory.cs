@@ -54,7 +54,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
                 , Factories_WindowlessComponents_Resources.BezugskarteDescription
                 , Factories_WindowlessComponents_Resources.InsertBeikarte
                 );
-            int availableItems = ds.ItemsAvailable;
+            int availableItems = ds.ItemsAvailable();
             // With no map to reference, an inset cannot be created, so the user is told and
             // creation stops.
             if (availableItems == 0)

@@ -49,7 +49,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 
 				// Imperial switches from yards to miles at about one mile (1600 m), metric from
 				// meters to kilometers at 1000 m.
-				if (AppDisplaySizeSettings.GetCurrent (null).LargeRangeGeographicUnit == Common.Graphics.Metric.MetricUnit.MILE)
+				if (Common.Graphics.Metric.MetricUnitSizeFloatConverterExtensions.ToMetricUnit (AppDisplaySizeSettings.GetCurrent (null).LargeRangeGeographicUnit) == Common.Graphics.Metric.MetricUnit.MILE)
 					scale.ScaleUnit = (desiredRangeInMeters < 1600) ? ScaleUnit.Yard : ScaleUnit.Mile;
 				else
 					scale.ScaleUnit = (desiredRangeInMeters < 1000) ? ScaleUnit.Meter : ScaleUnit.Kilometer;
@@ -76,7 +76,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
         public override object Create (WindowlessComponentFactory factory)
 		{
 			SelectTreeItem sti = CreateElementSelectorDialog (typeof (GeographicArea), Factories_WindowlessComponents_Resources.Bezugskarte, Factories_WindowlessComponents_Resources.BezugskarteDescription, Factories_WindowlessComponents_Resources.InsertKmSkala);
-			int cnt = sti.ItemsAvailable;
+			int cnt = sti.ItemsAvailable();
 			if (cnt == 0)
 			{
 				MessageBox.Show (Document.Form, Factories_WindowlessComponents_Resources.ErrorInsertKmSkala, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);

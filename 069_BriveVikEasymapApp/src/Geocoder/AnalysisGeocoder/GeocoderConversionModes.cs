@@ -17,6 +17,12 @@ namespace BriveVik.Easymap.App.Geocoder.AnalysisGeocoder {
     /// </summary>
     public enum GeocoderConversionModes {
         MatchSettings = 0,
-        SingleColumn = 1
+        SingleColumn = 1,
+        /// <summary>
+        /// Like SingleColumn; used where a geocoder must be turned into a lat/lon geocoder whatever
+        /// its type.
+        /// </summary>
+        CreateAllColumns = 2
+
     }
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using BriveVik.Easymap.App.MainFormCommands.Extras;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Logging;
 using System.Windows.Forms;
 
 namespace BriveVik.Easymap.App.MainFormCommands.Data;

@@ -17,7 +17,7 @@ namespace BriveVik.Easymap.App.MainFormCommands.Insert
     /// </summary>
     class InsertObjectCommand : MainFormCommand
     {
-        Special.ElementFactory _ElementFactory;
+        BriveVik.WindowlessComponents.Special.Special.ElementFactory _ElementFactory;
 
         public InsertObjectCommand(System.ComponentModel.IContainer c) : base(c, MainFormCommands_Resources.InsertMapCommand)
         {
@@ -44,7 +44,7 @@ namespace BriveVik.Easymap.App.MainFormCommands.Insert
         /// Setting the factory also renames the command after the factory's inner type, for example
         /// "InsertObjectCommand_Marker", so each instance has its own name.
         /// </summary>
-        public Special.ElementFactory ElementFactory
+        public BriveVik.WindowlessComponents.Special.Special.ElementFactory ElementFactory
         {
             get
             {

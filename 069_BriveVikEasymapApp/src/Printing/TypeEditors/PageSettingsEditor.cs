@@ -20,7 +20,7 @@ namespace BriveVik.Easymap.App.Printing.TypeEditors
 
         public override LTTypeEditorEditStyle GetEditStyle(System.ComponentModel.ITypeDescriptorContext context)
         {
-            return LTTypeEditorEditStyle.EModal;
+            return LTTypeEditorEditStyle.Modal;
         }
 
         public override object EditValue(ITypeDescriptorContext context, System.IServiceProvider provider, object value)

@@ -10,7 +10,6 @@ using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
 using BriveVik.Easymap.App.Reporting.Commands;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.Controls.Commands;
-using BriveVik.Easymap.App.Doc.ControlUI.Commands;
 
 namespace BriveVik.Easymap.App.Reporting.ControlUI
 {

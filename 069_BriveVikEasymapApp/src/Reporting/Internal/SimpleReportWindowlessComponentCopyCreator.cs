@@ -131,7 +131,7 @@ namespace BriveVik.Easymap.App.Reporting.Internal
 			Document.UndoManager.BeginContainer("$ReleaseDeepCopy");
 			try
 			{
-                DestroyComponent(Document, src.Control);
+                DestroyComponent(Document, src.Control as ILTComponent);
 			}
 			finally
 			{
@@ -144,7 +144,7 @@ namespace BriveVik.Easymap.App.Reporting.Internal
             if(src != null && !src.Deleted)
                 throw new Exception("SimpleReportWindowlessComponentCopyCreator.ReleaseDeepCopy: Komponente nicht gelöscht");
 
-            if (src != null && src.Control != null && !src.Control.Deleted)
+            if (src != null && src.Control is ILTComponent hostComponent && !hostComponent.Deleted)
                 throw new Exception("SimpleReportWindowlessComponentCopyCreator.ReleaseDeepCopy: Komponente nicht gelöscht");
 		}
 
@@ -191,7 +191,8 @@ namespace BriveVik.Easymap.App.Reporting.Internal
             {
                 // The read is done only for its side effect of refreshing the table's entry for
                 // the removed component.
-                object obj = doc.RunningObjectTable[c];
+                object obj = doc.RunningObjectTable[c.Name];
+
             }
         }
 

@@ -35,6 +35,12 @@ namespace BriveVik.Easymap.App.Reporting.Subdirectories
             m_generatedFiles[s] = createdFor;
         }
 
+        void IFileProductionMonitor.AddCreatedFile(string s, object createdForObjectKey)
+        {
+            AddCreatedFile(s, Convert.ToUInt32(createdForObjectKey));
+        }
+
+
         public void FileProductionComplete()
         {
             foreach (var kv in m_generatedFiles)
@@ -89,7 +95,7 @@ namespace BriveVik.Easymap.App.Reporting.Subdirectories
             // Quotes are stripped before the remaining invalid characters are replaced by an
             // underscore.
             var s = lel.ToString().Replace("\"", string.Empty);
-            return FilenameHelper.ReplaceInvalidCharacters(s, "_");
+            return FilenameHelper.ReplaceInvalidCharactersFilenameWithoutPathOnly(s, "_");
         }
 
         private IEnumerable<string> GetHierarchicalUpperPaths(AggregationStructure ast, object key)

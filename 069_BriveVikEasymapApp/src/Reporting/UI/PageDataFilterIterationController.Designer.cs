@@ -47,7 +47,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
             this.toolStripButtonAdd = new BriveVik.Common.Controls.Toolstrips.XamlImageItems.XamlToolStripButton();
             this.toolStripButtonRemove = new BriveVik.Common.Controls.Toolstrips.XamlImageItems.XamlToolStripButton();
             this.tpAutofilter = new System.Windows.Forms.TabPage();
-            this.editKlassenList1 = new BriveVik.Classify.WinForms.UI.EditKlassenList();
+            this.editKlassenList1 = new BriveVik.Classify.EditKlassenList();
             this.panelOben = new System.Windows.Forms.Panel();
             this.settingsGrid1 = new BriveVik.Common.Controls.PropertyEditors.SettingsGrid();
             this.settingsGridCategoryItemFilterdef = new BriveVik.Common.Controls.PropertyEditors.SettingsGridCategoryItem();
@@ -335,7 +335,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
         #endregion
 
-        private BriveVik.Classify.WinForms.UI.EditKlassenList editKlassenList1;
+        private BriveVik.Classify.EditKlassenList editKlassenList1;
         private BriveVik.Common.Controls.Containers.CardLayoutPanel cardLayoutPanel1;
         private System.Windows.Forms.TabPage tpBenutzerdefiniert;
         private System.Windows.Forms.TabPage tpAutofilter;

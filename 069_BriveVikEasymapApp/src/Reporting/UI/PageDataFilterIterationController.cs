@@ -273,7 +273,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
                 return;
             }
 
-            if (e.Category != LTComponentPropertyChangedCategories.StructureAndPublicState)
+            if (e.Category != BriveVik.Common.ComponentModel.ChangeCategory.PropertyChanged)
             {
                 return;
             }
@@ -938,7 +938,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
         static Column GetPreferredMerkmalColumn(ColumnCollection cc)
         {
-            foreach (var c in cc)
+            foreach (Column c in cc)
             {
                 // The first column with 2 to 19 distinct values is chosen, since each value can
                 // serve as its own filter. If no column qualifies, the first column is used. Null

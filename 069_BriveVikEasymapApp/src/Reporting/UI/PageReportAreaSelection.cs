@@ -96,7 +96,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
 		}
 
 		private void m_report_Changed(object sender, BriveVik.Common.ComponentModel.LTComponentChangedEventArgs e) {
-			if (e.Category != LTComponentChangedEventCategory.MEMBER)
+			if (e.Category != BriveVik.Common.ComponentModel.ChangeCategory.PropertyChanged)
 				return;
 			BriveVik.Common.ComponentModel.LTComponentPropertyChangedEventArgs pc = e as BriveVik.Common.ComponentModel.LTComponentPropertyChangedEventArgs;
 			if (pc == null || pc.PropertyName != "ControllingLayer")

@@ -43,7 +43,7 @@ namespace BriveVik.Easymap.App.Reporting.UI	{
 		protected BriveVik.Common.Controls.Textfields.FormattableLabel labelFeldVon;
 		protected BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat cbColumnFrom;
 		protected BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat cbTables;
-		private BriveVik.Easymap.App.Analysen.PropertyPages.Controls.PanelWithRoundFrame panelZuordnungsergebnis;
+		private BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI.Controls.PanelWithRoundFrame panelZuordnungsergebnis;
 		private System.Windows.Forms.LinkLabel linkLabelZuordnungsdetails;
 		private System.Windows.Forms.Label labelZuordnungsergebnis;
 		private BriveVik.Maps.Analysis.Common.UI.MiniMatchStatistik matchStatistik1;
@@ -108,7 +108,7 @@ namespace BriveVik.Easymap.App.Reporting.UI	{
 		/// enabled state both depend on it.
 		/// </summary>
 		private void m_report_Changed(object sender, BriveVik.Common.ComponentModel.LTComponentChangedEventArgs e) {
-			if (e.Category != LTComponentChangedEventCategory.MEMBER)
+			if (e.Category != BriveVik.Common.ComponentModel.ChangeCategory.PropertyChanged)
 				return;
 			BriveVik.Common.ComponentModel.LTComponentPropertyChangedEventArgs pc = e as BriveVik.Common.ComponentModel.LTComponentPropertyChangedEventArgs;
 			if (pc == null || pc.PropertyName != "ControllingLayer")
@@ -329,7 +329,7 @@ namespace BriveVik.Easymap.App.Reporting.UI	{
 			this.cbColumnFrom = new BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat();
 			this.cbTables = new BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat();
 			this.panelDateneinstellungen = new System.Windows.Forms.Panel();
-			this.panelZuordnungsergebnis = new BriveVik.Easymap.App.Analysen.PropertyPages.Controls.PanelWithRoundFrame();
+			this.panelZuordnungsergebnis = new BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI.Controls.PanelWithRoundFrame();
 			this.linkLabelZuordnungsdetails = new System.Windows.Forms.LinkLabel();
 			this.labelZuordnungsergebnis = new System.Windows.Forms.Label();
 			this.matchStatistik1 = new BriveVik.Maps.Analysis.Common.UI.MiniMatchStatistik();

@@ -100,7 +100,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
 
 			if( vcLayer != null )
 			{
-				WindowlessComponent wc= vcLayer.GetVChild( key );
+				WindowlessComponent wc= vcLayer.GetVChild( key ) as WindowlessComponent;
 
 				if( wc != null )
 				{

@@ -18,7 +18,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
     using TextElement = BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement;
     using ControlBehaviour = BriveVik.Common.Interfaces.ControlBehaviour;
 
-    [AuxiliaryComponent(false)]
+    [AuxiliaryComponentAttribute(false)]
     [DefaultResourceClass(typeof(Reports_WindowlessComponents_Resources))]
     public class EMReportWindowlessComponent : EMUserContainer, Common.Graphics.IIconProvider, ICustomPropertyEditing
     {

@@ -29,7 +29,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         LabelEveryTick = 0,
         LabelFirstAndLastTick = 1,
         // Other names the callers use for the values above.
-        ShowFirstAndLastTick = LabelFirstAndLastTick
+        ShowFirstAndLastTick = LabelFirstAndLastTick,
+        RightBottom = LabelEveryTick
     }
 
     /// <summary>
@@ -41,7 +42,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         DoubleBlocks = 1,
         UpwardStrokes = 4096,
         DownwardStrokes = 8192,
-        CrossingStrokes = 16384
+        CrossingStrokes = 16384,
+        // Other name the callers use for the value above.
+        Profile = Blocks
     }
 
     public enum ScalebarStrokeStyles

@@ -53,6 +53,20 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
                     return 1f;
             }
         }
+        /// <summary>
+        /// Widens or narrows the box about its centre so its width over height matches the
+        /// preferred ratio of the shape, keeping the height; shapes without a fixed ratio
+        /// (<see cref="UndefinedRatio"/>) and empty boxes are returned as they are.
+        /// </summary>
+        public static ParallelogramF SetToPreferredWidthHeightQuotient(this ParallelogramF par, RectElementAppearance rea)
+        {
+            var d = rea.GetPreferredWidthHeightQuotient();
+            if (d == UndefinedRatio || par.Width <= 0 || par.Height <= 0)
+                return par;
+            float wh = par.Width / par.Height;
+            return par.Scale(d / wh, 1);
+        }
+
         public static bool ShouldDrawBorder(RectElementAppearance rea)
         {
             switch (rea)

@@ -22,8 +22,21 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
     /// PTV-Provider aus ihren Mercator-Bounds berechnen); sie werden in das Koordinatensystem der Karte
     /// umgerechnet und in deren Transformation gezeichnet.
     /// </summary>
-    public class RasterLayer : GeographicAreaDependentObject
+    public class RasterLayer : GeographicAreaDependentObject, ICustomZOrderBlock
     {
+        /// <summary>
+        /// ZOrder-Block der Ebene; ohne eigene Angabe der Block von Komponenten, die keinen nennen.
+        /// </summary>
+        protected virtual int InternalGetZOrderBlock()
+        {
+            return ZOrderHelper.DefaultZOrderBlock;
+        }
+
+        int ICustomZOrderBlock.GetZOrderBlock()
+        {
+            return this.InternalGetZOrderBlock();
+        }
+
         /// <summary>
         /// Art, wie ein referenziertes Bild auf seine Eckpunkte abgebildet wird.
         /// </summary>

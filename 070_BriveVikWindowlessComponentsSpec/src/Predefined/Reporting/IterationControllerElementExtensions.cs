@@ -53,7 +53,18 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 			throw NotSupported(ic);
 		}
 
+		/// <summary>Ob die Steuerung Schlüssel ihrer Elemente liefert.</summary>
+		public static bool SupportElementKeys(this IIterationController ic)
+		{
+			if (ic is GeographicLayerIterationController g)
+				return g.SupportElementKeys;
+			if (ic is VirtualChildLayerController v)
+				return v.SupportElementKeys;
+			return false;
+		}
+
 		/// <summary>Schlüssel des Elements; null, wenn die Steuerung keine Schlüssel liefert.</summary>
+
 		public static object GetElementKey(this IIterationController ic, uint n)
 		{
 			if (ic is GeographicLayerIterationController g)

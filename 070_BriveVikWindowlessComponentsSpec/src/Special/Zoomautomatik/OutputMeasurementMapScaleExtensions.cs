@@ -13,5 +13,14 @@ namespace BriveVik.WindowlessComponents.Special.Special.Zoomautomatik
 			GeographicArea ga = mapScaleObject as GeographicArea ?? (mapScaleObject as WindowlessComponent)?.FindTypedParent<GeographicArea>();
 			return ga == null ? 0 : ga.GetScaleForVisibilityIntervalCheck();
 		}
+
+		/// <summary>
+		/// The component itself or its nearest parent that controls the automatic zoom (e.g. the
+		/// paper); null when there is none.
+		/// </summary>
+		public static IZoomautomaticController GetZoomautomaticController(this WindowlessComponent wc)
+		{
+			return wc.FindTypedParent<IZoomautomaticController>();
+		}
 	}
 }

@@ -104,7 +104,7 @@ namespace BriveVik.Maps.Analysis.Data.Common
 
         public AggregatedColumn AddColumn(string innerColumnName, AggregationMode am)
         {
-            return AddColumn(innerColumnName, innerColumnName, am);
+            return AddColumn(innerColumnName, innerColumnName, (GroupByMode)am);
         }
 
         public AggregatedColumn AddColumn(string innerColumnName, GroupByMode gm)
@@ -249,7 +249,7 @@ namespace BriveVik.Maps.Analysis.Data.Common
                 AggregatedColumn ac = Columns[i] as AggregatedColumn;
                 if (ac != null && ac.GroupByMode != GroupByMode.GroupBy)
                 {
-                    AggregationMode ma = ac.GroupByMode;
+                    AggregationMode ma = (AggregationMode)ac.GroupByMode;
                     IAggregationMode am = AggregationModeProvider.GetAggregationModeObject(ma);
                     if (!am.CanUseFor(ac.InnerColumnType))
                     {

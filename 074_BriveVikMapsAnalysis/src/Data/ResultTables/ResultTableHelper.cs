@@ -7,7 +7,7 @@ using BriveVik.Maps.Analysis.Data.ResultTables.Columns;
 
 namespace BriveVik.Maps.Analysis.Data.ResultTables
 {
-	public class ResultTableHelper
+	public static class ResultTableHelper
 	{
 		#region Private static members
 
@@ -45,11 +45,11 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables
 			// feature itself compares equal to the missing value.
 			return fef == sef || fef == sEfCombi;
 		}
-		public static Column GetValueColumn(IDataSource resultTable, EditedFeature ef)
+		public static Column GetValueColumn(this IDataSource resultTable, EditedFeature ef)
 		{
 			return GetValueColumn(resultTable.Columns, ef);
 		}
-		public static Column GetValueColumn(IEnumerable<Column> resultTableColumns, EditedFeature ef)
+		public static Column GetValueColumn(this IEnumerable<Column> resultTableColumns, EditedFeature ef)
 		{
 			// The first column's DataSource decides the table kind; with no columns ds is null and
 			// the raster branch is skipped.

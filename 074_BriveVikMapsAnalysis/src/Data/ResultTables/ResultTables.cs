@@ -104,7 +104,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables
         /// </summary>
         /// <param name="o">the last created analysis-result</param>
         /// <param name="al">layer to use the name from</param>
-        public static void HackRenameResultTable(object o, IAnalysisLayer al)
+        public static void HackRenameResultTable(this object o, IAnalysisLayer al)
         {
             ILTComponent componentToRename = o as ILTComponent;
             ILTComponent hackLayer = al as ILTComponent;

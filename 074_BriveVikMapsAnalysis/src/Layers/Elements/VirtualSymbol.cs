@@ -130,7 +130,7 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
                 m_sl.BeginInit();
                 // Childs is kept sorted by virtual child index. The complement of a negative
                 // BinarySearch result is the insertion point that keeps that order.
-                int idx = m_sl.Childs.ToList().BinarySearch(this, IdentifyableVirtualChildIndexComparer.Instance);
+                int idx = Enumerable.ToList<ILTComponent>(m_sl.Childs).BinarySearch(this, IdentifyableVirtualChildIndexComparer.Instance);
                 if (idx < 0)
                     idx = ~idx;
                 m_sl.InsertChild(idx, this, new ParallelogramF(frt));
@@ -653,7 +653,7 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
         {
             get
             {
-                return (int)UserEdit.None;
+                return (int)eAppearanceType.None;
             }
 
         }

@@ -86,7 +86,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Internal
 			if (master == null)
 				return false; // Keine Sichtbarkeitssteuerung.
 
-			BoundLegendVisibilityController blvc = GetVisibilityController(LegendComponent);
+			BriveVik.WindowlessComponents.Special.Predefined.Legends.VisibilityControllers.BaseBoundLegendVisibilityController blvc = GetVisibilityController(LegendComponent);
 			if ((blvc == null) || (!blvc.FollowMasterVisibility))
 				return false; // Ohne Bindung ist dies nicht von der Analyse abhängig.
 

@@ -28,7 +28,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 	static class SizeDescriptionHelper
 	{
 		public static SizeDescription ToSizeDescription(
-			double d, SizingContext ctx, SizeDescriptionOptions sizeDescriptionOptions)
+			this double d, SizingContext ctx, SizeDescriptionOptions sizeDescriptionOptions)
 		{
 			if (ctx == null) throw new ArgumentNullException(nameof(ctx));
 

@@ -303,11 +303,11 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
         {
             // Bar charts are measured and drawn with the center on the bottom edge; the prior
             // setting is saved to put back afterwards.
-            VerticalCenterOptions verticalCenterOrg = VerticalCenterOptions.Extended;
+            VerticalCenterOptions verticalCenterOrg = VerticalCenterOptions.CenterOnCenter;
             if (chart is BaseBar baseBar)
             {
                 verticalCenterOrg = baseBar.VerticalCenter;
-                baseBar.VerticalCenter = VerticalCenterOptions.Bottom;
+                baseBar.VerticalCenter = VerticalCenterOptions.CenterOnNullline;
             }
 
             float fWorldPerCm = LayoutMetric.WorldPerUnit(BriveVik.Common.Graphics.Metric.MetricUnit.Cm_);

@@ -136,7 +136,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
                 m_drawableObject = value;
                 // The type editor is looked up once here, not on every paint; a null value clears
                 // it.
-                m_tDrawableObjectEditor = (value != null ? value.GetType().GetTypeEditor() : null);
+                m_tDrawableObjectEditor = (value != null ? TypeEditorHelper.GetTypeEditor(value.GetType()) : null);
             }
         }
 

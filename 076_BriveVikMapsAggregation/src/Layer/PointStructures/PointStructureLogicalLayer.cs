@@ -559,7 +559,7 @@ public abstract class PointStructureLogicalLayer : ILogicalLayer, IGeographicStr
         if (canScale != null)
         {
             // Only BasicStyle instances get the width unit for editing.
-            canScale.AllowUserEditUnit = UnitType.Width;
+            canScale.AllowUserEditUnit = 1;
         }
     }
 

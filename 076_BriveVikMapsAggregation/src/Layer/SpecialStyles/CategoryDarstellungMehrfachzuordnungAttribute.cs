@@ -5,6 +5,7 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Layout.Styles.UI;
+using CommonProperties = BriveVik.Maps.Layout.Styles.UI.CommonProperties;
 
 namespace BriveVik.Maps.Aggregation.Layer.SpecialStyles
 {

@@ -36,7 +36,7 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
     /// geographischen Koordinaten (WGS84) gespeichert ist. Die Punkte werden über
     /// <see cref="GetDataWriter"/> angelegt und geändert.
     /// </summary>
-    public abstract class PointStructureBase : IDynamicGeographicStructure, IReadyState, IXmlSerializable, IDisposable
+    public abstract class PointStructureBase : IDynamicGeographicStructure, IReadyState, IXmlSerializable, IDisposable, IInfiniteMaskOutbound
     {
         #region Elementdaten
 
@@ -166,6 +166,26 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
         }
 
         public bool ReadOnly { get; set; }
+
+        private PolyPolygonF m_maskOutbound;
+
+        /// <summary>
+        /// Begrenzung der sonst unendlichen Maske der Punkte (gesetzt von "Begrenzung der Root-Punkte
+        /// festlegen"); null heißt keine Begrenzung. Eine Begrenzung ohne Fläche ist nicht erlaubt.
+        /// </summary>
+        public PolyPolygonF MaskOutbound
+        {
+            get { return m_maskOutbound; }
+            set
+            {
+                if (Equals(m_maskOutbound, value))
+                    return;
+                if (value != null && value.Area == 0)
+                    throw new ArgumentException("Die Begrenzung darf nicht leer sein!");
+                m_maskOutbound = value;
+                RaisePhysicalMapChanged();
+            }
+        }
 
         public virtual bool Ready
         {
@@ -432,6 +452,7 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
             if (!string.IsNullOrEmpty(ro) && bool.TryParse(ro, out b))
                 ReadOnly = b;
             xmlH.AddCustomHandler("Point", ReadXml_Point);
+            xmlH.AddReadPolygonHandler("MaskOutbound", poly => { m_maskOutbound = poly; });
             xmlH.ReadElements();
         }
 
@@ -463,6 +484,8 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
                 writer.WriteAttributeString("Lat", ed.LatLon.Y.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
+            if (m_maskOutbound != null)
+                new LTXmlWriterHelper(writer).WritePolygon("MaskOutbound", m_maskOutbound);
         }
 
         #endregion

@@ -8,6 +8,7 @@ namespace BriveVik.Data.Common.Columns.RowState
         SelectionChanged,
         HighlightChanged,
         VisibleChanged,
-        SelectionCleared,
+        ClearSelection,
+        SingleSelection,
     }
 }

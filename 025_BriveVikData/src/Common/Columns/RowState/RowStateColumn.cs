@@ -177,8 +177,10 @@ namespace BriveVik.Data.Common.Columns.RowState
 						if (ReferenceEquals(other, row))
 							continue;
 						if (Write(other, value.Type, TriState.False) && row == null)
-							changeType = RowStateChangedType.SelectionCleared;
+							changeType = RowStateChangedType.ClearSelection;
 					}
+					if (row != null && changeType == RowStateChangedType.SelectionChanged)
+						changeType = RowStateChangedType.SingleSelection;
 				}
 				if (row != null)
 				{

@@ -28,6 +28,11 @@ namespace BriveVik.Data.Common.Columns.RowState
 
 		public RowStateMode Mode { get; set; }
 
+		/// <summary>
+		/// Zusatztext zum Zustand, z.B. die Meldung eines Fehlerzustands.
+		/// </summary>
+		public string Extra { get; set; }
+
 		public static RowStateValue False(RowStateType type)
 		{
 			return new RowStateValue(type, TriState.False);

@@ -17,6 +17,10 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator
         Ok = Green,
         GruenFast = Green,
         Grey = Invalid,
-        None = Invalid
+        None = Invalid,
+        Reset = Invalid,
+        Error = Red,
+        Warning = Yellow,
+        Control = Green
     }
 }

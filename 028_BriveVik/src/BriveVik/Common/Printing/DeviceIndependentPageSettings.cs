@@ -65,6 +65,14 @@ namespace BriveVik.Common.Printing
 		/// </summary>
 		/// <param name="ps">Pagesettings aus .NET</param>
 		/// <param name="unit">Einheit in der das Objekt zu erzeugen ist.</param>
+		public DeviceIndependentPageSettings(PS ps)
+			: this(ps, MeasurementUnit.Centimeter)
+		{
+		}
+
+		/// <summary>
+		/// Erzeugt aus .NET-Pagesettings ein DeviceIndependentPagesettings in der angegebenen Einheit.
+		/// </summary>
 		public DeviceIndependentPageSettings(PS ps, MeasurementUnit unit)
 		{
 			// Conversionfactor

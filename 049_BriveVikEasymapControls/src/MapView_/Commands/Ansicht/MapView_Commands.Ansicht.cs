@@ -380,7 +380,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht
 		#region Template
 		public CommandZoomIn(IContainer c)  : base(c, MapView_Command_Resources.CommandZoomIn_Text)
 		{}
-		protected override Common.UIElements.Keys DefaultShortcutKeys => (Common.UIElements.Keys)(Common.UIElements.Keys.Control | Common.UIElements.Keys.OemPlus);
+		protected override Common.UIElements.Keys DefaultShortcutKeys => (Common.UIElements.Keys)(Common.UIElements.Keys.Control | Common.UIElements.Keys.Oemplus);
 		protected override string GetXamlImageContent() => Common.Resources.ZoomIn;
 		#endregion Template
 

@@ -83,7 +83,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Edit
 			base.OnUpdate();
 			if (CheckState != m_lastCheckState)
 			{
-				RaisePropertyChanging(@"Image");
+				OnPropertyChanged(@"Image");
 			}
 			m_lastCheckState = CheckState;
 		}

@@ -77,7 +77,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Pro {
                 settings.TransportMode = this.RouteSettings.TransportMode;
             } else {
                 // Enum.Parse throws if the stored value is no RangeTypes name.
-                settings.RangeType = (RangeTypes)System.Enum.Parse(typeof(RangeTypes), Registry.Default.ReadValue(@"Settings", @"LastRouteRangeType", RangeTypes.Fastest.ToString()));
+                settings.RangeType = (RangeTypes)System.Enum.Parse(typeof(RangeTypes), Registry.Default.ReadValue(@"Settings", @"LastRouteRangeType", RangeTypes.Time.ToString()));
                 settings.TransportMode = Registry.Default.ReadValue(@"Settings", @"LastRouteTransportMode", @"Car");
             }
 

@@ -12,7 +12,6 @@ using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
 using BriveVik.Geometry;
-using BriveVik.Geometry.Utility;
 using BriveVik.Maps.Analysis.Common.Converters.Transportation;
 using BriveVik.Maps.Services;
 using BriveVik.WindowlessComponents;

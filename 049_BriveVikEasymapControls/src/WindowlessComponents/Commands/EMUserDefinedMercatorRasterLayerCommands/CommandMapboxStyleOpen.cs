@@ -38,7 +38,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMUserDefinedM
         {
             get
             {
-                return FileChooserTypes.Load;
+                return FileChooserTypes.Open;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -31,6 +32,26 @@ namespace System.Windows.Forms
                 throw new System.ArgumentNullException("control");
 
             return GetRecursive(control.Controls);
+        }
+
+        /// <summary>
+        /// The object shown by the property grid of a page: the control itself when it is a grid,
+        /// else the first grid among its children; null when there is none.
+        /// </summary>
+        public static object GetPropertyGridSelectedObject(this Control c)
+        {
+            if (c == null)
+                return null;
+            foreach (Control ctrl in new[] { c }.Concat(c.GetControlsRecursive()))
+            {
+                var ownGrid = ctrl as BriveVik.Common.Controls.PropertyEditors.IPropertyGrid;
+                if (ownGrid != null)
+                    return ownGrid.SelectedObject;
+                var grid = ctrl as PropertyGrid;
+                if (grid != null)
+                    return grid.SelectedObject;
+            }
+            return null;
         }
 
         /// <summary>
@@ -212,6 +233,16 @@ namespace System.Windows.Forms
         public static void DisableWindowTheme(this Control c)
         {
             c.SetWindowTheme(null);
+        }
+
+        /// <summary>
+        /// Sets the protected DoubleBuffered property of any control, so drawing does not
+        /// flicker.
+        /// </summary>
+        public static void SetDoubleBuffered(this Control c, bool value = true)
+        {
+            typeof(Control).GetProperty("DoubleBuffered", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(c, value, null);
         }
 
         /// <summary>

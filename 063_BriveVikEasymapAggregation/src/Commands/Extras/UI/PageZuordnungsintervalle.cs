@@ -257,7 +257,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Extras.UI
 
         private string GetHtmlStringContent()
         {
-            return HtmlClipboardFormatSupport.GetHtmlClipboardContent(dataGridView1, Command_Resources.CommandZuordnungsintervalleKopierenDesc);
+            return HtmlClipboardFormatSupport.GetHtmlClipboardContent(dataGridView1, Command_Resources.CommandZuordnungsintervalleKopierenDesc, null);
         }
 
         private void btnCopy_Click(object sender, EventArgs e)

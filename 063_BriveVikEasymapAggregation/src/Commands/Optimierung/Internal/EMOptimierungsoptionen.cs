@@ -26,7 +26,11 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal
 			AllesNeu,
 			Ausgleichen,
 			NachStandorten,
-			TopDown = 500
+			TopDown = 500,
+			/// <summary>
+			/// Only compared against (PageAskDatenquelle); no page of this version sets it.
+			/// </summary>
+			Keineprodukte
 		}
 
 		private EMOptimierungstyp m_extendedMethod;

@@ -312,7 +312,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 				// other converter is written only as a type name by WriteTypeConverter.
 				if (TypeConverter is IXmlSerializable)
 				{
-					lTXmlWriterHelper.Write("TypeConverter", TypeConverter, null);
+					lTXmlWriterHelper.Write("TypeConverter", (IXmlSerializable)TypeConverter, null);
 				}
 			}
 

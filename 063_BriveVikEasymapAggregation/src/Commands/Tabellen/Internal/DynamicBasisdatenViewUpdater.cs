@@ -265,7 +265,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
                 jwi.JoinMode = JoinMode.LeftOuter;
                 // Rows whose key is DBNull are left unmatched instead of being joined to attribute
                 // rows.
-                jwi.DBNullHandling = JoinDBNullHandling.Ignore;
+                jwi.DBNullHandling = JoinDBNullHandling.DontJoinDBNull;
                 jwi.Name = unc.GetName(string.Format("Join auf {0}", siSachdaten.Name));
 
                 keyColumnName = "L." + keyColumnName;

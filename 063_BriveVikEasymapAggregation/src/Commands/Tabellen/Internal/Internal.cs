@@ -464,7 +464,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 				Caption);
 
 			String strAnonymous = strMessage;
-			PerformanceMonitor pm = Document.PerformanceMonitor;
+			BriveVik.Common.Logging.PerformanceMonitor pm = Document.PerformanceMonitor;
 			if(pm != null)
 			{
 				if(pm.UseAnonymousCaptions)

@@ -201,7 +201,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
         protected override void ScaleControl(System.Drawing.SizeF factor, System.Windows.Forms.BoundsSpecified specified)
         {
             base.ScaleControl(factor, specified);
-            listViewKarten.ScaleControl(factor);
+            System.Windows.Forms.HighDPIExtensionMethods.ScaleControl(listViewKarten, factor);
         }
 
         #endregion

@@ -377,7 +377,7 @@ using BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls;
                     // difference afterwards; if nothing new appears, the pyramid is left
                     // unchanged.
                     var currentStructures = this.Document.AggregationStructureManager.Items.ToArray();
-                    cmdKundenebeneEinfuegen.ExecuteAsync(this, keepWaitingForAsyncCompletition: false).AssertCompleted();
+                    cmdKundenebeneEinfuegen.ExecuteAsync(this, false).AssertCompleted();
 
                     var newComponent = this.Document.AggregationStructureManager.Items.Except(currentStructures).FirstOrDefault() as IGeographicStructure;
                     if (newComponent != null)

@@ -1,3 +1,4 @@
+using BriveVik.Common.Controls.TreeViews.Commands;
 using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common.Graphics;

@@ -43,6 +43,11 @@ namespace BriveVik.Easymap.App.Analysen.EMAnalysen.Mapbased
 			return EditedFeature.Color;
 		}
 
+		public string GetCaption(EditedFeature ef)
+		{
+			return KlassifizierteAnalyseImplementationHelper.GetDefaultCaption(ef);
+		}
+
 		/// <summary>
 		/// Returns null, so no separate editor is offered.
 		/// </summary>

@@ -1,4 +1,4 @@
-using System.ComponentModel;
+﻿using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
@@ -48,7 +48,7 @@ namespace BriveVik.Easymap.App.Analysen.EMAnalysen.Mapbased
 			}
 		}
 
-		public override AnalysisEditor GetEditor()
+		protected override AnalysisEditor InternalGetEditor()
 		{
 			return new EMMultiFlaechenfarbungFixedWidthEditor(this);
 		}

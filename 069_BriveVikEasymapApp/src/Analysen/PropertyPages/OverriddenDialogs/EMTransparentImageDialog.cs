@@ -1,5 +1,4 @@
 using BriveVik.Common.Controls.Dialogs;
-using BriveVik.Easymap.Controls.WindowlessComponents.WC_UIEditors;
 using System;
 using System.ComponentModel;
 using BriveVik.Drawing;

@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Layout;
 using BriveVik.Common.Controls;
 using BriveVik.Common.Controls.PropertyEditors;
-using BriveVik.Common.Controls.PropertyEditors.BaseTypes.GeneralProperties;
 using BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridInternals;
 using BriveVik.Common.Geometry;
 using BriveVik.Common.Graphics;

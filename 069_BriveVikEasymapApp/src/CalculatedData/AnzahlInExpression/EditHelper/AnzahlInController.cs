@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Hierarchy;
@@ -22,6 +25,22 @@ namespace BriveVik.Easymap.App.CalculatedData.AnzahlInExpression.EditHelper
             : base(doc, analyseGeocoderDefinitionRange, kopplungType)
         {
         }
+
+        /// <summary>
+        /// Tables that depend on this table are not offered (the table itself still is).
+        /// </summary>
+        public BriveVik.Data.Common.IDataSource ExcludeTablesDependingOn { get; set; }
+
+        public override IEnumerable<object> GetTables()
+        {
+            IEnumerable<object> tables = base.GetTables();
+            ILTComponent excluded = ExcludeTablesDependingOn as ILTComponent;
+            if (excluded == null)
+                return tables;
+            var remaining = new HashSet<ILTComponent>(tables.OfType<ILTComponent>().ExcludeSelf(Document, excluded));
+            return tables.Where(t => t == excluded || !(t is ILTComponent) || remaining.Contains((ILTComponent)t)).ToList();
+        }
+
 
         protected override IEnumerable<GeographicLayer> InternalGetLayers()
         {

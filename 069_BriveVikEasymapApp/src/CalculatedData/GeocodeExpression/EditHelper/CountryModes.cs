@@ -1,7 +1,6 @@
 using BriveVik.Maps.Services.Geocoding.AdressGeocoding;
 using System.Windows.Forms;
 using BriveVik.Data.Common;
-using Platform = BriveVik.Common.Platform;
 namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
     /// <summary>
     /// Uniform uses one country for every row; ColumnLookup reads the country from a column.

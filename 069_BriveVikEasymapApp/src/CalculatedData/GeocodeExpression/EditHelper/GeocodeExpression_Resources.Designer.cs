@@ -93,7 +93,14 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
             }
         }
         
+        internal static string Quality {
+            get {
+                return ResourceManager.GetString("Quality", resourceCulture);
+            }
+        }
+        
         internal static string Ortschaft {
+
             get {
                 return ResourceManager.GetString("Ortschaft", resourceCulture);
             }

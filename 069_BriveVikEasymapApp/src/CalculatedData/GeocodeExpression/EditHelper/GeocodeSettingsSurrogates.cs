@@ -240,7 +240,8 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper
 
         private QualitySettingsSurrogate _QualitySettings;
 
-        [CategoryRes(nameof(Resources.Quality))]
+        [CategoryRes(nameof(GeocodeExpression_Resources.Quality))]
+
         [LTPropertyRes(nameof(GeocodeExpression_Resources.MinimumResultQuality))]
         [TypeConverter(typeof(QualitySettingsConverter))]
         public QualitySettingsSurrogate QualitySettings => _QualitySettings;

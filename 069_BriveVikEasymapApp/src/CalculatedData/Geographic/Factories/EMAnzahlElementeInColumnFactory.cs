@@ -5,7 +5,6 @@ using System.Linq;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Editor;
-using BriveVik.Easymap.App.Accounting;
 using BriveVik.Easymap.App.CalculatedData.Geographic.Bindings;
 using BriveVik.Easymap.App.CalculatedData.Geographic.Editors;
 using BriveVik.Easymap.App.DataManager;

@@ -5,7 +5,6 @@ using BriveVik.Easymap.App.Analysen;
 using BriveVik.Easymap.App.ControlUI.AnalyseLayer;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Classification;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Special;

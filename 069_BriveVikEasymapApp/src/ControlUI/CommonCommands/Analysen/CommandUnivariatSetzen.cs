@@ -326,7 +326,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 					Klassifizierung k = this.AnalyseImplementation.GetKlassifizierung(i);
 					var whatToChange = this.AnalyseImplementation.GetEditedFeature(i);
 
-					KlassifizierungHelper.SetDataBound(k, isDatabound, this.AnalyseImplementation.TagType);
+					KlassifizierungHelper.SetDataBound(k, isDatabound, this.AnalyseImplementation.TagType, whatToChange);
 
 					// For two or fewer classes the current settings are first stored as the
 					// gradient so that resetting to the gradient below keeps them.

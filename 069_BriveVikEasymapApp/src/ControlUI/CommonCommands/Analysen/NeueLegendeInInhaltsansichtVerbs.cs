@@ -1,10 +1,10 @@
+using System;
 using System.Windows.Forms;
 
 using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Analysen;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
-using BriveVik.Maps.Analysis.Classification;
 using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal;
 using BriveVik.Maps.Layout;
 using BriveVik.WindowlessComponents;

@@ -92,7 +92,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Inhaltsansicht
 			bool val = Document.DocumentSettings.ContentWindowVisiblityTriState;
 			Document.DocumentSettings.ContentWindowVisiblityTriState = !val;
 			m_nExecuting--;
-			Update(nodeExplorer);
+			Update(new BriveVik.Common.CommandSupport.WinformsExecutionContext(nodeExplorer));
 		}
 		#endregion
 

@@ -13,7 +13,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.PaperCommands
     internal class CommandPageSetup : XamlCommand
     {
 		public CommandPageSetup(Paper p, EMDocument document)
-            : base(null, ControlUI_Resources.Zoomautomatik)
+            : base((System.ComponentModel.IContainer)null, ControlUI_Resources.Zoomautomatik)
         {
             Name = DefaultName;
 			Paper = p;

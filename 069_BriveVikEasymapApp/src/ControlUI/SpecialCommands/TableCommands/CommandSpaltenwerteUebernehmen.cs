@@ -26,7 +26,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.TableCommands
 
         protected override void OnUpdate(CommandUpdateArgs updateArgs)
         {
-            Visible = Maps.Providers.Properties.AssemblyGlobalProperties.AllowExtendedEditing();
+            Visible = Maps.Providers.AssemblyGlobalProperties.AllowExtendedEditing();
             Enabled = !m_column.IsNullOrDeleted() && m_column.DataSource != null && !m_column.DataSource.Deleted &&
                       m_column.DataSource.AllowEdit && m_column.ReadOnly == false
                 ;

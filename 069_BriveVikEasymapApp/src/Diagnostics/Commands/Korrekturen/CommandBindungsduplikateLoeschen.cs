@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
@@ -146,7 +147,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.Korrekturen
 			StringBuilder sb = new StringBuilder();
 			int anzDoppelte = 0;
 
-			IDataBinding[] bindings = Document.DataBindingManager.DataBindings.ToArray();
+			IDataBinding[] bindings = Document.DataBindingManager.DataBindings.ToArray().Cast<IDataBinding>().ToArray();
 			foreach (IDataBinding bdg in bindings)
 			{
 				if (bdg == null)

@@ -29,7 +29,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.RunningObjectGraphInternals
   /// Stellt ein Layer dar, welches alleinig dazu dient, die RunningObjectTable
   /// auf der Karte darzustellen
   /// </summary>
-  class RunningObjectsLayer : ILogicalLayer, ISimpleMaskable, IPickSupport, IDisposable
+  class RunningObjectsLayer : ILogicalLayer, ILayerElements, ISimpleMaskable, IPickSupport, IDisposable
   {
     /// <summary>
     /// Diagram space is 800 units wide, and the height follows the primary screen's aspect ratio,

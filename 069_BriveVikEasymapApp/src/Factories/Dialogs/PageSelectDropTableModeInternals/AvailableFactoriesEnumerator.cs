@@ -225,7 +225,7 @@ namespace BriveVik.Easymap.App.Factories.Dialogs.PageSelectDropTableModeInternal
         {
             if (SourceColumns == null || SourceColumns.IsEmpty())
                 return true;
-            var result = SourceColumns.All(_c => _c.CanUseForCharts());
+            var result = SourceColumns.All(_c => BriveVik.Charts.EditorHelper.DataTypeHelper.CanUseForCharts(_c));
             return result;
         }
         #endregion

@@ -62,7 +62,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
         Factories_WindowlessComponents_Resources.InsertGebietslegende);
 
       // With no colored layers the user gets an error and nothing is created.
-      int verfuegbar = ot.ItemsAvailable;
+      int verfuegbar = ot.ItemsAvailable();
       if(verfuegbar == 0)
       {
         MessageBox.Show(

@@ -72,7 +72,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
                 Factories_WindowlessComponents_Resources.InsertGrenzlegende);
 
             // If no candidate exists, the user gets an error and nothing is inserted.
-            int countDatatables = dlg.ItemsAvailable;
+            int countDatatables = dlg.ItemsAvailable();
             int preselectSingle = countDatatables;
             if (preselectSingle == 0)
             {

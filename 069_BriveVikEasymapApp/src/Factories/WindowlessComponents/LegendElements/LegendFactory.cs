@@ -18,7 +18,6 @@ using BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors;
 using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions;
 using BriveVik.Maps.Analysis.LegendComponents.Special.Common;
-using BriveVik.Maps.Analysis.ScaleDiagrams;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.WindowlessComponents.Special.Predefined;

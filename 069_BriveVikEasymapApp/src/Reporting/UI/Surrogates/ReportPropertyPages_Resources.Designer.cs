@@ -69,7 +69,26 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates {
             }
         }
         
+        internal static string ScaleGleicherMassstabOhneZoom {
+            get {
+                return ResourceManager.GetString("ScaleGleicherMassstabOhneZoom", resourceCulture);
+            }
+        }
+        
+        internal static string ScaleGleicherMassstabZentriert {
+            get {
+                return ResourceManager.GetString("ScaleGleicherMassstabZentriert", resourceCulture);
+            }
+        }
+        
+        internal static string ScaleGroessterMassstab {
+            get {
+                return ResourceManager.GetString("ScaleGroessterMassstab", resourceCulture);
+            }
+        }
+        
         internal static string Sortierung {
+
             get {
                 return ResourceManager.GetString("Sortierung", resourceCulture);
             }

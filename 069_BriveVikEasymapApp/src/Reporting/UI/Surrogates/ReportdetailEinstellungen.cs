@@ -74,7 +74,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			get
 			{
 				if (ZoomAfterInselChange)
-					return ScaleOptions;
+					return (SimpleReportScaleOptionsEx)ScaleOptions;
 				else
 					return SimpleReportScaleOptionsEx.UseSameScaleNoZoom;
 			}
@@ -90,7 +90,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 				else
 				{
 					ZoomAfterInselChange = true;
-					ScaleOptions		 = value;
+					ScaleOptions		 = (SimpleReportScaleOptions)value;
 				}
 			}
 		}
@@ -128,7 +128,8 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			if (ParentWindow == null)
 				return;
 
-			bool showHint = Registry.Default.ReadValue<bool>("Settings", "ShowReportHinweisEinheitsklassifizierung", true);
+			bool showHint = Registry.Default.ReadValue("Settings", "ShowReportHinweisEinheitsklassifizierung", true);
+
 
 			if (!showHint)
 				return;

@@ -8,7 +8,6 @@ using BriveVik.Data.Common;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Aggregation.Physical;
-using TableLayoutPanel = BriveVik.WindowlessComponents.Special.TableLayoutPanel;
 
 namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM102
 {

@@ -58,12 +58,8 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM105
             float factor = this.GetSchattenbreiteKorrekturfaktor(melraniaLayer.Geographie);
             // A factor of exactly 1 means no correction, so the template is left untouched.
             if (factor == 1.0f) return;
-            // Both components are derived from the old Width, so the result is always square; any
-            // old Height is discarded.
-            template.Schattenbreite =
-                new SizeF(
-                    template.Schattenbreite.Width / factor,
-                    template.Schattenbreite.Width / factor);
+            // The engine keeps one width for both directions, so the shadow stays square.
+            template.Schattenbreite = template.Schattenbreite / factor;
         }
 
         // Korrektur-Faktor mit dem die ursprüngliche Schattenbreite im GeoLib-Template versehen werden muss.

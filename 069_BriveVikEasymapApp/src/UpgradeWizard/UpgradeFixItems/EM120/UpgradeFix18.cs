@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using System.Xml;
 using BriveVik.Classify;
@@ -95,7 +96,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM120
             {
                 // The properties must be saved before the command below replaces the builder,
                 // because the old builder is gone after the command runs.
-                object orgBuilderProps = legende.LegendBuilder.SaveProperties();
+                object orgBuilderProps = SampleValueProperties.SaveProperties(legende.LegendBuilder);
 
                 // alten durch neuen BuilderTyp ersetzen (deshalb wichtig dass der alte bereits Eigenschaften gerettet hat)
                 var changeBuilderCmd = new EMCommandChangeBuilder(legende, builder.GetType());
@@ -129,7 +130,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM120
                     // The inverted sort order keeps the entries in the order the gradient displays
                     // them.
                     grid.SortOrder = grid.SortOrder.Invert();
-                    boxBuilder.ColorGradientBuilder.RestoreProperties(orgBuilderProps);
+                    SampleValueProperties.RestoreProperties(boxBuilder.ColorGradientBuilder, orgBuilderProps);
                 }
             } 
         }

@@ -40,7 +40,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM121
             // die Version für 12.0.1 lief vorher um eine Spalte zu spät - deshalb jetzt erneut mit 12.1.0!
             for (int i = 1; i < mba.AgrregationModes.Count; i++)
             {
-                if (mba.AgrregationModes[i] == Data.Aggregation.AggregationMode.ConcatenateDistinctValuesContentAsc)
+                if (mba.AgrregationModes[i] == BriveVik.Data.Aggregation.AggregationMode.ConcatenateDistinctValuesContentAsc)
                 {
                     int colIndex = i - 1;
                

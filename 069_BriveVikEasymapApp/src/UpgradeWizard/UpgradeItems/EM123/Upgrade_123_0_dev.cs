@@ -84,7 +84,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
                 {
                     // Clean wrong COnnectionstring like: DSN=URL;U... and DSN=URL;DSN=URL;U...
                     arguments = ConnectionStringParser.Parse(connectionString);
-                    if (ArgumentParser.TryGetFirstValue(arguments, "DSN", ref originalConnectionStringForDSN, false))
+                    if (ArgumentParser.TryGetFirstValue(arguments, "DSN", out originalConnectionStringForDSN, false))
                     {
                         ArgumentDictionary argumentForDSN = ConnectionStringParser.Parse(originalConnectionStringForDSN);
                         foreach (KeyValuePair<string, List<string>> pairDSN in argumentForDSN)
@@ -99,7 +99,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 
                     // This runs after the DSN merge, so it also picks up a URL key that came from
                     // inside the old DSN value.
-                    if (ArgumentParser.TryGetFirstValue(arguments, "URL", ref originalConnectionStringForURL, false))
+                    if (ArgumentParser.TryGetFirstValue(arguments, "URL", out originalConnectionStringForURL, false))
                     {
                         ArgumentParser.Set(arguments, "DSN", originalConnectionStringForURL);
                         arguments.Remove("URL");

@@ -17,7 +17,7 @@ namespace BriveVik.Export.ImageFormats
 	/// (<see cref="InternalSaveImage"/>) between <see cref="BeforeSaveImage"/> and
 	/// <see cref="AfterSaveImage"/>.
 	/// </summary>
-	public abstract class BaseImageFormat : IDisposable
+	public abstract class BaseImageFormat : IDisposable, System.Xml.Serialization.IXmlSerializable
 	{
 		#region Nested types
 
@@ -282,6 +282,64 @@ namespace BriveVik.Export.ImageFormats
 			AfterSaveImage = null;
 			ImageMetaInformationRequested = null;
 		}
+
+		#region IXmlSerializable
+
+		/// <summary>
+		/// The settings of the format as attributes: size, and where the format has them the
+		/// resolution and the transparency, so export settings can store and copy them.
+		/// </summary>
+		public virtual System.Xml.Schema.XmlSchema GetSchema()
+		{
+			return null;
+		}
+
+		public virtual void WriteXml(System.Xml.XmlWriter writer)
+		{
+			System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+			writer.WriteAttributeString("Width", Width.ToString(inv));
+			writer.WriteAttributeString("Height", Height.ToString(inv));
+			IFormatWithResolution withResolution = this as IFormatWithResolution;
+			if (withResolution != null)
+			{
+				writer.WriteAttributeString("ResolutionX", withResolution.Resolution.Width.ToString(inv));
+				writer.WriteAttributeString("ResolutionY", withResolution.Resolution.Height.ToString(inv));
+			}
+			IUseTransparency transparency = this as IUseTransparency;
+			if (transparency != null)
+			{
+				writer.WriteAttributeString("UseTransparency", transparency.UseTransparency ? "true" : "false");
+			}
+		}
+
+		public virtual void ReadXml(System.Xml.XmlReader reader)
+		{
+			System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+			int width, height;
+			if (int.TryParse(reader.GetAttribute("Width"), System.Globalization.NumberStyles.Integer, inv, out width)
+				&& int.TryParse(reader.GetAttribute("Height"), System.Globalization.NumberStyles.Integer, inv, out height))
+			{
+				Size = new Size(width, height);
+			}
+			IFormatWithResolution withResolution = this as IFormatWithResolution;
+			int resX, resY;
+			if (withResolution != null
+				&& int.TryParse(reader.GetAttribute("ResolutionX"), System.Globalization.NumberStyles.Integer, inv, out resX)
+				&& int.TryParse(reader.GetAttribute("ResolutionY"), System.Globalization.NumberStyles.Integer, inv, out resY))
+			{
+				withResolution.Resolution = new Size(resX, resY);
+			}
+			IUseTransparency transparency = this as IUseTransparency;
+			string useTransparency = reader.GetAttribute("UseTransparency");
+			if (transparency != null && useTransparency != null)
+			{
+				transparency.UseTransparency = string.Equals(useTransparency, "true", StringComparison.OrdinalIgnoreCase);
+			}
+			// The element, with anything below it, is consumed whole.
+			reader.Skip();
+		}
+
+		#endregion
 
 		public override string ToString()
 		{

@@ -20,7 +20,7 @@ public class RangeTypeConverter : KlartextTypeConverter {
     public static RangeTypeConverter Instance { get; private set; } = new RangeTypeConverter();
 
     public RangeTypeConverter()
-        : base(new object[] { RangeTypes.Time, RangeTypes.Dist },
+        : base(new object[] { RangeTypes.Time, RangeTypes.Distance },
               new string[] { Common_Converters_Resources.RangeTypes_Time,
                              Common_Converters_Resources.RangeTypes_Distance}) {
     }

@@ -35,7 +35,7 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
         /// when the whole cache is dropped. Entries added by lookups start as Calculating.
         /// </summary>
         private Dictionary<BriveVik.GeocoderService.Models.Routing.RouteRequest, RouteSettings> _polygons;
-        private RouteDetails _routeDetails = RouteDetails.Points;
+        private RouteDetails _routeDetails = RouteDetails.Geometry;
         private SpatialReference _lastSpatialReference;
         /// <summary>
         /// Stays double.MaxValue until FetchLastConstantSize finds an Isogram classification.

@@ -419,7 +419,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.AnalysisLeg
             // Achtung: Gilt nur vorläufig. in virtual_direct.cs gibt es drei Fälle. die aber bisher nicht unterstützt werden. 
             if (ef == EditedFeature.Color)
                 {
-                VirtualDirectInfos di = wert.GetVirtualDirectInfos();
+                DirekteKlassifizierung.VirtualDirectInfos di = wert.GetVirtualDirectInfos();
                 return di?.Colors?.Count > 0;
                 }
             else

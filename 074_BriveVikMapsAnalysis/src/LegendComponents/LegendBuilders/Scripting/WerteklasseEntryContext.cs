@@ -212,7 +212,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting
         //#eprop
         [CategoryResAttribute("Cat_Werteklasse")]
         [LTPropertyResAttribute("P_Klassengrenze", "P_Klassengrenze_Description", Condition = "ShowKlassengrenze")]
-        [ExpressionContent(ExpressionContentTypes.StringExpressions)]
+        [ExpressionContent(ExpressionContentTypes.Expression)]
         [Syntax(@"Klassengrenze")]
         [SyntaxEn(@"ClassRangeLimit")]
         public string Klassengrenze => GetKlassengrenzeMacro(KlassengrenzeMode, true);
@@ -432,7 +432,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting
         //#eprop
         [CategoryResAttribute("Cat_Statistik")]
         [LTPropertyResAttribute("P_CountProportional", "P_CountProportional_Description", Condition = "ShowCounts")]
-        [ExpressionContent(ExpressionContentTypes.StringExpressions)]
+        [ExpressionContent(ExpressionContentTypes.Expression)]
         [Syntax(@"AnzahlAnteilig")]
         [SyntaxEn(@"CountProportional")]
         public string CountProportional

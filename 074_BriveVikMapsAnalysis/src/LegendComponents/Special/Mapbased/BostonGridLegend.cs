@@ -549,7 +549,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             #region Transformierten Graphics ermitteln
 
 			// Builds a transform from the grid's own pixel rectangle to this component's location.
-			var tmatrix = ParallelogramF.GetTransformation( new ParallelogramF( 
+			var tmatrix = ParallelogramFExtensions.GetTransformation( new ParallelogramF( 
 				new RectangleF( -0, -0, (float)m_e2g.Width, (float)m_e2g.Height ) ), 
 				this.Location );
             
@@ -568,7 +568,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 
                 #endregion
 
-                m_e2g.PaintInto( g );
+                m_e2g.PaintInto( BriveVik.Drawing.Winforms.Extensions.ToGDI( g ) );
             }
             finally
             {

@@ -236,7 +236,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             if (m_bgm != null)
             {
                 var args = new ThemingArgs();
-                args.ThemingMetrics = ThemingMetrics.NoneScaled;
+                args.ThemingMetrics = ThemingMetrics.None;
                 args.Settings.SetFont(gdiFont.FromGDI());
                 m_grid.ApplyTheme(args);
             }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using BriveVik.Common.List;
 using BriveVik.Data.Common;

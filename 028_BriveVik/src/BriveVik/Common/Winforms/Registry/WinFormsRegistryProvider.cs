@@ -102,6 +102,19 @@ namespace BriveVik.Common.Winforms.Registry
             return Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyPath, true);
         }
 
+        /// <summary>
+        /// The HKEY_LOCAL_MACHINE root in the view chosen by Registry.HKLMUse64BitRegistry.
+        /// </summary>
+        public RegistryKey HKLM
+        {
+            get
+            {
+                return BriveVik.Common.Registry.Registry.HKLMUse64BitRegistry
+                    ? RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
+                    : Microsoft.Win32.Registry.LocalMachine;
+            }
+        }
+
         private static RegistryKey OpenMachineKey(string keyPath)
         {
             var view = BriveVik.Common.Registry.Registry.HKLMUse64BitRegistry ? RegistryView.Registry64 : RegistryView.Default;

@@ -16,5 +16,7 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
     {
         ShowInDropDown = 0,
         OpenDialog,
+        DefinedUserMacroChange,
+        RowOnly,
     }
 }

@@ -71,6 +71,16 @@ namespace BriveVik.Common.CommandSupport.Controls
         }
 
         /// <summary>
+        /// A menu item bound to the command, made by <see cref="ToolstripItemFactory"/>.
+        /// </summary>
+        public static ToolStripItem CreateMenuItem(Command command)
+        {
+            if (command == null)
+                throw new ArgumentNullException(nameof(command));
+            return ToolstripItemFactory.CreateToolstripMenuItem(command);
+        }
+
+        /// <summary>
         /// Brings the item (and its sub-items) up to the state of its command.
         /// </summary>
         public static void Update(this ToolStripItem item)

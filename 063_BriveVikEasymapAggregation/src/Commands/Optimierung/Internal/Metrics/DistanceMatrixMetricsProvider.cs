@@ -42,7 +42,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
         /// </summary>
         public static RangeTypes ToRangeType(Content content)
         {
-			return content == Content.Duration ? RangeTypes.Duration : RangeTypes.Distance;
+			return content == Content.Duration ? RangeTypes.Time : RangeTypes.Distance;
         }
 
         public string GetDmxFileName(IGeographicStructure rootLayer)
@@ -158,7 +158,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
                 if (RangeType == RangeTypes.Cost) {
                     throw new NotImplementedException();
                 }
-                resultUnit = (this.RangeType == RangeTypes.Duration ? DistanceResultUnits.Seconds : DistanceResultUnits.Meters);
+                resultUnit = (this.RangeType == RangeTypes.Time ? DistanceResultUnits.Seconds : DistanceResultUnits.Meters);
                 return resultUnit.Value;
             }
         }
@@ -235,7 +235,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 			}
 			else if ((dmxHeader.OsrmProfile != null) && (dmxHeader.OsrmProfile.ToLower().Contains("bicycle")))
 			{
-				return TransportModes.Bicycle;
+				return TransportModes.Bicyle;
 			}
 			return TransportModes.Car;
 

@@ -1,3 +1,4 @@
+using static BriveVik.Drawing.SizeScaleExtensions;
 using BriveVik.Common;
 using BriveVik.Common.Collections;
 using BriveVik.Common.Logging;

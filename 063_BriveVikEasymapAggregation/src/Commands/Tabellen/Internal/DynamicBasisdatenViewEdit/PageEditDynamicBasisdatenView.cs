@@ -1,3 +1,4 @@
+using static BriveVik.Drawing.SizeScaleExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -179,7 +179,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Upgrade
 		{
 			// Properties stored under "BasisdatenViewProps_" plus the view name take precedence;
 			// reconstruction runs only when none are stored.
-			BasisdatenViewFactoryProperties bop = dbv.Document.DocumentProperties["BasisdatenViewProps_" + dbv.Name, null] as BasisdatenViewFactoryProperties;
+			BasisdatenViewFactoryProperties bop = dbv.Document.DocumentProperties["BasisdatenViewProps_" + dbv.Name, (System.Xml.Serialization.IXmlSerializable)null] as BasisdatenViewFactoryProperties;
 			if (bop == null)
 				bop = VerlorenePropertiesRekonstruieren(dbv);
 			if (bop.TableCaption == null)

@@ -13,6 +13,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplem
 /// </summary>
 public class BaseClassLabelConverter : KlartextTypeConverter
 {
+    protected BaseClassLabelConverter()
+    {
+    }
+
     protected BaseClassLabelConverter(object[] sValues, string[] sBezeichnungen) : base(sValues, sBezeichnungen)
     {
     }

@@ -34,7 +34,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplem
 		/// <param name="columnMacroList">Dieses Enumerable muss die Spaltenmakros enthalten. Wenn in einer Spalte der Text des letzten
 		/// Makros zur Zeilenposition das Pseudomakro {<see cref="PseudoSpanMacro"/>} ist wird diese Spalte überlappt.</param>
 		/// <returns>Die Anzahl der zu überlappenden Spalten, minimal 1, maximal <paramref name="columnMacroList"/>.</returns>
-		public static int GetColSpan(IEnumerable<string> columnMacroList)
+		public static int GetColSpan(this IEnumerable<string> columnMacroList)
 		{
 			// An empty list has no first column to span from, so it is rejected rather than
 			// answered with 0.

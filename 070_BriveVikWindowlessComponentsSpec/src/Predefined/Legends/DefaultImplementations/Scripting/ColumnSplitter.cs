@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplem
 		/// <summary>
 		/// Prüft, ob die Spalte mit dem Mustermakro beginnt.
 		/// </summary>
-		public static bool IsFarbmusterfeld(string split)
+		public static bool IsFarbmusterfeld(this string split)
 		{
 			if (split == null)
 				return false;

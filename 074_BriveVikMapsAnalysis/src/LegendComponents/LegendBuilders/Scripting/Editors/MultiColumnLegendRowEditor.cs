@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using BriveVik.Data.Common.Winforms.Scripting.UI;

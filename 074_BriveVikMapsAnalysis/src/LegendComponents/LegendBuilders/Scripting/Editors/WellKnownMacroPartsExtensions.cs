@@ -294,7 +294,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
             int countMacrosKlassengrenzen = kgWertsklasse.GetOccurenceCount("|");
             int countMacrosBezeichnung = bezWertsklasse.GetOccurenceCount("|");
             int countMacrosDiff = countMacrosKlassengrenzen - countMacrosBezeichnung;
-            TraceHelper.Assert(countMacrosDiff == 2, useTraceWriteLine: false);
+            TraceHelper.Assert(countMacrosDiff == 2, false);
 
             // Each pass adds one hidden cell, e.g. a diff of 2 turns "{Label}" into "{Label}|x|x",
             // with x the span macro.

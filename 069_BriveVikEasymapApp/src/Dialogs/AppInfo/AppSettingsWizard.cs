@@ -1,0 +1,69 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using BriveVik.Common.Controls.Wizard;
+using GlobalSettings = BriveVik.Easymap.GlobalSettings;
+using GlobalSettingsTabs = BriveVik.Easymap.GlobalSettingsTabs;
+using GlobalSettingsTabAttribute = BriveVik.Easymap.GlobalSettingsTabAttribute;
+
+namespace BriveVik.Easymap.App.Dialogs.AppInfo
+{
+    /// <summary>
+    /// The settings of the program: one page per settings tab (<see cref="GlobalSettingsTabs"/>),
+    /// each a property grid with the settings that name that tab. The grids edit the given
+    /// settings object directly.
+    /// </summary>
+    public class AppSettingsWizard : WizardDialog
+    {
+        private GlobalSettings m_settings;
+        private readonly PropertyGrid[] m_grids;
+
+        private static readonly string[] s_TabCaptions =
+        {
+            "Allgemein", "Kartenobjekte", "Tabellen", "Analysen", "Gebietsorganisation", "Voreinstellungen", "Aggregation"
+        };
+
+        public AppSettingsWizard()
+        {
+            Caption = "Einstellungen";
+            WizardMode = WizardModes.Tabbed;
+
+            Array tabs = Enum.GetValues(typeof(GlobalSettingsTabs));
+            m_grids = new PropertyGrid[tabs.Length];
+            int i = 0;
+            foreach (GlobalSettingsTabs tab in tabs)
+            {
+                WizardPage page = new WizardPage();
+                int index = (int)tab;
+                page.Caption = index >= 0 && index < s_TabCaptions.Length ? s_TabCaptions[index] : tab.ToString();
+                PropertyGrid grid = new PropertyGrid
+                {
+                    Dock = DockStyle.Fill,
+                    ToolbarVisible = false,
+                    PropertySort = PropertySort.Categorized,
+                    BrowsableAttributes = new AttributeCollection(new GlobalSettingsTabAttribute(tab)),
+                };
+                page.Controls.Add(grid);
+                m_grids[i++] = grid;
+                AddPage(page);
+            }
+            SetShowCloseOnly();
+        }
+
+        /// <summary>
+        /// The settings shown and edited; null empties the grids.
+        /// </summary>
+        public GlobalSettings GlobalSettings
+        {
+            get { return m_settings; }
+            set
+            {
+                m_settings = value;
+                foreach (PropertyGrid grid in m_grids)
+                {
+                    grid.SelectedObject = value;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using BriveVik.Drawing;
+using BriveVik.GeocoderService.Clients;
+using BriveVik.GeocoderService.Clients.Geocoder;
+using BriveVik.GeocoderService.Models.Common.Transportation;
+using BriveVik.GeocoderService.Models.Geocoder;
+using BriveVik.Maps.Services;
+using BriveVik.Maps.Services.Geocoding.AdressGeocoding;
+using BriveVik.Projection;
+using CYRINO.XServer.Client;
+using XServer;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class GeocodingTests
+    {
+        // Metres of one degree along a meridian on the sphere the routing replacement measures on.
+        private const double MetersPerDegree = Math.PI * 6371000.0 / 180.0;
+
+        // The port of the geocoder service address in the program's setting (the test's App.config).
+        private static int ConfiguredPort()
+        {
+            return new Uri(GeocoderServiceClientBase.GetConfiguredBaseUrl()).Port;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        [Fact]
+        public async Task ThreeAddressesOfATableAreGeocodedThroughTheConfiguredGeocoderService()
+        {
+            using (var server = new LocalXServer(ConfiguredPort()))
+            {
+                server.Addresses.Add(new KnownAddress { Street = "Hauptstraße", Housenumber = "5", Postal = "76133", City = "Karlsruhe", Country = "de", Lat = 49.0094, Lon = 8.4044 });
+                server.Addresses.Add(new KnownAddress { Street = "Marktplatz", Housenumber = "1", Postal = "69117", City = "Heidelberg", Country = "de", Lat = 49.4122, Lon = 8.7101 });
+                server.Addresses.Add(new KnownAddress { Street = "Königstraße", Housenumber = "12", Postal = "70173", City = "Stuttgart", Country = "de", Lat = 48.7784, Lon = 9.1800 });
+                server.Addresses.Add(new KnownAddress { Street = "Königstraße", Housenumber = "12", Postal = "70173", City = "Stuttgart", Country = "at", Lat = 1, Lon = 1 });
+
+                // The table and its address columns, as a geocoded analysis names them.
+                var table = new DataTable();
+                foreach (string column in new[] { "Strasse", "Hnr", "PLZ", "Ort" })
+                    table.Columns.Add(column);
+                table.Rows.Add("Königstr.", "12", "70173", "Stuttgart");
+                table.Rows.Add("Hauptstrasse", "5", "76133", "Karlsruhe");
+                table.Rows.Add("Marktplatz", "1", "69117", "heidelberg");
+                var settings = new AdressGeocodeSettings { StreetCol = "Strasse", HNrCol = "Hnr", PlzCol = "PLZ", OrtCol = "Ort", DefaultCountry = "de" };
+                ITypedList list = table.DefaultView;
+                PropertyDescriptorCollection pds = list.GetItemProperties(null);
+                Func<object, string, string> text = (row, column) => Convert.ToString(pds.Find(column, true).GetValue(row));
+
+                // The request as the program's geocoder sends a batch (one item per row, one result each).
+                var request = new GeocoderRequest { License = "test-licence", DefaultCountry = settings.DefaultCountry, MaxResults = 1 };
+                int id = 0;
+                foreach (object row in table.DefaultView)
+                {
+                    request.Items.Add(new GeocoderRequestItem {
+                        ID = (id++).ToString(), Street = text(row, settings.StreetCol), Housenumber = text(row, settings.HNrCol),
+                        Postal = text(row, settings.PlzCol), City = text(row, settings.OrtCol), Country = settings.DefaultCountry, Provider = settings.Provider
+                    });
+                }
+                var client = GeocoderClient.Create();
+                Assert.Equal(server.BaseUrl.TrimEnd('/'), client.BaseUrl);
+
+                GeocoderResponse response = await client.PostGeocodeAsync(request, CancellationToken.None);
+
+                var results = response.Items.ToDictionary(_r => _r.ID);
+                Assert.Equal(3, results.Count);
+                Assert.All(results.Values, _r => Assert.Equal(GeocoderStatus.Success, _r.Status));
+                var stuttgart = results["0"].Items.Single();
+                Assert.Equal(48.7784, stuttgart.Lat, 6);
+                Assert.Equal(9.1800, stuttgart.Lon, 6);
+                Assert.Equal(49.0094, results["1"].Items.Single().Lat, 6);
+                Assert.Equal("Heidelberg", results["2"].Items.Single().City);
+                Assert.Equal(100, GeocodeResultQuality.FromString(stuttgart.Quality).ToInt());
+                Assert.Contains("POST /geocoder/geocode", server.Requests);
+            }
+        }
+
+        [Fact]
+        public async Task IsochroneOfTenMinutesAtSixtyIsTheTenKilometreRing()
+        {
+            using (var server = new LocalXServer(ConfiguredPort()))
+            {
+                server.SpeedsKmh["Car"] = 60;
+                var center = new PointF(8.4f, 49.0f);
+
+                var outline = await IsolineCalculation.Instance.CalcIsolineAsync(center, SpatialReference.LatLonWGS84, 600, RangeTypes.Time, CancellationToken.None);
+
+                var ring = outline.Polygons.Cast<BriveVik.Geometry.PolygonF>().Single().Points;
+                Assert.True(ring.Length > 8);
+                // 600 s at 60 km/h: every point of the outline is 10 km from the centre.
+                Assert.All(ring, _p => Assert.InRange(Distance(center.X, center.Y, _p.X, _p.Y), 9950, 10050));
+            }
+        }
+
+        [Fact]
+        public async Task RouteAndDistanceMatrixOfTheXServerClientAreStraightLinesAtTheProfileSpeed()
+        {
+            using (var server = new LocalXServer(FreePort()))
+            {
+                server.SpeedsKmh["car"] = 80;
+                var client = new XServerClient(server.BaseUrl, new HttpClient());
+                Func<double, double, OffRoadRouteLocation> at = (x, y) => new OffRoadRouteLocation { OffRoadCoordinate = new Coordinate { X = x, Y = y } };
+
+                var route = await client.CalculateRouteAsync(new RouteRequest {
+                    Waypoints = new List<InputWaypoint> {
+                        new OffRoadWaypoint { Location = at(10, 50) }, new OffRoadWaypoint { Location = at(10, 51) }, new OffRoadWaypoint { Location = at(10, 50.5) } },
+                    RouteOptions = new RouteOptions { RoutingType = RoutingType.Car },
+                });
+
+                // 1.5 degrees along the meridian, at 80 km/h.
+                Assert.Equal(1.5 * MetersPerDegree, route.Distance, 1);
+                Assert.Equal(1.5 * MetersPerDegree / (80 / 3.6), route.TravelTime, 1);
+
+                var job = await client.StartCreateDistanceMatrixAsync(new CreateDistanceMatrixRequest {
+                    StartLocations = new List<RouteLocation> { at(10, 50), at(10, 52) },
+                    DistanceMatrixOptions = new DistanceMatrixOptions { RoutingType = RoutingType.Car },
+                });
+                while (job.Status != JobStatus.Completed)
+                    job = await client.WatchJobAsync(new WatchRequest { Id = job.Id });
+                var matrix = await client.FetchDistanceMatrixResponseAsync(new JobRequest { Id = job.Id });
+                await client.DeleteJobAsync(new JobRequest { Id = job.Id });
+
+                Assert.Equal(2 * MetersPerDegree, server.GetMatrixDistance(matrix.Summary.Id, 0, 1), 1);
+                await client.DeleteDistanceMatrixAsync(new DeleteDistanceMatrixRequest { Id = matrix.Summary.Id });
+                Assert.Empty(server.DistanceMatrixIds);
+            }
+        }
+
+        private static double Distance(double lon1, double lat1, double lon2, double lat2)
+        {
+            double p1 = lat1 * Math.PI / 180, p2 = lat2 * Math.PI / 180, dl = (lon2 - lon1) * Math.PI / 180;
+            return 6371000.0 * Math.Acos(Math.Min(1, Math.Sin(p1) * Math.Sin(p2) + Math.Cos(p1) * Math.Cos(p2) * Math.Cos(dl)));
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using BriveVik.BrinoVik;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Drawing.Winforms;
+using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Creation;
+using BriveVik.Maps.Providers.MELRANIA;
+using BriveVik.Maps.Providers.MELRANIA.Layer;
+using BriveVik.Maps.Providers.MELRANIA.Physical;
+using BriveVik.Maps.Providers.SHP.Physical;
+using BriveVik.Maps.Providers.SpecialSupports;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class MelraniaStylingTests
+    {
+        /// <summary>Two areas, KEY 1 west of 9° and KEY 2 east of it, built into a MELRANIA map and opened again.</summary>
+        private static MelraniaLogicalLayer[] BuildMap(string name)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-" + name);
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "areas.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,50],[8,50],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":2},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
+            var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            source.Open("Provider=GEOJSON;DSN=" + json);
+            ILogicalLayer areas = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
+            string map = Path.Combine(folder, "areas.melrania");
+            using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+            {
+                creator.Filename = map;
+                creator.AddLayer(areas);
+                creator.AddLayersComplete();
+                creator.Create(new PhysicalMapCreationArgs());
+            }
+            IPhysicalMap loaded = MelraniaFileFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            loaded.Open("Provider=MELRANIA;DSN=" + map);
+            return loaded.PhysicalLayers.SelectMany(p => p.GetLogicalLayers(EnumerateLogicalLayerArgs.Default)).Cast<MelraniaLogicalLayer>().ToArray();
+        }
+
+        /// <summary>Draws the layer at the scale into a 200x200 picture of 8..10° E, 48..50° N.</summary>
+        private static IBitmap Draw(ILogicalLayer layer, double scale)
+        {
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                g.Transform = new Matrix(100f, 0f, 0f, -100f, -800f, 5000f);
+                layer.Draw(new DrawArgs(g, new DefaultStylingContext(() => scale, () => 1)));
+            }
+            return bitmap;
+        }
+
+        [Fact]
+        public void AreaIsFilledWithItsOwnBrushOrTheTemplateColourOrWhatThePaintHandlerGives()
+        {
+            var areas = BuildMap("melrania-areas").OfType<MelraniaAreaLayer>().Single();
+            uint west = Enumerable.Range(0, (int)areas.Count).Select(i => (uint)i).Single(i => (string)areas.IndexToKey(i) == "1");
+            areas.SetAreaBrush(west, new SolidBrush(Color.FromArgb(255, 0, 0)));
+
+            IBitmap plain = Draw(areas, 100000);
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), plain.GetPixel(50, 100).ToArgb());
+            Assert.Equal(areas.Template.DefaultAreaColor.ToArgb(), plain.GetPixel(150, 100).ToArgb());
+
+            // A thematic map paints through the layer's handler, by element key; an area it gives no brush stays empty.
+            areas.AreaPaint = (sender, e) =>
+            {
+                e.Brush = e.AreaKey.TrimStart('0') == "2" ? new SolidBrush(Color.FromArgb(0, 128, 0)) : null;
+                return true;
+            };
+            IBitmap thematic = Draw(areas, 100000);
+            Assert.Equal(Color.White.ToArgb(), thematic.GetPixel(50, 100).ToArgb());
+            Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), thematic.GetPixel(150, 100).ToArgb());
+        }
+
+        [Fact]
+        public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
+        {
+            bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
+            MelraniaLogicalLayer.UseScaleBasedVisibilities = true;
+            try
+            {
+                var borders = BuildMap("melrania-borders").OfType<MelraniaAreaBorderLayer>().Single();
+                borders.SetDarstellung(new MGrenzdarstellung { ID = 9000, Legendentext = "Sonder" });
+
+                var styles = borders.GetScaleDependentStyleDescriptions().ToList();
+                Assert.DoesNotContain(styles, s => s.Name == "9000");
+                Assert.Equal(styles.Select(s => int.Parse(s.Name)).OrderBy(i => i), styles.Select(s => int.Parse(s.Name)));
+
+                // Set as in the scale list of the layer: above a view of 20 the engine's value is rounded up.
+                foreach (IScaleDependentStyle style in styles)
+                    style.ScaleDenominatorMin = 50000;
+                Assert.Equal(50600, ((IScaleDependentStyle)styles.Last()).ScaleDenominatorMin);
+                ((IScaleDependentStyle)styles.Last()).ScaleDenominatorMin = 23000;
+                Assert.Equal(23000, ((IScaleDependentStyle)styles.Last()).ScaleDenominatorMin);
+                ((IScaleDependentStyle)styles.Last()).ScaleDenominatorMin = 50000;
+
+                Func<IBitmap, bool> borderAt9 = b => Enumerable.Range(95, 11).Any(x => b.GetPixel(x, 100).ToArgb() != Color.White.ToArgb());
+                borders.UseZoomdependentDetails = true;
+                Assert.True(borderAt9(Draw(borders, 100000)));
+                Assert.False(borderAt9(Draw(borders, 10000)));
+                // Without zoom-dependent details every style is drawn at any scale.
+                borders.UseZoomdependentDetails = false;
+                Assert.True(borderAt9(Draw(borders, 10000)));
+            }
+            finally
+            {
+                MelraniaLogicalLayer.UseScaleBasedVisibilities = scaleBased;
+            }
+        }
+    }
+}

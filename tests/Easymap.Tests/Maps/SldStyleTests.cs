@@ -1,0 +1,55 @@
+using System.IO;
+using System.Linq;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Drawing.Winforms;
+using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Creation;
+using BriveVik.Maps.Providers.SHP.Layer;
+using BriveVik.Maps.Providers.SHP.Physical;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class SldStyleTests
+    {
+        private const string Sld = @"<StyledLayerDescriptor version=""1.0.0"" xmlns=""http://www.opengis.net/sld"" xmlns:ogc=""http://www.opengis.net/ogc"">
+ <NamedLayer><Name>areas</Name><UserStyle><FeatureTypeStyle>
+  <Rule><Name>Eins</Name>
+   <ogc:Filter><ogc:PropertyIsEqualTo><ogc:PropertyName>KEY</ogc:PropertyName><ogc:Literal>1</ogc:Literal></ogc:PropertyIsEqualTo></ogc:Filter>
+   <PolygonSymbolizer><Fill><CssParameter name=""fill"">#FF0000</CssParameter></Fill></PolygonSymbolizer></Rule>
+  <Rule><Name>Zwei</Name>
+   <ogc:Filter><ogc:PropertyIsEqualTo><ogc:PropertyName>KEY</ogc:PropertyName><ogc:Literal>2</ogc:Literal></ogc:PropertyIsEqualTo></ogc:Filter>
+   <PolygonSymbolizer><Fill><CssParameter name=""fill"">#0000FF</CssParameter></Fill></PolygonSymbolizer></Rule>
+ </FeatureTypeStyle></UserStyle></NamedLayer>
+</StyledLayerDescriptor>";
+
+        [Fact]
+        public void SldRulesFillEachAreaOfTheLayerWithTheirColour()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-sld.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,50],[8,50],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":2},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            var layer = (ShpLogicalLayer)map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+
+            // What the layer command "Darstellungsvorlage laden" does with the chosen file.
+            layer.SetSldStyleDefinition(Sld);
+
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                // Degrees to pixels: x from 8..10, y from 50..48 (north up).
+                g.Transform = new Matrix(100f, 0f, 0f, -100f, -800f, 5000f);
+                layer.Draw(new DrawArgs(g, new DefaultStylingContext(() => 100000, () => 1)));
+            }
+
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(50, 100).ToArgb());
+            Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(150, 100).ToArgb());
+        }
+    }
+}
