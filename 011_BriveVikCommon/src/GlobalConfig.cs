@@ -7,7 +7,7 @@ namespace BriveVik.Common
 {
     public static class GlobalConfig
     {        
-        public static bool AllowUI { set { m_AllowUI = value; }}
+        public static bool AllowUI { get { return m_AllowUI; } set { m_AllowUI = value; }}
 
         public static bool UserInteractive
         {

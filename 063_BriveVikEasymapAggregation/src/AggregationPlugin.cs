@@ -242,7 +242,7 @@ namespace BriveVik.Easymap.Aggregation
 			EMGeographicLayerControlUI.FillAggregationHierarchicalRoots = (doc, gl) => {
 			    // Yields null when the document or its structure manager is missing;
 			    // GetRootsForLayer receives that null as it is.
-			    var structures = doc?.AggregationStructureManager?.Cast<IGeographicStructure>();
+			    var structures = doc?.AggregationStructureManager?.Items.Cast<IGeographicStructure>();
 
 			    return BriveVik.Easymap.Aggregation.Components.HierarchieSupport.AggregationStructureHierarchieSupport.GetRootsForLayer(structures, gl);
             };

@@ -9,6 +9,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.CommandSupport.Controls;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Interfaces;

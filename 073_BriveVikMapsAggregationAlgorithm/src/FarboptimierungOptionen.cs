@@ -30,7 +30,12 @@ namespace BriveVik.Maps.Aggregation.Algorithms {
 		public enum Optimierungstyp : int {
 			Hierarchisch = FarboptimierungOptionen.FARBOPT_MODUS_HIERARCHISCH,
 			Bunt = FarboptimierungOptionen.FARBOPT_MODUS_BUNT,
-			Farbsatz = FarboptimierungOptionen.FARBOPT_MODUS_FARBSATZ
+			Farbsatz = FarboptimierungOptionen.FARBOPT_MODUS_FARBSATZ,
+			/// <summary>Neighbouring areas get different colours on every level, as Bunt.</summary>
+			Nachbarn = Bunt,
+			/// <summary>For a structure built like another one: its areas are coloured apart from
+			/// their neighbours, as Bunt.</summary>
+			GrenzenWieAndere = Bunt
 		}
 
 		public Optimierungstyp Typ { get { return (Optimierungstyp) m_nModus; }  set { m_nModus = (int) value; } }

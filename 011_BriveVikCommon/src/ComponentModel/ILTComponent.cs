@@ -136,6 +136,12 @@ namespace BriveVik.Common.ComponentModel
 		Unknown                = UnspecificChange,
 		External               = ExtendedChange,
 		Any                    = AllChanged,
+
+		// Names the territory planning (063) tests for.
+		Created                = InsertChange,
+		RenameItem             = CaptionChanged,
+		/// <summary>A change that decides which commands a structure offers: it was deleted or restored.</summary>
+		CommandRelevant        = DeleteStateChanged,
 	}
 
 	public interface IAllowDelete

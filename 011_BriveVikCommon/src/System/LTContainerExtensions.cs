@@ -50,5 +50,13 @@ namespace System
         {
             return LTComponentHelper.FindComponentByName(container, Name);
         }
+
+        /// <summary>
+        /// The caption, numbered on until no component in the container's tree has it.
+        /// </summary>
+        public static string GetNextCaption(this ILTContainer container, string caption, bool oldSheme = false)
+        {
+            return LTComponentHelper.GetNextCaption(container, caption, oldSheme);
+        }
     }
 }

@@ -21,7 +21,8 @@ namespace BriveVik.Data.Aggregation
 
 	static IEnumerable<AggregationMode> GetAggregationModes()
 	{
-		return Enum.GetValues(typeof(AggregationMode)).Cast<AggregationMode>();
+		return Enum.GetValues(typeof(AggregationMode)).Cast<AggregationMode>()
+			.Where(m => !typeof(AggregationMode).GetField(m.ToString()).IsDefined(typeof(System.ComponentModel.BrowsableAttribute), false));
 	}
 
 

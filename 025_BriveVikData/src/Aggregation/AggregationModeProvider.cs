@@ -71,9 +71,12 @@ namespace BriveVik.Data.Aggregation
 					return AggregationModeProvider.s_max;
 
 				case AggregationMode.First:
+				case AggregationMode.Tightest:
+				case AggregationMode.DropDoubles:
 					return AggregationModeProvider.s_first;
 
 				case AggregationMode.Last:
+				case AggregationMode.LastWins:
 					return AggregationModeProvider.s_last;
 
 				case AggregationMode.Median:

@@ -43,6 +43,41 @@ namespace BriveVik.Data.Aggregation
     // The distinct values, ascending, as an object list (later versions); not offered here.
     [System.ComponentModel.Browsable(false)]
     ConcatenateDistinctValuesContentAsc = 12,
+
+    // Set operations and row/column totals, which only the diagrams' row-mode converters of 049 offer.
+    [System.ComponentModel.Browsable(false)]
+    Except = 64,
+    [System.ComponentModel.Browsable(false)]
+    InterSection,
+    [System.ComponentModel.Browsable(false)]
+    Disabled,
+    [System.ComponentModel.Browsable(false)]
+    Column,
+    [System.ComponentModel.Browsable(false)]
+    Total,
+    [System.ComponentModel.Browsable(false)]
+    TotalAndColumn,
+    [System.ComponentModel.Browsable(false)]
+    TotalAndRow,
+    [System.ComponentModel.Browsable(false)]
+    TotalAndRowAndColumn,
+
+    // Modes of the territory planning (063), never offered in the lists.
+    /// <summary>The value is the analysis' own source column, not an aggregate of it.</summary>
+    [System.ComponentModel.Browsable(false)]
+    SourceColumn = 96,
+    /// <summary>A lookup expecting one match per key: the first matching value is taken.</summary>
+    [System.ComponentModel.Browsable(false)]
+    Tightest,
+    /// <summary>Repeated matches of a key are dropped: the first matching value is taken.</summary>
+    [System.ComponentModel.Browsable(false)]
+    DropDoubles,
+    /// <summary>The row is left out of the aggregation.</summary>
+    [System.ComponentModel.Browsable(false)]
+    Ignore,
+    /// <summary>Of several matches the last one is taken.</summary>
+    [System.ComponentModel.Browsable(false)]
+    LastWins,
   }
 
   /// <summary>

@@ -167,7 +167,7 @@ namespace Easymap.AppLoader
             // if the first caller is aborted with an exception, the flag "CheckRunning" is still set
             while (true)
                 {
-                if (listener.CheckRunning())
+                if (CheckRunning(listener))
                     {
                     Trace.TraceInformation("OpenFileListener: " + instanceName + " already running!");
                     m_InstanceRunning = true;
@@ -205,6 +205,25 @@ namespace Easymap.AppLoader
                         { }
                     }
                 break;
+                }
+            }
+
+        /// <summary>
+        /// Without the user32 window search (Mono has none) no other instance can be found.
+        /// </summary>
+        private static bool CheckRunning(OpenFileListener listener)
+            {
+            try
+                {
+                return listener.CheckRunning();
+                }
+            catch (DllNotFoundException)
+                {
+                return false;
+                }
+            catch (EntryPointNotFoundException)
+                {
+                return false;
                 }
             }
 

@@ -457,7 +457,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis
             {
                 // The layer mask is passed on only in ApplyMask mode; any other mode clears the
                 // calculation's mask.
-                if (Analyse.DataInspectionOps == DataInspectionOps.ApplyMask)
+                if (Analyse.DataInspectionOps == DataInspectionOps.VisibleMatched)
                     berechnung.Mask = Analyse.Layer.Mask;
                 else
                     berechnung.Mask = null;

@@ -232,7 +232,7 @@ public class BaseLayerHolderComponent : LogicalLayerComponentWrapper, IDynamicGe
         // Only a bitmap base icon receives the modifier. Other icons are returned unchanged.
         if (iconX2 is IBitmap bigIcon)
         {
-            Helper.IconHelper.AddModifierIcon(bigIcon, smallerRootIcon);
+            BriveVik.Maps.Aggregation.Layer.Helper.IconHelper.AddModifierIcon(bigIcon, smallerRootIcon);
         }
 
         return iconX2;

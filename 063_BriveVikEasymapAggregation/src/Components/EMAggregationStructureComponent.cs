@@ -474,7 +474,7 @@ namespace BriveVik.Easymap.Aggregation.Components
             // The key is cleared first so that a file without this element does not keep a stale
             // value. The read is delayed until the value can be resolved.
             LastZuordnungKey = null;            
-            helper.ReadDelayed<IConvertible>("LastZuordnungKey", _c => { this.LastZuordnungKey = _c; }, null);
+            Common.Xml.LTXmlReaderHelperDefaults.ReadDelayed<IConvertible>(helper, "LastZuordnungKey", _c => { this.LastZuordnungKey = _c; }, null);
 
 			// The base class elements are read before the initialisation data that follows them in
 			// the file.

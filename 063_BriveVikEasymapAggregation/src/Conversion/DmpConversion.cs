@@ -463,7 +463,7 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
             melraniaSource += ";Mode=Info";
          }
          try {
-            melrania.Open(melraniaSource);
+            melrania.Open(melraniaSource, System.Threading.CancellationToken.None);
          } catch (Exception ex) {
             throw new Exception(string.Format(Conversion_Resources.ErrKannMelrania_0_NichtOeffnen, filename), ex);
          }
@@ -497,7 +497,7 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
          var csv = new ConnectionStringBuilder("MELRANIA", filename1);
          csv.AdditionalSettings.Set("Base-Layer", baseEbene.ToString());
          var melraniaSource1 = csv.GetConnectionString();
-         melrania0.Open(melraniaSource1);
+         melrania0.Open(melraniaSource1, System.Threading.CancellationToken.None);
 
          var factory = new EMGeographicLayerFactory();
          factory.ConnectionString = melraniaSource1;

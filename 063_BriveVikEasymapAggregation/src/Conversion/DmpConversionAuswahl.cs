@@ -7,6 +7,7 @@ using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.MELRANIA;
 
 using BriveVik.Common;
+using AppHelper = BriveVik.Common.AppHelper;
 using BriveVik.Data.Providers;
 using BriveVik.Easymap.App;
 

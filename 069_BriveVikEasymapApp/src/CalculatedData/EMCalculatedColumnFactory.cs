@@ -113,6 +113,22 @@ namespace BriveVik.Easymap.App.CalculatedData
 		}
 
 		/// <summary>
+		/// Adds a column made by this factory (already set up) to the data source, undoable like
+		/// CreateAndInsert.
+		/// </summary>
+		public void Insert(IDataSource dataSource, Column column)
+		{
+			DataSourceBase dsb = dataSource as DataSourceBase;
+			if (dsb == null || column == null)
+			{
+				return;
+			}
+			column.DataSource = null;
+			dsb.Columns.Add(column);
+			Document?.UndoManager?.AddUndo(Caption ?? column.Caption, new InsertColumnUndo(column));
+		}
+
+		/// <summary>
 		/// Undo of an inserted column: marks it deleted, redo restores it.
 		/// </summary>
 		private sealed class InsertColumnUndo : IUndo

@@ -15,7 +15,6 @@ using BriveVik.Common.Logging;
 using BriveVik.Common.UIElements;
 using BriveVik.Common.Xml;
 using BriveVik.Data.Common;
-using BriveVik.Data.Common.Columns.ColumnExpression;
 using BriveVik.Data.Common.Columns.Expression;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.UI;

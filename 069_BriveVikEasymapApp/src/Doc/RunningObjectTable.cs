@@ -65,6 +65,14 @@ namespace BriveVik.Easymap.App.Doc
             }
         }
 
+        /// <summary>
+        /// The component itself when it is registered here, else null.
+        /// </summary>
+        public ILTComponent this[ILTComponent c]
+        {
+            get { return Contains(c) ? c : null; }
+        }
+
         public bool Contains(ILTComponent c)
         {
             return c != null && m_Items.Contains(c);

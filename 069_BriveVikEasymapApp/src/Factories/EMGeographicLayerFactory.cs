@@ -572,7 +572,7 @@ public class EMGeographicLayerFactory : GeographicLayerFactory, IEMDocumentPrope
             dlg.DontAskAgain = false;
 
             // Preselection scoring, um für den gegebenen Datenbestand sinnvollere Ebenen vorauszuwählen
-            dlg.BrowseResultPresector = (BrowseResult currentResult, BrowseResult[] nodes) => additionalLayerController.GetPreselectionScore(currentResult, nodes);
+            dlg.BrowseResultPresector = (BrowseResult currentResult) => additionalLayerController.GetPreselectionScore(currentResult);
 
             // Insert Additional Layers must be remembered
             var addLayerRegistry = new AdditionalLayerRegistry(GetInitializingBrowseResult()?.pathBase?.ToString());

@@ -5,7 +5,6 @@ using BriveVik.Maps.Layout;
 using BriveVik.WindowlessComponents.Special;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Excel;
 using BriveVik.Common.Help;
 using BriveVik.Easymap.Controls;
 using BriveVik.Common;

@@ -394,7 +394,7 @@ namespace BriveVik.Easymap.App.Kopplung
             var addrcolsets = GetAllAdressColumnSets(doc, detectMatchingQuality);
             // Union removes duplicates by the definitions' own equality, and ToArray forces all
             // three lazy enumerations at once.
-            return bndcolsets.Union(llcolsets).Union(addrcolsets).ToArray();
+            return bndcolsets.Union<IStructuralKopplungDefinition>(llcolsets).Union(addrcolsets).ToArray();
         }
         public static IStructuralKopplungDefinition FindEqual(IStructuralKopplungDefinition rv,IEnumerable<IStructuralKopplungDefinition> rowValues)
         {

@@ -5,6 +5,11 @@ namespace System {
     /// </summary>
     public enum ExcludeSelfTestModes {
         CompareInstances = 0,
-        CompareNames = 1
+        CompareNames = 1,
+        /// <summary>
+        /// Drops every candidate that depends on the data source through any binding, not only
+        /// the ones deleted with it.
+        /// </summary>
+        DependentOn = 2
     }
 }

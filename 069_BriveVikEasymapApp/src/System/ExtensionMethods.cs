@@ -179,6 +179,8 @@ namespace System
 				var followNodes = new FollowNodes(doc);
 				args.FollowBoundPropertyNode = followNodes.FollowBoundNode;
 				args.FollowBindingPropertyNode = followNodes.FollowBindingNode;
+				if (mode == ExcludeSelfTestModes.DependentOn)
+					args.FollowBoundPropertyNode = _bpn => true;
 				excludedList = doc.RunningObjectTable.GetDependencyTree(dataSource, args);
 			}
 			foreach (var d in dataSources)
@@ -187,7 +189,7 @@ namespace System
 				{
 					// CompareNames matches by component name, so a different instance with the
 					// same name is still excluded.
-					if (mode == ExcludeSelfTestModes.CompareInstances && excludedList.Contains(d))
+					if ((mode == ExcludeSelfTestModes.CompareInstances || mode == ExcludeSelfTestModes.DependentOn) && excludedList.Contains(d))
 						continue;
 
 					if (mode == ExcludeSelfTestModes.CompareNames && excludedList.Contains(d, LTComponentByNameComparer.Instance))

@@ -57,6 +57,33 @@ namespace BriveVik.Data.Matching
             }
         }
 
+        /// <summary>
+        /// How the drop-down button shows itself (image, text or both).
+        /// </summary>
+        [DefaultValue(ToolStripItemDisplayStyle.Image)]
+        public ToolStripItemDisplayStyle DisplayStyle
+        {
+            get { return toolStripDropDownButton1.DisplayStyle; }
+            set { toolStripDropDownButton1.DisplayStyle = value; }
+        }
+
+        /// <summary>
+        /// Standard draws the button strip three-dimensionally (professional renderer); System,
+        /// Flat and Popup draw it plainly with the system renderer, the initial look.
+        /// </summary>
+        [DefaultValue(FlatStyle.System)]
+        public FlatStyle FlatStyle
+        {
+            get { return m_flatStyle; }
+            set
+            {
+                m_flatStyle = value;
+                toolStrip1.RenderMode = value == FlatStyle.Standard
+                    ? ToolStripRenderMode.Professional : ToolStripRenderMode.System;
+            }
+        }
+        private FlatStyle m_flatStyle = FlatStyle.System;
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

@@ -88,6 +88,7 @@ namespace BriveVik.Common.Interfaces.ControlBehaviour
         UseAvailableSpace = Sizeable,
         FixedSizeExpandable = Sizeable,
         IsFixed = Fixed,
-        IsUserSizeable = Sizeable
+        IsUserSizeable = Sizeable,
+        SizeAbsolute = Fixed
     }
 }

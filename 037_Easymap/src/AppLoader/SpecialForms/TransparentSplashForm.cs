@@ -25,13 +25,17 @@ namespace Easymap.AppLoader.SpecialForms
 
 		public void UpdateFormDisplay(Image backgroundImage)
 		{
-			IntPtr screenDc = API.GetDC(IntPtr.Zero);
-			IntPtr memDc = API.CreateCompatibleDC(screenDc);
+			IntPtr screenDc = IntPtr.Zero;
+			IntPtr memDc = IntPtr.Zero;
 			IntPtr bitmapHandle = IntPtr.Zero;
 			IntPtr oldBitmapHandle = IntPtr.Zero;
 
 			try
 			{
+				// Inside the try, so that without user32/gdi32 (Mono) the form keeps its plain
+				// background image.
+				screenDc = API.GetDC(IntPtr.Zero);
+				memDc = API.CreateCompatibleDC(screenDc);
 				var parentBitmap = new Bitmap(backgroundImage);
 				bitmapHandle = parentBitmap.GetHbitmap(Color.FromArgb(0));
 				oldBitmapHandle = API.SelectObject(memDc, bitmapHandle);

@@ -233,6 +233,14 @@ namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls
             }
         }
 
+        /// <summary>
+        /// Browses all folders of the search path, using cached results.
+        /// </summary>
+        public void Fill()
+        {
+            Fill(null, false);
+        }
+
         public async void Fill(string s, bool clearCache)
         {
             if (DesignMode) { return; }

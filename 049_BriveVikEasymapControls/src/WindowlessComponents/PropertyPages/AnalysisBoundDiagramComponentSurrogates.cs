@@ -99,7 +99,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
         {
             get
             {
-                return SizeSource == DiagramSizeSources.DataValues;
+                return SizeSource == DiagramSizeSources.Analysis;
             }
         }
 

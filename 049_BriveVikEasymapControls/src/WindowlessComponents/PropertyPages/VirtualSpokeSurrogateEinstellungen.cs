@@ -77,10 +77,10 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 		public float? Length => m_vs.Length;
 
 		/// <summary>
-		/// Road distance and travel time are shown only in Voronoi line display mode; a missing
-		/// implementation or properties object counts as not Voronoi.
+		/// Road distance and travel time are shown only in route line display mode; a missing
+		/// implementation or properties object counts as no route.
 		/// </summary>
-		private bool ShowDuration => m_vs.GraphanalyseImplementation?.Properties?.LineDisplayMode == BriveVik.Maps.Analysis.Common.LineDisplayModes.Voronoi;
+		private bool ShowDuration => m_vs.GraphanalyseImplementation?.Properties?.LineDisplayMode == BriveVik.Maps.Analysis.Common.LineDisplayModes.Route;
 
 		[CategoryInformationen]
 		[LTPropertyRes("EntfernungStrasse", Condition = "ShowDuration")]

@@ -235,7 +235,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 			// The category heading goes in first, and each editable setting is inserted after it
 			// in order, since pos increases each time.
 			sg.GridItems.Insert(pos++, scl);
-			foreach (var v in apro.GetEditableSettings())
+			foreach (System.ComponentModel.PropertyDescriptor v in apro.GetEditableSettings())
 			{
 				var sgi = new Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem(BausteinAggregatAnalyse.Berechnung, v);
 				sg.GridItems.Insert(pos++, sgi);

@@ -112,12 +112,12 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 
 		private Klassifizierung KlassifizierungForm
 		{
-			get { return ((EinfacheLinienfaerbung)(object)this.Analyse).GetKlassifizierung(EinfacheLinienfaerbung.Aspect.Lineart); }
+			get { return ((EinfacheLinienfaerbung)(object)this.Analyse).GetKlassifizierung(EinfacheLinienfaerbung.Aspect.Strichlierung); }
 		}
 
 		private Klassifizierung KlassifizierungGroesse
 		{
-			get { return ((EinfacheLinienfaerbung)(object)this.Analyse).GetKlassifizierung(EinfacheLinienfaerbung.Aspect.Symbolgroesse); }
+			get { return ((EinfacheLinienfaerbung)(object)this.Analyse).GetKlassifizierung(EinfacheLinienfaerbung.Aspect.Größe); }
 		}
 
 		protected override void SpecialInitPageKlassifizierung(PageKlassifizierung pkl)

@@ -82,7 +82,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 				{
 					// Logical layers that are not components are looked up in the document's
 					// structures so their names can be compared.
-					cx = BaseLayerHolderComponent.Find(dv.Document.AggregationStructureManager.Structures, xx as ILogicalLayer);
+					cx = BaseLayerHolderComponent.Find(dv.Document.AggregationStructureManager.Items, xx as ILogicalLayer);
 				}
 				if (cx != null && dv.Properties.CreatedForStructureName == cx.Name) { return true; }
 			}

@@ -121,14 +121,18 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 			return this.m_basis.GetMaps();
 		}
 
-		/// <summary />
-		public IEnumerable<Column> GetGroupByColumns(IDataSource table)
+		/// <summary>
+		/// Other column requests pass through; the group-by column of a table is chosen below.
+		/// </summary>
+		public IEnumerable<Column> GetColumns(IDataSource table, ColumnUsages columnUsage = ColumnUsages.Generic)
 		{
+			if (columnUsage != ColumnUsages.GroupByColumn) return this.m_basis.GetColumns(table, columnUsage);
+
 			// A column named "Key" is used when present.
-			Column groupby = this.m_basis.GetGroupByColumns(table).Where(_col => _col.InnerMostColumnName == "Key").FirstOrDefault();
+			Column groupby = this.m_basis.GetColumns(table, ColumnUsages.GroupByColumn).Where(_col => _col.InnerMostColumnName == "Key").FirstOrDefault();
 			if (groupby != null) return new[] { groupby };
 
-			var available = this.m_basis.GetGroupByColumns(table).ToArray();
+			var available = this.m_basis.GetColumns(table, ColumnUsages.GroupByColumn).ToArray();
 			// Otherwise the first column is used, unless it is "BaseColor" and another follows.
 			// Then the second is used, e.g. [BaseColor, Name] gives Name.
 			if (available.Length >= 2 && available[0].InnerMostColumnName == "BaseColor") return new[] { available[1] };

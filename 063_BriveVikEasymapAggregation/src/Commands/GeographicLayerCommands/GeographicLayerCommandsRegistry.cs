@@ -112,7 +112,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands
 		{
 			// Only command-relevant changes or a changed base layer trigger a rebuild, to avoid
 			// rebuilding on every property change.
-			var hasChanged = ((e.Category & LTComponentChangedCategories.CommandRelevant) == LTComponentChangedCategories.CommandRelevant);
+			var hasChanged = ((e.Category & ChangeCategory.CommandRelevant) == ChangeCategory.CommandRelevant);
 			var hasChangedBaseLayer = e.GetChangedProperty() == "BaseLayer";
 
 			if (hasChanged || hasChangedBaseLayer)

@@ -114,13 +114,13 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
             StandortPosGeocodedColumn cLat = new StandortPosGeocodedColumn();
             cLat.Caption = Factories_Resources.LatColumnCaption;
             cLat.Geocoder = geocoder;
-            cLat.Output = Maps.Analysis.Data.CalculatedColumns.GeocoderResultColumn.OutputOptions.Latitude;
+            cLat.Output = Maps.Analysis.Data.CalculatedColumns.GeocoderResultColumn.OutputOptions.Lat;
             ds.Columns.Add(cLat);
 
             StandortPosGeocodedColumn cLon = new StandortPosGeocodedColumn();
             cLon.Caption = Factories_Resources.LonColumnCaption;
             cLon.Geocoder = geocoder;
-            cLon.Output = Maps.Analysis.Data.CalculatedColumns.GeocoderResultColumn.OutputOptions.Longitude;
+            cLon.Output = Maps.Analysis.Data.CalculatedColumns.GeocoderResultColumn.OutputOptions.Lon;
             ds.Columns.Add(cLon);
 
             return new AppendGeocoderBasedLatLonColumnsResult() { LatColumnName = cLat.Name, LonColumnName = cLon.Name };

@@ -111,10 +111,10 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
         /// </summary>
         private void AggregationStructureManager_SomeItemChanged(object sender, LTComponentChangedEventArgs e)
         {
-            if ((e.Category & LTComponentChangedEventArgs.ChangeCategory.Created) == LTComponentChangedEventArgs.ChangeCategory.Created)
+            if ((e.Category & ChangeCategory.Created) == ChangeCategory.Created)
                 OnAggregationStructuresChanged();
 
-            if ((e.Category & LTComponentChangedEventArgs.ChangeCategory.RenameItem) == LTComponentChangedEventArgs.ChangeCategory.RenameItem)
+            if ((e.Category & ChangeCategory.RenameItem) == ChangeCategory.RenameItem)
                 OnAggregationStructuresChanged();
 
         }

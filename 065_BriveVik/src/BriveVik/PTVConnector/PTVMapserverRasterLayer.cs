@@ -97,7 +97,7 @@ namespace BriveVik.PTVConnector
         {
             get
             {
-                return (new XamlImage(PTVConnector.Properties.Resources.Typ_PTVMapserver)).GetBitmap(System.Windows.Forms.ToolstripExtensions.Scale(new System.Drawing.Size(16, 16), ((ToolStrip)null).GetAutoScaleFactor()).FromGDI(), true);
+                return (new XamlImage(PTVConnector.Properties.Resources.Typ_PTVMapserver)).GetBitmap(System.SizeOps.Scale(new System.Drawing.Size(16, 16), ((ToolStrip)null).GetAutoScaleFactor()).FromGDI(), true);
             }
         }
 

@@ -23,7 +23,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
     public pageInstallMaps()
     {
       InitializeComponent();
-      pageSelectLicenseWpf1.WizardPage = this;
+      WpfIntro.Link(elementHost1, this);
     }
 
 
@@ -155,7 +155,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
     /// </summary>
     protected override void Dispose(bool disposing)
     {
-      if (pageSelectLicenseWpf1 != null) pageSelectLicenseWpf1.WizardPage = null;
+      WpfIntro.Link(elementHost1, null);
 
       if (disposing && (components != null))
       {
@@ -178,8 +178,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
       this.cmdInstallMaps = new BriveVik.Common.Controls.CommandLink();
       this.cmdFinish = new BriveVik.Common.Controls.CommandLink();
       this.cmdNext = new BriveVik.Common.Controls.CommandLink();
-      this.elementHost1 = new System.Windows.Forms.Integration.ElementHost();
-      this.pageSelectLicenseWpf1 = new pageSelectLicenseWpf();
+      this.elementHost1 = WpfIntro.CreateHost();
       this.panel1.SuspendLayout();
       this.panelSelect.SuspendLayout();
       this.SuspendLayout();
@@ -223,7 +222,6 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
       // 
       resources.ApplyResources(this.elementHost1, "elementHost1");
       this.elementHost1.Name = "elementHost1";
-      this.elementHost1.Child = this.pageSelectLicenseWpf1;
       // 
       // pageInstallMaps
       // 
@@ -249,8 +247,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
 
     #endregion
 
-    private System.Windows.Forms.Integration.ElementHost elementHost1;
-    private pageSelectLicenseWpf pageSelectLicenseWpf1;
+    private Control elementHost1;
     private Panel panel1;
     private Common.Controls.CommandLink cmdInstallMaps;
     private Common.Controls.CommandLink cmdFinish;

@@ -25,7 +25,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
     public pageSelectLicense()
     {
       InitializeComponent();
-      pageSelectLicenseWpf1.WizardPage = this;
+      WpfIntro.Link(elementHost1, this);
     }
 
 
@@ -211,7 +211,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
     /// </summary>
     protected override void Dispose(bool disposing)
     {
-      if (pageSelectLicenseWpf1 != null) pageSelectLicenseWpf1.WizardPage = null;
+      WpfIntro.Link(elementHost1, null);
 
       if (disposing && (components != null))
       {
@@ -234,8 +234,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
       this.cmdSelectTrial = new BriveVik.Common.Controls.CommandLink();
       this.cmdSelectLicense = new BriveVik.Common.Controls.CommandLink();
       this.cmdSelectExit = new BriveVik.Common.Controls.CommandLink();
-      this.elementHost1 = new System.Windows.Forms.Integration.ElementHost();
-      this.pageSelectLicenseWpf1 = new pageSelectLicenseWpf();
+      this.elementHost1 = WpfIntro.CreateHost();
       this.panel1.SuspendLayout();
       this.panelSelect.SuspendLayout();
       this.SuspendLayout();
@@ -280,7 +279,6 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
       // 
       resources.ApplyResources(this.elementHost1, "elementHost1");
       this.elementHost1.Name = "elementHost1";
-      this.elementHost1.Child = this.pageSelectLicenseWpf1;
       // 
       // pageSelectLicense
       // 
@@ -306,8 +304,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
 
     #endregion
 
-    private System.Windows.Forms.Integration.ElementHost elementHost1;
-    private pageSelectLicenseWpf pageSelectLicenseWpf1;
+    private Control elementHost1;
     private Panel panel1;
     private CommandLink cmdSelectTrial;
     private CommandLink cmdSelectLicense;

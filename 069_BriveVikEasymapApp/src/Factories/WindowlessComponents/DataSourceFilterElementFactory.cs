@@ -1,10 +1,9 @@
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
-using BriveVik.Common.Globalization;
 using BriveVik.Drawing;
 using BriveVik.Common.Graphics;
 using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
-using BriveVik.Easymap.App.Documentation;
+using BriveVik.Easymap.App.DataBinding.WindowlessComponents;
 using BriveVik.Easymap.App.Properties;
 using BriveVik.WindowlessComponents;
 using BriveVik.Easymap.Controls;

@@ -224,7 +224,7 @@ class EMSpecialRasterLayerFactory<ElementType, ControlUIType> :
       {
         // Styles load one after another; the shared token lets all pending loads be cancelled
         // together.
-        var mbgl = await rl.CreateStyleGeneratorFromUrlAsync(_cts.Token).ConfigureAwait(continueOnCapturedContext: false);
+        var mbgl = await rl.CreateStyleGeneratorFromUrlAsync(_cts.Token, false).ConfigureAwait(continueOnCapturedContext: false);
 
         elements.Add(new(rl, mbgl));
       }

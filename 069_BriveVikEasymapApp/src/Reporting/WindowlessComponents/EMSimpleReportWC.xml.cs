@@ -1,6 +1,8 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.Drawing;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
 
 using BriveVik.Common.Graphics;
 using BriveVik.Common.PropertyGrid;
@@ -27,7 +29,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
     [DefaultResourceClass( typeof( BriveVik.Easymap.App.Reporting.WindowlessComponents.Reports_WindowlessComponents_Resources ) )]
     public class EMSimpleReportWC : EMUserContainer, BriveVik.Common.Graphics.IIconProvider, BriveVik.Common.Interfaces.ICustomPropertyEditing
     {
-        static Bitmap s_imgReport;
+        static IImage s_imgReport;
         static Brush s_brReport;
         
 
@@ -44,9 +46,9 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
         /// </summary>
         static EMSimpleReportWC()
         {
-            s_imgReport = Report_Resources.Report_klein;
+            s_imgReport = BriveVik.Drawing.Winforms.Extensions.FromGDI( Report_Resources.Report_klein );
 
-            s_brReport = new System.Drawing.Drawing2D.HatchBrush( System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal,Color.DarkGreen,Color.Transparent );
+            s_brReport = new HatchBrush( HatchStyle.LightDownwardDiagonal,Color.DarkGreen,Color.Transparent );
             LtPropertySpecTypeDescriptionProvider.Register( typeof( EMSimpleReportWC ) );
         }
 
@@ -156,7 +158,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
 				border= args.DefaultSize.Width * border;
 			else
 				// Umrechnung der (erwünschten) Border in Weltkoordinaten
-                border= SizeOps.TransformSize( border, InverseCompositeTransform );
+                border= InverseCompositeTransform.TransformSize( border );
 
 			// Shrinking the normalized outline by the border width gives the inner area that is
 			// not hit.
@@ -168,9 +170,12 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
 
 		#region IIconProvider Members
 
-		public System.Drawing.Image GetIcon( Size s )
+		public IImage GetIcon( BriveVik.Common.Graphics.IconProviderArgs args )
 		{
-            return EMSimpleReport.StcGetIcon( s );
+            BriveVik.Common.Graphics.IIconProvider reportIconProvider= Report;
+            if( reportIconProvider != null )
+                return reportIconProvider.GetIcon( args );
+            return BriveVik.WindowlessComponents.Special.Predefined.Reporting.ReportComponent.GetStaticIcon( args );
 		}
 
         #endregion
@@ -205,50 +210,40 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
             ParallelogramF p= Location.Transform( e.Graphics.Transform );
             RectangleF r= p.Bounds;
 
-            Graphics transG= e.Graphics;
-            // Drawing is done in device pixels, so the transform and clip are saved here and put
-            // back in finally, even when drawing throws.
-            System.Drawing.Drawing2D.Matrix transMat= transG.Transform.Clone();
-            transG.ResetTransform();
-
-            Region clipReg= transG.Clip;
-            transG.Clip= new Region();
+            // Drawing is done in device pixels, so the graphics state is saved here and put back
+            // in finally, even when drawing throws.
+            GraphicsState oldState= e.Graphics.Save();
+            e.Graphics.ResetTransform();
+            e.Graphics.Clip= this.Control.DrawingFactory.CreateRegion();
 
             try
             {
-                // The loop runs exactly once; break works as an early exit inside the try.
-                for( ; ; )
+                e.Graphics.DrawImageUnscaled( s_imgReport, new Point(
+                    ( int ) r.Left + 3, ( int ) r.Top + 3 ) );
+
+                // The other three corner markers are drawn only when the box is over 50 pixels
+                // each way, to keep them from overlapping.
+                if( r.Width > 50 && r.Height > 50 )
                 {
-                    transG.DrawImageUnscaled( s_imgReport, new Point(
-                        ( int ) r.Left + 3, ( int ) r.Top + 3 ) );
+                    Size imgSize= s_imgReport.Size;
 
-                    // The other three corner markers are drawn only when the box is over 50 pixels
-                    // each way, to keep them from overlapping.
-                    if( r.Width > 50 && r.Height > 50 )
-                    {
-                        Size imgSize= s_imgReport.Size;
+                    // Lower and right markers sit 10 pixels plus the bitmap size in from the
+                    // far edges.
+                    int tlyUR= ( int ) ( r.Top + r.Height - 10 - imgSize.Height );
+                    int tlxUR= ( int ) ( r.Left + r.Width - 10 - imgSize.Width );
+                    e.Graphics.DrawImageUnscaled( s_imgReport, new Point(
+                        ( int ) r.Left + 3, tlyUR ) );
 
-                        // Lower and right markers sit 10 pixels plus the bitmap size in from the
-                        // far edges.
-                        int tlyUR= ( int ) ( r.Top + r.Height - 10 - imgSize.Height );
-                        int tlxUR= ( int ) ( r.Left + r.Width - 10 - imgSize.Width );
-                        transG.DrawImageUnscaled( s_imgReport, new Point(
-                            ( int ) r.Left + 3, tlyUR ) );
+                    e.Graphics.DrawImageUnscaled( s_imgReport, new Point(
+                        tlxUR, tlyUR ) );
 
-                        transG.DrawImageUnscaled( s_imgReport, new Point(
-                            tlxUR, tlyUR ) );
-
-                        transG.DrawImageUnscaled( s_imgReport, new Point(
-                            tlxUR, ( int ) r.Top + 3 ) );
-                    }
-
-                    break;
+                    e.Graphics.DrawImageUnscaled( s_imgReport, new Point(
+                        tlxUR, ( int ) r.Top + 3 ) );
                 }
             }
             finally
             {
-                transG.Clip= clipReg;
-                transG.Transform= transMat;
+                e.Graphics.Restore( oldState );
             }
         }
 
@@ -285,49 +280,41 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
             if( Report == null || !Report.IsValid() )
                 return;
 
-            // The clip and transform are put back before DrawUnselectedState, which does its own
+            // The graphics state is put back before DrawUnselectedState, which does its own
             // saving.
-            System.Drawing.Drawing2D.Matrix transMat= e.Graphics.Transform;
-            Region clipReg= e.Graphics.Clip;
-
-            e.Graphics.Clip= new Region();
+            GraphicsState oldState= e.Graphics.Save();
+            e.Graphics.ResetClip();
 
             try
             {
-                for( ; ; )
+                e.Graphics.ResetTransform();
+
+                // The master's location is taken into device space through its parent's
+                // composite transform after the transform has been reset.
+                ParallelogramF pc= Report.Master.Location.Transform( ( ( WindowlessComponent ) Report.
+                    Master.Parent ).CompositeTransform );
+
+                e.Graphics.Clip= pc.ToRgn( e.Graphics.DrawingFactory );
+                ParallelogramF ai= Report.IterationArea.Location.
+                    Transform( ( ( WindowlessComponent ) Report.IterationArea.Parent ).CompositeTransform );
+
+                ai.Normalize();
+                ai= ai.Inflate( 1 );
+
+                e.Graphics.ExcludeClip( ai.ToRgn( e.Graphics.DrawingFactory ) );
+
+                foreach( WindowlessComponent wc in this.Childs )
                 {
-                    e.Graphics.ResetTransform();
+                    ParallelogramF pp= wc.Location.Transform( this.CompositeTransform );
 
-                    // The master's location is taken into device space through its parent's
-                    // composite transform after the transform has been reset.
-                    ParallelogramF pc= Report.Master.Location.Transform( Report.
-                        Master.Parent.CompositeTransform );
-                    
-                    e.Graphics.Clip= pc.ToRgn();
-                    ParallelogramF ai= Report.IterationArea.Location.
-                        Transform( Report.IterationArea.Parent.CompositeTransform );
-
-                    ai.Normalize();
-                    ai= ai.Inflate( 1 );
-                    
-                    e.Graphics.ExcludeClip( ai.ToRgn() );
-
-                    foreach( WindowlessComponent wc in this.Childs )
-                    {
-                        ParallelogramF pp= wc.Location.Transform( this.CompositeTransform );
-
-                        e.Graphics.ExcludeClip( pp.ToRgn() );
-                    }
-
-                    e.Graphics.FillRectangle( s_brReport,pc.Bounds );
-
-                    break;
+                    e.Graphics.ExcludeClip( pp.ToRgn( e.Graphics.DrawingFactory ) );
                 }
+
+                e.Graphics.FillRectangle( s_brReport, pc.Bounds );
             }
             finally
             {
-                e.Graphics.Clip= clipReg;
-                e.Graphics.Transform= transMat;
+                e.Graphics.Restore( oldState );
             }
 
             DrawUnselectedState( e );
@@ -361,6 +348,15 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
         {
             if( EditPropertiesHandler != null )
                 EditPropertiesHandler( this, EventArgs.Empty );
+        }
+
+        /// <summary>
+        /// Calls the handler synchronously and returns a completed task.
+        /// </summary>
+        public Task EditPropertiesAsync()
+        {
+            EditProperties();
+            return Task.CompletedTask;
         }
 
         #endregion

@@ -7,6 +7,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Matching
 	{
 		Default,
 		IncludeColumnNames,
-		CoordinatesInAreaCheckOnly
+		CoordinatesInAreaCheckOnly,
+		/// <summary>
+		/// Rows that cannot be used lower the quality by one step instead of being weighed by their share.
+		/// </summary>
+		ReduceByOne
 	}
 }

@@ -76,6 +76,20 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
             return m_location;
         }
 
+        /// <summary>
+        /// A size change of the cell (not a mere move) is handed on as a change of the raster grid.
+        /// </summary>
+        protected override void OnResize(ParallelogramF sizeOld, ParallelogramF sizeNew)
+        {
+            base.OnResize(sizeOld, sizeNew);
+            if (sizeOld != null && sizeNew != null && !Initializing && sizeOld.Bounds.Size != sizeNew.Bounds.Size)
+                OnSpecialResize(sizeNew);
+        }
+
+        protected virtual void OnSpecialResize(ParallelogramF sizeNew)
+        {
+        }
+
         protected override int GetVirtualChildIndex()
         {
             if (m_rl == null)

@@ -184,7 +184,7 @@ namespace BriveVik.Data.Common.Columns.Reference
 				return true;
 			}
 
-			if (Column.MatchType == ReferenceMatchType.Numeric)
+			if (Column.MatchType == ReferenceMatchType.Numeric || Column.MatchType == ReferenceMatchType.EqualStringIgnoreCase)
 				return true;
 
 			// The key is converted to the foreign key's type, so that e.g. the number 5 finds the
@@ -211,9 +211,11 @@ namespace BriveVik.Data.Common.Columns.Reference
 		/// </summary>
 		private int[] FindForeignRows(IBindingList foreignDataSource, PropertyDescriptor foreignKey, object key)
 		{
-			bool firstOnly = Column.AggregationMode == AggregationMode.First;
+			bool firstOnly = Column.AggregationMode == AggregationMode.First || Column.MatchType == ReferenceMatchType.FindFirst;
 			if (Column.MatchType == ReferenceMatchType.Numeric)
 				return FindNumeric(foreignDataSource, foreignKey, key, firstOnly);
+			if (Column.MatchType == ReferenceMatchType.EqualStringIgnoreCase)
+				return FindStringIgnoreCase(foreignDataSource, foreignKey, key, firstOnly);
 
 			DataSourceBase dsb = foreignDataSource as DataSourceBase;
 			if (dsb != null)
@@ -262,6 +264,32 @@ namespace BriveVik.Data.Common.Columns.Reference
 				bool match = keyIsNumber
 					? TryToDouble(fk, out f) && f == k
 					: object.Equals(fk, key);
+				if (match)
+				{
+					result.Add(i);
+					if (firstOnly)
+						break;
+				}
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>
+		/// Compares keys as texts without regard to case; DBNull only finds DBNull.
+		/// </summary>
+		private int[] FindStringIgnoreCase(IBindingList foreignDataSource, PropertyDescriptor foreignKey, object key, bool firstOnly)
+		{
+			string k = key == DBNull.Value ? null : Convert.ToString(key, CultureInfo.CurrentCulture);
+			List<int> result = new List<int>();
+			for (int i = 0; i < foreignDataSource.Count; i++)
+			{
+				object foreignRow = foreignDataSource[i];
+				if (foreignRow == null)
+					continue;
+				object fk = foreignKey.GetValue(foreignRow) ?? DBNull.Value;
+				bool match = k == null
+					? fk == DBNull.Value
+					: fk != DBNull.Value && string.Equals(k, Convert.ToString(fk, CultureInfo.CurrentCulture), StringComparison.CurrentCultureIgnoreCase);
 				if (match)
 				{
 					result.Add(i);

@@ -17,6 +17,15 @@ namespace BriveVik.Data.Common.Columns.Reference
         StartsWith,
         /// <summary>The nearest key is taken when none matches exactly.</summary>
         NearestMatch,
+        /// <summary>Matches on the one key column, as Normal.</summary>
+        MatchOnSingleColumn,
+        /// <summary>As Normal, but only the first matching foreign row is used.</summary>
+        FindFirst,
+        /// <summary>Keys are compared as texts, ignoring case ("ab" finds "AB").</summary>
+        EqualStringIgnoreCase,
+        /// <summary>Matches as Normal; used by the territory planning's lookups of the
+        /// structures' own tables.</summary>
+        FilterColumnExists,
     }
 
 }

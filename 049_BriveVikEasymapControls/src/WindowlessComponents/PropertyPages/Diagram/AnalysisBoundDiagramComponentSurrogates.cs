@@ -59,7 +59,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Diagram
         /// <summary>
         /// The dynamic resizing entry is only shown while the size comes from a fixed chart value.
         /// </summary>
-        bool ShowDataChangeSizingMode => SizeSource == DiagramSizeSources.FixedChartValue;
+        bool ShowDataChangeSizingMode => SizeSource == DiagramSizeSources.DiagramDefined;
 
         [CategoryResAttribute("Diagrammgroesse", 12)]
         [LTPropertyResAttribute("DynamischeGroessenanpassung", 

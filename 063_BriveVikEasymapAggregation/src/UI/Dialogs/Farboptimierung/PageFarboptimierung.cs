@@ -309,7 +309,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Farboptimierung
 		private void toolStripButtonUserColorsLoad_Click( object sender, EventArgs e )
 		{
 			var dlg = new PalFileBrowserDialog();
-			dlg.Folder = GarlaRio.CommonPaths.PalettePath;
+			dlg.Folder = BriveVik.Common.GarlaRio.CommonPaths.PalettePath;
 			var res = dlg.ShowDialog( this );
 			if(res == DialogResult.OK) {
 				try {

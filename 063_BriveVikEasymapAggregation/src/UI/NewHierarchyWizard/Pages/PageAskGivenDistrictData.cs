@@ -342,8 +342,8 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 			get
 			{
 				// A linked view needs an existing territory system, so it is offered only when
-				// UpdateMode is None.
-				if (ThisStructureCreationInfo.UpdateMode != StructureUpdateMode.None)
+				// the table is loaded as a new table (no update of existing data).
+				if (ThisStructureCreationInfo.UpdateMode != UpdateModes.NewTable)
 					return false; // we need an existing territory system
 				return CheckVerknuepfteDatenErlaubt(SelectedDataSource);
 			}

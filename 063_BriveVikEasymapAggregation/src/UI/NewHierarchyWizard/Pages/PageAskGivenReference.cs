@@ -1056,7 +1056,7 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
     {
         get
         {
-            if (ThisStructureCreationInfo.UpdateMode != CreateSelectedRefDistrictUpdateMode.DoNotDelete)
+            if (ThisStructureCreationInfo.UpdateMode != UpdateModes.NewTable)
             {
                 return false;
             }

@@ -38,6 +38,22 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			ShowExtendedProperties = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
         }
 
+		/// <summary>
+		/// The same page for a map based report of the older kind.
+		/// </summary>
+		public ReportdetailEinstellungen(EMSimpleReport sr)
+        {
+			m_simpleReport = sr;
+			ShowExtendedProperties = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
+        }
+
+		EMSimpleReport m_simpleReport;
+
+		/// <summary>
+		/// The iteration controller of the edited report (of either kind).
+		/// </summary>
+		IIterationController ReportIterationController => m_sr != null ? m_sr.IterationController : m_simpleReport?.IterationController;
+
 		public bool ShowExtendedProperties { get; protected set; }
 
         #region Helper
@@ -46,9 +62,9 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
         /// Each helper returns null when the report uses a different controller type. The property
         /// getters then fall back to defaults and the setters do nothing.
         /// </summary>
-        InseldarstellungIterationController InseldarstellungIterationController => m_sr.IterationController as InseldarstellungIterationController;
-        EMDataFilterIterationController EMDataFilterIterationController => m_sr.IterationController as EMDataFilterIterationController;
-        EMColumnIterationController EMColumnIterationController => m_sr.IterationController as EMColumnIterationController;
+        InseldarstellungIterationController InseldarstellungIterationController => ReportIterationController as InseldarstellungIterationController;
+        EMDataFilterIterationController EMDataFilterIterationController => ReportIterationController as EMDataFilterIterationController;
+        EMColumnIterationController EMColumnIterationController => ReportIterationController as EMColumnIterationController;
 
 		bool IsInseldarstellungIterationController => InseldarstellungIterationController != null;
 		bool IsEMDataFilterIterationController => EMDataFilterIterationController != null;
@@ -59,7 +75,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
         /// EMInseldarstellungIterationController. The looser InseldarstellungIterationController
         /// cast is used for scale, margin and sorting.
         /// </summary>
-        EMInseldarstellungIterationController EMGeographicLayerIterationController => m_sr.IterationController as EMInseldarstellungIterationController;
+        EMInseldarstellungIterationController EMGeographicLayerIterationController => ReportIterationController as EMInseldarstellungIterationController;
 		bool IsEMGeographicLayerIterationController => EMGeographicLayerIterationController != null;
 		#endregion
 
@@ -321,7 +337,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			}
 		}
 
-		bool ShowFileOutputOptionGeb => (m_sr.IterationController is EMInseldarstellungIterationController);
+		bool ShowFileOutputOptionGeb => (ReportIterationController is EMInseldarstellungIterationController);
 
 		[CategoryRes("Ausgabeoptionen", 1)]
 		[LTPropertyRes(nameof(ReportPropertyPages_Resources.Sortierung), Order = 50, Condition = nameof(IsInseldarstellungIterationController))]
@@ -346,7 +362,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 		{
 			get
 			{
-				var iterationController = m_sr.IterationController as EMInseldarstellungIterationController;
+				var iterationController = ReportIterationController as EMInseldarstellungIterationController;
 				if (iterationController != null)
 				{
 					return iterationController.FileOutputOption;
@@ -355,7 +371,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			}
 			set
 			{
-				var iterationController = m_sr.IterationController as EMInseldarstellungIterationController;
+				var iterationController = ReportIterationController as EMInseldarstellungIterationController;
 				if (iterationController != null)
 				{
 					iterationController.FileOutputOption = value;
@@ -363,7 +379,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			}
 		}
 
-		bool ShowFileOutputOptionKombi => (m_sr.IterationController is EMCombinedIterationController);
+		bool ShowFileOutputOptionKombi => (ReportIterationController is EMCombinedIterationController);
 
 		/// <summary>
 		/// Order 50 is also used by ElementSortMode. The two can share a category only if a
@@ -377,7 +393,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 		{
 			get
 			{
-				var iterationController = m_sr.IterationController as EMCombinedIterationController;
+				var iterationController = ReportIterationController as EMCombinedIterationController;
 				if (iterationController != null)
 				{
 					return iterationController.FileOutputOption;
@@ -386,7 +402,7 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates
 			}
 			set
 			{
-				var iterationController = m_sr.IterationController as EMCombinedIterationController;
+				var iterationController = ReportIterationController as EMCombinedIterationController;
 				if (iterationController != null)
 				{
 					iterationController.FileOutputOption = value;

@@ -127,7 +127,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 				if (column != null && mode != null)
 					{
 					prop.BaseColumnName = column.Name;
-					prop.GroupByMode = mode.Value;
+					prop.GroupByMode = (BriveVik.Data.Common.Specialized.GroupByMode)mode.Value;
 					// An empty caption is stored as null.
 					prop.ExplicitCaption = string.IsNullOrEmpty(displayName) ? null : displayName;
 
@@ -137,7 +137,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 			}
 
 		/// <summary>
-		/// A mode the new column's data type cannot use is replaced by Remaining. The counter is
+		/// A mode the new column's data type cannot use is replaced by First, which every data type can use. The counter is
 		/// not raised here, so these assignments pass through CellValueChanged like user edits.
 		/// </summary>
 		void CorrectInvalidAggregationModesInGrid()
@@ -152,7 +152,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 					IAggregationMode aggMode = AggregationModeProvider.GetAggregationModeObject(mode.Value);
 					if (!aggMode.CanUseFor(column.DataType))
 						{
-						row.Cells[ColumnAggregat.Name].Value = AggregationMode.Remaining;
+						row.Cells[ColumnAggregat.Name].Value = AggregationMode.First;
 						}
 					}
 				}
@@ -184,7 +184,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 			// The Add is suppressed so that SyncFromGrid runs once, explicitly, after the commit.
 			++m_nCellValueChanging;
 
-			int nRow = dataGridView1.Rows.Add(new object[] { Columns.First(), (string)null, AggregationMode.Remaining });
+			int nRow = dataGridView1.Rows.Add(new object[] { Columns.First(), (string)null, AggregationMode.First });
 			dataGridView1.FirstDisplayedScrollingRowIndex = nRow;
 			--m_nCellValueChanging;
 

@@ -75,7 +75,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocat
 
 			geocoderChooser1.DataSource = this.ThisStructureCreationInfo.DistrictDataDataSource;
 
-			BriveVik.Maps.Providers.IGeocoder gc = this.ThisStructureCreationInfo.LocationPositionGeocoder;
+			BriveVik.Maps.Analysis.Recordbased.Geocoder.IGeocoderComponent gc = this.ThisStructureCreationInfo.LocationPositionGeocoder;
 			geocoderChooser1.SetGeocoder(gc, null);
 			geocoderChooser1.FillControls();
 			// Without a stored geocoder a default coupling is selected, so the chooser does not
