@@ -96,6 +96,30 @@ namespace BriveVik.Common.Webbrowser
 			WebView2CachePath = CreateWebView2CachePath(instanceName);
 		}
 
+		/// <summary>
+		/// The page shown; setting it navigates there (as the WinForms WebBrowser's Url).
+		/// </summary>
+		public Uri Url
+		{
+			get { return m_WebView.Source ?? m_PendingSource; }
+			set { Navigate(value); }
+		}
+
+		/// <summary>
+		/// Raised when the page asks for a new window; Cancel keeps WebView2 from opening one.
+		/// </summary>
+		public event EventHandler<NewWindowEventArgs> NewWindow;
+
+		public class NewWindowEventArgs : System.ComponentModel.CancelEventArgs
+		{
+			public NewWindowEventArgs(string uri)
+			{
+				Uri = uri;
+			}
+
+			public string Uri { get; }
+		}
+
 		public void Navigate(string url)
 		{
 			if (string.IsNullOrEmpty(url))
@@ -169,12 +193,25 @@ namespace BriveVik.Common.Webbrowser
 				return;
 			}
 			m_WebView.CoreWebView2.Settings.AreDefaultContextMenusEnabled = m_UseContextMenu;
+			m_WebView.CoreWebView2.NewWindowRequested += CoreWebView2_NewWindowRequested;
 			AddObjectForScripting();
 			if (m_PendingSource != null)
 			{
 				m_WebView.Source = m_PendingSource;
 				m_PendingSource = null;
 			}
+		}
+
+		private void CoreWebView2_NewWindowRequested(object sender, CoreWebView2NewWindowRequestedEventArgs e)
+		{
+			var handler = NewWindow;
+			if (handler == null)
+			{
+				return;
+			}
+			var args = new NewWindowEventArgs(e.Uri);
+			handler(this, args);
+			e.Handled = args.Cancel;
 		}
 
 		private void AddObjectForScripting()

@@ -237,6 +237,22 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// <summary>
         /// NaN marks a region whose hue has not been assigned yet.
         /// </summary>
+        /// <summary>
+        /// Escape (27) is down. Where user32 is not there (Mono on Linux) no key can be read, and
+        /// the run goes on.
+        /// </summary>
+        static bool IsEscapeDown()
+        {
+            try
+            {
+                return WinApi.Win32.GetAsyncKeyState(27) != 0;
+            }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                return false;
+            }
+        }
+
         static bool IsValidHue(float[] fHues, uint f)
         {
             return !Single.IsNaN(fHues[f]);
@@ -465,7 +481,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
                         // Escape cancels only while the focused window is a child of the
                         // foreground window.
-                        if (WinApi.Win32.GetAsyncKeyState(27) != 0)
+                        if (IsEscapeDown())
                         {
                             // check ESCAPE key for application global [if necessary]
                             {

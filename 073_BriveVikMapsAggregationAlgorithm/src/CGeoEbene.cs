@@ -907,7 +907,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
             INeighbourIterator ngh = this.GetGeographicStructure() as INeighbourIterator;
             if (ngh == null || !ngh.SupportsGetNeighbours)
+            {
+                FillNachbarschaftscacheFromFinerLevel();
                 return;
+            }
 
             for (uint i = 0; i < this.GetAnzahlGebiete(); i++)
             {
@@ -924,6 +927,39 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                         if (dwIndex != uint.MaxValue)
                             m_pNachbarschaftscache.AddNachbarschaft(i, dwIndex);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// An aggregate level (a structure without neighbours of its own) takes its adjacency from
+        /// the finer level: two areas are neighbours when neighbouring areas of the finer level lie
+        /// in them (InvalidateNeighbours passes changes upwards for this reason). Areas of the finer
+        /// level that lie in no area of this level are left out.
+        /// </summary>
+        private void FillNachbarschaftscacheFromFinerLevel()
+        {
+            CGeoEbeneExt pFeiner = GetFeinereEbene();
+            if (pFeiner == null || GetStruktur() == null)
+                return;
+
+            var gesehen = new HashSet<ulong>();
+            var nachbarn = new List<uint>();
+            for (uint f = 0; f < pFeiner.GetAnzahlGebiete(); f++)
+            {
+                uint a = this.AreaIDToIndex(pFeiner.BelongsTo(pFeiner.IndexToAreaID(f), this));
+                if (a == uint.MaxValue)
+                    continue;
+
+                nachbarn.Clear();
+                pFeiner.GetAreaNeighbours(f, nachbarn);
+                foreach (uint n in nachbarn)
+                {
+                    uint b = this.AreaIDToIndex(pFeiner.BelongsTo(pFeiner.IndexToAreaID(n), this));
+                    if (b == uint.MaxValue || b == a)
+                        continue;
+                    if (gesehen.Add(((ulong)a << 32) | b))
+                        m_pNachbarschaftscache.AddNachbarschaft(a, b);
                 }
             }
         }

@@ -196,16 +196,49 @@ namespace MapManager.LKP
 
 		/// <summary>
 		/// Returns null when the file is missing, unless throwOnNotFound is set; File.OpenRead then
-		/// throws FileNotFoundException.
+		/// throws FileNotFoundException. clearReadonly removes the read-only attribute from the .lm
+		/// file and the files it lists, so that they can be deleted.
 		/// </summary>
-		public static FileList ReadLmFile(string targetPath, string id, bool throwOnNotFound)
+		public static FileList ReadLmFile(string targetPath, string id, bool throwOnNotFound = false, bool clearReadonly = false)
 		{
 			string fn = Path.Combine(targetPath, id + ".lm");
 			if (File.Exists(fn) || throwOnNotFound)
 			{
-				return FileList.LoadFromFile(fn);
+				FileList fileList = FileList.LoadFromFile(fn);
+				if (clearReadonly)
+				{
+					ClearReadonly(fn);
+					foreach (string file in fileList.Files)
+					{
+						ClearReadonly(Path.Combine(targetPath, file));
+					}
+				}
+				return fileList;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// A file that is missing or whose attributes can't be changed is left as it is; deleting it
+		/// then reports the error.
+		/// </summary>
+		private static void ClearReadonly(string filename)
+		{
+			try
+			{
+				if (File.Exists(filename))
+				{
+					FileAttributes attributes = File.GetAttributes(filename);
+					if ((attributes & FileAttributes.ReadOnly) != 0)
+					{
+						File.SetAttributes(filename, attributes & ~FileAttributes.ReadOnly);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				TraceHelper.TraceInformation(ex);
+			}
 		}
 
 		public static void DeleteLmFile(string targetPath, string id)

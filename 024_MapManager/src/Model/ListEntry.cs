@@ -162,7 +162,7 @@ namespace MapManager.Model
 			this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HasErrors)));
 		}
 
-		public IEnumerable<Exception> Exceptions => _Exceptions;
+		public ICollection<Exception> Exceptions => _Exceptions;
 
 		public bool HasErrors => _Exceptions.Count > 0;
 

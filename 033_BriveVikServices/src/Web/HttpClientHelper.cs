@@ -127,7 +127,7 @@ namespace BriveVik.Services.Web
             return _HttpClient.ProxySendAsync(request, httpCompletionOption, cancelToken, options);
         }
 
-        public Task<TResult> GetAsync<TResult>(string url, TResult defaultValue, HttpClientHelperOptions options = null)
+        public Task<TResult> GetAsync<TResult>(string url, TResult defaultValue = null, HttpClientHelperOptions options = null)
             where TResult : class
         {
             return this.GetAsync<TResult>(url, defaultValue, default(CancellationToken), options);

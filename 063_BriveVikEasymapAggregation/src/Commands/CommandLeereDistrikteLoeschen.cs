@@ -22,6 +22,11 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
         }
 
+        protected CommandLeereDistrikteLoeschen(EMAggregationStructureComponent astSrc, EMDocument doc, string description)
+            : base(astSrc, doc, description)
+        {
+        }
+
         protected override string GetXamlImageContent()
         {
             return Common.Resources.Delete;

@@ -17,6 +17,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string AlleDistrikttabellenSchliessen => "Alle Distrikttabellen Schliessen";
         internal static string AlleStandortZuordnungenLoeschen => "Alle Standort Zuordnungen Löschen";
         internal static string AlleZuordnungenLoeschen => "Alle Zuordnungen Löschen";
+        internal static string CommandNichtZugeordneteZuordnenDesc => "Nicht zugeordnete Bausteine zuordnen";
+        internal static string NichtZugeordneteZuordnen => "Nicht Zugeordnete Zuordnen";
+        internal static string CommandNichtZugeordneteStandorteLoeschenDesc => "Nicht zugeordnete Standorte löschen";
         internal static string Angelegt => "Angelegt";
         internal static string Anlegen => "Anlegen";
         internal static string AnpassungBestehenderKartenebenen => "Anpassung Bestehender Kartenebenen";

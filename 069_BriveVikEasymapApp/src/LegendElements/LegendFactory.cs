@@ -27,6 +27,7 @@ using BriveVik.Maps.Analysis.Common;
 using BriveVik.Common;
 using BriveVik.Classify;
 
+using BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements;
 using LegendElements_Resources = BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements.LegendElements_Resources;
 
 namespace BriveVik.Easymap.App.LegendElements

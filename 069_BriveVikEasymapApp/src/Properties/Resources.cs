@@ -40,6 +40,11 @@ namespace BriveVik.Easymap.App.Properties
         /// </summary>
         internal static Bitmap Schluessel_Wiz => new Bitmap(48, 48);
 
+        /// <summary>
+        /// Blank 48x48 placeholder of the coupling wizard's caption image.
+        /// </summary>
+        internal static Bitmap Karte_Tabelle_verknuepfen => new Bitmap(48, 48);
+
         // XAML image definitions of menu items: empty, so no image is drawn.
         internal static string API_Referenz => string.Empty;
         internal static string Kontakt_Hotline => string.Empty;
@@ -95,7 +100,6 @@ namespace BriveVik.Easymap.App.Properties
         internal static string InfoCompatibleDocVersionDescription => "Die Kartenmappe wurde mit einer neueren Programmversion erstellt. Einige Inhalte werden eventuell nicht angezeigt.";
         internal static string InfoCompatibleDocVersionTitle => "Kartenmappe der Version {0}";
         internal static string JumpListNewWindow => "Neues Fenster";
-        internal static string Karte_Tabelle_verknuepfen => "Karte und Tabelle verknüpfen";
         internal static string Kartengrundlage => "Kartengrundlage";
         internal static string KartenmappeSchliessen => "Kartenmappe wird geschlossen...";
         internal static string LeseReports => "Lese Berichte...";

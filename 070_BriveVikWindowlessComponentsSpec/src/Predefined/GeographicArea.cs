@@ -508,6 +508,28 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             return Mirroring.GetMirrorMatrix(this.Viewport.Bounds.GetCenter());
         }
 
+        /// <summary>Gesamtansicht: der von den Ebenen abgedeckte Bereich, auf das Seitenverhältnis der Fläche erweitert.</summary>
+        public override ParallelogramF DefaultViewport
+        {
+            get
+            {
+                ParallelogramF covered = this.DefaultIntendedViewport;
+                if (covered == null || this.Location == null)
+                    return null;
+                return new ParallelogramF(this.Location.Bounds.IsotropicFitEnlarge(covered.Bounds));
+            }
+            set
+            {
+                // Folgt den Ebenen; ein gespeicherter Wert wird nicht übernommen.
+            }
+        }
+
+        /// <summary>Der Bereich, der in der Gesamtansicht sichtbar sein soll: alle Ebenen.</summary>
+        public override ParallelogramF DefaultIntendedViewport
+        {
+            get { return this.GetCoveredArea(CoveredAreaModes.CoveredAreaModeIncludeInvisible); }
+        }
+
         /// <summary>Der von den Ebenen abgedeckte Bereich in Kartenkoordinaten.</summary>
         public ParallelogramF GetCoveredArea(CoveredAreaModes mode)
         {

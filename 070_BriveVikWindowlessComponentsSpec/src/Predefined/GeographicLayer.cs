@@ -595,13 +595,21 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             if (m_logicalLayer == null || !this.EffectiveVisible)
                 return result;
 
-            // The hit point is taken into layer coordinates and the logical layer is asked which
-            // elements lie there.
-            PointF[] pts = new PointF[] { args.Point };
+            // The hit point comes in the parent's coordinates (as in WindowlessContainer.GetChildsAt);
+            // it is taken into layer coordinates and the logical layer is asked which elements lie there.
             Matrix inverse = this.InverseCompositeTransform;
             if (inverse == null)
                 return result;
-            inverse.TransformPoints(pts);
+            PointF[] pts = new PointF[1];
+            args.Transform(this, TransformMethod.ToChilds);
+            try
+            {
+                pts[0] = args.Point;
+            }
+            finally
+            {
+                args.Retransform();
+            }
 
             // A tolerance of three device units, taken into layer coordinates.
             float tolerance = 3f * (float)inverse.GetScaleAvg();

@@ -115,7 +115,20 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
             }
         }
 
-        protected void FillComboKarten()
+        /// <summary>
+        /// The row with the map and layer choice, for pages that fix both and hide it.
+        /// </summary>
+        internal Control LayerSelectionPanel
+        {
+            get { return this.tableLayoutPanel1; }
+        }
+
+        internal TriStateTreeView TreeView
+        {
+            get { return this.treeView1; }
+        }
+
+        protected internal void FillComboKarten()
         {
             if (this.m_objectNavigator == null)
             {

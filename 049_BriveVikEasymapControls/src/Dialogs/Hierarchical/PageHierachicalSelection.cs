@@ -90,6 +90,27 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
             get { return this.hierachicalSelectionControl1; }
         }
 
+        /// <summary>
+        /// The map and layer choice of the selection control.
+        /// </summary>
+        protected Control panelLayerSelection
+        {
+            get { return this.hierachicalSelectionControl1.LayerSelectionPanel; }
+        }
+
+        protected BriveVik.Common.Controls.TreeViews.TriStateTreeView treeView1
+        {
+            get { return this.hierachicalSelectionControl1.TreeView; }
+        }
+
+        /// <summary>
+        /// Refills the map choice (and so the layer choice) of the selection control.
+        /// </summary>
+        protected void FillComboKarten()
+        {
+            this.hierachicalSelectionControl1.FillComboKarten();
+        }
+
         public override Size GetPreferredSize(Size proposedSize)
         {
             // With AutoSize on, proposedSize is ignored and the page asks for the smallest size at

@@ -148,7 +148,7 @@ namespace BriveVik.Easymap.App.ControlUI.ContentLegends
             var builder = legendComponent?.LegendBuilder as Maps.Analysis.LegendComponents.LegendBuilders.BaseAnalysisLegendBuilder;
             if (builder != null)
             {
-                builder.ZoomDependentScaleMode = ZoomDependentScaleModes.WhileChangingMapZoom;
+                builder.ZoomDependentScaleMode = ZoomDependentScaleModes.UseCurrentSize;
             }
         }
 

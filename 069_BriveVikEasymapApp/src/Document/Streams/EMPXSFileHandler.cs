@@ -186,7 +186,7 @@ namespace BriveVik.Easymap.App.Document.Streams
 					}
 
 
-					var ps = structure as Maps.Aggregation.Physical.PointStructures.PointStructureBase;
+					var ps = structure as Maps.Aggregation.Physical.PointStructures.PointStructure;
 					if (ps != null)
 					{
 						if (ps.Begrenzung != null)

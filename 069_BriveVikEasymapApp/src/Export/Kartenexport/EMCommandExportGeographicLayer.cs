@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 
 using BriveVik.Common.Collections;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Easymap.App.ControlUI.SpecialCommands.ExportPermissions;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls.MapViewHelper.Kartenexport;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.WindowlessComponents.Special.Predefined;
@@ -14,20 +19,21 @@ namespace BriveVik.Easymap.App.Export.Kartenexport
     /// <summary>
     /// Exports one geographic layer into a map file through the map creator of the format that
     /// the file name's extension selects. The visible area and the projection of the layer's
-    /// geographic area are handed to the creator.
+    /// geographic area are handed to the creator. Without permissions given, those of the
+    /// document (<see cref="EMExportPermissions"/>) decide.
     /// </summary>
-    internal class EMCommandExportGeographicLayer : Command
+    internal class EMCommandExportGeographicLayer : CommandExportGeographicLayer
     {
         public EMCommandExportGeographicLayer(GeographicLayer layer)
-            : base("Kartenebene exportieren")
+            : base(layer, null, null)
         {
-            Layer = layer ?? throw new ArgumentNullException(nameof(layer));
         }
 
-        /// <summary>
-        /// The layer that is exported.
-        /// </summary>
-        public GeographicLayer Layer { get; private set; }
+        public EMCommandExportGeographicLayer(GeographicLayer layer, IExportPermissions permissions, IExportPermissions2 permissions2, EMDocument document)
+            : base(layer, permissions, permissions2)
+        {
+            Document = document;
+        }
 
         public EMDocument Document { get; set; }
 
@@ -71,17 +77,94 @@ namespace BriveVik.Easymap.App.Export.Kartenexport
             PhysicalMapCreator = format.CreateMapCreator(new MapCreatorCreationArgs(Document));
         }
 
+        /// <summary>
+        /// The document's permissions stand in for permissions that were not given.
+        /// </summary>
+        private void EnsurePermissions()
+        {
+            if (Permissions != null && Permissions2 != null)
+            {
+                return;
+            }
+            var documentPermissions = new EMExportPermissions(Document);
+            if (Permissions == null)
+            {
+                Permissions = documentPermissions;
+            }
+            if (Permissions2 == null)
+            {
+                Permissions2 = documentPermissions;
+            }
+        }
+
         protected override void OnUpdate(CommandUpdateArgs updateArgs)
         {
             Visible = true;
-            Enabled = Layer.LogicalLayer != null && PhysicalMapCreator != null;
+            if (Layer.LogicalLayer == null)
+            {
+                Enabled = false;
+                return;
+            }
+            // Without a chosen format the file (and so the format) is asked for on execution.
+            if (PhysicalMapCreator == null)
+            {
+                Enabled = true;
+                return;
+            }
+            EnsurePermissions();
+            Enabled = Permissions.IsAllowed(Layer, PhysicalMapCreator);
+        }
+
+        /// <summary>
+        /// Asks for the file to write; its extension chooses the format. False when cancelled or
+        /// when no format can create such a file.
+        /// </summary>
+        private bool ChooseFile(IWin32Window parent)
+        {
+            var filters = new List<string>();
+            foreach (IMapProvider provider in PhysicalMapFactory.GetInstalledProviders())
+            {
+                IGeoDataFormat format = provider.GeoDataFormat;
+                if (format == null || !format.GetCapabilities().HasFlag(GeoFormatCapabilities.MapCreation))
+                {
+                    continue;
+                }
+                string patterns = string.Join(";", format.SupportedFileExtensions.Select(_ext => "*" + (_ext.StartsWith(".") ? _ext : "." + _ext)));
+                if (!string.IsNullOrEmpty(patterns))
+                {
+                    filters.Add(format.Description + " (" + patterns + ")|" + patterns);
+                }
+            }
+            using (var dlg = new SaveFileDialog())
+            {
+                dlg.Filter = string.Join("|", filters);
+                dlg.FileName = Layer.Caption;
+                if (dlg.ShowDialog(parent) != DialogResult.OK)
+                {
+                    return false;
+                }
+                SetPhysicalMapCreatorByFilename(dlg.FileName);
+                if (PhysicalMapCreator is IFileBasedPhysicalMapCreator fileBased)
+                {
+                    fileBased.Filename = dlg.FileName;
+                }
+            }
+            return PhysicalMapCreator != null;
         }
 
         protected override void OnExecute(CommandExecuteArgs executeArgs)
         {
-            if (PhysicalMapCreator == null)
+            IWin32Window parent = executeArgs.ExecutionContext?.GetCallingWindow()?.ToWin32();
+            // Cancelling the file choice (or a file no format can create) exports nothing.
+            if (PhysicalMapCreator == null && !ChooseFile(parent))
             {
-                throw new InvalidOperationException("Kein Kartenformat für den Export gewählt.");
+                return;
+            }
+
+            EnsurePermissions();
+            if (!IsExportAllowed(parent, PhysicalMapCreator))
+            {
+                return;
             }
 
             IServiceProviderSite site = PhysicalMapCreator as IServiceProviderSite;

@@ -16,5 +16,20 @@ namespace System.Windows.Forms {
 			// Null maps to null. Any other window is wrapped by Win32Window.CreateIWindow.
 			return (wnd == null) ? null : Win32Window.CreateIWindow(wnd);
 		}
+
+		/// <summary>
+		/// The WinForms owner handle of a WPF window (its HWND; zero before the window is shown).
+		/// </summary>
+		public static IWin32Window ToWin32Window (this System.Windows.Window w) {
+			return (w == null) ? null : new WpfWin32Window(new System.Windows.Interop.WindowInteropHelper(w).Handle);
+		}
+
+		private sealed class WpfWin32Window : IWin32Window {
+			public WpfWin32Window (IntPtr handle) {
+				Handle = handle;
+			}
+
+			public IntPtr Handle { get; }
+		}
 	}
 }

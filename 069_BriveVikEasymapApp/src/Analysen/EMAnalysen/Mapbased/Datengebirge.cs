@@ -71,10 +71,10 @@ namespace BriveVik.Easymap.App.Analysen.EMAnalysen.Mapbased
             // Only a manually created analysis whose mode is not already EqualSpace is
             // regenerated. It is regenerated from the current data, which may be null when none is
             // available.
-            if (reason == InitializeAnalysisWithDefaultsReasons.ManualNew &&
+            if (reason == InitializeAnalysisWithDefaultsReasons.InitializeNew &&
                 ana.Klassifizierung.KlassenlosMode != KlassenlosModes.EqualSpace)
             {
-                var src = GetCurrentDataForKlassifizierung()?.Data;
+                var src = GetCurrentDataForKlassifizierung(0)?.Data;
                 ana.Klassifizierung.GenKlassenlos(src, KlassenlosModes.EqualSpace);
             }
         }

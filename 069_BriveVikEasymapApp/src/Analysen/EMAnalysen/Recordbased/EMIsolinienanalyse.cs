@@ -49,7 +49,7 @@ namespace BriveVik.Easymap.App.Analysen.EMAnalysen.Recordbased
         {
             var newImpl = (IsolinienanalyseImplementation)base.CreateImplementation();
             // NoResults is set on every implementation this class creates.
-            newImpl.ResultPersistance = Maps.Analysis.Common.IsolinienanalyseImplementation.ResultPersistanceModes.NoResults;
+            newImpl.ResultPersistance = Maps.Analysis.Common.IsolinienanalyseImplementation.ResultPersistanceModes.NoSave;
             return newImpl;
         }
 

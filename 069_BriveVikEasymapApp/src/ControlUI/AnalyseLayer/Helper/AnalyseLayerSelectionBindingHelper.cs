@@ -37,7 +37,7 @@ namespace BriveVik.Easymap.App.ControlUI.AnalyseLayer.Helper
         MapBasedAnalysis mba = a as MapBasedAnalysis;
         groupByColumnName = mba.AggregatedTable.GroupByColumnName;
       }
-      baseTableProvider = a.BaseTableProvider;
+      baseTableProvider = a.DataSource;
       // Without a base table provider the analysis has no map reference, so no binding is
       // possible.
       if (baseTableProvider == null) return false; // Analyse ist nicht kartenbezogen

@@ -17,7 +17,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
         /// Applies the global default fonts and pens, converted from points into the legend's
         /// coordinates. All of this happens inside one BeginInit/EndInit block.
         /// </summary>
-        public static void InitWithAppDefaults(HeaderedGrid legende, string headerText)
+        public static void InitWithAppDefaults(this HeaderedGrid legende, string headerText)
         {
             legende.BeginInit();
             try

@@ -145,7 +145,7 @@ namespace BriveVik.Easymap.App.Scripting.WindowlessComponents.Special
         /// caption.
         /// </summary>
         [SuppressMessage("Style", "IDE0060:Nicht verwendete Parameter entfernen", Justification = "Muss für Inheritance mitgegeben werden")]
-        public static string GetDefaultLegendHeaderMakroText(Analysis a, EditedFeature ef, AnalysisLegendComponent blc)
+        public static string GetDefaultLegendHeaderMakroText(Analysis a, EditedFeature ef, BriveVik.WindowlessComponents.Special.Predefined.HeaderedGrid blc)
         {
             Int32 idx = GetDataColumnIndex(a, ef);
             // The index is range-checked before DataColumnNames is indexed, so -1 or an index past
