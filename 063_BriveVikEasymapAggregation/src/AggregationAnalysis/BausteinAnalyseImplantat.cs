@@ -455,7 +455,8 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis
             //  setting Mask to Berechnung if it is a simple maskable and an LtMap exist
             if ((Berechnung is ISimpleMaskable berechnung) && (Analyse != null) && (Analyse.Layer != null))
             {
-                // The layer mask is passed on only in ApplyMask mode; any other mode clears the
+                // The layer mask is passed on only when just the data of visible objects counts
+                // (VisibleMatched); any other mode clears the
                 // calculation's mask.
                 if (Analyse.DataInspectionOps == DataInspectionOps.VisibleMatched)
                     berechnung.Mask = Analyse.Layer.Mask;

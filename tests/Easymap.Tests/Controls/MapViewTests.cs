@@ -50,6 +50,9 @@ namespace Easymap.Tests.Controls
                 };
                 output.WriteLine(hit(px1));
                 output.WriteLine(hit(px2));
+                output.WriteLine("layer loc " + b + " tr " + layer.Transform + " ll bounds " + layer.LogicalLayer.ParentPlacement);
+                var ha = new HitTestArgs(new PointF(b.X + b.Width / 4, b.Y + b.Height / 2), HitTestAccuracy.Simple);
+                output.WriteLine("direct: " + string.Join(", ", layer.GetChildsAt(ha).Select(o => (o as MapObjectWrapper)?.ElementKey)));
                 view.MapContainer.SelectionTarget = layer;
                 var down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
                 var up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
