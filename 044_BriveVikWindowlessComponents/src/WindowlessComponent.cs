@@ -1927,7 +1927,11 @@ namespace BriveVik.WindowlessComponents
         {
             get
             {
-                var mmWidth = this.GetMinimumSensitiveLocationWidth().ToScalar(MetricUnit.Inch);
+                var minWidth = this.GetMinimumSensitiveLocationWidth();
+                // A width given in pixels (e.g. map objects) is already the pixel width.
+                if (minWidth.GetCurrentUnit() == MetricUnit.Pixel)
+                    return minWidth.ToScalar(MetricUnit.Pixel);
+                var mmWidth = minWidth.ToScalar(MetricUnit.Inch);
                 var drs = this.Control?.GetOutputResolution().Width ?? 96F;
 
                 // Example: 1.5 mm at a resolution of 96 dpi. The width in inches times the

@@ -873,7 +873,11 @@ namespace BriveVik.Easymap.Controls
       public enum Reasons
       {
         ExplicitSelected,
-        OldModeSelfFinished
+        OldModeSelfFinished,
+        /// <summary>
+        /// The normal (command) mode was asked for; a handler may install its own mode instead.
+        /// </summary>
+        RequestCommandMode
       }
       public Reasons Reason { get; internal set; }
     }

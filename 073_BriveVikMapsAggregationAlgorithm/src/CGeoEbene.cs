@@ -535,6 +535,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
             object k = m_structure.Elements[dwAreaIndex].Key;
             IDistrictData districtData = s.DistrictPropertyStore.GetDistrictData(k);
+            // A district without stored data (as "nicht zugeordnet") has no colour, as SetAreaColor
+            // leaves it alone.
+            if (districtData == null)
+                return Color.Empty;
             return CommonBrush.GetRepresentativeColor(districtData.Fill);
         }
 

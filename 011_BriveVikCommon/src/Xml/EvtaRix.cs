@@ -239,6 +239,16 @@ namespace BriveVik.Common.Xml
         }
 
         /// <summary>
+        /// Records a status entry of the reading (as the writer's AddXmlStatusInfo does).
+        /// </summary>
+        public void AddXmlStatusInfo(XmlStatusInfoType type, String title, String message)
+        {
+            XmlStatusInfo info = new XmlStatusInfo(type, title, message);
+            m_XmlStatusInfoList.Add(info);
+            info.WriteTraceMessage();
+        }
+
+        /// <summary>
         /// Entries flagged unique with a MessageId are kept only on their first occurrence; the id
         /// set is created on first need. Messages and warnings also trigger the trace assertion.
         /// </summary>

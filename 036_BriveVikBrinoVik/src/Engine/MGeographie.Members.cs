@@ -278,6 +278,12 @@ namespace BriveVik.BrinoVik
                 return MGeographie.NullIndex;
             }
             int i = string.IsNullOrEmpty(aid.m_sAid) ? Layer.IndexOf(aid.m_lAid) : Layer.IndexOf(aid.m_sAid);
+            // Ids compare by number (MAreaID("1") equals MAreaID(1L)): a text id that no area holds as text is looked up by its number.
+            long l;
+            if (i < 0 && !string.IsNullOrEmpty(aid.m_sAid) && long.TryParse(aid.m_sAid, out l))
+            {
+                i = Layer.IndexOf(l);
+            }
             return i < 0 ? MGeographie.NullIndex : (uint)i;
         }
 

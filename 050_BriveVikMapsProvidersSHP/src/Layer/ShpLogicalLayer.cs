@@ -2510,35 +2510,44 @@ namespace BriveVik.Maps.Providers.SHP.Layer
 
             litp.Sort();
 
+            // Every two features among those sharing one point are neighbours (at a corner of four
+            // squares all four, not only the ones next to each other in the sorted list).
             var lin = new List<_Neighbourhood>();
-            for (int i = 1; i < litp.Count; i++)
+            int runStart = 0;
+            for (int i = 1; i <= litp.Count; i++)
             {
-                if (litp[i].Point.X == litp[i - 1].Point.X &&
-                    litp[i].Point.Y == litp[i - 1].Point.Y &&
-                    !FeatureID.Equals(litp[i].FID, litp[i - 1].FID))
-                {
-                    lin.Add(new _Neighbourhood(litp[i].FID, litp[i - 1].FID));
-                    lin.Add(new _Neighbourhood(litp[i - 1].FID, litp[i].FID));
-                }
+                if (i < litp.Count &&
+                    litp[i].Point.X == litp[runStart].Point.X &&
+                    litp[i].Point.Y == litp[runStart].Point.Y)
+                    continue;
+                for (int a = runStart; a < i; a++)
+                    for (int b = a + 1; b < i; b++)
+                    {
+                        if (!FeatureID.Equals(litp[a].FID, litp[b].FID))
+                        {
+                            lin.Add(new _Neighbourhood(litp[a].FID, litp[b].FID));
+                            lin.Add(new _Neighbourhood(litp[b].FID, litp[a].FID));
+                        }
+                    }
+                runStart = i;
             }
 
             // The point list is no longer needed once the pairs exist. Clearing it here frees the
             // memory before the second sort.
             litp.Clear();
 
-            // _Neighbourhood compares only Fid1, so sorting groups all neighbours of one feature
-            // together. The order of Fid2 inside a group is not defined.
-            lin.Sort();
+            // Sorted by Fid1, so all neighbours of one feature stand together, and by Fid2 inside a
+            // group, so that repeated pairs (features sharing several vertices) stand side by side.
+            lin.Sort((a, b) => a.Fid1.CompareTo(b.Fid1) != 0 ? a.Fid1.CompareTo(b.Fid1) : a.Fid2.CompareTo(b.Fid2));
 
-            // Keeps only the first entry of each run that compares equal. Because CompareTo looks
-            // only at Fid1, this drops every entry after the first for the same Fid1, not just
-            // exact duplicate pairs. The capacity is a guess of a fifth of the raw list, with at
-            // least 100.
+            // Keeps only the first of each run of equal pairs (same Fid1 and Fid2), so every
+            // neighbour of a feature stays once. The capacity is a guess of a fifth of the raw
+            // list, with at least 100.
             m_neighbourhoods = new List<_Neighbourhood>(Math.Max(100, lin.Count / 5));
             for (int i = 0; i < lin.Count; i++)
             {
                 // Index 0 is always kept, since there is no earlier entry to compare it with.
-                if (i == 0 || lin[i].CompareTo(lin[i - 1]) != 0)
+                if (i == 0 || lin[i].CompareTo(lin[i - 1]) != 0 || lin[i].Fid2.CompareTo(lin[i - 1].Fid2) != 0)
                     m_neighbourhoods.Add(lin[i]);
             }
 

@@ -83,12 +83,16 @@ namespace BriveVik.Easymap.App.Analysen
 		}
 
 		/// <summary>
-		/// Creates a new instance of the analysis type (an error is shown and null returned when it fails).
+		/// Creates a new instance of the analysis type (an error is shown and null returned when it
+		/// fails). With a chart type the analysis is created with a chart of that type (e.g. a
+		/// Diagrammanalyse with SimplePie or SimpleBar).
 		/// </summary>
-		public static Analysis CreateNewAnalysisInstance(Type analysisType, EMDocument doc)
+		public static Analysis CreateNewAnalysisInstance(Type analysisType, Type chartType)
 		{
-			var factory = new AnalyseFactory(doc);
+			var factory = new AnalyseFactory();
 			factory.AnalysisType = analysisType;
+			if (chartType != null)
+				factory.CustomCreateAnalysisInstanceHandler = (t) => (Analysis)Activator.CreateInstance(t, chartType);
 			try
 			{
 				return factory.Create();

@@ -18,7 +18,11 @@ namespace BriveVik.Easymap.App.Doc {
         ZipArchive = 0,
         GZipStream = 1,
         RawXML = 2,
-        ZipArchiveEmbeded = 3
+        ZipArchiveEmbeded = 3,
+        /// <summary>
+        /// A document in the Easymap file format (no reader here sets it).
+        /// </summary>
+        Easymap = 4
     }
 
     /// <summary>

@@ -569,7 +569,11 @@ namespace BriveVik.Maps.Analysis.Common
       /// <summary>
       /// Shows the graph, if the second device is visible.
       /// </summary>
-      ShowIfEndpointVisible = 3
+      ShowIfEndpointVisible = 3,
+      /// <summary>
+      /// Clips in detail: the graph is shown if at least one device is visible.
+      /// </summary>
+      DetailClipping = 4
     }
   }
 }

@@ -809,8 +809,10 @@ namespace BriveVik.Maps.Aggregation.Physical
         protected void RefreshKeyToIndexMapper()
         {
             var mapper = new IndexToKeyMapper(KeyComparer.Instance);
+            // The district "nicht zugeordnet" (DBNull) always stands first, at index 0, also when
+            // every base area is assigned: the algorithms and the wizards count on it.
             if (Ready)
-                mapper.AddKeys(CurrentDistrictKeys.Cast<object>());
+                mapper.AddKeys(new object[] { DBNull.Value }.Concat(CurrentDistrictKeys.Cast<object>().Where(k => !(k is DBNull))));
             m_keyToIndexMapper = mapper;
             m_keyToIndexMapperValid = true;
         }

@@ -53,17 +53,21 @@ namespace Easymap.Tests.Maps
         }
 
         // A district structure over baseLayer as the new-hierarchy wizard sets it up: an assignment
-        // table From/To and a district table _Key/_Name/_Fill/_Weight/_LockState.
+        // table From/To/_RefLockState and a district table _Key/_Name/_Fill/_Weight/_LockState.
         static AggregationStructureComponent CreateDistricts(IGeographicStructure baseLayer, IDictionary<string, string> assignment)
         {
             var refTable = new DataTable();
             refTable.Columns.Add("From", typeof(string));
             refTable.Columns.Add("To", typeof(string));
+            var refLockColumn = refTable.Columns.Add("_RefLockState", typeof(ushort));
+            refLockColumn.DefaultValue = (ushort)ReferenceLockStates.NewUnlocked();
+            refLockColumn.AllowDBNull = false;
             foreach (var pair in assignment)
                 refTable.Rows.Add(pair.Key, pair.Value);
             var reference = new DataSourceReference();
             reference.FromColumnName = "From";
             reference.ToColumnName = "To";
+            reference.LockColumnName = "_RefLockState";
             reference.DataSource = new DataSource(refTable, true);
 
             var districtTable = new DataTable();
@@ -119,28 +123,91 @@ namespace Easymap.Tests.Maps
             hier.DoFarboptimierung(options);
 
             Assert.False(options.Failed);
-            System.Console.WriteLine("COLOURS " + string.Join(" ", assignment.Values.Select(d => d + "=" + FillOf(districts, d).ToArgb().ToString("X"))));
-            using (var doc = new CDistManDoc(hier))
-            {
-                var eb = doc.GetGeo().GetEbene(1, false);
-                var ne = new CGeoNachbarEnumerator(eb, doc);
-                for (uint i = 0; i < eb.GetAnzahlGebiete(); i++)
-                {
-                    var l = new List<uint>();
-                    ne.GetNachbarn(i, l);
-                    System.Console.WriteLine("NB " + eb.IndexToKey(i) + ": " + string.Join(",", l.Select(k => eb.IndexToKey(k))) + " hue " + eb.GetAreaColor(i).GetHue());
-                }
-            }
+            // Squares sharing an edge or a corner are neighbours; their colours lie clearly apart.
+            double closest = 360;
             for (int x = 0; x < 5; x++)
                 for (int y = 0; y < 4; y++)
                 {
                     Color c = FillOf(districts, "D" + x + y);
                     Assert.NotEqual(Color.FromArgb(128, 128, 128).ToArgb(), c.ToArgb());
-                    if (x + 1 < 5)
-                        Assert.NotEqual(c.ToArgb(), FillOf(districts, "D" + (x + 1) + y).ToArgb());
-                    if (y + 1 < 4)
-                        Assert.NotEqual(c.ToArgb(), FillOf(districts, "D" + x + (y + 1)).ToArgb());
+                    for (int dx = -1; dx <= 1; dx++)
+                        for (int dy = -1; dy <= 1; dy++)
+                        {
+                            if ((dx == 0 && dy == 0) || x + dx < 0 || x + dx >= 5 || y + dy < 0 || y + dy >= 4)
+                                continue;
+                            float diff = System.Math.Abs(c.GetHue() - FillOf(districts, "D" + (x + dx) + (y + dy)).GetHue());
+                            closest = System.Math.Min(closest, System.Math.Min(diff, 360 - diff));
+                        }
                 }
+            Assert.True(closest >= 20, "neighbouring hues " + closest + " degrees apart");
+        }
+
+        // Writes the optimisation's assignments into the structure's reference, as the plugin's
+        // OptimierungAssignmentAdapter does (batched between Begin and End).
+        class ReferenceAssignment : ISimpleAssignment
+        {
+            public void BeginComplexAssignment(AggregationStructure destination)
+            {
+                ((System.ComponentModel.ISupportInitialize)destination.Reference).BeginInit();
+            }
+
+            public void DoAssignment(AggregationStructure destination, object baseKey, object destinationKey, bool allowDelay)
+            {
+                ((IWritableReference)destination.Reference).SetReference(baseKey, new[] { destinationKey }, ReferenceUpdateMode.ReplaceExisting);
+            }
+
+            public void EndComplexAssignment(AggregationStructure destination)
+            {
+                ((System.ComponentModel.ISupportInitialize)destination.Reference).EndInit();
+            }
+        }
+
+        [Fact]
+        public void TerritoryOptimisationBalancesTheGivenValue()
+        {
+            // 3 x 2 squares with a turnover each, all but one in district D1 at the start.
+            ILogicalLayer squares = CreateSquares("balance", 3, 2);
+            var turnover = new DataTable();
+            turnover.Columns.Add("KEY", typeof(string));
+            turnover.Columns.Add("Umsatz", typeof(double));
+            var values = new Dictionary<string, double>();
+            var assignment = new Dictionary<string, string>();
+            for (int x = 0; x < 3; x++)
+                for (int y = 0; y < 2; y++)
+                {
+                    values[Key(x, y)] = 10 + 10 * (2 * x + y);
+                    turnover.Rows.Add(Key(x, y), values[Key(x, y)]);
+                    assignment[Key(x, y)] = x == 2 && y == 1 ? "D2" : "D1";
+                }
+            var districts = CreateDistricts((IGeographicStructure)squares, assignment);
+
+            // As CommandGebietsoptimierung after the wizard: base layer and structure, the value
+            // to balance from the table, two districts on the structure's level.
+            var options = new Optimierungsoptionen();
+            options.Method = Optimierungsoptionen.Optimierungstyp.Ausgleichen;
+            options.Data = new DataSourceAdapter
+            {
+                DataTable = new DataSource(turnover, true),
+                KeyColumnName = "KEY",
+                ValueColumnName = "Umsatz",
+                MatchingStructure = (IGeographicStructure)squares
+            };
+            options.EbenenOptionen[districts] = new Optimierungsoptionen.EbenenOptimierungsoptionen { AnzahlGebiete = 2 };
+            var hier = new MStructureHierarchy();
+            hier.Structures = new IGeographicStructure[] { (IGeographicStructure)squares, districts };
+            hier.Assignment = new ReferenceAssignment();
+            hier.DoOptimierung(options);
+
+            // Every area lies in exactly one of the two districts (an unassigned one would read
+            // DBNull), and the turnovers are balanced: 100 and 110 is the best split of 210.
+            var sums = new Dictionary<string, double>();
+            foreach (var area in values)
+            {
+                string district = districts.Reference.BelongsTo(area.Key).Cast<object>().Single().ToString();
+                sums[district] = (sums.TryGetValue(district, out double sum) ? sum : 0) + area.Value;
+            }
+            Assert.Equal(2, sums.Count);
+            Assert.True(System.Math.Abs(sums["D1"] - sums["D2"]) <= 0.1 * 210, "D1 " + sums["D1"] + ", D2 " + sums["D2"]);
         }
     }
 }

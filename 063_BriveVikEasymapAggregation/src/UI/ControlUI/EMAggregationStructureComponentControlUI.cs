@@ -117,10 +117,6 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 					m_ast.Commands.Add(new CommandDistriktstandorteHinzufuegen(m_ast, Document));
 					m_ast.Commands.Add(new CommandDistriktstandorteHinzufuegenUndGenerieren(m_ast, Document));
 					m_ast.Commands.Add(new CommandDistrikteBenennen(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenEntfernungszonen(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenEinzugsbereiche(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenSchluesselgebiete(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenVersorgungsgrad(m_ast, Document));
 					m_ast.Commands.Add(new CommandZuordnungsintervalleKopieren(m_ast, Document));
 					m_ast.Commands.Add(new CommandHierarchsicheBasiszuordnungWiederherstellen(m_ast, Document));
 					m_ast.Commands.Add(new CommandAlsHierarchsicheBasiszuordnungKennzeichnen(m_ast, Document));
@@ -143,16 +139,12 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 					m_ast.Commands.Add(new CommandCloseAllTables(m_ast, Document));
 					m_ast.Commands.Add(new CommandStandortoptimierung(m_ast, Document));
 					m_ast.Commands.Add(new CommandStandorteDurchKlickHinzufuegen(m_ast, Document));
-					m_ast.Commands.Add(new CommandNeueGraphanalyseStandortbeziehungen(m_ast, Document));
 					m_ast.Commands.Add(new CommandNeueGraphanalyseStandortZuDistriktBeziehungen(m_ast, Document));
 					m_ast.Commands.Add(new CommandNeueGraphanalyseStandortZuBausteinen(m_ast, Document));
 					m_ast.Commands.Add(new CommandDistriktstandorteBenennen(m_ast, Document));
 					m_ast.Commands.Add(new CommandAlleZuordnungenLoeschenStandorte(m_ast, Document));
 					m_ast.Commands.Add(new CommandNichtZugeordneteStandorteLoeschen(m_ast, Document));
 					m_ast.Commands.Add(new CommandUseMehrfachzuordnungAendern(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenEntfernungszonen(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenEinzugsbereiche(m_ast, Document));
-					m_ast.Commands.Add(new CommandAnalyseErstellenVersorgungsgrad(m_ast, Document));
 					m_ast.Commands.Add(new CommandTabelleMehrfachzuordnungErzeugenStandorte1(m_ast, Document));
 					m_ast.Commands.Add(new CommandTabelleMehrfachzuordnungErzeugenStandorte2(m_ast, Document));
 				}

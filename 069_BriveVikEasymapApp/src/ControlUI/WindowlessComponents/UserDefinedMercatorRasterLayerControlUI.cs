@@ -8,5 +8,14 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class UserDefinedMercatorRasterLayerControlUI : BaseRasterLayerUI
 	{
+		/// <summary>
+		/// Checks which optional features (WMS and WMTS import of
+		/// EMUserDefinedMercatorRasterLayer) may be offered before such a layer is created. The
+		/// licence rule that would allow them is not known here, so nothing is switched on: both
+		/// imports keep their current state (off unless set elsewhere).
+		/// </summary>
+		public static void CheckAllowedFeatures()
+		{
+		}
 	}
 }

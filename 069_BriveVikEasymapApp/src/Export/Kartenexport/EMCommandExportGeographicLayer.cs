@@ -129,7 +129,7 @@ namespace BriveVik.Easymap.App.Export.Kartenexport
                 {
                     continue;
                 }
-                string patterns = string.Join(";", format.SupportedFileExtensions.Select(_ext => "*" + (_ext.StartsWith(".") ? _ext : "." + _ext)));
+                string patterns = string.Join(";", (format.SupportedFileExtensions ?? Enumerable.Empty<string>()).Select(_ext => "*" + (_ext.StartsWith(".") ? _ext : "." + _ext)));
                 if (!string.IsNullOrEmpty(patterns))
                 {
                     filters.Add(format.Description + " (" + patterns + ")|" + patterns);
@@ -156,11 +156,29 @@ namespace BriveVik.Easymap.App.Export.Kartenexport
         {
             IWin32Window parent = executeArgs.ExecutionContext?.GetCallingWindow()?.ToWin32();
             // Cancelling the file choice (or a file no format can create) exports nothing.
-            if (PhysicalMapCreator == null && !ChooseFile(parent))
+            if (PhysicalMapCreator == null)
             {
+                if (!ChooseFile(parent))
+                {
+                    return;
+                }
+                // A creator chosen here serves this one export; the next one asks again.
+                try
+                {
+                    Export(parent);
+                }
+                finally
+                {
+                    PhysicalMapCreator?.Dispose();
+                    PhysicalMapCreator = null;
+                }
                 return;
             }
+            Export(parent);
+        }
 
+        private void Export(IWin32Window parent)
+        {
             EnsurePermissions();
             if (!IsExportAllowed(parent, PhysicalMapCreator))
             {

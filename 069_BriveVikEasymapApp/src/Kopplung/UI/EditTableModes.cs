@@ -6,5 +6,13 @@ namespace BriveVik.Easymap.App.Kopplung.UI {
         Default = 0,
         ShowReadOnly = 1,
         Hide = 2,
+        /// <summary>
+        /// Used by the location wizard; like ShowReadOnly the table is fixed to the data source.
+        /// </summary>
+        CreateCopyOnTheFly = 3,
+        /// <summary>
+        /// Used by the point structure wizard; like ShowReadOnly the table is fixed to the data source.
+        /// </summary>
+        panelUncoupledRecord = 4,
     }
 }

@@ -9,5 +9,7 @@ public enum DataInspectionOps {
     [System.ComponentModel.Description("Nur gematchte Daten berücksichtigen")]
     Matched,
     [System.ComponentModel.Description("Nur Daten berücksichtigen, die zu sichtbaren Objekten gematcht werden können.")]
-    VisibleMatched
+    VisibleMatched,
+    [System.ComponentModel.Description("Vorfilter der Datenquelle nicht berücksichtigen")]
+    IgnoreDatasourcePreFilters
 }

@@ -21,8 +21,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicLayerCommands
 
 		protected override CommandReplaceLogicalLayer CreateCommandReplaceLogicalLayer(GeographicLayer gl)
 		{
-			var command = base.CreateCommandReplaceLogicalLayer(gl);
-			command.UndoManager = Document?.UndoManager;
+			var command = new EMCommandReplaceLogicalLayer(gl, Document);
 			return command;
 		}
 	}

@@ -44,6 +44,18 @@ namespace BriveVik.Easymap.App.Factories.Dialogs.PageSelectDropTableModeInternal
         No = 0,
         Yes = 1,
         YesMapBoundOnly = 2,
-        YesExceptMapBound = 3
+        YesExceptMapBound = 3,
+        /// <summary>
+        /// No link definition is needed (same as No).
+        /// </summary>
+        None = No,
+        /// <summary>
+        /// A link definition is needed; its page is the last one (OK).
+        /// </summary>
+        ShowOk = 4,
+        /// <summary>
+        /// A link definition is needed; further pages follow (Next).
+        /// </summary>
+        ShowNext = 5
     }
 }
