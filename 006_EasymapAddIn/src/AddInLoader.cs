@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
@@ -85,7 +86,7 @@ namespace Easymap.AddIn
 
         private void LoadAddInAssemblies(AggregateCatalog catalog)
         {
-            catalog.Catalogs.Add(new AssemblyCatalog(typeof(AddInLoader).Assembly));
+            catalog.Catalogs.Add(CreateOwnCatalog());
 
             var searchPathList = new List<string>();
             searchPathList.Add(Path.Combine(System.Windows.Forms.Application.StartupPath, "AddIns"));
@@ -119,6 +120,22 @@ namespace Easymap.AddIn
                     TraceHelper.TraceInformation(String.Format("LoadAddInAssemblies: Path: {0}", sPath), ex);
                 }
             }
+        }
+
+        // The add-in API was an assembly of its own and its catalog held only its types; in the one program
+        // assembly those are the Easymap.AddIn namespaces (other types may rest on WPF, which Mono lacks).
+        private static ComposablePartCatalog CreateOwnCatalog()
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(AddInLoader).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types.Where(t => t != null).ToArray();
+            }
+            return new TypeCatalog(types.Where(t => t.Namespace != null && t.Namespace.StartsWith("Easymap.AddIn", StringComparison.Ordinal)));
         }
 
         private AssemblyCatalog LoadAddInAssembly(string filename)

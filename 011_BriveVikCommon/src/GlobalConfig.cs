@@ -19,6 +19,7 @@ namespace BriveVik.Common
         public static bool UserInteractiveExclusive
         {
             get { return _UserInteractive.Value; }
+            set { _UserInteractive = new Lazy<bool>(() => value); }
         }
 
         public static bool BatchExecute { get; set; }

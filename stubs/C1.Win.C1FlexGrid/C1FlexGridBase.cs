@@ -1955,10 +1955,6 @@ namespace C1.Win.C1FlexGrid
 				{
 					if ((flags & AutoSizeFlags.IgnoreHidden) != 0 && !_cols._list[c].Visible)
 						continue;
-					RowColEventArgs e = new RowColEventArgs(-1, c);
-					BeforeAutosizeColumn?.Invoke(this, e);
-					if (e.Cancel)
-						continue;
 					int w = MeasureColumn(g, c, row1, row2);
 					if (w > 0)
 						_cols._list[c].Width = w + extraSpace;
@@ -2447,7 +2443,11 @@ namespace C1.Win.C1FlexGrid
 		{
 			if (hit.Type == HitTestTypeEnum.ColumnResize)
 			{
-				AutoSizeCol(hit.Column);
+				// BeforeAutosizeColumn belongs to the user's double click only; AutoSizeCols called in code raises nothing.
+				RowColEventArgs e = new RowColEventArgs(-1, hit.Column);
+				BeforeAutosizeColumn?.Invoke(this, e);
+				if (!e.Cancel)
+					AutoSizeCol(hit.Column);
 				return;
 			}
 			if (hit.Row < _rows.Fixed || hit.Column < _cols.Fixed)

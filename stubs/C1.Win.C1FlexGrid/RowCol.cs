@@ -684,14 +684,14 @@ namespace C1.Win.C1FlexGrid
 			get { return _list[index]; }
 		}
 
-		/// <summary>The column with this name (case-insensitive); throws when there is none.</summary>
+		/// <summary>The column with this name (case-insensitive); null when there is none (callers test for null).</summary>
 		public Column this[string name]
 		{
 			get
 			{
 				int i = IndexOf(name);
 				if (i < 0)
-					throw new ArgumentException("Column '" + name + "' not found.", nameof(name));
+					return null;
 				return _list[i];
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -45,7 +46,17 @@ namespace BriveVik.Common.IO
         private static List<IFileProvider> CreateProviders()
         {
             var special = new List<IFileProvider>();
-            var types = typeof(FileManager).Assembly.GetTypes()
+            Type[] all;
+            try
+            {
+                all = typeof(FileManager).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Types whose base lives in an assembly this runtime lacks (WPF under Mono) can't be loaded.
+                all = ex.Types.Where(t => t != null).ToArray();
+            }
+            var types = all
                 .Where(t => typeof(IFileProvider).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract
                             && t != typeof(HttpFileProvider) && t != typeof(FilebasedFileProvider)
                             && t.GetConstructor(Type.EmptyTypes) != null)

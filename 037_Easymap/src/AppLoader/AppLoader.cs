@@ -123,6 +123,9 @@ namespace Easymap.AppLoader
             {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Mono reports every process as not interactive; the program itself runs with its windows.
+            if (!Environment.UserInteractive && Type.GetType("Mono.Runtime") != null)
+                GlobalConfig.UserInteractiveExclusive = true;
             }
         private static void  InitInvoker()
             {

@@ -6,64 +6,92 @@ using System.Windows.Forms;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Easymap.Controls;
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Creation;
+using BriveVik.Maps.Providers.MELRANIA.Physical;
+using BriveVik.Maps.Providers.SHP.Physical;
+using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Easymap.Tests.Controls
 {
     public class MapViewTests
     {
-        private readonly ITestOutputHelper output;
-        public MapViewTests(ITestOutputHelper output) { this.output = output; }
-
-        [Fact]
-        public void MapViewZoomsAndHitTestsAreas()
+        /// <summary>Two areas side by side (keys 1 and 2), made into a MELRANIA map.</summary>
+        internal static string MakeMap(string name)
         {
-            string path = Path.Combine(Path.GetTempPath(), "easymap-test-mapview.geojson");
-            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-" + name);
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "areas.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[
  {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,50],[8,50],[8,48]]]}},
  {""type"":""Feature"",""properties"":{""KEY"":2},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
+            var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            source.Open("Provider=GEOJSON;DSN=" + json);
+            ILogicalLayer areas = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
+            string map = Path.Combine(folder, "areas.melrania");
+            using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+            {
+                creator.Filename = map;
+                creator.AddLayer(areas);
+                creator.AddLayersComplete();
+                creator.Create(new PhysicalMapCreationArgs());
+            }
+            return map;
+        }
+
+        [Fact]
+        public void MapOnAPageIsHitTestedSelectedAndZoomedThroughTheViewsCommands()
+        {
+            string map = MakeMap("mapview");
             using (var form = new Form { Width = 800, Height = 600 })
             using (var view = new MapView { Dock = DockStyle.Fill })
             {
                 form.Controls.Add(view);
                 form.Show();
                 Application.DoEvents();
-                var factory = new GeographicLayerFactory("Provider=GEOJSON;DSN=" + path);
-                Assert.True(factory.CreateAndInsert(view.MapContainer.Zeichenflaeche));
-                var layer = view.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>().Single().Childs.OfType<GeographicLayer>().Single(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+
+                // "Insert map": the layer factory puts a map area with the layer onto the view's page.
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                var area = view.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                var layer = area.Childs.OfType<GeographicLayer>().Single(l => l.LogicalLayer is ILogicalAreaLayer);
                 view.ZoomAll();
 
-                Matrix toPixel = layer.OuterCompositeTransform;
-                RectangleF b = layer.Location.Bounds;
-                PointF px1 = toPixel.TransformPoint(new PointF(b.X + b.Width / 4, b.Y + b.Height / 2));
-                PointF px2 = toPixel.TransformPoint(new PointF(b.X + b.Width * 3 / 4, b.Y + b.Height / 2));
-                output.WriteLine(px1 + " " + px2 + " size " + view.MapContainer.Size);
-                Func<PointF, string> hit = p =>
+                // Pixels of a point in each area (lon 8.5 and 9.5, lat 49).
+                Func<float, PointF> pixel = lon => layer.OuterCompositeTransform.TransformPoint(new PointF(lon, 49f));
+                Func<PointF, object> keyAt = p =>
                 {
                     var e = new GetAtEventArgs(EventArgs.Empty, p, MessageTypes.Mouse_Move);
                     view.MapContainer.GetAt(view.MapContainer.Root, e);
-                    return string.Join(", ", e.Objects.Select(o => o.GetType().Name + ":" + o.Caption + ":" + (o as MapObjectWrapper)?.ElementKey));
+                    return e.Objects.OfType<MapObjectWrapper>().Select(w => w.ElementKey).SingleOrDefault();
                 };
-                output.WriteLine(hit(px1));
-                output.WriteLine(hit(px2));
-                output.WriteLine("layer loc " + b + " tr " + layer.Transform + " ll bounds " + layer.LogicalLayer.ParentPlacement);
-                var ha = new HitTestArgs(new PointF(b.X + b.Width / 4, b.Y + b.Height / 2), HitTestAccuracy.Simple);
-                output.WriteLine("direct: " + string.Join(", ", layer.GetChildsAt(ha).Select(o => (o as MapObjectWrapper)?.ElementKey)));
+                PointF west = pixel(8.5f), east = pixel(9.5f);
+                Assert.Equal("1", keyAt(west)?.ToString());
+                Assert.Equal("2", keyAt(east)?.ToString());
+
+                // A click with the area layer as the locked selection layer (the view's "Markierungsebene" and its lock command) selects the eastern area.
                 view.MapContainer.SelectionTarget = layer;
-                var down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
-                var up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
-                var me = new MouseEventArgs(MouseButtons.Left, 1, (int)px2.X, (int)px2.Y, 0);
-                down.Invoke(view.MapContainer, new object[] { me });
-                up.Invoke(view.MapContainer, new object[] { me });
-                output.WriteLine("selected: " + string.Join(", ", view.MapContainer.SelectedObjects.Select(o => o.GetType().Name + ":" + o.Caption)));
+                view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Edit.CommandLockSelectionTarget>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                var click = new MouseEventArgs(MouseButtons.Left, 1, (int)east.X, (int)east.Y, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { click });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { click });
+                Assert.Equal("2", view.MapContainer.SelectedObjects.OfType<MapObjectWrapper>().Single().ElementKey.ToString());
+
+                // "Zoom to selection": the eastern area fills the view, so the pixel that showed the western one now shows it.
+                float before = view.MapContainer.Zeichenflaeche.Viewport.Width;
                 view.ZoomSelection();
-                output.WriteLine("paper vp " + view.MapContainer.Zeichenflaeche.Viewport.Bounds);
-                output.WriteLine(hit(px1));
-                output.WriteLine(hit(new PointF(75, 75)));
+                Assert.True(view.MapContainer.Zeichenflaeche.Viewport.Width < before * 0.8f);
+                Assert.Equal("2", keyAt(west)?.ToString());
+
+                // "Whole view" again: the western area is back under its pixel.
+                view.ZoomAll();
+                Assert.Equal("1", keyAt(west)?.ToString());
             }
         }
     }

@@ -6,7 +6,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
   /// The part that the XAML compiler would generate from pageSelectLicenseWpf.xaml (the SDK build
   /// here does not compile XAML): a Viewbox named vb as the content.
   /// </summary>
-  public partial class pageSelectLicenseWpf
+  internal partial class pageSelectLicenseWpf
   {
     internal Viewbox vb;
 

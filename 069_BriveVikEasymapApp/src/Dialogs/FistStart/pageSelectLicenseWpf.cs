@@ -8,7 +8,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
   /// <summary>
   /// Interaction logic for pageSelectLicenseWpf.xaml
   /// </summary>
-  public partial class pageSelectLicenseWpf : UserControl
+  internal partial class pageSelectLicenseWpf : UserControl
   {
     public pageSelectLicenseWpf()
     {

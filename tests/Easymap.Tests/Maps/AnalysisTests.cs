@@ -1,0 +1,124 @@
+using System;
+using System.Data;
+using System.Linq;
+using BriveVik.Classify;
+using BriveVik.Data.Common;
+using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
+using BriveVik.Drawing.Winforms;
+using BriveVik.Maps.Analysis.Layers;
+using BriveVik.Maps.Analysis.Mapbased;
+using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
+using BriveVik.Maps.Providers;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Special;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class AnalysisTests
+    {
+        [Fact]
+        public void AreaColouringPaintsEachAreaInTheColourOfItsClass()
+        {
+            string map = Easymap.Tests.Controls.MapViewTests.MakeMap("area-colouring");
+            using (var host = new PaperBasedContainerCtrl { Size = new System.Drawing.Size(400, 400) })
+            {
+                host.Zeichenflaeche = new Paper();
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(host.Zeichenflaeche));
+                var layer = host.Zeichenflaeche.Childs.OfType<GeographicArea>().Single().Childs.OfType<GeographicLayer>().Single(l => l.LogicalLayer is ILogicalAreaLayer);
+
+                // Set up as the program's area colouring import does: base layer, key column, data column, table.
+                var analysis = new EinfacheFlaechenfarbung();
+                analysis.Layer = layer;
+                analysis.GroupByColumnName = "Nummer";
+                analysis.DataColumnNames[0] = "Betrag";
+                analysis.DataSource = Umsatz();
+                var classes = analysis.Klassifizierung;
+                classes.DataType = typeof(double);
+                classes.InsertKlasse(0, new Werteklasse(classes) { von = 0.0, bis = 50.0, farbe = new SolidBrush(Color.FromArgb(255, 0, 0)) });
+                classes.InsertKlasse(1, new Werteklasse(classes) { von = 50.0, bis = 1000.0, farbe = new SolidBrush(Color.FromArgb(0, 0, 255)) });
+                // What "add analysis" does before it joins the document: the output layer goes onto the map.
+                analysis.UpdateOutputLayer();
+
+                // One aggregated row per area: the table's keys match the map's areas.
+                Assert.Equal(2, ((System.Collections.IList)analysis.AggregatedTable).Count);
+
+                // The analysis's output layer painted (degrees to pixels, x 8..10, y 50..48).
+                var output = (GeographicLayer)analysis.AnalyseLayer;
+                Assert.Same(layer.Parent, output.Parent);
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                {
+                    g.Clear(Color.White);
+                    g.Transform = new Matrix(100f, 0f, 0f, -100f, -800f, 5000f);
+                    output.LogicalLayer.Draw(new DrawArgs(g, new DefaultStylingContext(() => 100000, () => 1)));
+                }
+                // Area 1 (5) falls into the red class, area 2 (30 + 40 = 70, summed) into the blue one.
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(50, 100).ToArgb());
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(150, 100).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void SymbolAnalysisSizesAndColoursEachAreasSymbolByItsClass()
+        {
+            string map = Easymap.Tests.Controls.MapViewTests.MakeMap("symbols");
+            using (var host = new PaperBasedContainerCtrl { Size = new System.Drawing.Size(400, 400) })
+            {
+                host.Zeichenflaeche = new Paper();
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(host.Zeichenflaeche));
+                var layer = host.Zeichenflaeche.Childs.OfType<GeographicArea>().Single().Childs.OfType<GeographicLayer>().Single(l => l.LogicalLayer is ILogicalAreaLayer);
+
+                var analysis = new Symbolanalyse();
+                analysis.Layer = layer;
+                analysis.GroupByColumnName = "Nummer";
+                for (int i = 0; i < 3; i++)
+                    analysis.DataColumnNames[i] = "Betrag";
+                analysis.DataSource = Umsatz();
+                // Sizes (cm) and colours by class, as the classification page sets them.
+                var impl = analysis.SymbolanalyseImplementation;
+                foreach (var classes in new[] { impl.KlassifizierungGroesse, impl.KlassifizierungFarbe })
+                {
+                    classes.Clear();
+                    classes.DataType = typeof(double);
+                    classes.InsertKlasse(0, new Werteklasse(classes) { von = 0.0, bis = 50.0, Symbolsize = 0.5, farbe = new SolidBrush(Color.FromArgb(255, 0, 0)) });
+                    classes.InsertKlasse(1, new Werteklasse(classes) { von = 50.0, bis = 1000.0, Symbolsize = 1.5, farbe = new SolidBrush(Color.FromArgb(0, 0, 255)) });
+                }
+                analysis.UpdateOutputLayer();
+
+                // Area 1 (5) gets the small red symbol, area 2 (30 + 40 = 70) the large blue one.
+                int index1 = analysis.ObjectIndex("1"), index2 = analysis.ObjectIndex("2");
+                Func<int, RectangleF> bounds = i => analysis.DrawObject(new PointAnalysisPaintArgs(i, new PointF(0, 0), DrawObjectAspects.DrawObject, new Matrix()));
+                Assert.Equal(0.5f, bounds(index1).Width, 3);
+                Assert.Equal(1.5f, bounds(index2).Width, 3);
+
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 100);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                {
+                    g.Clear(Color.White);
+                    analysis.DrawObject(new PointAnalysisPaintArgs(index1, g, new PointF(50, 50), DrawObjectAspects.DrawObject, new Matrix()));
+                    analysis.DrawObject(new PointAnalysisPaintArgs(index2, g, new PointF(150, 50), DrawObjectAspects.DrawObject, new Matrix()));
+                }
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(150, 50).ToArgb());
+                // The large symbol reaches further out than the small one.
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50 + 15, 50).ToArgb());
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(150 + 15, 50).ToArgb());
+            }
+        }
+
+        private static DataSource Umsatz()
+        {
+            var table = new DataTable("Umsatz");
+            table.Columns.Add("Nummer", typeof(int));
+            table.Columns.Add("Betrag", typeof(double));
+            table.Rows.Add(1, 5.0);
+            table.Rows.Add(2, 30.0);
+            table.Rows.Add(2, 40.0);
+            return new DataSource(table, true) { Name = "Umsatz" };
+        }
+    }
+}
