@@ -95,8 +95,12 @@ namespace BriveVik.Drawing
             if (c.IsEmpty)
             {
                 KnownColor kc;
+                int argb;
                 if (Enum.TryParse(htmlColor, true, out kc) && Enum.IsDefined(typeof(KnownColor), kc))
                     c = Color.FromKnownColor(kc);
+                // As System.Drawing's colour converter: "#AARRGGBB" (any other hex length) is an ARGB number.
+                else if (htmlColor[0] == '#' && int.TryParse(htmlColor.Substring(1), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out argb))
+                    c = Color.FromArgb(argb);
                 else
                     throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "{0} is not a valid value for Int32.", htmlColor));
             }

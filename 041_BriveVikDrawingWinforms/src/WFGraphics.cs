@@ -1369,9 +1369,9 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
     // there, and some constructor paths can leave a non-zero width.
     if (p2.Width== 0 && gdiPen.Width!= 0)
       gdiPen.Width= 0;
-    if (p2.Brush != null)
-      gdiPen.Brush= Extensions.ToGDI(p2.Brush, true);
-    else
+    // The constructor has taken the brush already. Assigned again, libgdiplus (Mono) keeps only a
+    // pointer to the cached brush, which dangles once that brush is disposed.
+    if (p2.Brush == null)
       gdiPen.Color= System.Drawing.Color.FromArgb(p2.Color.ToArgb());
     // The arrays are cloned, so later edits to the source pen do not alter a cached native pen. An
     // empty compound array is skipped, because GDI+ rejects it.

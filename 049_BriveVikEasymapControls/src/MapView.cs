@@ -742,6 +742,20 @@ namespace BriveVik.Easymap.Controls
 
     }
 
+    /// <summary>
+    /// Reads what WriteXml writes: the ruler flag, the base class, the page container and the
+    /// view properties; objects read without a location get one from their parent.
+    /// </summary>
+    public override void ReadXml(XmlReader reader)
+    {
+      var xmlReader = new LTXmlReaderHelper(reader);
+      this.Lineal.Enabled = xmlReader.GetAttribute("LinealEnabled", this.Lineal.Enabled);
+      xmlReader.AddCustomHandler("MapViewContainer", this.mapObjectContainer1);
+      xmlReader.AddCustomHandler("Properties", this.MapViewProperties);
+      xmlReader.ReadElements(base.ReadXml);
+      this.FixNullLocations(reader);
+    }
+
     public override System.Xml.Schema.XmlSchema GetSchema()
     {
       return null;

@@ -15,10 +15,10 @@ public partial class FeatureID : IComparable, IComparable<FeatureID>
     private string m_keyValue;
 
     /// <summary>
-    /// The shared Empty instance uses FID 0, not the long.MaxValue marker, so IsEmpty is false for
-    /// it. The field is also publicly writable.
+    /// The shared Empty instance carries the long.MaxValue marker and no key, so IsEmpty is true
+    /// for it (FID 0 is a real feature of OGR sources). The field is also publicly writable.
     /// </summary>
-    public static FeatureID Empty = new FeatureID(0L);
+    public static FeatureID Empty = new FeatureID((string)null);
 
     #endregion
 

@@ -4,7 +4,7 @@
 //   appSettings key BriveVik.GeocoderService.Url): geocoder/geocode, geocoder/autosuggest, geocoder/supportedcountries,
 //   geocoder/quota, isoline, isoline/quota, route, route/supportedtransportations;
 // - the PTV xServer JSON API (003's XServerClient): services/rs/XRoute/calculateRoute, XDima distance matrices and the
-//   job calls, XRuntime/getProfiles.
+//   job calls, XCluster visit planning, XRuntime/getProfiles.
 // Every answer is computed from the data the caller gives the server: geocodes from its address table (Addresses),
 // routes as straight lines between the points at the speed of the transport mode (SpeedsKmh), isolines as circles of
 // the range (metres, or speed times seconds). Nothing is canned.

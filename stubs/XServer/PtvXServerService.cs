@@ -2,7 +2,8 @@
 // services/rs/{service}/{operation}. Routes are straight lines through the waypoints ([x, y] = [lon, lat]); the travel
 // time is the length at the speed of the request's stored profile (or routing type) from SpeedsKmh. A distance matrix
 // holds those distances and times between all start locations; it is computed when its job starts, so the job answers
-// SUCCEEDED at once. Tour and visit planning (XTour, XCluster) are not computed here and answer an xServer error.
+// SUCCEEDED at once. Visit planning (XCluster) is computed in VisitPlanningService.cs; tour planning (XTour) is not
+// computed here and answers an xServer error.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +24,7 @@ namespace XServer
             public string Service;
             public string Status;
             public string MatrixId;
+            public JObject Response;
         }
 
         private readonly Dictionary<string, DistanceMatrix> _matrices = new Dictionary<string, DistanceMatrix>(StringComparer.Ordinal);
@@ -57,6 +59,10 @@ namespace XServer
                     return DeleteDistanceMatrix(GetString(request, "id"), out error);
                 case "XRuntime/getProfiles":
                     return GetProfiles();
+                case "XCluster/startPlanVisits":
+                    return StartPlanVisits(request);
+                case "XCluster/fetchVisitsResponse":
+                    return FetchVisitsResponse(GetString(request, "id"), out error);
             }
             switch (operation)
             {

@@ -86,6 +86,9 @@ namespace BriveVik.WindowlessComponents.Special.Special
 			{
 				SelectionTarget = zfNew;
 				ZoomTarget = zfNew;
+				// The page is the metric container shown (its paper measure); metric helpers and
+				// exports cast Control.MeasurementTarget to the component.
+				MeasurementTarget = zfNew;
 			}
 			Invalidate();
 		}

@@ -1,21 +1,16 @@
-using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Data.Common;
 using BriveVik.Easymap.Controls.GridControl;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Easymap.Tests.Controls
 {
     public class GridControlTests
     {
-        private readonly ITestOutputHelper output;
-        public GridControlTests(ITestOutputHelper output) { this.output = output; }
-
         [Fact]
-        public void GridShowsSortsAndEditsADataSource()
+        public void GridShowsADataSourceSortsItAndWritesAnEditBack()
         {
             var table = new DataTable("Orte");
             table.Columns.Add("Name", typeof(string));
@@ -27,32 +22,33 @@ namespace Easymap.Tests.Controls
             using (var form = new Form { Width = 600, Height = 400 })
             using (var grid = new GridControl { Dock = DockStyle.Fill })
             {
-                System.Threading.ThreadExceptionEventHandler te = (o, e) => output.WriteLine("THREADEX " + e.Exception);
-                Application.ThreadException += te;
                 form.Controls.Add(grid);
                 form.Show();
-                grid.AllowSorting = true;
                 grid.DataSource = source;
-                output.WriteLine("after set filter " + (grid.Filter == null ? "null" : grid.Filter.GetType().Name + " " + grid.Filter.Count));
-                Application.DoEvents();
-                var fg = grid.Grid;
-                output.WriteLine("disposed " + grid.IsDisposed + " ds " + grid.DataSource);
-                output.WriteLine("later filter " + (grid.Filter == null ? "null" : grid.Filter.GetType().Name + " " + grid.Filter.Count) + " bs " + grid.BindingSource.Count);
-                output.WriteLine("rows " + fg.Rows.Count + " cols " + fg.Cols.Count + " fixed " + fg.Rows.Fixed);
-                for (int r = 0; r < fg.Rows.Count; r++)
-                    output.WriteLine(string.Join(" | ", Enumerable.Range(0, fg.Cols.Count).Select(c => "" + fg.GetData(r, c))));
-                int col = grid.GetColumnIndex("Name");
-                output.WriteLine("col " + col);
-                grid.SortColumnAsc(col);
-                for (int r = 0; r < fg.Rows.Count; r++)
-                    output.WriteLine(string.Join(" | ", Enumerable.Range(0, fg.Cols.Count).Select(c => "" + fg.GetData(r, c))));
-                int ecol = grid.GetColumnIndex("Einwohner");
-                fg.StartEditing(fg.Rows.Fixed, ecol);
-                output.WriteLine("editor " + fg.Editor);
-                if (fg.Editor != null) fg.Editor.Text = "330";
-                fg.FinishEditing();
-                output.WriteLine("cell " + fg.GetData(fg.Rows.Fixed, ecol) + " src " + string.Join(",", Enumerable.Range(0, source.Count).Select(i => source["Name", i] + "=" + source["Einwohner", i])));
-                output.WriteLine("table: " + string.Join(",", table.Rows.Cast<DataRow>().Select(r => r[0] + "=" + r[1])));
+                var flex = grid.Grid;
+                int name = grid.GetColumnIndex("Name"), einwohner = grid.GetColumnIndex("Einwohner");
+                int first = flex.Rows.Fixed;
+                System.Func<int, string[]> column = c => Enumerable.Range(first, flex.Rows.Count - first).Select(r => "" + flex.GetData(r, c)).ToArray();
+
+                // Shown in the table's order.
+                Assert.Equal(new[] { "Bonn", "Aachen", "Koeln" }, column(name));
+                Assert.Equal(new[] { "300", "250", "1000" }, column(einwohner));
+
+                // "Sort ascending" on the name column; the numbers move with their rows.
+                grid.SortColumnAsc(name);
+                Assert.Equal(new[] { "Aachen", "Bonn", "Koeln" }, column(name));
+                Assert.Equal(new[] { "250", "300", "1000" }, column(einwohner));
+
+                // The user selects the first row and types a new number into its cell.
+                grid.SelectRows(new[] { first }, true);
+                Assert.True(flex.StartEditing(first, einwohner));
+                flex.Editor.Text = "330";
+                Assert.True(flex.FinishEditing());
+
+                // The edit reaches the data source (the table behind it) and the grid shows it.
+                Assert.Equal(330, table.Rows.Cast<DataRow>().Single(r => (string)r["Name"] == "Aachen")["Einwohner"]);
+                Assert.Equal("330", "" + flex.GetData(first, einwohner));
+                Assert.Equal(new[] { "Aachen", "Bonn", "Koeln" }, column(name));
             }
         }
     }

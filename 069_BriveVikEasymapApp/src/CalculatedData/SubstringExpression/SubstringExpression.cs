@@ -94,7 +94,8 @@ namespace BriveVik.Easymap.App.CalculatedData.SubstringExpression
                 case SubstringExpressionMode.Right:
                     return string.Format("Right({0}, {1})", columnTag, len);
                 case SubstringExpressionMode.Mid:
-                    return string.Format("Mid({0}, {1}, {2})", columnTag, Math.Max(1, start).ToString(CultureInfo.InvariantCulture), len);
+                    // Start counts from 1 here, the scripting Mid from 0.
+                    return string.Format("Mid({0}, {1}, {2})", columnTag, (Math.Max(1, start) - 1).ToString(CultureInfo.InvariantCulture), len);
                 default:
                     return string.Format("Left({0}, {1})", columnTag, len);
             }

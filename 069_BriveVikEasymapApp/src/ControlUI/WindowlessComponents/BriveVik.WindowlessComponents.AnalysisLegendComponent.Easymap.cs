@@ -88,7 +88,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
 			}
 		}
 		private IEnumerable<Command> GetChangeLegendTypeCommands() {
-			foreach(EditedFeature feature in Enum.GetValues(typeof(EditedFeature))) {
+			foreach(EditedFeature feature in Enum.GetValues(typeof(EditedFeature)).Cast<EditedFeature>().Distinct()) {
 				// None is never offered, nor any feature the command reports as never available
 				// for this legend.
 				if(feature != EditedFeature.None && !ChangeEditedFeatureCommand.IsNeverAvailable(m_Legende, feature)) {

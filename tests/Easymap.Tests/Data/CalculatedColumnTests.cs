@@ -1,0 +1,175 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriveVik.Data.Aggregation;
+using BriveVik.Data.Common;
+using BriveVik.Data.Providers.TextDataProvider;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.CalculatedData;
+using BriveVik.Easymap.App.CalculatedData.Factories;
+using BriveVik.Easymap.App.CalculatedData.LegacyColumns;
+using BriveVik.Easymap.App.CalculatedData.Score;
+using BriveVik.Easymap.App.CalculatedData.SubstringExpression;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Doc;
+using Xunit;
+
+namespace Easymap.Tests.Data
+{
+    /// <summary>
+    /// One document for the class: a second main window in the same process crashes Mono's WinForms
+    /// (SIGSEGV after a ScrollBar range error), so the tests share it.
+    /// </summary>
+    public sealed class CalculatedColumnDocument : IDisposable
+    {
+        public CalculatedColumnDocument()
+        {
+            Document = NewDocument();
+            Folder = Path.Combine(Path.GetTempPath(), "calccol" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+        }
+
+        public EMDocument Document { get; }
+
+        public string Folder { get; }
+
+        public void Dispose()
+        {
+            EMApplication.Current.CloseDocument(Document, false);
+            Directory.Delete(Folder, true);
+        }
+
+        /// <summary>
+        /// The document the program makes after its licence check (EMApplication.CreateInNewForm):
+        /// a new main window and EMDocument.New in it, both internal to the program.
+        /// </summary>
+        private static EMDocument NewDocument()
+        {
+            EMApplication app = EMApplication.Create();
+            Type mainFormType = typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.MainForm", true);
+            object form = Activator.CreateInstance(mainFormType, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { false }, null);
+            MethodInfo newDoc = typeof(EMDocument).GetMethod("New", BindingFlags.Static | BindingFlags.NonPublic);
+            var args = new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false);
+            EMDocument doc = (EMDocument)newDoc.Invoke(null, new object[] { args, form });
+            app.AddDocument(doc);
+            return doc;
+        }
+    }
+
+    public class CalculatedColumnTests : IClassFixture<CalculatedColumnDocument>
+    {
+        private readonly CalculatedColumnDocument m_Fixture;
+
+        public CalculatedColumnTests(CalculatedColumnDocument fixture)
+        {
+            m_Fixture = fixture;
+        }
+
+        /// <summary>
+        /// A table of the document read from a CSV file the test writes, as the import does it.
+        /// </summary>
+        private static EMDataSource AddTable(EMDocument doc, string folder, string caption, string csv)
+        {
+            string file = Path.Combine(folder, caption + ".csv");
+            File.WriteAllText(file, csv);
+            var provider = new TextDataProvider
+            {
+                SeperatorChar = ';',
+                CultureInfo = CultureInfo.InvariantCulture,
+                AutoDetectColumnHeaders = true,
+                AutoDetectDataTypes = true
+            };
+            provider.Filename = file;
+            var table = new EMDataSource(doc.DataManager, provider) { Caption = caption };
+            table.AutoGenerateColumns();
+            doc.CreateNewDataSource(table);
+            return table;
+        }
+
+        private static object[] Values(DataSourceBase table, Column column)
+        {
+            return Enumerable.Range(0, table.Count).Select(i => table[column, i]).ToArray();
+        }
+
+        [Fact]
+        public void SubstringColumnFromItsFactoryCalculatesEachRowAndUndoRemovesIt()
+        {
+            EMDocument doc = m_Fixture.Document;
+            string folder = m_Fixture.Folder;
+            EMDataSource table = AddTable(doc, folder, "Standorte", "Name;Umsatz\nNordstadt;1.5\nSuedhafen;20.25\nWestend;7\n");
+
+            // As the program sets a substring column up (LegacyColumnConversion): the factory
+            // makes the column, the expression function writes the expression.
+            var factory = new SubstringExpressionColumnFactory { Document = doc };
+            var column = (ExpressionColumn)factory.Create(table).Single();
+            Assert.IsType<SubstringExpression>(column.ExpressionFunction);
+            column.Caption = "Kurz";
+            column.Expression = SubstringExpression.GetExpression(SubstringExpressionMode.Mid, table.Columns["Name"].PropertyDescriptor, 2, 3);
+            factory.Insert(table, column);
+
+            Assert.Contains(column, table.Columns.Cast<Column>());
+            Assert.Equal(new object[] { "ord", "ued", "est" }, Values(table, column));
+
+            doc.UndoManager.Undo();
+            Assert.True(column.Deleted);
+        }
+
+        [Fact]
+        public void LookupColumnSumsTheValuesOfTheSecondTableByKey()
+        {
+            EMDocument doc = m_Fixture.Document;
+            string folder = m_Fixture.Folder;
+            EMDataSource filialen = AddTable(doc, folder, "Filialen", "Name;Region\nA;N\nB;S\nC;W\nD;N\n");
+            EMDataSource regionen = AddTable(doc, folder, "Regionen", "Region;Einwohner\nN;100\nS;40\nN;25\nO;9\n");
+
+            // An old reference column of a document; the upgrade turns it into a lookup
+            // expression column (LookupExpressionColumnFactory + LookupExpression).
+            var legacy = new EMReferenceColumn("Einwohner je Region")
+            {
+                ForeignTableName = regionen.Name,
+                LocalKeyColumnName = "Region",
+                ForeignKeyColumnName = "Region",
+                ForeignValueColumnName = "Einwohner",
+                AggregationMode = AggregationMode.Sum
+            };
+            filialen.Columns.Add(legacy);
+            new LegacyColumnConversion { Document = doc }.ConvertLegacyColumns(filialen);
+
+            var column = filialen.Columns.Cast<Column>().OfType<ExpressionColumn>().Single();
+            Assert.Equal("LookupExpression", column.ExpressionName);
+            Assert.DoesNotContain(legacy, filialen.Columns.Cast<Column>());
+
+            object[] values = Values(filialen, column);
+            Assert.Equal(125.0, Convert.ToDouble(values[0], CultureInfo.InvariantCulture), 6);
+            Assert.Equal(40.0, Convert.ToDouble(values[1], CultureInfo.InvariantCulture), 6);
+            Assert.True(values[2] == null || values[2] is DBNull);
+            Assert.Equal(125.0, Convert.ToDouble(values[3], CultureInfo.InvariantCulture), 6);
+        }
+
+        [Fact]
+        public void ScoreColumnWeighsThePercentOfEachColumnsMaximum()
+        {
+            EMDocument doc = m_Fixture.Document;
+            EMDataSource table = AddTable(doc, m_Fixture.Folder, "Bewertung", "Name;Umsatz;Kunden\nA;10;5\nB;20;20\nC;5;10\n");
+
+            // What the score dialog writes (ScoreExpression.EditStatement): Umsatz weighted 1,
+            // Kunden weighted 3, each in percent of its largest value.
+            var factory = new ScoreExpressionColumnFactory { Document = doc };
+            var column = (ExpressionColumn)factory.Create(table).Single();
+            Column umsatz = table.Columns["Umsatz"];
+            Column kunden = table.Columns["Kunden"];
+            column.Caption = "Score";
+            column.Expression = ScoreExpression.GetExpression(ScoreModes.AddValuePercents,
+                new[] { umsatz.ToTag(), kunden.ToTag() }, new[] { umsatz.Name, kunden.Name }, new[] { 1.0, 3.0 });
+            factory.Insert(table, column);
+
+            // (1 * U / 20 * 100 + 3 * K / 20 * 100) / 4
+            double[] expected = { (50 + 3 * 25) / 4.0, (100 + 3 * 100) / 4.0, (25 + 3 * 50) / 4.0 };
+            object[] values = Values(table, column);
+            for (int i = 0; i < expected.Length; i++)
+                Assert.Equal(expected[i], Convert.ToDouble(values[i], CultureInfo.InvariantCulture), 6);
+        }
+    }
+}

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Threading;
+using System.Threading.Tasks;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using BriveVik.Common.Controls.Dialogs;
+using BriveVik.Common.Interfaces;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Publisher;
+using BriveVik.Easymap.Publisher.Args;
+using BriveVik.Easymap.Publisher.Model;
+using BriveVik.Easymap.Publisher.Model.Login;
+using BriveVik.Maps.Analysis.Recordbased.Geocoder;
+using CYRINO.Easymap.Tours;
+using CYRINO.Easymap.Tours.Data;
+using EasyView.Api.V1;
+using EasyViewPortal;
+using XServer;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    /// <summary>
+    /// The add-ins' jobs against the local stand-ins of their servers. The licence check of the program stays: the tests
+    /// begin behind it with the document the program creates after the check (EMApplication.CreateInNewForm).
+    /// </summary>
+    public class AddInServiceTests
+    {
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "addin-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        // The new empty workbook in a new main window, the step EMApplication runs once its licence check has passed
+        // (CreateInNewForm); the check itself stays in force and is not passed here.
+        private static EMDocument NewDocument()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var args = new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Create(), new object[] { args, false, true });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        [Fact]
+        public void AWorkbookPublishedToThePortalIsStoredAndListed()
+        {
+            const string user = "anna.berg@example.org";
+            const string password = "Kartenmappe-2026";
+            string folder = NewFolder();
+            EMDocument doc = NewDocument();
+            try
+            {
+                // The portal knows the account by the password the add-in encrypts before sending it.
+                using (var portal = new LocalEasyViewPortal(FreePort(), Path.Combine(folder, "portal"), user, AccessTokenModel.EncryptPassword(password)))
+                using (var management = new Management(doc))
+                {
+                    var credentials = new Credentials { Server = portal.BaseUrl, Username = user, Password = password, SavePassword = true };
+                    management.Credentials = credentials;
+                    Assert.Equal(DialogResult.OK, management.Authenticate(credentials, null, null));
+                    Assert.True(credentials.IsLoggedIn);
+
+                    // The package folder as the publisher fills it: the workbook saved as workbook.empxs.
+                    string package = Path.Combine(folder, "package");
+                    Directory.CreateDirectory(package);
+                    doc.Filename = Path.Combine(package, "workbook.empxs");
+                    Assert.True(doc.Save(false));
+
+                    management.WorkbookSettings.Title = "Filialen Nord";
+                    management.WorkbookSettings.Description = "Umsatz je Gebiet";
+                    management.WorkbookSettings.Category = "Vertrieb";
+                    var workbook = new WorkbookPackage { Mode = management.PublishMode, PublicAccess = true };
+                    UploadFinishedEventArgs finished = null;
+                    UploadFailedEventArgs failed = null;
+                    management.UploadSettings.UploadFinished += (s, e) => finished = e;
+                    management.UploadSettings.UploadFileFailed += (s, e) => failed = e;
+                    management.UploadSettings.Upload(credentials, workbook, package, false);
+                    Assert.Null(failed?.Exception);
+                    Assert.NotNull(finished);
+
+                    PublishedWorkbook stored = Assert.Single(portal.Workbooks);
+                    Assert.Equal("Filialen Nord", stored.Title);
+                    Assert.Equal("Vertrieb", stored.Category);
+                    Assert.True(stored.PublicAccess);
+                    // The stored package is the zip of the package folder: one entry, workbook.empxs.
+                    byte[] zip = File.ReadAllBytes(stored.PackagePath);
+                    Assert.Equal("PK\u0003\u0004", Encoding.ASCII.GetString(zip, 0, 4));
+                    Assert.Contains("workbook.empxs", Encoding.ASCII.GetString(zip));
+                    Assert.Equal(new[] { "workbook.empxs" }, stored.Files);
+
+                    // The list the wizard offers for replacing: the user's own workbooks on the portal.
+                    management.GetWorkbooks();
+                    Workbook listed = Assert.Single(management.OwnerWorkbook);
+                    Assert.Equal(stored.ID, Guid.Parse(listed.ID));
+                    Assert.Equal("Filialen Nord", listed.Title);
+                    Assert.Empty(management.AdminWorkbook);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Great-circle metres on the sphere the xServer replacement measures on.
+        private static double Distance(double lon1, double lat1, double lon2, double lat2)
+        {
+            double p1 = lat1 * Math.PI / 180.0, p2 = lat2 * Math.PI / 180.0;
+            double dp = p2 - p1, dl = (lon2 - lon1) * Math.PI / 180.0;
+            double a = Math.Sin(dp / 2) * Math.Sin(dp / 2) + Math.Cos(p1) * Math.Cos(p2) * Math.Sin(dl / 2) * Math.Sin(dl / 2);
+            return 2 * 6371000.0 * Math.Asin(Math.Min(1.0, Math.Sqrt(a)));
+        }
+
+        private static EMDataSource AddTable(EMDocument doc, DataTable table)
+        {
+            var source = new EMDataSource(doc.DataManager) { Caption = table.TableName };
+            source.SetInnerDataSource((object)table);
+            source.AutoGenerateColumns();
+            doc.CreateNewDataSource(source);
+            return source;
+        }
+
+        [Fact]
+        public void ATourPlanVisitsTheCustomersOfAnEmployeeNearestFirstThroughTheXServer()
+        {
+            const double speedKmh = 60;
+            EMDocument doc = NewDocument();
+            using (var server = new LocalXServer(FreePort()))
+            {
+                server.SpeedsKmh["car"] = speedKmh;
+                // The program's xServer address (the tours add-in's BaseUrl setting) points at the local replacement.
+                var settingsType = typeof(TourPlanSettings).Assembly.GetType("CYRINO.Easymap.Tours.Properties.Settings", true);
+                var toursSettings = (ApplicationSettingsBase)settingsType.GetProperty("Default").GetValue(null);
+                object oldUrl = toursSettings["BaseUrl"];
+                toursSettings["BaseUrl"] = server.BaseUrl;
+                try
+                {
+                    var employees = new DataTable("Mitarbeiter");
+                    employees.Columns.Add("Id", typeof(int));
+                    employees.Columns.Add("Name", typeof(string));
+                    employees.Columns.Add("Lat", typeof(double));
+                    employees.Columns.Add("Lon", typeof(double));
+                    employees.Rows.Add(1, "Berg", 49.0094, 8.4044);
+
+                    var customers = new DataTable("Kunden");
+                    customers.Columns.Add("Kd", typeof(string));
+                    customers.Columns.Add("Firma", typeof(string));
+                    customers.Columns.Add("MA", typeof(int));
+                    customers.Columns.Add("Lat", typeof(double));
+                    customers.Columns.Add("Lon", typeof(double));
+                    customers.Rows.Add("K1", "Ettlingen", 1, 48.9414, 8.4075);
+                    customers.Rows.Add("K2", "Durlach", 1, 48.9994, 8.4714);
+                    customers.Rows.Add("K3", "Rheinstetten", 1, 48.9670, 8.3070);
+                    customers.Rows.Add("K4", "Stutensee", 1, 49.0660, 8.4860);
+                    customers.Rows.Add("K5", "Eggenstein", 1, 49.0780, 8.3960);
+
+                    // The settings as the tour wizard leaves them: tables, keys, the join and the coordinate columns.
+                    var settings = new TourPlanSettings
+                    {
+                        StartDate = new DateTime(2027, 1, 4),
+                        EmployeeDataSource = AddTable(doc, employees),
+                        EmployeeKeyColumnName = "Id",
+                        EmployeeNameColumnName = "Name",
+                        EmployeeGeocoder = new LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" },
+                        CustomerDataSource = AddTable(doc, customers),
+                        CustomerKeyColumnName = "Kd",
+                        CustomerNameColumnName = "Firma",
+                        CustomerReferenceColumnName = "MA",
+                        CustomerGeocoder = new LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" },
+                        RouteProfile = "car",
+                    };
+                    settings.SetMode(TourPlanMode.Workload);
+
+                    // What the plan command runs once the licence check has passed, without a window.
+                    var worker = new TourPlanWorker(doc, settings);
+                    var progress = new SimpleProgress(_ => { });
+                    // Run off the window's thread (its synchronization context) as the command's progress dialog does.
+                    using (IProgressOperation op = progress.BeginOperation("Tourenplanung", new CancellationTokenSource()))
+                        Assert.True(Task.Run(() => worker.RunAsync(op)).Wait(TimeSpan.FromMinutes(2)));
+                    Assert.Empty(worker.Warnings);
+                    Assert.Contains("POST /services/rs/XCluster/startPlanVisits", server.Requests);
+
+                    // Expected: from home always to the nearest customer not yet visited, then back home; each leg's
+                    // travel time is its straight-line length at the profile's speed (the geocoder reads single floats).
+                    Func<double, double> f = v => (float)v;
+                    var home = new[] { f(8.4044), f(49.0094) };
+                    var open = customers.Rows.Cast<DataRow>().ToList();
+                    var expected = new List<Tuple<string, double>>();
+                    double[] at = home;
+                    while (open.Count > 0)
+                    {
+                        DataRow next = open.OrderBy(r => Distance(at[0], at[1], f((double)r["Lon"]), f((double)r["Lat"]))).First();
+                        double[] to = { f((double)next["Lon"]), f((double)next["Lat"]) };
+                        expected.Add(Tuple.Create((string)next["Kd"], Distance(at[0], at[1], to[0], to[1]) / (speedKmh / 3.6)));
+                        open.Remove(next);
+                        at = to;
+                    }
+                    expected.Add(Tuple.Create((string)null, Distance(at[0], at[1], home[0], home[1]) / (speedKmh / 3.6)));
+
+                    var legs = worker.VisitTable.Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["order"])).ToList();
+                    Assert.Equal(expected.Count, legs.Count);
+                    for (int i = 0; i < legs.Count; i++)
+                    {
+                        Assert.Equal(expected[i].Item1, legs[i]["customerId"] as string);
+                        // The plan keeps whole seconds (cut off).
+                        Assert.InRange(Convert.ToDouble(legs[i]["travelTime"]), expected[i].Item2 - 1, expected[i].Item2);
+                        Assert.Equal(new DateTime(2027, 1, 4), (DateTime)legs[i]["visitDate"]);
+                    }
+                    Assert.Equal(1, worker.EmployeeTable.Rows.Count);
+                }
+                finally
+                {
+                    toursSettings["BaseUrl"] = oldUrl;
+                    EMApplication.Current.CloseDocument(doc, false);
+                }
+            }
+        }
+    }
+}
