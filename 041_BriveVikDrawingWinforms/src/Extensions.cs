@@ -592,9 +592,6 @@ namespace BriveVik.Drawing.Winforms
 		/// <returns>The converted Drawing-FontFamily.</returns>
 		public static GDo.FontFamily ToGDI(this LtD.FontFamily ff)
 		{
-			// A family known only by name (no native object yet) gets the GDI+ family of that name.
-			if (ff != null && ff.Native == null)
-				ff.Native = new GDo.FontFamily(ff.Name);
 			// A BriveVik family that holds no native GDI+ FontFamily cannot be converted, so this
 			// throws InvalidOperationException. Null passes through as null.
 			if (ff != null && !(ff.Native is GDo.FontFamily))

@@ -37,8 +37,8 @@ namespace BriveVik.WindowlessComponents.Special.ImportExport.Export.ImageFormat.
                 // around the text.
                 var sminmasg = new WFGraphicsPath(new System.Drawing.Drawing2D.GraphicsPath());
                 // Uses style 0 and the generic default format, so the caller's format and font
-                // style are ignored in this branch.
-                sminmasg.AddString(text, new FontFamily(font.Name), 0, font.Size, new Point(0, 0),
+                // style are ignored in this branch. The family is the converted font's GDI+ family.
+                sminmasg.AddString(text, new FontFamily(font.Name, nfont.FontFamily), 0, font.Size, new Point(0, 0),
                     StringFormat.GenericDefault);
                 var sz = ((IGraphicsPath)sminmasg).GetBounds().Size;
                 return new SizeF(sz.Width, sz.Height);
