@@ -84,6 +84,9 @@ namespace BriveVik.Easymap.Aggregation.References
         {
             if (invariantColumn == null)
                 throw new ArgumentNullException("invariantColumn");
+            // The invariant column has a name of its own; without its own identity the rename
+            // would rename the reference table's column it reads from.
+            invariantColumn.HasIdentity = true;
             invariantColumn.Name = name;
             if (sourceColumn != null)
             {
