@@ -40,8 +40,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
         protected GeographicStructureCommand(IGeographicStructure gs, EMDocument doc, string cmdDescription)
             : base(cmdDescription)
         {
-            m_gs = gs;
             m_doc = doc;
+            // Through the property, so that derived commands set up what belongs to the structure.
+            GeographicStructure = gs;
         }
 
         protected override void Dispose(bool disposing)
