@@ -836,12 +836,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         {
             LTXmlReaderHelper helper = new LTXmlReaderHelper(reader);
             helper.ReadElements(base.ReadXml);
+            this.SetLogicalLayer(helper.Read(nameof(LogicalLayer), m_logicalLayer) as ILogicalLayer);
         }
 
         public override void WriteXml(XmlWriter writer)
         {
             LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
             helper.WriteBaseClass(base.WriteXml);
+            helper.Write(nameof(LogicalLayer), m_logicalLayer);
         }
 
         #endregion

@@ -45,6 +45,7 @@ namespace BriveVik.Maps.Aggregation.Elements
         }
 
         [Browsable(false)]
+        [BriveVik.Common.PropertyGrid.LTProperty("Schlüssel", Order = 0)]
         public object Key
         {
             get { return m_key; }
@@ -89,6 +90,7 @@ namespace BriveVik.Maps.Aggregation.Elements
 
         #region Eigenschaften des Distrikts
 
+        [BriveVik.Common.PropertyGrid.LTProperty("Name", Order = 1)]
         public virtual string Name
         {
             get { return m_structure == null ? Convert.ToString(m_key) : m_structure.GetAggregateName(m_key); }
@@ -106,6 +108,7 @@ namespace BriveVik.Maps.Aggregation.Elements
         /// <summary>
         /// Füllung des Distrikts
         /// </summary>
+        [BriveVik.Common.PropertyGrid.LTProperty("Füllung", Order = 10, Condition = "ShowFillProperty")]
         public virtual EditableBrush? PropFill
         {
             get
@@ -173,6 +176,7 @@ namespace BriveVik.Maps.Aggregation.Elements
         /// <summary>
         /// Gewicht des Distrikts
         /// </summary>
+        [BriveVik.Common.PropertyGrid.LTProperty("Gewicht", Order = 12)]
         public virtual float PropWeight
         {
             get
