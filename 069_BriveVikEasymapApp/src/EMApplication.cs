@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -826,6 +826,14 @@ namespace BriveVik.Easymap.App
 
             try
             {
+                // A file of a plugin's format (.dmp, .ltms) is read by its handler, which creates the document.
+                FileFormatInfo format = OpenFileFormats.GetHandlerForFilename(filename);
+                if (format != null)
+                {
+                    FileFormatArgs e = new FileFormatArgs(null, args.FileMoniker.Name, filename);
+                    ((IFileFormatHandler)format).HandleFormat(null, e);
+                    return e.Document;
+                }
                 return CreateInNewForm(args, false, string.IsNullOrEmpty(filename));
             }
             catch (LicenseException)

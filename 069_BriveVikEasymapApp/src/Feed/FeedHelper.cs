@@ -151,7 +151,7 @@ namespace BriveVik.Easymap.App.Feed
 			cacheControlBypass.UseDefaultCredentials = false;
 
 			using (HttpClient httpClient = RequestHelper.CreateDefaultHttpClient(cacheControlBypass))
-			using (Stream stream = await httpClient.GetStreamAsync("https://news.example/feed"))
+			using (Stream stream = await httpClient.GetStreamAsync(Properties.Settings1.Default.FeedUrl))
 			{
 				XmlDocument xmlSearchResult = new XmlDocument();
 				xmlSearchResult.XmlResolver = null;
@@ -160,7 +160,7 @@ namespace BriveVik.Easymap.App.Feed
 				DateTime? newest = null;
 
 				XPathNavigator navigator = xmlSearchResult.CreateNavigator();
-				XPathNodeIterator nodeIterator = navigator.Select("/rss/channel/item[category[text()=\"" + FeedCategory + "\"] and category[text()!=\"Test\"]]");
+				XPathNodeIterator nodeIterator = navigator.Select("/rss/channel/item[category[text()=\"" + FeedCategory + "\"] and not(category[text()=\"Test\"])]");
 
 				while (nodeIterator.MoveNext())
 				{

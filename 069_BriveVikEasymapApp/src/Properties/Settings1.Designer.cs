@@ -12,5 +12,14 @@ namespace BriveVik.Easymap.App.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://news.example/feed")]
+        public string FeedUrl {
+            get {
+                return ((string)(this["FeedUrl"]));
+            }
+        }
     }
 }
