@@ -7,6 +7,8 @@ using BriveVik.Classify;
 using BriveVik.Classify.WinForms.UI.EditCtrlCommands;
 using BriveVik.Common;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Logging;
+using BriveVik.Common.Strings;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Common;
@@ -89,6 +91,76 @@ namespace BriveVik.Easymap.App
         }
         #endregion
 
+        #region Ausführen
+        /// <summary>
+        /// Führt eine gepackte Kommandozeile aus (Verzeichnis, Flags und Befehlspaare durch
+        /// Tabulatoren getrennt, wie CommandLineParams.PackCommandLine sie liefert): zuerst die
+        /// Befehlspaare (z.B. open einer einzeln angegebenen Datei), dann die Flags, die einen
+        /// registrierten Befehl nennen (/export:&lt;Datei&gt;;&lt;Blatt&gt;). Die Parameter eines Befehls sind
+        /// durch ';' getrennt, '"' fasst zusammen. Liefert 1 bei Erfolg, 666 bei einem falschen
+        /// Befehl oder Parameter (der Aufrufer zeigt die Hilfe), sonst 0.
+        /// </summary>
+        public static uint ExecutePackedCommandLine(string commandLine)
+        {
+            EMApplication app = EMApplication.Current;
+            if (app == null || string.IsNullOrEmpty(commandLine))
+            {
+                return 0;
+            }
+            CommandLineParams prms = CommandLineParams.FromCommandLine(commandLine.Split('\t'));
+            if (!prms.Valid)
+            {
+                return 666;
+            }
+            string currentDirectory = Environment.CurrentDirectory;
+            try
+            {
+                // Relative file names are meant relative to the sender's directory.
+                if (Directory.Exists(prms.CurrentDirectory))
+                {
+                    Environment.CurrentDirectory = prms.CurrentDirectory;
+                }
+                foreach (var command in prms.Commands)
+                {
+                    app.ExecuteCommandLine(command.Key, SplitParams(command.Value));
+                }
+                foreach (var flag in prms.Flags)
+                {
+                    if (app.CommandLineHandlers.Contains(flag.Key))
+                    {
+                        app.ExecuteCommandLine(flag.Key, SplitParams(flag.Value));
+                    }
+                }
+                return 1;
+            }
+            catch (CommandLineParamException ex)
+            {
+                Console.WriteLine(ex.Message);
+                TraceHelper.TraceError(ex, false);
+                return 666;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                TraceHelper.TraceError(ex, true);
+                return 0;
+            }
+            finally
+            {
+                Environment.CurrentDirectory = currentDirectory;
+            }
+        }
+
+        private static string[] SplitParams(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return new string[0];
+            }
+            return ParameterParser.Parse(value, new char[] { ';' }, new char[] { '"' }).Select(p => p.Trim('"')).ToArray();
+        }
+        #endregion
+
         #region Hilfe
         /// <summary>
         /// Schreibt die Hilfe aller registrierten Befehle (ohne interne) auf die Konsole.
@@ -164,7 +236,7 @@ namespace BriveVik.Easymap.App
         internal static void ExportHandler(object sender, EMCommandLineHandlerArgs args)
         {
             args.CheckParams(1, 5, "export");
-            string filename = args.GetParam(0);
+            string filename = Path.GetFullPath(args.GetParam(0));
             string paperName = args.GetParam(1);
             int height = args.GetParam(2, 1000);
             int dpi = args.GetParam(3, 96);

@@ -12,7 +12,13 @@ using BriveVik.Common;
 using BriveVik.Common.Help;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Winforms;
+using BriveVik.Drawing.Winforms;
+using BriveVik.Easymap.App.Analysen.Formatting;
 using BriveVik.Easymap.App.Autosave;
+using BriveVik.Easymap.App.ClipboardFormats;
+using BriveVik.Easymap.App.Document.Streams;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.WindowlessComponents.Special.Special.Clipboard;
 using BriveVik.Easymap.App.CommandLine;
 using BriveVik.Easymap.App.Dialogs.FistStart;
 using BriveVik.Easymap.App.Doc;
@@ -202,6 +208,10 @@ namespace BriveVik.Easymap.App
             EMProLicenses.InitializeFeatureLicenseDescriptions(FeatureLicenses.Current);
 
             RegisterCommandLineHandlers();
+            RegisterFormats();
+            // Proxies that ask for a login are answered by the proxy login dialog.
+            BriveVik.Services.Web.Proxy.ProxyAuthenticationRequired += BriveVik.Services.WinForms.Proxy.ProxyAuthentication.Services_ProxyAuthenticationRequiredHandler;
+            BriveVik.Common.Web.Proxy.ProxyAuthenticationRequired += BriveVik.Services.WinForms.Proxy.ProxyAuthentication.Common_ProxyAuthenticationRequiredHandler;
 
             m_AutosaveManager = new AutosaveManager(this);
 
@@ -513,6 +523,31 @@ namespace BriveVik.Easymap.App
         }
 
         /// <summary>
+        /// Registriert die eingebauten Formate: Zwischenablage und Drag&amp;Drop, Bilddateien
+        /// (.pbf, .svg), Kartengrundlagen zum direkten Öffnen und .empxs zum Speichern; dazu die
+        /// Formatierung aggregierter Spalten.
+        /// </summary>
+        private void RegisterFormats()
+        {
+            ClipboardFormatProvider.RegisterClipboardFormat(new WindowlessComponentClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new EMPXClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new ExcelClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new FilenameClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new ImageClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new HTMLTextClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new RTFTextClipboardFormat());
+            ClipboardFormatProvider.RegisterClipboardFormat(new TextClipboardFormat());
+            WFImageHandlers.RegisterHandler(new SvgImageHandler());
+            if (PBFImageHandler.EnablePBFImageHandler)
+            {
+                WFImageHandlers.RegisterHandler(new PBFImageHandler());
+            }
+            m_OpenFileFormats.Add(new PhysicalMapFileFormat());
+            EMPXSFileHandler.Initialize();
+            DefaultAggregationFormatting.Register();
+        }
+
+        /// <summary>
         /// Führt einen Kommandozeilen-Befehl aus. Unbekannte Befehle lösen eine
         /// CommandLineParamException aus.
         /// </summary>
@@ -626,6 +661,7 @@ namespace BriveVik.Easymap.App
             {
                 m_Plugins.LoadDelayLoadPlugins();
                 m_AutosaveManager.Start();
+                Win7Helper.InitJumpList();
                 if (GlobalConfig.UserInteractive && !GlobalConfig.BatchExecute)
                 {
                     CheckUpdates(form, false);
@@ -832,6 +868,10 @@ namespace BriveVik.Easymap.App
                 {
                     FileFormatArgs e = new FileFormatArgs(null, args.FileMoniker.Name, filename);
                     ((IFileFormatHandler)format).HandleFormat(null, e);
+                    if (e.Document != null && args.Show)
+                    {
+                        e.Document.Show = true;
+                    }
                     return e.Document;
                 }
                 return CreateInNewForm(args, false, string.IsNullOrEmpty(filename));

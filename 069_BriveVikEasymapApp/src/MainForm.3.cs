@@ -259,6 +259,7 @@ namespace BriveVik.Easymap.App
         private bool closing;
         private bool m_bInsertedAddAnalysisCommands;
         private bool m_ElementlisteInitialisiert;
+        private readonly HashSet<EMRegisteredCommand> m_InsertedRegisteredCommands = new HashSet<EMRegisteredCommand>();
         private int m_nInShowInitialUI;
         private int m_nInitWindow;
         private int m_nHelpRequestsSuspended;
@@ -459,6 +460,7 @@ namespace BriveVik.Easymap.App
                 return;
             MRUList l = GetMRUList();
             l.AddFile(filename);
+            Win7Helper.AddToRecent(filename);
         }
 
         private void MRUitm_Click(object sender, EventArgs e)
@@ -499,7 +501,60 @@ namespace BriveVik.Easymap.App
         private static void InsertDummyChildItem(ToolStripMenuItem item)
         {
             if (item.DropDownItems.Count == 0)
-                item.DropDownItems.Add(new ToolStripMenuItem("...") { Enabled = false });
+                item.DropDownItems.Add(new ToolStripMenuItem("...") { Name = DummyChildItemName, Enabled = false });
+        }
+
+        private const string DummyChildItemName = "DummyChildItem";
+
+        /// <summary>
+        /// Wraps each command the plugins registered (also those of plugins loaded later) once into
+        /// a main-window command, so the toolbar dialog offers it, and lists it in the menu of its
+        /// place (<see cref="EMRegisteredCommandType"/>).
+        /// </summary>
+        private void InsertRegisteredCommands()
+        {
+            EMApplication app = EMApplication.Current;
+            if (app == null)
+                return;
+            foreach (EMRegisteredCommand regCmd in app.Plugins.RegisteredCommands)
+            {
+                if (!m_InsertedRegisteredCommands.Add(regCmd))
+                    continue;
+                var cmd = new MainFormCommands.RegisteredCommand(components, regCmd) { Form = this };
+                cmd.Update(this);
+                m_commands.Add(cmd);
+                ToolStripMenuItem menu = GetRegisteredCommandMenu(regCmd.Type);
+                if (menu == null)
+                    continue;
+                menu.DropDownItems.RemoveByKey(DummyChildItemName);
+                var item = new CommandBoundToolStripMenuItem(cmd);
+                // File commands stand with the export entries of the File menu.
+                if (menu == mnuFile)
+                    menu.DropDownItems.Insert(menu.DropDownItems.IndexOf(exportToolStripMenuItem) + 1, item);
+                else
+                    menu.DropDownItems.Add(item);
+            }
+        }
+
+        private ToolStripMenuItem GetRegisteredCommandMenu(EMRegisteredCommandType type)
+        {
+            switch (type)
+            {
+                case EMRegisteredCommandType.Extras: return extrasToolStripMenuItem;
+                case EMRegisteredCommandType.Export: return exportToolStripMenuItem;
+                case EMRegisteredCommandType.Ansicht: return mnuView;
+                case EMRegisteredCommandType.Steuerungsfenster:
+                case EMRegisteredCommandType.Window: return mnuWindow;
+                case EMRegisteredCommandType.File: return mnuFile;
+                case EMRegisteredCommandType.Edit: return mnuEdit;
+                case EMRegisteredCommandType.Insert: return mnuInsert;
+                case EMRegisteredCommandType.Data: return mnuData;
+                case EMRegisteredCommandType.Analysis: return mnuAnalyse;
+                case EMRegisteredCommandType.Help: return mnuHelp;
+                // The map's context menu and the plugin command kinds have no main menu; the
+                // toolbar dialog offers them.
+                default: return null;
+            }
         }
 
         private void UpdateUndoItems()
@@ -513,6 +568,7 @@ namespace BriveVik.Easymap.App
 
         private void UpdateMenuCommands(object sender, EventArgs e)
         {
+            InsertRegisteredCommands();
             Commands.DoUpdateCommands();
         }
 
@@ -631,8 +687,34 @@ namespace BriveVik.Easymap.App
             m_WelcomeScreen = new WelcomeScreenControl { Dock = DockStyle.Fill };
             args.WelcomeScreen = m_WelcomeScreen;
             MainFormStatic.OnWelcomeScreenOpening(this, args);
+            foreach (Group group in m_WelcomeScreen.Items)
+                foreach (GroupItem item in group.Items)
+                    item.Click += WelcomeScreenItem_Click;
             contentContainerControl.Controls.Add(m_WelcomeScreen);
             m_WelcomeScreen.BringToFront();
+        }
+
+        /// <summary>
+        /// A clicked item is handed to the handlers of <see cref="MainFormStatic.WelcomeScreenAction"/>;
+        /// an item of the action "url" opens its link.
+        /// </summary>
+        private void WelcomeScreenItem_Click(object sender, EventArgs e)
+        {
+            GroupItem item = sender as GroupItem;
+            if (item == null)
+                return;
+            MainFormStatic.OnWelcomeScreenAction(this, new MainFormStatic.WelcomeScreenActionArgs { Document = Document, WelcomeScreen = m_WelcomeScreen, Item = item });
+            if (item.Action == "url" && !string.IsNullOrEmpty(item.Link))
+            {
+                try
+                {
+                    Process.Start(item.Link);
+                }
+                catch (Exception ex)
+                {
+                    BriveVik.Common.Logging.TraceHelper.DisplayError(this.ToIWindow(), ex, true);
+                }
+            }
         }
 
         private void CloseWelcomeScreen()
@@ -811,6 +893,7 @@ namespace BriveVik.Easymap.App
         /// </summary>
         internal void ShowToolbarAnpassenDlg()
         {
+            InsertRegisteredCommands();
             List<ToolStripItem> items = toolStripSymbolleiste.Items.Cast<ToolStripItem>().ToList();
             using (var dlg = new Dialogs.ToolbarAnpassen.DlgToolbarAnpassen())
             {

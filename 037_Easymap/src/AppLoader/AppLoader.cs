@@ -317,7 +317,11 @@ namespace Easymap.AppLoader
             if (m_CommandLineParams.HasCommands || m_CommandLineParams.HasFlags)
                 {
                 String cmdLine = m_CommandLineParams.PackCommandLine();
-                exitCode = ((OpenFileListener)m_OpenFileListener).SendData(cmdLine);
+                // The first instance runs its own command line as its listener would.
+                if (InstanceRunning)
+                    exitCode = ((OpenFileListener)m_OpenFileListener).SendData(cmdLine);
+                else
+                    exitCode = BriveVik.Easymap.App.CommandLineHelper.ExecutePackedCommandLine(cmdLine);
                 }
             else
                 exitCode = ((OpenFileListener)m_OpenFileListener).SendData(Environment.CurrentDirectory + "\t" + ".");
@@ -362,7 +366,7 @@ namespace Easymap.AppLoader
                 InitApplication();
                 app = EMApplication.Current;
                 app.EndLoadDocument();
-                // The instance's own command line is sent through its own listener. A failure ends
+                // The instance's own command line is run as its listener would run it. A failure ends
                 // a batch run with that code, and otherwise sets the exit code only if the
                 // application is unlocked and no earlier code was set.
                 if (m_CommandLineParams.HasCommands || m_CommandLineParams.HasFlags)

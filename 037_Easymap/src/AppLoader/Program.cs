@@ -13,6 +13,8 @@ namespace Easymap.AppLoader
             AppLoader loader = AppLoader.Current;
             loader.InitLog();
             loader.Startup();
+            // Fixes the deferred actions' owning thread on this (the UI) thread.
+            BriveVik.Common.Deferrer.Initialize();
             loader.HandleCommandLine();
             loader.ShowSplash();
             if (loader.InitComplete())
