@@ -584,7 +584,9 @@ namespace BriveVik.Easymap.DMPReader
                 analyse.Geocoder = g;
 
                 var k = analyse.SymbolanalyseImplementation.KlassifizierungForm;
-                var c = analyse.GetResultTable().Columns[analyse.DataColumnNames[0]];
+                // The data column is taken from the geocodable table (as the analysis's own dynamic
+                // classification does); the result table names its value columns by feature.
+                var c = analyse.GeoReferencableSelectedTable.Columns[analyse.DataColumnNames[0]];
                 k.GenDiskret(c);
 
                 k = analyse.SymbolanalyseImplementation.KlassifizierungFarbe;
@@ -636,11 +638,11 @@ namespace BriveVik.Easymap.DMPReader
                 k.ApplyColors(BriveVik.Drawing.Color.Orange, BriveVik.Drawing.Color.Orange);
 
                 k = analyse.SymbolanalyseImplementation.KlassifizierungGroesse;
-                var c = analyse.GetResultTable().Columns[analyse.DataColumnNames[1]];
+                var c = analyse.GeoReferencableSelectedTable.Columns[analyse.DataColumnNames[1]];
                 k.GenKlassenlos(c, KlassenlosModes.Long);
 
                 k = analyse.SymbolanalyseImplementation.KlassifizierungForm;
-                var c2 = analyse.GetResultTable().Columns[analyse.DataColumnNames[2]];
+                var c2 = analyse.GeoReferencableSelectedTable.Columns[analyse.DataColumnNames[2]];
                 // The shape classification is typed as string here because it is built from the
                 // SRC text column.
                 k.DataType = typeof(string);

@@ -62,7 +62,9 @@ namespace System
             if (tsi is ToolStripDropDownItem)
             {
                 var tsddi = (ToolStripDropDownItem)tsi;
-                if (tsddi.HasDropDown)
+                // HasDropDownItems (not HasDropDown, which Mono lacks): a drop-down that was never
+                // created or is empty has no items to visit either way.
+                if (tsddi.HasDropDownItems)
                 {
                     foreach (ToolStripItem item in tsddi.DropDownItems)
                     {

@@ -84,15 +84,15 @@ namespace BriveVik.Easymap.Aggregation.References
         {
             if (invariantColumn == null)
                 throw new ArgumentNullException("invariantColumn");
-            // The invariant column has a name of its own; without its own identity the rename
-            // would rename the reference table's column it reads from.
+            // The invariant column has a name and settings of its own (taken from the source
+            // column): renaming it, hiding, dropping the converter or the read-only state the
+            // factory sets afterwards stay with it and do not reach the reference table's column
+            // it reads from (in copy mode an aggregated column that cannot be made writable).
             invariantColumn.HasIdentity = true;
-            invariantColumn.Name = name;
+            invariantColumn.HasSettings = true;
             if (sourceColumn != null)
-            {
-                invariantColumn.Caption = sourceColumn.Caption;
-                invariantColumn.ReadOnly = sourceColumn.ReadOnly;
-            }
+                Column.CopySettings(sourceColumn, invariantColumn, false);
+            invariantColumn.Name = name;
             invariantColumn.Hidden = false;
             invariantColumn.Visible = true;
             if (isKey)

@@ -246,7 +246,9 @@ namespace BriveVik.Easymap.App.Doc
             {
                 AddCreateUndo(doc, binding, doc.DataBindingManager);
             }
-            if (bind)
+            // A binding whose source is not in the document yet (a factory binds a new data source
+            // before adding it) is bound later, when the document binds its bindings.
+            if (bind && doc.FindNamedObject(bindFrom) != null)
             {
                 binding.Bind();
             }

@@ -216,7 +216,9 @@ namespace BriveVik.Easymap.App.Factories
 		{
 			if (wc == null || ce == null || !CanInsertInto(ce))
 				return false;
-			ce.AddChild(wc);
+			// Added with the rectangle (AddChild without one needs a location set), then placed in
+			// root coordinates.
+			ce.AddChild(wc, Rect);
 			wc.RootLocation = Rect;
 			return true;
 		}

@@ -209,5 +209,79 @@ namespace Easymap.Tests.Maps
             Assert.Equal(2, sums.Count);
             Assert.True(System.Math.Abs(sums["D1"] - sums["D2"]) <= 0.1 * 210, "D1 " + sums["D1"] + ", D2 " + sums["D2"]);
         }
+
+        static void Set(object target, string name, object value)
+        {
+            System.Reflection.FieldInfo f = target.GetType().GetField(name);
+            if (f != null)
+                f.SetValue(target, value);
+            else
+                target.GetType().GetProperty(name).SetValue(target, value);
+        }
+
+        [Fact]
+        public void CopiedAssignmentTableLeavesOutRowsWithAnEmptyKey()
+        {
+            // A new hierarchy as the new-hierarchy wizard makes it with an existing assignment table
+            // taken "as a copy" (CreateSelectedRefTableCopyOps.CreateCopy): the structure's reference
+            // reads the table through LinkedReferenceIntegrityCheckedDataSource, whose filter
+            // "!IsNull([KEY]) and !IsNull([Bezirk])" drops rows without an area or a district.
+            var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-copy");
+            Directory.CreateDirectory(folder);
+            var app = BriveVik.Easymap.App.EMApplication.Create();
+            var create = typeof(BriveVik.Easymap.App.EMApplication).GetMethod("CreateInNewForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var doc = (BriveVik.Easymap.App.Doc.EMDocument)create.Invoke(app, new object[] {
+                new BriveVik.Easymap.App.Doc.CreateEMDocumentArgs(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), false), false, true });
+            try
+            {
+                string csv = Path.Combine(folder, "Zuordnung.csv");
+                // District numbers: the empty cell of A20 reads as null.
+                File.WriteAllText(csv, "KEY;Bezirk\nA00;1\nA10;1\nA20;\nA01;2\nA11;2\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = csv;
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Zuordnung" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+
+                object common = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfo"));
+                object level = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCreationInfo"));
+                level.GetType().GetMethod("InitNames").Invoke(level, new object[] { 0 });
+                Set(level, "StructureName", "Bezirke");
+                Set(level, "UseInternalReference", false);
+                Set(level, "ReferenceDataSource", table);
+                Set(level, "ReferenceFromColumn", "KEY");
+                Set(level, "ReferenceToColumn", "Bezirk");
+                Set(level, "ExternalReferenceAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "CreateCopy"));
+                ((System.Collections.IList)common.GetType().GetField("StructureCreationInfos").GetValue(common)).Add(level);
+                Set(common, "RootStructure", (IGeographicStructure)CreateSquares("copy", 3, 2));
+                Set(common, "CreateViews", false);
+                object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
+                Set(factory, "Document", doc);
+                try
+                {
+                    factory.GetType().GetMethod("Create").Invoke(factory, new[] { common });
+                }
+                catch (System.Reflection.TargetInvocationException ex)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                }
+
+                var districts = doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
+                var reference = (DataSourceReference)districts.Reference;
+                var rows = (DataSourceBase)reference.DataSource;
+                var pairs = Enumerable.Range(0, rows.Count)
+                    .Select(i => rows[reference.FromColumnName, i] + "->" + rows[reference.ToColumnName, i])
+                    .OrderBy(p => p).ToArray();
+                Assert.Equal(new[] { "A00->1", "A01->2", "A10->1", "A11->2" }, pairs);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -6,6 +6,7 @@ using System.Linq.Dynamic.Core.Config;
 using System.Linq.Dynamic.Core.CustomTypeProviders;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace BriveVik.Data.Common.Linq {
 	/// <summary>
@@ -36,6 +37,7 @@ namespace BriveVik.Data.Common.Linq {
 			ParameterExpression it = Expression.Parameter(contextType, "");
 			List<object> values = new List<object>();
 			string text = ReplaceTags(context, it, expression, values);
+			text = s_IsNullCall.Replace(text, m => m.Groups[1].Success ? "$." + m.Value : m.Groups[2].Success ? "== null" : m.Value);
 
 			ParsingConfig config = CreateConfig(contextType);
 			LambdaExpression lambda = DynamicExpressionParser.ParseLambda(config, false, new[] { it }, null, text, values.ToArray());
@@ -47,6 +49,13 @@ namespace BriveVik.Data.Common.Linq {
 				return lambda;
 			return Expression.Lambda(body, it);
 		}
+
+		/// <summary>
+		/// IsNull(value) is the context's one-argument test (null or DBNull); Dynamic LINQ would take
+		/// the name as its own two-argument isnull, so the call goes to the context ($). "x is null"
+		/// is the comparison with null. String literals are matched only to be kept.
+		/// </summary>
+		private static readonly Regex s_IsNullCall = new Regex("\"(?:[^\"]|\"\")*\"|(?<![\\w.$@])(IsNull)(?=\\s*\\()|\\b(is\\s+null)\\b", RegexOptions.IgnoreCase);
 
 		/// <summary>
 		/// Replaces each tag by a symbol @n whose value is the access expression built for it.

@@ -314,6 +314,8 @@ namespace BriveVik.Data.Common.Scripting
 			return string.Format (CultureInfo.InvariantCulture, "{0" + format + "}", val);
 		}
 
+		public string Format (object val) {return Format (val, null);}
+
 		[CategoryRes ("Cat_Convert")]
 		[LTPropertyRes ("F_CStr", "F_CStr_Description")]
 		[Syntax ("CText(«wert»)")]

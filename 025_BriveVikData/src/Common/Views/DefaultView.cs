@@ -60,6 +60,13 @@ namespace BriveVik.Data.Common.Views
 		protected override void OnViewItemChanged()
 		{
 			base.OnViewItemChanged();
+			// A root item that brings its own kind of data source (an aggregating item) keeps it;
+			// only the plain one every item makes itself is fitted to the mode.
+			DataSourceViewItem root = ViewItem as DataSourceViewItem;
+			if (root != null && root.DataSource != null && root.DataSource.GetType() != typeof(ViewDataSource))
+			{
+				return;
+			}
 			EnsureRootDataSource();
 		}
 

@@ -10,6 +10,8 @@ namespace BriveVik.Data.Common.Winforms {
     /// </summary>
     static Initializer() {
         TypeEditorImplementations.RegisterAssembly(System.Reflection.Assembly.GetExecutingAssembly(), true);
+        // The data assembly's Like() matches through this assembly's VB Like operator.
+        BriveVik.Data.Common.Properties.AssemblyProperties.LikeImplementation = new Scripting.LikeImplementation();
       }
 
     public static void Initialize() {

@@ -58,9 +58,10 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 
             Object lat = table.GetPropertyDescriptor(m_FieldLat).GetValue(row);
             Object lon = table.GetPropertyDescriptor(m_FieldLon).GetValue(row);
-            // A record is placed by latitude and longitude only when both values are non-null; if
-            // either is null it falls back to matching the record to a map object by key.
-            if ((lat != null) && (lon != null))
+            // A record is placed by latitude and longitude only when both values are set; if either
+            // is null or DBNull (an empty cell of a table) it falls back to matching the record to a
+            // map object by key.
+            if ((lat != null) && (lon != null) && !(lat is DBNull) && !(lon is DBNull))
             {
                 return m_geocoderLatLon.GetPosition(table, row);
             }

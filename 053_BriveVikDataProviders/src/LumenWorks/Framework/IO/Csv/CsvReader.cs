@@ -227,8 +227,9 @@ namespace LumenWorks.Framework.IO.Csv {
 			return _current[i];
 		}
 
+		// An empty field is a null value (DBNull), as for the data reader's IsDBNull.
 		public object GetValue(int i) {
-			return GetString(i);
+			return IsDBNull(i) ? (object)DBNull.Value : GetString(i);
 		}
 
 		public int GetValues(object[] values) {
@@ -238,15 +239,15 @@ namespace LumenWorks.Framework.IO.Csv {
 			return n;
 		}
 
-		public object this[int i] { get { return GetValue(i); } }
+		public object this[int i] { get { return GetString(i); } }
 
-		public object this[string name] { get { return GetValue(GetOrdinal(name)); } }
+		public object this[string name] { get { return GetString(GetOrdinal(name)); } }
 
 		public Type GetFieldType(int i) { return typeof(string); }
 
 		public string GetDataTypeName(int i) { return typeof(string).Name; }
 
-		public bool IsDBNull(int i) { return false; }
+		public bool IsDBNull(int i) { return string.IsNullOrEmpty(GetString(i)); }
 
 		public bool GetBoolean(int i) { return Convert.ToBoolean(GetString(i), _culture); }
 		public byte GetByte(int i) { return Convert.ToByte(GetString(i), _culture); }

@@ -121,8 +121,8 @@ namespace BriveVik.Common.CommandSupport.Controls.CommandUpdater
             var mi = sender as ToolStripMenuItem;
             if( mi == null )
                 return;
-            // Items with no drop down have nothing to refresh.
-            if( !mi.HasDropDown )
+            // Items with no drop down have nothing to refresh (HasDropDownItems: Mono lacks HasDropDown).
+            if( !mi.HasDropDownItems )
                 return;
             // Uses the strip itself as the parent window when none is set.
             mi.UpdateCommandState( UpdateParentWindow ?? MenuStrip );
