@@ -158,8 +158,6 @@ namespace Easymap.Tests.Maps
                 var command = (Command)Activator.CreateInstance(Program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateAggregatedTable"), (IGeographicStructure)bezirke, doc);
                 object properties = Get(command, "Properties");
                 Set(properties, "TableCaption", "Bezirke Umsatz");
-                // No grid window: Mono's ToolStripDropDownItem lacks HasDropDown, which the grid's toolbar uses.
-                Set(properties, "CreateGridView", false);
                 var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties();
                 sachdaten.SachdatenTableName = table.Name;
                 sachdaten.SachdatenAggKeyColumn = "KEY";
