@@ -41,6 +41,7 @@ namespace BriveVik.OGRWrapper
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern int GDALSetGeoTransform(IntPtr hDS, double[] padfTransform);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr GDALGetProjectionRef(IntPtr hDS);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr GDALGetDescription(IntPtr hObject);
+        [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern int GDALGetAccess(IntPtr hDS);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr GDALVersionInfo(byte[] request);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern IntPtr GDALCreateColorTable(int ePaletteInterpretation);
         [DllImport(Gdal, CallingConvention = CallingConvention.Cdecl)] internal static extern void GDALDestroyColorTable(IntPtr hTable);

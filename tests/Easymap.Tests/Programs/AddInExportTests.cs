@@ -11,7 +11,12 @@ using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.HTMLExport;
+using BriveVik.Easymap.HTMLExport.Designs.ClickMap;
 using BriveVik.Easymap.MSOfficeInterop;
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.SpecialSupports;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Xunit;
 
 namespace Easymap.Tests.Programs
@@ -121,10 +126,24 @@ namespace Easymap.Tests.Programs
             try
             {
                 MapView view = doc.ActivePage;
+                // A GeoJSON map of two squares on the sheet, inserted as the map selection does; its key column is
+                // the one the key-column dialog sets after the insertion.
+                string json = Path.Combine(target, "squares.geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                    @"{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}," +
+                    @"{""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                GeographicLayer areas = view.MapContainer.Zeichenflaeche.FindByType<GeographicLayer>(false).Single(l => l.LogicalLayer is ILogicalAreaLayer);
+                ((IHasSelectableKeyColumn)areas.LogicalLayer).KeyColumnName = "KEY";
+
                 // A design saved with the sheet as the wizard's "save" does: the shipped click map
-                // (HTMLExport/ClickMap.xml), copied under the caption the user enters.
+                // (HTMLExport/ClickMap.xml) with the area layer as its interactive layer (links "[Key].htm"),
+                // copied under the caption the user enters.
                 var design = HTMLExport.GetAvailableDesigns(new HTMLExport()).Single(d => d.Name == "ClickMap");
                 design.ImageHeight = 240;
+                var clickable = (ClickMapLayerDefinition)design.CreateLayerDefinition();
+                clickable.Layer = areas;
+                design.LayerDefinitions.Add(clickable);
                 var saved = (HTMLExportDesign)BriveVik.Common.Xml.LTXmlReaderHelper.CloneSerializableObject(design);
                 saved.Caption = "Vertrieb";
                 var state = new HTMLExportPluginState();
@@ -145,6 +164,21 @@ namespace Easymap.Tests.Programs
                     Assert.Equal(240, image.Height);
                     Assert.InRange(image.Width, 100, 239);
                     Assert.Contains("width=\"" + image.Width + "\"", html);
+
+                    // One clickable area per square, linked by its key, its outline inside the image; the two
+                    // squares lie side by side (A west of B).
+                    var areaTags = System.Text.RegularExpressions.Regex.Matches(html, "<area shape=\"poly\" coords=\"([0-9,-]+)\" href=\"([^\"]*)\"")
+                        .Cast<System.Text.RegularExpressions.Match>().ToList();
+                    Assert.Equal(new[] { "A.htm", "B.htm" }, areaTags.Select(m => m.Groups[2].Value).OrderBy(h => h).ToArray());
+                    int[][] coords = areaTags.OrderBy(m => m.Groups[2].Value)
+                        .Select(m => m.Groups[1].Value.Split(',').Select(int.Parse).ToArray()).ToArray();
+                    foreach (int[] c in coords)
+                    {
+                        Assert.True(c.Length >= 6);
+                        Assert.All(c.Where((v, i) => i % 2 == 0), x => Assert.InRange(x, 0, image.Width));
+                        Assert.All(c.Where((v, i) => i % 2 == 1), y => Assert.InRange(y, 0, image.Height));
+                    }
+                    Assert.True(coords[0].Where((v, i) => i % 2 == 0).Max() <= coords[1].Where((v, i) => i % 2 == 0).Min() + 1);
                 }
             }
             finally

@@ -25,6 +25,20 @@ namespace BriveVik.OGRWrapper
 
         private FeatureType? m_featureType;
 
+        /// <summary>
+        /// Anzahl der Schleifen, die gerade sequentiell (GetNextFeature) auf dieser Ebene lesen.
+        /// </summary>
+        private int m_nSequentialReads;
+
+        /// <summary>
+        /// Zweiter, nur lesender Zugang zur selben Ebene (eigener Datensatz) für Abfragen während
+        /// einer Schleife: GetFeature oder ein zweites Lesen auf der lesenden Ebene setzt bei manchen
+        /// Treibern (GeoJSON) deren Leseposition zurück.
+        /// </summary>
+        private IntPtr m_hLookupDataset;
+        private IntPtr m_hLookupLayer;
+        private bool m_bLookupOpenFailed;
+
         #endregion
 
         #region Construction
@@ -116,6 +130,7 @@ namespace BriveVik.OGRWrapper
                 m_hInverseTransform = IntPtr.Zero;
             }
             ClearFeatureCache();
+            CloseLookupLayer();
             if (!m_nativeState.IsInvalid)
                 m_nativeState.Dispose();
             m_dataset = null;
@@ -143,6 +158,71 @@ namespace BriveVik.OGRWrapper
             {
                 CheckUnmanaged();
                 return (IntPtr)GetOGRLayer();
+            }
+        }
+
+        /// <summary>
+        /// Die Ebene für Abfragen: die eigene, oder, solange eine Schleife auf ihr sequentiell liest,
+        /// dieselbe Ebene über einen zweiten Zugang. Lässt sich die Datei nicht noch einmal öffnen
+        /// (Datensatz im Speicher oder zum Schreiben offen), bleibt es bei der eigenen.
+        /// </summary>
+        private unsafe IntPtr QueryLayerHandle
+        {
+            get
+            {
+                IntPtr hLayer = LayerHandle;
+                if (Volatile.Read(ref m_nSequentialReads) == 0)
+                    return hLayer;
+                if (m_hLookupLayer == IntPtr.Zero && !m_bLookupOpenFailed)
+                    OpenLookupLayer();
+                return m_hLookupLayer != IntPtr.Zero ? m_hLookupLayer : hLayer;
+            }
+        }
+
+        private unsafe void OpenLookupLayer()
+        {
+            m_bLookupOpenFailed = true;
+            IntPtr hDS = (IntPtr)GetState()->pDataset;
+            // Nur lesend geöffnete Datensätze: im Schreibmodus stünden Änderungen noch nicht in der Datei.
+            if (hDS == IntPtr.Zero || NativeMethods.GDALGetAccess(hDS) != 0)
+                return;
+            string filename = NativeMethods.PtrToUtf8(NativeMethods.GDALGetDescription(hDS));
+            if (string.IsNullOrEmpty(filename))
+                return;
+            string driver = NativeMethods.PtrToUtf8(NativeMethods.GDALGetDriverShortName(NativeMethods.GDALGetDatasetDriver(hDS)));
+            IntPtr drivers = string.IsNullOrEmpty(driver) ? IntPtr.Zero : NativeMethods.ToCsl(new[] { driver });
+            IntPtr hLookupDS;
+            try
+            {
+                // GDAL_OF_VECTOR, nur lesend, ohne Fehlermeldung, wenn es nicht geht.
+                hLookupDS = NativeMethods.GDALOpenEx(NativeMethods.Utf8(filename), 0x04, drivers, IntPtr.Zero, IntPtr.Zero);
+            }
+            finally
+            {
+                NativeMethods.CSLDestroy(drivers);
+            }
+            if (hLookupDS == IntPtr.Zero)
+                return;
+            IntPtr hLookupLayer = NativeMethods.GDALDatasetGetLayerByName(hLookupDS, NativeMethods.Utf8(m_layername));
+            if (hLookupLayer == IntPtr.Zero)
+            {
+                NativeMethods.GDALClose(hLookupDS);
+                return;
+            }
+            m_hLookupDataset = hLookupDS;
+            m_hLookupLayer = hLookupLayer;
+            m_bLookupOpenFailed = false;
+        }
+
+        private void CloseLookupLayer()
+        {
+            lock (m_monitorGetFeature)
+            {
+                if (m_hLookupDataset != IntPtr.Zero)
+                    NativeMethods.GDALClose(m_hLookupDataset);
+                m_hLookupDataset = IntPtr.Zero;
+                m_hLookupLayer = IntPtr.Zero;
+                m_bLookupOpenFailed = false;
             }
         }
 
@@ -379,7 +459,7 @@ namespace BriveVik.OGRWrapper
             IntPtr hFeature;
             lock (m_monitorGetFeature)
             {
-                hFeature = NativeMethods.OGR_L_GetFeature(LayerHandle, fid.OgrFidValue);
+                hFeature = NativeMethods.OGR_L_GetFeature(QueryLayerHandle, fid.OgrFidValue);
             }
             if (hFeature == IntPtr.Zero)
                 return null;
@@ -443,14 +523,16 @@ namespace BriveVik.OGRWrapper
         /// Liest die Features der Ebene. Die Filter der Ebene werden gesetzt und danach wieder
         /// aufgehoben. Bei verschachteltem Aufruf oder Treibern ohne wahlfreien Zugriff werden die
         /// Features zuerst gelesen und dann übergeben, damit Abfragen im Callback das Lesen nicht stören.
+        /// Liest schon eine Schleife auf der Ebene, wird über den zweiten Zugang gelesen
+        /// (<see cref="QueryLayerHandle"/>); Abfragen (GetFeature) im Callback gehen ebenfalls dorthin.
         /// </summary>
         private void ForEachFeatureCore(RectangleF? spatialFilter, string attributeFilter, RequiredFeatureInfos requiredFeatureInfos, FeatureOperation callback)
         {
             if (callback == null)
                 throw new ArgumentNullException("callback");
-            IntPtr hLayer = LayerHandle;
             bool nested = m_featureEnumerationReentrancyCnt.Value > 0;
-            bool buffered = nested || NativeMethods.OGR_L_TestCapability(hLayer, NativeMethods.Utf8("RandomRead")) == 0;
+            bool reading = Volatile.Read(ref m_nSequentialReads) > 0;
+            bool buffered = nested || reading || NativeMethods.OGR_L_TestCapability(LayerHandle, NativeMethods.Utf8("RandomRead")) == 0;
             var buffer = buffered ? new List<FeatureInfos>() : null;
 
             m_featureEnumerationReentrancyCnt.Value++;
@@ -458,7 +540,13 @@ namespace BriveVik.OGRWrapper
             m_currentRequiredFeatureInfos = requiredFeatureInfos;
             try
             {
-                lock (m_monitorEnumFeatures)
+                IntPtr hLayer;
+                lock (m_monitorGetFeature)
+                {
+                    hLayer = reading ? QueryLayerHandle : LayerHandle;
+                }
+                bool onQueryLayer = hLayer != LayerHandle;
+                lock (onQueryLayer ? m_monitorGetFeature : m_monitorEnumFeatures)
                 {
                     if (spatialFilter.HasValue)
                     {
@@ -467,6 +555,8 @@ namespace BriveVik.OGRWrapper
                     }
                     if (attributeFilter != null && NativeMethods.OGR_L_SetAttributeFilter(hLayer, NativeMethods.Utf8(attributeFilter)) != 0)
                         throw new OGRException(Module1.GetLastErrorText(), true);
+                    if (!buffered)
+                        Interlocked.Increment(ref m_nSequentialReads);
                     try
                     {
                         NativeMethods.OGR_L_ResetReading(hLayer);
@@ -490,6 +580,8 @@ namespace BriveVik.OGRWrapper
                         if (attributeFilter != null)
                             NativeMethods.OGR_L_SetAttributeFilter(hLayer, null);
                         NativeMethods.OGR_L_ResetReading(hLayer);
+                        if (!buffered)
+                            Interlocked.Decrement(ref m_nSequentialReads);
                     }
                 }
 
