@@ -23,12 +23,14 @@ namespace BriveVik.Drawing.Winforms
         public static IGraphics GetGraphics()
         {
             var factory = WinformsFactory.Default;
-            return factory.CreateGraphicsFromHwnd(BriveVik.WinApi.Win32.User32.GetDesktopWindow());
+            // Window handle zero gives the graphics of the whole screen, as the desktop window's
+            // handle does; GetDesktopWindow (user32) does not exist under Mono.
+            return factory.CreateGraphicsFromHwnd(IntPtr.Zero);
         }
 
         public static Graphics GetWFGraphics()
         {
-            return Graphics.FromHwnd(BriveVik.WinApi.Win32.User32.GetDesktopWindow());
+            return Graphics.FromHwnd(IntPtr.Zero);
         }
 
         public static IWin32Window CurrentWindow

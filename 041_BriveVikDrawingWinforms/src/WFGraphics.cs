@@ -128,7 +128,60 @@ public IRegion Clip { get { return new WFRegion(GdiplusGraphics.Clip); }
   }
 
   
-public RectangleF ClipBounds { get { return Extensions.FromGDI(GdiplusGraphics.ClipBounds); } }
+public RectangleF ClipBounds { get { return Extensions.FromGDI(WorldClipBounds(false)); } }
+
+  /// <summary>
+  /// libgdiplus (Mono) keeps the clip in world units wrongly under a mirroring transform (a map
+  /// with north up): the clip bounds come back shifted or with a negative height, and IsVisible
+  /// answers false for what is drawn, so geographic areas and layers were skipped. GDI+ holds
+  /// the clip in page units: it is read there (without the world transform) and taken back
+  /// through the inverse transform, which gives what GDI+ returns.
+  /// </summary>
+  private System.Drawing.RectangleF WorldClipBounds(bool visible)
+  {
+    var g = GdiplusGraphics;
+    using (var m = g.Transform)
+    {
+      if (m.IsIdentity)
+        return visible ? g.VisibleClipBounds : g.ClipBounds;
+      System.Drawing.RectangleF r;
+      g.ResetTransform();
+      try
+      {
+        r = visible ? g.VisibleClipBounds : g.ClipBounds;
+      }
+      finally
+      {
+        g.Transform = m;
+      }
+      m.Invert();
+      var p = new[] { new System.Drawing.PointF(r.Left, r.Top), new System.Drawing.PointF(r.Right, r.Top), new System.Drawing.PointF(r.Left, r.Bottom), new System.Drawing.PointF(r.Right, r.Bottom) };
+      m.TransformPoints(p);
+      float x0 = Math.Min(Math.Min(p[0].X, p[1].X), Math.Min(p[2].X, p[3].X));
+      float y0 = Math.Min(Math.Min(p[0].Y, p[1].Y), Math.Min(p[2].Y, p[3].Y));
+      float x1 = Math.Max(Math.Max(p[0].X, p[1].X), Math.Max(p[2].X, p[3].X));
+      float y1 = Math.Max(Math.Max(p[0].Y, p[1].Y), Math.Max(p[2].Y, p[3].Y));
+      return System.Drawing.RectangleF.FromLTRB(x0, y0, x1, y1);
+    }
+  }
+
+  /// <summary>Visibility under a world transform is tested against the clip bounds read as above.</summary>
+  private bool IsVisibleInWorld(float x, float y, float width, float height)
+  {
+    System.Drawing.RectangleF c = WorldClipBounds(true);
+    if (width == 0 && height == 0)
+      return c.Contains(x, y);
+    return c.IntersectsWith(new System.Drawing.RectangleF(x, y, width, height));
+  }
+
+  private bool HasWorldTransform
+  {
+    get
+    {
+      using (var m = GdiplusGraphics.Transform)
+        return !m.IsIdentity;
+    }
+  }
 
   
 public CompositingMode CompositingMode { get { return (CompositingMode) GdiplusGraphics.CompositingMode; }
@@ -234,7 +287,7 @@ public Matrix Transform {
   }
 
   
-public RectangleF VisibleClipBounds { get { return Extensions.FromGDI(GdiplusGraphics.VisibleClipBounds); } }
+public RectangleF VisibleClipBounds { get { return Extensions.FromGDI(WorldClipBounds(true)); } }
 
   #region IGraphics Member
   
@@ -1056,27 +1109,27 @@ public void IntersectClip(Rectangle rect) {
   }
   
 public bool IsVisible(Rectangle rect) {
-    return GdiplusGraphics.IsVisible(Extensions.ToGDI(rect));
+    return HasWorldTransform ? IsVisibleInWorld(rect.X, rect.Y, rect.Width, rect.Height) : GdiplusGraphics.IsVisible(Extensions.ToGDI(rect));
   }
   
 public bool IsVisible(PointF point) {
-    return GdiplusGraphics.IsVisible(Extensions.ToGDI(point));
+    return HasWorldTransform ? IsVisibleInWorld(point.X, point.Y, 0, 0) : GdiplusGraphics.IsVisible(Extensions.ToGDI(point));
   }
   
 public bool IsVisible(float x, float y) {
-    return GdiplusGraphics.IsVisible(x, y);
+    return HasWorldTransform ? IsVisibleInWorld(x, y, 0, 0) : GdiplusGraphics.IsVisible(x, y);
   }
   
 public bool IsVisible(int x, int y) {
-    return GdiplusGraphics.IsVisible(x, y);
+    return HasWorldTransform ? IsVisibleInWorld(x, y, 0, 0) : GdiplusGraphics.IsVisible(x, y);
   }
   
 public bool IsVisible(float x, float y, float width, float height) {
-    return GdiplusGraphics.IsVisible(x, y, width, height);
+    return HasWorldTransform ? IsVisibleInWorld(x, y, width, height) : GdiplusGraphics.IsVisible(x, y, width, height);
   }
   
 public bool IsVisible(int x, int y, int width, int height) {
-    return GdiplusGraphics.IsVisible(x, y, width, height);
+    return HasWorldTransform ? IsVisibleInWorld(x, y, width, height) : GdiplusGraphics.IsVisible(x, y, width, height);
   }
   
 public IRegion[] MeasureCharacterRanges(string text, Font font, RectangleF layoutRect, StringFormat stringFormat) {

@@ -124,9 +124,10 @@ namespace BriveVik.Drawing.Winforms
         /// <returns>Graphics-Objekt.</returns>
         public IGraphics CreateGraphics()
         {
-            // The graphics is bound to the desktop window handle, so measurements through it use
-            // the screen resolution.
-            return WFGraphics.FromHwnd(User32.GetDesktopWindow());
+            // The graphics is bound to the screen (window handle zero, as the desktop window's;
+            // GetDesktopWindow does not exist under Mono), so measurements through it use the
+            // screen resolution.
+            return WFGraphics.FromHwnd(System.IntPtr.Zero);
         }
 
         /// <summary>
@@ -558,14 +559,19 @@ namespace BriveVik.Drawing.Winforms
             // The font is converted to its GDI+ form first; the handle is then read from that
             // object, not from the toolkit font.
             var ff = f.ToGDI(true);
-            // The native handle sits in a non-public field of System.Drawing.Font. Both spellings
-            // of the field name are tried, so a runtime that uses either one works; if neither
-            // exists the method throws.
+            // The native handle sits in a non-public field of System.Drawing.Font. The field names
+            // of the known runtimes are tried in turn; if none exists the method throws.
             var info = typeof(GFont)
                 .GetField("nativeFont", BindingFlags.Instance | BindingFlags.NonPublic);
             if (info == null)
             {
                 info = typeof(GFont).GetField("NativeFont", BindingFlags.Instance | BindingFlags.NonPublic);
+            }
+
+            if (info == null)
+            {
+                // Mono's System.Drawing (libgdiplus) names the field fontObject.
+                info = typeof(GFont).GetField("fontObject", BindingFlags.Instance | BindingFlags.NonPublic);
             }
 
             if (info == null)
@@ -601,6 +607,12 @@ namespace BriveVik.Drawing.Winforms
                     _nativeGraphicsField = typeof(GGraphics).GetField(
                         "<NativeGraphics>k__BackingField",
                         BindingFlags.Instance | BindingFlags.NonPublic);
+                }
+
+                if (_nativeGraphicsField == null)
+                {
+                    // Mono's System.Drawing (libgdiplus) names the field nativeObject.
+                    _nativeGraphicsField = typeof(GGraphics).GetField("nativeObject", BindingFlags.Instance | BindingFlags.NonPublic);
                 }
 
                 return _nativeGraphicsField;

@@ -702,7 +702,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 m_logicalLayer.UseZoomdependentDetails = details;
             try
             {
-                m_logicalLayer.Draw(new DrawArgs(e.Graphics, this.GetStylingContext()));
+                // The layers ask these arguments whether to go on (partial paint) and keep where
+                // they broke off.
+                var drawArgs = new InterruptableDrawArgs(e, this.GetStylingContext(), this.PerformPaintPartial, this.GetBrokenPaintData(e, true));
+                m_logicalLayer.Draw(drawArgs);
+                if (drawArgs.Interrupted)
+                    this.SetBrokenPaintData(e, drawArgs.GetBrokenPaintData());
             }
             finally
             {

@@ -61,6 +61,9 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				m_zeichenflaeche = value;
 				if (value != null && !Root.Childs.Contains(value))
 					Root.AddChild(value);
+				// The view shows the whole new page.
+				if (value != null)
+					Root.ResetView();
 
 				OnZeichenflaecheChanged(old, value);
 				AfterZeichenflaecheChanged?.Invoke(this, args);
@@ -68,7 +71,8 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		}
 
 		/// <summary>
-		/// The new page becomes selection and zoom target.
+		/// The new page becomes the selection target; the root stays the zoom target (zooming the
+		/// page moves the root's viewport).
 		/// </summary>
 		/// <summary>
 		/// Whether a missing page may be reported to the user; hosts of temporary copies turn
@@ -85,7 +89,6 @@ namespace BriveVik.WindowlessComponents.Special.Special
 			if (zfNew != null)
 			{
 				SelectionTarget = zfNew;
-				ZoomTarget = zfNew;
 				// The page is the metric container shown (its paper measure); metric helpers and
 				// exports cast Control.MeasurementTarget to the component.
 				MeasurementTarget = zfNew;

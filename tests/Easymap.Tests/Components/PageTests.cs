@@ -1,11 +1,16 @@
 using System;
+using System.IO;
+using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Winforms;
+using BriveVik.Easymap.Controls;
+using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Special;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Xunit;
 
 namespace Easymap.Tests.Components
@@ -56,6 +61,51 @@ namespace Easymap.Tests.Components
                     for (int y = (int)t0.Y; y < (int)t0.Y + 20 && !textDrawn; y++)
                         { Color c = bitmap.GetPixel(x, y); textDrawn = c.R + c.G + c.B < 300; }
                 Assert.True(textDrawn);
+            }
+        }
+
+        [Fact]
+        public void APageWithAMapIsPaintedInTheColoursOfItsLayer()
+        {
+            // Two areas side by side (KEY 1 west, KEY 2 east), coloured by an SLD as the layer command
+            // "Darstellungsvorlage laden" does.
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-pagemap.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,50],[8,50],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":2},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
+            const string rule = @"<Rule><ogc:Filter><ogc:PropertyIsEqualTo><ogc:PropertyName>KEY</ogc:PropertyName><ogc:Literal>{0}</ogc:Literal></ogc:PropertyIsEqualTo></ogc:Filter><PolygonSymbolizer><Fill><CssParameter name=""fill"">{1}</CssParameter></Fill></PolygonSymbolizer></Rule>";
+            string sld = @"<StyledLayerDescriptor version=""1.0.0"" xmlns=""http://www.opengis.net/sld"" xmlns:ogc=""http://www.opengis.net/ogc""><NamedLayer><Name>areas</Name><UserStyle><FeatureTypeStyle>"
+                + string.Format(rule, 1, "#FF0000") + string.Format(rule, 2, "#0000FF") + "</FeatureTypeStyle></UserStyle></NamedLayer></StyledLayerDescriptor>";
+
+            // A map view (the page of a document window) in a window, as the add-in's sheet holds it.
+            using (var form = new System.Windows.Forms.Form { Width = 600, Height = 700 })
+            using (var view = new MapView { Dock = System.Windows.Forms.DockStyle.Fill })
+            {
+                form.Controls.Add(view);
+                form.Show();
+                System.Windows.Forms.Application.DoEvents();
+                var host = view.MapContainer;
+                // The view's layout gives the page the room of the view (beside its scroll bars).
+                Assert.True(host.Width > view.Width - 40 && host.Height > view.Height - 80);
+                // "Insert map": the layer factory puts a map area with the file's layers onto the page.
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + path).CreateAndInsert(host.Zeichenflaeche));
+                var area = host.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                var layer = area.Childs.OfType<GeographicLayer>().Select(l => l.LogicalLayer).OfType<PolygonLayer>().Single();
+                layer.SetSldStyleDefinition(sld);
+                view.ZoomAll();
+
+                // Painted the way the add-in sheet draws its page (Sheet.Draw), at the size of the view.
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                    host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new Rectangle(0, 0, host.Width, host.Height)));
+
+                // Pixels of a point in each area (lon 8.5 and 9.5, lat 49); the map area shows the layer in
+                // web mercator metres.
+                Func<double, double, PointF> pixel = (lon, lat) => area.CompositeTransform.TransformPoint(new PointF(
+                    (float)(lon * 20037508.34 / 180), (float)(Math.Log(Math.Tan((90 + lat) * Math.PI / 360)) * 6378137)));
+                PointF west = pixel(8.5, 49), east = pixel(9.5, 49);
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel((int)west.X, (int)west.Y).ToArgb());
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel((int)east.X, (int)east.Y).ToArgb());
             }
         }
     }

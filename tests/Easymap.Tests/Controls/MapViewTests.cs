@@ -84,9 +84,9 @@ namespace Easymap.Tests.Controls
                 Assert.Equal("2", view.MapContainer.SelectedObjects.OfType<MapObjectWrapper>().Single().ElementKey.ToString());
 
                 // "Zoom to selection": the eastern area fills the view, so the pixel that showed the western one now shows it.
-                float before = view.MapContainer.Zeichenflaeche.Viewport.Width;
+                float before = view.MapContainer.ZoomTarget.Viewport.Width;
                 view.ZoomSelection();
-                Assert.True(view.MapContainer.Zeichenflaeche.Viewport.Width < before * 0.8f);
+                Assert.True(view.MapContainer.ZoomTarget.Viewport.Width < before * 0.8f);
                 Assert.Equal("2", keyAt(west)?.ToString());
 
                 // "Whole view" again: the western area is back under its pixel.

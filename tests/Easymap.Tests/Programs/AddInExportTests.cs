@@ -179,6 +179,12 @@ namespace Easymap.Tests.Programs
                         Assert.All(c.Where((v, i) => i % 2 == 1), y => Assert.InRange(y, 0, image.Height));
                     }
                     Assert.True(coords[0].Where((v, i) => i % 2 == 0).Max() <= coords[1].Where((v, i) => i % 2 == 0).Min() + 1);
+                    // The image shows the map: the middle of area A is painted, not left white.
+                    using (var bmp = new System.Drawing.Bitmap(image))
+                    {
+                        int cx = (int)coords[0].Where((v, i) => i % 2 == 0).Average(), cy = (int)coords[0].Where((v, i) => i % 2 == 1).Average();
+                        Assert.NotEqual(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(cx, cy).ToArgb());
+                    }
                 }
             }
             finally
