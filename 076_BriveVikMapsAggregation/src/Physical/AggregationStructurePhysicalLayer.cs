@@ -18,7 +18,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// <summary>
         /// Formatkennung gespeicherter Gebietsorganisationen.
         /// </summary>
-        public const string FormatId = "EMAggregationStructure";
+        public const string FormatId = "REFX2";
 
         /// <summary>
         /// Geometrieart der Distrikte einer Struktur.

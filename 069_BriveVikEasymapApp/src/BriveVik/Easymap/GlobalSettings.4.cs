@@ -127,6 +127,8 @@ namespace BriveVik.Easymap
             TryInit(InitDefaultElementAnchor);
             TryInit(FixGeocoderProvider);
             TryInit(ApplyVisualStyle);
+            // The stored unit system (EMDisplayUnitSet) decides the units the size converters show.
+            TryInit(() => AppDisplaySizeSettings.Current = EMDisplayUnitSet == EMDisplayUnitSets.AngloAmerican ? AppDisplaySizeSettings.AngloAmerican : AppDisplaySizeSettings.Metric);
         }
 
         private static void TryInit(Action init)
@@ -435,6 +437,27 @@ namespace BriveVik.Easymap
         protected virtual bool ShouldSerializeUseUndo() => Registry.Default.IsValueUserSet(SettingsPath, "UseUndo");
 
         protected virtual void ResetUseUndo() => Registry.Default.ResetValue(SettingsPath, "UseUndo");
+
+        /// <summary>
+        /// Interval of the automatic backup copies; the value is the minutes the autosave manager
+        /// reads (No: off).
+        /// </summary>
+        [GlobalSettingsTab(GlobalSettingsTabs.TabAllgemein)]
+        [CategoryRes("Cat_LoadSave", 8)]
+        [LTPropertyRes("Autosave", Order = 4)]
+        public AutosaveEnum Autosave
+        {
+            get => (AutosaveEnum)App.Autosave.AutosaveManager.AutosaveIntervalSwitch.Value;
+            set
+            {
+                App.Autosave.AutosaveManager.AutosaveIntervalSwitch.Value = (int)value;
+                App.Autosave.AutosaveManager.AutosaveIntervalSwitch.Save();
+            }
+        }
+
+        private bool ShouldSerializeAutosave() => App.Autosave.AutosaveManager.AutosaveIntervalSwitch.IsValueUserSet;
+
+        private void ResetAutosave() => App.Autosave.AutosaveManager.AutosaveIntervalSwitch.Reset();
 
         /// <summary>
         /// Folder the open-file dialog starts in.
