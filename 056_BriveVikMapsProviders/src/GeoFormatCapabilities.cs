@@ -51,8 +51,8 @@ namespace BriveVik.Maps.Providers
         CanBrowse = 0x200,
         HasBrowseContext = CanBrowse,
 
-        /// <summary>Files of this format are found by browsing the map folders.</summary>
-        FileBasedBrowsable = 0x400,
+        /// <summary>Files of this format are found by browsing the map folders (so the format is file based).</summary>
+        FileBasedBrowsable = FileBased | 0x400,
         BrowseFiles = FileBasedBrowsable,
 
         /// <summary>The format is never browsed.</summary>
@@ -70,8 +70,11 @@ namespace BriveVik.Maps.Providers
         /// <summary>Vector data.</summary>
         Vector = 0x8000,
 
-        /// <summary>The format is usable in operation (not only for import).</summary>
-        Operational = 0x10000,
+        /// <summary>
+        /// The format is usable in operation (not only for import); the file formats that name it in
+        /// place of the default <see cref="FileBasedBrowsable"/> (GeoJSON, KML) stay browsable files.
+        /// </summary>
+        Operational = FileBasedBrowsable | 0x10000,
 
         /// <summary>Opened at run time (connection files).</summary>
         OpenRun = 0x20000,

@@ -8,6 +8,7 @@ using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Graphics.Transformation;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.TypeConverter;
+using BriveVik.Common.Xml;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Geometry;
@@ -711,6 +712,28 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         public virtual IImage GetIcon(IconProviderArgs args)
         {
             return IconHelper.GeticonFromXamlDef(typeof(GeographicArea).FullName, GetStaticXamlIconDef(), args.Size, args.BackColor);
+        }
+
+        #endregion
+
+        #region IXmlSerializable Members
+
+        /// <summary>
+        /// The coordinate system is read before the child elements, so the layers are read into a map
+        /// that already has it.
+        /// </summary>
+        public override void ReadXml(System.Xml.XmlReader reader)
+        {
+            LTXmlReaderHelper helper = new LTXmlReaderHelper(reader);
+            this.ProjectionSettings = helper.ReadSpatialReference("ProjectionSettings");
+            helper.ReadElements(new XmlReaderDelegate(base.ReadXml));
+        }
+
+        public override void WriteXml(System.Xml.XmlWriter writer)
+        {
+            LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
+            helper.WriteSpatialReference("ProjectionSettings", this.ProjectionSettings);
+            helper.WriteBaseClass(new XmlWriterDelegate(base.WriteXml));
         }
 
         #endregion
