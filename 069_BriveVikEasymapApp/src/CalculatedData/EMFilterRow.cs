@@ -311,6 +311,20 @@ namespace BriveVik.Easymap.App.CalculatedData
 		}
 
 		/// <summary>
+		/// The expressions of the document's tables are compiled for this row type (the lambda's
+		/// parameter is the context's type), so their delegates take an EMFilterRow.
+		/// </summary>
+		protected override T ExecuteExpressionDelegate<T>(Delegate lambdaExpressionDelegate)
+		{
+			return ((Func<EMFilterRow, T>)lambdaExpressionDelegate)(this);
+		}
+
+		protected override bool ExecuteFilterDelegate(Delegate lambdaExpressionDelegate)
+		{
+			return ((Func<EMFilterRow, bool>)lambdaExpressionDelegate)(this);
+		}
+
+		/// <summary>
 		/// A tag that names no column of the row's table may name a table of the document (the
 		/// [Table] argument of the Lookup functions, written with the table's caption); it is read
 		/// through GetTable. Everything else is resolved as a column.

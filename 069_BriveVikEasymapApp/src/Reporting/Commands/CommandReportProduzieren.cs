@@ -138,7 +138,7 @@ namespace BriveVik.Easymap.App.Reporting.Commands
 			// Height 0: the page size in cm at 150 dpi.
 			EMDocumentFunctionsHelper.Export(this.Document, filename, format, reportWc, 0, 150);
 
-			if (ExportReportDataFunc != null && reportWc.Report is IMapBasedReportWithData dataReport && dataReport.DataSource != null)
+			if (ExportReportDataFunc != null && HasData(reportWc.Report))
 			{
 				ExportReportDataFunc(this.Document, new ExportReportDataSettings
 				{
@@ -146,6 +146,19 @@ namespace BriveVik.Easymap.App.Reporting.Commands
 					OutputDirectory = Path.GetDirectoryName(filename),
 				});
 			}
+		}
+
+		/// <summary>
+		/// A map based report with a data source, or a report whose controller exports tables
+		/// (filter or column report).
+		/// </summary>
+		private static bool HasData(IReport report)
+		{
+			if (report is IMapBasedReportWithData dataReport)
+			{
+				return dataReport.DataSource != null;
+			}
+			return report.ExportsTable();
 		}
 
 		private static string FileNameFor(EMReportWindowlessComponent reportWc)

@@ -1,0 +1,139 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriveVik.Data.Common;
+using BriveVik.Data.Providers.TextDataProvider;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Reporting;
+using BriveVik.Easymap.App.Reporting.Factories;
+using BriveVik.Easymap.App.Reporting.IterationController;
+using BriveVik.Easymap.App.Reporting.WindowlessComponents;
+using BriveVik.Easymap.Controls;
+using BriveVik.Easymap.MSOfficeInterop.DataExport;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.FilterValueCollections;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    public class ReportTests
+    {
+        /// <summary>
+        /// The licence check stays in force: the document is made by the step the application runs
+        /// once the check has passed (EMApplication.CreateInNewForm, as in AddInExportTests).
+        /// </summary>
+        private static EMDocument NewDocument()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var args = new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Create(), new object[] { args, false, true });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        private static void Close(EMDocument doc)
+        {
+            EMApplication.Current.CloseDocument(doc, false);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
+        [Fact]
+        public void FilterReportExportsOnePagePerFilterValueWithItsRows()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string source = Path.Combine(folder, "Filialen.csv");
+            File.WriteAllText(source, "Name;Region;Umsatz\nA;Nord;10\nB;Sued;20\nC;Nord;5\nD;West;7\nE;Sued;1\n");
+            EMDocument doc = NewDocument();
+            try
+            {
+                var provider = new TextDataProvider
+                {
+                    SeperatorChar = ';',
+                    CultureInfo = CultureInfo.InvariantCulture,
+                    AutoDetectColumnHeaders = true,
+                    AutoDetectDataTypes = true
+                };
+                provider.Filename = source;
+                var table = new EMDataSource(doc.DataManager, provider) { Caption = "Filialen" };
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+
+                // A report on the sheet as the report element's insertion makes it: the report
+                // (EMReportComponentFactory), its frame on the sheet, the sheet as the report's master; a
+                // filter report over a list of filters with their page captions (the wizard's list mode).
+                MapView view = doc.ActivePage;
+                Paper sheet = view.MapContainer.Zeichenflaeche;
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+
+                string[] regions = { "Nord", "Sued", "West" };
+                var filters = new ListValueCollection();
+                for (int i = 0; i < regions.Length; i++)
+                {
+                    filters.FilterExpressions.Add("[Region]=\"" + regions[i] + "\"");
+                    filters.SetDescription(table.ToDataSource(), i, "Region " + regions[i]);
+                }
+                report.IterationController = new EMDataFilterIterationController { DataSource = table, FilterValueCollection = filters };
+                reports.InsertBindings(report);
+
+                // "Report produzieren": the report frame exported as graphics, one file per page named
+                // after the page's caption.
+                string output = Path.Combine(folder, "Vertrieb.png");
+                doc.Export(output, frame, 0, 96);
+                string[] written = Directory.GetFiles(folder, "*.png").Select(Path.GetFileName).OrderBy(n => n).ToArray();
+                Assert.Equal(regions.Select(r => "Vertrieb - Region " + r + ".png").OrderBy(n => n).ToArray(), written);
+                foreach (string file in written)
+                {
+                    using (var image = System.Drawing.Image.FromFile(Path.Combine(folder, file)))
+                        Assert.True(image.Width > 0 && image.Height > 0);
+                }
+
+                // The report's data (the data export in report mode): the table of each page, named after the
+                // page, with the rows of its region only.
+                string data = Path.Combine(folder, "daten");
+                Directory.CreateDirectory(data);
+                var export = new CommandExportData
+                {
+                    Document = doc,
+                    Settings = new DataExportSettings
+                    {
+                        Report = report,
+                        Filename = Path.Combine(data, "Vertrieb.csv"),
+                        Provider = new EMTextDataExport(doc) { Folder = data, Filename = "Vertrieb.csv" }
+                    }
+                };
+                export.ExecuteAsync().AssertCompleted();
+                for (int i = 0; i < regions.Length; i++)
+                {
+                    string[] lines = File.ReadAllLines(Path.Combine(data, "Vertrieb - Region " + regions[i] + ".csv"));
+                    Assert.Equal(new[] { 2, 2, 1 }[i], lines.Length - 1);
+                    Assert.All(lines.Skip(1), line => Assert.Contains(regions[i], line));
+                }
+
+                // After the report the whole table is back.
+                Assert.Equal(5, table.ToDataSource().Count);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
