@@ -7,10 +7,14 @@ namespace System {
 		/// Gets the oriented printable area. Portrait: Orientation ignored, printable area is returned.
 		/// </summary>
 		public static RectangleF GetOrientedPrintableArea (this PageSettings ps) {
+			RectangleF printableArea = ps.PrintableArea;
+			// Mono reports no printable area (and no hard margins): there the whole paper is printable.
+			if (printableArea.IsEmpty)
+				printableArea = new RectangleF(0, 0, ps.PaperSize.Width, ps.PaperSize.Height);
 			// In landscape, X/Y and width/height are swapped so the area matches the rotated page.
 			return ps.Landscape
-				? new RectangleF(ps.PrintableArea.Top, ps.PrintableArea.Left, ps.PrintableArea.Height, ps.PrintableArea.Width)
-				: ps.PrintableArea;
+				? new RectangleF(printableArea.Top, printableArea.Left, printableArea.Height, printableArea.Width)
+				: printableArea;
 		}
 	}
 }

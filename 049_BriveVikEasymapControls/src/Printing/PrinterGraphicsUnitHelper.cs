@@ -38,11 +38,39 @@ namespace BriveVik.Easymap.Controls.Printing
 
             float horPixels = points[1].X - points[0].X;
             float vertPixels = points[2].Y - points[0].Y;
+            // libgdiplus (Mono) converts only between world and page space and leaves the points
+            // as they were; the span then follows from the size of the unit and the resolution.
+            if (horPixels == 100 && vertPixels == 100)
+            {
+                float unitsPerInch = GetUnitsPerInch(g.PageUnit);
+                horPixels = 100 * unitsPerInch / (g.DpiX * g.PageScale);
+                vertPixels = 100 * unitsPerInch / (g.DpiY * g.PageScale);
+            }
             // Dividing the measured span by 100, for example 300 pixels over 100 units, gives a
             // factor of 3.
             float horFactor = horPixels / 100;
             float vertFactor = vertPixels / 100;
             return new SizeF(horFactor, vertFactor);
+        }
+
+        /// <summary>
+        /// Page units per inch on a printer (Display is a hundredth of an inch there).
+        /// </summary>
+        private static float GetUnitsPerInch(GraphicsUnit unit)
+        {
+            switch (unit)
+            {
+                case GraphicsUnit.Inch:
+                    return 1;
+                case GraphicsUnit.Point:
+                    return 72;
+                case GraphicsUnit.Document:
+                    return 300;
+                case GraphicsUnit.Millimeter:
+                    return 25.4f;
+                default:
+                    return 100;
+            }
         }
 
         ///<summary>

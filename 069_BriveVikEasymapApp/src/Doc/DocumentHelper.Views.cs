@@ -93,6 +93,8 @@ namespace BriveVik.Easymap.App.Doc
             {
                 component.Caption = caption;
             }
+            // A new view gets a name of its own: designer code names every instance of a view alike.
+            component.Name = Guid.NewGuid().ToString();
             doc.NodeManager.Items.Add(component);
 
             controlUI.Document = doc;

@@ -1,0 +1,118 @@
+using System;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Reflection;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    public class ScriptAndPrintTests
+    {
+        /// <summary>
+        /// The licence check stays in force (EMApplication.CreateDoc throws without a licence under the
+        /// test host); the document is made by the step the application runs once the check has
+        /// passed: a new main window with a new document (EMApplication.CreateInNewForm).
+        /// </summary>
+        private static EMDocument NewDocument()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var args = new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Create(), new object[] { args, false, true });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        private static void Close(EMDocument doc)
+        {
+            EMApplication.Current.CloseDocument(doc, false);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
+        /// <summary>The document's IronPython host (its constructor is internal to the application).</summary>
+        private static EMScriptingHost NewScriptingHost(EMDocument doc)
+        {
+            ConstructorInfo ctor = typeof(EMScriptingHost).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(EMDocument) }, null);
+            return (EMScriptingHost)ctor.Invoke(new object[] { doc });
+        }
+
+        [Fact]
+        public void PythonScriptWritesADocumentVariableFromTheSheetItRunsOn()
+        {
+            EMDocument doc = NewDocument();
+            // The add-in facade answers the host's QueryScriptingObject with the add-in wrappers
+            // ("Document", "Application", "Me"), as it does for every add-in the program loads.
+            Assert.NotNull(Easymap.AddIn.Application.Current);
+            EMScriptingHost host = NewScriptingHost(doc);
+            try
+            {
+                MapView page = doc.FindTypedObject(typeof(MapView), false).Cast<MapView>().First();
+                int sheets = doc.FindTypedObject(typeof(MapView), false).Count();
+                string script =
+                    "n = 0\n" +
+                    "for s in Document.Sheets:\n" +
+                    "    n = n + 1\n" +
+                    "Document.DocumentVariables['Bericht'] = Me.Caption + ':' + str(n * 7)\n";
+                host.Execute(script, page);
+                Assert.Equal(page.Caption + ":" + (sheets * 7), doc.DocumentProperties.GetVariable("Bericht"));
+
+                // The scope of a context keeps the script's variables; an expression returns its value.
+                object result = host.Execute("n * 3 + len(Document.DocumentVariables['Bericht'])", page);
+                Assert.Equal(sheets * 3 + (page.Caption + ":" + (sheets * 7)).Length, Convert.ToInt32(result));
+            }
+            finally
+            {
+                host.Dispose();
+                Close(doc);
+            }
+        }
+
+        [Fact]
+        public void PrintCommandPrintsEverySheetToAFile()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            EMDocument doc = NewDocument();
+            try
+            {
+                doc.CreateMapView();
+                int sheets = doc.FindTypedObject(typeof(MapView), false).Count();
+                Assert.Equal(2, sheets);
+                // The main window's print document, as the print dialog leaves it with "print to file".
+                var printDocument = (PrintDocument)doc.Form.GetType().GetProperty("PrintDocument", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                printDocument.PrinterSettings.PrintToFile = true;
+                printDocument.PrinterSettings.PrintFileName = target;
+                PaperSize paper = printDocument.PrinterSettings.DefaultPageSettings.PaperSize;
+
+                EMApplication.Current.CommandLineHandlers["print"].Invoke(null, new EMCommandLineHandlerArgs("print", new string[0]));
+
+                // One PostScript page per sheet, each painted over the whole paper (points, 1/72 inch;
+                // the paper size is in 1/100 inch).
+                string ps = File.ReadAllText(target);
+                MatchCollection pages = Regex.Matches(ps, @"^%%PageBoundingBox: (-?\d+) (-?\d+) (-?\d+) (-?\d+)", RegexOptions.Multiline);
+                Assert.Equal(sheets, pages.Count);
+                foreach (Match page in pages)
+                {
+                    int width = int.Parse(page.Groups[3].Value) - int.Parse(page.Groups[1].Value);
+                    int height = int.Parse(page.Groups[4].Value) - int.Parse(page.Groups[2].Value);
+                    Assert.InRange(width, paper.Width * 72 / 100 - 3, paper.Width * 72 / 100 + 3);
+                    Assert.InRange(height, paper.Height * 72 / 100 - 3, paper.Height * 72 / 100 + 3);
+                }
+            }
+            finally
+            {
+                Close(doc);
+                File.Delete(target);
+            }
+        }
+    }
+}
