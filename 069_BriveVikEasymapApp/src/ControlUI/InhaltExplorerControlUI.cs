@@ -2,6 +2,7 @@ using System;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using BriveVik.Easymap.App.ControlUI.CommonCommands.Inhaltsansicht;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.TreeNodeExplorer;
@@ -20,6 +21,10 @@ namespace BriveVik.Easymap.App.ControlUI
 	public class InhaltExplorerControlUI : DockingControlUI
 	{
 		private NodeExplorer m_Explorer;
+		private CommandSortAsc cmdSortAsc;
+		private CommandSortDesc cmdSortDesc;
+		private CommandSwitchVisibilityCheckSequence cmdVisibilityCheckSequence;
+		private CommandPastePaper cmdPastePaper;
 
 		public InhaltExplorerControlUI()
 			: base()
@@ -83,6 +88,30 @@ namespace BriveVik.Easymap.App.ControlUI
 			m_Explorer = o as NodeExplorer;
 			if (m_Explorer != null)
 				m_Explorer.ScaleChanged += Explorer_ScaleChanged;
+			if (UseExtraCommands)
+				AddExtraCommands();
+		}
+
+		/// <summary>
+		/// Adds the content view commands (sort pages, visibility check sequence, paste page, copy
+		/// tree) to the explorer's tool bar and context menu, once.
+		/// </summary>
+		private void AddExtraCommands()
+		{
+			if (m_Explorer == null || cmdSortAsc != null)
+				return;
+			cmdSortAsc = new CommandSortAsc(null) { Document = Document };
+			cmdSortDesc = new CommandSortDesc(null) { Document = Document };
+			cmdVisibilityCheckSequence = new CommandSwitchVisibilityCheckSequence(null) { Document = Document };
+			cmdPastePaper = new CommandPastePaper(null) { Document = Document };
+
+			m_Explorer.BeginAddExternalCommand();
+			m_Explorer.AddExternalCommand(cmdSortAsc, -1, -1, true);
+			m_Explorer.AddExternalCommand(cmdSortDesc, -1, -1, false);
+			m_Explorer.AddExternalCommand(cmdVisibilityCheckSequence, -1, -1, true);
+			m_Explorer.AddExternalCommand(cmdPastePaper, null, -1, true);
+			m_Explorer.AddExternalCommand(new CommandCopyGridTreeAsBitmap(null), null, -1, false);
+			m_Explorer.EndAddExternalCommand();
 		}
 
 		/// <summary>
@@ -139,6 +168,13 @@ namespace BriveVik.Easymap.App.ControlUI
 			{
 				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
 				m_Explorer = null;
+			}
+			if (disposing && cmdSortAsc != null)
+			{
+				cmdSortAsc.Document = null;
+				cmdSortDesc.Document = null;
+				cmdVisibilityCheckSequence.Document = null;
+				cmdPastePaper.Document = null;
 			}
 			base.Dispose(disposing);
 		}
