@@ -74,8 +74,7 @@ namespace BriveVik.Common.Controls.Boxes
 		}
 
 		/// <summary>Format the item text is drawn with; tab stops split it into columns.</summary>
-		[DefaultValue(null)]
-		public StringFormat StringFormat { get; set; }
+		public StringFormat StringFormat { get; set; } = new StringFormat(StringFormatFlags.NoWrap);
 
 		/// <summary>X positions (relative to the text start) of extra vertical lines between columns.</summary>
 		public List<int> AdditionalVerticalLines { get; set; }
