@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using BriveVik.Common;
 using BriveVik.Services.Licenses;
 
@@ -57,6 +58,16 @@ namespace LicenseManager
             };
 
             CurrentLicense = License.LoadLicenseAsync(args).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Asks the licence server for the licence of a serial; the licence it grants is stored
+        /// and becomes the current one. Throws when the server refuses or cannot be reached.
+        /// </summary>
+        internal static void LoadLicenseFromSerial(string serial)
+        {
+            // Off the UI thread, so the request does not wait for the thread that waits for it.
+            CurrentLicense = Task.Run(() => License.LoadFromSerialAsync(serial)).GetAwaiter().GetResult();
         }
 
         /// <summary>

@@ -20,6 +20,9 @@ namespace LicenseManager
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Mono reports every process as not interactive; errors are shown in this program's windows.
+            if (!Environment.UserInteractive && Type.GetType("Mono.Runtime") != null)
+                GlobalConfig.UserInteractiveExclusive = true;
 
             var cmdLine = CommandLineParams.Create();
             IWin32Window owner = GetOwner(cmdLine.GetFlagValue("hwnd", null));

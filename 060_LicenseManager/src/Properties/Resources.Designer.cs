@@ -55,6 +55,24 @@ namespace LicenseManager.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Geben Sie die Seriennummer Ihrer Lizenz ein..
+        /// </summary>
+        internal static string EnterLicenseDescription {
+            get {
+                return ResourceManager.GetString("EnterLicenseDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Lizenz eingeben.
+        /// </summary>
+        internal static string EnterLicenseTitle {
+            get {
+                return ResourceManager.GetString("EnterLicenseTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Die Lizenz konnte nicht geändert werden..
         /// </summary>
         internal static string ErrInitializeLicense {
@@ -114,6 +132,15 @@ namespace LicenseManager.Properties {
         internal static string lblOnlineLicense {
             get {
                 return ResourceManager.GetString("lblOnlineLicense", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Seriennummer:.
+        /// </summary>
+        internal static string lblSerial {
+            get {
+                return ResourceManager.GetString("lblSerial", resourceCulture);
             }
         }
 
