@@ -144,7 +144,12 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
           ParentWizard.Enabled = true;
           ParentWizard.BringToFront();
           ParentWizard.Focus();
-          Win32.SetForegroundWindow(ParentWizard.Handle);
+          try
+          {
+            Win32.SetForegroundWindow(ParentWizard.Handle);
+          }
+          catch (DllNotFoundException) { }
+          catch (EntryPointNotFoundException) { }
 
           // The wizard is re-enabled and brought forward first. Only then is the Retry close
           // queued at low priority.
