@@ -8,7 +8,7 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
 {
     /// <summary>
     /// The program information: product with edition, version and date, licensee and licence,
-    /// copyright; buttons open the licence page and the list of loaded modules.
+    /// copyright; buttons open the licence pages (licence, features) and the list of loaded modules.
     /// </summary>
     public class Info : WizardPage
     {
@@ -52,7 +52,7 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
 
             FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true };
             Button license = new Button { AutoSize = true, Text = "Lizenz..." };
-            license.Click += (s, e) => ShowPage(new PageDisplayLicense(Document));
+            license.Click += (s, e) => ShowPage(new PageDisplayLicense(Document), new PageManageFeatures());
             Button modules = new Button { AutoSize = true, Text = "Module..." };
             modules.Click += (s, e) => ShowPage(new ModuleInfo());
             buttons.Controls.Add(license);
@@ -71,11 +71,18 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
             return attr?.Copyright;
         }
 
-        private void ShowPage(WizardPage page)
+        /// <summary>
+        /// Shows the pages in a dialog with one Close button; several pages (the licence and its
+        /// features: credits, added licences) as tabs.
+        /// </summary>
+        private void ShowPage(params WizardPage[] pages)
         {
             using (WizardDialog dlg = new WizardDialog())
             {
-                dlg.Pages.Add(page);
+                if (pages.Length > 1)
+                    dlg.WizardMode = WizardModes.Tabbed;
+                foreach (WizardPage page in pages)
+                    dlg.Pages.Add(page);
                 dlg.SetShowCloseOnly();
                 dlg.ShowDialog(this);
             }
