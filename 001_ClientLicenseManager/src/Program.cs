@@ -134,6 +134,10 @@ namespace ClientLicenseManager
       [STAThread]
       static void Main()
       {
+         // Mono reports every process as not interactive; errors are shown in this program's windows.
+         if (!Environment.UserInteractive && Type.GetType("Mono.Runtime") != null)
+            GlobalConfig.UserInteractiveExclusive = true;
+
          if (HandleCommandLine())
          {
             return;

@@ -89,13 +89,9 @@ namespace ClientLicenseManager.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Command line interface:
+        ///   Looks up a localized string similar to Aufruf:
         ///
-        ///ClientLicenseManager.exe -i c:\path\license.lic  - Install license.lic file as machine license, fails if machine already has a valid standard and single user license
-        ///ClientLicenseManager.exe -e c:\path\license.licx -  Install license.licx file as machine license, fails if machine already has a valid standard and standard extension license.
-        ///ClientLicenseManager.exe -s - Show current license information.
-        ///ClientLicenseManager.exe -r - Remove current license..
-        ///.
+        ///ClientLicenseManager.exe /mode:local [/path:&lt;Lizenzdatei oder Ordner&gt;] [/edition:standard|districtmanager] [/noui] [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string CommandLineHelp {
             get {
