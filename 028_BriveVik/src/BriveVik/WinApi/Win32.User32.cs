@@ -113,8 +113,28 @@ namespace BriveVik.WinApi
 			[DllImport("user32.dll")]
 			public static extern IntPtr GetDesktopWindow();
 
-			[DllImport("user32.dll")]
-			public static extern bool DestroyIcon(IntPtr hIcon);
+			[DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+			private static extern bool NativeDestroyIcon(IntPtr hIcon);
+
+			/// <summary>
+			/// Frees an icon handle. Where the API is not available the icon's own Dispose frees
+			/// it, and false is returned.
+			/// </summary>
+			public static bool DestroyIcon(IntPtr hIcon)
+			{
+				try
+				{
+					return NativeDestroyIcon(hIcon);
+				}
+				catch (DllNotFoundException)
+				{
+					return false;
+				}
+				catch (EntryPointNotFoundException)
+				{
+					return false;
+				}
+			}
 
 			[DllImport("user32.dll")]
 			public static extern uint GetSysColor(int nIndex);

@@ -198,11 +198,8 @@ namespace BriveVik.WinApi
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
-		[DllImport("user32.dll")]
-		public static extern bool MessageBeep(uint uType);
-
-		[DllImport("user32.dll")]
-		public static extern bool MessageBeep(MessageBeepStyle uType);
+		[DllImport("user32.dll", EntryPoint = "MessageBeep")]
+		private static extern bool NativeMessageBeep(uint uType);
 
 		[DllImport("user32.dll")]
 		public static extern bool SetForegroundWindow(IntPtr hWnd);
@@ -234,8 +231,8 @@ namespace BriveVik.WinApi
 		[DllImport("user32.dll")]
 		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
-		[DllImport("user32.dll")]
-		public static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
+		[DllImport("user32.dll", EntryPoint = "GetSystemMenu")]
+		private static extern IntPtr NativeGetSystemMenu(IntPtr hWnd, bool bRevert);
 
 		[DllImport("user32.dll")]
 		public static extern int GetMenuItemCount(IntPtr hMenu);
@@ -364,6 +361,51 @@ namespace BriveVik.WinApi
 		public static void SendLeftButtonUp(IntPtr hWnd, int x, int y)
 		{
 			SendMessage(hWnd, WM_LBUTTONUP, IntPtr.Zero, MakeLParam(x, y));
+		}
+
+		/// <summary>
+		/// Plays the sound of the message box icon. Where the API is not available no sound is
+		/// played and false is returned.
+		/// </summary>
+		public static bool MessageBeep(uint uType)
+		{
+			try
+			{
+				return NativeMessageBeep(uType);
+			}
+			catch (DllNotFoundException)
+			{
+				return false;
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return false;
+			}
+		}
+
+		public static bool MessageBeep(MessageBeepStyle uType)
+		{
+			return MessageBeep((uint)uType);
+		}
+
+		/// <summary>
+		/// The window's system menu; IntPtr.Zero where the API is not available (no system menu to
+		/// change).
+		/// </summary>
+		public static IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert)
+		{
+			try
+			{
+				return NativeGetSystemMenu(hWnd, bRevert);
+			}
+			catch (DllNotFoundException)
+			{
+				return IntPtr.Zero;
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return IntPtr.Zero;
+			}
 		}
 
 		/// <summary>
