@@ -232,6 +232,7 @@ namespace BriveVik.GDI.Interop
         m_hMemSection = IntPtr.Zero;
       }
       this.m_memSectionLength = 0;
+      CleanUpManagedBits();
     }
 
     public static bool FallbackToLowerPixelDepth = true;
@@ -244,7 +245,7 @@ namespace BriveVik.GDI.Interop
     public unsafe Bitmap GetBitmap ()
     {
       var hbit = m_hBitmap;
-      if (hbit == IntPtr.Zero)
+      if (hbit == IntPtr.Zero && m_hManagedBits == IntPtr.Zero)
       {
         throw new Exception ("HybridBitmap::GetBitmap auf ungültiger Bitmap aufgerufen");
       }
@@ -448,6 +449,8 @@ namespace BriveVik.GDI.Interop
         BitBltMode mode
     )
     {
+      if (m_hManagedBits != IntPtr.Zero)
+        return DrawManagedBits (gTarget, rctDest, new Rectangle (nXSrc, nYSrc, rctDest.Width, rctDest.Height));
       var gfx = new Graphics2DC();
       // Returns false without copying when no target HDC could be obtained.
       var hdcTarget = gfx.GetHDC (gTarget);
@@ -495,6 +498,8 @@ namespace BriveVik.GDI.Interop
         BitBltMode mode
     )
     {
+      if (m_hManagedBits != IntPtr.Zero)
+        return DrawManagedBits (gTarget, rctDest, rctOrigin);
       var gfx = new Graphics2DC();
       var hdcTarget = gfx.GetHDC(gTarget);
       if (hdcTarget == IntPtr.Zero)

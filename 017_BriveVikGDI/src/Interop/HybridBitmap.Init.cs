@@ -33,6 +33,7 @@ namespace BriveVik.GDI.Interop
 
   public partial class HybridBitmap
   {
+    HANDLE m_hManagedBits;
     const int LOGPIXELSX = 88;
     const int LOGPIXELSY = 90;
 
@@ -74,7 +75,20 @@ namespace BriveVik.GDI.Interop
     /// </summary>
     unsafe void InitDibSection (int width, int height, HDC hdcReference, PixelFormat realPixelFormat)
     {
-      m_hDC = GDI32.CreateCompatibleDC (hdcReference);
+      try
+      {
+        m_hDC = GDI32.CreateCompatibleDC (hdcReference);
+      }
+      catch (DllNotFoundException)
+      {
+        InitManagedBits (width, height, realPixelFormat);
+        return;
+      }
+      catch (EntryPointNotFoundException)
+      {
+        InitManagedBits (width, height, realPixelFormat);
+        return;
+      }
       if (m_hDC == IntPtr.Zero)
         throw new System.ComponentModel.Win32Exception (Marshal.GetLastWin32Error());
       ++s_currentlyActiveObjects;
@@ -111,18 +125,89 @@ namespace BriveVik.GDI.Interop
     }
 
     /// <summary>
+    /// Where GDI is missing (Mono), the pixels are plain memory of the same layout as the DIB
+    /// section (zeroed, top-down, stride 4 * width); they are drawn on and copied through the Bitmap
+    /// that GetBitmap wraps around them.
+    /// </summary>
+    unsafe void InitManagedBits (int width, int height, PixelFormat realPixelFormat)
+    {
+      m_hManagedBits = Marshal.AllocHGlobal ((IntPtr) ((long) width * height * 4));
+      m_hBitmapBits = m_hManagedBits.ToPointer();
+      for (long i = 0; i < (long) width * height; i++)
+        ((uint*) m_hBitmapBits)[i] = 0;
+      m_BitsPerPixel = 32;
+      m_nWidth = width;
+      m_nHeight = height;
+      m_nMemoryPressure = width * height * 4;
+      if (m_nMemoryPressure > 0)
+        GC.AddMemoryPressure (m_nMemoryPressure);
+
+      m_hbgi = new HybridBitmapGraphicsInfo();
+      m_hbgi.ID = m_hManagedBits;
+      m_hbgi.RealPixelPormat = realPixelFormat;
+      using (Bitmap bmp = GetBitmap())
+      {
+        m_hbgi.RealDpiX = bmp.HorizontalResolution;
+        m_hbgi.RealDpiY = bmp.VerticalResolution;
+      }
+    }
+
+    /// <summary>
+    /// Frees the pixel memory of InitManagedBits.
+    /// </summary>
+    unsafe void CleanUpManagedBits ()
+    {
+      if (m_hManagedBits == IntPtr.Zero)
+        return;
+      HybridBitmapGraphicsInformations.RemoveInfosById (m_hManagedBits);
+      Marshal.FreeHGlobal (m_hManagedBits);
+      m_hManagedBits = IntPtr.Zero;
+      m_hBitmapBits = null;
+      if (m_nMemoryPressure > 0)
+        GC.RemoveMemoryPressure (m_nMemoryPressure);
+      m_nMemoryPressure = 0;
+    }
+
+    /// <summary>
+    /// BitBlt and StretchBlt from the pixel memory of InitManagedBits: the Bitmap over it is drawn
+    /// into the target in pixels, without the target's transform, replacing what was there.
+    /// </summary>
+    bool DrawManagedBits (System.Drawing.Graphics gTarget, Rectangle rctDest, Rectangle rctOrigin)
+    {
+      using (Bitmap bmp = GetBitmap())
+      {
+        var state = gTarget.Save();
+        try
+        {
+          gTarget.ResetTransform();
+          gTarget.PageUnit = GraphicsUnit.Pixel;
+          gTarget.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+          gTarget.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+          gTarget.DrawImage (bmp, rctDest, rctOrigin, GraphicsUnit.Pixel);
+        }
+        finally
+        {
+          gTarget.Restore (state);
+        }
+      }
+      GC.KeepAlive (this);
+      return true;
+    }
+
+    /// <summary>
     /// A Graphics drawing on the bitmap, registered with the bitmap's resolution and pixel format
     /// (HasAlphaChannel, DpiXSpecified). An ARGB bitmap is drawn through a Bitmap over the pixel
-    /// memory so the alpha survives; the others through the memory DC. Release the registration
+    /// memory so the alpha survives, as is any bitmap without GDI; the others through the memory
+    /// DC. Release the registration
     /// with ReleaseHybridBitmapGraphics.
     /// </summary>
     public unsafe System.Drawing.Graphics GetGraphics ()
     {
-      if (m_hDC == IntPtr.Zero)
+      if (m_hDC == IntPtr.Zero && m_hManagedBits == IntPtr.Zero)
         throw new Exception ("HybridBitmap::GetGraphics auf ungültiger Bitmap aufgerufen");
 
       System.Drawing.Graphics g;
-      if (m_hbgi.RealPixelPormat == PixelFormat.Format32bppArgb && m_hBitmapBits != null)
+      if ((m_hbgi.RealPixelPormat == PixelFormat.Format32bppArgb && m_hBitmapBits != null) || m_hManagedBits != IntPtr.Zero)
         g = System.Drawing.Graphics.FromImage (GetBitmap());
       else
         g = System.Drawing.Graphics.FromHdc (m_hDC);
