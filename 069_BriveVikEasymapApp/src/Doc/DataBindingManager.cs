@@ -129,7 +129,7 @@ namespace BriveVik.Easymap.App.Doc
         #region Order and binding
         /// <summary>
         /// Binds all bindings that are not deleted, in their order. A binding that fails is logged
-        /// to the document's read status and the others go on. Raises AsyncDataBindFinished.
+        /// to the document's read status and the others go on. Raises AsyncDataBindFinished afterwards.
         /// </summary>
         public void LoadDataBindings()
         {
@@ -153,7 +153,9 @@ namespace BriveVik.Easymap.App.Doc
                     ((IXmlStatusLogger)doc)?.Log(new XmlStatusLoggerArgs(XmlStatusInfoType.Error, Properties.Resources.StatusTextDataBind, ex.Message, ex));
                 }
             }
-            AsyncDataBindFinished?.Invoke(this, EventArgs.Empty);
+            // Raised once the document has been read to its end, so the control UIs bound after the
+            // bindings (sheets switch painting on, structures their table commands) receive it.
+            Deferrer.EnqueueDeferredAction(() => AsyncDataBindFinished?.Invoke(this, EventArgs.Empty));
         }
 
         /// <summary>

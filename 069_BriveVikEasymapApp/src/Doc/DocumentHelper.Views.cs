@@ -111,6 +111,15 @@ namespace BriveVik.Easymap.App.Doc
             MapView mapView = new MapView();
             string caption = LTComponentHelper.GetNextCaption(doc.NodeManager, Resources.PageCaption, false);
             CreateView(doc, mapView, new MapViewUI(doc), caption);
+            // The page's sheet gets its own control UI (element factory, drop and insert handling,
+            // undo); it lies inside the view, so it is bound without being added to the document.
+            EasyMapContainerCtrlUI sheetUI = new EasyMapContainerCtrlUI();
+            sheetUI.Document = doc;
+            sheetUI.Bind(mapView.MapContainer);
+            sheetUI.InsertUI();
+            doc.ControlUIManager.Items.Add(sheetUI);
+            // A new page has no data binding to wait for, so it paints at once.
+            mapView.MapContainer.EnablePaint = true;
             doc.ActivePage = mapView;
             return mapView;
         }
