@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Creation;
@@ -13,6 +15,7 @@ using BriveVik.Maps.Providers.SHP.Physical;
 using BriveVik.Maps.Providers.SpecialSupports;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Xunit;
 
@@ -92,6 +95,48 @@ namespace Easymap.Tests.Controls
                 // "Whole view" again: the western area is back under its pixel.
                 view.ZoomAll();
                 Assert.Equal("1", keyAt(west)?.ToString());
+            }
+        }
+
+        // A new document in its shown main window, as EMApplication.CreateDoc makes it once the licence check has passed.
+        static EMDocument NewDocumentShown()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                var doc = (EMDocument)create.Invoke(EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
+                Application.DoEvents();
+                return doc;
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        [Fact]
+        public void ThePageOfANewDocumentIsPaintedInItsMapView()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                // A red rectangle on the page; the view paints on the screen (a paint request done at once) and shows the
+                // same picture when painted into a bitmap through its OnPaint.
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                host.Zeichenflaeche.AddChild(new Rect { Fill = new SolidBrush(Color.Red) }, new ParallelogramF(new RectangleF(2, 2, 8, 6)));
+                host.Refresh(true);
+                using (var bitmap = new System.Drawing.Bitmap(host.Width, host.Height))
+                {
+                    host.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, host.Width, host.Height));
+                    PointF inRect = host.Zeichenflaeche.CompositeTransform.TransformPoint(new PointF(6, 5));
+                    PointF onPage = host.Zeichenflaeche.CompositeTransform.TransformPoint(new PointF(15, 25));
+                    Assert.Equal(System.Drawing.Color.Red.ToArgb(), bitmap.GetPixel((int)inRect.X, (int)inRect.Y).ToArgb());
+                    Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel((int)onPage.X, (int)onPage.Y).ToArgb());
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
             }
         }
     }
