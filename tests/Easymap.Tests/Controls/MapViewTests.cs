@@ -139,5 +139,28 @@ namespace Easymap.Tests.Controls
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void AnObjectDraggedFromTheToolboxOntoThePageIsInserted()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                // The toolbox drags its element factory ("Rechteck") as the data; it is dropped onto the page.
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                var factory = new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc };
+                PointF p = host.Zeichenflaeche.CompositeTransform.TransformPoint(new PointF(6, 5));
+                System.Drawing.Point screen = host.PointToScreen(new System.Drawing.Point((int)p.X, (int)p.Y));
+                var e = new DragEventArgs(factory, 0, screen.X, screen.Y, DragDropEffects.Link, DragDropEffects.Link);
+                typeof(Control).GetMethod("OnDragOver", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { e });
+                Assert.NotEqual(DragDropEffects.None, e.Effect);
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { e });
+                Assert.Single(host.Zeichenflaeche.Childs.OfType<Rect>());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
