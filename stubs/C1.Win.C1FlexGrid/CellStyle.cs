@@ -159,11 +159,11 @@ namespace C1.Win.C1FlexGrid
 			Changed();
 		}
 
-		/// <summary>Returns a copy of this style that has every attribute resolved.</summary>
+		/// <summary>Returns a copy of this style that has every attribute resolved. The copy belongs
+		/// to no grid, so changing it while a cell is painted does not repaint the grid.</summary>
 		internal CellStyle Resolve()
 		{
 			CellStyle s = new CellStyle(_name, null);
-			s.Owner = Owner;
 			s._backColor = BackColor;
 			s._foreColor = ForeColor;
 			s._font = Font;

@@ -90,6 +90,9 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_Explorer.ScaleChanged += Explorer_ScaleChanged;
 			if (UseExtraCommands)
 				AddExtraCommands();
+			// A view made with the document or read with it shows the document's components as
+			// one opened through the window menu does.
+			Initialize();
 		}
 
 		/// <summary>
