@@ -41,8 +41,11 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
                     Dock = DockStyle.Fill,
                     ToolbarVisible = false,
                     PropertySort = PropertySort.Categorized,
-                    BrowsableAttributes = new AttributeCollection(new GlobalSettingsTabAttribute(tab)),
                 };
+                // Mono's grid ignores the first filter it is given unless its default filter has
+                // been read before; reading it first makes the tab filter apply.
+                _ = grid.BrowsableAttributes;
+                grid.BrowsableAttributes = new AttributeCollection(new GlobalSettingsTabAttribute(tab));
                 page.Controls.Add(grid);
                 m_grids[i++] = grid;
                 AddPage(page);
