@@ -9,7 +9,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis
         internal static string Distriktanalyse => "Distriktanalyse";
         internal static string EntfernungZumStandort => "Entfernung zum Standort";
         internal static string ErrDistriktanalyse => "Distriktanalyse";
-        internal static string ErrFmtKeineBerechnungGesetzt => "Fmt keine Berechnung Gesetzt";
+        internal static string ErrFmtKeineBerechnungGesetzt => "Für die Analyse {0} ist keine Berechnung gesetzt.";
         internal static string Originalwert => "Originalwert";
         internal static string Zuordnung => "Zuordnung";
     }

@@ -182,7 +182,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string Grundbaustein_Plural => "Grundbaustein Plural";
         internal static string HierSchluessellaengeAendern_Err1 => "Hier Schlüßellänge Ändern Err1";
         internal static string HierSchluessellaengeAendern_Err2 => "Hier Schlüßellänge Ändern Err {2} {0} {1}";
-        internal static string HierSchluessellaengeAendern_Err3 => "Hier Schlüßellänge Ändern Err {3} {0}";
+        internal static string HierSchluessellaengeAendern_Err3 => "Die Schlüssellänge konnte nicht geändert werden: {0}";
         internal static string HierSchluessellaengeAendern_Msg1 => "Hier Schlüßellänge Ändern Msg {1} {0} {2}";
         internal static string HierSchluessellaengeAendern_Progress_LaengenAnpassen => "Hier Schlüßellänge Ändern Progress Längen Anpassen {0}";
         internal static string HierSchluessellaengeAendern_Progress_TabellenAktualisieren => "Hier Schlüßellänge Ändern Progress Tabellen Aktualisieren";

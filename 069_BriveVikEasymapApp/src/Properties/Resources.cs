@@ -73,7 +73,7 @@ namespace BriveVik.Easymap.App.Properties
         internal static string AskSaveChanges0 => "Sollen die Änderungen an \"{0}\" gespeichert werden?";
         internal static string AnzahlInExpressionName => "Anzahl in";
         internal static string Bilddatei => "Bilddatei";
-        internal static string CannotPasteInThisContainer => "In diesen Container kann nicht eingefügt werden.";
+        internal static string CannotPasteInThisContainer => "In {0} kann nicht eingefügt werden.";
         internal static string CmdEditQuery => "Abfrage bearbeiten";
         internal static string DatenAktualisieren => "Daten aktualisieren";
         internal static string Datenbindung0 => "Datenbindung {0}";
@@ -122,9 +122,9 @@ namespace BriveVik.Easymap.App.Properties
         internal static string TabellenzeileAendern => "Tabellenzeile ändern";
         internal static string Textdatei => "Textdatei";
         internal static string TouchCommandHelp => "touch [Merkmal] [Kartenmappe]: liest alle Tabellen (1), erzeugt alle Blätter (2) oder beides (3).";
-        internal static string UndoTextChangeComponent => "Objekt ändern";
-        internal static string UndoTextDatasourceChanged => "Datenquelle ändern";
-        internal static string UndoTextEditQuery => "Abfrage bearbeiten";
+        internal static string UndoTextChangeComponent => "{0} ändern";
+        internal static string UndoTextDatasourceChanged => "Datenquelle von {0} ändern";
+        internal static string UndoTextEditQuery => "Abfrage von {0} bearbeiten";
         internal static string UpgradeErrorMsg => "Fehler beim Aktualisieren der Kartenmappe: {0}";
         internal static string XmlStatusInfoCaption => "Meldungen beim Laden";
         internal static string XmlStatusInfoDescription => "Beim Laden der Kartenmappe sind folgende Meldungen aufgetreten:";

@@ -479,7 +479,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 					{
 						// Any open failure, including cancellation, is wrapped in a
 						// GenericMapException, and already opened maps in pMaps are not cached.
-						var newAndChanged = $"{Resources.ErrOpenMap}";
+						var newAndChanged = string.Format(Resources.ErrOpenMap, this.GetLayerDisplayName(_args.Item1));
 						throw new GenericMapException(newAndChanged, ex);
 					}
 					fs?.RaiseProgressChanged(args);
