@@ -63,7 +63,7 @@ namespace BriveVik.Easymap.HTMLExport
             manager.RegisteredCommands.Add(m_Command);
             // Only the command is removed in UnInitialize; the command-line handler stays
             // registered.
-            manager.Application.CommandLineHandlers.Add("htmlexport", commandLineHandler);
+            manager.Application.CommandLineHandlers.Add("htmlexport", new EMCommandLineHandlerItem(commandLineHandler) { CommandLineHelp = "htmlexport <Blatt> <Design> <Verzeichnis> [Kartenmappe]" });
         }
 
         public void UnInitialize(EMPluginManager manager)

@@ -513,7 +513,7 @@ namespace BriveVik.Easymap.App
             m_CommandLineHandlers.Add("open", new EMCommandLineHandlerItem(CommandLineHelper.OpenHandler) { CommandLineHelp = "open <Datei>" });
             m_CommandLineHandlers.Add("close", new EMCommandLineHandlerItem(CommandLineHelper.CloseHandler) { CommandLineHelp = "close [Kartenmappe] [save]" });
             m_CommandLineHandlers.Add("save", new EMCommandLineHandlerItem(CommandLineHelper.SaveHandler) { CommandLineHelp = "save [Datei] [Kartenmappe]" });
-            m_CommandLineHandlers.Add("export", new EMCommandLineHandlerItem(CommandLineHelper.ExportHandler) { CommandLineHelp = "export <Datei> [Blatt] [dpi] [Kartenmappe]" });
+            m_CommandLineHandlers.Add("export", new EMCommandLineHandlerItem(CommandLineHelper.ExportHandler) { CommandLineHelp = "export <Datei> [Blatt] [Höhe] [dpi] [Kartenmappe]" });
             m_CommandLineHandlers.Add("datarefresh", new EMCommandLineHandlerItem(CommandLineHelper.DataRefreshHandler) { CommandLineHelp = "datarefresh [Kartenmappe]" });
             m_CommandLineHandlers.Add("settext", new EMCommandLineHandlerItem(CommandLineHelper.SetTextHandler) { CommandLineHelp = "settext <Textelement> <Text> [Kartenmappe]" });
             m_CommandLineHandlers.Add("print", new EMCommandLineHandlerItem(CommandLineHelper.PrintHandler) { CommandLineHelp = "print [Blatt] [Kartenmappe]" });
