@@ -216,12 +216,16 @@ namespace BriveVik.Common.Controls.Wizard
 		public bool PreventVisibleLayouting { get; set; }
 
 		/// <summary>
-		/// Grows the dialog so the largest page fits (never shrinks it).
+		/// Grows the dialog so the largest page fits (never shrinks it). The page gets the content
+		/// panel less its padding and, in tabbed mode, the tab headers.
 		/// </summary>
 		public void RecalcPanelSizes()
 		{
 			Size need = GetPagesSize();
-			Size have = m_panelContent.ClientSize;
+			int tabs = (m_tabControl != null) ? m_tabControl.ItemSize.Height + 8 : 0;
+			Size have = new Size(
+				m_panelContent.ClientSize.Width - m_panelContent.Padding.Horizontal - ((m_tabControl != null) ? 8 : 0),
+				m_panelContent.ClientSize.Height - m_panelContent.Padding.Vertical - tabs);
 			if (need.Width > have.Width || need.Height > have.Height)
 			{
 				ClientSize = new Size(

@@ -60,6 +60,9 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
             table.Controls.Add(buttons);
 
             Controls.Add(table);
+            // The dialog grows to the page's minimum size, so the page asks for what its lines and
+            // buttons need.
+            MinimumSize = table.GetPreferredSize(System.Drawing.Size.Empty);
         }
 
         public EMDocument Document { get; private set; }
