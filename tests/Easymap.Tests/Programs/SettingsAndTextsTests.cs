@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using BriveVik.Common.Controls.Wizard;
+using BriveVik.Easymap;
+using BriveVik.Easymap.App.Dialogs.AppInfo;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    public class SettingsAndTextsTests
+    {
+        static IEnumerable<GridItem> Properties(GridItem item)
+        {
+            foreach (GridItem child in item.GridItems)
+            {
+                if (child.GridItemType == GridItemType.Property)
+                    yield return child;
+                else
+                    foreach (GridItem p in Properties(child))
+                        yield return p;
+            }
+        }
+
+        [Fact]
+        public void EachSettingsTabListsOnlyItsOwnSettingsUnderTheirNames()
+        {
+            using (var dialog = new AppSettingsWizard { GlobalSettings = GlobalSettings.Current })
+            {
+                dialog.Show();
+                Application.DoEvents();
+                var shown = new List<string>();
+                foreach (WizardPage page in dialog.Pages)
+                {
+                    GridItem root = page.Controls.OfType<PropertyGrid>().Single().SelectedGridItem;
+                    while (root?.Parent != null)
+                        root = root.Parent;
+                    int tab = dialog.Pages.IndexOf(page);
+                    foreach (GridItem item in root == null ? Enumerable.Empty<GridItem>() : Properties(root))
+                    {
+                        Assert.Equal((GlobalSettingsTabs)tab, item.PropertyDescriptor.Attributes.OfType<GlobalSettingsTabAttribute>().Single().Tab);
+                        Assert.DoesNotContain("****", item.Label);
+                        shown.Add(item.Label);
+                    }
+                }
+                Assert.Contains("Farbschema", shown);
+                dialog.Close();
+            }
+        }
+
+        /// <summary>
+        /// string.Format(Class.Key, arguments) in the program's sources, one call per line: the text of
+        /// Key in the .resx the build embeds for Class (Resources.props) names each argument once.
+        /// </summary>
+        [Fact]
+        public void ResourceTextsGivenToStringFormatHaveAPlaceholderPerArgument()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "037_Easymap", "Resources.props")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            var texts = new Dictionary<string, List<(string Part, Dictionary<string, string> Texts)>>();
+            foreach (XElement e in XDocument.Load(Path.Combine(root, "037_Easymap", "Resources.props")).Descendants("EmbeddedResource"))
+            {
+                string file = e.Attribute("Include").Value.Substring(3);
+                var resx = XDocument.Load(Path.Combine(root, file)).Root.Elements("data")
+                    .Where(d => d.Attribute("type") == null && d.Attribute("mimetype") == null)
+                    .ToDictionary(d => d.Attribute("name").Value, d => (string)d.Element("value") ?? "");
+                string cls = e.Attribute("ManifestResourceName").Value.Split('.').Last();
+                if (!texts.ContainsKey(cls))
+                    texts[cls] = new List<(string, Dictionary<string, string>)>();
+                texts[cls].Add((file.Substring(0, 3), resx));
+            }
+            var call = new Regex(@"[Ss]tring\.Format\(\s*(?:[\w.]+\.)?(\w+)\.(\w+)\s*((?:,(?:[^,()]|\([^()]*\))*)*)\);");
+            var wrong = new List<string>();
+            foreach (string part in Directory.GetDirectories(root, "0??_*"))
+                foreach (string source in Directory.GetFiles(part, "*.cs", SearchOption.AllDirectories).Where(f => !f.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar)))
+                    foreach (Match m in call.Matches(File.ReadAllText(source)))
+                    {
+                        if (!texts.TryGetValue(m.Groups[1].Value, out var candidates))
+                            continue;
+                        var hit = candidates.Where(c => c.Texts.ContainsKey(m.Groups[2].Value)).OrderBy(c => c.Part == Path.GetFileName(part).Substring(0, 3) ? 0 : 1).FirstOrDefault();
+                        if (hit.Texts == null)
+                            continue;
+                        string text = hit.Texts[m.Groups[2].Value];
+                        int arguments = Regex.Replace(m.Groups[3].Value, @"\([^()]*\)", "").Count(c => c == ',');
+                        var used = Regex.Matches(text.Replace("{{", "").Replace("}}", ""), @"\{(\d+)[,:}]").Cast<Match>().Select(p => int.Parse(p.Groups[1].Value)).Distinct().ToList();
+                        if (used.Count != arguments || used.Any(i => i >= arguments))
+                            wrong.Add(m.Groups[1].Value + "." + m.Groups[2].Value + " (" + arguments + "): " + text);
+                    }
+            Assert.Empty(wrong);
+        }
+    }
+}
