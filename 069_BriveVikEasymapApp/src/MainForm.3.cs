@@ -304,6 +304,9 @@ namespace BriveVik.Easymap.App
                 m_Document = value;
                 if (m_Document != null)
                     m_Document.ActivePageChanged += Document_ActivePageChanged;
+                mnuExtrasDiagnose.DropDownItems.Clear();
+                if (m_Document != null)
+                    BriveVik.Easymap.App.Diagnostics.InitDiagnostics.InsertMenuItems(m_Document, mnuExtrasDiagnose);
                 SetDocTitle();
                 UpdateUI();
             }

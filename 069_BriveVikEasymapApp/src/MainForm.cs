@@ -163,6 +163,7 @@ namespace BriveVik.Easymap.App
 			m_MenuSupport = new MenuSupport.MenuSupport(this);
 
 
+			CloudFileEnumerators.Register();
 			EMApplication.CurrentForm = this;
 			Desktop.CurrentWindow = this;
 

@@ -2301,6 +2301,9 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
     {
         string defaultProject = GlobalSettings.Current.DefaultProject;
         bool isUserProjectTemplate = GlobalSettings.Current.IsUserProjectTemplate;
+        // No default project: New falls back to the empty document.
+        if (string.IsNullOrEmpty(defaultProject))
+            return null;
         args.FileMoniker = CreateFileMoniker(null, defaultProject);
         if (args.Show)
         {

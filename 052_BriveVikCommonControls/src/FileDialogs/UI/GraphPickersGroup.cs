@@ -66,7 +66,9 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
 
                     switch (ItemSelected.Type)
                     {
-                        case TypeFSItem.File: return;
+                        // A drive is the root of the recent-files and SharePoint pickers: nothing to name.
+                        case TypeFSItem.File:
+                        case TypeFSItem.Drive: return;
                         // For a folder, the current FileName is put into the text box and resolved
                         // against the folder, which assigns a Link item back through this setter.
                         case TypeFSItem.Folder:

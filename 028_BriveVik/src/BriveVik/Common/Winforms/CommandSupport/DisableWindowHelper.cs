@@ -18,7 +18,8 @@ namespace BriveVik.Common.Winforms.CommandSupport
 			m_control = wnd as Control ?? (wnd != null ? Control.FromHandle(wnd.Handle) : null);
 			if (m_control != null)
 			{
-				m_wasEnabled = m_control.Enabled;
+				// A control reads as disabled while its parent is; its own state then counts as enabled.
+				m_wasEnabled = m_control.Enabled || (m_control.Parent != null && !m_control.Parent.Enabled);
 				m_control.Enabled = false;
 			}
 		}
