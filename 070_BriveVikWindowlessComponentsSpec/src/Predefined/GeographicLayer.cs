@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
     /// eines <see cref="GeographicArea"/> dar. Ihre Elemente werden bei Bedarf als virtuelle
     /// Kindelemente (<see cref="MapObjectWrapper"/>) erzeugt.
     /// </summary>
-    public class GeographicLayer : WindowlessContainer, IVirtualChildProvidingLayer, IUseMirroredCoordinates, IGeoProjectionSupport, ICustomZOrderBlock, IMaskableEx, IIconProvider, IListSource, BriveVik.Common.Interfaces.IResetable, IHasScaleDependentStyles, IHierarchySupport, IGeographicStructureBased, BriveVik.Common.Interfaces.IBatchUpdate
+    public class GeographicLayer : WindowlessContainer, IVirtualChildProvidingLayer, IUseMirroredCoordinates, IGeoProjectionSupport, ICustomZOrderBlock, IMaskableEx, IIconProvider, BriveVik.Data.Common.IDataSourceSource, BriveVik.Common.Interfaces.IResetable, IHasScaleDependentStyles, IHierarchySupport, IGeographicStructureBased, BriveVik.Common.Interfaces.IBatchUpdate
     {
         #region Nested types
 
@@ -684,6 +684,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 this.InitializeGeographicLayerDataSource(m_dataSource);
             }
             return m_dataSource;
+        }
+
+        BriveVik.Data.Common.IDataSource BriveVik.Data.Common.IDataSourceSource.GetList()
+        {
+            return (BriveVik.Data.Common.IDataSource)GetList();
         }
 
         #endregion
