@@ -1515,8 +1515,12 @@ bool InternalIsMetafileGraphics() {
       IntPtr hdc= GdiplusGraphics.GetHdc();
       const uint OBJ_ENHMETADC= 12;
       const uint OBJ_METADC= 4;
-      uint objtype= WinApi.Win32.Gdi32.GetObjectType(hdc);
-      GdiplusGraphics.ReleaseHdc(hdc);
+      uint objtype;
+      try {
+        objtype= WinApi.Win32.Gdi32.GetObjectType(hdc);
+      } finally {
+        GdiplusGraphics.ReleaseHdc(hdc);
+      }
       if (objtype == OBJ_ENHMETADC || objtype == OBJ_METADC)
         return true;
       
@@ -1556,9 +1560,13 @@ public GraphicsTechnology GetTechnology() {
     if (InternalIsMetafileGraphics())
       return GraphicsTechnology.Metafile;
     IntPtr hdc= GdiplusGraphics.GetHdc();
-    int value= WinApi.Win32.Gdi32.GetDeviceCaps(hdc, 2);
-    // Releases the HDC obtained just above; GDI+ drawing on this Graphics is blocked until then.
-    GdiplusGraphics.ReleaseHdc();
+    int value;
+    try {
+      value= WinApi.Win32.Gdi32.GetDeviceCaps(hdc, 2);
+    } finally {
+      // Releases the HDC obtained just above; GDI+ drawing on this Graphics is blocked until then.
+      GdiplusGraphics.ReleaseHdc(hdc);
+    }
     // The raw GetDeviceCaps result is cast straight to GraphicsTechnology, so that enum's values
     // must match the ones the device returns.
     return (GraphicsTechnology) value;

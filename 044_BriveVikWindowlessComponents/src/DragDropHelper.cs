@@ -194,7 +194,19 @@ namespace BriveVik.WindowlessComponents
         /// <returns>IntPtr</returns>
         public static IntPtr GetHenhmetafile(WindowlessComponent wc)
         {
-            BriveVik.Drawing.Imaging.IMetafile mf = GetMetafile(wc);
+            BriveVik.Drawing.Imaging.IMetafile mf;
+            try
+            {
+                mf = GetMetafile(wc);
+            }
+            catch (Exception ex)
+            {
+                // No metafile picture (GDI+ without GDI metafiles, as under Mono): no handle, as
+                // CopyToEMFClipboard takes it. Mono's clipboard asks every format when it is set, so
+                // the other formats still go.
+                System.Diagnostics.Trace.TraceWarning("GetHenhmetafile: " + ex.Message);
+                return IntPtr.Zero;
+            }
             IntPtr henhmetafileTemp = mf.GetHenhmetafile();
 
             // A zero handle yields zero; otherwise the caller receives its own copy of the

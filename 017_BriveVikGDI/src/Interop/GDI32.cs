@@ -701,6 +701,8 @@ namespace BriveVik.GDI.Interop
       HDC pDC = (HDC) hdc.ToPointer();
 
       ResolutionInformation pResolutionInfo = new ResolutionInformation();
+      try
+      {
       pResolutionInfo.LogicalDpiX = GDI32.GetDeviceCaps (pDC, /*LOGPIXELSX*/88);
       pResolutionInfo.LogicalDpiY = GDI32.GetDeviceCaps (pDC, /*LOGPIXELSY*/90);
 
@@ -712,8 +714,23 @@ namespace BriveVik.GDI.Interop
 
       double vertRes = GDI32.GetDeviceCaps (pDC, /*DESKTOPVERTRES*/117) * 25.4;
       pResolutionInfo.PhysicalDpiY = vertRes / GDI32.GetDeviceCaps (pDC, /*VERTSIZE*/6);
-
-      pGraphics.ReleaseHdc();
+      return pResolutionInfo;
+      }
+      catch (DllNotFoundException)
+      {
+      }
+      catch (EntryPointNotFoundException)
+      {
+      }
+      finally
+      {
+        pGraphics.ReleaseHdc(hdc);
+      }
+      // Without GDI: the resolution GDI+ gives the graphics, logical and physical alike.
+      pResolutionInfo.LogicalDpiX = (int)pGraphics.DpiX;
+      pResolutionInfo.LogicalDpiY = (int)pGraphics.DpiY;
+      pResolutionInfo.PhysicalDpiX = pGraphics.DpiX;
+      pResolutionInfo.PhysicalDpiY = pGraphics.DpiY;
       return pResolutionInfo;
     }
 
