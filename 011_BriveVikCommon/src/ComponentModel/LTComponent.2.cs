@@ -135,7 +135,7 @@ namespace BriveVik.Common.ComponentModel
                 return null;
             }
             LTComponentPropertyChangedEventArgs a = args as LTComponentPropertyChangedEventArgs;
-            return a.PropertyName;
+            return a?.PropertyName;
         }
     }
 

@@ -46,7 +46,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands
         protected override void OnUpdate(CommandUpdateArgs updateArgs)
         {
             base.OnUpdate(updateArgs);
-            bool isCheckedBuilder = LTComponentHelper.MatchType(LegendComponent.LegendBuilder?.GetType(), BuilderType);
+            bool isCheckedBuilder = LegendComponent.LegendBuilder != null && LTComponentHelper.MatchType(LegendComponent.LegendBuilder.GetType(), BuilderType);
 
             this.Visible = true;
 
@@ -82,7 +82,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands
         protected override void OnExecute(CommandExecuteArgs executeArgs)
         {
             base.OnExecute(executeArgs);
-            bool isCheckedBuilder = LTComponentHelper.MatchType(LegendComponent.LegendBuilder?.GetType(), BuilderType);
+            bool isCheckedBuilder = LegendComponent.LegendBuilder != null && LTComponentHelper.MatchType(LegendComponent.LegendBuilder.GetType(), BuilderType);
             // Choosing the builder already in use does nothing, so its settings are kept.
             if (isCheckedBuilder)
                 return;
