@@ -585,7 +585,22 @@ namespace BriveVik.Easymap.App
         private void mnuHelpBeispiele_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void extrasToolStripMenuItem_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void exportToolStripMenuItem_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
-        private void mnuWindowFensteranordnungen_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
+        private void mnuWindowFensteranordnungen_DropDownOpening(object sender, EventArgs e)
+        {
+            // The saved arrangements stand before the separator; choosing one applies it.
+            while (mnuWindowFensteranordnungen.DropDownItems.IndexOf(mnuWindowFensteranordungenSep) > 0)
+                mnuWindowFensteranordnungen.DropDownItems.RemoveAt(0);
+            if (Document != null)
+            {
+                foreach (BriveVik.Easymap.App.Doc.Docking.DockingConfigEntry config in Document.DockingConfigManager.Configurations)
+                {
+                    var item = new ToolStripMenuItem(config.Caption, null, (s, a) => Document.DockingConfigManager.Apply(this, config));
+                    mnuWindowFensteranordnungen.DropDownItems.Insert(mnuWindowFensteranordnungen.DropDownItems.IndexOf(mnuWindowFensteranordungenSep), item);
+                }
+            }
+            mnuWindowFensteranordungenSep.Visible = mnuWindowFensteranordnungen.DropDownItems.IndexOf(mnuWindowFensteranordungenSep) > 0;
+            UpdateMenuCommands(sender, e);
+        }
 
         private void mnuInsert_DropDownOpening(object sender, EventArgs e)
         {
@@ -635,7 +650,14 @@ namespace BriveVik.Easymap.App
 
         private void mnuWindowFensteranordnungenSpeichern_Click(object sender, EventArgs e)
         {
-            Document?.DockingConfigManager.Save(this, new BriveVik.Easymap.App.Doc.Docking.DockingConfigEntry());
+            if (Document == null)
+                return;
+            string name = BriveVik.Common.Controls.Wizard.Special.InputBoxDialog.Prompt(this, Dialogs.Dialogs_Resources.AddWindowArrangement, Dialogs.Dialogs_Resources.AddWindowArrangement, "");
+            if (string.IsNullOrEmpty(name))
+                return;
+            var config = new BriveVik.Easymap.App.Doc.Docking.DockingConfigEntry { Caption = name };
+            Document.DockingConfigManager.Save(this, config);
+            Document.DockingConfigManager.Configurations.Add(config);
         }
 
         private void mnuWindowFensteranordnungenVerwalten_Click(object sender, EventArgs e)

@@ -155,24 +155,13 @@ namespace BriveVik.Easymap.App.ControlUI
 			}
 		}
 
+		/// <summary>
+		/// Takes the panel out of the main form; UndeleteControl makes it anew.
+		/// </summary>
 		protected override void DeleteControl()
 		{
 			base.DeleteControl();
-
-			IEMMainForm frm = this.MainForm;
-			if (frm != null && frm.DockingManager != null && this.dockingContent != null && this.dockingContent.Visible)
-			{
-				bool ignore = frm.IgnoreContentClose;
-				frm.IgnoreContentClose = true;
-				try
-				{
-					frm.DockingManager.HideContent(this.dockingContent, false, true, true);
-				}
-				finally
-				{
-					frm.IgnoreContentClose = ignore;
-				}
-			}
+			this.RemoveDockingContent();
 		}
 
 		protected override void UndeleteControl()
