@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BriveVik.Common.CommandSupport;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls;
+using BriveVik.Easymap.Controls.Docking;
+using BriveVik.Easymap.Controls.GridControl;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    /// <summary>
+    /// Jobs of a document's main window: a layer's table, the panels of the Fenster menu, the Diagnose menu.
+    /// </summary>
+    public class DocumentWindowTests
+    {
+        /// <summary>
+        /// The licence check stays in force; the document is made by the step the application runs once
+        /// the check has passed: a new main window with a new document (EMApplication.CreateInNewForm).
+        /// </summary>
+        private static EMDocument NewDocument()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var args = new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { args, false, true });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        private static Command NewCommand(string typeName, params object[] args)
+        {
+            Type t = typeof(EMApplication).Assembly.GetType(typeName);
+            return (Command)Activator.CreateInstance(t, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, args, null);
+        }
+
+        [Fact]
+        public void ALayersTableOpensWithItsElements()
+        {
+            string json = Path.Combine(Path.GetTempPath(), "layertable" + Guid.NewGuid().ToString("N") + ".geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}," +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+            EMDocument doc = NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(sheet));
+                GeographicLayer layer = sheet.FindByType<GeographicLayer>(false).First();
+
+                // Tabelle anzeigen on the layer.
+                NewCommand("BriveVik.Easymap.App.ControlUI.SpecialCommands.CommandOpenGeographicLayerTable", layer, doc)
+                    .ExecuteAsync((IWin32Window)doc.Form).Wait();
+
+                GridControl grid = doc.FindTypedObject(typeof(GridControl), false).Cast<GridControl>().Single();
+                Assert.Same(layer, grid.DataSource);
+                Assert.Equal(2, ((System.ComponentModel.IListSource)grid.DataSource).GetList().Count);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(json);
+            }
+        }
+
+        [Fact]
+        public void TheObjectsPanelClosedAndOpenedAgainIsOnePanel()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var form = (Form)doc.Form;
+                var docking = (IDockingManager)form.GetType().GetProperty("DockingManager").GetValue(form);
+                Func<int> panels = () => docking.Contents.Cast<IDockingContent>().Count(c => c.Control is MapObjectToolbox);
+                Command show = NewCommand("BriveVik.Easymap.App.MainFormCommands.Window.Steuerungsfenster.ShowObjektfensterCommand", new System.ComponentModel.Container());
+                show.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(show, form);
+                Assert.Equal(1, panels());
+
+                // Fenster > Objekte: closes the panel, then opens it again.
+                show.ExecuteAsync(form).Wait();
+                Assert.Equal(0, panels());
+                show.ExecuteAsync(form).Wait();
+                Assert.Equal(1, panels());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheDiagnoseMenuListsItsCommands()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var diagnose = (ToolStripMenuItem)doc.Form.GetType().GetField("mnuExtrasDiagnose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                var groups = diagnose.DropDownItems.OfType<ToolStripMenuItem>().ToList();
+                Assert.Contains(groups, g => g.Text == "Information");
+                Assert.True(groups.Sum(g => Math.Max(1, g.DropDownItems.Count)) > 20);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+    }
+}
