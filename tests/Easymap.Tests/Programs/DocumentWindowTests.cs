@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Controls.FileDialogs;
+using BriveVik.Common.Controls.FileDialogs.UI;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
@@ -16,7 +18,8 @@ using Xunit;
 namespace Easymap.Tests.Programs
 {
     /// <summary>
-    /// Jobs of a document's main window: a layer's table, the panels of the Fenster menu, the Diagnose menu.
+    /// Jobs of a document's main window: the open dialog, a layer's table, the panels of the Fenster menu, the
+    /// Diagnose menu.
     /// </summary>
     public class DocumentWindowTests
     {
@@ -42,6 +45,47 @@ namespace Easymap.Tests.Programs
         {
             Type t = typeof(EMApplication).Assembly.GetType(typeName);
             return (Command)Activator.CreateInstance(t, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, args, null);
+        }
+
+        private static Control Find(Control parent, string name)
+        {
+            return parent.Controls.Find(name, true).First();
+        }
+
+        [Fact]
+        public void TheOpenDialogListsTheRecentFilesAndBrowsesTheFileSystem()
+        {
+            string recent = Path.Combine(Path.GetTempPath(), "recent" + Guid.NewGuid().ToString("N") + ".empx");
+            File.WriteAllText(recent, "");
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Datei > Öffnen, as the open command sets up its arguments (FileDialog.ShowOpenFileDialog
+                // shows the same dialog modally).
+                var mru = new BriveVik.Common.Utilities.UI_Helper.MRUList.MRUList();
+                mru.AddFile(recent);
+                var args = new OpenFileDialogArgs { Filter = EMApplication.Current.OpenFileFormats.Filter, DefaultExtension = ".empx", MRUList = mru };
+                using (FileOpenOrSaveDialog dlg = FileOpenOrSaveDialog.CreateOpen(args))
+                {
+                    dlg.Show((IWin32Window)doc.Form);
+                    for (int i = 0; i < 100 && !Find(dlg, "btnLocal").Enabled; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    Control lastFiles = Find(dlg, "lastFiles");
+                    Assert.False(Find(lastFiles, "lblMsgError").Visible);
+                    var list = (ListView)Find(lastFiles, "listView1");
+                    Assert.Contains(list.Items.Cast<ListViewItem>(), item => item.Text.StartsWith(Path.GetFileNameWithoutExtension(recent)));
+                    // Durchsuchen (the system's file dialog) can be clicked.
+                    Assert.True(Find(dlg, "btnLocal").Enabled);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(recent);
+            }
         }
 
         [Fact]
