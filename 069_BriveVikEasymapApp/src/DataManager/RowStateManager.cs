@@ -400,6 +400,11 @@ namespace BriveVik.Easymap.App.DataManager
                         child.Highlight(on, true);
                         continue;
                     }
+                    // Elemente werden in der Ebene markiert, die Markierungsziel ist (wie beim
+                    // Markieren nach Liste); die erste Ebene mit dem Schlüssel wird es.
+                    var host = gl.Control;
+                    if (on && host != null && !host.LockSelectionTarget && !(host.SelectionTarget is GeographicLayer target && target.Key() == layerKey))
+                        host.SelectionTarget = gl;
                     child.BeginInit();
                     try
                     {

@@ -286,7 +286,8 @@ namespace System
 		#region .. Key ..
 		/// <summary>
 		/// Returns null for null objects and for objects without a physical key; otherwise the key
-		/// comes from the object itself.
+		/// comes from the object itself. A map layer without a key of its own has the key of its
+		/// logical layer (layers own their logical layers).
 		/// </summary>
 		private static string InternalGetKey(object obj)
 		{
@@ -295,7 +296,7 @@ namespace System
 
 			var pk = obj as IPhysicalKey;
 			if (pk == null)
-				return null;
+				return obj is GeographicLayer layer ? InternalGetKey(layer.LogicalLayer) : null;
 
 			return pk.GetPhysicalKey();
 		}

@@ -32,7 +32,7 @@ namespace Easymap.Tests.Maps
     {
         static readonly Assembly Program = typeof(EMAggregationStructureComponent).Assembly;
 
-        static EMDocument NewDocument()
+        internal static EMDocument NewDocument()
         {
             MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
             var args = new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false);

@@ -1,0 +1,65 @@
+using System.IO;
+using System.Linq;
+using BriveVik.Data.Common;
+using BriveVik.Data.Common.Columns.RowState;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.Easymap.App.Kopplung;
+using BriveVik.Easymap.Controls.Kopplung;
+using BriveVik.Maps.Providers;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class KopplungTests
+    {
+        // A document with a GeoJSON layer of three squares (property KEY = A/B/C) inserted as the program inserts a
+        // map (its layer factory, whose key-column page takes the detected key column), and a table "Gebiete".
+        internal static GeographicLayer SquaresAndTable(EMDocument doc, string folder, out EMDataSource table)
+        {
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "Quadrate.geojson");
+            string feature = "{{\"type\":\"Feature\",\"properties\":{{\"KEY\":\"{0}\"}},\"geometry\":{{\"type\":\"Polygon\",\"coordinates\":[[[{1},48],[{2},48],[{2},49],[{1},49],[{1},48]]]}}}}";
+            File.WriteAllText(json, "{\"type\":\"FeatureCollection\",\"features\":[" + string.Join(",", new[] { "A", "B", "C" }.Select((key, i) => string.Format(feature, key, 8 + i, 9 + i))) + "]}");
+            var factory = new EMGeographicLayerFactory { ConnectionString = "Provider=GEOJSON;DSN=" + json, Document = doc };
+            Assert.True(factory.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
+
+            string csv = Path.Combine(folder, "Gebiete.csv");
+            File.WriteAllText(csv, "Gebiet;Umsatz\nA;10\nB;55\nC;90\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            table = new EMDataSource(doc.DataManager, provider) { Caption = "Gebiete" };
+            table.AutoGenerateColumns();
+            DocumentHelper.CreateNewDataSource(doc, table);
+            return doc.NodeManager.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is ILogicalAreaLayer);
+        }
+
+        [Fact]
+        public void LinkedTableRowSelectsTheAreaWithItsKey()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-kopplung");
+            try
+            {
+                var layer = SquaresAndTable(doc, folder, out EMDataSource table);
+                // The link as the coupling dialog's Finish adds it; a second Finish adds none, and the dialog lists it.
+                for (int i = 0; i < 2; i++)
+                    KopplungHelper.AddKopplung(doc, new StructuralKopplungDefinition { DataSource = table, BoundColumn = table.Columns["Gebiet"], SampleStructure = layer.LogicalLayer });
+                var link = KopplungHelper.GetAllKopplungDefinitions(doc).Single();
+                Assert.Same(layer.LogicalLayer, link.SampleStructure);
+
+                // Row B selected in the table: area B of the map layer is selected.
+                doc.RowStateManager.SetRowState(table, table[1], RowStateValue.True(RowStateType.Select));
+                Assert.True(layer.GetVChild("B").Selected);
+                Assert.False(layer.IsVChildGenerated("A") && layer.GetVChild("A").Selected);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
