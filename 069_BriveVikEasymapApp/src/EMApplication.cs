@@ -26,6 +26,7 @@ using BriveVik.Easymap.App.Doc.Licenses;
 using BriveVik.Easymap.App.Document.Licenses;
 using BriveVik.Easymap.App.Feed;
 using BriveVik.Easymap.App.Initialization;
+using BriveVik.Easymap.Controls.MapView_.Commands.Pro;
 using BriveVik.Services.Licenses;
 using BriveVik.Services.Licenses.Model;
 using Resources = BriveVik.Easymap.App.Properties.Resources;
@@ -346,10 +347,18 @@ namespace BriveVik.Easymap.App
             set => m_Edition = value;
         }
 
+        /// <summary>
+        /// Pro-Status der Lizenz; die Pro-Kommandos der Kartenansicht (Route berechnen) folgen ihm,
+        /// ohne Pro bleiben sie ausgeblendet.
+        /// </summary>
         public bool IsPro
         {
             get => m_IsPro;
-            set => m_IsPro = value;
+            set
+            {
+                m_IsPro = value;
+                EMProConfiguration.Instance.EMProCommandState = value ? EMProCommandStates.Enabled : EMProCommandStates.Hidden;
+            }
         }
 
         public LicenseInfo GetLicenseInfo(EMDocument doc = null)
@@ -384,7 +393,7 @@ namespace BriveVik.Easymap.App
             DMLicense = FindLicense(license, DMLicenseName);
 
             m_Edition = (DMLicense != null && DMLicense.IsValid) ? EMEdition.District : EMEdition.EasyMap;
-            m_IsPro = EMLicense != null && EMLicense.IsValid && FeatureLicenses.Current.IsFeatureLicensed(EMProLicenses.FeatureKeyEasyMapPro);
+            IsPro = EMLicense != null && EMLicense.IsValid && FeatureLicenses.Current.IsFeatureLicensed(EMProLicenses.FeatureKeyEasyMapPro);
         }
 
         /// <summary>
@@ -443,7 +452,7 @@ namespace BriveVik.Easymap.App
                 {
                     // The trial page sets edition and Pro state itself.
                     m_Edition = edition;
-                    m_IsPro = isPro;
+                    IsPro = isPro;
                 }
             }
             m_LicenseChecked = true;

@@ -94,5 +94,27 @@ namespace Easymap.Tests.Controls
                 Assert.Equal("1", keyAt(west)?.ToString());
             }
         }
+
+        [Fact]
+        public void RouteToolIsOfferedWithTheProLicenceOnly()
+        {
+            using (var view = new MapView())
+            {
+                var route = view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Pro.CommandStartCalcRouteModeMode>().Single();
+                var app = BriveVik.Easymap.App.EMApplication.Create();
+                try
+                {
+                    app.IsPro = true;
+                    route.Update();
+                    Assert.True(route.Visible);
+                }
+                finally
+                {
+                    app.IsPro = false;
+                }
+                route.Update();
+                Assert.False(route.Visible);
+            }
+        }
     }
 }
