@@ -1,3 +1,4 @@
+using System.Linq;
 using BriveVik.Classify;
 using Xunit;
 
@@ -50,6 +51,30 @@ namespace Easymap.Tests.Classify
             Assert.Equal(0, classification.AnalyseIndex(9.5));
             Assert.Equal(1, classification.AnalyseIndex(10.0));
             Assert.Equal(1, classification.AnalyseIndex(999.0));
+        }
+
+        [Fact]
+        public void EditControlTakesAClassificationWithItsData()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.Clear();
+            classification.InsertKlasse(0, new Werteklasse(classification) { von = 0.0, bis = 20.0 });
+            classification.InsertKlasse(1, new Werteklasse(classification) { von = 20.0, bis = 60.0 });
+            classification.InsertKlasse(2, new Werteklasse(classification) { von = 60.0, bis = 100.0 });
+            using (var form = new System.Windows.Forms.Form())
+            using (var edit = new BriveVik.Classify.WinForms.UI.EditCtrl { Dock = System.Windows.Forms.DockStyle.Fill })
+            {
+                form.Controls.Add(edit);
+                form.Show();
+                // As the analysis's classification page hands them over: the classes, then the data column's values.
+                edit.Klassifizierung = classification;
+                edit.Daten = new[] { 10.0, 55.0, 90.0 };
+                System.Windows.Forms.Application.DoEvents();
+
+                Assert.Equal(3, edit.Klassifizierung.Count);
+                Assert.Equal(new[] { 0, 1, 2 }, new[] { 10.0, 55.0, 90.0 }.Select(v => edit.Klassifizierung.AnalyseIndex(v)));
+            }
         }
     }
 }
