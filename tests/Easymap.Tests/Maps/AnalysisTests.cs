@@ -110,6 +110,44 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AreaColouringInsertedThroughItsWizardPaintsTheClassColoursByKey()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-area-colouring-wizard");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                // What the wizard's data-basis page hands on (table, layer, key column), with the data column
+                // the analysis takes from a table's selected columns; then created, initialized and inserted.
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                settings.PreselectedDataColumns = new[] { table.Columns["Umsatz"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
+                var analysis = (EinfacheFlaechenfarbung)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // One row per area, and the areas A (9), B (55) and C (100) in three classes of different colours.
+                Assert.Equal(3, ((System.Collections.IList)analysis.AggregatedTable).Count);
+                // The colour each area is painted in, as the analysis layer asks for it.
+                var elements = layer.LogicalLayer.Elements;
+                var colours = new[] { "A", "B", "C" }.Select(key =>
+                {
+                    var paint = new BriveVik.Maps.Providers.AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, elements[key].Index, elements[key].ParentPlacement);
+                    Assert.True(analysis.OnAreaPaint(null, paint));
+                    return ((SolidBrush)paint.Brush).Color.ToArgb();
+                }).ToArray();
+                Assert.Equal(3, colours.Distinct().Count());
+                Assert.DoesNotContain(Color.White.ToArgb(), colours);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static DataSource Umsatz()
         {
             var table = new DataTable("Umsatz");

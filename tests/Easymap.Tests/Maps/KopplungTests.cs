@@ -27,7 +27,7 @@ namespace Easymap.Tests.Maps
             Assert.True(factory.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
 
             string csv = Path.Combine(folder, "Gebiete.csv");
-            File.WriteAllText(csv, "Gebiet;Umsatz\nA;10\nB;55\nC;90\n");
+            File.WriteAllText(csv, "Gebiet;Umsatz\nA;9\nB;55\nC;100\n");
             var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
             provider.Filename = csv;
             table = new EMDataSource(doc.DataManager, provider) { Caption = "Gebiete" };
