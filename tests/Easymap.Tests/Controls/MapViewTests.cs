@@ -162,5 +162,27 @@ namespace Easymap.Tests.Controls
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void RouteToolIsOfferedWithTheProLicenceOnly()
+        {
+            using (var view = new MapView())
+            {
+                var route = view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Pro.CommandStartCalcRouteModeMode>().Single();
+                var app = BriveVik.Easymap.App.EMApplication.Create();
+                try
+                {
+                    app.IsPro = true;
+                    route.Update();
+                    Assert.True(route.Visible);
+                }
+                finally
+                {
+                    app.IsPro = false;
+                }
+                route.Update();
+                Assert.False(route.Visible);
+            }
+        }
     }
 }
