@@ -12,7 +12,7 @@ namespace BriveVik.Common.Controls.TreeViews
     /// clicked node (when <see cref="AllowSelectionAccelerators"/> is set). The selection state is
     /// kept by the nodes (<see cref="BaseMultiSelTreeNode.Selected"/>), which also draw themselves.
     /// </summary>
-    public class MultiSelTreeView : TreeView
+    public class MultiSelTreeView : TreeView, ISupportInitialize
     {
         private int m_updateCount;
         private BaseMultiSelTreeNode m_anchor;
@@ -42,6 +42,15 @@ namespace BriveVik.Common.Controls.TreeViews
         public bool UpdateSuspended
         {
             get { return m_updateCount > 0; }
+        }
+
+        /// <summary>Designer initialisation (InitializeComponent of derived views); nothing to defer.</summary>
+        void ISupportInitialize.BeginInit()
+        {
+        }
+
+        void ISupportInitialize.EndInit()
+        {
         }
 
         public new void BeginUpdate()
