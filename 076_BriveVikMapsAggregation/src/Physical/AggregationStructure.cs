@@ -851,25 +851,19 @@ namespace BriveVik.Maps.Aggregation.Physical
         #region Hierarchie
 
         /// <summary>
-        /// Die Basisebenen dieser Struktur von oben nach unten (ohne diese selbst)
+        /// Die Basisebenen dieser Struktur ab der Grundebene (ohne diese selbst)
         /// </summary>
         public IEnumerable<IGeographicStructure> GetBaseLayersRecursive()
         {
-            IGeographicStructure gs = m_baseLayer;
-            int guard = 0;
-            while (gs != null && guard++ < 1000)
-            {
-                yield return gs;
-                var ast = gs as AggregationStructure;
-                gs = ast == null ? null : ast.BaseLayer;
-            }
+            return StructuralTree.GetBaseLayersRecursive(this);
         }
 
+        /// <summary>
+        /// Die Basisebenen ab der Grundebene, zuletzt diese Struktur
+        /// </summary>
         public IEnumerable<IGeographicStructure> GetThisAndBaseLayersRecursive()
         {
-            yield return this;
-            foreach (var gs in GetBaseLayersRecursive())
-                yield return gs;
+            return StructuralTree.GetThisAndBaseLayersRecursive(this);
         }
 
         /// <summary>
@@ -1682,6 +1676,13 @@ namespace BriveVik.Maps.Aggregation.Physical
             if (plural != null)
                 m_entityNames[Convert.ToString(EntityNameArgs.Plural)] = plural;
             xmlH.ReadElements();
+            // Their data sources are set again by the document's bindings.
+            var reference = xmlH.Read<IReference>("Reference");
+            if (reference != null)
+                Reference = reference;
+            var store = xmlH.Read<IDistrictDataProvider>("DistrictPropertyStore");
+            if (store != null)
+                DistrictPropertyStore = store;
         }
 
         public virtual void WriteXml(XmlWriter writer)
@@ -1696,6 +1697,10 @@ namespace BriveVik.Maps.Aggregation.Physical
                 xmlH.WriteAttributeString("EntityNameSingular", name);
             if (m_entityNames.TryGetValue(Convert.ToString(EntityNameArgs.Plural), out name) && name != null)
                 xmlH.WriteAttributeString("EntityNamePlural", name);
+            if (m_reference is IXmlSerializable)
+                xmlH.Write("Reference", (IXmlSerializable)m_reference);
+            if (m_propertyStore is IXmlSerializable)
+                xmlH.Write("DistrictPropertyStore", (IXmlSerializable)m_propertyStore);
         }
 
         #endregion

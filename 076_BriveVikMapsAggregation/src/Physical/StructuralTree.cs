@@ -17,32 +17,35 @@ namespace BriveVik.Maps.Aggregation.Physical
         #region Basisebenen
 
         /// <summary>
-        /// Alle Basisebenen von gs, von der nächsten bis zur Grundebene (ohne gs selbst).
+        /// Alle Basisebenen von gs, von der Grundebene bis zur nächsten (ohne gs selbst).
         /// </summary>
         public static IEnumerable<IGeographicStructure> GetBaseLayersRecursive(this IGeographicStructure gs)
         {
             var seen = new HashSet<IGeographicStructure>();
+            var layers = new List<IGeographicStructure>();
             if (gs != null)
                 seen.Add(gs);
             IGeographicStructure current = (gs as AggregationStructure)?.BaseLayer;
             // Ein Zyklus in fehlerhaften Daten würde sonst endlos laufen.
             while (current != null && seen.Add(current))
             {
-                yield return current;
+                layers.Add(current);
                 current = (current as AggregationStructure)?.BaseLayer;
             }
+            layers.Reverse();
+            return layers;
         }
 
         /// <summary>
-        /// gs und alle seine Basisebenen.
+        /// Alle Basisebenen von gs ab der Grundebene, zuletzt gs selbst.
         /// </summary>
         public static IEnumerable<IGeographicStructure> GetThisAndBaseLayersRecursive(this IGeographicStructure gs)
         {
             if (gs == null)
                 yield break;
-            yield return gs;
             foreach (var b in GetBaseLayersRecursive(gs))
                 yield return b;
+            yield return gs;
         }
 
         /// <summary>

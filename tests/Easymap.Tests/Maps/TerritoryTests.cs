@@ -283,5 +283,101 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+    
+        static object Call(object target, string name, params object[] args)
+        {
+            try
+            {
+                return target.GetType().GetMethod(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, args);
+            }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
+
+        static BriveVik.Easymap.App.Doc.EMDocument CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker moniker, bool createNew)
+        {
+            if (BriveVik.Easymap.App.EMApplication.Current == null)
+                BriveVik.Easymap.App.EMApplication.Create();
+            // The edition a valid DistrictManager licence gives: the plugin's planning mode is allowed.
+            BriveVik.Easymap.App.EMApplication.Current.Edition = BriveVik.Easymap.App.EMApplication.EMEdition.District;
+            var args = new BriveVik.Easymap.App.Doc.CreateEMDocumentArgs(moniker, false);
+            return (BriveVik.Easymap.App.Doc.EMDocument)Call(BriveVik.Easymap.App.EMApplication.Current, "CreateInNewForm", args, false, createNew);
+        }
+
+        // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
+        // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
+        // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
+        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
+            CreateSquares("Quadrate", 3, 3);
+            string json = Path.Combine(Path.GetTempPath(), "easymap-test-territory", "Quadrate.geojson");
+            doc = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+            var page = doc.ActivePage.MapContainer.Zeichenflaeche;
+            Assert.True(new BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(page));
+            // The key column chosen for the areas.
+            foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(page))
+                ((IHasSelectableKeyColumn)layer.LogicalLayer).KeyColumnName = "KEY";
+            string csv = Path.Combine(folder, "Zuordnung.csv");
+            File.WriteAllText(csv, "KEY;Bezirk\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + (i < 3 ? ";Sued" : ";Nord"))) + "\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Zuordnung" };
+            table.AutoGenerateColumns();
+            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+
+            object infoFactory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfoFactory"), true);
+            Set(infoFactory, "Document", doc);
+            object common = Call(infoFactory, "Create");
+            object level = Call(common, "GetStructureInfo", 0);
+            Set(level, "StructureName", "Bezirke");
+            Set(level, "UseInternalReference", false);
+            Set(level, "ReferenceDataSource", table);
+            Set(level, "ReferenceFromColumn", "KEY");
+            Set(level, "ReferenceToColumn", "Bezirk");
+            Set(level, "ExternalReferenceAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "CreateCopy"));
+            Set(common, "CreateViews", false);
+            object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
+            Set(factory, "Document", doc);
+            Call(factory, "Create", common);
+            return (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
+        }
+
+        [Fact]
+        public void AHierarchySavedAndLoadedBackKeepsItsAssignmentsAndDistricts()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-save");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null, back = null;
+            try
+            {
+                NewHierarchy(folder, out doc);
+                string file = Path.Combine(folder, "Gebiete.empxs");
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                doc = null;
+
+                back = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.Create("Gebiete", file), false);
+                var loaded = back.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
+                Assert.True(loaded.Ready);
+                Assert.Equal("Sued", loaded.Reference.BelongsTo(Key(1, 0)).Cast<object>().Single());
+                Assert.Equal("Nord", loaded.Reference.BelongsTo(Key(2, 2)).Cast<object>().Single());
+                Assert.NotNull(loaded.DistrictPropertyStore);
+                Assert.Equal(new[] { "Nord", "Sued" }, loaded.Elements.Cast<ILayerElement>().Where(e => !(e.Key is System.DBNull)).Select(e => e.Key.ToString()).OrderBy(k => k));
+            }
+            finally
+            {
+                foreach (var d in new[] { doc, back })
+                    if (d != null)
+                        BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
