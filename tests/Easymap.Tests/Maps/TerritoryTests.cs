@@ -328,6 +328,13 @@ namespace Easymap.Tests.Maps
             var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Zuordnung" };
             table.AutoGenerateColumns();
             BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+            csv = Path.Combine(folder, "Bezirke.csv");
+            File.WriteAllText(csv, "Bezirk;Name\nNord;Nord\nSued;Sued\n");
+            provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var districts = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Bezirke" };
+            districts.AutoGenerateColumns();
+            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, districts);
 
             object infoFactory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfoFactory"), true);
             Set(infoFactory, "Document", doc);
@@ -339,10 +346,18 @@ namespace Easymap.Tests.Maps
             Set(level, "ReferenceFromColumn", "KEY");
             Set(level, "ReferenceToColumn", "Bezirk");
             Set(level, "ExternalReferenceAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "CreateCopy"));
+            Set(level, "UseInternalDistrictData", false);
+            Set(level, "DistrictDataDataSource", districts);
+            Set(level, "DistrictDataKeyColumn", "Bezirk");
+            Set(level, "DistrictDataNameColumn", "Name");
+            Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), "CreateCopy"));
             Set(common, "CreateViews", false);
             object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
             Set(factory, "Document", doc);
             Call(factory, "Create", common);
+            // The planning mode, switched on from the district menu.
+            var planning = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.Menu.CommandSwitchPlanungsmodus"), doc);
+            planning.ExecuteAsync().GetAwaiter().GetResult();
             return (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
         }
 
@@ -374,6 +389,65 @@ namespace Easymap.Tests.Maps
                 foreach (var d in new[] { doc, back })
                     if (d != null)
                         BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
+    
+        class RecordedAssignment : ISimpleAssignment
+        {
+            public readonly Dictionary<object, object> To = new Dictionary<object, object>();
+
+            public void BeginComplexAssignment(AggregationStructure destination)
+            {
+            }
+
+            public void DoAssignment(AggregationStructure destination, object baseKey, object destinationKey, bool allowDelay)
+            {
+                To[baseKey] = destinationKey;
+            }
+
+            public void EndComplexAssignment(AggregationStructure destination)
+            {
+            }
+        }
+
+        [Fact]
+        public void OptimisationOfANewHierarchyRunsOnTheCommandsSubHierarchy()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-optimise");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                // CommandGebietsoptimierung after its wizard: the sub-hierarchy of the level (GetTeilhierarchien),
+                // the value of each square to balance, two districts. The assignments it makes are recorded (the
+                // command's adapter writes them into the level's reference).
+                var command = System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandGebietsoptimierung"), bezirke, doc);
+                var sh = ((IEnumerable<MStructureHierarchy>)Call(command, "GetTeilhierarchien")).Single();
+                var values = new DataTable();
+                values.Columns.Add("KEY", typeof(string));
+                values.Columns.Add("Wert", typeof(double));
+                for (int i = 0; i < 9; i++)
+                    values.Rows.Add(Key(i % 3, i / 3), 10.0 * (i + 1));
+                var options = new Optimierungsoptionen { Method = Optimierungsoptionen.Optimierungstyp.Ausgleichen };
+                options.Data = new DataSourceAdapter { DataTable = new DataSource(values, true), KeyColumnName = "KEY", ValueColumnName = "Wert", MatchingStructure = bezirke.RootLayer };
+                options.EbenenOptionen[bezirke] = new Optimierungsoptionen.EbenenOptimierungsoptionen { AnzahlGebiete = 2 };
+                var assigned = new RecordedAssignment();
+                sh.Assignment = assigned;
+                sh.DoOptimierung(options);
+
+                // Every square lies in one of two districts, whose sums (of 450) lie close together.
+                var sums = Enumerable.Range(0, 9).GroupBy(i => assigned.To.TryGetValue(Key(i % 3, i / 3), out object to) ? to : i < 3 ? "Sued" : "Nord", i => 10.0 * (i + 1)).Select(g => g.Sum()).ToArray();
+                Assert.Equal(2, sums.Length);
+                Assert.True(System.Math.Abs(sums[0] - sums[1]) <= 0.1 * 450, string.Join(", ", sums));
+            }
+            finally
+            {
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
                 Directory.Delete(folder, true);
