@@ -75,7 +75,7 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
 
         // Reached whether or not the license manager started, so the trial edition is set either
         // way.
-        EMApplication.Current.Edition = EMApplication.EMEdition.DistrictManager;
+        EMApplication.Current.Edition = EMApplication.EMEdition.District;
         EMApplication.Current.IsPro = false;
         CanNext = true;
       }
