@@ -453,5 +453,35 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+    
+        [Fact]
+        public void LocationsAddedToANewHierarchyFormALocationLevel()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-locations");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                var program = bezirke.GetType().Assembly;
+                // "Add district locations" on the level (without a window, as the territory optimisation runs it), then
+                // the location optimisation on the new location level, which is only offered for location levels.
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                add.ExecuteAsync().GetAwaiter().GetResult();
+                var standorte = (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+                var optimise = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandStandortoptimierung"), standorte, doc);
+                Assert.True(optimise.ExecuteAsyncWithResult(null).GetAwaiter().GetResult());
+                // The territory optimisation finds it as the level's location level.
+                Assert.Same(standorte, StructuralTree.NurStandorte(bezirke.GetDirectDependentLayers(doc.AggregationStructureManager.Strukturen)).Single());
+            }
+            finally
+            {
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
