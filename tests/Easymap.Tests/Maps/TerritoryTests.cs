@@ -283,5 +283,205 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+    
+        static object Call(object target, string name, params object[] args)
+        {
+            try
+            {
+                return target.GetType().GetMethod(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, args);
+            }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
+
+        static BriveVik.Easymap.App.Doc.EMDocument CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker moniker, bool createNew)
+        {
+            if (BriveVik.Easymap.App.EMApplication.Current == null)
+                BriveVik.Easymap.App.EMApplication.Create();
+            // The edition a valid DistrictManager licence gives: the plugin's planning mode is allowed.
+            BriveVik.Easymap.App.EMApplication.Current.Edition = BriveVik.Easymap.App.EMApplication.EMEdition.District;
+            var args = new BriveVik.Easymap.App.Doc.CreateEMDocumentArgs(moniker, false);
+            return (BriveVik.Easymap.App.Doc.EMDocument)Call(BriveVik.Easymap.App.EMApplication.Current, "CreateInNewForm", args, false, createNew);
+        }
+
+        // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
+        // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
+        // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
+        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
+            CreateSquares("Quadrate", 3, 3);
+            string json = Path.Combine(Path.GetTempPath(), "easymap-test-territory", "Quadrate.geojson");
+            doc = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+            var page = doc.ActivePage.MapContainer.Zeichenflaeche;
+            Assert.True(new BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(page));
+            // The key column chosen for the areas.
+            foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(page))
+                ((IHasSelectableKeyColumn)layer.LogicalLayer).KeyColumnName = "KEY";
+            string csv = Path.Combine(folder, "Zuordnung.csv");
+            File.WriteAllText(csv, "KEY;Bezirk\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + (i < 3 ? ";Sued" : ";Nord"))) + "\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Zuordnung" };
+            table.AutoGenerateColumns();
+            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+            csv = Path.Combine(folder, "Bezirke.csv");
+            File.WriteAllText(csv, "Bezirk;Name\nNord;Nord\nSued;Sued\n");
+            provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var districts = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Bezirke" };
+            districts.AutoGenerateColumns();
+            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, districts);
+
+            object infoFactory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfoFactory"), true);
+            Set(infoFactory, "Document", doc);
+            object common = Call(infoFactory, "Create");
+            object level = Call(common, "GetStructureInfo", 0);
+            Set(level, "StructureName", "Bezirke");
+            Set(level, "UseInternalReference", false);
+            Set(level, "ReferenceDataSource", table);
+            Set(level, "ReferenceFromColumn", "KEY");
+            Set(level, "ReferenceToColumn", "Bezirk");
+            Set(level, "ExternalReferenceAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "CreateCopy"));
+            Set(level, "UseInternalDistrictData", false);
+            Set(level, "DistrictDataDataSource", districts);
+            Set(level, "DistrictDataKeyColumn", "Bezirk");
+            Set(level, "DistrictDataNameColumn", "Name");
+            Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), "CreateCopy"));
+            Set(common, "CreateViews", false);
+            object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
+            Set(factory, "Document", doc);
+            Call(factory, "Create", common);
+            // The planning mode, switched on from the district menu.
+            var planning = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.Menu.CommandSwitchPlanungsmodus"), doc);
+            planning.ExecuteAsync().GetAwaiter().GetResult();
+            return (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
+        }
+
+        [Fact]
+        public void AHierarchySavedAndLoadedBackKeepsItsAssignmentsAndDistricts()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-save");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null, back = null;
+            try
+            {
+                NewHierarchy(folder, out doc);
+                string file = Path.Combine(folder, "Gebiete.empxs");
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                doc = null;
+
+                back = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.Create("Gebiete", file), false);
+                var loaded = back.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
+                Assert.True(loaded.Ready);
+                Assert.Equal("Sued", loaded.Reference.BelongsTo(Key(1, 0)).Cast<object>().Single());
+                Assert.Equal("Nord", loaded.Reference.BelongsTo(Key(2, 2)).Cast<object>().Single());
+                Assert.NotNull(loaded.DistrictPropertyStore);
+                Assert.Equal(new[] { "Nord", "Sued" }, loaded.Elements.Cast<ILayerElement>().Where(e => !(e.Key is System.DBNull)).Select(e => e.Key.ToString()).OrderBy(k => k));
+            }
+            finally
+            {
+                foreach (var d in new[] { doc, back })
+                    if (d != null)
+                        BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
+    
+        class RecordedAssignment : ISimpleAssignment
+        {
+            public readonly Dictionary<object, object> To = new Dictionary<object, object>();
+
+            public void BeginComplexAssignment(AggregationStructure destination)
+            {
+            }
+
+            public void DoAssignment(AggregationStructure destination, object baseKey, object destinationKey, bool allowDelay)
+            {
+                To[baseKey] = destinationKey;
+            }
+
+            public void EndComplexAssignment(AggregationStructure destination)
+            {
+            }
+        }
+
+        [Fact]
+        public void OptimisationOfANewHierarchyRunsOnTheCommandsSubHierarchy()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-optimise");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                // CommandGebietsoptimierung after its wizard: the sub-hierarchy of the level (GetTeilhierarchien),
+                // the value of each square to balance, two districts. The assignments it makes are recorded (the
+                // command's adapter writes them into the level's reference).
+                var command = System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandGebietsoptimierung"), bezirke, doc);
+                var sh = ((IEnumerable<MStructureHierarchy>)Call(command, "GetTeilhierarchien")).Single();
+                var values = new DataTable();
+                values.Columns.Add("KEY", typeof(string));
+                values.Columns.Add("Wert", typeof(double));
+                for (int i = 0; i < 9; i++)
+                    values.Rows.Add(Key(i % 3, i / 3), 10.0 * (i + 1));
+                var options = new Optimierungsoptionen { Method = Optimierungsoptionen.Optimierungstyp.Ausgleichen };
+                options.Data = new DataSourceAdapter { DataTable = new DataSource(values, true), KeyColumnName = "KEY", ValueColumnName = "Wert", MatchingStructure = bezirke.RootLayer };
+                options.EbenenOptionen[bezirke] = new Optimierungsoptionen.EbenenOptimierungsoptionen { AnzahlGebiete = 2 };
+                var assigned = new RecordedAssignment();
+                sh.Assignment = assigned;
+                sh.DoOptimierung(options);
+
+                // Every square lies in one of two districts, whose sums (of 450) lie close together.
+                var sums = Enumerable.Range(0, 9).GroupBy(i => assigned.To.TryGetValue(Key(i % 3, i / 3), out object to) ? to : i < 3 ? "Sued" : "Nord", i => 10.0 * (i + 1)).Select(g => g.Sum()).ToArray();
+                Assert.Equal(2, sums.Length);
+                Assert.True(System.Math.Abs(sums[0] - sums[1]) <= 0.1 * 450, string.Join(", ", sums));
+            }
+            finally
+            {
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
+    
+        [Fact]
+        public void LocationsAddedToANewHierarchyFormALocationLevel()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-locations");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                var program = bezirke.GetType().Assembly;
+                // "Add district locations" on the level (without a window, as the territory optimisation runs it), then
+                // the location optimisation on the new location level, which is only offered for location levels.
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                add.ExecuteAsync().GetAwaiter().GetResult();
+                var standorte = (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+                var optimise = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandStandortoptimierung"), standorte, doc);
+                Assert.True(optimise.ExecuteAsyncWithResult(null).GetAwaiter().GetResult());
+                // The territory optimisation finds it as the level's location level.
+                Assert.Same(standorte, StructuralTree.NurStandorte(bezirke.GetDirectDependentLayers(doc.AggregationStructureManager.Strukturen)).Single());
+            }
+            finally
+            {
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
