@@ -180,7 +180,6 @@ namespace BriveVik.Common.Controls.Wizard
 			set
 			{
 				m_captionIconProvider = value;
-				FireChanged();
 			}
 		}
 

@@ -22,7 +22,7 @@ namespace BriveVik.Data.Providers.TextDataProvider
   /// file is read in the chosen character set.
   /// </summary>
   [Editor(typeof(TextDataProviderEditor), typeof(WinformsPropertyPageEditor))]
-  public class TextDataProvider : BaseTextDataProvider.BaseTextDataProvider, IFileBasedDataProvider, IExternalResourceDependent
+  public class TextDataProvider : BaseTextDataProvider.BaseTextDataProvider, IFileBasedDataProvider, IExternalResourceDependent, BriveVik.Common.ComponentModel.IServiceProviderSite
   {
     protected List<WizardPage> wizardPages;
 
@@ -108,6 +108,8 @@ namespace BriveVik.Data.Providers.TextDataProvider
       var stream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
       return new StreamReader(stream, Encoding ?? Encoding.Default, true);
     }
+
+    public IServiceProvider ServiceProvider { get; set; }
 
     public override List<WizardPage> PropertyPages
     {

@@ -22,7 +22,7 @@ namespace BriveVik.Easymap.App.Provider
 			this.chkOpenBrowser.UseVisualStyleBackColor = true;
 			this.Controls.Add(this.chkOpenBrowser);
 			this.Controls.SetChildIndex(this.chkOpenBrowser, 0);
-			this.Controls.SetChildIndex(this.filecomboBox, 0);
+			this.Controls.SetChildIndex(this.richTextBoxHinweise, 0);
 			this.OpenInBrowser = true;
 		}
 
