@@ -295,7 +295,7 @@ using System.Windows.Forms;using System.Xml;using System.Xml.Serialization;names
                     conn.Open();
                     try
                     {
-                        return ODBCDataProvider.ODBCDataProvider.GetTableNames(conn).ToArray();
+                        return ODBCDataProvider.ODBCDataProvider.GetTableNames(conn, conn.ConnectionString).ToArray();
                     }
                     finally
                     {
@@ -355,7 +355,7 @@ using System.Windows.Forms;using System.Xml;using System.Xml.Serialization;names
                     conn.Open();
                     try
                     {
-                        return ODBCDataProvider.ODBCDataProvider.GetViewNames(conn).ToArray();
+                        return ODBCDataProvider.ODBCDataProvider.GetViewNames(conn, conn.ConnectionString).ToArray();
                     }
                     finally
                     {

@@ -144,7 +144,7 @@ namespace BriveVik.Data.Providers.ODBCDataProvider
 
                 try
                 {
-                    return GetTableNames(odbcConn);
+                    return GetTableNames(odbcConn, ConnectionString);
 
                 }
                 finally
@@ -155,11 +155,20 @@ namespace BriveVik.Data.Providers.ODBCDataProvider
             }
         }
 
-        internal static List<string> GetTableNames(OdbcConnection odbcConn)
+        internal static List<string> GetTableNames(OdbcConnection odbcConn, string connectionString)
         {
             // Rows come from the ODBC "Tables" schema collection, and only rows whose type is
             // exactly "TABLE" are kept.
-            var table = odbcConn.GetSchema("Tables");
+            DataTable table;
+            try
+            {
+                table = odbcConn.GetSchema("Tables");
+            }
+            catch (ArgumentNullException)
+            {
+                // Mono's System.Data has no ODBC schema metadata; the driver's own list is read.
+                table = ODBCDataProviderWinApi.GetTables(connectionString, "TABLE");
+            }
 
             var result = new List<string>();
             // Some drivers give no schema column, so names are then left unqualified.
@@ -211,7 +220,7 @@ namespace BriveVik.Data.Providers.ODBCDataProvider
 
                 try
                 {
-                    return GetViewNames(odbcConn);
+                    return GetViewNames(odbcConn, ConnectionString);
 
                 }
                 finally
@@ -222,11 +231,19 @@ namespace BriveVik.Data.Providers.ODBCDataProvider
             }
         }
 
-        internal static List<string> GetViewNames(OdbcConnection odbcConn)
+        internal static List<string> GetViewNames(OdbcConnection odbcConn, string connectionString)
         {
             // Works like GetTableNames, but reads the "Views" collection and keeps only rows of
             // type "VIEW".
-            var table = odbcConn.GetSchema("Views");
+            DataTable table;
+            try
+            {
+                table = odbcConn.GetSchema("Views");
+            }
+            catch (ArgumentNullException)
+            {
+                table = ODBCDataProviderWinApi.GetTables(connectionString, "VIEW");
+            }
 
             var result = new List<string>();
             var hasSchemaColumn = table.Columns.Contains("TABLE_SCHEM");

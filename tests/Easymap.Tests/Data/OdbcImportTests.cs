@@ -31,6 +31,8 @@ namespace Easymap.Tests.Data
             try
             {
                 var provider = new ODBCDataProvider { ConnectionString = ConnectionString, TableName = table };
+                // The wizard's table page lists the database's tables (Mono has no ODBC GetSchema).
+                Assert.Contains("public." + table, provider.TableNames);
 
                 DataTable imported = provider.Table;
 
