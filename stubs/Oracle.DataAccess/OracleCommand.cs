@@ -1,6 +1,8 @@
 // Stand-in for ODP.NET's OracleCommand (Oracle.DataAccess.Client): runs its text on the SQLite database
 // behind OracleConnection (see there); parameters are handed on as they are (":name" binds in SQLite too).
+// Oracle's row limit "WHERE ROWNUM<n" (the import preview's) runs as SQLite's LIMIT.
 using System;
+using System.Text.RegularExpressions;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -30,7 +32,13 @@ namespace Oracle.DataAccess.Client
         public override string CommandText
         {
             get { return _inner.CommandText; }
-            set { _inner.CommandText = value; }
+            set
+            {
+                Match rowNum = Regex.Match(value ?? string.Empty, @"\s+WHERE\s+ROWNUM\s*<\s*(\d+)", RegexOptions.IgnoreCase);
+                if (rowNum.Success)
+                    value = value.Remove(rowNum.Index, rowNum.Length) + " LIMIT " + (int.Parse(rowNum.Groups[1].Value) - 1);
+                _inner.CommandText = value;
+            }
         }
 
         public override int CommandTimeout
