@@ -111,7 +111,7 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void AreaColouringInsertedThroughItsWizardPaintsTheClassColoursByKey()
+        public void AreaColouringInsertedThroughItsWizardPaintsTheClassColoursByKeyAndItsLegendListsTheClasses()
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-area-colouring-wizard");
@@ -140,6 +140,14 @@ namespace Easymap.Tests.Maps
                 }).ToArray();
                 Assert.Equal(3, colours.Distinct().Count());
                 Assert.DoesNotContain(Color.White.ToArgb(), colours);
+
+                // "Neue Legende auf dem Blatt" of the analysis: a row per class.
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(typeof(BriveVik.Easymap.App.EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var legend = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.AnalysisLegendComponent>(false).Single(l => l.LegendBuilder != null);
+                var description = (BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions.ClassificationDescription)legend.GetCurrentLegendDescription(true, BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendDescriptionRequirements.None);
+                Assert.Equal(3, description.Entries.Count);
+                Assert.Equal(3, legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Count(t => t.Text == "{Label}"));
             }
             finally
             {

@@ -106,6 +106,8 @@ namespace BriveVik.Maps.Analysis.PropertyPages.AutomaticInitialization
 				Klassifizierung kl = impl.GetKlassifizierung(i);
 				if (kl == null)
 					continue;
+				// With its data column the classification is data bound, as the analysis editor marks it.
+				KlassifizierungHelper.SetDataBound(kl, true, impl.TagType, ef);
 
 				GenModes gm = PreferredGenMode;
 				if (KeepGenModeIfNonEmpt && kl.Count > 0 && kl.LastGenMode != GenModes.Unbestimmt)
