@@ -146,14 +146,24 @@ namespace BriveVik.Easymap.Controls.FlexGrid
             {
                 base.WndProc(ref m);
 
-                IntPtr hdc = Win32.GetWindowDC(m.HWnd);
-                using (Graphics graphics = Graphics.FromHdc(hdc))
+                try
                 {
-                    ControlPaint.DrawBorder(graphics, new Rectangle(0, 0, this.Width, this.Height), BorderColor, ButtonBorderStyle.Solid);
+                    IntPtr hdc = Win32.GetWindowDC(m.HWnd);
+                    using (Graphics graphics = Graphics.FromHdc(hdc))
+                    {
+                        ControlPaint.DrawBorder(graphics, new Rectangle(0, 0, this.Width, this.Height), BorderColor, ButtonBorderStyle.Solid);
+                    }
+                    // The window DC from GetWindowDC must be released after the Graphics that wraps it
+                    // has been disposed.
+                    Win32.ReleaseDC(m.HWnd, hdc);
                 }
-                // The window DC from GetWindowDC must be released after the Graphics that wraps it
-                // has been disposed.
-                Win32.ReleaseDC(m.HWnd, hdc);
+                catch (DllNotFoundException)
+                {
+                    // Without user32 (Mono) the standard frame stays.
+                }
+                catch (EntryPointNotFoundException)
+                {
+                }
 
                 // A nonzero result marks the non-client paint as handled.
                 m.Result = (IntPtr)1;
