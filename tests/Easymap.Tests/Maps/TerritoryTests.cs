@@ -283,7 +283,7 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
-    
+
         static object Call(object target, string name, params object[] args)
         {
             try
@@ -307,6 +307,29 @@ namespace Easymap.Tests.Maps
             return (BriveVik.Easymap.App.Doc.EMDocument)Call(BriveVik.Easymap.App.EMApplication.Current, "CreateInNewForm", args, false, createNew);
         }
 
+        // A CSV table in the document, as the text import adds it.
+        static BriveVik.Easymap.App.DataManager.EMDataSource Table(BriveVik.Easymap.App.Doc.EMDocument doc, string folder, string caption, string lines)
+        {
+            string csv = Path.Combine(folder, caption + ".csv");
+            File.WriteAllText(csv, lines + "\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = caption };
+            table.AutoGenerateColumns();
+            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+            return table;
+        }
+
+        static void Close(string folder, params BriveVik.Easymap.App.Doc.EMDocument[] docs)
+        {
+            foreach (var d in docs)
+                if (d != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+            Directory.Delete(folder, true);
+        }
+
         // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
@@ -321,20 +344,8 @@ namespace Easymap.Tests.Maps
             // The key column chosen for the areas.
             foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(page))
                 ((IHasSelectableKeyColumn)layer.LogicalLayer).KeyColumnName = "KEY";
-            string csv = Path.Combine(folder, "Zuordnung.csv");
-            File.WriteAllText(csv, "KEY;Bezirk\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + (i < 3 ? ";Sued" : ";Nord"))) + "\n");
-            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
-            provider.Filename = csv;
-            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Zuordnung" };
-            table.AutoGenerateColumns();
-            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
-            csv = Path.Combine(folder, "Bezirke.csv");
-            File.WriteAllText(csv, "Bezirk;Name\nNord;Nord\nSued;Sued\n");
-            provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
-            provider.Filename = csv;
-            var districts = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Bezirke" };
-            districts.AutoGenerateColumns();
-            BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, districts);
+            var table = Table(doc, folder, "Zuordnung", "KEY;Bezirk\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + (i < 3 ? ";Sued" : ";Nord"))));
+            var districts = Table(doc, folder, "Bezirke", "Bezirk;Name\nNord;Nord\nSued;Sued");
 
             object infoFactory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfoFactory"), true);
             Set(infoFactory, "Document", doc);
@@ -386,15 +397,10 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
-                foreach (var d in new[] { doc, back })
-                    if (d != null)
-                        BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
-                System.GC.Collect();
-                System.GC.WaitForPendingFinalizers();
-                Directory.Delete(folder, true);
+                Close(folder, doc, back);
             }
         }
-    
+
         class RecordedAssignment : ISimpleAssignment
         {
             public readonly Dictionary<object, object> To = new Dictionary<object, object>();
@@ -446,14 +452,10 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
-                if (doc != null)
-                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.GC.Collect();
-                System.GC.WaitForPendingFinalizers();
-                Directory.Delete(folder, true);
+                Close(folder, doc);
             }
         }
-    
+
         [Fact]
         public void LocationsAddedToANewHierarchyFormALocationLevel()
         {
@@ -476,11 +478,7 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
-                if (doc != null)
-                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.GC.Collect();
-                System.GC.WaitForPendingFinalizers();
-                Directory.Delete(folder, true);
+                Close(folder, doc);
             }
         }
     }
