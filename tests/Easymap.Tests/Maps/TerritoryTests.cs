@@ -392,7 +392,7 @@ namespace Easymap.Tests.Maps
                 Assert.True(loaded.Ready);
                 Assert.Equal("Sued", loaded.Reference.BelongsTo(Key(1, 0)).Cast<object>().Single());
                 Assert.Equal("Nord", loaded.Reference.BelongsTo(Key(2, 2)).Cast<object>().Single());
-                Assert.NotNull(loaded.DistrictPropertyStore);
+                Assert.Equal("Sued", loaded.DistrictPropertyStore.GetDistrictData("Sued").Name);
                 Assert.Equal(new[] { "Nord", "Sued" }, loaded.Elements.Cast<ILayerElement>().Where(e => !(e.Key is System.DBNull)).Select(e => e.Key.ToString()).OrderBy(k => k));
             }
             finally
