@@ -56,7 +56,19 @@ namespace BriveVik.WindowlessComponents
             // bitmap.
             IBitmap bmpTemp = wc.Control.DrawingFactory.CreateBitmap((int)bounds.Width, (int)bounds.Height);
 
-            HybridBitmap hbmpTemp = new HybridBitmap((int)bounds.Width, (int)bounds.Height);
+            // Without GDI (as under Mono) there is no hybrid bitmap: drawing goes straight into the
+            // factory bitmap.
+            HybridBitmap hbmpTemp = null;
+            try
+            {
+                hbmpTemp = new HybridBitmap((int)bounds.Width, (int)bounds.Height);
+            }
+            catch (DllNotFoundException)
+            {
+            }
+            catch (EntryPointNotFoundException)
+            {
+            }
 
             Rectangle b = new Rectangle(0, 0, bmpTemp.Width, bmpTemp.Height);
 
@@ -64,7 +76,7 @@ namespace BriveVik.WindowlessComponents
 
             // Drawing goes to the GDI hybrid bitmap first and is copied into the factory bitmap
             // afterwards.
-            using (SD.Graphics gdi = hbmpTemp.GetGraphics())
+            using (SD.Graphics gdi = hbmpTemp != null ? hbmpTemp.GetGraphics() : SD.Graphics.FromImage(bmpTemp.ToGDI()))
             {
 
                 gdi.PageUnit = SD.GraphicsUnit.Pixel;
@@ -92,8 +104,11 @@ namespace BriveVik.WindowlessComponents
                 wc.Draw(pa);
                 // Releases the hybrid bitmap's graphics before the using block disposes it; the
                 // bitmap is read only after this.
-                HybridBitmap.ReleaseHybridBitmapGraphics(gdi);
+                if (hbmpTemp != null)
+                    HybridBitmap.ReleaseHybridBitmapGraphics(gdi);
             }
+            if (hbmpTemp == null)
+                return bmpTemp;
 
 
             // The copy is unscaled at the origin, and both bitmaps have the same size.
