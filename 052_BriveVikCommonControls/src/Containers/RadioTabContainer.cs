@@ -10,7 +10,7 @@ namespace BriveVik.Common.Controls.Containers {
    /// Page container whose pages are chosen by a row of radio buttons above them (one button per
    /// page, showing the page's text). Only the current page is visible.
    /// </summary>
-   public class RadioTabContainer : UserControl {
+   public class RadioTabContainer : UserControl, IMinimumSizeEx {
 
       public delegate void CurrentPageChangedEventHandler(object sender, CurrentPageChangedArgs e);
 
@@ -172,6 +172,13 @@ namespace BriveVik.Common.Controls.Containers {
          }
          int barHeight = m_bar.Visible ? m_bar.PreferredSize.Height : 0;
          return new Size(Math.Max(pageSize.Width, m_bar.Visible ? m_bar.PreferredSize.Width : 0), pageSize.Height + barHeight);
+      }
+
+      /// <summary>The current page's scroll-free minimum size (else its minimum size) below the button row.</summary>
+      Size IMinimumSizeEx.GetScrollFreeMinimumSize() {
+         Control page = m_currentPageIndex < 0 ? null : m_pages[m_currentPageIndex];
+         Size s = page == null ? Size.Empty : (page as IMinimumSizeEx)?.GetScrollFreeMinimumSize() ?? page.MinimumSize;
+         return new Size(s.Width, s.Height + (m_bar.Visible ? m_bar.PreferredSize.Height : 0));
       }
    }
 

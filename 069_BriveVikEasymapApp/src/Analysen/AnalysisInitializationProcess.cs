@@ -79,6 +79,8 @@ namespace BriveVik.Easymap.App.Analysen
 				if (settings.DataSource != null)
 					Document.DocumentProperties.PropertyBag["LastSelTableForAnalysis"] = settings.DataSource.Name;
 				Result = a;
+				// Data column and classes are chosen on the analysis's property pages, opened as after a dropped table.
+				Factories.Dialogs.PageSelectDropTableModeInternals.PropertyPageHelper.ShowPropertyWindowAsync(Document, a, owner).AssertCompleted();
 			}
 		}
 
