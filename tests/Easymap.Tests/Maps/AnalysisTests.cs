@@ -111,22 +111,29 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void AreaColouringInsertedThroughItsWizardPaintsTheClassColoursByKeyAndItsLegendListsTheClasses()
+        public void AreaColouringInsertedThroughItsWizardTakesTheValueColumnOnItsPropertyPageAndPaintsTheClassColoursByKeyAndItsLegendListsTheClasses()
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-area-colouring-wizard");
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                // What the wizard's data-basis page hands on (table, layer, key column), with the data column
-                // the analysis takes from a table's selected columns; then created, initialized and inserted.
+                // What the wizard's data-basis page hands on (table, layer, key column); then created, initialized and inserted.
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
                 settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                settings.PreselectedDataColumns = new[] { table.Columns["Umsatz"] };
                 var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
                 var analysis = (EinfacheFlaechenfarbung)factory.Create();
                 factory.InitializeAnalysis(analysis, settings);
                 factory.Insert(analysis);
+
+                // Its property pages, as the property view opens them after the wizard: the value column is picked on the classification page.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                var page = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>()).Single();
+                Assert.Contains("Umsatz", page.AvailableColumns.Select(c => c.Name));
+                page.DataColumnName = "Umsatz";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal("Umsatz", analysis.DataColumnNames[0]);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
 
                 // One row per area, and the areas A (9), B (55) and C (100) in three classes of different colours.
                 Assert.Equal(3, ((System.Collections.IList)analysis.AggregatedTable).Count);
