@@ -115,6 +115,10 @@ namespace Easymap.Tests.Maps
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-area-colouring-wizard");
+            // The test's thread plays the program's UI thread, on which the pages queue their deferred updates.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
@@ -158,6 +162,7 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
+                uiThread.SetValue(null, formerUiThread);
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 System.IO.Directory.Delete(folder, true);
             }

@@ -28,6 +28,9 @@ namespace Easymap.Tests.Maps
             Assert.Equal(10, bounds.Right, 3);
             ILogicalLayer areas = map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
             Assert.Equal(2u, areas.Elements.Count);
+            // Without a key column the FID is each area's key.
+            Assert.Equal(1u, areas.Elements.IndexToKey(1));
+            Assert.Equal(1u, areas.Elements[(object)1u].Index);
             ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
             Assert.EndsWith(" B", areas.Elements["B"].ToString());
 

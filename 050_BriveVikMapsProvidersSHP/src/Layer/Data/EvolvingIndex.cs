@@ -40,7 +40,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         internal EvolvingIndex( OGRWrapper.Layer ogrLayer, int keyColumnIndex )
         {
             this.OgrLayer = ogrLayer;
-            // The layer passes -1 when it has no key column (its keys are the indices).
+            // The layer passes -1 when it has no key column: then the FID (a uint, the layer's KeyType) is the key.
             _keyColumnIndex = keyColumnIndex < 0 ? int.MaxValue : keyColumnIndex;
         }
 
@@ -196,7 +196,14 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
             FeatureID fid = FeatureID.Empty;
 
             if (KeyColumnIndex == int.MaxValue)
-                return fid;
+            {
+                // Without a key column the FID is the key; a key of no feature gives Empty, as below.
+                if (!uint.TryParse(Convert.ToString(key, System.Globalization.CultureInfo.InvariantCulture), out uint ogrFid))
+                    return fid;
+                fid = new FeatureID(ogrFid);
+                bool found = appendIfMissing ? FIDToIndex(fid) != KEYNOTFOUND : _fidToIndex.ContainsKey(fid);
+                return found ? fid : FeatureID.Empty;
+            }
 
             EnsureKeyToFid();
 
@@ -234,7 +241,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         public object FIDToKey(FeatureID fid)
         {
             if( KeyColumnIndex == int.MaxValue )
-                return null;
+                return fid.IsEmpty ? null : (object)(uint)fid.OgrFidValue;
 
             if( fid.IsEmpty )
             {
