@@ -140,6 +140,8 @@ namespace BriveVik.Common.Controls.DataGridView
             DataGridViewAdvancedBorderStyle advancedBorderStyle,
             DataGridViewPaintParts paintParts)
         {
+            // Mono's content painting reads the cell's own style without creating it; reading Style creates it.
+            GC.KeepAlive(Style);
             base.Paint(graphics, clipBounds, cellBounds,
                 rowIndex, cellState, value, formattedValue,
                 errorText, cellStyle,

@@ -39,7 +39,7 @@ namespace BriveVik.Easymap.App.Analysen
 		public Analysis Result { get; private set; }
 
 		/// <summary>
-		/// Shows the wizard and inserts the analysis when it is finished with OK.
+		/// Shows the wizard and inserts the analysis when it is finished with OK, then opens its property pages.
 		/// </summary>
 		public void StartProcess(IWin32Window owner)
 		{
