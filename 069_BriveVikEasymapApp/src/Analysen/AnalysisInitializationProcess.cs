@@ -39,7 +39,7 @@ namespace BriveVik.Easymap.App.Analysen
 		public Analysis Result { get; private set; }
 
 		/// <summary>
-		/// Shows the wizard and inserts the analysis when it is finished with OK.
+		/// Shows the wizard and inserts the analysis when it is finished with OK, then opens its property pages.
 		/// </summary>
 		public void StartProcess(IWin32Window owner)
 		{
@@ -79,6 +79,8 @@ namespace BriveVik.Easymap.App.Analysen
 				if (settings.DataSource != null)
 					Document.DocumentProperties.PropertyBag["LastSelTableForAnalysis"] = settings.DataSource.Name;
 				Result = a;
+				// Data column and classes are chosen on the analysis's property pages, opened as after a dropped table.
+				Factories.Dialogs.PageSelectDropTableModeInternals.PropertyPageHelper.ShowPropertyWindowAsync(Document, a, owner).AssertCompleted();
 			}
 		}
 
