@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;
@@ -51,6 +52,36 @@ namespace Easymap.Tests.Data
             list = (DataSourceBase)view.GetList();
             Assert.Equal(new[] { "Nord", "West" },
                 Enumerable.Range(0, list.Count).Select(i => (string)list["Region", i]).OrderBy(s => s).ToArray());
+        }
+    
+        [Fact]
+        public void QueryFromFilterCopiesTheColumnsWithTheirTypesAndKeepsTheFilteredRows()
+        {
+            var table = new DataTable("Gebiete");
+            table.Columns.Add("Gebiet", typeof(string));
+            table.Columns.Add("Umsatz", typeof(int));
+            table.Rows.Add("A", 150);
+            table.Rows.Add("B", 50);
+            var source = new DataSource(table, true) { Name = "Gebiete" };
+
+            // CommandCreateQueryFromFilter's steps: the grid's columns copied onto a new view's
+            // data source, then the grid's filter set on it.
+            var view = new DefaultView();
+            view.DataSources = new ILTComponent[] { source };
+            var item = new DataSourceViewItem(new SourceItem(source));
+            view.ViewItem = item;
+            IDataSource rows = item.GetIDataSource();
+            MethodInfo copy = typeof(BriveVik.Easymap.App.ControlUI.CommonCommands.GridControlCommands.CommandCreateQueryFromFilter)
+                .GetMethod("CopyColumn", BindingFlags.NonPublic | BindingFlags.Static);
+            foreach (Column column in source.Columns)
+                rows.Columns.Add((Column)copy.Invoke(null, new object[] { column }));
+            rows.FilterExpression = "[Umsatz] > 100";
+            item.FilterExpression = "[Umsatz] > 100";
+            view.Reset();
+
+            var list = (DataSourceBase)view.GetList();
+            Assert.Equal(1, list.Count);
+            Assert.Equal("A", list["Gebiet", 0]);
         }
     }
 }

@@ -216,6 +216,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.GridControlCommands
             Column destColumn = new Column(sourceColumn);
             destColumn.HasIdentity = true;
             destColumn.HasSettings = true;
+            destColumn.DataType = sourceColumn.DataType;
             destColumn.TypeConverter = sourceColumn.TypeConverter;
             destColumn.TypeEditor = sourceColumn.TypeEditor;
             destColumn.ReadOnly = true;
