@@ -8,11 +8,12 @@ namespace BriveVik.Common.TypeConverter
         None,
         Always,
         Never,
+        // Parses text input always; values are still numbers to calculate with, not choices.
+        ParseAlways,
 
         // Further names the callers use for the values above.
         FormatString = None,
         Display = Always,
-        ParseAlways = Always,
         DesignTimeSerialization = Never,
         BlockFromString = Never
     }

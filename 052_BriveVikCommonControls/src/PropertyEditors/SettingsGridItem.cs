@@ -167,14 +167,15 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		[Browsable(false)]
 		public virtual bool SupportsStandardValues
 		{
-			get { return m_converter != null && m_converter.GetStandardValuesSupported(); }
+			get { return m_converter != null && m_converter.GetStandardValuesSupported(StandardValuesContext()); }
 		}
 
 		public virtual IEnumerable<object> GetStandardValues()
 		{
-			if (m_converter == null || !m_converter.GetStandardValuesSupported())
+			var context = StandardValuesContext();
+			if (m_converter == null || !m_converter.GetStandardValuesSupported(context))
 				return Enumerable.Empty<object>();
-			var values = m_converter.GetStandardValues();
+			var values = m_converter.GetStandardValues(context);
 			return values != null ? values.Cast<object>() : Enumerable.Empty<object>();
 		}
 
@@ -182,6 +183,14 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		public virtual bool IsPassword
 		{
 			get { return false; }
+		}
+
+		/// <summary>
+		/// The edited object and property, for converters whose values depend on them.
+		/// </summary>
+		private ITypeDescriptorContext StandardValuesContext()
+		{
+			return new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = GetPropertyInstance(), PropertyDescriptor = GetPropertyDescriptor() };
 		}
 
 		protected virtual PropertyDescriptor GetPropertyDescriptor()
