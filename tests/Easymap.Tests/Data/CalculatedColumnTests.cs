@@ -1,8 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BriveVik.Common.Controls.PropertyEditors;
 using BriveVik.Data.Aggregation;
 using BriveVik.Data.Common;
 using BriveVik.Data.Providers.TextDataProvider;
@@ -170,6 +172,20 @@ namespace Easymap.Tests.Data
             object[] values = Values(table, column);
             for (int i = 0; i < expected.Length; i++)
                 Assert.Equal(expected[i], Convert.ToDouble(values[i], CultureInfo.InvariantCulture), 6);
+        }
+    
+        [Fact]
+        public void ScoreDialogOffersTheNumberColumnsOfTheTable()
+        {
+            EMDataSource table = AddTable(m_Fixture.Document, m_Fixture.Folder, "Auswahl", "Name;Umsatz\nA;1.5\nB;2\n");
+
+            // The score dialog's settings object and the row its settings grid shows for "Spalte".
+            object settings = Activator.CreateInstance(typeof(ScoreExpression).GetNestedType("ScoreSettings", BindingFlags.NonPublic), table);
+            var row = new TypeDescriptorSettingsGridItem(settings, TypeDescriptor.GetProperties(settings)["Column1"]);
+
+            object[] captions = row.GetStandardValues().ToArray();
+            Assert.Contains("Umsatz", captions);
+            Assert.DoesNotContain("Name", captions);
         }
     }
 }

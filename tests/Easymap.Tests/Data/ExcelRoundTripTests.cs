@@ -30,6 +30,8 @@ namespace Easymap.Tests.Data
             try
             {
                 var provider = new ExcelDataProvider { UseHeaders = true };
+                // The import wizard's pages for the provider (file, then table), as "Weiter" adds them.
+                Assert.Equal(2, provider.PropertyPages.Count);
                 provider.Filename = file;
                 provider.TableName = provider.TableNames[0];
                 DataTable table = provider.Preview;
