@@ -16,11 +16,6 @@ namespace BriveVik.Easymap.App.Factories
 
 			Factories_ExtensionMethods.InitializeCustomControllerDefaults(fv, Document);
 
-			if (m_ControlUI != null)
-			{
-				m_ControlUI.Bind(fv);
-			}
-
 			return fv;
 		}
 	}

@@ -191,6 +191,8 @@ namespace BriveVik.Easymap.App.Factories
 				m_ControlUI.Document = Document;
 				m_ControlUI.ControlName = wc.Name;
 				Document?.ControlUIManager.ControlUIs.Add(m_ControlUI);
+				if (Document != null)
+					m_ControlUI.Bind(wc);
 			}
 			m_InnerObject = wc;
 			return wc;

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriveVik.Common.CommandSupport;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.Common;
+using BriveVik.Easymap.Controls;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Predefined.Legends;
+using Xunit;
+
+namespace Easymap.Tests.Components
+{
+    // Elements of the Insert menu, put on a document's page by their factories (App.config's factory lists), behind
+    // the licence check as in Programs/ReportTests.
+    public class InsertedElementTests
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "easymap-test-inserted");
+
+        static EMDocument NewDocument(CreateEMDocumentArgs args, bool createNew)
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Create(), new object[] { args, false, createNew });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        // A new document whose first page holds a GeoJSON map of two squares (keys A and B).
+        static EMDocument DocumentWithMap(out Paper sheet)
+        {
+            Directory.CreateDirectory(Folder);
+            string json = Path.Combine(Folder, "squares.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}," +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+            return doc;
+        }
+
+        [Fact]
+        public void AnInsertedAreaLegendHasItsCommandsAndKeepsItsLayerWhenSaved()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            EMDocument loaded = null;
+            try
+            {
+                // The map's command "Neue Gebietslegende auf Blatt" (the area legend factory with its layer chosen).
+                var layer = sheet.FindByType<WindowlessComponent>(false).First(c => c.Commands.Cast<object>().Any(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt"));
+                layer.Commands.Cast<Command>().First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                LegendComponent legend = doc.ActivePage.MapContainer.FindByType<LegendComponent>(false).Single();
+                Assert.Same(layer, legend.LegendProvider);
+                Assert.Contains(legend.Commands.Cast<object>(), c => c is CommandExportLegendenbeschreibung);
+
+                string file = Path.Combine(Folder, "legend.empxs");
+                File.Delete(file);
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                EMApplication.Current.CloseDocument(doc, false);
+                loaded = NewDocument(new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false);
+                legend = loaded.ActivePage.MapContainer.FindByType<LegendComponent>(false).Single();
+                Assert.NotNull(legend.LegendProvider);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(loaded ?? doc, false);
+            }
+        }
+    }
+}
