@@ -77,5 +77,51 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(loaded ?? doc, false);
             }
         }
+
+        [Fact]
+        public void TheGraphicsExportDialogWritesThePageIntoTheChosenFile()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            string png = Path.Combine(Folder, "page.png");
+            Directory.CreateDirectory(Folder);
+            File.Delete(png);
+            // Datei > Exportieren > Grafik: the format page (PNG chosen), then the file page, then "Fertig stellen".
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+                var file = dialog?.Controls.Find("filecomboBox", true).FirstOrDefault();
+                if (file == null)
+                    return;
+                Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                var formats = all(dialog).OfType<System.Windows.Forms.ComboBox>().First(c => c.Items.Count > 0 && c.Items[0] is BriveVik.Export.ImageFormats.BaseImageFormat);
+                var button = (System.Windows.Forms.Button)dialog.Controls.Find(file.Visible ? "btnFinish" : "btnNext", true)[0];
+                if (file.Visible)
+                {
+                    timer.Stop();
+                    file.Text = png;
+                    ((System.Windows.Forms.CheckBox)dialog.Controls.Find("chkOpenBrowser", true)[0]).Checked = false;
+                }
+                else
+                    formats.SelectedItem = formats.Items.Cast<object>().First(f => f.GetType() == typeof(BriveVik.Export.ImageFormats.PNGImageFormat));
+                button.PerformClick();
+            };
+            try
+            {
+                timer.Start();
+                typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Grafikexport.GrafikExportProzess").GetMethod("DoExport").Invoke(null, new object[] { doc });
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+                    Assert.True(image.Width > 100 && image.Height > 100);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

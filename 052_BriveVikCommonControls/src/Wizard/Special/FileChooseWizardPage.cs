@@ -202,7 +202,6 @@ namespace BriveVik.Common.Controls.Wizard.Special
             // 
             // panelFile
             // 
-            this.panelFile.Controls.Add(this.filecomboBox);
             this.panelFile.Controls.Add(this.panelSpacerFolderButton);
             this.panelFile.Controls.Add(this.btnFolder);
             this.panelFile.Dock = DockStyle.Top;
@@ -211,7 +210,11 @@ namespace BriveVik.Common.Controls.Wizard.Special
             // 
             // filecomboBox
             // 
-            this.filecomboBox.Dock = DockStyle.Fill;
+            // A child of the page itself (pages derived in the designer order it among the page's
+            // controls), laid over the row of the folder button.
+            this.filecomboBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            this.filecomboBox.Location = new System.Drawing.Point(12, 36);
+            this.filecomboBox.Width = 340;
             this.filecomboBox.Name = "filecomboBox";
             this.filecomboBox.TabIndex = 0;
             this.filecomboBox.TextChanged += new EventHandler(this.filecomboBox_TextChanged);
@@ -249,6 +252,7 @@ namespace BriveVik.Common.Controls.Wizard.Special
             // 
             // FileChooseWizardPage
             // 
+            this.Controls.Add(this.filecomboBox);
             this.Controls.Add(this.richTextBoxHinweise);
             this.Controls.Add(this.panelSpacerFileBottom);
             this.Controls.Add(this.panelFile);
