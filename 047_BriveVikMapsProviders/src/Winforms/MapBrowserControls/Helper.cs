@@ -73,10 +73,10 @@ namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls {
     }
 
     /// <summary>
-    /// Strips one leading marker only; a null path is not handled here.
+    /// Strips one leading marker only; a null path (no first folder) is returned as it is.
     /// </summary>
     public static string RemoveMarkers(string path) {
-      if (path.Length > 0 && path[0] == BrowseResultMarker.StylePathMarker) {
+      if (!string.IsNullOrEmpty(path) && path[0] == BrowseResultMarker.StylePathMarker) {
         return path.Substring(1);
       }
 
