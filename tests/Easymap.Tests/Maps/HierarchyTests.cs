@@ -164,6 +164,11 @@ namespace Easymap.Tests.Maps
                 sachdaten.SetSachdatenBezug(doc, squares);
                 sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
                 Call(Get(properties, "Sachdaten"), "Add", sachdaten);
+                // The settings pass the check the dialog's Finish makes and come back from the dialog, as the command takes them.
+                var dlg = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisdatenViewEdit.DlgEditDynamicBasisdatenView("Bezirke", doc,
+                    (BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties)properties, doc.DataSources);
+                Call(dlg.PageEdit, "ValidateSettings");
+                Set(command, "Properties", dlg.Properties);
                 command.ExecuteAsync().GetAwaiter().GetResult();
                 object view = doc.DataSources.Cast<object>().Single(d => ((BriveVik.Common.ComponentModel.ILTComponent)d).Caption == "Bezirke Umsatz");
                 var list = (DataSourceBase)((IListSource)view).GetList();

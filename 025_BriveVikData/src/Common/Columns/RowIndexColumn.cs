@@ -20,6 +20,11 @@ namespace BriveVik.Data.Common.Columns
 			Hidden = true;
 		}
 
+		public override bool IsInfrastructureColumn
+		{
+			get { return true; }
+		}
+
 		/// <summary>
 		/// Added to the internal row index to give the shown value.
 		/// </summary>

@@ -1,16 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BriveVik.Common.ComponentModel;
+using BriveVik.Data.Common;
 using BriveVik.Data.Common.Columns.Expression;
+using BriveVik.Data.Common.Views;
 using BriveVik.Data.Common.Views.Editors;
 using BriveVik.Easymap.Aggregation.Commands.Internal;
+using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
 
 namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisdatenViewEdit
 {
     /// <summary>
     /// Builds a temporary preview view from a copy of the settings and hands out an editor host
-    /// on it, so expressions can be edited and checked without touching the document's tables.
+    /// for a query over it, so expressions can be edited and checked without touching the
+    /// document's tables. The query has one column definition per column of the preview; its
+    /// calculated columns are expression definitions, found by their name (InnerMostColumnName).
     /// The views and hosts are released on ReleaseTemporaryHost or at the latest on Dispose.
     /// </summary>
     internal class TemporaryHostProvider : IDisposable
@@ -34,21 +40,40 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 
         public IViewEditorHost GetTemporaryHost()
         {
-            // The view gets its own copy of the settings, so edits through the host never reach
-            // the settings of the page.
-            var view = new DynamicBasisdatenView(m_doc, m_properties);
-            view.ViewManager = m_doc.ViewManager;
-            view.IsPreview = true;
-            view.RecreateSelfUpdatingView();
+            // The preview gets its own copy of the settings, so edits through the host never reach
+            // the settings of the page; it is built once here, not again later.
+            var preview = new DynamicBasisdatenView();
+            preview.SetProperties(m_properties, false, true);
+            preview.ViewManager = m_doc.ViewManager;
+            preview.IsPreview = true;
+            preview.RecreateSelfUpdatingView();
+            IDataSource rows = preview.GetList();
+            // The query finds its table by name, among the data sources given to it.
+            rows.Name = Guid.NewGuid().ToString();
 
-            IViewEditorHost host = view.CreateViewEditorHost();
-            m_hosts.Add(host, view);
+            var view = new EMView(m_doc);
+            view.DataSources = new ILTComponent[] { rows };
+            var host = (EMViewEditorHost)view.CreateViewEditorHost();
+            // The calculated columns' expressions name the preview's columns, so the query's
+            // columns keep these names.
+            host.AlwaysUseColumnDefinitionNames = true;
+            m_hosts.Add(host, preview);
 
-            if (SkipColumnsWithErrors)
+            var si = new SourceItem(rows);
+            si.DataSourceCaption = preview.Caption;
+            si.View = view;
+            host.SelectedSourceItems.Add(si);
+
+            foreach (Column col in rows.Columns)
             {
-                foreach (var def in host.ColumnDefinitions.ToList())
+                if (col.Deleted || col.IsInfrastructureColumn)
+                    continue;
+
+                ColumnDefinition def;
+                var ec = col as ExpressionColumnBase;
+                if (ec != null)
                 {
-                    if (def.Column is ExpressionColumnBase ec)
+                    if (SkipColumnsWithErrors)
                     {
                         try
                         {
@@ -56,10 +81,26 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
                         }
                         catch
                         {
-                            host.RemoveColumnDefinition(def);
+                            continue;
                         }
                     }
+                    def = new ColumnDefinition();
+                    def.IsExpressionColumn = true;
+                    def.Expression = ec.Expression;
+                    def.InnerMostColumnName = col.Name;
+                    def.Caption = col.Caption;
+                    def.DataType = col.DataType;
+                    def.TypeConverter = col.TypeConverter;
+                    def.TypeEditor = col.TypeEditor;
+                    def.ExtendedProperties.AddRange(col.ExtendedProperties);
+                    host.AddColumnDefinition(def);
                 }
+                else
+                {
+                    def = host.AddColumnDefinition(si, col.Name);
+                }
+                def.Name = col.Name;
+                def.Visible = col.Visible;
             }
             return host;
         }
@@ -69,13 +110,15 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
             if (host == null)
                 return;
 
-            DynamicBasisdatenView view;
-            if (m_hosts.TryGetValue(host, out view))
+            DynamicBasisdatenView preview;
+            if (m_hosts.TryGetValue(host, out preview))
             {
                 m_hosts.Remove(host);
+                var view = host.View as EMView;
                 host.Dispose();
-                view.ViewManager = null;
-                view.Dispose();
+                view?.Dispose();
+                preview.ViewManager = null;
+                preview.Dispose();
             }
         }
 
