@@ -60,7 +60,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
             m_hosts.Add(host, preview);
 
             var si = new SourceItem(rows);
-            si.DataSourceCaption = preview.Caption;
+            si.DataSourceCaption = m_properties.TableCaption;
             si.View = view;
             host.SelectedSourceItems.Add(si);
 
