@@ -83,11 +83,22 @@ namespace BriveVik.Easymap.App.ControlUI
 		public override void Bind(ILTComponent o)
 		{
 			if (m_Explorer != null)
+			{
 				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+				DetachNodeManager();
+			}
 			base.Bind(o);
 			m_Explorer = o as NodeExplorer;
 			if (m_Explorer != null)
 				m_Explorer.ScaleChanged += Explorer_ScaleChanged;
+			// The document's node collection passes on what is added, removed or moved anywhere
+			// below it (pages, maps, layers, elements), with the component as sender.
+			if (m_Explorer != null && Document != null)
+			{
+				Document.NodeManager.Items.ItemAdded += NodeManager_ItemAdded;
+				Document.NodeManager.Items.ItemRemoved += NodeManager_ItemRemoved;
+				Document.NodeManager.Items.ItemMoved += NodeManager_ItemMoved;
+			}
 			if (UseExtraCommands)
 				AddExtraCommands();
 			// A view made with the document or read with it shows the document's components as
@@ -130,6 +141,30 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_Explorer.ActiveRoot = Document.ActivePage;
 		}
 
+		private void DetachNodeManager()
+		{
+			if (Document?.NodeManager == null)
+				return;
+			Document.NodeManager.Items.ItemAdded -= NodeManager_ItemAdded;
+			Document.NodeManager.Items.ItemRemoved -= NodeManager_ItemRemoved;
+			Document.NodeManager.Items.ItemMoved -= NodeManager_ItemMoved;
+		}
+
+		private void NodeManager_ItemAdded(object sender, ItemAddedEventArgs e)
+		{
+			m_Explorer?.AddNode((sender as WindowlessComponent)?.Parent, (ILTComponent)sender);
+		}
+
+		private void NodeManager_ItemRemoved(object sender, ItemRemovedEventArgs e)
+		{
+			m_Explorer?.RemoveNode((ILTComponent)sender);
+		}
+
+		private void NodeManager_ItemMoved(object sender, ItemMovedEventArgs e)
+		{
+			m_Explorer?.MoveNode((ILTComponent)sender);
+		}
+
 		private void Explorer_ScaleChanged(object sender, ScaleChangedArgs e)
 		{
 			if (e?.Node == null)
@@ -170,6 +205,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			if (disposing && m_Explorer != null)
 			{
 				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+				DetachNodeManager();
 				m_Explorer = null;
 			}
 			if (disposing && cmdSortAsc != null)

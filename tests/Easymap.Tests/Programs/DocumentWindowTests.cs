@@ -118,6 +118,33 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheContentViewListsAPageAndAMapAddedLater()
+        {
+            string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""}," +
+                @"""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            EMDocument doc = NewDocument();
+            try
+            {
+                var explorer = doc.FindTypedObject(typeof(InhaltExplorer), false).Cast<InhaltExplorer>().First();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                // Einfügen > Neues Blatt, then a map on the new page.
+                var insertPage = (Command)doc.Form.GetType().GetField("cmdInsertPage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                insertPage.ExecuteAsync((IWin32Window)doc.Form).Wait();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(sheet));
+
+                Assert.NotNull(explorer.FindNode(sheet));
+                Assert.NotNull(explorer.FindNode(sheet.FindByType<GeographicLayer>(false).First()));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(json);
+            }
+        }
+
+        [Fact]
         public void TheObjectsPanelClosedAndOpenedAgainIsOnePanel()
         {
             EMDocument doc = NewDocument();
