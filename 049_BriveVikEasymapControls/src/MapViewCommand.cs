@@ -33,8 +33,10 @@ namespace BriveVik.
 
 		protected override void Dispose(bool disposing) {
 			this.MarkDisposed();
-			// Clearing BoundControl runs OnMapViewChanged, which drops the cached undo target.
-			this.BoundControl = null;
+			// Clearing BoundControl runs OnMapViewChanged, which drops the cached undo target (and
+			// may change the text of the bound menu items, so not from the finalizer).
+			if (disposing)
+				this.BoundControl = null;
 
 			base.Dispose(disposing);
 		}

@@ -110,8 +110,10 @@ namespace BriveVik.Common.CommandSupport.Controls
         protected override void Dispose(bool disposing)
         {
             // Clearing the command unsubscribes from UpdateUIRequired, so the command no longer
-            // holds a reference to this disposed item.
-            Command = null;
+            // holds a reference to this disposed item. From the finalizer nothing is touched:
+            // clearing also disables the button, which repaints it.
+            if (disposing)
+                Command = null;
             base.Dispose(disposing);
         }
 

@@ -50,8 +50,10 @@ namespace BriveVik.Common.CommandSupport.Controls
         protected override void Dispose( bool disposing )
         {
             // Clearing the command unsubscribes from UpdateUIRequired, so the command no longer
-            // references this disposed item.
-            Command = null;
+            // references this disposed item. From the finalizer nothing is touched: clearing also
+            // disables the item, which repaints it.
+            if( disposing )
+                Command = null;
             base.Dispose( disposing );
         }
 
