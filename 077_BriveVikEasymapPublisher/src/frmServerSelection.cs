@@ -136,6 +136,12 @@ namespace BriveVik.Easymap.Publisher
                 // stays null otherwise.
                 CanClose = isValid || SelectedCredential != null;
             }
+            // The result is set here, after the check: Mono raises FormClosing as soon as a button's
+            // DialogResult is set, before its Click handler runs.
+            if (CanClose)
+            {
+                DialogResult = DialogResult.OK;
+            }
 
         }
 
@@ -285,7 +291,6 @@ namespace BriveVik.Easymap.Publisher
             // btnOk
             // 
             resources.ApplyResources(this.btnOk, "btnOk");
-            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOk.Name = "btnOk";
             this.btnOk.UseVisualStyleBackColor = true;
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
