@@ -129,6 +129,36 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The server dialog's OK closes it only for an address that passes the check: under Mono the dialog's closing
+        // is decided when the result is set, so an unchecked result closed it without a server.
+        [Fact]
+        public void TheServerDialogClosesOnlyWithAServerAddress()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                using (var management = new Management(doc))
+                using (var wizard = new frmWizard { CurrentEVAccess = management })
+                using (var dialog = new frmServerSelection { Wizard = wizard, AvailableCredentials = new List<Credentials>() })
+                {
+                    var servers = (ComboBox)dialog.Controls.Find("cmbServers", true)[0];
+                    var ok = (Button)dialog.Controls.Find("btnOk", true)[0];
+                    dialog.Show();
+                    servers.Text = "kein Server";
+                    ok.PerformClick();
+                    Assert.Equal(DialogResult.None, dialog.DialogResult);
+                    servers.Text = "http://127.0.0.1:8080/";
+                    ok.PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    Assert.Equal("http://127.0.0.1:8080/", dialog.SelectedCredential.Server);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {
