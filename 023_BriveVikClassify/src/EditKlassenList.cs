@@ -579,7 +579,9 @@ namespace BriveVik.Classify
                 r.Cells[ColumnVon.Index].Style = r.Cells[ColumnBis.Index].Style = readOnlyCellStyle;
 
             r.Tag = wk;
-            r.Selected = false;
+            // A row not yet in the grid is unselected; Mono refuses Selected on it (a shared row).
+            if (r.DataGridView != null)
+                r.Selected = false;
         }
 
         int m_nUpdating;

@@ -487,12 +487,12 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					{
 						System.ComponentModel.TypeConverter tc = m_owner.Converter ?? TypeDescriptor.GetConverter(Value);
 						if (tc != null && tc.CanConvertTo(typeof(string)))
-							return tc.ConvertToString(Value);
+							return tc.ConvertToString(Value) ?? string.Empty;
 					}
 					catch (Exception)
 					{
 					}
-					return Value.ToString();
+					return Value.ToString() ?? string.Empty;
 				}
 			}
 		}

@@ -326,7 +326,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
             DataSourceAlleEnumerator = allSettingsCB.OrderBy(k => k, d).ToList();
         }
 
-        IEnumerable DataSourceAlleEnumerator;
+        IEnumerable DataSourceAlleEnumerator = new ILTComponent[0];
 
 
 
