@@ -11,6 +11,7 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.Factories;
 using BriveVik.Easymap.App.Reporting.IterationController;
+using BriveVik.Easymap.App.Reporting.UI;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.MSOfficeInterop.DataExport;
@@ -133,6 +134,34 @@ namespace Easymap.Tests.Programs
             {
                 Close(doc);
                 Directory.Delete(folder, true);
+            }
+        }
+
+        // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
+        [Fact]
+        public void AFilterReportsSettingsPageOpensOnItsTable()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var data = new System.Data.DataTable("Filialen");
+                data.Columns.Add("Region", typeof(string));
+                data.Rows.Add("Nord");
+                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+                EMReportComponent report = new EMReportComponentFactory { Document = doc }.Create();
+                report.IterationController = new EMDataFilterIterationController { DataSource = table };
+
+                Type editor = typeof(PageDataFilterIterationController).Assembly.GetType("BriveVik.Easymap.App.Reporting.UI.Editors.EMReportComponentEditor", true);
+                var pages = (System.Collections.IEnumerable)editor.GetMethod("CreateReportPages", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { report, doc });
+                var page = Assert.IsType<PageDataFilterIterationController>(Assert.Single(pages.Cast<object>()));
+                Assert.Same(table, page.CurrentTable);
+            }
+            finally
+            {
+                Close(doc);
             }
         }
     }
