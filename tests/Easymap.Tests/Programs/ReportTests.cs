@@ -12,6 +12,8 @@ using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.Factories;
 using BriveVik.Easymap.App.Reporting.IterationController;
 using BriveVik.Easymap.App.Reporting.UI;
+using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
+using BriveVik.Easymap.App.Scripting.WindowlessComponents;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.MSOfficeInterop.DataExport;
@@ -92,6 +94,12 @@ namespace Easymap.Tests.Programs
                 }
                 report.IterationController = new EMDataFilterIterationController { DataSource = table, FilterValueCollection = filters };
                 reports.InsertBindings(report);
+                // The report's header with its default text, as the insertion adds it; its control UI bound as the document
+                // binds it after reading.
+                var header = new EMReportHeader();
+                frame.AddChild(header, frame.Viewport);
+                header.Text = ReportElementScriptingContext.GetDefaultReportHeaderContent(report);
+                new TextControlUI { Document = doc }.Bind(header);
 
                 // "Report produzieren": the report frame exported as graphics, one file per page named
                 // after the page's caption.
@@ -104,6 +112,8 @@ namespace Easymap.Tests.Programs
                     using (var image = System.Drawing.Image.FromFile(Path.Combine(folder, file)))
                         Assert.True(image.Width > 0 && image.Height > 0);
                 }
+                // Each page shows its own name in the header.
+                Assert.Equal(regions.Length, written.Select(file => Convert.ToBase64String(File.ReadAllBytes(Path.Combine(folder, file)))).Distinct().Count());
 
                 // The report's data (the data export in report mode): the table of each page, named after the
                 // page, with the rows of its region only.
