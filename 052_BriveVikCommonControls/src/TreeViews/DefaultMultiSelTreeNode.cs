@@ -118,8 +118,14 @@ namespace BriveVik.Common.Controls.TreeViews
 
                 // Both brush getters must return a SolidBrush here, or the cast throws and the
                 // catch below reports it instead of drawing.
-                BackColor = ((SolidBrush)BackgroundBrush).Color;
-                ForeColor = ((SolidBrush)TextBrush).Color;
+                // Mono repaints the tree on every set, also of an equal colour (a repaint loop);
+                // only a change is set.
+                Color back = ((SolidBrush)BackgroundBrush).Color;
+                Color fore = ((SolidBrush)TextBrush).Color;
+                if (BackColor != back)
+                    BackColor = back;
+                if (ForeColor != fore)
+                    ForeColor = fore;
 
 
                 // und eigentliches Zeichnen übernimmt der Knoten
