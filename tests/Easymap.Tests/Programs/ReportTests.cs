@@ -11,6 +11,9 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Reporting;
 using BriveVik.Easymap.App.Reporting.Factories;
 using BriveVik.Easymap.App.Reporting.IterationController;
+using BriveVik.Easymap.App.Reporting.UI;
+using BriveVik.Easymap.App.ControlUI.WindowlessComponents;
+using BriveVik.Easymap.App.Scripting.WindowlessComponents;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.MSOfficeInterop.DataExport;
@@ -91,6 +94,12 @@ namespace Easymap.Tests.Programs
                 }
                 report.IterationController = new EMDataFilterIterationController { DataSource = table, FilterValueCollection = filters };
                 reports.InsertBindings(report);
+                // The report's header with its default text, as the insertion adds it; its control UI bound as the document
+                // binds it after reading.
+                var header = new EMReportHeader();
+                frame.AddChild(header, frame.Viewport);
+                header.Text = ReportElementScriptingContext.GetDefaultReportHeaderContent(report);
+                new TextControlUI { Document = doc }.Bind(header);
 
                 // "Report produzieren": the report frame exported as graphics, one file per page named
                 // after the page's caption.
@@ -103,6 +112,8 @@ namespace Easymap.Tests.Programs
                     using (var image = System.Drawing.Image.FromFile(Path.Combine(folder, file)))
                         Assert.True(image.Width > 0 && image.Height > 0);
                 }
+                // Each page shows its own name in the header.
+                Assert.Equal(regions.Length, written.Select(file => Convert.ToBase64String(File.ReadAllBytes(Path.Combine(folder, file)))).Distinct().Count());
 
                 // The report's data (the data export in report mode): the table of each page, named after the
                 // page, with the rows of its region only.
@@ -133,6 +144,34 @@ namespace Easymap.Tests.Programs
             {
                 Close(doc);
                 Directory.Delete(folder, true);
+            }
+        }
+
+        // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
+        [Fact]
+        public void AFilterReportsSettingsPageOpensOnItsTable()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var data = new System.Data.DataTable("Filialen");
+                data.Columns.Add("Region", typeof(string));
+                data.Rows.Add("Nord");
+                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+                EMReportComponent report = new EMReportComponentFactory { Document = doc }.Create();
+                report.IterationController = new EMDataFilterIterationController { DataSource = table };
+
+                Type editor = typeof(PageDataFilterIterationController).Assembly.GetType("BriveVik.Easymap.App.Reporting.UI.Editors.EMReportComponentEditor", true);
+                var pages = (System.Collections.IEnumerable)editor.GetMethod("CreateReportPages", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { report, doc });
+                var page = Assert.IsType<PageDataFilterIterationController>(Assert.Single(pages.Cast<object>()));
+                Assert.Same(table, page.CurrentTable);
+            }
+            finally
+            {
+                Close(doc);
             }
         }
     }
