@@ -98,6 +98,41 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        [Fact]
+        public void AGeoJsonLayerIsZoomedInAndOutAndItsSquareSelectedByAClick()
+        {
+            string json = Path.Combine(Path.GetDirectoryName(MakeMap("geojsonview")), "areas.geojson");
+            using (var form = new Form { Width = 800, Height = 600 })
+            using (var view = new MapView { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(view);
+                form.Show();
+                Application.DoEvents();
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                var area = view.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                var layer = area.Childs.OfType<GeographicLayer>().Single(l => l.LogicalLayer is ILogicalAreaLayer);
+                view.ZoomAll();
+                // "Zoom in" and "Zoom out" step the map through its scale ranges: its viewport shrinks, then grows again.
+                float before = area.Viewport.Width;
+                view.ZoomIn();
+                float zoomedIn = area.Viewport.Width;
+                Assert.True(zoomedIn < before * 0.8f);
+                view.ZoomOut();
+                Assert.True(area.Viewport.Width > zoomedIn * 1.2f);
+                view.ZoomAll();
+
+                // A click on the eastern square (lon 9.2, lat 49 in the layer's web mercator metres) selects its feature; without
+                // the OGR formats' licence the layer is a demo version that answers only in the middle third of its extent.
+                view.MapContainer.SelectionTarget = layer;
+                view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Edit.CommandLockSelectionTarget>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                PointF east = layer.OuterCompositeTransform.TransformPoint(new PointF(1024144f, 6274861f));
+                var click = new MouseEventArgs(MouseButtons.Left, 1, (int)east.X, (int)east.Y, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { click });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { click });
+                Assert.Equal("1", view.MapContainer.SelectedObjects.OfType<MapObjectWrapper>().Single().ElementKey.ToString());
+            }
+        }
+
         // A new document in its shown main window, as EMApplication.CreateDoc makes it once the licence check has passed.
         static EMDocument NewDocumentShown()
         {
