@@ -79,6 +79,26 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedTextIsSizedToItsText()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Objekte > Text.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TextFactory { Document = doc }.CreateAndInsert(sheet));
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single();
+                // "[Text]" in the 10 pt default font: about 1 cm wide and half a centimetre high on the sheet.
+                Assert.InRange(text.Location.Width, 0.6f, 1.6f);
+                Assert.InRange(text.Location.Height, 0.3f, 0.7f);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheGraphicsExportDialogWritesThePageIntoTheChosenFile()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);

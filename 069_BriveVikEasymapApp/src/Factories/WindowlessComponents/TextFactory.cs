@@ -20,7 +20,8 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 		}
 
 		/// <summary>
-		/// New text elements get the application's default font and a transparent fill.
+		/// New text elements get the application's default font, converted from points into the
+		/// element's coordinates, and a transparent fill.
 		/// </summary>
 		protected override void InitWithAppDefaults(WindowlessComponent wc)
 		{
@@ -29,7 +30,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 			if (te == null)
 				return;
 			wc.BeginInit();
-			te.Font = GlobalSettings.Current.DefaultFont;
+			te.Font = LayoutMetricHelper.GetPointFontInCoords(GlobalSettings.Current.DefaultFont, te);
 			wc.Fill = (Brush)PredefinedBrushes.Transparent;
 			wc.EndInit();
 			wc.Invalidate();

@@ -301,7 +301,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			{
 				using (IGraphics g = CreateGraphics())
 				{
-					sizeNeeded = g.MeasureString(text, f, new PointF(0, 0), sf);
+					// Measured in device pixels with the font taken through the transform, as
+					// internalDrawContent draws it (libgdiplus measures without the world
+					// transform); the size is then taken back into the element's units.
+					float scale = g.Transform.TransformSize(f.Size) / f.Size;
+					g.ResetTransform();
+					g.PageUnit = GraphicsUnit.Pixel;
+					sizeNeeded = g.MeasureString(text, new Font(f.FontFamily, f.Size * scale, f.Style, GraphicsUnit.World), new PointF(0, 0), sf);
+					sizeNeeded = new SizeF(sizeNeeded.Width / scale, sizeNeeded.Height / scale);
 				}
 			}
 			catch (Exception ex)
