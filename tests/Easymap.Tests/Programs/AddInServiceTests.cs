@@ -68,6 +68,19 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        private static EMDocument Open(string file)
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false, false });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
         [Fact]
         public void AWorkbookPublishedToThePortalIsStoredAndListed()
         {
@@ -86,11 +99,21 @@ namespace Easymap.Tests.Programs
                     Assert.Equal(DialogResult.OK, management.Authenticate(credentials, null, null));
                     Assert.True(credentials.IsLoggedIn);
 
-                    // The package folder as the publisher fills it: the workbook saved as workbook.empxs.
-                    string package = Path.Combine(folder, "package");
-                    Directory.CreateDirectory(package);
-                    doc.Filename = Path.Combine(package, "workbook.empxs");
+                    // The package as the wizard makes it from a workbook with a map: its tree of views, the reopened
+                    // copy of the workbook, then the copy saved as workbook.empxs with the workbook info beside it.
+                    Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                    management.Document = doc;
+                    management.CurrentWbInfoModel = management.SurrogateSettings.GenerateSurrogates(doc, management, "");
+                    // The copy as CreateDocumentCopy saves and reopens it (its reopening, past the licence check, as
+                    // CreateInNewForm loads a file).
+                    management.CurrentPath = Path.Combine(folder, "package");
+                    management.CurrentTempPath = Path.Combine(management.CurrentPath, Path.GetRandomFileName());
+                    Directory.CreateDirectory(management.CurrentPath);
+                    doc.Filename = management.CurrentTempPath;
                     Assert.True(doc.Save(false));
+                    management.DocumentCopy = Open(management.CurrentTempPath);
+                    Assert.True(management.PreparePackage(null));
+                    string package = management.CurrentPath;
 
                     management.WorkbookSettings.Title = "Filialen Nord";
                     management.WorkbookSettings.Description = "Umsatz je Gebiet";
@@ -108,11 +131,12 @@ namespace Easymap.Tests.Programs
                     Assert.Equal("Filialen Nord", stored.Title);
                     Assert.Equal("Vertrieb", stored.Category);
                     Assert.True(stored.PublicAccess);
-                    // The stored package is the zip of the package folder: one entry, workbook.empxs.
+                    // The stored package is the zip of the package folder, workbook.empxs among its entries.
                     byte[] zip = File.ReadAllBytes(stored.PackagePath);
                     Assert.Equal("PK\u0003\u0004", Encoding.ASCII.GetString(zip, 0, 4));
                     Assert.Contains("workbook.empxs", Encoding.ASCII.GetString(zip));
-                    Assert.Equal(new[] { "workbook.empxs" }, stored.Files);
+                    Assert.Contains("workbook.empxs", stored.Files);
+                    Assert.Contains("workbookinfo.xml", stored.Files);
 
                     // The list the wizard offers for replacing: the user's own workbooks on the portal.
                     management.GetWorkbooks();
