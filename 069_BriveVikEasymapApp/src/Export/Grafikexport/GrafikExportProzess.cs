@@ -32,6 +32,7 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
                 () => new TIFFImageFormat(fact),
                 () => new MetafileImageFormat(fact),
                 () => new EMFPlusImageFormat(fact),
+                () => new SVGImageFormat(fact),
                 () => PdfFormatSelector.CreatePdfExportFormat(fact),
             };
 
