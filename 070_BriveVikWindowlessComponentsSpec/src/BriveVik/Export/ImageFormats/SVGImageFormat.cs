@@ -11,9 +11,10 @@ namespace BriveVik.Export.ImageFormats
 {
 	/// <summary>
 	/// Vector export into an SVG file, drawn through the Skia SVG graphics in pixel units of
-	/// <see cref="BaseImageFormat.Size"/>. Raster images are embedded into SVG as base64 data.
+	/// <see cref="BaseImageFormat.Size"/>, at the resolution the SVG graphics reports. Raster
+	/// images are embedded into SVG as base64 data.
 	/// </summary>
-	public class SVGImageFormat : BaseImageFormat
+	public class SVGImageFormat : BaseImageFormat, IFormatWithFixedResolution
 	{
 		/// <summary>
 		/// Text measurement for the Skia factory is registered once per process, before any export
@@ -28,6 +29,8 @@ namespace BriveVik.Export.ImageFormats
 			: base(fact, FormatResources.SVGFormat, null, ".svg")
 		{
 		}
+
+		public SizeF FixedResolution => SkiaSvgGraphics.PseudoResolution;
 
 		protected override void InternalCreateImage(DrawImageEventArgs e)
 		{
