@@ -934,7 +934,7 @@ namespace BriveVik.Easymap.App
                 {
                     foreach (ToolStripItem item in items)
                     {
-                        if (item is ToolStripSeparator)
+                        if (item is ToolStripSeparator || Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
                             continue;
                         item.Visible = false;
                     }
@@ -946,7 +946,7 @@ namespace BriveVik.Easymap.App
                             item = dlg.CreateFromEntry(e);
                             toolStripSymbolleiste.Items.Add(item);
                         }
-                        if (item != null)
+                        if (item != null && !Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
                             item.Visible = true;
                     }
                 }
@@ -959,7 +959,8 @@ namespace BriveVik.Easymap.App
 
         /// <summary>
         /// Puts the toolbar back to the buttons of the program: created buttons are removed, the
-        /// others are shown again.
+        /// others are shown again, but for those whose visibility a plug-in controls
+        /// (ExternalControlledToolbarItemRegistry).
         /// </summary>
         internal void ResetToolbarItems()
         {
@@ -974,7 +975,8 @@ namespace BriveVik.Easymap.App
                         item.Dispose();
                         continue;
                     }
-                    item.Visible = true;
+                    if (!Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
+                        item.Visible = true;
                 }
             }
             finally
