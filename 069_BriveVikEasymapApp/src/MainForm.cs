@@ -228,7 +228,12 @@ namespace BriveVik.Easymap.App
 			if (!EMApplication.Current._FirstStartDialogShown)
 				return;
 			EMApplication.Current._FirstStartDialogShown = false;
-			BriveVik.WinApi.Win32.SetForegroundWindow(Handle);
+			try
+			{
+				BriveVik.WinApi.Win32.SetForegroundWindow(Handle);
+			}
+			catch (DllNotFoundException) { }
+			catch (EntryPointNotFoundException) { }
 		}
 
 		void CreateDockingManager()

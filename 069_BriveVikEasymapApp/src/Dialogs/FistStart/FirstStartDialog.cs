@@ -58,7 +58,12 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
             // exists and the form is shown.
             Deferrer.EnqueueDeferredAction(() =>
                 {
-                    Win32.SetForegroundWindow(this.Handle);
+                    try
+                    {
+                        Win32.SetForegroundWindow(this.Handle);
+                    }
+                    catch (DllNotFoundException) { }
+                    catch (EntryPointNotFoundException) { }
                 },
                 Deferrer.Priority.AfterLoad);
         }

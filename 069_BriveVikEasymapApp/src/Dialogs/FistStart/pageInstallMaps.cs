@@ -97,7 +97,12 @@ namespace BriveVik.Easymap.App.Dialogs.FistStart
           ParentWizard.Enabled = true;
           ParentWizard.BringToFront();
           ParentWizard.Focus();
-          Win32.SetForegroundWindow(ParentWizard.Handle);
+          try
+          {
+            Win32.SetForegroundWindow(ParentWizard.Handle);
+          }
+          catch (DllNotFoundException) { }
+          catch (EntryPointNotFoundException) { }
 
           // Pretend that map installation succeeded.
           // Onwards to next page, or finish the wizard immediately.
