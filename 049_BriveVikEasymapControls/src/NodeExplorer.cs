@@ -251,14 +251,18 @@ namespace BriveVik.Easymap.Controls
             UpdateCommands();
         }
 
+        /// <summary>
+        /// The caption the view was given (e.g. "Analysen"); "Inhalt" while it has none.
+        /// </summary>
         public override string Caption
         {
             get
             {
-                return Easymap.Controls.Properties.Resources.Inhalt;
+                return string.IsNullOrEmpty(base.Caption) ? Easymap.Controls.Properties.Resources.Inhalt : base.Caption;
             }
             set
             {
+                base.Caption = value;
             }
         }
 
