@@ -98,6 +98,11 @@ namespace BriveVik.Easymap.App.ControlUI
 				Document.NodeManager.Items.ItemAdded += NodeManager_ItemAdded;
 				Document.NodeManager.Items.ItemRemoved += NodeManager_ItemRemoved;
 				Document.NodeManager.Items.ItemMoved += NodeManager_ItemMoved;
+				// Deleting marks components deleted (DocumentHelper.DeleteComponents) and undo or
+				// redo turns the mark back or on again; neither leaves a collection.
+				Document.ObjectsDeleted += Document_ObjectsDeleted;
+				if (Document.UndoManager != null)
+					Document.UndoManager.EndUndo += UndoManager_EndUndo;
 			}
 			if (UseExtraCommands)
 				AddExtraCommands();
@@ -148,6 +153,20 @@ namespace BriveVik.Easymap.App.ControlUI
 			Document.NodeManager.Items.ItemAdded -= NodeManager_ItemAdded;
 			Document.NodeManager.Items.ItemRemoved -= NodeManager_ItemRemoved;
 			Document.NodeManager.Items.ItemMoved -= NodeManager_ItemMoved;
+			Document.ObjectsDeleted -= Document_ObjectsDeleted;
+			if (Document.UndoManager != null)
+				Document.UndoManager.EndUndo -= UndoManager_EndUndo;
+		}
+
+		private void Document_ObjectsDeleted(object sender, DeleteObjectEventArgs e)
+		{
+			foreach (ILTComponent c in e.Objects)
+				m_Explorer?.RemoveNode(c);
+		}
+
+		private void UndoManager_EndUndo(object sender, EventArgs e)
+		{
+			m_Explorer?.RebuildTree();
 		}
 
 		private void NodeManager_ItemAdded(object sender, ItemAddedEventArgs e)

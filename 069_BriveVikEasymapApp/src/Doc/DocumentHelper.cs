@@ -133,6 +133,8 @@ namespace BriveVik.Easymap.App.Doc
                 }
             }
 
+            DeleteObjectEventArgs deleteArgs = new DeleteObjectEventArgs(all);
+            doc.RaiseObjectsDeleting(deleteArgs);
             DeleteUndo undo = new DeleteUndo(doc);
             foreach (ILTComponent c in all.Where(c => c is IDataBinding)
                 .Concat(all.Where(c => !(c is IDataBinding) && c is IControlUI))
@@ -141,6 +143,7 @@ namespace BriveVik.Easymap.App.Doc
                 c.Deleted = true;
                 undo.Add(c);
             }
+            doc.RaiseObjectsDeleted(deleteArgs);
 
             string caption = roots.Count == 1 ? roots[0].Caption : string.Join(", ", roots.Select(r => r.Caption));
             if (doc.UndoManager != null)
