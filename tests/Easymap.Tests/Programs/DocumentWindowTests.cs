@@ -7,6 +7,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.FileDialogs;
 using BriveVik.Common.Controls.FileDialogs.UI;
 using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Dialogs.ToolbarAnpassen;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.Docking;
@@ -118,7 +119,7 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
-        public void TheContentViewListsAPageAndAMapAddedLater()
+        public void TheContentViewListsAPageAndAMapAddedLaterAndDropsItWhileDeleted()
         {
             string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
             File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""}," +
@@ -135,12 +136,54 @@ namespace Easymap.Tests.Programs
                 Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(sheet));
 
                 Assert.NotNull(explorer.FindNode(sheet));
-                Assert.NotNull(explorer.FindNode(sheet.FindByType<GeographicLayer>(false).First()));
+                GeographicLayer layer = sheet.FindByType<GeographicLayer>(false).First();
+                Assert.NotNull(explorer.FindNode(layer));
+
+                // The map deleted as the sheet's Löschen deletes it, then Rückgängig.
+                DocumentHelper.DeleteComponents(doc, new[] { layer });
+                Assert.Null(explorer.FindNode(layer));
+                doc.UndoManager.Undo();
+                Assert.NotNull(explorer.FindNode(layer));
+                // The analyses' view beside it has a caption of its own.
+                Assert.NotEqual(explorer.Caption, doc.FindTypedObject(typeof(AnalysenExplorer), false).Cast<AnalysenExplorer>().Single().Caption);
             }
             finally
             {
                 EMApplication.Current.CloseDocument(doc, false);
                 File.Delete(json);
+            }
+        }
+
+        [Fact]
+        public void TheToolbarResetLeavesHiddenTheButtonsAPlugInShowsOnlyInItsMode()
+        {
+            // The district plugin (in the program's configuration) puts its assignment mode's button and level list on
+            // the toolbar, shown only in that mode.
+            var plugin = (IEMPlugin)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
+            EMPluginManager plugins = (EMApplication.Current ?? EMApplication.Create()).Plugins;
+            plugin.Initialize(plugins);
+            EMDocument doc = NewDocument();
+            try
+            {
+                BriveVik.Common.Deferrer.RunPendingActions();
+                var form = (Form)doc.Form;
+                var bar = (ToolStrip)form.GetType().GetProperty("MainToolStrip").GetValue(form);
+                ToolStripItem[] pluginItems = bar.Items.Cast<ToolStripItem>().Where(i => ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(form, i)).ToArray();
+                Assert.NotEmpty(pluginItems);
+                Assert.All(pluginItems, i => Assert.False(i.Available));
+
+                // Fenster > Symbolleiste zurücksetzen (without a calling window nothing is asked).
+                Command reset = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarResetCommand", new System.ComponentModel.Container());
+                reset.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(reset, form);
+                reset.ExecuteAsync((IExecutionContext)null).Wait();
+
+                Assert.All(pluginItems, i => Assert.False(i.Available));
+                Assert.True(bar.Items["toolEditUndo"].Available);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                plugin.UnInitialize(plugins);
             }
         }
 
