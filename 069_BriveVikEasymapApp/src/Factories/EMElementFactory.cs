@@ -232,8 +232,16 @@ namespace BriveVik.Easymap.App.Factories
 
 		public override bool CreateAndInsert(WindowlessContainer ce, PointF Origin)
 		{
-			SizeF size = GetDefaultRootSize(ce);
-			return CreateAndInsert(ce, new ParallelogramF(new RectangleF(Origin, size)));
+			if (ce == null || ce.Control == null)
+				return false;
+			WindowlessComponent wc = Create(ce.Control.Factory) as WindowlessComponent;
+			if (wc == null)
+				return false;
+			// Inserted at the point, so factories that place their element themselves get it.
+			if (!Insert(wc, ce, Origin))
+				return false;
+			Finish(new object[] { wc });
+			return true;
 		}
 
 		public override bool CreateAndInsert(WindowlessContainer ce, ParallelogramF par)

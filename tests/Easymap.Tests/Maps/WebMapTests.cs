@@ -8,13 +8,21 @@ using System.Text;
 using System.Threading;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Winforms;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.Easymap.Controls.WindowlessComponents;
 using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.Providers.OgcApi.Wmts.Helper;
 using BriveVik.Maps.Providers.OgcApi.Wmts.Model;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
 using BriveVik.Maps.VectorTiles.Styles.Scripting;
 using BriveVik.Projection;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special;
 using Xunit;
 
 namespace Easymap.Tests.Maps
@@ -55,30 +63,8 @@ namespace Easymap.Tests.Maps
         {
             int port = FreePort();
             string root = "http://127.0.0.1:" + port + "/" + Guid.NewGuid().ToString("N") + "/";
-            string capabilities = @"<Capabilities xmlns=""http://www.opengis.net/wmts/1.0"" xmlns:ows=""http://www.opengis.net/ows/1.1"" version=""1.0.0"">
- <ows:ServiceIdentification><ows:Title>Test</ows:Title></ows:ServiceIdentification>
- <Contents>
-  <Layer><ows:Title>Base</ows:Title><ows:Identifier>base</ows:Identifier>
-   <Style isDefault=""true""><ows:Identifier>default</ows:Identifier></Style><Format>image/png</Format>
-   <TileMatrixSetLink><TileMatrixSet>grid</TileMatrixSet></TileMatrixSetLink>
-   <ResourceURL format=""image/png"" resourceType=""tile"" template=""" + root + @"tiles/{Style}/{TileMatrixSet}/{TileMatrix}/{TileRow}/{TileCol}.png""/>
-  </Layer>
-  <TileMatrixSet><ows:Identifier>grid</ows:Identifier><ows:SupportedCRS>urn:ogc:def:crs:EPSG::3857</ows:SupportedCRS>
-   <TileMatrix><ows:Identifier>0</ows:Identifier><ScaleDenominator>559082264.0287178</ScaleDenominator>
-    <TopLeftCorner>-20037508.3427892 20037508.3427892</TopLeftCorner><TileWidth>256</TileWidth><TileHeight>256</TileHeight>
-    <MatrixWidth>1</MatrixWidth><MatrixHeight>1</MatrixHeight></TileMatrix>
-  </TileMatrixSet>
- </Contents>
-</Capabilities>";
-            byte[] png;
-            using (var bmp = new System.Drawing.Bitmap(256, 256))
-            using (var ms = new MemoryStream())
-            {
-                using (var g = System.Drawing.Graphics.FromImage(bmp))
-                    g.Clear(System.Drawing.Color.FromArgb(255, 0, 128, 0));
-                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                png = ms.ToArray();
-            }
+            string capabilities = Capabilities(root + "tiles/{Style}/{TileMatrixSet}/{TileMatrix}/{TileRow}/{TileCol}.png");
+            byte[] png = Png(System.Drawing.Color.FromArgb(255, 0, 128, 0));
             var requested = new List<string>();
             using (var server = Serve(root, requested, path => path.EndsWith("WMTSCapabilities.xml") ? Encoding.UTF8.GetBytes(capabilities)
                 : path.EndsWith("tiles/default/grid/0/0/0.png") ? png : null))
@@ -110,6 +96,93 @@ namespace Easymap.Tests.Maps
                 var image = (IBitmap)result.Tile.TileSource.ToImage(Factories.Instance);
                 Assert.Equal(256, image.Size.Width);
                 Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 128, 0).ToArgb(), image.GetPixel(100, 100).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void WmtsFileInsertedAsMapPaintsTheServersTile()
+        {
+            int port = FreePort();
+            string root = "http://127.0.0.1:" + port + "/" + Guid.NewGuid().ToString("N") + "/";
+            string dir = Path.Combine(Path.GetTempPath(), "wmtsfile" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            // A WMTS capabilities file (".wmts") whose layer takes its tiles from the local server.
+            File.WriteAllText(Path.Combine(dir, "dienst.wmts"), Capabilities(root + "tiles/{TileMatrix}/{TileRow}/{TileCol}.png"));
+            var green = System.Drawing.Color.FromArgb(255, 0, 128, 0);
+            byte[] png = Png(green);
+            var requested = new List<string>();
+            EMDocument doc = HierarchyTests.NewDocument();
+            using (Serve(root, requested, path => path.EndsWith(".png") ? png : null))
+            try
+            {
+                // Einfügen > Karte: the entry the browser lists for the file's layer (WmtsConfigFileBrowser, from the
+                // map the format makes) names the factory that inserts it onto the page.
+                var map = PhysicalMapFactory.Create(doc, "WMTS_CONFIG_FILE");
+                map.Open("Provider=WMTS_CONFIG_FILE;DSN=" + Path.Combine(dir, "dienst.wmts"));
+                object mapLayer = map.PhysicalLayers.Single();
+                var entry = (BrowseResult)mapLayer.GetType().GetMethod("GetBrowseResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mapLayer, null);
+                var factory = (ElementFactory)Activator.CreateInstance(entry.customFactory);
+                ((IPhysicalMapConnectionString)factory).ConnectionString = entry.connectionString;
+                ((IEMDocumentProperty)factory).Document = doc;
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(factory.CreateAndInsert(sheet));
+                var layer = sheet.FindByType<EMWmtsFileRasterLayer>(false).Single();
+                var area = (GeographicArea)layer.Parent;
+
+                // The page is painted until the requested tile has arrived and is drawn in the map.
+                var host = doc.ActivePage.MapContainer;
+                // The middle of the layer's bounds (lon 9, lat 49); the map shows it in web mercator metres.
+                PointF inMap = area.CompositeTransform.TransformPoint(new PointF((float)(9 * 20037508.34 / 180), (float)(Math.Log(Math.Tan(139 * Math.PI / 360)) * 6378137)));
+                Color painted = Color.Empty;
+                for (int i = 0; i < 100 && painted.ToArgb() != green.ToArgb(); i++)
+                {
+                    IBitmap bitmap = WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                    using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                        host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new Rectangle(0, 0, host.Width, host.Height)));
+                    painted = bitmap.GetPixel((int)inMap.X, (int)inMap.Y);
+                    Thread.Sleep(100);
+                }
+                Assert.Contains(requested, p => p.EndsWith(".png"));
+                Assert.Equal(green.ToArgb(), painted.ToArgb());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>Capabilities of one layer over lon 8..10, lat 48..50 whose tiles come from <paramref name="template"/>.</summary>
+        private static string Capabilities(string template)
+        {
+            return @"<Capabilities xmlns=""http://www.opengis.net/wmts/1.0"" xmlns:ows=""http://www.opengis.net/ows/1.1"" version=""1.0.0"">
+ <ows:ServiceIdentification><ows:Title>Test</ows:Title></ows:ServiceIdentification>
+ <Contents>
+  <Layer><ows:Title>Base</ows:Title><ows:Identifier>base</ows:Identifier>
+   <ows:WGS84BoundingBox><ows:LowerCorner>8 48</ows:LowerCorner><ows:UpperCorner>10 50</ows:UpperCorner></ows:WGS84BoundingBox>
+   <Style isDefault=""true""><ows:Identifier>default</ows:Identifier></Style><Format>image/png</Format>
+   <TileMatrixSetLink><TileMatrixSet>grid</TileMatrixSet></TileMatrixSetLink>
+   <ResourceURL format=""image/png"" resourceType=""tile"" template=""" + template + @"""/>
+  </Layer>
+  <TileMatrixSet><ows:Identifier>grid</ows:Identifier><ows:SupportedCRS>urn:ogc:def:crs:EPSG::3857</ows:SupportedCRS>
+   <TileMatrix><ows:Identifier>0</ows:Identifier><ScaleDenominator>559082264.0287178</ScaleDenominator>
+    <TopLeftCorner>-20037508.3427892 20037508.3427892</TopLeftCorner><TileWidth>256</TileWidth><TileHeight>256</TileHeight>
+    <MatrixWidth>1</MatrixWidth><MatrixHeight>1</MatrixHeight></TileMatrix>
+  </TileMatrixSet>
+ </Contents>
+</Capabilities>";
+        }
+
+        /// <summary>A 256 pixel PNG tile in one colour.</summary>
+        private static byte[] Png(System.Drawing.Color colour)
+        {
+            using (var bmp = new System.Drawing.Bitmap(256, 256))
+            using (var ms = new MemoryStream())
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp))
+                    g.Clear(colour);
+                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                return ms.ToArray();
             }
         }
 

@@ -1,3 +1,5 @@
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Browsing;
 using BriveVik.Maps.Providers.OgcApi.PhysicalMap;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents;
@@ -7,4 +9,16 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents;
 /// </summary>
 class EMWmtsConfigFilePhysicalMap : WmtsConfigFilePhysicalMap
 {
+  protected override IGeoDataFormat GetGeoDataFormat()
+  {
+    return EMWmtsConfigFileGeoFormat.Instance;
+  }
+
+  /// <summary>
+  /// The file and its layers are inserted as a WMTS raster layer, not as a geographic layer.
+  /// </summary>
+  protected override void UpdateBrowseResult(BrowseResult br)
+  {
+    br.customFactory = typeof(EMWmtsFileRasterLayerFactory);
+  }
 }
