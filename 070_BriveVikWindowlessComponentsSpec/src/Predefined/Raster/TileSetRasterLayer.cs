@@ -98,8 +98,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 
         private void OnTileAvailable(object sender, TileAvailableEventArgs e)
         {
-            // Kommt aus dem Download-Thread: neu zeichnen im UI-Thread.
-            Deferrer.EnqueueDeferredAction(Invalidate);
+            // Kommt aus dem Download-Thread: neu zeichnen im UI-Thread (der Deferrer nimmt nur
+            // Aufträge des UI-Threads an).
+            BriveVik.Common.Threading.Invoker.BeginInvoke(() => Deferrer.EnqueueDeferredAction(Invalidate));
         }
 
         public override void Dispose()
