@@ -592,8 +592,12 @@ namespace BriveVik.Drawing.Winforms
 		/// <returns>The converted Drawing-FontFamily.</returns>
 		public static GDo.FontFamily ToGDI(this LtD.FontFamily ff)
 		{
-			// A BriveVik family that holds no native GDI+ FontFamily cannot be converted, so this
-			// throws InvalidOperationException. Null passes through as null.
+			// A family known only by name is resolved through the font manager, as fonts are
+			// (WFGraphics.CreateGDIPlusFontFromFont). A BriveVik family that then holds no native
+			// GDI+ FontFamily cannot be converted, so this throws InvalidOperationException. Null
+			// passes through as null.
+			if (ff != null && ff.Native == null)
+				WFFontManager.Instance.Resolve(ff);
 			if (ff != null && !(ff.Native is GDo.FontFamily))
 				throw new InvalidOperationException("20240909: FontFamily not set");
 			return ff == null ? null : (GDo.FontFamily)ff.Native;

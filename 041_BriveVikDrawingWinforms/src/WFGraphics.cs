@@ -1101,7 +1101,30 @@ public void IntersectClip(IRegion region) {
   }
   
 public void IntersectClip(RectangleF rect) {
-    GdiplusGraphics.IntersectClip(Extensions.ToGDI(rect));
+    var g= GdiplusGraphics;
+    using (var m= g.Transform)
+    {
+      // libgdiplus (Mono) intersects wrongly under a mirroring transform (a map with north up):
+      // the clip came out empty. A rectangle under a transform that only scales, mirrors and
+      // moves stays a rectangle in page units, so it is intersected there, as GDI+ does.
+      float[] e= m.Elements;
+      if (m.IsIdentity || e[1] != 0 || e[2] != 0)
+      {
+        g.IntersectClip(Extensions.ToGDI(rect));
+        return;
+      }
+      var p= new[] { new System.Drawing.PointF(rect.Left, rect.Top), new System.Drawing.PointF(rect.Right, rect.Bottom) };
+      m.TransformPoints(p);
+      g.ResetTransform();
+      try
+      {
+        g.IntersectClip(System.Drawing.RectangleF.FromLTRB(Math.Min(p[0].X, p[1].X), Math.Min(p[0].Y, p[1].Y), Math.Max(p[0].X, p[1].X), Math.Max(p[0].Y, p[1].Y)));
+      }
+      finally
+      {
+        g.Transform= m;
+      }
+    }
   }
   
 public void IntersectClip(Rectangle rect) {

@@ -99,13 +99,47 @@ namespace Easymap.Tests.Components
                 using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
                     host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new Rectangle(0, 0, host.Width, host.Height)));
 
-                // Pixels of a point in each area (lon 8.5 and 9.5, lat 49); the map area shows the layer in
-                // web mercator metres.
+                // Pixels of a point in each area (lon 8.8 and 9.2, lat 49, in the middle third that a file map
+                // without the OGR licence paints); the map area shows the layer in web mercator metres.
                 Func<double, double, PointF> pixel = (lon, lat) => area.CompositeTransform.TransformPoint(new PointF(
                     (float)(lon * 20037508.34 / 180), (float)(Math.Log(Math.Tan((90 + lat) * Math.PI / 360)) * 6378137)));
-                PointF west = pixel(8.5, 49), east = pixel(9.5, 49);
+                PointF west = pixel(8.8, 49), east = pixel(9.2, 49);
                 Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel((int)west.X, (int)west.Y).ToArgb());
                 Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel((int)east.X, (int)east.Y).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void AFileMapWithoutTheOgrLicencePaintsOnlyTheMiddleThirdOfItsLayer()
+        {
+            // One area from lon 8 to 10, lat 48 to 50; without the OGR formats' licence the layer is a demo
+            // version that paints only the middle third of its extent.
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-demomap.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[10,48],[10,50],[8,50],[8,48]]]}}]}");
+            using (var form = new System.Windows.Forms.Form { Width = 600, Height = 700 })
+            using (var view = new MapView { Dock = System.Windows.Forms.DockStyle.Fill })
+            {
+                form.Controls.Add(view);
+                form.Show();
+                System.Windows.Forms.Application.DoEvents();
+                var host = view.MapContainer;
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + path).CreateAndInsert(host.Zeichenflaeche));
+                var area = host.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                view.ZoomAll();
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                    host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new Rectangle(0, 0, host.Width, host.Height)));
+
+                Func<double, Color> pixelAtLat49 = lon =>
+                {
+                    PointF p = area.CompositeTransform.TransformPoint(new PointF((float)(lon * 20037508.34 / 180), 6274861f));
+                    return bitmap.GetPixel((int)p.X, (int)p.Y);
+                };
+                // Outside the middle third the page shows what it shows beside the map; inside, the area.
+                Color beside = bitmap.GetPixel(host.Width - 3, host.Height / 2);
+                Assert.Equal(beside.ToArgb(), pixelAtLat49(8.2).ToArgb());
+                Assert.NotEqual(beside.ToArgb(), pixelAtLat49(9).ToArgb());
             }
         }
     }

@@ -43,13 +43,15 @@ namespace Easymap.Tests.Maps
             using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
             {
                 g.Clear(Color.White);
-                // Degrees to pixels: x from 8..10, y from 50..48 (north up).
+                // Degrees to pixels: x from 8..10, y from 50..48 (north up); the layer's coordinates are degrees,
+                // about 1/111000 of them to a metre (with 1 the outlines were drawn 0.7 degrees wide).
                 g.Transform = new Matrix(100f, 0f, 0f, -100f, -800f, 5000f);
-                layer.Draw(new DrawArgs(g, new DefaultStylingContext(() => 100000, () => 1)));
+                layer.Draw(new DrawArgs(g, new DefaultStylingContext(() => 100000, () => 1 / 111000.0)));
             }
 
-            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(50, 100).ToArgb());
-            Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(150, 100).ToArgb());
+            // Points in the middle third of the extent (x 67..133), which a file map without the OGR licence paints.
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(80, 100).ToArgb());
+            Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(120, 100).ToArgb());
         }
     }
 }
