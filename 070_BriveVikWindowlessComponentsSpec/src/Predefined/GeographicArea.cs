@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
     /// Geographisches Gebiet (Karte): ein Ausschnitt, der die Kartenkoordinaten seiner Ebenen
     /// (Nord oben, y wächst nach Norden) auf seine Fläche auf der Seite abbildet.
     /// </summary>
-    public class GeographicArea : WindowlessZoomableContainer, IGeometricFormatter, IMeasurementComponent, IIconProvider, IMapScaleObject
+    public class GeographicArea : WindowlessZoomableContainer, IGeometricFormatter, IMeasurementComponent, IIconProvider, IMapScaleObject, IMaskable
     {
         #region Nested types
 
@@ -645,9 +645,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 IMask old = m_mask;
                 m_mask = value;
                 this.RaisePropertyChanged(ChangeCategory.PropertyChanged, "Mask", old, value);
+                MaskChangedEventOps.Fire(this, old);
+                // The layers (and other maskables) that take over the map's mask apply the new one.
+                foreach (IMaskableEx m in this.FindByType<IMaskableEx>(false))
+                    m.InformOnInheritedMaskChange(this, new InheritedMaskChangedEventArgs(old, MaskChangeTypes.MaskReplaced));
                 this.Invalidate();
             }
         }
+
+        public BriveVik.Common.EventsHandling.WeakEvent<MaskChangedEventHandler> MaskChanged { get; set; } = new BriveVik.Common.EventsHandling.WeakEvent<MaskChangedEventHandler>();
 
         /// <summary>Ob eine Maske gesetzt ist.</summary>
         public bool IsMasked

@@ -44,6 +44,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
         public EMReportWindowlessComponent() : base()
         {
             this.Border = new Pen(Color.Black);
+            this.Fill = null;
             this.Caption = string.Format("{0} 1", Reports_WindowlessComponents_Resources.Report);
 
             base.ResizeMode = UserContainerResizeMode.None;
