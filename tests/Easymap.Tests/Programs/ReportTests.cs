@@ -17,6 +17,9 @@ using BriveVik.Easymap.App.Scripting.WindowlessComponents;
 using BriveVik.Easymap.App.Reporting.WindowlessComponents;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.MSOfficeInterop.DataExport;
+using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.SpecialSupports;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.FilterValueCollections;
 using Xunit;
@@ -41,6 +44,26 @@ namespace Easymap.Tests.Programs
             {
                 throw ex.InnerException;
             }
+        }
+
+        // A GeoJSON map of two squares side by side (keys A and B) on the sheet, inserted as the map selection does.
+        private static GeographicLayer InsertMap(Paper sheet, string folder)
+        {
+            string json = Path.Combine(folder, "gebiete.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}," +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+            Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(sheet));
+            GeographicLayer areas = sheet.FindByType<GeographicLayer>(false).Single(l => l.LogicalLayer is ILogicalAreaLayer);
+            ((IHasSelectableKeyColumn)areas.LogicalLayer).KeyColumnName = "KEY";
+            return areas;
+        }
+
+        // The colour in the middle of an image (the middle of the map's extent on a page showing the map).
+        private static int MiddleColour(string png)
+        {
+            using (var image = new System.Drawing.Bitmap(png))
+                return image.GetPixel(image.Width / 2, image.Height / 2).ToArgb();
         }
 
         private static void Close(EMDocument doc)
@@ -77,6 +100,9 @@ namespace Easymap.Tests.Programs
                 // filter report over a list of filters with their page captions (the wizard's list mode).
                 MapView view = doc.ActivePage;
                 Paper sheet = view.MapContainer.Zeichenflaeche;
+                InsertMap(sheet, folder);
+                string page = Path.Combine(folder, "blatt", "Karte.png");
+                doc.Export(page, sheet, 0, 96);
                 var reports = new EMReportComponentFactory { Document = doc };
                 EMReportComponent report = reports.Create();
                 var frame = new EMReportWindowlessComponent();
@@ -107,11 +133,8 @@ namespace Easymap.Tests.Programs
                 doc.Export(output, frame, 0, 96);
                 string[] written = Directory.GetFiles(folder, "*.png").Select(Path.GetFileName).OrderBy(n => n).ToArray();
                 Assert.Equal(regions.Select(r => "Vertrieb - Region " + r + ".png").OrderBy(n => n).ToArray(), written);
-                foreach (string file in written)
-                {
-                    using (var image = System.Drawing.Image.FromFile(Path.Combine(folder, file)))
-                        Assert.True(image.Width > 0 && image.Height > 0);
-                }
+                // Each page shows the sheet's map as the sheet's own export does (the report frame over it is not filled).
+                Assert.All(written, file => Assert.Equal(MiddleColour(page), MiddleColour(Path.Combine(folder, file))));
                 // Each page shows its own name in the header.
                 Assert.Equal(regions.Length, written.Select(file => Convert.ToBase64String(File.ReadAllBytes(Path.Combine(folder, file)))).Distinct().Count());
 
@@ -139,6 +162,55 @@ namespace Easymap.Tests.Programs
 
                 // After the report the whole table is back.
                 Assert.Equal(5, table.ToDataSource().Count);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void RegionReportExportsOnePagePerRegionZoomedToIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // A region report on the sheet's map: one page per square of the area layer, the map masked and zoomed
+                // to the page's square (as the wizard's area selection sets it up).
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                GeographicArea map = sheet.FindByType<GeographicArea>(false).Single();
+                BriveVik.Drawing.Drawing2D.ParallelogramF viewport = map.Viewport;
+                string whole = Path.Combine(folder, "blatt", "Karte.png");
+                doc.Export(whole, sheet, 0, 48);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = map };
+                reports.InsertBindings(report);
+
+                doc.Export(Path.Combine(folder, "Gebiete.png"), frame, 0, 48);
+                string[] written = Directory.GetFiles(folder, "Gebiete*.png");
+                Assert.Equal(2, written.Length);
+                // Each page shows its square in the middle, larger than on the whole map (a pixel that is paper above
+                // the map there lies on the square).
+                Assert.All(written, file => Assert.Equal(MiddleColour(whole), MiddleColour(file)));
+                using (var wholeImage = new System.Drawing.Bitmap(whole))
+                    Assert.All(written, file =>
+                    {
+                        using (var image = new System.Drawing.Bitmap(file))
+                            Assert.NotEqual(wholeImage.GetPixel(wholeImage.Width / 2, wholeImage.Height / 5), image.GetPixel(image.Width / 2, image.Height / 5));
+                    });
+                // After the report the map is as before.
+                Assert.Null(map.Mask);
+                Assert.Equal(viewport.Bounds, map.Viewport.Bounds);
             }
             finally
             {
