@@ -157,7 +157,12 @@ namespace BriveVik.Easymap.Publisher
                 // the typed address is not paired with another server's sign-in.
                 if (p.Server != cmbServers.Text)
                 {
+                    // Dropping the selection clears the combo's text; the edited text and its caret are put back.
+                    string text = cmbServers.Text;
+                    int caret = cmbServers.SelectionStart;
                     cmbServers.SelectedItem = null;
+                    cmbServers.Text = text;
+                    cmbServers.SelectionStart = caret;
                 }
             }
             if (cmbServers.SelectedItem == null)

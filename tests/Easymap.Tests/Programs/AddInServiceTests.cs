@@ -154,21 +154,26 @@ namespace Easymap.Tests.Programs
         }
 
         // The server dialog's OK closes it only for an address that passes the check: under Mono the dialog's closing
-        // is decided when the result is set, so an unchecked result closed it without a server.
+        // is decided when the result is set, so an unchecked result closed it without a server. An address entered over
+        // the selected saved server (pasted) stays in the box.
         [Fact]
         public void TheServerDialogClosesOnlyWithAServerAddress()
         {
             EMDocument doc = NewDocument();
             try
             {
+                var saved = new Credentials { Server = "https://eins.example.org" };
                 using (var management = new Management(doc))
                 using (var wizard = new frmWizard { CurrentEVAccess = management })
-                using (var dialog = new frmServerSelection { Wizard = wizard, AvailableCredentials = new List<Credentials>() })
+                using (var dialog = new frmServerSelection { Wizard = wizard, AvailableCredentials = new List<Credentials> { saved }, SelectedCredential = saved })
                 {
                     var servers = (ComboBox)dialog.Controls.Find("cmbServers", true)[0];
                     var ok = (Button)dialog.Controls.Find("btnOk", true)[0];
                     dialog.Show();
+                    Assert.Equal(saved.Server, servers.Text);
                     servers.Text = "kein Server";
+                    Assert.Equal("kein Server", servers.Text);
+                    Assert.Null(dialog.SelectedCredential);
                     ok.PerformClick();
                     Assert.Equal(DialogResult.None, dialog.DialogResult);
                     servers.Text = "http://127.0.0.1:8080/";
