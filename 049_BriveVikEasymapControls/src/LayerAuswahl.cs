@@ -343,6 +343,19 @@ namespace BriveVik.Easymap.Controls
         }
 
         /// <summary>
+        /// Under Mono (X11) a control that its children cover entirely (the tree fills it) gets no
+        /// paint, so showing it starts the initialization as well.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && IsHandleCreated)
+            {
+                Initialize();
+            }
+        }
+
+        /// <summary>
         /// Die Bindung an das Filesystem wird reduziert.
         /// </summary>
         public void BeginDelayInitialization()

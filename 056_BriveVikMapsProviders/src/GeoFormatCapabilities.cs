@@ -11,8 +11,8 @@ namespace BriveVik.Maps.Providers
     {
         None = 0,
 
-        /// <summary>Existing files/sources can be opened.</summary>
-        READ = 0x1,
+        /// <summary>Existing files can be opened (so the format is file based).</summary>
+        READ = FileBased | 0x1,
         CanRead = READ,
         Input = READ,
         OpenExisting = READ,
@@ -20,8 +20,8 @@ namespace BriveVik.Maps.Providers
         /// <summary>Existing files/sources can be written.</summary>
         WRITE = 0x2,
 
-        /// <summary>New maps can be created (exported) in this format.</summary>
-        MapCreation = 0x4,
+        /// <summary>New map files can be created (exported) in this format (so the format is file based).</summary>
+        MapCreation = FileBased | 0x4,
         Creation = MapCreation,
         CreateNew = MapCreation,
         CanCreatePhysicalMap = MapCreation,
@@ -47,8 +47,8 @@ namespace BriveVik.Maps.Providers
         /// <summary>The whole family of a map (all levels) is read and written together.</summary>
         WHOLE_FAMILY = 0x100,
 
-        /// <summary>Browsing for sources of this format is possible.</summary>
-        CanBrowse = 0x200,
+        /// <summary>Browsing the map folders for files of this format is possible (so the format is file based).</summary>
+        CanBrowse = FileBased | 0x200,
         HasBrowseContext = CanBrowse,
 
         /// <summary>Files of this format are found by browsing the map folders (so the format is file based).</summary>
@@ -61,8 +61,8 @@ namespace BriveVik.Maps.Providers
         /// <summary>The sources of the format are hierarchical.</summary>
         HierarchySupport = 0x1000,
 
-        /// <summary>One source holds several geographies.</summary>
-        CanProvideMultipleGeographies = 0x2000,
+        /// <summary>One file holds several geographies (so the format is file based).</summary>
+        CanProvideMultipleGeographies = FileBased | 0x2000,
 
         /// <summary>The source provides routes (Leitwege).</summary>
         CanProvideLeitwege = 0x4000,

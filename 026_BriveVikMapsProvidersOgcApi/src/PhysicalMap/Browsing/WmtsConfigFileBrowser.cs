@@ -1,3 +1,4 @@
+using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
 using BriveVik.Maps.Providers.Browsing;
 using System;
@@ -8,7 +9,7 @@ namespace BriveVik.Maps.Providers.OgcApi.PhysicalMap.Browsing
     /// <summary>
     /// Lists every definition file in a folder as a map entry with its layers.
     /// </summary>
-    internal class WmtsConfigFileBrowser : IPhysicalMapBrowser
+    internal class WmtsConfigFileBrowser : IPhysicalMapBrowser, IServiceProviderSite
     {
         public WmtsConfigFileBrowser()
         {
