@@ -20,6 +20,8 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 			Providers.AssemblyGlobalProperties.CleanupList.Add(FinalCleanup);
 		}
 
+		protected override bool ThreadBound => true;
+
 		protected override SpatialReference GetPhysicalProjectionSettings(Dataset geo)
 		{
 			string? physicalWkt = DatasetExtensions.GetAssociatedProperty(geo, "PhysicalSpatialReference", null);

@@ -13,6 +13,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical
     {
         public static LayerPool Instance { get; private set; } = new LayerPool();
         private LayerPool() : base() { }
+        protected override bool ThreadBound => true;
         protected override SpatialReference GetPhysicalProjectionSettings(Layer layer)
         {
             return (SpatialReference)layer.PhysicalProjectionSettings;

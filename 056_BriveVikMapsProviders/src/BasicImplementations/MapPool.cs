@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading;
 using BriveVik.Projection;
 
 namespace BriveVik.Maps.Providers.BasicImplementations
@@ -36,6 +37,11 @@ namespace BriveVik.Maps.Providers.BasicImplementations
             public bool IsDefaultProjection => ProjectionSettings == null;
 
             public bool IsActive => Geographie != null;
+
+            /// <summary>
+            /// The thread that loaded the file (see <see cref="ThreadBound"/>).
+            /// </summary>
+            public int ThreadId { get; } = Thread.CurrentThread.ManagedThreadId;
         }
 
         private readonly List<LoadedMap> m_loadedMaps = new List<LoadedMap>();
@@ -45,6 +51,12 @@ namespace BriveVik.Maps.Providers.BasicImplementations
         }
 
         protected List<LoadedMap> LoadedMaps => m_loadedMaps;
+
+        /// <summary>
+        /// True when a loaded file may only be used on the thread that loaded it (OGR datasets and
+        /// layers); other threads, such as the map browsing, then load their own.
+        /// </summary>
+        protected virtual bool ThreadBound => false;
 
         /// <summary>
         /// The projection the file itself is stored in.
@@ -73,6 +85,8 @@ namespace BriveVik.Maps.Providers.BasicImplementations
                 foreach (var loaded in m_loadedMaps)
                 {
                     if (!loaded.IsActive || !string.Equals(loaded.Filename, filename, StringComparison.OrdinalIgnoreCase))
+                        continue;
+                    if (ThreadBound && loaded.ThreadId != Thread.CurrentThread.ManagedThreadId)
                         continue;
 
                     if (IsSameProjection(loaded, projectionSettings))

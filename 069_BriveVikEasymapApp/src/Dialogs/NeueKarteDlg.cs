@@ -19,6 +19,7 @@ namespace BriveVik.Easymap.App.Dialogs
         private readonly Button m_ok;
         private readonly Button m_cancel;
         private EMDocument m_document;
+        private TreeNode m_selectedNode;
 
         public NeueKarteDlg()
         {
@@ -29,7 +30,13 @@ namespace BriveVik.Easymap.App.Dialogs
             ClientSize = new Size(520, 520);
 
             m_layerAuswahl = new LayerAuswahl { Dock = DockStyle.Fill, EnableDragDrop = false };
-            m_layerAuswahl.SelectorCtrl.AfterSelect += (s, e) => m_ok.Enabled = GetFactory() != null;
+            m_layerAuswahl.SelectorCtrl.AfterSelect += (s, e) =>
+            {
+                // Kept here: under Mono the closed dialog's tree has lost its selection when
+                // InsertMapCommand asks for the factory.
+                m_selectedNode = e.Node;
+                m_ok.Enabled = GetFactory() != null;
+            };
             m_layerAuswahl.SelectorCtrl.DoubleClick += (s, e) =>
             {
                 if (GetFactory() != null)
@@ -69,7 +76,7 @@ namespace BriveVik.Easymap.App.Dialogs
         /// </summary>
         public ElementFactory GetFactory()
         {
-            TreeNode node = m_layerAuswahl.SelectorCtrl.SelectedNode;
+            TreeNode node = m_selectedNode;
             if (node == null)
             {
                 return null;
