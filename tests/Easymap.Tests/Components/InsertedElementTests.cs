@@ -143,5 +143,74 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne()
+        {
+            // A folder with a GeoJSON file and a MELRANIA map made from it; the GeoJSON map is first opened in the document.
+            string maps = Path.Combine(Folder, "maps");
+            if (Directory.Exists(maps))
+                Directory.Delete(maps, true);
+            Directory.CreateDirectory(maps);
+            string json = Path.Combine(maps, "Quadrate.json");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            try
+            {
+                Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+                var areas = (BriveVik.Maps.Providers.ILogicalLayer)sheet.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer).LogicalLayer;
+                using (var creator = (BriveVik.Maps.Providers.Creation.BaseFileBasedPhysicalMapCreator)BriveVik.Maps.Providers.MELRANIA.Physical.MelraniaFileFormat.Instance.CreateMapCreator(new BriveVik.Maps.Providers.MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+                {
+                    creator.Filename = Path.Combine(maps, "Quadrate.melrania");
+                    creator.AddLayer(areas);
+                    creator.AddLayersComplete();
+                    creator.Create(new BriveVik.Maps.Providers.Creation.PhysicalMapCreationArgs());
+                }
+
+                // Einfügen > Karte: the folder chosen in the dialog, a MELRANIA layer picked once both maps are listed, OK.
+                string[] listed = null;
+                int ticks = 0;
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+                    var choice = dialog?.Controls.OfType<LayerAuswahl>().FirstOrDefault();
+                    if (choice == null)
+                        return;
+                    if (ticks++ == 0)
+                    {
+                        choice.CurrentFolder = maps;
+                        return;
+                    }
+                    Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    var nodes = all(choice.SelectorCtrl.Nodes).ToList();
+                    var melrania = nodes.FirstOrDefault(n => choice.SelectorCtrl.GetBrowseResult(n)?.provider == "MELRANIA");
+                    if ((melrania == null || !nodes.Any(n => n.Text.EndsWith("Quadrate.json"))) && ticks < 60)
+                        return;
+                    timer.Stop();
+                    listed = nodes.Select(n => n.Text).ToArray();
+                    choice.SelectorCtrl.SelectedNode = melrania;
+                    dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+                };
+                timer.Start();
+                var form = (System.Windows.Forms.Form)doc.Form;
+                var command = (Command)form.GetType().GetField("cmdInsertMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, form).AssertCompleted();
+
+                Assert.Contains(listed, t => t.EndsWith("Quadrate.json"));
+                Assert.Contains(listed, t => t.StartsWith("QUADRATE"));
+                var inserted = sheet.Childs.OfType<GeographicArea>().Last();
+                Assert.Equal(2, sheet.Childs.OfType<GeographicArea>().Count());
+                Assert.NotEmpty(inserted.Childs.OfType<GeographicLayer>());
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
