@@ -39,12 +39,15 @@ namespace BriveVik.Maps.Providers
     {
         Linear = 1,
         Symbolic = 2,
-        Parent = 4,
+        // The top-level entries a border legend (GeographicLayerLegendConnector) asks for: a
+        // Melrania border layer's symbolic entries and the style templates' lines and areas
+        // (TemplateStyleGenerator compares the type as a whole).
+        Parent = Linear | Symbolic,
         Thematics = 8,
         eletCategory = 16,
 
         // Other names the callers use for the values above.
-        LinearOrSurface = Linear,
+        LinearOrSurface = Parent,
         Punctiform = Symbolic
     }
 }
