@@ -22,7 +22,11 @@ namespace BriveVik.Maps.Providers
 
         /// <summary>New maps can be created (exported) in this format.</summary>
         MapCreation = 0x4,
-        Creation = MapCreation,
+        /// <summary>
+        /// New maps are created as one file that holds all layers (KML, GeoPackage, VRT): OGR's data
+        /// source is that file (<see cref="DataSourceIsDirectory"/>).
+        /// </summary>
+        Creation = MapCreation | DataSourceIsDirectory,
         CreateNew = MapCreation,
         CanCreatePhysicalMap = MapCreation,
 
@@ -33,7 +37,11 @@ namespace BriveVik.Maps.Providers
         FileBased = 0x10,
         CanHandleFilenames = FileBased,
 
-        /// <summary>The source is a directory.</summary>
+        /// <summary>
+        /// As its reader (OgrPhysicalMapCreator) takes it: set, OGR's data source is the chosen file
+        /// itself; not set, OGR is given the file's folder and writes the file set there, one per
+        /// layer, named after the chosen file (shapefile, MapInfo).
+        /// </summary>
         DataSourceIsDirectory = 0x20,
 
         /// <summary>One layer per source.</summary>
@@ -71,10 +79,11 @@ namespace BriveVik.Maps.Providers
         Vector = 0x8000,
 
         /// <summary>
-        /// The format is usable in operation (not only for import); the file formats that name it in
-        /// place of the default <see cref="FileBasedBrowsable"/> (GeoJSON, KML) stay browsable files.
+        /// The format is usable in operation (not only for import): the file formats that name it in
+        /// place of the default <see cref="FileBasedBrowsable"/> (GeoJSON, KML) stay browsable files
+        /// and are created as one file (<see cref="Creation"/>, GeoJSON's creator factory).
         /// </summary>
-        Operational = FileBasedBrowsable | 0x10000,
+        Operational = FileBasedBrowsable | Creation | 0x10000,
 
         /// <summary>Opened at run time (connection files).</summary>
         OpenRun = 0x20000,

@@ -53,5 +53,46 @@ namespace Easymap.Tests.Maps
             Assert.Equal(2u, copied.Elements.Count);
             Assert.Equal(10, copy.Bounds.Right, 3);
         }
+
+        [Fact]
+        public void ALayerIsExportedByItsCommandIntoTheFileItsExtensionNames()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-layerexport");
+            try
+            {
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+                Directory.CreateDirectory(folder);
+                string json = Path.Combine(folder, "squares.json");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory { ConnectionString = "Provider=GEOJSON;DSN=" + json, Document = doc }.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
+                var layer = doc.NodeManager.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(false).First(l => l.LogicalLayer is ILogicalAreaLayer);
+
+                // The layer's command "Kartenexport" with the file chosen (as its file dialog or the command line chooses it).
+                System.Type type = typeof(BriveVik.Easymap.App.EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Kartenexport.EMCommandExportGeographicLayer");
+                foreach (string name in new[] { "areas.shp", "areas.kml", "areas.gpkg", "areas.geojson" })
+                {
+                    string file = Path.Combine(folder, name);
+                    using (var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(type, layer))
+                    {
+                        type.GetProperty("Document").SetValue(command, doc);
+                        type.GetMethod("SetPhysicalMapCreatorByFilename").Invoke(command, new object[] { file });
+                        ((IFileBasedPhysicalMapCreator)type.GetProperty("PhysicalMapCreator").GetValue(command)).Filename = file;
+                        command.ExecuteAsync().GetAwaiter().GetResult();
+                    }
+                    var format = PhysicalMapFactory.GetGeoDataFormat(PhysicalMapFactory.GetProviderNameFromFilename(doc, file));
+                    var copy = (OgrBasePhysicalMap)format.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+                    copy.Open("Provider=" + format.Name + ";DSN=" + file);
+                    Assert.Equal(2u, copy.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First().Elements.Count);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

@@ -244,8 +244,8 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
         }
 
         /// <summary>
-        /// For formats whose data source is not a directory, OGR is given the folder that contains
-        /// the target file. For single-file formats, the file path itself is used.
+        /// Without DataSourceIsDirectory (shapefile), OGR is given the folder that contains the
+        /// target file. With it (single-file formats), the file path itself is used.
         /// </summary>
         private string GetDataSourceName()
         {
