@@ -79,6 +79,26 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedBorderLegendListsTheBordersOfItsMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The map's command "Neue Grenzlegende auf Blatt" (the border legend factory with the map chosen).
+                var area = sheet.FindByType<WindowlessComponent>(false).First(c => c.Commands.Cast<object>().Any(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt"));
+                area.Commands.Cast<Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
+                LegendComponent legend = doc.ActivePage.MapContainer.FindByType<LegendComponent>(false).Single();
+                var description = (BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.LegendEntryList)legend.LegendDescriptionSource.GetLegendDescription(new LegendDescriptionArgs(LegendDescriptionRequirements.Default));
+                // The squares' borders (their layer's default style).
+                Assert.NotEmpty(description.Entries);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedTextIsSizedToItsText()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
