@@ -140,6 +140,8 @@ public RectangleF ClipBounds { get { return Extensions.FromGDI(WorldClipBounds(f
   private System.Drawing.RectangleF WorldClipBounds(bool visible)
   {
     var g = GdiplusGraphics;
+    if (HasNoDeviceBounds)
+      visible = false;
     using (var m = g.Transform)
     {
       if (m.IsIdentity)
@@ -180,6 +182,30 @@ public RectangleF ClipBounds { get { return Extensions.FromGDI(WorldClipBounds(f
     {
       using (var m = GdiplusGraphics.Transform)
         return !m.IsIdentity;
+    }
+  }
+
+  bool? noDeviceBounds;
+
+  /// <summary>
+  /// libgdiplus (Mono) gives its print graphics (PostScript to a file or a CUPS queue) no device
+  /// bounds: the visible clip is empty even without a clip and IsVisible answers false everywhere,
+  /// so nothing on a printed page was drawn. GDI+ bounds the visible clip by the printable area,
+  /// to which the print path clips; there the clip bounds are taken for the visible clip bounds.
+  /// </summary>
+  private bool HasNoDeviceBounds
+  {
+    get
+    {
+      if (noDeviceBounds == null)
+      {
+        var g = GdiplusGraphics;
+        var state = g.Save();
+        g.ResetClip();
+        noDeviceBounds = g.IsVisibleClipEmpty;
+        g.Restore(state);
+      }
+      return noDeviceBounds.Value;
     }
   }
 
@@ -1132,27 +1158,27 @@ public void IntersectClip(Rectangle rect) {
   }
   
 public bool IsVisible(Rectangle rect) {
-    return HasWorldTransform ? IsVisibleInWorld(rect.X, rect.Y, rect.Width, rect.Height) : GdiplusGraphics.IsVisible(Extensions.ToGDI(rect));
+    return HasWorldTransform || HasNoDeviceBounds ? IsVisibleInWorld(rect.X, rect.Y, rect.Width, rect.Height) : GdiplusGraphics.IsVisible(Extensions.ToGDI(rect));
   }
   
 public bool IsVisible(PointF point) {
-    return HasWorldTransform ? IsVisibleInWorld(point.X, point.Y, 0, 0) : GdiplusGraphics.IsVisible(Extensions.ToGDI(point));
+    return HasWorldTransform || HasNoDeviceBounds ? IsVisibleInWorld(point.X, point.Y, 0, 0) : GdiplusGraphics.IsVisible(Extensions.ToGDI(point));
   }
   
 public bool IsVisible(float x, float y) {
-    return HasWorldTransform ? IsVisibleInWorld(x, y, 0, 0) : GdiplusGraphics.IsVisible(x, y);
+    return HasWorldTransform || HasNoDeviceBounds ? IsVisibleInWorld(x, y, 0, 0) : GdiplusGraphics.IsVisible(x, y);
   }
   
 public bool IsVisible(int x, int y) {
-    return HasWorldTransform ? IsVisibleInWorld(x, y, 0, 0) : GdiplusGraphics.IsVisible(x, y);
+    return HasWorldTransform || HasNoDeviceBounds ? IsVisibleInWorld(x, y, 0, 0) : GdiplusGraphics.IsVisible(x, y);
   }
   
 public bool IsVisible(float x, float y, float width, float height) {
-    return HasWorldTransform ? IsVisibleInWorld(x, y, width, height) : GdiplusGraphics.IsVisible(x, y, width, height);
+    return HasWorldTransform || HasNoDeviceBounds ? IsVisibleInWorld(x, y, width, height) : GdiplusGraphics.IsVisible(x, y, width, height);
   }
   
 public bool IsVisible(int x, int y, int width, int height) {
-    return HasWorldTransform ? IsVisibleInWorld(x, y, width, height) : GdiplusGraphics.IsVisible(x, y, width, height);
+    return HasWorldTransform || HasNoDeviceBounds ? IsVisibleInWorld(x, y, width, height) : GdiplusGraphics.IsVisible(x, y, width, height);
   }
   
 public IRegion[] MeasureCharacterRanges(string text, Font font, RectangleF layoutRect, StringFormat stringFormat) {

@@ -7,6 +7,10 @@ using System.Reflection;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
+using BriveVik.Maps.Providers.SHP.Layer;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Special;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Xunit;
 
 namespace Easymap.Tests.Programs
@@ -85,6 +89,15 @@ namespace Easymap.Tests.Programs
             try
             {
                 doc.CreateMapView();
+                // "Insert map" on the first sheet: one area filled in a colour of its own by an SLD.
+                string map = Path.Combine(Path.GetTempPath(), "easymap-test-printmap.geojson");
+                File.WriteAllText(map, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[10,48],[10,50],[8,50],[8,48]]]}}]}");
+                MapView view = doc.FindTypedObject(typeof(MapView), false).Cast<MapView>().First();
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + map).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                GeographicArea area = view.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                area.Childs.OfType<GeographicLayer>().Select(l => l.LogicalLayer).OfType<PolygonLayer>().Single().SetSldStyleDefinition(
+                    @"<StyledLayerDescriptor version=""1.0.0"" xmlns=""http://www.opengis.net/sld""><NamedLayer><Name>a</Name><UserStyle><FeatureTypeStyle><Rule><PolygonSymbolizer><Fill><CssParameter name=""fill"">#336699</CssParameter></Fill></PolygonSymbolizer></Rule></FeatureTypeStyle></UserStyle></NamedLayer></StyledLayerDescriptor>");
+                view.ZoomAll();
                 int sheets = doc.FindTypedObject(typeof(MapView), false).Count();
                 Assert.Equal(2, sheets);
                 // The main window's print document, as the print dialog leaves it with "print to file".
@@ -107,6 +120,8 @@ namespace Easymap.Tests.Programs
                     Assert.InRange(width, paper.Width * 72 / 100 - 3, paper.Width * 72 / 100 + 3);
                     Assert.InRange(height, paper.Height * 72 / 100 - 3, paper.Height * 72 / 100 + 3);
                 }
+                // The first sheet's map is on its page in the area's colour (PostScript "r g b rg").
+                Assert.Contains("0.2 0.4 0.6 rg", ps);
             }
             finally
             {
