@@ -190,8 +190,9 @@ public RectangleF ClipBounds { get { return Extensions.FromGDI(WorldClipBounds(f
   /// <summary>
   /// libgdiplus (Mono) gives its print graphics (PostScript to a file or a CUPS queue) no device
   /// bounds: the visible clip is empty even without a clip and IsVisible answers false everywhere,
-  /// so nothing on a printed page was drawn. GDI+ bounds the visible clip by the printable area,
-  /// to which the print path clips; there the clip bounds are taken for the visible clip bounds.
+  /// so nothing on a printed page was drawn. GDI+ bounds the visible clip by the printable area;
+  /// the print path clips to the page (and the printable area), so there the clip bounds are
+  /// taken for the visible clip bounds.
   /// </summary>
   private bool HasNoDeviceBounds
   {
