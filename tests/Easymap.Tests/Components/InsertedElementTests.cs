@@ -178,6 +178,11 @@ namespace Easymap.Tests.Components
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
             Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
             var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            // The listed maps' paths are URL-encoded (BrowseResultPath, HttpUtility); Mono's System.Web then puts its own
+            // configuration system in place of the client one, which reads nothing in the test runner's AppDomain, so
+            // every later test would read an empty configuration. It is put back afterwards (System.Web does this once).
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerConfigSystem = configSystem?.GetValue(null);
             try
             {
                 Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
@@ -230,6 +235,7 @@ namespace Easymap.Tests.Components
             {
                 timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
+                configSystem?.SetValue(null, formerConfigSystem);
             }
         }
     }

@@ -89,10 +89,13 @@ namespace Easymap.Tests.Maps
                 provider.TileAvailable = (s, e) => arrived.Set();
                 provider.BeginGetTiles();
                 var args = new GetTilesArgs(new GeoBounds(new PointF(8, 48), new PointF(9, 49), SpatialReference.LatLonWGS84), 50000000, null);
-                var result = provider.GetTiles(args).Single();
+                provider.GetTiles(args).Single();
 
                 Assert.True(arrived.Wait(TimeSpan.FromSeconds(20)), "tile not delivered");
                 Assert.Contains(requested, p => p.EndsWith("tiles/default/grid/0/0/0.png"));
+                // As the map does on TileAvailable, the tiles are asked for again: the downloaded one comes from the cache
+                // (the first answer's placeholder may be set after a fast download has already filled it in).
+                var result = provider.GetTiles(args).Single();
                 var image = (IBitmap)result.Tile.TileSource.ToImage(Factories.Instance);
                 Assert.Equal(256, image.Size.Width);
                 Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 128, 0).ToArgb(), image.GetPixel(100, 100).ToArgb());

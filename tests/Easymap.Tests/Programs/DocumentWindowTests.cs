@@ -162,6 +162,11 @@ namespace Easymap.Tests.Programs
             var plugin = (IEMPlugin)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
             EMPluginManager plugins = (EMApplication.Current ?? EMApplication.Create()).Plugins;
             plugin.Initialize(plugins);
+            // The test's thread plays the program's UI thread, the only one whose deferred actions (the plugin's
+            // attach to the new window) the Deferrer queues; an earlier test may have touched it first on another.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             EMDocument doc = NewDocument();
             try
             {
@@ -182,6 +187,7 @@ namespace Easymap.Tests.Programs
             }
             finally
             {
+                uiThread.SetValue(null, formerUiThread);
                 EMApplication.Current.CloseDocument(doc, false);
                 plugin.UnInitialize(plugins);
             }
