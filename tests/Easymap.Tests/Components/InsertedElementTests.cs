@@ -182,7 +182,7 @@ namespace Easymap.Tests.Components
             // configuration system in place of the client one, which reads nothing in the test runner's AppDomain, so
             // every later test would read an empty configuration. It is put back afterwards (System.Web does this once).
             var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            object formerConfigSystem = configSystem?.GetValue(null);
+            object formerConfigSystem = configSystem.GetValue(null);
             try
             {
                 Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
@@ -235,7 +235,7 @@ namespace Easymap.Tests.Components
             {
                 timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
-                configSystem?.SetValue(null, formerConfigSystem);
+                configSystem.SetValue(null, formerConfigSystem);
             }
         }
     }
