@@ -88,6 +88,8 @@ namespace Easymap.Tests.Maps
                     copy.Open("Provider=" + format.Name + ";DSN=" + file);
                     Assert.Equal(2u, copy.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First().Elements.Count);
                 }
+                // The representative point's coordinates are exported under their German names.
+                Assert.Contains("\"Rechtswert\":", File.ReadAllText(Path.Combine(folder, "areas.geojson")));
             }
             finally
             {
