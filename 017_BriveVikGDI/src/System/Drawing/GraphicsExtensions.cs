@@ -33,9 +33,12 @@ namespace System.Drawing
                 fi = g.GetType().GetField(name2, BindingFlags.Instance | BindingFlags.NonPublic);
             }
             // Only a missing field throws; a Graphics made from a window handle or device context
-            // has the field but holds null, so callers get null rather than an exception.
+            // has the field but holds null, so callers get null rather than an exception. Mono's
+            // Graphics keeps no reference to its image at all, so there no backing image is known.
             if (fi == null)
             {
+                if (Type.GetType("Mono.Runtime") != null)
+                    return null;
                 throw new InvalidOperationException(
                     "202102192: GetBackingImage failed");
             }
