@@ -3,6 +3,7 @@ using BriveVik.Common.Collections;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Styles;
+using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
 using BriveVik.Maps.Providers;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Internal
@@ -41,7 +42,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.In
 				if (s > 0 && !float.IsInfinity(s))
 					scale = s;
 			}
-			var args = new DrawArgs(e.Graphics, m_getStylingContext?.Invoke());
+			// The layer's styling context gives sizes in layer coordinates; they are taken to the
+			// legend's coordinates through the device (layer scale over legend scale), so a line
+			// is as wide as on the map instead of filling the sample.
+			var context = m_getStylingContext?.Invoke();
+			float legendScale = e.Graphics.Transform.TransformSize(1f);
+			if (context != null && legendScale > 0)
+				context = new ScaledOutputStylingContext(context, scale / legendScale);
+			var args = new DrawArgs(e.Graphics, context);
 			m_entry.Draw(args, e.Bounds, scale);
 			if (e.BorderStyle != null)
 				e.Graphics.DrawRectangle(e.BorderStyle, e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
