@@ -30,6 +30,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 		public Scale()
 		{
 			Caption = Properties.Resources.KmSkala_Objekt_Defname;
+			// The bar's width follows the map, so the grid grows its location with its content
+			// and keeps the size of its units (with a viewport scaled to the location, a wider bar
+			// would shrink the units and need to be wider still).
+			ResizeBehaviour = ResizeBehaviours.FitViewport;
 			BeginInit();
 			try
 			{
@@ -39,11 +43,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 				m_scaleBar.Location = new ParallelogramF(new RectangleF(0, 0, 10, 1));
 				m_scaleBar.LocationAdapted += ScaleBar_LocationAdapted;
 				SetChild(0, BarRow, m_scaleBar);
+				AddChild(m_scaleBar);
 
 				m_segmentLabels = new ScaleBarSegmentLabels();
 				m_segmentLabels.Location = new ParallelogramF(new RectangleF(0, 0, 10, 1));
 				m_segmentLabels.ScaleBar = m_scaleBar;
 				SetChild(0, LabelRow, m_segmentLabels);
+				AddChild(m_segmentLabels);
 			}
 			finally
 			{
@@ -337,20 +343,25 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			helper.ReadElements(base.ReadXml);
 
 			// The bar and the labels come back as saved children; the ones made by the constructor are replaced.
-			var bar = Childs.OfType<ScaleBar>().FirstOrDefault();
-			if (bar != null && bar != m_scaleBar)
+			var bar = Childs.OfType<ScaleBar>().FirstOrDefault(b => b != m_scaleBar);
+			if (bar != null)
 			{
 				if (m_scaleBar != null)
+				{
 					m_scaleBar.LocationAdapted -= ScaleBar_LocationAdapted;
+					DeleteComponent(m_scaleBar);
+				}
 				m_scaleBar = bar;
 				m_scaleBar.LocationAdapted += ScaleBar_LocationAdapted;
 			}
-			var labels = Childs.OfType<ScaleBarSegmentLabels>().FirstOrDefault();
+			var labels = Childs.OfType<ScaleBarSegmentLabels>().FirstOrDefault(l => l != m_segmentLabels);
 			if (labels != null)
 			{
+				if (m_segmentLabels != null)
+					DeleteComponent(m_segmentLabels);
 				m_segmentLabels = labels;
-				m_segmentLabels.ScaleBar = m_scaleBar;
 			}
+			m_segmentLabels.ScaleBar = m_scaleBar;
 			if (Rows.Count > LabelRow)
 				Rows[LabelRow].Visible = m_showSegmentLabels;
 		}
