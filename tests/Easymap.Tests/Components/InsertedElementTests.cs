@@ -99,6 +99,32 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedScaleBarSpansItsRangeOnItsMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            // Einfügen > Objekte > Maßstab: the map chosen in its dialog (OK).
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) => (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.AcceptButton as System.Windows.Forms.Button)?.PerformClick();
+            try
+            {
+                timer.Start();
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.ScaleFactory { Document = doc }.CreateAndInsert(sheet));
+                timer.Stop();
+                var scale = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scale>().Single();
+                var bar = scale.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ScaleBar>().Single();
+                // 100 km of the squares' 2 degrees (about 146 km across the 21 cm wide map): about 14 cm on the sheet.
+                Assert.Equal(100f, scale.DisplayRange);
+                float width = bar.RootLocation.Width / scale.RootLocation.Width * scale.Location.Width;
+                Assert.InRange(width, 12f, 17f);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedTextIsSizedToItsText()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
