@@ -786,10 +786,11 @@ namespace BriveVik.Drawing.Winforms
 			GDo.StringFormat sfout;
 			if (sfin.BaseType == LtD.StringFormatBaseType.GenericTypographic)
 			{
-				// GenericTypographic returns a new StringFormat on every call, so changing its
-				// flags does not alter a shared instance. This branch never passes
+				// A copy of GenericTypographic, so changing its flags does not alter a shared
+				// instance (under Mono, GenericTypographic wraps libgdiplus's one shared format,
+				// which the text boxes lay out their text with). This branch never passes
 				// DigitSubstitutionLanguage.
-				sfout = GDo.StringFormat.GenericTypographic;
+				sfout = new GDo.StringFormat(GDo.StringFormat.GenericTypographic);
 				sfout.FormatFlags = (GDo.StringFormatFlags)sfin.FormatFlags;
 			}
 			else
