@@ -119,6 +119,11 @@ namespace BriveVik.GDI.Rtf
                 DrawToBitmap(bmp, new Rectangle(0, 0, w, h));
                 using (var attributes = new ImageAttributes())
                 {
+                    // libgdiplus still clips with the world transform the clip was set under
+                    // after a transform was multiplied in (the text element's), which cut the text
+                    // away; set as a whole, the transform makes it clip under the current one.
+                    using (var transform = g.Transform)
+                        g.Transform = transform;
                     attributes.SetColorKey(background, background);
                     g.DrawImage(bmp,
                         new Rectangle(destination.X, destination.Y, destination.Width, destination.Height),

@@ -145,6 +145,37 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedRtfTextIsPaintedOnAPageWithAMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // Einfügen > Objekte > RTF-Text, moved beside the map's middle; the page painted as the graphics export paints it.
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RTFTextFactory { Document = doc }.CreateAndInsert(sheet));
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.RTFTextElement>().Single();
+                text.Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(4, 6, 6, 1));
+                var host = doc.ActivePage.MapContainer;
+                var bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+                    host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new BriveVik.Drawing.Rectangle(0, 0, host.Width, host.Height)));
+                var box = text.RootLocation.Bounds;
+                int dark = 0;
+                for (int x = (int)box.Left; x < (int)box.Right; x++)
+                    for (int y = (int)box.Top; y < (int)box.Bottom; y++)
+                    {
+                        var c = bitmap.GetPixel(x, y);
+                        if (c.R + c.G + c.B < 500)
+                            dark++;
+                    }
+                Assert.True(dark > 10, "dark pixels: " + dark);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheGraphicsExportDialogWritesThePageIntoTheChosenFile()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
