@@ -99,6 +99,32 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedScaleBarSpansItsRangeOnItsMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            // Einfügen > Objekte > Maßstab: the map chosen in its dialog (OK).
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) => (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.AcceptButton as System.Windows.Forms.Button)?.PerformClick();
+            try
+            {
+                timer.Start();
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.ScaleFactory { Document = doc }.CreateAndInsert(sheet));
+                timer.Stop();
+                var scale = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scale>().Single();
+                var bar = scale.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ScaleBar>().Single();
+                // 100 km of the squares' 2 degrees (about 146 km across the 21 cm wide map): about 14 cm on the sheet.
+                Assert.Equal(100f, scale.DisplayRange);
+                float width = bar.RootLocation.Width / scale.RootLocation.Width * scale.Location.Width;
+                Assert.InRange(width, 12f, 17f);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedTextIsSizedToItsText()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
@@ -111,6 +137,37 @@ namespace Easymap.Tests.Components
                 // "[Text]" in the 10 pt default font: about 1 cm wide and half a centimetre high on the sheet.
                 Assert.InRange(text.Location.Width, 0.6f, 1.6f);
                 Assert.InRange(text.Location.Height, 0.3f, 0.7f);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AnInsertedRtfTextIsPaintedOnAPageWithAMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // Einfügen > Objekte > RTF-Text, moved beside the map's middle; the page painted as the graphics export paints it.
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RTFTextFactory { Document = doc }.CreateAndInsert(sheet));
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.RTFTextElement>().Single();
+                text.Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(4, 6, 6, 1));
+                var host = doc.ActivePage.MapContainer;
+                var bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+                    host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new BriveVik.Drawing.Rectangle(0, 0, host.Width, host.Height)));
+                var box = text.RootLocation.Bounds;
+                int dark = 0;
+                for (int x = (int)box.Left; x < (int)box.Right; x++)
+                    for (int y = (int)box.Top; y < (int)box.Bottom; y++)
+                    {
+                        var c = bitmap.GetPixel(x, y);
+                        if (c.R + c.G + c.B < 500)
+                            dark++;
+                    }
+                Assert.True(dark > 10, "dark pixels: " + dark);
             }
             finally
             {
