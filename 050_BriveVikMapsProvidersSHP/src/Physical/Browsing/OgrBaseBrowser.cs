@@ -53,7 +53,9 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Browsing
                     {
                         if (map == null)
                             continue;
-                        map.Open(connectionString, browseContext.CancellationToken);
+                        // Opened for its information only: such a map keeps its dataset out of the pool (it is
+                        // opened on the browsing thread and may be used on no other).
+                        map.Open(ConnectionStringBuilder.SetInfoMode(connectionString), browseContext.CancellationToken);
 
                         var br = GetBrowseResult(map, file, connectionString);
                         var layers = new List<BrowseResult>();
