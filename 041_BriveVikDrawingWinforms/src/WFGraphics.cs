@@ -1563,6 +1563,11 @@ public GraphicsTechnology GetTechnology() {
     int value;
     try {
       value= WinApi.Win32.Gdi32.GetDeviceCaps(hdc, 2);
+    } catch (DllNotFoundException) {
+      // Without GDI (Mono): the raster surface GDI+ draws on.
+      value= (int) GraphicsTechnology.RasterDisplay;
+    } catch (EntryPointNotFoundException) {
+      value= (int) GraphicsTechnology.RasterDisplay;
     } finally {
       // Releases the HDC obtained just above; GDI+ drawing on this Graphics is blocked until then.
       GdiplusGraphics.ReleaseHdc(hdc);

@@ -232,8 +232,17 @@ namespace BriveVik.Easymap.App.Factories
 
 		public override bool CreateAndInsert(WindowlessContainer ce, PointF Origin)
 		{
-			SizeF size = GetDefaultRootSize(ce);
-			return CreateAndInsert(ce, new ParallelogramF(new RectangleF(Origin, size)));
+			// Inserted at a point, as a factory's own Insert at a point (e.g. a layer that needs its
+			// map area) takes it.
+			if (ce == null || ce.Control == null)
+				return false;
+			WindowlessComponent wc = Create(ce.Control.Factory) as WindowlessComponent;
+			if (wc == null)
+				return false;
+			if (!Insert(wc, ce, Origin))
+				return false;
+			Finish(new object[] { wc });
+			return true;
 		}
 
 		public override bool CreateAndInsert(WindowlessContainer ce, ParallelogramF par)

@@ -79,19 +79,35 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
                 this.Location = new Drawing.Drawing2D.ParallelogramF(rt);
         }
 
+        /// <summary>
+        /// Die Lage folgt dem Bild auch, wenn die Ebene erst nach dem Laden in eine Karte kommt
+        /// (ohne Karte gibt es keine Projektion, in die das Bild umgerechnet wird).
+        /// </summary>
+        protected override bool OnPerformLayout()
+        {
+            bool anyChange = base.OnPerformLayout();
+            SuspendChangedEvent();
+            try
+            {
+                Drawing.Drawing2D.ParallelogramF par = this.Location?.CloneTyped();
+                UpdateLocation();
+                anyChange |= par == null || !par.Equals(this.Location);
+            }
+            finally
+            {
+                ResumeChangedEvent();
+            }
+            return anyChange;
+        }
+
         private RectangleF GetImageMapBounds()
         {
             IGeoBounds bounds = this.ImageOriginalProjBounds;
-            Projection.Projection proj = this.ProjectionObject;
-            if (m_image == null || bounds == null || proj == null)
+            SpatialReference mapSystem = this.ProjectionSettings;
+            if (m_image == null || bounds == null || SpatialReference.IsNullOrEmpty(mapSystem))
                 return RectangleF.Empty;
-            RectangleF ll = bounds.ToRectangle(SpatialReference.LatLonWGS84);
-            if (ll.IsEmpty)
-                return RectangleF.Empty;
-            RectangleF result = RectangleF.EmptyGstv;
-            foreach (PointF pt in new[] { ll.Location, new PointF(ll.Right, ll.Top), new PointF(ll.Left, ll.Bottom), new PointF(ll.Right, ll.Bottom) })
-                result.Insert(proj.Transform(pt));
-            return result;
+            // In die Kartenkoordinaten (ProjectionObject rechnet umgekehrt von der Karte nach Länge/Breite).
+            return bounds.ToRectangle(mapSystem);
         }
 
         protected override IGeoBounds CalcCoveredArea(PaintArgs e)
