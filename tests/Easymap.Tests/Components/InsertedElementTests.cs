@@ -12,6 +12,7 @@ using BriveVik.Easymap.Controls;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
+using BriveVik.WindowlessComponents.Special.Special.Factories;
 using Xunit;
 
 namespace Easymap.Tests.Components
@@ -75,6 +76,101 @@ namespace Easymap.Tests.Components
             finally
             {
                 EMApplication.Current.CloseDocument(loaded ?? doc, false);
+            }
+        }
+
+        [Fact]
+        public void AKmlMapListedByTheMapDialogIsInsertedAfterAnotherMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                string dir = Path.Combine(Folder, "kml");
+                Directory.CreateDirectory(dir);
+                File.WriteAllText(Path.Combine(dir, "square.kml"), @"<?xml version=""1.0"" encoding=""UTF-8""?><kml xmlns=""http://www.opengis.net/kml/2.2""><Document>" +
+                    "<Placemark><name>K</name><Polygon><outerBoundaryIs><LinearRing><coordinates>8,48 9,48 9,49 8,49 8,48</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark></Document></kml>");
+                // Einfügen > Karte lists the folder's maps as its tree does (each format browsed on the thread pool),
+                // and the map's node gives the layer factory.
+                BriveVik.Maps.Providers.Browsing.BrowseResult kml = null;
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    using (var browser = BriveVik.Maps.Providers.SHP.Physical.KmlFormat.Instance.CreateMapBrowser(new BriveVik.Maps.Providers.MapBrowserCreationArgs(doc)))
+                    using (var context = new BriveVik.Maps.Providers.DefaultBrowseContext { BrowseResultHandler = (s, map, layers) => kml = map })
+                        browser.BrowseAsync(dir, context).Wait();
+                }).Wait();
+                var factory = new GeographicLayerFactory();
+                factory.InitFromBrowseResult(kml);
+                Assert.True(factory.CreateAndInsert(sheet));
+                Assert.Equal(2, sheet.Childs.OfType<GeographicArea>().Count());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void APageWithAGeoJsonPointMapIsExportedAsPng()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                Directory.CreateDirectory(Folder);
+                string json = Path.Combine(Folder, "points.geojson"), png = Path.Combine(Folder, "points.png");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                    @"{""type"":""Feature"",""properties"":{""KEY"":""P""},""geometry"":{""type"":""Point"",""coordinates"":[8.5,48.5]}}," +
+                    @"{""type"":""Feature"",""properties"":{""KEY"":""Q""},""geometry"":{""type"":""Point"",""coordinates"":[9,49]}}]}");
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+                File.Delete(png);
+                // The point symbols are drawn, then the page's graphics is released.
+                doc.Export(png, sheet, 0, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                    Assert.True(image.Width > 100 && image.Height > 100);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AGeoTiffInsertedIntoAMapAreaPaintsItsPixels()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // A red GeoTIFF of 20 x 10 pixels over lon 8.5 to 9.5, lat 49.1 to 49.4 (north of the map's squares),
+                // its position and system beside it (GDAL's .aux.xml).
+                string tif = Path.Combine(Folder, "red.tif");
+                File.Delete(tif);
+                using (var creator = new BriveVik.OGRWrapper.GeoTiff.TiffCreator(tif, new BriveVik.Drawing.Size(20, 10)))
+                {
+                    var red = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(20, 10);
+                    using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(red))
+                        g.Clear(BriveVik.Drawing.Color.Red);
+                    creator.AddBitmap(red, BriveVik.Drawing.Point.Empty);
+                }
+                File.WriteAllText(tif + ".aux.xml", "<PAMDataset><SRS>EPSG:4326</SRS><GeoTransform>8.5, 0.05, 0, 49.4, 0, -0.03</GeoTransform></PAMDataset>");
+                // Inserted into the map area as the program adds a raster layer to a map (its factory with the file's
+                // connection string).
+                GeographicArea area = sheet.Childs.OfType<GeographicArea>().Single();
+                var factory = new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiffFactory { Document = doc, ConnectionString = "Provider=GEOTIFF;DSN=" + tif };
+                Assert.True(factory.CreateAndInsert(area));
+                Assert.IsType<BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff>(area.Childs[0]);
+
+                var host = doc.ActivePage.MapContainer;
+                BriveVik.Drawing.IBitmap bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                using (BriveVik.Drawing.IGraphics g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+                    host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new BriveVik.Drawing.Rectangle(0, 0, host.Width, host.Height)));
+                // The middle of the image (lon 9, lat 49.25) in the map's web mercator metres.
+                var middle = area.CompositeTransform.TransformPoint(new BriveVik.Drawing.PointF(
+                    (float)(9 * 20037508.34 / 180), (float)(Math.Log(Math.Tan((90 + 49.25) * Math.PI / 360)) * 6378137)));
+                Assert.Equal(BriveVik.Drawing.Color.Red.ToArgb(), bitmap.GetPixel((int)middle.X, (int)middle.Y).ToArgb());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
             }
         }
 
