@@ -19,6 +19,7 @@ namespace BriveVik.Easymap.App.Dialogs
         private readonly Button m_ok;
         private readonly Button m_cancel;
         private EMDocument m_document;
+        private TreeNode m_closedWithNode;
 
         public NeueKarteDlg()
         {
@@ -64,12 +65,20 @@ namespace BriveVik.Easymap.App.Dialogs
             }
         }
 
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            m_closedWithNode = m_layerAuswahl.SelectorCtrl.SelectedNode;
+            base.OnFormClosing(e);
+        }
+
         /// <summary>
         /// A factory for the selected map; null when no map is selected.
         /// </summary>
         public ElementFactory GetFactory()
         {
-            TreeNode node = m_layerAuswahl.SelectorCtrl.SelectedNode;
+            // After closing the tree has no window, and Mono's tree then reports no selected node:
+            // the node selected when the dialog was closed.
+            TreeNode node = m_layerAuswahl.SelectorCtrl.IsHandleCreated ? m_layerAuswahl.SelectorCtrl.SelectedNode : m_closedWithNode;
             if (node == null)
             {
                 return null;
