@@ -201,12 +201,12 @@ namespace BriveVik.Drawing.Winforms
 
         public bool Equals(IRegion region, IGraphics g)
         {
-            return reg.Equals(region.ToGDI(), g.ToGDI());
+            return reg.Equals(region.ToGDI(), g.ToReadOnlyGDI());
         }
 
         public RectangleF GetBounds(IGraphics g)
         {
-            return reg.GetBounds(g.ToGDI()).FromGDI();
+            return reg.GetBounds(g.ToReadOnlyGDI()).FromGDI();
         }
 
         public RegionData GetRegionData()
@@ -222,32 +222,32 @@ namespace BriveVik.Drawing.Winforms
 
         public bool IsEmpty(IGraphics g)
         {
-            return reg.IsEmpty(g.ToGDI());
+            return reg.IsEmpty(g.ToReadOnlyGDI());
         }
 
         public bool IsInfinite(IGraphics g)
         {
-            return reg.IsInfinite(g.ToGDI());
+            return reg.IsInfinite(g.ToReadOnlyGDI());
         }
 
         public bool IsVisible(PointF point, IGraphics g)
         {
-            return reg.IsVisible(point.ToGDI(), g.ToGDI());
+            return reg.IsVisible(point.ToGDI(), g.ToReadOnlyGDI());
         }
 
         public bool IsVisible(RectangleF rect, IGraphics g)
         {
-            return reg.IsVisible(rect.ToGDI(), g.ToGDI());
+            return reg.IsVisible(rect.ToGDI(), g.ToReadOnlyGDI());
         }
 
         public bool IsVisible(Point point, IGraphics g)
         {
-            return reg.IsVisible(point.ToGDI(), g.ToGDI());
+            return reg.IsVisible(point.ToGDI(), g.ToReadOnlyGDI());
         }
 
         public bool IsVisible(Rectangle rect, IGraphics g)
         {
-            return reg.IsVisible(rect.ToGDI(), g.ToGDI());
+            return reg.IsVisible(rect.ToGDI(), g.ToReadOnlyGDI());
         }
 
         public void MakeEmpty()

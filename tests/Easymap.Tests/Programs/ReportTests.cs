@@ -200,13 +200,18 @@ namespace Easymap.Tests.Programs
                 string[] written = Directory.GetFiles(folder, "Gebiete*.png");
                 Assert.Equal(2, written.Length);
                 // Each page shows its square in the middle, larger than on the whole map (a pixel that is paper above
-                // the map there lies on the square).
+                // the map there lies on the square); the neighbouring square beside it (right of A, left of B) is
+                // masked out and stays paper.
                 Assert.All(written, file => Assert.Equal(MiddleColour(whole), MiddleColour(file)));
                 using (var wholeImage = new System.Drawing.Bitmap(whole))
                     Assert.All(written, file =>
                     {
                         using (var image = new System.Drawing.Bitmap(file))
+                        {
                             Assert.NotEqual(wholeImage.GetPixel(wholeImage.Width / 2, wholeImage.Height / 5), image.GetPixel(image.Width / 2, image.Height / 5));
+                            Assert.Equal(wholeImage.GetPixel(0, 0), image.GetPixel(image.Width / 20, image.Height / 2));
+                            Assert.Equal(wholeImage.GetPixel(0, 0), image.GetPixel(image.Width * 19 / 20, image.Height / 2));
+                        }
                     });
                 // After the report the map is as before.
                 Assert.Null(map.Mask);
