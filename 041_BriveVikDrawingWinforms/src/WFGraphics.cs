@@ -1097,7 +1097,66 @@ public Color GetNearestColor(Color color) {
 public void IntersectClip(IRegion region) {
     if (region == null)
       throw new ArgumentNullException("region");
-    GdiplusGraphics.IntersectClip(Extensions.ToGDI(region));
+    CombineClipInPageUnits(Extensions.ToGDI(region), null, System.Drawing.Drawing2D.CombineMode.Intersect);
+  }
+
+  /// <summary>
+  /// libgdiplus (Mono) turns a clip combined from a path and a further shape into a bitmap in world
+  /// units whenever the clip is set for drawing under the world transform; a map's coordinates make that
+  /// bitmap too large ("Path conversion requested ... Maximum size") and the clip was dropped, so what
+  /// lies outside a map's mask was painted. The region or path is combined in page units (taken there
+  /// through the world transform, as GDI+ holds the clip) and a clip that is no longer one rectangle is
+  /// kept as one path of its scan rectangles, which libgdiplus takes through the transform as it is.
+  /// </summary>
+  private void CombineClipInPageUnits(System.Drawing.Region region, System.Drawing.Drawing2D.GraphicsPath path, System.Drawing.Drawing2D.CombineMode combineMode)
+  {
+    var g = GdiplusGraphics;
+    using (var m = g.Transform)
+    {
+      if (m.IsIdentity)
+      {
+        if (region != null)
+          g.SetClip(region, combineMode);
+        else
+          g.SetClip(path, combineMode);
+        KeepClipAsOnePath(g);
+        return;
+      }
+      using (var r = region != null ? region.Clone() : new System.Drawing.Region(path))
+      {
+        r.Transform(m);
+        g.ResetTransform();
+        try
+        {
+          g.SetClip(r, combineMode);
+          KeepClipAsOnePath(g);
+        }
+        finally
+        {
+          g.Transform = m;
+        }
+      }
+    }
+  }
+
+  private static void KeepClipAsOnePath(System.Drawing.Graphics g)
+  {
+    using (var clip = g.Clip)
+    using (var identity = new System.Drawing.Drawing2D.Matrix())
+    {
+      if (clip.IsInfinite(g))
+        return;
+      System.Drawing.RectangleF[] scans = clip.GetRegionScans(identity);
+      if (scans.Length == 1)
+        g.SetClip(scans[0], System.Drawing.Drawing2D.CombineMode.Replace);
+      if (scans.Length < 2)
+        return;
+      using (var path = new System.Drawing.Drawing2D.GraphicsPath())
+      {
+        path.AddRectangles(scans);
+        g.SetClip(path, System.Drawing.Drawing2D.CombineMode.Replace);
+      }
+    }
   }
   
 public void IntersectClip(RectangleF rect) {
@@ -1111,6 +1170,8 @@ public void IntersectClip(RectangleF rect) {
       if (m.IsIdentity || e[1] != 0 || e[2] != 0)
       {
         g.IntersectClip(Extensions.ToGDI(rect));
+        if (m.IsIdentity)
+          KeepClipAsOnePath(g);
         return;
       }
       var p= new[] { new System.Drawing.PointF(rect.Left, rect.Top), new System.Drawing.PointF(rect.Right, rect.Bottom) };
@@ -1119,6 +1180,7 @@ public void IntersectClip(RectangleF rect) {
       try
       {
         g.IntersectClip(System.Drawing.RectangleF.FromLTRB(Math.Min(p[0].X, p[1].X), Math.Min(p[0].Y, p[1].Y), Math.Max(p[0].X, p[1].X), Math.Max(p[0].Y, p[1].Y)));
+        KeepClipAsOnePath(g);
       }
       finally
       {
@@ -1283,7 +1345,7 @@ public void SetClip(Rectangle rect, CombineMode combineMode) {
 public void SetClip(IGraphicsPath path, CombineMode combineMode) {
     if (path == null)
       throw new ArgumentNullException("path");
-    GdiplusGraphics.SetClip(Extensions.ToGDI(path), (System.Drawing.Drawing2D.CombineMode) combineMode);
+    CombineClipInPageUnits(null, Extensions.ToGDI(path), (System.Drawing.Drawing2D.CombineMode) combineMode);
   }
   
 public void SetClip(RectangleF rect, CombineMode combineMode) {
