@@ -1106,7 +1106,8 @@ public void IntersectClip(IRegion region) {
   /// bitmap too large ("Path conversion requested ... Maximum size") and the clip was dropped, so what
   /// lies outside a map's mask was painted. The region or path is combined in page units (taken there
   /// through the world transform, as GDI+ holds the clip) and a clip that is no longer one rectangle is
-  /// kept as one path of its scan rectangles, which libgdiplus takes through the transform as it is.
+  /// kept as one path of its scan rectangles, which libgdiplus takes through the transform as it is
+  /// (GDI+ keeps the clip's paths, e.g. for a metafile).
   /// </summary>
   private void CombineClipInPageUnits(System.Drawing.Region region, System.Drawing.Drawing2D.GraphicsPath path, System.Drawing.Drawing2D.CombineMode combineMode)
   {
@@ -1139,8 +1140,12 @@ public void IntersectClip(IRegion region) {
     }
   }
 
+  private static readonly bool s_libgdiplus = Type.GetType("Mono.Runtime") != null;
+
   private static void KeepClipAsOnePath(System.Drawing.Graphics g)
   {
+    if (!s_libgdiplus)
+      return;
     using (var clip = g.Clip)
     using (var identity = new System.Drawing.Drawing2D.Matrix())
     {
