@@ -525,10 +525,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             }
         }
 
-        /// <summary>Der Bereich, der in der Gesamtansicht sichtbar sein soll: alle Ebenen.</summary>
+        /// <summary>Der Bereich, der in der Gesamtansicht sichtbar sein soll: alle Ebenen; eine Karte ohne Ebenen
+        /// zeigt ihre Fläche selbst (so kann eine neue, noch leere Karte vor dem Zoomen Größe und Lage ändern).</summary>
         public override ParallelogramF DefaultIntendedViewport
         {
-            get { return this.GetCoveredArea(CoveredAreaModes.CoveredAreaModeIncludeInvisible); }
+            get { return this.GetCoveredArea(CoveredAreaModes.CoveredAreaModeIncludeInvisible) ?? this.Location; }
         }
 
         /// <summary>Der von den Ebenen abgedeckte Bereich in Kartenkoordinaten.</summary>

@@ -134,6 +134,20 @@ namespace Easymap.Tests.Components
             }
         }
 
+        static string RedGeoTiff(string tif)
+        {
+            File.Delete(tif);
+            using (var creator = new BriveVik.OGRWrapper.GeoTiff.TiffCreator(tif, new BriveVik.Drawing.Size(20, 10)))
+            {
+                var red = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(20, 10);
+                using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(red))
+                    g.Clear(BriveVik.Drawing.Color.Red);
+                creator.AddBitmap(red, BriveVik.Drawing.Point.Empty);
+            }
+            File.WriteAllText(tif + ".aux.xml", "<PAMDataset><SRS>EPSG:4326</SRS><GeoTransform>8.5, 0.05, 0, 49.4, 0, -0.03</GeoTransform></PAMDataset>");
+            return tif;
+        }
+
         [Fact]
         public void AGeoTiffInsertedIntoAMapAreaPaintsItsPixels()
         {
@@ -142,16 +156,7 @@ namespace Easymap.Tests.Components
             {
                 // A red GeoTIFF of 20 x 10 pixels over lon 8.5 to 9.5, lat 49.1 to 49.4 (north of the map's squares),
                 // its position and system beside it (GDAL's .aux.xml).
-                string tif = Path.Combine(Folder, "red.tif");
-                File.Delete(tif);
-                using (var creator = new BriveVik.OGRWrapper.GeoTiff.TiffCreator(tif, new BriveVik.Drawing.Size(20, 10)))
-                {
-                    var red = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(20, 10);
-                    using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(red))
-                        g.Clear(BriveVik.Drawing.Color.Red);
-                    creator.AddBitmap(red, BriveVik.Drawing.Point.Empty);
-                }
-                File.WriteAllText(tif + ".aux.xml", "<PAMDataset><SRS>EPSG:4326</SRS><GeoTransform>8.5, 0.05, 0, 49.4, 0, -0.03</GeoTransform></PAMDataset>");
+                string tif = RedGeoTiff(Path.Combine(Folder, "red.tif"));
                 // Inserted into the map area as the program adds a raster layer to a map (its factory with the file's
                 // connection string).
                 GeographicArea area = sheet.Childs.OfType<GeographicArea>().Single();
@@ -383,6 +388,58 @@ namespace Easymap.Tests.Components
                 var inserted = sheet.Childs.OfType<GeographicArea>().Last();
                 Assert.Equal(2, sheet.Childs.OfType<GeographicArea>().Count());
                 Assert.NotEmpty(inserted.Childs.OfType<GeographicLayer>());
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
+        public void InsertMapListsAFolderGeoTiffAndPutsItOnThePageInANewMapArea()
+        {
+            string rasters = Path.Combine(Folder, "rasters");
+            Directory.CreateDirectory(rasters);
+            string tif = RedGeoTiff(Path.Combine(rasters, "Rot.tif"));
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            // Put back after System.Web replaced it (see the test above).
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                // Einfügen > Karte: the folder chosen in the dialog, the GeoTIFF picked once it is listed, OK.
+                int ticks = 0;
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+                    var choice = dialog?.Controls.OfType<LayerAuswahl>().FirstOrDefault();
+                    if (choice == null)
+                        return;
+                    if (ticks++ == 0)
+                    {
+                        choice.CurrentFolder = rasters;
+                        return;
+                    }
+                    Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    var geoTiff = all(choice.SelectorCtrl.Nodes).FirstOrDefault(n => choice.SelectorCtrl.GetBrowseResult(n)?.provider == "GEOTIFF");
+                    if (geoTiff == null && ticks < 60)
+                        return;
+                    timer.Stop();
+                    choice.SelectorCtrl.SelectedNode = geoTiff;
+                    dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+                };
+                timer.Start();
+                var form = (System.Windows.Forms.Form)doc.Form;
+                var command = (Command)form.GetType().GetField("cmdInsertMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, form).AssertCompleted();
+
+                var image = sheet.Childs.OfType<GeographicArea>().Single().Childs.OfType<BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff>().Single();
+                Assert.Equal(tif, image.Filename);
             }
             finally
             {

@@ -1,4 +1,5 @@
 using BriveVik.Maps.Providers;
+using BriveVik.Maps.Providers.Browsing;
 
 namespace BriveVik.WindowlessComponents.Special.GeoTiff.Physical.Browsing
 {
@@ -11,10 +12,25 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff.Physical.Browsing
         public static GeoTiffGeoFormat Instance { get; } = new GeoTiffGeoFormat();
 
         protected GeoTiffGeoFormat()
-            : base("GEOTIFF", GeoTiff_Resources.Rasterbilder, null, GeoFormatCapabilities.CanBrowse)
+            : base("GEOTIFF", GeoTiff_Resources.Rasterbilder, args => CreatePhysicalMapRawAndInititialize(() => new GeoTiffPhysicalMap(), args), GeoFormatCapabilities.CanBrowse)
         {
             DefaultFileExtension = ".tif";
-            MapBrowserFactory = args => CreateMapBrowserRawAndInititialize(() => new GeoTiffBrowser(this), args);
+            MapBrowserFactory = args => CreateMapBrowserRawAndInititialize(() => new FactoryBrowser(this), args);
+        }
+
+        /// <summary>
+        /// The listed files are inserted by the GeoTIFF factory, as an image layer.
+        /// </summary>
+        class FactoryBrowser : GeoTiffBrowser
+        {
+            public FactoryBrowser(GeoTiffGeoFormat geoFormat) : base(geoFormat)
+            {
+            }
+
+            protected override void UpdateBrowseResult(BrowseResult br)
+            {
+                br.customFactory = typeof(GeoTiffFactory);
+            }
         }
     }
 }
