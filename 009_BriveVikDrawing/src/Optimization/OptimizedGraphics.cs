@@ -743,7 +743,7 @@ namespace BriveVik.Drawing.Optimization
             // Text is turned into path outlines and filled with the brush. Merging it therefore
             // follows the same brush rules as other fills.
             CheckFlush(null, brush);
-            CurrentPath.AddString(s, font.FontFamily, (int)font.Style, font.Size, layoutRectangle, format);
+            CurrentPath.AddString(s, font.FontFamily, (int)font.Style, GetEmSize(font), layoutRectangle, format);
         }
 
         public void DrawString(string s, Font font, Brush brush, float x, float y, StringFormat format)
@@ -753,7 +753,15 @@ namespace BriveVik.Drawing.Optimization
                 return;
 
             CheckFlush(null, brush);
-            CurrentPath.AddString(s, font.FontFamily, (int)font.Style, font.Size, new PointF(x, y), format);
+            CurrentPath.AddString(s, font.FontFamily, (int)font.Style, GetEmSize(font), new PointF(x, y), format);
+        }
+
+        // AddString takes the em size in world units, as the inner DrawString would draw the
+        // font: its size in its unit converted to page units (e.g. 12 pt is 16 at 96 dpi).
+        private float GetEmSize(Font font)
+        {
+            return font.Size * CommonSupport.GraphicsUnitSupport.GetDestPerSrcUnits(font.Unit, GraphicsUnit.Pixel, DpiY)
+                   / this.GetPageToDeviceScale();
         }
 
         public void EndContainer(GraphicsContainer container)

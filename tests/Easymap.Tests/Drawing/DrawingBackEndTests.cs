@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using BriveVik.Drawing.Optimization;
 using BriveVik.Drawing.Skia;
 using BriveVik.Drawing.Winforms;
 using Xunit;
@@ -59,6 +60,34 @@ namespace Easymap.Tests.Drawing
                 Assert.True(three.Width > 2 * one.Width);
                 Assert.True(large.Height > 1.5f * one.Height);
             }
+        }
+
+        [Theory]
+        [MemberData(nameof(BackEnds))]
+        public void TextThroughOptimizedGraphicsHasThePlainSize(string backEnd)
+        {
+            IDrawingFactory factory = Factory(backEnd);
+            IBitmap bitmap = factory.CreateBitmap(200, 100);
+            var font = new Font("DejaVu Sans", 24);
+            using (IGraphics g = factory.CreateGraphics(bitmap))
+            {
+                g.PageUnit = GraphicsUnit.Pixel;
+                g.Clear(Color.White);
+                g.DrawString("H", font, Brushes.Black, 10, 10, StringFormat.GenericDefault);
+                using (var og = new OptimizedGraphics(g))
+                    og.DrawString("H", font, Brushes.Black, 110, 10, StringFormat.GenericDefault);
+            }
+
+            Assert.InRange(InkHeight(bitmap, 100) - InkHeight(bitmap, 0), -1, 1);
+        }
+
+        private static int InkHeight(IBitmap bitmap, int left)
+        {
+            int top = -1, bottom = -1;
+            for (int y = 0; y < 100; y++)
+                for (int x = left; x < left + 100; x++)
+                    if (bitmap.GetPixel(x, y).R < 128) { if (top < 0) top = y; bottom = y; break; }
+            return bottom - top;
         }
     }
 }
