@@ -219,6 +219,18 @@ namespace BriveVik.Easymap.App.CalculatedData {
             }
         }
         
+        internal static string ProzentwerteAddieren {
+            get {
+                return ResourceManager.GetString("ProzentwerteAddieren", resourceCulture);
+            }
+        }
+        
+        internal static string WerteAddieren {
+            get {
+                return ResourceManager.GetString("WerteAddieren", resourceCulture);
+            }
+        }
+        
         internal static string Teil {
             get {
                 return ResourceManager.GetString("Teil", resourceCulture);

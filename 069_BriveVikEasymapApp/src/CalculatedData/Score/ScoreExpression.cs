@@ -205,7 +205,7 @@ namespace BriveVik.Easymap.App.CalculatedData.Score
             [Browsable(false)]
             public double[] Weights { get; } = new double[MaxColumns];
 
-            [Category("Score"), DisplayName("Art")]
+            [Category("Score"), DisplayName("Art"), TypeConverter(typeof(ScoreModesTypeConverter))]
             public ScoreModes Mode { get; set; }
 
             [Category("Spalte 1"), DisplayName("Spalte"), TypeConverter(typeof(ColumnCaptionConverter))]
@@ -231,6 +231,18 @@ namespace BriveVik.Easymap.App.CalculatedData.Score
 
             [Category("Spalte 4"), DisplayName("Gewicht")]
             public double Weight4 { get { return Weights[3]; } set { Weights[3] = value; } }
+        }
+
+        /// <summary>
+        /// Shows the score modes by their localized texts.
+        /// </summary>
+        private class ScoreModesTypeConverter : BriveVik.Common.TypeConverter.KlartextTypeConverter
+        {
+            public ScoreModesTypeConverter()
+                : base(new object[] { ScoreModes.AddValues, ScoreModes.AddValuePercents },
+                       new string[] { CalculatedData_Resources.WerteAddieren, CalculatedData_Resources.ProzentwerteAddieren })
+            {
+            }
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace BriveVik.Easymap.App.CalculatedData.SubstringExpression
             [Category("Datenbezug"), DisplayName("Spalte"), TypeConverter(typeof(ColumnCaptionConverter))]
             public string Column { get; set; }
 
-            [Category("Teilstring"), DisplayName("Art")]
+            [Category("Teilstring"), DisplayName("Art"), TypeConverter(typeof(SubstringExpressionModeTypeConverter))]
             public SubstringExpressionMode Mode { get; set; }
 
             [Category("Teilstring"), DisplayName("Start bei")]
@@ -177,6 +177,18 @@ namespace BriveVik.Easymap.App.CalculatedData.SubstringExpression
 
             [Category("Teilstring"), DisplayName("Länge")]
             public int Length { get; set; }
+        }
+
+        /// <summary>
+        /// Shows the modes by the texts of the former substring types (Anfang, Teil, Ende).
+        /// </summary>
+        private class SubstringExpressionModeTypeConverter : BriveVik.Common.TypeConverter.KlartextTypeConverter
+        {
+            public SubstringExpressionModeTypeConverter()
+                : base(new object[] { SubstringExpressionMode.Left, SubstringExpressionMode.Mid, SubstringExpressionMode.Right },
+                       new string[] { CalculatedData_Resources.Anfang, CalculatedData_Resources.Teil, CalculatedData_Resources.Ende })
+            {
+            }
         }
 
         /// <summary>
