@@ -83,5 +83,15 @@ namespace Easymap.Tests.Data
             Assert.Equal(1, list.Count);
             Assert.Equal("A", list["Gebiet", 0]);
         }
+
+        [Fact]
+        public void RecordNumberColumnOfAnAnalysisTableIsShownWhileTheRowIndexStaysHidden()
+        {
+            // The record-based analysis adds this column to its result table as "Datensatz-Nummer".
+            var number = (Column)Activator.CreateInstance(typeof(BriveVik.Easymap.App.EMApplication).Assembly
+                .GetType("BriveVik.Maps.Analysis.Data.ResultTables.Columns.RecordNumberColumn"), true);
+            Assert.False(number.Hidden);
+            Assert.True(new BriveVik.Data.Common.Columns.RowIndexColumn().Hidden);
+        }
     }
 }

@@ -17,6 +17,14 @@ namespace BriveVik.Data.Common.Columns
 			HasSettings = true;
 			HasIdentity = true;
 			ReadOnly = true;
+		}
+
+		/// <summary>
+		/// Hidden by default; a subclass that shows the number sets Hidden back in its own InitDefaults.
+		/// </summary>
+		protected override void InitDefaults()
+		{
+			base.InitDefaults();
 			Hidden = true;
 		}
 
