@@ -212,6 +212,16 @@ namespace Easymap.Tests.Components
                 Assert.Equal(100f, scale.DisplayRange);
                 float width = bar.RootLocation.Width / scale.RootLocation.Width * scale.Location.Width;
                 Assert.InRange(width, 12f, 17f);
+
+                // Saved and opened again, the scale has its map.
+                string file = Path.Combine(Folder, "scale.empx");
+                File.Delete(file);
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                EMApplication.Current.CloseDocument(doc, false);
+                doc = NewDocument(new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false);
+                scale = doc.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scale>().Single();
+                Assert.NotNull(scale.Master);
             }
             finally
             {
