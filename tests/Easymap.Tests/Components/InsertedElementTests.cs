@@ -222,6 +222,11 @@ namespace Easymap.Tests.Components
                 doc = NewDocument(new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false);
                 scale = doc.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scale>().Single();
                 Assert.NotNull(scale.Master);
+                // Laid out again (as when its map's scale changes), it keeps its height.
+                scale.Rebuild();
+                float height = scale.Location.Height;
+                scale.Rebuild();
+                Assert.Equal(height, scale.Location.Height, 3);
             }
             finally
             {

@@ -32,8 +32,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			Caption = Properties.Resources.KmSkala_Objekt_Defname;
 			// The bar's width follows the map, so the grid grows its location with its content
 			// and keeps the size of its units (with a viewport scaled to the location, a wider bar
-			// would shrink the units and need to be wider still).
-			ResizeBehaviour = ResizeBehaviours.FitViewport;
+			// would shrink the units and need to be wider still). The grid's rebuild scales the
+			// viewport with the location itself, so a resize leaves the viewport as it is (fitting
+			// it on resize too scaled it twice, and each rebuild flipped its height).
+			ResizeBehaviour = ResizeBehaviours.LeaveViewport;
 			BeginInit();
 			try
 			{
