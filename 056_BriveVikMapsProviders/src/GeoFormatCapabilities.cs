@@ -17,11 +17,9 @@ namespace BriveVik.Maps.Providers
         Input = READ,
         OpenExisting = READ,
 
-        /// <summary>Existing files/sources can be written.</summary>
-        WRITE = 0x2,
-
         /// <summary>New map files can be created (exported) in this format (so the format is file based).</summary>
         MapCreation = FileBased | 0x4,
+        WRITE = MapCreation,
         /// <summary>
         /// New maps are created as one file that holds all layers (KML, GeoPackage, VRT): OGR's data
         /// source is that file (<see cref="DataSourceIsDirectory"/>).

@@ -90,6 +90,16 @@ namespace Easymap.Tests.Maps
                 }
                 // The representative point's coordinates are exported under their German names.
                 Assert.Contains("\"Rechtswert\":", File.ReadAllText(Path.Combine(folder, "areas.geojson")));
+                // A .melrania file is created by the MELRANIA format; its export needs the feature "Kartenexport MELRANIA",
+                // which the licence here does not hold.
+                using (var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(type, layer))
+                {
+                    type.GetProperty("Document").SetValue(command, doc);
+                    type.GetMethod("SetPhysicalMapCreatorByFilename").Invoke(command, new object[] { Path.Combine(folder, "areas.melrania") });
+                    Assert.IsType<BriveVik.Maps.Providers.MELRANIA.Physical.Creation.MelraniaBasedPhysicalMapCreator>(type.GetProperty("PhysicalMapCreator").GetValue(command));
+                    command.Update(null);
+                    Assert.False(command.Enabled);
+                }
             }
             finally
             {
