@@ -47,8 +47,12 @@ namespace C1.Win.C1FlexGrid
 			}
 		}
 
-		/// <summary>Any object identifying the node.</summary>
-		public object Key { get; set; }
+		/// <summary>The UserData of the node's row.</summary>
+		public object Key
+		{
+			get { return _row.UserData; }
+			set { _row.UserData = value; }
+		}
 
 		/// <summary>The value of the node's cell in the tree column.</summary>
 		public object Data
