@@ -24,6 +24,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends
 
 		public LegendComponent()
 		{
+			Caption = Properties.Resources.Legende;
 			m_visibilityController = InternalCreateVisibilityController();
 			if (m_visibilityController != null)
 			{
