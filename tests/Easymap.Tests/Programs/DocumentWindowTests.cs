@@ -138,6 +138,9 @@ namespace Easymap.Tests.Programs
                 Assert.NotNull(explorer.FindNode(sheet));
                 GeographicLayer layer = sheet.FindByType<GeographicLayer>(false).First();
                 Assert.NotNull(explorer.FindNode(layer));
+                // Its row hands back its node, as the view's drawing and clicks read it.
+                var node = explorer.FindNode(layer);
+                Assert.Same(node, BriveVik.Easymap.Controls.TreeNodeExplorer.NodeExplorerExtensionMethods.LTNode(node.Node.Row));
 
                 // The map deleted as the sheet's Löschen deletes it, then Rückgängig.
                 DocumentHelper.DeleteComponents(doc, new[] { layer });
