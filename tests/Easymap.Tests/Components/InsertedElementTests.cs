@@ -370,6 +370,7 @@ namespace Easymap.Tests.Components
 
                 // Einfügen > Karte: the folder chosen in the dialog, a MELRANIA layer picked once both maps are listed, OK.
                 string[] listed = null;
+                string jsonGroup = null;
                 int ticks = 0;
                 timer.Tick += (s, e) =>
                 {
@@ -386,10 +387,11 @@ namespace Easymap.Tests.Components
                     all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
                     var nodes = all(choice.SelectorCtrl.Nodes).ToList();
                     var melrania = nodes.FirstOrDefault(n => choice.SelectorCtrl.GetBrowseResult(n)?.provider == "MELRANIA");
-                    if ((melrania == null || !nodes.Any(n => n.Text.EndsWith("Quadrate.json"))) && ticks < 60)
+                    if ((melrania == null || !nodes.Any(n => n.Text == "Quadrate.json")) && ticks < 60)
                         return;
                     timer.Stop();
                     listed = nodes.Select(n => n.Text).ToArray();
+                    jsonGroup = nodes.FirstOrDefault(n => n.Text == "Quadrate.json")?.Parent?.Text;
                     choice.SelectorCtrl.SelectedNode = melrania;
                     dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
                 };
@@ -398,7 +400,8 @@ namespace Easymap.Tests.Components
                 var command = (Command)form.GetType().GetField("cmdInsertMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                 System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, form).AssertCompleted();
 
-                Assert.Contains(listed, t => t.EndsWith("Quadrate.json"));
+                // The GeoJSON map is listed by its file name in its format's group, as the MELRANIA map in its own.
+                Assert.Equal("GeoJSON", jsonGroup);
                 Assert.Contains(listed, t => t.StartsWith("QUADRATE"));
                 var inserted = sheet.Childs.OfType<GeographicArea>().Last();
                 Assert.Equal(2, sheet.Childs.OfType<GeographicArea>().Count());

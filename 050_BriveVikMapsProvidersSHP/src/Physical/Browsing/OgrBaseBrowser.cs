@@ -93,9 +93,13 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Browsing
             br.connectionString = connectionString;
             br.filename = filename;
             br.description = string.IsNullOrEmpty(map.Description) ? Path.GetFileNameWithoutExtension(filename) : map.Description;
+            // A file's map is listed under its file name (its Description is the whole path), in its format's group.
+            if (map.IsFileBased())
+                br.description = Path.GetFileName(br.description);
             br.descriptionExt = br.description;
             br.type = BrowseResultType.PhysicalMap;
             br.contentId = map.ContentID;
+            br.contentIdDescription = BrowseResugaltaTix.GetContentIdDescription(br.contentId, null);
             br.ebenenCount = (uint)map.PhysicalLayers.Count();
             br.image = BrowseResultImageTypes.Mixed;
             br.pathBase = BrowseResugaltaTix.GetPath(br);
@@ -117,6 +121,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Browsing
             br.ebeneName = layerName;
             br.type = BrowseResultType.SingleLayer;
             br.contentId = map.ContentID;
+            br.contentIdDescription = BrowseResugaltaTix.GetContentIdDescription(br.contentId, null);
             br.ebenenCount = 1;
             br.image = BrowseResultImageTypes.Mixed;
             br.pathBase = BrowseResugaltaTix.GetPath(br);
