@@ -241,6 +241,61 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedFilterFiltersItsTableByTheChosenValue()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            string csv = Path.Combine(Folder, "filter.csv");
+            File.WriteAllText(csv, "KEY;Land\nA;Bayern\nB;Hessen\nC;Bayern\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider);
+            table.AutoGenerateColumns();
+            doc.CreateNewDataSource(table);
+            // Einfügen > Objekte > Filter: the table chosen in the dialog's tree, then "Fertig stellen".
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                var tree = dialog?.Controls.Find("tree", true).OfType<Crownwood.DotNetMagic.Controls.TreeControl>().FirstOrDefault();
+                if (tree == null)
+                    return;
+                timer.Stop();
+                Func<Crownwood.DotNetMagic.Controls.NodeCollection, System.Collections.Generic.IEnumerable<Crownwood.DotNetMagic.Controls.Node>> all = null;
+                all = nodes => nodes.Cast<Crownwood.DotNetMagic.Controls.Node>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                all(tree.Nodes).FirstOrDefault(n => n.Tag == table)?.Select();
+                if (dialog.FinishButton.Enabled)
+                    dialog.FinishButton.PerformClick();
+                else
+                    dialog.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            };
+            try
+            {
+                timer.Start();
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.DataSourceFilterElementFactory { Document = doc }.CreateAndInsert(sheet));
+                var filter = sheet.Childs.OfType<BriveVik.Easymap.Controls.WindowlessComponents.EMDataSourceFilterElement>().Single();
+                Assert.Same(table, filter.DataSource);
+                filter.FilterColumnName = "Land";
+                filter.FilterValue = new BriveVik.Easymap.Controls.WindowlessComponents.EMDataSourceFilterElement.DisplayValuePair("Bayern", "Bayern");
+                Assert.Equal(2, filter.GetList().Count);
+
+                // Saved and opened again, the filter filters its table by the same value.
+                string file = Path.Combine(Folder, "filter.empx");
+                File.Delete(file);
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                EMApplication.Current.CloseDocument(doc, false);
+                doc = NewDocument(new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false);
+                filter = doc.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<BriveVik.Easymap.Controls.WindowlessComponents.EMDataSourceFilterElement>().Single();
+                Assert.Equal(2, filter.GetList().Count);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedTextIsSizedToItsText()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
