@@ -31,6 +31,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
          this.comboBox1.TabIndex = 0;
          this.comboBox1.DropDown += new System.EventHandler(this.comboBox1_DropDown);
          this.comboBox1.SelectionChangeCommitted += new System.EventHandler(this.comboBox1_SelectionChangeCommitted);
+         this.comboBox1.DropDownClosed += new System.EventHandler(this.comboBox1_DropDownClosed);
          // 
          // EMDataSourceFilterElementEditorControl
          // 

@@ -185,5 +185,13 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
       {
          ApplyEditingControlValue();
       }
+
+      private void comboBox1_DropDownClosed(object sender, EventArgs e)
+      {
+         // Mono's ComboBox raises SelectionChangeCommitted only for a click in the list, not for a
+         // value chosen with the keys and Return; such a value is applied when the list closes.
+         if (m_Wc != null && comboBox1.SelectedItem != null && !comboBox1.SelectedItem.Equals(m_Wc.FilterValue))
+            ApplyEditingControlValue();
+      }
     }
 }
