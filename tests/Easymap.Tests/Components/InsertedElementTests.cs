@@ -275,7 +275,15 @@ namespace Easymap.Tests.Components
                 var filter = sheet.Childs.OfType<BriveVik.Easymap.Controls.WindowlessComponents.EMDataSourceFilterElement>().Single();
                 Assert.Same(table, filter.DataSource);
                 filter.FilterColumnName = "Land";
-                filter.FilterValue = new BriveVik.Easymap.Controls.WindowlessComponents.EMDataSourceFilterElement.DisplayValuePair("Bayern", "Bayern");
+                // Its editor on the page opens the list; Down to "Bayern" and Return choose it (Mono's ComboBox
+                // moves the selection on Down and closes the list on Return, without SelectionChangeCommitted).
+                var editor = new BriveVik.Easymap.Controls.WindowlessComponents.EMDataSourceFilterElementEditorControl();
+                Assert.True(editor.InitializeEditingControl(filter, BriveVik.Drawing.Point.Empty));
+                var box = editor.Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                MethodInfo keyDown = typeof(System.Windows.Forms.ComboBox).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (var key in new[] { System.Windows.Forms.Keys.Down, System.Windows.Forms.Keys.Down, System.Windows.Forms.Keys.Down, System.Windows.Forms.Keys.Return })
+                    keyDown.Invoke(box, new object[] { new System.Windows.Forms.KeyEventArgs(key) });
+                editor.DetachEditingControl();
                 Assert.Equal(2, filter.GetList().Count);
 
                 // Saved and opened again, the filter filters its table by the same value.
