@@ -177,6 +177,7 @@ namespace BriveVik.GDI.Interop
       using (Bitmap bmp = GetBitmap())
       {
         var state = gTarget.Save();
+        var compositingMode = gTarget.CompositingMode;
         try
         {
           gTarget.ResetTransform();
@@ -187,6 +188,10 @@ namespace BriveVik.GDI.Interop
         }
         finally
         {
+          // libgdiplus's Restore leaves the copy mode in force for drawing (though the property
+          // reads the old mode again), and a later image drawn in copy mode clears all around it;
+          // so the mode is set back before the restore.
+          gTarget.CompositingMode = compositingMode;
           gTarget.Restore (state);
         }
       }
