@@ -21,6 +21,25 @@ namespace Easymap.Tests.Drawing
             return backEnd == "Skia" ? (IDrawingFactory)SkiaFactory.Default : WinformsFactory.Default;
         }
 
+        [Fact]
+        public void AnImageDrawnAfterThePaintBufferIsCopiedLeavesTheRestOfTheCopy()
+        {
+            // The map view copies its paint buffer into the selection buffer and draws the selection handles over it.
+            var buffer = new BriveVik.GDI.Interop.HybridBitmap(40, 40);
+            using (System.Drawing.Graphics bg = buffer.GetGraphics())
+                bg.Clear(System.Drawing.Color.White);
+            using (var target = new System.Drawing.Bitmap(40, 40))
+            using (var handle = new System.Drawing.Bitmap(4, 4))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(target))
+                {
+                    buffer.BitBlt(g, new System.Drawing.Rectangle(0, 0, 40, 40), 0, 0);
+                    g.DrawImage(handle, 0, 0);
+                }
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), target.GetPixel(20, 20).ToArgb());
+            }
+        }
+
         [Theory]
         [MemberData(nameof(BackEnds))]
         public void SceneIsDrawnIntoTheBitmap(string backEnd)
