@@ -248,7 +248,8 @@ namespace BriveVik.Easymap.App
             }
             WindowlessComponent paper = string.IsNullOrEmpty(paperName)
                 ? doc.FindTypedObject(typeof(BriveVik.WindowlessComponents.Special.Predefined.Paper), false).FirstOrDefault() as WindowlessComponent
-                : doc.FindNamedObject(paperName) as WindowlessComponent;
+                : doc.FindNamedObject(paperName) as WindowlessComponent
+                  ?? ((doc.NodeManager.Items.FindByCaptionLocal(paperName) as BriveVik.Easymap.Controls.MapView)?.MapContainer as BriveVik.WindowlessComponents.Special.Special.PaperBasedContainerCtrl)?.Zeichenflaeche;
             if (paper == null)
             {
                 throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.ExportBlatt0WurdeNichtGefunden, paperName));
@@ -316,7 +317,7 @@ namespace BriveVik.Easymap.App
             BriveVik.Easymap.Controls.MapView mv = null;
             if (!string.IsNullOrEmpty(pageName))
             {
-                mv = doc.FindNamedObject(pageName) as BriveVik.Easymap.Controls.MapView;
+                mv = (doc.FindNamedObject(pageName) ?? doc.NodeManager.Items.FindByCaptionLocal(pageName)) as BriveVik.Easymap.Controls.MapView;
                 if (mv == null)
                 {
                     throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.PrintBlatt0NichtGefunden, pageName));

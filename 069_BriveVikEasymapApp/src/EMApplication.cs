@@ -753,6 +753,10 @@ namespace BriveVik.Easymap.App
             {
                 doc.Modified = false;
             }
+            else if (doc.Modified && !doc.Save(false))
+            {
+                return false;
+            }
 
             IEMForm form = doc.Form;
             if (!doc.Close())

@@ -475,6 +475,9 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
                 fac.ReplaceRootObject = false;
                 var addObject = (WindowlessContainer)(object)fac.Create(rootObject.Control.Factory);
                 fac.Insert(addObject, (WindowlessContainer)rootObject);
+                // The pasted page becomes the view's sheet in place of the empty one it was created with.
+                if (addObject is Paper pastedPaper)
+                    hostControl.Zeichenflaeche = pastedPaper;
 
                 //Zoom und so in orig zurück bringen.
                 rootObject.ResetView();

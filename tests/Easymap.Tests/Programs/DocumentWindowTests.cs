@@ -222,6 +222,33 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void APageCopiedAndPastedIntoAnotherDocumentBecomesTheSheetOfItsNewPage()
+        {
+            EMDocument source = NewDocument();
+            EMDocument target = NewDocument();
+            try
+            {
+                Paper sheet = source.ActivePage.MapContainer.Zeichenflaeche;
+                sheet.AddChild(new BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect(), new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(2, 2, 8, 6)));
+                // Bearbeiten > Kopieren on the page, Einfügen in the other document's content view.
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(source, sheet);
+                int pages = target.FindTypedObject(typeof(MapView), false).Count();
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.PasteAsNewPage(target);
+
+                MapView page = target.FindTypedObject(typeof(MapView), false).Cast<MapView>().Last();
+                Assert.Equal(pages + 1, target.FindTypedObject(typeof(MapView), false).Count());
+                Paper pasted = Assert.Single(page.MapContainer.Root.Childs.OfType<Paper>());
+                Assert.Same(pasted, page.MapContainer.Zeichenflaeche);
+                Assert.Single(pasted.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect>());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(target, false);
+                EMApplication.Current.CloseDocument(source, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();

@@ -122,6 +122,10 @@ namespace Easymap.Tests.Programs
                 }
                 // The first sheet's map is on its page in the area's colour (PostScript "r g b rg").
                 Assert.Contains("0.2 0.4 0.6 rg", ps);
+
+                // print [Blatt]: the sheet named by its caption, as the user sees it, is printed alone.
+                EMApplication.Current.CommandLineHandlers["print"].Invoke(null, new EMCommandLineHandlerArgs("print", new[] { view.Caption }));
+                Assert.Single(Regex.Matches(File.ReadAllText(target), "^%%PageBoundingBox", RegexOptions.Multiline).Cast<Match>());
             }
             finally
             {
