@@ -98,8 +98,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string CommandNeueDistrikthierarchieDesc => "Command neue Distrikthierarchie Desc";
         internal static string CommandNeueGraphanalyseStandortZuBausteinenDesc => "Command neue Graphanalyse Standort zu Bausteinen Desc";
         internal static string CommandNeueGraphanalyseStandortZuDistriktBeziehungenDesc => "Command neue Graphanalyse Standort zu Distrikt Beziehungen Desc";
-        internal static string CommandNeuenDistriktAnlegenDesc => "Command neün Distrikt Anlegen Desc";
-        internal static string CommandNeuenDistriktstandortAnlegenDesc => "Command neün Distriktstandort Anlegen Desc";
+        internal static string CommandNeuenDistriktAnlegenDesc => "Neuen Distrikt anlegen";
+        internal static string CommandNeuenDistriktstandortAnlegenDesc => "Neuen Distriktstandort anlegen";
         internal static string CommandPasteStructuresDesc => "Command Paste Structures Desc";
         internal static string CommandStandorteDurchKlickHinzufuegenDesc => "Command Standorte Durch Klick Hinzufügen Desc";
         internal static string CommandStandortoptimierungDesc => "Command Standortoptimierung Desc";
