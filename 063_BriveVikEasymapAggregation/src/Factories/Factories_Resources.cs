@@ -15,7 +15,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
         internal static string DefLocSymbol_NEck => "Def Loc Symbol NEck {0}";
         internal static string DefLocSymbol_Quadrat => "Def Loc Symbol Quadrat";
         internal static string Distriktstandortsymbol => "Distriktstandortsymbol";
-        internal static string ErrInsertDataSource => "Insert Data Source";
+        internal static string ErrInsertDataSource => "Die Datenquelle kann nicht eingefügt werden.";
         internal static string FarbeColumnCaption => "Farbe Column Caption";
         internal static string Fehler => "Fehler";
         internal static string FmtRememberAutoTopoInsertion => "Remember Auto Topo Insertion {0}";

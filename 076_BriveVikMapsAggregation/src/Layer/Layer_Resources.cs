@@ -10,7 +10,7 @@ namespace BriveVik.Maps.Aggregation.Layer
         internal static string Darstellung => "Darstellung";
         internal static string DarstellungUeberlappenderSymbole => "Darstellung Überlappender Symbole";
         internal static string EinheitlicheFarbe => "Einheitliche Farbe";
-        internal static string ErrUseNewPhysicalMap => "Use New Physical Map";
+        internal static string ErrUseNewPhysicalMap => "Verwenden Sie eine neue Kartengrundlage.";
         internal static string FarbenDerDistrikte => "Farben der Distrikte";
         internal static string Farbsystem => "Farbsystem";
         internal static string Flaeche => "Fläche";
