@@ -332,8 +332,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			// Zunächst müssen wir einmal die Tags herausfinden.
 			List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(s, "");
 			// Alle Spalten aus der verlinkten Tabelle
-			IEnumerable<DataColumn> dataColumns = m_analysis.AvailableLabellingColumns.Cast<DataColumn>();
-			List<Tag> allTags = BriveVik.Data.Matching.Tags.Tag.TagsFromDataColumnCollection(dataColumns);
+			List<Tag> allTags = m_analysis.AvailableLabellingColumns.Select(_c => new Tag { ColumnName = _c.Name, ColumnCaption = _c.Caption }).ToList();
 
 			foreach (Tag tag in tags)
 			{
@@ -367,8 +366,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			// Zunächst müssen wir einmal die Tags herausfinden.
 			List<Tag> tags = BriveVik.Data.Matching.Tags.Tag.ParseTags(r, "");
 			// Alle Spalten aus der verlinkten Tabelle
-			IEnumerable<DataColumn> dataColumns = m_analysis.AvailableLabellingColumns.Cast<DataColumn>();
-			List<Tag> allTags = BriveVik.Data.Matching.Tags.Tag.TagsFromDataColumnCollection(dataColumns);
+			List<Tag> allTags = m_analysis.AvailableLabellingColumns.Select(_c => new Tag { ColumnName = _c.Name, ColumnCaption = _c.Caption }).ToList();
 
 			foreach (Tag tag in tags)
 			{
