@@ -278,6 +278,14 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			{
 				imageComboBoxTabelle.DataSource = m_editController.GetTables().ToList();
 				imageComboBoxKarten.DataSource = m_editController.GetMaps().ToList();
+				// The geocoder choosers offer the same tables, maps and layers.
+				foreach (var gs in new[] { geocoderSettings1, geocoderSettings2 })
+				{
+					gs.Chooser.AvailableDataSourcesRequested += (s, e) => e.AvailableComponents = m_editController?.GetTables();
+					gs.Chooser.AvailableMapsRequested += (s, e) => e.AvailableComponents = m_editController?.GetMaps();
+					gs.Chooser.AvailableLayersRequested += (s, e) => e.AvailableComponents = m_editController?.GetLayers();
+					gs.Chooser.FillControls();
+				}
 			}
 			finally
 			{
@@ -379,6 +387,9 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 
 		private void imageComboBoxTabelle_SelectedItemChanged(object sender, EventArgs e)
 		{
+			// The geocoders read the columns of the chosen table.
+			geocoderSettings1.Chooser.Table = imageComboBoxTabelle.SelectedItem;
+			geocoderSettings2.Chooser.Table = imageComboBoxTabelle.SelectedItem;
 			if (m_updating > 0 || m_settings == null)
 				return;
 			m_settings.DataSource = imageComboBoxTabelle.SelectedItem as ILTComponent;
@@ -396,11 +407,22 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			if (base.OnPageValidating() == false)
 				return false;
 
-			// A table is needed, and a map unless the map choice is hidden (lat/lon geocoding).
-			if (DataSource == null || (imageComboBoxKarten.Visible && Map == null))
+			// A table is needed, and a map unless the map choice is hidden (lat/lon geocoding), and a
+			// geocoding of the records (both for relational analyses).
+			bool rel = m_geocoderStyle == GeocoderStyles.Relational;
+			if (DataSource == null || (imageComboBoxKarten.Visible && Map == null)
+				|| !geocoderSettings1.Chooser.GeocoderSettingsOk || (rel && !geocoderSettings2.Chooser.GeocoderSettingsOk))
 			{
 				MessageBox.Show(this, Analysen_PropertyPages_Resources.Err_EinstellungenPruefen, ParentWizard?.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
+			}
+			// The chosen geocodings become the settings' coupling definitions, as the factory reads them.
+			if (m_settings != null)
+			{
+				var ctl = m_editController as IEMEditingController;
+				m_settings.GeocoderSettings.AnalyseGeocoderDefinition = Kopplung.KopplungHelper.FromGeocoder(geocoderSettings1.Geocoder as IGeocoderComponent, DataSource as ILTComponent, geocoderSettings1.Chooser.GetAssociatedMap() ?? Map, ctl?.MatchCalculator);
+				if (rel)
+					m_settings.GeocoderSettings2.AnalyseGeocoderDefinition = Kopplung.KopplungHelper.FromGeocoder(geocoderSettings2.Geocoder as IGeocoderComponent, DataSource as ILTComponent, geocoderSettings2.Chooser.GetAssociatedMap() ?? Map, ctl?.MatchCalculator);
 			}
 			return true;
 		}

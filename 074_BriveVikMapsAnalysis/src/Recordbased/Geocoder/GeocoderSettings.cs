@@ -39,6 +39,14 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder {
             set { m_chooser.AllowChangeGeocoderType = value; }
         }
 
+        /// <summary>
+        /// The chooser itself: its table, map and the lists it offers (Available...Requested).
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
+        public GeocoderChooser Chooser {
+            get { return m_chooser; }
+        }
+
         public event EventHandler GeocoderChanged;
 
         /// <summary>
