@@ -168,6 +168,35 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void SymbolAnalysisByAreaInsertedThroughItsWizardOpensItsPropertyPagesWithTheLabellingPage()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-wizard");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = (Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The property view's pages, among them the labelling page over the table's columns.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                Assert.Single(pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageLabelling>());
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static DataSource Umsatz()
         {
             var table = new DataTable("Umsatz");
