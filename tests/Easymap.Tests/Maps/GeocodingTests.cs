@@ -93,6 +93,46 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void SymbolAnalysisByLocationTakesTheLonLatColumnsChosenOnTheWizardPage()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-latlon-wizard");
+            try
+            {
+                KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = System.IO.Path.Combine(folder, "Orte.csv");
+                System.IO.File.WriteAllText(csv, "Ort;Lon;Lat;Umsatz\nA;8.5;48.5;10\nB;9.5;48.5;55\nC;10.5;48.5;90\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = csv;
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Orte" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+
+                // The wizard's data page for the analysis, Lon/Lat chosen in its geocoder chooser.
+                var analysis = new BriveVik.Maps.Analysis.Recordbased.Symbolanalyse();
+                var page = (BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings)BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.CreatePage(analysis);
+                BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, analysis, doc, false, false);
+                page.DataSource = table;
+                page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
+                Assert.True(page.ValidatePage(true));
+
+                // Finish: created, initialized and inserted from the page's settings.
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = analysis.GetType() };
+                var inserted = (BriveVik.Maps.Analysis.Recordbased.Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(inserted, page.Settings);
+                factory.Insert(inserted);
+                var geocoder = Assert.IsType<BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder>(inserted.Geocoder);
+                Assert.Equal("Lat", table.Columns.FromTagOrName(geocoder.m_FieldLat).Name);
+                Assert.Contains(inserted, doc.AnalysisManager.Items.Cast<object>());
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public async Task IsochroneOfTenMinutesAtSixtyIsTheTenKilometreRing()
         {
             using (var server = new LocalXServer(ConfiguredPort()))
