@@ -28,7 +28,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
 		ShowKlassensummeAbsolutGeklammert = 1<<17,
 		ShowKlassensummeProzentualGeklammert = 1<<18,
 		MusterEnde = 1<<28,
-		ShowKlassengrenzenUndBezeichnungen = ShowKlassengrenzen | ShowBezeichnungen,
+		/// <summary>
+		/// The default row of a classified legend: colour patch, class bounds, label.
+		/// </summary>
+		ShowKlassengrenzenUndBezeichnungen = MusterAnfang | ShowKlassengrenzen | ShowBezeichnungen,
 
 		// Short names the upgrade of older legends uses for the parts above.
 		Klassengrenzen = ShowKlassengrenzen,
@@ -41,9 +44,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
 		/// </summary>
 		Value = KeinText,
 		/// <summary>
-		/// The one label of a legend without classes.
+		/// The one label of a legend without classes, after its colour patch.
 		/// </summary>
-		ShowSingleLabel = ShowBezeichnungen,
+		ShowSingleLabel = MusterAnfang | ShowBezeichnungen,
 		/// <summary>
 		/// The radius of shape output analyses is their class value, so the class bounds show it.
 		/// </summary>

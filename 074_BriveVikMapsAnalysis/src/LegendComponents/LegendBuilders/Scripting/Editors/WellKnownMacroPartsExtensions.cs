@@ -55,7 +55,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
             foreach (WellKnownMacroParts wp2 in EnumWellKnownMacroSingleParts(wp))
                 {
                 string s = SinglePartToMacro(wp2);
-                sb.AppendWithSeparator(s, "|");
+                // Combined members (e.g. ShowSingleLabel) give no macro of their own; their bits stand singly.
+                if (s != null)
+                    sb.AppendWithSeparator(s, "|");
                 }
             return sb.ToString();
             }
