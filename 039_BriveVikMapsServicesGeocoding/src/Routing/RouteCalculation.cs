@@ -67,13 +67,14 @@ namespace BriveVik.Maps.Services
 
 		/// <summary>
 		/// Route along the given points (first = start, last = end, between = waypoints), which are
-		/// in the coordinates of <paramref name="spatialReference"/>.
+		/// in the coordinates of <paramref name="spatialReference"/>. With fewer than two points (the
+		/// route tool after its first click) there is no route yet: the result is null.
 		/// </summary>
 		public Task<RouteResults> CalcRouteAsync(IEnumerable<PointF> points, SpatialReference spatialReference, RangeTypes rangeType, string transportMode, bool alternativeRoutes, CancellationToken token)
 		{
 			var pts = points.ToArray();
 			if (pts.Length < 2) {
-				throw new ArgumentException("At least two points are needed for a route.", "points");
+				return Task.FromResult<RouteResults>(null);
 			}
 
 			if (spatialReference != null && !spatialReference.Equals(SpatialReference.LatLonWGS84)) {
