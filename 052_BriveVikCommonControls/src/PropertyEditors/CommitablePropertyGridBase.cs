@@ -280,6 +280,19 @@ namespace BriveVik.Common.Controls.PropertyEditors {
         get { return _inner.ComponentType; }
       }
 
+      // The inner descriptor may give its texts itself (e.g. from resources) rather than by attributes.
+      public override string DisplayName {
+        get { return _inner.DisplayName; }
+      }
+
+      public override string Description {
+        get { return _inner.Description; }
+      }
+
+      public override string Category {
+        get { return _inner.Category; }
+      }
+
       public override bool IsReadOnly {
         get { return _inner.IsReadOnly; }
       }
