@@ -159,6 +159,8 @@ namespace Easymap.Tests.Maps
                 var description = (BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions.ClassificationDescription)legend.GetCurrentLegendDescription(true, BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendDescriptionRequirements.None);
                 Assert.Equal(3, description.Entries.Count);
                 Assert.Equal(3, legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Count(t => t.Text == "{Label}"));
+                // Each row begins with the colour patch of its class.
+                Assert.Equal(3, legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls.LegendSampleElement>().Count());
             }
             finally
             {

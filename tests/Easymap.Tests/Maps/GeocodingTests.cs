@@ -150,6 +150,36 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public async Task RouteToolHasNoRouteAfterItsFirstClickAndTheRouteAfterItsSecond()
+        {
+            using (var server = new LocalXServer(ConfiguredPort()))
+            {
+                server.SpeedsKmh["Car"] = 60;
+                // The points the route tool hands on after each click (EMCalcRouteMode), in map coordinates.
+                var clicks = new List<PointF> { new PointF(10f, 50f) };
+                var none = await RouteCalculation.Instance.CalcRouteAsync(clicks, SpatialReference.LatLonWGS84, RangeTypes.Time, "Car", true, CancellationToken.None);
+                Assert.Null(none);
+
+                clicks.Add(new PointF(10f, 51f));
+                var route = await RouteCalculation.Instance.CalcRouteAsync(clicks, SpatialReference.LatLonWGS84, RangeTypes.Time, "Car", true, CancellationToken.None);
+                Assert.Equal(MetersPerDegree, route.Routes.First().Distance, 0);
+            }
+        }
+
+        [Fact]
+        public void RouteSettingsRowsShowTheirGermanNames()
+        {
+            // The route tool's settings as its dialog's property grid shows them.
+            using (var grid = new BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid())
+            {
+                grid.SelectedObject = new BriveVik.Easymap.Controls.MapView_.MouseModes.EntfernungMessen.RouteSettings();
+                var names = grid.GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Select(_i => _i.PropertyName).ToArray();
+                Assert.Contains("Verkehrsmittel", names);
+                Assert.DoesNotContain("TransportMode", names);
+            }
+        }
+
+        [Fact]
         public async Task RouteAndDistanceMatrixOfTheXServerClientAreStraightLinesAtTheProfileSpeed()
         {
             using (var server = new LocalXServer(FreePort()))
