@@ -119,6 +119,17 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		#region Klassifizierung
 
+		/// <summary>
+		/// The aggregated table is built only with an aggregation mode for the area column and for
+		/// each data column; the chart's columns vary, so missing modes are added (the default mode).
+		/// </summary>
+		protected override void UpdateTables()
+		{
+			if (AgrregationModes.Count < DataColumnNames.Count + 1)
+				AgrregationModes.AddRange(new BriveVik.Data.Aggregation.AggregationMode[DataColumnNames.Count + 1 - AgrregationModes.Count]);
+			base.UpdateTables();
+		}
+
 		protected override void UpdateDynamicKlassifizierungen()
 		{
 			BaseOneDimChart chart = Chart as BaseOneDimChart;
@@ -211,6 +222,11 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		}
 
 		#endregion
+
+		protected override AnalysisEditor InternalGetEditor()
+		{
+			return new Editors.DiagrammanalyseEditor(this);
+		}
 
 		#region Beschreibung, Icon
 

@@ -199,6 +199,51 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void DiagramAnalysisByAreaInsertedAsItsWizardDoesHasAPieChartItsAreasDataAndItsChartEditor()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-diagram-wizard");
+            // The test's thread plays the program's UI thread, on which the analysis queues its table update.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                // The derivat "gebietsbezogen" of the diagram analysis, as the wizard creates it.
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["Diagrammanalyse"].Derivate.Single(d => d.ImplementingType == typeof(Diagrammanalyse));
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = (Diagrammanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+                // Its property pages, as the property view opens them after the wizard: the chart's editor among them.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                Assert.NotEmpty(pages.SelectMany(all).OfType<BriveVik.Charts.Winforms.IMultiChartEditor>());
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                BriveVik.Common.Deferrer.RunPendingActions();
+
+                // One row of aggregated data per area, and area B's chart takes room around its point.
+                Assert.Equal(3, ((System.Collections.IList)analysis.AggregatedTable).Count);
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                {
+                    var bounds = analysis.DrawObject(new PointAnalysisPaintArgs(analysis.ObjectIndex("B"), g, new PointF(100, 100), DrawObjectAspects.DrawObject, new Matrix()));
+                    Assert.False(bounds.IsEmpty);
+                }
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static DataSource Umsatz()
         {
             var table = new DataTable("Umsatz");
