@@ -200,7 +200,7 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void DiagramAnalysisByAreaInsertedAsItsWizardDoesHasAPieChartItsAreasDataAndItsChartEditor()
+        public void DiagramAnalysisByAreaFromItsWizardHasAPieChartItsAreasDataAndItsChartEditor()
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-diagram-wizard");
