@@ -213,6 +213,8 @@ namespace BriveVik.Easymap.App
             // Proxies that ask for a login are answered by the proxy login dialog.
             BriveVik.Services.Web.Proxy.ProxyAuthenticationRequired += BriveVik.Services.WinForms.Proxy.ProxyAuthentication.Services_ProxyAuthenticationRequiredHandler;
             BriveVik.Common.Web.Proxy.ProxyAuthenticationRequired += BriveVik.Services.WinForms.Proxy.ProxyAuthentication.Common_ProxyAuthenticationRequiredHandler;
+            // "Filter bearbeiten" of every table window opens the program's filter editor.
+            BriveVik.Easymap.Controls.GridControl.GridControl.EditFilter += DataBinding.GridControlDataBinder.Grid_EditFilter;
 
             m_AutosaveManager = new AutosaveManager(this);
 

@@ -355,7 +355,28 @@ namespace BriveVik.Easymap.Controls.GridControl
 
 			if (bAddToToolstrip)
 			{
-				ToolStripItem item = BriveVik.Common.CommandSupport.Controls.Helper.ToolstripItemFactory.CreateToolstripButton(c);
+				ToolStripItem item;
+				// A command that holds other commands (e.g. the kinds of calculated columns) is a
+				// drop-down of their menu items, filled from its list each time it opens.
+				ICommandContainer container = c as ICommandContainer;
+				if (container != null)
+				{
+					ToolStripDropDownButton dropDown = BriveVik.Common.CommandSupport.Controls.Helper.ToolstripItemFactory.CreateToolStripDropDownButton(c);
+					EventHandler fill = (s, e) =>
+					{
+						dropDown.DropDownItems.Clear();
+						foreach (Command sub in container.Items)
+						{
+							((BriveVik.Common.CommandSupport.ICommand)sub).Update(this);
+							dropDown.DropDownItems.Add(BriveVik.Common.CommandSupport.Controls.Helper.CreateMenuItem(sub));
+						}
+					};
+					fill(dropDown, EventArgs.Empty);
+					dropDown.DropDownOpening += fill;
+					item = dropDown;
+				}
+				else
+					item = BriveVik.Common.CommandSupport.Controls.Helper.ToolstripItemFactory.CreateToolstripButton(c);
 				// A negative insertPosition appends the item at the end of the toolstrip.
 				if (insertPosition < 0)
 					toolStrip2.Items.Add(item);

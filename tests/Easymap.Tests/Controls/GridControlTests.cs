@@ -51,5 +51,47 @@ namespace Easymap.Tests.Controls
                 Assert.Equal(new[] { "Aachen", "Bonn", "Koeln" }, column(name));
             }
         }
+
+        [Fact]
+        public void FilterBearbeitenOpensTheFilterEditorAndFiltersTheRows()
+        {
+            BriveVik.Easymap.App.EMApplication.Create();
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Einwohner", typeof(int));
+            table.Rows.Add("Bonn", 300);
+            table.Rows.Add("Aachen", 250);
+            table.Rows.Add("Koeln", 1000);
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+
+                // "Filter bearbeiten" on the toolbar: the expression typed into the editor, then OK.
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                    System.Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                    var page = dialog == null ? null : all(dialog).OfType<BriveVik.Data.Common.UI.DlgEditExpressionColumn>().FirstOrDefault();
+                    if (page == null)
+                        return;
+                    timer.Stop();
+                    page.Expression = "[Einwohner] > 280";
+                    ((Button)dialog.Controls.Find("btnFinish", true)[0]).PerformClick();
+                };
+                timer.Start();
+                grid.ToolStrip.Items["btnEditFilter"].PerformClick();
+                timer.Stop();
+
+                Assert.Equal("[Einwohner] > 280", grid.FilterExpression);
+                var flex = grid.Grid;
+                int name = grid.GetColumnIndex("Name");
+                Assert.Equal(new[] { "Bonn", "Koeln" }, Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => "" + flex.GetData(r, name)).ToArray());
+            }
+        }
     }
 }
