@@ -94,11 +94,11 @@ namespace BriveVik.Easymap.App.CalculatedData
 
 		/// <summary>
 		/// True when the column's expression comes from a function whose settings are saved with
-		/// the column.
+		/// the column; a new column, whose expression is not yet made, has none.
 		/// </summary>
 		public bool IsExpressionColumnWithSettings
 		{
-			get { return ExpressionFunction != null && ExpressionFunction.SerializeSettings; }
+			get { return ExpressionFunction != null && ExpressionFunction.SerializeSettings && !string.IsNullOrEmpty(Expression); }
 		}
 
 		protected override void OnExpressionChanged()
@@ -321,7 +321,9 @@ namespace BriveVik.Easymap.App.CalculatedData
 				ExpressionFunctionArgs args = new ExpressionFunctionArgs();
 				args.DataSource = column.DataSource;
 				args.EditedColumn = column.PropertyDescriptor;
-				args.Caption = column.Caption;
+				// A new column has no caption yet: as in the view editor (EMViewEditorHost), a function
+				// without a default caption starts from its own, which its dialog may replace.
+				args.Caption = column.Caption == null && !function.UseDefaultCaption ? function.Caption : column.Caption;
 				args.EditCaption = true;
 				args.Expression = column.Expression;
 				args.TypeConverter = column.TypeConverter;

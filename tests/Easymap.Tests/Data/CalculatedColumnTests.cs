@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
@@ -16,6 +17,10 @@ using BriveVik.Easymap.App.CalculatedData.Score;
 using BriveVik.Easymap.App.CalculatedData.SubstringExpression;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Common.Controls.UIElements;
+using BriveVik.Easymap.App.ControlUI.CommonCommands.GridControlCommands;
+using BriveVik.Easymap.Controls.GridControl;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Easymap.Tests.Data
@@ -148,6 +153,50 @@ namespace Easymap.Tests.Data
             Assert.Equal(40.0, Convert.ToDouble(values[1], CultureInfo.InvariantCulture), 6);
             Assert.True(values[2] == null || values[2] is DBNull);
             Assert.Equal(125.0, Convert.ToDouble(values[3], CultureInfo.InvariantCulture), 6);
+        }
+
+        [Fact]
+        public void ReferenceColumnFromTheTableWindowsDropDownLooksUpTheValuesUnderItsCaption()
+        {
+            EMDocument doc = m_Fixture.Document;
+            EMDataSource filialen = AddTable(doc, m_Fixture.Folder, "Kunden", "Name;Region\nA;N\nB;S\nC;W\n");
+            EMDataSource regionen = AddTable(doc, m_Fixture.Folder, "Gebiete", "Region;Einwohner\nN;100\nS;40\nN;25\n");
+            BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, filialen).GetAwaiter().GetResult();
+            var grid = doc.FindBoundComponents(filialen, null, typeof(GridControl)).OfType<GridControl>().Single();
+
+            // "Spalten hinzufügen" lists the kinds of calculated columns; the user picks "Referenzspalte...".
+            var add = (ToolStripDropDownButton)grid.ToolStrip.Items[typeof(CommandAddCalculatedColumn).FullName];
+            ToolStripItem reference = add.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Referenzspalte...");
+
+            // In its dialog the keys, the second table and its value column are chosen, the match type is left
+            // as shown, then OK.
+            string matchType = null;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                var page = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)?.Controls.Find("LookupExpressionPage", true).FirstOrDefault();
+                if (page == null)
+                    return;
+                timer.Stop();
+                Func<string, ComboBoxDropDown> box = name => (ComboBoxDropDown)page.Controls.Find(name, true)[0];
+                box("cmbSourceKeyColumn").SelectedItem = filialen.Columns["Region"];
+                box("cmbForeignTable").SelectedItem = regionen;
+                foreach (string name in new[] { "cmbForeignKeyColumn", "cmbForeignValueColumn" })
+                    box(name).SelectedItem = ((IEnumerable<PropertyDescriptor>)box(name).DataSource).Single(pd => pd.Name == (name == "cmbForeignKeyColumn" ? "Region" : "Einwohner"));
+                matchType = page.Controls.Find("cmbMatchType", true)[0].Text;
+                ((Button)page.FindForm().Controls.Find("btnFinish", true)[0]).PerformClick();
+            };
+            timer.Start();
+            reference.PerformClick();
+            timer.Stop();
+
+            Assert.Equal("Exakt", matchType);
+            var column = filialen.Columns.Cast<Column>().OfType<ExpressionColumn>().Single();
+            Assert.Equal("Gebiete.Einwohner", column.Caption);
+            object[] values = Values(filialen, column);
+            Assert.Equal(125.0, Convert.ToDouble(values[0], CultureInfo.InvariantCulture), 6);
+            Assert.Equal(40.0, Convert.ToDouble(values[1], CultureInfo.InvariantCulture), 6);
+            Assert.True(values[2] == null || values[2] is DBNull);
         }
 
         [Fact]

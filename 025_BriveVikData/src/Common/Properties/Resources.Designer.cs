@@ -147,6 +147,24 @@ namespace BriveVik.Data.Common.Properties {
             }
         }
         
+        public static string BeginntMit {
+            get {
+                return ResourceManager.GetString("BeginntMit", resourceCulture);
+            }
+        }
+        
+        public static string Einschraenkend {
+            get {
+                return ResourceManager.GetString("Einschraenkend", resourceCulture);
+            }
+        }
+        
+        public static string Erweiternd {
+            get {
+                return ResourceManager.GetString("Erweiternd", resourceCulture);
+            }
+        }
+        
         public static string Exakt {
             get {
                 return ResourceManager.GetString("Exakt", resourceCulture);

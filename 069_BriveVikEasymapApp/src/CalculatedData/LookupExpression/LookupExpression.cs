@@ -62,7 +62,8 @@ namespace BriveVik.Easymap.App.CalculatedData.LookupExpression {
 		public string ForeignKeyColumnTag { get; set; }
 		public string ForeignValueColumnTag { get; set; }
 		public AggregationMode AggregationMode { get; set; }
-		public ReferenceMatchType MatchType { get; set; }
+		// A new lookup compares keys exactly, the first choice its page offers.
+		public ReferenceMatchType MatchType { get; set; } = ReferenceMatchType.ExactMatch;
 
 		#region overrides
 		public override DlgResult EditStatement(IWindow wndParent, ExpressionFunctionArgs args) {
