@@ -27,6 +27,7 @@ namespace BriveVik.Common.Controls.Wizard {
         Finish = Wizard,
         FinishOnly = Wizard,
         AppFinishCancel = Wizard,
+        PageOnly = Wizard,
 
         // ... and the dialogs that show their pages side by side with OK and Cancel.
         OkCancel = Tabbed,
@@ -38,7 +39,6 @@ namespace BriveVik.Common.Controls.Wizard {
         SinglePage = Tabbed,
         SingleNoCancel = Tabbed,
         Page = Tabbed,
-        PageOnly = Tabbed,
         FlipPage = Tabbed,
         AllPagesVisible = Tabbed,
         NoNavigation = Tabbed,

@@ -113,6 +113,59 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void DataExportWizardStepsFromItsTablesToItsFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "exportwizard" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var data = new DataTable("Filialen");
+            data.Columns.Add("Name", typeof(string));
+            data.Rows.Add("Nord");
+            data.Rows.Add("Sued");
+            EMDocument doc = NewDocument();
+            try
+            {
+                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+
+                // Datei > Exportieren > Daten: the first page (text format, the table ticked), "Weiter", the file page,
+                // "Fertig stellen".
+                string target = Path.Combine(folder, "Export.csv");
+                bool pageByPage = false;
+                var timer = new System.Windows.Forms.Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    var tree = dialog?.Controls.Find("tree", true).OfType<Crownwood.DotNetMagic.Controls.TreeControl>().FirstOrDefault();
+                    if (tree == null)
+                        return;
+                    timer.Stop();
+                    ((System.Windows.Forms.ComboBox)dialog.Controls.Find("cmbFormat", true)[0]).SelectedIndex = 1;
+                    tree.Nodes.Cast<Crownwood.DotNetMagic.Controls.Node>().SelectMany(n => n.Nodes.Cast<Crownwood.DotNetMagic.Controls.Node>()).Single(n => n.Tag == table).Checked = true;
+                    var file = dialog.Controls.Find("filecomboBox", true)[0];
+                    pageByPage = dialog.NextButton.Visible && !file.Visible && !dialog.FinishButton.Enabled;
+                    dialog.NextButton.PerformClick();
+                    file.Text = target;
+                    dialog.FinishButton.PerformClick();
+                };
+                timer.Start();
+                new BriveVik.Easymap.MSOfficeInterop.DataExport.CommandExportData { Document = doc }
+                    .ExecuteAsync(new BriveVik.Common.CommandSupport.WinformsExecutionContext((System.Windows.Forms.IWin32Window)doc.Form)).AssertCompleted();
+                timer.Stop();
+
+                Assert.True(pageByPage);
+                string written = Assert.Single(Directory.GetFiles(folder));
+                Assert.Equal(new[] { "Nord", "Sued" }, File.ReadAllLines(written).Skip(1).Select(l => l.Trim('"')).ToArray());
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void HtmlExportWritesThePageOfASavedDesign()
         {
             string target = Path.Combine(Path.GetTempPath(), "htmlexport" + Guid.NewGuid().ToString("N"));
