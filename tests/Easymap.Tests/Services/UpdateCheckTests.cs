@@ -118,7 +118,7 @@ namespace Easymap.Tests.Services
                     app["FeedUrl"] = feedUrl;
                 }
                 string page = File.ReadAllText(Path.Combine(System.Windows.Forms.Application.LocalUserAppDataPath, "feed-" + CultureInfo.CurrentUICulture.TwoLetterISOLanguageName + ".html"));
-                Assert.Contains("http://127.0.0.1/download", page);
+                Assert.Contains("http://127.0.0.1/download'>Update herunterladen</a>", page);
                 Assert.Contains("<a href='http://127.0.0.1/karten'>Neue Karten 2027</a>", page);
                 Assert.DoesNotContain("Nur ein Test", page);
                 Assert.DoesNotContain("Anderes Produkt", page);
