@@ -121,8 +121,8 @@ namespace BriveVik.Common.Logging
             }
             else
             {
-                var btnTerminate = new Button { Text = "End program", DialogResult = DialogResult.Abort, AutoSize = true };
-                var btnContinue = new Button { Text = "Continue", DialogResult = DialogResult.OK, AutoSize = true };
+                var btnTerminate = new Button { Text = "Programm beenden", DialogResult = DialogResult.Abort, AutoSize = true };
+                var btnContinue = new Button { Text = "Fortfahren", DialogResult = DialogResult.OK, AutoSize = true };
                 buttons.Controls.Add(btnTerminate);
                 buttons.Controls.Add(btnContinue);
                 AcceptButton = btnContinue;
@@ -131,7 +131,7 @@ namespace BriveVik.Common.Logging
 
             if (options.ShowDetails && !string.IsNullOrEmpty(m_errInfo))
             {
-                var btnCopy = new Button { Text = "Copy", AutoSize = true };
+                var btnCopy = new Button { Text = "Kopieren", AutoSize = true };
                 btnCopy.Click += (s, e) => CopyDetails();
                 var btnDetails = new Button { Text = "Details >>", AutoSize = true };
                 btnDetails.Click += (s, e) => ToggleDetails(btnDetails);
