@@ -224,6 +224,45 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void RegionReportProducedAsPdfWritesItsPages()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // "Report produzieren" with the PDF format chosen: the report frame exported at the command's 150 dpi.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() };
+                reports.InsertBindings(report);
+
+                string pdf = Path.Combine(folder, "Gebiete.pdf");
+                doc.Export(pdf, frame, 0, 150);
+                // One file per page (square A and B), each a PDF with the page drawn.
+                string[] written = Directory.GetFiles(folder, "Gebiete*.pdf");
+                Assert.Equal(2, written.Length);
+                Assert.All(written.Select(File.ReadAllBytes), bytes =>
+                {
+                    Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
+                    Assert.True(bytes.Length > 1000);
+                });
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()

@@ -184,7 +184,7 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
             GraphicsState oldState = e.Graphics.Save();
             // Transform reset so icons are drawn at device pixel positions.
             e.Graphics.ResetTransform();
-            e.Graphics.Clip = this.Control.DrawingFactory.CreateRegion();
+            e.Graphics.Clip = e.Graphics.DrawingFactory.CreateRegion();
 
             // 16 pixels at 96 dpi scaled to the display, e.g. 24 by 24 at 144 dpi.
             Size imageSize = new Size(16, 16).Scale(e.Graphics.DpiX / 96.0f);
