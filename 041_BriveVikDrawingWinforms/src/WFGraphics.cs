@@ -1141,23 +1141,18 @@ public void IntersectClip(IRegion region) {
     var g = GdiplusGraphics;
     using (var m = g.Transform)
     {
-      if (m.IsIdentity)
-      {
-        if (region != null)
-          g.SetClip(region, combineMode);
-        else
-          g.SetClip(path, combineMode);
-        KeepClipAsOnePath(g);
-        return;
-      }
       using (var r = region != null ? region.Clone() : new System.Drawing.Region(path))
       {
+        if (m.IsIdentity)
+        {
+          SetClipInPageUnits(g, r, combineMode);
+          return;
+        }
         r.Transform(m);
         g.ResetTransform();
         try
         {
-          g.SetClip(r, combineMode);
-          KeepClipAsOnePath(g);
+          SetClipInPageUnits(g, r, combineMode);
         }
         finally
         {
@@ -1165,6 +1160,122 @@ public void IntersectClip(IRegion region) {
         }
       }
     }
+  }
+
+  /// <summary>
+  /// libgdiplus also turns a clip of paths into a bitmap of its bounds when it combines it, and refuses one over
+  /// 256 KB ("Path conversion requested ...", OutOfMemoryException): a page at 150 dpi, as "Report produzieren"
+  /// draws, so the clip was dropped. Then the clip is combined by masks at the device's resolution instead.
+  /// </summary>
+  private static void SetClipInPageUnits(System.Drawing.Graphics g, System.Drawing.Region r, System.Drawing.Drawing2D.CombineMode combineMode)
+  {
+    try
+    {
+      g.SetClip(r, combineMode);
+    }
+    catch (OutOfMemoryException) when (s_libgdiplus)
+    {
+      CombineClipByMask(g, r, combineMode);
+      return;
+    }
+    KeepClipAsOnePath(g);
+  }
+
+  /// <summary>
+  /// The old clip and the new shape (in page units) are each filled into a mask (filling takes their paths as they
+  /// are, without the bitmap), and the pixels the combination keeps become the clip: one path of their
+  /// rectangles, rows that are alike joined.
+  /// </summary>
+  private static void CombineClipByMask(System.Drawing.Graphics g, System.Drawing.Region shape, System.Drawing.Drawing2D.CombineMode combineMode)
+  {
+    using (var clip = g.Clip)
+    {
+      System.Drawing.RectangleF a = clip.GetBounds(g), b = shape.GetBounds(g);
+      System.Drawing.RectangleF bounds = combineMode == System.Drawing.Drawing2D.CombineMode.Intersect ? System.Drawing.RectangleF.Intersect(a, b)
+        : combineMode == System.Drawing.Drawing2D.CombineMode.Replace ? b : System.Drawing.RectangleF.Union(a, b);
+      var area = System.Drawing.Rectangle.FromLTRB((int)Math.Floor(bounds.Left), (int)Math.Floor(bounds.Top), (int)Math.Ceiling(bounds.Right), (int)Math.Ceiling(bounds.Bottom));
+      var scans = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+      if (area.Width > 0 && area.Height > 0)
+      {
+        bool[] inClip = FillMask(clip, area), inShape = FillMask(shape, area);
+        var previous = new System.Collections.Generic.List<int>();
+        int firstOfPrevious = 0;
+        for (int y = 0; y < area.Height; y++)
+        {
+          var runs = new System.Collections.Generic.List<int>();
+          for (int x = 0; x < area.Width; x++)
+          {
+            int i = y * area.Width + x;
+            bool keep;
+            switch (combineMode)
+            {
+              case System.Drawing.Drawing2D.CombineMode.Intersect: keep = inClip[i] && inShape[i]; break;
+              case System.Drawing.Drawing2D.CombineMode.Union: keep = inClip[i] || inShape[i]; break;
+              case System.Drawing.Drawing2D.CombineMode.Xor: keep = inClip[i] != inShape[i]; break;
+              case System.Drawing.Drawing2D.CombineMode.Exclude: keep = inClip[i] && !inShape[i]; break;
+              case System.Drawing.Drawing2D.CombineMode.Complement: keep = !inClip[i] && inShape[i]; break;
+              default: keep = inShape[i]; break;
+            }
+            if (keep && (runs.Count == 0 || runs[runs.Count - 1] != x))
+            {
+              runs.Add(x);
+              runs.Add(x + 1);
+            }
+            else if (keep)
+              runs[runs.Count - 1] = x + 1;
+          }
+          if (y > 0 && runs.Count > 0 && System.Linq.Enumerable.SequenceEqual(runs, previous))
+          {
+            for (int k = firstOfPrevious; k < scans.Count; k++)
+              scans[k] = new System.Drawing.RectangleF(scans[k].X, scans[k].Y, scans[k].Width, scans[k].Height + 1);
+            continue;
+          }
+          firstOfPrevious = scans.Count;
+          for (int k = 0; k < runs.Count; k += 2)
+            scans.Add(new System.Drawing.RectangleF(area.X + runs[k], area.Y + y, runs[k + 1] - runs[k], 1));
+          previous = runs;
+        }
+      }
+      if (scans.Count == 0)
+      {
+        g.SetClip(System.Drawing.Rectangle.Empty);
+        return;
+      }
+      using (var path = new System.Drawing.Drawing2D.GraphicsPath())
+      {
+        path.AddRectangles(scans.ToArray());
+        g.SetClip(path, System.Drawing.Drawing2D.CombineMode.Replace);
+      }
+    }
+  }
+
+  private static bool[] FillMask(System.Drawing.Region region, System.Drawing.Rectangle area)
+  {
+    var mask = new bool[area.Width * area.Height];
+    using (var bitmap = new System.Drawing.Bitmap(area.Width, area.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+    {
+      using (var g = System.Drawing.Graphics.FromImage(bitmap))
+      {
+        g.TranslateTransform(-area.X, -area.Y);
+        g.FillRegion(System.Drawing.Brushes.Black, region);
+      }
+      var data = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, area.Width, area.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+      try
+      {
+        var row = new int[area.Width];
+        for (int y = 0; y < area.Height; y++)
+        {
+          System.Runtime.InteropServices.Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, area.Width);
+          for (int x = 0; x < area.Width; x++)
+            mask[y * area.Width + x] = ((row[x] >> 24) & 0xff) >= 128;
+        }
+      }
+      finally
+      {
+        bitmap.UnlockBits(data);
+      }
+    }
+    return mask;
   }
 
   private static readonly bool s_libgdiplus = Type.GetType("Mono.Runtime") != null;
@@ -1178,7 +1289,16 @@ public void IntersectClip(IRegion region) {
     {
       if (clip.IsInfinite(g))
         return;
-      System.Drawing.RectangleF[] scans = clip.GetRegionScans(identity);
+      System.Drawing.RectangleF[] scans;
+      try
+      {
+        scans = clip.GetRegionScans(identity);
+      }
+      catch (OutOfMemoryException)
+      {
+        // Too large for libgdiplus's bitmap (see SetClipInPageUnits): the clip stays as it was set, one path.
+        return;
+      }
       if (scans.Length == 1)
         g.SetClip(scans[0], System.Drawing.Drawing2D.CombineMode.Replace);
       if (scans.Length < 2)
@@ -1199,11 +1319,15 @@ public void IntersectClip(RectangleF rect) {
       // the clip came out empty. A rectangle under a transform that only scales, mirrors and
       // moves stays a rectangle in page units, so it is intersected there, as GDI+ does.
       float[] e= m.Elements;
-      if (m.IsIdentity || e[1] != 0 || e[2] != 0)
+      if (m.IsIdentity)
+      {
+        using (var r = new System.Drawing.Region(Extensions.ToGDI(rect)))
+          SetClipInPageUnits(g, r, System.Drawing.Drawing2D.CombineMode.Intersect);
+        return;
+      }
+      if (e[1] != 0 || e[2] != 0)
       {
         g.IntersectClip(Extensions.ToGDI(rect));
-        if (m.IsIdentity)
-          KeepClipAsOnePath(g);
         return;
       }
       var p= new[] { new System.Drawing.PointF(rect.Left, rect.Top), new System.Drawing.PointF(rect.Right, rect.Bottom) };
@@ -1211,8 +1335,8 @@ public void IntersectClip(RectangleF rect) {
       g.ResetTransform();
       try
       {
-        g.IntersectClip(System.Drawing.RectangleF.FromLTRB(Math.Min(p[0].X, p[1].X), Math.Min(p[0].Y, p[1].Y), Math.Max(p[0].X, p[1].X), Math.Max(p[0].Y, p[1].Y)));
-        KeepClipAsOnePath(g);
+        using (var r = new System.Drawing.Region(System.Drawing.RectangleF.FromLTRB(Math.Min(p[0].X, p[1].X), Math.Min(p[0].Y, p[1].Y), Math.Max(p[0].X, p[1].X), Math.Max(p[0].Y, p[1].Y))))
+          SetClipInPageUnits(g, r, System.Drawing.Drawing2D.CombineMode.Intersect);
       }
       finally
       {

@@ -225,6 +225,51 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void RegionReportPagesAtTheCommandsResolutionKeepTheirClips()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                string whole = Path.Combine(folder, "blatt", "Karte.png");
+                doc.Export(whole, sheet, 0, 48);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() };
+                reports.InsertBindings(report);
+
+                // "Report produzieren" draws at 150 dpi: each page shows its square in the middle, and the map's mask and
+                // frame still hold (the sheet's margin stays paper).
+                doc.Export(Path.Combine(folder, "Gebiete.png"), frame, 0, 150);
+                string[] written = Directory.GetFiles(folder, "Gebiete*.png");
+                Assert.Equal(2, written.Length);
+                using (var wholeImage = new System.Drawing.Bitmap(whole))
+                    Assert.All(written, file =>
+                    {
+                        using (var image = new System.Drawing.Bitmap(file))
+                        {
+                            Assert.Equal(MiddleColour(whole), image.GetPixel(image.Width / 2, image.Height / 2).ToArgb());
+                            Assert.Equal(wholeImage.GetPixel(0, 0), image.GetPixel(2, 2));
+                            Assert.Equal(wholeImage.GetPixel(0, 0), image.GetPixel(image.Width - 3, image.Height - 3));
+                        }
+                    });
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void RegionReportProducedAsPdfWritesItsPages()
         {
             string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
