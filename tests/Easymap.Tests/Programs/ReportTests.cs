@@ -308,6 +308,59 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void ANewReportIsOfTheKindChosenBeforeItsSettings()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var data = new System.Data.DataTable("Filialen");
+                data.Columns.Add("Region", typeof(string));
+                data.Rows.Add("Nord");
+                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+
+                // Einfügen > Objekte > Report: "Filterreport" chosen as the report type (OK), then its settings (Fertig stellen).
+                string[] kinds = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (dialog == null)
+                        return;
+                    var filter = dialog.Controls.Find("EMDataFilterIterationController", true).OfType<System.Windows.Forms.RadioButton>().FirstOrDefault();
+                    if (filter != null)
+                    {
+                        kinds = filter.Parent.Controls.OfType<System.Windows.Forms.RadioButton>().Select(r => r.Text).ToArray();
+                        filter.Checked = true;
+                    }
+                    else
+                        timer.Stop();
+                    dialog.FinishButton.PerformClick();
+                };
+                timer.Start();
+                Type factory = typeof(EMReportComponentFactory).Assembly.GetType("BriveVik.Easymap.App.Reporting.Factories.EMReportWindowlessComponentFactory", true);
+                object insert = Activator.CreateInstance(factory, true);
+                factory.GetProperty("Document").SetValue(insert, doc);
+                factory.GetMethod("CreateAndInsert", new[] { typeof(BriveVik.WindowlessComponents.WindowlessContainer) }).Invoke(insert, new object[] { doc.ActivePage.MapContainer.Zeichenflaeche });
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+                timer.Stop();
+
+                Assert.Equal(new[] { "Inseldarstellungsreport", "Filterreport", "Spaltenreport", "Kombireport" }, kinds);
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
+                var filters = Assert.IsType<EMDataFilterIterationController>(report.IterationController);
+                Assert.Same(table, filters.DataSource);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Interfaces;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.Reporting.IterationController;
@@ -109,9 +110,23 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 				return;
 			}
 
-			if (report.IterationController == null)
+			// A new report (edited in the wizard; ReportComponent starts it as a region report): its kind (region,
+			// filter, column or combined report) is chosen first.
+			if (report.IterationController == null || (args != null && args.UseWizard))
 			{
-				report.IterationController = new EMInseldarstellungIterationController();
+				IIterationController chosen = ChooseIterationController(src as IWin32Window ?? Document.Form);
+				if (chosen != null)
+				{
+					report.IterationController = chosen;
+				}
+				else
+				{
+					if (args != null)
+					{
+						args.Result = false;
+					}
+					return;
+				}
 			}
 
 			bool result = false;
@@ -139,6 +154,35 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 			{
 				args.Result = result;
 			}
+		}
+
+		/// <summary>
+		/// The report types the program produces, each with its name and hint (IEditingMetaDescription), the
+		/// region report preselected; null when cancelled.
+		/// </summary>
+		private static IIterationController ChooseIterationController(IWin32Window owner)
+		{
+			IIterationController[] kinds = { new EMInseldarstellungIterationController(), new EMDataFilterIterationController(), new EMColumnIterationController(), new EMCombinedIterationController() };
+			var page = new WizardPage { Caption = Reporting_ControlUI_Resources.Reporttyp, CanFinish = true };
+			var choices = new List<RadioButton>();
+			foreach (IIterationController kind in kinds)
+			{
+				var meta = (IEditingMetaDescription)kind;
+				var choice = new RadioButton { Name = kind.GetType().Name, Text = meta.ObjectDescription, Tag = kind, Checked = choices.Count == 0, AutoSize = true, Location = new System.Drawing.Point(8, 8 + 50 * choices.Count) };
+				page.Controls.Add(choice);
+				page.Controls.Add(new Label { Text = meta.EditHints, AutoSize = true, Location = new System.Drawing.Point(26, 30 + 50 * choices.Count) });
+				choices.Add(choice);
+			}
+			using (var dlg = new SimpleDialog(page))
+			{
+				dlg.Title = Reporting_ControlUI_Resources.Reporttyp;
+				dlg.Caption = Reporting_ControlUI_Resources.Reporttyp;
+				if (dlg.ShowDialog(owner) != DialogResult.OK)
+				{
+					return null;
+				}
+			}
+			return (IIterationController)choices.Find(c => c.Checked).Tag;
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace BriveVik.Easymap.App.Reporting.IterationController
     /// controllers. An optional page filter (a scripting expression that must yield a bool) leaves
     /// out combined pages for which it is false.
     /// </summary>
-    public class EMCombinedIterationController : CombinedIterationController, IXmlSerializable, INotifyPropertyChanging, INotifyPropertyChanged
+    public class EMCombinedIterationController : CombinedIterationController, IXmlSerializable, INotifyPropertyChanging, INotifyPropertyChanged, BriveVik.Common.Interfaces.IEditingMetaDescription
     {
         private EMReportComponent m_OuterReport;
         private EMReportComponent m_InnerReport;
@@ -27,6 +27,10 @@ namespace BriveVik.Easymap.App.Reporting.IterationController
         public EMCombinedIterationController()
         {
         }
+
+        public string ObjectDescription => IterationController_Resources.Kombireport;
+
+        public string EditHints => IterationController_Resources.KombireportDesc;
 
         public event PropertyChangingEventHandler PropertyChanging;
 
