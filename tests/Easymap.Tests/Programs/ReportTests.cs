@@ -328,7 +328,7 @@ namespace Easymap.Tests.Programs
                 timer.Tick += (s, e) =>
                 {
                     var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
-                    if (dialog == null)
+                    if (dialog == null || !dialog.Visible || !dialog.FinishButton.Enabled)
                         return;
                     var filter = dialog.Controls.Find("EMDataFilterIterationController", true).OfType<System.Windows.Forms.RadioButton>().FirstOrDefault();
                     if (filter != null)
