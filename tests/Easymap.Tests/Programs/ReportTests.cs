@@ -224,6 +224,143 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void RegionReportPagesAtTheCommandsResolutionKeepTheirClips()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                string whole = Path.Combine(folder, "blatt", "Karte.png");
+                doc.Export(whole, sheet, 0, 48);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() };
+                reports.InsertBindings(report);
+
+                // "Report produzieren" draws at 150 dpi: each page shows its square in the middle, and the map's mask and
+                // frame still hold (the sheet's margin stays paper).
+                doc.Export(Path.Combine(folder, "Gebiete.png"), frame, 0, 150);
+                string[] written = Directory.GetFiles(folder, "Gebiete*.png");
+                Assert.Equal(2, written.Length);
+                using (var wholeImage = new System.Drawing.Bitmap(whole))
+                    Assert.All(written, file =>
+                    {
+                        using (var image = new System.Drawing.Bitmap(file))
+                        {
+                            Assert.Equal(MiddleColour(whole), image.GetPixel(image.Width / 2, image.Height / 2).ToArgb());
+                            Assert.Equal(wholeImage.GetPixel(0, 0), image.GetPixel(2, 2));
+                            Assert.Equal(wholeImage.GetPixel(0, 0), image.GetPixel(image.Width - 3, image.Height - 3));
+                        }
+                    });
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void RegionReportProducedAsPdfWritesItsPages()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // "Report produzieren" with the PDF format chosen: the report frame exported at the command's 150 dpi.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() };
+                reports.InsertBindings(report);
+
+                string pdf = Path.Combine(folder, "Gebiete.pdf");
+                doc.Export(pdf, frame, 0, 150);
+                // One file per page (square A and B), each a PDF with the page drawn.
+                string[] written = Directory.GetFiles(folder, "Gebiete*.pdf");
+                Assert.Equal(2, written.Length);
+                Assert.All(written.Select(File.ReadAllBytes), bytes =>
+                {
+                    Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
+                    Assert.True(bytes.Length > 1000);
+                });
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ANewReportIsOfTheKindChosenBeforeItsSettings()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var data = new System.Data.DataTable("Filialen");
+                data.Columns.Add("Region", typeof(string));
+                data.Rows.Add("Nord");
+                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+
+                // Einfügen > Objekte > Report: "Filterreport" chosen as the report type (OK), then its settings (Fertig stellen).
+                string[] kinds = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (dialog == null || !dialog.Visible || !dialog.FinishButton.Enabled)
+                        return;
+                    var filter = dialog.Controls.Find("EMDataFilterIterationController", true).OfType<System.Windows.Forms.RadioButton>().FirstOrDefault();
+                    if (filter != null)
+                    {
+                        kinds = filter.Parent.Controls.OfType<System.Windows.Forms.RadioButton>().Select(r => r.Text).ToArray();
+                        filter.Checked = true;
+                    }
+                    else
+                        timer.Stop();
+                    dialog.FinishButton.PerformClick();
+                };
+                timer.Start();
+                Type factory = typeof(EMReportComponentFactory).Assembly.GetType("BriveVik.Easymap.App.Reporting.Factories.EMReportWindowlessComponentFactory", true);
+                object insert = Activator.CreateInstance(factory, true);
+                factory.GetProperty("Document").SetValue(insert, doc);
+                factory.GetMethod("CreateAndInsert", new[] { typeof(BriveVik.WindowlessComponents.WindowlessContainer) }).Invoke(insert, new object[] { doc.ActivePage.MapContainer.Zeichenflaeche });
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+                timer.Stop();
+
+                Assert.Equal(new[] { "Inseldarstellungsreport", "Filterreport", "Spaltenreport", "Kombireport" }, kinds);
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
+                var filters = Assert.IsType<EMDataFilterIterationController>(report.IterationController);
+                Assert.Same(table, filters.DataSource);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()
