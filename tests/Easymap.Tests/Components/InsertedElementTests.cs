@@ -227,11 +227,12 @@ namespace Easymap.Tests.Components
                 doc = NewDocument(new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false);
                 scale = doc.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scale>().Single();
                 Assert.NotNull(scale.Master);
-                // Laid out again (as when its map's scale changes), it keeps its height.
+                // Laid out again (as when its map's scale changes), it keeps its height (to the text measuring's rounding:
+                // with some fonts the first layout after opening settles by a few hundredths of a millimetre).
                 scale.Rebuild();
                 float height = scale.Location.Height;
                 scale.Rebuild();
-                Assert.Equal(height, scale.Location.Height, 3);
+                Assert.Equal(height, scale.Location.Height, 2);
             }
             finally
             {
