@@ -6,5 +6,6 @@ namespace BriveVik.Maps.Providers.SHP.Physical
     internal static class EFILETYPES
     {
         public const string JSON = ".json";
+        public const string GEOJSON = ".geojson";
     }
 }

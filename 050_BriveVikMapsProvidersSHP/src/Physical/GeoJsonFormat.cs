@@ -38,13 +38,13 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 
 
 		/// <summary>
-		/// The JSON file type is the only one registered, and the only capability is Operational.
+		/// The JSON and GeoJSON file types are registered, and the only capability is Operational.
 		/// </summary>
 		private GeoJsonFormat() : base(
 			"GEOJSON",
 			Resources.GeoJSONFiles, 
 			"GeoJSON",
-			[EFILETYPES.JSON],
+			[EFILETYPES.JSON, EFILETYPES.GEOJSON],
 			GEOLEVEL_GEOJSON,
 			(args) => 
 			{

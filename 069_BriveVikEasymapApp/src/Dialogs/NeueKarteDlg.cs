@@ -29,7 +29,8 @@ namespace BriveVik.Easymap.App.Dialogs
             ShowInTaskbar = false;
             ClientSize = new Size(520, 520);
 
-            m_layerAuswahl = new LayerAuswahl { Dock = DockStyle.Fill, EnableDragDrop = false };
+            // The program's own layer factory, so the inserted map gets its control UI, its key columns and topos.
+            m_layerAuswahl = new LayerAuswahl { Dock = DockStyle.Fill, EnableDragDrop = false, GeographiclayerFactory = new EMGeographicLayerFactory() };
             m_layerAuswahl.SelectorCtrl.AfterSelect += (s, e) =>
             {
                 // Kept here: under Mono the closed dialog's tree has lost its selection when

@@ -479,6 +479,64 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void InsertMapListsAGeoJsonFileAndKeysItsAreasByTheirKeyColumn()
+        {
+            string dir = Path.Combine(Folder, "geojson");
+            Directory.CreateDirectory(dir);
+            string feature = "{{\"type\":\"Feature\",\"properties\":{{\"KEY\":\"{0}\"}},\"geometry\":{{\"type\":\"Polygon\",\"coordinates\":[[[{1},48],[{2},48],[{2},49],[{1},49],[{1},48]]]}}}}";
+            File.WriteAllText(Path.Combine(dir, "Quadrate.geojson"), "{\"type\":\"FeatureCollection\",\"features\":[" + string.Join(",", new[] { "A", "B", "C" }.Select((key, i) => string.Format(feature, key, 8 + i, 9 + i))) + "]}");
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            // Put back after System.Web replaced it (see InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne).
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                // Einfügen > Karte: the folder chosen in the dialog, the .geojson file picked once it is listed, OK; then the
+                // map's own steps (key columns, further layers) are finished with their buttons.
+                int ticks = 0;
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+                    var choice = dialog?.Controls.OfType<LayerAuswahl>().FirstOrDefault();
+                    if (dialog != null && choice == null)
+                        dialog.Controls.Find("btnFinish", true).OfType<System.Windows.Forms.Button>().FirstOrDefault()?.PerformClick();
+                    if (choice == null)
+                        return;
+                    if (ticks++ == 0)
+                    {
+                        choice.CurrentFolder = dir;
+                        return;
+                    }
+                    Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    var json = all(choice.SelectorCtrl.Nodes).FirstOrDefault(n => n.Text == "Quadrate.geojson");
+                    if (json == null && ticks < 60)
+                        return;
+                    choice.SelectorCtrl.SelectedNode = json;
+                    dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+                };
+                timer.Start();
+                var form = (System.Windows.Forms.Form)doc.Form;
+                var command = (Command)form.GetType().GetField("cmdInsertMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, form).AssertCompleted();
+
+                // The program's own map (its control UI and layer commands) with its areas keyed by the KEY column.
+                var area = sheet.Childs.OfType<GeographicArea>().Single();
+                Assert.IsType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicArea>(area);
+                var layer = area.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                Assert.True(layer.ContainsVChild("B"));
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
         public void InsertMapListsAFolderGeoTiffAndPutsItOnThePageInANewMapArea()
         {
             string rasters = Path.Combine(Folder, "rasters");
