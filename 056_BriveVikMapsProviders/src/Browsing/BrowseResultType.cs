@@ -16,6 +16,8 @@ namespace BriveVik.Maps.Providers.Browsing
         MapService = PhysicalMap,
         DatasourceData = PhysicalMap,
         Success = PhysicalMap,
+        // The MELRANIA browser's cache marks a map's description (one per tier) with it, ahead of its layers.
+        VERZEICHNIS = PhysicalMap,
         Layer = PhysicalLayer,
         Ebene = PhysicalLayer,
         EBENE = PhysicalLayer,
@@ -24,7 +26,6 @@ namespace BriveVik.Maps.Providers.Browsing
         LayerData = PhysicalLayer,
         Leaf = PhysicalLayer,
         Directory = PhysicalMapCollection,
-        VERZEICHNIS = PhysicalMapCollection,
         Container = PhysicalMapCollection,
         Gruppe = PhysicalMapCollection,
         unknown = Unknown
