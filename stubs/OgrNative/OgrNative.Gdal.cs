@@ -262,18 +262,25 @@ namespace BriveVik.OGRWrapper
         #endregion
 
         #region Start, Treiber
-        private static bool s_registered;
+        private static volatile bool s_registered;
+        private static readonly object s_registerLock = new object();
 
         internal static void initPrompt()
         {
         }
 
+        /// <summary>Registriert die Treiber einmal; die Browser der Formate rufen das parallel auf, GDALAllRegister verträgt das nicht.</summary>
         internal static void OGRRegisterAll()
         {
             if (s_registered)
                 return;
-            GDALAllRegister();
-            s_registered = true;
+            lock (s_registerLock)
+            {
+                if (s_registered)
+                    return;
+                GDALAllRegister();
+                s_registered = true;
+            }
         }
 
         internal static void initDelayLoadDlls()
