@@ -45,6 +45,23 @@ namespace MelraniaEngine
             text = text ?? "";
             if (g != null)
             {
+                // As in DrawText, with the transform's scale taken out of the transform and put into the font.
+                Matrix m = g.Transform;
+                float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
+                if (font.Unit == GraphicsUnit.World && scale > 0f)
+                {
+                    GraphicsState state = g.Save();
+                    try
+                    {
+                        g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
+                        SizeF size = g.MeasureString(text, new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit));
+                        return new SizeF(size.Width / scale, size.Height / scale);
+                    }
+                    finally
+                    {
+                        g.Restore(state);
+                    }
+                }
                 return g.MeasureString(text, font);
             }
             string[] lines = text.Split('\n');
@@ -265,6 +282,16 @@ namespace MelraniaEngine
                 if (angle != 0f)
                 {
                     g.RotateTransform(-angle, MatrixOrder.Prepend);
+                }
+                // libgdiplus applies the transform's scale to a World-unit font twice (a label of 10 units on a map
+                // at 180 pixels a unit went to Pango as 244,000 pt, and every later paint failed): the text is drawn
+                // with that scale taken out of the transform and put into the font.
+                float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
+                if (font.Unit == GraphicsUnit.World && scale > 0f)
+                {
+                    g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
+                    font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
+                    size = new SizeF(size.Width * scale, size.Height * scale);
                 }
                 StringFormat sf = new StringFormat(format ?? new StringFormat());
                 sf.Alignment = StringAlignment.Center;

@@ -42,5 +42,72 @@ namespace Easymap.Tests.Maps
             ILogicalLayer loadedAreas = loaded.PhysicalLayers.SelectMany(p => p.GetLogicalLayers(EnumerateLogicalLayerArgs.Default)).First();
             Assert.Equal(2u, loadedAreas.Elements.Count);
         }
+
+        // A MELRANIA map made from GeoJSON squares (KEY 1, 2, NAME "Gebiet 1"...), as MapBuiltFromGeoJsonAreasIsSavedAndLoadedBack makes it.
+        static string SquaresMap(string folder)
+        {
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "areas.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1,""NAME"":""Gebiet 1""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":2,""NAME"":""Gebiet 2""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+            var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            source.Open("Provider=GEOJSON;DSN=" + json);
+            ILogicalLayer areas = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
+            string map = Path.Combine(folder, "Quadrate.melrania");
+            using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+            {
+                creator.Filename = map;
+                creator.AddLayer(areas);
+                creator.AddLayersComplete();
+                creator.Create(new PhysicalMapCreationArgs());
+            }
+            File.Delete(json);
+            return map;
+        }
+
+        [Fact]
+        public void AMelraniaMapIsListedAgainWhenItsFolderIsBrowsedASecondTime()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-browse");
+            SquaresMap(folder);
+            // The map dialog's browse (its SqLite browse context); the second one reads the first one's cached entries.
+            for (int i = 0; i < 2; i++)
+            {
+                var maps = new System.Collections.Generic.List<BriveVik.Maps.Providers.Browsing.BrowseResult>();
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    using (var browser = MelraniaFileFormat.Instance.CreateMapBrowser(new MapBrowserCreationArgs(null)))
+                    using (var context = new BriveVik.Easymap.Controls.SqLiteBrowseContext { BrowseResultHandler = (s, map, layers) => { if (layers.Count > 0) maps.Add(map); } })
+                        browser.BrowseAsync(folder, context).Wait();
+                }).Wait();
+                Assert.Contains(maps, m => m.provider == "MELRANIA");
+            }
+        }
+
+        [Fact]
+        public void APageWithAMelraniaMapAndItsAreaTextsIsExportedAsPng()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-export");
+            string map = SquaresMap(folder);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                // The area texts are drawn in the map's world units, and the page is written.
+                string png = Path.Combine(folder, "page.png");
+                doc.Export(png, sheet, 0, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                    Assert.True(image.Width > 100);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
