@@ -210,6 +210,9 @@ namespace BriveVik.Easymap.App.Factories
 
 		public override bool Insert(WindowlessComponent wc, WindowlessContainer ce, PointF Origin)
 		{
+			// A frame dragged in the insert mode (InsertNewObjectMode) places the element, not the point of the drop.
+			if (UseInitialLocationOnly)
+				Origin = InitalRootLocation.Location;
 			SizeF size = GetDefaultRootSize(ce);
 			return Insert(wc, ce, new ParallelogramF(new RectangleF(Origin, size)));
 		}
