@@ -431,7 +431,7 @@ namespace Easymap.Tests.Components
                     creator.Create(new BriveVik.Maps.Providers.Creation.PhysicalMapCreationArgs());
                 }
 
-                // Einfügen > Karte: the folder chosen in the dialog, a MELRANIA layer picked once both maps are listed, OK.
+                // Einfügen > Karte: the folder chosen in the dialog, a MELRANIA layer picked once both maps are listed, OK; the map's own steps (key columns, further layers) are finished with their buttons.
                 string[] listed = null;
                 string jsonGroup = null;
                 int ticks = 0;
@@ -439,7 +439,9 @@ namespace Easymap.Tests.Components
                 {
                     var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
                     var choice = dialog?.Controls.OfType<LayerAuswahl>().FirstOrDefault();
-                    if (choice == null)
+                    if (dialog != null && choice == null)
+                        dialog.Controls.Find("btnFinish", true).OfType<System.Windows.Forms.Button>().FirstOrDefault()?.PerformClick();
+                    if (choice == null || listed != null)
                         return;
                     if (ticks++ == 0)
                     {
@@ -452,7 +454,6 @@ namespace Easymap.Tests.Components
                     var melrania = nodes.FirstOrDefault(n => choice.SelectorCtrl.GetBrowseResult(n)?.provider == "MELRANIA");
                     if ((melrania == null || !nodes.Any(n => n.Text == "Quadrate.json")) && ticks < 60)
                         return;
-                    timer.Stop();
                     listed = nodes.Select(n => n.Text).ToArray();
                     jsonGroup = nodes.FirstOrDefault(n => n.Text == "Quadrate.json")?.Parent?.Text;
                     choice.SelectorCtrl.SelectedNode = melrania;
@@ -475,6 +476,30 @@ namespace Easymap.Tests.Components
                 timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
                 configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
+        public void AnElementInsertedByDraggingAFrameOnTheSheetLandsInTheFrame()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Objekte > Rechteck puts the page into its insert mode (as InsertObjectCommand does); a frame is
+                // dragged on the sheet from (200, 400) to (400, 500).
+                var view = doc.Form.ActivePage;
+                view.SwitchToInsertObject(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc });
+                foreach (var (name, x, y) in new[] { ("OnMouseDown", 200, 400), ("OnMouseMove", 300, 450), ("OnMouseMove", 400, 500), ("OnMouseUp", 400, 500) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
+
+                var rect = view.MapContainer.Zeichenflaeche.Childs.OfType<WindowlessComponent>().Single().RootLocation.Bounds;
+                Assert.Equal(200f, rect.X, 1);
+                Assert.Equal(400f, rect.Y, 1);
+                Assert.Equal(200f, rect.Width, 1);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
             }
         }
 
@@ -550,13 +575,15 @@ namespace Easymap.Tests.Components
             object formerConfigSystem = configSystem.GetValue(null);
             try
             {
-                // Einfügen > Karte: the folder chosen in the dialog, the GeoTIFF picked once it is listed, OK.
+                // Einfügen > Karte: the folder chosen in the dialog, the GeoTIFF picked once it is listed, OK; the further-layers step is finished with its button.
                 int ticks = 0;
                 timer.Tick += (s, e) =>
                 {
                     var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
                     var choice = dialog?.Controls.OfType<LayerAuswahl>().FirstOrDefault();
-                    if (choice == null)
+                    if (dialog != null && choice == null)
+                        dialog.Controls.Find("btnFinish", true).OfType<System.Windows.Forms.Button>().FirstOrDefault()?.PerformClick();
+                    if (choice == null || ticks < 0)
                         return;
                     if (ticks++ == 0)
                     {
@@ -568,7 +595,7 @@ namespace Easymap.Tests.Components
                     var geoTiff = all(choice.SelectorCtrl.Nodes).FirstOrDefault(n => choice.SelectorCtrl.GetBrowseResult(n)?.provider == "GEOTIFF");
                     if (geoTiff == null && ticks < 60)
                         return;
-                    timer.Stop();
+                    ticks = -1;
                     choice.SelectorCtrl.SelectedNode = geoTiff;
                     dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
                 };
