@@ -51,15 +51,15 @@ namespace BriveVik.Easymap.App.MainFormCommands
             }
             else
             {
-                // The plugin refreshes its own state before Enabled, Visible and Text are read
-                // from it.
+                // The base update comes first, so the plugin's Enabled and Visible (e.g. without its licence) are the
+                // ones that stay. The plugin refreshes its own state before Enabled, Visible and Text are read from it.
+                base.OnUpdate(updateArgs);
                 this.InnerCommand.FireUpdateCommand(this.MainForm, this.Document);
 
                 this.Enabled = this.InnerCommand.Enabled;
                 this.Visible = this.InnerCommand.Visible;
 
                 this.Text = ToCommandText(this.InnerCommand);
-                base.OnUpdate(updateArgs);
             }
         }
 
