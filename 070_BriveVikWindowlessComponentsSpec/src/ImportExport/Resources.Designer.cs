@@ -219,7 +219,7 @@ namespace BriveVik.WindowlessComponents.Special.ImportExport {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Skia.
+        ///   Looks up a localized string similar to PDF - Portable Document Format.
         /// </summary>
         internal static string Skia {
             get {
