@@ -195,5 +195,28 @@ namespace Easymap.Tests.Programs
                 Directory.Delete(target, true);
             }
         }
+
+        [Fact]
+        public void TheTileExportIsNotOfferedInTheFileMenuWithoutItsLicence()
+        {
+            EMDocument doc = NewDocument();
+            var plugin = new BriveVik.Easymap.App.Export.TileExport.TileExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            try
+            {
+                // The File menu opening lists the plug-ins' commands; without the tile export's licence its entry is hidden.
+                var form = (System.Windows.Forms.Form)doc.Form;
+                form.GetType().GetMethod("mnuFile_DropDownOpening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                var commands = (BriveVik.Common.CommandSupport.CommandCollection)form.GetType().GetProperty("Commands").GetValue(form);
+                var tiles = commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.Name == "RegCmd_Kacheln...");
+                Assert.False(tiles.Visible);
+                Assert.False(tiles.Enabled);
+            }
+            finally
+            {
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                Close(doc);
+            }
+        }
     }
 }
