@@ -367,7 +367,11 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
                     d -= vStepSizeD;
 
                 }
-                UpdateSelectionRectangle();
+                // The selection's marks go into the auxiliaries this paint draws, without invalidating the view: that
+                // started the next paint, which painted the ruler again, endlessly while the view waited to redraw
+                // (e.g. once the property panel docked).
+                m_LastSelectionRectangle = SelectionRectangle;
+                UpdateAuxiliaries();
 
             }
             finally
