@@ -55,6 +55,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
             get
             {
+                // The main menu's wrapper updates the command without a level.
+                if (Struktur == null)
+                    return false;
                 // With no dependent district level, enablement is whatever the plain delete
                 // command reports for this level.
                 if (IsGroebsteEbene)
