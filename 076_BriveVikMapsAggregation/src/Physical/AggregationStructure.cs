@@ -42,23 +42,29 @@ namespace BriveVik.Maps.Aggregation.Physical
         /// </summary>
         public enum AggregationStructureTypes
         {
+            // District levels (the new-hierarchy wizard's default, the district commands, "Aggregatstruktur").
             Normal = 0,
             Aggregate = Normal,
             Aggregat = Normal,
             Aggregation = Normal,
             AreaAggregation = Normal,
-            Concrete = Normal,
-            Districts = 1,
-            Distrikte = Districts,
-            District = Districts,
-            Distrikt = Districts,
+            Districts = Normal,
+            Basis = Normal,
+            Algorithmic = Normal,
             Locations = 2,
             Location = Locations,
             Standorte = Locations,
             Standort = Locations,
-            // Location levels (the new-hierarchy wizard's location mode, the location commands).
+            // Location levels (the new-hierarchy wizard's location mode, the location commands, the location data
+            // store with its position, the lower assignments).
             StandorteAggregationSturktur = Locations,
             PointStructure = Locations,
+            Distrikte = Locations,
+            District = Locations,
+            Distrikt = Locations,
+            InputLayer = Locations,
+            Untere = Locations,
+            Concrete = Locations,
             GeoLevels = 5,
             Grid = 6,
             Subdistrict = 7,
@@ -70,11 +76,7 @@ namespace BriveVik.Maps.Aggregation.Physical
             Postleitzahlenstruktur = 12,
             Haltestellen = 13,
             NameAndAddress = 14,
-            InputLayer = 15,
-            Basis = InputLayer,
-            Untere = InputLayer,
             Higher = Locations,
-            Algorithmic = 17,
             GeographicStructure = 18,
             StructureType1 = 19,
             UsedByPointCommandExplicitXYOnly = 20,
