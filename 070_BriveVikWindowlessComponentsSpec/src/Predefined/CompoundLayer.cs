@@ -195,8 +195,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         protected virtual void OnChildsChanged()
         {
             // Goes through the GeographicArea property, which is null when the group is not below
-            // a geographic area.
-            GeographicArea.UpdateContextDependentLogicalLayer(this);
+            // a geographic area (yet, while a factory fills it before inserting it): then there is none to inform.
+            GeographicArea?.UpdateContextDependentLogicalLayer(this);
         }
 
         /// <summary>Liest das Xml des Objektes.</summary>
