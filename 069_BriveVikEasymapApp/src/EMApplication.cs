@@ -51,8 +51,9 @@ namespace BriveVik.Easymap.App
         public enum EMEdition
         {
             EasyMap = 0,
+            // The one edition a DistrictManager licence gives (the plug-in asks District, the export rights DistrictManager).
             District = 1,
-            DistrictManager = 2
+            DistrictManager = District
         }
 
         /// <summary>
@@ -275,11 +276,7 @@ namespace BriveVik.Easymap.App
             }
 
             LicenseInfo li = s_Current.GetLicenseInfo(doc);
-            if (li.Edition == EMEdition.District)
-            {
-                name += " District";
-            }
-            else if (li.Edition == EMEdition.DistrictManager)
+            if (li.Edition == EMEdition.DistrictManager)
             {
                 name += " DistrictManager";
             }
