@@ -72,7 +72,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
                 {
                     cmd.Update(m_map);
                     if (!cmd.Visible) continue;
-                    InsertCommandItem(menu, menu.Items, cmd, null, menu.Items.Count);
+                    InsertCommandItem(menu, menu.Items, WithMultiCommand(cmd, new[] { cmd }), null, menu.Items.Count);
                 }
             }
             else if (objects.Length > 1)
@@ -83,6 +83,11 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
                     if (all.Any(c => c == null)) continue;
                     foreach (var c in all) c.Update(m_map);
                     if (!all.All(c => c.Visible)) continue;
+                    if (first is ICustomMultiCommandProvider)
+                    {
+                        InsertCommandItem(menu, menu.Items, WithMultiCommand(first, all), null, menu.Items.Count);
+                        continue;
+                    }
                     var item = new ToolStripMenuItem(first.Text, first.Image) { Enabled = all.All(c => c.Enabled) };
                     item.Click += async (s, e) =>
                     {
@@ -107,13 +112,43 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
             return menu;
         }
 
+        /// <summary>
+        /// A command that makes its own multi-command (one with a list of targets as sub-items, say) goes in
+        /// through it, for the commands of all the objects.
+        /// </summary>
+        private static Command WithMultiCommand(Command first, IEnumerable<Command> all)
+        {
+            var provider = first as ICustomMultiCommandProvider;
+            if (provider == null)
+                return first;
+            MultiCommand multi = provider.CreateMultiCommand();
+            foreach (Command c in all)
+                multi.Add(c);
+            return multi;
+        }
+
         private static IEnumerable<Command> GetCommands(ILTComponent component)
         {
             var commands = (component as ICommandSupport)?.Commands;
-            if (commands == null) yield break;
-            foreach (Command c in commands)
+            if (commands != null)
             {
-                if (c != null) yield return c;
+                foreach (Command c in commands)
+                {
+                    if (c != null) yield return c;
+                }
+            }
+            // Then the commands its parents mark to be shown for their children ([ShowForChilds]), e.g. a
+            // layer's "Markierung zuordnen" for its selected areas.
+            for (var parent = (component as WindowlessComponent)?.Parent; parent != null; parent = parent.Parent)
+            {
+                var parentCommands = (parent as ICommandSupport)?.Commands;
+                if (parentCommands == null) continue;
+                foreach (Command c in parentCommands)
+                {
+                    var mode = c == null ? ParentCommandModes.Hide : ShowForChildsAttribute.GetMode(c);
+                    if (mode == ParentCommandModes.ShowAsChildsCommand || mode == ParentCommandModes.ShowOnlyAsChildsCommand)
+                        yield return c;
+                }
             }
         }
 
@@ -124,6 +159,17 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
         /// </summary>
         public static ToolStripItem InsertCommandItem(ToolStrip owner, ToolStripItemCollection items, Command cmd, Image image, int insertPosition, ItemTypes itemType = ItemTypes.MenuItem)
         {
+            // A command that makes its own menu item (with its sub-items) puts that in.
+            var custom = itemType == ItemTypes.MenuItem ? cmd as BriveVik.Common.Controls.CommandSupport.ICommandCustomToolStripItem : null;
+            ToolStripItem customItem = custom?.CreateToolStripMenuItem();
+            if (customItem != null)
+            {
+                items = items ?? owner?.Items;
+                items?.Insert(Math.Max(0, Math.Min(insertPosition, items.Count)), customItem);
+                if (image != null)
+                    customItem.Image = image;
+                return customItem;
+            }
             var item = CommandItemHelper.InsertCommandItem(new CommandItemHelper.InsertCommandItemArgs
             {
                 Command = cmd,

@@ -381,7 +381,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 		   IBitmap bild=WinformsFactory.Default.CreateBitmap(s.Width, s.Height);
            IGraphics g=bild.CreateGraphics();
 
-		   g.FillRectangleInt(br, 0, 0, s.Width, s.Height);
+		   // The "(nicht zugeordnet)" entry has no fill: its swatch is the border alone.
+		   if (br != null)
+		      g.FillRectangleInt(br, 0, 0, s.Width, s.Height);
 		   // The border is drawn one pixel inside the bitmap. For a 16×16 swatch it runs from 0 to
 		   // 15 and is not clipped.
 		   g.DrawRectangleInt(new Pen(rand, 1f), 0, 0, s.Width - 1, s.Height - 1);			
@@ -457,7 +459,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 			if (this.Count==0)
 				return;
 
-			IWin32Window iwParent = (sender as ToolStripItem).GetWindowFromSender();
+			// Mono closes the list (and tsi_DropDownClosed empties it) before raising the click: the entry then has
+			// no owner left, the menu item still has.
+			IWin32Window iwParent = (sender as ToolStripItem).GetWindowFromSender() ?? m_menuItem.GetWindowFromSender();
 			
 			if (iwParent == null)
 				return;
@@ -502,7 +506,8 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 			if (tsi == null)
 				return;
 
-			IWin32Window parentWindow = tsi.GetWindowFromSender();
+			// As in tsiDropDownWeitere_Click: under Mono the entry has left the emptied list by now.
+			IWin32Window parentWindow = tsi.GetWindowFromSender() ?? m_menuItem.GetWindowFromSender();
 			
 			if (parentWindow == null)
 				return;
