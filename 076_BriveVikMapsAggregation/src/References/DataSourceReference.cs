@@ -30,7 +30,7 @@ namespace BriveVik.Maps.Aggregation.References
     /// <summary>
     /// Zuordnungsinformation verpackt in eine DataSource
     /// </summary>
-    public class  DataSourceReference : LTComponent, IWritableReference,
+    public class  DataSourceReference : LTComponent, IWritableReference, IDualReference,
         IWritableReferencePretestSupport,
         IPretestAssignmentRestictions, ISupportInitialize, IComplexAggregationAction,
         IExternalResourceDependent

@@ -224,7 +224,10 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
                     cellNew.ErrorText = locTextErrorAnzahl.Value;
                 }
 
-                int nAnzahlGesperrt = GetCellInt32(dgvAnzahlAggregate.Rows[nRow].Cells[ColVollGesperrt.Index]);
+                // Mono's grid validates a row while Rows.Add still fills it: a "no number" read then must not stay.
+                DataGridViewCell cellGesperrt = dgvAnzahlAggregate.Rows[nRow].Cells[ColVollGesperrt.Index];
+                cellGesperrt.ErrorText = null;
+                int nAnzahlGesperrt = GetCellInt32(cellGesperrt);
                 // The count must exceed the fully locked districts. With 3 locked, at least 4 are
                 // needed so one free district remains.
                 if (nAnzahlNeu <= nAnzahlGesperrt) {
@@ -233,9 +236,19 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
             }
         }
 
+        private int m_nInCellValidating = 0;
+
         private void dgvAnzahlAggregate_CellValidating(object sender, DataGridViewCellValidatingEventArgs e) {
-            if (e.ColumnIndex == ColAnzahlAggregate.Index || e.ColumnIndex == ColFreigegebenNachher.Index) {
-                DetectErrors();
+            // DetectErrors commits the edit, which Mono's grid validates again (CellValidating inside
+            // CommitEdit): this counter keeps that from coming back here without end.
+            if (m_nInCellValidating > 0) { return; }
+            m_nInCellValidating++;
+            try {
+                if (e.ColumnIndex == ColAnzahlAggregate.Index || e.ColumnIndex == ColFreigegebenNachher.Index) {
+                    DetectErrors();
+                }
+            } finally {
+                m_nInCellValidating--;
             }
             // Re-runs page validation on every cell validation so Next and Finish follow the
             // current errors.

@@ -57,13 +57,13 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
 
             OnExitPage();
 
+            // The next pages only: this page is the active one while its own Next runs (calling Next on it
+            // again came back here without end).
             if (r == WizardPage.ApplyReasons.Next)
-                while (true)
+                while (ParentWizard.NextPage != null)
                 {
-                    ParentWizard.ActivePage.Next();
-                    if (ParentWizard.NextPage == null)
-                        break;
                     ParentWizard.ActivePage = ParentWizard.NextPage;
+                    ParentWizard.ActivePage.Next();
                 }
             return true;
         }
