@@ -333,7 +333,7 @@ namespace Easymap.Tests.Maps
         // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
-        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc)
+        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false)
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
@@ -350,6 +350,9 @@ namespace Easymap.Tests.Maps
             object infoFactory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfoFactory"), true);
             Set(infoFactory, "Document", doc);
             object common = Call(infoFactory, "Create");
+            // The insert-layers page with the page's map checked.
+            if (onMap)
+                ((List<string>)common.GetType().GetField("InsertIntoMaps").GetValue(common)).Add(Map(doc).Name);
             object level = Call(common, "GetStructureInfo", 0);
             Set(level, "StructureName", "Bezirke");
             Set(level, "UseInternalReference", false);
@@ -370,6 +373,82 @@ namespace Easymap.Tests.Maps
             var planning = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.UI.Menu.CommandSwitchPlanungsmodus"), doc);
             planning.ExecuteAsync().GetAwaiter().GetResult();
             return (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Bezirke");
+        }
+
+        static BriveVik.WindowlessComponents.Special.Predefined.GeographicArea Map(BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            return BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicArea>(doc.ActivePage.MapContainer.Zeichenflaeche).First();
+        }
+
+        [Fact]
+        public void TheDistrictMenuOffersTheTerritoryOptimisationOfANewLevel()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-menu");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                // The district menu as the plug-in puts it into the main window; its entries for deleting a single
+                // level updated as the menu updates it, and its territory optimisation for the new level's type.
+                using (var menu = new BriveVik.Easymap.Aggregation.UI.Menu.MainFormMenu(doc.MainForm.MainMenuStrip) { Document = doc })
+                {
+                    var entries = menu.MenuCommands.Cast<BriveVik.Common.CommandSupport.Command>().ToDictionary(c => ((c as BriveVik.Easymap.Aggregation.Commands.ArbitraryStructureCommandWrapper)?.InnerCommand ?? c).GetType().Name);
+                    entries["CommandEinzelneStrukturEntfernen"].Update(null);
+                    Assert.True(entries.ContainsKey("CommandGebietsoptimierung"));
+                }
+                // The level itself offers it too (the structure explorer's and the map's context menus).
+                Assert.Contains(bezirke.Commands.Cast<BriveVik.Common.CommandSupport.Command>(), c => c.GetType().Name == "CommandGebietsoptimierung");
+            }
+            finally
+            {
+                Close(folder, doc);
+            }
+        }
+
+        [Fact]
+        public void ANewHierarchysDistrictLayerIsPutOnTheMap()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-map");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc, true);
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc));
+                Assert.Contains(layers, l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer al && al.Structure == bezirke);
+            }
+            finally
+            {
+                Close(folder, doc);
+            }
+        }
+
+        [Fact]
+        public void WeiterOnTheLocationOptimisationsFirstPageShowsItsDataPage()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-locwizard");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                add.ExecuteAsync().GetAwaiter().GetResult();
+                var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+                // The wizard as CommandStandortoptimierung sets it up, and the user's Weiter.
+                using (var wiz = new BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard.Standortoptimierungswizard { Document = doc, OptimizedStructure = (AggregationStructure)standorte, Optionen = new Standortoptimierungsoptionen() })
+                {
+                    wiz.Show();
+                    wiz.NextButton.PerformClick();
+                    Assert.IsType<BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard.PageAskDatenKriterium>(wiz.ActivePage);
+                    wiz.Close();
+                }
+            }
+            finally
+            {
+                Close(folder, doc);
+            }
         }
 
         [Fact]
