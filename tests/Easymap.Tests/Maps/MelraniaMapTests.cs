@@ -74,17 +74,27 @@ namespace Easymap.Tests.Maps
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-browse");
             SquaresMap(folder);
-            // The map dialog's browse (its SqLite browse context); the second one reads the first one's cached entries.
-            for (int i = 0; i < 2; i++)
+            // Put back after System.Web replaced it (see InsertedElementTests.InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne).
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
             {
-                var maps = new System.Collections.Generic.List<BriveVik.Maps.Providers.Browsing.BrowseResult>();
-                System.Threading.Tasks.Task.Run(() =>
+                // The map dialog's browse (its SqLite browse context); the second one reads the first one's cached entries.
+                for (int i = 0; i < 2; i++)
                 {
-                    using (var browser = MelraniaFileFormat.Instance.CreateMapBrowser(new MapBrowserCreationArgs(null)))
-                    using (var context = new BriveVik.Easymap.Controls.SqLiteBrowseContext { BrowseResultHandler = (s, map, layers) => { if (layers.Count > 0) maps.Add(map); } })
-                        browser.BrowseAsync(folder, context).Wait();
-                }).Wait();
-                Assert.Contains(maps, m => m.provider == "MELRANIA");
+                    var maps = new System.Collections.Generic.List<BriveVik.Maps.Providers.Browsing.BrowseResult>();
+                    System.Threading.Tasks.Task.Run(() =>
+                    {
+                        using (var browser = MelraniaFileFormat.Instance.CreateMapBrowser(new MapBrowserCreationArgs(null)))
+                        using (var context = new BriveVik.Easymap.Controls.SqLiteBrowseContext { BrowseResultHandler = (s, map, layers) => { if (layers.Count > 0) maps.Add(map); } })
+                            browser.BrowseAsync(folder, context).Wait();
+                    }).Wait();
+                    Assert.Contains(maps, m => m.provider == "MELRANIA");
+                }
+            }
+            finally
+            {
+                configSystem.SetValue(null, formerConfigSystem);
             }
         }
 
