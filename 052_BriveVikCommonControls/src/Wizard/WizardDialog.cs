@@ -760,6 +760,8 @@ namespace BriveVik.Common.Controls.Wizard
 				UpdateHeader();
 				UpdateButtons();
 			}
+			// The docked panels are measured after they are laid out (under Mono the docking is still pending at Load).
+			PerformLayout();
 			RecalcPanelSizes();
 		}
 
