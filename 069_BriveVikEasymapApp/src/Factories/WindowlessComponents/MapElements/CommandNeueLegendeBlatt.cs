@@ -1,5 +1,6 @@
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Drawing;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Special;
@@ -40,7 +41,8 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.MapElements
 		{
 			if (LegendProvider == null || Document == null)
 				return;
-			WindowlessContainer sheet = Document.ActivePage?.MapContainer?.Root;
+			// The sheet is the page's paper, into which the toolbox and the map command insert too.
+			WindowlessContainer sheet = Document.ActivePage?.MapContainer?.Zeichenflaeche;
 			if (sheet == null)
 				return;
 			ElementFactory factory = CreateInnerFactory();
@@ -50,7 +52,15 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.MapElements
 			Document.UndoManager?.BeginContainer(this.Text);
 			try
 			{
-				factory.CreateAndInsert(sheet);
+				// The legend is inserted at the sheet's corner and grows about its centre as it lays out
+				// its rows; its corner is then put on the corner of the sheet's usable area (inside the
+				// margins), so that it lies on the sheet.
+				if (factory.CreateAndInsert(sheet) && factory.InnerObject is WindowlessComponent legend && legend.Parent == sheet)
+				{
+					RectangleF corner = ((WindowlessComponent)sheet).UsableArea.Normalized.Bounds;
+					legend.SetLeft(corner.Left);
+					legend.SetTop(corner.Top);
+				}
 			}
 			finally
 			{
