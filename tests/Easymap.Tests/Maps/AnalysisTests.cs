@@ -244,6 +244,51 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AnalysisLegendOnTheSheetLiesOnThePaperWithItsMacroHeaderAndIsExportedWithThePage()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-analysis-legend-sheet");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
+                var analysis = (EinfacheFlaechenfarbung)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // "Neue Legende auf dem Blatt": the legend goes onto the page's paper, its corner on the paper.
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(typeof(BriveVik.Easymap.App.EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var legend = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.AnalysisLegendComponent>(false).Single(l => l.LegendBuilder != null);
+                var paper = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.Same(paper, legend.Parent);
+                RectangleF bounds = legend.Location.Normalized.Bounds, sheet = paper.Location.Normalized.Bounds;
+                Assert.True(bounds.Left >= 0 && bounds.Top >= 0 && bounds.Right <= sheet.Width && bounds.Bottom <= sheet.Height, bounds.ToString());
+                // Its header is the analysis's macro, which the legend's context resolves (no "#...#" error text).
+                var header = legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single(t => t.Text.StartsWith("{Analyse."));
+                Assert.DoesNotContain("#", header.GetDisplayText() ?? "");
+
+                // The page exported as PNG (as the command line's export does, 10 pixels a centimetre) draws the legend at its
+                // place, where the page is otherwise empty.
+                string png = System.IO.Path.Combine(folder, "legend.png");
+                doc.Export(png, paper, 297, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    var frame = System.Drawing.Rectangle.Ceiling(new System.Drawing.RectangleF(bounds.Left * 10, bounds.Top * 10, bounds.Width * 10, bounds.Height * 10));
+                    int drawn = Enumerable.Range(frame.Left, frame.Width).Sum(x => Enumerable.Range(frame.Top, frame.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f));
+                    Assert.True(drawn > 0);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static DataSource Umsatz()
         {
             var table = new DataTable("Umsatz");
