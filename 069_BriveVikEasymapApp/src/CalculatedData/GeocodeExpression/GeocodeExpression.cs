@@ -150,6 +150,16 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
             dlg.ConstantHeader = true;
             dlg.Title = CalculatedData_Resources.Eigenschaften;
             dlg.Caption = Caption;
+            // OK is refused while the settings are not usable; the first rule violated is shown.
+            dlg.Finish += (s, e) =>
+            {
+                string error = surrogate.GetSettingsError();
+                if (error != null)
+                {
+                    MessageBox.Show(dlg, error, Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    e.Cancel = true;
+                }
+            };
             if (dlg.ShowDialog(wndParent.ToWin32()) != DialogResult.OK)
                 return DlgResult.Cancel;
 
