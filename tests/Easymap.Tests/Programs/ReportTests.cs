@@ -312,6 +312,10 @@ namespace Easymap.Tests.Programs
         public void ANewReportIsOfTheKindChosenBeforeItsSettings()
         {
             EMDocument doc = NewDocument();
+            // The wizard comes after an await: on the program's UI thread it goes on through Windows Forms' context (the
+            // test runner's own context would go on on another thread).
+            var formerContext = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
             try
             {
                 var data = new System.Data.DataTable("Filialen");
@@ -357,6 +361,7 @@ namespace Easymap.Tests.Programs
             }
             finally
             {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
                 Close(doc);
             }
         }
