@@ -286,8 +286,7 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
 			return GetHighScoreColumn(columns, NumericPreference.PreferNonNumeric, StreetCaptionParts, null, 200);
 		}
 		private static string GetHNrColumn(IEnumerable<PropertyDescriptor> columns, bool onlyIfGoodQuality) {
-			// House numbers are preferred numeric, as Rate scores them.
-			return GetHighScoreColumn(columns, NumericPreference.PreferNumeric, HNrCaptionParts, null, onlyIfGoodQuality ? 200 : 0);
+			return GetHighScoreColumn(columns, NumericPreference.PreferNonNumeric, HNrCaptionParts, null, onlyIfGoodQuality ? 200 : 0);
 		}
 		private static string GetPLZColumn(IEnumerable<PropertyDescriptor> columns) {
 			// A minimum of 100 lets a numeric column with no matching caption be picked as
