@@ -304,6 +304,8 @@ namespace BriveVik.Easymap.App
                 m_Document = value;
                 if (m_Document != null)
                     m_Document.ActivePageChanged += Document_ActivePageChanged;
+                // The page was selected while the document was being made, before the window knew it.
+                ActivatePageUI(null, m_ActivePage);
                 mnuExtrasDiagnose.DropDownItems.Clear();
                 if (m_Document != null)
                     BriveVik.Easymap.App.Diagnostics.InitDiagnostics.InsertMenuItems(m_Document, mnuExtrasDiagnose);
@@ -319,6 +321,7 @@ namespace BriveVik.Easymap.App
             {
                 if (m_ActivePage == value)
                     return;
+                ActivatePageUI(m_ActivePage, value);
                 m_ActivePage = value;
                 if (value != null && tabPages != null)
                 {
@@ -346,8 +349,24 @@ namespace BriveVik.Easymap.App
         #endregion
 
         #region Document and window
+        /// <summary>
+        /// A page becoming the active one activates its control UI (its menus are merged into the main window's);
+        /// the page that was active before is deactivated.
+        /// </summary>
+        private void ActivatePageUI(MapView oldPage, MapView newPage)
+        {
+            if (Document == null)
+                return;
+            if (oldPage != null && Document.ControlUIManager.FindByBoundControl(oldPage.Name) is BriveVik.Easymap.App.ControlUI.BaseControlUI oldUI && oldUI.Activated)
+                oldUI.Deactivate();
+            if (newPage != null && Document.ControlUIManager.FindByBoundControl(newPage.Name) is BriveVik.Easymap.App.ControlUI.BaseControlUI newUI && !newUI.Activated && !newUI.Deleted)
+                newUI.Activate();
+        }
+
         private void Document_ActivePageChanged(object sender, EventArgs e)
         {
+            // A new page is selected while its control UI is being bound, before the document holds the UI.
+            ActivatePageUI(null, m_ActivePage);
             ActivePageChanged?.Invoke(this, EventArgs.Empty);
             UpdateUI();
         }
@@ -762,6 +781,7 @@ namespace BriveVik.Easymap.App
             {
                 if (m_ActivePage != mapView)
                 {
+                    ActivatePageUI(m_ActivePage, mapView);
                     m_ActivePage = mapView;
                     ActivePageChanged?.Invoke(this, EventArgs.Empty);
                 }

@@ -222,6 +222,33 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheActivePagesMenusStandInTheMainMenu()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var form = (Form)doc.Form;
+                var edit = (ToolStripMenuItem)form.MainMenuStrip.Items["mnuEdit"];
+                Func<int> copies = () => edit.DropDownItems.Cast<ToolStripItem>().Count(i => i.Text == "Kopieren");
+                Assert.Equal(1, copies());
+                Assert.Contains(((ToolStripMenuItem)form.MainMenuStrip.Items["mnuView"]).DropDownItems.Cast<ToolStripItem>(), i => i.Text == "Lineal anzeigen");
+
+                // Einfügen > Seite, then back to the first page: the menus are those of one page.
+                MapView first = doc.ActivePage;
+                var insertPage = (Command)form.GetType().GetField("cmdInsertPage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                insertPage.ExecuteAsync(form).Wait();
+                Assert.NotSame(first, doc.ActivePage);
+                Assert.Equal(1, copies());
+                doc.ActivePage = first;
+                Assert.Equal(1, copies());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();

@@ -62,7 +62,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Comm
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to [&lt;Caption&gt;] Rasterung aufheben....
+        ///   Looks up a localized string similar to [Caption] Rasterung aufheben....
         /// </summary>
         internal static string Inseldarstellung0Aufheben {
             get {
@@ -71,7 +71,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Comm
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to [&lt;Caption&gt;] Markierte(s) Gebiet(e) als Rasterung....
+        ///   Looks up a localized string similar to [Caption] Markierte(s) Gebiet(e) als Rasterung....
         /// </summary>
         internal static string Inseldarstellung0MarkierteGebiete {
             get {
@@ -80,7 +80,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Comm
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to [&lt;Caption&gt;] Rasterung nach Liste....
+        ///   Looks up a localized string similar to [Caption] Rasterung nach Liste....
         /// </summary>
         internal static string Inseldarstellung0NachListe {
             get {
