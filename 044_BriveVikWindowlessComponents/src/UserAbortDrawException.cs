@@ -34,8 +34,18 @@ namespace BriveVik.WindowlessComponents
    if (GlobalConfig.UserInteractive == false)
     return false;
 
-   // A negative GetAsyncKeyState result means the key is down right now.
-   if (Win32.GetAsyncKeyState(Keys.Escape) < 0)
+   // A negative GetAsyncKeyState result means the key is down right now. Where user32 is not
+   // available (Mono off Windows) there is no key state to ask, and the draw goes on.
+   short escapeState;
+   try
+   {
+    escapeState = Win32.GetAsyncKeyState(Keys.Escape);
+   }
+   catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+   {
+    return false;
+   }
+   if (escapeState < 0)
    {
     var hActive = Win32.GetForegroundWindow();
 

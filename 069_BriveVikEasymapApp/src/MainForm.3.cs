@@ -467,8 +467,12 @@ namespace BriveVik.Easymap.App
             using (PrintPreviewDialog dlg = new PrintPreviewDialog())
             {
                 m_mmpd.Document = Document;
+                // Mono's preview leaves its preview controller on the shared print document (.NET puts the old one
+                // back), and Drucken would then print into a preview.
+                System.Drawing.Printing.PrintController controller = m_mmpd.PrintController;
                 dlg.Document = m_mmpd;
                 dlg.ShowDialog(this);
+                m_mmpd.PrintController = controller;
             }
             return Task.CompletedTask;
         }

@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Reflection;
+using System.Windows.Forms;
+using BriveVik.Common;
+using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
@@ -78,6 +81,71 @@ namespace Easymap.Tests.Programs
             {
                 host.Dispose();
                 Close(doc);
+            }
+        }
+
+        /// <summary>
+        /// Closes every dialog shown while the test runs (the preview, or the error a failed print shows in the
+        /// started program), so that a failure ends the test instead of waiting for a click.
+        /// </summary>
+        private static Timer CloseDialogs()
+        {
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.Close(); };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>The main window's print document, as the print dialog leaves it with "print to file"; the print command line then prints.</summary>
+        private static int PrintToFile(EMDocument doc, string target)
+        {
+            var printDocument = (PrintDocument)doc.Form.GetType().GetProperty("PrintDocument", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+            printDocument.PrinterSettings.PrintToFile = true;
+            printDocument.PrinterSettings.PrintFileName = target;
+            EMApplication.Current.CommandLineHandlers["print"].Invoke(null, new EMCommandLineHandlerArgs("print", new string[0]));
+            return File.Exists(target) ? Regex.Matches(File.ReadAllText(target), "^%%Page:", RegexOptions.Multiline).Count : 0;
+        }
+
+        [Fact]
+        public void PrintingInTheStartedProgramDrawsItsPage()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            EMDocument doc = NewDocument();
+            bool interactive = GlobalConfig.UserInteractiveExclusive;
+            try
+            {
+                // With a user at the screen a draw looks for Escape to stop it.
+                GlobalConfig.UserInteractiveExclusive = true;
+                using (CloseDialogs())
+                    Assert.Equal(1, PrintToFile(doc, target));
+            }
+            finally
+            {
+                GlobalConfig.UserInteractiveExclusive = interactive;
+                Close(doc);
+                File.Delete(target);
+            }
+        }
+
+        [Fact]
+        public void PrintingAfterThePreviewPrintsThePage()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Datei > Druckvorschau, the preview closed again.
+                var preview = (Command)doc.Form.GetType().GetField("cmdFilePrintPreview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                using (CloseDialogs())
+                {
+                    preview.ExecuteAsync(doc.Form).Wait();
+                    Assert.Equal(1, PrintToFile(doc, target));
+                }
+            }
+            finally
+            {
+                Close(doc);
+                File.Delete(target);
             }
         }
 
