@@ -550,6 +550,10 @@ namespace BriveVik.Easymap.App
                 cmd.Update(this);
                 m_commands.Add(cmd);
                 ToolStripMenuItem menu = GetRegisteredCommandMenu(regCmd.Type);
+                // A command of a kind without a menu of its own stands at the place its category names: the places
+                // ("10" to "40", add-ins "90") are the groups of the export menu, as the export commands' own.
+                if (menu == null && !string.IsNullOrEmpty(regCmd.Category))
+                    menu = exportToolStripMenuItem;
                 if (menu == null)
                     continue;
                 menu.DropDownItems.RemoveByKey(DummyChildItemName);
@@ -557,9 +561,19 @@ namespace BriveVik.Easymap.App
                 // File commands stand with the export entries of the File menu.
                 if (menu == mnuFile)
                     menu.DropDownItems.Insert(menu.DropDownItems.IndexOf(exportToolStripMenuItem) + 1, item);
+                // In the export menu the commands stand by category, then ordinal.
+                else if (menu == exportToolStripMenuItem)
+                    menu.DropDownItems.Insert(menu.DropDownItems.Cast<ToolStripItem>().TakeWhile(i => !(i is CommandBoundToolStripMenuItem b
+                        && b.Command is MainFormCommands.RegisteredCommand r && ComparePlace(r.InnerCommand, regCmd) > 0)).Count(), item);
                 else
                     menu.DropDownItems.Add(item);
             }
+        }
+
+        private static int ComparePlace(EMRegisteredCommand a, EMRegisteredCommand b)
+        {
+            int c = string.CompareOrdinal(a.Category ?? "", b.Category ?? "");
+            return c != 0 ? c : a.Ordinal.CompareTo(b.Ordinal);
         }
 
         private ToolStripMenuItem GetRegisteredCommandMenu(EMRegisteredCommandType type)
@@ -577,8 +591,8 @@ namespace BriveVik.Easymap.App
                 case EMRegisteredCommandType.Data: return mnuData;
                 case EMRegisteredCommandType.Analysis: return mnuAnalyse;
                 case EMRegisteredCommandType.Help: return mnuHelp;
-                // The map's context menu and the plugin command kinds have no main menu; the
-                // toolbar dialog offers them.
+                // The map's context menu and the plugin command kinds have no main menu of their own; the
+                // toolbar dialog offers them, and one with a category stands in the export menu.
                 default: return null;
             }
         }

@@ -249,6 +249,27 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void APlugInsDataExportStandsInTheExportMenu()
+        {
+            EMDocument doc = NewDocument();
+            var plugin = new BriveVik.Easymap.MSOfficeInterop.DataExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            try
+            {
+                // Datei > Exportieren, opened.
+                var export = (ToolStripMenuItem)doc.Form.GetType().GetField("exportToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                export.ShowDropDown();
+                Assert.Contains(export.DropDownItems.Cast<ToolStripItem>(), i => i.Text == "Daten exportieren");
+                export.HideDropDown();
+            }
+            finally
+            {
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();
