@@ -620,7 +620,12 @@ namespace BriveVik.Easymap.App
         private void mnuWindow_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void mnuHelp_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void mnuHelpBeispiele_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
-        private void extrasToolStripMenuItem_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
+        private void extrasToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            UpdateMenuCommands(sender, e);
+            // The Diagnose menu's commands are the document's, made with its menu, not among the window's commands.
+            mnuExtrasDiagnose.UpdateCommandState(this, true);
+        }
         private void exportToolStripMenuItem_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void mnuWindowFensteranordnungen_DropDownOpening(object sender, EventArgs e)
         {

@@ -270,6 +270,28 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheDiagnoseUndoCommandsServeTheUndoEntries()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // An undo entry: a new query.
+                DocumentHelper.CreateEMViewAsync(doc, new BriveVik.Easymap.App.DataManager.EMView(doc), false).Wait();
+                // Extras opened.
+                var extras = (ToolStripMenuItem)doc.Form.GetType().GetField("extrasToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                extras.ShowDropDown();
+                var diagnose = (ToolStripMenuItem)doc.Form.GetType().GetField("mnuExtrasDiagnose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                ToolStripItem clear = diagnose.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(g => g.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Text == "Rückgängig-Liste leeren");
+                Assert.True(clear.Enabled);
+                extras.HideDropDown();
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();

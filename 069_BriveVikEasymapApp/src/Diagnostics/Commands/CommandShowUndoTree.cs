@@ -45,7 +45,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 			base.OnUpdate(updateArgs);
 			// Disabled without a document or with an empty undo list; redo entries alone do not
 			// enable it.
-			Enabled &= (Document != null && Document.UndoManager.UndoContainers.Count() > 0);
+			Enabled = (Document != null && Document.UndoManager.UndoContainers.Count() > 0);
 		}
 		protected override void OnExecute(CommandExecuteArgs executeArgs)
 		{

@@ -56,7 +56,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 		{
 			base.OnUpdate(updateArgs);
 			// Disabled without a document or when there is nothing to undo.
-			Enabled &= (Document!=null &&  Document.UndoManager.UndoContainers.Count() > 0);
+			Enabled = (Document!=null &&  Document.UndoManager.UndoContainers.Count() > 0);
 		}
 		protected override void OnExecute(CommandExecuteArgs executeArgs)
 		{

@@ -23,7 +23,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 		{
 			base.OnUpdate(updateArgs);
 			// Enabled only while the document holds a value under this key.
-			Enabled &= Document != null && Document.DocumentProperties.PropertyBag["LastSelTableForAnalysis"] != null;
+			Enabled = Document != null && Document.DocumentProperties.PropertyBag["LastSelTableForAnalysis"] != null;
 		}
 		protected override void OnExecute(CommandExecuteArgs executeArgs)
 		{
