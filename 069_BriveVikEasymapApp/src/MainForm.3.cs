@@ -959,6 +959,11 @@ namespace BriveVik.Easymap.App
         /// chosen buttons are shown (command buttons that are missing are created), the others
         /// are hidden.
         /// </summary>
+        /// <summary>
+        /// The buttons the toolbar dialog created, which the reset removes again.
+        /// </summary>
+        private readonly List<ToolStripItem> m_CreatedToolbarItems = new List<ToolStripItem>();
+
         internal void ShowToolbarAnpassenDlg()
         {
             InsertRegisteredCommands();
@@ -979,6 +984,9 @@ namespace BriveVik.Easymap.App
                     {
                         if (item is ToolStripSeparator || Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
                             continue;
+                        // A plug-in's button bound to a command of its own is not listed in the dialog; it stays.
+                        if (item is ICommandBoundToolstripItem bound && bound.Command != null && !Commands.Contains(bound.Command))
+                            continue;
                         item.Visible = false;
                     }
                     foreach (Dialogs.ToolbarAnpassen.Entry e in selected)
@@ -988,6 +996,7 @@ namespace BriveVik.Easymap.App
                         {
                             item = dlg.CreateFromEntry(e);
                             toolStripSymbolleiste.Items.Add(item);
+                            m_CreatedToolbarItems.Add(item);
                         }
                         if (item != null && !Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
                             item.Visible = true;
@@ -1012,7 +1021,8 @@ namespace BriveVik.Easymap.App
             {
                 foreach (ToolStripItem item in toolStripSymbolleiste.Items.Cast<ToolStripItem>().ToList())
                 {
-                    if (item.Name != null && item.Name.StartsWith("AutoCreated_Cmd_", StringComparison.Ordinal))
+                    // A created button is named after its command once bound, so it is known by the list.
+                    if (m_CreatedToolbarItems.Remove(item))
                     {
                         toolStripSymbolleiste.Items.Remove(item);
                         item.Dispose();

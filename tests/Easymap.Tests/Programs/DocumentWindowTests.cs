@@ -197,6 +197,51 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheToolbarResetRemovesTheButtonTheToolbarDialogAdded()
+        {
+            EMDocument doc = NewDocument();
+            var timer = new Timer { Interval = 300 };
+            try
+            {
+                var form = (Form)doc.Form;
+                var bar = (ToolStrip)form.GetType().GetProperty("MainToolStrip").GetValue(form);
+                int buttons = bar.Items.Count;
+                // Fenster > Symbolleiste > bearbeiten: a command not on the toolbar ticked, OK.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<DlgToolbarAnpassen>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    var list = Descendants(dlg).OfType<ListView>().First();
+                    list.Items.Cast<ListViewItem>().First(i => !i.Checked && ((Entry)i.Tag).EntrySource == EntrySources.Command).Checked = true;
+                    ((Button)dlg.AcceptButton).PerformClick();
+                };
+                timer.Start();
+                Command edit = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarEditCommand", new System.ComponentModel.Container());
+                edit.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(edit, form);
+                edit.ExecuteAsync(form).Wait();
+                Assert.Equal(buttons + 1, bar.Items.Count);
+
+                // Fenster > Symbolleiste zurücksetzen (without a calling window nothing is asked).
+                Command reset = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarResetCommand", new System.ComponentModel.Container());
+                reset.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(reset, form);
+                reset.ExecuteAsync((IExecutionContext)null).Wait();
+                Assert.Equal(buttons, bar.Items.Count);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        [Fact]
         public void TheObjectsPanelClosedAndOpenedAgainIsOnePanel()
         {
             EMDocument doc = NewDocument();
