@@ -337,6 +337,28 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheSettingsAggregationTabShowsTheTerritorySettings()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Extras > Einstellungen, as the command hands the settings to the dialog.
+                doc.DocumentSettings.AggregationSettings = BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance;
+                using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
+                {
+                    var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    Assert.Same(BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance, grids.Last().SelectedObject);
+                    Assert.Same(doc.DocumentSettings, grids.First().SelectedObject);
+                }
+            }
+            finally
+            {
+                doc.DocumentSettings.AggregationSettings = null;
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();

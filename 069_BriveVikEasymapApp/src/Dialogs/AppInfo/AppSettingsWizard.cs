@@ -62,9 +62,11 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
             set
             {
                 m_settings = value;
-                foreach (PropertyGrid grid in m_grids)
+                // The Aggregation tab shows the territory planning's own settings object, held by the settings.
+                Array tabs = Enum.GetValues(typeof(GlobalSettingsTabs));
+                for (int i = 0; i < m_grids.Length; i++)
                 {
-                    grid.SelectedObject = value;
+                    m_grids[i].SelectedObject = (GlobalSettingsTabs)tabs.GetValue(i) == GlobalSettingsTabs.Aggregation ? value?.AggregationSettings : value;
                 }
             }
         }

@@ -22,8 +22,8 @@ internal class ExtrasEditGlobalSettingsCommand(IContainer c) : MainFormCommand(c
         if (CancelExecution(commandExecuteArgs))
             return;
         var frm = new AppSettingsWizard();
+        Document.DocumentSettings.AggregationSettings = GlobalSettings.Current.AggregationSettings;
         frm.GlobalSettings = Document.DocumentSettings;
-        frm.GlobalSettings.AggregationSettings = GlobalSettings.Current.AggregationSettings;
         frm.CaptionXamlImageDefinition = GetXamlImageContent();
         try
         {
