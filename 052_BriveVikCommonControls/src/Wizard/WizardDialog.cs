@@ -228,9 +228,9 @@ namespace BriveVik.Common.Controls.Wizard
 				m_panelContent.ClientSize.Height - m_panelContent.Padding.Vertical - tabs);
 			if (need.Width > have.Width || need.Height > have.Height)
 			{
-				ClientSize = new Size(
+				ClientSize = FitOnScreen(new Size(
 					ClientSize.Width + Math.Max(0, need.Width - have.Width),
-					ClientSize.Height + Math.Max(0, need.Height - have.Height));
+					ClientSize.Height + Math.Max(0, need.Height - have.Height)));
 			}
 		}
 
@@ -247,7 +247,19 @@ namespace BriveVik.Common.Controls.Wizard
 				need.Width + m_panelContent.Padding.Horizontal,
 				need.Height + m_panelContent.Padding.Vertical + header + bottom + tabs);
 			s.Width = Math.Max(s.Width, m_buttonFlow.PreferredSize.Width + 20);
-			ClientSize = s;
+			ClientSize = FitOnScreen(s);
+		}
+
+		/// <summary>
+		/// A dialog stays on the screen: its client area grows no larger than the working area of
+		/// its screen holds, with its frame.
+		/// </summary>
+		private Size FitOnScreen(Size client)
+		{
+			Rectangle area = Screen.FromControl(this).WorkingArea;
+			return new Size(
+				Math.Min(client.Width, area.Width - (Width - ClientSize.Width)),
+				Math.Min(client.Height, area.Height - (Height - ClientSize.Height)));
 		}
 
 		private Size GetPagesSize()

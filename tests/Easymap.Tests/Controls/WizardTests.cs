@@ -36,5 +36,16 @@ namespace Easymap.Tests.Controls
                 dialog.Close();
             }
         }
+
+        [Fact]
+        public void AWizardWithATallPageStaysOnTheScreen()
+        {
+            using (var dialog = new WizardDialog())
+            {
+                dialog.AddPage(new WizardPage { MinimumSize = new System.Drawing.Size(600, 3000) });
+                dialog.ResizeToPreferredSize();
+                Assert.InRange(dialog.Height, 1, System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height);
+            }
+        }
     }
 }
