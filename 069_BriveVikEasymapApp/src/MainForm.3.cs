@@ -304,6 +304,8 @@ namespace BriveVik.Easymap.App
                 m_Document = value;
                 if (m_Document != null)
                     m_Document.ActivePageChanged += Document_ActivePageChanged;
+                // The page was selected while the document was being made, before the window knew it.
+                ActivatePageUI(null, m_ActivePage);
                 mnuExtrasDiagnose.DropDownItems.Clear();
                 if (m_Document != null)
                     BriveVik.Easymap.App.Diagnostics.InitDiagnostics.InsertMenuItems(m_Document, mnuExtrasDiagnose);
@@ -319,6 +321,7 @@ namespace BriveVik.Easymap.App
             {
                 if (m_ActivePage == value)
                     return;
+                ActivatePageUI(m_ActivePage, value);
                 m_ActivePage = value;
                 if (value != null && tabPages != null)
                 {
@@ -346,8 +349,24 @@ namespace BriveVik.Easymap.App
         #endregion
 
         #region Document and window
+        /// <summary>
+        /// A page becoming the active one activates its control UI (its menus are merged into the main window's);
+        /// the page that was active before is deactivated.
+        /// </summary>
+        private void ActivatePageUI(MapView oldPage, MapView newPage)
+        {
+            if (Document == null)
+                return;
+            if (oldPage != null && Document.ControlUIManager.FindByBoundControl(oldPage.Name) is BriveVik.Easymap.App.ControlUI.BaseControlUI oldUI && oldUI.Activated)
+                oldUI.Deactivate();
+            if (newPage != null && Document.ControlUIManager.FindByBoundControl(newPage.Name) is BriveVik.Easymap.App.ControlUI.BaseControlUI newUI && !newUI.Activated && !newUI.Deleted)
+                newUI.Activate();
+        }
+
         private void Document_ActivePageChanged(object sender, EventArgs e)
         {
+            // A new page is selected while its control UI is being bound, before the document holds the UI.
+            ActivatePageUI(null, m_ActivePage);
             ActivePageChanged?.Invoke(this, EventArgs.Empty);
             UpdateUI();
         }
@@ -448,8 +467,12 @@ namespace BriveVik.Easymap.App
             using (PrintPreviewDialog dlg = new PrintPreviewDialog())
             {
                 m_mmpd.Document = Document;
+                // Mono's preview leaves its preview controller on the shared print document (.NET puts the old one
+                // back), and Drucken would then print into a preview.
+                System.Drawing.Printing.PrintController controller = m_mmpd.PrintController;
                 dlg.Document = m_mmpd;
                 dlg.ShowDialog(this);
+                m_mmpd.PrintController = controller;
             }
             return Task.CompletedTask;
         }
@@ -527,6 +550,10 @@ namespace BriveVik.Easymap.App
                 cmd.Update(this);
                 m_commands.Add(cmd);
                 ToolStripMenuItem menu = GetRegisteredCommandMenu(regCmd.Type);
+                // A command of a kind without a menu of its own stands at the place its category names: the places
+                // ("10" to "40", add-ins "90") are the groups of the export menu, as the export commands' own.
+                if (menu == null && !string.IsNullOrEmpty(regCmd.Category))
+                    menu = exportToolStripMenuItem;
                 if (menu == null)
                     continue;
                 menu.DropDownItems.RemoveByKey(DummyChildItemName);
@@ -534,9 +561,19 @@ namespace BriveVik.Easymap.App
                 // File commands stand with the export entries of the File menu.
                 if (menu == mnuFile)
                     menu.DropDownItems.Insert(menu.DropDownItems.IndexOf(exportToolStripMenuItem) + 1, item);
+                // In the export menu the commands stand by category, then ordinal.
+                else if (menu == exportToolStripMenuItem)
+                    menu.DropDownItems.Insert(menu.DropDownItems.Cast<ToolStripItem>().TakeWhile(i => !(i is CommandBoundToolStripMenuItem b
+                        && b.Command is MainFormCommands.RegisteredCommand r && ComparePlace(r.InnerCommand, regCmd) > 0)).Count(), item);
                 else
                     menu.DropDownItems.Add(item);
             }
+        }
+
+        private static int ComparePlace(EMRegisteredCommand a, EMRegisteredCommand b)
+        {
+            int c = string.CompareOrdinal(a.Category ?? "", b.Category ?? "");
+            return c != 0 ? c : a.Ordinal.CompareTo(b.Ordinal);
         }
 
         private ToolStripMenuItem GetRegisteredCommandMenu(EMRegisteredCommandType type)
@@ -554,8 +591,8 @@ namespace BriveVik.Easymap.App
                 case EMRegisteredCommandType.Data: return mnuData;
                 case EMRegisteredCommandType.Analysis: return mnuAnalyse;
                 case EMRegisteredCommandType.Help: return mnuHelp;
-                // The map's context menu and the plugin command kinds have no main menu; the
-                // toolbar dialog offers them.
+                // The map's context menu and the plugin command kinds have no main menu of their own; the
+                // toolbar dialog offers them, and one with a category stands in the export menu.
                 default: return null;
             }
         }
@@ -583,7 +620,12 @@ namespace BriveVik.Easymap.App
         private void mnuWindow_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void mnuHelp_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void mnuHelpBeispiele_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
-        private void extrasToolStripMenuItem_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
+        private void extrasToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            UpdateMenuCommands(sender, e);
+            // The Diagnose menu's commands are the document's, made with its menu, not among the window's commands.
+            mnuExtrasDiagnose.UpdateCommandState(this, true);
+        }
         private void exportToolStripMenuItem_DropDownOpening(object sender, EventArgs e) => UpdateMenuCommands(sender, e);
         private void mnuWindowFensteranordnungen_DropDownOpening(object sender, EventArgs e)
         {
@@ -762,6 +804,7 @@ namespace BriveVik.Easymap.App
             {
                 if (m_ActivePage != mapView)
                 {
+                    ActivatePageUI(m_ActivePage, mapView);
                     m_ActivePage = mapView;
                     ActivePageChanged?.Invoke(this, EventArgs.Empty);
                 }
@@ -916,6 +959,11 @@ namespace BriveVik.Easymap.App
         /// chosen buttons are shown (command buttons that are missing are created), the others
         /// are hidden.
         /// </summary>
+        /// <summary>
+        /// The buttons the toolbar dialog created, which the reset removes again.
+        /// </summary>
+        private readonly List<ToolStripItem> m_CreatedToolbarItems = new List<ToolStripItem>();
+
         internal void ShowToolbarAnpassenDlg()
         {
             InsertRegisteredCommands();
@@ -936,6 +984,9 @@ namespace BriveVik.Easymap.App
                     {
                         if (item is ToolStripSeparator || Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
                             continue;
+                        // A plug-in's button bound to a command of its own is not listed in the dialog; it stays.
+                        if (item is ICommandBoundToolstripItem bound && bound.Command != null && !Commands.Contains(bound.Command))
+                            continue;
                         item.Visible = false;
                     }
                     foreach (Dialogs.ToolbarAnpassen.Entry e in selected)
@@ -945,6 +996,7 @@ namespace BriveVik.Easymap.App
                         {
                             item = dlg.CreateFromEntry(e);
                             toolStripSymbolleiste.Items.Add(item);
+                            m_CreatedToolbarItems.Add(item);
                         }
                         if (item != null && !Dialogs.ToolbarAnpassen.ExternalControlledToolbarItemRegistry.IsVisibilityExternalControlled(this, item))
                             item.Visible = true;
@@ -969,7 +1021,8 @@ namespace BriveVik.Easymap.App
             {
                 foreach (ToolStripItem item in toolStripSymbolleiste.Items.Cast<ToolStripItem>().ToList())
                 {
-                    if (item.Name != null && item.Name.StartsWith("AutoCreated_Cmd_", StringComparison.Ordinal))
+                    // A created button is named after its command once bound, so it is known by the list.
+                    if (m_CreatedToolbarItems.Remove(item))
                     {
                         toolStripSymbolleiste.Items.Remove(item);
                         item.Dispose();

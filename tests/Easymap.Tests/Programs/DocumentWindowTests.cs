@@ -197,6 +197,51 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheToolbarResetRemovesTheButtonTheToolbarDialogAdded()
+        {
+            EMDocument doc = NewDocument();
+            var timer = new Timer { Interval = 300 };
+            try
+            {
+                var form = (Form)doc.Form;
+                var bar = (ToolStrip)form.GetType().GetProperty("MainToolStrip").GetValue(form);
+                int buttons = bar.Items.Count;
+                // Fenster > Symbolleiste > bearbeiten: a command not on the toolbar ticked, OK.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<DlgToolbarAnpassen>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    var list = Descendants(dlg).OfType<ListView>().First();
+                    list.Items.Cast<ListViewItem>().First(i => !i.Checked && ((Entry)i.Tag).EntrySource == EntrySources.Command).Checked = true;
+                    ((Button)dlg.AcceptButton).PerformClick();
+                };
+                timer.Start();
+                Command edit = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarEditCommand", new System.ComponentModel.Container());
+                edit.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(edit, form);
+                edit.ExecuteAsync(form).Wait();
+                Assert.Equal(buttons + 1, bar.Items.Count);
+
+                // Fenster > Symbolleiste zurücksetzen (without a calling window nothing is asked).
+                Command reset = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarResetCommand", new System.ComponentModel.Container());
+                reset.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(reset, form);
+                reset.ExecuteAsync((IExecutionContext)null).Wait();
+                Assert.Equal(buttons, bar.Items.Count);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        [Fact]
         public void TheObjectsPanelClosedAndOpenedAgainIsOnePanel()
         {
             EMDocument doc = NewDocument();
@@ -245,6 +290,98 @@ namespace Easymap.Tests.Programs
             {
                 EMApplication.Current.CloseDocument(target, false);
                 EMApplication.Current.CloseDocument(source, false);
+            }
+        }
+
+        [Fact]
+        public void TheActivePagesMenusStandInTheMainMenu()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var form = (Form)doc.Form;
+                var edit = (ToolStripMenuItem)form.MainMenuStrip.Items["mnuEdit"];
+                Func<int> copies = () => edit.DropDownItems.Cast<ToolStripItem>().Count(i => i.Text == "Kopieren");
+                Assert.Equal(1, copies());
+                Assert.Contains(((ToolStripMenuItem)form.MainMenuStrip.Items["mnuView"]).DropDownItems.Cast<ToolStripItem>(), i => i.Text == "Lineal anzeigen");
+
+                // Einfügen > Seite, then back to the first page: the menus are those of one page.
+                MapView first = doc.ActivePage;
+                var insertPage = (Command)form.GetType().GetField("cmdInsertPage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                insertPage.ExecuteAsync(form).Wait();
+                Assert.NotSame(first, doc.ActivePage);
+                Assert.Equal(1, copies());
+                doc.ActivePage = first;
+                Assert.Equal(1, copies());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void APlugInsDataExportStandsInTheExportMenu()
+        {
+            EMDocument doc = NewDocument();
+            var plugin = new BriveVik.Easymap.MSOfficeInterop.DataExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            try
+            {
+                // Datei > Exportieren, opened.
+                var export = (ToolStripMenuItem)doc.Form.GetType().GetField("exportToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                export.ShowDropDown();
+                Assert.Contains(export.DropDownItems.Cast<ToolStripItem>(), i => i.Text == "Daten exportieren");
+                export.HideDropDown();
+            }
+            finally
+            {
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheDiagnoseUndoCommandsServeTheUndoEntries()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // An undo entry: a new query.
+                DocumentHelper.CreateEMViewAsync(doc, new BriveVik.Easymap.App.DataManager.EMView(doc), false).Wait();
+                // Extras opened.
+                var extras = (ToolStripMenuItem)doc.Form.GetType().GetField("extrasToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                extras.ShowDropDown();
+                var diagnose = (ToolStripMenuItem)doc.Form.GetType().GetField("mnuExtrasDiagnose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                ToolStripItem clear = diagnose.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(g => g.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Text == "Rückgängig-Liste leeren");
+                Assert.True(clear.Enabled);
+                extras.HideDropDown();
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheSettingsAggregationTabShowsTheTerritorySettings()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Extras > Einstellungen, as the command hands the settings to the dialog.
+                doc.DocumentSettings.AggregationSettings = BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance;
+                using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
+                {
+                    var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    Assert.Same(BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance, grids.Last().SelectedObject);
+                    Assert.Same(doc.DocumentSettings, grids.First().SelectedObject);
+                }
+            }
+            finally
+            {
+                doc.DocumentSettings.AggregationSettings = null;
+                EMApplication.Current.CloseDocument(doc, false);
             }
         }
 
