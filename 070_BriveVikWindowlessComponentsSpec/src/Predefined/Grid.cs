@@ -1796,8 +1796,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         }
 
         /// <summary>
-        /// Scales the viewport only in the fixed-viewport modes. In ScaleVieport mode the location
-        /// alone is scaled, and OnResize then fits the viewport to the new location.
+        /// Scales the viewport and the location alike, so the content keeps its scale. In
+        /// ScaleVieport mode OnResize then finds the viewport already in the location's proportions;
+        /// left to it alone, its isotropic enlargement shrank the content by the smaller factor at
+        /// every layout (a legend of one short row ended up a few millimetres wide).
         /// </summary>
         private void ScaleViewport(float fScaleX, float fScaleY)
         {
@@ -1809,7 +1811,6 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 return;
             }
 
-            if (ResizeBehaviour != ResizeBehaviours.ScaleVieport)
             {
                 ParallelogramF p = Viewport.Scale(fScaleX, fScaleY);
                 p.Origin = new PointF(0, 0);

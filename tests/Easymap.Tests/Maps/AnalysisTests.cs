@@ -270,6 +270,10 @@ namespace Easymap.Tests.Maps
                 // Its header is the analysis's macro, which the legend's context resolves (no "#...#" error text).
                 var header = legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single(t => t.Text.StartsWith("{Analyse."));
                 Assert.DoesNotContain("#", header.GetDisplayText() ?? "");
+                // Laid out again (as every change of the analysis does), it keeps its size: its content keeps its scale.
+                SizeF size = legend.Location.Bounds.Size;
+                legend.Rebuild();
+                Assert.Equal(size.Width, legend.Location.Bounds.Width, 2);
 
                 // The page exported as PNG (as the command line's export does, 10 pixels a centimetre) draws the legend at its
                 // place, where the page is otherwise empty.
