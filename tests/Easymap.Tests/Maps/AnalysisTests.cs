@@ -161,6 +161,8 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(3, legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Count(t => t.Text == "{Label}"));
                 // Each row begins with the colour patch of its class.
                 Assert.Equal(3, legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls.LegendSampleElement>().Count());
+                // Its header names the value column.
+                Assert.Equal("Umsatz", legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single(t => t.Text.StartsWith("{Analyse.")).GetDisplayText());
             }
             finally
             {
