@@ -609,6 +609,14 @@ namespace BriveVik.Common.Controls.Forms
                         // whole window, so the system draws no frame or caption and all of it is
                         // painted by this form.
                         var nccsp = (Win32.NCCALCSIZE_PARAMS)Marshal.PtrToStructure(m.LParam, typeof(Win32.NCCALCSIZE_PARAMS));
+                        // Mono's X11 driver fills only the first rectangle, and places the client
+                        // window by the frame its own handler takes off. The message goes on to base
+                        // there, and the form keeps its caption height as when the message never comes.
+                        if (((Rectangle)nccsp.rect1).IsEmpty)
+                        {
+                            base.WndProc(ref m);
+                            return;
+                        }
                         // Measured only on the first such message. The offset between rect2 and
                         // rect1 becomes the frame width and caption height used for padding, hit
                         // testing and the maximized region.
