@@ -386,6 +386,24 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheShownMainWindowsMenuLiesBelowItsCaption()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var form = (Form)doc.Form;
+                form.Show();
+                Application.DoEvents();
+                // The menu's top on the screen lies inside the window, below the caption the form paints.
+                Assert.True(form.MainMenuStrip.PointToScreen(System.Drawing.Point.Empty).Y > form.Top);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();
