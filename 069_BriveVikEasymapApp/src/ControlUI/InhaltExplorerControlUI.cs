@@ -251,6 +251,23 @@ namespace BriveVik.Easymap.App.ControlUI
 			TraceCreation("LayerAuswahlControlUI()");
 		}
 
+		public override void Bind(ILTComponent o)
+		{
+			base.Bind(o);
+			// The document serves the map browsing; the program's own layer factory, given the document before each drag,
+			// gives a dragged map its control UI, its compound layer and its key columns (as Einfügen > Karte does).
+			if (o is Controls.LayerAuswahl auswahl)
+			{
+				auswahl.ServiceProvider = Document;
+				auswahl.GeographiclayerFactory = new Factories.EMGeographicLayerFactory();
+				auswahl.BeforeDragDrop += (factory, e) =>
+				{
+					if (factory is Factories.IEMDocumentProperty documentProperty)
+						documentProperty.Document = Document;
+				};
+			}
+		}
+
 		public override Type[] DockingFindWindow
 		{
 			get

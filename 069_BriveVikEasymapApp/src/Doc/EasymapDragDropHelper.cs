@@ -80,7 +80,8 @@ namespace BriveVik.Easymap.App.Doc
                     return factories;
                 }
             }
-            if (dataObject is ElementFactory factory)
+            // A single factory (a map dragged from the Kartengrundlagen panel), also when the drag wraps it in its own data object.
+            if ((dataObject as ElementFactory ?? dataObject.GetData(typeof(ElementFactory).ToString()) as ElementFactory) is ElementFactory factory)
             {
                 return new[] { factory };
             }
