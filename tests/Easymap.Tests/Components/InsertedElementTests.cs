@@ -563,6 +563,59 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AGeoJsonMapDraggedFromTheKartengrundlagenPanelIsTheProgramsOwnMap()
+        {
+            string dir = Path.Combine(Folder, "panel");
+            Directory.CreateDirectory(dir);
+            string feature = "{{\"type\":\"Feature\",\"properties\":{{\"KEY\":\"{0}\"}},\"geometry\":{{\"type\":\"Polygon\",\"coordinates\":[[[{1},48],[{2},48],[{2},49],[{1},49],[{1},48]]]}}}}";
+            File.WriteAllText(Path.Combine(dir, "Quadrate.geojson"), "{\"type\":\"FeatureCollection\",\"features\":[" + string.Join(",", new[] { "A", "B" }.Select((key, i) => string.Format(feature, key, 8 + i, 9 + i))) + "]}");
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            // The map's own steps after the drop (key columns, further layers) are finished with their buttons.
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.Controls.Find("btnFinish", true).OfType<System.Windows.Forms.Button>().FirstOrDefault()?.PerformClick();
+            // Put back after System.Web replaced it (see InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne).
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                // The document's Kartengrundlagen panel, shown: it lists the folder's maps.
+                LayerAuswahl panel = doc.NodeManager.FindByType<LayerAuswahl>().Single();
+                panel.Initialize();
+                panel.CurrentFolder = dir;
+                System.Windows.Forms.TreeNode node = null;
+                for (int i = 0; i < 300 && node == null; i++)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                    node = panel.SelectorCtrl.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).FirstOrDefault(n => n.Text == "Quadrate.geojson");
+                }
+                Assert.NotNull(node);
+
+                // The drag: the node's factory, readied before the drag starts, and read out of the drag's data object on the sheet.
+                var factory = panel.GetFactoryForNode(node);
+                typeof(LayerAuswahl).GetMethod("RaiseBeforeDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { factory });
+                var data = new System.Windows.Forms.DataObject(typeof(BriveVik.WindowlessComponents.Special.Special.ElementFactory).ToString(), factory);
+                Assert.True(EasymapDragDropHelper.CanInsertInto(doc, sheet, data, System.Windows.Forms.DragDropEffects.Link));
+                var dropped = EasymapDragDropHelper.GetFactoryFromDataObject(doc, data, System.Windows.Forms.DragDropEffects.Link).Single();
+                timer.Start();
+                Assert.True(dropped.CreateAndInsert(sheet, new BriveVik.Drawing.PointF(5, 5)));
+
+                // The program's own map (its control UI and layer commands) with its areas keyed by the KEY column.
+                var area = sheet.Childs.OfType<GeographicArea>().Single();
+                Assert.IsType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicArea>(area);
+                var layer = area.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                Assert.True(layer.ContainsVChild("B"));
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
         public void InsertMapListsAFolderGeoTiffAndPutsItOnThePageInANewMapArea()
         {
             string rasters = Path.Combine(Folder, "rasters");
