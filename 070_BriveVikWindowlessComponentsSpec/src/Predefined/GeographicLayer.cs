@@ -589,6 +589,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             }
         }
 
+        /// <summary>
+        /// A layer is hit only where one of its elements is (a click beside the labels goes on to the layers below it).
+        /// </summary>
+        public override bool HitTest(HitTestArgs args)
+        {
+            return base.HitTest(args) && this.GetChildsAt(args).Count > 0;
+        }
+
         public override List<WindowlessComponent> GetChildsAt(HitTestArgs args)
         {
             List<WindowlessComponent> result = new List<WindowlessComponent>();
