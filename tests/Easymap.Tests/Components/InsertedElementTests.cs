@@ -180,6 +180,34 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AClickIntoASquareOfAnInsertedMapSelectsTheSquare()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // A click into square B (a pixel where the hit test finds it) selects it, not the labels or border layer above it.
+                var layer = sheet.Childs.OfType<GeographicArea>().Single().FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var host = (System.Windows.Forms.Control)sheet.Control;
+                var squareB = (WindowlessComponent)layer.GetVChild(1);
+                var p = Enumerable.Range(0, host.Width / 10).SelectMany(x => Enumerable.Range(0, host.Height / 10).Select(y => new System.Drawing.Point(x * 10, y * 10))).First(pt =>
+                {
+                    var e = new GetAtEventArgs(EventArgs.Empty, new BriveVik.Drawing.PointF(pt.X, pt.Y), MessageTypes.Mouse_Move);
+                    ((WindowlessHostControl)host).GetAt(((WindowlessHostControl)host).Root, e);
+                    return e.Objects.Contains(squareB);
+                });
+                var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, 0);
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
+                var square = ((IWindowlessHost)host).SelectedObjects.OfType<MapObjectWrapper>().Single();
+                Assert.Same(squareB, square);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedBorderLegendListsTheBordersOfItsMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

@@ -44,7 +44,8 @@ namespace BriveVik.OGRWrapper
 			}
 
 			double distance = geometry.GetDistanceTo(m_ptQuery, m_searchRadius);
-			if (distance < m_minDist)
+			// Only a feature within the search radius counts (the box also gives features whose bounds merely reach it).
+			if (distance <= m_searchRadius && distance < m_minDist)
 			{
 				m_nearestFID = featureInfos.FID;
 				m_minDist = Math.Min(m_minDist, distance);

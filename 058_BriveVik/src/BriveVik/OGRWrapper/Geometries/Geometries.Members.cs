@@ -452,10 +452,9 @@ namespace BriveVik.OGRWrapper.Geometries
             GC.KeepAlive(this);
         }
 
+        /// <summary>Distance to the nearest ring (the nearest-feature search of border layers picks their lines, not the inside).</summary>
         public override double GetDistanceTo(PointF fpt, double maxDistance)
         {
-            if (Contains(fpt))
-                return 0.0;
             double best = double.MaxValue;
             foreach (LinearRing ring in Rings)
                 best = Math.Min(best, ring.GetDistanceToOutline(fpt));
