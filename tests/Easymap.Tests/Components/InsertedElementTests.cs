@@ -180,6 +180,34 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AClickIntoASquareOfAnInsertedMapSelectsTheSquare()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // A click into square B (a pixel where the hit test finds it) selects it, not the labels or border layer above it.
+                var layer = sheet.Childs.OfType<GeographicArea>().Single().FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var host = (System.Windows.Forms.Control)sheet.Control;
+                var squareB = (WindowlessComponent)layer.GetVChild(1);
+                var p = Enumerable.Range(0, host.Width / 10).SelectMany(x => Enumerable.Range(0, host.Height / 10).Select(y => new System.Drawing.Point(x * 10, y * 10))).First(pt =>
+                {
+                    var e = new GetAtEventArgs(EventArgs.Empty, new BriveVik.Drawing.PointF(pt.X, pt.Y), MessageTypes.Mouse_Move);
+                    ((WindowlessHostControl)host).GetAt(((WindowlessHostControl)host).Root, e);
+                    return e.Objects.Contains(squareB);
+                });
+                var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, 0);
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
+                var square = ((IWindowlessHost)host).SelectedObjects.OfType<MapObjectWrapper>().Single();
+                Assert.Same(squareB, square);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedBorderLegendListsTheBordersOfItsMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
@@ -547,6 +575,59 @@ namespace Easymap.Tests.Components
                 var form = (System.Windows.Forms.Form)doc.Form;
                 var command = (Command)form.GetType().GetField("cmdInsertMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                 System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, form).AssertCompleted();
+
+                // The program's own map (its control UI and layer commands) with its areas keyed by the KEY column.
+                var area = sheet.Childs.OfType<GeographicArea>().Single();
+                Assert.IsType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicArea>(area);
+                var layer = area.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                Assert.True(layer.ContainsVChild("B"));
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
+        public void AGeoJsonMapDraggedFromTheKartengrundlagenPanelIsTheProgramsOwnMap()
+        {
+            string dir = Path.Combine(Folder, "panel");
+            Directory.CreateDirectory(dir);
+            string feature = "{{\"type\":\"Feature\",\"properties\":{{\"KEY\":\"{0}\"}},\"geometry\":{{\"type\":\"Polygon\",\"coordinates\":[[[{1},48],[{2},48],[{2},49],[{1},49],[{1},48]]]}}}}";
+            File.WriteAllText(Path.Combine(dir, "Quadrate.geojson"), "{\"type\":\"FeatureCollection\",\"features\":[" + string.Join(",", new[] { "A", "B" }.Select((key, i) => string.Format(feature, key, 8 + i, 9 + i))) + "]}");
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            // The map's own steps after the drop (key columns, further layers) are finished with their buttons.
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.Controls.Find("btnFinish", true).OfType<System.Windows.Forms.Button>().FirstOrDefault()?.PerformClick();
+            // Put back after System.Web replaced it (see InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne).
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                // The document's Kartengrundlagen panel, shown: it lists the folder's maps.
+                LayerAuswahl panel = doc.NodeManager.FindByType<LayerAuswahl>().Single();
+                panel.Initialize();
+                panel.CurrentFolder = dir;
+                System.Windows.Forms.TreeNode node = null;
+                for (int i = 0; i < 300 && node == null; i++)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                    node = panel.SelectorCtrl.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).FirstOrDefault(n => n.Text == "Quadrate.geojson");
+                }
+                Assert.NotNull(node);
+
+                // The drag: the node's factory, readied before the drag starts, and read out of the drag's data object on the sheet.
+                var factory = panel.GetFactoryForNode(node);
+                typeof(LayerAuswahl).GetMethod("RaiseBeforeDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { factory });
+                var data = new System.Windows.Forms.DataObject(typeof(BriveVik.WindowlessComponents.Special.Special.ElementFactory).ToString(), factory);
+                Assert.True(EasymapDragDropHelper.CanInsertInto(doc, sheet, data, System.Windows.Forms.DragDropEffects.Link));
+                var dropped = EasymapDragDropHelper.GetFactoryFromDataObject(doc, data, System.Windows.Forms.DragDropEffects.Link).Single();
+                timer.Start();
+                Assert.True(dropped.CreateAndInsert(sheet, new BriveVik.Drawing.PointF(5, 5)));
 
                 // The program's own map (its control UI and layer commands) with its areas keyed by the KEY column.
                 var area = sheet.Childs.OfType<GeographicArea>().Single();
