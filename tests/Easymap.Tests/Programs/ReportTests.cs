@@ -316,6 +316,11 @@ namespace Easymap.Tests.Programs
             // test runner's own context would go on on another thread).
             var formerContext = System.Threading.SynchronizationContext.Current;
             System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            // The test's thread plays the program's UI thread, whose deferred actions the Deferrer runs; an earlier test may
+            // have touched it first on another.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
             {
                 var data = new System.Data.DataTable("Filialen");
@@ -351,7 +356,10 @@ namespace Easymap.Tests.Programs
                 factory.GetMethod("CreateAndInsert", new[] { typeof(BriveVik.WindowlessComponents.WindowlessContainer) }).Invoke(insert, new object[] { doc.ActivePage.MapContainer.Zeichenflaeche });
                 var wait = System.Diagnostics.Stopwatch.StartNew();
                 while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
                     System.Windows.Forms.Application.DoEvents();
+                }
                 timer.Stop();
 
                 Assert.Equal(new[] { "Inseldarstellungsreport", "Filterreport", "Spaltenreport", "Kombireport" }, kinds);
@@ -362,6 +370,7 @@ namespace Easymap.Tests.Programs
             finally
             {
                 System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                uiThread.SetValue(null, formerUiThread);
                 Close(doc);
             }
         }
