@@ -961,10 +961,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
         /// <summary>
         /// Only sets a flag and requests a layout; the rebuild itself runs later in
-        /// OnPerformLayout. Repeated calls before that layout are merged into one rebuild.
+        /// OnPerformLayout. Repeated calls before that layout are merged into one rebuild; each
+        /// still asks the host for the layout, as one asked before the grid had its host (a new
+        /// scale's) reached none and left the grid without a layout.
         /// </summary>
         protected void InvalidateContent()
         {
+            InvalidateLayout();
             if (RebuildRequired)
                 return;
             RebuildRequired = true;

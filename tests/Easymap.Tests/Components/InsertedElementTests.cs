@@ -533,6 +533,39 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AScaleBarInsertedByDraggingAFrameIsLaidOutFromTheFramesCorner()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) => (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.AcceptButton as System.Windows.Forms.Button)?.PerformClick();
+            try
+            {
+                // Einfügen > Objekte > Maßstab, a frame dragged from (200, 400) to (500, 460), the map chosen in the dialog (OK);
+                // then the sheet is laid out, as its next paint does.
+                var view = doc.Form.ActivePage;
+                view.SwitchToInsertObject(new BriveVik.Easymap.App.Factories.WindowlessComponents.ScaleFactory { Document = doc });
+                timer.Start();
+                foreach (var (name, x, y) in new[] { ("OnMouseDown", 200, 400), ("OnMouseMove", 350, 430), ("OnMouseMove", 500, 460), ("OnMouseUp", 500, 460) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
+                timer.Stop();
+                view.MapContainer.DoPerformLayout();
+
+                // Grown to its bar and labels from the frame's corner, the labels below the bar.
+                var scale = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Scale>().Single();
+                var bar = scale.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ScaleBar>().Single();
+                var labels = scale.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ScaleBarSegmentLabels>().Single();
+                Assert.Equal(200f, scale.RootLocation.Bounds.X, 1);
+                Assert.Equal(400f, scale.RootLocation.Bounds.Y, 1);
+                Assert.True(labels.RootLocation.Bounds.Top >= bar.RootLocation.Bounds.Bottom - 0.5f, "labels at " + labels.RootLocation.Bounds + ", bar at " + bar.RootLocation.Bounds);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void InsertMapListsAGeoJsonFileAndKeysItsAreasByTheirKeyColumn()
         {
             string dir = Path.Combine(Folder, "geojson");

@@ -34,8 +34,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			// and keeps the size of its units (with a viewport scaled to the location, a wider bar
 			// would shrink the units and need to be wider still). The grid's rebuild scales the
 			// viewport with the location itself, so a resize leaves the viewport as it is (fitting
-			// it on resize too scaled it twice, and each rebuild flipped its height).
+			// it on resize too scaled it twice, and each rebuild flipped its height). It grows from
+			// its top-left corner, as a text element does, so it keeps the corner it was inserted at.
 			ResizeBehaviour = ResizeBehaviours.LeaveViewport;
+			Anchor = AnchorHelper.TopLeft;
 			BeginInit();
 			try
 			{
