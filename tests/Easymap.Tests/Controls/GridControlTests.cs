@@ -83,9 +83,31 @@ namespace Easymap.Tests.Controls
                     page.Expression = "[Einwohner] > 280";
                     ((Button)dialog.Controls.Find("btnFinish", true)[0]).PerformClick();
                 };
-                timer.Start();
-                grid.ToolStrip.Items["btnEditFilter"].PerformClick();
-                timer.Stop();
+                // The command goes on after an await and through the Deferrer on the program's UI thread, played by the test's.
+                var formerContext = System.Threading.SynchronizationContext.Current;
+                var uiContext = new TestThreadContext();
+                System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+                var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                object formerUiThread = uiThread.GetValue(null);
+                uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+                try
+                {
+                    timer.Start();
+                    grid.ToolStrip.Items["btnEditFilter"].PerformClick();
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                    {
+                        uiContext.RunPending();
+                        BriveVik.Common.Deferrer.RunPendingActions();
+                        Application.DoEvents();
+                    }
+                    timer.Stop();
+                }
+                finally
+                {
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                    uiThread.SetValue(null, formerUiThread);
+                }
 
                 Assert.Equal("[Einwohner] > 280", grid.FilterExpression);
                 var flex = grid.Grid;

@@ -186,9 +186,31 @@ namespace Easymap.Tests.Data
                 matchType = page.Controls.Find("cmbMatchType", true)[0].Text;
                 ((Button)page.FindForm().Controls.Find("btnFinish", true)[0]).PerformClick();
             };
-            timer.Start();
-            reference.PerformClick();
-            timer.Stop();
+            // The command goes on after an await and through the Deferrer on the program's UI thread, played by the test's.
+            var formerContext = System.Threading.SynchronizationContext.Current;
+            var uiContext = new TestThreadContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                timer.Start();
+                reference.PerformClick();
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                {
+                    uiContext.RunPending();
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    Application.DoEvents();
+                }
+                timer.Stop();
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                uiThread.SetValue(null, formerUiThread);
+            }
 
             Assert.Equal("Exakt", matchType);
             var column = filialen.Columns.Cast<Column>().OfType<ExpressionColumn>().Single();

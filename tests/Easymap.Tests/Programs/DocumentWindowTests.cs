@@ -393,7 +393,10 @@ namespace Easymap.Tests.Programs
             {
                 var form = (Form)doc.Form;
                 form.Show();
-                Application.DoEvents();
+                // The X server places the window and its client area in its own time.
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (wait.ElapsedMilliseconds < 1000)
+                    Application.DoEvents();
                 // The menu's top on the screen lies inside the window, below the caption the form paints.
                 Assert.True(form.MainMenuStrip.PointToScreen(System.Drawing.Point.Empty).Y > form.Top);
             }

@@ -312,10 +312,10 @@ namespace Easymap.Tests.Programs
         public void ANewReportIsOfTheKindChosenBeforeItsSettings()
         {
             EMDocument doc = NewDocument();
-            // The wizard comes after an await: on the program's UI thread it goes on through Windows Forms' context (the
-            // test runner's own context would go on on another thread).
+            // The wizard comes after an await, which goes on on the program's UI thread, played here by the test's thread.
             var formerContext = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            var uiContext = new TestThreadContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
             // The test's thread plays the program's UI thread, whose deferred actions the Deferrer runs; an earlier test may
             // have touched it first on another.
             var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
@@ -357,6 +357,7 @@ namespace Easymap.Tests.Programs
                 var wait = System.Diagnostics.Stopwatch.StartNew();
                 while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
                 {
+                    uiContext.RunPending();
                     BriveVik.Common.Deferrer.RunPendingActions();
                     System.Windows.Forms.Application.DoEvents();
                 }
