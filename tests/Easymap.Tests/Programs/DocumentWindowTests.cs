@@ -293,6 +293,47 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // A rectangle 10..15 cm across and 12..16 cm down the page, selected, copied and pasted on the same page by
+        // Bearbeiten > Kopieren and Einfügen.
+        private static Paper PasteACopyOfARectangle(EMDocument doc)
+        {
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            var rect = new BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect();
+            sheet.AddChild(rect, new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(10, 12, 5, 4)));
+            rect.Select(true);
+            foreach (string command in new[] { "cmdEditCopy", "cmdEditPaste" })
+                ((Command)doc.Form.GetType().GetField(command, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).ExecuteAsync((IWin32Window)doc.Form).Wait();
+            return sheet;
+        }
+
+        private static int Rectangles(Paper sheet)
+        {
+            return sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect>().Count(r => !r.Deleted);
+        }
+
+        [Fact]
+        public void APastedElementIsTakenBackByUndoAndComesBackByRedo()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = PasteACopyOfARectangle(doc);
+                Assert.Equal(2, Rectangles(sheet));
+                // Bearbeiten > Rückgängig, then Wiederholen, twice.
+                for (int i = 0; i < 2; i++)
+                {
+                    ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                    Assert.Equal(1, Rectangles(sheet));
+                    ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditRedo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                    Assert.Equal(2, Rectangles(sheet));
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         [Fact]
         public void TheActivePagesMenusStandInTheMainMenu()
         {

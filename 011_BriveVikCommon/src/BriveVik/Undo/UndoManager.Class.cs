@@ -9,8 +9,10 @@ namespace BriveVik.Undo
     /// Records the document's changes as undo steps. An operation is bracketed by BeginContainer
     /// and EndContainer; the undo steps added in between (AddUndo, AddUndoDirect) go into that
     /// container, nested operations into nested containers. Each finished top-level operation is
-    /// one entry of UndoContainers; Undo takes back the newest one.
-    /// While recording is off (Enabled false, a blocking operation, or an undo running), Begin-
+    /// one entry of UndoContainers; Undo takes back the newest one. While it is taken back, it is
+    /// the open container: what its steps record goes into it (UndoContainer drops it, CreateUndo
+    /// takes its delete step from it for the redo).
+    /// While recording is off (Enabled false, a blocking operation, or a redo running), Begin-
     /// and EndContainer are only counted so that they stay paired.
     /// </summary>
     public class UndoManager : IUndoTarget, IDisposable
@@ -53,6 +55,7 @@ namespace BriveVik.Undo
         private int m_notRecordedDepth;
         private int m_blockingDepth;
         private bool m_enabled = true;
+        private bool m_redoInProgress;
 
         public UndoManager()
         {
@@ -144,7 +147,7 @@ namespace BriveVik.Undo
 
         private bool IsRecording
         {
-            get { return m_enabled && m_blockingDepth == 0 && !UndoInProgress; }
+            get { return m_enabled && m_blockingDepth == 0 && !m_redoInProgress; }
         }
 
         #endregion
@@ -163,7 +166,11 @@ namespace BriveVik.Undo
             while (m_open.Count > 0 && m_open.Peek().Closed)
             {
                 Trace.TraceWarning("UndoManager: container '{0}' was closed without EndContainer.", m_open.Peek().Name);
-                m_open.Pop();
+                UndoContainer closed = m_open.Pop();
+                if (m_open.Count == 0)
+                {
+                    FinishOperation(closed, false);
+                }
             }
 
             UndoContainer parent = m_open.Count > 0 ? m_open.Peek() : null;
@@ -331,6 +338,8 @@ namespace BriveVik.Undo
                 container.Closed = true;
             }
 
+            container.Closed = false;
+            m_open.Push(container);
             UndoInProgress = true;
             try
             {
@@ -339,6 +348,8 @@ namespace BriveVik.Undo
             finally
             {
                 UndoInProgress = false;
+                m_open.Clear();
+                container.Closed = true;
             }
 
             if (discard)
@@ -373,6 +384,7 @@ namespace BriveVik.Undo
 
             UndoContainer container = m_redoContainers.Pop();
             UndoInProgress = true;
+            m_redoInProgress = true;
             try
             {
                 container.Redo();
@@ -380,6 +392,7 @@ namespace BriveVik.Undo
             finally
             {
                 UndoInProgress = false;
+                m_redoInProgress = false;
             }
             m_undoContainers.Push(container);
 
