@@ -312,6 +312,24 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AnElementPastedOnItsPageLandsAtThePagesMiddle()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = PasteACopyOfARectangle(doc);
+                // Pasted at the sheet's middle (10.5 cm, 14.85 cm on the A4 sheet), in the sheet's centimetres.
+                var copy = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect>().Last();
+                Assert.InRange(copy.Location.Origin.X, 10f, 11f);
+                Assert.InRange(copy.Location.Origin.Y, 14.5f, 15.5f);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void APastedElementIsTakenBackByUndoAndComesBackByRedo()
         {
             EMDocument doc = NewDocument();

@@ -115,10 +115,13 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
 
         public override bool Insert(WindowlessComponent wc, WindowlessContainer ce, PointF Origin)
         {
-            if (wc == null)
+            if (wc == null || ce == null)
                 return false;
             RectangleF bounds = GetBounds(wc);
-            return InsertMoved(wc, ce, Origin.X - bounds.X, Origin.Y - bounds.Y);
+            // The point is a root point (a drop, a paste at the container's pivot), as EMElementFactory
+            // places it; the copies' locations are in the container's coordinates.
+            PointF origin = ce.InverseCompositeTransform.TransformPoint(Origin);
+            return InsertMoved(wc, ce, origin.X - bounds.X, origin.Y - bounds.Y);
         }
 
         public override bool Insert(WindowlessComponent wc, WindowlessContainer ce, ParallelogramF Rect)
