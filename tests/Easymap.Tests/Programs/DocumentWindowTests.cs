@@ -90,6 +90,49 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AFileChosenThroughDurchsuchenIsTheOpenDialogsChoice()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "browse" + Guid.NewGuid().ToString("N") + ".empx");
+            File.WriteAllText(file, "");
+            EMDocument doc = NewDocument();
+            // Datei > Öffnen: Durchsuchen once the dialog is ready, then Öffnen in the system's file dialog (the file named
+            // in it); the open dialog is given up after a while.
+            bool browsed = false, chosen = false;
+            int ticks = 0;
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (top is FileOpenOrSaveDialog open && ++ticks > 30)
+                    open.Close();
+                else if (top is FileOpenOrSaveDialog && !browsed && top.Enabled && Find(top, "btnLocal").Enabled)
+                {
+                    browsed = true;
+                    top.BeginInvoke(new Action(() => ((Button)Find(top, "btnLocal")).PerformClick()));
+                }
+                else if (top != null && !(top is FileOpenOrSaveDialog) && !chosen)
+                {
+                    chosen = true;
+                    top.BeginInvoke(new Action(() => ((Button)top.AcceptButton).PerformClick()));
+                }
+            };
+            try
+            {
+                timer.Start();
+                var args = new OpenFileDialogArgs { Parent = (IWin32Window)doc.Form, Filter = EMApplication.Current.OpenFileFormats.Filter, DefaultExtension = ".empx",
+                    InitialDirectory = Path.GetDirectoryName(file), Filename = Path.GetFileName(file), MRUList = new BriveVik.Common.Utilities.UI_Helper.MRUList.MRUList() };
+                Assert.Equal(DialogResult.OK, BriveVik.Common.Controls.FileDialogs.FileDialog.ShowOpenFileDialog(args, false));
+                Assert.Equal(file, args.Filename);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ALayersTableOpensWithItsElements()
         {
             string json = Path.Combine(Path.GetTempPath(), "layertable" + Guid.NewGuid().ToString("N") + ".geojson");
