@@ -209,7 +209,10 @@ namespace BriveVik.Easymap.App
             {
                 throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.CloseDokument0NichtGefunden, docName));
             }
-            EMApplication.Current.CloseDocument(doc, save);
+            if (!EMApplication.Current.CloseDocument(doc, save))
+            {
+                throw new CommandLineParamException(string.Format(CommandLineHelper_Resources.CloseDokument0NichtGeschlossen, doc.Title));
+            }
         }
 
         internal static void SaveHandler(object sender, EMCommandLineHandlerArgs args)

@@ -39,6 +39,12 @@ namespace BriveVik.Easymap.App {
             }
         }
         
+        internal static string CloseDokument0NichtGeschlossen {
+            get {
+                return ResourceManager.GetString("CloseDokument0NichtGeschlossen", resourceCulture);
+            }
+        }
+        
         internal static string Cmd0ConversionError {
             get {
                 return ResourceManager.GetString("Cmd0ConversionError", resourceCulture);
