@@ -29,6 +29,10 @@ namespace BriveVik.Easymap.App.ClipboardFormats
             if (!FormatSupported(Format, obj))
                 return null;
             var factory = new TextFactory();
+            // Where both are offered the Unicode text is taken: Mono's clipboard hands Text (and
+            // System.String) as ASCII.
+            if (Format != DataFormats.UnicodeText && obj.GetDataPresent(DataFormats.UnicodeText))
+                Format = DataFormats.UnicodeText;
             object text = obj.GetData(Format);
             // With no data, the factory is returned without a Text setter.
             if (text != null)

@@ -162,6 +162,36 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void RowsCopiedFromATableWindowArePastedOnThePageWithTheirUmlauts()
+        {
+            string json = Path.Combine(Path.GetTempPath(), "umlauts" + Guid.NewGuid().ToString("N") + ".geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""}," +
+                @"""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            EMDocument doc = NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(sheet));
+                GeographicLayer layer = sheet.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                NewCommand("BriveVik.Easymap.App.ControlUI.SpecialCommands.CommandOpenGeographicLayerTable", layer, doc)
+                    .ExecuteAsync((IWin32Window)doc.Form).Wait();
+                GridControl grid = doc.FindTypedObject(typeof(GridControl), false).Cast<GridControl>().Single();
+
+                // The table window's Kopieren (its rows under their headers, "Fläche" among them), then Bearbeiten > Einfügen
+                // on the page: a text element.
+                ((ToolStripItem)typeof(GridControl).GetField("toolCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid)).PerformClick();
+                ((Command)doc.Form.GetType().GetField("cmdEditPaste", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).ExecuteAsync((IWin32Window)doc.Form).Wait();
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single();
+                Assert.Contains("Fläche", text.Text);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(json);
+            }
+        }
+
+        [Fact]
         public void TheContentViewListsAPageAndAMapAddedLaterAndDropsItWhileDeleted()
         {
             string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
