@@ -90,6 +90,49 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AFileChosenThroughDurchsuchenIsTheOpenDialogsChoice()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "browse" + Guid.NewGuid().ToString("N") + ".empx");
+            File.WriteAllText(file, "");
+            EMDocument doc = NewDocument();
+            // Datei > Öffnen: Durchsuchen once the dialog is ready, then Öffnen in the system's file dialog (the file named
+            // in it); the open dialog is given up after a while.
+            bool browsed = false, chosen = false;
+            int ticks = 0;
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (top is FileOpenOrSaveDialog open && ++ticks > 30)
+                    open.Close();
+                else if (top is FileOpenOrSaveDialog && !browsed && top.Enabled && Find(top, "btnLocal").Enabled)
+                {
+                    browsed = true;
+                    top.BeginInvoke(new Action(() => ((Button)Find(top, "btnLocal")).PerformClick()));
+                }
+                else if (top != null && !(top is FileOpenOrSaveDialog) && !chosen)
+                {
+                    chosen = true;
+                    top.BeginInvoke(new Action(() => ((Button)top.AcceptButton).PerformClick()));
+                }
+            };
+            try
+            {
+                timer.Start();
+                var args = new OpenFileDialogArgs { Parent = (IWin32Window)doc.Form, Filter = EMApplication.Current.OpenFileFormats.Filter, DefaultExtension = ".empx",
+                    InitialDirectory = Path.GetDirectoryName(file), Filename = Path.GetFileName(file), MRUList = new BriveVik.Common.Utilities.UI_Helper.MRUList.MRUList() };
+                Assert.Equal(DialogResult.OK, BriveVik.Common.Controls.FileDialogs.FileDialog.ShowOpenFileDialog(args, false));
+                Assert.Equal(file, args.Filename);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ALayersTableOpensWithItsElements()
         {
             string json = Path.Combine(Path.GetTempPath(), "layertable" + Guid.NewGuid().ToString("N") + ".geojson");
@@ -110,6 +153,36 @@ namespace Easymap.Tests.Programs
                 GridControl grid = doc.FindTypedObject(typeof(GridControl), false).Cast<GridControl>().Single();
                 Assert.Same(layer, grid.DataSource);
                 Assert.Equal(2, ((System.ComponentModel.IListSource)grid.DataSource).GetList().Count);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(json);
+            }
+        }
+
+        [Fact]
+        public void RowsCopiedFromATableWindowArePastedOnThePageWithTheirUmlauts()
+        {
+            string json = Path.Combine(Path.GetTempPath(), "umlauts" + Guid.NewGuid().ToString("N") + ".geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""}," +
+                @"""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            EMDocument doc = NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(sheet));
+                GeographicLayer layer = sheet.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                NewCommand("BriveVik.Easymap.App.ControlUI.SpecialCommands.CommandOpenGeographicLayerTable", layer, doc)
+                    .ExecuteAsync((IWin32Window)doc.Form).Wait();
+                GridControl grid = doc.FindTypedObject(typeof(GridControl), false).Cast<GridControl>().Single();
+
+                // The table window's Kopieren (its rows under their headers, "Fläche" among them), then Bearbeiten > Einfügen
+                // on the page: a text element.
+                ((ToolStripItem)typeof(GridControl).GetField("toolCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid)).PerformClick();
+                ((Command)doc.Form.GetType().GetField("cmdEditPaste", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).ExecuteAsync((IWin32Window)doc.Form).Wait();
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single();
+                Assert.Contains("Fläche", text.Text);
             }
             finally
             {
@@ -290,6 +363,65 @@ namespace Easymap.Tests.Programs
             {
                 EMApplication.Current.CloseDocument(target, false);
                 EMApplication.Current.CloseDocument(source, false);
+            }
+        }
+
+        // A rectangle 10..15 cm across and 12..16 cm down the page, selected, copied and pasted on the same page by
+        // Bearbeiten > Kopieren and Einfügen.
+        private static Paper PasteACopyOfARectangle(EMDocument doc)
+        {
+            Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            var rect = new BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect();
+            sheet.AddChild(rect, new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(10, 12, 5, 4)));
+            rect.Select(true);
+            foreach (string command in new[] { "cmdEditCopy", "cmdEditPaste" })
+                ((Command)doc.Form.GetType().GetField(command, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).ExecuteAsync((IWin32Window)doc.Form).Wait();
+            return sheet;
+        }
+
+        private static int Rectangles(Paper sheet)
+        {
+            return sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect>().Count(r => !r.Deleted);
+        }
+
+        [Fact]
+        public void AnElementPastedOnItsPageLandsAtThePagesMiddle()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = PasteACopyOfARectangle(doc);
+                // Pasted at the sheet's middle (10.5 cm, 14.85 cm on the A4 sheet), in the sheet's centimetres.
+                var copy = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect>().Last();
+                Assert.InRange(copy.Location.Origin.X, 10f, 11f);
+                Assert.InRange(copy.Location.Origin.Y, 14.5f, 15.5f);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void APastedElementIsTakenBackByUndoAndComesBackByRedo()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = PasteACopyOfARectangle(doc);
+                Assert.Equal(2, Rectangles(sheet));
+                // Bearbeiten > Rückgängig, then Wiederholen, twice.
+                for (int i = 0; i < 2; i++)
+                {
+                    ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                    Assert.Equal(1, Rectangles(sheet));
+                    ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditRedo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                    Assert.Equal(2, Rectangles(sheet));
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
             }
         }
 
