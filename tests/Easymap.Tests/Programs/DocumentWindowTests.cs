@@ -364,6 +364,46 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheOgrDriverListFitsOnTheScreen()
+        {
+            EMDocument doc = NewDocument();
+            System.Drawing.Rectangle bounds = System.Drawing.Rectangle.Empty;
+            string list = null;
+            // The list's dialog read and closed once it shows.
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                Form shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (shown == null)
+                    return;
+                bounds = shown.Bounds;
+                list = string.Join("\n", Descendants(shown).OfType<TextBoxBase>().Select(t => t.Text));
+                shown.Close();
+            };
+            try
+            {
+                // Extras > Diagnose > Information > Verfügbare OGR-Treiber anzeigen.
+                var extras = (ToolStripMenuItem)doc.Form.GetType().GetField("extrasToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                extras.ShowDropDown();
+                var diagnose = (ToolStripMenuItem)doc.Form.GetType().GetField("mnuExtrasDiagnose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                ToolStripItem drivers = diagnose.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(g => g.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Text == "Verfügbare OGR-Treiber anzeigen");
+                extras.HideDropDown();
+                timer.Start();
+                drivers.PerformClick();
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (list == null && wait.ElapsedMilliseconds < 10000)
+                    Application.DoEvents();
+                Assert.True(Screen.FromControl((Form)doc.Form).WorkingArea.Contains(bounds));
+                Assert.Contains("GeoJSON", list);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheSettingsAggregationTabShowsTheTerritorySettings()
         {
             EMDocument doc = NewDocument();

@@ -3,6 +3,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Controls.Wizard;
 using BriveVik.OGRWrapper;
 
 namespace BriveVik.Easymap.App.Diagnostics.Commands
@@ -15,7 +16,8 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
     }
 
     /// <summary>
-    /// Lists the vector drivers known to the OGR wrapper, sorted by name, one per line.
+    /// Lists the vector drivers known to the OGR wrapper, sorted by name, one per line, in a
+    /// close-only dialog as the other diagnostic lists (a message box grows taller than the screen).
     /// </summary>
     protected override void OnExecute(CommandExecuteArgs executeArgs)
     {
@@ -30,7 +32,22 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
         sb.AppendLine(d);
       }
 
-      MessageBox.Show(parent, sb.ToString(), "Verfügbare OGR-Treiber");
+      var wpList = new WizardPage();
+      wpList.Caption = "Verfügbare OGR-Treiber";
+      TextBox tb = new TextBox();
+      tb.Multiline = true;
+      tb.ReadOnly = true;
+      tb.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+      tb.Dock = DockStyle.Fill;
+      tb.Text = sb.ToString();
+      wpList.Controls.Add(tb);
+
+      WizardDialog dlg = new WizardDialog();
+      dlg.WizardMode = WizardModes.Wizard97Contents;
+      dlg.SetShowCloseOnly();
+      dlg.UsePageCaptionAsTitle = true;
+      dlg.Pages.Add(wpList);
+      dlg.ShowDialog(parent);
     }
   }
 }
