@@ -13,6 +13,18 @@ namespace BriveVik.Common.Controls.PrintDialogs
 		{
 		}
 
+		/// <summary>
+		/// Raised after the pages are painted; the dialog fills its toolbar from it. Mono's
+		/// PrintPreviewControl paints without raising <see cref="Control.Paint"/>.
+		/// </summary>
+		public new event PaintEventHandler Paint;
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			Paint?.Invoke(this, e);
+		}
+
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);

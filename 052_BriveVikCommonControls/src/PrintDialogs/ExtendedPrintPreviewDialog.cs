@@ -55,6 +55,9 @@ public class ExtendedPrintPreviewDialog : Form {
       // Keeps the localized label text as a template. GetTextVonN replaces every "1" in it, so "of
       // 1" with 12 pages becomes "of 12".
       this.labelVon1Org = this.labelMaxPages.Text;
+      // Mono sizes a tool strip's text box by its text (the page box was a pixel wide); its width
+      // from the resources is the least.
+      this.tfPage.TextBox.MinimumSize = new System.Drawing.Size(this.tfPage.Width, 0);
       this.printPreviewControl1.StartPageChanged += printPreviewControl1_StartPageChanged;
       this.Load += ExtendedPrintPreviewDialog_Load;
    }
@@ -145,7 +148,9 @@ public class ExtendedPrintPreviewDialog : Form {
    private int MaxPage {
       get {
          try {
-            System.Reflection.FieldInfo? pageInfoField = printPreviewControl1.GetType().BaseType?.GetField("pageInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            // Mono's PrintPreviewControl names the field "page_infos".
+            System.Reflection.FieldInfo? pageInfoField = printPreviewControl1.GetType().BaseType?.GetField("pageInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                  ?? printPreviewControl1.GetType().BaseType?.GetField("page_infos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             PreviewPageInfo[]? pageInfo = (PreviewPageInfo[]?)(pageInfoField?.GetValue(printPreviewControl1));
             if (pageInfo == null)
                return 9999;

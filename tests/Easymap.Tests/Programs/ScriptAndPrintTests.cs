@@ -150,6 +150,57 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ThePrintDialogsPreviewShowsItsPageAndZoom()
+        {
+            EMDocument doc = NewDocument();
+            string page = null, pages = null, zoom = null;
+            bool previewed = false;
+            int ticks = 0;
+            // Datei > Drucken, Vorschau: the preview's toolbar read once it has painted, then both dialogs closed.
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var preview = Application.OpenForms.OfType<BriveVik.Common.Controls.PrintDialogs.ExtendedPrintPreviewDialog>().FirstOrDefault();
+                if (preview != null)
+                {
+                    ToolStrip bar = preview.Controls.OfType<ToolStrip>().Single();
+                    page = bar.Items["tfPage"].Text;
+                    pages = bar.Items["labelMaxPages"].Text;
+                    zoom = bar.Items["cbPercents"].Text;
+                    if (page != "" || ++ticks > 20)
+                        preview.Close();
+                    return;
+                }
+                Form print = Application.OpenForms.OfType<BriveVik.Easymap.App.Printing.Dialogs.EMPrintDialog>().FirstOrDefault();
+                if (print == null)
+                    return;
+                if (previewed)
+                {
+                    print.Close();
+                    return;
+                }
+                // Clicked from the message loop: Mono's timer does not tick while its handler runs.
+                previewed = true;
+                var previewButton = (Button)print.Controls.Find("btnPreview", true).Single();
+                print.BeginInvoke(new Action(previewButton.PerformClick));
+            };
+            try
+            {
+                timer.Start();
+                var printCommand = (Command)doc.Form.GetType().GetField("cmdFilePrint", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                printCommand.ExecuteAsync(doc.Form).Wait();
+                Assert.Equal("1", page);
+                Assert.Equal("von 1", pages);
+                Assert.Equal("100%", zoom);
+            }
+            finally
+            {
+                timer.Dispose();
+                Close(doc);
+            }
+        }
+
+        [Fact]
         public void PrintCommandPrintsEverySheetToAFile()
         {
             string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
