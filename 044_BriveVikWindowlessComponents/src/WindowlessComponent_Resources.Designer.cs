@@ -62,6 +62,18 @@ namespace BriveVik.WindowlessComponents
             }
         }
         
+        internal static string Fmt_AenderungDerSichtbarkeitVon_0_ {
+            get {
+                return ResourceManager.GetString("Fmt_AenderungDerSichtbarkeitVon_0_", resourceCulture);
+            }
+        }
+        
+        internal static string Fmt_VerschiebenVon_0_ {
+            get {
+                return ResourceManager.GetString("Fmt_VerschiebenVon_0_", resourceCulture);
+            }
+        }
+        
         internal static string LocationDarfNichtNullSein {
             get {
                 return ResourceManager.GetString("LocationDarfNichtNullSein", resourceCulture);

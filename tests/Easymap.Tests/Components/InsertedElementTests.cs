@@ -729,5 +729,24 @@ namespace Easymap.Tests.Components
                 configSystem.SetValue(null, formerConfigSystem);
             }
         }
+
+        [Fact]
+        public void AMovedRectangleIsListedForUndoUnderItsMove()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Rechteck, then the rectangle moved as a drag on the sheet moves it.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                WindowlessComponent rect = sheet.Childs.OfType<WindowlessComponent>().Last();
+                rect.Location = rect.Location.Translate(1, 1);
+                Assert.Equal(rect + " verschieben", doc.UndoManager.UndoContainers.Peek().Name);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

@@ -18,7 +18,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
  class CommandShowResolutions : Command
  {
    public CommandShowResolutions()
-     : base("Physikalische Aulösungen verschiedener Quellen anzeigen...")
+     : base("Physikalische Auflösungen verschiedener Quellen anzeigen...")
    {
    }
 
