@@ -913,15 +913,30 @@ namespace BriveVik.Easymap.App
         }
 
         /// <summary>
-        /// Closes the document of this window; unsaved changes are asked for.
+        /// Closes the document of this window; unsaved changes are asked for. The window stays with a new,
+        /// empty document in it.
         /// </summary>
         internal void CloseDoc()
         {
             EMDocument doc = Document;
-            if (doc != null)
-                EMApplication.Current.CloseDocument(doc, true);
-            else
+            if (doc == null)
+            {
                 Close();
+                return;
+            }
+            closing = true;
+            try
+            {
+                if (!doc.Close())
+                    return;
+            }
+            finally
+            {
+                closing = false;
+            }
+            Document = null;
+            CreateDockingManager();
+            EMDocument.New(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), this);
         }
 
         /// <summary>

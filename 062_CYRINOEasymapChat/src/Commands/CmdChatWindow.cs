@@ -76,6 +76,16 @@ namespace CYRINO.Easymap.Chat.Commands
 
 			// Sets Checked and Enabled once at insert time, before any regular update cycle runs.
 			cmd.Update( null );
+			// The window outlives its document (Datei > Neu, Schließen); the items go with the document.
+			ToolStrip toolStrip = doc.MainForm.MainToolStrip;
+			doc.Closed += ( s, e ) =>
+			{
+				mnuWin.DropDownItems.Remove( menuitem );
+				toolStrip.Items.Remove( toolitem );
+				menuitem.Dispose();
+				toolitem.Dispose();
+				cmd.Dispose();
+			};
 			return cmd;
 		}
 

@@ -358,6 +358,7 @@ using BriveVik.Common.CommandSupport.Controls;
                 this.mnuXplorerSamples,
                 this.mnuXplorerTestzugang
             });
+            this.Name = "XplorerMenu";
             resources.ApplyResources(this, "$this");
             this.DropDownOpening += this.mnuXplorer_DropDownOpening;
         }

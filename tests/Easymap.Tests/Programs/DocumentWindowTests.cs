@@ -158,6 +158,33 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void FileNewLeavesAnEmptyDocumentInItsWindow()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            try
+            {
+                int documents = EMApplication.Current.Documents.Count;
+                // Datei > Neu.
+                var fileNew = (Command)form.GetType().GetField("cmdFileNew", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                fileNew.ExecuteAsync(form).Wait();
+
+                Assert.True(doc.IsClosed);
+                Assert.False(form.IsDisposed);
+                EMDocument empty = ((IEMForm)form).Document;
+                Assert.NotNull(empty);
+                Assert.NotSame(doc, empty);
+                Assert.Equal(documents, EMApplication.Current.Documents.Count);
+                var docking = (IDockingManager)form.GetType().GetProperty("DockingManager").GetValue(form);
+                Assert.Equal(1, docking.Contents.Cast<IDockingContent>().Count(c => c.Control is MapObjectToolbox));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(((IEMForm)form).Document ?? doc, false);
+            }
+        }
+
+        [Fact]
         public void TheToolbarResetLeavesHiddenTheButtonsAPlugInShowsOnlyInItsMode()
         {
             // The district plugin (in the program's configuration) puts its assignment mode's button and level list on
