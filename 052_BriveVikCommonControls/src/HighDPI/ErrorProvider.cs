@@ -33,11 +33,10 @@ namespace BriveVik.Common.Controls.HighDPI
 				if (string.IsNullOrEmpty(value))
 					return;
 				Size size = System.Windows.Forms.SystemInformation.SmallIconSize;
-				using (Bitmap bmp = XamlToolStripButtonCodeDomSerializer.LoadImageFromResourceDef(value, size) as Bitmap)
-				{
-					if (bmp != null)
-						Icon = Icon.FromHandle(bmp.GetHicon());
-				}
+				// The bitmap is the XAML image cache's, shared with the other items of this image: it stays undisposed.
+				Bitmap bmp = XamlToolStripButtonCodeDomSerializer.LoadImageFromResourceDef(value, size) as Bitmap;
+				if (bmp != null)
+					Icon = Icon.FromHandle(bmp.GetHicon());
 			}
 		}
 	}

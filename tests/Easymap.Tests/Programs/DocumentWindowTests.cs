@@ -185,6 +185,38 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ThePageSetupDialogLeavesTheMenusImagesWhole()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 300 };
+            try
+            {
+                // Datei > Seite einrichten..., cancelled.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<BriveVik.Easymap.Controls.Dialogs.PageSetup.DlgPageSetup>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    dlg.DialogResult = DialogResult.Cancel;
+                };
+                timer.Start();
+                var pageSetup = (Command)form.GetType().GetField("cmdFileShowPageSetup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                pageSetup.ExecuteAsync(form).Wait();
+
+                // The Datei menu's images can still be drawn.
+                var file = (ToolStripMenuItem)form.GetType().GetField("mnuFile", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.All(file.DropDownItems.Cast<ToolStripItem>().Where(i => i.Image != null), i => Assert.True(i.Image.Width > 0));
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheToolbarResetLeavesHiddenTheButtonsAPlugInShowsOnlyInItsMode()
         {
             // The district plugin (in the program's configuration) puts its assignment mode's button and level list on
