@@ -11,9 +11,9 @@ namespace BriveVik.Easymap.Aggregation.Factories
         internal static string Cat_Objekte => "Cat Objekte";
         internal static string Cat_Sonstige => "Cat Sonstige";
         internal static string Cat_SonstigeObjekte => "Cat Sonstige Objekte";
-        internal static string DefLocSymbol_Dreieck => "Def Loc Symbol Dreieck";
-        internal static string DefLocSymbol_NEck => "Def Loc Symbol NEck {0}";
-        internal static string DefLocSymbol_Quadrat => "Def Loc Symbol Quadrat";
+        internal static string DefLocSymbol_Dreieck => "Dreieck";
+        internal static string DefLocSymbol_NEck => "{0}-Eck";
+        internal static string DefLocSymbol_Quadrat => "Quadrat";
         internal static string Distriktstandortsymbol => "Distriktstandortsymbol";
         internal static string ErrInsertDataSource => "Die Datenquelle kann nicht eingefügt werden.";
         internal static string FarbeColumnCaption => "Farbe";

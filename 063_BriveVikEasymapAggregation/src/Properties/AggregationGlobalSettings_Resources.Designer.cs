@@ -210,7 +210,7 @@ namespace BriveVik.Easymap.Aggregation.Properties {
         }
         
         /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die Maximaler Punktgröße ähnelt.
+        ///   Sucht eine lokalisierte Zeichenfolge, die Maximale Punktgröße ähnelt.
         /// </summary>
         internal static string Punktgroesse_Max {
             get {

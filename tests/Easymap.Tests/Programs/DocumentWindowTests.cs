@@ -433,13 +433,51 @@ namespace Easymap.Tests.Programs
                 using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
                 {
                     var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
-                    Assert.Same(BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance, grids.Last().SelectedObject);
+                    Assert.Same(BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance, grids[(int)BriveVik.Easymap.GlobalSettingsTabs.TabGebietsorganisation].SelectedObject);
                     Assert.Same(doc.DocumentSettings, grids.First().SelectedObject);
                 }
             }
             finally
             {
                 doc.DocumentSettings.AggregationSettings = null;
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ASettingChangedInTheSettingsDialogAsksWhetherItAppliesToTheDocumentOrToAll()
+        {
+            EMDocument doc = NewDocument();
+            var timer = new Timer { Interval = 300 };
+            Form asked = null;
+            try
+            {
+                // Extras > Einstellungen, as the command hands the settings to the dialog.
+                using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
+                {
+                    dlg.Show((IWin32Window)doc.Form);
+                    // Rückgängig verwenden = Nein; the question is cancelled.
+                    timer.Tick += (s, e) =>
+                    {
+                        asked = Application.OpenForms.OfType<BriveVik.Easymap.App.Dialogs.DlgAskModifyGlobalSetting>().FirstOrDefault();
+                        if (asked == null)
+                            return;
+                        timer.Stop();
+                        ((Button)asked.CancelButton).PerformClick();
+                    };
+                    timer.Start();
+                    var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    System.ComponentModel.TypeDescriptor.GetProperties(grids[0].SelectedObject)["UseUndo"].SetValue(grids[0].SelectedObject, false);
+
+                    Assert.NotNull(asked);
+                    Assert.Same(dlg, asked.Owner);
+                    Assert.True(doc.DocumentSettings.UseUndo);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                doc.DocumentSettings.ParentWindow = null;
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }

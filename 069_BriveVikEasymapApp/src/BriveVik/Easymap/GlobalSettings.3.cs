@@ -92,6 +92,7 @@ namespace BriveVik.Easymap
         [CategoryRes("Cat_LTIntern", 0)]
         [LTPropertyRes("DrawingQuality", Order = 11, Condition = "ShowExtendedProperties")]
         [ExtendedProperty]
+        [TypeConverter(typeof(DrawingQualityConverter))]
         public AssemblyGlobalProperties.DrawingQuality DrawingQuality
         {
             get

@@ -339,6 +339,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabAllgemein)]
         [CategoryRes("Cat_Darstellung", 9)]
         [LTPropertyRes("StandardAnordnung", Order = 3)]
+        [TypeConverter(typeof(StandardAnordnungConverter))]
         public EMStandardAnordnung StandardAnordnung
         {
             get
@@ -369,6 +370,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabAllgemein)]
         [CategoryRes("Cat_Darstellung", 9)]
         [LTPropertyRes("PropertiesWindow", Order = 4)]
+        [TypeConverter(typeof(PropertiesWindowModeConverter))]
         public PropertiesWindowMode PropertiesWindow
         {
             get => PropertiesWindowModeSwitch.Value;
@@ -414,6 +416,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabAllgemein)]
         [CategoryRes("Cat_LoadSave", 8)]
         [LTPropertyRes("CreateBackups", Order = 1)]
+        [TypeConverter(typeof(CreateBackupsConverter))]
         public CreateBackupsEnum CreateBackups
         {
             get => (CreateBackupsEnum)Registry.Default.ReadValue(SettingsPath, "CreateBackups", (int)CreateBackupsEnum.One);
@@ -445,6 +448,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabAllgemein)]
         [CategoryRes("Cat_LoadSave", 8)]
         [LTPropertyRes("Autosave", Order = 4)]
+        [TypeConverter(typeof(AutosaveConverter))]
         public AutosaveEnum Autosave
         {
             get => (AutosaveEnum)App.Autosave.AutosaveManager.AutosaveIntervalSwitch.Value;
@@ -602,6 +606,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Bilder", 4)]
         [LTPropertyRes("InitialImageSize", Order = 1)]
+        [TypeConverter(typeof(InitialImageSizeConverter))]
         public InitialImageSizeOptions InitialImageSize
         {
             get => (InitialImageSizeOptions)Registry.Default.ReadValue(SettingsPath, "InitialImageSize", (int)InitialImageSizeOptions.Mixed);
@@ -863,6 +868,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Elementvorgaben", 3)]
         [LTPropertyRes("DefaultRectElementAppearance", Order = 7)]
+        [TypeConverter(typeof(RectElementAppearanceTypeConverter))]
         public RectElementAppearance DefaultRectElementAppearance
         {
             get => (RectElementAppearance)Registry.Default.ReadValue(SettingsPath, "DefaultRectElementAppearance", (int)default(RectElementAppearance));

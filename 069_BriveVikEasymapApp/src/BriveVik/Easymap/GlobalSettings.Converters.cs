@@ -79,6 +79,78 @@ namespace BriveVik.Easymap
         }
 
         /// <summary>
+        /// The window layouts by the names of their Fenster commands.
+        /// </summary>
+        public class StandardAnordnungConverter : KlartextTypeConverter
+        {
+            public StandardAnordnungConverter()
+                : base(new object[] { GlobalSettingsClasses.EMStandardAnordnung.Std1, GlobalSettingsClasses.EMStandardAnordnung.Std2, GlobalSettingsClasses.EMStandardAnordnung.KarteUndDaten, GlobalSettingsClasses.EMStandardAnordnung.KarteUndSteuerung, GlobalSettingsClasses.EMStandardAnordnung.KarteMaximiert },
+                    new string[] { App.MainFormCommands.MainFormCommands_Resources.StandardAnordnung1, App.MainFormCommands.MainFormCommands_Resources.StandardAnordnung2, App.MainFormCommands.MainFormCommands_Resources.KarteUndDaten, App.MainFormCommands.MainFormCommands_Resources.KarteUndSteuerung, App.MainFormCommands.MainFormCommands_Resources.KarteMaximiert })
+            {
+            }
+        }
+
+        /// <summary>
+        /// How the properties window is shown.
+        /// </summary>
+        public class PropertiesWindowModeConverter : KlartextTypeConverter
+        {
+            public PropertiesWindowModeConverter()
+                : base(new object[] { PropertiesWindowMode.None, PropertiesWindowMode.Tiny, PropertiesWindowMode.All, PropertiesWindowMode.Autohide },
+                    new string[] { "Nicht anzeigen", "Klein", "Vollständig", "Automatisch ausblenden" })
+            {
+            }
+        }
+
+        /// <summary>
+        /// How many backup copies are kept.
+        /// </summary>
+        public class CreateBackupsConverter : KlartextTypeConverter
+        {
+            public CreateBackupsConverter()
+                : base(new object[] { GlobalSettingsClasses.CreateBackupsEnum.No, GlobalSettingsClasses.CreateBackupsEnum.One, GlobalSettingsClasses.CreateBackupsEnum.All },
+                    new string[] { "Keine", "Eine", "Alle" })
+            {
+            }
+        }
+
+        /// <summary>
+        /// The autosave interval.
+        /// </summary>
+        public class AutosaveConverter : KlartextTypeConverter
+        {
+            public AutosaveConverter()
+                : base(new object[] { GlobalSettingsClasses.AutosaveEnum.No, GlobalSettingsClasses.AutosaveEnum.Min5, GlobalSettingsClasses.AutosaveEnum.Min10, GlobalSettingsClasses.AutosaveEnum.Min15, GlobalSettingsClasses.AutosaveEnum.Min30, GlobalSettingsClasses.AutosaveEnum.Min60 },
+                    new string[] { "Nie", "Alle 5 Minuten", "Alle 10 Minuten", "Alle 15 Minuten", "Alle 30 Minuten", "Alle 60 Minuten" })
+            {
+            }
+        }
+
+        /// <summary>
+        /// The size of an inserted picture (Mixed: symbols keep their size, other pictures get the optimal one).
+        /// </summary>
+        public class InitialImageSizeConverter : KlartextTypeConverter
+        {
+            public InitialImageSizeConverter()
+                : base(new object[] { InitialImageSizeOptions.AlwaysUseEmDefinedSize, InitialImageSizeOptions.AlwaysUseOptimalSize, InitialImageSizeOptions.Mixed },
+                    new string[] { "Immer festgelegte Größe", "Immer optimale Größe", "Symbole festgelegt, sonst optimal" })
+            {
+            }
+        }
+
+        /// <summary>
+        /// The drawing quality of the maps.
+        /// </summary>
+        public class DrawingQualityConverter : KlartextTypeConverter
+        {
+            public DrawingQualityConverter()
+                : base(new object[] { BriveVik.Maps.Providers.AssemblyGlobalProperties.DrawingQuality.GDI, BriveVik.Maps.Providers.AssemblyGlobalProperties.DrawingQuality.GdiPlus },
+                    new string[] { "GDI", "GDI+" })
+            {
+            }
+        }
+
+        /// <summary>
         /// PDF export formats with their names.
         /// </summary>
         public class PdfExportFormatsConverter : KlartextTypeConverter

@@ -10,6 +10,7 @@ namespace BriveVik.Easymap {
         TabAnalysen = 3,
         TabGebietsorganisation = 4,
         TabVoreinstellungen = 5,
-        Aggregation = 6
+        // The territory planning's settings (AggregationGlobalSettings) name their tab so.
+        Aggregation = TabGebietsorganisation
     }
 }

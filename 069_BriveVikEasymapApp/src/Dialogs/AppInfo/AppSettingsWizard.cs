@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
 using GlobalSettings = BriveVik.Easymap.GlobalSettings;
@@ -20,7 +21,7 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
 
         private static readonly string[] s_TabCaptions =
         {
-            "Allgemein", "Kartenobjekte", "Tabellen", "Analysen", "Gebietsorganisation", "Voreinstellungen", "Aggregation"
+            "Allgemein", "Kartenobjekte", "Tabellen", "Analysen", "Gebietsorganisation", "Voreinstellungen"
         };
 
         public AppSettingsWizard()
@@ -28,7 +29,8 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
             Caption = "Einstellungen";
             WizardMode = WizardModes.Tabbed;
 
-            Array tabs = Enum.GetValues(typeof(GlobalSettingsTabs));
+            // Aggregation is another name of the Gebietsorganisation tab.
+            GlobalSettingsTabs[] tabs = Enum.GetValues(typeof(GlobalSettingsTabs)).Cast<GlobalSettingsTabs>().Distinct().ToArray();
             m_grids = new PropertyGrid[tabs.Length];
             int i = 0;
             foreach (GlobalSettingsTabs tab in tabs)
@@ -54,7 +56,8 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
         }
 
         /// <summary>
-        /// The settings shown and edited; null empties the grids.
+        /// The settings shown and edited; null empties the grids. While the dialog is open a change asks over it
+        /// whether it applies to the document or to all documents (DlgAskModifyGlobalSetting).
         /// </summary>
         public GlobalSettings GlobalSettings
         {
@@ -62,11 +65,13 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
             set
             {
                 m_settings = value;
-                // The Aggregation tab shows the territory planning's own settings object, held by the settings.
-                Array tabs = Enum.GetValues(typeof(GlobalSettingsTabs));
+                if (value != null)
+                    value.ParentWindow = this;
+                // The Gebietsorganisation tab shows the territory planning's own settings object, held by the settings;
+                // a tab's value is its page's index.
                 for (int i = 0; i < m_grids.Length; i++)
                 {
-                    m_grids[i].SelectedObject = (GlobalSettingsTabs)tabs.GetValue(i) == GlobalSettingsTabs.Aggregation ? value?.AggregationSettings : value;
+                    m_grids[i].SelectedObject = i == (int)GlobalSettingsTabs.Aggregation ? value?.AggregationSettings : value;
                 }
             }
         }

@@ -37,12 +37,13 @@ namespace BriveVik.Maps.Layout.Styles.Special
         }
 
         /// <summary>
-        /// Shows and parses the style values by their names.
+        /// Shows the style values by their German names.
         /// </summary>
-        public class StylesTypeConverter : EnumConverter
+        public class StylesTypeConverter : BriveVik.Common.TypeConverter.KlartextTypeConverter
         {
             public StylesTypeConverter()
-                : base(typeof(Styles))
+                : base(new object[] { Styles.Solid, Styles.Fill, Styles.Hatch, Styles.Randfaerbung, Styles.Brushed, Styles.InternalA, Styles.Invisible },
+                    new string[] { "Gefüllt", "Einheitlich gefüllt", "Schraffiert", "Randfärbung", "Gefüllt mit dem Pinsel des Gebiets", "Intern", "Unsichtbar" })
             {
             }
         }
