@@ -697,16 +697,27 @@ namespace BriveVik.Easymap.App
             string name = BriveVik.Common.Controls.Wizard.Special.InputBoxDialog.Prompt(this, Dialogs.Dialogs_Resources.AddWindowArrangement, Dialogs.Dialogs_Resources.AddWindowArrangement, "");
             if (string.IsNullOrEmpty(name))
                 return;
-            var config = new BriveVik.Easymap.App.Doc.Docking.DockingConfigEntry { Caption = name };
+            // An arrangement of that name is overwritten when the user agrees.
+            var config = Document.DockingConfigManager.Configurations.FirstOrDefault(c => c.Caption == name);
+            if (config != null)
+            {
+                string question = string.Format(Dialogs.Dialogs_Resources.AddWindowArrangementExists, name) + Environment.NewLine + Dialogs.Dialogs_Resources.AddWindowArrangementReplace;
+                if (MessageBox.Show(this, question, Dialogs.Dialogs_Resources.AddWindowArrangement, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                    return;
+                Document.DockingConfigManager.Save(this, config);
+                return;
+            }
+            config = new BriveVik.Easymap.App.Doc.Docking.DockingConfigEntry { Caption = name };
             Document.DockingConfigManager.Save(this, config);
             Document.DockingConfigManager.Configurations.Add(config);
         }
 
         private void mnuWindowFensteranordnungenVerwalten_Click(object sender, EventArgs e)
         {
-            // The saved arrangements are listed in the Fensteranordnungen menu, which rebuilds its
-            // entries when it opens.
-            UpdateMenuCommands(sender, e);
+            if (Document == null)
+                return;
+            using (var dlg = new Dialogs.DlgEditWindowArrangements { Configurations = Document.DockingConfigManager.Configurations })
+                dlg.ShowDialog(this);
         }
 
         private void OpenHelpTopic(string topic)

@@ -217,6 +217,57 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AnArrangementSavedUnderItsNameAgainIsReplacedAndTheManagingDialogRemovesIt()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 200 };
+            bool asked = false;
+            try
+            {
+                // The name is entered, the question whether to overwrite answered Ja, and in the managing dialog the
+                // arrangement removed.
+                timer.Tick += (s, e) =>
+                {
+                    Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != form && f.Visible);
+                    if (dlg is BriveVik.Common.Controls.Wizard.Special.InputBoxDialog input)
+                    {
+                        input.Value = "Karte groß";
+                        input.DialogResult = DialogResult.OK;
+                    }
+                    else if (dlg is BriveVik.Easymap.App.Dialogs.DlgEditWindowArrangements edit)
+                    {
+                        var list = Descendants(edit).OfType<ListBox>().Single();
+                        list.SelectedIndex = 0;
+                        Descendants(edit).OfType<Button>().Single(b => b.Name == "btnRemove").PerformClick();
+                        edit.DialogResult = DialogResult.Cancel;
+                    }
+                    else if (dlg != null && dlg.GetType().Name.Contains("MessageBox"))
+                    {
+                        asked = true;
+                        dlg.DialogResult = DialogResult.Yes;
+                    }
+                };
+                timer.Start();
+                // Fenster > Fensteranordnungen > Aktuelle Anordnung speichern..., twice under one name.
+                var save = (ToolStripMenuItem)form.GetType().GetField("mnuWindowFensteranordnungenSpeichern", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                save.PerformClick();
+                save.PerformClick();
+                Assert.True(asked);
+                Assert.Equal("Karte groß", Assert.Single(doc.DockingConfigManager.Configurations).Caption);
+
+                // Fenster > Fensteranordnungen > Anordnungen verwalten...
+                ((ToolStripMenuItem)form.GetType().GetField("mnuWindowFensteranordnungenVerwalten", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+                Assert.Empty(doc.DockingConfigManager.Configurations);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheToolbarResetLeavesHiddenTheButtonsAPlugInShowsOnlyInItsMode()
         {
             // The district plugin (in the program's configuration) puts its assignment mode's button and level list on

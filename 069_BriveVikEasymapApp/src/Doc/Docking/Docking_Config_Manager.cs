@@ -61,9 +61,7 @@ namespace BriveVik.Easymap.App.Doc.Docking
             {
                 TmpPath = BriveVik.Common.IO.FileCopyManager.GenerateAndRegisterTempFile();
             }
-            // File.OpenWrite does not truncate, so a shorter write leaves the tail of the older
-            // content in place.
-            FileStream result = File.OpenWrite(TmpPath);
+            FileStream result = File.Create(TmpPath);
             return result;
         }
 
