@@ -58,6 +58,9 @@ namespace BriveVik.Easymap.App.MainFormCommands
 
                 this.Enabled = this.InnerCommand.Enabled;
                 this.Visible = this.InnerCommand.Visible;
+                // A command the plug-in hides (without its licence or host) is not available: the toolbar dialog does
+                // not offer it, and a button of it is hidden as its menu item is.
+                this.Available = this.InnerCommand.Visible;
 
                 this.Text = ToCommandText(this.InnerCommand);
             }

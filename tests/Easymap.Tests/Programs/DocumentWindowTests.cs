@@ -346,6 +346,43 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void TheToolbarDialogDoesNotOfferAPlugInsCommandWithoutItsLicence()
+        {
+            EMDocument doc = NewDocument();
+            var plugin = new BriveVik.Easymap.App.Export.TileExport.TileExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            var timer = new Timer { Interval = 300 };
+            string[] offered = null;
+            try
+            {
+                var form = (Form)doc.Form;
+                // Fenster > Symbolleiste > bearbeiten: the commands offered, then Abbrechen.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<DlgToolbarAnpassen>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    offered = Descendants(dlg).OfType<ListView>().First().Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    dlg.DialogResult = DialogResult.Cancel;
+                };
+                timer.Start();
+                Command edit = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarEditCommand", new System.ComponentModel.Container());
+                edit.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(edit, form);
+                edit.ExecuteAsync(form).Wait();
+
+                Assert.Contains("Grafik...", offered);
+                Assert.DoesNotContain("Kacheln...", offered);
+            }
+            finally
+            {
+                timer.Dispose();
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
