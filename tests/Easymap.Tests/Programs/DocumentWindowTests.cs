@@ -231,6 +231,116 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void FileNewLeavesAnEmptyDocumentInItsWindow()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            try
+            {
+                int documents = EMApplication.Current.Documents.Count;
+                // Datei > Neu.
+                var fileNew = (Command)form.GetType().GetField("cmdFileNew", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                fileNew.ExecuteAsync(form).Wait();
+
+                Assert.True(doc.IsClosed);
+                Assert.False(form.IsDisposed);
+                EMDocument empty = ((IEMForm)form).Document;
+                Assert.NotNull(empty);
+                Assert.NotSame(doc, empty);
+                Assert.Equal(documents, EMApplication.Current.Documents.Count);
+                var docking = (IDockingManager)form.GetType().GetProperty("DockingManager").GetValue(form);
+                Assert.Equal(1, docking.Contents.Cast<IDockingContent>().Count(c => c.Control is MapObjectToolbox));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(((IEMForm)form).Document ?? doc, false);
+            }
+        }
+
+        [Fact]
+        public void ThePageSetupDialogLeavesTheMenusImagesWhole()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 300 };
+            try
+            {
+                // Datei > Seite einrichten..., cancelled.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<BriveVik.Easymap.Controls.Dialogs.PageSetup.DlgPageSetup>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    dlg.DialogResult = DialogResult.Cancel;
+                };
+                timer.Start();
+                var pageSetup = (Command)form.GetType().GetField("cmdFileShowPageSetup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                pageSetup.ExecuteAsync(form).Wait();
+
+                // The Datei menu's images can still be drawn.
+                var file = (ToolStripMenuItem)form.GetType().GetField("mnuFile", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.All(file.DropDownItems.Cast<ToolStripItem>().Where(i => i.Image != null), i => Assert.True(i.Image.Width > 0));
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AnArrangementSavedUnderItsNameAgainIsReplacedAndTheManagingDialogRemovesIt()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 200 };
+            bool asked = false;
+            try
+            {
+                // The name is entered, the question whether to overwrite answered Ja, and in the managing dialog the
+                // arrangement removed.
+                timer.Tick += (s, e) =>
+                {
+                    Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != form && f.Visible);
+                    if (dlg is BriveVik.Common.Controls.Wizard.Special.InputBoxDialog input)
+                    {
+                        input.Value = "Karte groß";
+                        input.DialogResult = DialogResult.OK;
+                    }
+                    else if (dlg is BriveVik.Easymap.App.Dialogs.DlgEditWindowArrangements edit)
+                    {
+                        var list = Descendants(edit).OfType<ListBox>().Single();
+                        list.SelectedIndex = 0;
+                        Descendants(edit).OfType<Button>().Single(b => b.Name == "btnRemove").PerformClick();
+                        edit.DialogResult = DialogResult.Cancel;
+                    }
+                    else if (dlg != null && dlg.GetType().Name.Contains("MessageBox"))
+                    {
+                        asked = true;
+                        dlg.DialogResult = DialogResult.Yes;
+                    }
+                };
+                timer.Start();
+                // Fenster > Fensteranordnungen > Aktuelle Anordnung speichern..., twice under one name.
+                var save = (ToolStripMenuItem)form.GetType().GetField("mnuWindowFensteranordnungenSpeichern", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                save.PerformClick();
+                save.PerformClick();
+                Assert.True(asked);
+                Assert.Equal("Karte groß", Assert.Single(doc.DockingConfigManager.Configurations).Caption);
+
+                // Fenster > Fensteranordnungen > Anordnungen verwalten...
+                ((ToolStripMenuItem)form.GetType().GetField("mnuWindowFensteranordnungenVerwalten", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+                Assert.Empty(doc.DockingConfigManager.Configurations);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheToolbarResetLeavesHiddenTheButtonsAPlugInShowsOnlyInItsMode()
         {
             // The district plugin (in the program's configuration) puts its assignment mode's button and level list on
@@ -305,6 +415,43 @@ namespace Easymap.Tests.Programs
             finally
             {
                 timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheToolbarDialogDoesNotOfferAPlugInsCommandWithoutItsLicence()
+        {
+            EMDocument doc = NewDocument();
+            var plugin = new BriveVik.Easymap.App.Export.TileExport.TileExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            var timer = new Timer { Interval = 300 };
+            string[] offered = null;
+            try
+            {
+                var form = (Form)doc.Form;
+                // Fenster > Symbolleiste > bearbeiten: the commands offered, then Abbrechen.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<DlgToolbarAnpassen>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    offered = Descendants(dlg).OfType<ListView>().First().Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    dlg.DialogResult = DialogResult.Cancel;
+                };
+                timer.Start();
+                Command edit = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarEditCommand", new System.ComponentModel.Container());
+                edit.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(edit, form);
+                edit.ExecuteAsync(form).Wait();
+
+                Assert.Contains("Grafik...", offered);
+                Assert.DoesNotContain("Kacheln...", offered);
+            }
+            finally
+            {
+                timer.Dispose();
+                plugin.UnInitialize(EMApplication.Current.Plugins);
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
@@ -546,13 +693,51 @@ namespace Easymap.Tests.Programs
                 using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
                 {
                     var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
-                    Assert.Same(BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance, grids.Last().SelectedObject);
+                    Assert.Same(BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance, grids[(int)BriveVik.Easymap.GlobalSettingsTabs.TabGebietsorganisation].SelectedObject);
                     Assert.Same(doc.DocumentSettings, grids.First().SelectedObject);
                 }
             }
             finally
             {
                 doc.DocumentSettings.AggregationSettings = null;
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ASettingChangedInTheSettingsDialogAsksWhetherItAppliesToTheDocumentOrToAll()
+        {
+            EMDocument doc = NewDocument();
+            var timer = new Timer { Interval = 300 };
+            Form asked = null;
+            try
+            {
+                // Extras > Einstellungen, as the command hands the settings to the dialog.
+                using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
+                {
+                    dlg.Show((IWin32Window)doc.Form);
+                    // Rückgängig verwenden = Nein; the question is cancelled.
+                    timer.Tick += (s, e) =>
+                    {
+                        asked = Application.OpenForms.OfType<BriveVik.Easymap.App.Dialogs.DlgAskModifyGlobalSetting>().FirstOrDefault();
+                        if (asked == null)
+                            return;
+                        timer.Stop();
+                        ((Button)asked.CancelButton).PerformClick();
+                    };
+                    timer.Start();
+                    var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    System.ComponentModel.TypeDescriptor.GetProperties(grids[0].SelectedObject)["UseUndo"].SetValue(grids[0].SelectedObject, false);
+
+                    Assert.NotNull(asked);
+                    Assert.Same(dlg, asked.Owner);
+                    Assert.True(doc.DocumentSettings.UseUndo);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                doc.DocumentSettings.ParentWindow = null;
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
