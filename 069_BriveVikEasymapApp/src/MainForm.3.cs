@@ -15,6 +15,7 @@ using BriveVik.Common.CommandSupport.Controls;
 using BriveVik.Common.CommandSupport.Controls.CommandUpdater;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Dialogs.WelcomeScreen;
+using BriveVik.Common.Controls.PrintDialogs;
 using BriveVik.Common.Controls.Toolstrips;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
 using BriveVik.Common.Controls.UIElements;
@@ -464,7 +465,8 @@ namespace BriveVik.Easymap.App
         {
             if (ActivePage == null)
                 return Task.CompletedTask;
-            using (PrintPreviewDialog dlg = new PrintPreviewDialog())
+            bool print;
+            using (ExtendedPrintPreviewDialog dlg = new ExtendedPrintPreviewDialog())
             {
                 m_mmpd.Document = Document;
                 // Mono's preview leaves its preview controller on the shared print document (.NET puts the old one
@@ -473,8 +475,10 @@ namespace BriveVik.Easymap.App
                 dlg.Document = m_mmpd;
                 dlg.ShowDialog(this);
                 m_mmpd.PrintController = controller;
+                print = dlg.ShouldContinueWithPrint;
             }
-            return Task.CompletedTask;
+            // The preview's print button goes on to print as Datei > Drucken does.
+            return print ? cmdFilePrint.ExecuteAsync() : Task.CompletedTask;
         }
 
         /// <summary>
