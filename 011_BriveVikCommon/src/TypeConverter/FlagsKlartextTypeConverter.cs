@@ -26,16 +26,16 @@ namespace BriveVik.Common.TypeConverter
     }
 
     /// <summary>
-    /// Each value must unbox to int, either an int or an int-based enum. Only the first pair is
-    /// checked for equal length; the exclusive arrays must be parallel as well.
+    /// Each value is an int or a 32-bit enum (a uint enum's bits are taken as they are). Only the
+    /// first pair is checked for equal length; the exclusive arrays must be parallel as well.
     /// </summary>
     public FlagsKlartextTypeConverter(Type type, object[] oValues, string[] descriptions, object[] exclusiveValues, string[] exclusiveDescriptions, bool readOnly)
     {
       BriveVik.Common.Logging.TraceHelper.Assert(oValues.Length == descriptions.Length, false);
       this.m_type = type;
       this.m_Descriptions = descriptions;
-      this.m_Values = Enumerable.ToArray<int>(Enumerable.Cast<int>((IEnumerable) oValues));
-      this.m_ExclusiveValues = exclusiveValues != null ? Enumerable.ToArray<int>(Enumerable.Cast<int>((IEnumerable) exclusiveValues)) : (int[])null;
+      this.m_Values = Enumerable.ToArray<int>(Enumerable.Select<object, int>(oValues, v => unchecked((int) Convert.ToInt64(v))));
+      this.m_ExclusiveValues = exclusiveValues != null ? Enumerable.ToArray<int>(Enumerable.Select<object, int>(exclusiveValues, v => unchecked((int) Convert.ToInt64(v)))) : (int[])null;
       this.m_ExclusiveDescriptions = exclusiveDescriptions;
       this.ReadOnly = readOnly;
     }

@@ -80,6 +80,30 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AGeoJsonAreaLayersPropertyPanelShowsItsStyleEditor()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The property panel's pages for the area layer (PropertyView takes them the same way).
+                var layer = sheet.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(layer, null, null).ToArray();
+                try
+                {
+                    Assert.Contains(pages, p => p.Controls.OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().Any());
+                }
+                finally
+                {
+                    BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AKmlMapListedByTheMapDialogIsInsertedAfterAnotherMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
