@@ -11,7 +11,9 @@ namespace MelraniaEngine
 {
     internal static class MelraniaRenderer
     {
-        private static readonly Font s_defaultFont = new Font("Arial", 10f, FontStyle.Regular, GraphicsUnit.World);
+        // A text without a text style: a tenth of a map unit high, readable on a map in degrees (as the maps made
+        // from GeoJSON are).
+        private static readonly Font s_defaultFont = new Font("Arial", 0.1f, FontStyle.Regular, GraphicsUnit.World);
 
         public static Font FontOf(MTextdarstellung td)
         {

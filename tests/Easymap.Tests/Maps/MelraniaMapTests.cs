@@ -119,5 +119,33 @@ namespace Easymap.Tests.Maps
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void AMelraniaAreaTextLayerGetsItsTextStylesPage()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-pages"));
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                // The layer's own pages, as the geographic layer's page editor looks them up for its panel.
+                var texts = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Select(l => l.LogicalLayer).OfType<BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer>().Single();
+                var pages = BriveVik.Common.Winforms.ComponentModel.WinformsPropertyPageEditorHelper.CreatePropertyPages(texts, null);
+                try
+                {
+                    Assert.Contains(pages.PropertyPages, p => p is BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.TextdarstellungenEditor);
+                }
+                finally
+                {
+                    foreach (var page in pages.PropertyPages)
+                        page.Dispose();
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
