@@ -71,18 +71,15 @@ namespace Easymap.Tests.Maps
                 Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory { ConnectionString = "Provider=GEOJSON;DSN=" + json, Document = doc }.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
                 var layer = doc.NodeManager.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(false).First(l => l.LogicalLayer is ILogicalAreaLayer);
 
-                // The layer's command "Kartenexport" with the file chosen (as its file dialog or the command line chooses it).
+                // The layer's command "Kartenexport" from its menu, with the file chosen (as its file dialog or the command line chooses it).
                 System.Type type = typeof(BriveVik.Easymap.App.EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Kartenexport.EMCommandExportGeographicLayer");
+                var command = layer.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType() == type);
                 foreach (string name in new[] { "areas.shp", "areas.kml", "areas.gpkg", "areas.geojson" })
                 {
                     string file = Path.Combine(folder, name);
-                    using (var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(type, layer))
-                    {
-                        type.GetProperty("Document").SetValue(command, doc);
-                        type.GetMethod("SetPhysicalMapCreatorByFilename").Invoke(command, new object[] { file });
-                        ((IFileBasedPhysicalMapCreator)type.GetProperty("PhysicalMapCreator").GetValue(command)).Filename = file;
-                        command.ExecuteAsync().GetAwaiter().GetResult();
-                    }
+                    type.GetMethod("SetPhysicalMapCreatorByFilename").Invoke(command, new object[] { file });
+                    ((IFileBasedPhysicalMapCreator)type.GetProperty("PhysicalMapCreator").GetValue(command)).Filename = file;
+                    command.ExecuteAsync().GetAwaiter().GetResult();
                     var format = PhysicalMapFactory.GetGeoDataFormat(PhysicalMapFactory.GetProviderNameFromFilename(doc, file));
                     var copy = (OgrBasePhysicalMap)format.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
                     copy.Open("Provider=" + format.Name + ";DSN=" + file);
@@ -92,14 +89,10 @@ namespace Easymap.Tests.Maps
                 Assert.Contains("\"Rechtswert\":", File.ReadAllText(Path.Combine(folder, "areas.geojson")));
                 // A .melrania file is created by the MELRANIA format; its export needs the feature "Kartenexport MELRANIA",
                 // which the licence here does not hold.
-                using (var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(type, layer))
-                {
-                    type.GetProperty("Document").SetValue(command, doc);
-                    type.GetMethod("SetPhysicalMapCreatorByFilename").Invoke(command, new object[] { Path.Combine(folder, "areas.melrania") });
-                    Assert.IsType<BriveVik.Maps.Providers.MELRANIA.Physical.Creation.MelraniaBasedPhysicalMapCreator>(type.GetProperty("PhysicalMapCreator").GetValue(command));
-                    command.Update(null);
-                    Assert.False(command.Enabled);
-                }
+                type.GetMethod("SetPhysicalMapCreatorByFilename").Invoke(command, new object[] { Path.Combine(folder, "areas.melrania") });
+                Assert.IsType<BriveVik.Maps.Providers.MELRANIA.Physical.Creation.MelraniaBasedPhysicalMapCreator>(type.GetProperty("PhysicalMapCreator").GetValue(command));
+                command.Update(null);
+                Assert.False(command.Enabled);
             }
             finally
             {

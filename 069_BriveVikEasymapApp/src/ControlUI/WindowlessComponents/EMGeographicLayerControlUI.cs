@@ -4,9 +4,11 @@ using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.GeographicLayerCommands;
 using BriveVik.Easymap.App.ControlUI.InseldarstellungCommandManager;
 using BriveVik.Easymap.App.ControlUI.SpecialCommands;
+using BriveVik.Easymap.App.ControlUI.SpecialCommands.ExportPermissions;
 using BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicLayerCommands;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
+using BriveVik.Easymap.App.Export.Kartenexport;
 using BriveVik.Maps.Providers;
 using BriveVik.WindowlessComponents.Special.Predefined;
 
@@ -14,7 +16,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
 {
 	/// <summary>
 	/// Control UI of a geographic layer (Ebene) of a map: while bound, the layer carries the
-	/// program's layer commands (table, search, click-adding, legends, Inseldarstellung).
+	/// program's layer commands (table, search, click-adding, map data export, legends, Inseldarstellung).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class EMGeographicLayerControlUI : WindowlessComponentControlUI
@@ -50,6 +52,9 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
 			m_Layer.Commands.Add(new CommandOpenGeographicLayerTable(m_Layer, Document));
 			m_Layer.Commands.Add(new CommandResetGeographicTable(m_Layer, Document));
 			m_Layer.Commands.Add(new CommandSearchMapElements(m_Layer, Document));
+			// As a compound layer's target layer gets it: one permissions object serves both arguments.
+			EMExportPermissions permissions = new EMExportPermissions(Document);
+			m_Layer.Commands.Add(new EMCommandExportGeographicLayer(m_Layer, permissions, permissions, Document));
 			if (CommandElementeDurchKlickHinzufuegen.CanUseFor(m_Layer))
 				m_Layer.Commands.Add(new CommandElementeDurchKlickHinzufuegen(m_Layer, Document));
 			m_Layer.Commands.Add(new CommandNeueGebietslegendeInInhaltsansicht(Document, m_Layer));

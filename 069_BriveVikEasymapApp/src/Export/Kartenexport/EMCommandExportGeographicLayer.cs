@@ -7,8 +7,10 @@ using System.Windows.Forms;
 using BriveVik.Common.Collections;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Logging;
 using BriveVik.Easymap.App.ControlUI.SpecialCommands.ExportPermissions;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Document;
 using BriveVik.Easymap.Controls.MapViewHelper.Kartenexport;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Creation;
@@ -117,7 +119,7 @@ namespace BriveVik.Easymap.App.Export.Kartenexport
 
         /// <summary>
         /// Asks for the file to write; its extension chooses the format. False when cancelled or
-        /// when no format can create such a file.
+        /// when no format can create such a file (which the user is told).
         /// </summary>
         private bool ChooseFile(IWin32Window parent)
         {
@@ -144,6 +146,11 @@ namespace BriveVik.Easymap.App.Export.Kartenexport
                     return false;
                 }
                 SetPhysicalMapCreatorByFilename(dlg.FileName);
+                if (PhysicalMapCreator == null)
+                {
+                    TraceHelper.DisplayHarmlessError(parent.ToIWindow(), Document_Resources.FileTypeNotSupported, Text);
+                    return false;
+                }
                 if (PhysicalMapCreator is IFileBasedPhysicalMapCreator fileBased)
                 {
                     fileBased.Filename = dlg.FileName;
