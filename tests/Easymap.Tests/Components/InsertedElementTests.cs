@@ -357,6 +357,25 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedNorthArrowsPropertyPanelShowsItsPages()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.NorthernArrowFactory { Document = doc }.CreateAndInsert(sheet));
+                var arrow = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.NorthernArrow>().Single();
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(arrow, null, null).ToArray();
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                Assert.NotEmpty(pages);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedTextIsSizedToItsText()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
