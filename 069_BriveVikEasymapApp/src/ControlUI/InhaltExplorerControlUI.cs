@@ -1,8 +1,12 @@
 using System;
+using System.Linq;
+using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.Inhaltsansicht;
+using BriveVik.Easymap.App.ControlUI.ContextMenus;
+using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.Controls;
 using BriveVik.Easymap.Controls.TreeNodeExplorer;
@@ -15,7 +19,9 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// <summary>
 	/// Control UI of the content explorer (Inhaltsansicht): docks on the left with the other
 	/// explorers and carries out the scale changes made in the explorer's scale column (the current
-	/// map scale, or the visibility range of a node).
+	/// map scale, or the visibility range of a node). A right click on a row shows the row's menu
+	/// (its scale menu in the scale column) and a double click its properties, as the map view does
+	/// for its selection.
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class InhaltExplorerControlUI : DockingControlUI
@@ -25,6 +31,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		private CommandSortDesc cmdSortDesc;
 		private CommandSwitchVisibilityCheckSequence cmdVisibilityCheckSequence;
 		private CommandPastePaper cmdPastePaper;
+		private ContextMenuLifetimeManager m_ContextMenuLifetimeMgr;
 
 		public InhaltExplorerControlUI()
 			: base()
@@ -84,13 +91,18 @@ namespace BriveVik.Easymap.App.ControlUI
 		{
 			if (m_Explorer != null)
 			{
-				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+				DetachExplorer();
 				DetachNodeManager();
 			}
 			base.Bind(o);
 			m_Explorer = o as NodeExplorer;
 			if (m_Explorer != null)
+			{
 				m_Explorer.ScaleChanged += Explorer_ScaleChanged;
+				m_Explorer.NodeProperties += Explorer_NodeProperties;
+				m_Explorer.NodeDubbleClick += Explorer_NodeDubbleClick;
+				m_Explorer.ScaleProperties += Explorer_ScaleProperties;
+			}
 			// The document's node collection passes on what is added, removed or moved anywhere
 			// below it (pages, maps, layers, elements), with the component as sender.
 			if (m_Explorer != null && Document != null)
@@ -146,6 +158,14 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_Explorer.ActiveRoot = Document.ActivePage;
 		}
 
+		private void DetachExplorer()
+		{
+			m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+			m_Explorer.NodeProperties -= Explorer_NodeProperties;
+			m_Explorer.NodeDubbleClick -= Explorer_NodeDubbleClick;
+			m_Explorer.ScaleProperties -= Explorer_ScaleProperties;
+		}
+
 		private void DetachNodeManager()
 		{
 			if (Document?.NodeManager == null)
@@ -199,6 +219,61 @@ namespace BriveVik.Easymap.App.ControlUI
 		}
 
 		/// <summary>
+		/// The menu of the row's component (of the selected rows' when the row is one of them), as
+		/// the map view shows it for its selection.
+		/// </summary>
+		private void Explorer_NodeProperties(object sender, NodePropertiesEventArgs e)
+		{
+			if (e?.Node?.Item == null || Document?.ActivePage == null)
+				return;
+			var contextMenu = new BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu(Document.ActivePage.MapContainer, Document);
+			contextMenu.DeleteObjectProc = new BriveVik.Easymap.Controls.MapViewHelper.LTComponentsProc(DeleteObjects);
+			if (m_Explorer.SelectedNodes.Contains(e.Node))
+				contextMenu.SelectedObjects.AddRange(m_Explorer.SelectedNodes.Select(n => n.Item));
+			else
+				contextMenu.SelectedObjects.Add(e.Node.Item);
+			if (m_ContextMenuLifetimeMgr == null)
+				m_ContextMenuLifetimeMgr = new ContextMenuLifetimeManager();
+			m_ContextMenuLifetimeMgr.ReplaceContextMenu(contextMenu);
+			contextMenu.ContextMenu.Show(m_Explorer.Grid, e.Location);
+		}
+
+		/// <summary>
+		/// The scale menu of the row (and of the selected rows).
+		/// </summary>
+		private void Explorer_ScaleProperties(object sender, NodePropertiesEventArgs e)
+		{
+			if (e?.Node == null || Document?.ActivePage == null)
+				return;
+			var contextMenu = new MapScaleContextMenu
+			{
+				NodeExplorer = m_Explorer,
+				ActivePage = Document.ActivePage,
+				SelectedItem = e.Node,
+				SelectedItems = m_Explorer.SelectedNodes.ToArray()
+			};
+			if (m_ContextMenuLifetimeMgr == null)
+				m_ContextMenuLifetimeMgr = new ContextMenuLifetimeManager();
+			m_ContextMenuLifetimeMgr.ReplaceContextMenu(contextMenu);
+			contextMenu.Show(m_Explorer.Grid, e.Location);
+		}
+
+		private async void Explorer_NodeDubbleClick(object sender, LTComponentNodeEventArgs e)
+		{
+			if (e?.Node?.Item != null)
+				await DocumentHelper.DoEditPropertiesAsync(Document, e.Node.Item);
+		}
+
+		private bool DeleteObjects(ILTComponent[] cmps)
+		{
+			using (new PleaseWait(m_Explorer as IWin32Window))
+			{
+				DocumentHelper.DeleteComponents(Document, cmps);
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// Zooms the map about its centre so that it shows the scale 1 : currentScale.
 		/// </summary>
 		public static void SetCurrentScale(NodeExplorer explorer, GeographicArea ga, int currentScale)
@@ -223,7 +298,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		{
 			if (disposing && m_Explorer != null)
 			{
-				m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
+				DetachExplorer();
 				DetachNodeManager();
 				m_Explorer = null;
 			}
@@ -233,6 +308,11 @@ namespace BriveVik.Easymap.App.ControlUI
 				cmdSortDesc.Document = null;
 				cmdVisibilityCheckSequence.Document = null;
 				cmdPastePaper.Document = null;
+			}
+			if (disposing && m_ContextMenuLifetimeMgr != null)
+			{
+				m_ContextMenuLifetimeMgr.Dispose();
+				m_ContextMenuLifetimeMgr = null;
 			}
 			base.Dispose(disposing);
 		}

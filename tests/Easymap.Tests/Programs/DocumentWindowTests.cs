@@ -158,6 +158,54 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ARightClickOnALayersRowInTheContentViewShowsTheLayersMenu()
+        {
+            string json = Path.Combine(Path.GetTempPath(), "contentmenu" + Guid.NewGuid().ToString("N") + ".geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""}," +
+                @"""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            // The test's thread plays the program's UI thread, the only one whose deferred actions (the view's rows)
+            // the Deferrer queues; an earlier test may have touched it first on another.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            EMDocument doc = NewDocument();
+            try
+            {
+                var explorer = doc.FindTypedObject(typeof(InhaltExplorer), false).Cast<InhaltExplorer>().First();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+                GeographicLayer layer = sheet.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+
+                // A right click on the label of the layer's row.
+                BriveVik.Common.Deferrer.RunPendingActions();
+                explorer.AutoShowNode(layer);
+                var node = explorer.FindNode(layer);
+                var grid = explorer.Grid;
+                System.Drawing.Rectangle cell = grid.GetCellDisplayRect(node.Node.Row.Index, grid.Tree.Column);
+                var click = new MouseEventArgs(MouseButtons.Right, 1, cell.Left + (node.Node.Level + 1) * grid.Tree.Indent + 2 * BriveVik.Easymap.Controls.TreeNodeExplorer.LTComponentNode.CheckImageWidth + 4, cell.Top + cell.Height / 2, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { click });
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { click });
+
+                // The menu shown is the layer's own, as the map view shows it (the panel's control UI keeps the last one).
+                var ui = doc.ControlUIManager.ControlUIs.Cast<object>().Single(u => u.GetType() == typeof(BriveVik.Easymap.App.ControlUI.InhaltExplorerControlUI));
+                object lifetime = ui.GetType().GetField("m_ContextMenuLifetimeMgr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui);
+                Assert.NotNull(lifetime);
+                var last = (WeakReference<IDisposable>)lifetime.GetType().GetField("_LastCtxMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lifetime);
+                Assert.True(last.TryGetTarget(out IDisposable shown));
+                var menu = ((BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu)shown).ContextMenu;
+                Assert.True(menu.Visible);
+                Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Text == "Kartenexport");
+                menu.Close();
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                uiThread.SetValue(null, formerUiThread);
+                File.Delete(json);
+            }
+        }
+
+        [Fact]
         public void TheToolbarResetLeavesHiddenTheButtonsAPlugInShowsOnlyInItsMode()
         {
             // The district plugin (in the program's configuration) puts its assignment mode's button and level list on
