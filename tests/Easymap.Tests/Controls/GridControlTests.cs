@@ -115,5 +115,71 @@ namespace Easymap.Tests.Controls
                 Assert.Equal(new[] { "Bonn", "Koeln" }, Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => "" + flex.GetData(r, name)).ToArray());
             }
         }
+
+        [Fact]
+        public void FormatButtonOfTheColumnSettingsOpensTheNumberPageAndTheGridShowsTheChosenDecimals()
+        {
+            BriveVik.Easymap.App.EMApplication.Create();
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Umsatz", typeof(double));
+            table.Rows.Add("Bonn", 1234.5);
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+
+                // "Spalten..." on the toolbar: the column "Umsatz" chosen, "Format...", 3 decimal places, OK, OK.
+                bool formatEnabled = false, formatted = false;
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    System.Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                    if (dialog == null)
+                        return;
+                    var numberPage = all(dialog).OfType<BriveVik.Data.FormatSettings.FliesskommazahlFormatSettingControl>().FirstOrDefault();
+                    var columnsPage = all(dialog).OfType<PageSpaltenSettings>().FirstOrDefault();
+                    var finish = (Button)dialog.Controls.Find("btnFinish", true)[0];
+                    if (numberPage != null)
+                    {
+                        ((NumericUpDown)numberPage.Controls.Find("numDezimalstellen", true)[0]).Value = 3;
+                        formatted = true;
+                        finish.PerformClick();
+                    }
+                    else if (columnsPage != null && !formatted && !formatEnabled)
+                    {
+                        var list = (ListView)columnsPage.Controls.Find("lstSpalten", true)[0];
+                        list.SelectedItems.Clear();
+                        list.Items.Cast<ListViewItem>().Single(i => ((GridColumn)i.Tag).Name == "Umsatz").Selected = true;
+                        var format = (Button)columnsPage.Controls.Find("btnFormat", true)[0];
+                        formatEnabled = format.Enabled;
+                        if (formatEnabled)
+                            dialog.BeginInvoke((System.Action)format.PerformClick);
+                        else
+                        {
+                            timer.Stop();
+                            finish.PerformClick();
+                        }
+                    }
+                    else if (columnsPage != null && formatted)
+                    {
+                        timer.Stop();
+                        finish.PerformClick();
+                    }
+                };
+                timer.Start();
+                grid.ToolStrip.Items["toolSpalten"].PerformClick();
+                timer.Stop();
+
+                Assert.True(formatEnabled);
+                Assert.True(formatted);
+                var flex = grid.Grid;
+                Assert.Equal(1234.5.ToString("#,##0.000"), grid.GridColumns["Umsatz"].ColumnHandler.GetDisplayText(grid.GetColumnIndex("Umsatz"), flex.Rows.Fixed));
+            }
+        }
     }
 }

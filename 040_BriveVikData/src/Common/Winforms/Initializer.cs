@@ -12,6 +12,8 @@ namespace BriveVik.Data.Common.Winforms {
         TypeEditorImplementations.RegisterAssembly(System.Reflection.Assembly.GetExecutingAssembly(), true);
         // The data assembly's Like() matches through this assembly's VB Like operator.
         BriveVik.Data.Common.Properties.AssemblyProperties.LikeImplementation = new Scripting.LikeImplementation();
+        // Format settings show their settings pages through the Windows Forms provider.
+        BriveVik.Data.Common.Properties.AssemblyProperties.DefaultFormatSettingsProvider = new WinformsFormatSettingsProvider();
       }
 
     public static void Initialize() {
