@@ -176,9 +176,12 @@ namespace BriveVik.Data.Common.Views.Editors
             lblTable.Text = def.SourceItem != null ? def.SourceItem.DataSourceCaption : string.Empty;
             txtCaption = new TextBox { Dock = DockStyle.Top, Text = def.Caption ?? def.Name };
             txtCaption.TextChanged += (s, e) => ColumnDefinition.Caption = txtCaption.Text;
-            cmbMode = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
-            foreach (GroupByMode mode in Enum.GetValues(typeof(GroupByMode)).Cast<GroupByMode>().Distinct())
+            cmbMode = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, FormattingEnabled = true };
+            // The modes in their German texts.
+            var modes = new GroupByModeTypeConverter();
+            foreach (object mode in modes.Values)
                 cmbMode.Items.Add(mode);
+            cmbMode.Format += (s, e) => e.Value = modes.ConvertToString(e.ListItem);
             cmbMode.SelectedItem = def.GroupByMode;
             cmbMode.SelectedIndexChanged += (s, e) =>
             {

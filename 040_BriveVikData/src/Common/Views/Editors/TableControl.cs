@@ -78,6 +78,8 @@ namespace BriveVik.Data.Common.Views.Editors
 
 		private void TableControl_Load(object sender, EventArgs e)
 		{
+			// The title and the column list are docked here (under Mono the docking is still pending at Load).
+			PerformLayout();
 			if (DataSource == null) return;
 
 			InitColumns();
