@@ -25,7 +25,7 @@ namespace BriveVik.Data.Common.Winforms
 		public virtual DlgResult DisplaySettingsDialog(IWindow wnd, WizardPage settingsPage) {
 			WizardDialog wd = new WizardDialog();
 
-			wd.Title = Properties.Resources.Formateinstellungen;
+			wd.Title = BriveVik.Easymap.App.FormatSettingsProvider_Resources.Formateinstellungen;
 			wd.Caption = "";
 			wd.Description = "";
 			wd.FormBorderStyle = FormBorderStyle.FixedDialog;

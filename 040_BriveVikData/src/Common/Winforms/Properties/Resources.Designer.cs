@@ -70,11 +70,5 @@ namespace BriveVik.Data.Common.Winforms.Properties {
                 return ResourceManager.GetString("ExpressionColumnDescription", resourceCulture);
             }
         }
-        
-        internal static string Formateinstellungen {
-            get {
-                return ResourceManager.GetString("Formateinstellungen", resourceCulture);
-            }
-        }
     }
 }
