@@ -1727,6 +1727,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
         public IEnumerable<Column> AvailableLabellingColumns {
             get {
+                TraceHelper.Assert(BaseTable != null || AllowBaseTableNull);
+                if (BaseTable == null)
+                    return Array.Empty<Column>();
                 return BaseTable.Columns.AsEnumerable();
             }
         }

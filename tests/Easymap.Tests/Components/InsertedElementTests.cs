@@ -104,6 +104,37 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AMapsLabelLayerOpensItsLabellingPageWhichListsTheMapsColumns()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The property panel's pages for the map's labels (PropertyView takes them the same way).
+                var labels = sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(labels, null, null).ToArray();
+                try
+                {
+                    var labelling = pages.SelectMany(p => p.Controls.Find("pageLabelling", true)).Single();
+                    var macros = labelling.Controls.Find("cbMapMakros", true).OfType<System.Windows.Forms.ComboBox>().Single();
+                    Assert.Contains("KEY", macros.Items.Cast<object>());
+                    // The column taken into the label text labels the areas.
+                    labelling.Controls.Find("textBox1", true).Single().Text = "";
+                    macros.SelectedItem = "KEY";
+                    labelling.Controls.Find("btnInsertMapMakro", true).OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                    Assert.Equal(new[] { "A", "B" }, new[] { labels.AreatextAnalysis.GetObjectLabel(0), labels.AreatextAnalysis.GetObjectLabel(1) }.OrderBy(t => t));
+                }
+                finally
+                {
+                    BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AKmlMapListedByTheMapDialogIsInsertedAfterAnotherMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

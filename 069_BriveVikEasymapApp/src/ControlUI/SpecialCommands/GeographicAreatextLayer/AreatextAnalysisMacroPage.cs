@@ -22,7 +22,7 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicAreatextLayer
 			this.pageLabelling.Dock = DockStyle.Fill;
 			this.pageLabelling.Name = "pageLabelling";
 			this.Controls.Add(this.pageLabelling);
-			this.Name = "AreatextAnalysisMacroPage";
+			this.Name = BriveVik.Maps.Analysis.Mapbased.Editors.MapbasedAnalysisEditors_Resources.LabelPageCaption;
 			this.Size = new System.Drawing.Size(400, 320);
 			this.ResumeLayout(false);
 		}
@@ -41,7 +41,17 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicAreatextLayer
 			{
 				m_analysis = value;
 				if (value != null)
+				{
+					// The label's own columns are its map's macros (the layer's macro support, which
+					// AreatextAnalysis.AvailableForLayer asks for); the analysis has no table of its own.
+					var macroSupport = value.Layer?.LogicalLayer as BriveVik.Data.Matching.ILocalizableMacroSupport;
+					if (macroSupport != null)
+					{
+						pageLabelling.MacroTranslation = macroSupport.GetMacroTranslation();
+						pageLabelling.AvailableMacros = macroSupport.PredefinedMacros;
+					}
 					pageLabelling.Analyse = value;
+				}
 			}
 		}
 	}
