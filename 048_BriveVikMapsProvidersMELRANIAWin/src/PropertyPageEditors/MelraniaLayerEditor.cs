@@ -5,16 +5,19 @@ using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Winforms.ComponentModel;
 using BriveVik.Maps.Providers.MELRANIA.Layer;
+using BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles;
+using BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Internal;
 using Resources = BriveVik.Maps.Providers.MELRANIA.Properties.Resources;
-using EditableTextShadow = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.EditableTextShadow;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
 {
     /// <summary>
-    /// Property pages of the MELRANIA layers with texts or symbols: the text styles of the text and
-    /// decoration layers, the symbol styles of the symbol and decoration layers; both pages share one
-    /// text shadow.
+    /// Property pages of the MELRANIA layers: the text styles of the text and decoration layers, the
+    /// symbol styles of the symbol and decoration layers, the border styles of the border layers and
+    /// the area fill of the area layers. The pages write each edit to the layer (StyleEditorHelper).
     /// </summary>
+    [EditorFor(typeof(MelraniaAreaLayer), typeof(WinformsPropertyPageEditor))]
+    [EditorFor(typeof(MelraniaAreaBorderLayer), typeof(WinformsPropertyPageEditor))]
     [EditorFor(typeof(MelraniaAreatextLayer), typeof(WinformsPropertyPageEditor))]
     [EditorFor(typeof(MelraniaBordertextLayer), typeof(WinformsPropertyPageEditor))]
     [EditorFor(typeof(MelraniaAreasymbolLayer), typeof(WinformsPropertyPageEditor))]
@@ -32,13 +35,15 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
             if (layer == null)
                 return CreatePropertyPagesResult.Empty;
 
-            var shadow = new EditableTextShadow();
-            shadow.Init(layer);
             var pages = new List<Control>();
-            if (!(layer is MelraniaAreasymbolLayer))
-                pages.Add(new TextdarstellungenEditor(layer, shadow) { Name = Resources.Texte });
+            if (layer is MelraniaAreaLayer)
+                pages.Add(StyleEditorHelper.CreateStylesEditor(layer, StyleTypes.AreaFillPseudoDarstellungen, Resources.Flaechen));
+            if (layer is MelraniaAreaBorderLayer)
+                pages.Add(StyleEditorHelper.CreateStylesEditor(layer, StyleTypes.Grenzdarstellungen, Resources.Grenzen));
+            if (layer is MelraniaAreatextLayer || layer is MelraniaBordertextLayer || layer is MelraniaDecorationLayer)
+                pages.Add(StyleEditorHelper.CreateStylesEditor(layer, StyleTypes.Textdarstellungen, Resources.Texte));
             if (layer is MelraniaAreasymbolLayer || layer is MelraniaDecorationLayer)
-                pages.Add(new SymboldarstellungenEditor(layer, shadow) { Name = Resources.Symbol });
+                pages.Add(StyleEditorHelper.CreateStylesEditor(layer, StyleTypes.Symboldarstellungen, Resources.Symbol));
             return new CreatePropertyPagesResult(pages.ToArray(), true);
         }
     }

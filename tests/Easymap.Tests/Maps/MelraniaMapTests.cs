@@ -121,7 +121,7 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void AMelraniaAreaTextLayerGetsItsTextStylesPage()
+        public void AnEditOnAMelraniaTextLayersTextsPageChangesTheLayer()
         {
             string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-pages"));
             var doc = HierarchyTests.NewDocument();
@@ -129,17 +129,21 @@ namespace Easymap.Tests.Maps
             {
                 var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
                 Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
-                // The layer's own pages, as the geographic layer's page editor looks them up for its panel.
-                var texts = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Select(l => l.LogicalLayer).OfType<BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer>().Single();
-                var pages = BriveVik.Common.Winforms.ComponentModel.WinformsPropertyPageEditorHelper.CreatePropertyPages(texts, null);
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                var texts = (BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer)layer.LogicalLayer;
+                // The layer's pages as the property panel takes them; its Texte page makes a new style and names it.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(layer, null, null).ToArray();
                 try
                 {
-                    Assert.Contains(pages.PropertyPages, p => p is BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.TextdarstellungenEditor);
+                    var editor = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>()).Single();
+                    editor.Controls.Find("toolStrip1", true).OfType<System.Windows.Forms.ToolStrip>().Single().Items["toolStripButtonNew"].PerformClick();
+                    var style = editor.EditedStyles.Single();
+                    System.ComponentModel.TypeDescriptor.GetProperties(style)["Label"].SetValue(style, "Ortsnamen");
+                    Assert.Contains(texts.Textdarstellungen, td => td.Legendentext == "Ortsnamen");
                 }
                 finally
                 {
-                    foreach (var page in pages.PropertyPages)
-                        page.Dispose();
+                    BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
                 }
             }
             finally

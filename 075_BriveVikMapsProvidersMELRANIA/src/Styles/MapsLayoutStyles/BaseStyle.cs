@@ -49,7 +49,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 
         public int ShowVisible { get; set; } = 1;
 
-        public int ShowScaleDependentStyle { get; set; } = 1;
+        public int ShowScaleDependentStyle { get; set; } = MelraniaLogicalLayer.UseScaleBasedVisibilities ? 1 : 0;
 
         public bool AllowEditUnit { get; set; } = true;
 
@@ -297,7 +297,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
         }
 
         [CategoryVisibility]
-        [PropertyMassstabsbereich]
+        [PropertyMassstabsbereich(Condition = nameof(ShowScaleDependentStyle))]
         [TypeConverter(typeof(ScaleDependentStyleConverter))]
         [Editor(typeof(MaßstabsbereichTypeEditor), typeof(LTTypeEditor))]
         public DefaultScaleDependentStyle ScaleDependentStyle
