@@ -1434,13 +1434,23 @@ public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringForma
 /// <summary>
 /// GDI+ ArgumentExceptions, for example from a non-invertible matrix, are rethrown with the current
 /// transform, the operand and the order attached.
+/// libgdiplus (Mono) multiplies its clip matrix by the inverse in the same order instead of the reverse one,
+/// so under a scaled transform (a page exported at its resolution) the clip lay elsewhere and what was drawn
+/// after the multiplication (a legend's colour patches) was clipped away; there the product is set as the
+/// transform, which takes the clip along as GDI+ does.
 /// </summary>
 public void MultiplyTransform(Matrix matrix, MatrixOrder order) {
     if (matrix == null)
       throw new ArgumentNullException("matrix");
     try {
       using (System.Drawing.Drawing2D.Matrix m= Extensions.ToGDI(matrix))
-        GdiplusGraphics.MultiplyTransform(m, (System.Drawing.Drawing2D.MatrixOrder) order);
+        if (s_libgdiplus)
+          using (var t= GdiplusGraphics.Transform) {
+            t.Multiply(m, (System.Drawing.Drawing2D.MatrixOrder) order);
+            GdiplusGraphics.Transform= t;
+          }
+        else
+          GdiplusGraphics.MultiplyTransform(m, (System.Drawing.Drawing2D.MatrixOrder) order);
     } catch (ArgumentException ex) {
       throw new Exceptions.MatrixMultiplyException(Transform, matrix, order, ex);
     }

@@ -80,6 +80,29 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnAreaLegendExportedAsPngShowsItsColourPatches()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                var layer = sheet.FindByType<GeographicLayer>(false).First(c => c.Commands.Cast<object>().Any(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt"));
+                layer.Commands.Cast<Command>().First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                LegendComponent legend = doc.ActivePage.MapContainer.FindByType<LegendComponent>(false).Single();
+                string png = Path.Combine(Folder, "legend.png");
+                File.Delete(png);
+                // The legend exported as the graphics export and /export write it (scaled to the image's resolution).
+                doc.Export(png, legend, 0, 96);
+                var colour = ((BriveVik.Drawing.SolidBrush)((BriveVik.Maps.Providers.IColoredElement)layer.LogicalLayer.Elements[0u]).Brush).Color.ToArgb();
+                using (var image = new System.Drawing.Bitmap(png))
+                    Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.GetPixel(i % image.Width, i / image.Width).ToArgb() == colour);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AKmlMapListedByTheMapDialogIsInsertedAfterAnotherMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
