@@ -1144,15 +1144,19 @@ namespace Crownwood.DotNetMagic.Controls
 				{
 					node.Checked = !node.Checked;
 				}
-				else if (CanSelect(node))
+				else
 				{
-					bool multi = SelectMode == SelectMode.Multiple || SelectMode == SelectMode.MultiExtended;
-					if (multi && (ModifierKeys & Keys.Control) != 0)
-						ToggleSelect(node);
-					else if (multi && (ModifierKeys & Keys.Shift) != 0 && _focus != null)
-						SelectRange(_focus, node);
-					else
-						SelectSingle(node);
+					if (CanSelect(node))
+					{
+						bool multi = SelectMode == SelectMode.Multiple || SelectMode == SelectMode.MultiExtended;
+						if (multi && (ModifierKeys & Keys.Control) != 0)
+							ToggleSelect(node);
+						else if (multi && (ModifierKeys & Keys.Shift) != 0 && _focus != null)
+							SelectRange(_focus, node);
+						else
+							SelectSingle(node);
+					}
+					// A node that is not selectable is still dragged (NodeDrag), as a toolbox of entries drags them.
 					_dragNode = node;
 					_dragStart = e.Location;
 				}

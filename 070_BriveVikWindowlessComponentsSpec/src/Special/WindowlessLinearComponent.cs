@@ -90,6 +90,20 @@ namespace BriveVik.WindowlessComponents.Special
 		}
 
 		/// <summary>
+		/// The first box (an element inserted at a point or into a frame) takes the end points along from the
+		/// unit box their defaults lie in: the line runs along its diagonal.
+		/// </summary>
+		protected override void OnLocationInitialize(ParallelogramF sizeNew)
+		{
+			base.OnLocationInitialize(sizeNew);
+			if (m_nIgnoreResize > 0)
+				return;
+			Matrix m = new ParallelogramF(new RectangleF(0, 0, 1, 1)).GetTransformation(sizeNew);
+			m_startPoint = m_startPoint.TransformPoint(m);
+			m_endPoint = m_endPoint.TransformPoint(m);
+		}
+
+		/// <summary>
 		/// A box moved or resized from outside carries the end points along.
 		/// </summary>
 		protected override void OnResize(ParallelogramF sizeOld, ParallelogramF sizeNew)

@@ -103,6 +103,31 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void ARectangleMarkedAroundASquareSelectsTheSquare()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The squares' layer as the view's Markierungsebene, then Markieren > Mit Rechteck and a rectangle dragged around
+                // square A (lon 7.9 to 8.9, lat 47.9 to 49.1 in the layer's web mercator metres).
+                var layer = sheet.Childs.OfType<GeographicArea>().Single().FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var view = doc.ActivePage;
+                view.MapContainer.SelectionTarget = layer;
+                view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren.CommandStartSelectRectMode>().Single().ExecuteAsync().AssertCompleted();
+                Func<double, double, BriveVik.Drawing.PointF> pixel = (lon, lat) => layer.OuterCompositeTransform.TransformPoint(new BriveVik.Drawing.PointF(
+                    (float)(lon * 20037508.34 / 180), (float)(Math.Log(Math.Tan((90 + lat) * Math.PI / 360)) * 6378137)));
+                BriveVik.Drawing.PointF from = pixel(7.9, 49.1), to = pixel(8.9, 47.9);
+                foreach (var (name, p) in new[] { ("OnMouseDown", from), ("OnMouseMove", pixel(8.4, 48.5)), ("OnMouseMove", to), ("OnMouseUp", to) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, (int)p.X, (int)p.Y, 0) });
+                Assert.Same(layer.GetVChild(0), view.MapContainer.SelectedObjects.OfType<MapObjectWrapper>().Single());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AKmlMapListedByTheMapDialogIsInsertedAfterAnotherMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

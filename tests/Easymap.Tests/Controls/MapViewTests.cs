@@ -199,6 +199,53 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void AnElementDraggedFromTheObjektePanelIsDroppedWhereThePointerIs()
+        {
+            // The test's thread plays the program's UI thread, whose deferred actions (the Objekte panel's list) the Deferrer runs.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                BriveVik.Common.Deferrer.RunPendingActions();
+                // The X server places the window in its own time.
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (wait.ElapsedMilliseconds < 1000)
+                    Application.DoEvents();
+                // "Pfeil" in the Objekte panel pressed and moved: the panel drags its element factory. The pointer rests on the
+                // page (moved there twice: the page answers the second position), where the button is let go half a second into
+                // the drag (posted from another thread: the drag's own loop runs no timers here).
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                var tree = doc.NodeManager.FindByType<MapObjectToolbox>().Single().Controls.OfType<Crownwood.DotNetMagic.Controls.TreeControl>().Single();
+                int y = Enumerable.Range(0, tree.Height).First(i => tree.GetNodeAt(i)?.Text == "Pfeil");
+                var drop = new System.Drawing.Point(host.Width / 2, host.Height / 2);
+                Cursor.Position = host.PointToScreen(drop) - new System.Drawing.Size(5, 5);
+                Cursor.Position = host.PointToScreen(drop);
+                Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+                MethodInfo post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+                IntPtr handle = tree.Handle;
+                System.Threading.Tasks.Task.Delay(500).ContinueWith(t => post.Invoke(null, new object[] { handle, Enum.ToObject(msg, 0x202), IntPtr.Zero, IntPtr.Zero }));
+                foreach (var (name, dy) in new[] { ("OnMouseDown", 0), ("OnMouseMove", 20) })
+                    typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, y + dy, 0) });
+
+                // The drop reaches the page through the message loop; the arrow starts where it was dropped.
+                wait.Restart();
+                while (wait.ElapsedMilliseconds < 2000 && !host.Zeichenflaeche.Childs.OfType<Arrow>().Any())
+                    Application.DoEvents();
+                var arrow = host.Zeichenflaeche.Childs.OfType<Arrow>().Single();
+                PointF start = host.Zeichenflaeche.CompositeTransform.TransformPoint(arrow.StartPoint);
+                Assert.InRange(start.X, drop.X - 1, drop.X + 1);
+                Assert.InRange(start.Y, drop.Y - 1, drop.Y + 1);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                uiThread.SetValue(null, formerUiThread);
+            }
+        }
+
+        [Fact]
         public void RouteToolIsOfferedWithTheProLicenceOnly()
         {
             using (var view = new MapView())
