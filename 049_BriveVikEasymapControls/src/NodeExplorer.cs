@@ -2720,6 +2720,7 @@ namespace BriveVik.Easymap.Controls
             this.grid.ExtendLastCol = true;
             this.grid.FocusRect = C1.Win.C1FlexGrid.FocusRectEnum.None;
             this.grid.Name = "grid";
+            this.grid.Cols.Count = 3;
             this.grid.Rows.Count = 1;
             this.grid.Rows.DefaultSize = 19;
             this.grid.Rows.GlyphRow = 0;

@@ -294,6 +294,8 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
             // null the cell is left unpainted.
             e.DrawCell(DrawCellFlags.Background);
             e.DrawCell(DrawCellFlags.Border);
+            // The label is drawn below; the grid draws only the tree glyph (as for a hosted component's node).
+            e.Text = null;
 
             System.Drawing.Graphics g = e.Graphics;
             System.Drawing.Rectangle bounds = e.Bounds;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using BriveVik.Common.Logging;
 using BriveVik.Drawing;
@@ -64,34 +65,43 @@ namespace BriveVik.Export.ImageFormats
 
 		protected ImageFormat m_imageFormat;
 
+		[Browsable(false)]
 		public IDrawingFactory DrawingFactory { get; protected set; }
 
+		[Browsable(false)]
 		public string Caption { get; set; }
 
+		[Browsable(false)]
 		public string DefaultExtension { get; protected set; }
 
+		[Browsable(false)]
 		public string Filter { get; set; }
 
 		/// <summary>Whether the format can be used on this machine.</summary>
+		[Browsable(false)]
 		public virtual bool Available => true;
 
+		[Browsable(false)]
 		public virtual ProductionCapabilitiesFlags ProductionCapabilities => ProductionCapabilitiesFlags.FileOutput | ProductionCapabilitiesFlags.SingleFile;
 
 		private Size m_size = new Size(800, 600);
 
 		/// <summary>Size of the produced image in pixels.</summary>
+		[Browsable(false)]
 		public virtual Size Size
 		{
 			get { return m_size; }
 			set { m_size = value; }
 		}
 
+		[Browsable(false)]
 		public int Width
 		{
 			get { return Size.Width; }
 			set { Size = new Size(value, Size.Height); }
 		}
 
+		[Browsable(false)]
 		public int Height
 		{
 			get { return Size.Height; }
@@ -99,13 +109,17 @@ namespace BriveVik.Export.ImageFormats
 		}
 
 		/// <summary>The area of the drawing (in the coordinates the handlers paint in) that is mapped onto the image.</summary>
+		[Browsable(false)]
 		public ParallelogramF Viewport { get; set; }
 
 		/// <summary>Keeps the produced image after an export (see <see cref="IsProduced"/>).</summary>
+		[Browsable(false)]
 		public bool PreserveImage { get; set; }
 
+		[Browsable(false)]
 		public IServiceProvider ServiceProvider { get; set; }
 
+		[Browsable(false)]
 		public PerformanceMonitor PerformanceMonitor { get; set; }
 
 		#endregion
@@ -177,6 +191,7 @@ namespace BriveVik.Export.ImageFormats
 
 		private IImage m_producedImage;
 
+		[Browsable(false)]
 		public virtual bool IsProduced => m_producedImage != null;
 
 		/// <summary>Releases the image kept by <see cref="PreserveImage"/>.</summary>

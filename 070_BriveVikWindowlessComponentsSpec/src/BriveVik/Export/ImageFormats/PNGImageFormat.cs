@@ -27,9 +27,11 @@ namespace BriveVik.Export.ImageFormats
 		}
 
 		/// <summary>Resolution written into the image, in dpi.</summary>
+		[System.ComponentModel.Browsable(false)]
 		public Size Resolution { get; set; } = new Size(96, 96);
 
 		/// <summary>Draws with anti-aliasing.</summary>
+		[System.ComponentModel.DisplayName("Kantenglättung")]
 		public bool AntiAlias { get; set; }
 
 		/// <summary>The colour the image is cleared with before drawing.</summary>

@@ -30,6 +30,7 @@ namespace BriveVik.Export.ImageFormats
 		{
 		}
 
+		[System.ComponentModel.Browsable(false)]
 		public SizeF FixedResolution => SkiaSvgGraphics.PseudoResolution;
 
 		protected override void InternalCreateImage(DrawImageEventArgs e)
