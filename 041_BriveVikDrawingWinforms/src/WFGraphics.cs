@@ -1434,13 +1434,27 @@ public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringForma
 /// <summary>
 /// GDI+ ArgumentExceptions, for example from a non-invertible matrix, are rethrown with the current
 /// transform, the operand and the order attached.
+/// libgdiplus (Mono) carries a clip set before a multiplied transform wrongly (the clip was moved off,
+/// so a symbol drawn under its matrix inside a clipped map was not filled); there the product is set as
+/// the transform, which carries the clip as GDI+ does.
 /// </summary>
 public void MultiplyTransform(Matrix matrix, MatrixOrder order) {
     if (matrix == null)
       throw new ArgumentNullException("matrix");
     try {
       using (System.Drawing.Drawing2D.Matrix m= Extensions.ToGDI(matrix))
-        GdiplusGraphics.MultiplyTransform(m, (System.Drawing.Drawing2D.MatrixOrder) order);
+      {
+        if (!s_libgdiplus)
+        {
+          GdiplusGraphics.MultiplyTransform(m, (System.Drawing.Drawing2D.MatrixOrder) order);
+          return;
+        }
+        using (var t= GdiplusGraphics.Transform)
+        {
+          t.Multiply(m, (System.Drawing.Drawing2D.MatrixOrder) order);
+          GdiplusGraphics.Transform= t;
+        }
+      }
     } catch (ArgumentException ex) {
       throw new Exceptions.MatrixMultiplyException(Transform, matrix, order, ex);
     }

@@ -202,6 +202,38 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void SymbolAnalysisByAreaIsDrawnOnItsMapInAPageExport()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-export");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = (Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The page exported as PNG: the symbols (drawn under their matrix inside the map's clip) show in their
+                // colour, which neither the map's squares, their frame nor the page's texts have.
+                string png = System.IO.Path.Combine(folder, "symbols.png");
+                doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    int symbols = Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
+                    Assert.True(symbols > 0);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void DiagramAnalysisByAreaFromItsWizardHasAPieChartItsAreasDataAndItsChartEditor()
         {
             var doc = HierarchyTests.NewDocument();
