@@ -258,7 +258,9 @@ namespace BriveVik.Classify
         Klasse = 16,
         Behaelter = 32,
         UniformTendenz = 64,
-        AussenlinieFarbe = Border,
+        // The shape analyses' (isolines, circles) two classifications: the outline's colour (data column 0) and the
+        // elements' size, their range or radius (data column 1); the fill is uniform.
+        AussenlinieFarbe = Color,
 
         Undefined = None,
         Invalid = None,
@@ -272,7 +274,7 @@ namespace BriveVik.Classify
         COLOR = Color,
         FillColor = Color,
         Fill = Color,
-        Vollfarbe = Color,
+        Vollfarbe = Size,
         Flaechenfarbe = Color,
         Flaechenfaerbung = Color,
         Flaeche = Color,

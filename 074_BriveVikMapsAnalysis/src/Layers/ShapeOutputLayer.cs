@@ -119,6 +119,19 @@ public class ShapeOutputLayer
         SetLogicalLayer(ll);
     }
 
+    /// <summary>
+    /// The logical layer asks its site for the services it draws with (the metric of its labels): this layer, a windowless
+    /// component, serves them, also to a logical layer read from a file or cloned.
+    /// </summary>
+    public override void SetLogicalLayer(ILogicalLayer ll)
+    {
+        if (ll is ShapeOutputLogicalLayer siLayer)
+        {
+            siLayer.ServiceProvider = this;
+        }
+        base.SetLogicalLayer(ll);
+    }
+
     protected override void OnParentChanged(WindowlessContainer oldParent, WindowlessContainer newParent)
     {
         base.OnParentChanged(oldParent, newParent);

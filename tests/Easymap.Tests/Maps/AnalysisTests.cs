@@ -234,6 +234,52 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void IsolineAnalysisOnAPointTableDrawsItsRangesInAPageExport()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-isolines");
+            try
+            {
+                KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = System.IO.Path.Combine(folder, "Orte.csv");
+                System.IO.File.WriteAllText(csv, "Ort;Lon;Lat;Umsatz\nA;8.5;48.5;10\nB;9.5;48.5;55\nC;10.5;48.5;90\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = csv;
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Orte" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+
+                // Analysen > Isolinienanalyse: the wizard's data page with Lon/Lat, then created, initialized and inserted.
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["Isolinienanalyse"].Derivate.Single();
+                var sample = (BriveVik.Maps.Analysis.Analysis)System.Activator.CreateInstance(derivat.ImplementingType);
+                var page = (BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings)BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.CreatePage(sample);
+                BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, sample, doc, false, false);
+                page.DataSource = table;
+                page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
+                Assert.True(page.ValidatePage(true));
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, page.Settings);
+                factory.Insert(analysis);
+
+                // The page exported as PNG: the layer draws (with the metric its windowless component serves), and the
+                // range of place A, left of the square the demo version shows, is drawn as its outline.
+                string png = System.IO.Path.Combine(folder, "isolines.png");
+                doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    int outline = Enumerable.Range(0, 50).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f));
+                    Assert.True(outline > 0);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void DiagramAnalysisByAreaFromItsWizardHasAPieChartItsAreasDataAndItsChartEditor()
         {
             var doc = HierarchyTests.NewDocument();
