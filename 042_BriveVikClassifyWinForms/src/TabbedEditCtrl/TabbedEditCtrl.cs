@@ -1063,11 +1063,11 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
                 }
             }
 
-            // The page is created before it is selected so the page-changing handler finds a live
-            // control; the index chosen above follows the tab order built in the constructor: 0
-            // uniform, 1 classified, 2 continuous or proportional, 3 predefined.
-            RealizePage(verteilung);
+            // The page is selected before it is created, so the current page index names it when the new page
+            // asks for its classification (AttachKlassifizierungChanged); the index chosen above follows the tab
+            // order built in the constructor: 0 uniform, 1 classified, 2 continuous or proportional, 3 predefined.
             radioTabContainer1.CurrentPageIndex = verteilung;
+            RealizePage(verteilung);
         }
 
         private void RealizePage(int index)

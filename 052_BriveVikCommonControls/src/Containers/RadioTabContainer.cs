@@ -77,9 +77,11 @@ namespace BriveVik.Common.Controls.Containers {
                return;
             int old = m_currentPageIndex;
             CurrentPageChangedArgs args = new CurrentPageChangedArgs(old, value);
+            // The index names the new page while the change runs, before the page is shown: the classification
+            // control realizes the page in CurrentPageChanging and asks for the current page's classification there.
+            m_currentPageIndex = value;
             if (CurrentPageChanging != null)
                CurrentPageChanging(this, args);
-            m_currentPageIndex = value;
             ShowCurrentPage();
             if (CurrentPageChanged != null)
                CurrentPageChanged(this, args);

@@ -261,6 +261,7 @@ namespace Easymap.Tests.Maps
                 var analysis = factory.Create();
                 factory.InitializeAnalysis(analysis, page.Settings);
                 factory.Insert(analysis);
+                page.Dispose();
 
                 // The page exported as PNG: the layer draws (with the metric its windowless component serves), and the
                 // range of place A, left of the square the demo version shows, is drawn as its outline.
@@ -271,6 +272,37 @@ namespace Easymap.Tests.Maps
                     int outline = Enumerable.Range(0, 50).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f));
                     Assert.True(outline > 0);
                 }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void DatengebirgeFromItsWizardOpensItsPropertyPagesOnItsClassesPage()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Datengebirge) };
+                var analysis = (Datengebirge)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The property view's pages open: the classification's editor shows its page of classes (the page is
+                // chosen before it is made, so the editor finds the current page's classes).
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var editor = pages.SelectMany(all).OfType<BriveVik.Classify.WinForms.TabbedEditCtrl.TabbedEditCtrl>().Single();
+                Assert.Equal(1, editor.PageContainer.CurrentPageIndex);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
             }
             finally
             {

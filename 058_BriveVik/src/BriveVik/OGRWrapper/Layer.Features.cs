@@ -331,9 +331,17 @@ namespace BriveVik.OGRWrapper
 
         #region Counting, extents, columns
 
+        /// <summary>
+        /// Die Anzahl aller Features: während einer Schleife über den zweiten Zugang, denn auf der
+        /// eigenen Ebene gälte der Raumfilter der Schleife.
+        /// </summary>
         public uint GetFeatureCount()
         {
-            long n = NativeMethods.OGR_L_GetFeatureCount(LayerHandle, 1);
+            long n;
+            lock (m_monitorGetFeature)
+            {
+                n = NativeMethods.OGR_L_GetFeatureCount(QueryLayerHandle, 1);
+            }
             return n < 0 ? 0u : (uint)Math.Min(n, uint.MaxValue);
         }
 
