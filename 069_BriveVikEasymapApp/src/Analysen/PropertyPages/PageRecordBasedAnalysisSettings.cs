@@ -134,6 +134,7 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			//
 			this.geocoderSettings1.Dock = DockStyle.Top;
 			this.geocoderSettings1.Name = "geocoderSettings1";
+			this.geocoderSettings1.Size = new System.Drawing.Size(393, 270);
 			//
 			// panelRelationalHdrNach
 			//
@@ -154,6 +155,7 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			//
 			this.geocoderSettings2.Dock = DockStyle.Top;
 			this.geocoderSettings2.Name = "geocoderSettings2";
+			this.geocoderSettings2.Size = new System.Drawing.Size(393, 270);
 			//
 			// panelGeocoders (docked controls are added in reverse order)
 			//
