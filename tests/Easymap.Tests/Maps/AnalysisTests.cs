@@ -312,6 +312,40 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void SymbolAnalysisOffersToSaveItsSymbolsAsASymbolSet()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-set");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = (Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The "Benutzerdefiniert" page's classes of symbol images: its class menu offers "Symbolset speichern".
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var edit = pages.SelectMany(all).OfType<BriveVik.Classify.WinForms.UI.EditCtrl>().Single(e => e.CustomTagType == typeof(BriveVik.Common.Graphics.TransparentImage.TransparentImage));
+                var item = all(edit).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownItem>()).SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Name == "EditCtrlCommandSaveSymbolSet");
+                var command = (BriveVik.Common.CommandSupport.Command)item.GetType().GetProperty("Command").GetValue(item);
+                command.Update();
+                Assert.True(command.Visible);
+                Assert.Equal("Symbolset speichern...", command.Text);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void DiagramAnalysisByAreaFromItsWizardHasAPieChartItsAreasDataAndItsChartEditor()
         {
             var doc = HierarchyTests.NewDocument();

@@ -64,7 +64,7 @@ namespace BriveVik.Maps.Analysis.Common.SymbolSets
       this.InitializeComponent();
       // Hidden unless the editor edits the classification; CalcVisible can still hide it
       // afterwards.
-      this.Visible = (ec.EditedFeature & BriveVik.Classify.EditedFeature.Klassifizierung) == BriveVik.Classify.EditedFeature.Klassifizierung;
+      this.Visible = (ec.EditedFeature & SymbolClassificationEditor.EditParameter.Klassifizierung) == SymbolClassificationEditor.EditParameter.Klassifizierung;
     }
 
     protected override string GetXamlImageContent()

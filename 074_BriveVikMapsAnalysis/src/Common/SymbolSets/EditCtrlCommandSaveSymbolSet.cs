@@ -54,7 +54,7 @@ namespace BriveVik.Maps.Analysis.Common.SymbolSets
       : base(ec)
     {
       this.InitializeComponent();
-      this.Visible = (ec.EditedFeature & BriveVik.Classify.EditedFeature.Klassifizierung) == BriveVik.Classify.EditedFeature.Klassifizierung;
+      this.Visible = (ec.EditedFeature & SymbolClassificationEditor.EditParameter.Klassifizierung) == SymbolClassificationEditor.EditParameter.Klassifizierung;
     }
 
     protected override string GetXamlImageContent()
@@ -107,7 +107,7 @@ namespace BriveVik.Maps.Analysis.Common.SymbolSets
       // Unlike the load command, visibility also re-checks the edited feature on every
       // recalculation.
       return EditCtrl != null &&
-             (EditCtrl.EditedFeature & BriveVik.Classify.EditedFeature.Klassifizierung) == BriveVik.Classify.EditedFeature.Klassifizierung &&
+             (EditCtrl.EditedFeature & SymbolClassificationEditor.EditParameter.Klassifizierung) == SymbolClassificationEditor.EditParameter.Klassifizierung &&
              EditCtrl.CustomTagType == typeof(TransparentImage);
     }
 
