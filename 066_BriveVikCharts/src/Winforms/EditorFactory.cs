@@ -21,6 +21,8 @@ namespace BriveVik.Charts.Winforms
 				// its data and segment settings, so options only decide whether it is created.
 				BaseOneDimChartEditor editor = chart is SymbolMatrix ? new SymbolMatrixEditor() : new BaseOneDimChartEditor();
 				editor.OneDimChart = oneDimChart;
+				// The property pages are captioned by their controls' names.
+				editor.Name = "Diagramm";
 				editors.Add(editor);
 			}
 			if (chart != null)

@@ -27,7 +27,7 @@ namespace BriveVik.Charts.Winforms
 			m_grid.ToolbarVisible = false;
 			m_grid.PropertySort = PropertySort.Categorized;
 			Controls.Add(m_grid);
-			Text = "Darstellung";
+			Name = Text = "Darstellung";
 			UpdateSelectedObject();
 		}
 

@@ -31,6 +31,12 @@ namespace BriveVik.Maps.Analysis.Common
 		private float m_cmShadowWidth;
 		private ILinearStyle m_stylePosArrows;
 
+		static SymbolanalyseImplementation()
+		{
+			// The property grid shows the properties that carry LTPropertyRes, under their German names.
+			LtPropertySpecTypeDescriptionProvider.Register(typeof(SymbolanalyseImplementation));
+		}
+
 		public SymbolanalyseImplementation()
 		{
 		}
@@ -112,6 +118,8 @@ namespace BriveVik.Maps.Analysis.Common
 			}
 		}
 
+		[CategoryRes("Schatten")]
+		[LTPropertyRes("Schattenfarbe", Condition = "ShowShadowProperties", Order = 1)]
 		public Color ShadowColor
 		{
 			get { return m_shadowColor; }
@@ -126,6 +134,8 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Schattenversatz in cm; 0 zeichnet keinen Schatten.</summary>
+		[CategoryRes("Schatten")]
+		[LTPropertyRes("Schattenabstand", Condition = "ShowShadowProperties", Order = 2)]
 		public float CmShadowWidth
 		{
 			get { return m_cmShadowWidth; }
@@ -146,6 +156,8 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Linienstil der Pfeile zu verschobenen Symbolen; null zeichnet keine Pfeile.</summary>
+		[CategoryRes("Verhalten")]
+		[LTPropertyRes("Originalpositionsanzeige")]
 		public ILinearStyle StylePosArrows
 		{
 			get { return m_stylePosArrows; }

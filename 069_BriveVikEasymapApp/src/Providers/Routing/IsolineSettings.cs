@@ -27,13 +27,15 @@ namespace BriveVik.Easymap.App.Providers.Routing
 		#endregion
 		#region public properties
 		[LTProperty("Art")]
+		[TypeConverter(typeof(BriveVik.Maps.Analysis.Common.Converters.Transportation.RangeTypeConverter))]
 		public RangeTypes RangeType { get; set; } = RangeTypes.Time;
 
-		[LTProperty("Fahrzeit_oder_Distanz")]
+		[LTProperty("Fahrzeit oder Distanz")]
 		public double Range { get; set; } = 3600;
 		[LTProperty("Verkehrsmittel")]
+		[TypeConverter(typeof(BriveVik.Maps.Analysis.Common.Converters.Transportation.TransportModeConverter))]
 		public string TransportMode { get; set; } = "Car";
-		[LTProperty("Quota")]
+		[LTProperty("Kontingent")]
 		public string Quota { get { return _quota; } }
 		#endregion
 		#region public methods
