@@ -1436,7 +1436,7 @@ public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringForma
 /// transform, the operand and the order attached.
 /// libgdiplus (Mono) multiplies its clip matrix by the inverse in the same order instead of the reverse one,
 /// so under a scaled transform (a page exported at its resolution) the clip lay elsewhere and what was drawn
-/// after the multiplication (a legend's colour patches) was clipped away; there the product is set as the
+/// after the multiplication (a legend's colour patches, an analysis's symbols inside its clipped map) was clipped away; there the product is set as the
 /// transform, which takes the clip along as GDI+ does.
 /// </summary>
 public void MultiplyTransform(Matrix matrix, MatrixOrder order) {
