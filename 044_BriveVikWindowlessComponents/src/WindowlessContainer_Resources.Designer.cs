@@ -31,5 +31,11 @@ namespace BriveVik.WindowlessComponents
                 resourceCulture = value;
             }
         }
+        
+        internal static string AuswaehlbarkeitDerUnterelementeVon0 {
+            get {
+                return ResourceManager.GetString("AuswaehlbarkeitDerUnterelementeVon0", resourceCulture);
+            }
+        }
     }
 }

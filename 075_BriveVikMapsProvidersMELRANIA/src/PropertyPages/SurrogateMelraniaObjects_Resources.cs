@@ -32,5 +32,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element.Helper
     /// <summary>Resource class of the MELRANIA elements' property texts (named by DefaultResourceClass).</summary>
     internal static class Element_Resources
     {
+        public static string Fmt_AenderungDerSymboldarstellungVon_0_ { get { return "Änderung der Symboldarstellung von {0}"; } }
+        public static string Fmt_AenderungDerTextdarstellungVon_0_ { get { return "Änderung der Textdarstellung von {0}"; } }
+        public static string Fmt_UmbenennenVon_0_ { get { return "Umbenennen von {0}"; } }
     }
 }

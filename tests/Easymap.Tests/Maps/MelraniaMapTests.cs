@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using BriveVik.Maps.Providers;
@@ -113,6 +114,28 @@ namespace Easymap.Tests.Maps
                 doc.Export(png, sheet, 0, 96);
                 using (var image = new System.Drawing.Bitmap(png))
                     Assert.True(image.Width > 100);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ARenamedAreaTextIsListedForUndoUnderItsRename()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-undo"));
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                // The area text of "Gebiet 1" as a click on the map selects it, renamed through its "Standardbeschriftung".
+                var layer = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.GeographicArea>().Single()
+                    .FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                var text = (BriveVik.Maps.Providers.MELRANIA.Element.MelraniaAreatextElement)((BriveVik.WindowlessComponents.Special.Predefined.MapObjectWrapper)layer.GetVChild(0)).Element;
+                text.Name = "Nordgebiet";
+                Assert.Equal("Umbenennen von " + text, doc.UndoManager.UndoContainers.Peek().Name);
             }
             finally
             {
