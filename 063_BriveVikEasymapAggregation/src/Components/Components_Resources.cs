@@ -6,7 +6,7 @@ namespace BriveVik.Easymap.Aggregation.Components
     internal class Components_Resources
     {
         internal static string Allgemein => "Allgemein";
-        internal static string AutomatischesLoeschenNichtMehrBenoetigterGrundbausteinebenen => "Automatisches Löschen nicht Mehr Benötigter Grundbausteinebenen";
+        internal static string AutomatischesLoeschenNichtMehrBenoetigterGrundbausteinebenen => "Automatisches Löschen nicht mehr benötigter Grundbausteinebenen";
         internal static string BaseLayerHolderEditHint => "Base Layer Holder Edit Hint";
         internal static string Daten => "Daten";
         internal static string EigenschaftenDerEbeneInsgesamt => "Eigenschaften der Ebene Insgesamt";
