@@ -88,8 +88,10 @@ namespace BriveVik.Easymap.App.Factories
 			if (wc == null)
 				return;
 			Pen pen = DefaultBorderPen;
+			// The settings' pen widths are points; the border takes them in its parent's coordinates, as
+			// EMGeographicLayerFactory does.
 			if (pen != null)
-				wc.Border = (Pen)pen.Clone();
+				wc.Border = LayoutMetricHelper.GetPointPenInCoords(pen, wc.Parent);
 			Brush fill = DefaultFill;
 			if (fill != null)
 				wc.Fill = (Brush)fill.Clone();

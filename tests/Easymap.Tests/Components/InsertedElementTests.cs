@@ -853,6 +853,24 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedRectanglesBorderIsOnePointWide()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Rechteck: the settings' pen of 1 pt is 2.54/72 cm on the page.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                WindowlessComponent rect = sheet.Childs.OfType<WindowlessComponent>().Last();
+                Assert.Equal(2.54f / 72, rect.Border.Width / sheet.GetCoordsPerCm(), 4);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AMovedRectangleIsListedForUndoUnderItsMove()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
