@@ -144,6 +144,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         private bool m_batchChanged;
         private readonly HashSet<object> m_batchChangedAggregates = new HashSet<object>();
         private AggregatesChangedEventArgs.Reasons m_batchReasons;
+        private bool m_batchPhysicalMapChange;
         private int m_nSuspendCheckLocks;
         private int m_nSuspendAutoReferenceSynchronisation;
         private bool m_pendingAutoReferenceSynchronisation;
@@ -1204,6 +1205,7 @@ namespace BriveVik.Maps.Aggregation.Physical
             {
                 m_batchChanged = false;
                 m_batchReasons = 0;
+                m_batchPhysicalMapChange = false;
                 m_batchChangedAggregates.Clear();
                 if (raiseComplexAction && BeginComplexAction != null)
                     BeginComplexAction(this, new ComplexAggregationActionArgs { Description = "AggregationStructure.BeginInit", IsOutermostAction = true });
@@ -1232,7 +1234,7 @@ namespace BriveVik.Maps.Aggregation.Physical
                 m_batchChangedAggregates.Clear();
                 m_batchChanged = false;
                 var args = new AggregatesChangedEventArgs(changed, null, AggregatesChangedEventArgs.SenderStates.BatchModeFinished,
-                    m_batchReasons | AggregatesChangedEventArgs.Reasons.BatchModeEnd, false);
+                    m_batchReasons | AggregatesChangedEventArgs.Reasons.BatchModeEnd, m_batchPhysicalMapChange);
                 if (BeforeAggregatesChanged != null)
                     BeforeAggregatesChanged(this, args);
                 if (AfterAggregatesChanged != null)
@@ -1592,25 +1594,33 @@ namespace BriveVik.Maps.Aggregation.Physical
                         changed.AddRange(m_reference.BelongsTo(baseKey).Cast<object>());
             }
             OnRelayedInnerStructureChange(changed);
-            RaiseAggregatesChanged(changed, AggregatesChangedEventArgs.Reasons.Relayed);
+            RaiseAggregatesChanged(changed, AggregatesChangedEventArgs.Reasons.Relayed, e.IsPhysicalMapChange);
         }
 
         /// <summary>
-        /// Meldet geänderte Distrikte; im Batch-Modus werden sie bis EndInit gesammelt.
+        /// Meldet geänderte Distrikte; im Batch-Modus werden sie bis EndInit gesammelt. Jede Änderung außer an
+        /// Metadaten (Name, Farbe, Sperren) ändert die Gebietskarte.
         /// </summary>
         protected void RaiseAggregatesChanged(IEnumerable<object> changedAggregates, AggregatesChangedEventArgs.Reasons reason)
+        {
+            RaiseAggregatesChanged(changedAggregates, reason,
+                (reason & ~(AggregatesChangedEventArgs.Reasons.MetaDataChanged | AggregatesChangedEventArgs.Reasons.ReferenceMetadataChanged)) != 0);
+        }
+
+        private void RaiseAggregatesChanged(IEnumerable<object> changedAggregates, AggregatesChangedEventArgs.Reasons reason, bool isPhysicalMapChange)
         {
             if (m_nBatch > 0)
             {
                 m_batchChanged = true;
                 m_batchReasons |= reason;
+                m_batchPhysicalMapChange |= isPhysicalMapChange;
                 if (changedAggregates != null)
                     foreach (object k in changedAggregates)
                         if (k != null)
                             m_batchChangedAggregates.Add(k);
                 return;
             }
-            var args = new AggregatesChangedEventArgs(changedAggregates, null, AggregatesChangedEventArgs.SenderStates.Default, reason, false);
+            var args = new AggregatesChangedEventArgs(changedAggregates, null, AggregatesChangedEventArgs.SenderStates.Default, reason, isPhysicalMapChange);
             if (BeforeAggregatesChanged != null)
                 BeforeAggregatesChanged(this, args);
             if (AfterAggregatesChanged != null)

@@ -333,12 +333,13 @@ namespace Easymap.Tests.Maps
         // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
-        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false)
+        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null)
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
             string json = Path.Combine(Path.GetTempPath(), "easymap-test-territory", "Quadrate.geojson");
             doc = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+            onNewDocument?.Invoke(doc);
             var page = doc.ActivePage.MapContainer.Zeichenflaeche;
             Assert.True(new BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(page));
             // The key column chosen for the areas.
@@ -404,6 +405,102 @@ namespace Easymap.Tests.Maps
             {
                 Close(folder, doc);
             }
+        }
+
+        // Gebietsplanung > Neuen Distrikt anlegen on the level, from a shown window: the dialog is taken with its proposal
+        // (Fertig stellen), the one the command opens for a next district is closed. onDialog sees the first dialog.
+        static void NewDistrict(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, System.Windows.Forms.Form window, System.Action<BriveVik.Common.Controls.Wizard.WizardDialog> onDialog)
+        {
+            var command = level.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandNeuenDistriktAnlegen");
+            int dialogs = 0;
+            var messages = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var modal = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
+                var dialog = modal as BriveVik.Common.Controls.Wizard.WizardDialog;
+                if (modal != null && dialog == null)
+                {
+                    // A message of the command (the district was not added).
+                    messages.Add(modal.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(modal) as string ?? modal.Text);
+                    modal.Close();
+                    return;
+                }
+                if (dialog == null)
+                    return;
+                if (dialogs++ == 0)
+                {
+                    onDialog(dialog);
+                    dialog.FinishButton.PerformClick();
+                }
+                else
+                {
+                    timer.Stop();
+                    dialog.AbbrechenButton.PerformClick();
+                }
+            };
+            timer.Start();
+            System.Windows.Forms.WinformsCommandExtensions.BeginExecute(command, window);
+            var wait = System.Diagnostics.Stopwatch.StartNew();
+            while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                System.Windows.Forms.Application.DoEvents();
+            timer.Stop();
+            Assert.True(messages.Count == 0, string.Join(" | ", messages));
+            Assert.Equal(2, dialogs);
+        }
+
+        // A new hierarchy in a document with the plug-in's state, as AggregationPlugin gives it to every new document (the
+        // test configuration loads no plug-ins), attached when the program is idle. The Deferrer's UI thread is played by
+        // the test's thread; an earlier test may have touched it first on another.
+        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false)
+        {
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            object state = null;
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc, onMap, newDocument =>
+                {
+                    state = System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPluginState"));
+                    BriveVik.Easymap.App.EMApplication.Current.Plugins.SetDocumentState("BriveVik.Easymap.Aggregation.AggregationPlugin", newDocument, (System.Xml.Serialization.IXmlSerializable)state);
+                    Call(state, "Attach", newDocument);
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                });
+                test(doc, bezirke);
+            }
+            finally
+            {
+                if (state != null)
+                    Call(state, "Detach");
+                uiThread.SetValue(null, formerUiThread);
+                Close(folder, doc);
+            }
+        }
+
+        [Fact]
+        public void TheOrganisationChartListsADistrictCreatedByTheNewDistrictCommand()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-chart"), (doc, bezirke) =>
+            {
+                // The district view's chart of the level, shown.
+                using (var window = new System.Windows.Forms.Form())
+                using (var chart = new BriveVik.Easymap.Aggregation.UI.OrganigramView.OrganigrammTreeView { Dock = System.Windows.Forms.DockStyle.Fill, Struktur = bezirke })
+                {
+                    window.Controls.Add(chart);
+                    window.Show();
+                    NewDistrict(bezirke, window, dialog => { });
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    System.Windows.Forms.Application.DoEvents();
+
+                    // Nord, Sued, the unassigned entry and the new district.
+                    var listed = chart.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Tag.GetType().GetField("Key").GetValue(n.Tag).ToString());
+                    Assert.Equal(4u, bezirke.Elements.Count);
+                    Assert.Equal(bezirke.Elements.Cast<ILayerElement>().Select(e => e.Key.ToString()).OrderBy(k => k), listed.OrderBy(k => k));
+                }
+            });
         }
 
         [Fact]
