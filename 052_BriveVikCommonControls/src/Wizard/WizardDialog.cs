@@ -240,8 +240,9 @@ namespace BriveVik.Common.Controls.Wizard
 		public void ResizeToPreferredSize()
 		{
 			Size need = GetPagesSize();
-			int header = m_panelTitle.Visible ? m_panelTitle.Height : 0;
-			int bottom = m_panelBottom.Visible ? m_panelBottom.Height : 0;
+			// Before the dialog is shown Visible reads false for every panel: their own setting counts.
+			int header = m_panelTitle.IsSetVisible() ? m_panelTitle.Height : 0;
+			int bottom = m_panelBottom.IsSetVisible() ? m_panelBottom.Height : 0;
 			int tabs = (m_tabControl != null) ? m_tabControl.ItemSize.Height + 8 : 0;
 			Size s = new Size(
 				need.Width + m_panelContent.Padding.Horizontal,

@@ -504,6 +504,37 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheNewDistrictDialogShowsAllItsRows()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-newdistrict"), (doc, bezirke) =>
+            {
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    // The category, key, name and colour rows of the new district, each inside the grid's visible area.
+                    string[] rows = null;
+                    NewDistrict(bezirke, window, dialog =>
+                    {
+                        var grid = Descendants(dialog).OfType<BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid>().Single();
+                        rows = Descendants(grid).Where(c => c.GetType().Name == "Row").Select(r => r.Bottom + "/" + r.Parent.ClientSize.Height).ToArray();
+                    });
+                    Assert.True(rows.Length >= 4, rows.Length + " rows");
+                    Assert.All(rows, row => Assert.True(int.Parse(row.Split('/')[0]) <= int.Parse(row.Split('/')[1]), "row bottom/visible height " + row));
+                }
+            });
+        }
+
+        static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
+        {
+            foreach (System.Windows.Forms.Control child in c.Controls)
+            {
+                yield return child;
+                foreach (var d in Descendants(child))
+                    yield return d;
+            }
+        }
+
+        [Fact]
         public void ANewHierarchysDistrictLayerIsPutOnTheMap()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-map");
