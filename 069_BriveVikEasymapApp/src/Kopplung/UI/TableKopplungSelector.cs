@@ -335,7 +335,8 @@ namespace BriveVik.Easymap.App.Kopplung.UI
 			if (def == null)
 				return;
 			var gl = (def as IMapKopplungDefinition)?.Layer;
-			e.Value = gl != null ? gl.Caption : def.GetType().Name;
+			// A coupling without a layer (a table or structure coupling) is named as the program's coupling lists name it.
+			e.Value = gl != null ? gl.Caption : KopplungUITypeDescriptor.Instance.GetTypeDescription(def, noImage: true).Caption;
 		}
 	}
 }

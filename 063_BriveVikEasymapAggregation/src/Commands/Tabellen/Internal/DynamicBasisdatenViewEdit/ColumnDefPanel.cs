@@ -100,7 +100,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
 					DataGridViewRow row = dataGridView1.Rows[nRow];
 					row.Cells[ColumnSpalte.Name].Value = Columns.FirstOrDefault(_c => _c.Name == prop.BaseColumnName);
 					row.Cells[ColumnCaption.Name].Value = prop.ExplicitCaption;
-					row.Cells[ColumnAggregat.Name].Value = prop.GroupByMode;
+					row.Cells[ColumnAggregat.Name].Value = (AggregationMode)prop.GroupByMode;
 					}
 				}
 			finally
