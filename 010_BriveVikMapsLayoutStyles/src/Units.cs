@@ -16,7 +16,6 @@ namespace BriveVik.Maps.Layout.Styles
         Coordinates = 0,
         Graphics = Coordinates,
         Coord = Coordinates,
-        Pixel = Coordinates,
         RelativeScale = Coordinates,
         geo = Coordinates,
         Scale = Coordinates,
@@ -39,6 +38,8 @@ namespace BriveVik.Maps.Layout.Styles
         RealWorld = Points,
         /// <summary>Screen sizes of imported styles (SLD pixels), converted to points on import.</summary>
         ScreenPixels = Points,
+        /// <summary>Sizes that keep their size on the screen as the map is zoomed.</summary>
+        Pixel = Points,
         Window = Points,
         Display = Points,
         Document = Points,

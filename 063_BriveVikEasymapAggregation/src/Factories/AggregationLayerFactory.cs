@@ -610,7 +610,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
           if (isSufeTextlayer)
           {
             style.Unit = Units.Coord;
-            float sizeInCm = font.Size.ChangeUnit(MetricUnit.Means, MetricUnit.Millimeter);
+            float sizeInCm = font.Size.ChangeUnit(MetricUnit.Means, MetricUnit.Centimeter);
             float coordsPerCm = LayoutMetricHelper.GetCoordsPerCm(gl);
             var f = new BriveVik.Drawing.Font(font.FontFamily, sizeInCm * coordsPerCm, font.Style, BriveVik.Drawing.GraphicsUnit.World);
             style.Font = f;

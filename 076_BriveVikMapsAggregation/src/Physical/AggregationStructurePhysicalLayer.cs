@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using BriveVik.Maps.Aggregation.Layer;
+using BriveVik.Maps.Aggregation.Layer.DistrictLocations;
 using BriveVik.Maps.Aggregation.Physical.Generic;
 using BriveVik.Maps.Providers;
 
@@ -11,7 +12,8 @@ namespace BriveVik.Maps.Aggregation.Physical
     /// <summary>
     /// Zeigt eine Aggregationsstruktur als Layer einer physischen Karte. Welche logischen Layer entstehen, hängt von
     /// der Geometrieart der Distrikte ab (<see cref="GeometricType"/>): Flächen bekommen Flächen-, Grenz- und
-    /// Textlayer, Linien Linien- und Textlayer, Punkte Punkt-, Flächen- (um die Punkte) und Textlayer.
+    /// Textlayer, Linien Linien- und Textlayer, Punkte Punkt-, Flächen- (um die Punkte) und Textlayer; eine Standortebene
+    /// bekommt Standortsymbole und ihre Beschriftung.
     /// </summary>
     public class AggregationStructurePhysicalLayer : GenericPseudoPhysicalLayer<AggregationStructure>
     {
@@ -77,8 +79,13 @@ namespace BriveVik.Maps.Aggregation.Physical
             if (Structure == null)
                 return Enumerable.Empty<ILogicalLayer>();
             var gt = RetrieveGeometricType(Structure.BaseLayer);
+            // Eine Standortebene zeigt ihre Standorte als Symbole mit Beschriftung (die Beschriftung findet die Symbole im
+            // selben Compound).
+            var types = Structure.StructureType == AggregationStructure.AggregationStructureTypes.Locations
+                ? new[] { typeof(DistrictLocationsLayerBelowCompoundLayer), typeof(DistrictLocationsTextLayerBelowCompoundLayer) }
+                : GetAllowedLogicalLayers(gt);
             var layers = new List<ILogicalLayer>();
-            foreach (Type t in GetAllowedLogicalLayers(gt))
+            foreach (Type t in types)
             {
                 var l = (AggregationBaseLayer)Activator.CreateInstance(t);
                 l.Structure = Structure;

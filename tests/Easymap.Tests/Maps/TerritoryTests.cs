@@ -524,6 +524,61 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void DistrictLabelsAndLocationSymbolsAreDrawnAtTheirSizeOnPaper()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-drawn");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var program = bezirke.GetType().Assembly;
+                // "Distriktstandorte hinzufügen" from a shown window, its wizard gone through with Weiter and Fertig stellen.
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                        if (wizard == null)
+                            return;
+                        if (wizard.NextButton.Enabled)
+                            wizard.NextButton.PerformClick();
+                        else
+                        {
+                            timer.Stop();
+                            wizard.FinishButton.PerformClick();
+                        }
+                    };
+                    timer.Start();
+                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(add, window);
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                        System.Windows.Forms.Application.DoEvents();
+                    timer.Stop();
+                }
+                // Then the location optimisation on the new level (without a window: the centres of the districts).
+                var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+                var optimise = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandStandortoptimierung"), standorte, doc);
+                Assert.True(optimise.ExecuteAsyncWithResult(null).GetAwaiter().GetResult());
+                doc.Export(Path.Combine(folder, "page.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 0, 96);
+
+                // As drawn: the district labels in the font of the settings (8 pt, 0.28 cm), a location symbol at the
+                // settings' symbol size (15 pt, 0.53 cm) on paper.
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).ToArray();
+                var labels = layers.Single(l => l.LogicalLayer.GetType() == typeof(BriveVik.Maps.Aggregation.Layer.AggregationTextLayer) && ((BriveVik.Maps.Aggregation.Layer.AggregationTextLayer)l.LogicalLayer).Structure == bezirke);
+                var labelLayer = (BriveVik.Maps.Aggregation.Layer.AggregationTextLayer)labels.LogicalLayer;
+                float labelCm = labelLayer.GetScaleAdaptedDefaultStyleSize(labelLayer.LastStylingContext) / BriveVik.WindowlessComponents.LayoutMetricHelper.GetCoordsPerCm(labels);
+                Assert.InRange(labelCm, 0.2f, 0.4f);
+                var symbols = layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.DistrictLocations.DistrictLocationsLayer);
+                var symbolLayer = (BriveVik.Maps.Aggregation.Layer.DistrictLocations.DistrictLocationsLayer)symbols.LogicalLayer;
+                var nord = (IOutputBoundsSupport)symbolLayer.Elements["Nord"];
+                Assert.NotNull(nord);
+                float symbolCm = nord.GetOutputBounds(new OutputBoundsArgs(symbolLayer.LastStylingContext)).Width / BriveVik.WindowlessComponents.LayoutMetricHelper.GetCoordsPerCm(symbols);
+                Assert.InRange(symbolCm, 0.3f, 1f);
+            }, true);
+        }
+
         static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
         {
             foreach (System.Windows.Forms.Control child in c.Controls)

@@ -102,11 +102,19 @@ namespace BriveVik.Maps.Aggregation.Layer.DistrictLocations
 
 		public override bool UseDrawSelection => false;
 
+		/// <summary>
+		/// The location's position (the element's representative point is taken from here); a location without a
+		/// position stands among the areas of its districts, as the base layer places an aggregate.
+		/// </summary>
 		internal override IEnumerable<PointF> GetPunktwolke(object key)
 		{
-			ILayerElement? ele = this.Elements[key];
-			if(ele!=null)
-				yield return ele.RepresentativePoint;
+			IGeoCoordinate? location = Structure.Loc_GetLocation(key);
+			if(location==null || !location.IsValid())
+				return base.GetPunktwolke(key);
+			PointF fpt = location.ToPoint(Structure.ProjectionSettings);
+			if(!IsProjectionStructureToLayerIdentity)
+				fpt = ProjectionStructureToLayer.Transform(fpt);
+			return new[] { fpt };
 		}
 
 		/// <summary>
