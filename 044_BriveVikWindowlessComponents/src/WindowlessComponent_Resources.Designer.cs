@@ -98,6 +98,78 @@ namespace BriveVik.WindowlessComponents
             }
         }
         
+        internal static string Anker {
+            get {
+                return ResourceManager.GetString("Anker", resourceCulture);
+            }
+        }
+        
+        internal static string Art {
+            get {
+                return ResourceManager.GetString("Art", resourceCulture);
+            }
+        }
+        
+        internal static string Beschriftung {
+            get {
+                return ResourceManager.GetString("Beschriftung", resourceCulture);
+            }
+        }
+        
+        internal static string Bezeichnung {
+            get {
+                return ResourceManager.GetString("Bezeichnung", resourceCulture);
+            }
+        }
+        
+        internal static string Darstellung {
+            get {
+                return ResourceManager.GetString("Darstellung", resourceCulture);
+            }
+        }
+        
+        internal static string Fuellung {
+            get {
+                return ResourceManager.GetString("Fuellung", resourceCulture);
+            }
+        }
+        
+        internal static string Kommentar {
+            get {
+                return ResourceManager.GetString("Kommentar", resourceCulture);
+            }
+        }
+        
+        internal static string Rand {
+            get {
+                return ResourceManager.GetString("Rand", resourceCulture);
+            }
+        }
+        
+        internal static string Schatten {
+            get {
+                return ResourceManager.GetString("Schatten", resourceCulture);
+            }
+        }
+        
+        internal static string Schriftart {
+            get {
+                return ResourceManager.GetString("Schriftart", resourceCulture);
+            }
+        }
+        
+        internal static string Sichtbarkeit {
+            get {
+                return ResourceManager.GetString("Sichtbarkeit", resourceCulture);
+            }
+        }
+        
+        internal static string Verhalten {
+            get {
+                return ResourceManager.GetString("Verhalten", resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap DefaultSelectionStylePattern {
             get {
                 object obj = ResourceManager.GetObject("DefaultSelectionStylePattern", resourceCulture);

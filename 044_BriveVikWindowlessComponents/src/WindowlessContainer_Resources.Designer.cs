@@ -37,5 +37,41 @@ namespace BriveVik.WindowlessComponents
                 return ResourceManager.GetString("AuswaehlbarkeitDerUnterelementeVon0", resourceCulture);
             }
         }
+        
+        internal static string CanSelectChilds {
+            get {
+                return ResourceManager.GetString("CanSelectChilds", resourceCulture);
+            }
+        }
+        
+        internal static string Raster {
+            get {
+                return ResourceManager.GetString("Raster", resourceCulture);
+            }
+        }
+        
+        internal static string Rasterbreite {
+            get {
+                return ResourceManager.GetString("Rasterbreite", resourceCulture);
+            }
+        }
+        
+        internal static string Rasterhoehe {
+            get {
+                return ResourceManager.GetString("Rasterhoehe", resourceCulture);
+            }
+        }
+        
+        internal static string RasterZeichnen {
+            get {
+                return ResourceManager.GetString("RasterZeichnen", resourceCulture);
+            }
+        }
+        
+        internal static string UntergeordneteElementeRastern {
+            get {
+                return ResourceManager.GetString("UntergeordneteElementeRastern", resourceCulture);
+            }
+        }
     }
 }

@@ -30,6 +30,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 	/// Beschriftungen, Symbole und Dekorationen. Hält die Ebene, die verwendete Vorlage (die Standardvorlage
 	/// der Geographie oder eine eigene, geänderte Kopie), Maske, Ereignisse und die Speicherung.
 	/// </summary>
+	[BriveVik.Common.PropertyGrid.DefaultResourceClass(typeof(Melrania_Abstraction_Resource))]
 	public abstract class MelraniaLogicalLayer : ILogicalLayer, IPhysicalMapBound, IFilterProvider, IResetable,
 		IBatchUpdate, IHasScaleDependentStyles, ILayerSearchHints, IMaskable, IServiceProvider
 	{

@@ -19,7 +19,7 @@ namespace CYRINO.Easymap.Tours.Editors
     /// Surrogate class for administering the TourDataSource properties. This class adds the property attribute 
     /// to the properties of the <see cref="TourDataSource"/> class and subscribes the events of the source class.
     /// </summary>
-    [DefaultResourceClass("LT.Easymap.Tours.Editors.Resources")]
+    [DefaultResourceClass("CYRINO.Easymap.Tours.Editors.Resources")]
     internal class TourDataSourceSurrogate
     {
         /// <summary>

@@ -81,5 +81,71 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff {
 				return ResourceManager.GetString("RasterkarteXaml", resourceCulture);
 			}
 		}
+		
+		internal static string Cat_Sichtbarkeit {
+			get {
+				return ResourceManager.GetString("Cat_Sichtbarkeit", resourceCulture);
+			}
+		}
+		
+		internal static string Farben {
+			get {
+				return ResourceManager.GetString("Farben", resourceCulture);
+			}
+		}
+		
+		internal static string GrafikEinbetten {
+			get {
+				return ResourceManager.GetString("GrafikEinbetten", resourceCulture);
+			}
+		}
+		
+		internal static string Grafikdatei {
+			get {
+				return ResourceManager.GetString("Grafikdatei", resourceCulture);
+			}
+		}
+		
+		internal static string GroupExclusive {
+			get {
+				return ResourceManager.GetString("GroupExclusive", resourceCulture);
+			}
+		}
+		
+		internal static string GroupUniform {
+			get {
+				return ResourceManager.GetString("GroupUniform", resourceCulture);
+			}
+		}
+		
+		internal static string Koordinaten {
+			get {
+				return ResourceManager.GetString("Koordinaten", resourceCulture);
+			}
+		}
+		
+		internal static string Koordinatensystem {
+			get {
+				return ResourceManager.GetString("Koordinatensystem", resourceCulture);
+			}
+		}
+		
+		internal static string Projektionsmodus {
+			get {
+				return ResourceManager.GetString("Projektionsmodus", resourceCulture);
+			}
+		}
+		
+		internal static string Quelle {
+			get {
+				return ResourceManager.GetString("Quelle", resourceCulture);
+			}
+		}
+		
+		internal static string Transparenzfarbe {
+			get {
+				return ResourceManager.GetString("Transparenzfarbe", resourceCulture);
+			}
+		}
 	}
 }

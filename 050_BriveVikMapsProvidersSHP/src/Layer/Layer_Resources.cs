@@ -42,5 +42,10 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         internal static string DieKartengrundlageIstNichtKompatibel => "Die Kartengrundlage ist nicht kompatibel.";
         internal static string KeinPassendesShapefileGefunden => "Es wurde kein passendes Shapefile gefunden.";
         internal static string BeimSetzenDerNeuenKartengrundlageIstEinFehlerAufgetreten => "Beim Setzen der neuen Kartengrundlage ist ein Fehler aufgetreten.";
+        internal static string BezeichnungPlural => "Bezeichnung (Plural)";
+        internal static string BezeichnungSingular => "Bezeichnung (Singular)";
+        internal static string Cat_Einstellungen => "Einstellungen";
+        internal static string Namensspalte => "Namensspalte";
+        internal static string Schluesselspalte => "Schlüsselspalte";
     }
 }

@@ -2232,5 +2232,29 @@ namespace BriveVik.WindowlessComponents.Special.Properties {
                 return ResourceManager.GetString("zu", resourceCulture);
             }
         }
+        
+        public static string Balkenfarbe {
+            get {
+                return ResourceManager.GetString("Balkenfarbe", resourceCulture);
+            }
+        }
+        
+        public static string Design {
+            get {
+                return ResourceManager.GetString("Design", resourceCulture);
+            }
+        }
+        
+        public static string SortierenNach {
+            get {
+                return ResourceManager.GetString("SortierenNach", resourceCulture);
+            }
+        }
+        
+        public static string Zeilenumbrüche {
+            get {
+                return ResourceManager.GetString("Zeilenumbrüche", resourceCulture);
+            }
+        }
     }
 }

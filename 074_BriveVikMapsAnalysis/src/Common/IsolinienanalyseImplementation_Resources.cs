@@ -18,5 +18,11 @@ namespace BriveVik.Maps.Analysis.Common
     /// <summary>Resource class of the shape output analysis (named by DefaultResourceClass).</summary>
     internal static class ShapeOutputAnalysisImplementation_Resources
     {
+        public static string ClipAtMask { get { return "An der Maske abschneiden"; } }
+        public static string Darstellung { get { return "Darstellung"; } }
+        public static string ElementMaskedMode { get { return "Lage zur Maske"; } }
+        public static string Fuellung { get { return "Füllung"; } }
+        public static string Inseldarstellung { get { return "Inseldarstellung"; } }
+        public static string Linienbreite { get { return "Linienbreite"; } }
     }
 }

@@ -273,5 +273,29 @@ namespace BriveVik.Maps.Analysis.LegendComponents {
                 return ResourceManager.GetString("Zwischentext", resourceCulture);
             }
         }
+
+        internal static string AnzahlDerGebiete {
+            get {
+                return ResourceManager.GetString("AnzahlDerGebiete", resourceCulture);
+            }
+        }
+
+        internal static string Klassenbezeichnung {
+            get {
+                return ResourceManager.GetString("Klassenbezeichnung", resourceCulture);
+            }
+        }
+
+        internal static string OriginaldarstellungVerwenden {
+            get {
+                return ResourceManager.GetString("OriginaldarstellungVerwenden", resourceCulture);
+            }
+        }
+
+        internal static string Zwischentexte {
+            get {
+                return ResourceManager.GetString("Zwischentexte", resourceCulture);
+            }
+        }
     }
 }

@@ -15,11 +15,15 @@ namespace BriveVik.Maps.Analysis.LegendComponents
     internal static class BaseDiagramSizeLegendComponent_Resources
     {
         public static string Diagrammgroessenlegende { get { return "Diagrammgrößenlegende"; } }
+        public static string NulllinieBeschriften { get { return "Nulllinie beschriften"; } }
     }
 
     /// <summary>Texts of the histogram legend (the class name keeps its original spelling).</summary>
     internal static class BaseHistorgrammComponent_Resources
     {
         public static string Histogramm { get { return "Histogramm"; } }
+        public static string Balkenabstand { get { return "Balkenabstand"; } }
+        public static string Beschriftungsintervall { get { return "Beschriftungsintervall"; } }
+        public static string Orientierung { get { return "Orientierung"; } }
     }
 }

@@ -154,6 +154,37 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAreaTextsPropertyPanelNamesItsPropertiesInGerman()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-names"));
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                // The pages of the area text of "Gebiet 1", as the property panel shows them for a click on it; their rows are named from Element_Resources.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(layer.GetVChild(0), null, null).ToArray();
+                try
+                {
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => new[] { k }.Concat(all(k)));
+                    var names = pages.SelectMany(all).OfType<System.Windows.Forms.Label>().Select(l => l.Text).ToList();
+                    Assert.Contains("Standardbeschriftung", names);
+                    Assert.DoesNotContain(names, n => n.StartsWith("****"));
+                }
+                finally
+                {
+                    BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void ARenamedAreaTextIsListedForUndoUnderItsRename()
         {
             string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-undo"));

@@ -6,6 +6,7 @@ using BriveVik.Common.TypeEditors;
 using BriveVik.Drawing.Design;
 using BriveVik.BrinoVik;
 using BriveVik.Maps.Providers.SpecialSupports;
+using BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects
 {

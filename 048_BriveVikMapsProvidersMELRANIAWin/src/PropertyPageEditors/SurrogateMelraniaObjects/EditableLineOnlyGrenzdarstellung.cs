@@ -19,6 +19,7 @@ using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using ColorDropDownEditor = BriveVik.Common.Controls.TypeEditors.ColorDropDownEditor;
 using LineWidthEditorPt0AsHaarlinie = BriveVik.Common.Controls.TypeEditors.LineWidthEditorPt0AsHaarlinie;
+using BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects
 {

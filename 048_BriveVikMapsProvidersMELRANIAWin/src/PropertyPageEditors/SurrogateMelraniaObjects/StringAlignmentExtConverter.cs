@@ -1,4 +1,5 @@
 using BriveVik.Common.TypeConverter;
+using BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects;
 
 namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.SurrogateMelraniaObjects
 {

@@ -380,5 +380,9 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 		public static string ZoomautomatikVerwenden => ResourceManager.GetString("ZoomautomatikVerwenden", resourceCulture);
 		public static string Zugangsschluessel => ResourceManager.GetString("Zugangsschluessel", resourceCulture);
 		public static string Zwischentexte => ResourceManager.GetString("Zwischentexte", resourceCulture);
+		public static string Cat_Farbverlauf => ResourceManager.GetString("Cat_Farbverlauf", resourceCulture);
+		public static string FormDerFarbflaechen => ResourceManager.GetString("FormDerFarbflaechen", resourceCulture);
+		public static string SymboleGroessendarstellung => ResourceManager.GetString("SymboleGroessendarstellung", resourceCulture);
+		public static string Symbolfuellung => ResourceManager.GetString("Symbolfuellung", resourceCulture);
 	}
 }

@@ -38,5 +38,47 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages {
                 return ResourceManager.GetString("Err_EinstellungenPruefen", resourceCulture);
             }
         }
+        
+        internal static string Cat_Sichtbarkeit {
+            get {
+                return ResourceManager.GetString("Cat_Sichtbarkeit", resourceCulture);
+            }
+        }
+        
+        internal static string Generell {
+            get {
+                return ResourceManager.GetString("Generell", resourceCulture);
+            }
+        }
+        
+        internal static string GroupExclusive {
+            get {
+                return ResourceManager.GetString("GroupExclusive", resourceCulture);
+            }
+        }
+        
+        internal static string GroupUniform {
+            get {
+                return ResourceManager.GetString("GroupUniform", resourceCulture);
+            }
+        }
+        
+        internal static string Kommentar {
+            get {
+                return ResourceManager.GetString("Kommentar", resourceCulture);
+            }
+        }
+        
+        internal static string Misc {
+            get {
+                return ResourceManager.GetString("Misc", resourceCulture);
+            }
+        }
+        
+        internal static string ShowInReportumgebung {
+            get {
+                return ResourceManager.GetString("ShowInReportumgebung", resourceCulture);
+            }
+        }
     }
 }

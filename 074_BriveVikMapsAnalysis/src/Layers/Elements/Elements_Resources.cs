@@ -9,5 +9,8 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
         public static string Fmt_DiagrammSymbolZu_0_1 { get { return "Diagrammsymbol zu {0} {1}"; } }
         public static string Speiche { get { return "Speiche"; } }
         public static string Rasterzelle { get { return "Rasterzelle"; } }
+        public static string Beschriftung { get { return "Beschriftung"; } }
+        public static string OriginalpositionZeigen { get { return "Originalposition zeigen"; } }
+        public static string Textposition { get { return "Textposition"; } }
     }
 }

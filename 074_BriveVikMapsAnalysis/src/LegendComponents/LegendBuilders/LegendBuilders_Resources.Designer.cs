@@ -528,5 +528,143 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders {
                 return ResourceManager.GetString("Wert3_Beschriftung", resourceCulture);
             }
         }
+        
+        internal static string AnzahlGebiete {
+            get {
+                return ResourceManager.GetString("AnzahlGebiete", resourceCulture);
+            }
+        }
+        
+        internal static string Beschriftung {
+            get {
+                return ResourceManager.GetString("Beschriftung", resourceCulture);
+            }
+        }
+        
+        internal static string BezeichnungZeigen {
+            get {
+                return ResourceManager.GetString("BezeichnungZeigen", resourceCulture);
+            }
+        }
+        
+        internal static string CellSizeScaleX {
+            get {
+                return ResourceManager.GetString("CellSizeScaleX", resourceCulture);
+            }
+        }
+        
+        internal static string CellSizeScaleY {
+            get {
+                return ResourceManager.GetString("CellSizeScaleY", resourceCulture);
+            }
+        }
+        
+        internal static string CustomSymbolPlacement {
+            get {
+                return ResourceManager.GetString("CustomSymbolPlacement", resourceCulture);
+            }
+        }
+        
+        internal static string FelderSkalieren {
+            get {
+                return ResourceManager.GetString("FelderSkalieren", resourceCulture);
+            }
+        }
+        
+        internal static string Form {
+            get {
+                return ResourceManager.GetString("Form", resourceCulture);
+            }
+        }
+        
+        internal static string KlassengrenzenZeigen {
+            get {
+                return ResourceManager.GetString("KlassengrenzenZeigen", resourceCulture);
+            }
+        }
+        
+        internal static string LabelsAbove {
+            get {
+                return ResourceManager.GetString("LabelsAbove", resourceCulture);
+            }
+        }
+        
+        internal static string LabelsAboveAngle {
+            get {
+                return ResourceManager.GetString("LabelsAboveAngle", resourceCulture);
+            }
+        }
+        
+        internal static string LabelsBelow {
+            get {
+                return ResourceManager.GetString("LabelsBelow", resourceCulture);
+            }
+        }
+        
+        internal static string LabelsBelowAngle {
+            get {
+                return ResourceManager.GetString("LabelsBelowAngle", resourceCulture);
+            }
+        }
+        
+        internal static string MatrixBackroundBrush {
+            get {
+                return ResourceManager.GetString("MatrixBackroundBrush", resourceCulture);
+            }
+        }
+        
+        internal static string MatrixFarbe {
+            get {
+                return ResourceManager.GetString("MatrixFarbe", resourceCulture);
+            }
+        }
+        
+        internal static string Mustergroesse {
+            get {
+                return ResourceManager.GetString("Mustergroesse", resourceCulture);
+            }
+        }
+        
+        internal static string NeutralBrush {
+            get {
+                return ResourceManager.GetString("NeutralBrush", resourceCulture);
+            }
+        }
+        
+        internal static string OffeneKlassengrenzenZeigen {
+            get {
+                return ResourceManager.GetString("OffeneKlassengrenzenZeigen", resourceCulture);
+            }
+        }
+        
+        internal static string OriginaldarstellungVerwenden {
+            get {
+                return ResourceManager.GetString("OriginaldarstellungVerwenden", resourceCulture);
+            }
+        }
+        
+        internal static string VerlaufBoxHeightScale {
+            get {
+                return ResourceManager.GetString("VerlaufBoxHeightScale", resourceCulture);
+            }
+        }
+        
+        internal static string VerlaufBoxWidthScale {
+            get {
+                return ResourceManager.GetString("VerlaufBoxWidthScale", resourceCulture);
+            }
+        }
+        
+        internal static string Werte {
+            get {
+                return ResourceManager.GetString("Werte", resourceCulture);
+            }
+        }
+        
+        internal static string Zwischentext {
+            get {
+                return ResourceManager.GetString("Zwischentext", resourceCulture);
+            }
+        }
     }
 }

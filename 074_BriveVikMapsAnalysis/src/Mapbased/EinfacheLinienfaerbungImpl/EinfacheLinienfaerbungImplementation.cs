@@ -114,6 +114,22 @@ namespace BriveVik.Maps.Analysis.Mapbased.EinfacheLinienfaerbungImpl
             return ResourceManager.GetString("Ende", resourceCulture);
          }
       }
+
+      internal static string Linienverbindung
+      {
+         get
+         {
+            return ResourceManager.GetString("Linienverbindung", resourceCulture);
+         }
+      }
+
+      internal static string Strichlierungsende
+      {
+         get
+         {
+            return ResourceManager.GetString("Strichlierungsende", resourceCulture);
+         }
+      }
    }
 
    #endregion

@@ -20,6 +20,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
     /// Makes a symbol display editable in the property grid of the symbol page, the counterpart of
     /// EditableTextdarstellung.
     /// </summary>
+    [DefaultResourceClass("BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.SurrogateMelraniaObjects_Resources")]
     internal class EditableSymboldarstellung : INotifyPropertyChanged
     {
         static EditableSymboldarstellung()

@@ -166,5 +166,21 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
                 return ResourceManager.GetString("Textgroessen", resourceCulture);
             }
         }
+        
+        internal static string BezeichnungZeigen
+        {
+            get
+            {
+                return ResourceManager.GetString("BezeichnungZeigen", resourceCulture);
+            }
+        }
+        
+        internal static string KlassengrenzenZeigen
+        {
+            get
+            {
+                return ResourceManager.GetString("KlassengrenzenZeigen", resourceCulture);
+            }
+        }
     }
 }

@@ -10,5 +10,6 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
         public static string Schriftfarben { get { return "Schriftfarben"; } }
         public static string Strichlierung { get { return "Strichlierung"; } }
         public static string Textgroessen { get { return "Textgrößen"; } }
+        public static string BeispieltexteVerwenden { get { return "Beispieltexte verwenden"; } }
     }
 }
