@@ -7,8 +7,8 @@ namespace BriveVik.Easymap.Aggregation.Components
     {
         internal static string Allgemein => "Allgemein";
         internal static string AutomatischesLoeschenNichtMehrBenoetigterGrundbausteinebenen => "Automatisches Löschen nicht mehr benötigter Grundbausteinebenen";
-        internal static string BaseLayerHolderEditHint => "Base Layer Holder Edit Hint";
+        internal static string BaseLayerHolderEditHint => "Hier legen Sie die Bausteinebene fest.";
         internal static string Daten => "Daten";
-        internal static string EigenschaftenDerEbeneInsgesamt => "Eigenschaften der Ebene Insgesamt";
+        internal static string EigenschaftenDerEbeneInsgesamt => "Eigenschaften der ganzen Ebene";
     }
 }

@@ -7,7 +7,7 @@ namespace BriveVik.Easymap.Aggregation.Sperrung
     {
         internal static string Flaechenschutz => "Flächenschutz";
         internal static string Gesperrt => "Gesperrt";
-        internal static string IndirektGesperrt => "Indirekt Gesperrt";
+        internal static string IndirektGesperrt => "Indirekt gesperrt";
         internal static string Bestandsschutz => "Bestandsschutz";
     }
 }

@@ -5,6 +5,6 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
     /// </summary>
     internal class EMMetrics_Resources
     {
-        internal static string ODBL_License_Text => "ODBL License Text";
+        internal static string ODBL_License_Text => "Entfernungen aus OpenStreetMap-Daten (ODbL)";
     }
 }
