@@ -8,7 +8,7 @@ namespace BriveVik.Maps.Aggregation.Layer
         internal static string Aussengrenzen => "Aussengrenzen";
         internal static string Beschriftung => "Beschriftung";
         internal static string Darstellung => "Darstellung";
-        internal static string DarstellungUeberlappenderSymbole => "Darstellung Überlappender Symbole";
+        internal static string DarstellungUeberlappenderSymbole => "Darstellung überlappender Symbole";
         internal static string EinheitlicheFarbe => "Einheitliche Farbe";
         internal static string ErrUseNewPhysicalMap => "Verwenden Sie eine neue Kartengrundlage.";
         internal static string FarbenDerDistrikte => "Farben der Distrikte";
@@ -26,7 +26,7 @@ namespace BriveVik.Maps.Aggregation.Layer
         internal static string Standarddarstellung => "Standarddarstellung";
         internal static string Symbol => "Symbol";
         internal static string Symbole => "Symbole";
-        internal static string UeberlappendeSymboleClip => "Überlappende Symbole Clip";
-        internal static string UeberlappendeSymboleNoClip => "Überlappende Symbole No Clip";
+        internal static string UeberlappendeSymboleClip => "Überlappende Symbole abschneiden";
+        internal static string UeberlappendeSymboleNoClip => "Überlappende Symbole nicht abschneiden";
     }
 }

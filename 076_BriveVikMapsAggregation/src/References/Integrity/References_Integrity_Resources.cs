@@ -12,7 +12,7 @@ namespace BriveVik.Maps.Aggregation.References.Integrity
         internal static string LeereZuordnungZu01Eingefuegt => "Leere Zuordnung zu {0} {1} Eingefügt";
         internal static string ProgressDataSourceReferenceIntegrityVollstaendigkeitHerstellen => "Data Source Reference Integrity Vollständigkeit Herstellen";
         internal static string PruefungDerZuordnung => "Prüfung der Zuordnung";
-        internal static string SchreibweiseAngleichen => "Schreibweise Angleichen";
+        internal static string SchreibweiseAngleichen => "Schreibweise angleichen";
         internal static string VervollstaendigenDerZuordnungen => "Vervollständigen der Zuordnungen";
     }
 }
