@@ -36,20 +36,27 @@ namespace BriveVik.Data.Providers.Properties {
         public static string AccessDataProviderPreviewSQL => "SELECT TOP {2} {1} FROM [{0}]";
         public static string AccessDataProviderTableTitle => "Access-Tabelle";
         public static string AccessODBCConnectionString => "Driver={{Microsoft Access Driver (*.mdb, *.accdb)}};Dbq={0};ReadOnly=1";
+        public static string Benutzername => "Benutzername";
+        public static string Bezeichnung => "Bezeichnung";
+        public static string Cat_Allgemein => "Allgemein";
         public static string ChooseDMP => "Datei auswählen";
         public static string ChooseDMPDescription => "Wählen Sie die DMP-Datei, deren Daten Sie einlesen möchten.";
         public static string ClipboardDataProviderCaption => "Zwischenablage";
         public static string ClipboardDataProviderDescription => "Daten aus der Zwischenablage";
         public static string ClipboardDataProviderTablename => "Zwischenablage";
+        public static string ConnectionString => "Verbindungszeichenfolge";
         public static System.Drawing.Icon DISTMAN => BlankIcon;
         public static string DMPDataProviderCaption => "DMP-Datei";
         public static string DMPDataProviderDefaultExtension => ".dmp";
         public static string DMPDataProviderFilter => "DMP-Dateien (*.dmp)|*.dmp|Alle Dateien (*.*)|*.*";
         public static string DMPDataProviderTableTitle => "DMP-Tabelle";
+        public static string DSTyp => "Änderungen erlaubt";
         public static string DataPackageProviderCaption => "Datenpaket";
         public static string DataPackageProviderDescription => "Tabellen aus einem Datenpaket";
         public static string DataPackageProviderTableTitle => "Datenpaket-Tabelle";
         public static string Datei => "Datei";
+        public static string Dateiname => "Dateiname";
+        public static string Datenbankname => "Datenbank";
         public static string Datenimport => BlankXaml;
         public static string Dpkg => BlankXaml;
         public static string ErrAccessDatabaseEngine => "Die Microsoft Access Database Engine ist nicht installiert.";
@@ -72,6 +79,7 @@ namespace BriveVik.Data.Providers.Properties {
         public static string ExportSaving => "Speichern...";
         public static string File0NotFound => "Die Datei {0} wurde nicht gefunden.";
         public static string File0NotFound2 => "Die Datei \"{0}\" wurde nicht gefunden.";
+        public static string FilterExpression => "Filterausdruck";
         public static string Keins => "(keins)";
         public static System.Drawing.Icon LTSPEZIAL => BlankIcon;
         public static System.Drawing.Icon MSACCESS => BlankIcon;
@@ -86,6 +94,8 @@ namespace BriveVik.Data.Providers.Properties {
         public static string ODBCMySQLDataProviderPreviewSQL => "SELECT {1} FROM `{0}` LIMIT 60";
         public static string ODBCMySQLDataProviderSQL => "SELECT {1} FROM `{0}`";
         public static string OpenFile => BlankXaml;
+        public static string OrderByString => "Sortierung";
+        public static string Passwort => "Passwort";
         public static string Paste => BlankXaml;
         public static string SQLBaseDataProviderTableTitle => "Datenbanktabelle";
         public static string SQLDB => BlankXaml;
@@ -96,6 +106,10 @@ namespace BriveVik.Data.Providers.Properties {
         public static string SQLServerDataProviderPreviewSQL => "SELECT TOP {2} {1} FROM {0}";
         public static string SQLServerExpressFileBasedDataProviderCaption => "SQL-Server-Express-Datei";
         public static string SQLServerExpressFileBasedDataProviderDescription => "Tabellen aus einer SQL-Server-Datenbankdatei (*.mdf)";
+        public static string Servername => "Servername";
+        public static string SkipRows => "Übersprungene Zeilen";
+        public static string Tabelle => "Tabelle";
+        public static string TableType => "Tabellentyp";
         public static string Tabulator => "Tabulator";
         public static string Text1 => BlankXaml;
         public static string TextDataProviderCaption => "Textdatei";
@@ -103,11 +117,17 @@ namespace BriveVik.Data.Providers.Properties {
         public static string TextDataProviderDescription => "Daten aus einer Textdatei mit Trennzeichen (CSV)";
         public static string TextDataProviderFileDialogFilter => "Textdateien (*.csv;*.txt)|*.csv;*.txt|Alle Dateien (*.*)|*.*";
         public static string TextDataProviderTableTitle => "Texttabelle";
+        public static string Textbegrenzungszeichen => "Textbegrenzungszeichen";
         public static string Tools => BlankXaml;
+        public static string Trennzeichen => "Trennzeichen";
+        public static string UseColHeaders => "Erste Zeile enthält Spaltennamen";
+        public static string WindowsAuthentifizierung => "Windows-Anmeldung verwenden";
         public static string XMLDataProviderCaption => "XML-Datei";
         public static string XMLDataProviderDefaultExtension => ".xml";
         public static string XMLDataProviderDescription => "Daten aus einer XML-Datei";
         public static string XMLDataProviderFileDialogFilter => "XML-Dateien (*.xml)|*.xml|Alle Dateien (*.*)|*.*";
         public static string XMLDataProviderTableTitle => "XML-Tabelle";
+        public static string Zahlenformat => "Zahlenformat";
+        public static string Zeichensatz => "Zeichensatz";
     }
 }

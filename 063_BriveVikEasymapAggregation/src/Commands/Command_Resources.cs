@@ -293,5 +293,11 @@ namespace BriveVik.Easymap.Aggregation.Commands
         internal static string CommandSwitchPlanungsmodusDesc => "Planungsmodus";
         internal static string CommandUnterdistrikteErzeugenDesc => "Unterdistrikte erzeugen...";
         internal static string AnzahlNeueDistrikte => "Anzahl:";
+        internal static string AlsAnalyseDarstellen => "Als Analyse darstellen";
+        internal static string BezeichnungDerTabelle => "Bezeichnung der Tabelle";
+        internal static string InKarte => "In Karte";
+        internal static string Karte => "Karte";
+        internal static string NurUnterschiedlichZugeordneteZeigen => "Nur unterschiedlich zugeordnete zeigen";
+        internal static string Tabelle => "Tabelle";
     }
 }

@@ -266,5 +266,95 @@ namespace BriveVik.Easymap.App.CalculatedData {
                 return ResourceManager.GetString("fnLookup", resourceCulture);
             }
         }
+        
+        internal static string Allgemein {
+            get {
+                return ResourceManager.GetString("Allgemein", resourceCulture);
+            }
+        }
+        
+        internal static string Art {
+            get {
+                return ResourceManager.GetString("Art", resourceCulture);
+            }
+        }
+        
+        internal static string Bezeichnung {
+            get {
+                return ResourceManager.GetString("Bezeichnung", resourceCulture);
+            }
+        }
+        
+        internal static string BezeichnungX {
+            get {
+                return ResourceManager.GetString("BezeichnungX", resourceCulture);
+            }
+        }
+        
+        internal static string BezeichnungY {
+            get {
+                return ResourceManager.GetString("BezeichnungY", resourceCulture);
+            }
+        }
+        
+        internal static string Bezug {
+            get {
+                return ResourceManager.GetString("Bezug", resourceCulture);
+            }
+        }
+        
+        internal static string Datenbezug {
+            get {
+                return ResourceManager.GetString("Datenbezug", resourceCulture);
+            }
+        }
+        
+        internal static string HochwertBreitengrad {
+            get {
+                return ResourceManager.GetString("HochwertBreitengrad", resourceCulture);
+            }
+        }
+        
+        internal static string Length {
+            get {
+                return ResourceManager.GetString("Length", resourceCulture);
+            }
+        }
+        
+        internal static string Projektion {
+            get {
+                return ResourceManager.GetString("Projektion", resourceCulture);
+            }
+        }
+        
+        internal static string Quelle {
+            get {
+                return ResourceManager.GetString("Quelle", resourceCulture);
+            }
+        }
+        
+        internal static string RechtswertLaengengrad {
+            get {
+                return ResourceManager.GetString("RechtswertLaengengrad", resourceCulture);
+            }
+        }
+        
+        internal static string Spalte {
+            get {
+                return ResourceManager.GetString("Spalte", resourceCulture);
+            }
+        }
+        
+        internal static string StartBei {
+            get {
+                return ResourceManager.GetString("StartBei", resourceCulture);
+            }
+        }
+        
+        internal static string Ziel {
+            get {
+                return ResourceManager.GetString("Ziel", resourceCulture);
+            }
+        }
     }
 }

@@ -177,5 +177,11 @@
                     return ResourceManager.GetString("UnterordnerKombi", resourceCulture);
                 }
             }
+            
+            internal static string Verzeichnisstruktur {
+                get {
+                    return ResourceManager.GetString("Verzeichnisstruktur", resourceCulture);
+                }
+            }
         }
     }

@@ -1170,5 +1170,11 @@ namespace BriveVik.Easymap.Publisher.Model {
                 return ResourceManager.GetString("ZoomScaleVisible", resourceCulture);
             }
         }
+        
+        internal static string LayerComment {
+            get {
+                return ResourceManager.GetString("LayerComment", resourceCulture);
+            }
+        }
     }
 }

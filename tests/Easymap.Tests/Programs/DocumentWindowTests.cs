@@ -791,6 +791,40 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheDocumentsSettingsNameTheirRowsInGerman()
+        {
+            EMDocument doc = NewDocument();
+            bool debug = BriveVik.Common.GlobalConfig.DebugFeatures;
+            try
+            {
+                // Extras > Einstellungen, as the command hands the settings to the dialog; the Tabellen tab's
+                // document-only row is shown with the debug features.
+                BriveVik.Common.GlobalConfig.DebugFeatures = true;
+                using (var dlg = new BriveVik.Easymap.App.Dialogs.AppInfo.AppSettingsWizard { GlobalSettings = doc.DocumentSettings })
+                {
+                    dlg.Show((IWin32Window)doc.Form);
+                    Application.DoEvents();
+                    var grids = (PropertyGrid[])dlg.GetType().GetField("m_grids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    Func<GridItem, System.Collections.Generic.IEnumerable<GridItem>> all = null;
+                    all = g => g.GridItems.Cast<GridItem>().SelectMany(k => new[] { k }.Concat(all(k)));
+                    GridItem root = grids[(int)BriveVik.Easymap.GlobalSettingsTabs.TabTabellen].SelectedGridItem;
+                    while (root.Parent != null)
+                        root = root.Parent;
+                    GridItem row = all(root).Single(i => i.PropertyDescriptor?.Name == "PreserveAnalysisFilter");
+                    Assert.Equal("Analysefilter beibehalten", row.Label);
+                    Assert.Equal("Tabellen", row.Parent.Label);
+                    Assert.DoesNotContain(all(root), i => i.Label.StartsWith("****"));
+                }
+            }
+            finally
+            {
+                BriveVik.Common.GlobalConfig.DebugFeatures = debug;
+                doc.DocumentSettings.ParentWindow = null;
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheShownMainWindowsMenuLiesBelowItsCaption()
         {
             EMDocument doc = NewDocument();

@@ -1146,5 +1146,11 @@ namespace BriveVik.Data.Common.Scripting {
                 return ResourceManager.GetString("P_Caption_Description", resourceCulture);
             }
         }
+        
+        public static string P_Report {
+            get {
+                return ResourceManager.GetString("P_Report", resourceCulture);
+            }
+        }
     }
 }

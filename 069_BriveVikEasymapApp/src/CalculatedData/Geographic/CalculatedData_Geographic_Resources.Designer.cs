@@ -140,5 +140,11 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic {
                 return ResourceManager.GetString("TitleAnzahlElemente", resourceCulture);
             }
         }
+        
+        internal static string Symbole {
+            get {
+                return ResourceManager.GetString("Symbole", resourceCulture);
+            }
+        }
     }
 }

@@ -44,5 +44,23 @@ namespace BriveVik.Easymap.App.Export.Grafikexport {
                 return ResourceManager.GetString("Grafik", resourceCulture);
             }
         }
+        
+        internal static string P_GrafikExport {
+            get {
+                return ResourceManager.GetString("P_GrafikExport", resourceCulture);
+            }
+        }
+        
+        internal static string P_Report {
+            get {
+                return ResourceManager.GetString("P_Report", resourceCulture);
+            }
+        }
+        
+        internal static string P_Title {
+            get {
+                return ResourceManager.GetString("P_Title", resourceCulture);
+            }
+        }
     }
 }

@@ -117,5 +117,23 @@ namespace BriveVik.Easymap.App.Reporting.UI.Surrogates {
                 return ResourceManager.GetString("ZoomAufGefilterteAnalysen", resourceCulture);
             }
         }
+        
+        internal static string Ausgabeoptionen {
+            get {
+                return ResourceManager.GetString("Ausgabeoptionen", resourceCulture);
+            }
+        }
+        
+        internal static string Eigenschaften {
+            get {
+                return ResourceManager.GetString("Eigenschaften", resourceCulture);
+            }
+        }
+        
+        internal static string Randzugabe {
+            get {
+                return ResourceManager.GetString("Randzugabe", resourceCulture);
+            }
+        }
     }
 }
