@@ -397,6 +397,9 @@ namespace BriveVik.Common.Controls.Wizard
 			TabPage tp = new TabPage(page.Caption);
 			tp.Tag = page;
 			tp.UseVisualStyleBackColor = true;
+			// The tab control sizes its tabs only once it is shown: until then the page keeps its own size, as a hidden
+			// page in wizard mode does, so that the dialog can be sized to its pages.
+			tp.Size = page.Size;
 			page.Dock = DockStyle.Fill;
 			page.Visible = true;
 			tp.Controls.Add(page);

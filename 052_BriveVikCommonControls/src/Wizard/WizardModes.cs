@@ -7,7 +7,6 @@ namespace BriveVik.Common.Controls.Wizard {
         Tabbed,
 
         // Further names the callers use: the page-by-page wizards ...
-        Wizard97New = Wizard,
         Wizard97Header = Wizard,
         WizardNoFinish = Wizard,
         WizardMode = Wizard,
@@ -57,5 +56,6 @@ namespace BriveVik.Common.Controls.Wizard {
         Stateful = Tabbed,
         Chaotic = Tabbed,
         Wizard97Contents = Tabbed,
+        Wizard97New = Tabbed,
     }
 }

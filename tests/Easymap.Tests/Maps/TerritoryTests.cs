@@ -579,6 +579,23 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        [Fact]
+        public void TheNewDistrictDialogCreatesItsDistrictWithAnlegen()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-anlegen"), (doc, bezirke) =>
+            {
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    // The command asks for "Anlegen" instead of stepping buttons; the district is created with it.
+                    string[] buttons = null;
+                    NewDistrict(bezirke, window, dialog => buttons = dialog.PanelBottom.Controls[0].Controls.Cast<System.Windows.Forms.Control>().Where(b => b.Visible).Select(b => b.Text).ToArray());
+                    Assert.Equal(new[] { "Schließen", "Anlegen" }, buttons);
+                    Assert.Equal(4u, bezirke.Elements.Count);
+                }
+            });
+        }
+
         static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
         {
             foreach (System.Windows.Forms.Control child in c.Controls)
