@@ -309,9 +309,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 this.Invalidate();
         }
 
-        /// <summary>Meldet den Ebenen, dass sich die übergeordnete Karte/Gruppe geändert hat.</summary>
+        /// <summary>Meldet den Ebenen, dass sich die übergeordnete Karte/Gruppe geändert hat: eine kontextabhängige logische
+        /// Ebene erfährt die Ebenen ihrer Gruppe als ihre Nachbarn (eine Beschriftung findet so die Symbole, die sie beschriftet).</summary>
         public void InformGrandparentsChanged()
         {
+            if (m_logicalLayer is ICompoundContextDependent ccd && this.Parent is CompoundLayerBase group)
+                ccd.LayersNearby = group.Childs.OfType<GeographicLayer>().Select(_gl => _gl.LogicalLayer).ToArray();
             this.RecheckLocation();
             this.Invalidate();
         }

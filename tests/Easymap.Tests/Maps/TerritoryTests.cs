@@ -524,44 +524,50 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // "Distriktstandorte hinzufügen" on the level from a shown window, its wizard gone through with Weiter and Fertig
+        // stellen, then the location optimisation on the new location level; the page is drawn into folder/page.png.
+        static void PlaceLocations(BriveVik.Easymap.App.Doc.EMDocument doc, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent bezirke, string folder)
+        {
+            var program = bezirke.GetType().Assembly;
+            var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+            using (var window = new System.Windows.Forms.Form())
+            {
+                window.Show();
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (wizard == null)
+                        return;
+                    if (wizard.NextButton.Enabled)
+                        wizard.NextButton.PerformClick();
+                    else
+                    {
+                        timer.Stop();
+                        wizard.FinishButton.PerformClick();
+                    }
+                };
+                timer.Start();
+                System.Windows.Forms.WinformsCommandExtensions.BeginExecute(add, window);
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+                timer.Stop();
+            }
+            // Then the location optimisation on the new level (without a window: the centres of the districts).
+            var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+            var optimise = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandStandortoptimierung"), standorte, doc);
+            Assert.True(optimise.ExecuteAsyncWithResult(null).GetAwaiter().GetResult());
+            doc.Export(Path.Combine(folder, "page.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 0, 96);
+        }
+
         [Fact]
         public void DistrictLabelsAndLocationSymbolsAreDrawnAtTheirSizeOnPaper()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-drawn");
             WithPlugin(folder, (doc, bezirke) =>
             {
-                var program = bezirke.GetType().Assembly;
-                // "Distriktstandorte hinzufügen" from a shown window, its wizard gone through with Weiter and Fertig stellen.
-                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
-                using (var window = new System.Windows.Forms.Form())
-                {
-                    window.Show();
-                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
-                    timer.Tick += (s, e) =>
-                    {
-                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
-                        if (wizard == null)
-                            return;
-                        if (wizard.NextButton.Enabled)
-                            wizard.NextButton.PerformClick();
-                        else
-                        {
-                            timer.Stop();
-                            wizard.FinishButton.PerformClick();
-                        }
-                    };
-                    timer.Start();
-                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(add, window);
-                    var wait = System.Diagnostics.Stopwatch.StartNew();
-                    while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
-                        System.Windows.Forms.Application.DoEvents();
-                    timer.Stop();
-                }
-                // Then the location optimisation on the new level (without a window: the centres of the districts).
-                var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
-                var optimise = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandStandortoptimierung"), standorte, doc);
-                Assert.True(optimise.ExecuteAsyncWithResult(null).GetAwaiter().GetResult());
-                doc.Export(Path.Combine(folder, "page.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 0, 96);
+                PlaceLocations(doc, bezirke, folder);
 
                 // As drawn: the district labels in the font of the settings (8 pt, 0.28 cm), a location symbol at the
                 // settings' symbol size (15 pt, 0.53 cm) on paper.
@@ -576,6 +582,26 @@ namespace Easymap.Tests.Maps
                 Assert.NotNull(nord);
                 float symbolCm = nord.GetOutputBounds(new OutputBoundsArgs(symbolLayer.LastStylingContext)).Width / BriveVik.WindowlessComponents.LayoutMetricHelper.GetCoordsPerCm(symbols);
                 Assert.InRange(symbolCm, 0.3f, 1f);
+            }, true);
+        }
+
+        [Fact]
+        public void ALocationsLabelStandsBesideItsSymbolOffItsDistrictsLabel()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-locationlabels");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                PlaceLocations(doc, bezirke, folder);
+
+                // As drawn: the location Nord stands at the centre of its district, where the district's label is; its
+                // own label stands beside its symbol (above it, the labels' anchor), not on the district's label.
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Select(l => l.LogicalLayer).ToArray();
+                var districtLabels = layers.OfType<BriveVik.Maps.Aggregation.Layer.AggregationTextLayer>().Single(l => l.GetType() == typeof(BriveVik.Maps.Aggregation.Layer.AggregationTextLayer) && l.Structure == bezirke);
+                var locationLabels = layers.OfType<BriveVik.Maps.Aggregation.Layer.DistrictLocations.DistrictLocationsTextLayer>().Single();
+                var district = ((IOutputBoundsSupport)districtLabels.Elements["Nord"]).GetOutputBounds(new OutputBoundsArgs(districtLabels.LastStylingContext));
+                var location = ((IOutputBoundsSupport)locationLabels.Elements["Nord"]).GetOutputBounds(new OutputBoundsArgs(locationLabels.LastStylingContext));
+                Assert.False(location.IsEmpty || district.IsEmpty);
+                Assert.False(location.IntersectsWith(district), "location label " + location + ", district label " + district);
             }, true);
         }
 
