@@ -312,6 +312,39 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void DatengebirgesUmkreisRowShowsItsRadiusInKilometresAndAnEntryIsTheRadiusItSmoothesOver()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge-umkreis");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Datengebirge) };
+                var analysis = (Datengebirge)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The classes page's row Umkreis (Berechnung) shows the default 50 km; 100 km entered there is the radius in km.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var row = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().SelectMany(p => p.GetSettingsGrid().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).Single(i => i.PropertyDescriptor.Name == "Radius");
+                Assert.StartsWith("50", row.GetFormattedValue());
+                Assert.EndsWith("km", row.GetFormattedValue());
+                Assert.True(row.SetFormattedValue("100 km"));
+                Assert.Equal(100, analysis.Abstand, 3);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisOffersToSaveItsSymbolsAsASymbolSet()
         {
             var doc = HierarchyTests.NewDocument();

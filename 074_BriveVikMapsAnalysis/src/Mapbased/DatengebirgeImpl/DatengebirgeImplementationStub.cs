@@ -18,11 +18,11 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 			m_dg = dg;
 		}
 
-		/// <summary>Radius of the data mountain in kilometres.</summary>
+		/// <summary>Radius of the data mountain in metres, as the Umkreis row edits it (the analysis keeps kilometres).</summary>
 		public float Radius
 		{
-			get { return (float)m_dg.Abstand; }
-			set { m_dg.Abstand = value; }
+			get { return (float)m_dg.Abstand * 1000f; }
+			set { m_dg.Abstand = value / 1000f; }
 		}
 
 		public WeightingMode WeightingMode
