@@ -287,6 +287,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			private readonly Button m_button;
 			private bool m_updating;
 			private bool m_expanded = true;
+			// Which editor the row shows; read by LayoutRow, as a control's Visible stays false until the grid is shown.
+			private bool m_standard;
+			private bool m_hasButton;
 
 			public Row(SettingsGrid grid, SettingsGridItem item)
 			{
@@ -358,11 +361,11 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					return;
 				}
 				m_label.SetBounds(4 + indent, 0, Math.Max(10, slider - 4 - indent), h);
-				bool hasButton = m_button.Visible;
+				bool hasButton = m_hasButton;
 				int bw = hasButton ? h : 0;
 				int x = slider + 2;
 				int w = Math.Max(10, ClientSize.Width - x - bw - 2);
-				Control editor = m_combo.Visible ? (Control)m_combo : m_text;
+				Control editor = m_standard ? (Control)m_combo : m_text;
 				editor.SetBounds(x, Math.Max(0, (h - editor.Height) / 2), w, editor.Height);
 				if (hasButton)
 					m_button.SetBounds(x + w, 0, bw, h);
@@ -380,10 +383,10 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					}
 					m_label.Text = m_item.PropertyName;
 					m_label.ForeColor = string.IsNullOrEmpty(m_item.Error) ? SystemColors.ControlText : Color.Red;
-					bool standard = m_item.SupportsStandardValues && m_item.Editor == null;
+					bool standard = m_standard = m_item.SupportsStandardValues && m_item.Editor == null;
 					m_combo.Visible = standard;
 					m_text.Visible = !standard;
-					m_button.Visible = (m_item.Editor != null || m_item.HasEditHandler) && !m_item.ReadOnly;
+					m_button.Visible = m_hasButton = (m_item.Editor != null || m_item.HasEditHandler) && !m_item.ReadOnly;
 					m_text.ReadOnly = m_item.ReadOnly || m_item.Editor != null && !CanEditAsText();
 					m_text.UseSystemPasswordChar = m_item.IsPassword;
 					m_combo.Enabled = !m_item.ReadOnly;
