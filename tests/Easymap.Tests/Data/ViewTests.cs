@@ -2,7 +2,13 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Controls.UIElements;
+using BriveVik.Common.Controls.Wizard;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Doc;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views;
@@ -92,6 +98,74 @@ namespace Easymap.Tests.Data
                 .GetType("BriveVik.Maps.Analysis.Data.ResultTables.Columns.RecordNumberColumn"), true);
             Assert.False(number.Hidden);
             Assert.True(new BriveVik.Data.Common.Columns.RowIndexColumn().Hidden);
+        }
+
+        [Fact]
+        public void AllColumnsOfATableEnterTheNewViewWithTheirCaptions()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var doc = (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), false, true });
+            // The editor comes after an await and a deferred start, on the program's UI thread, played by the test's.
+            var formerContext = System.Threading.SynchronizationContext.Current;
+            var uiContext = new TestThreadContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var data = new DataTable("Gebiete");
+                data.Columns.Add("Gebiet", typeof(string));
+                data.Columns.Add("Umsatz", typeof(double));
+                var table = new EMDataSource(doc.DataManager) { Caption = "Gebiete" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+
+                // Daten > Datenansicht erstellen: the table added, then "Alle Spalten" double-clicked; the result columns read.
+                string[] captions = null;
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                    var tree = dialog == null ? null : all(dialog).OfType<TypeDescriptionTreeView>().FirstOrDefault();
+                    if (tree != null && tree.DataSource != null)
+                    {
+                        tree.SelectedItem = table;
+                        ((WizardDialog)dialog).FinishButton.PerformClick();
+                        ((WizardDialog)dialog).AbbrechenButton.PerformClick();
+                        return;
+                    }
+                    var allColumns = dialog == null ? null : all(dialog).OfType<BriveVik.Data.Common.Views.Editors.TableColumnItem>().FirstOrDefault(i => i.AllColumns);
+                    if (allColumns == null)
+                        return;
+                    timer.Stop();
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(allColumns, new object[] { EventArgs.Empty });
+                    captions = all(dialog).OfType<BriveVik.Data.Common.Views.Editors.AggregatedColumnItem>().Select(i => i.Controls.OfType<TextBox>().Single().Text).ToArray();
+                    dialog.Close();
+                };
+                timer.Start();
+                var command = (BriveVik.Common.CommandSupport.Command)doc.Form.GetType().GetField("cmdDataCreateView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                command.ExecuteAsync(doc.Form);
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                {
+                    uiContext.RunPending();
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    Application.DoEvents();
+                }
+                timer.Stop();
+
+                Assert.Equal(new[] { "Gebiet", "Umsatz" }, captions);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                uiThread.SetValue(null, formerUiThread);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
         }
     }
 }

@@ -174,7 +174,7 @@ namespace BriveVik.Data.Common.Views.Editors
 
             lblTable = new Label { Dock = DockStyle.Top, Height = 20, AutoEllipsis = true, TextAlign = ContentAlignment.MiddleLeft };
             lblTable.Text = def.SourceItem != null ? def.SourceItem.DataSourceCaption : string.Empty;
-            txtCaption = new TextBox { Dock = DockStyle.Top, Text = def.Caption ?? def.Name };
+            txtCaption = new TextBox { Dock = DockStyle.Top, Text = def.Caption ?? def.InnerMostColumnCaption };
             txtCaption.TextChanged += (s, e) => ColumnDefinition.Caption = txtCaption.Text;
             cmbMode = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, FormattingEnabled = true };
             // The modes in their German texts.
