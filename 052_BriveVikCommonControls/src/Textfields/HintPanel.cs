@@ -55,6 +55,22 @@ namespace BriveVik.Common.Controls.Textfields
 		}
 
 		/// <summary>
+		/// A hint placed by a page's designer shows its Text (the other constructor's label covers it).
+		/// </summary>
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			TextRenderer.DrawText(e.Graphics, Text, Font, DisplayRectangle, ForeColor,
+				TextFormatFlags.WordBreak | TextFormatFlags.VerticalCenter);
+		}
+
+		protected override void OnTextChanged(EventArgs e)
+		{
+			base.OnTextChanged(e);
+			Invalidate();
+		}
+
+		/// <summary>
 		/// Adds a link to the help topic helpKeyword (in helpNamespace, or the application's help).
 		/// </summary>
 		public void SetHelpProvider(string helpKeyword, string helpNamespace)
