@@ -30,6 +30,7 @@ namespace BriveVik.Data.Common.Winforms
 			wd.Description = "";
 			wd.FormBorderStyle = FormBorderStyle.FixedDialog;
 			wd.AutoFillCaption = false;
+			wd.UsePageCaptionAsTitle = false;
 
 			wd.WizardMode = WizardModes.SinglePage;
 
