@@ -97,6 +97,7 @@ namespace Easymap.Tests.Maps
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-latlon-wizard");
+            BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings page = null;
             try
             {
                 KopplungTests.SquaresAndTable(doc, folder, out var _);
@@ -110,7 +111,7 @@ namespace Easymap.Tests.Maps
 
                 // The wizard's data page for the analysis, Lon/Lat chosen in its geocoder chooser.
                 var analysis = new BriveVik.Maps.Analysis.Recordbased.Symbolanalyse();
-                var page = (BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings)BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.CreatePage(analysis);
+                page = (BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings)BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.CreatePage(analysis);
                 BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, analysis, doc, false, false);
                 page.DataSource = table;
                 page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
@@ -127,6 +128,8 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
+                // The page's match statistics would count on the closed document's columns at their timer's next tick.
+                page?.Dispose();
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 System.IO.Directory.Delete(folder, true);
             }
