@@ -622,6 +622,28 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void TheNewDistrictDialogNamesItsPageOnItsTabAndKeepsItsTitle()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-tab"), (doc, bezirke) =>
+            {
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    // Its one page (the property grid) stands on a tab named as the page; the window keeps the command's title.
+                    string[] tabs = null;
+                    string title = null;
+                    NewDistrict(bezirke, window, dialog =>
+                    {
+                        tabs = Descendants(dialog).OfType<System.Windows.Forms.TabControl>().Single().TabPages.Cast<System.Windows.Forms.TabPage>().Select(t => t.Text).ToArray();
+                        title = dialog.Text;
+                    });
+                    Assert.Equal(new[] { "Allgemein" }, tabs);
+                    Assert.Equal("Neuen Distrikt anlegen", title);
+                }
+            });
+        }
+
         static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
         {
             foreach (System.Windows.Forms.Control child in c.Controls)

@@ -34,6 +34,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog
     {
       this.InitializeComponent();
       this.CaptionXamlImageDefinition = BriveVik.Common.Resources.Properties;
+      // The window keeps the title its caller gives it; a page's caption stands on its tab and in the heading.
+      this.UsePageCaptionAsTitle = false;
     }
 
     static void SetLTHelpObject(Control c, object obj, bool skipIfNoHelpSupported, HelpProvider helpProvider)
