@@ -18,7 +18,6 @@ namespace BriveVik.Common.Controls.Wizard {
         Greeting = Wizard,
         WelcomePage = Wizard,
         ENoWelcomeNoFinish = Wizard,
-        Standard = Wizard,
         Default = Wizard,
         NonHierarchical = Wizard,
         PreFillConfiguration = Wizard,
@@ -57,5 +56,6 @@ namespace BriveVik.Common.Controls.Wizard {
         Chaotic = Tabbed,
         Wizard97Contents = Tabbed,
         Wizard97New = Tabbed,
+        Standard = Tabbed,
     }
 }

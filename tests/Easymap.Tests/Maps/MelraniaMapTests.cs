@@ -185,6 +185,49 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AMelraniaMapsMetadataDialogSavesWithSpeichern()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-infos"));
+            var doc = HierarchyTests.NewDocument();
+            var properties = typeof(AssemblyGlobalProperties);
+            var allow = properties.GetField("s_allowExtendedEditing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            try
+            {
+                // The map's "Metadaten editieren", as the MELRANIA add-in gives it to a map (shown with extended editing only).
+                var pm = (MelraniaPhysicalMap)MelraniaFileFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+                pm.InfoConnectionString = "Provider=MELRANIA;DSN=" + map;
+                var commands = new BriveVik.Common.CommandSupport.CommandCollection();
+                BriveVik.Maps.Providers.MELRANIA.Winforms.WinformsSpecificCommands.AddTechSpecificCommands(pm, commands);
+                allow.SetValue(null, true);
+                properties.GetField("s_allowExtendedEditingValid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+                string[] buttons = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    buttons = dialog.PanelBottom.Controls[0].Controls.Cast<System.Windows.Forms.Control>().Where(b => b.Visible).Select(b => b.Text).ToArray();
+                    dialog.AbbrechenButton.PerformClick();
+                };
+                timer.Start();
+                System.Windows.Forms.WinformsCommandExtensions.BeginExecute(commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(), (System.Windows.Forms.IWin32Window)doc.MainForm);
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+                timer.Stop();
+                // Its page with the button its text names, instead of the wizard's Zurück, Weiter and Fertig stellen.
+                Assert.Equal(new[] { "Abbrechen", "Speichern" }, buttons);
+            }
+            finally
+            {
+                allow.SetValue(null, false);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void ARenamedAreaTextIsListedForUndoUnderItsRename()
         {
             string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-undo"));
