@@ -100,6 +100,8 @@ namespace BriveVik.Charts
 				components.Dispose();
 			if (disposing)
 				DataColumnNamesChanged = null;
+			// Mono's grid removes its rows as it is disposed: the chart keeps its segments.
+			m_bSettingNewPie = true;
 			base.Dispose(disposing);
 		}
 

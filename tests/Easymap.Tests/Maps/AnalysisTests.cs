@@ -405,6 +405,8 @@ namespace Easymap.Tests.Maps
                 Assert.NotEmpty(pages.SelectMany(all).OfType<BriveVik.Charts.Winforms.IMultiChartEditor>());
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
                 BriveVik.Common.Deferrer.RunPendingActions();
+                // The chart keeps its segment when its editor is closed (the editor's grid is emptied as it is disposed).
+                Assert.Single(((BriveVik.Charts.BaseOneDimChart)analysis.Chart).ChartParts);
 
                 // One row of aggregated data per area, and area B's chart takes room around its point.
                 Assert.Equal(3, ((System.Collections.IList)analysis.AggregatedTable).Count);
