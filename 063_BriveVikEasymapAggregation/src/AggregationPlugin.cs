@@ -129,6 +129,7 @@ namespace BriveVik.Easymap.Aggregation
         public void UnInitialize(EMPluginManager manager)
 		{
             Components.GrundkartenWechseln.GrundkarteWechselnAdapter.DetachToMapChangeCommand();
+			manager.Application.Documents.Added -= Documents_Added;
 			manager.Application.OpenFileFormats.Remove(m_FormatInfo);
 			manager.RegisteredCommands.Remove(m_cmdOpenDistriktansicht);
 			m_Manager = null;
@@ -136,7 +137,6 @@ namespace BriveVik.Easymap.Aggregation
 
 		private void OnDocumentAdded(EMDocument doc)
 		{
-			// Throws if a document is added after UnInitialize, since m_Manager is then null.
 			AggregationPluginState docData = m_Manager.GetDocumentState(this, doc) as AggregationPluginState;
 			// The manager may already hold state for this document; it is reused and attached
 			// again, never replaced.

@@ -167,5 +167,22 @@ namespace Easymap.Tests.Maps
             Assert.Equal(new[] { "D1" }, districtRows.Select(r => (string)r["_Key"]));
             Assert.Equal("#FFFFFF", districtRows[0]["_Fill"]);
         }
+
+        [Fact]
+        public void ThePluginTakenDownNoLongerTakesUpNewDocuments()
+        {
+            // Taken down as the program ends (EMPluginManager.UnInitialize), the plugin no longer hears of new documents.
+            var plugin = (BriveVik.Easymap.App.IEMPlugin)Activator.CreateInstance(typeof(EMAggregationStructureComponent).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
+            var plugins = BriveVik.Easymap.App.EMApplication.Create().Plugins;
+            plugin.Initialize(plugins);
+            plugin.UnInitialize(plugins);
+            int errors = 0;
+            EventHandler count = (s, e) => errors++;
+            BriveVik.Common.Logging.TraceHelper.TracingError += count;
+            var doc = HierarchyTests.NewDocument();
+            BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+            BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            Assert.Equal(0, errors);
+        }
     }
 }
