@@ -96,23 +96,23 @@ namespace Easymap.Tests.Programs
             File.WriteAllText(file, "");
             EMDocument doc = NewDocument();
             // Datei > Öffnen: Durchsuchen once the dialog is ready, then Öffnen in the system's file dialog (the file named
-            // in it); the open dialog is given up after a while.
-            bool browsed = false, chosen = false;
-            int ticks = 0;
+            // in it); either again while its dialog stays (Mono's file dialog now and then fails to paint and is left), and
+            // the dialogs are given up after a while.
+            int ticks = 0, clicked = -10;
             var timer = new Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                if (top is FileOpenOrSaveDialog open && ++ticks > 30)
-                    open.Close();
-                else if (top is FileOpenOrSaveDialog && !browsed && top.Enabled && Find(top, "btnLocal").Enabled)
+                if (top != null && ++ticks > 60)
+                    top.Close();
+                else if (top is FileOpenOrSaveDialog && ticks - clicked >= 5 && top.Enabled && Find(top, "btnLocal").Enabled)
                 {
-                    browsed = true;
+                    clicked = ticks;
                     top.BeginInvoke(new Action(() => ((Button)Find(top, "btnLocal")).PerformClick()));
                 }
-                else if (top != null && !(top is FileOpenOrSaveDialog) && !chosen)
+                else if (top != null && !(top is FileOpenOrSaveDialog) && ticks - clicked >= 5)
                 {
-                    chosen = true;
+                    clicked = ticks;
                     top.BeginInvoke(new Action(() => ((Button)top.AcceptButton).PerformClick()));
                 }
             };
