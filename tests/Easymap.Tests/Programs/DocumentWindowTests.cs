@@ -92,22 +92,25 @@ namespace Easymap.Tests.Programs
         [Fact]
         public void AFileChosenThroughDurchsuchenIsTheOpenDialogsChoice()
         {
-            string file = Path.Combine(Path.GetTempPath(), "browse" + Guid.NewGuid().ToString("N") + ".empx");
+            // The file alone in its folder: Mono's file dialog lists the folder (a full temp folder makes its list's
+            // pixmap too large for the X server, BadAlloc).
+            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "easymap-test-browse-" + Guid.NewGuid().ToString("N"))).FullName, "browse.empx");
             File.WriteAllText(file, "");
             EMDocument doc = NewDocument();
             // Datei > Öffnen: Durchsuchen once the dialog is ready, then Öffnen in the system's file dialog (the file named
-            // in it); either again while its dialog stays (Mono's file dialog now and then fails to paint and is left), and
-            // the dialogs are given up after a while.
+            // in it); either again while its dialog stays (should Mono's file dialog fail to paint, it ends without enabling
+            // the open dialog again), and the dialogs are given up after a while.
             int ticks = 0, clicked = -10;
             var timer = new Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                 if (top != null && ++ticks > 60)
-                    top.Close();
-                else if (top is FileOpenOrSaveDialog && ticks - clicked >= 5 && top.Enabled && Find(top, "btnLocal").Enabled)
+                    top.DialogResult = DialogResult.Cancel;
+                else if (top is FileOpenOrSaveDialog && ticks - clicked >= 5 && Find(top, "btnLocal").Enabled)
                 {
                     clicked = ticks;
+                    top.Enabled = true;
                     top.BeginInvoke(new Action(() => ((Button)Find(top, "btnLocal")).PerformClick()));
                 }
                 else if (top != null && !(top is FileOpenOrSaveDialog) && ticks - clicked >= 5)
@@ -128,7 +131,7 @@ namespace Easymap.Tests.Programs
             {
                 timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
-                File.Delete(file);
+                Directory.Delete(Path.GetDirectoryName(file), true);
             }
         }
 
