@@ -1,5 +1,5 @@
 // The licence server stand-in as its own program: LicenseServer.exe <port>. It listens on 127.0.0.1:<port> and refuses
-// every request until the process is stopped (Ctrl+C).
+// every request until the process is stopped (Ctrl+C), and prints each request it refuses (method, path, body).
 using System;
 using System.Threading;
 

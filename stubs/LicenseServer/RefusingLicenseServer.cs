@@ -44,6 +44,8 @@ namespace LicenseServer
                     return;
                 }
                 RequestCount++;
+                using (var reader = new System.IO.StreamReader(context.Request.InputStream, Encoding.UTF8))
+                    Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + reader.ReadToEnd());
                 byte[] body = Encoding.UTF8.GetBytes("{\"error\":\"license refused\"}");
                 context.Response.StatusCode = 403;
                 context.Response.ContentType = "application/json";
