@@ -243,10 +243,7 @@ namespace BriveVik.Easymap.App.Factories
 			if (wc == null)
 				return false;
 			// Inserted at the point, so factories that place their element themselves get it.
-			if (!Insert(wc, ce, Origin))
-				return false;
-			Finish(new object[] { wc });
-			return true;
+			return InsertAndFinish(wc, ce, () => Insert(wc, ce, Origin));
 		}
 
 		public override bool CreateAndInsert(WindowlessContainer ce, ParallelogramF par)
@@ -256,10 +253,28 @@ namespace BriveVik.Easymap.App.Factories
 			WindowlessComponent wc = Create(ce.Control.Factory) as WindowlessComponent;
 			if (wc == null)
 				return false;
-			if (!Insert(wc, ce, par))
-				return false;
-			Finish(new object[] { wc });
-			return true;
+			return InsertAndFinish(wc, ce, () => Insert(wc, ce, par));
+		}
+
+		/// <summary>
+		/// Inserts, places and finishes the element in one component action, so it is one undo step
+		/// "... einfügen" (as GeographicLayerFactory inserts a map).
+		/// </summary>
+		private bool InsertAndFinish(WindowlessComponent wc, WindowlessContainer ce, Func<bool> insert)
+		{
+			IInteractiveWindowlessHost host = ce.Control as IInteractiveWindowlessHost;
+			host?.BeginComponentAction(EasyMapContainerCtrlUI.GetInsertUndoText(wc));
+			try
+			{
+				if (!insert())
+					return false;
+				Finish(new object[] { wc });
+				return true;
+			}
+			finally
+			{
+				host?.EndComponentAction();
+			}
 		}
 
 		/// <summary>

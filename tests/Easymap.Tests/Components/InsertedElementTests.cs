@@ -888,5 +888,23 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void AnInsertedRectangleIsOneUndoStep()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Rechteck: added, placed and given the program's border and fill in one step "... einfügen".
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                WindowlessComponent rect = sheet.Childs.OfType<WindowlessComponent>().Last();
+                Assert.Equal(new[] { BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI.GetInsertUndoText(rect) }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
