@@ -906,5 +906,25 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void APastedTabbedTextIsMeasuredWithTheTabStopsItIsDrawnWith()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Rows of a table window pasted on the page: a text element with the text.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                var data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.UnicodeText, "Köln\t1000\t12");
+                Assert.True(EasymapDragDropHelper.GetFactoryFromDataObject(doc, data, System.Windows.Forms.DragDropEffects.Copy).Single().CreateAndInsert(sheet));
+                var text = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>(false).Single();
+                // Drawn with a tab stop every RelativeTabWidth font sizes, so the last column starts past two of them.
+                Assert.True(text.CalcWidth(text.Font, text.Text).Width > 2 * text.RelativeTabWidth * text.Font.Size);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

@@ -293,9 +293,6 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			sf.FormatFlags |= (StringFormatFlags.NoClip);
 			sf.Alignment = m_hAlign;
 
-			// Tab stops are set here too, so the measured width matches the drawn text.
-			InitTabs(sf, RelativeTabWidth);
-
 			SizeF sizeNeeded = SizeF.Empty;
 			try
 			{
@@ -305,6 +302,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 					// internalDrawContent draws it (libgdiplus measures without the world
 					// transform); the size is then taken back into the element's units.
 					float scale = g.Transform.TransformSize(f.Size) / f.Size;
+					// Tab stops are set as internalDrawContent sets them, at the font size in device
+					// pixels, so the measured width matches the drawn text.
+					InitTabs(sf, f.Size * scale * RelativeTabWidth);
 					g.ResetTransform();
 					g.PageUnit = GraphicsUnit.Pixel;
 					sizeNeeded = g.MeasureString(text, new Font(f.FontFamily, f.Size * scale, f.Style, GraphicsUnit.World), new PointF(0, 0), sf);
