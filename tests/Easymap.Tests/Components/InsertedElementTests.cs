@@ -926,5 +926,26 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void TheEditMenusInseldarstellungItemsNameTheMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The map's area layer as the view's Markierungsebene, then Bearbeiten > Inseldarstellung opened.
+                var area = sheet.Childs.OfType<GeographicArea>().Single();
+                doc.ActivePage.MapContainer.SelectionTarget = area.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var edit = (System.Windows.Forms.ToolStripMenuItem)doc.MainForm.MenuStrip.Items["mnuEdit"];
+                edit.ShowDropDown();
+                edit.HideDropDown();
+                var insel = edit.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "Inseldarstellung");
+                Assert.Contains(insel.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>(), i => i.Text == area.Caption + " Markierte(s) Gebiet(e) als Rasterung...");
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

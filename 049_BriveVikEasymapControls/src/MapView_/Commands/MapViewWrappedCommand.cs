@@ -66,7 +66,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands {
             try {
                 using (Command template = this.CreateTemplate())
                     if (template != null)
-                        this.Text = template.Text;
+                        this.Text = template.GetPrepareDisplayableText();
             } catch (Exception) {
                 this.Text = "#Fehler";
             }
@@ -85,6 +85,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands {
                     this.Visible = template.Visible;
                     this.Enabled = template.Enabled;
                     this.CheckState= template.CheckState;
+                    this.Text = template.GetPrepareDisplayableText();
                 } else {
                     this.Enabled = false;
                 }
