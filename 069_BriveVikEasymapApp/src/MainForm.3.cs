@@ -660,7 +660,39 @@ namespace BriveVik.Easymap.App
             UpdateMenuCommands(sender, e);
         }
 
-        private void toolUndo_DropDownOpening(object sender, EventArgs e) => UpdateUndoItems();
+        /// <summary>
+        /// The drop-down lists the undo (redo) entries by name, newest first; choosing one takes back
+        /// (brings back) the steps down to it.
+        /// </summary>
+        private void toolUndo_DropDownOpening(object sender, EventArgs e)
+        {
+            UpdateUndoItems();
+            var button = (ToolStripDropDownItem)sender;
+            button.DropDownItems.Clear();
+            var undo = Document?.UndoManager;
+            if (undo == null)
+                return;
+            bool redo = button == toolEditRedo;
+            int steps = 0;
+            foreach (var container in redo ? undo.RedoContainers : undo.UndoContainers)
+            {
+                int count = ++steps;
+                button.DropDownItems.Add(container.Name, null, (s, a) => UndoSteps(redo, count));
+            }
+        }
+
+        private void UndoSteps(bool redo, int count)
+        {
+            using (new PleaseWait(this))
+                for (int i = 0; i < count; i++)
+                {
+                    if (redo)
+                        Document.UndoManager.Redo();
+                    else
+                        Document.UndoManager.Undo();
+                }
+            UpdateUI();
+        }
 
         private void mnuEditUndo_Click(object sender, EventArgs e)
         {

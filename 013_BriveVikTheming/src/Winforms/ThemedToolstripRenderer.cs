@@ -102,13 +102,13 @@ namespace BriveVik.Theming.Winforms {
 				return GlobalColorScheme.Current.StatusBar;
 
 			if(p is ToolStripDropDown)
-				return GlobalColorScheme.Current.MenuBar;
+				return GlobalColorScheme.Current.DropDownMenu;
 
 			if(p is MenuStrip)
 				return GlobalColorScheme.Current.MenuBar;
 
 			if(p is ToolStripDropDownMenu)
-				return GlobalColorScheme.Current.MenuBar;
+				return GlobalColorScheme.Current.DropDownMenu;
 
 			return GlobalColorScheme.Current.ToolBar;
 		}

@@ -624,6 +624,30 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheToolbarsUndoListTakesBackTheStepsDownToTheChosenOne()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                for (int i = 0; i < 2; i++)
+                    Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                // The toolbar's Rückgängig opened: the undo entries by name, newest first; choosing the oldest takes back all.
+                var undo = (ToolStripSplitButton)doc.Form.GetType().GetField("toolEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                undo.ShowDropDown();
+                undo.HideDropDown();
+                Assert.Equal(doc.UndoManager.UndoContainers.Select(c => c.Name), undo.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                undo.DropDownItems[undo.DropDownItems.Count - 1].PerformClick();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.Equal(undo.DropDownItems.Count, doc.UndoManager.RedoContainers.Count);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheActivePagesMenusStandInTheMainMenu()
         {
             EMDocument doc = NewDocument();
