@@ -888,5 +888,64 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void AnInsertedRectangleIsOneUndoStep()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Rechteck: added, placed and given the program's border and fill in one step "... einfügen".
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                WindowlessComponent rect = sheet.Childs.OfType<WindowlessComponent>().Last();
+                Assert.Equal(new[] { BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI.GetInsertUndoText(rect) }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void APastedTabbedTextIsMeasuredWithTheTabStopsItIsDrawnWith()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Rows of a table window pasted on the page: a text element with the text.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                var data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.UnicodeText, "Köln\t1000\t12");
+                Assert.True(EasymapDragDropHelper.GetFactoryFromDataObject(doc, data, System.Windows.Forms.DragDropEffects.Copy).Single().CreateAndInsert(sheet));
+                var text = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>(false).Single();
+                // Drawn with a tab stop every RelativeTabWidth font sizes, so the last column starts past two of them.
+                Assert.True(text.CalcWidth(text.Font, text.Text).Width > 2 * text.RelativeTabWidth * text.Font.Size);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheEditMenusInseldarstellungItemsNameTheMap()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The map's area layer as the view's Markierungsebene, then Bearbeiten > Inseldarstellung opened.
+                var area = sheet.Childs.OfType<GeographicArea>().Single();
+                doc.ActivePage.MapContainer.SelectionTarget = area.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var edit = (System.Windows.Forms.ToolStripMenuItem)doc.MainForm.MenuStrip.Items["mnuEdit"];
+                edit.ShowDropDown();
+                edit.HideDropDown();
+                var insel = edit.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "Inseldarstellung");
+                Assert.Contains(insel.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>(), i => i.Text == area.Caption + " Markierte(s) Gebiet(e) als Rasterung...");
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
