@@ -362,6 +362,11 @@ namespace BriveVik.Easymap.App
                 oldUI.Deactivate();
             if (newPage != null && Document.ControlUIManager.FindByBoundControl(newPage.Name) is BriveVik.Easymap.App.ControlUI.BaseControlUI newUI && !newUI.Activated && !newUI.Deleted)
                 newUI.Activate();
+            // The toolbar's "Auswahl" box lists the active page's layers and sets its marking layer.
+            if (oldPage != null && oldPage.ComboBoxMarkierungsebene == toolStripComboBoxSelectionTarget)
+                oldPage.ComboBoxMarkierungsebene = null;
+            if (newPage != null)
+                newPage.ComboBoxMarkierungsebene = toolStripComboBoxSelectionTarget;
         }
 
         private void Document_ActivePageChanged(object sender, EventArgs e)

@@ -40,7 +40,7 @@ namespace BriveVik.WindowlessComponents.Special
                             return;
                         RectangleF b = vp.Bounds;
                         PointF center = new PointF(b.X + b.Width / 2f, b.Y + b.Height / 2f);
-                        obj.Viewport = vp.Scale((float)(current / value), center);
+                        obj.Viewport = vp.Scale((float)(value / current), center);
                     }
                     break;
                 case ScaleChangeMode.ChangeLocation:
@@ -51,7 +51,7 @@ namespace BriveVik.WindowlessComponents.Special
                             return;
                         RectangleF b = loc.Bounds;
                         PointF center = new PointF(b.X + b.Width / 2f, b.Y + b.Height / 2f);
-                        obj.Location = loc.Scale((float)(value / current), center);
+                        obj.Location = loc.Scale((float)(current / value), center);
                     }
                     break;
             }

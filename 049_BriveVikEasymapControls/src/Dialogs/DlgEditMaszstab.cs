@@ -162,7 +162,7 @@ namespace BriveVik.Easymap.Controls.Dialogs
         this.rbChangeLocation.Name = "rbChangeLocation";
         this.rbChangeLocation.TabIndex = 0;
         this.rbChangeLocation.TabStop = true;
-        this.rbChangeLocation.Text = "Objektgröße beibehalten, Kartenausschnitt ändern";
+        this.rbChangeLocation.Text = "Kartenausschnitt beibehalten, Objektgröße ändern";
         // 
         // rbChangeViewport
         // 
@@ -170,7 +170,7 @@ namespace BriveVik.Easymap.Controls.Dialogs
         this.rbChangeViewport.Location = new System.Drawing.Point(10, 42);
         this.rbChangeViewport.Name = "rbChangeViewport";
         this.rbChangeViewport.TabIndex = 1;
-        this.rbChangeViewport.Text = "Kartenausschnitt beibehalten, Objektgröße ändern";
+        this.rbChangeViewport.Text = "Objektgröße beibehalten, Kartenausschnitt ändern";
         // 
         // PageEditMaszstab
         // 

@@ -101,6 +101,7 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_Explorer.ScaleChanged += Explorer_ScaleChanged;
 				m_Explorer.NodeProperties += Explorer_NodeProperties;
 				m_Explorer.NodeDubbleClick += Explorer_NodeDubbleClick;
+				m_Explorer.CheckChanged += Explorer_CheckChanged;
 				m_Explorer.ScaleProperties += Explorer_ScaleProperties;
 			}
 			// The document's node collection passes on what is added, removed or moved anywhere
@@ -163,6 +164,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			m_Explorer.ScaleChanged -= Explorer_ScaleChanged;
 			m_Explorer.NodeProperties -= Explorer_NodeProperties;
 			m_Explorer.NodeDubbleClick -= Explorer_NodeDubbleClick;
+			m_Explorer.CheckChanged -= Explorer_CheckChanged;
 			m_Explorer.ScaleProperties -= Explorer_ScaleProperties;
 		}
 
@@ -222,6 +224,12 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// The menu of the row's component (of the selected rows' when the row is one of them), as
 		/// the map view shows it for its selection.
 		/// </summary>
+		/// <summary>A click on a node's check box moves the node on to its next state (a layer is hidden or shown).</summary>
+		private void Explorer_CheckChanged(object sender, LTComponentNodeEventArgs e)
+		{
+			e.Node?.SetCheckedState(e.Node.CycleCheckedState());
+		}
+
 		private void Explorer_NodeProperties(object sender, NodePropertiesEventArgs e)
 		{
 			if (e?.Node?.Item == null || Document?.ActivePage == null)
