@@ -101,8 +101,9 @@ namespace BriveVik.Theming.Winforms {
 			if(p is StatusStrip)
 				return GlobalColorScheme.Current.StatusBar;
 
+			// A drop-down is drawn on the drop-down menu's background (ColorTable.ToolStripDropDownBackground).
 			if(p is ToolStripDropDown)
-				return GlobalColorScheme.Current.MenuBar;
+				return GlobalColorScheme.Current.DropDownMenu;
 
 			if(p is MenuStrip)
 				return GlobalColorScheme.Current.MenuBar;

@@ -78,6 +78,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
         /// </summary>
         public override int ShowInternalID => 0;
 
+        /// <summary>The style list shows the style's name (its legend text), as the other styles do.</summary>
+        public override string ToString() => Name;
+
         [CategoryDarstellung]
         [PropertyEffectWidth]
         [TypeConverter(typeof(LineWidthConverter))]

@@ -24,6 +24,8 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicAreatextLayer
 			this.Controls.Add(this.pageLabelling);
 			this.Name = BriveVik.Maps.Analysis.Mapbased.Editors.MapbasedAnalysisEditors_Resources.LabelPageCaption;
 			this.Size = new System.Drawing.Size(400, 320);
+			// The labelling page does not shrink below its minimum size; a panel smaller than that scrolls.
+			this.MinimumSize = this.pageLabelling.MinimumSize;
 			this.ResumeLayout(false);
 		}
 
