@@ -90,7 +90,9 @@ namespace Easymap.Tests.Components
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(layer, null, null).ToArray();
                 try
                 {
-                    Assert.Contains(pages, p => p.Controls.OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().Any());
+                    var editor = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>()).First();
+                    // Its buttons (Neu, Duplizieren, ...) tell what they do.
+                    Assert.All(editor.Controls.Find("toolStrip1", true).OfType<System.Windows.Forms.ToolStrip>().Single().Items.Cast<System.Windows.Forms.ToolStripItem>(), b => Assert.NotEmpty(b.ToolTipText));
                 }
                 finally
                 {
@@ -126,6 +128,32 @@ namespace Easymap.Tests.Components
                 finally
                 {
                     BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheLabelLayersBeschriftungPageScrollsInAPropertyPanelShorterThanIt()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                var labels = sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 420 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = new object[] { labels };
+                    var tabs = view.Controls.OfType<System.Windows.Forms.TabControl>().Single();
+                    tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Controls.Find("pageLabelling", true).Any());
+                    System.Windows.Forms.Application.DoEvents();
+                    // The labelling page keeps its size and its tab scrolls to its lower part.
+                    Assert.True(tabs.SelectedTab.VerticalScroll.Visible);
                 }
             }
             finally

@@ -246,6 +246,88 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void MassstabSetzenReachesTheScaleAskedForKeepingTheFrameOrTheExtent()
+        {
+            string map = MakeMap("mapscale");
+            using (var form = new Form { Width = 800, Height = 600 })
+            using (var view = new MapView { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(view);
+                form.Show();
+                Application.DoEvents();
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                var area = view.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                double scale = area.GetMapScale();
+                var frame = area.Location.Bounds.Size;
+                // "Objektgröße beibehalten, Kartenausschnitt ändern": the frame stays and shows half the extent.
+                area.SetMapScale(scale / 2, ScaleChangeMode.ChangeViewport);
+                Assert.InRange(area.GetMapScale(), scale / 2 * 0.99, scale / 2 * 1.01);
+                Assert.Equal(frame.Width, area.Location.Bounds.Width, 3);
+                // "Kartenausschnitt beibehalten, Objektgröße ändern": the extent stays in a frame twice as large.
+                var extent = area.Viewport.Bounds.Size;
+                area.SetMapScale(scale / 4, ScaleChangeMode.ChangeLocation);
+                Assert.InRange(area.GetMapScale(), scale / 4 * 0.99, scale / 4 * 1.01);
+                Assert.Equal(extent.Width, area.Viewport.Bounds.Width, 3);
+                // The dialog's choice for the viewport mode is the one that keeps the object's size.
+                using (var dialog = new BriveVik.Easymap.Controls.Dialogs.DlgEditMaszstab())
+                    Assert.StartsWith("Objektgröße beibehalten", dialog.Pages.Cast<Control>().Single().Controls.Find("rbChangeViewport", true).Single().Text);
+            }
+        }
+
+        [Fact]
+        public void TheMainWindowsAuswahlBoxListsThePagesMapAndMakesItTheMarkingLayer()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + MakeMap("auswahl")).CreateAndInsert(host.Zeichenflaeche));
+                var area = host.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                // The toolbar's "Auswahl" box opened and the map chosen from its list.
+                var form = (Form)doc.Form;
+                var box = (ToolStripDropDownItem)form.GetType().GetField("toolStripComboBoxSelectionTarget", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                box.ShowDropDown();
+                box.DropDownItems.Cast<ToolStripItem>().Single(i => i.Tag == area).PerformClick();
+                box.HideDropDown();
+                Assert.Same(area, host.SelectionTarget);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ALayersCheckBoxInTheInhaltPanelHidesAndShowsTheLayer()
+        {
+            // The test's thread plays the program's UI thread, whose deferred actions (the Inhalt panel's tree) the Deferrer runs.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + MakeMap("inhaltcheck")).CreateAndInsert(host.Zeichenflaeche));
+                var layer = host.Zeichenflaeche.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is ILogicalAreaLayer);
+                BriveVik.Common.Deferrer.RunPendingActions();
+                var explorer = doc.NodeManager.FindByType<InhaltExplorer>(false).First(e => e.GetType() == typeof(InhaltExplorer));
+                var node = explorer.Grid.Rows.Cast<C1.Win.C1FlexGrid.Row>().Select(r => BriveVik.Easymap.Controls.TreeNodeExplorer.NodeExplorerExtensionMethods.LTNode(r)).First(n => n != null && n.Item == layer);
+                // A click on the layer's check box, as the tree's node handler passes it on.
+                var host2 = (BriveVik.Easymap.Controls.TreeNodeExplorer.INodeHandlerHost)explorer;
+                host2.OnCheckChanged(node);
+                Assert.False(layer.Visible);
+                host2.OnCheckChanged(node);
+                Assert.True(layer.Visible);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                uiThread.SetValue(null, formerUiThread);
+            }
+        }
+
+        [Fact]
         public void RouteToolIsOfferedWithTheProLicenceOnly()
         {
             using (var view = new MapView())
