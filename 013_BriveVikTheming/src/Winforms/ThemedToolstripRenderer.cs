@@ -101,6 +101,7 @@ namespace BriveVik.Theming.Winforms {
 			if(p is StatusStrip)
 				return GlobalColorScheme.Current.StatusBar;
 
+			// A drop-down is drawn on the drop-down menu's background (ColorTable.ToolStripDropDownBackground).
 			if(p is ToolStripDropDown)
 				return GlobalColorScheme.Current.DropDownMenu;
 
