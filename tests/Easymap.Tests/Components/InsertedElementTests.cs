@@ -707,6 +707,11 @@ namespace Easymap.Tests.Components
                 Assert.Equal(200f, scale.RootLocation.Bounds.X, 1);
                 Assert.Equal(400f, scale.RootLocation.Bounds.Y, 1);
                 Assert.True(labels.RootLocation.Bounds.Top >= bar.RootLocation.Bounds.Bottom - 0.5f, "labels at " + labels.RootLocation.Bounds + ", bar at " + bar.RootLocation.Bounds);
+                // Its labels in the settings' legend font, whatever the frame's width (they were 10 units of a frame 100 units
+                // wide), and the bar's left end, its "0", more than a letter inside the labels (it was on their left edge, cut off).
+                Assert.Equal(BriveVik.Easymap.GlobalSettings.Current.DefaultLegendFont.Size, LayoutMetricHelper.GetCoordsFontInPoints(scale.Font, scale).Size, 1);
+                float letter = scale.Font.Size * scale.RootLocation.Bounds.Width / scale.Viewport.Bounds.Width;
+                Assert.True(bar.RootLocation.Bounds.Left - labels.RootLocation.Bounds.Left > letter, "labels at " + labels.RootLocation.Bounds + ", bar at " + bar.RootLocation.Bounds);
             }
             finally
             {

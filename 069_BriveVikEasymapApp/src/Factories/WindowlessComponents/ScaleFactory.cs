@@ -106,6 +106,10 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 			Scale scale = wc as Scale;
 			if (scale == null)
 				return;
+			// The texts take the settings' legend fonts, converted from points into the scale's
+			// coordinates, as the legends' defaults do (LegendFactoryExtensions.InitWithAppDefaults).
+			scale.Font = LayoutMetricHelper.GetPointFontInCoords (GlobalSettings.Current.DefaultLegendFont, scale);
+			scale.FontHeader = LayoutMetricHelper.GetPointFontInCoords (GlobalSettings.Current.DefaultLegendHeaderFont, scale);
 			scale.Design = ScalebarDesigns.Profile;
 			scale.ScaleLabellingOptions = ScaleLabellingOptions.OnSegments;
 			scale.SegmentLabellingOptions = ScaleBarSegmentLabelsOptions.RightBottom;

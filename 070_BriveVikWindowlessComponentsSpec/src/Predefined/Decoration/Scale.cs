@@ -43,6 +43,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			{
 				EnsureColumnCount(1);
 				EnsureRowCount(2);
+				// The labels are wider than the bar by the room for the "0" at its left end and the
+				// last label at its right end; centred in the column, the bar leaves that room on
+				// both sides (left-aligned, the "0" overhung the scale's left edge).
+				Columns[0].HorizontalAlign = GridCellAlignment.Center;
 				m_scaleBar = InternalCreateScaleBar();
 				m_scaleBar.Location = new ParallelogramF(new RectangleF(0, 0, 10, 1));
 				m_scaleBar.LocationAdapted += ScaleBar_LocationAdapted;
