@@ -42,7 +42,7 @@ namespace BriveVik.Common.Controls.Wizard
 		private string m_finishButtonText = DefaultFinishButtonText;
 		private string m_helpKeyword;
 
-		private bool m_usePageCaptionAsTitle = true;
+		private bool m_usePageCaptionAsTitle;
 		private bool m_autoFillCaption = true;
 		private bool m_constantHeader;
 		private bool m_applyPageCaption = true;
@@ -166,6 +166,8 @@ namespace BriveVik.Common.Controls.Wizard
 			b.Name = name;
 			b.Text = text;
 			b.AutoSize = true;
+			// A button fits its present text: the finish button's "Fertig stellen" is renamed "OK" in tabbed mode.
+			b.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			b.MinimumSize = new Size(80, 24);
 			b.Margin = new Padding(4, 0, 0, 0);
 			b.UseVisualStyleBackColor = true;
@@ -874,7 +876,7 @@ namespace BriveVik.Common.Controls.Wizard
 		}
 
 		/// <summary>When true the window title is the caption of the active page.</summary>
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public bool UsePageCaptionAsTitle
 		{
 			get { return m_usePageCaptionAsTitle; }

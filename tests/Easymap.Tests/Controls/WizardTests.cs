@@ -1,3 +1,4 @@
+using System.Linq;
 using BriveVik.Common.Controls.Wizard;
 using Xunit;
 
@@ -45,6 +46,46 @@ namespace Easymap.Tests.Controls
                 dialog.AddPage(new WizardPage { MinimumSize = new System.Drawing.Size(600, 3000) });
                 dialog.ResizeToPreferredSize();
                 Assert.InRange(dialog.Height, 1, System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height);
+            }
+        }
+
+        [Fact]
+        public void TheInputBoxShowsItsButtonsWithinItAndNamesItsTab()
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            string tab = null;
+            System.Drawing.Rectangle ok = System.Drawing.Rectangle.Empty, client = System.Drawing.Rectangle.Empty;
+            timer.Tick += (s, e) =>
+            {
+                var dlg = System.Windows.Forms.Application.OpenForms.OfType<BriveVik.Common.Controls.Wizard.Special.InputBoxDialog>().FirstOrDefault();
+                if (dlg == null)
+                    return;
+                timer.Stop();
+                tab = Descendants(dlg).OfType<System.Windows.Forms.TabPage>().Single().Text;
+                ok = dlg.RectangleToClient(dlg.FinishButton.RectangleToScreen(dlg.FinishButton.ClientRectangle));
+                client = dlg.ClientRectangle;
+                dlg.AbbrechenButton.PerformClick();
+            };
+            timer.Start();
+            try
+            {
+                Assert.Null(BriveVik.Common.Controls.Wizard.Special.InputBoxDialog.Prompt(null, "Anordnung speichern", "Name der Anordnung:", ""));
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            Assert.Equal("Anordnung speichern", tab);
+            Assert.True(client.Contains(ok), ok + " in " + client);
+        }
+
+        static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
+        {
+            foreach (System.Windows.Forms.Control child in c.Controls)
+            {
+                yield return child;
+                foreach (var d in Descendants(child))
+                    yield return d;
             }
         }
     }

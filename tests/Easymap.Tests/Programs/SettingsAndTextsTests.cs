@@ -52,6 +52,22 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void TheSettingsDialogKeepsItsTitleOnEveryTab()
+        {
+            using (var dialog = new AppSettingsWizard { GlobalSettings = GlobalSettings.Current })
+            {
+                dialog.Show();
+                foreach (WizardPage page in dialog.Pages)
+                {
+                    dialog.ActivePage = page;
+                    Application.DoEvents();
+                    Assert.Equal("Einstellungen", dialog.Text);
+                }
+                dialog.Close();
+            }
+        }
+
         /// <summary>
         /// string.Format(Class.Key, arguments) in the program's sources, one call per line: the text of
         /// Key in the .resx the build embeds for Class (Resources.props) names each argument once.

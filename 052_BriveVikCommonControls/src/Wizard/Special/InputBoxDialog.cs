@@ -106,6 +106,8 @@ namespace BriveVik.Common.Controls.Wizard.Special
             InputBoxDialog dlg = new InputBoxDialog();
 
             dlg.Title = title;
+            // The page's tab is named as the dialog.
+            dlg.m_page.Caption = title;
             dlg.Question = question;
             dlg.Value = defValue;
             dlg.MruListId = mruListId;

@@ -26,7 +26,7 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
 
         public AppSettingsWizard()
         {
-            Caption = "Einstellungen";
+            Title = "Einstellungen";
             WizardMode = WizardModes.Tabbed;
 
             // Aggregation is another name of the Gebietsorganisation tab.
