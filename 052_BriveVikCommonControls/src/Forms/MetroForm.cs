@@ -695,10 +695,14 @@ namespace BriveVik.Common.Controls.Forms
                     returnResult = true;
                 }
                 // The message is consumed and never reaches base, so the system never draws its
-                // frame over the custom paint.
+                // frame over the custom paint. Mono's X11 driver queues no paint of the form while
+                // its non-client paint is pending (the title kept its old text): there base ends it
+                // before the form is invalidated.
                 if (m.Msg == (int)Win32.WM.WM_NCPAINT)
                 {
                     TraceHelper.TraceVerbose("WM_NCPAINT Invalidate(false)");
+                    if (Type.GetType("Mono.Runtime") != null)
+                        base.WndProc(ref m);
                     Invalidate(false);
                     m.Result = new IntPtr(-1);
                     returnResult = true;

@@ -864,5 +864,40 @@ namespace Easymap.Tests.Programs
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void TheTitleBarPaintsTheWindowsNewText()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // The main window paints its own title (MetroForm); a document's "*" going is painted, read from the screen.
+                var form = (Form)(object)doc.Form;
+                form.Show();
+                Func<string, byte[]> title = text =>
+                {
+                    form.Text = text;
+                    for (int i = 0; i < 50; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    using (var shot = new System.Drawing.Bitmap(form.Width, 20))
+                    using (var g = System.Drawing.Graphics.FromImage(shot))
+                    using (var png = new MemoryStream())
+                    {
+                        g.CopyFromScreen(form.PointToScreen(System.Drawing.Point.Empty), System.Drawing.Point.Empty, shot.Size);
+                        shot.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                        return png.ToArray();
+                    }
+                };
+                byte[] modified = title("Kartenmappe *");
+                Assert.NotEqual(modified, title("Kartenmappe"));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
