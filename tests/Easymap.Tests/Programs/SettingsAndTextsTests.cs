@@ -68,6 +68,29 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void TheElementDefaultsShowAndEditAsPenAndBrushRows()
+        {
+            using (var dialog = new AppSettingsWizard { GlobalSettings = GlobalSettings.Current })
+            {
+                dialog.Show();
+                Application.DoEvents();
+                GridItem root = dialog.Pages[(int)GlobalSettingsTabs.TabKartenobjekte].Controls.OfType<PropertyGrid>().Single().SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                // Linie, Schatten, Pfeil and Füllung read as colours and take a typed one, as an element's Rand and Füllung do.
+                var rows = Properties(root).Where(i => i.Parent.Label.Trim() == "Elementvorgaben" && (i.Value is BriveVik.Drawing.Pen || i.Value is BriveVik.Drawing.Brush)).ToList();
+                Assert.Equal(4, rows.Count);
+                foreach (GridItem row in rows)
+                {
+                    Assert.StartsWith("#", row.PropertyDescriptor.Converter.ConvertToString(row.Value));
+                    Assert.True(row.PropertyDescriptor.Converter.CanConvertFrom(typeof(string)));
+                }
+                Assert.NotNull(rows.Single(r => r.Value is BriveVik.Drawing.Brush).PropertyDescriptor.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+                dialog.Close();
+            }
+        }
+
         /// <summary>
         /// string.Format(Class.Key, arguments) in the program's sources, one call per line: the text of
         /// Key in the .resx the build embeds for Class (Resources.props) names each argument once.

@@ -790,6 +790,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Elementvorgaben", 3)]
         [LTPropertyRes("DefaultPen", Order = 3)]
+        [TypeConverter(typeof(PenRGBTypeConverter))]
         public Pen DefaultPen
         {
             get => ReadPen("DefaultPen", () => new Pen(Color.Black, 1f));
@@ -806,6 +807,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Elementvorgaben", 3)]
         [LTPropertyRes("DefaultShadowPen", Order = 4)]
+        [TypeConverter(typeof(PenRGBTypeConverter))]
         public Pen DefaultShadowPen
         {
             get => ReadPen("DefaultShadowPen", () => PredefinedPens.Transparent);
@@ -819,6 +821,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Elementvorgaben", 3)]
         [LTPropertyRes("DefaultArrowPen", Order = 5)]
+        [TypeConverter(typeof(PenRGBTypeConverter))]
         public Pen DefaultArrowPen
         {
             get => ReadPen("DefaultArrowPen", () => new Pen(Color.Black, 2f));
@@ -832,6 +835,8 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Elementvorgaben", 3)]
         [LTPropertyRes("DefaultGeomFill", Order = 6)]
+        [Editor(typeof(BriveVik.Drawing.Winforms.Design.Generic.UIOnLTTypeEditor<BriveVik.Common.TypeEditors.BrushEditor>), typeof(System.Drawing.Design.UITypeEditor))]
+        [TypeConverter(typeof(BrushRGBTypeConverter))]
         public Brush DefaultGeomFill
         {
             get
