@@ -934,10 +934,11 @@ namespace BriveVik.Common.Controls.Wizard
 			WizardPage p = m_constantHeader ? null : m_activePage;
 
 			string pageCaption = p != null ? p.Caption : string.Empty;
-			string title = m_title;
+			// A dialog without a title keeps the window text its caller gave it.
 			if (m_usePageCaptionAsTitle && !string.IsNullOrEmpty(pageCaption))
-				title = pageCaption;
-			Text = title;
+				Text = pageCaption;
+			else if (m_title.Length > 0)
+				Text = m_title;
 
 			string caption = m_caption;
 			if (m_applyPageCaption && !string.IsNullOrEmpty(pageCaption))
