@@ -855,6 +855,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
             // Preview notifications come before the actual descriptor change and are ignored.
             if (e.ExtendedListChangedType == ExtendedListChangedType.PreviewPropertyDescriptorChanged)
                 return;
+            // An invalidated table (e.g. a changed Datengebirge setting) counts as a changed final table.
+            if (e.ExtendedListChangedType == ExtendedListChangedType.Invalidate)
+                aggTable_ListChanged(sender, new ListChangedEventArgs(ListChangedType.Reset, -1));
             // Changes during a batch update are collected and reported once when the batch ends or
             // is cancelled.
             if (e.ExtendedListChangedType == ExtendedListChangedType.DataBatchUpdateEnd 

@@ -345,6 +345,42 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void DatengebirgesNewUmkreisRepaintsItsAreasInTheClassesOfTheNewValues()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge-settings");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Datengebirge) };
+                var analysis = (Datengebirge)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The colour each area is painted in, as the analysis layer asks for it when it draws (the classes renewed first).
+                var elements = layer.LogicalLayer.Elements;
+                System.Func<int[]> colours = () => new[] { "A", "B", "C" }.Select(key =>
+                {
+                    analysis.ForcePendingUpdateDynamicKlassifizierung();
+                    var paint = new BriveVik.Maps.Providers.AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, elements[key].Index, elements[key].ParentPlacement);
+                    Assert.True(analysis.OnAreaPaint(null, paint));
+                    return ((SolidBrush)paint.Brush).Color.ToArgb();
+                }).ToArray();
+                int[] before = colours();
+                // Umkreis 150 km: the smoothed values grow (A/B/C 9/55/100 to about 39/110/128), the classes and colours follow.
+                analysis.Abstand = 150;
+                Assert.NotEqual(before, colours());
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisOffersToSaveItsSymbolsAsASymbolSet()
         {
             var doc = HierarchyTests.NewDocument();
