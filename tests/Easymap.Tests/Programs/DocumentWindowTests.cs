@@ -849,6 +849,37 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AValueTypedInTheDockedPropertyPanelIsTakenOnEnter()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var form = (Form)doc.Form;
+                form.Show();
+                // Fenster > Eigenschaften, showing the sheet's rows.
+                Command show = NewCommand("BriveVik.Easymap.App.MainFormCommands.Window.Steuerungsfenster.ShowEigenschaftenfensterCommand", new System.ComponentModel.Container());
+                show.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(show, form);
+                show.ExecuteAsync(form).Wait();
+                var view = Descendants(form).OfType<BriveVik.Easymap.Controls.PropertyView.PropertyView>().Single();
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                view.SelectectedObjects = new object[] { sheet };
+
+                // Bezeichnung: a name typed, Enter pressed in the box (the main window sees the key first, KeyPreview).
+                TextBox box = Descendants(view).OfType<TextBox>().First(t => t.Text == sheet.Caption);
+                box.Focus();
+                Application.DoEvents();
+                box.Text = "Blatt Enter";
+                object[] keyDown = { Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero) };
+                typeof(TextBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, keyDown);
+                Assert.Equal("Blatt Enter", sheet.Caption);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseMenuListsItsCommands()
         {
             EMDocument doc = NewDocument();
