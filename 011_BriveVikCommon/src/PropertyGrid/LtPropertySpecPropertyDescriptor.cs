@@ -91,7 +91,8 @@ namespace BriveVik.Common.PropertyGrid
             {
                 LTPropertyAttribute prop = GetLtProperty();
 
-                if (prop == null)
+                // An LTProperty without a name of its own (LtPropertySpec) shows the property's name.
+                if (prop == null || prop.GetUserDisplayName(ComponentType) == null)
                     return basePropertyDescriptor.DisplayName;
                 return prop.GetUserDisplayName(ComponentType);
             }
@@ -128,7 +129,7 @@ namespace BriveVik.Common.PropertyGrid
             get
             {
                 LTPropertyAttribute prop = GetLtProperty();
-                if (prop == null)
+                if (prop == null || prop.GetUserDisplayDescription(ComponentType) == null)
                     return basePropertyDescriptor.Description;
                 return prop.GetUserDisplayDescription(ComponentType);
             }

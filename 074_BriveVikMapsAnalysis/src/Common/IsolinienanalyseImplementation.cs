@@ -413,6 +413,7 @@ namespace BriveVik.Maps.Analysis.Common
         [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 11)]
         [LocalizedDisplayName(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.ReichweitenTyp))]
         [LocalizedDescription(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.ReichweitenTyp_Help))]
+        [System.ComponentModel.TypeConverter(typeof(Converters.Transportation.RangeTypeConverter))]
         public RangeTypes RangeType
         {
             get => this._rangeType;
@@ -458,6 +459,7 @@ namespace BriveVik.Maps.Analysis.Common
         [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 12)]
         [LocalizedDisplayName(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.TransportmittelTyp))]
         [LocalizedDescription(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.TransportmittelTyp_Help))]
+        [System.ComponentModel.TypeConverter(typeof(Converters.Transportation.TransportModeConverter))]
         public string TransportMode
         {
             get => this._transportModes;

@@ -281,6 +281,63 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void IsolineAnalysisSetToRoutesOnItsRangePageAsksTheServiceForRoutedIsolinesWithPro()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-isolines-routed");
+            var app = BriveVik.Easymap.App.EMApplication.Current;
+            using (var server = new XServer.LocalXServer(new Uri(BriveVik.GeocoderService.Clients.GeocoderServiceClientBase.GetConfiguredBaseUrl()).Port))
+            try
+            {
+                // The Pro state a valid licence gives.
+                app.IsPro = true;
+                KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = System.IO.Path.Combine(folder, "Filialen.csv");
+                System.IO.File.WriteAllText(csv, "Ort;Lon;Lat;Umsatz\nA;8.5;48.5;10\nB;9.5;48.5;55\nC;10.5;48.5;90\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = csv;
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Filialen" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["Isolinienanalyse"].Derivate.Single();
+                var sample = (BriveVik.Maps.Analysis.Analysis)System.Activator.CreateInstance(derivat.ImplementingType);
+                var page = (BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings)BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.CreatePage(sample);
+                BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, sample, doc, false, false);
+                page.DataSource = table;
+                page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
+                Assert.True(page.ValidatePage(true));
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, page.Settings);
+                factory.Insert(analysis);
+                page.Dispose();
+
+                // The Reichweite page: its range in km, and Berechnungsart set to Routen.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var range = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single(p => p.EditCtrl.EditedFeature == EditedFeature.Reichweite);
+                Assert.Equal("25.0 km", range.EditCtrl.GetSizeTypeConverter().ConvertToString(25000f));
+                var mode = range.GetSettingsGrid().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.DisplayName == "Berechnungsart");
+                Assert.True(mode.SetFormattedValue("Routen"));
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+
+                // Drawn in a page export, the ranges are asked of the service (POST /isoline).
+                doc.Export(System.IO.Path.Combine(folder, "isolines.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (!server.Requests.Contains("POST /isoline") && wait.ElapsedMilliseconds < 10000)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Contains("POST /isoline", server.Requests);
+            }
+            finally
+            {
+                app.IsPro = false;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void DatengebirgeFromItsWizardOpensItsPropertyPagesOnItsClassesPage()
         {
             var doc = HierarchyTests.NewDocument();

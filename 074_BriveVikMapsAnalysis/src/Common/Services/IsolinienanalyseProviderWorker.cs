@@ -116,6 +116,12 @@ namespace BriveVik.Maps.Analysis.Common.Services
     {
     	static long _cnt;
     	
+		public BasicSettings()
+		{
+			// Each request gets its own ID: the worker's batches are keyed by it.
+			ID = Interlocked.Increment(ref _cnt).ToString();
+		}
+
 		public SettingsClass Settings { get;set; }
 		public string ID { get; private set; }
 		public CalculationState State { get; set; }
