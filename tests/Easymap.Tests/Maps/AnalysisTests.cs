@@ -496,6 +496,8 @@ namespace Easymap.Tests.Maps
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
                 Assert.NotEmpty(pages.SelectMany(all).OfType<BriveVik.Charts.Winforms.IMultiChartEditor>());
+                // Its left side keeps its designed width (the Palette and Alle hinzufügen buttons).
+                Assert.Equal(296, all(pages.SelectMany(all).OfType<BriveVik.Charts.BaseOneDimChartEditor>().Single()).OfType<System.Windows.Forms.SplitContainer>().First().SplitterDistance);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
                 BriveVik.Common.Deferrer.RunPendingActions();
                 // The chart keeps its segment when its editor is closed (the editor's grid is emptied as it is disposed).
