@@ -281,6 +281,63 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void IsolineAnalysisSetToRoutesOnItsRangePageAsksTheServiceForRoutedIsolinesWithPro()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-isolines-routed");
+            var app = BriveVik.Easymap.App.EMApplication.Current;
+            using (var server = new XServer.LocalXServer(new Uri(BriveVik.GeocoderService.Clients.GeocoderServiceClientBase.GetConfiguredBaseUrl()).Port))
+            try
+            {
+                // The Pro state a valid licence gives.
+                app.IsPro = true;
+                KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = System.IO.Path.Combine(folder, "Filialen.csv");
+                System.IO.File.WriteAllText(csv, "Ort;Lon;Lat;Umsatz\nA;8.5;48.5;10\nB;9.5;48.5;55\nC;10.5;48.5;90\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = csv;
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Filialen" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["Isolinienanalyse"].Derivate.Single();
+                var sample = (BriveVik.Maps.Analysis.Analysis)System.Activator.CreateInstance(derivat.ImplementingType);
+                var page = (BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings)BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.CreatePage(sample);
+                BriveVik.Easymap.App.Analysen.PropertyPages.PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, sample, doc, false, false);
+                page.DataSource = table;
+                page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
+                Assert.True(page.ValidatePage(true));
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, page.Settings);
+                factory.Insert(analysis);
+                page.Dispose();
+
+                // The Reichweite page: its range in km, and Berechnungsart set to Routen.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var range = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single(p => p.EditCtrl.EditedFeature == EditedFeature.Reichweite);
+                Assert.Equal("25.0 km", range.EditCtrl.GetSizeTypeConverter().ConvertToString(25000f));
+                var mode = range.GetSettingsGrid().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.DisplayName == "Berechnungsart");
+                Assert.True(mode.SetFormattedValue("Routen"));
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+
+                // Drawn in a page export, the ranges are asked of the service (POST /isoline).
+                doc.Export(System.IO.Path.Combine(folder, "isolines.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (!server.Requests.Contains("POST /isoline") && wait.ElapsedMilliseconds < 10000)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Contains("POST /isoline", server.Requests);
+            }
+            finally
+            {
+                app.IsPro = false;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void DatengebirgeFromItsWizardOpensItsPropertyPagesOnItsClassesPage()
         {
             var doc = HierarchyTests.NewDocument();
@@ -336,6 +393,42 @@ namespace Easymap.Tests.Maps
                 Assert.True(row.SetFormattedValue("100 km"));
                 Assert.Equal(100, analysis.Abstand, 3);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void DatengebirgesNewUmkreisRepaintsItsAreasInTheClassesOfTheNewValues()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge-settings");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Datengebirge) };
+                var analysis = (Datengebirge)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The colour each area is painted in, as the analysis layer asks for it when it draws (the classes renewed first).
+                var elements = layer.LogicalLayer.Elements;
+                System.Func<int[]> colours = () => new[] { "A", "B", "C" }.Select(key =>
+                {
+                    analysis.ForcePendingUpdateDynamicKlassifizierung();
+                    var paint = new BriveVik.Maps.Providers.AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, elements[key].Index, elements[key].ParentPlacement);
+                    Assert.True(analysis.OnAreaPaint(null, paint));
+                    return ((SolidBrush)paint.Brush).Color.ToArgb();
+                }).ToArray();
+                int[] before = colours();
+                // Umkreis 150 km: the smoothed values grow (A/B/C 9/55/100 to about 39/110/128), the classes and colours follow.
+                analysis.Abstand = 150;
+                Assert.NotEqual(before, colours());
             }
             finally
             {
@@ -403,6 +496,8 @@ namespace Easymap.Tests.Maps
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
                 Assert.NotEmpty(pages.SelectMany(all).OfType<BriveVik.Charts.Winforms.IMultiChartEditor>());
+                // Its left side keeps its designed width (the Palette and Alle hinzufügen buttons).
+                Assert.Equal(296, all(pages.SelectMany(all).OfType<BriveVik.Charts.BaseOneDimChartEditor>().Single()).OfType<System.Windows.Forms.SplitContainer>().First().SplitterDistance);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
                 BriveVik.Common.Deferrer.RunPendingActions();
                 // The chart keeps its segment when its editor is closed (the editor's grid is emptied as it is disposed).
