@@ -2174,6 +2174,8 @@ namespace C1.Win.C1FlexGrid
 			OwnerDrawCellEventArgs e = new OwnerDrawCellEventArgs(this, g, row, col, bounds, style, text, image);
 			if (DrawMode == DrawModeEnum.OwnerDraw && OwnerDrawCell != null)
 			{
+				// The handler gets the cell's own copy of its style: what it changes stays with this cell and does not repaint the grid.
+				e.Style = style.Resolve();
 				try
 				{
 					OwnerDrawCell(this, e);

@@ -121,6 +121,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 			// m_Grid
 			// 
 			this.m_Grid.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.m_Grid.DrawMode = C1.Win.C1FlexGrid.DrawModeEnum.OwnerDraw;
 			this.m_Grid.Location = new System.Drawing.Point(0, 28);
 			this.m_Grid.Name = "m_Grid";
 			this.m_Grid.Size = new System.Drawing.Size(600, 347);
