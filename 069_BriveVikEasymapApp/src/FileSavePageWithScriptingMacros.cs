@@ -20,6 +20,7 @@ namespace BriveVik.Easymap.App
 			this.textMakro = new TextMakroToolStrip();
 			this.textMakro.Name = "textMakro";
 			this.textMakro.Dock = DockStyle.Right;
+			this.textMakro.Width = this.textMakro.PreferredSize.Width;
 			this.textMakro.Visible = false;
 			this.textMakro.ExpressionSelected += this.textMakro_ExpressionSelected;
 			this.panelFile.Controls.Add(this.textMakro);
@@ -33,6 +34,9 @@ namespace BriveVik.Easymap.App
 			get { return this.textMakro.ScriptingContextProvider; }
 			set
 			{
+				// The file name makes room for the macro button beside the folder button.
+				if ((this.textMakro.ScriptingContextProvider != null) != (value != null))
+					this.filecomboBox.Width += value != null ? -this.textMakro.Width : this.textMakro.Width;
 				this.textMakro.ScriptingContextProvider = value;
 				this.textMakro.Visible = value != null;
 			}

@@ -61,5 +61,32 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void LinkChoiceOfTheTableNamesTheLinkByItsLayer()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-kopplungwahl");
+            try
+            {
+                var layer = SquaresAndTable(doc, folder, out EMDataSource table);
+                KopplungHelper.AddKopplung(doc, new StructuralKopplungDefinition { DataSource = table, BoundColumn = table.Columns["Gebiet"], SampleStructure = layer.LogicalLayer });
+
+                // The table and its link as the territory optimisation's data page offers them.
+                using (var selector = new BriveVik.Easymap.App.Kopplung.UI.TableKopplungSelector())
+                {
+                    selector.EditController = new BriveVik.Easymap.App.Kopplung.EditController.DefaultEditDataLayerController(doc, BriveVik.Easymap.Controls.Kopplung.EditController.AnalyseGeocoderDefinitionRanges.Disallow, BriveVik.Easymap.Controls.Kopplung.EditController.KopplungTypes.StructureKeyMatch);
+                    selector.DataSource = table;
+                    var combo = (System.Windows.Forms.ComboBox)selector.Controls["comboKopplung"];
+                    Assert.NotNull(selector.KopplungDefinition);
+                    Assert.StartsWith(layer.Caption, combo.GetItemText(combo.SelectedItem));
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -60,6 +60,7 @@ namespace BriveVik.Easymap.App.Kopplung.UI
 			this.comboKopplung.Location = new System.Drawing.Point(90, 30);
 			this.comboKopplung.Name = "comboKopplung";
 			this.comboKopplung.Size = new System.Drawing.Size(170, 21);
+			this.comboKopplung.FormattingEnabled = true;
 			this.comboKopplung.Format += new ListControlConvertEventHandler(this.comboKopplung_Format);
 			this.comboKopplung.SelectedIndexChanged += new EventHandler(this.comboKopplung_SelectedIndexChanged);
 			this.btnKoppeln.Anchor = AnchorStyles.Top | AnchorStyles.Right;
