@@ -133,6 +133,7 @@ namespace Easymap.Tests.Controls
 
                 // "Spalten..." on the toolbar: the column "Umsatz" chosen, "Format...", 3 decimal places, OK, OK.
                 bool formatEnabled = false, formatted = false;
+                System.Drawing.Point[] statistics = null;
                 var timer = new Timer { Interval = 300 };
                 timer.Tick += (s, e) =>
                 {
@@ -152,6 +153,8 @@ namespace Easymap.Tests.Controls
                     }
                     else if (columnsPage != null && !formatted && !formatEnabled)
                     {
+                        // The Statistik box lists its values one a row, beside their names.
+                        statistics = new[] { "lblAnzahlDatenwerte", "lblSumme", "lblMaximum" }.Select(n => columnsPage.Controls.Find(n, true)[0].Location).ToArray();
                         var list = (ListView)columnsPage.Controls.Find("lstSpalten", true)[0];
                         list.SelectedItems.Clear();
                         list.Items.Cast<ListViewItem>().Single(i => ((GridColumn)i.Tag).Name == "Umsatz").Selected = true;
@@ -179,6 +182,23 @@ namespace Easymap.Tests.Controls
                 Assert.True(formatted);
                 var flex = grid.Grid;
                 Assert.Equal(1234.5.ToString("#,##0.000"), grid.GridColumns["Umsatz"].ColumnHandler.GetDisplayText(grid.GetColumnIndex("Umsatz"), flex.Rows.Fixed));
+                Assert.Equal(new[] { 0, 0 }, statistics.Skip(1).Select(p => p.X - statistics[0].X));
+                Assert.True(statistics[0].Y < statistics[1].Y && statistics[1].Y < statistics[2].Y);
+
+                // The grid draws the cell through the column's handler, and once drawn it is not repainted again and again.
+                string drawn = null;
+                int paints = 0;
+                flex.OwnerDrawCell += (s, e) => { if (e.Row == flex.Rows.Fixed && e.Col == grid.GetColumnIndex("Umsatz")) drawn = e.Text; };
+                flex.Refresh();
+                for (int i = 0; i < 40; i++)
+                {
+                    if (i == 20)
+                        flex.Paint += (s, e) => paints++;
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Assert.Equal(1234.5.ToString("#,##0.000"), drawn);
+                Assert.Equal(0, paints);
             }
         }
     }

@@ -124,6 +124,7 @@ namespace Easymap.Tests.Data
 
                 // Daten > Datenansicht erstellen: the table added, then "Alle Spalten" double-clicked; the result columns read.
                 string[] captions = null;
+                var titles = new System.Collections.Generic.List<string>();
                 var timer = new Timer { Interval = 300 };
                 timer.Tick += (s, e) =>
                 {
@@ -133,6 +134,7 @@ namespace Easymap.Tests.Data
                     var tree = dialog == null ? null : all(dialog).OfType<TypeDescriptionTreeView>().FirstOrDefault();
                     if (tree != null && tree.DataSource != null)
                     {
+                        titles.Add(dialog.Text);
                         tree.SelectedItem = table;
                         ((WizardDialog)dialog).FinishButton.PerformClick();
                         ((WizardDialog)dialog).AbbrechenButton.PerformClick();
@@ -142,6 +144,7 @@ namespace Easymap.Tests.Data
                     if (allColumns == null)
                         return;
                     timer.Stop();
+                    titles.Add(dialog.Text);
                     typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(allColumns, new object[] { EventArgs.Empty });
                     captions = all(dialog).OfType<BriveVik.Data.Common.Views.Editors.AggregatedColumnItem>().Select(i => i.Controls.OfType<TextBox>().Single().Text).ToArray();
                     dialog.Close();
@@ -159,6 +162,8 @@ namespace Easymap.Tests.Data
                 timer.Stop();
 
                 Assert.Equal(new[] { "Gebiet", "Umsatz" }, captions);
+                // The add-table dialog and the editor are titled by their pages.
+                Assert.Equal(new[] { "Tabelle hinzufügen", "Datenansicht" }, titles);
             }
             finally
             {

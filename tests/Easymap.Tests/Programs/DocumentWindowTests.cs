@@ -672,6 +672,69 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheDataExportDialogKeepsItsBoxesInTheirPanels()
+        {
+            EMDocument doc = NewDocument();
+            var plugin = new BriveVik.Easymap.MSOfficeInterop.DataExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager) { Caption = "Gebiete" };
+            var data = new System.Data.DataTable("Gebiete");
+            data.Columns.Add("Gebiet", typeof(string));
+            table.SetInnerDataSource((object)data);
+            table.AutoGenerateColumns();
+            doc.CreateNewDataSource(table);
+            Control reports = null;
+            System.Drawing.Rectangle file = System.Drawing.Rectangle.Empty, folder = file;
+            string macro = null;
+            // The first page read, the table ticked, Weiter; the file page read, then Abbrechen.
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                if (dialog == null)
+                    return;
+                if (reports == null)
+                {
+                    reports = Find(dialog, "cbReports");
+                    Descendants(dialog).OfType<BriveVik.Common.Controls.UIElements.TypeDescriptionTreeViewMultiSelect>().Single().CheckedObjects = new object[] { table };
+                    dialog.NextButton.PerformClick();
+                }
+                else if (Descendants(dialog).Any(c => c.Name == "btnFolder" && c.Visible))
+                {
+                    timer.Stop();
+                    Control box = Find(dialog, "filecomboBox"), button = Find(dialog, "btnFolder");
+                    file = dialog.RectangleToClient(box.Parent.RectangleToScreen(box.Bounds));
+                    folder = dialog.RectangleToClient(button.Parent.RectangleToScreen(button.Bounds));
+                    macro = ((BriveVik.Common.Controls.Buttons.DropDownButton)Find(dialog, "textMakro")).ButtonText;
+                    dialog.AbbrechenButton.PerformClick();
+                }
+            };
+            try
+            {
+                // Datei > Exportieren > Daten exportieren.
+                var export = (ToolStripMenuItem)doc.Form.GetType().GetField("exportToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                export.ShowDropDown();
+                ToolStripItem item = export.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Daten exportieren");
+                export.HideDropDown();
+                timer.Start();
+                item.PerformClick();
+                timer.Stop();
+
+                // The Bericht box ends inside its panel; the file name ends before the folder button.
+                Assert.InRange(reports.Right, reports.Left + 1, reports.Parent.ClientSize.Width);
+                Assert.InRange(file.Right, file.Left + 1, folder.Left);
+                // The macro button beside them shows its own text.
+                Assert.Equal("{…}", macro);
+            }
+            finally
+            {
+                timer.Dispose();
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheDiagnoseUndoCommandsServeTheUndoEntries()
         {
             EMDocument doc = NewDocument();
