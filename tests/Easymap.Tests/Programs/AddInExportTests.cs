@@ -250,6 +250,66 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheGraphicsExportOfASelectedLegendIsOfferedAndWrittenAtItsSizeOnPaper()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "exportselected" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                MapView view = doc.ActivePage;
+                string json = Path.Combine(folder, "squares.geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                    @"{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                var layer = view.MapContainer.Zeichenflaeche.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(false).First(c => c.Commands.Cast<object>().Any(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt"));
+                layer.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                var legend = view.MapContainer.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
+                // Painted once (as in the shown window), the legend is laid out to its entries.
+                doc.Export(Path.Combine(folder, "painted.png"), legend, 0, 96);
+                view.MapContainer.SelectedObjects.Add(legend);
+
+                // Datei > Exportieren > Grafik: "Ausgewähltes Objekt", the size as offered, "Weiter", the file, "Fertig stellen".
+                string png = Path.Combine(folder, "Legende.png");
+                int offeredWidth = 0, offeredHeight = 0;
+                float dpi = 0;
+                var timer = new System.Windows.Forms.Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    ((System.Windows.Forms.RadioButton)dialog.Controls.Find("radioButtonSelectedObject", true)[0]).Checked = true;
+                    offeredWidth = int.Parse(dialog.Controls.Find("textBoxPixWidth", true)[0].Text);
+                    offeredHeight = int.Parse(dialog.Controls.Find("textBoxPixHeight", true)[0].Text);
+                    dpi = float.Parse(dialog.Controls.Find("comboBoxResolutions", true)[0].Text, CultureInfo.CurrentCulture);
+                    dialog.NextButton.PerformClick();
+                    dialog.Controls.Find("filecomboBox", true)[0].Text = png;
+                    dialog.FinishButton.PerformClick();
+                };
+                timer.Start();
+                typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Grafikexport.GrafikExportProzess").GetMethod("DoExport").Invoke(null, new object[] { doc });
+                timer.Stop();
+
+                // The legend's size on the sheet (in centimetres) at the offered resolution, and the image shows its patch.
+                Assert.InRange(offeredWidth, legend.Location.Width / 2.54f * dpi - 1, legend.Location.Width / 2.54f * dpi + 1);
+                Assert.InRange(offeredHeight, legend.Location.Height / 2.54f * dpi - 1, legend.Location.Height / 2.54f * dpi + 1);
+                var colour = ((BriveVik.Drawing.SolidBrush)((BriveVik.Maps.Providers.IColoredElement)((GeographicLayer)layer).LogicalLayer.Elements[0u]).Brush).Color.ToArgb();
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    Assert.Equal(new System.Drawing.Size(offeredWidth, offeredHeight), image.Size);
+                    Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.GetPixel(i % image.Width, i / image.Width).ToArgb() == colour);
+                }
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void TheTileExportIsNotOfferedInTheFileMenuWithoutItsLicence()
         {
             EMDocument doc = NewDocument();

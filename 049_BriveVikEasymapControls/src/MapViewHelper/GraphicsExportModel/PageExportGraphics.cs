@@ -449,9 +449,9 @@ public class PageExportGraphics : WizardPage
 			if(Clip!= null)
 				l = Clip;
 			
-			// Other components convert coordinates to centimetres through the layout metric of
-			// that component.
-			return l.Width*LayoutMetricHelper.GetCmPerCoord(Component);
+			// Other components lie in the coordinates of their parent, converted to centimetres
+			// through the layout metric of that parent.
+			return l.Width*LayoutMetricHelper.GetCmPerCoord(Component.Parent);
 		}
 	}
 
