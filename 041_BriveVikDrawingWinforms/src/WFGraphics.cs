@@ -859,6 +859,26 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
   #endregion
 
   #region DrawString
+  /// <summary>
+  /// libgdiplus (Mono) sizes a font in points at 96 dpi whatever the resolution of the bitmap drawn on, so the texts
+  /// of an export at 72 or 300 dpi came out 4/3 or a third of their size on paper; a font in pixels it sizes right.
+  /// There a font in points is drawn and measured in pixels at the graphics' resolution, as GDI+ sizes it.
+  /// </summary>
+  private System.Drawing.Font TextFont(Font font) {
+    System.Drawing.Font gdifont= Extensions.ToGDI(font, true);
+    float dpi= GdiplusGraphics.DpiY;
+    if (!s_libgdiplus || font.Unit != GraphicsUnit.Point || dpi == 96)
+      return gdifont;
+    float size= font.Size * dpi / 72;
+    if (dpiFont == null || dpiFont.Size != size || dpiFont.Name != gdifont.Name || dpiFont.Style != gdifont.Style) {
+      dpiFont?.Dispose();
+      dpiFont= new System.Drawing.Font(gdifont.FontFamily, size, gdifont.Style, System.Drawing.GraphicsUnit.Pixel, gdifont.GdiCharSet, gdifont.GdiVerticalFont);
+    }
+    return dpiFont;
+  }
+
+  System.Drawing.Font dpiFont;
+
   
 public void DrawString(string s, Font font, Brush brush, RectangleF layoutRectangle, StringFormat format) {
     if (font == null)
@@ -869,7 +889,7 @@ public void DrawString(string s, Font font, Brush brush, RectangleF layoutRectan
       return;
 
     try {
-      GdiplusGraphics.DrawString(s, Extensions.ToGDI(font, true), Extensions.ToGDI(brush, true), Extensions.ToGDI(layoutRectangle), format != null ? Extensions.ToGDI(format) : null);
+      GdiplusGraphics.DrawString(s, TextFont(font), Extensions.ToGDI(brush, true), Extensions.ToGDI(layoutRectangle), format != null ? Extensions.ToGDI(format) : null);
     } catch (Exception ex) {
       if (HandleError(ex, font.ToString () + ", " + brush.ToString()))
         throw;
@@ -885,7 +905,7 @@ public void DrawString(string s, Font font, Brush brush, float x, float y, Strin
       return;
 
     try {
-      GdiplusGraphics.DrawString(s, Extensions.ToGDI(font, true), Extensions.ToGDI(brush, true), x, y, format != null ? Extensions.ToGDI(format) : null);
+      GdiplusGraphics.DrawString(s, TextFont(font), Extensions.ToGDI(brush, true), x, y, format != null ? Extensions.ToGDI(format) : null);
     } catch (Exception ex) {
       if (HandleError(ex, font.ToString () + ", " + brush.ToString()))
         throw;
@@ -1378,25 +1398,25 @@ public IRegion[] MeasureCharacterRanges(string text, Font font, RectangleF layou
       throw new ArgumentNullException("font");
     if (stringFormat == null)
       throw new ArgumentNullException("stringFormat");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureCharacterRanges(text, Extensions.ToGDI(font, true), Extensions.ToGDI(layoutRect), Extensions.ToGDI(stringFormat)));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureCharacterRanges(text, TextFont(font), Extensions.ToGDI(layoutRect), Extensions.ToGDI(stringFormat)));
   }
   
 public SizeF MeasureString(string text, Font font) {
     if (font == null)
       throw new ArgumentNullException("font");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true)));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font)));
   }
   
 public SizeF MeasureString(string text, Font font, SizeF layoutArea) {
     if (font == null)
       throw new ArgumentNullException("font");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true), Extensions.ToGDI(layoutArea)));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font), Extensions.ToGDI(layoutArea)));
   }
   
 public SizeF MeasureString(string text, Font font, int width) {
     if (font == null)
       throw new ArgumentNullException("font");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true), width));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font), width));
   }
   
 public SizeF MeasureString(string text, Font font, PointF origin, StringFormat stringFormat) {
@@ -1404,7 +1424,7 @@ public SizeF MeasureString(string text, Font font, PointF origin, StringFormat s
       throw new ArgumentNullException("font");
     if (stringFormat == null)
       throw new ArgumentNullException("stringFormat");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true), Extensions.ToGDI(origin), Extensions.ToGDI(stringFormat)));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font), Extensions.ToGDI(origin), Extensions.ToGDI(stringFormat)));
   }
   
 public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat stringFormat) {
@@ -1412,7 +1432,7 @@ public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringForma
       throw new ArgumentNullException("font");
     if (stringFormat == null)
       throw new ArgumentNullException("stringFormat");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true), Extensions.ToGDI(layoutArea), Extensions.ToGDI(stringFormat)));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font), Extensions.ToGDI(layoutArea), Extensions.ToGDI(stringFormat)));
   }
   
 public SizeF MeasureString(string text, Font font, int width, StringFormat format) {
@@ -1420,7 +1440,7 @@ public SizeF MeasureString(string text, Font font, int width, StringFormat forma
       throw new ArgumentNullException("font");
     if (format == null)
       throw new ArgumentNullException("format");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true), width, Extensions.ToGDI(format)));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font), width, Extensions.ToGDI(format)));
   }
   
 public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat stringFormat, out int charactersFitted, out int linesFilled) {
@@ -1428,7 +1448,7 @@ public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringForma
       throw new ArgumentNullException("font");
     if (stringFormat == null)
       throw new ArgumentNullException("stringFormat");
-    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, Extensions.ToGDI(font, true), Extensions.ToGDI(layoutArea), Extensions.ToGDI(stringFormat), out charactersFitted, out linesFilled));
+    return Extensions.FromGDI(GdiplusGraphics.MeasureString(text, TextFont(font), Extensions.ToGDI(layoutArea), Extensions.ToGDI(stringFormat), out charactersFitted, out linesFilled));
   }
   
 /// <summary>
@@ -1893,6 +1913,7 @@ public ResolutionInformation GetResolutionInformation() {
       if (disposing) {
         if (autodispose)
           GdiplusGraphics.Dispose();
+        dpiFont?.Dispose();
         _gra= null;
       }
       disposedValue= true;

@@ -100,6 +100,28 @@ namespace Easymap.Tests.Drawing
             Assert.InRange(InkHeight(bitmap, 100) - InkHeight(bitmap, 0), -1, 1);
         }
 
+        [Fact]
+        public void TextInPointsKeepsItsSizeOnPaperAtAnyResolution()
+        {
+            // An export's bitmap at 72, 96 and 300 dpi: a text of 18 pt is 18/72 inch high on paper whatever the resolution.
+            var heights = new Dictionary<float, int>();
+            foreach (float dpi in new[] { 72f, 96f, 300f })
+            {
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(100, 100);
+                bitmap.SetResolution(dpi, dpi);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                {
+                    g.PageUnit = GraphicsUnit.Pixel;
+                    g.Clear(Color.White);
+                    g.DrawString("H", new Font("DejaVu Sans", 18, FontStyle.Regular, GraphicsUnit.Point), Brushes.Black, 0, 0, StringFormat.GenericDefault);
+                }
+                heights[dpi] = InkHeight(bitmap, 0);
+            }
+
+            Assert.InRange(heights[72] * 96f / 72, heights[96] - 2, heights[96] + 2);
+            Assert.InRange(heights[300] * 96f / 300, heights[96] - 2, heights[96] + 2);
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
