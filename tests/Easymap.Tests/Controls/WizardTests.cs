@@ -1,3 +1,4 @@
+using System.Linq;
 using BriveVik.Common.Controls.Wizard;
 using Xunit;
 
@@ -46,6 +47,32 @@ namespace Easymap.Tests.Controls
                 dialog.ResizeToPreferredSize();
                 Assert.InRange(dialog.Height, 1, System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height);
             }
+        }
+
+        [Fact]
+        public void TourPlanningsSettingsPagesShowTheirLabelsWholeAndTheVacationPageItsTitle()
+        {
+            var employee = new CYRINO.Easymap.Tours.UI.PageSettingsEmployee();
+            var customer = new CYRINO.Easymap.Tours.UI.PageSettingsCustomer();
+            var vacation = new CYRINO.Easymap.Tours.UI.PageVacation();
+            try
+            {
+                // Every label as the .resx lays it out is as wide as its text; Urlaub... takes its dialog's title from the page.
+                foreach (var label in new System.Windows.Forms.Control[] { employee, customer }.SelectMany(Labels))
+                    Assert.True(System.Windows.Forms.TextRenderer.MeasureText(label.Text, label.Font).Width <= label.Width + 2, label.Text + ": " + label.Width + " px");
+                Assert.False(string.IsNullOrEmpty(vacation.Caption));
+            }
+            finally
+            {
+                employee.Dispose();
+                customer.Dispose();
+                vacation.Dispose();
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
+        {
+            return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));
         }
     }
 }
