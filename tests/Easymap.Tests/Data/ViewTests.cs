@@ -162,8 +162,8 @@ namespace Easymap.Tests.Data
                 timer.Stop();
 
                 Assert.Equal(new[] { "Gebiet", "Umsatz" }, captions);
-                // The add-table dialog and the editor are titled by their pages.
-                Assert.Equal(new[] { "Tabelle hinzufügen", "Datenansicht" }, titles);
+                // The add-table dialog is titled by its page, the editor by the new view's caption (EMView.EditAsync sets its text).
+                Assert.Equal(new[] { "Tabelle hinzufügen", "Abfrage" }, titles);
             }
             finally
             {
