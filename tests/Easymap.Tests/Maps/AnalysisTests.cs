@@ -426,9 +426,13 @@ namespace Easymap.Tests.Maps
                     return ((SolidBrush)paint.Brush).Color.ToArgb();
                 }).ToArray();
                 int[] before = colours();
+                // Three classes of numbers hold the three values (classes of text put "9", "55" and "100" into one).
+                Assert.Equal(3, before.Distinct().Count());
                 // Umkreis 150 km: the smoothed values grow (A/B/C 9/55/100 to about 39/110/128), the classes and colours follow.
                 analysis.Abstand = 150;
-                Assert.NotEqual(before, colours());
+                int[] after = colours();
+                Assert.NotEqual(before, after);
+                Assert.Equal(3, after.Distinct().Count());
             }
             finally
             {

@@ -612,13 +612,17 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 
 			Datengebirge dat = Analyse as Datengebirge;
 			// Only a fresh initialization with exactly one classification gets 10 equidistant
-			// classes. The colors are saved and restored around that step so the user's colors
+			// classes, of the values' type (a new classification is of text, where "9" lies above
+			// "55"). The colors are saved and restored around that step so the user's colors
 			// survive.
 			if ((reason == InitializeAnalysisWithDefaultsReasons.InitializeNew) && (dat.Klassifizierung.Count == 1))
 			{
 				try
 				{
-					System.Collections.IEnumerable vals = GetCurrentDataForKlassifizierung(0)?.Data;
+					var data = GetCurrentDataForKlassifizierung(0);
+					System.Collections.IEnumerable vals = data?.Data;
+					if (data?.Type != null)
+						dat.Klassifizierung.DataType = data.Type;
 					dat.Klassifizierung.SaveColors();
 					dat.Klassifizierung.GenAequidistant(10, vals);
 					dat.Klassifizierung.RestoreColors();
