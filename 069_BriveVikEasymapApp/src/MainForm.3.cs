@@ -301,10 +301,16 @@ namespace BriveVik.Easymap.App
                 if (m_Document == value)
                     return;
                 if (m_Document != null)
+                {
                     m_Document.ActivePageChanged -= Document_ActivePageChanged;
+                    m_Document.ModifiedChanged -= Document_ModifiedChanged;
+                }
                 m_Document = value;
                 if (m_Document != null)
+                {
                     m_Document.ActivePageChanged += Document_ActivePageChanged;
+                    m_Document.ModifiedChanged += Document_ModifiedChanged;
+                }
                 // The page was selected while the document was being made, before the window knew it.
                 ActivatePageUI(null, m_ActivePage);
                 mnuExtrasDiagnose.DropDownItems.Clear();
@@ -375,6 +381,14 @@ namespace BriveVik.Easymap.App
             ActivatePageUI(null, m_ActivePage);
             ActivePageChanged?.Invoke(this, EventArgs.Empty);
             UpdateUI();
+        }
+
+        /// <summary>
+        /// The title shows the "*" of a modified document; a save clears it and names the saved file.
+        /// </summary>
+        private void Document_ModifiedChanged(object sender, EventArgs e)
+        {
+            SetDocTitle();
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace BriveVik.Easymap.Controls.Dialogs
 
       private void UpdateNavigation()
       {
-        CanFinish = numMaszstab.Text.Length > 0 && numMaszstab.Value >= 1;
+        CanFinish = numMaszstab.Text.Length > 0;
       }
 
       private void numMaszstab_ValueChanged(object sender, EventArgs e)
@@ -141,6 +141,7 @@ namespace BriveVik.Easymap.Controls.Dialogs
         this.numMaszstab.ThousandsSeparator = true;
         this.numMaszstab.Value = new decimal(new int[] { 1, 0, 0, 0 });
         this.numMaszstab.ValueChanged += new System.EventHandler(this.numMaszstab_ValueChanged);
+        this.numMaszstab.TextChanged += new System.EventHandler(this.numMaszstab_ValueChanged);
         // 
         // grpMode
         // 

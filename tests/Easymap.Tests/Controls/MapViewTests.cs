@@ -275,6 +275,21 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void MassstabSetzensOkIsDisabledWhileTheScaleFieldIsEmptied()
+        {
+            using (var dialog = new BriveVik.Easymap.Controls.Dialogs.DlgEditMaszstab { Maßstab = 25000 })
+            {
+                dialog.Show();
+                // The user empties the scale field's text box and types a new scale.
+                var box = dialog.Controls.Find("numMaszstab", true).Single().Controls.OfType<TextBox>().Single();
+                box.Text = "";
+                Assert.False(dialog.FinishButton.Enabled);
+                box.Text = "5000";
+                Assert.True(dialog.FinishButton.Enabled);
+            }
+        }
+
+        [Fact]
         public void TheMainWindowsAuswahlBoxListsThePagesMapAndMakesItTheMarkingLayer()
         {
             EMDocument doc = NewDocumentShown();

@@ -984,6 +984,32 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AfterSavingTheTitleNamesTheFileWithoutTheStarAndAChangeBringsItBack()
+        {
+            EMDocument doc = NewDocument();
+            var form = (Form)doc.Form;
+            string file = Path.Combine(Path.GetTempPath(), "easymap-titel.empx");
+            try
+            {
+                Func<bool> change = () => new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche);
+                Assert.True(change());
+                Assert.EndsWith(" - Kartenmappe *", form.Text);
+                // Datei > Speichern under the file name the Speichern-unter dialog gives the document.
+                doc.Filename = file;
+                ((Command)form.GetType().GetField("cmdFileSave", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).ExecuteAsync(form).Wait();
+                Assert.True(File.Exists(file));
+                Assert.EndsWith(" - easymap-titel", form.Text);
+                Assert.True(change());
+                Assert.EndsWith(" - easymap-titel *", form.Text);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void TheTitleBarPaintsTheWindowsNewText()
         {
             EMDocument doc = NewDocument();
