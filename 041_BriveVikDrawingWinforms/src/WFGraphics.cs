@@ -879,6 +879,31 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
 
   System.Drawing.Font dpiFont;
 
+  /// <summary>
+  /// libgdiplus' print graphics (PostScript, see HasNoDeviceBounds) take a text's position, and the size of a font
+  /// in pixels, in points (1/72 inch) where they take the shapes' coordinates in the page unit: printed texts stood
+  /// 300/72 as far from the page's corner as they should and, in pixels at the printer's resolution (TextFont), were
+  /// as much too large. There a text is drawn under the transform scaled by 72/dpi, which takes both from pixels
+  /// into points. (A metafile's graphics, without device bounds there too, has no resolution and is left as it was.)
+  /// </summary>
+  private void DrawText(Action<System.Drawing.Font> draw, Font font) {
+    System.Drawing.Font gdifont= TextFont(font);
+    if (!s_libgdiplus || !HasNoDeviceBounds || GdiplusGraphics.DpiY == 0) {
+      draw(gdifont);
+      return;
+    }
+    using (var transform= GdiplusGraphics.Transform)
+    using (var scaled= transform.Clone()) {
+      scaled.Scale(72 / GdiplusGraphics.DpiX, 72 / GdiplusGraphics.DpiY);
+      GdiplusGraphics.Transform= scaled;
+      try {
+        draw(gdifont);
+      } finally {
+        GdiplusGraphics.Transform= transform;
+      }
+    }
+  }
+
   
 public void DrawString(string s, Font font, Brush brush, RectangleF layoutRectangle, StringFormat format) {
     if (font == null)
@@ -889,7 +914,7 @@ public void DrawString(string s, Font font, Brush brush, RectangleF layoutRectan
       return;
 
     try {
-      GdiplusGraphics.DrawString(s, TextFont(font), Extensions.ToGDI(brush, true), Extensions.ToGDI(layoutRectangle), format != null ? Extensions.ToGDI(format) : null);
+      DrawText(gdifont => GdiplusGraphics.DrawString(s, gdifont, Extensions.ToGDI(brush, true), Extensions.ToGDI(layoutRectangle), format != null ? Extensions.ToGDI(format) : null), font);
     } catch (Exception ex) {
       if (HandleError(ex, font.ToString () + ", " + brush.ToString()))
         throw;
@@ -905,7 +930,7 @@ public void DrawString(string s, Font font, Brush brush, float x, float y, Strin
       return;
 
     try {
-      GdiplusGraphics.DrawString(s, TextFont(font), Extensions.ToGDI(brush, true), x, y, format != null ? Extensions.ToGDI(format) : null);
+      DrawText(gdifont => GdiplusGraphics.DrawString(s, gdifont, Extensions.ToGDI(brush, true), x, y, format != null ? Extensions.ToGDI(format) : null), font);
     } catch (Exception ex) {
       if (HandleError(ex, font.ToString () + ", " + brush.ToString()))
         throw;

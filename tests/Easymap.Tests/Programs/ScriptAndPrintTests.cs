@@ -1,5 +1,6 @@
 using System;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -10,6 +11,9 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls;
+using BriveVik.Easymap.Controls.WindowlessComponents;
+using BriveVik.Easymap.App.Factories.WindowlessComponents;
+using BriveVik.WindowlessComponents;
 using BriveVik.Maps.Providers.SHP.Layer;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
@@ -122,6 +126,34 @@ namespace Easymap.Tests.Programs
             finally
             {
                 GlobalConfig.UserInteractiveExclusive = interactive;
+                Close(doc);
+                File.Delete(target);
+            }
+        }
+
+        [Fact]
+        public void APrintedTextHasItsSizeAndPlaceOnPaper()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            EMDocument doc = NewDocument();
+            try
+            {
+                // A text element on the sheet, 2 cm from its left edge and 3 cm from its top.
+                var factory = new TextFactory();
+                factory.AddPropertySetter("Text", "Textprobe Hg");
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(factory.CreateAndInsert(sheet));
+                EMTextElement text = sheet.FindByType<EMTextElement>(false).Single();
+                text.Location = text.Location.Translate(2, 3);
+                using (CloseDialogs())
+                    Assert.Equal(1, PrintToFile(doc, target));
+                // The page's one text in the PostScript: its font's size and the start of its baseline, in points.
+                Match tm = Regex.Match(File.ReadAllText(target), @"^(-?[\d.]+) 0 0 -[\d.]+ (-?[\d.]+) -?[\d.]+ Tm$", RegexOptions.Multiline);
+                Assert.Equal(text.Font.GetCoordsFontInPoints(text).Size, float.Parse(tm.Groups[1].Value, CultureInfo.InvariantCulture), 0);
+                Assert.InRange(float.Parse(tm.Groups[2].Value, CultureInfo.InvariantCulture), 2 / 2.54 * 72 - 3, 2 / 2.54 * 72 + 3);
+            }
+            finally
+            {
                 Close(doc);
                 File.Delete(target);
             }
