@@ -228,8 +228,9 @@ namespace XServer
             return new JObject {
                 ["Products"] = new JArray(new JObject {
                     ["Description"] = "Geocoding",
-                    ["Provider"] = null,
-                    ["Quality"] = null,
+                    // The program's default provider (KnownProviders.DefaultProvider), which its geocoding settings name.
+                    ["Provider"] = "pags",
+                    ["Quality"] = "recommended",
                     ["Remaining"] = Math.Max(0, GeocodeQuota - used),
                     ["Total"] = GeocodeQuota,
                 })

@@ -222,6 +222,62 @@ namespace Easymap.Tests.Data
         }
 
         [Fact]
+        public void GeocodingDialogOffersTheServicesCountriesAndProvidersAndTheColumnSendsTheChosenCountry()
+        {
+            EMDataSource kunden = AddTable(m_Fixture.Document, m_Fixture.Folder, "Adressen", "Strasse;Hausnummer;PLZ;Ort\nKönigstraße;12;70173;Stuttgart\n");
+            using (var server = new XServer.LocalXServer(new Uri(BriveVik.GeocoderService.Clients.GeocoderServiceClientBase.GetConfiguredBaseUrl()).Port))
+            {
+                server.Addresses.Add(new XServer.KnownAddress { Street = "Königstraße", Housenumber = "12", Postal = "70173", City = "Stuttgart", Country = "DE", Lat = 48.7784, Lon = 9.18 });
+                // What "Spalten hinzufügen > Adressgeokodierung..." runs (CommandInsertCalculatedColumn): its factory on the table.
+                var factory = (EMCalculatedColumnFactory)Activator.CreateInstance(typeof(EMCalculatedColumnFactory).Assembly.GetType("BriveVik.Easymap.App.CalculatedData.Factories.GeocodeExpressionColumnFactory"), true);
+                factory.Document = m_Fixture.Document;
+
+                // In its dialog the country is chosen from its list once the service has answered, then OK. The
+                // answers go on on the program's UI thread, played by the test's.
+                var uiContext = new TestThreadContext();
+                object[] countries = null, providers = null;
+                int ticks = 0;
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    uiContext.RunPending();
+                    Func<Control, IEnumerable<Control>> all = null;
+                    all = c => c.Controls.Cast<Control>().SelectMany(ch => new[] { ch }.Concat(all(ch)));
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                    var settings = dialog == null ? null : all(dialog).OfType<CommitablePropertyGrid>().FirstOrDefault();
+                    if (settings == null)
+                        return;
+                    var rows = settings.GridItems.OfType<TypeDescriptorSettingsGridItem>().ToDictionary(r => r.PropertyDescriptor.Name);
+                    countries = rows["DefaultCountry"].GetStandardValues().ToArray();
+                    providers = rows["Provider"].GetStandardValues().ToArray();
+                    if (!countries.Contains("DE") && ++ticks < 10)
+                        return;
+                    timer.Stop();
+                    rows["DefaultCountry"].PropertyValue = countries[0];
+                    ((Button)dialog.Controls.Find("btnFinish", true)[0]).PerformClick();
+                };
+                var formerContext = System.Threading.SynchronizationContext.Current;
+                System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+                try
+                {
+                    timer.Start();
+                    Assert.True(factory.CreateAndInsert(kunden));
+                }
+                finally
+                {
+                    timer.Stop();
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                }
+
+                Assert.Equal(new object[] { "DE" }, countries);
+                Assert.Contains("pags", providers);
+                // The geocoder sends the column's country as its expression names it.
+                var column = kunden.Columns.Cast<Column>().OfType<ExpressionColumn>().Single();
+                Assert.Contains(", \"DE\", \"pags\",", column.Expression);
+            }
+        }
+
+        [Fact]
         public void ScoreColumnWeighsThePercentOfEachColumnsMaximum()
         {
             EMDocument doc = m_Fixture.Document;

@@ -145,6 +145,11 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
                 GeocodeSettingsHelper.Init(settings, args.DataSource, columns);
 
             var surrogate = new GeocodeSettingsSurrogates(settings, columns);
+            // The service's providers and the countries it names (for the chosen provider) fill the
+            // dialog's lists as they arrive.
+            surrogate.InitializeAsync();
+            surrogate.UpdateCountryList();
+            surrogate.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(surrogate.Provider)) surrogate.UpdateCountryList(); };
             PropertyDialog dlg = new PropertyDialog();
             dlg.SelectedObject = surrogate;
             dlg.ConstantHeader = true;

@@ -118,6 +118,8 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper
             {
                 _Quota = value;
                 RaisePropertyChanged(nameof(Quota));
+                // The provider's display text and choices are built from the quota products.
+                RaisePropertyChanged(nameof(Provider));
             }
         }
 
