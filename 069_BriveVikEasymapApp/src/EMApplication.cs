@@ -348,7 +348,7 @@ namespace BriveVik.Easymap.App
 
         /// <summary>
         /// Pro-Status der Lizenz; die Pro-Kommandos der Kartenansicht (Route berechnen) folgen ihm,
-        /// ohne Pro bleiben sie ausgeblendet.
+        /// ohne Pro bleiben sie ausgeblendet und die Kommandos ohne Professional (B2B-Auswahl) sind verfügbar.
         /// </summary>
         public bool IsPro
         {
@@ -356,7 +356,7 @@ namespace BriveVik.Easymap.App
             set
             {
                 m_IsPro = value;
-                EMProConfiguration.Instance.EMProCommandState = value ? EMProCommandStates.Enabled : EMProCommandStates.Hidden;
+                EMProConfiguration.Instance.EMProCommandState = value ? EMProCommandStates.Enabled : EMProCommandStates.NotPro;
             }
         }
 

@@ -2185,9 +2185,14 @@ namespace C1.Win.C1FlexGrid
 					System.Diagnostics.Trace.TraceWarning("C1FlexGrid.OwnerDrawCell: " + ex.Message);
 				}
 				if (e.Handled)
+				{
+					// The outline's glyph is the grid's own, also beside a node the handler drew.
+					if (node != null && col == _tree.Column)
+						DrawTreeGlyph(g, node, bounds);
 					return;
+				}
 			}
-			DrawCellParts(e, DrawCellFlags.All & ~e._drawn);
+			DrawCellParts(e, DrawCellFlags.All);
 		}
 
 		/// <summary>Draws parts of a cell: background, border, and content with tree, check box, glyphs.</summary>
@@ -2207,16 +2212,8 @@ namespace C1.Win.C1FlexGrid
 			Node node = row >= 0 && row < _rows.Count ? _rows._list[row]._node : null;
 			if (node != null && col == _tree.Column)
 			{
-				int indent = _tree.Indent;
-				int bx = content.X + node.Level * indent;
-				bool hasChildren = node.FirstChild != null;
-				if (hasChildren && (_tree.Style & TreeStyleFlags.Symbols) != 0)
-				{
-					Image glyph = node._collapsed ? (_tree.NodeImageCollapsed ?? _glyphs[GlyphEnum.Collapsed]) : (_tree.NodeImageExpanded ?? _glyphs[GlyphEnum.Expanded]);
-					if (glyph != null)
-						g.DrawImage(glyph, bx + (indent - glyph.Width) / 2, content.Y + (content.Height - glyph.Height) / 2, glyph.Width, glyph.Height);
-				}
-				int offset = (node.Level + 1) * indent;
+				DrawTreeGlyph(g, node, content);
+				int offset = (node.Level + 1) * _tree.Indent;
 				content.X += offset;
 				content.Width -= offset;
 				if (node.Checked != CheckEnum.None)
@@ -2285,6 +2282,19 @@ namespace C1.Win.C1FlexGrid
 				drawStyle.TextAlign = resolved;
 			}
 			drawStyle.Render(g, content, e.Text, e.Image, DrawCellFlags.Content);
+		}
+
+		/// <summary>Draws a node's expand or collapse symbol in its indent.</summary>
+		private void DrawTreeGlyph(Graphics g, Node node, Rectangle content)
+		{
+			int indent = _tree.Indent;
+			int bx = content.X + node.Level * indent;
+			if (node.FirstChild != null && (_tree.Style & TreeStyleFlags.Symbols) != 0)
+			{
+				Image glyph = node._collapsed ? (_tree.NodeImageCollapsed ?? _glyphs[GlyphEnum.Collapsed]) : (_tree.NodeImageExpanded ?? _glyphs[GlyphEnum.Expanded]);
+				if (glyph != null)
+					g.DrawImage(glyph, bx + (indent - glyph.Width) / 2, content.Y + (content.Height - glyph.Height) / 2, glyph.Width, glyph.Height);
+			}
 		}
 
 		private void DrawCheck(Graphics g, CheckEnum check, ref Rectangle content)

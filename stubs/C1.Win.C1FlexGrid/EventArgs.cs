@@ -171,7 +171,6 @@ namespace C1.Win.C1FlexGrid
 	public class OwnerDrawCellEventArgs : EventArgs
 	{
 		private readonly C1FlexGridBase _grid;
-		internal DrawCellFlags _drawn;
 
 		internal OwnerDrawCellEventArgs(C1FlexGridBase grid, Graphics g, int row, int col, Rectangle bounds, CellStyle style, string text, Image image)
 		{
@@ -206,14 +205,13 @@ namespace C1.Win.C1FlexGrid
 		public void DrawCell()
 		{
 			DrawCell(DrawCellFlags.All);
-			Handled = true;
 		}
 
-		/// <summary>Draws the given parts of the cell now with the current Style, Text and Image.</summary>
+		/// <summary>Draws the given parts of the cell now with the current Style, Text and Image, and marks it handled: the handler draws the rest.</summary>
 		public void DrawCell(DrawCellFlags flags)
 		{
 			_grid.DrawCellParts(this, flags);
-			_drawn |= flags;
+			Handled = true;
 		}
 	}
 }

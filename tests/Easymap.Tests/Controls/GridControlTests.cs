@@ -53,6 +53,33 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void AKeyColumnsHeaderIsDrawnOnceByItsHandler()
+        {
+            var table = new DataTable("Orte");
+            table.Columns.Add("ID", typeof(int));
+            table.Columns.Add("Name", typeof(string));
+            table.PrimaryKey = new[] { table.Columns["ID"] };
+            table.Rows.Add(1, "Bonn");
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                // The table window's font, which gives the header row its height.
+                grid.GridFont = form.Font;
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                var flex = grid.Grid;
+                int id = grid.GetColumnIndex("ID");
+                // The header's handler draws background, border, key icon and the caption beside it; the grid draws no caption again.
+                bool? handled = null;
+                flex.OwnerDrawCell += (s, e) => { if (e.Row == 0 && e.Col == id) handled = e.Handled; };
+                flex.Refresh();
+                Application.DoEvents();
+                Assert.True(handled);
+            }
+        }
+
+        [Fact]
         public void FilterBearbeitenOpensTheFilterEditorAndFiltersTheRows()
         {
             BriveVik.Easymap.App.EMApplication.Create();

@@ -507,6 +507,44 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void TheB2BImportTheToolbarDialogAddsIsEnabledWithALicenceWithoutProfessional()
+        {
+            var plugin = (IEMPlugin)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.B2BSelectPlugin"), true);
+            EMDocument doc = NewDocument();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            var timer = new Timer { Interval = 300 };
+            try
+            {
+                // The licence without Professional, as the licence check loads it.
+                EMApplication.Current.IsPro = false;
+                var form = (Form)doc.Form;
+                var bar = (ToolStrip)form.GetType().GetProperty("MainToolStrip").GetValue(form);
+                // Fenster > Symbolleiste > bearbeiten: "B2B-Auswahl importieren..." ticked, OK.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<DlgToolbarAnpassen>().FirstOrDefault();
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    Descendants(dlg).OfType<ListView>().First().Items.Cast<ListViewItem>().Single(i => i.Text == "B2B-Auswahl importieren...").Checked = true;
+                    ((Button)dlg.AcceptButton).PerformClick();
+                };
+                timer.Start();
+                Command edit = NewCommand("BriveVik.Easymap.App.MainFormCommands.Extras.Toolbar.ExtrasToolbarEditCommand", new System.ComponentModel.Container());
+                edit.GetType().GetProperty("Form", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(edit, form);
+                edit.ExecuteAsync(form).Wait();
+
+                Assert.True(bar.Items.Cast<ToolStripItem>().Single(i => i.Text == "B2B-Auswahl importieren...").Enabled);
+            }
+            finally
+            {
+                timer.Dispose();
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));

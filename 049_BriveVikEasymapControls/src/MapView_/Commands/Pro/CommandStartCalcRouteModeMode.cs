@@ -124,15 +124,15 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Pro {
         }
 
         protected override bool CalcVisible() {
-            if (EMProConfiguration.Instance.EMProCommandState == EMProCommandStates.Hidden)
+            if (EMProConfiguration.Instance.EMProCommandState == EMProCommandStates.Hidden || EMProConfiguration.Instance.EMProCommandState == EMProCommandStates.NotPro)
                 return false;
 
             return base.CalcVisible();
         }
 
         /// <summary>
-        /// Enabled only in the Enabled state; Hidden also hides the command, any other state shows
-        /// it disabled.
+        /// Enabled only in the Enabled state; Hidden and NotPro also hide the command, any other
+        /// state shows it disabled.
         /// </summary>
         protected override bool CalcEnabled() {
             if (EMProConfiguration.Instance.EMProCommandState != EMProCommandStates.Enabled)

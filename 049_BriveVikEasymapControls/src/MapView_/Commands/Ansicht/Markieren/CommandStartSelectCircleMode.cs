@@ -25,13 +25,13 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren
 		}
 
 		/// <summary>
-		/// The extended mode is used whenever the pro commands are not hidden; its RadiusRequested
+		/// The extended mode is used whenever the pro commands are offered (neither Hidden nor NotPro); its RadiusRequested
 		/// arguments then carry a selection type as well as a range.
 		/// </summary>
 		protected override IMouseMode CreateSelectionMode(WindowlessHostControl whc)
 		{
 			CircularSelectionMode csm = null;
-			if(EMProConfiguration.Instance.EMProCommandState != EMProCommandStates.Hidden)
+			if(EMProConfiguration.Instance.EMProCommandState != EMProCommandStates.Hidden && EMProConfiguration.Instance.EMProCommandState != EMProCommandStates.NotPro)
 			{
 				csm = new UmgebungSelectionMode(MapView.MouseModeManager.Control);
 			}
