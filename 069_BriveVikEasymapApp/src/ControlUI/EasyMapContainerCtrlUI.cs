@@ -534,6 +534,12 @@ namespace BriveVik.Easymap.App.ControlUI
             {
                 return;
             }
+            // Temporary components (a map object's wrapper, made when the map is hit) leave no
+            // insert undo entries, as they leave no remove or move entries.
+            if (wc.IsTemporaryComponent())
+            {
+                return;
+            }
             AddInsertUndo(wc);
         }
 
@@ -544,8 +550,7 @@ namespace BriveVik.Easymap.App.ControlUI
             {
                 return;
             }
-            // Temporary components leave no remove or move undo entries; adds are recorded without
-            // this check.
+            // Temporary components leave no remove or move undo entries.
             if (wc.IsTemporaryComponent())
             {
                 return;

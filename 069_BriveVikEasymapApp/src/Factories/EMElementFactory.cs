@@ -257,8 +257,10 @@ namespace BriveVik.Easymap.App.Factories
 		}
 
 		/// <summary>
-		/// Inserts, places and finishes the element in one component action, so it is one undo step
-		/// "... einfügen" (as GeographicLayerFactory inserts a map).
+		/// Inserts, places, finishes and lays out the element (a legend builds its rows and cells at
+		/// its layout) in one component action, recorded as one undo step "... einfügen" (as
+		/// GeographicLayerFactory inserts a map, and AnalyseFactory an analysis): its undo deletes the
+		/// element whole and its redo brings it back as it was, so the steps within are dropped.
 		/// </summary>
 		private bool InsertAndFinish(WindowlessComponent wc, WindowlessContainer ce, Func<bool> insert)
 		{
@@ -266,9 +268,19 @@ namespace BriveVik.Easymap.App.Factories
 			host?.BeginComponentAction(EasyMapContainerCtrlUI.GetInsertUndoText(wc));
 			try
 			{
-				if (!insert())
-					return false;
-				Finish(new object[] { wc });
+				host?.BeginComponentAction(null);
+				try
+				{
+					if (!insert())
+						return false;
+					Finish(new object[] { wc });
+					ce.Control.DoPerformLayout();
+				}
+				finally
+				{
+					host?.CancelComponentAction();
+				}
+				Document?.UndoManager?.AddUndoDirect(new UndoItems.CreateUndo(Document, wc, wc.Parent, false));
 				return true;
 			}
 			finally

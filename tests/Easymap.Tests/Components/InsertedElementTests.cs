@@ -941,6 +941,65 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedAreaLegendIsOneUndoStepAndComesBackAsItWas()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            try
+            {
+                // Einfügen > Legenden > Gebietslegende, a click on the sheet, Fertig stellen in the layer dialog; then the page laid out.
+                timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.Controls.Find("btnFinish", true).OfType<System.Windows.Forms.Button>().FirstOrDefault()?.PerformClick();
+                timer.Start();
+                doc.UndoManager.Clear();
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements.AreaLegendFactory { Document = doc }.CreateAndInsert(sheet, new BriveVik.Drawing.PointF(5, 5)));
+                var host = doc.ActivePage.MapContainer;
+                host.DoPerformLayout();
+                LegendComponent legend = sheet.FindByType<LegendComponent>(false).Single();
+                var size = legend.Location.Bounds.Size;
+                Assert.Equal(new[] { BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI.GetInsertUndoText(legend) }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                // Rückgängig removes it whole, Wiederholen brings it back with its rows and size, and nothing more is recorded.
+                doc.UndoManager.Undo();
+                Assert.True(legend.Deleted);
+                doc.UndoManager.Redo();
+                host.DoPerformLayout();
+                Assert.False(legend.Deleted);
+                Assert.Equal(size, legend.Location.Bounds.Size);
+                Assert.Single(doc.UndoManager.UndoContainers);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AMapObjectMarkedOnTheMapIsNoUndoStep()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // Markieren > Mit Rechteck around square A: its map object is made as the map is hit.
+                var layer = sheet.Childs.OfType<GeographicArea>().Single().FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var view = doc.ActivePage;
+                view.MapContainer.SelectionTarget = layer;
+                view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren.CommandStartSelectRectMode>().Single().ExecuteAsync().AssertCompleted();
+                doc.UndoManager.Clear();
+                Func<double, double, BriveVik.Drawing.PointF> pixel = (lon, lat) => layer.OuterCompositeTransform.TransformPoint(new BriveVik.Drawing.PointF(
+                    (float)(lon * 20037508.34 / 180), (float)(Math.Log(Math.Tan((90 + lat) * Math.PI / 360)) * 6378137)));
+                BriveVik.Drawing.PointF from = pixel(7.9, 49.1), to = pixel(8.9, 47.9);
+                foreach (var (name, p) in new[] { ("OnMouseDown", from), ("OnMouseMove", pixel(8.4, 48.5)), ("OnMouseMove", to), ("OnMouseUp", to) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, (int)p.X, (int)p.Y, 0) });
+                Assert.IsAssignableFrom<MapObjectWrapper>(view.MapContainer.SelectedObjects.Cast<object>().Single());
+                Assert.Empty(doc.UndoManager.UndoContainers);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void APastedTabbedTextIsMeasuredWithTheTabStopsItIsDrawnWith()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
