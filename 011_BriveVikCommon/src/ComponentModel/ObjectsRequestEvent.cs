@@ -73,7 +73,7 @@ namespace BriveVik.Common.ComponentModel {
             m_category = string.Empty;
             m_displayName = propertyName;
             m_typeConverter = TypeDescriptor.GetConverter(propertyType);
-            m_typeEditor = TypeDescriptor.GetEditor(propertyType, typeof(System.Drawing.Design.UITypeEditor));
+            m_typeEditor = TypeDescriptor.GetEditor(propertyType, typeof(BriveVik.Drawing.Design.LTTypeEditor));
         }
 
         void Init(object c, PropertyDescriptor pd) {
@@ -96,7 +96,7 @@ namespace BriveVik.Common.ComponentModel {
             m_category = pd.Category;
             m_displayName = pd.DisplayName;
             m_typeConverter = pd.Converter;
-            m_typeEditor = pd.GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+            m_typeEditor = pd.GetEditor(typeof(BriveVik.Drawing.Design.LTTypeEditor));
         }
 
         public VirtualPropertyDescriptor(object c, System.Reflection.PropertyInfo pi)
@@ -175,14 +175,14 @@ namespace BriveVik.Common.ComponentModel {
         public void SetConverter(TypeConverter typeConverter) => m_typeConverter = typeConverter;
 
         public override object GetEditor(Type editorBaseType) {
-            if( editorBaseType != typeof(System.Drawing.Design.UITypeEditor) )
+            if( editorBaseType != typeof(BriveVik.Drawing.Design.LTTypeEditor) )
                 return base.GetEditor(editorBaseType);
 
             return m_typeEditor;
         }
 
         public void SetEditor(Type editorBaseType, object editor) {
-            if( editorBaseType != typeof(System.Drawing.Design.UITypeEditor) )
+            if( editorBaseType != typeof(BriveVik.Drawing.Design.LTTypeEditor) )
                 throw new NotSupportedException();
 
             m_typeEditor = editor;

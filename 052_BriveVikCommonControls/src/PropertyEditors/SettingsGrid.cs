@@ -347,7 +347,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				{
 					m_expanded = value;
 					if (m_item is SettingsGridCategoryItem)
-						m_label.Text = (m_expanded ? "\u25BC " : "\u25BA ") + m_item.PropertyName;
+						m_label.Text = (m_expanded ? "\u25BC " : "\u25BA ") + m_item.PropertyName.TrimStart('\t');
 				}
 			}
 

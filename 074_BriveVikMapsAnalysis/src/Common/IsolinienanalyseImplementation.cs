@@ -384,7 +384,7 @@ namespace BriveVik.Maps.Analysis.Common
         /// <summary>
         /// Berechnungsart.
         /// </summary>
-        [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 2)]
+        [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 2), System.ComponentModel.Browsable(false)]
         [LocalizedDisplayName(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.BerechnungsArt))]
         [LocalizedDescription(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.BerechnungsArt_Help))]
         public CalculationModes CalculationMode
@@ -410,7 +410,7 @@ namespace BriveVik.Maps.Analysis.Common
         /// <summary>
         /// Art der zu klassifizierenden Reichweite.
         /// </summary>
-        [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 11)]
+        [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 11), System.ComponentModel.Browsable(false)]
         [LocalizedDisplayName(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.ReichweitenTyp))]
         [LocalizedDescription(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.ReichweitenTyp_Help))]
         [System.ComponentModel.TypeConverter(typeof(Converters.Transportation.RangeTypeConverter))]
@@ -456,7 +456,7 @@ namespace BriveVik.Maps.Analysis.Common
         /// <summary>
         /// Transportmittel.
         /// </summary>
-        [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 12)]
+        [BriveVik.Common.PropertyGrid.LtPropertySpec(sortOrder: 12), System.ComponentModel.Browsable(false)]
         [LocalizedDisplayName(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.TransportmittelTyp))]
         [LocalizedDescription(typeof(IsolinienanalyseImplementation_Resources), nameof(IsolinienanalyseImplementation_Resources.TransportmittelTyp_Help))]
         [System.ComponentModel.TypeConverter(typeof(Converters.Transportation.TransportModeConverter))]

@@ -163,6 +163,34 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void TheLabelLayersTextdarstellungPageCaptionsItsCategoriesByTheirWords()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                var labels = sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 420 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = new object[] { labels };
+                    System.Windows.Forms.Application.DoEvents();
+                    // The category rows read as their words (their names lead with tabs that sort them).
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => new[] { k }.Concat(all(k)));
+                    var captions = all(view).OfType<System.Windows.Forms.Label>().Select(l => l.Text).Where(t => t.StartsWith("\u25BC")).ToList();
+                    Assert.Contains("\u25BC Darstellung", captions);
+                    Assert.DoesNotContain(captions, t => t.Contains("\t"));
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnAreaLegendExportedAsPngShowsItsColourPatches()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

@@ -45,6 +45,7 @@ namespace BriveVik.Maps.Analysis.Common.Editors
             return;
          m_pageReichweite = pkl;
          pkl.AddPropertyCategory(IsolinienanalyseImplementation_Resources.Isolinienberechnung, -1);
+         // Not browsable, so the general page (which lists only browsable ones) leaves them to this page.
          PropertyDescriptorCollection pds = TypeDescriptor.GetProperties(IsolinienanalyseImplementation);
          foreach (string name in new[] { "CalculationMode", "RangeType", "TransportMode" })
             pkl.AddProperty(IsolinienanalyseImplementation, pds[name], -1);

@@ -39,10 +39,12 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			// The handler is removed through the dispose actions. A new delegate for the same
 			// method on the same instance compares equal, so the removal matches.
 			m_geoSelTab.ListChanged += new ListChangedEventHandler(m_geoSelTable_Changed);
+			m_geoSelTab.ExtendedListChanged += m_geoSelTable_ExtendedChanged;
 
 			m_disposeActions.AddAction(delegate ()
 			{
 				m_geoSelTab.ListChanged -= new ListChangedEventHandler(m_geoSelTable_Changed);
+				m_geoSelTab.ExtendedListChanged -= m_geoSelTable_ExtendedChanged;
 			});
 		}
 
@@ -251,6 +253,12 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			}
 			RaiseOnFinalTableChangedDelayed();
 			return;
+		}
+		private void m_geoSelTable_ExtendedChanged(object sender, ExtendedListChangedEventArgs e)
+		{
+			// An invalidated table (e.g. a changed Datengebirge setting) counts as a changed final table, as for the analysis.
+			if(e.ExtendedListChangedType == ExtendedListChangedType.Invalidate)
+				m_geoSelTable_Changed(sender, new ListChangedEventArgs(ListChangedType.Reset, -1));
 		}
 		protected void RaiseOnFinalTableChangedDelayed()
 		{
