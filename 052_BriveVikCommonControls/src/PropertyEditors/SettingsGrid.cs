@@ -254,7 +254,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			if (item.Editor != null)
 			{
 				var support = new SettingsGridEditorSupport(this, rowBoundsInGrid);
-				object newValue = item.Editor.EditValue(null, support, item.PropertyValue);
+				// The editor gets the edited object and property, as a property grid gives them.
+				var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = item.IntlGetPropertyInstance(), PropertyDescriptor = item.IntlGetPropertyDescriptor() };
+				object newValue = item.Editor.EditValue(context, support, item.PropertyValue);
 				item.PropertyValue = newValue;
 			}
 			else

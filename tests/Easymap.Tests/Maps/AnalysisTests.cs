@@ -222,6 +222,11 @@ namespace Easymap.Tests.Maps
                 var row = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>()).SelectMany(p => p.GetSettingsGrid().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).Single(i => i.PropertyName == "Tabelle");
                 Assert.Equal("Gebiete", row.GetFormattedValue());
                 Assert.Equal("TabelleEditor", row.Editor?.GetType().Name);
+                // Its button hands the editor the analysis and the row's property, and the command shows the analysis's data basis.
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                all(row.Grid).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Tabelle")).Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                Assert.Equal("Gebiete", row.GetFormattedValue());
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
             }
             finally
