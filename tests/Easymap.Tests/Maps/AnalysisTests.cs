@@ -202,13 +202,18 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void AnAnalysisPagesTabelleRowNamesItsTableAndKeepsItsEditor()
+        public void AnAnalysisPagesTabelleRowNamesItsTableAndItsEditorChangesItThroughTheDataBasisWizard()
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-analysis-tabelle");
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                string csv = System.IO.Path.Combine(folder, "Umsatz2.csv");
+                System.IO.File.WriteAllText(csv, "Gebiet;Umsatz\nA;90\nB;90\nC;10\n");
+                var second = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv }) { Caption = "Umsatz2" };
+                second.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, second);
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
                 settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
                 var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
@@ -222,11 +227,28 @@ namespace Easymap.Tests.Maps
                 var row = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>()).SelectMany(p => p.GetSettingsGrid().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).Single(i => i.PropertyName == "Tabelle");
                 Assert.Equal("Gebiete", row.GetFormattedValue());
                 Assert.Equal("TabelleEditor", row.Editor?.GetType().Name);
-                // Its button hands the editor the analysis and the row's property, and the command shows the analysis's data basis.
+                // Its button opens the data-basis wizard on the analysis's table; the second table chosen there and OK: the analysis reads it.
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                object shown = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (wizard == null)
+                        return;
+                    timer.Stop();
+                    var tables = all(wizard).OfType<BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxTree>().Single(c => c.Name == "imageComboBoxTabelle");
+                    shown = tables.SelectedItem;
+                    tables.SelectedItem = second;
+                    wizard.FinishButton.PerformClick();
+                };
+                timer.Start();
                 all(row.Grid).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Tabelle")).Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
-                Assert.Equal("Gebiete", row.GetFormattedValue());
+                timer.Stop();
+                Assert.Same(table, shown);
+                Assert.Same(second, analysis.DataSource);
+                Assert.Equal("Umsatz2", row.GetFormattedValue());
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
             }
             finally
