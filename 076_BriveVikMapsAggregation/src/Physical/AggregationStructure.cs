@@ -271,10 +271,14 @@ namespace BriveVik.Maps.Aggregation.Physical
                 var oldProvider = old as IAggregatesChangedProvider;
                 if (oldProvider != null)
                     oldProvider.AfterAggregatesChanged -= BaseLayer_AfterAggregatesChanged;
+                if (old is IKeyChangePossible oldKeys)
+                    oldKeys.KeyChanged -= BaseLayer_KeyChanged;
                 m_baseLayer = value;
                 var newProvider = value as IAggregatesChangedProvider;
                 if (newProvider != null)
                     newProvider.AfterAggregatesChanged += BaseLayer_AfterAggregatesChanged;
+                if (value is IKeyChangePossible newKeys)
+                    newKeys.KeyChanged += BaseLayer_KeyChanged;
                 InvalidateCaches();
                 RaisePropertyChanged("BaseLayer", old, value);
                 RaiseAggregatesChanged(null, AggregatesChangedEventArgs.Reasons.BaseLayerChanged | AggregatesChangedEventArgs.Reasons.RootLayerChanged);
@@ -1580,6 +1584,14 @@ namespace BriveVik.Maps.Aggregation.Physical
         protected virtual void OnReleaseTemporaryObjects()
         {
             ClearShapeCache();
+        }
+
+        // Zuordnungen des alten Basisschlüssels folgen dem neuen
+        private void BaseLayer_KeyChanged(object sender, KeyChangedEventArgs e)
+        {
+            var writable = m_reference as IWritableReference;
+            if (writable != null && writable.CanModifyReference && m_autoSynchronizeReference)
+                writable.ChangeReferenceSource(e.OldKey, e.NewKey);
         }
 
         private void BaseLayer_AfterAggregatesChanged(object sender, AggregatesChangedEventArgs e)

@@ -700,6 +700,34 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheLocationOptimisationsDataBoxFitsItsPage()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-databox");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                add.ExecuteAsync().GetAwaiter().GetResult();
+                var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+                using (var wiz = new BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard.Standortoptimierungswizard { Document = doc, OptimizedStructure = (AggregationStructure)standorte, Optionen = new Standortoptimierungsoptionen() })
+                {
+                    wiz.Show();
+                    wiz.NextButton.PerformClick();
+                    // Its data box (value column, aggregation, table and Koppeln...): every field ends inside the box.
+                    var box = Descendants(wiz).Single(c => c is BriveVik.Easymap.Aggregation.Commands.Internal.EMDataSourceAdapterSettingsControl);
+                    Assert.All(Descendants(box).Where(c => c.Visible), c => Assert.True(box.RectangleToClient(c.RectangleToScreen(c.ClientRectangle)).Right <= box.ClientSize.Width, c.Name));
+                    wiz.Close();
+                }
+            }
+            finally
+            {
+                Close(folder, doc);
+            }
+        }
+
+        [Fact]
         public void AHierarchySavedAndLoadedBackKeepsItsAssignmentsAndDistricts()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-save");
@@ -807,6 +835,22 @@ namespace Easymap.Tests.Maps
             {
                 Close(folder, doc);
             }
+        }
+
+        [Fact]
+        public void ADistrictsNewKeyKeepsItsLocation()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-rekey");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                PlaceLocations(doc, bezirke, folder);
+                var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
+                var location = standorte.Reference.BelongsTo("Nord").Cast<object>().Single();
+                Assert.NotEmpty(location.ToString());
+                // The district's key changed as its "Schlüssel" in the property panel (and the optimisation's renumbering) changes it.
+                ((BriveVik.Maps.Aggregation.Elements.AggregationStructureElement)bezirke.Elements["Nord"]).Key = "West";
+                Assert.Equal(location, standorte.Reference.BelongsTo("West").Cast<object>().Single());
+            });
         }
     }
 }
