@@ -98,7 +98,8 @@ namespace BriveVik.Common.Controls.Containers {
       }
 
       public bool IsPageShown(int index) {
-         return Button(index).Visible;
+         // Available, as Visible is false for every button while the bar is hidden.
+         return Button(index).Available;
       }
 
       public void EnablePage(int index, bool enable) {

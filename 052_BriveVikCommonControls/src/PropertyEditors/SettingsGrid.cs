@@ -177,6 +177,11 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			Row row;
 			if (m_rows.TryGetValue((SettingsGridItem)sender, out row))
 				row.UpdateFromItem();
+			// A row's standard values may follow another row's value (the aggregations the column's type allows), so the
+			// other drop-downs are filled again as well: a value that was not listed before is shown once it is.
+			foreach (Row other in m_rows.Values)
+				if (other != row)
+					other.FillCombo();
 			if (m_initCount == 0)
 				LayoutRows();
 		}
@@ -414,8 +419,10 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				return tc != null && tc.CanConvertFrom(typeof(string));
 			}
 
-			private void FillCombo()
+			public void FillCombo()
 			{
+				if (!m_standard)
+					return;
 				bool old = m_updating;
 				m_updating = true;
 				try

@@ -202,6 +202,40 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void SymbolAnalysisPagesShowTheAggregationOnceTheColumnArrivesAndOfferTheirKindsOfClassification()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-rows");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // Each classes page gets the column: its Aggregation row shows its value, the Klassifizierung row lists the kinds of classification.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var classes = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().ToArray();
+                System.Func<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung, string, System.Windows.Forms.ComboBox> combo = (page, name) => all(page.GetSettingsGrid()).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == name)).Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                foreach (var page in classes)
+                    page.DataColumnName = "Umsatz";
+                Assert.All(classes, page => Assert.Equal("Summe", combo(page, "Aggregation").Text));
+                Assert.Contains(classes, page => combo(page, "Klassifizierung").Items.Cast<object>().Any(o => o.ToString() == "Klassifiziert"));
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AnAnalysisPagesTabelleRowNamesItsTableAndItsEditorChangesItThroughTheDataBasisWizard()
         {
             var doc = HierarchyTests.NewDocument();
