@@ -505,7 +505,7 @@ namespace BriveVik.Easymap.App.CalculatedData
 			Column col = DataSource.Columns.FromTagOrName(column);
 			if (col == null)
 				return null;
-			string text = TextFormat(col);
+			string text = GetString(col);
 			return string.IsNullOrWhiteSpace(text) ? null : text;
 		}
 	}

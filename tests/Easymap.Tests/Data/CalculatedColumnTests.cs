@@ -278,6 +278,32 @@ namespace Easymap.Tests.Data
         }
 
         [Fact]
+        public void GeocodingColumnSendsANumberPostalCodeAsItsDigits()
+        {
+            // PLZ is read as numbers (shown "70,173.00"). Two rows, as the column keeps its last row's value.
+            EMDataSource kunden = AddTable(m_Fixture.Document, m_Fixture.Folder, "Kunden", "Strasse;PLZ;Ort\nKönigstraße;70173;Stuttgart\nMarktplatz;69117;Heidelberg\n");
+            using (var server = new XServer.LocalXServer(new Uri(BriveVik.GeocoderService.Clients.GeocoderServiceClientBase.GetConfiguredBaseUrl()).Port))
+            {
+                server.Addresses.Add(new XServer.KnownAddress { Street = "Königstraße", Housenumber = "12", Postal = "70173", City = "Stuttgart", Country = "DE", Lat = 48.7784, Lon = 9.18 });
+                // The column as the dialog writes it, for Strasse, PLZ and Ort.
+                var factory = (EMCalculatedColumnFactory)Activator.CreateInstance(typeof(EMCalculatedColumnFactory).Assembly.GetType("BriveVik.Easymap.App.CalculatedData.Factories.GeocodeExpressionColumnFactory"), true);
+                factory.Document = m_Fixture.Document;
+                var column = (ExpressionColumn)factory.Create(kunden).Single();
+                column.Expression = BriveVik.Easymap.App.CalculatedData.GeocodeExpression.GeocodeExpression.GetExpression(
+                    new BriveVik.Maps.Services.Geocoding.AdressGeocoding.AdressGeocodeSettings { StreetCol = "Strasse", PlzCol = "PLZ", OrtCol = "Ort", DefaultCountry = "DE" });
+                factory.Insert(kunden, column);
+
+                // The address is looked up in the background; the service rates the postal code as it got it.
+                object value = null;
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (!((value = Values(kunden, column)[0]) is BriveVik.Easymap.App.Geocoder.GeocodeResult) && wait.ElapsedMilliseconds < 20000)
+                    System.Threading.Thread.Sleep(50);
+                var result = Assert.IsAssignableFrom<BriveVik.Easymap.App.Geocoder.GeocodeResult>(value);
+                Assert.Equal(100, BriveVik.GeocoderService.Models.Geocoder.GeocodeResultQuality.FromString(result.Quality).Postal);
+            }
+        }
+
+        [Fact]
         public void ScoreColumnWeighsThePercentOfEachColumnsMaximum()
         {
             EMDocument doc = m_Fixture.Document;
