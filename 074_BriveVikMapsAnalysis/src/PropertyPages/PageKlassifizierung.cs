@@ -437,7 +437,10 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             }
 
             // The edit control gets the raw data first; AdaptKlassifizierungForNewData then
-            // regenerates the classes against it.
+            // regenerates the classes against it. The classification takes the data's type first:
+            // the tabbed control does so itself, the plain one (size pages) only through this.
+            if(value.Type != null && m_editControl.Klassifizierung != null)
+                m_editControl.Klassifizierung.DataType = value.Type;
             m_editControl.Daten = value.Data; //null oder Daten können hier zugewiesen werden
 
             AdaptKlassifizierungForNewData(value, settings);
