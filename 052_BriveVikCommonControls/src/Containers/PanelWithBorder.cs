@@ -220,8 +220,28 @@ namespace BriveVik.Common.Controls.Containers
             }
         }
 
-        [DllImport("user32.dll")]
-        public static extern bool RedrawWindow(IntPtr hWnd, IntPtr lprcUpdate, IntPtr hrgnUpdate, RedrawWindowFlags flags);
+        [DllImport("user32.dll", EntryPoint = "RedrawWindow")]
+        private static extern bool NativeRedrawWindow(IntPtr hWnd, IntPtr lprcUpdate, IntPtr hrgnUpdate, RedrawWindowFlags flags);
+
+        /// <summary>
+        /// Redraws the window. Where the API is not available (Mono) false is returned: Mono paints
+        /// the standard frame itself.
+        /// </summary>
+        public static bool RedrawWindow(IntPtr hWnd, IntPtr lprcUpdate, IntPtr hrgnUpdate, RedrawWindowFlags flags)
+        {
+            try
+            {
+                return NativeRedrawWindow(hWnd, lprcUpdate, hrgnUpdate, flags);
+            }
+            catch (DllNotFoundException)
+            {
+                return false;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return false;
+            }
+        }
 
         [Flags]
         public enum RedrawWindowFlags : uint

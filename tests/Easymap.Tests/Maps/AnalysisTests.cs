@@ -293,6 +293,55 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ChoosingVorgegebenOnTheFarbeTabShowsItsPageWithoutUser32()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-vorgegeben");
+            // Errors in a window's message handling reach Application.ThreadException, not the caller.
+            var errors = new System.Collections.Generic.List<Exception>();
+            System.Threading.ThreadExceptionEventHandler caught = (s, e) => errors.Add(e.Exception);
+            System.Windows.Forms.Application.ThreadException += caught;
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The analysis's property dialog shown, its Farbe tab on the column Umsatz: Klassifizierung "Vorgegeben" shows its page
+                // (with a PanelWithBorder), laid out and painted without user32.
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                using (var dlg = new BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog { SelectedObject = analysis })
+                {
+                    dlg.Show();
+                    var tabs = all(dlg).OfType<System.Windows.Forms.TabControl>().First();
+                    tabs.SelectedIndex = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().ToList().FindIndex(t => t.Text == "Farbe");
+                    var page = all(tabs.SelectedTab).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single();
+                    page.DataColumnName = "Umsatz";
+                    var combo = all(page.GetSettingsGrid()).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassifizierung")).Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                    System.Windows.Forms.Application.DoEvents();
+                    errors.Clear();
+                    combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == "Vorgegeben");
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (wait.ElapsedMilliseconds < 500)
+                        System.Windows.Forms.Application.DoEvents();
+                    Assert.Contains(all(page).OfType<BriveVik.Classify.WinForms.TabbedEditCtrl.DirectKlassifizierungCtrl>(), c => c.Visible && all(c).OfType<BriveVik.Common.Controls.Containers.PanelWithBorder>().Any(b => b.IsHandleCreated));
+                    Assert.Empty(errors);
+                }
+            }
+            finally
+            {
+                System.Windows.Forms.Application.ThreadException -= caught;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaIsDrawnOnItsMapInAPageExport()
         {
             var doc = HierarchyTests.NewDocument();

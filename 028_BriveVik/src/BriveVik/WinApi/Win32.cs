@@ -171,8 +171,27 @@ namespace BriveVik.WinApi
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, int wParam, int lParam);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern bool PostMessage(IntPtr hWnd, int Msg, int wParam, IntPtr lParam);
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "PostMessage")]
+		private static extern bool NativePostMessage(IntPtr hWnd, int Msg, int wParam, IntPtr lParam);
+
+		/// <summary>
+		/// Posts a message to the window's queue. Where user32 is not there (Mono on Linux) Mono's own
+		/// queue takes it (its XplatUI.PostMessage).
+		/// </summary>
+		public static bool PostMessage(IntPtr hWnd, int Msg, int wParam, IntPtr lParam)
+		{
+			try
+			{
+				return NativePostMessage(hWnd, Msg, wParam, lParam);
+			}
+			catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+			{
+				Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+				var post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI")?.GetMethod("PostMessage", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic,
+					null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+				return post != null && (bool)post.Invoke(null, new object[] { hWnd, Enum.ToObject(msg, Msg), (IntPtr)wParam, lParam });
+			}
+		}
 
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetDlgItem(IntPtr hDlg, int nIDDlgItem);
@@ -225,8 +244,28 @@ namespace BriveVik.WinApi
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetWindowDC(IntPtr hWnd);
 
-		[DllImport("user32.dll")]
-		public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, DeviceContextValues flags);
+		[DllImport("user32.dll", EntryPoint = "GetDCEx")]
+		private static extern IntPtr NativeGetDCEx(IntPtr hWnd, IntPtr hrgnClip, DeviceContextValues flags);
+
+		/// <summary>
+		/// The window's device context; IntPtr.Zero where the API is not available (Mono paints the
+		/// standard frame).
+		/// </summary>
+		public static IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, DeviceContextValues flags)
+		{
+			try
+			{
+				return NativeGetDCEx(hWnd, hrgnClip, flags);
+			}
+			catch (DllNotFoundException)
+			{
+				return IntPtr.Zero;
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return IntPtr.Zero;
+			}
+		}
 
 		[DllImport("user32.dll")]
 		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
