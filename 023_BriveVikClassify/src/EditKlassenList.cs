@@ -19,8 +19,14 @@ using Brush = BriveVik.Drawing.Brush;
 
 namespace BriveVik.Classify
 {
-    public partial class EditKlassenList : UserControl
+    public partial class EditKlassenList : UserControl, BriveVik.Common.Controls.Containers.IMinimumSizeEx
     {
+        // The list's grid without scrollbars (UniformKlassifizierungCtrlNewStyle keeps the space around it).
+        Size BriveVik.Common.Controls.Containers.IMinimumSizeEx.GetScrollFreeMinimumSize()
+        {
+            return BriveVik.Common.Controls.Containers.MinimumSizeExExtentions.GetScrollFreeMinimumSize(dataGridView1);
+        }
+
         private EditedFeature m_editedFeature = EditedFeature.Color;
         private RowHeaderMode m_rowHeaderMode = RowHeaderMode.Pick;
         private bool m_showRestKlasse = true;

@@ -329,7 +329,8 @@ namespace Easymap.Tests.Maps
                     page.DataColumnName = "Umsatz";
                     var combo = all(page.GetSettingsGrid()).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassifizierung")).Controls.OfType<System.Windows.Forms.ComboBox>().Single();
                     System.Windows.Forms.Application.DoEvents();
-                    errors.Clear();
+                    // Opening the dialog lays out the classes page (its class list's scroll-free size) without an error.
+                    Assert.Empty(errors);
                     combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == "Vorgegeben");
                     var wait = System.Diagnostics.Stopwatch.StartNew();
                     while (wait.ElapsedMilliseconds < 500)
