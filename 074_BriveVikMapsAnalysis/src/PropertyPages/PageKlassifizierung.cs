@@ -439,8 +439,9 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             // The edit control gets the raw data first; AdaptKlassifizierungForNewData then
             // regenerates the classes against it. The classification takes the data's type first:
             // the tabbed control does so itself, the plain one (size pages) only through this.
-            if(value.Type != null && m_editControl.Klassifizierung != null)
-                m_editControl.Klassifizierung.DataType = value.Type;
+            Type dataType = BriveVik.Classify.WinForms.TabbedEditCtrl.TabbedEditCtrl.GetTypeFromEnumData(value.Data);
+            if(dataType != null && m_editControl.Klassifizierung != null)
+                m_editControl.Klassifizierung.DataType = dataType;
             m_editControl.Daten = value.Data; //null oder Daten können hier zugewiesen werden
 
             AdaptKlassifizierungForNewData(value, settings);
