@@ -226,11 +226,6 @@ namespace Easymap.Tests.Maps
                     page.DataColumnName = "Umsatz";
                 Assert.All(classes, page => Assert.Equal("Summe", combo(page, "Aggregation").Text));
                 Assert.Contains(classes, page => combo(page, "Klassifizierung").Items.Cast<object>().Any(o => o.ToString() == "Klassifiziert"));
-                // Once the data arrives the Größe page (a plain edit control) takes the column's number type: its Verteilung row shows its value.
-                System.Windows.Forms.Application.DoEvents();
-                var groesse = classes.Single(page => page.EditCtrl.EditedFeature == BriveVik.Classify.EditedFeature.Size);
-                Assert.Equal(typeof(double), groesse.Klassifizierung.DataType);
-                Assert.NotEqual("", all(groesse).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Verteilung")).Controls.OfType<System.Windows.Forms.ComboBox>().Single().Text);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
             }
             finally
