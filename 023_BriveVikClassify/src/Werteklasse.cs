@@ -372,14 +372,15 @@ namespace BriveVik.Classify
         {
           farbe = f;
         });
+      // Bounds are read as WriteConvertible wrote them (number, date, text, or null).
       xml.ReadDelayed("ValMin", c =>
         {
-          m_von = (IComparable)c;
-        });
+          m_von = (IComparable?)c;
+        }, (IConvertible?)null);
       xml.ReadDelayed("ValMax", c =>
         {
-          m_bis = (IComparable)c;
-        });
+          m_bis = (IComparable?)c;
+        }, (IConvertible?)null);
 
       xml.ReadElements(null);
 

@@ -1083,6 +1083,33 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 LTWriter.WriteAttributeString("AggMode" + i.ToString(), AgrregationModes[i].ToString());
         }
 
+        public override void ReadXml(XmlReader reader) {
+            LTXmlReaderHelper LTReader = new LTXmlReaderHelper(reader);
+            GroupByColumnName = LTReader.GetAttribute("GroupByColumnName", GroupByColumnName);
+            DataInspectionOps = LTReader.GetEnumValue<DataInspectionOps>("DataInspectionOps", DataInspectionOps);
+            LabellingAnchor = LTReader.GetEnumValue<BriveVik.Drawing.AnchorStyles>("LabellingAnchor", LabellingAnchor);
+            TextFormat = LTReader.GetAttribute("MBA_TextFormat", TextFormat);
+            TooltipTextFormat = LTReader.GetAttribute("TooltipTextFormat", TooltipTextFormat);
+            TooltipsEnabled = LTReader.GetAttribute("TooltipsEnabled", TooltipsEnabled);
+            DefaultText = LTReader.GetAttribute("DefaultText", DefaultText);
+            UseLayerLabelDefaults = LTReader.GetAttribute("UseLayerLabelDefaults", UseLayerLabelDefaults);
+            LastRealizedMeasurementFactor = LTReader.GetAttribute("LastRealizedMeasurementFactor", LastRealizedMeasurementFactor);
+            MatchDBNullKeys = LTReader.GetAttribute("MatchDBNullKeys", MatchDBNullKeys);
+            IgnoreUnmatchedAreas = LTReader.GetAttribute("IgnoreUnmatchedAreas", IgnoreUnmatchedAreas);
+            ReadAggregationModes(LTReader);
+
+            // Older archives keep the format settings by column name.
+            LTReader.AddCustomHandler("FormatSettings", ReadFormatSettingsOldStyle);
+
+            LTReader.ReadElements(base.ReadXml);
+            LTReader.Read("FormatSettings2", OverriddenFormatSettings);
+            IMutualTextualStyle mts = LTReader.Read("LabellingStyle", null) as IMutualTextualStyle;
+            if (mts != null)
+                LabellingStyle = mts;
+            if (SerializeResultTables)
+                m_resultTable = LTReader.Read("ResultTable", m_resultTable) as DataSourceBase;
+        }
+
         public override void WriteXml(XmlWriter writer) {
             LTXmlWriterHelper LTWriter = new LTXmlWriterHelper(writer);
             LTWriter.WriteAttributeString("GroupByColumnName", GroupByColumnName);

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriveVik.Classify;
+using BriveVik.Common.CommandSupport;
+using BriveVik.Drawing;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog;
+using BriveVik.Maps.Analysis.LegendComponents;
+using BriveVik.Maps.Analysis.Mapbased;
+using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
+using BriveVik.Maps.Providers;
+using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
+using Easymap.Tests.Maps;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    public class DocumentReloadTests
+    {
+        // The colour each area A, B, C is painted in, its classes' bounds and the texts of its legend.
+        static string[] Looks(EMDocument doc, string png)
+        {
+            var analysis = doc.AnalysisManager.FindByType<EinfacheFlaechenfarbung>(false).Single();
+            var elements = analysis.Layer.LogicalLayer.Elements;
+            var colours = new[] { "A", "B", "C" }.Select(key =>
+            {
+                var paint = new AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, elements[key].Index, elements[key].ParentPlacement);
+                Assert.True(analysis.OnAreaPaint(null, paint));
+                return ((SolidBrush)paint.Brush).Color.ToArgb().ToString();
+            });
+            var classes = analysis.Klassifizierung.Cast<Werteklasse>().Select(k => k.von + "-" + k.bis + " " + k.von?.GetType().Name);
+            var legend = doc.NodeManager.FindByType<AnalysisLegendComponent>(false).Single(l => l.LegendBuilder != null);
+            // The page painted as the program exports it (its legend laid out on the way).
+            var paper = doc.ActivePage.MapContainer.Zeichenflaeche;
+            doc.Export(png, paper, 297, 96);
+            var texts = legend.Childs.OfType<TextElement>().Select(t => t.GetDisplayText());
+            return colours.Concat(classes).Concat(texts).ToArray();
+        }
+
+        [Fact]
+        public void AnAreaColouringAndItsLegendSavedAndOpenedAgainShowTheSameColoursClassesAndTexts()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-document-reload");
+            var doc = HierarchyTests.NewDocument();
+            EMDocument loaded = null;
+            // The test's thread plays the program's UI thread, on which the pages queue their deferred updates.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                // An area colouring of Umsatz by area, through the wizard's factory, and its legend on the sheet.
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
+                var analysis = (EinfacheFlaechenfarbung)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+                // The value column picked on its classification page, as the property view opens it after the wizard.
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>()).Single().DataColumnName = "Umsatz";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                PropertyDialog.ReleasePropertyPages(pages);
+                // Classes of its own: under 50, 50 to under 80, 80 and more.
+                var classes = analysis.Klassifizierung;
+                classes.Clear();
+                classes.InsertKlasse(0, new Werteklasse(classes) { von = null, bis = 50.0 });
+                classes.InsertKlasse(1, new Werteklasse(classes) { von = 50.0, bis = 80.0 });
+                classes.InsertKlasse(2, new Werteklasse(classes) { von = 80.0, bis = null });
+                var command = (Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                string[] before = Looks(doc, Path.Combine(folder, "before.png"));
+                Assert.Equal(3, before.Take(3).Distinct().Count());
+
+                string file = Path.Combine(folder, "Flaechen.empxs");
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                EMApplication.Current.CloseDocument(doc, false);
+                doc = null;
+                MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+                loaded = (EMDocument)create.Invoke(EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false, false });
+
+                Assert.Equal(before, Looks(loaded, Path.Combine(folder, "after.png")));
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                EMApplication.Current.CloseDocument(loaded ?? doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
