@@ -377,9 +377,15 @@ namespace BriveVik.Easymap.App.ControlUI
             UndoManager mgr = Document.UndoManager;
 
             // Begin and End or Cancel must come in pairs; each Begin opens one container on the
-            // document's undo manager.
+            // document's undo manager. An internal action ('$', a grid's layout, a legend's fill)
+            // outside any user's action, as at opening or painting, records nothing and leaves the
+            // document unmodified, with the actions within it; within a user's action it joins it.
             if (ca == ComponentAction.Begin)
             {
+                if ((m_nUnrecordedActions > 0 || description?.StartsWith("$") == true) && Document.BeginUnrecordedChanges())
+                {
+                    m_nUnrecordedActions++;
+                }
                 mgr.BeginContainer(description, null);
             }
             else if (ca == ComponentAction.End)
@@ -401,7 +407,14 @@ namespace BriveVik.Easymap.App.ControlUI
                 // A cancelled action drops everything recorded since Begin.
                 mgr.CancelContainer();
             }
+            if (ca != ComponentAction.Begin && m_nUnrecordedActions > 0)
+            {
+                m_nUnrecordedActions--;
+                Document.EndUnrecordedChanges();
+            }
         }
+
+        private int m_nUnrecordedActions;
 
         private void m_ec_ComponentChanged(object sender, LTComponentChangedEventArgs e)
         {

@@ -145,6 +145,12 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
 
     private bool m_bIgnoreModified;
 
+    private int m_nUnrecordedChanges;
+
+    private bool m_bUnrecordedUndoEnabled;
+
+    private bool m_bUnrecordedIgnoreModified;
+
     private bool m_ReadOnly;
 
     private EMDocumentFileFormat m_DocumentFileFormat;
@@ -933,6 +939,37 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         else
         {
             Modified = false;
+        }
+    }
+
+    /// <summary>
+    /// Work the document does of itself (a legend's rebuild, a layout) outside any user's action,
+    /// as at opening or painting, records no undo step and leaves the document unmodified; within a
+    /// user's action (an open container) it joins that action and false is returned. Calls may be
+    /// nested; each true must be balanced by EndUnrecordedChanges.
+    /// </summary>
+    public bool BeginUnrecordedChanges()
+    {
+        if (UndoManager == null || (m_nUnrecordedChanges == 0 && UndoManager.CurrentUndoContainer?.Closed == false))
+        {
+            return false;
+        }
+        if (m_nUnrecordedChanges++ == 0)
+        {
+            m_bUnrecordedUndoEnabled = UndoManager.Enabled;
+            m_bUnrecordedIgnoreModified = IgnoreModified;
+            UndoManager.Enabled = false;
+            IgnoreModified = true;
+        }
+        return true;
+    }
+
+    public void EndUnrecordedChanges()
+    {
+        if (--m_nUnrecordedChanges == 0)
+        {
+            IgnoreModified = m_bUnrecordedIgnoreModified;
+            UndoManager.Enabled = m_bUnrecordedUndoEnabled;
         }
     }
 

@@ -114,7 +114,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
 				RaisePropertyChanged( "Header", Header, value );
 
+				// The header element's text follows this property, whose change is the one undo
+				// step; its own change is not reported.
+				cmpHeader.SuspendChangedEvent();
 				cmpHeader.Text = value;
+				cmpHeader.ResumeChangedEvent();
 				// Assigning null marks the header uninitialized again, so later reads return null.
 				m_bHeaderInitialized = value != null;
 				InvalidateContent();

@@ -6,7 +6,8 @@ using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents.Internal
 {
     /// <summary>
-    /// Groups all undo steps between a legend's BeginBuild and EndBuild into one undo container.
+    /// Groups all undo steps between a legend's BeginBuild and EndBuild into one undo container,
+    /// within the user's action that caused the rebuild; outside any, nothing is recorded.
     /// Dispose unhooks the events.
     /// </summary>
     public class LegendRebuildUndoHandler : IDisposable
@@ -64,10 +65,17 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents.Internal
             // build, one container may stay open.
             if (this.Document?.UndoManager != null)
                 this.Document?.UndoManager.EndContainer();
+            _unrecordedDocument?.EndUnrecordedChanges();
+            _unrecordedDocument = null;
         }
+
+        // A rebuild outside any user's action (at opening, painting, a layout) records nothing
+        // and leaves the document unmodified; within an action it joins that action's step.
+        private EMDocument _unrecordedDocument;
 
         private void _legendComponent_BeginBuild(object sender, EventArgs e)
         {
+            _unrecordedDocument = this.Document?.BeginUnrecordedChanges() == true ? this.Document : null;
             if (this.Document?.UndoManager != null)
                 this.Document?.UndoManager.BeginContainer("$Füllen der Legende");
         }
