@@ -91,6 +91,18 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			return n >= 1;
 		}
 
+		// Fill takes an area's rows as a vector, colour and width value of each row side by side: the list columns
+		// are aggregated as lists of the values (object[]), not as one string of the distinct values.
+		protected override IEnumerable<DataColumnInfo> GetDataColumnInfos()
+		{
+			foreach (DataColumnInfo info in base.GetDataColumnInfos())
+			{
+				if (info.GroupByMode == BriveVik.Data.Common.Specialized.GroupByMode.SeparatedList)
+					info.GroupByMode = (BriveVik.Data.Common.Specialized.GroupByMode)BriveVik.Data.Aggregation.AggregationMode.ObjectList;
+				yield return info;
+			}
+		}
+
 		#region TableHierarchy
 
 		protected override void InitAggregationTable()
