@@ -20,9 +20,9 @@ using BriveVik.Projection;
 namespace BriveVik.Maps.Analysis.Common
 {
 	/// <summary>
-	/// Graphanalyse: Linien (Speichen) zwischen zwei Orten; Farbe und Breite einer Linie kommen
-	/// aus je einer Klassifizierung. Im Routenmodus werden Entfernung und Fahrzeit über die
-	/// Routenberechnung bestimmt.
+	/// Graphanalyse: Linien (Speichen) zwischen zwei Orten; Farbe, Breite und Strichlierung einer
+	/// Linie kommen aus je einer Klassifizierung (je einer Datenspalte der Analyse). Im
+	/// Routenmodus werden Entfernung und Fahrzeit über die Routenberechnung bestimmt.
 	/// </summary>
 	[DefaultResourceClass(typeof(GraphanalyseImplementation_Resources))]
 	public class GraphanalyseImplementation : GenericKlassifizierteAnalyseImplementation, IIconProvider, IDisposable
@@ -62,12 +62,24 @@ namespace BriveVik.Maps.Analysis.Common
 
 		protected override EditedFeature[] InternalGetGestaltungsmerkmale()
 		{
-			return new[] { EditedFeature.Color, EditedFeature.Size };
+			return new[] { EditedFeature.Color, EditedFeature.Size, EditedFeature.Strichlierung };
 		}
 
 		protected override string GetKlassifizierungAttributeName(int n)
 		{
-			return n == 0 ? "KlassifizierungFarbe" : "KlassifizierungBreite";
+			return n == 0 ? "KlassifizierungFarbe" : n == 1 ? "KlassifizierungBreite" : "KlassifizierungStrichlierung";
+		}
+
+		protected override Type InternalGetTagType()
+		{
+			return typeof(EditableLineStyle);
+		}
+
+		protected override string InternalGetCaption(EditedFeature ef)
+		{
+			if (ef == EditedFeature.Strichlierung)
+				return Mapbased.Editors.MapbasedAnalysisEditors_Resources.Strichlierung;
+			return base.InternalGetCaption(ef);
 		}
 
 		protected override AnalysisEditor InternalGetEditor()
@@ -80,7 +92,7 @@ namespace BriveVik.Maps.Analysis.Common
 		#region Werte
 
 		/// <summary>
-		/// Die Linienbreite (in Koordinaten) für einen Größenwert: die Symbolgröße der Klasse, in
+		/// Die Linienbreite (in cm) für einen Größenwert: die Symbolgröße der Klasse, in
 		/// die der Wert fällt. Univariat trägt die einzige Klassifizierung auch die Breite.
 		/// </summary>
 		public float GetObjectWidth(object dataSize)
@@ -129,7 +141,8 @@ namespace BriveVik.Maps.Analysis.Common
 		#region Zeichnen
 
 		/// <summary>
-		/// Zeichnet die Linie von ptStart nach ptEnde; Breite aus dataSize, Farbe aus data1.
+		/// Zeichnet die Linie von ptStart nach ptEnde; Breite aus dataSize, Farbe aus data1,
+		/// Strichlierung aus data2.
 		/// Gibt das belegte Rechteck zurück, leer wenn nichts gezeichnet wurde.
 		/// </summary>
 		public RectangleF DrawObject(AnalysisPaintArgs paintArgs, float measurementScale, PointF ptStart, PointF ptEnde, SpatialReference sr,
@@ -137,7 +150,8 @@ namespace BriveVik.Maps.Analysis.Common
 		{
 			if ((aspects & DrawObjectAspects.DrawObject) != DrawObjectAspects.DrawObject)
 				return RectangleF.Empty;
-			float width = GetObjectWidth(dataSize);
+			// measurementScale ist cm je Koordinateneinheit (mit der Signaturanpassung): die Breite in Koordinaten.
+			float width = GetObjectWidth(dataSize) / measurementScale;
 			if (width <= 0)
 				return RectangleF.Empty;
 
@@ -151,8 +165,8 @@ namespace BriveVik.Maps.Analysis.Common
 
 			if ((aspects & DrawObjectAspects.DrawShadow) == DrawObjectAspects.DrawShadow && Properties.CmShadowWidth > 0 && Properties.ShadowColor.A != 0)
 			{
-				// Der Schattenversatz ist in cm angegeben; measurementScale ist Einheiten pro Pixel.
-				float offset = Properties.CmShadowWidth / 2.54f * g.DpiX * measurementScale;
+				// Der Schattenversatz ist in cm angegeben.
+				float offset = Properties.CmShadowWidth / measurementScale;
 				var shadow = new PointF[points.Length];
 				for (int i = 0; i < points.Length; i++)
 					shadow[i] = new PointF(points[i].X + offset, points[i].Y + offset);
@@ -168,6 +182,8 @@ namespace BriveVik.Maps.Analysis.Common
 			{
 				pen.StartCap = Properties.LineCapStart;
 				pen.EndCap = Properties.LineCapEnd;
+				if (KlassifizierungForm?.Analyse(data2)?.Tag is EditableLineStyle ls)
+					GeographicCombinedPenStyleAdapter.Apply(pen, ls.CombinedPenStyle);
 				g.DrawLines(pen, points);
 			}
 			return bounds;
@@ -222,7 +238,7 @@ namespace BriveVik.Maps.Analysis.Common
 			{
 				g.TranslateTransform(mid.X, mid.Y);
 				g.RotateTransform(angle);
-				float offset = GetObjectWidth(dataSize) / 2;
+				float offset = GetObjectWidth(dataSize) / measurementScale / 2;
 				(labels.LabellingStyle as BasicTextualStyle2)?.DrawString(g, label, new PointF(0, -offset));
 			}
 			finally

@@ -68,6 +68,69 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void GraphanalyseStandortbezogenFromItsWizardDrawsItsLinesInTheColoursAndWidthsOfTheirClasses()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-standorte");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                // Two lines across the three squares, the lower of 10, the upper of 90, from Lat/Lon to Lat2/Lon2.
+                var table = Table(doc, folder, "Beziehungen", "Nr;Lon;Lat;Lon2;Lat2;Menge\n1;8.2;48.3;10.8;48.3;10\n2;8.2;48.7;10.8;48.7;90\n");
+                var settings = new RecordBasedAnalysisEditSettings { DataSource = table, Map = layer.GeographicArea };
+                settings.GeocoderSettings.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" }, table, layer.GeographicArea, null);
+                settings.GeocoderSettings2.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat2", m_FieldLon = "Lon2" }, table, layer.GeographicArea, null);
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.Graphanalyse)Insert(doc, "Graphanalyse", "standortbezogen", settings);
+                AssertLinesInClassColoursAndWidths(doc, analysis, analysis.GraphanalyseImplementation, folder);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Eigenschaften: Menge chosen on the pages Farbe and Größe, two classes each; the page exported as PNG shows the
+        // line of 10 and the line of 90 in the colours of their classes, the line of 90 wider (its class's greater width).
+        private static void AssertLinesInClassColoursAndWidths(EMDocument doc, Analysis analysis, BriveVik.Maps.Analysis.Common.GraphanalyseImplementation impl, string folder)
+        {
+            Assert.Contains(analysis, doc.AnalysisManager.Items.Cast<Analysis>());
+            // The test's thread plays the program's UI thread, on which the pages queue their deferred updates.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                var classes = pages.SelectMany(All).OfType<PageKlassifizierung>().ToArray();
+                Assert.Equal(new[] { "Farbe", "Größe", "Strichlierung" }, classes.Select(p => p.Text).OrderBy(t => t));
+                foreach (var page in classes.Where(p => p.Text != "Strichlierung"))
+                {
+                    page.DataColumnName = "Menge";
+                    Assert.True(All(page).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Anzahl Klassen").SetFormattedValue("2"));
+                }
+                BriveVik.Common.Deferrer.RunPendingActions();
+                PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+            }
+            System.Func<double, int> colour = v => BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(impl.KlassifizierungFarbe.Analyse(v).farbe).ToArgb();
+            Assert.NotEqual(colour(10), colour(90));
+            Assert.True(impl.KlassifizierungGroesse.Analyse(90.0).Symbolsize > impl.KlassifizierungGroesse.Analyse(10.0).Symbolsize);
+
+            string png = Path.Combine(folder, "graph.png");
+            doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+            using (var image = new System.Drawing.Bitmap(png))
+            {
+                var pixels = Enumerable.Range(0, image.Width).SelectMany(x => Enumerable.Range(0, image.Height).Select(y => image.GetPixel(x, y).ToArgb())).ToLookup(c => c);
+                Assert.True(pixels[colour(10)].Count() > 20);
+                Assert.True(pixels[colour(90)].Count() > 2 * pixels[colour(10)].Count());
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c)
         {
             return new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(All));
@@ -86,9 +149,9 @@ namespace Easymap.Tests.Maps
         }
 
         // Analysen > (kind) [> subtype]: the derivat's analysis created, initialized with the wizard's settings and inserted.
-        private static Analysis Insert(EMDocument doc, string kind, System.Type subtype, AnalysisEditSettings settings)
+        private static Analysis Insert(EMDocument doc, string kind, string dimension, AnalysisEditSettings settings)
         {
-            var derivat = Analyseninformation.Default[kind].Derivate.Single(d => subtype == null || d.ImplementingType == subtype);
+            var derivat = Analyseninformation.Default[kind].Derivate.Single(d => dimension == null || d.Dimension.Name == dimension);
             var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
             var analysis = factory.Create();
             factory.InitializeAnalysis(analysis, settings);
