@@ -29,24 +29,24 @@ namespace BriveVik.Common.LicenseManager
 			}
 			catch (XmlException ex)
 			{
-				throw new CryptographicException("The licence key cannot be read.", ex);
+				throw new CryptographicException("Der Lizenzschlüssel kann nicht gelesen werden.", ex);
 			}
 
 			XmlNodeList signatures = doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
 			if (signatures.Count != 1 || signatures[0].ParentNode != doc.DocumentElement)
-				throw new CryptographicException("The licence key is not signed.");
+				throw new CryptographicException("Der Lizenzschlüssel ist nicht signiert.");
 
 			SignedXml signedXml = new SignedXml(doc);
 			signedXml.LoadXml((XmlElement)signatures[0]);
 
 			// The one reference must be the whole document, so no unsigned part is read.
 			if (signedXml.SignedInfo.References.Count != 1 || ((Reference)signedXml.SignedInfo.References[0]).Uri != "")
-				throw new CryptographicException("The licence key signature does not cover the document.");
+				throw new CryptographicException("Die Signatur des Lizenzschlüssels umfasst nicht die ganze Datei.");
 
 			using (RSA key = CreatePublicKey())
 			{
 				if (!signedXml.CheckSignature(key))
-					throw new CryptographicException("The licence key signature is not valid.");
+					throw new CryptographicException("Die Signatur des Lizenzschlüssels ist ungültig.");
 			}
 
 			return doc;

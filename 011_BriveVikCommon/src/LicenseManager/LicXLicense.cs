@@ -113,11 +113,11 @@ namespace BriveVik.Common.LicenseManager
 			}
 			catch (FormatException ex)
 			{
-				throw new InvalidLicXException("The licence key cannot be read.", ex);
+				throw new InvalidLicXException("Der Lizenzschlüssel kann nicht gelesen werden.", ex);
 			}
 			catch (OverflowException ex)
 			{
-				throw new InvalidLicXException("The licence key cannot be read.", ex);
+				throw new InvalidLicXException("Der Lizenzschlüssel kann nicht gelesen werden.", ex);
 			}
 
 			return license;

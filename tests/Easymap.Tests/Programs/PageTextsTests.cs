@@ -46,5 +46,22 @@ namespace Easymap.Tests.Programs
                 Assert.Equal("Vorkommende Farben", All(pages[0]).OfType<HorizontalRule>().Single().Text);
             }
         }
+
+        [Fact]
+        public void AnUnsignedLicenceKeyIsRefusedWithAGermanMessage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "unsigned" + Guid.NewGuid().ToString("N") + ".lic");
+            File.WriteAllText(file, "<LicKey><License Guid=\"" + Guid.NewGuid() + "\" /></LicKey>");
+            try
+            {
+                // The licence manager reading a key file, as for its single user and network modes.
+                var ex = Assert.Throws<InvalidLicXException>(() => ClientLicenseManager.App.Current.ReadLicFile(file));
+                Assert.Equal("Der Lizenzschlüssel ist nicht signiert.", ex.Message);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
