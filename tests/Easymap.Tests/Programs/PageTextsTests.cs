@@ -48,6 +48,60 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheB2BPagesMessageStandsWholeInItsPanelWithNochmalBelow()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var doc = (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 200 };
+            Rectangle panel = Rectangle.Empty, text = Rectangle.Empty, again = Rectangle.Empty;
+            int textHeight = 0, darkPixels = 0, ticks = 0;
+            string message = null;
+            try
+            {
+                // B2B-Auswahl importieren without a licence: the service refuses, the page shows why.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    if (dlg == null || ++ticks < 5)
+                        return;
+                    timer.Stop();
+                    Control label = All(dlg).Single(c => c.Name == "ErrorText");
+                    message = label.Text;
+                    panel = label.Parent.ClientRectangle;
+                    text = label.Bounds;
+                    textHeight = label.PreferredSize.Height;
+                    again = All(dlg).Single(c => c.Name == "Nochmal").Bounds;
+                    // Painted on the screen: the message's dark letters within the panel.
+                    Rectangle seen = Rectangle.Intersect(text, panel);
+                    using (var shot = new Bitmap(seen.Width, seen.Height))
+                    {
+                        using (var g = Graphics.FromImage(shot))
+                            g.CopyFromScreen(label.Parent.PointToScreen(seen.Location), Point.Empty, seen.Size);
+                        darkPixels = Enumerable.Range(0, shot.Width * shot.Height).Count(i => shot.GetPixel(i % shot.Width, i / shot.Width).GetBrightness() < 0.3);
+                    }
+                    dlg.Close();
+                };
+                timer.Start();
+                Type command = typeof(EMApplication).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.CommandImportB2BSelect");
+                var import = (Command)Activator.CreateInstance(command, true);
+                command.GetProperty("Document").SetValue(import, doc);
+                import.ExecuteAsync(form).Wait();
+
+                Assert.Contains("Bitte prüfen Sie die Internetverbindung und Ihre Zugangsdaten.", message);
+                Assert.True(panel.Contains(text) && text.Height >= textHeight, text + " in " + panel);
+                Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
+                Assert.True(again.Top >= text.Bottom && panel.Contains(again), again + " below " + text);
+                Assert.True(darkPixels > 0 && darkPixels < text.Width * text.Height / 3, darkPixels + " dark pixels");
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnUnsignedLicenceKeyIsRefusedWithAGermanMessage()
         {
             string file = Path.Combine(Path.GetTempPath(), "unsigned" + Guid.NewGuid().ToString("N") + ".lic");

@@ -150,6 +150,7 @@ namespace BriveVik.Data.Providers.Gartavel.B2BSelect.UI
 		{
 			Center(ErrorText, ErrorPanel);
 			Center(Nochmal, ErrorPanel);
+			Nochmal.Top = ErrorText.Top + ErrorText.PreferredHeight + 6;
 		}
 
 		/// <summary>
@@ -169,7 +170,7 @@ namespace BriveVik.Data.Providers.Gartavel.B2BSelect.UI
 		}
 
 		/// <summary>
-		/// New text changes the measured width, so centring is redone.
+		/// New text changes the measured size, so the message is centred again and Nochmal placed below it.
 		/// </summary>
 		private void ErrorText_TextChanged(object sender, EventArgs e)
 		{
