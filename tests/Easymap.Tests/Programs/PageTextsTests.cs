@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Controls.Boxes;
+using BriveVik.Common.Controls.PropertyEditors;
+using BriveVik.Common.InstallManagement;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using Xunit;
+
+namespace Easymap.Tests.Programs
+{
+    public class PageTextsTests
+    {
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        [Fact]
+        public void PropertyPagesShowTheNamesOfTheirRowsAndCategories()
+        {
+            // The pages as the program makes them: the classification editor's Vorgegeben, proportional and uniform
+            // pages, the placement command's page and the Boston grid's page.
+            var pages = new Control[] { new BriveVik.Classify.WinForms.TabbedEditCtrl.DirectKlassifizierungCtrl(), new BriveVik.Classify.WinForms.TabbedEditCtrl.ProportionalKlassifizierung(),
+                new BriveVik.Classify.WinForms.TabbedEditCtrl.UniformKlassifizierungCtrl(), new BriveVik.Easymap.App.ControlUI.CommonCommands.PageAttachPlacementSettings(),
+                new BriveVik.Maps.Analysis.PropertyPages.PageBostonGrid() };
+            using (var form = new Form())
+            {
+                form.Controls.AddRange(pages);
+                form.Show();
+                Application.DoEvents();
+                foreach (Control page in pages)
+                {
+                    // Each row's caption (a category's after its ▼/► sign) beside its value.
+                    var captions = All(page).OfType<SettingsGrid>().SelectMany(All).Where(c => c.GetType().Name == "Row")
+                        .Select(r => r.Controls.OfType<Label>().First().Text.TrimStart('▼', '►', ' ')).ToArray();
+                    Assert.True(captions.Length > 0, page.GetType().Name);
+                    Assert.All(captions, c => Assert.NotEqual("", c));
+                }
+                Assert.Equal("Vorkommende Farben", All(pages[0]).OfType<HorizontalRule>().Single().Text);
+            }
+        }
+
+        [Fact]
+        public void TheB2BPagesMessageStandsWholeInItsPanelWithNochmalBelow()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var doc = (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 200 };
+            Rectangle panel = Rectangle.Empty, text = Rectangle.Empty, again = Rectangle.Empty;
+            int textHeight = 0, darkPixels = 0, ticks = 0;
+            string message = null;
+            try
+            {
+                // B2B-Auswahl importieren without a licence: the service refuses, the page shows why.
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    if (dlg == null || ++ticks < 5)
+                        return;
+                    timer.Stop();
+                    Control label = All(dlg).Single(c => c.Name == "ErrorText");
+                    message = label.Text;
+                    panel = label.Parent.ClientRectangle;
+                    text = label.Bounds;
+                    textHeight = label.PreferredSize.Height;
+                    again = All(dlg).Single(c => c.Name == "Nochmal").Bounds;
+                    // Painted on the screen: the message's dark letters within the panel.
+                    Rectangle seen = Rectangle.Intersect(text, panel);
+                    using (var shot = new Bitmap(seen.Width, seen.Height))
+                    {
+                        using (var g = Graphics.FromImage(shot))
+                            g.CopyFromScreen(label.Parent.PointToScreen(seen.Location), Point.Empty, seen.Size);
+                        darkPixels = Enumerable.Range(0, shot.Width * shot.Height).Count(i => shot.GetPixel(i % shot.Width, i / shot.Width).GetBrightness() < 0.3);
+                    }
+                    dlg.Close();
+                };
+                timer.Start();
+                Type command = typeof(EMApplication).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.CommandImportB2BSelect");
+                var import = (Command)Activator.CreateInstance(command, true);
+                command.GetProperty("Document").SetValue(import, doc);
+                import.ExecuteAsync(form).Wait();
+
+                Assert.Contains("Bitte prüfen Sie die Internetverbindung und Ihre Zugangsdaten.", message);
+                Assert.True(panel.Contains(text) && text.Height >= textHeight, text + " in " + panel);
+                Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
+                Assert.True(again.Top >= text.Bottom && panel.Contains(again), again + " below " + text);
+                Assert.True(darkPixels > 0 && darkPixels < text.Width * text.Height / 3, darkPixels + " dark pixels");
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AnUnsignedLicenceKeyIsRefusedWithAGermanMessage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "unsigned" + Guid.NewGuid().ToString("N") + ".lic");
+            File.WriteAllText(file, "<LicKey><License Guid=\"" + Guid.NewGuid() + "\" /></LicKey>");
+            try
+            {
+                // The licence manager reading a key file, as for its single user and network modes.
+                var ex = Assert.Throws<InvalidLicXException>(() => ClientLicenseManager.App.Current.ReadLicFile(file));
+                Assert.Equal("Der Lizenzschlüssel ist nicht signiert.", ex.Message);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
