@@ -64,11 +64,11 @@ namespace BriveVik.Common.LicenseManager
 			}
 			catch (MissingManifestResourceException ex)
 			{
-				throw new CryptographicException("The licence public key is not available.", ex);
+				throw new CryptographicException("Der öffentliche Lizenzschlüssel ist nicht verfügbar.", ex);
 			}
 
 			if (string.IsNullOrWhiteSpace(modulus) || string.IsNullOrWhiteSpace(exponent))
-				throw new CryptographicException("The licence public key is not available.");
+				throw new CryptographicException("Der öffentliche Lizenzschlüssel ist nicht verfügbar.");
 
 			RSAParameters parameters = new RSAParameters();
 			try
@@ -78,7 +78,7 @@ namespace BriveVik.Common.LicenseManager
 			}
 			catch (FormatException ex)
 			{
-				throw new CryptographicException("The licence public key cannot be read.", ex);
+				throw new CryptographicException("Der öffentliche Lizenzschlüssel kann nicht gelesen werden.", ex);
 			}
 
 			RSA rsa = RSA.Create();

@@ -89,7 +89,7 @@ namespace BriveVik.Common.LicenseManager
 
 			XElement root = XElement.Parse(doc.DocumentElement.OuterXml);
 			if (root.Name.LocalName != "LicKey")
-				throw new InvalidLicXException("The file is not a licence key.");
+				throw new InvalidLicXException("Die Datei ist kein Lizenzschlüssel.");
 
 			XElement entry = root.Elements()
 				.Where(e => e.Name.LocalName == "License")
@@ -146,10 +146,10 @@ namespace BriveVik.Common.LicenseManager
 		{
 			LicXLicense fromKey = FromLicFile(licFilePath, Guid);
 			if (fromKey == null || !string.Equals(fromKey.SignedKey, SignedKey, StringComparison.Ordinal))
-				throw new InvalidLicXException(string.Format(CultureInfo.CurrentCulture, "The licence key '{0}' holds no licence for {1}.", licFilePath, Title ?? Guid));
+				throw new InvalidLicXException(string.Format(CultureInfo.CurrentCulture, "Der Lizenzschlüssel '{0}' enthält keine Lizenz für {1}.", licFilePath, Title ?? Guid));
 
 			if (IsLicenseValid() == LicenseValid.NoLicense)
-				throw new InvalidLicXException(string.Format(CultureInfo.CurrentCulture, "The licence key '{0}' grants no licence for {1}.", licFilePath, Title ?? Guid));
+				throw new InvalidLicXException(string.Format(CultureInfo.CurrentCulture, "Der Lizenzschlüssel '{0}' gewährt keine Lizenz für {1}.", licFilePath, Title ?? Guid));
 		}
 
 		internal static bool SameGuid(string a, string b)
