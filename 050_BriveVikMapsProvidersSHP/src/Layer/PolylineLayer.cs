@@ -334,11 +334,15 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         }
 
         /// <summary>
-        /// The first linear style the layer's styling gives for the feature, or null.
+        /// The first linear style the layer's styling gives for the feature, or null. While a
+        /// BorderPaint handler is set, it paints the lines instead of the styles (as AreaPaint
+        /// does for areas), so no style is given.
         /// </summary>
         private ILinearStyle GetStyleFor(BriveVik.OGRWrapper.Geometries.Geometry geometry, FeatureInfos featureInfos,
                                          IStylingContext stylingContext, ShpLogicalLayerScriptingContext renderScriptingContext)
         {
+            if (BorderPaint != null)
+                return null;
             renderScriptingContext.SetFeatureProperties(featureInfos);
             return GetStyles(renderScriptingContext).OfType<ILinearStyle>().FirstOrDefault();
         }
@@ -552,10 +556,10 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                                 () => EvolvingIndex?.FIDToIndex(geometryToDraw.FID) ?? uint.MaxValue,
                                 graphics.DrawingFactory);
                             // The handler is asked again here with the paint-time drawing factory.
-                            // Only a positive answer draws, using its pen in pixel units.
+                            // Only a positive answer draws, using its pen in layer coordinates.
                             if (BorderPaint(this, args))
                             {
-                                var style = new BasicLinearStyle { Pen = args.Pen, Unit = Units.Pixel };
+                                var style = new BasicLinearStyle { Pen = args.Pen, Unit = Units.Coordinates };
 
                                 geometryToDraw.Style = style;
                                 DrawSettings(geometryToDraw, graphics, dh.StylingContext, transform);

@@ -178,8 +178,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
         /// <summary>Zeichnen der Grenzen (an die logische Grenzebene weitergereicht).</summary>
         public event BorderPaintHandler BorderPaint
         {
-            add { ILogicalDeadBorderLayer l = m_logicalLayer as ILogicalDeadBorderLayer; if (l != null) l.BorderPaint += value; }
-            remove { ILogicalDeadBorderLayer l = m_logicalLayer as ILogicalDeadBorderLayer; if (l != null) l.BorderPaint -= value; }
+            add { ILogicalDeadBorderLayer l = m_logicalLayer as ILogicalDeadBorderLayer; if (l != null) l.BorderPaint += value; else if (m_logicalLayer is ILogicalBorderLayer b) b.BorderPaint += value; }
+            remove { ILogicalDeadBorderLayer l = m_logicalLayer as ILogicalDeadBorderLayer; if (l != null) l.BorderPaint -= value; else if (m_logicalLayer is ILogicalBorderLayer b) b.BorderPaint -= value; }
         }
 
         protected void RaiseReadyStateChanged()
