@@ -390,10 +390,12 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					}
 					m_label.Text = m_item.PropertyName;
 					m_label.ForeColor = string.IsNullOrEmpty(m_item.Error) ? SystemColors.ControlText : Color.Red;
-					bool standard = m_standard = m_item.SupportsStandardValues && m_item.Editor == null;
+					// An editor without a dialog or drop-down of its own leaves the choice to the standard values, as in the property grid.
+					var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = m_item.IntlGetPropertyInstance(), PropertyDescriptor = m_item.IntlGetPropertyDescriptor() };
+					bool standard = m_standard = m_item.SupportsStandardValues && (m_item.Editor == null || m_item.Editor.GetEditStyle(context) == BriveVik.Drawing.Design.LTTypeEditorEditStyle.None);
 					m_combo.Visible = standard;
 					m_text.Visible = !standard;
-					m_button.Visible = m_hasButton = (m_item.Editor != null || m_item.HasEditHandler) && !m_item.ReadOnly;
+					m_button.Visible = m_hasButton = (m_item.Editor != null && !standard || m_item.HasEditHandler) && !m_item.ReadOnly;
 					m_text.ReadOnly = m_item.ReadOnly || m_item.Editor != null && !CanEditAsText();
 					m_text.UseSystemPasswordChar = m_item.IsPassword;
 					m_combo.Enabled = !m_item.ReadOnly;

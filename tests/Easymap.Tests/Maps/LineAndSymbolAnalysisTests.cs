@@ -83,5 +83,39 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void DatengebirgesModusRowOffersTheThreeWeightingModesAsADropDownAndAChoiceSetsIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-datengebirge-modus");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new AnalyseFactory(doc) { AnalysisType = typeof(Datengebirge) };
+                var analysis = (Datengebirge)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The classes page's row Modus (Berechnung): a drop-down of the three modes at the analysis's mode; the third chosen is its mode.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var row = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().SelectMany(p => all(p.GetSettingsGrid())).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Modus"));
+                var combo = row.Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                Assert.Equal(new[] { "Konstant", "Linear abnehmend", "Quadratisch abnehmend" }, combo.Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(1, combo.SelectedIndex);
+                combo.SelectedIndex = 2;
+                Assert.Equal(BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl.WeightingMode.WeightQuadraticDegressive, analysis.WeightingMode);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
