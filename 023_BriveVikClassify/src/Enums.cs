@@ -258,6 +258,8 @@ namespace BriveVik.Classify
         Klasse = 16,
         Behaelter = 32,
         UniformTendenz = 64,
+        // The isoline analysis's values (its preferred feature; its page has no tabs), not a size.
+        Value = 128,
         // The shape analyses' (isolines, circles) two classifications: the outline's colour (data column 0) and the
         // elements' size, their range or radius (data column 1); the fill is uniform.
         AussenlinieFarbe = Color,
@@ -305,7 +307,6 @@ namespace BriveVik.Classify
         Groessen = Size,
         Größe = Size,
         Groesse = Size,
-        Value = Size,
         Symbolsizes = Size,
         Symbolsize = Size,
         SymbolSize = Size,

@@ -686,6 +686,8 @@ namespace Easymap.Tests.Maps
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                // (Its classified tab chosen: the tabbed page makes its classes list once the tab is shown.)
+                pages.SelectMany(all).OfType<BriveVik.Classify.WinForms.TabbedEditCtrl.TabbedEditCtrl>().Single(t => t.EditedFeature == BriveVik.Classify.EditedFeature.Custom).PageContainer.CurrentPageIndex = 1;
                 var edit = pages.SelectMany(all).OfType<BriveVik.Classify.WinForms.UI.EditCtrl>().Single(e => e.CustomTagType == typeof(BriveVik.Common.Graphics.TransparentImage.TransparentImage));
                 var item = all(edit).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripDropDownItem>()).SelectMany(d => d.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Name == "EditCtrlCommandSaveSymbolSet");
                 var command = (BriveVik.Common.CommandSupport.Command)item.GetType().GetProperty("Command").GetValue(item);

@@ -117,5 +117,50 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void SymbolAnalysisSizePageOffersUniformAndProportionalSizesAndNoColumnGivesOneVisibleSize()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-symbol-sizes");
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = (Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The Größe page, as the Farbe page, has the kinds of classification: with a column proportional sizes, without one a uniform size.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var page = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single(p => p.EditCtrl.EditedFeature == BriveVik.Classify.EditedFeature.Size);
+                page.DataColumnName = "Umsatz";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                var kind = page.GetSettingsGrid().GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>().Single(i => i.PropertyName == "Klassifizierung");
+                Assert.Equal(new[] { "Klassifiziert", "Proportional" }, kind.GetStandardValues().Select(o => o.ToString()));
+
+                // Spalte "(keine)": every area's symbol gets the one uniform size.
+                page.DataColumnName = null;
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal("Einheitlich", kind.PropertyValue);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                var widths = new[] { "A", "B", "C" }.Select(key => analysis.DrawObject(new BriveVik.Maps.Analysis.Layers.PointAnalysisPaintArgs(analysis.ObjectIndex(key), new BriveVik.Drawing.PointF(0, 0), BriveVik.Maps.Analysis.Layers.DrawObjectAspects.DrawObject, new BriveVik.Drawing.Drawing2D.Matrix())).Width).ToArray();
+                Assert.True(widths[0] > 0);
+                Assert.All(widths, w => Assert.Equal(widths[0], w));
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
