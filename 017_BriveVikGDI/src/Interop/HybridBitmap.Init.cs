@@ -145,10 +145,12 @@ namespace BriveVik.GDI.Interop
       m_hbgi = new HybridBitmapGraphicsInfo();
       m_hbgi.ID = m_hManagedBits;
       m_hbgi.RealPixelPormat = realPixelFormat;
+      // libgdiplus gives a bitmap over memory no resolution (0); a Graphics on it has the screen's.
       using (Bitmap bmp = GetBitmap())
+      using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage (bmp))
       {
-        m_hbgi.RealDpiX = bmp.HorizontalResolution;
-        m_hbgi.RealDpiY = bmp.VerticalResolution;
+        m_hbgi.RealDpiX = g.DpiX;
+        m_hbgi.RealDpiY = g.DpiY;
       }
     }
 

@@ -301,7 +301,7 @@ namespace BriveVik.Maps.Analysis.Layers
         }
 
         /// <summary>
-        /// Das Bild der n-ten Kachel, die Ecken in Länge/Breite WGS84.
+        /// Das Bild der n-ten Kachel, die Ecken im System, das die Ebene als Quelle ihrer Bildecken angibt (das der Karte).
         /// </summary>
         IImage RasterIfc.IGeographicRasterImageProvider.GetImage(int n, out RasterIfc.ImageCorners ic)
         {
@@ -309,7 +309,7 @@ namespace BriveVik.Maps.Analysis.Layers
             if (!((RasterIfc.IGeographicRasterImageProvider)this).IsImageAvailable(n))
                 return null;
             IGeographicRasterImageTile tile = m_rasterTiles[n].Tile;
-            var corners = tile.ImageCorners.ToImageCornersLatLonWgs84();
+            var corners = tile.ImageCorners.ToImageCorners(m_rasterLayer.IntlGetImageCornersToOutputProjection().Source);
             ic.NorthWest = corners.NorthWest;
             ic.NorthEast = corners.NorthEast;
             ic.SouthWest = corners.SouthWest;

@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using BriveVik.Easymap.App.Analysen.PropertyPages;
+using BriveVik.Easymap.App.Doc;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class LocationAnalysisTests
+    {
+        [Fact]
+        public void HeatmapByLocationIsPaintedInItsShownMapViewAndInAPageExport()
+        {
+            // A new document in its shown main window (its map view paints through its paint buffer).
+            var create = typeof(BriveVik.Easymap.App.EMApplication).GetMethod("CreateInNewForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var doc = (EMDocument)create.Invoke(BriveVik.Easymap.App.EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
+            System.Windows.Forms.Application.DoEvents();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-heatmap");
+            try
+            {
+                Insert(doc, folder, "Heatmapanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse));
+
+                // The view painted on the screen and into a bitmap, and the page exported as PNG: the heatmap's orange spots lie
+                // on the blue square the demo version shows (neither the square, its frame nor the page's texts are orange).
+                var host = doc.ActivePage.MapContainer;
+                host.Refresh(true);
+                using (var image = new System.Drawing.Bitmap(host.Width, host.Height))
+                {
+                    host.DrawToBitmap(image, new System.Drawing.Rectangle(0, 0, host.Width, host.Height));
+                    Assert.True(Orange(image) > 0);
+                }
+                string png = System.IO.Path.Combine(folder, "heatmap.png");
+                doc.Export(png, host.Zeichenflaeche, 297, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                    Assert.True(Orange(image) > 0);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        private static int Orange(System.Drawing.Bitmap image)
+        {
+            return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
+        }
+
+        // The map's squares and the table Orte, then Analysen > (kind) > standortbezogen with Lat/Lon, Fertig stellen.
+        private static BriveVik.Maps.Analysis.Analysis Insert(EMDocument doc, string folder, string kind, Type type)
+        {
+            KopplungTests.SquaresAndTable(doc, folder, out var _);
+            string csv = System.IO.Path.Combine(folder, "Orte.csv");
+            System.IO.File.WriteAllText(csv, "Ort;Lon;Lat;Umsatz;Kosten\nO1;10.2;48.3;10;5\nO2;10.7;48.6;40;7\nO3;8.3;48.4;70;2\nO4;8.7;48.8;55;9\nO5;9.5;48.5;90;4\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Orte" };
+            table.AutoGenerateColumns();
+            DocumentHelper.CreateNewDataSource(doc, table);
+            var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default[kind].Derivate.Single(d => d.ImplementingType == type);
+            var sample = (BriveVik.Maps.Analysis.Analysis)Activator.CreateInstance(derivat.ImplementingType);
+            var page = (PageRecordBasedAnalysisSettings)PageAnalysisSettingsHelper2.CreatePage(sample);
+            PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, sample, doc, false, false);
+            page.DataSource = table;
+            page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
+            Assert.True(page.ValidatePage(true));
+            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+            var analysis = factory.Create();
+            factory.InitializeAnalysis(analysis, page.Settings);
+            factory.Insert(analysis);
+            page.Dispose();
+            return analysis;
+        }
+    }
+}
