@@ -112,7 +112,7 @@ namespace BriveVik.Common.ComponentModel
 		LayerConfiguration     = PropertyChanged,
 		Display                = VisualOutputChanged,
 		Appearance             = VisualOutputChanged,
-		VisualAppearance       = VisualOutputChanged,
+		VisualAppearance       = VisualOutputChanged | Data,
 		DisplayAspects         = VisualOutputChanged,
 		ThemeDraw              = VisualOutputChanged,
 		FeatureRendering       = VisualOutputChanged,

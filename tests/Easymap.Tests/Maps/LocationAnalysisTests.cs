@@ -41,6 +41,30 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void RasterAnalysisIsClassedByTheColumnChosenForItsColours()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-raster");
+            try
+            {
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.Rasteranalyse)Insert(doc, folder, "Rasteranalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Rasteranalyse));
+
+                // The cells as drawn first hold the Lon the wizard left in the column. Spalte = Umsatz on the Rasterfärbung tab:
+                // the result table's cells (whose values its classes are made from) hold the places' Umsatz, as numbers.
+                Assert.Equal(5, analysis.GetRasterAggregatedDataForKlassifizierung().Cast<object>().Count());
+                analysis.DataColumnNames[0] = "Umsatz";
+                var values = analysis.GetResultTable().Columns[1];
+                Assert.Equal(new[] { 10.0, 40.0, 70.0, 55.0, 90.0 }, analysis.GetRasterAggregatedDataForKlassifizierung().Cast<object>().Select(Convert.ToDouble));
+                Assert.NotEqual(typeof(string), values.DataType);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static int Orange(System.Drawing.Bitmap image)
         {
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
