@@ -43,6 +43,12 @@ namespace BriveVik.Maps.Analysis.Common
 
 		public event EventHandler<LTComponentPropertyChangedEventArgs> PropertiesChanged;
 
+		static HeatmapanalyseImplementation()
+		{
+			// The property grid shows the properties that carry LTPropertyRes, under their German names.
+			LtPropertySpecTypeDescriptionProvider.Register(typeof(HeatmapanalyseImplementation));
+		}
+
 		public HeatmapanalyseImplementation()
 		{
 			m_kumulCache = new KumulValueCache(this);
@@ -123,6 +129,7 @@ namespace BriveVik.Maps.Analysis.Common
 
 		public bool AllowChangeKlassifizierungGroesseUnit => true;
 
+		[CategoryRes("Darstellung"), LTPropertyRes("ClipMode", Order = 1)]
 		public ClipModes ClipMode
 		{
 			get { return m_clipMode; }
@@ -138,6 +145,7 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Nach dem Zoomen die Klassifizierung an die neuen Werte anpassen.</summary>
+		[CategoryRes("Darstellung"), LTPropertyRes("UpdateKlassifizierungAfterZoom", Order = 2)]
 		public bool UpdateKlassifizierungAfterZoom
 		{
 			get { return m_updateKlassifizierungAfterZoom; }
@@ -153,6 +161,7 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Behandlung des Heatmap-Randes (Werte 0).</summary>
+		[CategoryRes("Darstellung"), LTPropertyRes("Randdarstellung", Order = 3)]
 		public RandError RandMode
 		{
 			get { return m_randMode; }

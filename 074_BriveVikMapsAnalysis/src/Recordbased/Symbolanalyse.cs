@@ -291,7 +291,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         }
 
         /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die &quot;Die Datenspalte &apos;{0}&apos; ist nicht datenabhängig, sodass die Erstellung einer Heatmap für diese Daten nicht möglich ist.&quot; ähnelt.
+        ///   Sucht eine lokalisierte Zeichenfolge, die &quot;nicht datenabhängig&quot; ähnelt.
         /// </summary>
         internal static string HeatmapSpalteNichtDatenabhaengig
         {

@@ -65,6 +65,32 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void HeatmapPagesNameTheirRowsAndTheCountingColumn()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-heatmap-pages");
+            try
+            {
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse)Insert(doc, folder, "Heatmapanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse));
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var rows = pages.SelectMany(all).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).ToList();
+                // The Heatmap tab's rows are its settings by their German names, under Darstellung (radius, unit and weighting stand
+                // on the Berechnung page); the counting column the Spalte row offers before a column is chosen is named plainly.
+                Assert.Equal(new[] { "Abschneiden", "Klassifizierung nach dem Zoomen aktualisieren", "Randdarstellung" }, rows.Where(i => i.PropertyDescriptor.Category == "Darstellung").Select(i => i.PropertyDescriptor.DisplayName));
+                Assert.DoesNotContain(rows, i => i.PropertyDescriptor.Category == "Misc");
+                Assert.Contains("(nicht datenabhängig)", analysis.GeoReferencableSelectedTable.Columns.Cast<BriveVik.Data.Common.Column>().Select(c => c.Caption));
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static int Orange(System.Drawing.Bitmap image)
         {
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
