@@ -91,6 +91,45 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void UmkreisAnalysisLegendOnTheSheetShowsItsCircles()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-umkreis-legend");
+            try
+            {
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.RecordbasedAnalysis)Insert(doc, folder, "Umkreisanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Umkreisanalyse));
+                // The radius by Umsatz in three classes, as its Radius tab sets it (Spalte, then the classes of its values).
+                var kai = ((BriveVik.Maps.Analysis.IKlassifizierteAnalyseImplementationProvider)analysis).AnalysisImplementation;
+                var radius = kai.GetKlassifizierung(kai.Count - 1);
+                analysis.DataColumnNames[1] = "Umsatz";
+                BriveVik.Classify.KlassifizierungHelper.SetDataBound(radius, true, null, BriveVik.Classify.EditedFeature.Größe);
+                radius.GenWithMode(3, new object[] { 10.0, 40.0, 70.0, 55.0, 90.0 }, BriveVik.Classify.GenModes.Gleichverteilt);
+
+                // "Neue Legende auf dem Blatt": the legend is inserted with a row per radius class, each with its circle's
+                // patch, larger from class to class, and the page exported as PNG (10 pixels a centimetre) draws them in the legend's place.
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(BriveVik.Easymap.App.EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var legend = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.AnalysisLegendComponent>(false).Single(l => l.LegendBuilder != null);
+                var widths = legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls.LegendSampleElement>().Select(e => e.Location.Bounds.Width).ToList();
+                Assert.Equal(3, widths.Count);
+                Assert.True(widths[0] < widths[1] && widths[1] < widths[2], string.Join(" ", widths));
+                var bounds = legend.Location.Normalized.Bounds;
+                string png = System.IO.Path.Combine(folder, "legend.png");
+                doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    var frame = System.Drawing.Rectangle.Ceiling(new System.Drawing.RectangleF(bounds.Left * 10, bounds.Top * 10, bounds.Width * 10, bounds.Height * 10));
+                    Assert.True(Enumerable.Range(frame.Left, frame.Width).Sum(x => Enumerable.Range(frame.Top, frame.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.7f)) > 0);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static int Orange(System.Drawing.Bitmap image)
         {
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));

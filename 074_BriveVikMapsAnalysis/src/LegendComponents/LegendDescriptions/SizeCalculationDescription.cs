@@ -44,7 +44,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 				// converted back, so the result stays in the context's unit.
 				if (ctx.MelraniaCompatiblePenScaling) // Backwards compatibility
 				{
-					var tmp1 = MetricUnitExtensions.ChangeUnit((float) d, ctx.MetricUnitEx.ToMetricUnit(), MetricUnit.px);
+					var tmp1 = MetricUnitExtensions.ChangeUnit((float) d, ctx.MetricUnitEx.ToMetricUnit(), MetricUnit.Inch);
 					var tmp2 = ctx.CurrentOutputDpI * tmp1;
 					var tmp3 = (float)(tmp2 / ctx.VirtualUnitsPerRealUnit);
 					tmp3 = BriveVik.Maps.Layout.Styles.Scaling.MelraniaCompatiblePenScaling.Scale(
@@ -52,7 +52,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 					tmp3 = (float)(tmp3 * ctx.VirtualUnitsPerRealUnit);
 					tmp1 = tmp3 / ctx.CurrentOutputDpI;
 
-					d = MetricUnitExtensions.ChangeUnit(tmp1, MetricUnit.px,  ctx.MetricUnitEx.ToMetricUnit());
+					d = MetricUnitExtensions.ChangeUnit(tmp1, MetricUnit.Inch,  ctx.MetricUnitEx.ToMetricUnit());
 				}
 
 				sd.Virtual = new MetricFloat((float)d, ctx.MetricUnitEx.ToMetricUnit());
@@ -81,11 +81,11 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions
 				}
 
 
-				// Despite the names, this is a pixel count turned into a length via the output
-				// DPI.
+				// Despite the name fActualWidthMm, this is a pixel count turned into inches via the
+				// output DPI.
 				var fActualWidthInch = (float) (fActualWidthMm / ctx.CurrentOutputDpI);
 				sd.Output = new MetricFloat(
-					MetricUnitExtensions.ChangeUnit(fActualWidthInch, MetricUnit.px, MetricUnit.mm),
+					MetricUnitExtensions.ChangeUnit(fActualWidthInch, MetricUnit.Inch, MetricUnit.mm),
 					MetricUnit.mm);
 			}
 

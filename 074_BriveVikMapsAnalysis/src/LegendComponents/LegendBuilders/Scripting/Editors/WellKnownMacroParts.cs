@@ -48,9 +48,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
 		/// </summary>
 		ShowSingleLabel = MusterAnfang | ShowBezeichnungen,
 		/// <summary>
-		/// The radius of shape output analyses is their class value, so the class bounds show it.
+		/// The radius of shape output analyses is their class value, so the class bounds show it,
+		/// after the circle's patch.
 		/// </summary>
-		Umkreisradius = ShowKlassengrenzen,
+		Umkreisradius = MusterAnfang | ShowKlassengrenzen,
 
 		/// <summary>
 		/// The class sums, which only numeric data has.
