@@ -1,0 +1,80 @@
+using System.IO;
+using System.Linq;
+using BriveVik.Drawing;
+using BriveVik.Easymap.App.Analysen;
+using BriveVik.Easymap.App.Analysen.Factory;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls.Kopplung;
+using BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog;
+using BriveVik.Maps.Analysis.Mapbased;
+using BriveVik.Maps.Analysis.PropertyPages;
+using BriveVik.Maps.Layout.Styles.StyleSizeConversion;
+using BriveVik.Maps.Providers;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class BostonGridTests
+    {
+        [Fact]
+        public void BostonGridFromItsWizardTakesAColumnOnEachAxisPageAndPaintsEachAreaInTheColourOfItsClassCombination()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-bostongrid");
+            // The test's thread plays the program's UI thread, on which the pages queue their deferred updates.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                // Areas A, B, C with a value for each axis.
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out _);
+                File.WriteAllText(Path.Combine(folder, "Zahlen.csv"), "Gebiet;Umsatz;Kunden\nA;9;1\nB;55;50\nC;100;100\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = Path.Combine(folder, "Zahlen.csv") };
+                var table = new EMDataSource(doc.DataManager, provider) { Caption = "Zahlen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+
+                // The wizard's data basis, then created, initialized and inserted as on Fertigstellen.
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new AnalyseFactory(doc) { AnalysisType = typeof(BostonGridFlaechenfaerbung) };
+                var analysis = (BostonGridFlaechenfaerbung)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // Eigenschaften, as opened after Fertigstellen: a page for each axis, on which its column is chosen, and the grid's page.
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var axes = pages.SelectMany(all).OfType<PageKlassifizierung>().ToArray();
+                Assert.Equal(new[] { "X-Achse", "Y-Achse" }, axes.Select(p => p.Text));
+                Assert.Same(analysis, pages.SelectMany(all).OfType<PageBostonGrid>().Single().BostonGridAnalyse);
+                axes[1].DataColumnName = "Kunden";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(new[] { "Umsatz", "Kunden" }, analysis.DataColumnNames);
+                PropertyDialog.ReleasePropertyPages(pages);
+
+                // Three classes on each axis, a grid of 3 x 3 colours, each the X class's hue lightened by the Y class's grey:
+                // A (9, 1) green on black, B (55, 50) yellow on dark grey, C (100, 100) red on grey.
+                Assert.Equal(9, analysis.KlassifizierungCommon.Count);
+                var elements = layer.LogicalLayer.Elements;
+                var colours = new[] { "A", "B", "C" }.Select(key =>
+                {
+                    var paint = new AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, elements[key].Index, elements[key].ParentPlacement);
+                    Assert.True(analysis.OnAreaPaint(null, paint));
+                    return ((SolidBrush)paint.Brush).Color.ToArgb();
+                });
+                Assert.Equal(new[] { Color.FromArgb(0, 128, 0), Color.FromArgb(255, 255, 64), Color.FromArgb(255, 128, 128) }.Select(c => c.ToArgb()), colours);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
