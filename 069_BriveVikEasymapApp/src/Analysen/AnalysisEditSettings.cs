@@ -27,11 +27,14 @@ namespace BriveVik.Easymap.App.Analysen
 	}
 
 	/// <summary>
-	/// Settings of a map-based analysis: the coupling of the table to a layer.
+	/// Settings of a map-based analysis: the coupling of the table to a layer (a second one, of the
+	/// target column, for relational analyses).
 	/// </summary>
 	public class MapBasedAnalysisEditSettings : AnalysisEditSettings
 	{
 		public IGeocoderKopplungDefinition AnalyseGeocoderDefinition { get; set; }
+
+		public IGeocoderKopplungDefinition AnalyseGeocoderDefinition2 { get; set; }
 	}
 
 	/// <summary>

@@ -71,6 +71,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		protected BriveVik.Maps.Analysis.Common.GraphanalyseImplementation ga_impl = new GraphanalyseImplementation();
 		private Hashing2In1Table m_hashing2In1Table = new Hashing2In1Table();
+		/// <summary>Die Paarschlüssel-Tabelle als Datenquelle der Aggregation.</summary>
+		private DataSource m_hashingDataSource = new DataSource();
 		private LayerBoundFilteredTable m_layerBoundFilteredTable = new LayerBoundFilteredTable();
 		/// <summary>Auswahl der Basistabelle: Gebiet von, Gebiet nach, dann die Datenspalten.</summary>
 		private SelectedTable m_selTab = new SelectedTable();
@@ -100,8 +102,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			// Chain: selection table, pair-key table, aggregation grouped by the key, then the
 			// layer-bound filter.
 			m_hashing2In1Table.Table = m_selTab;
+			m_hashingDataSource.SetDataSource(m_hashing2In1Table);
 
-			this.m_aggTable.SetDataSource(this.m_hashing2In1Table);
+			this.m_aggTable.SetDataSource(this.m_hashingDataSource);
 
 			m_layerBoundFilteredTable.BaseTable = new DataSourceBasedIDataTable(m_aggTable);
 			m_geoSelectedTable.SetDataSource(m_layerBoundFilteredTable);
@@ -148,27 +151,38 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		protected override void InitAggregationTable()
 		{
 			InitSelectedTable();
-			if (m_aggTable.InnerDataSource != m_hashing2In1Table)
-				m_aggTable.SetDataSource(m_hashing2In1Table);
+			// The data sources take the columns of their tables as the selection gives them.
+			m_hashingDataSource.AutoGenerateColumns();
+			if (m_aggTable.InnerDataSource != m_hashingDataSource)
+				m_aggTable.SetDataSource(m_hashingDataSource);
+			if (!CanBuildTableHierarchy() || m_groupByColumn2 == null)
+				return;
 			// Groups by the combined key, so each source/target pair gives one line.
 			m_aggTable.BeginDataBatchUpdate();
 			try
 			{
 				m_aggTable.Columns.Clear();
 				m_aggTable.AddColumn(m_hashing2In1Table.Columns[0].ColumnName, GroupByMode.GroupBy);
-				for (int i = 1; i < m_hashing2In1Table.Columns.Count; i++)
-					m_aggTable.AddColumn(m_hashing2In1Table.Columns[i].ColumnName,
-						i < AgrregationModes.Count ? AgrregationModes[i] : AggregationMode.First);
+				m_aggTable.AddColumn(GroupByColumnName, AgrregationModes[COL_VON]);
+				m_aggTable.AddColumn(m_groupByColumn2, AgrregationModes[COL_NACH]);
+				// One column per data slot, an empty one where no data column is chosen yet, so
+				// the data stay at their places (as MapBasedAnalysis keeps them).
+				for (int i = 0; i < DataColumnNames.Count; i++)
+					m_aggTable.AddColumn(DataColumnNames[i], string.Format(CnstFmtDataColumnName, i),
+						(GroupByMode)AgrregationModes[COL_DATA_FARBE + i]);
 			}
 			finally
 			{
 				m_aggTable.EndDataBatchUpdate();
 			}
+			m_geoSelectedTable.AutoGenerateColumns();
 		}
 
 		protected override void OnLayerChanged(GeographicLayer previousLayer)
 		{
 			base.OnLayerChanged(previousLayer);
+			// Both areas of a pair are matched by the layer-bound table, not by the pair key.
+			m_aggTable.Layer = null;
 			m_layerBoundFilteredTable.Layer = this.Layer;
 		}
 
@@ -352,8 +366,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
 		public object ObjectID(int n)
 		{
-			// The ID is the composite key from column 0 of the hashing table.
-			return m_hashing2In1Table[n, 0];
+			// The ID is the composite key of line n, row n of the aggregated table (one row per pair).
+			return ((Column)this.AggregatedTable.Columns[COL_HASH])[this.AggregatedTable[n]];
 		}
 
 		public bool HasPersistentObjectIDs

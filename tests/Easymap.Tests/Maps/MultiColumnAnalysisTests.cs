@@ -158,5 +158,37 @@ namespace Easymap.Tests.Maps
             factory.Insert(analysis);
             return analysis;
         }
+
+        [Fact]
+        public void GraphanalyseGebietsbezogenFromItsWizardDrawsItsLinesBetweenTheAreasInTheColoursAndWidthsOfTheirClasses()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-gebiete");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                // From area A to B 4 and 6 (a line of 10), from B to C 90.
+                var table = Table(doc, folder, "Beziehungen", "Von;Nach;Menge\nA;B;4\nA;B;6\nB;C;90\n");
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Von"] };
+                settings.AnalyseGeocoderDefinition2 = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Nach"] };
+                var analysis = (BriveVik.Maps.Analysis.Mapbased.Graphanalyse)Insert(doc, "Graphanalyse", "gebietsbezogen", settings);
+                AssertLinesInClassColoursAndWidths(doc, analysis, analysis.GraphanalyseImplementation, folder);
+                // Each line runs from the centre of its first area to that of its second.
+                var area = new[] { "A", "B", "C" }.ToDictionary(key => X(BriveVik.Maps.Providers.LayerElementExtensions.GetRepresentativeGeoCoordinate(layer.LogicalLayer.Elements[key])));
+                var ends = Enumerable.Range(0, analysis.LinesCount).Select(i => analysis.GetLine(i, out var from, out var to) ? area[X(from)] + ">" + area[X(to)] : "").OrderBy(e => e);
+                Assert.Equal(new[] { "A>B", "B>C" }, ends);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static string X(BriveVik.Maps.Providers.IGeoCoordinate c)
+        {
+            return System.Math.Round(c.ToPoint(c.GetNativeSpatialReference()).X, 1).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

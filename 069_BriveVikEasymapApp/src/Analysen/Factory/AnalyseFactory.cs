@@ -282,6 +282,16 @@ namespace BriveVik.Easymap.App.Analysen.Factory
 
 			KopplungHelper.AddKopplung(Document, md);
 
+			// Relational analyses also need the target column, coupled the same way.
+			var rel = a as IRelationalMapbasedAnalysis;
+			if (rel != null)
+			{
+				var md2 = mapBasedSettings.AnalyseGeocoderDefinition2 as MapBoundGeocoderDefinition;
+				if (md2 == null) throw new InvalidOperationException();
+				rel.GroupByColumnName2 = md2.BoundColumn.Name;
+				KopplungHelper.AddKopplung(Document, md2);
+			}
+
 			// Map-based analyses pass their own required layer types.
 			InitByAnalysisEditor(a, a.RequiredLayerTypes);
 		}

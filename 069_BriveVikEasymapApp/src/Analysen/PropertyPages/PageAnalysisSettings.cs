@@ -208,6 +208,8 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages {
 					gdef = mgdef;
 				}
 				mbSettings.AnalyseGeocoderDefinition = gdef;
+				if (mbpp != null)
+					mbpp.Relational = a is IRelationalMapbasedAnalysis;
 
 			} else if (rbpp != null) {
 				Debug.Assert(analysisSettings is RecordBasedAnalysisEditSettings);

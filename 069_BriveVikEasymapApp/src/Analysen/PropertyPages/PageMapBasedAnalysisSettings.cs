@@ -14,7 +14,8 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 {
 	/// <summary>
 	/// Wizard page for the data basis of a map-based analysis: the table, the layer and the column of
-	/// the table that is coupled to the layer (a <see cref="MapBoundGeocoderDefinition"/>). Built in code.
+	/// the table that is coupled to the layer (a <see cref="MapBoundGeocoderDefinition"/>), for a
+	/// relational analysis also the column of the target areas. Built in code.
 	/// </summary>
 	public class PageMapBasedAnalysisSettings : WizardPage, IPageAnalysisSettings
 	{
@@ -24,10 +25,13 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 		protected TypeDescriptionComboBoxTree imageComboBoxEbene;
 		protected Label labelSpalte;
 		protected ComboBox comboBoxSpalte;
+		protected Label labelSpalte2;
+		protected ComboBox comboBoxSpalte2;
 
 		private IEMEditingController m_editController;
 		private MapBasedAnalysisEditSettings m_settings;
 		private int m_updating;
+		private bool m_relational;
 
 		public PageMapBasedAnalysisSettings()
 		{
@@ -43,6 +47,8 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			this.imageComboBoxEbene = new TypeDescriptionComboBoxTree();
 			this.labelSpalte = new Label();
 			this.comboBoxSpalte = new ComboBox();
+			this.labelSpalte2 = new Label();
+			this.comboBoxSpalte2 = new ComboBox();
 			this.SuspendLayout();
 			this.labelTabelle.AutoSize = true;
 			this.labelTabelle.Location = new System.Drawing.Point(3, 6);
@@ -72,6 +78,20 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			this.comboBoxSpalte.Name = "comboBoxSpalte";
 			this.comboBoxSpalte.Size = new System.Drawing.Size(290, 21);
 			this.comboBoxSpalte.SelectedIndexChanged += new EventHandler(this.OnSelectionChanged);
+			this.labelSpalte2.AutoSize = true;
+			this.labelSpalte2.Location = new System.Drawing.Point(3, 87);
+			this.labelSpalte2.Name = "labelSpalte2";
+			this.labelSpalte2.Text = "Nach-Spalte:";
+			this.labelSpalte2.Visible = false;
+			this.comboBoxSpalte2.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+			this.comboBoxSpalte2.DropDownStyle = ComboBoxStyle.DropDownList;
+			this.comboBoxSpalte2.Location = new System.Drawing.Point(100, 84);
+			this.comboBoxSpalte2.Name = "comboBoxSpalte2";
+			this.comboBoxSpalte2.Size = new System.Drawing.Size(290, 21);
+			this.comboBoxSpalte2.Visible = false;
+			this.comboBoxSpalte2.SelectedIndexChanged += new EventHandler(this.OnSelectionChanged);
+			this.Controls.Add(this.comboBoxSpalte2);
+			this.Controls.Add(this.labelSpalte2);
 			this.Controls.Add(this.comboBoxSpalte);
 			this.Controls.Add(this.labelSpalte);
 			this.Controls.Add(this.imageComboBoxEbene);
@@ -82,6 +102,17 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			this.Size = new System.Drawing.Size(393, 298);
 			this.ResumeLayout(false);
 			this.PerformLayout();
+		}
+
+		/// <summary>
+		/// For a relational analysis (IRelationalMapbasedAnalysis): the column of the target areas is
+		/// chosen as well.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
+		public bool Relational
+		{
+			get { return m_relational; }
+			set { labelSpalte2.Visible = comboBoxSpalte2.Visible = m_relational = value; }
 		}
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
@@ -138,6 +169,9 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 						if (def.BoundColumn != null)
 							comboBoxSpalte.SelectColumn(def.BoundColumn);
 					}
+					var def2 = value.AnalyseGeocoderDefinition2 as MapBoundGeocoderDefinition;
+					if (def2?.BoundColumn != null)
+						comboBoxSpalte2.SelectColumn(def2.BoundColumn);
 				}
 				finally
 				{
@@ -178,6 +212,7 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 		{
 			var ds = imageComboBoxTabelle.SelectedItem == null ? null : SelectedTable;
 			comboBoxSpalte.FillDataColumns(ds?.Columns.Cast<Column>());
+			comboBoxSpalte2.FillDataColumns(ds?.Columns.Cast<Column>());
 		}
 
 		private void OnSelectionChanged(object sender, EventArgs e)
@@ -220,6 +255,9 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			def.BoundColumn = col;
 			m_editController?.EnsureExistsRowValue(def);
 			m_settings.AnalyseGeocoderDefinition = def;
+			var col2 = comboBoxSpalte2.SelectedItem as Column;
+			m_settings.AnalyseGeocoderDefinition2 = !Relational || col2 == null ? null
+				: new MapBoundGeocoderDefinition { DataSource = def.DataSource, Layer = lyr, BoundColumn = col2 };
 		}
 
 		protected override bool OnPageValidating()
@@ -227,7 +265,8 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
 			if (base.OnPageValidating() == false)
 				return false;
 			var def = m_settings?.AnalyseGeocoderDefinition as MapBoundGeocoderDefinition;
-			if (m_settings?.DataSource == null || def == null || def.Layer == null || def.BoundColumn == null)
+			if (m_settings?.DataSource == null || def == null || def.Layer == null || def.BoundColumn == null
+				|| (Relational && m_settings.AnalyseGeocoderDefinition2 == null))
 			{
 				MessageBox.Show(this, Analysen_PropertyPages_Resources.Err_EinstellungenPruefen, ParentWizard?.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;

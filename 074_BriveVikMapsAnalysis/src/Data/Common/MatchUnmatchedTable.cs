@@ -26,7 +26,9 @@ namespace BriveVik.Maps.Analysis.Data.Common
 
         public AggregatedTableWithLayerMatch()
         {
-            m_FilterIndex.Enabled = true;
+            // Filters only while bound to a layer; a table without one (Graphanalyse's, whose pairs
+            // are matched by its LayerBoundFilteredTable) keeps all rows.
+            m_FilterIndex.EnabledHandler = () => m_layer != null;
         }
 
         public override void Dispose()
@@ -194,8 +196,8 @@ namespace BriveVik.Maps.Analysis.Data.Common
             // m_FilterIndexChain.
             base.OnFilter();
 
-            // The index is cleared before the readiness checks, so a table with no ready layer or
-            // no group-by column shows no rows rather than the previous result.
+            // The index is cleared before the readiness checks, so a table whose layer is not ready
+            // or that has no group-by column shows no rows rather than the previous result.
             m_FilterIndex.Capacity = 0;
 
             if (null == Layer)
