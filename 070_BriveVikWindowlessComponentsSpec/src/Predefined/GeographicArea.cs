@@ -356,24 +356,24 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
             // A small step in map coordinates is measured on the ground in lat/lon; the ratio is the
             // local scale.
             ParallelogramF vp = this.Viewport;
-            float step = vp == null ? 1f : Math.Max(vp.Bounds.Width, vp.Bounds.Height) / 1000f;
+            double step = vp == null ? 1.0 : Math.Max(vp.Bounds.Width, vp.Bounds.Height) / 1000.0;
             if (!(step > 0))
-                step = 1f;
-            PointF pt2 = horizontal ? new PointF(pt.X + step, pt.Y) : new PointF(pt.X, pt.Y + step);
-            PointF ll1 = proj.Transform(pt);
-            PointF ll2 = proj.Transform(pt2);
+                step = 1.0;
+            // In double: at large projected coordinates a float cannot hold a step this small.
+            var ll1 = proj.Transform(pt.X, pt.Y);
+            var ll2 = horizontal ? proj.Transform(pt.X + step, pt.Y) : proj.Transform(pt.X, pt.Y + step);
             double meters = MeasureLatLon(ll1, ll2);
             if (!(meters > 0) || double.IsInfinity(meters))
                 return this.CoordinatesPerMeterForMissingProj;
             return step / meters;
         }
 
-        private static double MeasureLatLon(PointF ll1, PointF ll2)
+        private static double MeasureLatLon((double x, double y) ll1, (double x, double y) ll2)
         {
             // Great circle distance on the mean earth sphere.
             const double R = 6371008.8;
-            double lat1 = ll1.Y * Math.PI / 180.0, lat2 = ll2.Y * Math.PI / 180.0;
-            double dLat = lat2 - lat1, dLon = (ll2.X - ll1.X) * Math.PI / 180.0;
+            double lat1 = ll1.y * Math.PI / 180.0, lat2 = ll2.y * Math.PI / 180.0;
+            double dLat = lat2 - lat1, dLon = (ll2.x - ll1.x) * Math.PI / 180.0;
             double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
             return 2 * R * Math.Asin(Math.Min(1.0, Math.Sqrt(a)));
         }

@@ -402,10 +402,10 @@ public class Lupe : WindowlessZoomableContainer, IMapScaleObject, IIconProvider
             {
             try
                 {
-                Matrix m = this.CompositeTransform.Clone();
-                // The ratio between this inset's transform and the master's; element 0 is its x
-                // scale.
-                m.Multiply(Master.InverseCompositeTransform, MatrixOrder.Append);
+                Matrix m = Master.CompositeTransform.Clone();
+                // The ratio of the master's transform to this inset's (page units per map unit);
+                // element 0 is its x scale.
+                m.Multiply(this.InverseCompositeTransform, MatrixOrder.Append);
                 return m.Elements[0];
                 }
             catch

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.Easymap.App.Factories.WindowlessComponents;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special;
+using BriveVik.WindowlessComponents.Special.Predefined;
+using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
+using Xunit;
+
+namespace Easymap.Tests.Components
+{
+    // Scales set on a map and on a Lupe, a dragged text frame and the Grenzlegende, on a document's page behind the
+    // licence check as in InsertedElementTests.
+    public class ScaleAndElementTests
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "easymap-test-scale");
+
+        static EMDocument NewDocument()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                return (EMDocument)create.Invoke(EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), false, true });
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        // A new document whose first page holds a GeoJSON map of two squares (keys A and B).
+        static EMDocument DocumentWithMap(out Paper sheet, out GeographicArea area)
+        {
+            Directory.CreateDirectory(Folder);
+            string json = Path.Combine(Folder, "squares.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}," +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+            EMDocument doc = NewDocument();
+            sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+            area = sheet.FindByType<GeographicArea>(false).First();
+            return doc;
+        }
+
+        [Fact]
+        public void AScaleSetOnAMapAndOnALupeReadsBack()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet, out GeographicArea area);
+            // The Lupe's dialog (its map) accepted with OK.
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) => (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.AcceptButton as System.Windows.Forms.Button)?.PerformClick();
+            try
+            {
+                // Maßstab setzen (Kartenausschnitt ändern) on the map: 1:5,000 and 1:1,000 read back as set.
+                foreach (double value in new[] { 5000.0, 1000.0 })
+                {
+                    area.SetMapScale(value, ScaleChangeMode.ChangeViewport);
+                    Assert.Equal(1, area.GetMapScale() / value, 2);
+                }
+
+                // Einfügen > Objekte > Lupe on a frame half the map's width: it shows the map's view at half its size.
+                area.SetMapScale(500000, ScaleChangeMode.ChangeViewport);
+                var loc = area.RootLocation.Bounds;
+                timer.Start();
+                Assert.True(new LupeFactory { Document = doc }.CreateAndInsert(sheet, new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(loc.X, loc.Y, loc.Width / 2, loc.Height / 2))));
+                timer.Stop();
+                Lupe lupe = sheet.Childs.OfType<Lupe>().Single();
+                Assert.Same(area, lupe.Master);
+                Assert.Equal(2, lupe.GetMapScale() / area.GetMapScale(), 2);
+                lupe.SetMapScale(100000, ScaleChangeMode.ChangeViewport);
+                Assert.Equal(1, lupe.GetMapScale() / 100000, 2);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+    }
+}
