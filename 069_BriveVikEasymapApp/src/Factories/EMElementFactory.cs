@@ -215,7 +215,7 @@ namespace BriveVik.Easymap.App.Factories
 			// A frame dragged in the insert mode (InsertNewObjectMode) places the element, not the point of the drop.
 			if (UseInitialLocationOnly)
 				Origin = InitalRootLocation.Location;
-			SizeF size = GetDefaultRootSize(ce);
+			SizeF size = UseInitialSizeOnly ? InitalRootLocation.Size : GetDefaultRootSize(ce);
 			return Insert(wc, ce, new ParallelogramF(new RectangleF(Origin, size)));
 		}
 

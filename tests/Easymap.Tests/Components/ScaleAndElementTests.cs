@@ -14,8 +14,8 @@ using Xunit;
 
 namespace Easymap.Tests.Components
 {
-    // Scales set on a map and on a Lupe, a dragged text frame and the Grenzlegende, on a document's page behind the
-    // licence check as in InsertedElementTests.
+    // Scales set on a map and on a Lupe, and a dragged text frame, on a document's page behind the licence check as in
+    // InsertedElementTests.
     public class ScaleAndElementTests
     {
         static readonly string Folder = Path.Combine(Path.GetTempPath(), "easymap-test-scale");
@@ -79,6 +79,28 @@ namespace Easymap.Tests.Components
             finally
             {
                 timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AnRtfTextInsertedByDraggingAFrameKeepsTheFramesSize()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Einfügen > Objekte > RTF-Text in the page's insert mode, a frame dragged from (200, 400) to (400, 500).
+                var view = doc.Form.ActivePage;
+                view.SwitchToInsertObject(new RTFTextFactory { Document = doc });
+                foreach (var (name, x, y) in new[] { ("OnMouseDown", 200, 400), ("OnMouseMove", 300, 450), ("OnMouseMove", 400, 500), ("OnMouseUp", 400, 500) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
+
+                var rect = view.MapContainer.Zeichenflaeche.Childs.OfType<RTFTextElement>().Single().RootLocation.Bounds;
+                Assert.Equal(200f, rect.X, 1);
+                Assert.Equal(200f, rect.Width, 1);
+            }
+            finally
+            {
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
