@@ -14,8 +14,8 @@ using Xunit;
 
 namespace Easymap.Tests.Components
 {
-    // Scales set on a map and on a Lupe, and a dragged text frame, on a document's page behind the licence check as in
-    // InsertedElementTests.
+    // Scales set on a map and on a Lupe, a dragged text frame and the Grenzlegende, on a document's page behind the
+    // licence check as in InsertedElementTests.
     public class ScaleAndElementTests
     {
         static readonly string Folder = Path.Combine(Path.GetTempPath(), "easymap-test-scale");
@@ -98,6 +98,37 @@ namespace Easymap.Tests.Components
                 var rect = view.MapContainer.Zeichenflaeche.Childs.OfType<RTFTextElement>().Single().RootLocation.Bounds;
                 Assert.Equal(200f, rect.X, 1);
                 Assert.Equal(200f, rect.Width, 1);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void TheGrenzlegendesEntryLiesWithinItsFrameInThePngExport()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // The map's command "Neue Grenzlegende auf Blatt", its entry the squares' border ("squares"), exported as PNG.
+                area.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
+                doc.ActivePage.MapContainer.DoPerformLayout();
+                var legend = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
+                // Its texts in the settings' legend font, in points whatever the legend's width.
+                Assert.Equal(BriveVik.Easymap.GlobalSettings.Current.DefaultLegendFont.Size, LayoutMetricHelper.GetCoordsFontInPoints(legend.Font, legend).Size, 1);
+                string png = Path.Combine(Folder, "grenzlegende.png");
+                File.Delete(png);
+                doc.Export(png, legend, 0, 400);
+                // In the entry's row (the lower half) no letter reaches the last twentieth of the width (it ran into the
+                // frame); a column dark all the way down is the frame itself.
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    var rows = Enumerable.Range(image.Height / 2, image.Height / 2);
+                    Func<int, int, bool> dark = (x, y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.5;
+                    foreach (int x in Enumerable.Range(image.Width * 19 / 20, image.Width / 20).Where(x => !rows.All(y => dark(x, y))))
+                        Assert.DoesNotContain(rows, y => dark(x, y));
+                }
             }
             finally
             {

@@ -135,9 +135,10 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
             HeaderedGrid hg = wc as HeaderedGrid;
             if (hg != null)
             {
-                // The default header is a macro text from the scripting context. It replaces
-                // whatever header the base defaults set.
-                hg.Header = GeographicLayerLegendScriptingContext.GetDefaultHeaderMakroText();
+                // The default header is a macro text from the scripting context; the fonts are the
+                // settings' legend fonts converted from points (they set the margins), as the
+                // analysis legends get them.
+                hg.InitWithAppDefaults(GeographicLayerLegendScriptingContext.GetDefaultHeaderMakroText());
             }
         }
 
