@@ -84,11 +84,13 @@ namespace BriveVik.Maps.Analysis.PropertyPages.AutomaticInitialization
 				return;
 			}
 
+			// Value (the isoline analysis's values) is the classification the analysis holds most important, its range.
+			EditedFeature preferred = PreferredEditedFeature == EditedFeature.Value ? KlassifizierteAnalyseImplementationHelper.GetMostImportantKlassifizierung(impl) : PreferredEditedFeature;
 			int next = 0;
 			for (int i = 0; i < impl.Count; i++)
 			{
 				EditedFeature ef = impl.GetEditedFeature(i);
-				if (PreferredEditedFeature != EditedFeature.None && (ef & PreferredEditedFeature) == 0)
+				if (preferred != EditedFeature.None && (ef & preferred) == 0)
 					continue;
 
 				string col = next < names.Count ? names[next++] : null;
