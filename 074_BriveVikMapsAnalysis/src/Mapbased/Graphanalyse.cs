@@ -222,6 +222,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			LTXmlReaderHelper xrh = new LTXmlReaderHelper(reader);
 
 			xrh.ReadElements(base.ReadXml);
+			// Set once the base's data columns and aggregation modes are read, as it rebuilds the tables.
+			GroupByColumnName2 = xrh.GetAttribute("GroupByColumnName2", GroupByColumnName2);
 
 			// The loaded implementation replaces the instance, so the handler moves from the old
 			// object to the new one.
@@ -234,6 +236,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 		public override void WriteXml(System.Xml.XmlWriter writer)
 		{
 			LTXmlWriterHelper xwh = new LTXmlWriterHelper(writer);
+			xwh.WriteAttributeString("GroupByColumnName2", GroupByColumnName2);
 
 			xwh.WriteBaseClass(base.WriteXml);
 			xwh.Write("GraphanalyseImplementation", ga_impl);

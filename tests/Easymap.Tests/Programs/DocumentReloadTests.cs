@@ -93,5 +93,74 @@ namespace Easymap.Tests.Programs
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AGraphanalyseGebietsbezogenSavedAndOpenedAgainDrawsItsLinesAndItsDataPageShowsItsNachSpalte()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graph-reload");
+            var doc = HierarchyTests.NewDocument();
+            EMDocument loaded = null;
+            try
+            {
+                // Lines from area A to B and from B to C, through the wizard's factory.
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                File.WriteAllText(Path.Combine(folder, "Beziehungen.csv"), "Von;Nach;Menge\nA;B;10\nB;C;90\n");
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = Path.Combine(folder, "Beziehungen.csv") }) { Caption = "Beziehungen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Von"] };
+                settings.AnalyseGeocoderDefinition2 = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Nach"] };
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "gebietsbezogen");
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+                Func<EMDocument, string, string[]> looks = (d, png) =>
+                {
+                    var graph = d.AnalysisManager.FindByType<Graphanalyse>(false).Single();
+                    d.Export(png, d.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+                    using (var image = new System.Drawing.Bitmap(png))
+                        return Enumerable.Range(0, graph.LinesCount).Select(i => graph.GetLine(i, out var from, out var to) + " " + from + " " + to)
+                            .Append(string.Join(",", Enumerable.Range(0, image.Width).SelectMany(x => Enumerable.Range(0, image.Height).Select(y => image.GetPixel(x, y).ToArgb())).GroupBy(c => c).Select(g => g.Key + ":" + g.Count()).OrderBy(c => c))).ToArray();
+                };
+                string[] before = looks(doc, Path.Combine(folder, "before.png"));
+                Assert.Equal(3, before.Length);
+
+                string file = Path.Combine(folder, "Graph.empxs");
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                EMApplication.Current.CloseDocument(doc, false);
+                doc = null;
+                MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+                loaded = (EMDocument)create.Invoke(EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false, false });
+                Assert.Equal(before, looks(loaded, Path.Combine(folder, "after.png")));
+
+                // The Tabelle row's editor (Datengrundlage) opens the data page on the analysis's Von- and Nach-Spalte.
+                object[] shown = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = System.Windows.Forms.Application.OpenForms.OfType<BriveVik.Common.Controls.Wizard.WizardDialog>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (wizard == null)
+                        return;
+                    timer.Stop();
+                    var page = wizard.Controls.Find("comboBoxSpalte", true).Concat(wizard.Controls.Find("comboBoxSpalte2", true)).Cast<System.Windows.Forms.ComboBox>();
+                    shown = page.Select(c => c.SelectedItem).ToArray();
+                    wizard.AbbrechenButton.PerformClick();
+                };
+                timer.Start();
+                var command = (Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowDatengrundlage"), loaded, loaded.AnalysisManager.FindByType<Graphanalyse>(false).Single());
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                timer.Stop();
+                var columns = loaded.DataManager.FindByType<BriveVik.Easymap.App.DataManager.EMDataSource>(false).Single(t => t.Caption == "Beziehungen").Columns;
+                Assert.Equal(new object[] { columns["Von"], columns["Nach"] }, shown);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(loaded ?? doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

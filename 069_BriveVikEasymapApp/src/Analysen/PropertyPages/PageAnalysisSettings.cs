@@ -206,6 +206,10 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages {
 					// among the selectable couplings.
 					controller.EnsureExistsRowValue(mgdef);
 					gdef = mgdef;
+					// A relational analysis's target column, coupled to the same layer.
+					var rel = a as IRelationalMapbasedAnalysis;
+					if (rel != null)
+						mbSettings.AnalyseGeocoderDefinition2 = new MapBoundGeocoderDefinition { DataSource = mgdef.DataSource, Layer = mgdef.Layer, BoundColumn = analysisSettings.DataSource.ToDataSource().Columns[rel.GroupByColumnName2] };
 				}
 				mbSettings.AnalyseGeocoderDefinition = gdef;
 				if (mbpp != null)

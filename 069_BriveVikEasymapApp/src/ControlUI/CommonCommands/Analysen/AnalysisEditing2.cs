@@ -63,6 +63,8 @@ public static class AnalysisEditing2
         {
           mi.Layer = ma.Layer;
           mi.GroupByColumnName = ma.GroupByColumnName;
+          if (mi is IRelationalMapbasedAnalysis ri && ma is IRelationalMapbasedAnalysis ra)
+            ri.GroupByColumnName2 = ra.GroupByColumnName2;
         }
         return instance;
       };
@@ -106,6 +108,12 @@ public static class AnalysisEditing2
         maba.Layer = md.Layer;
         maba.GroupByColumnName = md.BoundColumn.Name;
         KopplungHelper.AddKopplung(doc, md);
+        var md2 = ((MapBasedAnalysisEditSettings)settings).AnalyseGeocoderDefinition2 as MapBoundGeocoderDefinition;
+        if (a is IRelationalMapbasedAnalysis rel && md2 != null)
+        {
+          rel.GroupByColumnName2 = md2.BoundColumn.Name;
+          KopplungHelper.AddKopplung(doc, md2);
+        }
       }
     }
     finally
