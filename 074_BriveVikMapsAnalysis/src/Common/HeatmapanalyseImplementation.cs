@@ -161,7 +161,7 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Behandlung des Heatmap-Randes (Werte 0).</summary>
-		[CategoryRes("Darstellung"), LTPropertyRes("Randdarstellung", Order = 3)]
+		[CategoryRes("Darstellung"), LTPropertyRes("Randdarstellung", Order = 3), System.ComponentModel.TypeConverter(typeof(RandModesConverter))]
 		public RandError RandMode
 		{
 			get { return m_randMode; }

@@ -159,5 +159,32 @@ namespace Easymap.Tests.Maps
             page.Dispose();
             return analysis;
         }
+
+        [Fact]
+        public void HeatmapsRanddarstellungRowOffersItsModesByTheirGermanNamesAndAChoiceSetsIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-heatmap-rand");
+            try
+            {
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse)Insert(doc, folder, "Heatmapanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse));
+                // The Heatmap tab's row Randdarstellung: a drop-down of the three modes by name at the analysis's mode; the third chosen is its mode.
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var row = pages.SelectMany(all).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Randdarstellung"));
+                var combo = row.Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                Assert.Equal(new[] { "Standard", "Ausblenden", "Voller Hintergrund" }, combo.Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(0, combo.SelectedIndex);
+                combo.SelectedIndex = 2;
+                Assert.Equal(BriveVik.Maps.Analysis.Common.RandError.FullBackground, analysis.HeatmapanalyseImplementation.RandMode);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -15,4 +15,15 @@ namespace BriveVik.Maps.Analysis.Common
 		/// <summary>Der ganze Hintergrund wird mit der Farbe für 0 gefüllt.</summary>
 		FullBackground = 2,
 	}
+
+	/// <summary>
+	/// Die Texte der Randdarstellungen (RandModes_*), in der Reihenfolge der Werte.
+	/// </summary>
+	public class RandModesConverter : BriveVik.Common.TypeConverter.KlartextTypeConverter
+	{
+		public RandModesConverter()
+			: base(new object[] { RandError.AccurateNoPreservation, RandError.FadeOut, RandError.FullBackground },
+				new[] { HeatmapAnalyseImplementation_Resources.RandModes_Default, HeatmapAnalyseImplementation_Resources.RandModes_FadeOut, HeatmapAnalyseImplementation_Resources.RandModes_FullBackground })
+		{ }
+	}
 }
