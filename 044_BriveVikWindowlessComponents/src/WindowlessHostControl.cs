@@ -285,8 +285,6 @@ namespace BriveVik.WindowlessComponents
 			Name = Guid.NewGuid( ).ToString( );
 
 			HighlightPen = DefaultHighlightPen;
-			VScroll = true;
-			HScroll = true;
 
             m_root = new WindowlessRoot( this );
 			try

@@ -29,21 +29,7 @@ namespace Easymap.Tests.Maps
             uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
             {
-                // Areas A, B, C with a value for each axis.
-                var layer = KopplungTests.SquaresAndTable(doc, folder, out _);
-                File.WriteAllText(Path.Combine(folder, "Zahlen.csv"), "Gebiet;Umsatz;Kunden\nA;9;1\nB;55;50\nC;100;100\n");
-                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = Path.Combine(folder, "Zahlen.csv") };
-                var table = new EMDataSource(doc.DataManager, provider) { Caption = "Zahlen" };
-                table.AutoGenerateColumns();
-                DocumentHelper.CreateNewDataSource(doc, table);
-
-                // The wizard's data basis, then created, initialized and inserted as on Fertigstellen.
-                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new AnalyseFactory(doc) { AnalysisType = typeof(BostonGridFlaechenfaerbung) };
-                var analysis = (BostonGridFlaechenfaerbung)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = Insert(doc, folder, out var layer);
 
                 // Eigenschaften, as opened after Fertigstellen: a page for each axis, on which its column is chosen, and the grid's page.
                 var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
@@ -75,6 +61,78 @@ namespace Easymap.Tests.Maps
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void BostonGridsTableauPageShowsItsColourMatrixWithinThePage()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-bostongrid");
+            // Errors in a window's message handling reach Application.ThreadException, not the caller.
+            var errors = new System.Collections.Generic.List<System.Exception>();
+            System.Threading.ThreadExceptionEventHandler caught = (s, e) => errors.Add(e.Exception);
+            System.Windows.Forms.Application.ThreadException += caught;
+            try
+            {
+                // The Tableau page of the analysis's Eigenschaften, shown and widened.
+                var analysis = Insert(doc, folder, out _, "Umsatz", "Kunden");
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                var page = pages.Single(p => p.Controls.Find("edit2dGrid2", true).Any());
+                var tableau = page.Controls.Find("edit2dGrid2", true).Single();
+                using (var form = new System.Windows.Forms.Form { Width = 500, Height = 700 })
+                {
+                    page.Dock = System.Windows.Forms.DockStyle.Fill;
+                    form.Controls.Add(page);
+                    form.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    form.Width += 50;
+                    for (int i = 0; i < 50; i++)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    // The matrix fits the control and its cells are painted in the X classes' green, yellow and red.
+                    Assert.True(tableau.PreferredSize.Width <= tableau.ClientSize.Width);
+                    using (var shot = new System.Drawing.Bitmap(tableau.Width, tableau.Height))
+                    {
+                        using (var g = System.Drawing.Graphics.FromImage(shot))
+                            g.CopyFromScreen(tableau.PointToScreen(System.Drawing.Point.Empty), System.Drawing.Point.Empty, shot.Size);
+                        var pixels = Enumerable.Range(0, shot.Width * shot.Height).Select(i => shot.GetPixel(i % shot.Width, i / shot.Width)).ToArray();
+                        Assert.Contains(pixels, c => c.G > 100 && c.R < 60 && c.B < 60);
+                        Assert.Contains(pixels, c => c.R > 200 && c.G > 200 && c.B < 60);
+                        Assert.Contains(pixels, c => c.R > 200 && c.G < 60 && c.B < 60);
+                    }
+                    form.Controls.Remove(page);
+                }
+                PropertyDialog.ReleasePropertyPages(pages);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                System.Windows.Forms.Application.ThreadException -= caught;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        static BostonGridFlaechenfaerbung Insert(EMDocument doc, string folder, out BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer layer, params string[] columns)
+        {
+            // Areas A, B, C with a value for each axis.
+            layer = KopplungTests.SquaresAndTable(doc, folder, out _);
+            File.WriteAllText(Path.Combine(folder, "Zahlen.csv"), "Gebiet;Umsatz;Kunden\nA;9;1\nB;55;50\nC;100;100\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = Path.Combine(folder, "Zahlen.csv") };
+            var table = new EMDataSource(doc.DataManager, provider) { Caption = "Zahlen" };
+            table.AutoGenerateColumns();
+            DocumentHelper.CreateNewDataSource(doc, table);
+
+            // The wizard's data basis, then created, initialized and inserted as on Fertigstellen.
+            var settings = new MapBasedAnalysisEditSettings { DataSource = table, PreselectedDataColumns = columns.Select(c => table.Columns[c]).ToArray() };
+            settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+            var factory = new AnalyseFactory(doc) { AnalysisType = typeof(BostonGridFlaechenfaerbung) };
+            var analysis = (BostonGridFlaechenfaerbung)factory.Create();
+            factory.InitializeAnalysis(analysis, settings);
+            factory.Insert(analysis);
+            return analysis;
         }
     }
 }

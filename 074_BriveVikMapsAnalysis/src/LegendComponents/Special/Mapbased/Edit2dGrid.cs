@@ -324,6 +324,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
                     LegendDescriptionSource_LegendDescriptionChanged;
 
                 m_bgm.KlassifizierungDescription = GetDescription();
+                m_grid.Rebuild();
                 SetDirty();
             }
         }
@@ -364,6 +365,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
         private void UpdateAnalyse()
         {
             m_bgm.KlassifizierungDescription = GetDescription();
+            m_grid.Rebuild();
 
             SetDirty();
             // Cleared after the update so a later VisibleChanged does not repeat it.
