@@ -190,5 +190,54 @@ namespace Easymap.Tests.Maps
         {
             return System.Math.Round(c.ToPoint(c.GetNativeSpatialReference()).X, 1).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
+
+        [Fact]
+        public void GraphanalyseStandortbezogensWeiterShowsTheRecordBasedDataPageWithoutAnError()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-weiter");
+            // Errors in a window's message handling reach Application.ThreadException, not the caller.
+            var errors = new System.Collections.Generic.List<System.Exception>();
+            System.Threading.ThreadExceptionEventHandler caught = (s, e) => errors.Add(e.Exception);
+            System.Windows.Forms.Application.ThreadException += caught;
+            System.Windows.Forms.Panel panel = null;
+            bool shown = false;
+            // Standortbezogen chosen, Weiter; the data page laid out, then Abbrechen.
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                if (dialog == null)
+                    return;
+                if (panel == null)
+                {
+                    var subtype = dialog.ActivePage;
+                    subtype.GetType().GetProperty("SelectedAnalysis").SetValue(subtype, Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "standortbezogen"));
+                    dialog.NextButton.PerformClick();
+                    panel = All(dialog).OfType<BriveVik.Easymap.App.Analysen.PropertyPages.PageRecordBasedAnalysisSettings>().Single().Controls.OfType<System.Windows.Forms.Panel>().Single(c => c.Name == "panelGeocoders");
+                    return;
+                }
+                timer.Stop();
+                shown = panel.Controls.Cast<System.Windows.Forms.Control>().Any(c => c.Visible && c.Width > 0 && c.Height > 0 && panel.ClientRectangle.IntersectsWith(c.Bounds));
+                dialog.AbbrechenButton.PerformClick();
+            };
+            try
+            {
+                KopplungTests.SquaresAndTable(doc, folder, out var _);
+                Table(doc, folder, "Beziehungen", "Nr;Lon;Lat;Lon2;Lat2;Menge\n1;8.2;48.3;10.8;48.3;10\n");
+                // Analysen > Graphanalyse...
+                timer.Start();
+                new AnalysisInitializationProcess(doc) { AnalyseGrundtyp = "Graphanalyse" }.StartProcess(doc.MainForm);
+                timer.Stop();
+                Assert.Empty(errors);
+                Assert.True(shown);
+            }
+            finally
+            {
+                System.Windows.Forms.Application.ThreadException -= caught;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -259,7 +259,6 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages {
 
 			ps.Analyseninformation = Analyseninformation;
 
-			ps.Size = GetPreferredSize(new Size(ClientSize.Width, ClientSize.Height - PanelTitle.Height));
 			return ps;
 		}
 
