@@ -34,6 +34,15 @@ namespace BriveVik.Maps.Analysis.Common
 			ClipAtAreaLayers
 		}
 
+		/// <summary>Die Texte der Abschneidearten (ClipModes_*), in der Reihenfolge der Werte.</summary>
+		public class ClipModesConverter : BriveVik.Common.TypeConverter.KlartextTypeConverter
+		{
+			public ClipModesConverter()
+				: base(new object[] { ClipModes.Default, ClipModes.ClipAtAreaLayers },
+					new[] { HeatmapAnalyseImplementation_Resources.ClipModes_Default, HeatmapAnalyseImplementation_Resources.ClipModes_ClipAtAreaLayers })
+			{ }
+		}
+
 		private float m_radius;
 		private WeightingMode m_weightingMode = WeightingMode.WeightLinearDegressive;
 		private KlassifizierungMeasuremtUnits m_groesseUnit = KlassifizierungMeasuremtUnits.LayerMetric;
@@ -129,7 +138,7 @@ namespace BriveVik.Maps.Analysis.Common
 
 		public bool AllowChangeKlassifizierungGroesseUnit => true;
 
-		[CategoryRes("Darstellung"), LTPropertyRes("ClipMode", Order = 1)]
+		[CategoryRes("Darstellung"), LTPropertyRes("ClipMode", Order = 1), System.ComponentModel.TypeConverter(typeof(ClipModesConverter))]
 		public ClipModes ClipMode
 		{
 			get { return m_clipMode; }
@@ -145,7 +154,7 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Nach dem Zoomen die Klassifizierung an die neuen Werte anpassen.</summary>
-		[CategoryRes("Darstellung"), LTPropertyRes("UpdateKlassifizierungAfterZoom", Order = 2)]
+		[CategoryRes("Darstellung"), LTPropertyRes("UpdateKlassifizierungAfterZoom", Order = 2), System.ComponentModel.TypeConverter(typeof(BriveVik.Common.TypeConverter.BoolDefaultTypeConverter))]
 		public bool UpdateKlassifizierungAfterZoom
 		{
 			get { return m_updateKlassifizierungAfterZoom; }

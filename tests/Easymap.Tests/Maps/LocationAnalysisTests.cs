@@ -161,19 +161,22 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void HeatmapsRanddarstellungRowOffersItsModesByTheirGermanNamesAndAChoiceSetsIt()
+        public void HeatmapsDarstellungRowsOfferTheirValuesByTheirGermanNamesAndAChoiceSetsThem()
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-heatmap-rand");
             try
             {
                 var analysis = (BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse)Insert(doc, folder, "Heatmapanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse));
-                // The Heatmap tab's row Randdarstellung: a drop-down of the three modes by name at the analysis's mode; the third chosen is its mode.
+                // The Heatmap tab's rows Randdarstellung, Abschneiden and the zoom row: drop-downs of their values by name; the third mode chosen is its mode.
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
-                var row = pages.SelectMany(all).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Randdarstellung"));
-                var combo = row.Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                System.Func<string, System.Windows.Forms.ComboBox> row = name => pages.SelectMany(all).OfType<System.Windows.Forms.Panel>()
+                    .Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == name)).Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                Assert.Equal(new[] { "Standard", "An Flächenebenen abschneiden" }, row("Abschneiden").Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(new[] { "Ja", "Nein" }, row("Klassifizierung nach dem Zoomen aktualisieren").Items.Cast<object>().Select(o => o.ToString()));
+                var combo = row("Randdarstellung");
                 Assert.Equal(new[] { "Standard", "Ausblenden", "Voller Hintergrund" }, combo.Items.Cast<object>().Select(o => o.ToString()));
                 Assert.Equal(0, combo.SelectedIndex);
                 combo.SelectedIndex = 2;
