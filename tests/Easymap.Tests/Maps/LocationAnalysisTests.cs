@@ -135,8 +135,9 @@ namespace Easymap.Tests.Maps
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
         }
 
-        // The map's squares and the table Orte, then Analysen > (kind) > standortbezogen with Lat/Lon, Fertig stellen.
-        private static BriveVik.Maps.Analysis.Analysis Insert(EMDocument doc, string folder, string kind, Type type)
+        // The map's squares and the table Orte, then Analysen > (kind) > standortbezogen with Lat/Lon, Fertig stellen; a column
+        // given is the one dropped on the map, as the drop page's factory hands it on.
+        internal static BriveVik.Maps.Analysis.Analysis Insert(EMDocument doc, string folder, string kind, Type type, string droppedColumn = null)
         {
             KopplungTests.SquaresAndTable(doc, folder, out var _);
             string csv = System.IO.Path.Combine(folder, "Orte.csv");
@@ -145,13 +146,15 @@ namespace Easymap.Tests.Maps
             var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Orte" };
             table.AutoGenerateColumns();
             DocumentHelper.CreateNewDataSource(doc, table);
-            var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default[kind].Derivate.Single(d => d.ImplementingType == type);
+            var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default[kind].Derivate.Single(d => type == null || d.ImplementingType == type);
             var sample = (BriveVik.Maps.Analysis.Analysis)Activator.CreateInstance(derivat.ImplementingType);
             var page = (PageRecordBasedAnalysisSettings)PageAnalysisSettingsHelper2.CreatePage(sample);
             PageAnalysisSettingsHelper2.InitBaseSettingsPage(page, sample, doc, false, false);
             page.DataSource = table;
             page.Geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" };
             Assert.True(page.ValidatePage(true));
+            if (droppedColumn != null)
+                page.Settings.PreselectedDataColumns = new[] { table.Columns[droppedColumn] };
             var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
             var analysis = factory.Create();
             factory.InitializeAnalysis(analysis, page.Settings);
