@@ -386,7 +386,7 @@ public void DrawArc(Pen pen, int x, int y, int width, int height, int startAngle
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawArc(Extensions.ToGDI(pen, true), x, y, width, height, startAngle, sweepAngle);
+    GdiplusGraphics.DrawArc(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
   }
 
   public void DrawArc(Pen pen, float x, float y, float width, float height, float startAngle, float sweepAngle) {
@@ -395,7 +395,7 @@ public void DrawArc(Pen pen, int x, int y, int width, int height, int startAngle
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawArc(Extensions.ToGDI(pen, true), x, y, width, height, startAngle, sweepAngle);
+    GdiplusGraphics.DrawArc(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
   }
   #endregion
 
@@ -407,7 +407,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBezier(Extensions.ToGDI(pen, true), Extensions.ToGDI(pt1), Extensions.ToGDI(pt2), Extensions.ToGDI(pt3), Extensions.ToGDI(pt4));
+    GdiplusGraphics.DrawBezier(GdiPen(pen), Extensions.ToGDI(pt1), Extensions.ToGDI(pt2), Extensions.ToGDI(pt3), Extensions.ToGDI(pt4));
   }
 
   public void DrawBezier(Pen pen, float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4) {
@@ -416,7 +416,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBezier(Extensions.ToGDI(pen, true), x1, y1, x2, y2, x3, y3, x4, y4);
+    GdiplusGraphics.DrawBezier(GdiPen(pen), x1, y1, x2, y2, x3, y3, x4, y4);
   }
 
   public void DrawBeziers(Pen pen, Point[] points) {
@@ -425,7 +425,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBeziers(Extensions.ToGDI(pen, true), Extensions.ToGDI(points));
+    GdiplusGraphics.DrawBeziers(GdiPen(pen), Extensions.ToGDI(points));
   }
 
   public void DrawBeziers(Pen pen, PointF[] points) {
@@ -434,7 +434,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBeziers(Extensions.ToGDI(pen, true), Extensions.ToGDI(points));
+    GdiplusGraphics.DrawBeziers(GdiPen(pen), Extensions.ToGDI(points));
   }
   #endregion
 
@@ -446,7 +446,7 @@ public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fil
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawClosedCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
+    GdiplusGraphics.DrawClosedCurve(GdiPen(pen), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
   }
 
   public void DrawClosedCurve(Pen pen, PointF[] points, float tension, FillMode fillMode) {
@@ -455,7 +455,7 @@ public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fil
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawClosedCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
+    GdiplusGraphics.DrawClosedCurve(GdiPen(pen), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
   }
   #endregion
 
@@ -469,7 +469,7 @@ public void DrawCurve(Pen pen, Point[] points, int offset, int numberOfSegments,
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), offset, numberOfSegments, tension);
+    GdiplusGraphics.DrawCurve(GdiPen(pen), Extensions.ToGDI(points), offset, numberOfSegments, tension);
   }
 
   public void DrawCurve(Pen pen, PointF[] points, int offset, int numberOfSegments, float tension) {
@@ -484,7 +484,7 @@ public void DrawCurve(Pen pen, Point[] points, int offset, int numberOfSegments,
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawCurve(Extensions.ToGDI(pen, true), Extensions.ToGDI(points), offset, numberOfSegments, tension);
+    GdiplusGraphics.DrawCurve(GdiPen(pen), Extensions.ToGDI(points), offset, numberOfSegments, tension);
   }
   #endregion
 
@@ -496,7 +496,7 @@ public void DrawEllipse(Pen pen, float x, float y, float width, float height) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawEllipse(Extensions.ToGDI(pen, true), x, y, width, height);
+    GdiplusGraphics.DrawEllipse(GdiPen(pen), x, y, width, height);
   }
 
   public void DrawEllipse(Pen pen, int x, int y, int width, int height) {
@@ -505,7 +505,7 @@ public void DrawEllipse(Pen pen, float x, float y, float width, float height) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawEllipse(Extensions.ToGDI(pen, true), x, y, width, height);
+    GdiplusGraphics.DrawEllipse(GdiPen(pen), x, y, width, height);
   }
   #endregion
 
@@ -694,7 +694,7 @@ public void DrawLine(Pen pen, float x1, float y1, float x2, float y2) {
       return;
 
     try {
-      GdiplusGraphics.DrawLine(Extensions.ToGDI(pen, true), x1, y1, x2, y2);
+      GdiplusGraphics.DrawLine(GdiPen(pen), x1, y1, x2, y2);
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString() ?? ""))
         throw;
@@ -707,7 +707,7 @@ public void DrawLine(Pen pen, float x1, float y1, float x2, float y2) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawLine(Extensions.ToGDI(pen, true), x1, y1, x2, y2);
+    GdiplusGraphics.DrawLine(GdiPen(pen), x1, y1, x2, y2);
   }
   #endregion
 
@@ -721,7 +721,7 @@ public void DrawLines(Pen pen, PointF[] points) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawLines(Extensions.ToGDI(pen, true), Extensions.ToGDI(points));
+    GdiplusGraphics.DrawLines(GdiPen(pen), Extensions.ToGDI(points));
   }
 
   public void DrawLines(Pen pen, Point[] points) {
@@ -732,7 +732,7 @@ public void DrawLines(Pen pen, PointF[] points) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawLines(Extensions.ToGDI(pen, true), Extensions.ToGDI(points));
+    GdiplusGraphics.DrawLines(GdiPen(pen), Extensions.ToGDI(points));
   }
   #endregion
 
@@ -759,10 +759,10 @@ public void DrawPath(Pen pen, IGraphicsPath path) {
       // pens and paths, which are drawn normally here.
       if (pen.Alignment == PenAlignment.Inset) {
         Drawing.CommonSupport.InsetPenHelper.DrawPath(this, pen, path, GetInlinePenHelperDrawPathOptions(), delegate(IGraphics _gra, Pen _pen, IGraphicsPath _gp) {
-          GdiplusGraphics.DrawPath(Extensions.ToGDI(_pen, true), Extensions.ToGDI(_gp));
+          GdiplusGraphics.DrawPath(GdiPen(_pen), Extensions.ToGDI(_gp));
         });
       } else
-        GdiplusGraphics.DrawPath(Extensions.ToGDI(pen, true), Extensions.ToGDI(path));
+        GdiplusGraphics.DrawPath(GdiPen(pen), Extensions.ToGDI(path));
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString() + ", " + path.ToString()))
         throw;
@@ -778,7 +778,7 @@ public void DrawPie(Pen pen, float x, float y, float width, float height, float 
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawPie(Extensions.ToGDI(pen, true), x, y, width, height, startAngle, sweepAngle);
+    GdiplusGraphics.DrawPie(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
   }
 
   public void DrawPie(Pen pen, int x, int y, int width, int height, int startAngle, int sweepAngle) {
@@ -787,7 +787,7 @@ public void DrawPie(Pen pen, float x, float y, float width, float height, float 
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawPie(Extensions.ToGDI(pen, true), x, y, width, height, startAngle, sweepAngle);
+    GdiplusGraphics.DrawPie(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
   }
   #endregion
 
@@ -803,10 +803,10 @@ public void DrawPolygon(Pen pen, PointF[] points) {
 
     if (pen.Alignment == PenAlignment.Inset) {
       Drawing.CommonSupport.InsetPenHelper.DrawPolygon(this, pen, points, GetInlinePenHelperDrawPathOptions(), delegate(IGraphics _gra, Pen _pen, PointF[] _points) {
-        GdiplusGraphics.DrawPolygon(Extensions.ToGDI(_pen, true), Extensions.ToGDI(_points));
+        GdiplusGraphics.DrawPolygon(GdiPen(_pen), Extensions.ToGDI(_points));
       });
     } else
-      GdiplusGraphics.DrawPolygon(Extensions.ToGDI(pen, true), Extensions.ToGDI(points));
+      GdiplusGraphics.DrawPolygon(GdiPen(pen), Extensions.ToGDI(points));
   }
 
   public void DrawPolygon(Pen pen, Point[] points) {
@@ -820,10 +820,10 @@ public void DrawPolygon(Pen pen, PointF[] points) {
     if (pen.Alignment == PenAlignment.Inset) {
       // The helper works in floats, so integer points are widened before the inset emulation.
       Drawing.CommonSupport.InsetPenHelper.DrawPolygon(this, pen, System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (points, _pt => new PointF(_pt.X, _pt.Y))), GetInlinePenHelperDrawPathOptions(), delegate(IGraphics _gra, Pen _pen, PointF[] _points) {
-        GdiplusGraphics.DrawPolygon(Extensions.ToGDI(_pen, true), Extensions.ToGDI(_points));
+        GdiplusGraphics.DrawPolygon(GdiPen(_pen), Extensions.ToGDI(_points));
       });
     } else
-      GdiplusGraphics.DrawPolygon(Extensions.ToGDI(pen, true), Extensions.ToGDI(points));
+      GdiplusGraphics.DrawPolygon(GdiPen(pen), Extensions.ToGDI(points));
   }
   #endregion
 
@@ -836,7 +836,7 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
       return;
 
     try {
-      GdiplusGraphics.DrawRectangle(Extensions.ToGDI(pen, true), x, y, width, height);
+      GdiplusGraphics.DrawRectangle(GdiPen(pen), x, y, width, height);
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString()))
         throw;
@@ -850,7 +850,7 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
       return;
 
     try {
-      GdiplusGraphics.DrawRectangle(Extensions.ToGDI(pen, true), x, y, width, height);
+      GdiplusGraphics.DrawRectangle(GdiPen(pen), x, y, width, height);
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString()))
         throw;
@@ -878,6 +878,23 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
   }
 
   System.Drawing.Font dpiFont;
+
+  /// <summary>
+  /// libgdiplus' print graphics (PostScript, see HasNoDeviceBounds) take a pen's width in points where they take the
+  /// shapes' coordinates in the page unit: printed lines were 300/72 as wide as in the exports at the printer's 300 dpi.
+  /// There a line is drawn with a copy of its pen whose width is scaled by 72/dpi (libgdiplus strokes none thinner than 1 pt).
+  /// </summary>
+  private System.Drawing.Pen GdiPen(Pen pen) {
+    System.Drawing.Pen gdipen= Extensions.ToGDI(pen, true);
+    if (!s_libgdiplus || !HasNoDeviceBounds || GdiplusGraphics.DpiX == 0)
+      return gdipen;
+    printPen?.Dispose();
+    printPen= (System.Drawing.Pen) gdipen.Clone();
+    printPen.Width= gdipen.Width * 72 / GdiplusGraphics.DpiX;
+    return printPen;
+  }
+
+  System.Drawing.Pen printPen;
 
   /// <summary>
   /// libgdiplus' print graphics (PostScript, see HasNoDeviceBounds) take a text's position, and the size of a font
@@ -1939,6 +1956,7 @@ public ResolutionInformation GetResolutionInformation() {
         if (autodispose)
           GdiplusGraphics.Dispose();
         dpiFont?.Dispose();
+        printPen?.Dispose();
         _gra= null;
       }
       disposedValue= true;

@@ -19,7 +19,7 @@ namespace Easymap.Tests.Components
 
         // An area colouring of the squares A/B/C by Umsatz (its factory, as the wizard inserts it), its legend and the
         // map's area legend on the sheet (each "Neue Legende auf dem Blatt"), laid out.
-        static AnalysisLegendComponent AreaColouringWithLegend(EMDocument doc)
+        internal static AnalysisLegendComponent AreaColouringWithLegend(EMDocument doc)
         {
             var layer = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, Folder, out var table);
             var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };

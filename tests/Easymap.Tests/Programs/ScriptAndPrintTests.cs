@@ -160,6 +160,29 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void APrintedLineIsAsWideOnPaperAsItsPen()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            EMDocument doc = NewDocument();
+            try
+            {
+                // An area colouring with its legend, whose frame is 1 pt (0.0353 cm) wide; the map's outlines are thinner.
+                Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc);
+                using (CloseDialogs())
+                    Assert.Equal(1, PrintToFile(doc, target));
+                // The widths the PostScript strokes with, in points: none wider than that frame.
+                var widths = Regex.Matches(File.ReadAllText(target), @"^([\d.]+) w$", RegexOptions.Multiline).Cast<Match>().Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+                Assert.NotEmpty(widths);
+                Assert.All(widths, w => Assert.InRange(w, 0, 1.01f));
+            }
+            finally
+            {
+                Close(doc);
+                File.Delete(target);
+            }
+        }
+
+        [Fact]
         public void PrintingAfterThePreviewPrintsThePage()
         {
             string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
