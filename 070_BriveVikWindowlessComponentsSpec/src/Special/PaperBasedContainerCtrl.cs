@@ -196,14 +196,14 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		}
 
 		/// <summary>
-		/// Moves the viewport of the page so that its centre lies at the scrolled fraction of the
-		/// page.
+		/// Moves the view over the page (the viewport of the zoom target, as panning and the wheel
+		/// do) so that its centre lies at the scrolled fraction of the target's default view.
 		/// </summary>
 		private void Scrollbar_Scroll(object sender, ScrollEventArgs e)
 		{
-			var zf = m_zeichenflaeche;
-			var vp = zf?.Viewport;
-			var loc = zf?.DefaultViewport;
+			var zt = ZoomTarget;
+			var vp = zt?.Viewport;
+			var loc = zt?.DefaultViewport;
 			if (vp == null || loc == null)
 				return;
 			var bounds = loc.Bounds;
@@ -214,7 +214,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				m.Translate(bounds.Left + fraction * bounds.Width - center.X, 0);
 			else
 				m.Translate(0, bounds.Top + fraction * bounds.Height - center.Y);
-			zf.Viewport = vp.Transform(m);
+			zt.Viewport = vp.Transform(m);
 			Invalidate();
 		}
 

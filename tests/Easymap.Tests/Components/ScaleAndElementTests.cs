@@ -34,7 +34,7 @@ namespace Easymap.Tests.Components
         }
 
         // A new document whose first page holds a GeoJSON map of two squares (keys A and B).
-        static EMDocument DocumentWithMap(out Paper sheet, out GeographicArea area)
+        internal static EMDocument DocumentWithMap(out Paper sheet, out GeographicArea area)
         {
             Directory.CreateDirectory(Folder);
             string json = Path.Combine(Folder, "squares.geojson");
