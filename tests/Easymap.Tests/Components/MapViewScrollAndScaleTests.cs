@@ -1,9 +1,11 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.App.Factories.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using Xunit;
 
@@ -29,6 +31,39 @@ namespace Easymap.Tests.Components
             }
             finally
             {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void WithALupeSelectedTheStatusBarShowsItsScale()
+        {
+            EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
+            // The Lupe's dialog (its map) accepted with OK.
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)?.AcceptButton as Button)?.PerformClick();
+            try
+            {
+                var loc = area.RootLocation.Bounds;
+                timer.Start();
+                Assert.True(new LupeFactory { Document = doc }.CreateAndInsert(sheet, new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(loc.X, loc.Y, loc.Width / 2, loc.Height / 2))));
+                timer.Stop();
+                Lupe lupe = sheet.Childs.OfType<Lupe>().Single();
+
+                // The Lupe selected; the view's paint updates the status bar.
+                var view = doc.ActivePage;
+                view.MapContainer.SelectedObjects.Add(lupe);
+                view.MapContainer.RaiseSelectionStateChangedEvent();
+                typeof(BriveVik.Easymap.Controls.MapView).GetMethod("UpdateCurrentScale", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
+                string text = ((ToolStripStatusLabel)typeof(BriveVik.Easymap.Controls.MapView).GetField("toolStripStatusLabelMassstab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).Text;
+
+                // As Maßstab setzen reads it (the status bar rounds to three digits).
+                Assert.StartsWith("1:", text);
+                Assert.Equal(1, double.Parse(text.Substring(2), NumberStyles.Number, CultureInfo.CurrentCulture) / lupe.GetMapScale(), 2);
+            }
+            finally
+            {
+                timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
