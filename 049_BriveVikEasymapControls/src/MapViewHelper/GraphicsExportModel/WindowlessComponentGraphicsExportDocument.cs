@@ -53,7 +53,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.GraphicsExportModel
 
 		/// <summary>
 		/// Zeichnet Component in die Grafik des Bildformats; die Papiere bekommen für die Dauer des
-		/// Zeichnens die Einstellung ExportPaper.
+		/// Zeichnens die Einstellung ExportPaper, ohne Changed-Ereignis: der Export hinterlässt keinen
+		/// Rückgängig-Schritt und kein geändertes Dokument.
 		/// </summary>
 		protected virtual void InternalExportGraphics(GraphicsExportEventArgs e)
 		{
@@ -70,7 +71,9 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.GraphicsExportModel
 			foreach (var paper in papers)
 			{
 				oldValues.Add(paper.ExportBackground);
+				paper.SuspendChangedEvent();
 				paper.ExportBackground = ExportPaper;
+				paper.ResumeChangedEvent();
 			}
 			try
 			{
@@ -84,7 +87,11 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.GraphicsExportModel
 			finally
 			{
 				for (int i = 0; i < papers.Count; i++)
+				{
+					papers[i].SuspendChangedEvent();
 					papers[i].ExportBackground = oldValues[i];
+					papers[i].ResumeChangedEvent();
+				}
 			}
 		}
 

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BriveVik.Easymap.App;
+using Xunit;
+
+namespace Easymap.Tests.Components
+{
+    // Datei > Exportieren > Grafik changes nothing in the document, as Druckvorschau.
+    public class GraphicsExportUndoTests
+    {
+        [Fact]
+        public void AGraphicsExportWithTheSheetsBackgroundRecordsNoStepAndKeepsTheRedoList()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            string png = Path.Combine(Path.GetTempPath(), "easymap-test-export-undo.png");
+            // A user's change taken back (Wiederholen pending), the document then saved.
+            sheet.Caption = "Blatt 2";
+            doc.UndoManager.Undo();
+            doc.Modified = false;
+            Assert.Single(doc.UndoManager.RedoContainers);
+            // Datei > Exportieren > Grafik: the format offered with "Ganzes Blatt exportieren", then the file, then "Fertig stellen".
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                var file = dialog?.Controls.Find("filecomboBox", true).FirstOrDefault();
+                if (file == null)
+                    return;
+                if (file.Visible)
+                {
+                    timer.Stop();
+                    file.Text = png;
+                    ((CheckBox)dialog.Controls.Find("chkOpenBrowser", true)[0]).Checked = false;
+                }
+                else
+                    ((CheckBox)dialog.Controls.Find("chkExportPaper", true)[0]).Checked = true;
+                ((Button)dialog.Controls.Find(file.Visible ? "btnFinish" : "btnNext", true)[0]).PerformClick();
+            };
+            try
+            {
+                timer.Start();
+                typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Grafikexport.GrafikExportProzess").GetMethod("DoExport").Invoke(null, new object[] { doc });
+                Assert.True(File.Exists(png));
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.Single(doc.UndoManager.RedoContainers);
+                Assert.False(doc.Modified);
+                Assert.False(sheet.ExportBackground);
+            }
+            finally
+            {
+                timer.Dispose();
+                File.Delete(png);
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+    }
+}
