@@ -402,8 +402,10 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
         public override void Dispose()
         {
             // Each chart editor is unsubscribed before it is disposed, so a disposed editor cannot
-            // write column names back.
-            if (m_mces != null) foreach (IMultiChartEditor mce in m_mces)
+            // write column names back. The list is taken first: disposing a page disposes this editor.
+            var mces = m_mces;
+            m_mces = null;
+            if (mces != null) foreach (IMultiChartEditor mce in mces)
                 {
                     mce.DataColumnNamesChanged -= new EventHandler(Diagrammanalyse_DataColumnNamesChanged);
                     if (mce is IDisposable) ((IDisposable)mce).Dispose();
