@@ -41,6 +41,12 @@ namespace BriveVik.Maps.Analysis.Common
 		public event AsynchronInvalidationHandler AsynchronInvalidationRequired;
 		internal event WorkerCreatedHandler<RouteRequest> RoutingWorkerCreated;
 
+		static GraphanalyseImplementation()
+		{
+			// The property grid shows the properties that carry LTPropertyRes, under their German names.
+			LtPropertySpecTypeDescriptionProvider.Register(typeof(GraphanalyseImplementation));
+		}
+
 		public GraphanalyseImplementation()
 		{
 			m_routing = new GraphanalyseRoutingSupport(this);
@@ -53,6 +59,7 @@ namespace BriveVik.Maps.Analysis.Common
 			m_properties?.Dispose();
 		}
 
+		[LtNestedObject]
 		public GraphanalyseImplementationProperties Properties
 		{
 			get { return m_properties; }

@@ -200,6 +200,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			this.RaiseChanged(AnalysisChangeType.KlassifizierungChanged, GeographicLayer.LTCategory.Analysis);
 		}
 
+		[BriveVik.Common.PropertyGrid.LtNestedObject]
 		public BriveVik.Maps.Analysis.Common.GraphanalyseImplementation GraphanalyseImplementation
 		{
 			get

@@ -131,12 +131,12 @@ namespace Easymap.Tests.Maps
             }
         }
 
-        private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c)
+        internal static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c)
         {
             return new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(All));
         }
 
-        private static EMDataSource Table(EMDocument doc, string folder, string name, string text)
+        internal static EMDataSource Table(EMDocument doc, string folder, string name, string text)
         {
             string csv = Path.Combine(folder, name + ".csv");
             File.WriteAllText(csv, text);
@@ -149,7 +149,7 @@ namespace Easymap.Tests.Maps
         }
 
         // Analysen > (kind) [> subtype]: the derivat's analysis created, initialized with the wizard's settings and inserted.
-        private static Analysis Insert(EMDocument doc, string kind, string dimension, AnalysisEditSettings settings)
+        internal static Analysis Insert(EMDocument doc, string kind, string dimension, AnalysisEditSettings settings)
         {
             var derivat = Analyseninformation.Default[kind].Derivate.Single(d => dimension == null || d.Dimension.Name == dimension);
             var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
