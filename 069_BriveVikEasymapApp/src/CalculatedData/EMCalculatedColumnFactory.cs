@@ -134,6 +134,7 @@ namespace BriveVik.Easymap.App.CalculatedData
 		private sealed class InsertColumnUndo : IUndo
 		{
 			private Column m_Column;
+			private bool m_Visible, m_Hidden;
 
 			public InsertColumnUndo(Column column)
 			{
@@ -142,12 +143,17 @@ namespace BriveVik.Easymap.App.CalculatedData
 
 			public void DoUndo()
 			{
+				m_Visible = m_Column.Visible;
+				m_Hidden = m_Column.Hidden;
 				m_Column.Deleted = true;
 			}
 
 			public void DoRedo()
 			{
 				m_Column.Deleted = false;
+				// A state restored while the column was deleted reads it hidden; it comes back as it was.
+				m_Column.Visible = m_Visible;
+				m_Column.Hidden = m_Hidden;
 			}
 
 			public void Dispose()
