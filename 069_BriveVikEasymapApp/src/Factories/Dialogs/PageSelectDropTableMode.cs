@@ -10,12 +10,14 @@ using BriveVik.Data.Common;
 using BriveVik.Easymap.App.Analysen;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories.Dialogs.PageSelectDropTableModeInternals;
+using BriveVik.Easymap.App.Kopplung;
 using BriveVik.Easymap.App.Kopplung.EditController;
 using BriveVik.Easymap.App.Kopplung.UI;
 using BriveVik.Easymap.Controls.Kopplung;
 using BriveVik.Easymap.Controls.Kopplung.EditController;
 using BriveVik.Maps.Analysis.Common.Data;
 using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined;
 using BriveVik.WindowlessComponents.Special.Special;
 
 namespace BriveVik.Easymap.App.Factories.Dialogs
@@ -174,7 +176,12 @@ namespace BriveVik.Easymap.App.Factories.Dialogs
 		public ElementFactory GetElementFactory()
 		{
 			var item = comboAuswahl.SelectedItem;
-			var kopplung = kopplungSelector.KopplungDefinition as IGeocoderKopplungDefinition;
+			// A link of the register names no layer; the analysis takes its table and column on the layer of its key in the map
+			// dropped on, as the Analysen page binds them (PageMapBasedAnalysisSettings).
+			var link = kopplungSelector.KopplungDefinition as StructuralKopplungDefinition;
+			var layer = Document?.NodeManager.FindByType<GeographicLayer>(false).FirstOrDefault(_gl => _gl.IsChildOf(InsertInto) && _gl.Key() == link?.GeoKey());
+			var kopplung = kopplungSelector.KopplungDefinition as IGeocoderKopplungDefinition
+				?? (layer == null ? null : new MapBoundGeocoderDefinition { DataSource = link.DataSource, Layer = layer, BoundColumn = link.BoundColumn });
 			var ds = SourceDataSource as ILTComponent;
 
 			if (item is AnalyseInfoOhneVerarbeitungstyp ai)

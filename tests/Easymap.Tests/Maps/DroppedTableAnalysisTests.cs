@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.DataManager;
+using BriveVik.Easymap.App.Kopplung;
+using BriveVik.Easymap.Controls.Kopplung;
+using BriveVik.Maps.Analysis.Layers;
+using BriveVik.WindowlessComponents.Special.Special;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    public class DroppedTableAnalysisTests
+    {
+        [Fact]
+        public void LinkedTableDroppedOnTheMapInsertsTheChosenAnalysisWithItsLink()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-droptable");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out EMDataSource table);
+                KopplungHelper.AddKopplung(doc, new StructuralKopplungDefinition { DataSource = table, BoundColumn = table.Columns["Gebiet"], SampleStructure = layer.LogicalLayer });
+
+                // The table dragged from the table list onto the map (the factory StartDragDrop hands on): its dialog offers
+                // "Analysen - Flächenfärbungen - Flächenfärbung" with the link of the register; Fertig stellen.
+                var factory = (ElementFactory)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Factories.Extended.DragDropDataSourceFactory"), true);
+                factory.GetType().GetProperty("Document").SetValue(factory, doc);
+                factory.GetType().GetProperty("DataSource").SetValue(factory, table);
+                string offered = null;
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var page = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)?.Controls.Find("PageSelectDropTableMode", true).FirstOrDefault();
+                    if (page == null)
+                        return;
+                    timer.Stop();
+                    var combo = page.Controls.Find("comboAuswahl", true)[0];
+                    object item = combo.GetType().GetProperty("SelectedItem").GetValue(combo);
+                    offered = item.GetType().GetProperty("Caption").GetValue(item) + " / " + page.Controls.Find("comboKopplung", true)[0].Text;
+                    ((Button)page.FindForm().Controls.Find("btnFinish", true)[0]).PerformClick();
+                };
+                timer.Start();
+                bool inserted = factory.CreateAndInsert(layer.GeographicArea);
+                timer.Stop();
+
+                Assert.Equal("Flächenfärbung / " + layer.Caption + " (Gebiet)", offered);
+                Assert.True(inserted);
+                var analysis = doc.NodeManager.FindByType<IAnalysisLayer>(false).Single().Analysis;
+                Assert.Same(table, analysis.DataSource);
+                Assert.Same(layer, ((BriveVik.Maps.Analysis.Mapbased.MapBasedAnalysis)analysis).Layer);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
