@@ -36,7 +36,8 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 
 			// A new grid's axes hold one class each, so every area would get one colour: each axis
 			// is divided into three classes of its column's values (of their type), as a
-			// classification page does when it binds a column.
+			// classification page does when it binds a column, coloured by the axis's gradient
+			// (the grid's own colours, see ResetColors).
 			if (reason != InitializeAnalysisWithDefaultsReasons.InitializeNew)
 				return;
 			for (int i = 0; i < m_sa.AnalysisImplementation.Count; i++)
@@ -48,6 +49,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 				if (data.Type != null)
 					klass.DataType = data.Type;
 				klass.GenGleichverteilt(3, data.Data);
+				klass.ApplyColors(klass.Farbverlauf);
 			}
 		}
 
