@@ -187,9 +187,13 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 
             if (m_grid != null)
             {
-                // The grid follows the root location on each layout, and the views are reset
-                // afterwards.
-                m_grid.Location = Root.Location;
+                // The grid follows the root's origin on each layout, in its own size, and the
+                // views are reset afterwards: the root then fits it into the control keeping its
+                // proportions. Its viewport is the matrix, so the root's whole location stretched
+                // the matrix and its labels to the control's shape.
+                var location = m_grid.Location.CloneTyped();
+                location.Origin = Root.Location.Origin;
+                m_grid.Location = location;
             }
 
             ((BriveVik.WindowlessComponents.WindowlessComponent)Root)?.PerformLayout();
