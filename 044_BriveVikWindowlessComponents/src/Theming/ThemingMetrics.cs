@@ -12,5 +12,9 @@ namespace BriveVik.WindowlessComponents.Theming
 		/// beforehand.
 		/// </summary>
 		None,
+		/// <summary>
+		/// As None, for a component that scales its theme's sizes to its own view (the Boston-Grid-Tableau's matrix).
+		/// </summary>
+		NoneScaled,
 	}
 }

@@ -240,7 +240,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             if (m_bgm != null)
             {
                 var args = new ThemingArgs();
-                args.ThemingMetrics = ThemingMetrics.None;
+                args.ThemingMetrics = ThemingMetrics.NoneScaled;
                 args.Settings.SetFont(gdiFont.FromGDI());
                 m_grid.ApplyTheme(args);
             }
