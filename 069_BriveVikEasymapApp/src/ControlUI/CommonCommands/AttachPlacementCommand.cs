@@ -319,7 +319,10 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
         }
 
 
-        public MetricFloat Buffer { get; set; }
+        /// <summary>
+        /// Starts at the page's default distance of 0.1 mm, as AnchorStyle starts at Bottom.
+        /// </summary>
+        public MetricFloat Buffer { get; set; } = new MetricFloat(0.1f, MetricUnit.MM);
         protected override void OnExecute(CommandExecuteArgs commandExecuteArgs)
         {
             List<WindowlessComponent> wcs = new List<WindowlessComponent>();
