@@ -105,8 +105,10 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
     {
       base.InitWithAppDefaults(wc);
 
+      // The settings' legend fonts converted from points (they set the margins), border and shadow, as
+      // the Grenzlegende takes them.
       LegendComponent legende = wc as LegendComponent;
-      if(legende != null) legende.Header = AreaLegendScriptingContext.GetDefaultHeaderMakroText();
+      if(legende != null) legende.InitWithAppDefaults(AreaLegendScriptingContext.GetDefaultHeaderMakroText());
     }
 
     protected override IImage InternalGetIcon(IconProviderArgs args)

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Linq;
+using BriveVik.Common.CommandSupport;
+using BriveVik.Easymap.App.Factories;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined.Legends;
+using Xunit;
+
+namespace Easymap.Tests.Components
+{
+    // The Gebietslegende as the map's command "Neue Gebietslegende auf Blatt" puts it on the page.
+    public class AreaLegendLayoutTests
+    {
+        [Fact]
+        public void TheGebietslegendesEntriesStandInTheLegendFontWithinItsFrameInThePngExport()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-area-legend-layout");
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "kreise.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""Nordkreis""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}," +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""Suedkreis""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+                sheet.FindByType<WindowlessComponent>(false).SelectMany(c => c.Commands.Cast<Command>()).First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                doc.ActivePage.MapContainer.DoPerformLayout();
+                var legend = sheet.FindByType<LegendComponent>(false).Single();
+                // Its entries in the settings' legend font, in points.
+                Assert.Equal(BriveVik.Easymap.GlobalSettings.Current.DefaultLegendFont.Size, LayoutMetricHelper.GetCoordsFontInPoints(legend.Font, legend).Size, 1);
+                string png = Path.Combine(folder, "gebietslegende.png");
+                doc.Export(png, legend, 0, 300);
+                // In the entries' rows (the lower half) no letter reaches the last twentieth of the width; a column dark all
+                // the way down is the frame itself.
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    var rows = Enumerable.Range(image.Height / 2, image.Height / 2);
+                    Func<int, int, bool> dark = (x, y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.5;
+                    foreach (int x in Enumerable.Range(image.Width * 19 / 20, image.Width / 20).Where(x => !rows.All(y => dark(x, y))))
+                        Assert.DoesNotContain(rows, y => dark(x, y));
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
