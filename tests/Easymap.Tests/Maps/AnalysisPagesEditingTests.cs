@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BriveVik.Common;
+using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls.PropertyView;
+using BriveVik.Maps.Analysis.Mapbased;
+using BriveVik.Maps.Analysis.PropertyPages;
+using Xunit;
+
+namespace Easymap.Tests.Maps
+{
+    // An existing analysis edited again: its row opens the analysis's own pages, and a change on them is one undo step.
+    public class AnalysisPagesEditingTests
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "easymap-test-analysis-pages");
+
+        // An area colouring of the squares A/B/C as its wizard inserts it (factory), its column Umsatz chosen on its pages.
+        static EinfacheFlaechenfarbung AreaColouring(EMDocument doc, out PropertyView view)
+        {
+            var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table);
+            var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+            settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
+            var analysis = (EinfacheFlaechenfarbung)factory.Create();
+            factory.InitializeAnalysis(analysis, settings);
+            factory.Insert(analysis);
+            DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+            view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+            Find<PageKlassifizierung>(view).DataColumnName = "Umsatz";
+            Deferrer.RunPendingActions();
+            return analysis;
+        }
+
+        static T Find<T>(Control control) where T : Control
+        {
+            return control as T ?? control.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
+        }
+
+        [Fact]
+        public void EditingAnAnalysisRowShowsTheAnalysisPages()
+        {
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var analysis = AreaColouring(doc, out var view);
+                // Inhalt's double click on the analysis's row.
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis.AnalyseLayer).AssertCompleted();
+                Assert.Same(analysis, view.SelectectedObjects.Single());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(Folder, true);
+            }
+        }
+    }
+}
