@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Easymap.App.Analysen.Internal;
+using BriveVik.Easymap.App.ControlUI.CommonCommands;
+using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.UI;
 using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Easymap.Controls.PropertyView;
@@ -9,12 +12,15 @@ namespace BriveVik.Easymap.App.ControlUI
 {
 	/// <summary>
 	/// Control UI of the property panel (Eigenschaften): docks on the right together with the
-	/// table windows and shows the properties of the selected objects.
+	/// table windows and shows the properties of the selected objects. A change on the pages of a shown
+	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
 	{
 		private PropertyView m_View;
+		// The shown analysis's state before its next change; null while a change is under way.
+		private AnalysisState m_State;
 
 		public PropertyViewControlUI()
 			: base()
@@ -67,6 +73,41 @@ namespace BriveVik.Easymap.App.ControlUI
 		{
 			base.Bind(o);
 			m_View = o as PropertyView;
+			if (m_View != null)
+			{
+				m_View.SelectectedObjectsChanged += (s, e) => SaveState();
+				m_View.ExternalPropertyChange += View_ExternalPropertyChange;
+			}
+		}
+
+		private void SaveState()
+		{
+			var a = m_View?.SelectectedObjects.Length == 1 ? m_View.SelectectedObjects[0] as BriveVik.Maps.Analysis.Analysis : null;
+			m_State = a == null ? null : new AnalysisState(a);
+			m_State?.Save(Document);
+		}
+
+		/// <summary>
+		/// The first change event of the shown analysis records its state before; the others of the same
+		/// change (raised before the program is idle again) join it. A change within another recorded
+		/// action, or by undo or redo, is that action's; the pages then show the analysis anew.
+		/// </summary>
+		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
+		{
+			var undo = Document?.UndoManager;
+			if (m_State == null || sender != m_State.Analyse || undo == null)
+				return;
+			bool onPages = !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
+			if (onPages)
+				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_State.Analyse.Caption), new UndoAnalysis(Document, m_State));
+			m_State = null;
+			BriveVik.Common.Deferrer.EnqueueDeferredAction(onPages ? (Action)SaveState : ShowAgain, BriveVik.Common.Deferrer.Priority.Idle);
+		}
+
+		private void ShowAgain()
+		{
+			if (m_View != null)
+				m_View.SelectectedObjects = m_View.SelectectedObjects;
 		}
 
 		/// <summary>

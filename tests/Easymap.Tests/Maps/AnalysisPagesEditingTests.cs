@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using BriveVik.Classify.WinForms.UI;
 using BriveVik.Common;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
@@ -52,6 +54,42 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        [Fact]
+        public void AChangeOnTheAnalysisPagesMarksTheDocumentAndIsOneUndoStep()
+        {
+            var doc = HierarchyTests.NewDocument();
+            // The test's thread plays the program's UI thread, on which the deferred actions run.
+            var uiThread = typeof(Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var analysis = AreaColouring(doc, out var view);
+                doc.UndoManager.Clear();
+                Assert.Equal(3, analysis.Klassifizierung.Count);
+
+                // Anzahl Klassen 3 -> 2.
+                Find<EditCtrl>(view).SetAnzahlKlassen(2);
+                Deferrer.RunPendingActions();
+                Assert.Equal(2, analysis.Klassifizierung.Count);
+                Assert.True(doc.Modified);
+                Assert.Single(doc.UndoManager.UndoContainers);
+
+                doc.UndoManager.Undo();
+                Deferrer.RunPendingActions();
+                Assert.Equal(3, analysis.Klassifizierung.Count);
+                doc.UndoManager.Redo();
+                Deferrer.RunPendingActions();
+                Assert.Equal(2, analysis.Klassifizierung.Count);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
                 EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(Folder, true);
             }
