@@ -170,6 +170,11 @@ namespace BriveVik.Maps.Analysis.Common
 			if (g == null)
 				return bounds;
 
+			// libgdiplus strokes under a transform that scales by less than 0.0006 (a map in metres on a
+			// small output) as if it scaled by 0.0001: the line is drawn in the output's units.
+			var transform = g.Transform;
+			float outputWidth = width * transform.TransformSize(1f);
+			g.Transform = new Matrix();
 			if ((aspects & DrawObjectAspects.DrawShadow) == DrawObjectAspects.DrawShadow && Properties.CmShadowWidth > 0 && Properties.ShadowColor.A != 0)
 			{
 				// Der Schattenversatz ist in cm angegeben.
@@ -177,22 +182,23 @@ namespace BriveVik.Maps.Analysis.Common
 				var shadow = new PointF[points.Length];
 				for (int i = 0; i < points.Length; i++)
 					shadow[i] = new PointF(points[i].X + offset, points[i].Y + offset);
-				using (var penShadow = new Pen(Properties.ShadowColor, width))
+				using (var penShadow = new Pen(Properties.ShadowColor, outputWidth))
 				{
 					penShadow.StartCap = Properties.LineCapStart;
 					penShadow.EndCap = Properties.LineCapEnd;
-					g.DrawLines(penShadow, shadow);
+					g.DrawLines(penShadow, transform.TransformPointsCopy(shadow));
 				}
 			}
 
-			using (var pen = new Pen(GetObjectBrush(data1), width))
+			using (var pen = new Pen(GetObjectBrush(data1), outputWidth))
 			{
 				pen.StartCap = Properties.LineCapStart;
 				pen.EndCap = Properties.LineCapEnd;
 				if (KlassifizierungForm?.Analyse(data2)?.Tag is EditableLineStyle ls)
 					GeographicCombinedPenStyleAdapter.Apply(pen, ls.CombinedPenStyle);
-				g.DrawLines(pen, points);
+				g.DrawLines(pen, transform.TransformPointsCopy(points));
 			}
+			g.Transform = transform;
 			return bounds;
 		}
 
