@@ -1297,7 +1297,7 @@ namespace C1.Win.C1FlexGrid
 			try
 			{
 				int col = _col >= _cols.Fixed ? _col : Math.Min(_cols.Fixed, _cols.Count - 1);
-				Select(_rows.Fixed + pos, col, false);
+				Select(_rows.Fixed + pos, col, true);
 			}
 			finally
 			{
