@@ -194,7 +194,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
         }
 
         /// <summary>
-        /// Schlüssel aller Zeilen in Tabellenreihenfolge (ohne leere Schlüssel).
+        /// Der Null-Distrikt (DBNull), dann die Schlüssel aller Zeilen in Tabellenreihenfolge (ohne leere Schlüssel).
         /// </summary>
         public IEnumerable StoredKeys
         {
@@ -203,6 +203,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
                 PropertyDescriptor pd = Ready ? KeyColumnDescriptor : null;
                 if (pd == null)
                     yield break;
+                yield return DBNull.Value;
                 var rows = new List<object>();
                 foreach (object row in m_dataSource.Rows)
                     rows.Add(row);

@@ -333,7 +333,7 @@ namespace Easymap.Tests.Maps
         // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
-        static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null)
+        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null)
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
