@@ -152,7 +152,9 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
                     }
                     message = string.Format(locTextA_ja_X.Value, pdValueColumn.DisplayName, converter.ConvertToString(dAverage));
                 }
-                dgvAnzahlAggregate.Rows[e.RowIndex].Cells[ColZiel.Index].Value = message;
+                // Mono's grid repaints a cell given a new string even of the same text: only a changed text is set.
+                DataGridViewCell cellZiel = dgvAnzahlAggregate.Rows[e.RowIndex].Cells[ColZiel.Index];
+                if (!Equals(cellZiel.Value, message)) { cellZiel.Value = message; }
             }
         }
 
