@@ -6,6 +6,7 @@ using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Kopplung;
 using BriveVik.Easymap.Controls.Kopplung;
+using BriveVik.Maps.Analysis;
 using BriveVik.Maps.Analysis.Layers;
 using BriveVik.WindowlessComponents.Special.Special;
 using Xunit;
@@ -51,6 +52,47 @@ namespace Easymap.Tests.Maps
                 var analysis = doc.NodeManager.FindByType<IAnalysisLayer>(false).Single().Analysis;
                 Assert.Same(table, analysis.DataSource);
                 Assert.Same(layer, ((BriveVik.Maps.Analysis.Mapbased.MapBasedAnalysis)analysis).Layer);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ColumnDroppedOnTheMapGetsClassesOfItsNumbers()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-dropcolumn");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out EMDataSource table);
+                KopplungHelper.AddKopplung(doc, new StructuralKopplungDefinition { DataSource = table, BoundColumn = table.Columns["Gebiet"], SampleStructure = layer.LogicalLayer });
+
+                // The column Umsatz (9, 55, 100) dragged onto the map; its dialog's Flächenfärbung with the link, Fertig stellen.
+                var factory = (ElementFactory)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Factories.Extended.DragDropDataSourceFactory"), true);
+                factory.GetType().GetProperty("Document").SetValue(factory, doc);
+                factory.GetType().GetProperty("DataSource").SetValue(factory, table);
+                factory.GetType().GetProperty("Columns").SetValue(factory, new[] { table.Columns["Umsatz"] });
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                    if (form?.Controls.Find("PageSelectDropTableMode", true).FirstOrDefault() == null)
+                        return;
+                    timer.Stop();
+                    ((Button)form.Controls.Find("btnFinish", true)[0]).PerformClick();
+                };
+                timer.Start();
+                Assert.True(factory.CreateAndInsert(layer.GeographicArea));
+                timer.Stop();
+
+                // The class limits follow the numbers (as text "9" lies above "55").
+                var analysis = (IKlassifizierteAnalyseImplementationProvider)doc.NodeManager.FindByType<IAnalysisLayer>(false).Single().Analysis;
+                var limits = analysis.AnalysisImplementation.GetKlassifizierung(0).Cast<BriveVik.Classify.Werteklasse>().Where(w => w.bis != null).Select(w => Convert.ToDouble(w.bis)).ToList();
+                Assert.True(limits.Count > 1);
+                Assert.Equal(limits.OrderBy(l => l), limits);
             }
             finally
             {

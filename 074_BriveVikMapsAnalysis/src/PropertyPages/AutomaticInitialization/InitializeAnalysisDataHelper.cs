@@ -118,6 +118,9 @@ namespace BriveVik.Maps.Analysis.PropertyPages.AutomaticInitialization
 				var generator = new KlassifizierungGenerationHelper();
 				generator.AnzahlKlassen = AnzahlKlassen;
 				generator.Data = GetData(table, col);
+				// The classification takes its column's type first, as a classification page does (as text "9" lies above "55").
+				if (generator.Data != null)
+					kl.DataType = generator.Data.Type;
 				generator.EditedFeature = ef;
 				generator.PreferredGenMode = gm;
 				generator.GenerateKlassifizierung(kl);
