@@ -852,5 +852,71 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(location, standorte.Reference.BelongsTo("West").Cast<object>().Single());
             });
         }
+
+        // Nord and Sued; the wizard as CommandGebietsoptimierung sets it up, Ausbalancieren, on its count page.
+        static void OnCountPage(string name, System.Action<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard, System.Windows.Forms.DataGridView> test)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), name);
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                var values = new DataTable();
+                values.Columns.Add("KEY", typeof(string));
+                values.Columns.Add("Wert", typeof(double));
+                var options = new BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.EMOptimierungsoptionen { ExtendedMethod = BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.EMOptimierungsoptionen.EMOptimierungstyp.Ausgleichen };
+                options.Data = new DataSourceAdapter { DataTable = new DataSource(values, true), KeyColumnName = "KEY", ValueColumnName = "Wert", MatchingStructure = bezirke.RootLayer };
+                using (var wiz = new BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard { Document = doc, WiderStructures = new AggregationStructure[] { bezirke }, FinerStructures = new AggregationStructure[] { bezirke }, Optionen = options })
+                {
+                    wiz.Show();
+                    var countPage = wiz.Pages.OfType<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskAggregatesCount>().Single();
+                    wiz.ActivePage = countPage;
+                    test(wiz, countPage.Controls.Find("dgvAnzahlAggregate", true).OfType<System.Windows.Forms.DataGridView>().Single());
+                    wiz.Close();
+                }
+            }
+            finally
+            {
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TheCountPageShowsEveryDistrictAndFewerLeadToThePageThatAsksWhichToDrop()
+        {
+            OnCountPage("easymap-test-territory-fewer", (wiz, grid) =>
+            {
+                var row = grid.Rows[0];
+                Assert.Equal(2, row.Cells[0].Value);
+                // One district after, typed into its cell and left: Weiter asks which to drop.
+                grid.CurrentCell = row.Cells[1];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "1";
+                grid.CurrentCell = row.Cells[0];
+                wiz.NextButton.PerformClick();
+                Assert.IsType<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskDroppedDistricts>(wiz.ActivePage);
+            });
+        }
+
+        [Fact]
+        public void TheCountPagesGridPaintedAgainAsksForNoFurtherPaint()
+        {
+            OnCountPage("easymap-test-territory-repaint", (wiz, grid) =>
+            {
+                using (var bitmap = new System.Drawing.Bitmap(800, 600))
+                {
+                    // The first paint fills the Ziel cell; painting again must not invalidate it once more (a paint without end).
+                    var bounds = new System.Drawing.Rectangle(System.Drawing.Point.Empty, grid.Size);
+                    grid.DrawToBitmap(bitmap, bounds);
+                    int invalidated = 0;
+                    grid.Invalidated += (s, e) => invalidated++;
+                    grid.DrawToBitmap(bitmap, bounds);
+                    Assert.Equal(0, invalidated);
+                }
+            });
+        }
     }
 }
