@@ -19,9 +19,9 @@ namespace Easymap.Tests.Components
 
         // An area colouring of the squares A/B/C by Umsatz (its factory, as the wizard inserts it), its legend and the
         // map's area legend on the sheet (each "Neue Legende auf dem Blatt"), laid out.
-        internal static AnalysisLegendComponent AreaColouringWithLegend(EMDocument doc)
+        internal static AnalysisLegendComponent AreaColouringWithLegend(EMDocument doc, string folder = null)
         {
-            var layer = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, Folder, out var table);
+            var layer = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder ?? Folder, out var table);
             var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
             settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
             var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };

@@ -155,12 +155,12 @@ namespace Easymap.Tests.Data
             Assert.Equal(125.0, Convert.ToDouble(values[3], CultureInfo.InvariantCulture), 6);
         }
 
-        [Fact]
-        public void ReferenceColumnFromTheTableWindowsDropDownLooksUpTheValuesUnderItsCaption()
+        /// <summary>
+        /// The table window of filialen, "Spalten hinzufügen" > "Referenzspalte...": keys Region, the table regionen, its value
+        /// column Einwohner, the match type left as shown (returned), OK.
+        /// </summary>
+        private static string AddReferenceColumn(EMDocument doc, EMDataSource filialen, EMDataSource regionen)
         {
-            EMDocument doc = m_Fixture.Document;
-            EMDataSource filialen = AddTable(doc, m_Fixture.Folder, "Kunden", "Name;Region\nA;N\nB;S\nC;W\n");
-            EMDataSource regionen = AddTable(doc, m_Fixture.Folder, "Gebiete", "Region;Einwohner\nN;100\nS;40\nN;25\n");
             BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, filialen).GetAwaiter().GetResult();
             var grid = doc.FindBoundComponents(filialen, null, typeof(GridControl)).OfType<GridControl>().Single();
 
@@ -212,6 +212,17 @@ namespace Easymap.Tests.Data
                 uiThread.SetValue(null, formerUiThread);
             }
 
+            return matchType;
+        }
+
+        [Fact]
+        public void ReferenceColumnFromTheTableWindowsDropDownLooksUpTheValuesUnderItsCaption()
+        {
+            EMDocument doc = m_Fixture.Document;
+            EMDataSource filialen = AddTable(doc, m_Fixture.Folder, "Kunden", "Name;Region\nA;N\nB;S\nC;W\n");
+            EMDataSource regionen = AddTable(doc, m_Fixture.Folder, "Gebiete", "Region;Einwohner\nN;100\nS;40\nN;25\n");
+            string matchType = AddReferenceColumn(doc, filialen, regionen);
+
             Assert.Equal("Exakt", matchType);
             var column = filialen.Columns.Cast<Column>().OfType<ExpressionColumn>().Single();
             Assert.Equal("Gebiete.Einwohner", column.Caption);
@@ -219,6 +230,25 @@ namespace Easymap.Tests.Data
             Assert.Equal(125.0, Convert.ToDouble(values[0], CultureInfo.InvariantCulture), 6);
             Assert.Equal(40.0, Convert.ToDouble(values[1], CultureInfo.InvariantCulture), 6);
             Assert.True(values[2] == null || values[2] is DBNull);
+        }
+
+        [Fact]
+        public void WiederholenOfAReferenceColumnFromTheTableWindowBringsItBackVisible()
+        {
+            EMDocument doc = m_Fixture.Document;
+            EMDataSource filialen = AddTable(doc, m_Fixture.Folder, "Filialen2", "Name;Region\nA;N\nB;S\n");
+            EMDataSource regionen = AddTable(doc, m_Fixture.Folder, "Regionen2", "Region;Einwohner\nN;100\nS;40\n");
+            AddReferenceColumn(doc, filialen, regionen);
+            var column = filialen.Columns.Cast<Column>().Single(c => c.Caption == "Regionen2.Einwohner");
+            Assert.True(column.Visible && !column.Hidden);
+
+            // Rückgängig takes it away, Wiederholen brings it back as it was.
+            doc.UndoManager.Undo();
+            Assert.True(column.Deleted);
+            doc.UndoManager.Redo();
+            Assert.False(column.Deleted);
+            Assert.True(column.Visible);
+            Assert.False(column.Hidden);
         }
 
         [Fact]

@@ -64,6 +64,33 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ANewBostonGridPaintsEachAreaInTheColourOfItsClassCombinationAtOnce()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-bostongrid-new");
+            try
+            {
+                // No column chosen on Fertigstellen: each axis takes the first number column, no page touched.
+                var analysis = Insert(doc, folder, out var layer);
+
+                // A green on black, B yellow on dark grey, C red on grey: the grid's own colours at once, not white.
+                var colours = new[] { "A", "B", "C" }.Select(key =>
+                {
+                    var element = layer.LogicalLayer.Elements[key];
+                    var paint = new AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, element.Index, element.ParentPlacement);
+                    Assert.True(analysis.OnAreaPaint(null, paint));
+                    return ((SolidBrush)paint.Brush).Color.ToArgb();
+                });
+                Assert.Equal(new[] { Color.FromArgb(0, 128, 0), Color.FromArgb(255, 255, 64), Color.FromArgb(255, 128, 128) }.Select(c => c.ToArgb()), colours);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void BostonGridsTableauPageShowsItsColourMatrixWithinThePage()
         {
             var doc = HierarchyTests.NewDocument();
@@ -93,6 +120,11 @@ namespace Easymap.Tests.Maps
                     }
                     // The matrix fits the control and its cells are painted in the X classes' green, yellow and red.
                     Assert.True(tableau.PreferredSize.Width <= tableau.ClientSize.Width);
+                    // It is scaled alike across and down (not stretched to the control's shape), its labels about the page's text height.
+                    var grid = (Grid)((BriveVik.WindowlessComponents.WindowlessHostControl)tableau).Root.Childs[0];
+                    float across = grid.CompositeTransform.Elements[0], down = grid.CompositeTransform.Elements[3];
+                    Assert.InRange(across / down, 0.85f, 1.15f);
+                    Assert.InRange(grid.Font.Size * down / page.Font.GetHeight(), 0.6f, 1.4f);
                     using (var shot = new System.Drawing.Bitmap(tableau.Width, tableau.Height))
                     {
                         using (var g = System.Drawing.Graphics.FromImage(shot))

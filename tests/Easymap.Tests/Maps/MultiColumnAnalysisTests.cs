@@ -131,12 +131,12 @@ namespace Easymap.Tests.Maps
             }
         }
 
-        internal static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c)
+        private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c)
         {
             return new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(All));
         }
 
-        internal static EMDataSource Table(EMDocument doc, string folder, string name, string text)
+        private static EMDataSource Table(EMDocument doc, string folder, string name, string text)
         {
             string csv = Path.Combine(folder, name + ".csv");
             File.WriteAllText(csv, text);
@@ -149,7 +149,7 @@ namespace Easymap.Tests.Maps
         }
 
         // Analysen > (kind) [> subtype]: the derivat's analysis created, initialized with the wizard's settings and inserted.
-        internal static Analysis Insert(EMDocument doc, string kind, string dimension, AnalysisEditSettings settings)
+        private static Analysis Insert(EMDocument doc, string kind, string dimension, AnalysisEditSettings settings)
         {
             var derivat = Analyseninformation.Default[kind].Derivate.Single(d => dimension == null || d.Dimension.Name == dimension);
             var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
@@ -166,18 +166,76 @@ namespace Easymap.Tests.Maps
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-gebiete");
             try
             {
-                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
-                // From area A to B 4 and 6 (a line of 10), from B to C 90.
-                var table = Table(doc, folder, "Beziehungen", "Von;Nach;Menge\nA;B;4\nA;B;6\nB;C;90\n");
-                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Von"] };
-                settings.AnalyseGeocoderDefinition2 = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Nach"] };
-                var analysis = (BriveVik.Maps.Analysis.Mapbased.Graphanalyse)Insert(doc, "Graphanalyse", "gebietsbezogen", settings);
+                var analysis = GraphanalyseGebietsbezogen(doc, folder, out var layer);
                 AssertLinesInClassColoursAndWidths(doc, analysis, analysis.GraphanalyseImplementation, folder);
                 // Each line runs from the centre of its first area to that of its second.
                 var area = new[] { "A", "B", "C" }.ToDictionary(key => X(BriveVik.Maps.Providers.LayerElementExtensions.GetRepresentativeGeoCoordinate(layer.LogicalLayer.Elements[key])));
                 var ends = Enumerable.Range(0, analysis.LinesCount).Select(i => analysis.GetLine(i, out var from, out var to) ? area[X(from)] + ">" + area[X(to)] : "").OrderBy(e => e);
                 Assert.Equal(new[] { "A>B", "B>C" }, ends);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Analysen > Graphanalyse > gebietsbezogen on the squares A/B/C: from area A to B 4 and 6 (a line of 10), from B to C 90.
+        private static BriveVik.Maps.Analysis.Mapbased.Graphanalyse GraphanalyseGebietsbezogen(EMDocument doc, string folder, out BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer layer)
+        {
+            layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+            var table = Table(doc, folder, "Beziehungen", "Von;Nach;Menge\nA;B;4\nA;B;6\nB;C;90\n");
+            var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+            settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Von"] };
+            settings.AnalyseGeocoderDefinition2 = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Nach"] };
+            return (BriveVik.Maps.Analysis.Mapbased.Graphanalyse)Insert(doc, "Graphanalyse", "gebietsbezogen", settings);
+        }
+
+        [Fact]
+        public void AGraphanalysesLineIsAsWideOnThePageAsItsClassInASmallExportOfAZoomedOutMap()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-breite");
+            try
+            {
+                // Lines A>B and B>C in one class of 0.3 cm.
+                var impl = GraphanalyseGebietsbezogen(doc, folder, out var layer).GraphanalyseImplementation;
+                Assert.Equal(0.3f, impl.GetObjectWidth(90.0), 3);
+
+                // The map zoomed out, the page exported 800 px high (26.9 px/cm): each line 0.3 cm = 8 px wide.
+                BriveVik.WindowlessComponents.WindowlessZoomableContainerExtensionMethods.Zoom(layer.GeographicArea, 4f);
+                string png = Path.Combine(folder, "graph.png");
+                doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 800, 96);
+                int colour = BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(impl.KlassifizierungFarbe.Analyse(90.0).farbe).ToArgb();
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    var widths = Enumerable.Range(0, image.Width).Select(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).ToArgb() == colour)).Where(n => n > 0);
+                    Assert.InRange(widths.GroupBy(n => n).OrderByDescending(g => g.Count()).First().Key, 7, 9);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TheGraphanalysesTabListsItsSettingsByTheirGermanNames()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-tab");
+            try
+            {
+                var analysis = GraphanalyseGebietsbezogen(doc, folder, out _);
+
+                // Eigenschaften: the analysis's own tab shows the line settings under their German names, none under Misc.
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                var rows = pages.OfType<BriveVik.Common.Controls.Wizard.Special.PageProperties>().SelectMany(All).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>()
+                    .SelectMany(g => g.GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).Select(i => i.PropertyDescriptor).ToList();
+                Assert.Equal(new[] { "Anfang", "Art", "Ausgangswinkel", "Darstellungsbedingung", "Ende", "Schattenabstand", "Schattenfarbe" }, rows.Select(p => p.DisplayName).OrderBy(n => n));
+                Assert.DoesNotContain(rows, p => p.Category == "Misc");
+                PropertyDialog.ReleasePropertyPages(pages);
             }
             finally
             {

@@ -162,12 +162,12 @@ namespace Easymap.Tests.Programs
         [Fact]
         public void APrintedLineIsAsWideOnPaperAsItsPen()
         {
-            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            string target = Path.Combine(Path.GetTempPath(), "easymap-test-printed-line", "print.ps");
             EMDocument doc = NewDocument();
             try
             {
                 // An area colouring with its legend, whose frame is 1 pt (0.0353 cm) wide; the map's outlines are thinner.
-                Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc);
+                Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc, Path.GetDirectoryName(target));
                 using (CloseDialogs())
                     Assert.Equal(1, PrintToFile(doc, target));
                 // The widths the PostScript strokes with, in points: none wider than that frame.
@@ -178,7 +178,7 @@ namespace Easymap.Tests.Programs
             finally
             {
                 Close(doc);
-                File.Delete(target);
+                Directory.Delete(Path.GetDirectoryName(target), true);
             }
         }
 
