@@ -386,7 +386,7 @@ public void DrawArc(Pen pen, int x, int y, int width, int height, int startAngle
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawArc(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
+    Stroke(pen, gdi => GdiplusGraphics.DrawArc(gdi, x, y, width, height, startAngle, sweepAngle), figure => figure.AddArc(x, y, width, height, startAngle, sweepAngle));
   }
 
   public void DrawArc(Pen pen, float x, float y, float width, float height, float startAngle, float sweepAngle) {
@@ -395,7 +395,7 @@ public void DrawArc(Pen pen, int x, int y, int width, int height, int startAngle
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawArc(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
+    Stroke(pen, gdi => GdiplusGraphics.DrawArc(gdi, x, y, width, height, startAngle, sweepAngle), figure => figure.AddArc(x, y, width, height, startAngle, sweepAngle));
   }
   #endregion
 
@@ -407,7 +407,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBezier(GdiPen(pen), Extensions.ToGDI(pt1), Extensions.ToGDI(pt2), Extensions.ToGDI(pt3), Extensions.ToGDI(pt4));
+    Stroke(pen, gdi => GdiplusGraphics.DrawBezier(gdi, Extensions.ToGDI(pt1), Extensions.ToGDI(pt2), Extensions.ToGDI(pt3), Extensions.ToGDI(pt4)), figure => figure.AddBezier(Extensions.ToGDI(pt1), Extensions.ToGDI(pt2), Extensions.ToGDI(pt3), Extensions.ToGDI(pt4)));
   }
 
   public void DrawBezier(Pen pen, float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4) {
@@ -416,7 +416,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBezier(GdiPen(pen), x1, y1, x2, y2, x3, y3, x4, y4);
+    Stroke(pen, gdi => GdiplusGraphics.DrawBezier(gdi, x1, y1, x2, y2, x3, y3, x4, y4), figure => figure.AddBezier(x1, y1, x2, y2, x3, y3, x4, y4));
   }
 
   public void DrawBeziers(Pen pen, Point[] points) {
@@ -425,7 +425,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBeziers(GdiPen(pen), Extensions.ToGDI(points));
+    Stroke(pen, gdi => GdiplusGraphics.DrawBeziers(gdi, Extensions.ToGDI(points)), figure => figure.AddBeziers(Extensions.ToGDI(points)));
   }
 
   public void DrawBeziers(Pen pen, PointF[] points) {
@@ -434,7 +434,7 @@ public void DrawBezier(Pen pen, Point pt1, Point pt2, Point pt3, Point pt4) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawBeziers(GdiPen(pen), Extensions.ToGDI(points));
+    Stroke(pen, gdi => GdiplusGraphics.DrawBeziers(gdi, Extensions.ToGDI(points)), figure => figure.AddBeziers(Extensions.ToGDI(points)));
   }
   #endregion
 
@@ -446,7 +446,7 @@ public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fil
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawClosedCurve(GdiPen(pen), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
+    Stroke(pen, gdi => GdiplusGraphics.DrawClosedCurve(gdi, Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode), figure => figure.AddClosedCurve(Extensions.ToGDI(points), tension));
   }
 
   public void DrawClosedCurve(Pen pen, PointF[] points, float tension, FillMode fillMode) {
@@ -455,7 +455,7 @@ public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fil
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawClosedCurve(GdiPen(pen), Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode);
+    Stroke(pen, gdi => GdiplusGraphics.DrawClosedCurve(gdi, Extensions.ToGDI(points), tension, (System.Drawing.Drawing2D.FillMode) fillMode), figure => figure.AddClosedCurve(Extensions.ToGDI(points), tension));
   }
   #endregion
 
@@ -469,7 +469,7 @@ public void DrawCurve(Pen pen, Point[] points, int offset, int numberOfSegments,
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawCurve(GdiPen(pen), Extensions.ToGDI(points), offset, numberOfSegments, tension);
+    Stroke(pen, gdi => GdiplusGraphics.DrawCurve(gdi, Extensions.ToGDI(points), offset, numberOfSegments, tension), figure => figure.AddCurve(Extensions.ToGDI(points), offset, numberOfSegments, tension));
   }
 
   public void DrawCurve(Pen pen, PointF[] points, int offset, int numberOfSegments, float tension) {
@@ -484,7 +484,7 @@ public void DrawCurve(Pen pen, Point[] points, int offset, int numberOfSegments,
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawCurve(GdiPen(pen), Extensions.ToGDI(points), offset, numberOfSegments, tension);
+    Stroke(pen, gdi => GdiplusGraphics.DrawCurve(gdi, Extensions.ToGDI(points), offset, numberOfSegments, tension), figure => figure.AddCurve(Extensions.ToGDI(points), offset, numberOfSegments, tension));
   }
   #endregion
 
@@ -496,7 +496,7 @@ public void DrawEllipse(Pen pen, float x, float y, float width, float height) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawEllipse(GdiPen(pen), x, y, width, height);
+    Stroke(pen, gdi => GdiplusGraphics.DrawEllipse(gdi, x, y, width, height), figure => figure.AddEllipse(x, y, width, height));
   }
 
   public void DrawEllipse(Pen pen, int x, int y, int width, int height) {
@@ -505,7 +505,7 @@ public void DrawEllipse(Pen pen, float x, float y, float width, float height) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawEllipse(GdiPen(pen), x, y, width, height);
+    Stroke(pen, gdi => GdiplusGraphics.DrawEllipse(gdi, x, y, width, height), figure => figure.AddEllipse(x, y, width, height));
   }
   #endregion
 
@@ -694,7 +694,7 @@ public void DrawLine(Pen pen, float x1, float y1, float x2, float y2) {
       return;
 
     try {
-      GdiplusGraphics.DrawLine(GdiPen(pen), x1, y1, x2, y2);
+      Stroke(pen, gdi => GdiplusGraphics.DrawLine(gdi, x1, y1, x2, y2), figure => figure.AddLine(x1, y1, x2, y2));
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString() ?? ""))
         throw;
@@ -707,7 +707,7 @@ public void DrawLine(Pen pen, float x1, float y1, float x2, float y2) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawLine(GdiPen(pen), x1, y1, x2, y2);
+    Stroke(pen, gdi => GdiplusGraphics.DrawLine(gdi, x1, y1, x2, y2), figure => figure.AddLine(x1, y1, x2, y2));
   }
   #endregion
 
@@ -721,7 +721,7 @@ public void DrawLines(Pen pen, PointF[] points) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawLines(GdiPen(pen), Extensions.ToGDI(points));
+    Stroke(pen, gdi => GdiplusGraphics.DrawLines(gdi, Extensions.ToGDI(points)), figure => figure.AddLines(Extensions.ToGDI(points)));
   }
 
   public void DrawLines(Pen pen, Point[] points) {
@@ -732,7 +732,7 @@ public void DrawLines(Pen pen, PointF[] points) {
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawLines(GdiPen(pen), Extensions.ToGDI(points));
+    Stroke(pen, gdi => GdiplusGraphics.DrawLines(gdi, Extensions.ToGDI(points)), figure => figure.AddLines(Extensions.ToGDI(points)));
   }
   #endregion
 
@@ -759,10 +759,10 @@ public void DrawPath(Pen pen, IGraphicsPath path) {
       // pens and paths, which are drawn normally here.
       if (pen.Alignment == PenAlignment.Inset) {
         Drawing.CommonSupport.InsetPenHelper.DrawPath(this, pen, path, GetInlinePenHelperDrawPathOptions(), delegate(IGraphics _gra, Pen _pen, IGraphicsPath _gp) {
-          GdiplusGraphics.DrawPath(GdiPen(_pen), Extensions.ToGDI(_gp));
+          Stroke(_pen, gdi => GdiplusGraphics.DrawPath(gdi, Extensions.ToGDI(_gp)), figure => figure.AddPath(Extensions.ToGDI(_gp), false));
         });
       } else
-        GdiplusGraphics.DrawPath(GdiPen(pen), Extensions.ToGDI(path));
+        Stroke(pen, gdi => GdiplusGraphics.DrawPath(gdi, Extensions.ToGDI(path)), figure => figure.AddPath(Extensions.ToGDI(path), false));
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString() + ", " + path.ToString()))
         throw;
@@ -778,7 +778,7 @@ public void DrawPie(Pen pen, float x, float y, float width, float height, float 
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawPie(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
+    Stroke(pen, gdi => GdiplusGraphics.DrawPie(gdi, x, y, width, height, startAngle, sweepAngle), figure => figure.AddPie(x, y, width, height, startAngle, sweepAngle));
   }
 
   public void DrawPie(Pen pen, int x, int y, int width, int height, int startAngle, int sweepAngle) {
@@ -787,7 +787,7 @@ public void DrawPie(Pen pen, float x, float y, float width, float height, float 
     if (IsOutputSuspended())
       return;
 
-    GdiplusGraphics.DrawPie(GdiPen(pen), x, y, width, height, startAngle, sweepAngle);
+    Stroke(pen, gdi => GdiplusGraphics.DrawPie(gdi, x, y, width, height, startAngle, sweepAngle), figure => figure.AddPie(x, y, width, height, startAngle, sweepAngle));
   }
   #endregion
 
@@ -803,10 +803,10 @@ public void DrawPolygon(Pen pen, PointF[] points) {
 
     if (pen.Alignment == PenAlignment.Inset) {
       Drawing.CommonSupport.InsetPenHelper.DrawPolygon(this, pen, points, GetInlinePenHelperDrawPathOptions(), delegate(IGraphics _gra, Pen _pen, PointF[] _points) {
-        GdiplusGraphics.DrawPolygon(GdiPen(_pen), Extensions.ToGDI(_points));
+        Stroke(_pen, gdi => GdiplusGraphics.DrawPolygon(gdi, Extensions.ToGDI(_points)), figure => figure.AddPolygon(Extensions.ToGDI(_points)));
       });
     } else
-      GdiplusGraphics.DrawPolygon(GdiPen(pen), Extensions.ToGDI(points));
+      Stroke(pen, gdi => GdiplusGraphics.DrawPolygon(gdi, Extensions.ToGDI(points)), figure => figure.AddPolygon(Extensions.ToGDI(points)));
   }
 
   public void DrawPolygon(Pen pen, Point[] points) {
@@ -820,10 +820,10 @@ public void DrawPolygon(Pen pen, PointF[] points) {
     if (pen.Alignment == PenAlignment.Inset) {
       // The helper works in floats, so integer points are widened before the inset emulation.
       Drawing.CommonSupport.InsetPenHelper.DrawPolygon(this, pen, System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (points, _pt => new PointF(_pt.X, _pt.Y))), GetInlinePenHelperDrawPathOptions(), delegate(IGraphics _gra, Pen _pen, PointF[] _points) {
-        GdiplusGraphics.DrawPolygon(GdiPen(_pen), Extensions.ToGDI(_points));
+        Stroke(_pen, gdi => GdiplusGraphics.DrawPolygon(gdi, Extensions.ToGDI(_points)), figure => figure.AddPolygon(Extensions.ToGDI(_points)));
       });
     } else
-      GdiplusGraphics.DrawPolygon(GdiPen(pen), Extensions.ToGDI(points));
+      Stroke(pen, gdi => GdiplusGraphics.DrawPolygon(gdi, Extensions.ToGDI(points)), figure => figure.AddPolygon(Extensions.ToGDI(points)));
   }
   #endregion
 
@@ -836,7 +836,7 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
       return;
 
     try {
-      GdiplusGraphics.DrawRectangle(GdiPen(pen), x, y, width, height);
+      Stroke(pen, gdi => GdiplusGraphics.DrawRectangle(gdi, x, y, width, height), figure => figure.AddRectangle(new System.Drawing.RectangleF(x, y, width, height)));
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString()))
         throw;
@@ -850,7 +850,7 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
       return;
 
     try {
-      GdiplusGraphics.DrawRectangle(GdiPen(pen), x, y, width, height);
+      Stroke(pen, gdi => GdiplusGraphics.DrawRectangle(gdi, x, y, width, height), figure => figure.AddRectangle(new System.Drawing.RectangleF(x, y, width, height)));
     } catch (Exception ex) {
       if (HandleError(ex, pen.ToString()))
         throw;
@@ -882,7 +882,7 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
   /// <summary>
   /// libgdiplus' print graphics (PostScript, see HasNoDeviceBounds) take a pen's width in points where they take the
   /// shapes' coordinates in the page unit: printed lines were 300/72 as wide as in the exports at the printer's 300 dpi.
-  /// There a line is drawn with a copy of its pen whose width is scaled by 72/dpi (libgdiplus strokes none thinner than 1 pt).
+  /// There a line is drawn with a copy of its pen whose width is scaled by 72/dpi (a line thinner than 1 pt see Stroke).
   /// </summary>
   private System.Drawing.Pen GdiPen(Pen pen) {
     System.Drawing.Pen gdipen= Extensions.ToGDI(pen, true);
@@ -895,6 +895,55 @@ public void DrawRectangle(Pen pen, int x, int y, int width, int height) {
   }
 
   System.Drawing.Pen printPen;
+
+  /// <summary>
+  /// libgdiplus' print graphics stroke no line thinner than 1 pt, a device unit of their PostScript surface: hairlines and
+  /// thin lines printed about 4 pixels wide at 300 dpi where an export at that resolution has 1. There such a solid line is
+  /// filled instead, as the rectangles of its flattened segments, as wide as on a bitmap of the printer's resolution
+  /// (as polygons: libgdiplus strokes the outline of a filled path 1 pt wide under an unscaled transform).
+  /// </summary>
+  private void Stroke(Pen pen, Action<System.Drawing.Pen> draw, Action<System.Drawing.Drawing2D.GraphicsPath> figure) {
+    System.Drawing.Pen gdipen= GdiPen(pen);
+    float scale= 0;
+    if (gdipen == printPen && gdipen.DashStyle == System.Drawing.Drawing2D.DashStyle.Solid && gdipen.PenType == System.Drawing.Drawing2D.PenType.SolidColor)
+      using (var transform= GdiplusGraphics.Transform) {
+        float[] m= transform.Elements;
+        scale= (float) Math.Sqrt(Math.Abs(m[0] * m[3] - m[1] * m[2]));
+      }
+    // The pen's width in pixels of the printer's resolution; printPen's is scaled by 72/dpi.
+    float pixels= gdipen.Width * GdiplusGraphics.DpiX / 72 * scale;
+    if (scale == 0 || pixels * 72 >= GdiplusGraphics.DpiX) {
+      draw(gdipen);
+      return;
+    }
+    float half= Math.Max(pixels, 1) / scale / 2;
+    using (var path= new System.Drawing.Drawing2D.GraphicsPath())
+    using (var brush= new System.Drawing.SolidBrush(gdipen.Color)) {
+      figure(path);
+      path.Flatten();
+      System.Drawing.PointF[] points= path.PathPoints;
+      byte[] types= path.PathTypes;
+      for (int i= 0, start= 0; i < points.Length; i++) {
+        if (types[i] == (byte) System.Drawing.Drawing2D.PathPointType.Start)
+          start= i;
+        else
+          FillSegment(brush, points[i - 1], points[i], half);
+        if ((types[i] & (byte) System.Drawing.Drawing2D.PathPointType.CloseSubpath) != 0)
+          FillSegment(brush, points[i], points[start], half);
+      }
+    }
+  }
+
+  /// <summary>The rectangle a segment covers as a line of width 2*half with square caps, which close the joins.</summary>
+  private void FillSegment(System.Drawing.Brush brush, System.Drawing.PointF a, System.Drawing.PointF b, float half) {
+    float dx= b.X - a.X, dy= b.Y - a.Y, length= (float) Math.Sqrt(dx * dx + dy * dy);
+    if (length == 0)
+      return;
+    dx*= half / length;
+    dy*= half / length;
+    GdiplusGraphics.FillPolygon(brush, new[] { new System.Drawing.PointF(a.X - dx - dy, a.Y - dy + dx), new System.Drawing.PointF(b.X + dx - dy, b.Y + dy + dx),
+                            new System.Drawing.PointF(b.X + dx + dy, b.Y + dy - dx), new System.Drawing.PointF(a.X - dx + dy, a.Y - dy - dx) });
+  }
 
   /// <summary>
   /// libgdiplus' print graphics (PostScript, see HasNoDeviceBounds) take a text's position, and the size of a font

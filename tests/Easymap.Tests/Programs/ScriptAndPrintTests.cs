@@ -171,9 +171,18 @@ namespace Easymap.Tests.Programs
                 using (CloseDialogs())
                     Assert.Equal(1, PrintToFile(doc, target));
                 // The widths the PostScript strokes with, in points: none wider than that frame.
-                var widths = Regex.Matches(File.ReadAllText(target), @"^([\d.]+) w$", RegexOptions.Multiline).Cast<Match>().Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+                string printed = File.ReadAllText(target);
+                var widths = Regex.Matches(printed, @"^([\d.]+) w$", RegexOptions.Multiline).Cast<Match>().Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
                 Assert.NotEmpty(widths);
                 Assert.All(widths, w => Assert.InRange(w, 0, 1.01f));
+                // The outlines, thinner than 1 pt, are one pixel of the printer's 300 dpi wide (72/300 pt) as in an export at
+                // 300 dpi: filled as four-cornered shapes that thin, not stroked 1 pt wide.
+                var thinnest = Regex.Matches(printed, @"^(\S+) (\S+) m (\S+) (\S+) l (\S+) (\S+) l \S+ \S+ l h$", RegexOptions.Multiline).Cast<Match>().Select(m =>
+                {
+                    float[] c = m.Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray();
+                    return Math.Min(Math.Abs(c[2] - c[0]) + Math.Abs(c[3] - c[1]), Math.Abs(c[4] - c[2]) + Math.Abs(c[5] - c[3]));
+                });
+                Assert.Contains(thinnest, side => side > 0.2f && side < 0.3f);
             }
             finally
             {
