@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.Controls.Boxes;
@@ -100,6 +101,71 @@ namespace Easymap.Tests.Programs
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void TheB2BPagesMessageStaysCentredAfterAClickOnNochmal()
+        {
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            var doc = (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
+            var form = (Form)doc.Form;
+            var timer = new Timer { Interval = 200 };
+            Rectangle panel = Rectangle.Empty, text = Rectangle.Empty, again = Rectangle.Empty;
+            int ticks = 0, waits = 0;
+            try
+            {
+                // The page refuses without a licence; Nochmal clicked with the mouse (the display's own press and release).
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    if (dlg == null || ++ticks < 5)
+                        return;
+                    Control label = All(dlg).Single(c => c.Name == "ErrorText"), nochmal = All(dlg).Single(c => c.Name == "Nochmal");
+                    if (ticks == 5)
+                    {
+                        label.TextChanged += (o, a) => waits += label.Text == "Bitte warten..." ? 1 : 0;
+                        Point p = nochmal.PointToScreen(new Point(nochmal.Width / 2, nochmal.Height / 2));
+                        IntPtr display = XOpenDisplay(null);
+                        XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                        XTestFakeButtonEvent(display, 1, true, 50);
+                        XTestFakeButtonEvent(display, 1, false, 50);
+                        XCloseDisplay(display);
+                    }
+                    if (ticks < 12)
+                        return;
+                    timer.Stop();
+                    panel = label.Parent.ClientRectangle;
+                    text = label.Bounds;
+                    again = nochmal.Bounds;
+                    dlg.Close();
+                };
+                timer.Start();
+                Type command = typeof(EMApplication).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.CommandImportB2BSelect");
+                var import = (Command)Activator.CreateInstance(command, true);
+                command.GetProperty("Document").SetValue(import, doc);
+                import.ExecuteAsync(form).Wait();
+
+                Assert.Equal(1, waits);
+                Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
+                Assert.True(panel.Contains(text) && again.Top >= text.Bottom && again.Left > text.Left && again.Right < text.Right, again + " below " + text);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [DllImport("libX11")]
+        static extern IntPtr XOpenDisplay(string name);
+
+        [DllImport("libX11")]
+        static extern int XCloseDisplay(IntPtr display);
+
+        [DllImport("libXtst.so.6")]
+        static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, ulong delay);
+
+        [DllImport("libXtst.so.6")]
+        static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, ulong delay);
 
         [Fact]
         public void AnUnsignedLicenceKeyIsRefusedWithAGermanMessage()
