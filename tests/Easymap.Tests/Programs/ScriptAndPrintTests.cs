@@ -175,14 +175,14 @@ namespace Easymap.Tests.Programs
                 var widths = Regex.Matches(printed, @"^([\d.]+) w$", RegexOptions.Multiline).Cast<Match>().Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
                 Assert.NotEmpty(widths);
                 Assert.All(widths, w => Assert.InRange(w, 0, 1.01f));
-                // The outlines, thinner than 1 pt, are one pixel of the printer's 300 dpi wide (72/300 pt) as in an export at
-                // 300 dpi: filled as four-cornered shapes that thin, not stroked 1 pt wide.
+                // The outlines, thinner than 1 pt, are one pixel of the printer's resolution wide (72/300 pt at 300 dpi) as in
+                // an export at that resolution: filled as four-cornered shapes that thin, not stroked 1 pt wide.
                 var thinnest = Regex.Matches(printed, @"^(\S+) (\S+) m (\S+) (\S+) l (\S+) (\S+) l \S+ \S+ l h$", RegexOptions.Multiline).Cast<Match>().Select(m =>
                 {
                     float[] c = m.Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray();
                     return Math.Min(Math.Abs(c[2] - c[0]) + Math.Abs(c[3] - c[1]), Math.Abs(c[4] - c[2]) + Math.Abs(c[5] - c[3]));
                 });
-                Assert.Contains(thinnest, side => side > 0.2f && side < 0.3f);
+                Assert.Contains(thinnest, side => side > 0.1f && side < 0.5f);
             }
             finally
             {
