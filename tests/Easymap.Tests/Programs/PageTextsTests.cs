@@ -48,39 +48,25 @@ namespace Easymap.Tests.Programs
             }
         }
 
-        [Fact]
-        public void TheB2BPagesMessageStandsWholeInItsPanelWithNochmalBelow()
+        /// <summary>
+        /// Daten > Importieren, B2B-Auswahl without a licence: the service refuses and the page shows why. Each tick of a
+        /// timer hands the page's dialog to look, the count of ticks beside it, until it answers true; the dialog then closes.
+        /// </summary>
+        private static void OnTheB2BPage(Func<Form, int, bool> look)
         {
             MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
             var doc = (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
             var form = (Form)doc.Form;
             var timer = new Timer { Interval = 200 };
-            Rectangle panel = Rectangle.Empty, text = Rectangle.Empty, again = Rectangle.Empty;
-            int textHeight = 0, darkPixels = 0, ticks = 0;
-            string message = null;
+            int ticks = 0;
             try
             {
-                // B2B-Auswahl importieren without a licence: the service refuses, the page shows why.
                 timer.Tick += (s, e) =>
                 {
                     var dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
-                    if (dlg == null || ++ticks < 5)
+                    if (dlg == null || ++ticks < 5 || !look(dlg, ticks))
                         return;
                     timer.Stop();
-                    Control label = All(dlg).Single(c => c.Name == "ErrorText");
-                    message = label.Text;
-                    panel = label.Parent.ClientRectangle;
-                    text = label.Bounds;
-                    textHeight = label.PreferredSize.Height;
-                    again = All(dlg).Single(c => c.Name == "Nochmal").Bounds;
-                    // Painted on the screen: the message's dark letters within the panel.
-                    Rectangle seen = Rectangle.Intersect(text, panel);
-                    using (var shot = new Bitmap(seen.Width, seen.Height))
-                    {
-                        using (var g = Graphics.FromImage(shot))
-                            g.CopyFromScreen(label.Parent.PointToScreen(seen.Location), Point.Empty, seen.Size);
-                        darkPixels = Enumerable.Range(0, shot.Width * shot.Height).Count(i => shot.GetPixel(i % shot.Width, i / shot.Width).GetBrightness() < 0.3);
-                    }
                     dlg.Close();
                 };
                 timer.Start();
@@ -88,12 +74,6 @@ namespace Easymap.Tests.Programs
                 var import = (Command)Activator.CreateInstance(command, true);
                 command.GetProperty("Document").SetValue(import, doc);
                 import.ExecuteAsync(form).Wait();
-
-                Assert.Contains("Bitte prüfen Sie die Internetverbindung und Ihre Zugangsdaten.", message);
-                Assert.True(panel.Contains(text) && text.Height >= textHeight, text + " in " + panel);
-                Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
-                Assert.True(again.Top >= text.Bottom && panel.Contains(again), again + " below " + text);
-                Assert.True(darkPixels > 0 && darkPixels < text.Width * text.Height / 3, darkPixels + " dark pixels");
             }
             finally
             {
@@ -103,56 +83,65 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheB2BPagesMessageStandsWholeInItsPanelWithNochmalBelow()
+        {
+            Rectangle panel = Rectangle.Empty, text = Rectangle.Empty, again = Rectangle.Empty;
+            int textHeight = 0, darkPixels = 0;
+            string message = null;
+            OnTheB2BPage((dlg, ticks) =>
+            {
+                Control label = All(dlg).Single(c => c.Name == "ErrorText");
+                message = label.Text;
+                panel = label.Parent.ClientRectangle;
+                text = label.Bounds;
+                textHeight = label.PreferredSize.Height;
+                again = All(dlg).Single(c => c.Name == "Nochmal").Bounds;
+                // Painted on the screen: the message's dark letters within the panel.
+                Rectangle seen = Rectangle.Intersect(text, panel);
+                using (var shot = new Bitmap(seen.Width, seen.Height))
+                {
+                    using (var g = Graphics.FromImage(shot))
+                        g.CopyFromScreen(label.Parent.PointToScreen(seen.Location), Point.Empty, seen.Size);
+                    darkPixels = Enumerable.Range(0, shot.Width * shot.Height).Count(i => shot.GetPixel(i % shot.Width, i / shot.Width).GetBrightness() < 0.3);
+                }
+                return true;
+            });
+
+            Assert.Contains("Bitte prüfen Sie die Internetverbindung und Ihre Zugangsdaten.", message);
+            Assert.True(panel.Contains(text) && text.Height >= textHeight, text + " in " + panel);
+            Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
+            Assert.True(again.Top >= text.Bottom && panel.Contains(again), again + " below " + text);
+            Assert.True(darkPixels > 0 && darkPixels < text.Width * text.Height / 3, darkPixels + " dark pixels");
+        }
+
+        [Fact]
         public void TheB2BPagesMessageStaysCentredAfterAClickOnNochmal()
         {
-            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
-            var doc = (EMDocument)create.Invoke(EMApplication.Current ?? EMApplication.Create(), new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), true), false, true });
-            var form = (Form)doc.Form;
-            var timer = new Timer { Interval = 200 };
             Rectangle panel = Rectangle.Empty, text = Rectangle.Empty, again = Rectangle.Empty;
-            int ticks = 0, waits = 0;
-            try
+            int waits = 0;
+            // Nochmal clicked with the mouse (the display's own press and release), the page looked at a while later.
+            OnTheB2BPage((dlg, ticks) =>
             {
-                // The page refuses without a licence; Nochmal clicked with the mouse (the display's own press and release).
-                timer.Tick += (s, e) =>
+                Control label = All(dlg).Single(c => c.Name == "ErrorText"), nochmal = All(dlg).Single(c => c.Name == "Nochmal");
+                if (ticks == 5)
                 {
-                    var dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
-                    if (dlg == null || ++ticks < 5)
-                        return;
-                    Control label = All(dlg).Single(c => c.Name == "ErrorText"), nochmal = All(dlg).Single(c => c.Name == "Nochmal");
-                    if (ticks == 5)
-                    {
-                        label.TextChanged += (o, a) => waits += label.Text == "Bitte warten..." ? 1 : 0;
-                        Point p = nochmal.PointToScreen(new Point(nochmal.Width / 2, nochmal.Height / 2));
-                        IntPtr display = XOpenDisplay(null);
-                        XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
-                        XTestFakeButtonEvent(display, 1, true, 50);
-                        XTestFakeButtonEvent(display, 1, false, 50);
-                        XCloseDisplay(display);
-                    }
-                    if (ticks < 12)
-                        return;
-                    timer.Stop();
-                    panel = label.Parent.ClientRectangle;
-                    text = label.Bounds;
-                    again = nochmal.Bounds;
-                    dlg.Close();
-                };
-                timer.Start();
-                Type command = typeof(EMApplication).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.CommandImportB2BSelect");
-                var import = (Command)Activator.CreateInstance(command, true);
-                command.GetProperty("Document").SetValue(import, doc);
-                import.ExecuteAsync(form).Wait();
+                    label.TextChanged += (o, a) => waits += label.Text == "Bitte warten..." ? 1 : 0;
+                    Point p = nochmal.PointToScreen(new Point(nochmal.Width / 2, nochmal.Height / 2));
+                    IntPtr display = XOpenDisplay(null);
+                    XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                    XTestFakeButtonEvent(display, 1, true, 50);
+                    XTestFakeButtonEvent(display, 1, false, 50);
+                    XCloseDisplay(display);
+                }
+                panel = label.Parent.ClientRectangle;
+                text = label.Bounds;
+                again = nochmal.Bounds;
+                return ticks >= 12;
+            });
 
-                Assert.Equal(1, waits);
-                Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
-                Assert.True(panel.Contains(text) && again.Top >= text.Bottom && again.Left > text.Left && again.Right < text.Right, again + " below " + text);
-            }
-            finally
-            {
-                timer.Dispose();
-                EMApplication.Current.CloseDocument(doc, false);
-            }
+            Assert.Equal(1, waits);
+            Assert.InRange(text.Left + text.Width / 2 - panel.Width / 2, -4, 4);
+            Assert.True(panel.Contains(text) && again.Top >= text.Bottom && again.Left > text.Left && again.Right < text.Right, again + " below " + text);
         }
 
         [DllImport("libX11")]
