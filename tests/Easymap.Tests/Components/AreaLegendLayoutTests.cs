@@ -33,15 +33,8 @@ namespace Easymap.Tests.Components
                 Assert.Equal(BriveVik.Easymap.GlobalSettings.Current.DefaultLegendFont.Size, LayoutMetricHelper.GetCoordsFontInPoints(legend.Font, legend).Size, 1);
                 string png = Path.Combine(folder, "gebietslegende.png");
                 doc.Export(png, legend, 0, 300);
-                // In the entries' rows (the lower half) no letter reaches the last twentieth of the width; a column dark all
-                // the way down is the frame itself.
-                using (var image = new System.Drawing.Bitmap(png))
-                {
-                    var rows = Enumerable.Range(image.Height / 2, image.Height / 2);
-                    Func<int, int, bool> dark = (x, y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.5;
-                    foreach (int x in Enumerable.Range(image.Width * 19 / 20, image.Width / 20).Where(x => !rows.All(y => dark(x, y))))
-                        Assert.DoesNotContain(rows, y => dark(x, y));
-                }
+                // No letter of its entries runs into its frame.
+                ScaleAndElementTests.AssertNoLetterReachesTheRightFrame(png);
             }
             finally
             {

@@ -22,13 +22,7 @@ namespace Easymap.Tests.Components
         internal static AnalysisLegendComponent AreaColouringWithLegend(EMDocument doc, string folder = null)
         {
             var layer = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder ?? Folder, out var table);
-            var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-            settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-            var analysis = factory.Create();
-            factory.InitializeAnalysis(analysis, settings);
-            analysis.DataColumnNames[0] = "Umsatz";
-            factory.Insert(analysis);
+            var analysis = Easymap.Tests.Maps.AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
             var command = (Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
             command.ExecuteAsync().AssertCompleted();
             doc.ActivePage.MapContainer.Zeichenflaeche.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(false).SelectMany(c => c.Commands.Cast<Command>()).First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();

@@ -20,6 +20,19 @@ namespace Easymap.Tests.Components
     {
         static readonly string Folder = Path.Combine(Path.GetTempPath(), "easymap-test-scale");
 
+        // In a legend's exported entries (the lower half) no letter reaches the last twentieth of the width, where it would
+        // run into the frame; a column dark all the way down is the frame itself.
+        internal static void AssertNoLetterReachesTheRightFrame(string png)
+        {
+            using (var image = new System.Drawing.Bitmap(png))
+            {
+                var rows = Enumerable.Range(image.Height / 2, image.Height / 2);
+                Func<int, int, bool> dark = (x, y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.5;
+                foreach (int x in Enumerable.Range(image.Width * 19 / 20, image.Width / 20).Where(x => !rows.All(y => dark(x, y))))
+                    Assert.DoesNotContain(rows, y => dark(x, y));
+            }
+        }
+
         static EMDocument NewDocument()
         {
             MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -120,15 +133,8 @@ namespace Easymap.Tests.Components
                 string png = Path.Combine(Folder, "grenzlegende.png");
                 File.Delete(png);
                 doc.Export(png, legend, 0, 400);
-                // In the entry's row (the lower half) no letter reaches the last twentieth of the width (it ran into the
-                // frame); a column dark all the way down is the frame itself.
-                using (var image = new System.Drawing.Bitmap(png))
-                {
-                    var rows = Enumerable.Range(image.Height / 2, image.Height / 2);
-                    Func<int, int, bool> dark = (x, y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.5;
-                    foreach (int x in Enumerable.Range(image.Width * 19 / 20, image.Width / 20).Where(x => !rows.All(y => dark(x, y))))
-                        Assert.DoesNotContain(rows, y => dark(x, y));
-                }
+                // No letter of its entry runs into its frame.
+                AssertNoLetterReachesTheRightFrame(png);
             }
             finally
             {

@@ -23,12 +23,7 @@ namespace Easymap.Tests.Maps
         static EinfacheFlaechenfarbung AreaColouring(EMDocument doc, out PropertyView view)
         {
             var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table);
-            var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-            settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-            var analysis = (EinfacheFlaechenfarbung)factory.Create();
-            factory.InitializeAnalysis(analysis, settings);
-            factory.Insert(analysis);
+            var analysis = Easymap.Tests.Maps.AnalysisTests.InsertAreaColouring(doc, layer, table);
             DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
             view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
             Find<PageKlassifizierung>(view).DataColumnName = "Umsatz";

@@ -20,6 +20,21 @@ namespace Easymap.Tests.Maps
 {
     public class AnalysisTests
     {
+        // An area colouring of the squares A/B/C keyed by Gebiet, inserted through its factory with what the wizard's
+        // data-basis page hands on (table, layer, key column); a value column given is set before the insert.
+        internal static EinfacheFlaechenfarbung InsertAreaColouring(BriveVik.Easymap.App.Doc.EMDocument doc, GeographicLayer layer, BriveVik.Easymap.App.DataManager.EMDataSource table, string column = null)
+        {
+            var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+            settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
+            var analysis = (EinfacheFlaechenfarbung)factory.Create();
+            factory.InitializeAnalysis(analysis, settings);
+            if (column != null)
+                analysis.DataColumnNames[0] = column;
+            factory.Insert(analysis);
+            return analysis;
+        }
+
         [Fact]
         public void AreaColouringPaintsEachAreaInTheColourOfItsClass()
         {
@@ -123,12 +138,7 @@ namespace Easymap.Tests.Maps
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 // What the wizard's data-basis page hands on (table, layer, key column); then created, initialized and inserted.
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-                var analysis = (EinfacheFlaechenfarbung)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAreaColouring(doc, layer, table);
 
                 // Its property pages, as the property view opens them after the wizard: the value column is picked on the classification page.
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
@@ -248,12 +258,7 @@ namespace Easymap.Tests.Maps
                 var second = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv }) { Caption = "Umsatz2" };
                 second.AutoGenerateColumns();
                 BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, second);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-                var analysis = factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAreaColouring(doc, layer, table);
 
                 // The classes page's row Tabelle (Daten) names the analysis's table, with its editor (which changes the table through
                 // CommandShowDatengrundlage) as the row's button, not an empty drop-down.
@@ -760,12 +765,7 @@ namespace Easymap.Tests.Maps
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-                var analysis = (EinfacheFlaechenfarbung)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAreaColouring(doc, layer, table);
 
                 // "Neue Legende auf dem Blatt": the legend goes onto the page's paper, its corner on the paper.
                 var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(typeof(BriveVik.Easymap.App.EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);

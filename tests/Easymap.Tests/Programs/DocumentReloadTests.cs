@@ -20,6 +20,17 @@ namespace Easymap.Tests.Programs
 {
     public class DocumentReloadTests
     {
+        // Saved to the file, closed and opened again as the program opens a file (the document closed is set null).
+        static EMDocument SaveAndReload(ref EMDocument doc, string file)
+        {
+            doc.Filename = file;
+            Assert.True(doc.Save(false));
+            EMApplication.Current.CloseDocument(doc, false);
+            doc = null;
+            MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (EMDocument)create.Invoke(EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false, false });
+        }
+
         // The colour each area A, B, C is painted in, its classes' bounds and the texts of its legend.
         static string[] Looks(EMDocument doc, string png)
         {
@@ -54,12 +65,7 @@ namespace Easymap.Tests.Programs
             {
                 // An area colouring of Umsatz by area, through the wizard's factory, and its legend on the sheet.
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-                var analysis = (EinfacheFlaechenfarbung)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = Easymap.Tests.Maps.AnalysisTests.InsertAreaColouring(doc, layer, table);
                 // The value column picked on its classification page, as the property view opens it after the wizard.
                 var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
                 pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>()).Single().DataColumnName = "Umsatz";
@@ -76,13 +82,7 @@ namespace Easymap.Tests.Programs
                 string[] before = Looks(doc, Path.Combine(folder, "before.png"));
                 Assert.Equal(3, before.Take(3).Distinct().Count());
 
-                string file = Path.Combine(folder, "Flaechen.empxs");
-                doc.Filename = file;
-                Assert.True(doc.Save(false));
-                EMApplication.Current.CloseDocument(doc, false);
-                doc = null;
-                MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
-                loaded = (EMDocument)create.Invoke(EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false, false });
+                loaded = SaveAndReload(ref doc, Path.Combine(folder, "Flaechen.empxs"));
 
                 Assert.Equal(before, Looks(loaded, Path.Combine(folder, "after.png")));
             }
@@ -127,13 +127,7 @@ namespace Easymap.Tests.Programs
                 string[] before = looks(doc, Path.Combine(folder, "before.png"));
                 Assert.Equal(3, before.Length);
 
-                string file = Path.Combine(folder, "Graph.empxs");
-                doc.Filename = file;
-                Assert.True(doc.Save(false));
-                EMApplication.Current.CloseDocument(doc, false);
-                doc = null;
-                MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
-                loaded = (EMDocument)create.Invoke(EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, file), false), false, false });
+                loaded = SaveAndReload(ref doc, Path.Combine(folder, "Graph.empxs"));
                 Assert.Equal(before, looks(loaded, Path.Combine(folder, "after.png")));
 
                 // The Tabelle row's editor (Datengrundlage) opens the data page on the analysis's Von- and Nach-Spalte.
