@@ -121,6 +121,11 @@ namespace BriveVik.Easymap.App.Doc
                     continue;
                 }
                 ElementFactory f = cf.GetFactory(dataObject, format);
+                // The factory gets the document (as the object toolbox gives it), so the insert is recorded for undo.
+                if (f is Factories.IEMDocumentProperty documentProperty)
+                {
+                    documentProperty.Document = doc;
+                }
                 if (f != null)
                 {
                     return new[] { f };

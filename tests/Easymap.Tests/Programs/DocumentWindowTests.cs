@@ -662,6 +662,25 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void APastedTextIsOneUndoStepAndMarksTheDocument()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // "Köln" copied as text elsewhere, then Bearbeiten > Einfügen on the page.
+                Clipboard.SetDataObject(new DataObject(DataFormats.UnicodeText, "Köln"));
+                ((Command)doc.Form.GetType().GetField("cmdEditPaste", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).ExecuteAsync((IWin32Window)doc.Form).Wait();
+                var text = doc.ActivePage.MapContainer.Zeichenflaeche.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>(false).Single();
+                Assert.Equal(new[] { BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI.GetInsertUndoText(text) }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                Assert.True(doc.Modified);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheToolbarsUndoListTakesBackTheStepsDownToTheChosenOne()
         {
             EMDocument doc = NewDocument();
