@@ -33,6 +33,8 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		public PaperBasedContainerCtrl()
 		{
+			// The scroll bars follow the view however it moves (zoom, pan, wheel).
+			Root.ViewportChanged += Root_ViewportChanged;
 		}
 
 		#region Page
@@ -151,6 +153,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		private HScrollBar m_hScrollbar;
 		private VScrollBar m_vScrollbar;
+		private bool m_bScrolling;
 
 		/// <summary>Scroll bar outside the control that pans the page horizontally.</summary>
 		public HScrollBar HScrollbar
@@ -214,8 +217,40 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				m.Translate(bounds.Left + fraction * bounds.Width - center.X, 0);
 			else
 				m.Translate(0, bounds.Top + fraction * bounds.Height - center.Y);
-			zt.Viewport = vp.Transform(m);
+			// The bar being scrolled keeps its own value.
+			m_bScrolling = true;
+			try
+			{
+				zt.Viewport = vp.Transform(m);
+			}
+			finally
+			{
+				m_bScrolling = false;
+			}
 			Invalidate();
+		}
+
+		/// <summary>
+		/// Sets the bars to the view's centre as a fraction of the default view, as
+		/// <see cref="Scrollbar_Scroll"/> reads them, so an arrow moves the view from where it is.
+		/// </summary>
+		private void Root_ViewportChanged(object sender, EventArgs e)
+		{
+			var zt = ZoomTarget;
+			var loc = zt?.DefaultViewport;
+			if (m_bScrolling || sender != zt || loc == null)
+				return;
+			var bounds = loc.Bounds;
+			var center = zt.Viewport.Bounds.GetCenter();
+			if (m_hScrollbar != null)
+				m_hScrollbar.Value = ToScrollValue((center.X - bounds.Left) / bounds.Width);
+			if (m_vScrollbar != null)
+				m_vScrollbar.Value = ToScrollValue((center.Y - bounds.Top) / bounds.Height);
+		}
+
+		private static int ToScrollValue(float fraction)
+		{
+			return Math.Max(0, Math.Min(ScrollRange, (int)Math.Round(fraction * ScrollRange)));
 		}
 
 		#endregion

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.App.Factories.WindowlessComponents;
+using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Predefined;
 using Xunit;
 
@@ -28,6 +29,28 @@ namespace Easymap.Tests.Components
                     new object[] { new ScrollEventArgs(ScrollEventType.SmallIncrement, 500, 510) });
                 Assert.Equal(sheetView, sheet.Viewport);
                 Assert.True(ctrl.Root.Viewport.Bounds.Y > view.Y);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AfterAZoomAScrollBarArrowMovesTheViewByASmallStepFromWhereItIs()
+        {
+            EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // A zoom frame on the view's top-left corner, then a click on the vertical scroll bar's lower arrow.
+                var ctrl = doc.ActivePage.MapContainer;
+                var full = ctrl.Root.Viewport.Bounds;
+                ctrl.ZoomTarget.ZoomRect(new BriveVik.Drawing.RectangleF(full.X, full.Y, full.Width / 4, full.Height / 4));
+                var view = ctrl.Root.Viewport.Bounds;
+                int value = ctrl.VScrollbar.Value;
+                typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctrl.VScrollbar,
+                    new object[] { new ScrollEventArgs(ScrollEventType.SmallIncrement, value, value + ctrl.VScrollbar.SmallChange) });
+                Assert.InRange(ctrl.Root.Viewport.Bounds.Y - view.Y, 0.001f * view.Height, 0.1f * view.Height);
             }
             finally
             {
