@@ -153,7 +153,6 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		private HScrollBar m_hScrollbar;
 		private VScrollBar m_vScrollbar;
-		private bool m_bScrolling;
 
 		/// <summary>Scroll bar outside the control that pans the page horizontally.</summary>
 		public HScrollBar HScrollbar
@@ -217,16 +216,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				m.Translate(bounds.Left + fraction * bounds.Width - center.X, 0);
 			else
 				m.Translate(0, bounds.Top + fraction * bounds.Height - center.Y);
-			// The bar being scrolled keeps its own value.
-			m_bScrolling = true;
-			try
-			{
-				zt.Viewport = vp.Transform(m);
-			}
-			finally
-			{
-				m_bScrolling = false;
-			}
+			zt.Viewport = vp.Transform(m);
 			Invalidate();
 		}
 
@@ -238,7 +228,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		{
 			var zt = ZoomTarget;
 			var loc = zt?.DefaultViewport;
-			if (m_bScrolling || sender != zt || loc == null)
+			if (sender != zt || loc == null)
 				return;
 			var bounds = loc.Bounds;
 			var center = zt.Viewport.Bounds.GetCenter();
