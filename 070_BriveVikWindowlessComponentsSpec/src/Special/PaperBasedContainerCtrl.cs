@@ -33,6 +33,8 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		public PaperBasedContainerCtrl()
 		{
+			// The scroll bars follow the view however it moves (zoom, pan, wheel).
+			Root.ViewportChanged += Root_ViewportChanged;
 		}
 
 		#region Page
@@ -216,6 +218,29 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				m.Translate(0, bounds.Top + fraction * bounds.Height - center.Y);
 			zt.Viewport = vp.Transform(m);
 			Invalidate();
+		}
+
+		/// <summary>
+		/// Sets the bars to the view's centre as a fraction of the default view, as
+		/// <see cref="Scrollbar_Scroll"/> reads them, so an arrow moves the view from where it is.
+		/// </summary>
+		private void Root_ViewportChanged(object sender, EventArgs e)
+		{
+			var zt = ZoomTarget;
+			var loc = zt?.DefaultViewport;
+			if (sender != zt || loc == null)
+				return;
+			var bounds = loc.Bounds;
+			var center = zt.Viewport.Bounds.GetCenter();
+			if (m_hScrollbar != null)
+				m_hScrollbar.Value = ToScrollValue((center.X - bounds.Left) / bounds.Width);
+			if (m_vScrollbar != null)
+				m_vScrollbar.Value = ToScrollValue((center.Y - bounds.Top) / bounds.Height);
+		}
+
+		private static int ToScrollValue(float fraction)
+		{
+			return Math.Max(0, Math.Min(ScrollRange, (int)Math.Round(fraction * ScrollRange)));
 		}
 
 		#endregion
