@@ -11,10 +11,11 @@ public enum BindingDescriptorType {
     Uses,
     Weak,
 
-    // Names the app's binding factory uses for the kinds above: the owner forces its values
-    // onto the owned component, a used component is a dependency, a weak binding is independent.
-    ForceFrom = Owns,
-    DependentBinding = Uses,
+    // Names the app's binding factory uses for the kinds above: a user is deleted with what it
+    // uses (ForceFrom), an owner and what it owns are deleted together (DependentBinding), a weak
+    // binding is independent.
+    ForceFrom = Uses,
+    DependentBinding = Owns,
     WeakBinding = Weak,
     // The aggregation's descriptors use it where the analysis descriptors use Uses (data source).
     Static = Uses

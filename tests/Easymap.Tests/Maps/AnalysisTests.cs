@@ -183,6 +183,36 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void UndoingASecondAnalysisOnAMapLeavesTheFirstAndTheBaseLayer()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var colouring = InsertAreaColouring(doc, layer, table);
+                // A Symbolanalyse on the same map, then Rückgängig of its "Analyse einfügen".
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var symbols = (Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(symbols, settings);
+                factory.Insert(symbols);
+                doc.UndoManager.Undo();
+
+                Assert.True(symbols.Deleted);
+                Assert.True(((BriveVik.Common.ComponentModel.ILTComponent)symbols.AnalyseLayer).Deleted);
+                Assert.False(colouring.Deleted);
+                Assert.False(layer.Deleted);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaInsertedThroughItsWizardOpensItsPropertyPagesWithTheLabellingPage()
         {
             var doc = HierarchyTests.NewDocument();
