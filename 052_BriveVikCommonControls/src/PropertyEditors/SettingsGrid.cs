@@ -259,8 +259,8 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			if (item.Editor != null)
 			{
 				var support = new SettingsGridEditorSupport(this, rowBoundsInGrid);
-				// The editor gets the edited object and property, as a property grid gives them.
-				var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = item.IntlGetPropertyInstance(), PropertyDescriptor = item.IntlGetPropertyDescriptor() };
+				// The editor gets the edited object and property, as a property grid gives them; a row without them is the edited object.
+				var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = item.IntlGetPropertyInstance() ?? item, PropertyDescriptor = item.IntlGetPropertyDescriptor() };
 				object newValue = item.Editor.EditValue(context, support, item.PropertyValue);
 				item.PropertyValue = newValue;
 			}

@@ -13,7 +13,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 	/// </summary>
 	[ToolboxItem(false)]
 	[DesignTimeVisible(false)]
-	public class SettingsGridItem : Component
+	public class SettingsGridItem : Component, BriveVik.Common.UIElements.IUITypeDescriptorEditService
 	{
 		private string m_propertyName = string.Empty;
 		private object m_propertyValue;
@@ -196,6 +196,18 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		protected virtual PropertyDescriptor GetPropertyDescriptor()
 		{
 			return null;
+		}
+
+		// A row without a property offers its standard values to its type editor (the grid hands the row as the edited object);
+		// the editor's list holds components, so a null value ("no column") is not among them.
+		BriveVik.Common.UIElements.UITypeDescriptor BriveVik.Common.UIElements.IUITypeDescriptorEditService.GetUITypeDescriptor(PropertyDescriptor pd)
+		{
+			return BriveVik.Common.UIElements.UITypeDescriptor.Default;
+		}
+
+		IEnumerable<BriveVik.Common.ComponentModel.ILTComponent> BriveVik.Common.UIElements.IUITypeDescriptorEditService.GetStandardValues(PropertyDescriptor pd)
+		{
+			return GetStandardValues().OfType<BriveVik.Common.ComponentModel.ILTComponent>();
 		}
 
 		protected virtual object GetPropertyInstance()

@@ -50,10 +50,11 @@ namespace BriveVik.Common.Controls.TypeEditors
 			if (edSvc == null)
 				return value;
 
-			// Without standard values there is nothing to list; the value is returned unchanged.
-			if (context == null || context.PropertyDescriptor == null)
+			// Without standard values there is nothing to list; the value is returned unchanged. Without a property, the
+			// edited object's IUITypeDescriptorEditService offers them (a settings grid row its own).
+			if (context == null || context.PropertyDescriptor == null && !(context.Instance is IUITypeDescriptorEditService))
 				return value;
-			var converter = context.PropertyDescriptor.Converter;
+			var converter = context.PropertyDescriptor != null ? context.PropertyDescriptor.Converter : new UITypeDescriptorEditServiceConverter();
 			if (converter == null || !converter.GetStandardValuesSupported(context))
 				return value;
 

@@ -89,5 +89,43 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(Folder, true);
             }
         }
+
+        [Fact]
+        public void TheSpalteRowsButtonDropsDownTheColumnsAndTheChosenOneColoursByIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                doc.UndoManager.Clear();
+                // The Spalte row's button drops down the table's columns; Gebiet chosen there becomes the analysis's column, one undo step.
+                string shown = null;
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var tree = Application.OpenForms.Cast<Form>().Select(Find<BriveVik.Common.Controls.UIElements.TypeDescriptionTreeView>).FirstOrDefault(t => t != null);
+                    if (tree == null)
+                        return;
+                    timer.Stop();
+                    var columns = ((System.Collections.IEnumerable)tree.DataSource).Cast<BriveVik.Data.Common.Column>().ToArray();
+                    shown = string.Join(", ", columns.Select(c => c.Name));
+                    tree.SelectedItem = columns.Single(c => c.Name == "Gebiet");
+                };
+                timer.Start();
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                all(view).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Spalte")).Controls.OfType<Button>().Single().PerformClick();
+                timer.Stop();
+                Assert.Equal("Gebiet, Umsatz", shown);
+                Assert.Equal("Gebiet", analysis.DataColumnNames[0]);
+                Assert.Single(doc.UndoManager.UndoContainers);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(Folder, true);
+            }
+        }
     }
 }
