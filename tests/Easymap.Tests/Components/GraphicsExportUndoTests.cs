@@ -56,5 +56,59 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void APngExportedWithoutTheSheetIsTransparentOutsideTheMap()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-export-transparent");
+            string png = Path.Combine(folder, "karte.png");
+            bool offered = false;
+            // Datei > Exportieren > Grafik: PNG, "Ganzes Blatt exportieren" cleared, then the file, then "Fertig stellen".
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                var file = dialog?.Controls.Find("filecomboBox", true).FirstOrDefault();
+                if (file == null)
+                    return;
+                if (file.Visible)
+                {
+                    timer.Stop();
+                    file.Text = png;
+                    ((CheckBox)dialog.Controls.Find("chkOpenBrowser", true)[0]).Checked = false;
+                }
+                else
+                {
+                    var formats = (ComboBox)dialog.Controls.Find("comboBoxImageFormat", true)[0];
+                    formats.SelectedItem = formats.Items.Cast<object>().First(f => f.GetType() == typeof(BriveVik.Export.ImageFormats.PNGImageFormat));
+                    var box = (CheckBox)dialog.Controls.Find("chkExportPaper", true)[0];
+                    // Offered for PNG, ticked as the sheet is exported now.
+                    offered = box.Enabled && box.Checked;
+                    if (box.Enabled)
+                        box.Checked = false;
+                }
+                ((Button)dialog.Controls.Find(file.Visible ? "btnFinish" : "btnNext", true)[0]).PerformClick();
+            };
+            try
+            {
+                Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
+                timer.Start();
+                typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Grafikexport.GrafikExportProzess").GetMethod("DoExport").Invoke(null, new object[] { doc });
+                Assert.True(offered);
+                using (var image = new System.Drawing.Bitmap(png))
+                {
+                    // The sheet's corner is left empty; the map's squares are drawn.
+                    Assert.Equal(0, image.GetPixel(0, 0).A);
+                    Assert.Contains(Enumerable.Range(0, image.Width), x => image.GetPixel(x, image.Height / 2).A == 255);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

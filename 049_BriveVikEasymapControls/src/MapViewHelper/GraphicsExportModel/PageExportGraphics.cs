@@ -162,8 +162,9 @@ public class PageExportGraphics : WizardPage
 				ImageFormat = m_doc.ImageFormat;
 			if(Host!=(WindowlessHostControl)null)
 				AusschnittTypChanged(null, null);
+			// A greyed box (a format that cannot leave the background empty) stays ticked.
 			if(m_doc!=(WindowlessComponentGraphicsExportDocument)null)
-				ExportPaper = m_doc.ExportPaper;
+				ExportPaper = m_doc.ExportPaper || !chkExportPaper.Enabled;
 			if( DocumentChanged != null ) 
 				DocumentChanged( this, new System.ComponentModel.PropertyChangedEventArgs( "Document" ));
 		}

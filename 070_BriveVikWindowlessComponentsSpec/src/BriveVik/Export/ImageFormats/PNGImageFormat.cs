@@ -9,7 +9,7 @@ namespace BriveVik.Export.ImageFormats
 	/// Raster export into a 32-bit bitmap, written as PNG. The other raster formats (BMP, JPEG,
 	/// TIFF) differ only in the encoder and the background.
 	/// </summary>
-	public class PNGImageFormat : BaseImageFormat, IFormatWithResolution
+	public class PNGImageFormat : BaseImageFormat, IFormatWithResolution, IUseTransparency
 	{
 		public PNGImageFormat()
 			: this(Factories.Instance)
@@ -33,6 +33,13 @@ namespace BriveVik.Export.ImageFormats
 		/// <summary>Draws with anti-aliasing.</summary>
 		[System.ComponentModel.DisplayName("Kantenglättung")]
 		public bool AntiAlias { get; set; }
+
+		/// <summary>Only PNG keeps the transparent background, so only PNG may leave the sheet out.</summary>
+		[System.ComponentModel.Browsable(false)]
+		public bool SupportsTransparency => m_imageFormat.Equals(ImageFormat.Png);
+
+		[System.ComponentModel.Browsable(false)]
+		public bool UseTransparency { get; set; }
 
 		/// <summary>The colour the image is cleared with before drawing.</summary>
 		protected virtual Color BackgroundColor => Color.Transparent;
