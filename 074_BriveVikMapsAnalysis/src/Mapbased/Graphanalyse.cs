@@ -64,6 +64,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			this.AgrregationModes[2] = AggregationMode.First;
 
 			ga_impl.KlassifizierungChanged += new KlassifizierungEventHandler(SomeKlassifizierung_Changed);
+			ga_impl.Properties.PropertyChanged += Implementaion_Properties_PropertyChanged;
 
 			this.Caption = TypeDescription;
 
@@ -200,6 +201,12 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			this.RaiseChanged(AnalysisChangeType.KlassifizierungChanged, GeographicLayer.LTCategory.Analysis);
 		}
 
+		private void Implementaion_Properties_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			this.RaiseChanged(AnalysisChangeType.DetailsChanged, GeographicLayer.LTCategory.Analysis);
+			InvalidateLayer();
+		}
+
 		[BriveVik.Common.PropertyGrid.LtNestedObject]
 		public BriveVik.Maps.Analysis.Common.GraphanalyseImplementation GraphanalyseImplementation
 		{
@@ -226,11 +233,13 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			// Set once the base's data columns and aggregation modes are read, as it rebuilds the tables.
 			GroupByColumnName2 = xrh.GetAttribute("GroupByColumnName2", GroupByColumnName2);
 
-			// The loaded implementation replaces the instance, so the handler moves from the old
+			// The loaded implementation replaces the instance, so the handlers move from the old
 			// object to the new one.
 			ga_impl.KlassifizierungChanged -= new KlassifizierungEventHandler(SomeKlassifizierung_Changed);
+			ga_impl.Properties.PropertyChanged -= Implementaion_Properties_PropertyChanged;
 			ga_impl = (GraphanalyseImplementation)xrh.Read("GraphanalyseImplementation", ga_impl);
 			ga_impl.KlassifizierungChanged += new KlassifizierungEventHandler(SomeKlassifizierung_Changed);
+			ga_impl.Properties.PropertyChanged += Implementaion_Properties_PropertyChanged;
 
 		}
 

@@ -244,6 +244,44 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AShadowSetOnTheGraphanalysesTabIsDrawnAtOnceInTheShownMapWindow()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-schatten");
+            try
+            {
+                var analysis = GraphanalyseGebietsbezogen(doc, folder, out _);
+                doc.Form.Show();
+                var host = doc.ActivePage.MapContainer;
+                System.Func<int> black = () =>
+                {
+                    host.Refresh(true);
+                    using (var image = new System.Drawing.Bitmap(host.Width, host.Height))
+                    {
+                        host.DrawToBitmap(image, new System.Drawing.Rectangle(0, 0, host.Width, host.Height));
+                        return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).ToArgb() == System.Drawing.Color.Black.ToArgb()));
+                    }
+                };
+                int before = black();
+
+                // Beziehungen (differenziert): Schattenfarbe Black and Schattenabstand 6 pt typed into their rows; the map window,
+                // painted again, shows the lines' black shadows.
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                var rows = pages.OfType<BriveVik.Common.Controls.Wizard.Special.PageProperties>().SelectMany(All).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>()
+                    .SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).ToList();
+                Assert.True(rows.Single(i => i.PropertyName == "Schattenfarbe").SetFormattedValue("Black"));
+                Assert.True(rows.Single(i => i.PropertyName == "Schattenabstand").SetFormattedValue("6"));
+                PropertyDialog.ReleasePropertyPages(pages);
+                Assert.True(black() > before + 100);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         private static string X(BriveVik.Maps.Providers.IGeoCoordinate c)
         {
             return System.Math.Round(c.ToPoint(c.GetNativeSpatialReference()).X, 1).ToString(System.Globalization.CultureInfo.InvariantCulture);
