@@ -902,6 +902,22 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ThePageThatAsksWhichToDropCountsTheMarkedDistricts()
+        {
+            OnCountPage("easymap-test-territory-marked", (wiz, grid) =>
+            {
+                grid.CurrentCell = grid.Rows[0].Cells[1];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "1";
+                grid.CurrentCell = grid.Rows[0].Cells[0];
+                wiz.NextButton.PerformClick();
+                // Both districts marked on entering, one to stay, two before.
+                var label = wiz.ActivePage.Controls.Find("labelStatistikDerAuswahl", true).Single();
+                Assert.Equal("Statistik der Auswahl: markiert 2, künftig 1, bisher 2", label.Text);
+            });
+        }
+
+        [Fact]
         public void TheCountPagesGridPaintedAgainAsksForNoFurtherPaint()
         {
             OnCountPage("easymap-test-territory-repaint", (wiz, grid) =>
