@@ -188,6 +188,40 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Kartenmappe freigeben, Einstellungen (after the login): the rows of the page stand one under the other, the 80 px
+        // Beschreibung box above "Lesen dürfen:", and the page reaches down to its last row (it scrolls where the screen ends).
+        [Fact]
+        public void ThePublishingSettingsPageShowsItsRowsOneUnderTheOther()
+        {
+            string folder = NewFolder();
+            EMDocument doc = NewDocument();
+            try
+            {
+                using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
+                using (var management = new Management(doc))
+                using (var wizard = new frmWizard { CurrentEVAccess = management })
+                {
+                    management.Credentials = new Credentials { Server = portal.BaseUrl, Username = "anna.berg@example.org", Password = "Kartenmappe-2026", SavePassword = true };
+                    Assert.Equal(DialogResult.OK, management.Authenticate(management.Credentials, null, null));
+                    Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                    wizard.InitialPage = wizard.PageSettings;
+                    wizard.Show();
+                    Application.DoEvents();
+                    Control rows = wizard.PageSettings.Controls.Find("txtDescription", true)[0].Parent;
+                    Control[] shown = rows.Controls.Cast<Control>().Where(c => c.Visible).OrderBy(c => c.Top).ToArray();
+                    for (int i = 1; i < shown.Length; i++)
+                        Assert.True(shown[i - 1].Bottom <= shown[i].Top, shown[i - 1].Name + " " + shown[i - 1].Bounds + " over " + shown[i].Name + " " + shown[i].Bounds);
+                    Assert.True(shown.Last().Bottom <= rows.ClientSize.Height);
+                    Assert.True(wizard.PageSettings.DisplayRectangle.Contains(rows.Bounds), rows.Bounds + " in " + wizard.PageSettings.DisplayRectangle);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {
