@@ -57,12 +57,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void AChangeOnTheAnalysisPagesMarksTheDocumentAndIsOneUndoStep()
         {
-            var doc = HierarchyTests.NewDocument();
-            // The test's thread plays the program's UI thread, on which the deferred actions run.
-            var uiThread = typeof(Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
-            object formerUiThread = uiThread.GetValue(null);
-            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
-            try
+            OnTheUiThread(doc =>
             {
                 var analysis = AreaColouring(doc, out var view);
                 doc.UndoManager.Clear();
@@ -81,6 +76,19 @@ namespace Easymap.Tests.Maps
                 doc.UndoManager.Redo();
                 Deferrer.RunPendingActions();
                 Assert.Equal(2, analysis.Klassifizierung.Count);
+            });
+        }
+
+        // A new document; the test's thread plays the program's UI thread, on which the deferred actions run.
+        static void OnTheUiThread(Action<EMDocument> test)
+        {
+            var doc = HierarchyTests.NewDocument();
+            var uiThread = typeof(Deferrer).GetField("nThreadID", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                test(doc);
             }
             finally
             {
@@ -93,8 +101,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void TheSpalteRowsButtonDropsDownTheColumnsAndTheChosenOneColoursByIt()
         {
-            var doc = HierarchyTests.NewDocument();
-            try
+            OnTheUiThread(doc =>
             {
                 ((Form)doc.Form).Show();
                 var analysis = AreaColouring(doc, out var view);
@@ -117,15 +124,11 @@ namespace Easymap.Tests.Maps
                 all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
                 all(view).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Spalte")).Controls.OfType<Button>().Single().PerformClick();
                 timer.Stop();
+                Deferrer.RunPendingActions();
                 Assert.Equal("Gebiet, Umsatz", shown);
                 Assert.Equal("Gebiet", analysis.DataColumnNames[0]);
                 Assert.Single(doc.UndoManager.UndoContainers);
-            }
-            finally
-            {
-                EMApplication.Current.CloseDocument(doc, false);
-                Directory.Delete(Folder, true);
-            }
+            });
         }
     }
 }
