@@ -156,7 +156,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			m_hashingDataSource.AutoGenerateColumns();
 			if (m_aggTable.InnerDataSource != m_hashingDataSource)
 				m_aggTable.SetDataSource(m_hashingDataSource);
-			if (!CanBuildTableHierarchy() || m_groupByColumn2 == null)
+			// The data columns' modes follow those of the key and both regions; all must be there, as
+			// undo reads them into the analysis one by one.
+			if (!CanBuildTableHierarchy() || m_groupByColumn2 == null || AgrregationModes.Count < COL_DATA_FARBE + DataColumnNames.Count)
 				return;
 			// Groups by the combined key, so each source/target pair gives one line.
 			m_aggTable.BeginDataBatchUpdate();

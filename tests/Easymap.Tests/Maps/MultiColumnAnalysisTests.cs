@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using BriveVik.Easymap.App.Analysen;
@@ -274,6 +275,30 @@ namespace Easymap.Tests.Maps
                 Assert.True(rows.Single(i => i.PropertyName == "Schattenabstand").SetFormattedValue("6"));
                 PropertyDialog.ReleasePropertyPages(pages);
                 Assert.True(black() > before + 100);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void RueckgaengigOfAShadowSetOnTheGraphanalysesDockedTabTakesItBack()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-schatten-undo");
+            try
+            {
+                var analysis = GraphanalyseGebietsbezogen(doc, folder, out _);
+                doc.Form.Show();
+                // Eigenschaften (docked): Schattenfarbe Black on Beziehungen (differenziert), then Bearbeiten > Rückgängig.
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Cast<System.Windows.Forms.Control>().Single();
+                Assert.True(All(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Schattenfarbe").SetFormattedValue("Black"));
+                ((System.Windows.Forms.ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                Assert.Equal(System.Drawing.Color.Transparent.ToArgb(), analysis.GraphanalyseImplementation.Properties.ShadowColor.ToArgb());
+                Assert.Equal(2, analysis.LinesCount);
             }
             finally
             {
