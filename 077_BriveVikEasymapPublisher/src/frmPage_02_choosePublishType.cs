@@ -208,20 +208,24 @@ namespace BriveVik.Easymap.Publisher
 		private void cmdNew_Click( object sender, EventArgs e )
 		{
 			Action = "new";
-			Wizard.GoNext();
+			// GoNext does not ask the page: its Next logic (mode, selection page, quotas) runs first, as for Weiter.
+			if (Next())
+				Wizard.GoNext();
 		}
 
 		private void cmdReplace_Click( object sender, EventArgs e )
 		{
-			// Action must be set before GoNext, because the Next handler reads it.
+			// Action must be set before Next, because the Next handler reads it.
 			Action = "replace";
-			Wizard.GoNext();
+			if (Next())
+				Wizard.GoNext();
 		}
 
 		private void cmdCopy_Click(object sender, EventArgs e)
 		{
 			Action = "copy";
-			Wizard.GoNext();
+			if (Next())
+				Wizard.GoNext();
 		}
 
 		#endregion

@@ -222,6 +222,51 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Kartenmappe freigeben, "Neu" on a workbook without a map: the link goes on as Weiter does, so the page's check
+        // tells that a map is needed and the wizard stays on its page, its header naming it (the link skipped the check, and
+        // the Einstellungen page, shown when its activation failed on it, kept the previous page's header).
+        [Fact]
+        public void ThePublishingWizardsHeaderNamesThePageTheNewLinkLeavesItOn()
+        {
+            string folder = NewFolder();
+            EMDocument doc = NewDocument();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            string asked = null;
+            try
+            {
+                using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
+                using (var management = new Management(doc))
+                using (var wizard = new frmWizard { CurrentEVAccess = management })
+                {
+                    management.Credentials = new Credentials { Server = portal.BaseUrl, Username = "anna.berg@example.org", Password = "Kartenmappe-2026", SavePassword = true };
+                    Assert.Equal(DialogResult.OK, management.Authenticate(management.Credentials, null, null));
+                    timer.Tick += (s, e) =>
+                    {
+                        Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name.Contains("MessageBox"));
+                        if (box != null)
+                        {
+                            asked = box.Text;
+                            box.DialogResult = DialogResult.OK;
+                        }
+                    };
+                    timer.Start();
+                    wizard.InitialPage = wizard.PageChoosePublishType;
+                    wizard.Show();
+                    Application.DoEvents();
+                    ((Button)wizard.PageChoosePublishType.Controls.Find("cmdNew", true)[0]).PerformClick();
+                    Assert.Equal("Limits überschritten", asked);
+                    Assert.Same(wizard.PageChoosePublishType, wizard.ActivePage);
+                    Assert.Contains(wizard.ActivePage.Caption, wizard.PanelTitle.Controls.Cast<Control>().Select(c => c.Text));
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {
