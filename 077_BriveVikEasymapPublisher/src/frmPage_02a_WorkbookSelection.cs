@@ -472,12 +472,15 @@ namespace BriveVik.Easymap.Publisher
 
         private void lvWorkbookOwner_DoubleClick(object sender, EventArgs e)
         {
-            this.ParentWizard.GoNext();
+            // GoNext does not ask the page: its Next logic takes the chosen workbook first, as for Weiter.
+            if (Next())
+                this.ParentWizard.GoNext();
         }
 
         private void lvWorkbookAdmin_DoubleClick(object sender, EventArgs e)
         {
-            this.ParentWizard.GoNext();
+            if (Next())
+                this.ParentWizard.GoNext();
         }
 
         #endregion Methods

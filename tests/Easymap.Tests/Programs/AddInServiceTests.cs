@@ -267,6 +267,49 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Kartenmappe freigeben, Ersetzen: a double-click on a workbook of the selection page goes on as Weiter does, so the
+        // Einstellungen page works on that workbook (the double-click skipped the page's Next logic that takes it).
+        [Fact]
+        public void ADoubleClickedWorkbookIsTheOneTheSettingsPageReplaces()
+        {
+            string folder = NewFolder();
+            EMDocument doc = NewDocument();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            try
+            {
+                using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
+                using (var management = new Management(doc))
+                using (var wizard = new frmWizard { CurrentEVAccess = management })
+                {
+                    management.Credentials = new Credentials { Server = portal.BaseUrl, Username = "anna.berg@example.org", Password = "Kartenmappe-2026", SavePassword = true };
+                    Assert.Equal(DialogResult.OK, management.Authenticate(management.Credentials, null, null));
+                    foreach (string title in new[] { "Filialen Nord", "Filialen Süd" })
+                        management.UploadSettings.Upload(management.Credentials, new WorkbookPackage { Title = title }, Directory.CreateDirectory(Path.Combine(folder, title)).FullName, false);
+                    Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                    // The stand-in's workbook info is not read: the page asks whether to go on anyway, and the user does.
+                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name.Contains("MessageBox")).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                    timer.Start();
+                    wizard.InitialPage = wizard.PageChoosePublishType;
+                    wizard.Show();
+                    Application.DoEvents();
+                    ((Button)wizard.PageChoosePublishType.Controls.Find("cmdReplace", true)[0]).PerformClick();
+                    var list = (ListView)wizard.ActivePage.Controls.Find("lvWorkbookOwner", true)[0];
+                    foreach (ListViewItem item in list.Items)
+                        item.Selected = item.Text == "Filialen Süd";
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                    Assert.Same(wizard.PageSettings, wizard.ActivePage);
+                    Assert.Equal("Filialen Süd", management.Workbook.Title);
+                    Assert.Equal("Filialen Süd", wizard.PageSettings.Controls.Find("txtTitle", true)[0].Text);
+                }
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {
