@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Toolstrips.XamlImageItems;
 using BriveVik.Common.Graphics;
@@ -542,7 +543,7 @@ namespace BriveVik.Common.Controls.Wizard
 		}
 
 		/// <summary>
-		/// The page Back goes to: the one the user came from, otherwise the previous page not skipped.
+		/// The page Back goes to: the last one the user came from that is not skipped, otherwise the previous page not skipped.
 		/// </summary>
 		[Browsable(false)]
 		public WizardPage BackPage
@@ -550,7 +551,7 @@ namespace BriveVik.Common.Controls.Wizard
 			get
 			{
 				if (m_history.Count > 0)
-					return m_history.Peek();
+					return m_history.FirstOrDefault(p => !p.Skip);
 				for (int i = ActiveIndex - 1; i >= 0; i--)
 				{
 					if (!m_pages[i].Skip)
@@ -635,8 +636,10 @@ namespace BriveVik.Common.Controls.Wizard
 			WizardPage back = BackPage;
 			if (back == null)
 				return false;
-			if (m_history.Count > 0 && m_history.Peek() == back)
-				m_history.Pop();
+			// Takes the skipped pages above it off the history as well.
+			while (m_history.Count > 0 && m_history.Pop() != back)
+			{
+			}
 			SetActivePage(back);
 			return true;
 		}

@@ -38,6 +38,34 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // Kartenmappe freigeben: the login page marks itself Skip once Weiter is pressed, so Zurück from "Art der
+        // Veröffentlichung" passes over it as Weiter does (it went back to it, where Weiter and Zurück were off).
+        [Fact]
+        public void BackPassesOverAPageMarkedSkipOnceDone()
+        {
+            using (var dialog = new WizardDialog())
+            {
+                var login = new WizardPage();
+                var type = new WizardPage();
+                var settings = new WizardPage();
+                login.NextPressed += (s, e) => login.Skip = true;
+                dialog.AddPage(login);
+                dialog.AddPage(type);
+                dialog.AddPage(settings);
+                dialog.Show();
+                var back = (System.Windows.Forms.Button)dialog.Controls.Find("btnBack", true)[0];
+
+                dialog.NextButton.PerformClick();
+                dialog.NextButton.PerformClick();
+                back.PerformClick();
+                Assert.Same(type, dialog.ActivePage);
+                Assert.False(back.Enabled);
+                Assert.False(dialog.GoBack());
+                Assert.Same(type, dialog.ActivePage);
+                dialog.Close();
+            }
+        }
+
         [Fact]
         public void AWizardWithATallPageStaysOnTheScreen()
         {
