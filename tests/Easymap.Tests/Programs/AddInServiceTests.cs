@@ -275,6 +275,7 @@ namespace Easymap.Tests.Programs
             string folder = NewFolder();
             EMDocument doc = NewDocument();
             var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            string asked = null;
             try
             {
                 using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
@@ -286,8 +287,8 @@ namespace Easymap.Tests.Programs
                     foreach (string title in new[] { "Filialen Nord", "Filialen Süd" })
                         management.UploadSettings.Upload(management.Credentials, new WorkbookPackage { Title = title }, Directory.CreateDirectory(Path.Combine(folder, title)).FullName, false);
                     Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
-                    // The stand-in's workbook info is not read: the page asks whether to go on anyway, and the user does.
-                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name.Contains("MessageBox")).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                    // The workbook's info is read from the portal: no box asks whether to go on anyway (one that comes is refused).
+                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name.Contains("MessageBox")).ToList().ForEach(f => { asked = f.Text; f.DialogResult = DialogResult.No; });
                     timer.Start();
                     wizard.InitialPage = wizard.PageChoosePublishType;
                     wizard.Show();
@@ -297,6 +298,7 @@ namespace Easymap.Tests.Programs
                     foreach (ListViewItem item in list.Items)
                         item.Selected = item.Text == "Filialen Süd";
                     typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                    Assert.Null(asked);
                     Assert.Same(wizard.PageSettings, wizard.ActivePage);
                     Assert.Equal("Filialen Süd", management.Workbook.Title);
                     Assert.Equal("Filialen Süd", wizard.PageSettings.Controls.Find("txtTitle", true)[0].Text);
