@@ -199,7 +199,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		}
 
 		// A row without a property offers its standard values to its type editor (the grid hands the row as the edited object);
-		// the editor's list holds components, so a null value ("no column") is not among them.
+		// LTComponentTypeEditor lists the row's values itself, a null value ("no column") among them.
 		BriveVik.Common.UIElements.UITypeDescriptor BriveVik.Common.UIElements.IUITypeDescriptorEditService.GetUITypeDescriptor(PropertyDescriptor pd)
 		{
 			return BriveVik.Common.UIElements.UITypeDescriptor.Default;

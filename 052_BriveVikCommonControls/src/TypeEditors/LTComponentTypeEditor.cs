@@ -1,6 +1,9 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms.Design;
+using BriveVik.Common.Controls.PropertyEditors;
+using BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals;
 using BriveVik.Common.Controls.UIElements;
 using BriveVik.Common.Graphics;
 using BriveVik.Common.UIElements;
@@ -61,7 +64,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 			var tree = new TypeDescriptionTreeView();
 			tree.Descriptor = CurrentDescriptor;
 			tree.SelectedItem = value;
-			tree.DataSource = converter.GetStandardValues(context);
+			// A settings grid row lists its own values; null ("none") stands there as an entry with the row's text for it, as in the grid's boxes.
+			var row = context.PropertyDescriptor == null ? context.Instance as SettingsGridItem : null;
+			tree.DataSource = row == null ? (object)converter.GetStandardValues(context) : row.GetStandardValues().Select(v => v ?? new DropDownEntry { Text = row.Converter?.ConvertToString(null) }).ToList();
 			tree.PrepareShow();
 			tree.Width = tree.DropDownWidth;
 			tree.SelectedItemChanged += tree_SelectedItemChanged;
@@ -74,7 +79,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 				tree.SelectedItemChanged -= tree_SelectedItemChanged;
 			}
 
-			// No selection keeps the old value.
+			// No selection keeps the old value; an entry gives its value.
+			if (tree.SelectedItem is DropDownEntry entry)
+				return entry.Value;
 			if (tree.SelectedItem != null)
 				return tree.SelectedItem;
 			return value;

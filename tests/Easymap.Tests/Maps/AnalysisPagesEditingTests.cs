@@ -106,8 +106,9 @@ namespace Easymap.Tests.Maps
                 ((Form)doc.Form).Show();
                 var analysis = AreaColouring(doc, out var view);
                 doc.UndoManager.Clear();
-                // The Spalte row's button drops down the table's columns; Gebiet chosen there becomes the analysis's column, one undo step.
-                string shown = null;
+                // The Spalte row's button drops down the table's columns and no column; no column chosen there leaves the analysis
+                // without one, one undo step; Gebiet chosen then becomes its column, one more.
+                string shown = null, choice = "(keine Datenspalte)";
                 var timer = new Timer { Interval = 300 };
                 timer.Tick += (s, e) =>
                 {
@@ -115,19 +116,27 @@ namespace Easymap.Tests.Maps
                     if (tree == null)
                         return;
                     timer.Stop();
-                    var columns = ((System.Collections.IEnumerable)tree.DataSource).Cast<BriveVik.Data.Common.Column>().ToArray();
-                    shown = string.Join(", ", columns.Select(c => c.Name));
-                    tree.SelectedItem = columns.Single(c => c.Name == "Gebiet");
+                    var items = ((System.Collections.IEnumerable)tree.DataSource).Cast<object>().ToArray();
+                    shown = string.Join(", ", items.Select(i => tree.Descriptor.GetTypeDescription(i).Caption));
+                    tree.SelectedItem = items.Single(i => tree.Descriptor.GetTypeDescription(i).Caption == choice);
                 };
-                timer.Start();
                 Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
-                all(view).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Spalte")).Controls.OfType<Button>().Single().PerformClick();
+                var button = all(view).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Spalte")).Controls.OfType<Button>().Single();
+                timer.Start();
+                button.PerformClick();
                 timer.Stop();
                 Deferrer.RunPendingActions();
-                Assert.Equal("Gebiet, Umsatz", shown);
-                Assert.Equal("Gebiet", analysis.DataColumnNames[0]);
+                Assert.Equal("Gebiet, Umsatz, (keine Datenspalte)", shown);
+                Assert.Null(analysis.DataColumnNames[0]);
                 Assert.Single(doc.UndoManager.UndoContainers);
+                choice = "Gebiet";
+                timer.Start();
+                button.PerformClick();
+                timer.Stop();
+                Deferrer.RunPendingActions();
+                Assert.Equal("Gebiet", analysis.DataColumnNames[0]);
+                Assert.Equal(2, doc.UndoManager.UndoContainers.Count());
             });
         }
     }
