@@ -10,18 +10,9 @@ namespace Easymap.Tests.Components
     // Datei > Exportieren > Grafik changes nothing in the document, as Druckvorschau.
     public class GraphicsExportUndoTests
     {
-        [Fact]
-        public void AGraphicsExportWithTheSheetsBackgroundRecordsNoStepAndKeepsTheRedoList()
+        // Datei > Exportieren > Grafik: the format page as the test sets it, then the file, then "Fertig stellen".
+        static void Export(BriveVik.Easymap.App.Doc.EMDocument doc, string png, Action<Form> onFormatPage)
         {
-            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
-            var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
-            string png = Path.Combine(Path.GetTempPath(), "easymap-test-export-undo.png");
-            // A user's change taken back (Wiederholen pending), the document then saved.
-            sheet.Caption = "Blatt 2";
-            doc.UndoManager.Undo();
-            doc.Modified = false;
-            Assert.Single(doc.UndoManager.RedoContainers);
-            // Datei > Exportieren > Grafik: the format offered with "Ganzes Blatt exportieren", then the file, then "Fertig stellen".
             var timer = new Timer { Interval = 500 };
             timer.Tick += (s, e) =>
             {
@@ -36,13 +27,31 @@ namespace Easymap.Tests.Components
                     ((CheckBox)dialog.Controls.Find("chkOpenBrowser", true)[0]).Checked = false;
                 }
                 else
-                    ((CheckBox)dialog.Controls.Find("chkExportPaper", true)[0]).Checked = true;
+                    onFormatPage(dialog);
                 ((Button)dialog.Controls.Find(file.Visible ? "btnFinish" : "btnNext", true)[0]).PerformClick();
             };
-            try
+            using (timer)
             {
                 timer.Start();
                 typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Grafikexport.GrafikExportProzess").GetMethod("DoExport").Invoke(null, new object[] { doc });
+            }
+        }
+
+        [Fact]
+        public void AGraphicsExportWithTheSheetsBackgroundRecordsNoStepAndKeepsTheRedoList()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            string png = Path.Combine(Path.GetTempPath(), "easymap-test-export-undo.png");
+            // A user's change taken back (Wiederholen pending), the document then saved.
+            sheet.Caption = "Blatt 2";
+            doc.UndoManager.Undo();
+            doc.Modified = false;
+            Assert.Single(doc.UndoManager.RedoContainers);
+            try
+            {
+                // The format offered with "Ganzes Blatt exportieren".
+                Export(doc, png, dialog => ((CheckBox)dialog.Controls.Find("chkExportPaper", true)[0]).Checked = true);
                 Assert.True(File.Exists(png));
                 Assert.Empty(doc.UndoManager.UndoContainers);
                 Assert.Single(doc.UndoManager.RedoContainers);
@@ -51,7 +60,6 @@ namespace Easymap.Tests.Components
             }
             finally
             {
-                timer.Dispose();
                 File.Delete(png);
                 EMApplication.Current.CloseDocument(doc, false);
             }
@@ -64,21 +72,11 @@ namespace Easymap.Tests.Components
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-export-transparent");
             string png = Path.Combine(folder, "karte.png");
             bool offered = false;
-            // Datei > Exportieren > Grafik: PNG, "Ganzes Blatt exportieren" cleared, then the file, then "Fertig stellen".
-            var timer = new Timer { Interval = 500 };
-            timer.Tick += (s, e) =>
+            try
             {
-                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                var file = dialog?.Controls.Find("filecomboBox", true).FirstOrDefault();
-                if (file == null)
-                    return;
-                if (file.Visible)
-                {
-                    timer.Stop();
-                    file.Text = png;
-                    ((CheckBox)dialog.Controls.Find("chkOpenBrowser", true)[0]).Checked = false;
-                }
-                else
+                Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
+                // PNG, "Ganzes Blatt exportieren" cleared.
+                Export(doc, png, dialog =>
                 {
                     var formats = (ComboBox)dialog.Controls.Find("comboBoxImageFormat", true)[0];
                     formats.SelectedItem = formats.Items.Cast<object>().First(f => f.GetType() == typeof(BriveVik.Export.ImageFormats.PNGImageFormat));
@@ -87,14 +85,7 @@ namespace Easymap.Tests.Components
                     offered = box.Enabled && box.Checked;
                     if (box.Enabled)
                         box.Checked = false;
-                }
-                ((Button)dialog.Controls.Find(file.Visible ? "btnFinish" : "btnNext", true)[0]).PerformClick();
-            };
-            try
-            {
-                Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
-                timer.Start();
-                typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Export.Grafikexport.GrafikExportProzess").GetMethod("DoExport").Invoke(null, new object[] { doc });
+                });
                 Assert.True(offered);
                 using (var image = new System.Drawing.Bitmap(png))
                 {
@@ -105,7 +96,6 @@ namespace Easymap.Tests.Components
             }
             finally
             {
-                timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }

@@ -24,10 +24,16 @@ namespace Easymap.Tests.Maps
         // data-basis page hands on (table, layer, key column); a value column given is set before the insert.
         internal static EinfacheFlaechenfarbung InsertAreaColouring(BriveVik.Easymap.App.Doc.EMDocument doc, GeographicLayer layer, BriveVik.Easymap.App.DataManager.EMDataSource table, string column = null)
         {
+            return InsertAnalysis<EinfacheFlaechenfarbung>(doc, layer, table, column);
+        }
+
+        // An analysis of the squares' table by its column Gebiet, as its wizard inserts it (factory).
+        internal static T InsertAnalysis<T>(BriveVik.Easymap.App.Doc.EMDocument doc, GeographicLayer layer, BriveVik.Easymap.App.DataManager.EMDataSource table, string column = null) where T : MapBasedAnalysis
+        {
             var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
             settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(EinfacheFlaechenfarbung) };
-            var analysis = (EinfacheFlaechenfarbung)factory.Create();
+            var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(T) };
+            var analysis = (T)factory.Create();
             factory.InitializeAnalysis(analysis, settings);
             if (column != null)
                 analysis.DataColumnNames[0] = column;
@@ -192,12 +198,7 @@ namespace Easymap.Tests.Maps
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var colouring = InsertAreaColouring(doc, layer, table);
                 // A Symbolanalyse on the same map, then Rückgängig of its "Analyse einfügen".
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
-                var symbols = (Symbolanalyse)factory.Create();
-                factory.InitializeAnalysis(symbols, settings);
-                factory.Insert(symbols);
+                var symbols = InsertAnalysis<Symbolanalyse>(doc, layer, table);
                 doc.UndoManager.Undo();
 
                 Assert.True(symbols.Deleted);
@@ -220,12 +221,7 @@ namespace Easymap.Tests.Maps
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
-                var analysis = (Symbolanalyse)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
 
                 // The property view's pages, among them the labelling page over the table's columns.
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
@@ -249,12 +245,7 @@ namespace Easymap.Tests.Maps
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
-                var analysis = factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
 
                 // Each classes page gets the column: its Aggregation row shows its value, the Klassifizierung row lists the kinds of classification.
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
@@ -339,12 +330,7 @@ namespace Easymap.Tests.Maps
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
-                var analysis = factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
 
                 // The analysis's property dialog shown, its Farbe tab on the column Umsatz: Klassifizierung "Vorgegeben" shows its page
                 // (with a PanelWithBorder), laid out and painted without user32.
@@ -385,12 +371,7 @@ namespace Easymap.Tests.Maps
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
-                var analysis = (Symbolanalyse)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
 
                 // The page exported as PNG: the symbols (drawn under their matrix inside the map's clip) show in their
                 // colour, which neither the map's squares, their frame nor the page's texts have.
@@ -710,12 +691,7 @@ namespace Easymap.Tests.Maps
             try
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
-                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
-                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
-                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
-                var analysis = (Symbolanalyse)factory.Create();
-                factory.InitializeAnalysis(analysis, settings);
-                factory.Insert(analysis);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
 
                 // The "Benutzerdefiniert" page's classes of symbol images: its class menu offers "Symbolset speichern".
                 var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();

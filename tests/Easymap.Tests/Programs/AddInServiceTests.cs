@@ -188,13 +188,18 @@ namespace Easymap.Tests.Programs
             }
         }
 
-        // Kartenmappe freigeben, Einstellungen (after the login): the rows of the page stand one under the other, the 80 px
-        // Beschreibung box above "Lesen dürfen:", and the page reaches down to its last row (it scrolls where the screen ends).
-        [Fact]
-        public void ThePublishingSettingsPageShowsItsRowsOneUnderTheOther()
+        // Kartenmappe freigeben on a new workbook, logged in at a local portal: the test gets the document, its folder, the
+        // wizard's management and the wizard, and the titles of the message boxes that come, each answered with `answer`.
+        private static void InThePublishingWizard(DialogResult answer, Action<EMDocument, string, Management, frmWizard, List<string>> test)
         {
             string folder = NewFolder();
             EMDocument doc = NewDocument();
+            var asked = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name.Contains("MessageBox")).ToList().ForEach(f => { asked.Add(f.Text); f.DialogResult = answer; });
+            // Put back after System.Web (the settings page's HttpUtility) replaced it (see InsertedElementTests.InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne).
+            var configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
             try
             {
                 using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
@@ -203,23 +208,37 @@ namespace Easymap.Tests.Programs
                 {
                     management.Credentials = new Credentials { Server = portal.BaseUrl, Username = "anna.berg@example.org", Password = "Kartenmappe-2026", SavePassword = true };
                     Assert.Equal(DialogResult.OK, management.Authenticate(management.Credentials, null, null));
-                    Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
-                    wizard.InitialPage = wizard.PageSettings;
-                    wizard.Show();
-                    Application.DoEvents();
-                    Control rows = wizard.PageSettings.Controls.Find("txtDescription", true)[0].Parent;
-                    Control[] shown = rows.Controls.Cast<Control>().Where(c => c.Visible).OrderBy(c => c.Top).ToArray();
-                    for (int i = 1; i < shown.Length; i++)
-                        Assert.True(shown[i - 1].Bottom <= shown[i].Top, shown[i - 1].Name + " " + shown[i - 1].Bounds + " over " + shown[i].Name + " " + shown[i].Bounds);
-                    Assert.True(shown.Last().Bottom <= rows.ClientSize.Height);
-                    Assert.True(wizard.PageSettings.DisplayRectangle.Contains(rows.Bounds), rows.Bounds + " in " + wizard.PageSettings.DisplayRectangle);
+                    timer.Start();
+                    test(doc, folder, management, wizard, asked);
                 }
             }
             finally
             {
+                configSystem.SetValue(null, formerConfigSystem);
+                timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }
+        }
+
+        // Kartenmappe freigeben, Einstellungen (after the login): the rows of the page stand one under the other, the 80 px
+        // Beschreibung box above "Lesen dürfen:", and the page reaches down to its last row (it scrolls where the screen ends).
+        [Fact]
+        public void ThePublishingSettingsPageShowsItsRowsOneUnderTheOther()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                wizard.InitialPage = wizard.PageSettings;
+                wizard.Show();
+                Application.DoEvents();
+                Control rows = wizard.PageSettings.Controls.Find("txtDescription", true)[0].Parent;
+                Control[] shown = rows.Controls.Cast<Control>().Where(c => c.Visible).OrderBy(c => c.Top).ToArray();
+                for (int i = 1; i < shown.Length; i++)
+                    Assert.True(shown[i - 1].Bottom <= shown[i].Top, shown[i - 1].Name + " " + shown[i - 1].Bounds + " over " + shown[i].Name + " " + shown[i].Bounds);
+                Assert.True(shown.Last().Bottom <= rows.ClientSize.Height);
+                Assert.True(wizard.PageSettings.DisplayRectangle.Contains(rows.Bounds), rows.Bounds + " in " + wizard.PageSettings.DisplayRectangle);
+            });
         }
 
         // Kartenmappe freigeben, "Neu" on a workbook without a map: the link goes on as Weiter does, so the page's check
@@ -228,43 +247,16 @@ namespace Easymap.Tests.Programs
         [Fact]
         public void ThePublishingWizardsHeaderNamesThePageTheNewLinkLeavesItOn()
         {
-            string folder = NewFolder();
-            EMDocument doc = NewDocument();
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            string asked = null;
-            try
+            InThePublishingWizard(DialogResult.OK, (doc, folder, management, wizard, asked) =>
             {
-                using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
-                using (var management = new Management(doc))
-                using (var wizard = new frmWizard { CurrentEVAccess = management })
-                {
-                    management.Credentials = new Credentials { Server = portal.BaseUrl, Username = "anna.berg@example.org", Password = "Kartenmappe-2026", SavePassword = true };
-                    Assert.Equal(DialogResult.OK, management.Authenticate(management.Credentials, null, null));
-                    timer.Tick += (s, e) =>
-                    {
-                        Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name.Contains("MessageBox"));
-                        if (box != null)
-                        {
-                            asked = box.Text;
-                            box.DialogResult = DialogResult.OK;
-                        }
-                    };
-                    timer.Start();
-                    wizard.InitialPage = wizard.PageChoosePublishType;
-                    wizard.Show();
-                    Application.DoEvents();
-                    ((Button)wizard.PageChoosePublishType.Controls.Find("cmdNew", true)[0]).PerformClick();
-                    Assert.Equal("Limits überschritten", asked);
-                    Assert.Same(wizard.PageChoosePublishType, wizard.ActivePage);
-                    Assert.Contains(wizard.ActivePage.Caption, wizard.PanelTitle.Controls.Cast<Control>().Select(c => c.Text));
-                }
-            }
-            finally
-            {
-                timer.Dispose();
-                EMApplication.Current.CloseDocument(doc, false);
-                Directory.Delete(folder, true);
-            }
+                wizard.InitialPage = wizard.PageChoosePublishType;
+                wizard.Show();
+                Application.DoEvents();
+                ((Button)wizard.PageChoosePublishType.Controls.Find("cmdNew", true)[0]).PerformClick();
+                Assert.Contains("Limits überschritten", asked);
+                Assert.Same(wizard.PageChoosePublishType, wizard.ActivePage);
+                Assert.Contains(wizard.ActivePage.Caption, wizard.PanelTitle.Controls.Cast<Control>().Select(c => c.Text));
+            });
         }
 
         // Kartenmappe freigeben, Ersetzen: a double-click on a workbook of the selection page goes on as Weiter does, so the
@@ -272,44 +264,25 @@ namespace Easymap.Tests.Programs
         [Fact]
         public void ADoubleClickedWorkbookIsTheOneTheSettingsPageReplaces()
         {
-            string folder = NewFolder();
-            EMDocument doc = NewDocument();
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            string asked = null;
-            try
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
             {
-                using (var portal = new LocalEasyViewPortal(FreePort(), folder, "anna.berg@example.org", AccessTokenModel.EncryptPassword("Kartenmappe-2026")))
-                using (var management = new Management(doc))
-                using (var wizard = new frmWizard { CurrentEVAccess = management })
-                {
-                    management.Credentials = new Credentials { Server = portal.BaseUrl, Username = "anna.berg@example.org", Password = "Kartenmappe-2026", SavePassword = true };
-                    Assert.Equal(DialogResult.OK, management.Authenticate(management.Credentials, null, null));
-                    foreach (string title in new[] { "Filialen Nord", "Filialen Süd" })
-                        management.UploadSettings.Upload(management.Credentials, new WorkbookPackage { Title = title }, Directory.CreateDirectory(Path.Combine(folder, title)).FullName, false);
-                    Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
-                    // The workbook's info is read from the portal: no box asks whether to go on anyway (one that comes is refused).
-                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name.Contains("MessageBox")).ToList().ForEach(f => { asked = f.Text; f.DialogResult = DialogResult.No; });
-                    timer.Start();
-                    wizard.InitialPage = wizard.PageChoosePublishType;
-                    wizard.Show();
-                    Application.DoEvents();
-                    ((Button)wizard.PageChoosePublishType.Controls.Find("cmdReplace", true)[0]).PerformClick();
-                    var list = (ListView)wizard.ActivePage.Controls.Find("lvWorkbookOwner", true)[0];
-                    foreach (ListViewItem item in list.Items)
-                        item.Selected = item.Text == "Filialen Süd";
-                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
-                    Assert.Null(asked);
-                    Assert.Same(wizard.PageSettings, wizard.ActivePage);
-                    Assert.Equal("Filialen Süd", management.Workbook.Title);
-                    Assert.Equal("Filialen Süd", wizard.PageSettings.Controls.Find("txtTitle", true)[0].Text);
-                }
-            }
-            finally
-            {
-                timer.Dispose();
-                EMApplication.Current.CloseDocument(doc, false);
-                Directory.Delete(folder, true);
-            }
+                foreach (string title in new[] { "Filialen Nord", "Filialen Süd" })
+                    management.UploadSettings.Upload(management.Credentials, new WorkbookPackage { Title = title }, Directory.CreateDirectory(Path.Combine(folder, title)).FullName, false);
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                wizard.InitialPage = wizard.PageChoosePublishType;
+                wizard.Show();
+                Application.DoEvents();
+                ((Button)wizard.PageChoosePublishType.Controls.Find("cmdReplace", true)[0]).PerformClick();
+                var list = (ListView)wizard.ActivePage.Controls.Find("lvWorkbookOwner", true)[0];
+                foreach (ListViewItem item in list.Items)
+                    item.Selected = item.Text == "Filialen Süd";
+                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                // The workbook's info is read from the portal: no box asks whether to go on anyway (one that comes is refused).
+                Assert.Empty(asked);
+                Assert.Same(wizard.PageSettings, wizard.ActivePage);
+                Assert.Equal("Filialen Süd", management.Workbook.Title);
+                Assert.Equal("Filialen Süd", wizard.PageSettings.Controls.Find("txtTitle", true)[0].Text);
+            });
         }
 
         // Great-circle metres on the sphere the xServer replacement measures on.
