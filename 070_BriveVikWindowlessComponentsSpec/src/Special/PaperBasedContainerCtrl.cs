@@ -191,7 +191,8 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		private static void InitScrollbar(ScrollBar sb)
 		{
 			sb.Minimum = 0;
-			sb.Maximum = ScrollRange;
+			// The arrows and page clicks reach Maximum - LargeChange + 1: ScrollRange, the default view's edge.
+			sb.Maximum = ScrollRange + ScrollRange / 10 - 1;
 			sb.LargeChange = ScrollRange / 10;
 			sb.SmallChange = ScrollRange / 100;
 			sb.Value = ScrollRange / 2;

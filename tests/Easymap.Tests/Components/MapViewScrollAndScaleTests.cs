@@ -59,6 +59,29 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AfterAZoomAlongTheSheetsLowerEdgeTheDownArrowMovesTheViewDown()
+        {
+            EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // A zoom frame along the view's lower edge, then a click on the vertical scroll bar's lower arrow,
+                // whose value goes at most to Maximum - LargeChange + 1.
+                var ctrl = doc.ActivePage.MapContainer;
+                var full = ctrl.Root.Viewport.Bounds;
+                ctrl.ZoomTarget.ZoomRect(new BriveVik.Drawing.RectangleF(full.X + full.Width / 2, full.Bottom - full.Height / 8, full.Width / 4, full.Height / 8));
+                var view = ctrl.Root.Viewport.Bounds;
+                var bar = ctrl.VScrollbar;
+                typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar,
+                    new object[] { new ScrollEventArgs(ScrollEventType.SmallIncrement, bar.Value, Math.Min(bar.Maximum - bar.LargeChange + 1, bar.Value + bar.SmallChange)) });
+                Assert.InRange(ctrl.Root.Viewport.Bounds.Y - view.Y, 0.001f * full.Height, 0.02f * full.Height);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void WithALupeSelectedTheStatusBarShowsItsScale()
         {
             EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
