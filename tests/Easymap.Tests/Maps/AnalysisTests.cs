@@ -214,6 +214,33 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAnalysisLegendInInhaltGoesWithItsAnalysisOnUndoAndComesBackOnRedo()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-undo-content-legend-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                // "Analyse einfügen" puts the analysis's legend into Inhalt (Legenden automatisch einfügen, on by default).
+                var analysis = InsertAreaColouring(doc, layer, table);
+                var legend = doc.NodeManager.ContentContainer.Items.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>().Single(l => l.LegendProvider == analysis);
+
+                doc.UndoManager.Undo();
+                Assert.True(analysis.Deleted);
+                Assert.True(legend.Deleted);
+                doc.UndoManager.Redo();
+                Assert.False(analysis.Deleted);
+                Assert.False(legend.Deleted);
+                Assert.Same(analysis, legend.LegendProvider);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaInsertedThroughItsWizardOpensItsPropertyPagesWithTheLabellingPage()
         {
             var doc = HierarchyTests.NewDocument();

@@ -2,6 +2,7 @@ using System;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.ControlUI.ContentLegends;
+using BriveVik.Easymap.App.DataBinding.WindowlessComponents;
 using BriveVik.Easymap.Controls.WindowlessComponents;
 
 namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
@@ -27,6 +28,21 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 			legend.LegendProvider = this.Analysis;
 			this.InitScaleBehaviour(legend);
 			return legend;
+		}
+
+		protected override void InternalFinish(ILTComponent component)
+		{
+			base.InternalFinish(component);
+
+			// Binds legend and analysis as the sheet legend's factory does, so the legend goes
+			// with its analysis and comes back with it.
+			LegendBinding binding = new LegendBinding();
+			binding.Document = this.Document;
+			binding.BindFrom = this.Analysis.Name;
+			binding.BindTo = component.Name;
+			binding.BoundToContentComponent = true;
+			this.Document.DataBindingManager.DataBindings.Add(binding);
+			binding.Bind();
 		}
 
 		protected override IControlUI CreateControlUI() { return new EMAnalysisContentLegendUI(); }
