@@ -79,6 +79,34 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void AColumnChangeComesBackWithRedoAfterASheetLegendInsertedAfterItWasUndone()
+        {
+            OnTheUiThread(doc =>
+            {
+                var analysis = AreaColouring(doc, out var view);
+                doc.UndoManager.Clear();
+                // Spalte Gebiet on its pages, then "Neue Legende auf dem Blatt"; both undone, both redone in order.
+                Find<PageKlassifizierung>(view).DataColumnName = "Gebiet";
+                Deferrer.RunPendingActions();
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                var legend = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.AnalysisLegendComponent>(false).Single(l => l.LegendBuilder != null);
+                doc.UndoManager.Undo();
+                doc.UndoManager.Undo();
+                Deferrer.RunPendingActions();
+                Assert.Equal("Umsatz", analysis.DataColumnNames[0]);
+                Assert.Equal(2, doc.UndoManager.RedoContainers.Count());
+
+                doc.UndoManager.Redo();
+                Deferrer.RunPendingActions();
+                Assert.Equal("Gebiet", analysis.DataColumnNames[0]);
+                Assert.True(legend.Deleted);
+                doc.UndoManager.Redo();
+                Assert.False(legend.Deleted);
+            });
+        }
+
         // A new document; the test's thread plays the program's UI thread, on which the deferred actions run.
         static void OnTheUiThread(Action<EMDocument> test)
         {
