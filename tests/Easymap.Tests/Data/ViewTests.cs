@@ -91,6 +91,40 @@ namespace Easymap.Tests.Data
         }
 
         [Fact]
+        public void ARelationInTheRelationDialogsPresetModeJoinsEachMatchingPairOnce()
+        {
+            var filialen = new DataTable("Filialen");
+            filialen.Columns.Add("Name", typeof(string));
+            filialen.Columns.Add("Region", typeof(string));
+            foreach (var (name, region) in new[] { ("Nord", "A"), ("West", "A"), ("Sued", "B"), ("Ost", "C") })
+                filialen.Rows.Add(name, region);
+            var regionen = new DataTable("Regionen");
+            regionen.Columns.Add("Region", typeof(string));
+            regionen.Columns.Add("Person", typeof(string));
+            foreach (var (region, person) in new[] { ("A", "Anna"), ("B", "Bernd"), ("C", "Clara") })
+                regionen.Rows.Add(region, person);
+            var sources = new ILTComponent[] { new DataSource(filialen, true) { Name = "Filialen" }, new DataSource(regionen, true) { Name = "Regionen" } };
+            // The view editor's steps: both tables added, a relation in the mode the relation dialog presets, a column of each.
+            var view = new DefaultView { DataSources = sources };
+            SourceItem left = new SourceItem(sources[0]) { View = view }, right = new SourceItem(sources[1]) { View = view };
+            var host = (BriveVik.Data.Common.Views.Editors.DefaultViewEditorHost)Activator.CreateInstance(typeof(EMViewEditorHost),
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { view }, null);
+            host.SelectedSourceItems.AddRange(new[] { left, right });
+            host.Relations.Add(new BriveVik.Data.Common.Views.Editors.Relation
+            {
+                Left = left, LeftKeyColumnName = "Region", Right = right, RightKeyColumnName = "Region",
+                Type = new BriveVik.Data.Common.Views.Editors.PageEditRelation().Mode
+            });
+            host.AddColumnDefinition(left, "Name");
+            host.AddColumnDefinition(right, "Person");
+            host.UpdateAll();
+
+            var list = (DataSourceBase)view.GetList();
+            Assert.Equal(new[] { "Nord/Anna", "Ost/Clara", "Sued/Bernd", "West/Anna" },
+                Enumerable.Range(0, list.Count).Select(i => list[0, i] + "/" + list[1, i]).OrderBy(s => s).ToArray());
+        }
+
+        [Fact]
         public void RecordNumberColumnOfAnAnalysisTableIsShownWhileTheRowIndexStaysHidden()
         {
             // The record-based analysis adds this column to its result table as "Datensatz-Nummer".

@@ -4,8 +4,9 @@ namespace BriveVik.Data.Common.Specialized
     /// Full, left or right join.
     /// </summary>
     public enum JoinMode { Full, Left, Right,
-        // Inner: only rows with a partner on both sides; driven by the left list like Left.
-        Inner,
+        // Inner is Full, the view editor's preset relation: only rows with a partner on both sides;
+        // driven by the left list like Left.
+        Inner = Full,
         // Other names the callers use for the same modes.
         FullJoin = Full, FullPreserving = Full, OuterFull = Full,
         LeftJoin = Left, LeftPreserving = Left, LeftOuter = Left,
