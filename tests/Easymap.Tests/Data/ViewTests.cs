@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,6 +13,7 @@ using BriveVik.Easymap.App.Doc;
 using BriveVik.Data.Common;
 using BriveVik.Data.Common.Specialized;
 using BriveVik.Data.Common.Views;
+using BriveVik.Data.Common.Views.Editors;
 using Xunit;
 
 namespace Easymap.Tests.Data
@@ -90,8 +92,8 @@ namespace Easymap.Tests.Data
             Assert.Equal("A", list["Gebiet", 0]);
         }
 
-        [Fact]
-        public void ARelationInTheRelationDialogsPresetModeJoinsEachMatchingPairOnce()
+        // The tables, both added to a new view's editor as its page adds them.
+        static DefaultViewEditorHost FilialenAndRegionenInTheViewEditor(out SourceItem left, out SourceItem right)
         {
             var filialen = new DataTable("Filialen");
             filialen.Columns.Add("Name", typeof(string));
@@ -104,22 +106,60 @@ namespace Easymap.Tests.Data
             foreach (var (region, person) in new[] { ("A", "Anna"), ("B", "Bernd"), ("C", "Clara") })
                 regionen.Rows.Add(region, person);
             var sources = new ILTComponent[] { new DataSource(filialen, true) { Name = "Filialen" }, new DataSource(regionen, true) { Name = "Regionen" } };
-            // The view editor's steps: both tables added, a relation in the mode the relation dialog presets, a column of each.
             var view = new DefaultView { DataSources = sources };
-            SourceItem left = new SourceItem(sources[0]) { View = view }, right = new SourceItem(sources[1]) { View = view };
-            var host = (BriveVik.Data.Common.Views.Editors.DefaultViewEditorHost)Activator.CreateInstance(typeof(EMViewEditorHost),
+            left = new SourceItem(sources[0]) { View = view };
+            right = new SourceItem(sources[1]) { View = view };
+            var host = (DefaultViewEditorHost)Activator.CreateInstance(typeof(EMViewEditorHost),
                 BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { view }, null);
             host.SelectedSourceItems.AddRange(new[] { left, right });
-            host.Relations.Add(new BriveVik.Data.Common.Views.Editors.Relation
+            return host;
+        }
+
+        // Beziehung: the tables, the columns, the index type and the three modes stand one under the other, each with its text.
+        [Fact]
+        public void TheRelationDialogShowsItsRowsOneUnderTheOtherWithTheirTexts()
+        {
+            var host = FilialenAndRegionenInTheViewEditor(out _, out _);
+            // JoinedTableControl.EditRelation's steps for a new relation.
+            var page = (WizardPage)host.CreateRelationEditor();
+            ((IRelationEditor)page).Relation = new Relation();
+            ((IRelationEditor)page).New = true;
+            using (var wizard = new WizardDialog { WizardMode = WizardModes.Tabbed, Title = page.Caption })
+            {
+                wizard.Pages.Add(page);
+                wizard.Show();
+                Application.DoEvents();
+                Control[] shown = page.Controls.Cast<Control>().SelectMany(c => c is Panel ? c.Controls.Cast<Control>() : new[] { c })
+                    .OrderBy(c => page.PointToClient(c.PointToScreen(Point.Empty)).Y).ToArray();
+                var bounds = shown.Select(c => new Rectangle(page.PointToClient(c.PointToScreen(Point.Empty)), c.Size)).ToArray();
+                for (int i = 0; i < shown.Length; i++)
+                {
+                    Assert.True(page.ClientRectangle.Contains(bounds[i]), shown[i].Name + " " + bounds[i] + " in " + page.ClientRectangle);
+                    for (int k = i + 1; k < shown.Length; k++)
+                        Assert.False(bounds[i].IntersectsWith(bounds[k]), shown[i].Name + " " + bounds[i] + " over " + shown[k].Name + " " + bounds[k]);
+                }
+                Assert.Equal(new[] { "cmbLeftTable", "cmbRightTable", "cmbLeftColumn", "cmbRightColumn", "cmbIndexType", "radioFull", "radioLeft", "radioRight" },
+                    shown.Where(c => !(c is Label)).Select(c => c.Name).ToArray());
+                Assert.All(shown.Where(c => c is Label || c is RadioButton), c => Assert.NotEqual("", c.Text));
+                Assert.Equal("Beziehung", wizard.Title);
+            }
+        }
+
+        [Fact]
+        public void ARelationInTheRelationDialogsPresetModeJoinsEachMatchingPairOnce()
+        {
+            var host = FilialenAndRegionenInTheViewEditor(out var left, out var right);
+            // The view editor's steps: a relation in the mode the relation dialog presets, a column of each table.
+            host.Relations.Add(new Relation
             {
                 Left = left, LeftKeyColumnName = "Region", Right = right, RightKeyColumnName = "Region",
-                Type = new BriveVik.Data.Common.Views.Editors.PageEditRelation().Mode
+                Type = new PageEditRelation().Mode
             });
             host.AddColumnDefinition(left, "Name");
             host.AddColumnDefinition(right, "Person");
             host.UpdateAll();
 
-            var list = (DataSourceBase)view.GetList();
+            var list = (DataSourceBase)host.View.GetList();
             Assert.Equal(new[] { "Nord/Anna", "Ost/Clara", "Sued/Bernd", "West/Anna" },
                 Enumerable.Range(0, list.Count).Select(i => list[0, i] + "/" + list[1, i]).OrderBy(s => s).ToArray());
         }
