@@ -90,14 +90,16 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// <summary>
 		/// The first change event of the shown analysis records its state before; the others of the same
 		/// change (raised before the program is idle again) join it. A change within another recorded
-		/// action, or by undo or redo, is that action's; the pages then show the analysis anew.
+		/// action, by undo or redo, or its deletion is that action's; the pages then show the analysis
+		/// anew. A change while the map is drawn (the drawing fits the analysis's sizes to the scale
+		/// drawn, a Lupe's too) is no edit and leaves the pages as they are.
 		/// </summary>
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			if (m_State == null || sender != m_State.Analyse || undo == null)
+			if (m_State == null || sender != m_State.Analyse || undo == null || Document.ActivePage?.MapContainer.IsPainting == true)
 				return;
-			bool onPages = !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
+			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
 			if (onPages)
 				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_State.Analyse.Caption), new UndoAnalysis(Document, m_State));
 			m_State = null;

@@ -79,6 +79,48 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void ALupeInsertedAndTheAnalysisDeletedWhileItIsShownAreOneUndoStepEach()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                doc.UndoManager.Clear();
+                // Einfügen > Objekte > Lupe dragged on the map, its dialog accepted: the Lupe draws the colouring at its own scale.
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                var loc = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicArea>(false).First().RootLocation.Bounds;
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)?.AcceptButton as Button)?.PerformClick();
+                timer.Start();
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.LupeFactory { Document = doc }.CreateAndInsert(sheet, new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(loc.X, loc.Y, loc.Width / 2, loc.Height / 2))));
+                timer.Dispose();
+                var lupe = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Lupe>().Single();
+                Pump();
+                // One Rückgängig removes it.
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.True(lupe.Deleted);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+
+                // Löschen of the shown analysis in Inhalt.
+                DocumentHelper.DeleteComponents(doc, new[] { analysis.AnalyseLayer });
+                Pump();
+                Assert.Equal("Löschen von Flächenfärbung", doc.UndoManager.UndoContainers.Single().Name);
+            });
+        }
+
+        // Lets the shown window draw and the deferred actions run.
+        static void Pump()
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                Application.DoEvents();
+                Deferrer.RunPendingActions();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
         // A new document; the test's thread plays the program's UI thread, on which the deferred actions run.
         static void OnTheUiThread(Action<EMDocument> test)
         {
