@@ -27,7 +27,7 @@ namespace BriveVik.Classify.WinForms.Controls
 			// labelMax
 			// 
 			this.labelMax.AutoSize = true;
-			this.labelMax.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.labelMax.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
 			this.labelMax.Location = new System.Drawing.Point(3, 389);
 			this.labelMax.Name = "labelMax";
 			this.labelMax.Size = new System.Drawing.Size(53, 13);

@@ -364,6 +364,65 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void KontinuierlichOnTheFarbeTabShowsTheWholeRampBesideItsSliderAndColoursTheSymbolsAlongIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-kontinuierlich");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                System.Action pump = () => { var wait = System.Diagnostics.Stopwatch.StartNew(); while (wait.ElapsedMilliseconds < 500) System.Windows.Forms.Application.DoEvents(); };
+                using (var dlg = new BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog { SelectedObject = analysis })
+                {
+                    dlg.Show();
+                    var tabs = all(dlg).OfType<System.Windows.Forms.TabControl>().First();
+                    tabs.SelectedIndex = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().ToList().FindIndex(t => t.Text == "Farbe");
+                    var page = all(tabs.SelectedTab).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single();
+                    page.DataColumnName = "Umsatz";
+                    var combo = all(page.GetSettingsGrid()).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassifizierung")).Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                    pump();
+                    combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == "Kontinuierlich");
+                    pump();
+                    var ramp = all(page).OfType<BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbKlassifizierung>().Single();
+                    System.Func<double, int> colour = v => ((SolidBrush)ramp.Klassifizierung.Analyse(v).farbe).Color.ToArgb();
+
+                    // The page shows the whole ramp, from the colour of the least value (A, 9) to that of the greatest (C, 100).
+                    using (var shot = new System.Drawing.Bitmap(ramp.Width, ramp.Height))
+                    {
+                        using (var g = System.Drawing.Graphics.FromImage(shot))
+                            g.CopyFromScreen(ramp.PointToScreen(System.Drawing.Point.Empty), System.Drawing.Point.Empty, shot.Size);
+                        var seen = Enumerable.Range(0, shot.Width).SelectMany(x => Enumerable.Range(0, shot.Height).Select(y => shot.GetPixel(x, y).ToArgb())).ToList();
+                        Assert.Contains(colour(9), seen);
+                        Assert.Contains(colour(100), seen);
+                    }
+                    // Its slider beside it (not under it), moved down, moves the ramp's middle colour: B (55) gets another one.
+                    var slider = all(ramp).OfType<System.Windows.Forms.TrackBar>().Single();
+                    Assert.Same(slider, slider.Parent.GetChildAtPoint(new System.Drawing.Point(slider.Left + slider.Width / 2, slider.Top + slider.Height / 2)));
+                    int middle = colour(55);
+                    slider.Value = 25;
+                    typeof(System.Windows.Forms.TrackBar).GetMethod("OnScroll", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(slider, new object[] { EventArgs.Empty });
+                    pump();
+                    Assert.NotEqual(middle, colour(55));
+                    var shown = new[] { 9, 55, 100 }.Select(v => colour(v)).ToArray();
+
+                    // OK: the symbols are coloured along the ramp as the page showed it.
+                    dlg.FinishButton.PerformClick();
+                    var classes = analysis.SymbolanalyseImplementation.KlassifizierungFarbe;
+                    Assert.True(classes.Klassenlos);
+                    Assert.Equal(shown, new[] { 9, 55, 100 }.Select(v => ((SolidBrush)classes.Analyse((double)v).farbe).Color.ToArgb()).ToArray());
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaIsDrawnOnItsMapInAPageExport()
         {
             var doc = HierarchyTests.NewDocument();
