@@ -866,6 +866,70 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AnAnalysisLegendsKlassenbeschriftungColumnIsEditedInTheScriptTextDialogUnderItsTextSizeButtons()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-legend-script-text");
+            try
+            {
+                var legend = Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc, folder);
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                using (var dlg = new BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog { SelectedObject = legend })
+                {
+                    dlg.Show();
+                    var tabs = all(dlg).OfType<System.Windows.Forms.TabControl>().First();
+                    tabs.SelectedIndex = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().ToList().FindIndex(t => t.Text == "Inhalt");
+                    System.Windows.Forms.Application.DoEvents();
+                    var row = all(tabs.SelectedTab).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassenbeschriftung"));
+
+                    // The row's button drops down the column definition page; a column's "..." opens the script text dialog.
+                    BriveVik.WindowlessComponents.Special.Predefined.Legends.UI.PageLegendColumnDefinition columns = null;
+                    bool barShown = false;
+                    float size = 0, grown = 0;
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var script = System.Windows.Forms.Application.OpenForms.OfType<BriveVik.Data.Common.Winforms.Scripting.UI.DlgEditScriptedText>().FirstOrDefault(f => f.Visible);
+                        if (script != null)
+                        {
+                            // Its text lies under its text size buttons, which it does not cover: the bigger one enlarges the text.
+                            timer.Stop();
+                            var page = script.PageEditScriptedText;
+                            var bar = all(page).OfType<System.Windows.Forms.ToolStrip>().Single();
+                            var box = all(page).OfType<System.Windows.Forms.TextBox>().Single();
+                            var bigger = bar.Items[0].Bounds;
+                            barShown = page.GetChildAtPoint(new System.Drawing.Point(bar.Left + bigger.Left + bigger.Width / 2, bar.Top + bigger.Top + bigger.Height / 2)) == bar;
+                            size = box.Font.Size;
+                            bar.Items[0].PerformClick();
+                            grown = box.Font.Size;
+                            box.Text += " neu";
+                            script.FinishButton.PerformClick();
+                        }
+                        else if (columns == null)
+                        {
+                            columns = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(all).OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.UI.PageLegendColumnDefinition>().FirstOrDefault(c => c.Visible);
+                            var grid = columns == null ? null : all(columns).OfType<System.Windows.Forms.DataGridView>().Single();
+                            grid?.BeginInvoke((System.Action)(() => typeof(System.Windows.Forms.DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new System.Windows.Forms.DataGridViewCellEventArgs(grid.Columns["ColumnEdit"].Index, 1) })));
+                        }
+                    };
+                    timer.Start();
+                    row.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                    timer.Stop();
+                    Assert.True(barShown);
+                    Assert.True(grown > size);
+                    // OK: the column definition takes the edited text as its second column.
+                    Assert.EndsWith("|{Label} neu", columns.Value);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static DataSource Umsatz()
         {
             var table = new DataTable("Umsatz");
