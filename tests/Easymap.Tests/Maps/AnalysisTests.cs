@@ -391,6 +391,65 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void KontinuierlichOnTheFarbeTabShowsTheWholeRampBesideItsSliderAndColoursTheSymbolsAlongIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-kontinuierlich");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                System.Action pump = () => { var wait = System.Diagnostics.Stopwatch.StartNew(); while (wait.ElapsedMilliseconds < 500) System.Windows.Forms.Application.DoEvents(); };
+                using (var dlg = new BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog { SelectedObject = analysis })
+                {
+                    dlg.Show();
+                    var tabs = all(dlg).OfType<System.Windows.Forms.TabControl>().First();
+                    tabs.SelectedIndex = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().ToList().FindIndex(t => t.Text == "Farbe");
+                    var page = all(tabs.SelectedTab).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single();
+                    page.DataColumnName = "Umsatz";
+                    var combo = all(page.GetSettingsGrid()).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassifizierung")).Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                    pump();
+                    combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == "Kontinuierlich");
+                    pump();
+                    var ramp = all(page).OfType<BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbKlassifizierung>().Single();
+                    System.Func<double, int> colour = v => ((SolidBrush)ramp.Klassifizierung.Analyse(v).farbe).Color.ToArgb();
+
+                    // The page shows the whole ramp, from the colour of the least value (A, 9) to that of the greatest (C, 100).
+                    using (var shot = new System.Drawing.Bitmap(ramp.Width, ramp.Height))
+                    {
+                        using (var g = System.Drawing.Graphics.FromImage(shot))
+                            g.CopyFromScreen(ramp.PointToScreen(System.Drawing.Point.Empty), System.Drawing.Point.Empty, shot.Size);
+                        var seen = Enumerable.Range(0, shot.Width).SelectMany(x => Enumerable.Range(0, shot.Height).Select(y => shot.GetPixel(x, y).ToArgb())).ToList();
+                        Assert.Contains(colour(9), seen);
+                        Assert.Contains(colour(100), seen);
+                    }
+                    // Its slider beside it (not under it), moved down, moves the ramp's middle colour: B (55) gets another one.
+                    var slider = all(ramp).OfType<System.Windows.Forms.TrackBar>().Single();
+                    Assert.Same(slider, slider.Parent.GetChildAtPoint(new System.Drawing.Point(slider.Left + slider.Width / 2, slider.Top + slider.Height / 2)));
+                    int middle = colour(55);
+                    slider.Value = 25;
+                    typeof(System.Windows.Forms.TrackBar).GetMethod("OnScroll", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(slider, new object[] { EventArgs.Empty });
+                    pump();
+                    Assert.NotEqual(middle, colour(55));
+                    var shown = new[] { 9, 55, 100 }.Select(v => colour(v)).ToArray();
+
+                    // OK: the symbols are coloured along the ramp as the page showed it.
+                    dlg.FinishButton.PerformClick();
+                    var classes = analysis.SymbolanalyseImplementation.KlassifizierungFarbe;
+                    Assert.True(classes.Klassenlos);
+                    Assert.Equal(shown, new[] { 9, 55, 100 }.Select(v => ((SolidBrush)classes.Analyse((double)v).farbe).Color.ToArgb()).ToArray());
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaIsDrawnOnItsMapInAPageExport()
         {
             var doc = HierarchyTests.NewDocument();
@@ -825,6 +884,70 @@ namespace Easymap.Tests.Maps
                     var frame = System.Drawing.Rectangle.Ceiling(new System.Drawing.RectangleF(bounds.Left * 10, bounds.Top * 10, bounds.Width * 10, bounds.Height * 10));
                     int drawn = Enumerable.Range(frame.Left, frame.Width).Sum(x => Enumerable.Range(frame.Top, frame.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f));
                     Assert.True(drawn > 0);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AnAnalysisLegendsKlassenbeschriftungColumnIsEditedInTheScriptTextDialogUnderItsTextSizeButtons()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-legend-script-text");
+            try
+            {
+                var legend = Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc, folder);
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                using (var dlg = new BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog { SelectedObject = legend })
+                {
+                    dlg.Show();
+                    var tabs = all(dlg).OfType<System.Windows.Forms.TabControl>().First();
+                    tabs.SelectedIndex = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().ToList().FindIndex(t => t.Text == "Inhalt");
+                    System.Windows.Forms.Application.DoEvents();
+                    var row = all(tabs.SelectedTab).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassenbeschriftung"));
+
+                    // The row's button drops down the column definition page; a column's "..." opens the script text dialog.
+                    BriveVik.WindowlessComponents.Special.Predefined.Legends.UI.PageLegendColumnDefinition columns = null;
+                    bool barShown = false;
+                    float size = 0, grown = 0;
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var script = System.Windows.Forms.Application.OpenForms.OfType<BriveVik.Data.Common.Winforms.Scripting.UI.DlgEditScriptedText>().FirstOrDefault(f => f.Visible);
+                        if (script != null)
+                        {
+                            // Its text lies under its text size buttons, which it does not cover: the bigger one enlarges the text.
+                            timer.Stop();
+                            var page = script.PageEditScriptedText;
+                            var bar = all(page).OfType<System.Windows.Forms.ToolStrip>().Single();
+                            var box = all(page).OfType<System.Windows.Forms.TextBox>().Single();
+                            var bigger = bar.Items[0].Bounds;
+                            barShown = page.GetChildAtPoint(new System.Drawing.Point(bar.Left + bigger.Left + bigger.Width / 2, bar.Top + bigger.Top + bigger.Height / 2)) == bar;
+                            size = box.Font.Size;
+                            bar.Items[0].PerformClick();
+                            grown = box.Font.Size;
+                            box.Text += " neu";
+                            script.FinishButton.PerformClick();
+                        }
+                        else if (columns == null)
+                        {
+                            columns = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(all).OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.UI.PageLegendColumnDefinition>().FirstOrDefault(c => c.Visible);
+                            var grid = columns == null ? null : all(columns).OfType<System.Windows.Forms.DataGridView>().Single();
+                            grid?.BeginInvoke((System.Action)(() => typeof(System.Windows.Forms.DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new System.Windows.Forms.DataGridViewCellEventArgs(grid.Columns["ColumnEdit"].Index, 1) })));
+                        }
+                    };
+                    timer.Start();
+                    row.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                    timer.Stop();
+                    Assert.True(barShown);
+                    Assert.True(grown > size);
+                    // OK: the column definition takes the edited text as its second column.
+                    Assert.EndsWith("|{Label} neu", columns.Value);
                 }
             }
             finally
