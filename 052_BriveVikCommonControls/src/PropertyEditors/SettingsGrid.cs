@@ -26,6 +26,8 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		private int m_initCount;
 		private int m_sliderValue = 120;
 		private SettingsGridItem m_editedItem;
+		// The rows LayoutRows shows: a row's Visible reads false while the grid is hidden (on a tab not shown).
+		private int m_visibleRows;
 
 		public SettingsGrid()
 		{
@@ -198,6 +200,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			int y = 0;
 			int width = m_rowPanel.ClientSize.Width;
 			bool collapsed = false;
+			m_visibleRows = 0;
 			m_rowPanel.SuspendLayout();
 			foreach (SettingsGridItem item in m_inserted)
 			{
@@ -221,6 +224,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				row.SetBounds(0, y + m_rowPanel.AutoScrollPosition.Y, width, RowHeight);
 				row.LayoutRow(m_sliderValue);
 				y += RowHeight;
+				m_visibleRows++;
 			}
 			m_rowPanel.ResumeLayout(false);
 			if (PreferredSizeChanged != null)
@@ -235,8 +239,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 
 		public override Size GetPreferredSize(Size proposedSize)
 		{
-			int visible = m_rows.Values.Count(r => r.Visible);
-			return new Size(Math.Max(proposedSize.Width, m_sliderValue + 100), visible * RowHeight + 2);
+			return new Size(Math.Max(proposedSize.Width, m_sliderValue + 100), m_visibleRows * RowHeight + 2);
 		}
 
 		/// <summary>The item whose row lies under a point given in the grid's client coordinates.</summary>

@@ -364,6 +364,49 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void SymbolAnalysisPagesDatenPanelShowsItsRowsOnATabNotShownWhileTheColumnWasChosen()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-daten");
+            // The test's thread plays the program's UI thread, on which the pages queue the sizing of their Daten panels.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Cast<System.Windows.Forms.Control>().Single();
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                var tabs = all(view).OfType<System.Windows.Forms.TabControl>().First();
+                System.Func<string, BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung> page = tab =>
+                    all(tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Text == tab)).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single();
+
+                // Spalte Umsatz chosen while the Farbe tab is shown (the Benutzerdefiniert page, not shown, gets more rows), then
+                // Benutzerdefiniert shown: its Daten panel holds its rows down to Klassifizierung.
+                tabs.SelectedIndex = 1;
+                System.Windows.Forms.Application.DoEvents();
+                foreach (var tab in new[] { "Farbe", "Benutzerdefiniert" })
+                    page(tab).DataColumnName = "Umsatz";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                tabs.SelectedIndex = 0;
+                System.Windows.Forms.Application.DoEvents();
+                var panel = page("Benutzerdefiniert").Controls.Find("panelDaten", true).Single();
+                var row = all(panel).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassifizierung"));
+                Assert.True(panel.ClientRectangle.Contains(panel.RectangleToClient(row.RectangleToScreen(row.ClientRectangle))), "panelDaten " + panel.Height);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaIsDrawnOnItsMapInAPageExport()
         {
             var doc = HierarchyTests.NewDocument();
