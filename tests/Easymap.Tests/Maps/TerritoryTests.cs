@@ -407,6 +407,40 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void TheTerritoryOptimisationsModusPageShowsTheTextOfEachLink()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-modus");
+            Directory.CreateDirectory(folder);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                var bezirke = NewHierarchy(folder, out doc);
+                // The wizard as CommandGebietsoptimierung opens it, on its first page: each command link not focused paints its
+                // text (its .resx Text) on its background.
+                using (var wiz = new BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard { Document = doc, WiderStructures = new AggregationStructure[] { bezirke }, FinerStructures = new AggregationStructure[] { bezirke }, Optionen = new BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.EMOptimierungsoptionen() })
+                {
+                    wiz.Show();
+                    Assert.IsType<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskModus>(wiz.ActivePage);
+                    foreach (var link in Descendants(wiz.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Where(l => !l.Focused))
+                        using (var bitmap = new System.Drawing.Bitmap(link.Width, link.Height))
+                        {
+                            link.DrawToBitmap(bitmap, new System.Drawing.Rectangle(System.Drawing.Point.Empty, link.Size));
+                            var colours = new HashSet<int>();
+                            for (int x = 0; x < bitmap.Width; x++)
+                                for (int y = 0; y < bitmap.Height; y++)
+                                    colours.Add(bitmap.GetPixel(x, y).ToArgb());
+                            Assert.True(colours.Count > 1, link.Text);
+                        }
+                    wiz.Close();
+                }
+            }
+            finally
+            {
+                Close(folder, doc);
+            }
+        }
+
         // Gebietsplanung > Neuen Distrikt anlegen on the level, from a shown window: the dialog is taken with its proposal
         // (Fertig stellen), the one the command opens for a next district is closed. onDialog sees the first dialog.
         static void NewDistrict(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, System.Windows.Forms.Form window, System.Action<BriveVik.Common.Controls.Wizard.WizardDialog> onDialog)
