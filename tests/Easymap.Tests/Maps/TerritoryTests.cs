@@ -902,6 +902,17 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheCountPageTakesTheCountItProposesWithWeiter()
+        {
+            OnCountPage("easymap-test-territory-proposed", (wiz, grid) =>
+            {
+                // Two districts proposed, none locked, the count left as it is.
+                wiz.NextButton.PerformClick();
+                Assert.IsType<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskMoreProperties>(wiz.ActivePage);
+            });
+        }
+
+        [Fact]
         public void ThePageThatAsksWhichToDropCountsTheMarkedDistricts()
         {
             OnCountPage("easymap-test-territory-marked", (wiz, grid) =>

@@ -62,7 +62,10 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
                 nAnyLocked |= nVollGesperrt>0;
                 // Values follow the designer's column order. With 12 before, target 10 and 3
                 // locked, the row reads 12, 10, 3, 9, 7.
+                // Mono's Rows.Add raises CellValueChanged while it fills the row: the handler would read its still empty locked cell as no number.
+                m_nInCellValueChanged++;
                 int nRow = dgvAnzahlAggregate.Rows.Add(nVorher, nNachher, nVollGesperrt, nVorher-nVollGesperrt, nNachher - nVollGesperrt, sEbene, "");
+                m_nInCellValueChanged--;
                 DataGridViewRow row = dgvAnzahlAggregate.Rows[nRow];
                 row.Tag = ast;
             }
@@ -226,10 +229,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
                     cellNew.ErrorText = locTextErrorAnzahl.Value;
                 }
 
-                // Mono's grid validates a row while Rows.Add still fills it: a "no number" read then must not stay.
-                DataGridViewCell cellGesperrt = dgvAnzahlAggregate.Rows[nRow].Cells[ColVollGesperrt.Index];
-                cellGesperrt.ErrorText = null;
-                int nAnzahlGesperrt = GetCellInt32(cellGesperrt);
+                int nAnzahlGesperrt = GetCellInt32(dgvAnzahlAggregate.Rows[nRow].Cells[ColVollGesperrt.Index]);
                 // The count must exceed the fully locked districts. With 3 locked, at least 4 are
                 // needed so one free district remains.
                 if (nAnzahlNeu <= nAnzahlGesperrt) {
