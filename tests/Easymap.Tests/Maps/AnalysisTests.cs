@@ -241,6 +241,28 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAnalysisLegendsRowInInhaltReadsItsCaptionRightAfterTheInsert()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-content-legend-row-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var explorer = doc.FindTypedObject(typeof(BriveVik.Easymap.Controls.InhaltExplorer), false).Cast<BriveVik.Easymap.Controls.InhaltExplorer>().First();
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = InsertAreaColouring(doc, layer, table);
+                var legend = doc.NodeManager.ContentContainer.Items.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>().Single(l => l.LegendProvider == analysis);
+
+                // The row shows the text its cell took when the legend was added (the legend is on no sheet, so its node draws no label).
+                Assert.Equal("Legende für 'Flächenfärbung'", explorer.FindNode(legend).Node.Data);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SymbolAnalysisByAreaInsertedThroughItsWizardOpensItsPropertyPagesWithTheLabellingPage()
         {
             var doc = HierarchyTests.NewDocument();

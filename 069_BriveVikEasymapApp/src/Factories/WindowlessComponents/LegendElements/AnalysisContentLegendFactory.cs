@@ -26,6 +26,9 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 			EMAnalysisLegendComponent legend = new EMAnalysisLegendComponent();
 			legend.AutoChooseLegendBuilder = true;
 			legend.LegendProvider = this.Analysis;
+			// The caption its control UI gives on Bind, set before the insert adds the legend's row
+			// to Inhalt with the caption it has then.
+			legend.Caption = string.Format(ContentLegends_Resources.Fmt_ContentLegendCaption, this.Analysis.Caption);
 			this.InitScaleBehaviour(legend);
 			return legend;
 		}
