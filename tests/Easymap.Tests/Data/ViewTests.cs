@@ -145,6 +145,27 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // Datenansicht: each item of the editor's two toolbars and of its Spalten menu reads its text, and "Beziehung hinzufügen" stands on the toolbar.
+        [Fact]
+        public void TheViewEditorsToolbarItemsShowTheirTexts()
+        {
+            // EMView.EditAsync's steps: the editor dialog on the view's host, shown.
+            using (var dialog = new ViewEditorDialog { Host = FilialenAndRegionenInTheViewEditor(out _, out _) })
+            {
+                dialog.Show();
+                Application.DoEvents();
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var items = all(dialog.Page).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>())
+                    .SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? d.DropDownItems.Cast<ToolStripItem>() : new ToolStripItem[0]))
+                    .Where(i => !(i is ToolStripSeparator)).ToArray();
+                Assert.Equal(16, items.Length);
+                Assert.All(items, i => Assert.False(string.IsNullOrEmpty(i.Text), i.Name));
+                Assert.False(items.Single(i => i.Name == "toolAddRelation").IsOnOverflow);
+                dialog.Host = null;
+            }
+        }
+
         [Fact]
         public void ARelationInTheRelationDialogsPresetModeJoinsEachMatchingPairOnce()
         {
