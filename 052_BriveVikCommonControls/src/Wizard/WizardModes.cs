@@ -26,6 +26,7 @@ namespace BriveVik.Common.Controls.Wizard {
         FinishOnly = Wizard,
         AppFinishCancel = Wizard,
         PageOnly = Wizard,
+        Stateful = Wizard,
 
         // ... and the dialogs that show their pages side by side with OK and Cancel.
         OkCancel = Tabbed,
@@ -52,7 +53,6 @@ namespace BriveVik.Common.Controls.Wizard {
         Stop = Tabbed,
         CommandMode = Tabbed,
         ShowHelpButton = Tabbed,
-        Stateful = Tabbed,
         Chaotic = Tabbed,
         Wizard97Contents = Tabbed,
         Wizard97New = Tabbed,

@@ -37,13 +37,13 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 		}
 
 		/// <summary>
-		/// Die Karte der Struktur; ohne sie wird die Verbindungszeichenfolge geöffnet.
+		/// Die Karte der Struktur (eine neue Struktur bekommt ihre eigene); ohne Struktur wird die Verbindungszeichenfolge geöffnet.
 		/// </summary>
 		public override GeographicLayerFactory._PhysicalMaps CreatePhysicalMaps(IServiceProvider factory)
 		{
-			var map = Structure?.PhysicalLayer?.PhysicalMap;
-			if (map == null)
+			if (Structure == null)
 				return base.CreatePhysicalMaps(factory);
+			var map = Structure.PhysicalLayer?.PhysicalMap ?? new PointStructurePhysicalMap(Structure);
 
 			var entry = new GeographicLayerFactory._PhysicalMaps();
 			entry.DefaultProviderName = map.GetProviderName();
