@@ -904,6 +904,9 @@ namespace Easymap.Tests.Maps
                     Assert.Equal("Kunden", kunden.Caption);
                     Assert.Equal(9u, kunden.Elements.Count);
                     Assert.Contains(BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)), l => (l.LogicalLayer as BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalLayer)?.PointStructure == kunden);
+                    // Its context menu offers Punkte ebene kopieren and Punktebenen basisdaten laden.
+                    Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren);
+                    Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneBasisdatenLaden);
                 }
             });
         }

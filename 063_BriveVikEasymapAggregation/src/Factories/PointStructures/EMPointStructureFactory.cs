@@ -178,6 +178,12 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 			FillElements(st, ds);
 
 			Document.AggregationStructureManager.Items.Add(st);
+			// Its commands (Kopieren, Basisdaten laden, ...), as EMAggregationStructureFactory.CreateControlUI gives a district level its own.
+			var ui = new UI.ControlUI.PointStructures.PointStructureControlUI();
+			ui.Document = Document;
+			ui.ControlName = st.Name;
+			Document.ControlUIManager.ControlUIs.Add(ui);
+			ui.Bind();
 			return st;
 		}
 
