@@ -199,7 +199,9 @@ namespace BriveVik.Common.Controls.PropertyEditors {
       item.SetError(null);
       OnPropertyChanged(item);
       RefreshProperties mode = item.GetRefreshPropertiesMode();
-      if (mode == RefreshProperties.None) {
+      // A row the grid replaced while its editor was open (Mono's OnEnabledChanged calls Refresh when
+      // a modal dialog disables the window) is no longer shown: the rows then read the value anew.
+      if (mode == RefreshProperties.None && _settingsGrid.GridItems.IndexOf(item) >= 0) {
         return;
       }
       // The rows are rebuilt after the edit control that set the value has finished.

@@ -948,6 +948,12 @@ namespace Easymap.Tests.Maps
                     Assert.True(grown > size);
                     // OK: the column definition takes the edited text as its second column.
                     Assert.EndsWith("|{Label} neu", columns.Value);
+                    // The row shows it and the legend on the sheet takes it, although the grid read its rows anew while the dialog was open.
+                    System.Windows.Forms.Application.DoEvents();
+                    row = all(tabs.SelectedTab).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassenbeschriftung"));
+                    Assert.EndsWith("| {Label} neu", row.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text);
+                    doc.ActivePage.MapContainer.DoPerformLayout();
+                    Assert.Contains(legend.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>(true), t => t.Text == "{Label} neu");
                 }
             }
             finally
