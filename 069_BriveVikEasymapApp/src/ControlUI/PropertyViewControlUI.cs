@@ -90,14 +90,16 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// <summary>
 		/// The first change event of the shown analysis records its state before; the others of the same
 		/// change (raised before the program is idle again) join it. A change within another recorded
-		/// action, by undo or redo, or its deletion is that action's; the pages then show the analysis
-		/// anew. A change while the map is drawn (the drawing fits the analysis's sizes to the scale
-		/// drawn, a Lupe's too) is no edit and leaves the pages as they are.
+		/// action, by undo or redo, is that action's; the pages then show the analysis anew. The deletion
+		/// of a shown object (any, by Löschen, Entf or undo of its insert) is the deletion's; the pane then
+		/// shows the other objects, none if it was the only one. A change while the map is drawn (the
+		/// drawing fits the analysis's sizes to the scale drawn, a Lupe's too) is no edit and leaves the
+		/// pages as they are.
 		/// </summary>
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			if (m_State == null || sender != m_State.Analyse || undo == null || Document.ActivePage?.MapContainer.IsPainting == true)
+			if (!e.IsDeletedEvent && (m_State == null || sender != m_State.Analyse || undo == null || Document.ActivePage?.MapContainer.IsPainting == true))
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
 			if (onPages)
@@ -109,7 +111,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		private void ShowAgain()
 		{
 			if (m_View != null)
-				m_View.SelectectedObjects = m_View.SelectectedObjects;
+				m_View.SelectectedObjects = m_View.SelectectedObjects.Where(o => (o as ILTComponent)?.Deleted != true).ToArray();
 		}
 
 		/// <summary>

@@ -138,6 +138,19 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void TheShownAnalysisDeletedLeavesEigenschaftenEmpty()
+        {
+            OnTheUiThread(doc =>
+            {
+                var analysis = AreaColouring(doc, out var view);
+                // Löschen of the shown analysis in Inhalt: its pages go from the pane.
+                DocumentHelper.DeleteComponents(doc, new[] { analysis.AnalyseLayer });
+                Deferrer.RunPendingActions();
+                Assert.Empty(view.SelectectedObjects);
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {
