@@ -61,7 +61,7 @@ namespace BriveVik.Easymap.App.Doc
 
         #region Find
         /// <summary>
-        /// All bindings that link the named component, from either side.
+        /// All bindings not marked deleted that link the named component, from either side.
         /// </summary>
         public IDataBinding[] Find(string name)
         {
@@ -69,7 +69,7 @@ namespace BriveVik.Easymap.App.Doc
             {
                 return new IDataBinding[0];
             }
-            return Bindings.Where(b => b.BindFrom == name || b.BindTo == name).ToArray();
+            return Bindings.Where(b => !b.Deleted && (b.BindFrom == name || b.BindTo == name)).ToArray();
         }
 
         public IDataBinding[] FindFrom(string name)

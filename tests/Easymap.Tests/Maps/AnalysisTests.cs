@@ -241,6 +241,35 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ADeletedAnalysisComesBackWithItsTableAfterAFieldWasAddedToTheTable()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-deleted-analysis-field-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = InsertAreaColouring(doc, layer, table, "Umsatz");
+                // Löschen of the analysis, then "Feld hinzufügen" on its table (the Tabellen panel's dialog, OK); both undone.
+                BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponent(doc, analysis);
+                using (var dialog = new BriveVik.Easymap.App.Dialogs.AddColumnDialog { DataSource = table })
+                {
+                    dialog.Show(doc.Form);
+                    dialog.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = "Neu";
+                    dialog.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick();
+                }
+                doc.UndoManager.Undo();
+                doc.UndoManager.Undo();
+                Assert.False(analysis.Deleted);
+                Assert.Same(table, analysis.DataSource);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AnAnalysisLegendsRowInInhaltReadsItsCaptionRightAfterTheInsert()
         {
             var doc = HierarchyTests.NewDocument();

@@ -286,7 +286,7 @@ namespace BriveVik.Easymap.App.Analysen.Internal
 		#endregion
 
 		/// <summary>
-		/// Collects every binding in the document not marked deleted whose source is named by a descriptor, each
+		/// Collects every binding in the document whose source is named by a descriptor, each
 		/// source name only once, so a source used by several descriptors does not yield its
 		/// bindings twice.
 		/// </summary>
@@ -301,11 +301,7 @@ namespace BriveVik.Easymap.App.Analysen.Internal
 			var deleteBindings = new List<IDataBinding>();
 			foreach (string name in alreadyProcessed)
 			{
-				// Deleted bindings (an undone legend's) are left out, as GetBindingsFromDescriptor
-				// does: they are neither unbound nor bound again.
-				foreach (IDataBinding b in doc.DataBindingManager.Find(name))
-					if (!b.Deleted)
-						deleteBindings.Add(b);
+				deleteBindings.AddRange(doc.DataBindingManager.Find(name));
 			}
 			return deleteBindings;
 		}
