@@ -895,44 +895,7 @@ namespace Easymap.Tests.Maps
                 using (var window = new System.Windows.Forms.Form())
                 {
                     window.Show();
-                    // Gebietsplanung > Punkte ebene einfügen: the level named on the first page, the Zuordnung table chosen on
-                    // Basisdaten, its KEY coupled to the squares with Koppeln... and OK, each page left with Weiter, the page's map kept.
-                    var table = doc.DataSources.Single(t => t.ToString() == "Zuordnung");
-                    string keyLabel = null;
-                    var wait = System.Diagnostics.Stopwatch.StartNew();
-                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
-                    timer.Tick += (s, e) =>
-                    {
-                        var modal = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
-                        var wizard = modal as BriveVik.Common.Controls.Wizard.WizardDialog;
-                        if (modal != null && (wizard == null || wait.ElapsedMilliseconds > 20000))
-                            modal.Close();
-                        if (wizard == null || !wizard.Visible)
-                            return;
-                        string page = wizard.ActivePage.GetType().Name;
-                        wizard.BeginInvoke((System.Action)(() =>
-                        {
-                            if (page == "PagePointStructureSettings")
-                                Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden";
-                            else if (page == "PagePointStructureBasisdaten")
-                            {
-                                ((BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard).Single(c => c.Name == "cbTables")).SelectedItem = table;
-                                keyLabel = Descendants(wizard).Single(c => c.Name == "labelSchlüsselspalte").Text;
-                            }
-                            else if (page == "PagePointStructurePlatzierung" && ((System.Windows.Forms.ComboBox)Descendants(wizard).Single(c => c.Name == "comboKopplung")).SelectedItem == null)
-                            {
-                                ((System.Windows.Forms.Button)Descendants(wizard).Single(c => c.Text == "Koppeln...")).PerformClick();
-                                return;
-                            }
-                            if (wizard.NextButton.Visible && wizard.NextButton.Enabled)
-                                wizard.NextButton.PerformClick();
-                            else
-                                wizard.FinishButton.PerformClick();
-                        }));
-                    };
-                    timer.Start();
-                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(new BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneEinfuegen(doc), window);
-                    timer.Stop();
+                    string keyLabel = PunkteEbeneEinfuegen(doc, window);
                     Assert.Equal("Schlüssel der Kunden:", keyLabel);
                     var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
                     Assert.Equal("Kunden", kunden.Caption);
@@ -943,6 +906,73 @@ namespace Easymap.Tests.Maps
                     Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneBasisdatenLaden);
                 }
             });
+        }
+
+        [Fact]
+        public void APointLevelCopiedWithPunkteEbeneKopierenIsPastedAsASecondPointLevel()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-copy"), (doc, bezirke) =>
+            {
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    PunkteEbeneEinfuegen(doc, window);
+                    var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                    // Its context menu's Punkte ebene kopieren, then Ebenen einfügen.
+                    kunden.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                    var paste = kunden.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.CommandPasteStructures>().Single();
+                    paste.Update(null);
+                    Assert.True(paste.Enabled);
+                    paste.ExecuteAsync().GetAwaiter().GetResult();
+                    var copy = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single(p => p != kunden);
+                    Assert.Equal(9u, copy.Elements.Count);
+                    Assert.Contains(copy.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren);
+                    Assert.Equal("Kunden", copy.Caption);
+                }
+            });
+        }
+
+        static string PunkteEbeneEinfuegen(BriveVik.Easymap.App.Doc.EMDocument doc, System.Windows.Forms.Form window)
+        {
+            // Gebietsplanung > Punkte ebene einfügen: the level named on the first page, the Zuordnung table chosen on
+            // Basisdaten, its KEY coupled to the squares with Koppeln... and OK, each page left with Weiter, the page's map kept.
+            var table = doc.DataSources.Single(t => t.ToString() == "Zuordnung");
+            string keyLabel = null;
+            var wait = System.Diagnostics.Stopwatch.StartNew();
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var modal = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
+                var wizard = modal as BriveVik.Common.Controls.Wizard.WizardDialog;
+                if (modal != null && (wizard == null || wait.ElapsedMilliseconds > 20000))
+                    modal.Close();
+                if (wizard == null || !wizard.Visible)
+                    return;
+                string page = wizard.ActivePage.GetType().Name;
+                wizard.BeginInvoke((System.Action)(() =>
+                {
+                    if (page == "PagePointStructureSettings")
+                        Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden";
+                    else if (page == "PagePointStructureBasisdaten")
+                    {
+                        ((BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard).Single(c => c.Name == "cbTables")).SelectedItem = table;
+                        keyLabel = Descendants(wizard).Single(c => c.Name == "labelSchlüsselspalte").Text;
+                    }
+                    else if (page == "PagePointStructurePlatzierung" && ((System.Windows.Forms.ComboBox)Descendants(wizard).Single(c => c.Name == "comboKopplung")).SelectedItem == null)
+                    {
+                        ((System.Windows.Forms.Button)Descendants(wizard).Single(c => c.Text == "Koppeln...")).PerformClick();
+                        return;
+                    }
+                    if (wizard.NextButton.Visible && wizard.NextButton.Enabled)
+                        wizard.NextButton.PerformClick();
+                    else
+                        wizard.FinishButton.PerformClick();
+                }));
+            };
+            timer.Start();
+            System.Windows.Forms.WinformsCommandExtensions.BeginExecute(new BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneEinfuegen(doc), window);
+            timer.Stop();
+            return keyLabel;
         }
 
         // Nord and Sued; the wizard as CommandGebietsoptimierung sets it up, Ausbalancieren, on its count page.

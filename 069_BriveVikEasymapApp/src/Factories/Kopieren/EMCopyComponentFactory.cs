@@ -127,8 +127,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
 
         /// <summary>
         /// Puts the copies into the target document: a windowless component copied within one
-        /// document goes beside its original, everything else into the document's node manager.
-        /// Then the copied control UIs are bound.
+        /// document goes beside its original, a district or point level among the document's levels,
+        /// everything else into the document's node manager. Then the copied control UIs are bound.
         /// </summary>
         public void Insert()
         {
@@ -140,6 +140,10 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 if (wc != null && source != null && source.Parent != null && m_SourceDocument == m_TargetDocument)
                 {
                     source.Parent.AddChild(wc, source.Location);
+                }
+                else if (m_SourceDocument.AggregationStructureManager.Items.Contains(m_Sources[i]))
+                {
+                    m_TargetDocument.AggregationStructureManager.Items.Add(m_Copies[i]);
                 }
                 else
                 {

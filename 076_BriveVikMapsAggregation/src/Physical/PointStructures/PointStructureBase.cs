@@ -451,6 +451,8 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
             bool b;
             if (!string.IsNullOrEmpty(ro) && bool.TryParse(ro, out b))
                 ReadOnly = b;
+            Name = xmlH.GetAttribute("Name", Name);
+            Caption = xmlH.GetAttribute("Caption", Caption);
             xmlH.AddCustomHandler("Point", ReadXml_Point);
             xmlH.AddReadPolygonHandler("MaskOutbound", poly => { m_maskOutbound = poly; });
             xmlH.ReadElements();
@@ -474,6 +476,9 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
         public virtual void WriteXml(XmlWriter writer)
         {
             writer.WriteAttributeString("ReadOnly", ReadOnly.ToString());
+            var xmlH = new LTXmlWriterHelper(writer);
+            xmlH.WriteAttributeString("Name", Name);
+            xmlH.WriteAttributeString("Caption", Caption);
             foreach (var ed in m_elements)
             {
                 writer.WriteStartElement("Point");
