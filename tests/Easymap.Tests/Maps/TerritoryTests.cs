@@ -887,60 +887,92 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // Gebietsplanung > Punkte ebene einfügen in a shown window: the level "Kunden" named on the first page, the Zuordnung
+        // table chosen on Basisdaten, its KEY coupled to the squares with Koppeln... and OK, each page left with Weiter, the
+        // page's map kept. Gives the Basisdaten page's key label.
+        static string PunkteEbeneEinfuegen(BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            using (var window = new System.Windows.Forms.Form())
+            {
+                window.Show();
+                var table = doc.DataSources.Single(t => t.ToString() == "Zuordnung");
+                string keyLabel = null;
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var modal = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    var wizard = modal as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (modal != null && (wizard == null || wait.ElapsedMilliseconds > 20000))
+                        modal.Close();
+                    if (wizard == null || !wizard.Visible)
+                        return;
+                    string page = wizard.ActivePage.GetType().Name;
+                    wizard.BeginInvoke((System.Action)(() =>
+                    {
+                        if (page == "PagePointStructureSettings")
+                            Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden";
+                        else if (page == "PagePointStructureBasisdaten")
+                        {
+                            ((BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard).Single(c => c.Name == "cbTables")).SelectedItem = table;
+                            keyLabel = Descendants(wizard).Single(c => c.Name == "labelSchlüsselspalte").Text;
+                        }
+                        else if (page == "PagePointStructurePlatzierung" && ((System.Windows.Forms.ComboBox)Descendants(wizard).Single(c => c.Name == "comboKopplung")).SelectedItem == null)
+                        {
+                            ((System.Windows.Forms.Button)Descendants(wizard).Single(c => c.Text == "Koppeln...")).PerformClick();
+                            return;
+                        }
+                        if (wizard.NextButton.Visible && wizard.NextButton.Enabled)
+                            wizard.NextButton.PerformClick();
+                        else
+                            wizard.FinishButton.PerformClick();
+                    }));
+                };
+                timer.Start();
+                System.Windows.Forms.WinformsCommandExtensions.BeginExecute(new BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneEinfuegen(doc), window);
+                timer.Stop();
+                return keyLabel;
+            }
+        }
+
         [Fact]
         public void PunkteEbeneEinfuegenLeadsPageByPageAndInsertsThePointLevelIntoTheMap()
         {
             WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points"), (doc, bezirke) =>
             {
-                using (var window = new System.Windows.Forms.Form())
+                Assert.Equal("Schlüssel der Kunden:", PunkteEbeneEinfuegen(doc));
+                var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                Assert.Equal("Kunden", kunden.Caption);
+                Assert.Equal(9u, kunden.Elements.Count);
+                Assert.Contains(BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)), l => (l.LogicalLayer as BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalLayer)?.PointStructure == kunden);
+                // Its context menu offers Punkte ebene kopieren and Punktebenen basisdaten laden.
+                Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren);
+                Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneBasisdatenLaden);
+            });
+        }
+
+        [Fact]
+        public void ADocumentWithAPointLevelIsSavedAndOpensWithTheLevelAndItsPoints()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-save");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                PunkteEbeneEinfuegen(doc);
+                // Datei > Speichern unter (the level's points drawn with the default symbol, which the file embeds), then opened.
+                string file = Path.Combine(folder, "Kunden.empxs");
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                var back = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.Create("Kunden", file), false);
+                try
                 {
-                    window.Show();
-                    // Gebietsplanung > Punkte ebene einfügen: the level named on the first page, the Zuordnung table chosen on
-                    // Basisdaten, its KEY coupled to the squares with Koppeln... and OK, each page left with Weiter, the page's map kept.
-                    var table = doc.DataSources.Single(t => t.ToString() == "Zuordnung");
-                    string keyLabel = null;
-                    var wait = System.Diagnostics.Stopwatch.StartNew();
-                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
-                    timer.Tick += (s, e) =>
-                    {
-                        var modal = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
-                        var wizard = modal as BriveVik.Common.Controls.Wizard.WizardDialog;
-                        if (modal != null && (wizard == null || wait.ElapsedMilliseconds > 20000))
-                            modal.Close();
-                        if (wizard == null || !wizard.Visible)
-                            return;
-                        string page = wizard.ActivePage.GetType().Name;
-                        wizard.BeginInvoke((System.Action)(() =>
-                        {
-                            if (page == "PagePointStructureSettings")
-                                Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden";
-                            else if (page == "PagePointStructureBasisdaten")
-                            {
-                                ((BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard).Single(c => c.Name == "cbTables")).SelectedItem = table;
-                                keyLabel = Descendants(wizard).Single(c => c.Name == "labelSchlüsselspalte").Text;
-                            }
-                            else if (page == "PagePointStructurePlatzierung" && ((System.Windows.Forms.ComboBox)Descendants(wizard).Single(c => c.Name == "comboKopplung")).SelectedItem == null)
-                            {
-                                ((System.Windows.Forms.Button)Descendants(wizard).Single(c => c.Text == "Koppeln...")).PerformClick();
-                                return;
-                            }
-                            if (wizard.NextButton.Visible && wizard.NextButton.Enabled)
-                                wizard.NextButton.PerformClick();
-                            else
-                                wizard.FinishButton.PerformClick();
-                        }));
-                    };
-                    timer.Start();
-                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(new BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneEinfuegen(doc), window);
-                    timer.Stop();
-                    Assert.Equal("Schlüssel der Kunden:", keyLabel);
-                    var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                    var kunden = back.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
                     Assert.Equal("Kunden", kunden.Caption);
                     Assert.Equal(9u, kunden.Elements.Count);
-                    Assert.Contains(BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)), l => (l.LogicalLayer as BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalLayer)?.PointStructure == kunden);
-                    // Its context menu offers Punkte ebene kopieren and Punktebenen basisdaten laden.
-                    Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren);
-                    Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneBasisdatenLaden);
+                    Assert.Contains(BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(back)), l => (l.LogicalLayer as BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalLayer)?.PointStructure == kunden);
+                }
+                finally
+                {
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(back, false);
                 }
             });
         }

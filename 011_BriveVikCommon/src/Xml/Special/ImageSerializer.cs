@@ -91,8 +91,10 @@ namespace BriveVik.Common.Xml.Special
                 {
                     TraceHelper.TraceError(x, true);
                     // If encoding fails, PNG is tried again on the same stream, which may already
-                    // hold partial data from the failed attempt. A second failure is not caught.
-                    img.Save(m, ImageFormat.Png);
+                    // hold partial data from the failed attempt. A metafile is drawn on a bitmap
+                    // for it: its EMF bits come from GDI on Windows only, and GDI+ under Mono
+                    // encodes no metafile. A second failure is not caught.
+                    (img is IMetafile ? (img as IMetafile).ToBitmap(img.Size, 0) : img).Save(m, ImageFormat.Png);
                 }
                 Stream = m;
             }

@@ -55,10 +55,10 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 		{
 			if (this.InsertBindings)
 			{
-				foreach (var obj in createdObjects)
+				// The layers as inserted, also those in the level's compound layer.
+				foreach (var gl in ToGeographicLayers(createdObjects))
 				{
-					var gl = obj as GeographicLayer;
-					if (gl != null && gl.LogicalLayer is PointStructureLogicalLayer)
+					if (gl.LogicalLayer is PointStructureLogicalLayer)
 						((IFactoryBindingInformation)this).CreateBindings(gl);
 				}
 			}

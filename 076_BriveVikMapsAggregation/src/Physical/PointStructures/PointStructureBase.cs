@@ -447,6 +447,8 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
         public virtual void ReadXml(XmlReader reader)
         {
             var xmlH = new LTXmlReaderHelper(reader);
+            Name = xmlH.GetAttribute("Name", Name);
+            Caption = xmlH.GetAttribute("Caption");
             string ro = xmlH.GetAttribute("ReadOnly");
             bool b;
             if (!string.IsNullOrEmpty(ro) && bool.TryParse(ro, out b))
@@ -473,6 +475,9 @@ namespace BriveVik.Maps.Aggregation.Physical.PointStructures
 
         public virtual void WriteXml(XmlWriter writer)
         {
+            var xmlH = new LTXmlWriterHelper(writer);
+            xmlH.WriteAttributeString("Name", Name);
+            xmlH.WriteAttributeString("Caption", Caption);
             writer.WriteAttributeString("ReadOnly", ReadOnly.ToString());
             foreach (var ed in m_elements)
             {
