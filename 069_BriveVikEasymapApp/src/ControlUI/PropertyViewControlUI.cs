@@ -21,6 +21,9 @@ namespace BriveVik.Easymap.App.ControlUI
 		private PropertyView m_View;
 		// The shown analysis's state before its next change; null while a change is under way.
 		private AnalysisState m_State;
+		// The shown analysis's state before a change on the pages not yet recorded, and the newest step then.
+		private AnalysisState m_Pending;
+		private BriveVik.Undo.UndoContainer m_Last;
 
 		public PropertyViewControlUI()
 			: base()
@@ -88,9 +91,10 @@ namespace BriveVik.Easymap.App.ControlUI
 		}
 
 		/// <summary>
-		/// The first change event of the shown analysis records its state before; the others of the same
-		/// change (raised before the program is idle again) join it. A change within another recorded
-		/// action, by undo or redo, is that action's; the pages then show the analysis anew. The deletion
+		/// The first change event of the shown analysis keeps its state before, recorded when the program
+		/// is idle again (or an undo or redo begins); the others of the same change join it. A change
+		/// within another recorded action, by undo or redo, or by an action that records its step after
+		/// its changes, is that action's; the pages then show the analysis anew. The deletion
 		/// of a shown object (any, by Löschen, Entf or undo of its insert) is the deletion's; the pane then
 		/// shows the other objects, none if it was the only one. A change while the map is drawn (the
 		/// drawing fits the analysis's sizes to the scale drawn, a Lupe's too) is no edit and leaves the
@@ -103,9 +107,42 @@ namespace BriveVik.Easymap.App.ControlUI
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
 			if (onPages)
-				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_State.Analyse.Caption), new UndoAnalysis(Document, m_State));
+			{
+				m_Pending = m_State;
+				m_Last = undo.CurrentUndoContainer;
+				undo.BeginUndo += Undo_BeginUndo;
+			}
 			m_State = null;
-			BriveVik.Common.Deferrer.EnqueueDeferredAction(onPages ? (Action)SaveState : ShowAgain, BriveVik.Common.Deferrer.Priority.Idle);
+			BriveVik.Common.Deferrer.EnqueueDeferredAction(onPages ? (Action)Record : ShowAgain, BriveVik.Common.Deferrer.Priority.Idle);
+		}
+
+		/// <summary>
+		/// Records the change on the pages, unless the action that made it has recorded its own step
+		/// since (Feld hinzufügen and Spalte löschen record theirs after their changes).
+		/// </summary>
+		private void Record()
+		{
+			var undo = Document?.UndoManager;
+			if (m_Pending == null || undo == null)
+				return;
+			undo.BeginUndo -= Undo_BeginUndo;
+			var state = m_Pending;
+			m_Pending = null;
+			if (undo.CurrentUndoContainer != m_Last)
+			{
+				ShowAgain();
+				return;
+			}
+			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new UndoAnalysis(Document, state));
+			SaveState();
+		}
+
+		// Rückgängig or Wiederholen before the change on the pages is recorded: it is recorded first, the
+		// undo takes it back, and there is nothing left to redo.
+		private void Undo_BeginUndo(object sender, BriveVik.Undo.BeginUndoEventArgs e)
+		{
+			Record();
+			e.Cancel = e.Action == BriveVik.Undo.UndoAction.Redo && !((BriveVik.Undo.UndoManager)sender).CanRedo;
 		}
 
 		private void ShowAgain()

@@ -151,6 +151,28 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void AFieldAddedToTheShownAnalysisTableIsOneUndoStepFeldHinzufuegen()
+        {
+            OnTheUiThread(doc =>
+            {
+                var analysis = AreaColouring(doc, out var view);
+                doc.UndoManager.Clear();
+                // "Feld hinzufügen" on its table (the Tabellen panel's dialog, OK): one step, which one Rückgängig takes back.
+                using (var dialog = new BriveVik.Easymap.App.Dialogs.AddColumnDialog { DataSource = (BriveVik.Easymap.App.DataManager.EMDataSource)analysis.DataSource })
+                {
+                    dialog.Show(doc.Form);
+                    dialog.Controls.OfType<TextBox>().Single().Text = "Neu";
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }
+                Deferrer.RunPendingActions();
+                Assert.Equal(new[] { "Feld hinzufügen" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Deferrer.RunPendingActions();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {
