@@ -258,7 +258,7 @@ namespace BriveVik.Easymap.App.Dialogs {
         }
         
         /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die Feld hinzufügen ähnelt.
+        ///   Sucht eine lokalisierte Zeichenfolge, die Feld hinzufügen annullieren ähnelt.
         /// </summary>
         internal static string UndoAddColumn {
             get {
@@ -267,7 +267,7 @@ namespace BriveVik.Easymap.App.Dialogs {
         }
         
         /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die Feld löschen ähnelt.
+        ///   Sucht eine lokalisierte Zeichenfolge, die Feld löschen annullieren ähnelt.
         /// </summary>
         internal static string UndoDeleteColumn {
             get {

@@ -152,7 +152,7 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void AFieldAddedToTheShownAnalysisTableIsOneUndoStepFeldHinzufuegen()
+        public void AFieldAddedToTheShownAnalysisTableIsOneUndoStep()
         {
             OnTheUiThread(doc =>
             {
@@ -166,7 +166,7 @@ namespace Easymap.Tests.Maps
                     dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 }
                 Deferrer.RunPendingActions();
-                Assert.Equal(new[] { "Feld hinzufügen" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                Assert.Equal(new[] { "Feld hinzufügen annullieren" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 doc.UndoManager.Undo();
                 Deferrer.RunPendingActions();
                 Assert.Empty(doc.UndoManager.UndoContainers);
