@@ -131,16 +131,32 @@ namespace Easymap.Tests.Maps
             }
         }
 
-        [Fact]
-        public void AreaColouringInsertedThroughItsWizardTakesTheValueColumnOnItsPropertyPageAndPaintsTheClassColoursByKeyAndItsLegendListsTheClasses()
+        // A new document and a folder for its files; the test's thread plays the program's UI thread, on which the deferred
+        // actions run.
+        static void OnTheUiThread(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, string> test)
         {
             var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-area-colouring-wizard");
-            // The test's thread plays the program's UI thread, on which the pages queue their deferred updates.
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name);
             var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             object formerUiThread = uiThread.GetValue(null);
             uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
+            {
+                test(doc, folder);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AreaColouringInsertedThroughItsWizardTakesTheValueColumnOnItsPropertyPageAndPaintsTheClassColoursByKeyAndItsLegendListsTheClasses()
+        {
+            // The test's thread plays the program's UI thread, on which the pages queue their deferred updates.
+            OnTheUiThread("easymap-test-area-colouring-wizard", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 // What the wizard's data-basis page hands on (table, layer, key column); then created, initialized and inserted.
@@ -179,13 +195,7 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(3, legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls.LegendSampleElement>().Count());
                 // Its header names the value column.
                 Assert.Equal("Umsatz", legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single(t => t.Text.StartsWith("{Analyse.")).GetDisplayText());
-            }
-            finally
-            {
-                uiThread.SetValue(null, formerUiThread);
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -444,9 +454,8 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void KontinuierlichOnTheFarbeTabShowsTheWholeRampBesideItsSliderAndColoursTheSymbolsAlongIt()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-kontinuierlich");
-            try
+            // The test's thread plays the program's UI thread, on which the page puts in the ramp's control when Kontinuierlich is chosen.
+            OnTheUiThread("easymap-test-symbol-kontinuierlich", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
@@ -492,24 +501,14 @@ namespace Easymap.Tests.Maps
                     Assert.True(classes.Klassenlos);
                     Assert.Equal(shown, new[] { 9, 55, 100 }.Select(v => ((SolidBrush)classes.Analyse((double)v).farbe).Color.ToArgb()).ToArray());
                 }
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void SymbolAnalysisPagesDatenPanelShowsItsRowsOnATabNotShownWhileTheColumnWasChosen()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-daten");
             // The test's thread plays the program's UI thread, on which the pages queue the sizing of their Daten panels.
-            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            object formerUiThread = uiThread.GetValue(null);
-            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
-            try
+            OnTheUiThread("easymap-test-symbol-daten", (doc, folder) =>
             {
                 ((System.Windows.Forms.Form)doc.Form).Show();
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
@@ -534,13 +533,7 @@ namespace Easymap.Tests.Maps
                 var panel = page("Benutzerdefiniert").Controls.Find("panelDaten", true).Single();
                 var row = all(panel).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == "Klassifizierung"));
                 Assert.True(panel.ClientRectangle.Contains(panel.RectangleToClient(row.RectangleToScreen(row.ClientRectangle))), "panelDaten " + panel.Height);
-            }
-            finally
-            {
-                uiThread.SetValue(null, formerUiThread);
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -827,13 +820,8 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void DatengebirgesClassesPageShowsTheClassesOfANewUmkreisAsTheMapDoes()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge-page");
             // The test's thread plays the program's UI thread, on which the editor queues its renewal of the pages.
-            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            object formerUiThread = uiThread.GetValue(null);
-            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
-            try
+            OnTheUiThread("easymap-test-datengebirge-page", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
@@ -854,13 +842,7 @@ namespace Easymap.Tests.Maps
                 var shown = all(page).OfType<System.Windows.Forms.DataGridView>().Single().Rows.Cast<System.Windows.Forms.DataGridViewRow>().SelectMany(r => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>()).Select(c => c.FormattedValue as string).ToList();
                 Assert.All(analysis.Klassifizierung.Where(w => w.bis != null), w => Assert.Contains(string.Format("{0:0.00}", w.bis), shown));
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                uiThread.SetValue(null, formerUiThread);
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -897,13 +879,8 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void DiagramAnalysisByAreaFromItsWizardHasAPieChartItsAreasDataAndItsChartEditor()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-diagram-wizard");
             // The test's thread plays the program's UI thread, on which the analysis queues its table update.
-            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            object formerUiThread = uiThread.GetValue(null);
-            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
-            try
+            OnTheUiThread("easymap-test-diagram-wizard", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
@@ -934,13 +911,7 @@ namespace Easymap.Tests.Maps
                     var bounds = analysis.DrawObject(new PointAnalysisPaintArgs(analysis.ObjectIndex("B"), g, new PointF(100, 100), DrawObjectAspects.DrawObject, new Matrix()));
                     Assert.False(bounds.IsEmpty);
                 }
-            }
-            finally
-            {
-                uiThread.SetValue(null, formerUiThread);
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
