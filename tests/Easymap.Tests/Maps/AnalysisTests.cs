@@ -131,24 +131,35 @@ namespace Easymap.Tests.Maps
             }
         }
 
-        // A new document and a folder for its files; the test's thread plays the program's UI thread, on which the deferred
-        // actions run.
-        static void OnTheUiThread(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, string> test)
+        // A new document and a folder for its files (in the temporary folder), both gone after the test.
+        static void InANewDocument(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, string> test)
         {
             var doc = HierarchyTests.NewDocument();
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name);
-            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            object formerUiThread = uiThread.GetValue(null);
-            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
             {
                 test(doc, folder);
             }
             finally
             {
-                uiThread.SetValue(null, formerUiThread);
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        // The same, with the test's thread as the program's UI thread, on which the deferred actions run.
+        static void OnTheUiThread(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, string> test)
+        {
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                InANewDocument(name, test);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
             }
         }
 
@@ -201,9 +212,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void UndoingASecondAnalysisOnAMapLeavesTheFirstAndTheBaseLayer()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"));
-            try
+            InANewDocument("easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var colouring = InsertAreaColouring(doc, layer, table);
@@ -215,20 +224,13 @@ namespace Easymap.Tests.Maps
                 Assert.True(((BriveVik.Common.ComponentModel.ILTComponent)symbols.AnalyseLayer).Deleted);
                 Assert.False(colouring.Deleted);
                 Assert.False(layer.Deleted);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void AnAnalysisLegendInInhaltGoesWithItsAnalysisOnUndoAndComesBackOnRedo()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-undo-content-legend-" + Guid.NewGuid().ToString("N"));
-            try
+            InANewDocument("easymap-test-undo-content-legend-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 // "Analyse einfügen" puts the analysis's legend into Inhalt (Legenden automatisch einfügen, on by default).
@@ -242,20 +244,13 @@ namespace Easymap.Tests.Maps
                 Assert.False(analysis.Deleted);
                 Assert.False(legend.Deleted);
                 Assert.Same(analysis, legend.LegendProvider);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void ADeletedAnalysisComesBackWithItsTableAfterAFieldWasAddedToTheTable()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-deleted-analysis-field-" + Guid.NewGuid().ToString("N"));
-            try
+            InANewDocument("easymap-test-deleted-analysis-field-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAreaColouring(doc, layer, table, "Umsatz");
@@ -271,20 +266,13 @@ namespace Easymap.Tests.Maps
                 doc.UndoManager.Undo();
                 Assert.False(analysis.Deleted);
                 Assert.Same(table, analysis.DataSource);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void AnAnalysisLegendsRowInInhaltReadsItsCaptionRightAfterTheInsert()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-content-legend-row-" + Guid.NewGuid().ToString("N"));
-            try
+            InANewDocument("easymap-test-content-legend-row-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
             {
                 var explorer = doc.FindTypedObject(typeof(BriveVik.Easymap.Controls.InhaltExplorer), false).Cast<BriveVik.Easymap.Controls.InhaltExplorer>().First();
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
@@ -293,20 +281,13 @@ namespace Easymap.Tests.Maps
 
                 // The row shows the text its cell took when the legend was added (the legend is on no sheet, so its node draws no label).
                 Assert.Equal("Legende für 'Flächenfärbung'", explorer.FindNode(legend).Node.Data);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void SymbolAnalysisByAreaInsertedThroughItsWizardOpensItsPropertyPagesWithTheLabellingPage()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-wizard");
-            try
+            InANewDocument("easymap-test-symbol-wizard", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
@@ -317,20 +298,13 @@ namespace Easymap.Tests.Maps
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
                 Assert.Single(pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageLabelling>());
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void SymbolAnalysisPagesShowTheAggregationOnceTheColumnArrivesAndOfferTheirKindsOfClassification()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-rows");
-            try
+            InANewDocument("easymap-test-symbol-rows", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
@@ -346,20 +320,13 @@ namespace Easymap.Tests.Maps
                 Assert.All(classes, page => Assert.Equal("Summe", combo(page, "Aggregation").Text));
                 Assert.Contains(classes, page => combo(page, "Klassifizierung").Items.Cast<object>().Any(o => o.ToString() == "Klassifiziert"));
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void AnAnalysisPagesTabelleRowNamesItsTableAndItsEditorChangesItThroughTheDataBasisWizard()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-analysis-tabelle");
-            try
+            InANewDocument("easymap-test-analysis-tabelle", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 string csv = System.IO.Path.Combine(folder, "Umsatz2.csv");
@@ -398,12 +365,7 @@ namespace Easymap.Tests.Maps
                 Assert.Same(second, analysis.DataSource);
                 Assert.Equal("Umsatz2", row.GetFormattedValue());
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -539,9 +501,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void SymbolAnalysisByAreaIsDrawnOnItsMapInAPageExport()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-export");
-            try
+            InANewDocument("easymap-test-symbol-export", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
@@ -555,20 +515,13 @@ namespace Easymap.Tests.Maps
                     int symbols = Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
                     Assert.True(symbols > 0);
                 }
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void IsolineAnalysisOnAPointTableDrawsItsRangesInAPageExport()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-isolines");
-            try
+            InANewDocument("easymap-test-isolines", (doc, folder) =>
             {
                 KopplungTests.SquaresAndTable(doc, folder, out var _);
                 string csv = System.IO.Path.Combine(folder, "Orte.csv");
@@ -602,12 +555,7 @@ namespace Easymap.Tests.Maps
                     int outline = Enumerable.Range(0, 50).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f));
                     Assert.True(outline > 0);
                 }
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -670,9 +618,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void IsolineAnalysisShowsItsCalculationRowsOnceOnItsRangePage()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-isolines-rows");
-            try
+            InANewDocument("easymap-test-isolines-rows", (doc, folder) =>
             {
                 KopplungTests.SquaresAndTable(doc, folder, out var _);
                 string csv = System.IO.Path.Combine(folder, "Orte.csv");
@@ -705,20 +651,13 @@ namespace Easymap.Tests.Maps
                 var range = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single(p => p.EditCtrl.EditedFeature == EditedFeature.Reichweite);
                 Assert.All(rows, i => Assert.Same(range.GetSettingsGrid(), i.Grid));
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void DatengebirgeFromItsWizardOpensItsPropertyPagesOnItsClassesPage()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge");
-            try
+            InANewDocument("easymap-test-datengebirge", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
@@ -736,20 +675,13 @@ namespace Easymap.Tests.Maps
                 var editor = pages.SelectMany(all).OfType<BriveVik.Classify.WinForms.TabbedEditCtrl.TabbedEditCtrl>().Single();
                 Assert.Equal(1, editor.PageContainer.CurrentPageIndex);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void DatengebirgesUmkreisRowShowsItsRadiusInKilometresAndAnEntryIsTheRadiusItSmoothesOver()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge-umkreis");
-            try
+            InANewDocument("easymap-test-datengebirge-umkreis", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
@@ -769,20 +701,13 @@ namespace Easymap.Tests.Maps
                 Assert.True(row.SetFormattedValue("100 km"));
                 Assert.Equal(100, analysis.Abstand, 3);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void DatengebirgesNewUmkreisRepaintsItsAreasInTheClassesOfTheNewValues()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-datengebirge-settings");
-            try
+            InANewDocument("easymap-test-datengebirge-settings", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
@@ -809,12 +734,7 @@ namespace Easymap.Tests.Maps
                 int[] after = colours();
                 Assert.NotEqual(before, after);
                 Assert.Equal(3, after.Distinct().Count());
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -848,9 +768,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void SymbolAnalysisOffersToSaveItsSymbolsAsASymbolSet()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-symbol-set");
-            try
+            InANewDocument("easymap-test-symbol-set", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
@@ -868,12 +786,7 @@ namespace Easymap.Tests.Maps
                 Assert.True(command.Visible);
                 Assert.Equal("Symbolset speichern...", command.Text);
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -917,9 +830,7 @@ namespace Easymap.Tests.Maps
         [Fact]
         public void AnalysisLegendOnTheSheetLiesOnThePaperWithItsMacroHeaderAndIsExportedWithThePage()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-analysis-legend-sheet");
-            try
+            InANewDocument("easymap-test-analysis-legend-sheet", (doc, folder) =>
             {
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 var analysis = InsertAreaColouring(doc, layer, table);
@@ -950,20 +861,13 @@ namespace Easymap.Tests.Maps
                     int drawn = Enumerable.Range(frame.Left, frame.Width).Sum(x => Enumerable.Range(frame.Top, frame.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f));
                     Assert.True(drawn > 0);
                 }
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void AnAnalysisLegendsKlassenbeschriftungColumnIsEditedInTheScriptTextDialogUnderItsTextSizeButtons()
         {
-            var doc = HierarchyTests.NewDocument();
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-legend-script-text");
-            try
+            InANewDocument("easymap-test-legend-script-text", (doc, folder) =>
             {
                 var legend = Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc, folder);
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
@@ -1020,12 +924,7 @@ namespace Easymap.Tests.Maps
                     doc.ActivePage.MapContainer.DoPerformLayout();
                     Assert.Contains(legend.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>(true), t => t.Text == "{Label} neu");
                 }
-            }
-            finally
-            {
-                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         private static DataSource Umsatz()
