@@ -461,7 +461,8 @@ namespace Easymap.Tests.Maps
                 var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table);
                 System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
-                System.Action pump = () => { var wait = System.Diagnostics.Stopwatch.StartNew(); while (wait.ElapsedMilliseconds < 500) System.Windows.Forms.Application.DoEvents(); };
+                // The Deferrer's timer need not tick on this thread (it stays started on the thread that first started it): its actions (the page's new data, the ramp) are run here.
+                System.Action pump = () => { var wait = System.Diagnostics.Stopwatch.StartNew(); while (wait.ElapsedMilliseconds < 500) { System.Windows.Forms.Application.DoEvents(); BriveVik.Common.Deferrer.RunPendingActions(); } };
                 using (var dlg = new BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog { SelectedObject = analysis })
                 {
                     dlg.Show();
