@@ -200,24 +200,29 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		/// <summary>
 		/// Moves the view over the page (the viewport of the zoom target, as panning and the wheel
-		/// do) so that its centre lies at the scrolled fraction of the target's default view.
+		/// do): an arrow or page click by its step from where the view is, the thumb so that the
+		/// view's centre lies at the scrolled fraction of the target's default view.
 		/// </summary>
 		private void Scrollbar_Scroll(object sender, ScrollEventArgs e)
 		{
 			var zt = ZoomTarget;
 			var vp = zt?.Viewport;
 			var loc = zt?.DefaultViewport;
-			if (vp == null || loc == null)
+			var sb = (ScrollBar)sender;
+			if (vp == null || loc == null || e.Type == ScrollEventType.EndScroll)
 				return;
 			var bounds = loc.Bounds;
 			var center = vp.Bounds.GetCenter();
 			float fraction = (float)e.NewValue / ScrollRange;
+			int step = e.Type == ScrollEventType.SmallIncrement ? sb.SmallChange : e.Type == ScrollEventType.SmallDecrement ? -sb.SmallChange
+				: e.Type == ScrollEventType.LargeIncrement ? sb.LargeChange : e.Type == ScrollEventType.LargeDecrement ? -sb.LargeChange : 0;
 			var m = new BriveVik.Drawing.Drawing2D.Matrix();
 			if (sender == m_hScrollbar)
-				m.Translate(bounds.Left + fraction * bounds.Width - center.X, 0);
+				m.Translate(step != 0 ? (float)step / ScrollRange * bounds.Width : bounds.Left + fraction * bounds.Width - center.X, 0);
 			else
-				m.Translate(0, bounds.Top + fraction * bounds.Height - center.Y);
+				m.Translate(0, step != 0 ? (float)step / ScrollRange * bounds.Height : bounds.Top + fraction * bounds.Height - center.Y);
 			zt.Viewport = vp.Transform(m);
+			e.NewValue = sb.Value;
 			Invalidate();
 		}
 

@@ -82,6 +82,29 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AfterAPanPastTheSheetsLowerEdgeTheDownArrowMovesTheViewFurtherDown()
+        {
+            EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // The view panned so far down that its centre lies a tenth of the sheet past its lower edge (the bar stands at its end), then a click on
+                // the lower arrow as Mono's scroll bar raises it: Scroll with the clamped value, then EndScroll.
+                var ctrl = doc.ActivePage.MapContainer;
+                var full = ctrl.ZoomTarget.DefaultViewport.Bounds;
+                var m = new BriveVik.Drawing.Drawing2D.Matrix();
+                m.Translate(0, full.Bottom + full.Height / 10 - ctrl.ZoomTarget.Viewport.Bounds.GetCenter().Y);
+                ctrl.ZoomTarget.Viewport = ctrl.ZoomTarget.Viewport.Transform(m);
+                var view = ctrl.Root.Viewport.Bounds;
+                typeof(ScrollBar).GetMethod("SmallIncrement", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctrl.VScrollbar, null);
+                Assert.InRange(ctrl.Root.Viewport.Bounds.Y - view.Y, 0.001f * full.Height, 0.02f * full.Height);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void WithALupeSelectedTheStatusBarShowsItsScale()
         {
             EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
