@@ -111,6 +111,11 @@ namespace BriveVik.Common.TypeConverter
         }
       }
       Type t = context?.PropertyDescriptor?.PropertyType;
+      // A text property whose list is not exclusive takes any text as its value.
+      if (t == typeof(string) && !GetStandardValuesExclusive(context))
+      {
+        return s;
+      }
       if (t != null && t.IsEnum)
       {
         return Enum.Parse(t, s, true);

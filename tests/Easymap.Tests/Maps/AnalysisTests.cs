@@ -885,6 +885,7 @@ namespace Easymap.Tests.Maps
                     BriveVik.WindowlessComponents.Special.Predefined.Legends.UI.PageLegendColumnDefinition columns = null;
                     bool barShown = false;
                     float size = 0, grown = 0;
+                    int waits = 0;
                     var timer = new System.Windows.Forms.Timer { Interval = 300 };
                     timer.Tick += (s, e) =>
                     {
@@ -908,7 +909,22 @@ namespace Easymap.Tests.Maps
                         {
                             columns = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(all).OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.UI.PageLegendColumnDefinition>().FirstOrDefault(c => c.Visible);
                             var grid = columns == null ? null : all(columns).OfType<System.Windows.Forms.DataGridView>().Single();
-                            grid?.BeginInvoke((System.Action)(() => typeof(System.Windows.Forms.DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new System.Windows.Forms.DataGridViewCellEventArgs(grid.Columns["ColumnEdit"].Index, 1) })));
+                            if (grid != null)
+                            {
+                                // Clicked with the mouse (the display's own press and release) on the second row's "...".
+                                var cell = grid.GetCellDisplayRectangle(grid.Columns["ColumnEdit"].Index, 1, false);
+                                var p = grid.PointToScreen(new System.Drawing.Point(cell.Left + cell.Width / 2, cell.Top + cell.Height / 2));
+                                System.IntPtr display = Easymap.Tests.Programs.PageTextsTests.XOpenDisplay(null);
+                                Easymap.Tests.Programs.PageTextsTests.XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                                Easymap.Tests.Programs.PageTextsTests.XTestFakeButtonEvent(display, 1, true, 50);
+                                Easymap.Tests.Programs.PageTextsTests.XTestFakeButtonEvent(display, 1, false, 50);
+                                Easymap.Tests.Programs.PageTextsTests.XCloseDisplay(display);
+                            }
+                        }
+                        else if (++waits == 10)
+                        {
+                            // No dialog after three seconds: the page's own close button ends the drop-down.
+                            all(columns).OfType<System.Windows.Forms.ToolStrip>().Single().Items["toolStripButtonClose"].PerformClick();
                         }
                     };
                     timer.Start();

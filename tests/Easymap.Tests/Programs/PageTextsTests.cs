@@ -145,16 +145,16 @@ namespace Easymap.Tests.Programs
         }
 
         [DllImport("libX11")]
-        static extern IntPtr XOpenDisplay(string name);
+        internal static extern IntPtr XOpenDisplay(string name);
 
         [DllImport("libX11")]
-        static extern int XCloseDisplay(IntPtr display);
+        internal static extern int XCloseDisplay(IntPtr display);
 
         [DllImport("libXtst.so.6")]
-        static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, ulong delay);
+        internal static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, ulong delay);
 
         [DllImport("libXtst.so.6")]
-        static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, ulong delay);
+        internal static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, ulong delay);
 
         [Fact]
         public void AnUnsignedLicenceKeyIsRefusedWithAGermanMessage()
