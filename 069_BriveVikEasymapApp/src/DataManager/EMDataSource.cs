@@ -657,13 +657,17 @@ namespace BriveVik.Easymap.App.DataManager {
         #region ICaption overrides
 
         /// <summary>
-        /// The inner DataTable and the filtered view keep the same caption as this source.
+        /// The inner DataTable (or the saved rows not loaded yet) and the filtered view keep the
+        /// same caption as this source.
         /// </summary>
         protected override void OnCaptionChanged() {
             base.OnCaptionChanged();
 
             if (m_InnerDataSource is DataTable) {
                 ((DataTable)m_InnerDataSource).TableName = Caption;
+            }
+            else if (m_SavedInternalTable != null) {
+                m_SavedInternalTable.TableName = Caption;
             }
 
             if (_FilteredDataSource != null) {

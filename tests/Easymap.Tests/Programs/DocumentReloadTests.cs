@@ -21,7 +21,7 @@ namespace Easymap.Tests.Programs
     public class DocumentReloadTests
     {
         // Saved to the file, closed and opened again as the program opens a file (the document closed is set null).
-        static EMDocument SaveAndReload(ref EMDocument doc, string file)
+        internal static EMDocument SaveAndReload(ref EMDocument doc, string file)
         {
             doc.Filename = file;
             Assert.True(doc.Save(false));

@@ -97,7 +97,7 @@ namespace BriveVik.Easymap.Documents
 			m_ToolRename.Enabled = n == 1;
 			m_ToolDelete.Enabled = n > 0;
 			m_ToolCopy.Enabled = n > 0;
-			m_ToolPaste.Enabled = Document != null && TableSettingsHelper.CanPasteEMDataSource(Document, Clipboard.GetDataObject());
+			m_ToolPaste.Enabled = Document != null && Clipboard.GetDataObject() is IDataObject data && TableSettingsHelper.CanPasteEMDataSource(Document, data);
 		}
 
 		private EMDataSource[] SelectedTables => m_List.SelectedObjects?.OfType<EMDataSource>().ToArray() ?? new EMDataSource[0];

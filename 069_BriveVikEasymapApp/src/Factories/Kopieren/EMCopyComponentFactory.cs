@@ -128,7 +128,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// <summary>
         /// Puts the copies into the target document: a windowless component copied within one
         /// document goes beside its original, a district or point level among the document's levels,
-        /// everything else into the document's node manager. Then the copied control UIs are bound.
+        /// a table among the document's tables (one undo step), everything else into the document's
+        /// node manager. Then the copied control UIs are bound.
         /// </summary>
         public void Insert()
         {
@@ -144,6 +145,10 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 else if (m_SourceDocument.AggregationStructureManager.Items.Contains(m_Sources[i]))
                 {
                     m_TargetDocument.AggregationStructureManager.Items.Add(m_Copies[i]);
+                }
+                else if (m_SourceDocument.DataManager.DataSources.Contains(m_Sources[i]))
+                {
+                    m_TargetDocument.CreateNewDataSource((BriveVik.Data.Common.DataSource)m_Copies[i]);
                 }
                 else
                 {
