@@ -65,6 +65,33 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // The same dialog: its window's title and the texts on its five tabs.
+        [Fact]
+        public void TheManageTablesDialogShowsItsTitleAndTheTextOfEveryTab()
+        {
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                using (var dialog = new TableSettingsDialog { Document = doc })
+                {
+                    dialog.Show();
+                    Assert.Equal("Daten verwalten", dialog.Text);
+                    var tabs = Descendants(dialog).OfType<TabControl>().Single();
+                    Assert.Equal(new[] { "Tabellen", "Ansichten", "Strukturdaten", "Geografische Daten", "Analyseergebnisse" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
+                    dialog.Close();
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
         static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
