@@ -1054,6 +1054,11 @@ namespace BriveVik.Common.Xml
                 }
                 scope.Objects[name] = o;
             }
+            if (o is ImageSerializer && !(o is T))
+            {
+                // An image is written through an ImageSerializer and read back as its image.
+                o = ((ImageSerializer)o).Image;
+            }
             if (o is T)
             {
                 return (T)o;

@@ -95,6 +95,42 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ABildSavedAndOpenedAgainHasItsImageAndKeepsItWhenSavedAgain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-image-reload");
+            Directory.CreateDirectory(folder);
+            string png = Path.Combine(folder, "Bild.png");
+            using (var bitmap = new System.Drawing.Bitmap(60, 40))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                    g.Clear(System.Drawing.Color.Red);
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            var doc = HierarchyTests.NewDocument();
+            EMDocument loaded = null;
+            try
+            {
+                // Einfügen > Objekte > Bild with the PNG chosen (the factory sets the element's source as the browser's choice does).
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.ImageFactory { Document = doc, BrowseForImage = false }.CreateAndInsert(sheet));
+                sheet.Childs.OfType<ImageElement>().Single().ImageSource = png;
+                Assert.NotNull(sheet.Childs.OfType<ImageElement>().Single().Img);
+
+                // Saved (the image embedded), opened again, saved and opened once more: the Bild has its 60 x 40 image.
+                Func<EMDocument, string> image = d => string.Join(", ", d.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<ImageElement>().Select(i => i.Img == null ? "no image" : i.Img.Width + "x" + i.Img.Height));
+                loaded = SaveAndReload(ref doc, Path.Combine(folder, "Bild.empx"));
+                Assert.Equal("60x40", image(loaded));
+                loaded = SaveAndReload(ref loaded, Path.Combine(folder, "Bild2.empx"));
+                Assert.Equal("60x40", image(loaded));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(loaded ?? doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AGraphanalyseGebietsbezogenSavedAndOpenedAgainDrawsItsLinesAndItsDataPageShowsItsNachSpalte()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graph-reload");
