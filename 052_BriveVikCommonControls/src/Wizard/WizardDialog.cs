@@ -615,9 +615,17 @@ namespace BriveVik.Common.Controls.Wizard
 		}
 
 		/// <summary>
-		/// Goes to <see cref="NextPage"/> without asking the active page.
+		/// Goes to <see cref="NextPage"/> without the active page's checks; the page takes over its settings first, as
+		/// with the Next button (a page's own link or double click goes on by this).
 		/// </summary>
 		public bool GoNext()
+		{
+			if (NextPage == null || m_activePage != null && !m_activePage.ApplyNext())
+				return false;
+			return MoveNext();
+		}
+
+		private bool MoveNext()
 		{
 			WizardPage next = NextPage;
 			if (next == null)
@@ -707,7 +715,7 @@ namespace BriveVik.Common.Controls.Wizard
 		{
 			if (m_activePage != null && !m_activePage.Next())
 				return;
-			GoNext();
+			MoveNext();
 		}
 
 		private void BtnBack_Click(object sender, EventArgs e)

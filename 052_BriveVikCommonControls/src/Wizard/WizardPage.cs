@@ -348,6 +348,14 @@ namespace BriveVik.Common.Controls.Wizard
 		}
 
 		/// <summary>
+		/// Takes over the page's settings as Next does, without its checks; false keeps the user on the page.
+		/// </summary>
+		internal bool ApplyNext()
+		{
+			return OnPageApply(ApplyReasons.Next);
+		}
+
+		/// <summary>
 		/// The Back logic of the page; false refuses to go back.
 		/// </summary>
 		public virtual bool Back()

@@ -333,7 +333,8 @@ namespace Easymap.Tests.Maps
         // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
-        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null)
+        // With internalReference the level keeps its assignment in a table of its own, which the program may change.
+        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false)
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
@@ -356,7 +357,7 @@ namespace Easymap.Tests.Maps
                 ((List<string>)common.GetType().GetField("InsertIntoMaps").GetValue(common)).Add(Map(doc).Name);
             object level = Call(common, "GetStructureInfo", 0);
             Set(level, "StructureName", "Bezirke");
-            Set(level, "UseInternalReference", false);
+            Set(level, "UseInternalReference", internalReference);
             Set(level, "ReferenceDataSource", table);
             Set(level, "ReferenceFromColumn", "KEY");
             Set(level, "ReferenceToColumn", "Bezirk");
@@ -486,7 +487,7 @@ namespace Easymap.Tests.Maps
         // A new hierarchy in a document with the plug-in's state, as AggregationPlugin gives it to every new document (the
         // test configuration loads no plug-ins), attached when the program is idle. The Deferrer's UI thread is played by
         // the test's thread; an earlier test may have touched it first on another.
-        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false)
+        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false)
         {
             Directory.CreateDirectory(folder);
             BriveVik.Easymap.App.Doc.EMDocument doc = null;
@@ -502,7 +503,7 @@ namespace Easymap.Tests.Maps
                     BriveVik.Easymap.App.EMApplication.Current.Plugins.SetDocumentState("BriveVik.Easymap.Aggregation.AggregationPlugin", newDocument, (System.Xml.Serialization.IXmlSerializable)state);
                     Call(state, "Attach", newDocument);
                     BriveVik.Common.Deferrer.RunPendingActions();
-                });
+                }, internalReference);
                 test(doc, bezirke);
             }
             finally
@@ -676,6 +677,48 @@ namespace Easymap.Tests.Maps
                     Assert.Equal("Neuen Distrikt anlegen", title);
                 }
             });
+        }
+
+        // Zuordnung laden on the level, from a shown window: a click on the Modus page's "Bisherige Zuordnung behalten" goes on
+        // to the table page with that mode in the level's creation info, the one the command loads with (it read NewTable).
+        [Fact]
+        public void ALoadModeChosenByAClickIsTheModeTheLoadRunsWith()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-loadmode"), (doc, bezirke) =>
+            {
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    var command = bezirke.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandZuordnungLaden");
+                    object mode = null;
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                        if (wizard == null)
+                            return;
+                        timer.Stop();
+                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnErsetzenPriorAlt").PerformClick();
+                        object info = ((System.Collections.IList)Get(Get(wizard, "CreationInfo"), "StructureCreationInfos"))[0];
+                        mode = wizard.ActivePage.GetType().Name + " " + Get(info, "UpdateMode");
+                        wizard.AbbrechenButton.PerformClick();
+                    };
+                    timer.Start();
+                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(command, window);
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (mode == null && wait.ElapsedMilliseconds < 20000)
+                        System.Windows.Forms.Application.DoEvents();
+                    timer.Stop();
+                    Assert.Equal("PageAskGivenReference MergeLeaveOld", mode);
+                }
+            }, internalReference: true);
+        }
+
+        static object Get(object target, string name)
+        {
+            var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var property = target.GetType().GetProperty(name, flags);
+            return property != null ? property.GetValue(target) : target.GetType().GetField(name, flags).GetValue(target);
         }
 
         static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
