@@ -107,6 +107,37 @@ namespace Easymap.Tests.Controls
             Assert.True(client.Contains(ok), ok + " in " + client);
         }
 
+        // B2B Select with no data selected: the dialog the command asks with before it opens the shop; its link Abbrechen
+        // ("Die Auswahl wird nicht gestartet.") cancels, where it returned OK as Weiter does.
+        [Fact]
+        public void TheB2BStartDialogsAbbrechenLinkCancels()
+        {
+            var command = System.Activator.CreateInstance(typeof(WizardDialog).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.CommandStartB2BSelect"), true);
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                var dlg = System.Windows.Forms.Application.OpenForms.OfType<WizardDialog>().FirstOrDefault(f => f.Visible);
+                if (dlg == null)
+                    return;
+                // A dialog the link left open is closed with Abort.
+                if (ticks++ > 0)
+                    dlg.DialogResult = System.Windows.Forms.DialogResult.Abort;
+                else
+                    Descendants(dlg).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.HeaderText == "Abbrechen").PerformClick();
+            };
+            timer.Start();
+            try
+            {
+                var ask = command.GetType().GetMethod("HandleNoSelectionShowUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                Assert.Equal(System.Windows.Forms.DialogResult.Cancel, ask.Invoke(command, new object[] { null }));
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
         {
             foreach (System.Windows.Forms.Control child in c.Controls)
