@@ -210,6 +210,49 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AMapWithAnAreaColouringPastedIntoAnotherDocumentIsColouredAsTheOriginalAndGoesWithOneUndo()
+        {
+            InANewDocument("easymap-test-copy-analysis-map-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = InsertAreaColouring(doc, layer, table, "Umsatz");
+                var other = HierarchyTests.NewDocument();
+                try
+                {
+                    // Bearbeiten > Kopieren of the map, Bearbeiten > Einfügen on the other document's sheet.
+                    var sheet = other.ActivePage.MapContainer.Zeichenflaeche;
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, layer.Parent);
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, sheet);
+                    var copy = sheet.Childs.OfType<GeographicArea>().Single().Childs.OfType<GeographicLayer>().Single(l => l.Caption == layer.Caption);
+
+                    // The copy's areas are painted by an analysis of the other document in the original's colours.
+                    var copied = other.AnalysisManager.Items.OfType<EinfacheFlaechenfarbung>().Single(a => a.Layer == copy);
+                    foreach (string key in new[] { "A", "B", "C" })
+                    {
+                        var paint = new[] { analysis, copied }.Select(a =>
+                        {
+                            var element = a.Layer.LogicalLayer.Elements[key];
+                            var args = new BriveVik.Maps.Providers.AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), key, element.Index, element.ParentPlacement);
+                            Assert.True(a.OnAreaPaint(null, args));
+                            return ((SolidBrush)args.Brush).Color.ToArgb();
+                        }).ToArray();
+                        Assert.Equal(paint[0], paint[1]);
+                    }
+
+                    // One Rückgängig takes the whole paste back.
+                    other.UndoManager.Undo();
+                    Assert.True(copy.Parent.Deleted);
+                    Assert.True(copied.Deleted);
+                    Assert.False(other.UndoManager.CanUndo);
+                }
+                finally
+                {
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(other, false);
+                }
+            });
+        }
+
+        [Fact]
         public void UndoingASecondAnalysisOnAMapLeavesTheFirstAndTheBaseLayer()
         {
             InANewDocument("easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"), (doc, folder) =>

@@ -15,8 +15,9 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
     /// <summary>
     /// Helpers for copying components between documents. A copy is the component written to XML
     /// (as the document saves it) and read back in the target document; the copy and all its
-    /// children get new names (recorded in the renaming table) and the bindings (control UIs) of
-    /// the copied components are copied with them and bound again by name.
+    /// children get new names (recorded in the renaming table) and what depends on the copied
+    /// components (analyses, content legends, bindings, control UIs) is copied with them and bound
+    /// again by name.
     /// </summary>
     public static class CopyHelper
     {
@@ -94,25 +95,48 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         }
 
         /// <summary>
-        /// The control UIs of the source document that bind one of the given source components
-        /// (or a component below them), each once.
+        /// The containers of a document that hold what goes with a copied component, in the order
+        /// the copies are put in: analyses, content legends (Inhalt), bindings, control UIs.
         /// </summary>
-        internal static List<IControlUI> FindBindings(EMDocument srcDoc, IEnumerable<ILTComponent> sources)
+        internal static ILTContainer[] GetDependencyManagers(EMDocument doc)
         {
-            var refs = new BoundPropertyReferences(srcDoc.RunningObjectTable);
-            var result = new List<IControlUI>();
+            return new ILTContainer[] { doc.AnalysisManager, doc.NodeManager.ContentContainer, doc.DataBindingManager, doc.ControlUIManager };
+        }
+
+        /// <summary>
+        /// What goes with the given source components, as it goes with them when they are deleted
+        /// (RunningObjectTable.GetDependencyTree): the analyses, content legends, bindings and control
+        /// UIs of the source document that depend on them, each once, in the order of their
+        /// containers. A binding or control UI comes only when everything it is deleted with is
+        /// copied too (the binding of a legend or Lupe on the sheet stays with that element). A table
+        /// such a binding binds comes first when the target document does not hold it.
+        /// </summary>
+        internal static List<ILTComponent> FindDependencies(EMDocument srcDoc, EMDocument targetDoc, IEnumerable<ILTComponent> sources)
+        {
+            ILTContainer[] managers = GetDependencyManagers(srcDoc);
+            var args = new RunningObjectTable.DependencyTreeArgs(srcDoc.RunningObjectTable);
+            args.FollowCmp = c => managers.Any(m => m.Items.Contains(c));
+            var copied = new HashSet<string>(sources.SelectMany(s => srcDoc.RunningObjectTable.GetObjectTree(s)).Select(c => c.Name));
+            var found = new List<ILTComponent>();
             foreach (ILTComponent source in sources)
             {
-                foreach (ILTComponent s in srcDoc.RunningObjectTable.GetObjectTree(source))
+                foreach (ILTComponent c in srcDoc.RunningObjectTable.GetDependencyTree(source, args))
                 {
-                    foreach (BoundPropertyNode node in refs.GetBindingObjects(s))
-                    {
-                        if (srcDoc.RunningObjectTable[node.FromName] is IControlUI ui && !ui.Deleted && !result.Contains(ui))
-                            result.Add(ui);
-                    }
+                    if (!c.Deleted && !copied.Contains(c.Name) && !found.Contains(c) && managers.Any(m => m.Items.Contains(c)))
+                        found.Add(c);
                 }
             }
-            return result;
+            copied.UnionWith(found.Where(c => !args.BoundPropertyReferences.GetBoundedObjects(c).Any()).Select(c => c.Name));
+            List<ILTComponent> result = managers.SelectMany(m => m.Items.ToArray())
+                .Where(c => found.Contains(c) && args.BoundPropertyReferences.GetBoundedObjects(c).All(n => n.BindingType != BindingType.forceDeletion || copied.Contains(n.ToName)))
+                .ToList();
+            return result.SelectMany(c => args.BoundPropertyReferences.GetBoundedObjects(c))
+                .Where(n => !copied.Contains(n.ToName) && targetDoc.RunningObjectTable[n.ToName] == null)
+                .Select(n => srcDoc.RunningObjectTable[n.ToName])
+                .Where(c => c != null && srcDoc.DataManager.Items.Contains(c))
+                .Distinct()
+                .Concat(result)
+                .ToList();
         }
 
         /// <summary>

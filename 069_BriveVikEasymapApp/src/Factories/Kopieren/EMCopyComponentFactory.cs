@@ -4,7 +4,9 @@ using System.Linq;
 
 using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Logging;
+using BriveVik.Data.Common;
 using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.DataBinding;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;
 
@@ -13,9 +15,10 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
     /// <summary>
     /// Copies named components of a source document into a target document (which may be the
     /// same): CreateCopy writes each component to XML and reads it back for the target, with new
-    /// names, and copies the control UIs that bind them; Insert puts the copies into the target
-    /// document (beside the original when copying within one document) and binds the copied
-    /// control UIs again.
+    /// names, and copies what depends on them (analyses, content legends, bindings, control UIs);
+    /// Insert puts the copies into the target document (beside the original when copying within
+    /// one document), puts in what came with them and binds the copied bindings and control UIs
+    /// again.
     /// </summary>
     public class EMCopyComponentFactory
     {
@@ -25,7 +28,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         private readonly Dictionary<string, string> m_Renaming = new Dictionary<string, string>();
         private readonly List<ILTComponent> m_Sources = new List<ILTComponent>();
         private readonly List<ILTComponent> m_Copies = new List<ILTComponent>();
-        private readonly List<ILTComponent> m_CopiedBindings = new List<ILTComponent>();
+        private readonly List<ILTComponent> m_Dependencies = new List<ILTComponent>();
+        private readonly List<ILTComponent> m_CopiedDependencies = new List<ILTComponent>();
         private bool m_Created;
         private bool m_Finished;
 
@@ -101,7 +105,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         }
 
         /// <summary>
-        /// Makes the copies (once) of the components and of the control UIs that bind them.
+        /// Makes the copies (once) of the components and of what depends on them.
         /// </summary>
         public void CreateCopy()
         {
@@ -114,13 +118,14 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 CopyHelper.Rename(copy, m_TargetDocument, m_Renaming);
                 m_Copies.Add(copy);
             }
-            foreach (IControlUI ui in CopyHelper.FindBindings(m_SourceDocument, sources))
+            foreach (ILTComponent dependency in CopyHelper.FindDependencies(m_SourceDocument, m_TargetDocument, sources))
             {
-                if (sources.Contains(ui))
-                    continue;
-                ILTComponent copy = CopyHelper.CloneByXml(ui, m_SourceDocument, m_TargetDocument);
-                CopyHelper.Rename(copy, m_TargetDocument, m_Renaming);
-                m_CopiedBindings.Add(copy);
+                ILTComponent copy = CopyHelper.CloneByXml(dependency, m_SourceDocument, m_TargetDocument);
+                // A table keeps its name in the other document, so a further copy binds to it there.
+                if (!(copy is DataSource))
+                    CopyHelper.Rename(copy, m_TargetDocument, m_Renaming);
+                m_Dependencies.Add(dependency);
+                m_CopiedDependencies.Add(copy);
             }
             m_Created = true;
         }
@@ -128,7 +133,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// <summary>
         /// Puts the copies into the target document: a windowless component copied within one
         /// document goes beside its original, a district or point level among the document's levels,
-        /// everything else into the document's node manager. Then the copied control UIs are bound.
+        /// everything else into the document's node manager. Then what came with them is put in and
+        /// bound.
         /// </summary>
         public void Insert()
         {
@@ -154,10 +160,11 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         }
 
         /// <summary>
-        /// After the copies stand in the target document: tells them about the copy and adds and
-        /// binds the copied control UIs. A control UI that cannot be bound is handed to onError
-        /// (when given; it returns whether to throw), else traced; it is then marked deleted, as
-        /// when a document is read.
+        /// After the copies stand in the target document: tells them about the copy, puts the copied
+        /// tables among the document's tables and the analyses and content legends into its
+        /// containers, and adds and binds the copied bindings and control UIs. A binding or control UI that cannot be bound is handed
+        /// to onError (when given; it returns whether to throw), else traced; it is then marked
+        /// deleted, as when a document is read.
         /// </summary>
         internal void FinishInsert(Func<ILTComponent, Exception, bool> onError)
         {
@@ -165,21 +172,43 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 return;
             m_Finished = true;
             CopyHelper.NotifyCopies(m_Copies, new RequestCopyNotificationArgs(m_SourceDocument, m_TargetDocument, m_Renaming), m_TargetDocument);
-            foreach (IControlUI ui in m_CopiedBindings.OfType<IControlUI>())
+            ILTContainer[] sourceManagers = CopyHelper.GetDependencyManagers(m_SourceDocument);
+            ILTContainer[] targetManagers = CopyHelper.GetDependencyManagers(m_TargetDocument);
+            for (int i = 0; i < m_CopiedDependencies.Count; i++)
             {
-                ui.Document = m_TargetDocument;
+                ILTComponent copy = m_CopiedDependencies[i];
+                if (copy is DataSource table)
+                {
+                    m_TargetDocument.CreateNewDataSource(table);
+                    continue;
+                }
+                ILTContainer manager = targetManagers[Array.FindIndex(sourceManagers, m => m.Items.Contains(m_Dependencies[i]))];
+                IDataBinding binding = copy as IDataBinding;
+                IControlUI ui = copy as IControlUI;
+                if (binding == null && ui == null)
+                {
+                    manager.Items.Add(copy);
+                    continue;
+                }
+                if (binding != null)
+                    binding.Document = m_TargetDocument;
+                else
+                    ui.Document = m_TargetDocument;
                 Exception error = null;
                 string unresolved;
-                if (!CopyHelper.Rebind(ui, m_TargetDocument, m_Renaming, out unresolved))
+                if (!CopyHelper.Rebind(copy, m_TargetDocument, m_Renaming, out unresolved))
                 {
                     error = new CopyException("Das gebundene Objekt " + unresolved + " ist im Zieldokument nicht vorhanden.", CopyException.CopyExceptionReasons.Unknown);
                 }
                 else
                 {
-                    m_TargetDocument.ControlUIManager.ControlUIs.Add(ui);
+                    manager.Items.Add(copy);
                     try
                     {
-                        ui.Bind();
+                        if (binding != null)
+                            binding.Bind();
+                        else
+                            ui.Bind();
                     }
                     catch (Exception ex)
                     {
@@ -190,14 +219,14 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 {
                     if (onError != null)
                     {
-                        if (onError(ui, error))
+                        if (onError(copy, error))
                             throw error;
                     }
                     else
                     {
                         error.TraceAndReportError();
                     }
-                    ui.Deleted = true;
+                    copy.Deleted = true;
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.WindowlessComponents;
 using BriveVik.WindowlessComponents.Special.Special;
@@ -130,8 +131,17 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 return false;
             if (wc is MultiComponent || IsReplacedRoot(wc))
                 return Insert(wc, ce, Rect.Origin);
-            ce.AddChild(wc, Rect);
-            Finish(wc);
+            IInteractiveWindowlessHost host = ce.Control as IInteractiveWindowlessHost;
+            host?.BeginComponentAction(EasyMapContainerCtrlUI.GetInsertUndoText(wc));
+            try
+            {
+                ce.AddChild(wc, Rect);
+                Finish(wc);
+            }
+            finally
+            {
+                host?.EndComponentAction();
+            }
             return true;
         }
 
@@ -187,27 +197,37 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         }
 
         /// <summary>
-        /// Inserts the copy (or the children of a MultiComponent or replaced root) moved by dx, dy.
+        /// Inserts the copy (or the children of a MultiComponent or replaced root) moved by dx, dy,
+        /// with what came with it, as one undo step "... einfügen".
         /// </summary>
         private bool InsertMoved(WindowlessComponent wc, WindowlessContainer ce, float dx, float dy)
         {
             if (wc == null || ce == null)
                 return false;
-            if (wc is MultiComponent || IsReplacedRoot(wc))
+            IInteractiveWindowlessHost host = ce.Control as IInteractiveWindowlessHost;
+            host?.BeginComponentAction(EasyMapContainerCtrlUI.GetInsertUndoText(wc));
+            try
             {
-                WindowlessContainer holder = (WindowlessContainer)wc;
-                foreach (WindowlessComponent child in holder.Childs.Cast<WindowlessComponent>().ToArray())
+                if (wc is MultiComponent || IsReplacedRoot(wc))
                 {
-                    ParallelogramF location = child.Location.Translate(dx, dy);
-                    holder.RemoveChild(child);
-                    ce.AddChild(child, location);
+                    WindowlessContainer holder = (WindowlessContainer)wc;
+                    foreach (WindowlessComponent child in holder.Childs.Cast<WindowlessComponent>().ToArray())
+                    {
+                        ParallelogramF location = child.Location.Translate(dx, dy);
+                        holder.RemoveChild(child);
+                        ce.AddChild(child, location);
+                    }
                 }
+                else
+                {
+                    ce.AddChild(wc, wc.Location.Translate(dx, dy));
+                }
+                Finish(wc);
             }
-            else
+            finally
             {
-                ce.AddChild(wc, wc.Location.Translate(dx, dy));
+                host?.EndComponentAction();
             }
-            Finish(wc);
             return true;
         }
 
