@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.Comparison;
 using BriveVik.Common.EventsHandling;
 using BriveVik.Common.Interfaces;
 using BriveVik.Easymap.Aggregation.Assignment;
@@ -18,8 +20,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
 {
     /// <summary>
     /// Lädt die Zuordnung der Bausteine zu den Distrikten der Ebene neu: der Wizard fragt nach der Zuordnungstabelle
-    /// (oder der integrierten Zuordnung), dann wird die Zuordnung der Ebene ausgetauscht. Der Austausch ist ein
-    /// Undo-Schritt.
+    /// (oder der integrierten Zuordnung) und dem Modus, dann wird die Zuordnung der Ebene ausgetauscht oder mit der
+    /// bisherigen zusammengeführt. Das ist ein Undo-Schritt.
     /// </summary>
     [System.ComponentModel.Category(Command_Resources.Kat_Bearbeiten_Zuordnungen)]
     [CommandOrdinal(2)]
@@ -93,10 +95,23 @@ namespace BriveVik.Easymap.Aggregation.Commands
         }
 
         /// <summary>
-        /// Ersetzt die Zuordnung der Ebene durch die in <paramref name="ci"/> beschriebene.
+        /// Ersetzt die Zuordnung der Ebene durch die in <paramref name="ci"/> beschriebene (Modus NewTable), oder trägt sie
+        /// in die bisherige ein: MergeLeaveOld nur bei Bausteinen ohne Zuordnung, MergeReplaceOld bei allen Bausteinen
+        /// der Tabelle, MergeUseBoth zusätzlich zur bisherigen.
         /// </summary>
         internal Task ReplaceZuordnungstabelleAsync(IWin32Window parentWindow, StructureCreationInfo ci, StructureCommonCreationInfo cci, ProgressEventArgs pea)
         {
+            if (ci.UpdateMode != UpdateModes.NewTable)
+            {
+                var ds = ci.ReferenceDataSource;
+                var loaded = Enumerable.Range(0, ds.Count)
+                    .Where(i => !ds[ci.ReferenceFromColumn, i].IsNullOrDBNullOrEmptyString() && !ds[ci.ReferenceToColumn, i].IsNullOrDBNullOrEmptyString())
+                    .ToLookup(i => ds[ci.ReferenceFromColumn, i], i => ds[ci.ReferenceToColumn, i], LTGeneralKeyComparer.Instance);
+                AssignmentHelper.AssignByFunction(Struktur,
+                    k => loaded.Contains(k) && (ci.UpdateMode != UpdateModes.MergeLeaveOld || Struktur.Reference.BelongsTo(k).Cast<object>().All(o => o.IsNullOrDBNullOrEmptyString())),
+                    k => loaded[k], null, ci.UpdateMode == UpdateModes.MergeUseBoth, Document);
+                return Task.CompletedTask;
+            }
             var factory = new EMAggregationStructureFactory();
             factory.Document = Document;
             factory.SuspendUndoForNewTables = true;

@@ -680,12 +680,15 @@ namespace Easymap.Tests.Maps
         }
 
         // Zuordnung laden on the level, from a shown window: a click on the Modus page's "Bisherige Zuordnung behalten" goes on
-        // to the table page with that mode in the level's creation info, the one the command loads with (it read NewTable).
+        // to the table page with that mode in the level's creation info (it read NewTable), and the load runs with it: the
+        // areas already assigned keep their district, only the others take the table's (it replaced the whole assignment).
         [Fact]
         public void ALoadModeChosenByAClickIsTheModeTheLoadRunsWith()
         {
             WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-loadmode"), (doc, bezirke) =>
             {
+                // A00 drawn to Nord and A01 to Sued, where the table has them the other way round; the others not assigned.
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { (string)k == "A00" ? "Nord" : (string)k == "A01" ? "Sued" : (object)System.DBNull.Value }, null, false);
                 using (var window = new System.Windows.Forms.Form())
                 {
                     window.Show();
@@ -697,19 +700,28 @@ namespace Easymap.Tests.Maps
                         var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
                         if (wizard == null)
                             return;
-                        timer.Stop();
+                        if (mode != null)
+                        {
+                            // The table page with its proposal, the document's table Zuordnung.
+                            timer.Stop();
+                            wizard.FinishButton.PerformClick();
+                            return;
+                        }
                         Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnErsetzenPriorAlt").PerformClick();
                         object info = ((System.Collections.IList)Get(Get(wizard, "CreationInfo"), "StructureCreationInfos"))[0];
                         mode = wizard.ActivePage.GetType().Name + " " + Get(info, "UpdateMode");
-                        wizard.AbbrechenButton.PerformClick();
                     };
                     timer.Start();
-                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(command, window);
+                    var load = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
                     var wait = System.Diagnostics.Stopwatch.StartNew();
-                    while (mode == null && wait.ElapsedMilliseconds < 20000)
+                    while (!load.IsCompleted && wait.ElapsedMilliseconds < 20000)
                         System.Windows.Forms.Application.DoEvents();
                     timer.Stop();
                     Assert.Equal("PageAskGivenReference MergeLeaveOld", mode);
+                    Assert.True(load.IsCompleted);
+                    load.GetAwaiter().GetResult();
+                    var keys = new[] { "A00", "A01", "A10", "A11" };
+                    Assert.Equal(new[] { "Nord", "Sued", "Sued", "Nord" }, keys.Select(k => string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
                 }
             }, internalReference: true);
         }
