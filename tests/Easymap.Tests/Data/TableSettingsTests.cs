@@ -65,6 +65,37 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // The same copy and paste of a table that a map's Flächenfärbung colours by: the analysis stays with its map.
+        [Fact]
+        public void ATablePastedInTheManageTablesDialogBringsNoCopyOfTheAnalysisOnIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-table-paste-analysis");
+            Directory.CreateDirectory(folder);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
+                int analyses = doc.AnalysisManager.Items.Count;
+                using (var dialog = new TableSettingsDialog { Document = doc })
+                {
+                    dialog.Show();
+                    var page = dialog.Pages.OfType<ExterneDaten>().Single();
+                    Field<ListView>(page, "m_List").Items.Cast<ListViewItem>().Single(i => i.Text == table.Caption).Selected = true;
+                    Field<ToolStripButton>(page, "m_ToolCopy").PerformClick();
+                    Field<ToolStripButton>(page, "m_ToolPaste").PerformClick();
+                    dialog.Close();
+                }
+                Assert.Equal(2, Tables(doc).Length);
+                Assert.Equal(analyses, doc.AnalysisManager.Items.Count);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The same dialog: its window's title and the texts on its five tabs.
         [Fact]
         public void TheManageTablesDialogShowsItsTitleAndTheTextOfEveryTab()

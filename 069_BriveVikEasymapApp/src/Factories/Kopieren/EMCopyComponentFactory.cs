@@ -118,7 +118,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 CopyHelper.Rename(copy, m_TargetDocument, m_Renaming);
                 m_Copies.Add(copy);
             }
-            foreach (ILTComponent dependency in CopyHelper.FindDependencies(m_SourceDocument, m_TargetDocument, sources))
+            // A table is copied alone: the analyses on it stay with their maps.
+            foreach (ILTComponent dependency in CopyHelper.FindDependencies(m_SourceDocument, m_TargetDocument, sources.Where(s => !(s is DataSource))))
             {
                 ILTComponent copy = CopyHelper.CloneByXml(dependency, m_SourceDocument, m_TargetDocument);
                 // A table keeps its name in the other document, so a further copy binds to it there.
