@@ -242,6 +242,11 @@ namespace BriveVik.Easymap.App.Doc
             while (queue.Count > 0)
             {
                 ILTComponent c = queue.Dequeue();
+                // A compound layer whose layers all go (a point level's, with its points and labels) goes with them.
+                if (c is BriveVik.WindowlessComponents.WindowlessComponent wc && wc.Parent is BriveVik.WindowlessComponents.Special.Predefined.CompoundLayer compound && compound.Childs.Cast<ILTComponent>().All(known.Contains))
+                {
+                    Add(compound, false);
+                }
                 foreach (BoundPropertyNode node in references.GetBindingObjects(c))
                 {
                     if (args.FollowBindingPropertyNode == null || args.FollowBindingPropertyNode(node))

@@ -997,6 +997,35 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void APointLevelDeletedWithPunkteLoeschenLeavesTheExplorerAndTheMapAndRueckgaengigBringsItBack()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-delete"), (doc, bezirke) =>
+            {
+                PunkteEbeneEinfuegen(doc);
+                var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                var explorer = ((BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single()).Explorer;
+                // The Gebietsplanung explorer's levels, then the map's layers and groups.
+                System.Func<System.Windows.Forms.TreeNodeCollection, IEnumerable<string>> levels = null;
+                levels = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n.Text }.Concat(levels(n.Nodes)));
+                System.Func<string> shown = () =>
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    return string.Join(", ", levels(explorer.Nodes)) + " | " + string.Join(", ", BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(Map(doc)).Select(c => c.Caption));
+                };
+                string before = shown();
+                Assert.Contains("Kunden - Beschriftung", before);
+
+                // Punkte löschen in the level's context menu.
+                kunden.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneLoeschen>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                Assert.Equal("Kunden löschen", doc.UndoManager.UndoContainers.Peek().Name);
+                Assert.DoesNotContain("Kunden", shown());
+
+                doc.UndoManager.Undo();
+                Assert.Equal(before, shown());
+            }, true);
+        }
+
         // Nord and Sued; the wizard as CommandGebietsoptimierung sets it up, Ausbalancieren, on its count page.
         static void OnCountPage(string name, System.Action<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard, System.Windows.Forms.DataGridView> test)
         {

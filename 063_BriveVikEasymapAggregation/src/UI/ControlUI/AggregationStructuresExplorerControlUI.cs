@@ -106,12 +106,15 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
         }
 
         /// <summary>
-        /// Only creations and renames rebuild the tree. The category is a flag set, so one event
-        /// that carries both flags enqueues two refreshes.
+        /// Only creations, deletions (and their undo) and renames rebuild the tree. The category is
+        /// a flag set, so one event that carries several flags enqueues several refreshes.
         /// </summary>
         private void AggregationStructureManager_SomeItemChanged(object sender, LTComponentChangedEventArgs e)
         {
             if ((e.Category & ChangeCategory.Created) == ChangeCategory.Created)
+                OnAggregationStructuresChanged();
+
+            if ((e.Category & ChangeCategory.Deleted) == ChangeCategory.Deleted)
                 OnAggregationStructuresChanged();
 
             if ((e.Category & ChangeCategory.RenameItem) == ChangeCategory.RenameItem)

@@ -25,7 +25,8 @@ namespace BriveVik.Easymap.App.Doc.Attributes {
         Unidirectional = normal,
         OneWay = normal,
         Immutable = normal,
-        Layer = normal,
+        // A layer bound to the structure it shows (a point level's layers) goes with the structure.
+        Layer = forceDeletion,
         LTDocument = normal,
         Description = normal,
         SelectFromTargetDoc = normal
