@@ -1026,6 +1026,33 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        [Fact]
+        public void APointLevelsNamesStandAtItsPointsInTheSettingsFontSize()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-labels");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                PunkteEbeneEinfuegen(doc);
+                doc.Export(Path.Combine(folder, "page.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 0, 96);
+
+                // As drawn: each point's name (its Bezirk) stands at its point, in the settings' 2 pt (0.07 cm) on paper.
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).ToArray();
+                var labels = layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalTextLayer);
+                var textLayer = (BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalTextLayer)labels.LogicalLayer;
+                var points = layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalPointLayer).LogicalLayer;
+                float coordsPerCm = BriveVik.WindowlessComponents.LayoutMetricHelper.GetCoordsPerCm(labels);
+                Assert.Equal(9, textLayer.Elements.Cast<ILayerElement>().Count());
+                foreach (ILayerElement label in textLayer.Elements)
+                {
+                    var bounds = ((IOutputBoundsSupport)label).GetOutputBounds(new OutputBoundsArgs(textLayer.LastStylingContext));
+                    var point = points.Elements[label.Key].RepresentativePoint;
+                    Assert.InRange(bounds.Height / coordsPerCm, 0.03f, 0.2f);
+                    Assert.InRange(point.X, bounds.Left, bounds.Right);
+                    Assert.InRange(point.Y, bounds.Top - 2 * bounds.Height, bounds.Bottom + 2 * bounds.Height);
+                }
+            }, true);
+        }
+
         // Nord and Sued; the wizard as CommandGebietsoptimierung sets it up, Ausbalancieren, on its count page.
         static void OnCountPage(string name, System.Action<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard, System.Windows.Forms.DataGridView> test)
         {

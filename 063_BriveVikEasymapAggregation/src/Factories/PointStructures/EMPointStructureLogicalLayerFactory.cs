@@ -1,6 +1,7 @@
 using BriveVik.Maps.Providers;
 using System;
 using System.Collections.Generic;
+using BriveVik.Common.Graphics.Metric;
 using BriveVik.Common.Graphics.TransparentImage;
 using BriveVik.Drawing;
 using BriveVik.Easymap.Aggregation.Bindings.PointStructures;
@@ -60,6 +61,17 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 				{
 					if (gl.LogicalLayer is PointStructureLogicalLayer)
 						((IFactoryBindingInformation)this).CreateBindings(gl);
+				}
+			}
+
+			// The labels take the settings' font (Punktebenen > Beschriftung) at its size on paper, as a district level's labels take theirs.
+			foreach (var gl in ToGeographicLayers(createdObjects))
+			{
+				if ((gl.LogicalLayer as PointStructureLogicalTextLayer)?.DefaultStyle is BriveVik.Maps.Layout.Styles.BasicTextualStyle2 style)
+				{
+					var font = AggregationGlobalSettings.Instance.PointTextLayerFont.AssignUnitRaw(GraphicsUnit.World);
+					style.Unit = BriveVik.Maps.Layout.Styles.Units.Coord;
+					style.Font = new Font(font.FontFamily, font.Size.ChangeUnit(MetricUnit.Means, MetricUnit.Centimeter) * BriveVik.WindowlessComponents.LayoutMetricHelper.GetCoordsPerCm(gl), font.Style, GraphicsUnit.World);
 				}
 			}
 

@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Aggregation.Layer.PointStructures
 	/// Without such a layer no label gets a placement.
 	/// </summary>
 	[DefaultResourceClass(typeof(Layer_PointStructures_Resources))]
-	public class PointStructureLogicalTextLayer : PointStructureLogicalLayer, ILogicalAreatextLayer
+	public class PointStructureLogicalTextLayer : PointStructureLogicalLayer, ILogicalAreatextLayer, ICompoundContextDependent
 	{
 		static PointStructureLogicalTextLayer()
 		{
