@@ -1052,6 +1052,62 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void APointLevelDeletedWithPunkteLoeschenLeavesTheExplorerAndTheMapAndRueckgaengigBringsItBack()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-delete"), (doc, bezirke) =>
+            {
+                PunkteEbeneEinfuegen(doc);
+                var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                var explorer = ((BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single()).Explorer;
+                // The Gebietsplanung explorer's levels, then the map's layers and groups.
+                System.Func<System.Windows.Forms.TreeNodeCollection, IEnumerable<string>> levels = null;
+                levels = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n.Text }.Concat(levels(n.Nodes)));
+                System.Func<string> shown = () =>
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    return string.Join(", ", levels(explorer.Nodes)) + " | " + string.Join(", ", BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(Map(doc)).Select(c => c.Caption));
+                };
+                string before = shown();
+                Assert.Contains("Kunden - Beschriftung", before);
+
+                // Punkte löschen in the level's context menu.
+                kunden.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneLoeschen>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                Assert.Equal("Kunden löschen", doc.UndoManager.UndoContainers.Peek().Name);
+                Assert.DoesNotContain("Kunden", shown());
+
+                doc.UndoManager.Undo();
+                Assert.Equal(before, shown());
+            }, true);
+        }
+
+        [Fact]
+        public void APointLevelsNamesStandAtItsPointsInTheSettingsFontSize()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-labels");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                PunkteEbeneEinfuegen(doc);
+                doc.Export(Path.Combine(folder, "page.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 0, 96);
+
+                // As drawn: each point's name (its Bezirk) stands at its point, in the settings' 2 pt (0.07 cm) on paper.
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).ToArray();
+                var labels = layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalTextLayer);
+                var textLayer = (BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalTextLayer)labels.LogicalLayer;
+                var points = layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalPointLayer).LogicalLayer;
+                float coordsPerCm = BriveVik.WindowlessComponents.LayoutMetricHelper.GetCoordsPerCm(labels);
+                Assert.Equal(9, textLayer.Elements.Cast<ILayerElement>().Count());
+                foreach (ILayerElement label in textLayer.Elements)
+                {
+                    var bounds = ((IOutputBoundsSupport)label).GetOutputBounds(new OutputBoundsArgs(textLayer.LastStylingContext));
+                    var point = points.Elements[label.Key].RepresentativePoint;
+                    Assert.InRange(bounds.Height / coordsPerCm, 0.03f, 0.2f);
+                    Assert.InRange(point.X, bounds.Left, bounds.Right);
+                    Assert.InRange(point.Y, bounds.Top - 2 * bounds.Height, bounds.Bottom + 2 * bounds.Height);
+                }
+            }, true);
+        }
+
         // Nord and Sued; the wizard as CommandGebietsoptimierung sets it up, Ausbalancieren, on its count page.
         static void OnCountPage(string name, System.Action<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard, System.Windows.Forms.DataGridView> test)
         {
