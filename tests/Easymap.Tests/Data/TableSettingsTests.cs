@@ -87,6 +87,44 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // The same dialog, each of its tabs shown in turn: the buttons of its toolbar.
+        [Fact]
+        public void EveryTabOfTheManageTablesDialogShowsTheButtonsOfItsToolbarWithTheirTexts()
+        {
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                using (var dialog = new TableSettingsDialog { Document = doc })
+                {
+                    dialog.Show();
+                    var tabs = Descendants(dialog).OfType<TabControl>().Single();
+                    for (int i = 0; i < tabs.TabPages.Count; i++)
+                    {
+                        tabs.SelectedIndex = i;
+                        Application.DoEvents();
+                        var strip = Descendants(dialog.Pages[i]).OfType<ToolStrip>().Single();
+                        using (var bitmap = new System.Drawing.Bitmap(strip.Width, strip.Height))
+                        {
+                            strip.DrawToBitmap(bitmap, new System.Drawing.Rectangle(System.Drawing.Point.Empty, strip.Size));
+                            foreach (var button in strip.Items.Cast<ToolStripItem>().Where(b => b.Available && !(b is ToolStripSeparator)))
+                            {
+                                // In the bar (not behind its overflow arrow), with its text, and drawn: text pixels (greyed when disabled) within its bounds.
+                                Assert.Equal(tabs.TabPages[i].Text + " " + ToolStripItemPlacement.Main, tabs.TabPages[i].Text + " " + button.Placement);
+                                Assert.True(button.Text.Length > 0, tabs.TabPages[i].Text + ": " + button.Name + " has no text");
+                                var r = button.Bounds;
+                                Assert.True(Enumerable.Range(r.Left, r.Width).Any(x => Enumerable.Range(r.Top, r.Height).Any(y => bitmap.GetPixel(x, y).GetBrightness() < 0.7f)), tabs.TabPages[i].Text + ": " + button.Text + " is not drawn");
+                            }
+                        }
+                    }
+                    dialog.Close();
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));

@@ -43,14 +43,15 @@ namespace BriveVik.Easymap.Documents
 			m_ToolDelete = new ToolStripButton("Löschen", null, (s, e) => DeleteSelected());
 			m_ToolCopy = new ToolStripButton("Kopieren", null, (s, e) => CopySelected());
 			m_ToolPaste = new ToolStripButton("Einfügen", null, (s, e) => Paste());
-			m_ToolStrip = new ToolStrip(new ToolStripItem[]
-			{
-				m_ToolImport, m_ToolLink, new ToolStripSeparator(), m_ToolShowTable, m_ToolRename, m_ToolDelete,
-				new ToolStripSeparator(), m_ToolCopy, m_ToolPaste
-			})
+			m_ToolStrip = new ToolStrip
 			{
 				Dock = DockStyle.Top,
-				GripStyle = ToolStripGripStyle.Hidden
+				GripStyle = ToolStripGripStyle.Hidden,
+				Items =
+				{
+					m_ToolImport, m_ToolLink, new ToolStripSeparator(), m_ToolShowTable, m_ToolRename, m_ToolDelete,
+					new ToolStripSeparator(), m_ToolCopy, m_ToolPaste
+				}
 			};
 
 			m_List = new SelectTypedILTComponentControl

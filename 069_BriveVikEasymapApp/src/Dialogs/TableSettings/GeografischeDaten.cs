@@ -28,10 +28,11 @@ namespace BriveVik.Easymap.Documents
 			Description = "Die geografischen Ebenen des Dokuments und ihre Sachdaten.";
 
 			m_ToolShowTable = new ToolStripButton("Tabelle anzeigen", null, (s, e) => ShowTables());
-			ToolStrip toolStrip = new ToolStrip(new ToolStripItem[] { m_ToolShowTable })
+			ToolStrip toolStrip = new ToolStrip
 			{
 				Dock = DockStyle.Top,
-				GripStyle = ToolStripGripStyle.Hidden
+				GripStyle = ToolStripGripStyle.Hidden,
+				Items = { m_ToolShowTable }
 			};
 
 			m_List = new SelectTypedILTComponentControl
