@@ -125,6 +125,54 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // The same dialog's Ansichten page: the query Abfrage selected, Kopieren and Einfügen of its Organisieren menu.
+        [Fact]
+        public void AViewPastedInTheManageTablesDialogIsOneOfTheDocumentsViewsInOneUndoStepAndIsSaved()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-view-paste");
+            Directory.CreateDirectory(folder);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                DocumentHelper.CreateEMViewAsync(doc, new EMView(doc) { Caption = "Abfrage" }, false).Wait();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                Clipboard.Clear();
+
+                using (var dialog = new TableSettingsDialog { Document = doc })
+                {
+                    dialog.Show();
+                    var page = dialog.Pages.OfType<Views>().Single();
+                    Descendants(dialog).OfType<TabControl>().Single().SelectedIndex = dialog.Pages.IndexOf(page);
+                    var list = Field<ListView>(page, "listView1");
+                    list.Items[0].Selected = true;
+                    Field<ToolStripItem>(page, "mnuCopy").PerformClick();
+                    // Einfügen is offered once the selection changes again.
+                    list.Items[0].Selected = false;
+                    list.Items[0].Selected = true;
+                    Field<ToolStripItem>(page, "mnuPaste").PerformClick();
+                    dialog.Close();
+                }
+
+                System.Func<EMDocument, string[]> views = d => d.ViewManager.Views.Cast<EMView>().Where(v => !v.Deleted).Select(v => v.Caption).ToArray();
+                Assert.Equal(new[] { "Abfrage", "Abfrage (2)" }, views(doc));
+                Assert.True(doc.Modified);
+                Assert.Single(doc.UndoManager.UndoContainers);
+                doc.UndoManager.Undo();
+                Assert.Equal(new[] { "Abfrage" }, views(doc));
+                doc.UndoManager.Redo();
+
+                doc = DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "Abfrage.empx"));
+                Assert.Equal(new[] { "Abfrage", "Abfrage (2)" }, views(doc));
+            }
+            finally
+            {
+                if (doc != null)
+                    EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));

@@ -176,7 +176,7 @@ namespace BriveVik.Easymap.App.Dialogs.TableSettings
             toolShowTableWindow2.Visible = this.toolEdit2.Visible;
 
             this.mnuCopy.Enabled = this.listView1.SelectedItems.Count > 0;
-            this.mnuPaste.Enabled = TableSettingsHelper.CanPasteEMView(dialog.Document, Clipboard.GetDataObject());
+            this.mnuPaste.Enabled = Clipboard.GetDataObject() is IDataObject data && TableSettingsHelper.CanPasteEMView(dialog.Document, data);
         }
 
 

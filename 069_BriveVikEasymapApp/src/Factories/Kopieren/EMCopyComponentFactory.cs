@@ -128,8 +128,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// <summary>
         /// Puts the copies into the target document: a windowless component copied within one
         /// document goes beside its original, a district or point level among the document's levels,
-        /// a table among the document's tables (one undo step), everything else into the document's
-        /// node manager. Then the copied control UIs are bound.
+        /// a table among the document's tables and a view among its views (one undo step each),
+        /// everything else into the document's node manager. Then the copied control UIs are bound.
         /// </summary>
         public void Insert()
         {
@@ -149,6 +149,11 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 else if (m_SourceDocument.DataManager.DataSources.Contains(m_Sources[i]))
                 {
                     m_TargetDocument.CreateNewDataSource((BriveVik.Data.Common.DataSource)m_Copies[i]);
+                }
+                else if (m_SourceDocument.ViewManager.Views.Contains(m_Sources[i]))
+                {
+                    m_Copies[i].Caption = LTComponentHelper.GetNextCaption(m_TargetDocument.ViewManager, m_Copies[i].Caption);
+                    m_TargetDocument.CreateEMViewAsync((BriveVik.Easymap.App.DataManager.EMView)m_Copies[i], false);
                 }
                 else
                 {
