@@ -131,6 +131,16 @@ namespace BriveVik.Common.Controls.Buttons
         }
 
         /// <summary>
+        /// Each option stays as wide as AddOption makes it from the page's width, also once the wizard has sized the page.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            foreach (var c in CommandLinks)
+                c.Width = Width - flowLayoutPanel1.Padding.Horizontal - 20;
+            base.OnLayout(e);
+        }
+
+        /// <summary>
         /// Makes the default option the wizard's accept button, focuses it and preselects its Tag
         /// as Result; does nothing without one or without a wizard.
         /// </summary>

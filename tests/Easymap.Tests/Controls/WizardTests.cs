@@ -138,6 +138,34 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // The same dialog shows its links Abbrechen and Weiter whole, each within the dialog.
+        [Fact]
+        public void TheB2BStartDialogsLinksLieWithinTheDialog()
+        {
+            var command = System.Activator.CreateInstance(typeof(WizardDialog).Assembly.GetType("BriveVik.Data.Providers.Gartavel.EMPlugin.Commands.CommandStartB2BSelect"), true);
+            var links = new System.Collections.Generic.List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dlg = System.Windows.Forms.Application.OpenForms.OfType<WizardDialog>().FirstOrDefault(f => f.Visible);
+                if (dlg == null)
+                    return;
+                foreach (var link in Descendants(dlg).OfType<BriveVik.Common.Controls.CommandLink>())
+                    links.Add(link.HeaderText + (dlg.ClientRectangle.Contains(dlg.RectangleToClient(link.RectangleToScreen(link.ClientRectangle))) ? "" : " outside, " + link.Width + " px"));
+                dlg.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            };
+            timer.Start();
+            try
+            {
+                command.GetType().GetMethod("HandleNoSelectionShowUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(command, new object[] { null });
+                Assert.Equal(new[] { "Abbrechen", "Weiter" }, links);
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control c)
         {
             foreach (System.Windows.Forms.Control child in c.Controls)
