@@ -726,6 +726,54 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        [Fact]
+        public void TheTableChosenOnTheDistrictDataPageIsTheTableTheLoadRunsWith()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata"), (doc, bezirke) =>
+            {
+                var neu = Table(doc, Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata"), "Bezirke2", "Bezirk;Name\nNord;Nord neu\nSued;Sued neu");
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    var command = bezirke.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandBasisdatenLaden");
+                    string label = null;
+                    int width = 0, needed = -1;
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                        if (wizard == null)
+                            return;
+                        if (wizard.ActivePage.GetType().Name != "PageAskGivenDistrictData")
+                        {
+                            Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                            return;
+                        }
+                        // The table row as the page shows it, and Bezirke2 picked from its list.
+                        timer.Stop();
+                        label = Descendants(wizard.ActivePage).Single(c => c.Name == "labelTabellenspalte").Text;
+                        var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                        chooser.ComboBox.DroppedDown = true;
+                        chooser.ComboBox.SelectedItem = neu;
+                        chooser.ComboBox.DroppedDown = false;
+                        width = chooser.ComboBox.Width;
+                        needed = System.Windows.Forms.TextRenderer.MeasureText(chooser.ComboBox.Text, chooser.ComboBox.Font).Width + System.Windows.Forms.SystemInformation.VerticalScrollBarWidth;
+                        wizard.FinishButton.PerformClick();
+                    };
+                    timer.Start();
+                    var load = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (!load.IsCompleted && wait.ElapsedMilliseconds < 20000)
+                        System.Windows.Forms.Application.DoEvents();
+                    timer.Stop();
+                    Assert.Equal("Tabelle:", label);
+                    Assert.True(width >= needed, "the table chooser is " + width + " px wide, its table's name needs " + needed);
+                    load.GetAwaiter().GetResult();
+                    Assert.Equal("Nord neu", bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name);
+                }
+            }, internalReference: true);
+        }
+
         static object Get(object target, string name)
         {
             var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
