@@ -14,7 +14,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
   /// The layer end is writable and the structure end read-only, so the layer's logical layer
   /// receives the structure.
   /// </summary>
-  [BoundProperty("BindFrom", BindingType.ReadWrite)]
+  [BoundProperty("BindFrom", BindingType.Layer)]
   [BoundProperty("BindTo", BindingType.ReadOnly)]
   internal class LayerToStructureBinding : AggregationStructureBinding
   {

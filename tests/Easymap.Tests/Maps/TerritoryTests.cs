@@ -1082,6 +1082,28 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ADistrictLevelDeletedWithItsDeleteCommandLeavesTheMapAndRueckgaengigBringsItBack()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete"), (doc, bezirke) =>
+            {
+                System.Func<string> shown = () => string.Join(", ", BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(Map(doc)).Select(c => c.Caption));
+                string before = shown();
+                Assert.Contains("Bezirke - Beschriftung", before);
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                // Löschen in the level's context menu: its group and layers (Bezirke - Flächen, - Grenzen,
+                // - Beschriftung) go with it in one step.
+                bezirke.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.CommandStrukturLoeschen>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                Assert.True(bezirke.Deleted);
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.DoesNotContain("Bezirke", shown());
+
+                doc.UndoManager.Undo();
+                Assert.Equal(before, shown());
+            }, true);
+        }
+
+        [Fact]
         public void APointLevelsNamesStandAtItsPointsInTheSettingsFontSize()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-labels");

@@ -25,7 +25,7 @@ namespace BriveVik.Easymap.App.Doc.Attributes {
         Unidirectional = normal,
         OneWay = normal,
         Immutable = normal,
-        // A layer bound to the structure it shows (a point level's layers) goes with the structure.
+        // A layer bound to the structure it shows (a point or district level's layers) goes with the structure.
         Layer = forceDeletion,
         LTDocument = normal,
         Description = normal,
