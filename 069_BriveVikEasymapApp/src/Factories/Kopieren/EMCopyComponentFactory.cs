@@ -15,7 +15,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
     /// <summary>
     /// Copies named components of a source document into a target document (which may be the
     /// same): CreateCopy writes each component to XML and reads it back for the target, with new
-    /// names, and copies what depends on them (analyses, content legends, bindings, control UIs);
+    /// names, and copies what depends on them (analyses, bindings, control UIs);
     /// Insert puts the copies into the target document (beside the original when copying within
     /// one document), puts in what came with them and binds the copied bindings and control UIs
     /// again.
@@ -171,7 +171,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
 
         /// <summary>
         /// After the copies stand in the target document: tells them about the copy, puts the copied
-        /// tables among the document's tables and the analyses and content legends into its
+        /// tables among the document's tables and the analyses into its
         /// containers, and adds and binds the copied bindings and control UIs. A binding or control UI that cannot be bound is handed
         /// to onError (when given; it returns whether to throw), else traced; it is then marked
         /// deleted, as when a document is read.
