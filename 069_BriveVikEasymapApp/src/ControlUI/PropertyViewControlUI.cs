@@ -118,7 +118,10 @@ namespace BriveVik.Easymap.App.ControlUI
 
 		/// <summary>
 		/// Records the change on the pages, unless the action that made it has recorded its own step
-		/// since (Feld hinzufügen and Spalte löschen record theirs after their changes).
+		/// since (Feld hinzufügen and Spalte löschen record theirs after their changes), or it left the
+		/// analysis as it was (a page that writes back what it was shown, as the Kontinuierlich page
+		/// when its data arrive). The batch-update markers of the analysis's table recorded since
+		/// (a Datengebirge's tables built anew over it) are the change's own and no step of their own.
 		/// </summary>
 		private void Record()
 		{
@@ -128,9 +131,17 @@ namespace BriveVik.Easymap.App.ControlUI
 			undo.BeginUndo -= Undo_BeginUndo;
 			var state = m_Pending;
 			m_Pending = null;
-			if (undo.CurrentUndoContainer != m_Last)
+			var since = undo.UndoContainers.TakeWhile(c => c != m_Last).ToArray();
+			if (since.Any(c => c.UndoStack.Any(u => !(u is BriveVik.Undo.Special.AutoSyncUndo))))
 			{
 				ShowAgain();
+				return;
+			}
+			foreach (var c in since)
+				undo.UndoContainers.Pop().Dispose();
+			if (state.IsUnchanged(Document))
+			{
+				m_State = state;
 				return;
 			}
 			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new UndoAnalysis(Document, state));

@@ -173,6 +173,55 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void ADatengebirgesColumnChangedOnItsPagesIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table, "Gebiet;Umsatz;Kosten\nA;10;70\nB;55;20\nC;90;40\n");
+                var analysis = Easymap.Tests.Maps.AnalysisTests.InsertAnalysis<Datengebirge>(doc, layer, table, "Umsatz");
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                // Spalte Kosten on its pages: one step "Datengebirge bearbeiten", which one Rückgängig takes back and Wiederholen brings again.
+                Find<PageKlassifizierung>(view).DataColumnName = "Kosten";
+                Deferrer.RunPendingActions();
+                Assert.Equal(new[] { "Datengebirge bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Deferrer.RunPendingActions();
+                Assert.Equal("Umsatz", analysis.DataColumnNames[0]);
+                doc.UndoManager.Redo();
+                Deferrer.RunPendingActions();
+                Assert.Equal("Kosten", analysis.DataColumnNames[0]);
+            });
+        }
+
+        [Fact]
+        public void EigenschaftenChosenAgainOnAKontinuierlichAreaColouringRecordsNothing()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                // Klassifizierung Kontinuierlich on its pages.
+                var page = Find<PageKlassifizierung>(view);
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var combo = all(page.GetSettingsGrid()).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Klassifizierung")).Controls.OfType<ComboBox>().Single();
+                combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == "Kontinuierlich");
+                Pump();
+                Assert.True(analysis.Klassifizierung.Klassenlos);
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                // Eigenschaften chosen again on it: no step, the document unmarked.
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+                Pump();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {

@@ -17,7 +17,7 @@ namespace Easymap.Tests.Maps
     {
         // A document with a GeoJSON layer of three squares (property KEY = A/B/C) inserted as the program inserts a
         // map (its layer factory, whose key-column page takes the detected key column), and a table "Gebiete".
-        internal static GeographicLayer SquaresAndTable(EMDocument doc, string folder, out EMDataSource table)
+        internal static GeographicLayer SquaresAndTable(EMDocument doc, string folder, out EMDataSource table, string rows = "Gebiet;Umsatz\nA;9\nB;55\nC;100\n")
         {
             Directory.CreateDirectory(folder);
             string json = Path.Combine(folder, "Quadrate.geojson");
@@ -27,7 +27,7 @@ namespace Easymap.Tests.Maps
             Assert.True(factory.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
 
             string csv = Path.Combine(folder, "Gebiete.csv");
-            File.WriteAllText(csv, "Gebiet;Umsatz\nA;9\nB;55\nC;100\n");
+            File.WriteAllText(csv, rows);
             var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
             provider.Filename = csv;
             table = new EMDataSource(doc.DataManager, provider) { Caption = "Gebiete" };

@@ -133,6 +133,12 @@ namespace BriveVik.Easymap.App.Analysen.Internal
 			m_State = AnalysisState.SaveAnalysis(doc, m_Analyse);
 		}
 
+		// True if the analysis is as saved.
+		public bool IsUnchanged(EMDocument doc)
+		{
+			return m_State != null && System.Linq.Enumerable.SequenceEqual(m_State, AnalysisState.SaveAnalysis(doc, m_Analyse));
+		}
+
 		/*Stellt die Analyse wieder her. Die Datenkopplung wird
 		 * Hierbei in den Zustand vor der Änderung gebracht. Zuerst wird die Analyse
 		 * ohne ihre Datenkopplung wiederhergestellt, dann werden die alten Datenkopplungen
