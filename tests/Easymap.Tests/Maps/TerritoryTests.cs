@@ -1152,6 +1152,29 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-panel"), (doc, bezirke) =>
+            {
+                // The Gebietsplanung view as the new-hierarchy command shows it, and its "Struktur:" panel on the only level.
+                typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPluginState").GetMethod("ShowDistriktverwaltung", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { doc, false });
+                var panel = ((BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single()).Organigramansicht;
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Same(bezirke, panel.TopStructure);
+
+                bezirke.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.CommandStrukturLoeschen>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Empty(panel.InsertedTopStructures);
+                Assert.Null(panel.TopStructure);
+                Assert.Empty(panel.Tree.Nodes);
+
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Same(bezirke, panel.TopStructure);
+            }, true);
+        }
+
+        [Fact]
         public void APointLevelsNamesStandAtItsPointsInTheSettingsFontSize()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-labels");

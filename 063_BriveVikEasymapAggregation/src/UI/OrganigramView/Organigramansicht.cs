@@ -103,6 +103,9 @@ namespace BriveVik.Easymap.Aggregation.UI.OrganigramView
             // This does update the tree and raise TopStructureChanged.
             if (this.tcbStrukturen.Items.Count > 0 && this.tcbStrukturen.SelectedIndex < 0)
                 this.tcbStrukturen.SelectedIndex = 0;
+            // With no structure left (the last one deleted), the tree and TopStructureChanged follow the empty combo.
+            else if (this.tcbStrukturen.Items.Count == 0 && this.organigram1.Struktur != null)
+                this.tcbStrukturen_SelectedIndexChanged(this.tcbStrukturen, EventArgs.Empty);
         }
         private void tcbStrukturen_SelectedIndexChanged(object sender, EventArgs e)
         {
