@@ -37,15 +37,7 @@ namespace Easymap.Tests.Data
                 DocumentHelper.CreateNewDataSource(doc, table);
                 doc.UndoManager.Clear();
 
-                using (var dialog = new TableSettingsDialog { Document = doc })
-                {
-                    dialog.Show();
-                    var page = dialog.Pages.OfType<ExterneDaten>().Single();
-                    Field<ListView>(page, "m_List").Items[0].Selected = true;
-                    Field<ToolStripButton>(page, "m_ToolCopy").PerformClick();
-                    Field<ToolStripButton>(page, "m_ToolPaste").PerformClick();
-                    dialog.Close();
-                }
+                CopyAndPasteOnTheTablesPage(doc, table.Caption);
 
                 Assert.Equal(new[] { "Umsatz 3", "Umsatz (2) 3" }, Tables(doc).Select(t => t.Caption + " " + t.Count));
                 Assert.True(doc.Modified);
@@ -77,15 +69,7 @@ namespace Easymap.Tests.Data
                 var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
                 AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
                 int analyses = doc.AnalysisManager.Items.Count;
-                using (var dialog = new TableSettingsDialog { Document = doc })
-                {
-                    dialog.Show();
-                    var page = dialog.Pages.OfType<ExterneDaten>().Single();
-                    Field<ListView>(page, "m_List").Items.Cast<ListViewItem>().Single(i => i.Text == table.Caption).Selected = true;
-                    Field<ToolStripButton>(page, "m_ToolCopy").PerformClick();
-                    Field<ToolStripButton>(page, "m_ToolPaste").PerformClick();
-                    dialog.Close();
-                }
+                CopyAndPasteOnTheTablesPage(doc, table.Caption);
                 Assert.Equal(2, Tables(doc).Length);
                 Assert.Equal(analyses, doc.AnalysisManager.Items.Count);
             }
@@ -201,6 +185,20 @@ namespace Easymap.Tests.Data
                 if (doc != null)
                     EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
+            }
+        }
+
+        // The dialog's Tabellen page: the table selected in its list, Kopieren, Einfügen.
+        static void CopyAndPasteOnTheTablesPage(EMDocument doc, string caption)
+        {
+            using (var dialog = new TableSettingsDialog { Document = doc })
+            {
+                dialog.Show();
+                var page = dialog.Pages.OfType<ExterneDaten>().Single();
+                Field<ListView>(page, "m_List").Items.Cast<ListViewItem>().Single(i => i.Text == caption).Selected = true;
+                Field<ToolStripButton>(page, "m_ToolCopy").PerformClick();
+                Field<ToolStripButton>(page, "m_ToolPaste").PerformClick();
+                dialog.Close();
             }
         }
 
