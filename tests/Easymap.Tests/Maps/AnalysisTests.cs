@@ -739,6 +739,27 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void DatengebirgeKeepsTheAreasItsTableLacksAndItsUmkreisFillsThem()
+        {
+            InANewDocument("easymap-test-datengebirge-ohne-daten", (doc, folder) =>
+            {
+                // Squares A-D in a row (D 74 km east of C); the table has A, B, C and Z (no such area), no D.
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table, new[] { "A", "B", "C", "D" }, "A;10\nB;55\nC;90\nZ;200\n");
+                var analysis = InsertAnalysis<Datengebirge>(doc, layer, table);
+                analysis.Abstand = 150;
+
+                // Umkreis 150 km: D sums up C's and B's values weighted by their distance and is painted in the colour
+                // of its class, as A, B and C are.
+                analysis.ForcePendingUpdateDynamicKlassifizierung();
+                Assert.NotNull(analysis.GetData("D"));
+                var d = layer.LogicalLayer.Elements["D"];
+                var paint = new BriveVik.Maps.Providers.AreaPaintEventArgs(new DefaultStylingContext(() => 100000, () => 1), "D", d.Index, d.ParentPlacement);
+                Assert.True(analysis.OnAreaPaint(null, paint));
+                Assert.Contains(((SolidBrush)paint.Brush).Color.ToArgb(), analysis.Klassifizierung.Select(w => ((SolidBrush)w.farbe).Color.ToArgb()));
+            });
+        }
+
+        [Fact]
         public void DatengebirgesClassesPageShowsTheClassesOfANewUmkreisAsTheMapDoes()
         {
             // The test's thread plays the program's UI thread, on which the editor queues its renewal of the pages.

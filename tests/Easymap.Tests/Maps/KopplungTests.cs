@@ -17,17 +17,17 @@ namespace Easymap.Tests.Maps
     {
         // A document with a GeoJSON layer of three squares (property KEY = A/B/C) inserted as the program inserts a
         // map (its layer factory, whose key-column page takes the detected key column), and a table "Gebiete".
-        internal static GeographicLayer SquaresAndTable(EMDocument doc, string folder, out EMDataSource table)
+        internal static GeographicLayer SquaresAndTable(EMDocument doc, string folder, out EMDataSource table, string[] areas = null, string rows = "A;9\nB;55\nC;100\n")
         {
             Directory.CreateDirectory(folder);
             string json = Path.Combine(folder, "Quadrate.geojson");
             string feature = "{{\"type\":\"Feature\",\"properties\":{{\"KEY\":\"{0}\"}},\"geometry\":{{\"type\":\"Polygon\",\"coordinates\":[[[{1},48],[{2},48],[{2},49],[{1},49],[{1},48]]]}}}}";
-            File.WriteAllText(json, "{\"type\":\"FeatureCollection\",\"features\":[" + string.Join(",", new[] { "A", "B", "C" }.Select((key, i) => string.Format(feature, key, 8 + i, 9 + i))) + "]}");
+            File.WriteAllText(json, "{\"type\":\"FeatureCollection\",\"features\":[" + string.Join(",", (areas ?? new[] { "A", "B", "C" }).Select((key, i) => string.Format(feature, key, 8 + i, 9 + i))) + "]}");
             var factory = new EMGeographicLayerFactory { ConnectionString = "Provider=GEOJSON;DSN=" + json, Document = doc };
             Assert.True(factory.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
 
             string csv = Path.Combine(folder, "Gebiete.csv");
-            File.WriteAllText(csv, "Gebiet;Umsatz\nA;9\nB;55\nC;100\n");
+            File.WriteAllText(csv, "Gebiet;Umsatz\n" + rows);
             var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
             provider.Filename = csv;
             table = new EMDataSource(doc.DataManager, provider) { Caption = "Gebiete" };

@@ -1175,14 +1175,14 @@ namespace BriveVik.Data.Common.Specialized
             m_RightKeyColumn = null;
             m_LeftKeyColumn = null;
             int tick = Environment.TickCount;
-            // The driving side comes from the join mode: Left and Inner walk the left list and
-            // probe the right one, Right walks the right list and probes the left one. Every outer
+            // The driving side comes from the join mode: Left, Inner and OuterFull walk the left list
+            // and probe the right one, Right walks the right list and probes the left one. Every outer
             // row yields one combined row per matching inner row, so an outer key with 3 matches
             // yields 3 combined rows.
-            IDataSource outerDs = (JoinMode == JoinMode.Left || JoinMode == JoinMode.Inner) ? (IDataSource)LeftInnerList : (IDataSource)RightInnerList;
+            IDataSource outerDs = (JoinMode != JoinMode.Right) ? (IDataSource)LeftInnerList : (IDataSource)RightInnerList;
             IDataSource innerDs = (outerDs == LeftInnerList) ? (IDataSource)RightInnerList : (IDataSource)LeftInnerList;
 
-            var outerKey = (JoinMode == JoinMode.Left || JoinMode == JoinMode.Inner) ? LeftKeyColumn : RightKeyColumn;
+            var outerKey = (JoinMode != JoinMode.Right) ? LeftKeyColumn : RightKeyColumn;
             // innerKey is whichever key column outerKey is not. If both key names resolve to the
             // same descriptor instance, innerKey becomes the left key as well.
             var innerKey = (outerKey == LeftKeyColumn) ? RightKeyColumn : LeftKeyColumn;
@@ -1226,6 +1226,7 @@ namespace BriveVik.Data.Common.Specialized
             }
 
             var nCurrIndex = 0;
+            var paired = new HashSet<int>();
             object elem = null;
             try
             {
@@ -1263,9 +1264,18 @@ namespace BriveVik.Data.Common.Specialized
                             foreach (int nInnerRowIndex in innerListElements.Values)
                             {
                                 m_InternalRowIndex.Add(nCurrIndex, CreateIndexEntry(nOuterRowIndex, nInnerRowIndex));
+                                paired.Add(nInnerRowIndex);
                                 nCurrIndex++;
                             }
                         }
+                    }
+                }
+                // OuterFull adds the inner rows without a partner after them, -1 on the left side.
+                for (int nInnerRowIndex = 0; JoinMode == JoinMode.OuterFull && nInnerRowIndex < ((ICollection)innerDs).Count; nInnerRowIndex++)
+                {
+                    if (!paired.Contains(nInnerRowIndex))
+                    {
+                        m_InternalRowIndex.Add(nCurrIndex++, CreateIndexEntry(-1, nInnerRowIndex));
                     }
                 }
             }
