@@ -23,7 +23,6 @@ namespace BriveVik.Easymap.App.DataManager
         private readonly ComboBox cmbLeftColumn = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly ComboBox cmbRightTable = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly ComboBox cmbRightColumn = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-        private readonly RadioButton radioFull = new RadioButton { Text = "Alle Zeilen beider Tabellen", AutoSize = true };
         private readonly RadioButton radioLeft = new RadioButton { Text = "Alle Zeilen der linken Tabelle", AutoSize = true };
         private readonly RadioButton radioRight = new RadioButton { Text = "Alle Zeilen der rechten Tabelle", AutoSize = true };
         private readonly RadioButton radioInner = new RadioButton { Text = "Nur Zeilen mit räumlichem Partner", AutoSize = true };
@@ -46,12 +45,13 @@ namespace BriveVik.Easymap.App.DataManager
             table.Controls.Add(cmbLeftColumn, 0, 3);
             table.Controls.Add(cmbRightColumn, 1, 3);
             var modes = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill };
-            modes.Controls.AddRange(new Control[] { radioInner, radioLeft, radioRight, radioFull });
+            modes.Controls.AddRange(new Control[] { radioInner, radioLeft, radioRight });
             table.Controls.Add(modes, 0, 4);
             table.SetColumnSpan(modes, 2);
             foreach (ComboBox c in new[] { cmbLeftTable, cmbLeftColumn, cmbRightTable, cmbRightColumn })
             {
                 c.Dock = DockStyle.Fill;
+                c.FormattingEnabled = true;
                 c.Format += Combo_Format;
             }
             Controls.Add(table);
@@ -78,15 +78,13 @@ namespace BriveVik.Easymap.App.DataManager
             {
                 if (radioLeft.Checked) return JoinMode.LeftPreserving;
                 if (radioRight.Checked) return JoinMode.RightPreserving;
-                if (radioInner.Checked) return JoinMode.Inner;
-                return JoinMode.FullPreserving;
+                return JoinMode.Inner;
             }
             set
             {
                 radioLeft.Checked = value == JoinMode.Left;
                 radioRight.Checked = value == JoinMode.Right;
                 radioInner.Checked = value == JoinMode.Inner;
-                radioFull.Checked = value == JoinMode.Full;
             }
         }
 
@@ -94,7 +92,7 @@ namespace BriveVik.Easymap.App.DataManager
         {
             if (e.ListItem == null || Descriptor == null)
                 return;
-            e.Value = Descriptor.GetTypeDescription(e.ListItem, null, default(BriveVik.Drawing.Size), false).Caption;
+            e.Value = Descriptor.GetTypeDescription((e.ListItem as SourceItem)?.GetDataSource() ?? e.ListItem, null, default(BriveVik.Drawing.Size), false).Caption;
         }
 
         private void PageEditSpatialRelation_PageActivating(object sender, EventArgs e)
@@ -123,7 +121,7 @@ namespace BriveVik.Easymap.App.DataManager
             foreach (SourceItem item in Host.SelectedSourceItems)
                 combo.Items.Add(item);
             if (combo.Items.Count > 0)
-                combo.SelectedIndex = 0;
+                combo.SelectedIndex = combo == cmbRightTable ? combo.Items.Count - 1 : 0;
         }
 
         private static void FillColumns(ComboBox tables, ComboBox columns, string selectedName)

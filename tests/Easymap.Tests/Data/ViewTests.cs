@@ -185,6 +185,32 @@ namespace Easymap.Tests.Data
                 Enumerable.Range(0, list.Count).Select(i => list[0, i] + "/" + list[1, i]).OrderBy(s => s).ToArray());
         }
 
+        // Räumliche Beziehung for a new relation: it opens on its preset (only rows with a partner), offers the join's
+        // modes, one button each, and its lists show the tables by name, the right one on the other table.
+        [Fact]
+        public void TheSpatialRelationDialogOpensOnItsPresetModeAndItsListsShowTheTablesNames()
+        {
+            var host = FilialenAndRegionenInTheViewEditor(out _, out _);
+            // JoinedTableControl.EditSpatialRelation's steps for a new relation.
+            var page = (WizardPage)host.CreateSpatialRelationEditor();
+            ((IRelationEditor)page).Relation = new Relation();
+            ((IRelationEditor)page).New = true;
+            using (var wizard = new WizardDialog { WizardMode = WizardModes.Tabbed, Title = page.Caption })
+            {
+                wizard.Pages.Add(page);
+                wizard.Show();
+                Application.DoEvents();
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var radios = all(page).OfType<RadioButton>().ToArray();
+                Assert.Equal(new[] { "Nur Zeilen mit räumlichem Partner", "Alle Zeilen der linken Tabelle", "Alle Zeilen der rechten Tabelle" }, radios.Select(r => r.Text));
+                Assert.True(radios[0].Checked);
+                var tables = all(page).OfType<ComboBox>().Take(2).ToArray();
+                Assert.All(tables, c => Assert.Equal(new[] { "Filialen", "Regionen" }, c.Items.Cast<object>().Select(c.GetItemText)));
+                Assert.Equal(new[] { "Filialen", "Regionen" }, tables.Select(c => c.Text));
+            }
+        }
+
         [Fact]
         public void RecordNumberColumnOfAnAnalysisTableIsShownWhileTheRowIndexStaysHidden()
         {
