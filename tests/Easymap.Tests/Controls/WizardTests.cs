@@ -197,6 +197,35 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // Daten importieren: a double click on a provider goes on to that provider's first page, as Weiter does (it went on
+        // to the primary key page without a provider, as the double click skipped the page's Next).
+        [Fact]
+        public void TheImportWizardsProviderDoubleClickedGoesOnToItsFirstPage()
+        {
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider();
+            BriveVik.Easymap.App.Dialogs.EMImportWizard.PageChooseDataProvider.QueryAditionalProviderHandler query = (s, e) => e.Providers.Add(provider);
+            BriveVik.Easymap.App.Dialogs.EMImportWizard.PageChooseDataProvider.QueryAditionalProviders += query;
+            using (var wizard = new BriveVik.Easymap.App.Dialogs.EMImportWizard.EMStdImportWizard())
+            try
+            {
+                wizard.Show();
+                var list = (System.Windows.Forms.ListView)typeof(BriveVik.Easymap.App.Dialogs.EMImportWizard.PageChooseDataProvider)
+                    .GetField("lstDataProviders", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .GetValue(wizard.ActivePage);
+                list.Items.Cast<System.Windows.Forms.ListViewItem>().First(i => i.Tag == provider).Selected = true;
+                typeof(System.Windows.Forms.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(list, new object[] { System.EventArgs.Empty });
+
+                Assert.Same(provider, wizard.DataProvider);
+                Assert.Same(provider.PropertyPages[0], wizard.ActivePage);
+                wizard.Close();
+            }
+            finally
+            {
+                BriveVik.Easymap.App.Dialogs.EMImportWizard.PageChooseDataProvider.QueryAditionalProviders -= query;
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));

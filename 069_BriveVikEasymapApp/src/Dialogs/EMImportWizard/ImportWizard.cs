@@ -711,7 +711,11 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
 
     private void lstDataProviders_DoubleClick(object sender, EventArgs e)
     {
-      this.ParentWizard.GoNext();
+      // GoNext does not ask the page: Next chooses the provider and inserts its pages first, as for Weiter.
+      if (this.Next())
+      {
+        this.ParentWizard.GoNext();
+      }
     }
 
     private void lstDataProviders_Resize(object sender, EventArgs e)
