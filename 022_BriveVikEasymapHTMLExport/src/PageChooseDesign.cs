@@ -450,7 +450,8 @@ namespace BriveVik.Easymap.HTMLExport
       TreeViewHitTestInfo hitTestInfo = treeVorlagen.HitTest(mousePos);
       // Advances only when the double-click hit the already selected node. A double-click on empty
       // space or the expander does nothing.
-      if (hitTestInfo.Node != null && treeVorlagen.SelectedNode == hitTestInfo.Node)
+      // GoNext does not ask the page: Next takes over the design, title and folder first, as for Weiter.
+      if (hitTestInfo.Node != null && treeVorlagen.SelectedNode == hitTestInfo.Node && Next())
         ParentWizard.GoNext();
     }
     #endregion // Events

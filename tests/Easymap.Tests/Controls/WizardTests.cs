@@ -226,6 +226,34 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // Webseite exportieren: a double click on a design goes on with that design, as Weiter does (it went on with none, and
+        // the next page threw on its activation).
+        [Fact]
+        public void TheWebExportsDesignDoubleClickedIsTheDesignItGoesOnWith()
+        {
+            BriveVik.Easymap.HTMLExport.HTMLExport.ApplicationVorlagenPath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "HTMLExport");
+            var export = new BriveVik.Easymap.HTMLExport.HTMLExport { OutputPathRoot = System.IO.Path.GetTempPath(), Title = "web" + System.Guid.NewGuid().ToString("N") };
+            using (var dialog = new WizardDialog())
+            {
+                var page = new BriveVik.Easymap.HTMLExport.PageChooseDesign(export);
+                var next = new WizardPage();
+                dialog.AddPage(page);
+                dialog.AddPage(next);
+                dialog.Show();
+                var tree = (System.Windows.Forms.TreeView)page.Controls.Find("treeVorlagen", true).Single();
+                tree.SelectedNode = tree.Nodes[0];
+                var bounds = tree.SelectedNode.Bounds;
+                System.Windows.Forms.Cursor.Position = tree.PointToScreen(new System.Drawing.Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                typeof(System.Windows.Forms.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(tree, new object[] { System.EventArgs.Empty });
+
+                Assert.Same(next, dialog.ActivePage);
+                Assert.Same(tree.Nodes[0].Tag, export.Design);
+                dialog.Close();
+            }
+            System.IO.Directory.Delete(export.OutputPath);
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));
