@@ -115,6 +115,18 @@ namespace Easymap.Tests.Data
             return host;
         }
 
+        // The relation editor page in its dialog, for a new relation.
+        static WizardDialog ShowForANewRelation(WizardPage page)
+        {
+            ((IRelationEditor)page).Relation = new Relation();
+            ((IRelationEditor)page).New = true;
+            var wizard = new WizardDialog { WizardMode = WizardModes.Tabbed, Title = page.Caption };
+            wizard.Pages.Add(page);
+            wizard.Show();
+            Application.DoEvents();
+            return wizard;
+        }
+
         // Beziehung: the tables, the columns, the index type and the three modes stand one under the other, each with its text.
         [Fact]
         public void TheRelationDialogShowsItsRowsOneUnderTheOtherWithTheirTexts()
@@ -122,13 +134,8 @@ namespace Easymap.Tests.Data
             var host = FilialenAndRegionenInTheViewEditor(out _, out _);
             // JoinedTableControl.EditRelation's steps for a new relation.
             var page = (WizardPage)host.CreateRelationEditor();
-            ((IRelationEditor)page).Relation = new Relation();
-            ((IRelationEditor)page).New = true;
-            using (var wizard = new WizardDialog { WizardMode = WizardModes.Tabbed, Title = page.Caption })
+            using (var wizard = ShowForANewRelation(page))
             {
-                wizard.Pages.Add(page);
-                wizard.Show();
-                Application.DoEvents();
                 Control[] shown = page.Controls.Cast<Control>().SelectMany(c => c is Panel ? c.Controls.Cast<Control>() : new[] { c })
                     .OrderBy(c => page.PointToClient(c.PointToScreen(Point.Empty)).Y).ToArray();
                 var bounds = shown.Select(c => new Rectangle(page.PointToClient(c.PointToScreen(Point.Empty)), c.Size)).ToArray();
@@ -193,13 +200,8 @@ namespace Easymap.Tests.Data
             var host = FilialenAndRegionenInTheViewEditor(out _, out _);
             // JoinedTableControl.EditSpatialRelation's steps for a new relation.
             var page = (WizardPage)host.CreateSpatialRelationEditor();
-            ((IRelationEditor)page).Relation = new Relation();
-            ((IRelationEditor)page).New = true;
-            using (var wizard = new WizardDialog { WizardMode = WizardModes.Tabbed, Title = page.Caption })
+            using (var wizard = ShowForANewRelation(page))
             {
-                wizard.Pages.Add(page);
-                wizard.Show();
-                Application.DoEvents();
                 Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
                 all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
                 var radios = all(page).OfType<RadioButton>().ToArray();
