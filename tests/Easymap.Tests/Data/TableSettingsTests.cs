@@ -80,6 +80,41 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // The same dialog's Tabellen page: Löschen of the table the Flächenfärbung colours by, the question answered Nein.
+        [Fact]
+        public void DeletingATableInTheManageTablesDialogAsksNamingTheTableAndTheAnalysisOnIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-table-delete");
+            Directory.CreateDirectory(folder);
+            var doc = HierarchyTests.NewDocument();
+            var timer = new Timer { Interval = 200 };
+            string question = null;
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var analysis = AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name.Contains("MessageBox")).ToList().ForEach(f => { question = Field<string>(f, "msgbox_text"); f.DialogResult = DialogResult.No; });
+                timer.Start();
+                using (var dialog = new TableSettingsDialog { Document = doc })
+                {
+                    dialog.Show();
+                    var page = dialog.Pages.OfType<ExterneDaten>().Single();
+                    Field<ListView>(page, "m_List").Items.Cast<ListViewItem>().Single(i => i.Text == table.Caption).Selected = true;
+                    Field<ToolStripButton>(page, "m_ToolDelete").PerformClick();
+                    dialog.Close();
+                }
+                Assert.StartsWith("Beim Löschen von \"" + table.Caption + "\"", question);
+                Assert.Contains("- " + analysis.Caption, question);
+                Assert.Single(Tables(doc));
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The same dialog: its window's title and the texts on its five tabs.
         [Fact]
         public void TheManageTablesDialogShowsItsTitleAndTheTextOfEveryTab()

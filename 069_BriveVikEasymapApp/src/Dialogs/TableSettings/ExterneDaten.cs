@@ -162,7 +162,7 @@ namespace BriveVik.Easymap.Documents
 				return;
 			}
 			EMDataSource[] tables = SelectedTables;
-			if (tables.Length == 0 || !DocumentHelper.AskDeleteComponents(Owner, tables, Caption))
+			if (tables.Length == 0 || tables.Any(t => !DocumentHelper.CanDeleteComponent(Document, t, t.Caption)))
 			{
 				return;
 			}
