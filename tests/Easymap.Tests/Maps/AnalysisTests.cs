@@ -253,6 +253,41 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AMapAndItsLupePastedIntoAnotherDocumentAreOneStepAndTheLupeKeepsItsMapAfterUndoAndRedo()
+        {
+            InANewDocument("easymap-test-copy-lupe-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
+            {
+                var map = KopplungTests.SquaresAndTable(doc, folder, out var table).Parent;
+                // Einfügen > Objekte > Lupe on the map's upper left quarter, its dialog (the map) accepted with OK.
+                var loc = map.RootLocation.Bounds;
+                var timer = new System.Windows.Forms.Timer { Interval = 500 };
+                timer.Tick += (s, e) => (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal)?.AcceptButton as System.Windows.Forms.Button)?.PerformClick();
+                timer.Start();
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.LupeFactory { Document = doc }.CreateAndInsert(map.Parent, new ParallelogramF(new RectangleF(loc.X, loc.Y, loc.Width / 2, loc.Height / 2))));
+                timer.Dispose();
+                var other = HierarchyTests.NewDocument();
+                try
+                {
+                    // Bearbeiten > Kopieren of the map and the Lupe, Bearbeiten > Einfügen on the other document's sheet: one step.
+                    var sheet = other.ActivePage.MapContainer.Zeichenflaeche;
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, map.Parent.Childs.OfType<WindowlessComponent>().Where(c => c == map || c is Lupe).ToArray());
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, sheet);
+                    Assert.Equal(new[] { "Mehrere Objekte einfügen" }, other.UndoManager.UndoContainers.Select(c => c.Name));
+
+                    // Rückgängig and Wiederholen: the copied Lupe's binding to the copied map is there again, to be saved.
+                    var lupe = sheet.Childs.OfType<Lupe>().Single();
+                    other.UndoManager.Undo();
+                    other.UndoManager.Redo();
+                    Assert.Contains(other.DataBindingManager.FindTo(lupe.Name), b => !b.Deleted && b.BindFrom == sheet.Childs.OfType<GeographicArea>().Single().Name);
+                }
+                finally
+                {
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(other, false);
+                }
+            });
+        }
+
+        [Fact]
         public void UndoingASecondAnalysisOnAMapLeavesTheFirstAndTheBaseLayer()
         {
             InANewDocument("easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"), (doc, folder) =>

@@ -213,6 +213,12 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 else
                 {
                     manager.Items.Add(copy);
+                    // Bound unrecorded, as when a document is read: what it sets on the copies (a Lupe's
+                    // master) comes and goes with them. Recorded, its undo ran first and took the binding
+                    // away (a Lupe's control UI deletes the binding of a cleared master), and redoing it
+                    // left the binding deleted.
+                    bool recording = m_TargetDocument.UndoManager.Enabled;
+                    m_TargetDocument.UndoManager.Enabled = false;
                     try
                     {
                         if (binding != null)
@@ -223,6 +229,10 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                     catch (Exception ex)
                     {
                         error = ex;
+                    }
+                    finally
+                    {
+                        m_TargetDocument.UndoManager.Enabled = recording;
                     }
                 }
                 if (error != null)
