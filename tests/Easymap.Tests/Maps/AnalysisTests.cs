@@ -288,6 +288,34 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAnalysisLegendPastedAloneIntoAnotherDocumentIsOneStepThatOneUndoTakesBack()
+        {
+            InANewDocument("easymap-test-copy-legend-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
+            {
+                var legend = Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc, folder);
+                var other = HierarchyTests.NewDocument();
+                try
+                {
+                    // Bearbeiten > Kopieren of the legend, Bearbeiten > Einfügen on the other document's sheet; the page laid out.
+                    var sheet = other.ActivePage.MapContainer.Zeichenflaeche;
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, legend);
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, sheet);
+                    other.ActivePage.MapContainer.DoPerformLayout();
+                    var copy = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>().Single();
+                    Assert.Equal(new[] { "Analyselegende einfügen" }, other.UndoManager.UndoContainers.Select(c => c.Name));
+
+                    other.UndoManager.Undo();
+                    Assert.True(copy.Deleted);
+                    Assert.False(other.UndoManager.CanUndo);
+                }
+                finally
+                {
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(other, false);
+                }
+            });
+        }
+
+        [Fact]
         public void UndoingASecondAnalysisOnAMapLeavesTheFirstAndTheBaseLayer()
         {
             InANewDocument("easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"), (doc, folder) =>

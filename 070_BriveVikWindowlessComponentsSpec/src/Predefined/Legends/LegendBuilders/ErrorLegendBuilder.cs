@@ -24,7 +24,17 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendBuilder
 
 		public override void Rebuild(ILegendDescription description)
 		{
-			this.InsertError();
+			// An internal action, as the other builders fill their legends: a layout's fill records no step of its own.
+			var host = Legende?.Control as IInteractiveWindowlessHost;
+			host?.BeginComponentAction("$InsertChildElements: Füllen der Legende");
+			try
+			{
+				this.InsertError();
+			}
+			finally
+			{
+				host?.EndComponentAction();
+			}
 		}
 
 		/// <summary>
