@@ -139,6 +139,8 @@ namespace BriveVik.Maps.Aggregation.Physical
         private readonly Dictionary<object, PolyPolygonF> m_shapeCache = new Dictionary<object, PolyPolygonF>();
         private readonly Dictionary<object, RectangleF> m_boundsCache = new Dictionary<object, RectangleF>();
         private readonly Dictionary<object, IGeoCoordinate> m_locations = new Dictionary<object, IGeoCoordinate>();
+        // The properties BeforeDeleteDistrict's handlers marked; AfterDeleteDistrict of the same deletion gets them.
+        private PropertyBag m_deletingDistrictProperties;
 
         private int m_nBatch;
         private bool m_batchChanged;
@@ -1501,7 +1503,7 @@ namespace BriveVik.Maps.Aggregation.Physical
                     return;
                 }
             }
-            var args = new BeforeDeleteDistrictEventArgs(e.Key, new PropertyBag());
+            var args = new BeforeDeleteDistrictEventArgs(e.Key, m_deletingDistrictProperties = new PropertyBag());
             if (BeforeDeleteDistrict != null)
                 BeforeDeleteDistrict(this, args);
             if (args.Cancel)
@@ -1517,8 +1519,10 @@ namespace BriveVik.Maps.Aggregation.Physical
             m_keyToIndexMapperValid = false;
             ForgetShapes(e.Key);
             m_locations.Remove(e.Key);
+            var properties = m_deletingDistrictProperties ?? new PropertyBag();
+            m_deletingDistrictProperties = null;
             if (AfterDeleteDistrict != null)
-                AfterDeleteDistrict(this, new AfterDeleteDistrictEventArgs(e.Key, false, new PropertyBag()));
+                AfterDeleteDistrict(this, new AfterDeleteDistrictEventArgs(e.Key, false, properties));
             RaiseAggregatesChanged(new[] { e.Key }, AggregatesChangedEventArgs.Reasons.DistrictRemoved);
         }
 

@@ -726,51 +726,86 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
+        // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
+        static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)
+        {
+            using (var window = new System.Windows.Forms.Form())
+            {
+                window.Show();
+                var command = level.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandBasisdatenLaden");
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    if (wizard == null)
+                        return;
+                    if (wizard.ActivePage.GetType().Name != "PageAskGivenDistrictData")
+                    {
+                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                        return;
+                    }
+                    timer.Stop();
+                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                    chooser.ComboBox.DroppedDown = true;
+                    chooser.ComboBox.SelectedItem = table;
+                    chooser.ComboBox.DroppedDown = false;
+                    onPage?.Invoke(wizard.ActivePage);
+                    wizard.FinishButton.PerformClick();
+                };
+                timer.Start();
+                var load = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (!load.IsCompleted && wait.ElapsedMilliseconds < 20000)
+                    System.Windows.Forms.Application.DoEvents();
+                timer.Stop();
+                Assert.True(load.IsCompleted);
+                load.GetAwaiter().GetResult();
+            }
+        }
+
         [Fact]
         public void TheTableChosenOnTheDistrictDataPageIsTheTableTheLoadRunsWith()
         {
             WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata"), (doc, bezirke) =>
             {
                 var neu = Table(doc, Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata"), "Bezirke2", "Bezirk;Name\nNord;Nord neu\nSued;Sued neu");
-                using (var window = new System.Windows.Forms.Form())
+                string label = null;
+                int width = 0, needed = -1;
+                BasisdatenLaden(bezirke, neu, page =>
                 {
-                    window.Show();
-                    var command = bezirke.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandBasisdatenLaden");
-                    string label = null;
-                    int width = 0, needed = -1;
-                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
-                    timer.Tick += (s, e) =>
-                    {
-                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
-                        if (wizard == null)
-                            return;
-                        if (wizard.ActivePage.GetType().Name != "PageAskGivenDistrictData")
-                        {
-                            Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
-                            return;
-                        }
-                        // The table row as the page shows it, and Bezirke2 picked from its list.
-                        timer.Stop();
-                        label = Descendants(wizard.ActivePage).Single(c => c.Name == "labelTabellenspalte").Text;
-                        var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
-                        chooser.ComboBox.DroppedDown = true;
-                        chooser.ComboBox.SelectedItem = neu;
-                        chooser.ComboBox.DroppedDown = false;
-                        width = chooser.ComboBox.Width;
-                        needed = System.Windows.Forms.TextRenderer.MeasureText(chooser.ComboBox.Text, chooser.ComboBox.Font).Width + System.Windows.Forms.SystemInformation.VerticalScrollBarWidth;
-                        wizard.FinishButton.PerformClick();
-                    };
-                    timer.Start();
-                    var load = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
-                    var wait = System.Diagnostics.Stopwatch.StartNew();
-                    while (!load.IsCompleted && wait.ElapsedMilliseconds < 20000)
-                        System.Windows.Forms.Application.DoEvents();
-                    timer.Stop();
-                    Assert.Equal("Tabelle:", label);
-                    Assert.True(width >= needed, "the table chooser is " + width + " px wide, its table's name needs " + needed);
-                    load.GetAwaiter().GetResult();
-                    Assert.Equal("Nord neu", bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name);
-                }
+                    // The table row as the page shows it, and Bezirke2 picked from its list.
+                    label = Descendants(page).Single(c => c.Name == "labelTabellenspalte").Text;
+                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(page).Single(c => c.Name == "cbTables");
+                    width = chooser.ComboBox.Width;
+                    needed = System.Windows.Forms.TextRenderer.MeasureText(chooser.ComboBox.Text, chooser.ComboBox.Font).Width + System.Windows.Forms.SystemInformation.VerticalScrollBarWidth;
+                });
+                Assert.Equal("Tabelle:", label);
+                Assert.True(width >= needed, "the table chooser is " + width + " px wide, its table's name needs " + needed);
+                Assert.Equal("Nord neu", bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name);
+            }, internalReference: true);
+        }
+
+        // Basisdaten laden with a new table that lacks Sued: Sued goes and its areas (the lower row) lose it, in one
+        // step that Rückgängig takes back (it stayed open: the district deletion's step inside it was never ended).
+        [Fact]
+        public void BasisdatenLadenWithATableLackingADistrictIsOneStepThatRueckgaengigTakesBack()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata-lacking");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : "Nord" }, null, false);
+                System.Func<string> sued = () => (bezirke.DistrictPropertyStore.GetDistrictData("Sued") != null) + " " + string.Join(",", new[] { "A00", "A10", "A20" }.Select(k => string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
+                var neu = Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu\nWest;West");
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                BasisdatenLaden(bezirke, neu);
+                Assert.Equal("False ,,", sued());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.True(doc.UndoManager.CanUndo);
+
+                doc.UndoManager.Undo();
+                Assert.Equal("True Sued,Sued,Sued", sued());
             }, internalReference: true);
         }
 
