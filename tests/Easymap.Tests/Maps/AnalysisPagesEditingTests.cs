@@ -174,6 +174,31 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AFieldAddedToADatengebirgesTableIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table, "Gebiet;Umsatz;Kosten\nA;10;70\nB;55;20\nC;90;40\n");
+                Easymap.Tests.Maps.AnalysisTests.InsertAnalysis<Datengebirge>(doc, layer, table, "Umsatz");
+                Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                // "Feld hinzufügen" on its table (the Tabellen panel's dialog, OK): one step, which one Rückgängig takes back.
+                using (var dialog = new BriveVik.Easymap.App.Dialogs.AddColumnDialog { DataSource = table })
+                {
+                    dialog.Show(doc.Form);
+                    dialog.Controls.OfType<TextBox>().Single().Text = "Neu";
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }
+                Deferrer.RunPendingActions();
+                Assert.Equal(new[] { "Feld hinzufügen annullieren" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Deferrer.RunPendingActions();
+                Assert.True(table.Columns["Neu"].Deleted);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+            });
+        }
+
+        [Fact]
         public void ADatengebirgesColumnChangedOnItsPagesIsOneUndoStep()
         {
             OnTheUiThread(doc =>

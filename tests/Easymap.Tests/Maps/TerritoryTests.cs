@@ -334,7 +334,8 @@ namespace Easymap.Tests.Maps
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
         // With internalReference the level keeps its assignment in a table of its own, which the program may change.
-        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false)
+        // With createViews the wizard's views come with it (the Basisdaten table of Quadrate in the main window).
+        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false, bool createViews = false)
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
@@ -367,7 +368,7 @@ namespace Easymap.Tests.Maps
             Set(level, "DistrictDataKeyColumn", "Bezirk");
             Set(level, "DistrictDataNameColumn", "Name");
             Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), "CreateCopy"));
-            Set(common, "CreateViews", false);
+            Set(common, "CreateViews", createViews);
             object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
             Set(factory, "Document", doc);
             Call(factory, "Create", common);
@@ -487,7 +488,7 @@ namespace Easymap.Tests.Maps
         // A new hierarchy in a document with the plug-in's state, as AggregationPlugin gives it to every new document (the
         // test configuration loads no plug-ins), attached when the program is idle. The Deferrer's UI thread is played by
         // the test's thread; an earlier test may have touched it first on another.
-        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false)
+        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false, bool createViews = false)
         {
             Directory.CreateDirectory(folder);
             BriveVik.Easymap.App.Doc.EMDocument doc = null;
@@ -503,7 +504,7 @@ namespace Easymap.Tests.Maps
                     BriveVik.Easymap.App.EMApplication.Current.Plugins.SetDocumentState("BriveVik.Easymap.Aggregation.AggregationPlugin", newDocument, (System.Xml.Serialization.IXmlSerializable)state);
                     Call(state, "Attach", newDocument);
                     BriveVik.Common.Deferrer.RunPendingActions();
-                }, internalReference);
+                }, internalReference, createViews);
                 test(doc, bezirke);
             }
             finally
@@ -1149,6 +1150,26 @@ namespace Easymap.Tests.Maps
                 doc.UndoManager.Undo();
                 Assert.Equal(before, shown());
             }, true);
+        }
+
+        [Fact]
+        public void RueckgaengigAndWiederholenOfADeletedDistrictLevelAddNoSteps()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-undo"), (doc, bezirke) =>
+            {
+                // Ebene löschen in a shown main window: Rückgängig brings the level's Basisdaten view back into it.
+                var form = (System.Windows.Forms.Form)doc.Form;
+                form.Show();
+                bezirke.Commands.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Commands.CommandStrukturLoeschen>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                var steps = doc.UndoManager.UndoContainers.Select(c => c.Name).ToArray();
+                // Bearbeiten > Rückgängig brings the level back, Wiederholen deletes it again: the steps are those before each.
+                System.Action<string> click = item => ((System.Windows.Forms.ToolStripMenuItem)form.GetType().GetField(item, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).PerformClick();
+                click("mnuEditUndo");
+                Assert.False(bezirke.Deleted);
+                Assert.Equal(steps.Skip(1), doc.UndoManager.UndoContainers.Select(c => c.Name));
+                click("mnuEditRedo");
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Select(c => c.Name));
+            }, createViews: true);
         }
 
         [Fact]

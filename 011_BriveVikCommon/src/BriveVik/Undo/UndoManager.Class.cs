@@ -280,6 +280,7 @@ namespace BriveVik.Undo
 
         /// <summary>
         /// Records an undo step: in the open container, or as an operation of its own named name.
+        /// A marker (AutoSyncUndo) only goes into an open container.
         /// </summary>
         public void AddUndo(string name, IUndo undo)
         {
@@ -294,6 +295,11 @@ namespace BriveVik.Undo
             }
             if (m_open.Count == 0 || m_open.Peek().Closed)
             {
+                // a marker brackets the steps of an operation; alone it is no step
+                if (undo is Special.AutoSyncUndo)
+                {
+                    return;
+                }
                 BeginContainer(name, null);
                 m_open.Peek().Push(undo);
                 OnChanged(EventArgs.Empty);
