@@ -1135,7 +1135,9 @@ namespace BriveVik.Classify
                 else
                     valueNew = Convert.ToDouble(cell.Value);
 
-                if (wk.Symbolsize == valueNew)
+                // Mono's grid commits the cell also when nothing was typed (when the list is first
+                // shown or left), parsed back from its text at float precision: that is no change.
+                if (wk.Symbolsize == valueNew || (dataGridView1.EditingControl as IDataGridViewEditingControl)?.EditingControlValueChanged == false)
                     return;
 
                 Klassifizierung.BeginInit();

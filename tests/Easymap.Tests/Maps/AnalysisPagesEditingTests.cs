@@ -222,6 +222,34 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void ASymbolAnalysisGroesseTabShownRecordsNothing()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table);
+                var analysis = Easymap.Tests.Maps.AnalysisTests.InsertAnalysis<Symbolanalyse>(doc, layer, table);
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                Pump();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                // The Größe tab clicked: no step, the document unmarked.
+                var tabs = Find<TabControl>(view);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Größe");
+                Pump();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+                // A size typed into its list is one step.
+                var grid = Find<DataGridView>(tabs.SelectedTab);
+                grid.EditingControl.Text = "0.5 cm";
+                grid.EndEdit();
+                Pump();
+                Assert.Equal(new[] { "Symbole bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {
