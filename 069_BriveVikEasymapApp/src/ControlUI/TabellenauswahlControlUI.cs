@@ -350,7 +350,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			try
 			{
 				var dataObj = System.Windows.Forms.Clipboard.GetDataObject();
-				return ( TableSettingsHelper.CanPasteEMDataSource( Document, dataObj ) || TableSettingsHelper.CanPasteEMView( Document, dataObj ) );
+				return dataObj != null && ( TableSettingsHelper.CanPasteEMDataSource( Document, dataObj ) || TableSettingsHelper.CanPasteEMView( Document, dataObj ) );
 			}
 			catch ( Exception ex )
 			{

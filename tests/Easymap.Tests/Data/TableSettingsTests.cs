@@ -3,9 +3,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BriveVik.Easymap.App;
+using BriveVik.Easymap.App.ControlUI;
 using BriveVik.Easymap.App.DataManager;
 using BriveVik.Easymap.App.Dialogs.TableSettings;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls.Tabellenauswahl;
 using BriveVik.Easymap.Documents;
 using Easymap.Tests.Maps;
 using Easymap.Tests.Programs;
@@ -219,6 +221,38 @@ namespace Easymap.Tests.Data
             {
                 if (doc != null)
                     EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Fenster > Tabellen, a table right-clicked while the clipboard is empty: its menu opens, without Einfügen, and traces no error.
+        [Fact]
+        public void TheTablesPanelsContextMenuOpensOnAnEmptyClipboardWithoutAnError()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-tables-panel-menu");
+            var doc = HierarchyTests.NewDocument();
+            var errors = new System.Collections.Generic.List<object>();
+            System.EventHandler traced = (s, e) => errors.Add(s);
+            try
+            {
+                KopplungTests.SquaresAndTable(doc, folder, out var table);
+                Clipboard.Clear();
+                DocumentHelper.ShowTabellenauswahl(doc, true);
+                var ui = doc.ControlUIManager.ControlUIs.Cast<object>().OfType<TabellenauswahlControlUI>().Single();
+                var panel = Field<Tabellenauswahl>(ui, "m_Tabellenauswahl");
+                panel.Tree.SelectedNode = panel.Tree.Nodes.Cast<Crownwood.DotNetMagic.Controls.Node>().Single(n => n.Text == table.Caption);
+                var menu = Field<TabellenauswahlContextMenu>(ui, "m_ContextMenu");
+                BriveVik.Common.Logging.TraceHelper.TracingError += traced;
+                menu.Show(panel.Tree, System.Drawing.Point.Empty);
+                Assert.True(menu.toolShowTableWindow.Available);
+                Assert.False(menu.toolPaste.Available);
+                menu.Close();
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                BriveVik.Common.Logging.TraceHelper.TracingError -= traced;
+                EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }
         }
