@@ -200,8 +200,8 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		/// <summary>
 		/// Moves the view over the page (the viewport of the zoom target, as panning and the wheel
-		/// do): an arrow or page click by its step from where the view is, the thumb so that the
-		/// view's centre lies at the scrolled fraction of the target's default view.
+		/// do): an arrow or page click by its step from where the view is, up to the default view's
+		/// edge, the thumb so that the view's centre lies at the scrolled fraction of the target's default view.
 		/// </summary>
 		private void Scrollbar_Scroll(object sender, ScrollEventArgs e)
 		{
@@ -218,12 +218,21 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				: e.Type == ScrollEventType.LargeIncrement ? sb.LargeChange : e.Type == ScrollEventType.LargeDecrement ? -sb.LargeChange : 0;
 			var m = new BriveVik.Drawing.Drawing2D.Matrix();
 			if (sender == m_hScrollbar)
-				m.Translate(step != 0 ? (float)step / ScrollRange * bounds.Width : bounds.Left + fraction * bounds.Width - center.X, 0);
+				m.Translate(step != 0 ? StepTo((float)step / ScrollRange * bounds.Width, center.X, bounds.Left, bounds.Right) : bounds.Left + fraction * bounds.Width - center.X, 0);
 			else
-				m.Translate(0, step != 0 ? (float)step / ScrollRange * bounds.Height : bounds.Top + fraction * bounds.Height - center.Y);
+				m.Translate(0, step != 0 ? StepTo((float)step / ScrollRange * bounds.Height, center.Y, bounds.Top, bounds.Bottom) : bounds.Top + fraction * bounds.Height - center.Y);
 			zt.Viewport = vp.Transform(m);
 			e.NewValue = sb.Value;
 			Invalidate();
+		}
+
+		/// <summary>
+		/// An arrow or page click's step of the view's centre, which stops at the default view's edge
+		/// (the bar's end) and moves no further where the centre already lies beyond it.
+		/// </summary>
+		private static float StepTo(float step, float center, float min, float max)
+		{
+			return step > 0 ? Math.Max(0, Math.Min(step, max - center)) : Math.Min(0, Math.Max(step, min - center));
 		}
 
 		/// <summary>

@@ -15,6 +15,12 @@ namespace Easymap.Tests.Components
     // The map view's scroll bars and its status bar's scale, on a document's page behind the licence check.
     public class MapViewScrollAndScaleTests
     {
+        // A click on a scroll bar's arrow as Mono's scroll bar raises it (SmallIncrement, SmallDecrement): Scroll with the clamped value, then EndScroll.
+        static void Click(ScrollBar bar, string arrow)
+        {
+            typeof(ScrollBar).GetMethod(arrow, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, null);
+        }
+
         [Fact]
         public void AScrollBarArrowMovesTheViewOverTheSheetAndLeavesTheSheetsContentInItsFrame()
         {
@@ -82,21 +88,42 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
-        public void AfterAPanPastTheSheetsLowerEdgeTheDownArrowMovesTheViewFurtherDown()
+        public void ManyDownArrowClicksStopAtTheSheetsLowerEdge()
+        {
+            EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // 150 clicks on the lower arrow: the view's centre stops at the default view's lower edge (the bar's end).
+                var ctrl = doc.ActivePage.MapContainer;
+                var full = ctrl.ZoomTarget.DefaultViewport.Bounds;
+                for (int i = 0; i < 150; i++)
+                    Click(ctrl.VScrollbar, "SmallIncrement");
+                Assert.Equal(full.Bottom, ctrl.ZoomTarget.Viewport.Bounds.GetCenter().Y, 3);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AfterAPanPastTheSheetsLowerEdgeTheDownArrowMovesTheViewNoFurtherAndTheUpArrowAStepUp()
         {
             EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
             try
             {
                 // The view panned so far down that its centre lies a tenth of the sheet past its lower edge (the bar stands at its end), then a click on
-                // the lower arrow as Mono's scroll bar raises it: Scroll with the clamped value, then EndScroll.
+                // the lower arrow and one on the upper arrow.
                 var ctrl = doc.ActivePage.MapContainer;
                 var full = ctrl.ZoomTarget.DefaultViewport.Bounds;
                 var m = new BriveVik.Drawing.Drawing2D.Matrix();
                 m.Translate(0, full.Bottom + full.Height / 10 - ctrl.ZoomTarget.Viewport.Bounds.GetCenter().Y);
                 ctrl.ZoomTarget.Viewport = ctrl.ZoomTarget.Viewport.Transform(m);
                 var view = ctrl.Root.Viewport.Bounds;
-                typeof(ScrollBar).GetMethod("SmallIncrement", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctrl.VScrollbar, null);
-                Assert.InRange(ctrl.Root.Viewport.Bounds.Y - view.Y, 0.001f * full.Height, 0.02f * full.Height);
+                Click(ctrl.VScrollbar, "SmallIncrement");
+                Assert.Equal(view.Y, ctrl.Root.Viewport.Bounds.Y, 3);
+                Click(ctrl.VScrollbar, "SmallDecrement");
+                Assert.InRange(view.Y - ctrl.Root.Viewport.Bounds.Y, 0.001f * full.Height, 0.02f * full.Height);
             }
             finally
             {
