@@ -452,8 +452,8 @@ namespace BriveVik.Easymap.HTMLExport
             string tmpOutFile = FileCopyManager.GenerateAndRegisterTempFile(null, false);
 
             // Renders Target, or Root when Target is null, at m_ImageHeight and 96 dpi into a
-            // temporary PNG.
-            Document.Export(tmpOutFile, new PNGImageFormat(fact), (m_Target != null) ? m_Target : m_Root, m_ImageHeight, 96);
+            // temporary PNG, with the sheet's background when ExportPaper is set.
+            Document.Export(tmpOutFile, new PNGImageFormat(fact), (m_Target != null) ? m_Target : m_Root, m_ImageHeight, 96, m_ExportPaper);
 
             Stream s = File.OpenRead(tmpOutFile);
             try

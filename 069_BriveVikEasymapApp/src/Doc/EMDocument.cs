@@ -1570,9 +1570,9 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         EMDocumentFunctionsHelper.Export(this, filename, component, height, dpi);
     }
 
-    public void Export(string filename, BaseImageFormat format, WindowlessComponent component, int height, int dpi)
+    public void Export(string filename, BaseImageFormat format, WindowlessComponent component, int height, int dpi, bool exportPaper = false)
     {
-        EMDocumentFunctionsHelper.Export(this, filename, format, component, height, dpi);
+        EMDocumentFunctionsHelper.Export(this, filename, format, component, height, dpi, exportPaper);
     }
 
     public void Print(BriveVik.Easymap.Controls.MapView mv, EMDruckbereich druckbereich, BriveVik.WindowlessComponents.Special.Predefined.Reporting.ReportComponent report)

@@ -47,7 +47,7 @@ namespace BriveVik.Easymap.App.Doc
 			}
 			Export(doc, filename, format, component, height, dpi);
 		}
-		public static void Export(EMDocument doc, string filename, BaseImageFormat format, WindowlessComponent component, int height, int dpi)
+		public static void Export(EMDocument doc, string filename, BaseImageFormat format, WindowlessComponent component, int height, int dpi, bool exportPaper = false)
 		{
 			// Fixed-resolution formats rescale the height to their own resolution. Example: height
 			// 600 at dpi 300 with a fixed 96 becomes 192 px, and dpi becomes 96.
@@ -91,7 +91,7 @@ namespace BriveVik.Easymap.App.Doc
 			{
 				((IFormatWithResolution)format).Resolution = new Drawing.Size(dpi, dpi);
 			}
-			GrafikExportProzess.DoExportSilent(doc, component, format, filename);
+			GrafikExportProzess.DoExportSilent(doc, component, format, filename, exportPaper);
 		}
 		public static void ExportData(EMDocument doc, BriveVik.Data.Providers.Export.IDataExportProvider provider, IEnumerable<BriveVik.Data.Providers.Export.IDataSourceProvider> dataSourceProviders)
 		{

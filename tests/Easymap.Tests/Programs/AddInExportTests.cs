@@ -250,6 +250,43 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheWebPagesImageShowsTheSheetWithPapierExportieren()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "htmlexport" + Guid.NewGuid().ToString("N"));
+            EMDocument doc = NewDocument();
+            var plugin = new HTMLExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            HTMLExport.ApplicationVorlagenPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HTMLExport");
+            try
+            {
+                MapView view = doc.ActivePage;
+                var state = new HTMLExportPluginState();
+                view.MapViewProperties["HTMLExport"] = state;
+                foreach (bool paper in new[] { true, false })
+                {
+                    // The click map saved with "Papier exportieren" ticked or cleared (the wizard keeps it as ExportSheetBackground), then exported.
+                    var design = (HTMLExportDesign)BriveVik.Common.Xml.LTXmlReaderHelper.CloneSerializableObject(HTMLExport.GetAvailableDesigns(new HTMLExport()).Single(d => d.Name == "ClickMap"));
+                    design.Caption = paper ? "mit" : "ohne";
+                    design.ExportSheetBackground = paper;
+                    state.SavedDesigns.Add(design);
+                    string output = Directory.CreateDirectory(Path.Combine(target, design.Caption)).FullName;
+                    Run("htmlexport", view.Caption, design.Caption, output);
+
+                    // The image's corner: the sheet's white, or left empty.
+                    using (var image = new System.Drawing.Bitmap(Path.Combine(output, "image.png")))
+                        Assert.Equal(paper ? System.Drawing.Color.White.ToArgb() : 0, image.GetPixel(0, 0).ToArgb());
+                }
+            }
+            finally
+            {
+                HTMLExport.ApplicationVorlagenPath = null;
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                Close(doc);
+                Directory.Delete(target, true);
+            }
+        }
+
+        [Fact]
         public void TheGraphicsExportOfASelectedLegendIsOfferedAndWrittenAtItsSizeOnPaper()
         {
             string folder = Path.Combine(Path.GetTempPath(), "exportselected" + Guid.NewGuid().ToString("N"));

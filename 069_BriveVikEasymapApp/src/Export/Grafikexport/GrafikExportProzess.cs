@@ -139,9 +139,10 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
 
         /// <summary>
         /// Exports the component (for a report: all its pages) in the given format (size and
-        /// resolution already set) into the file, without asking anything.
+        /// resolution already set) into the file, without asking anything; with exportPaper the
+        /// sheet's background is drawn, as the graphics export's "Papier exportieren" does.
         /// </summary>
-        public static void DoExportSilent(EMDocument doc, WindowlessComponent component, BaseImageFormat format, string filename)
+        public static void DoExportSilent(EMDocument doc, WindowlessComponent component, BaseImageFormat format, string filename, bool exportPaper = false)
         {
             if (component == null)
             {
@@ -163,6 +164,7 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
                 export.ImageFormat = format;
                 export.Filename = filename;
                 export.UseWaitDialog = false;
+                export.ExportPaper = exportPaper;
                 export.Export();
             }
         }
