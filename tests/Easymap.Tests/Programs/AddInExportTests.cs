@@ -232,11 +232,19 @@ namespace Easymap.Tests.Programs
                         Assert.All(c.Where((v, i) => i % 2 == 1), y => Assert.InRange(y, 0, image.Height));
                     }
                     Assert.True(coords[0].Where((v, i) => i % 2 == 0).Max() <= coords[1].Where((v, i) => i % 2 == 0).Min() + 1);
-                    // The image shows the map: the middle of area A is painted, not left white.
+                    // The image shows the map under its areas: without the OGR formats' licence the layer is a demo
+                    // version painted only in the middle third of its extent (ShpLogicalLayer.GetDemoClip), so the middle
+                    // of each area's part within that third is painted, not left white (the sheet).
                     using (var bmp = new System.Drawing.Bitmap(image))
                     {
-                        int cx = (int)coords[0].Where((v, i) => i % 2 == 0).Average(), cy = (int)coords[0].Where((v, i) => i % 2 == 1).Average();
-                        Assert.NotEqual(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(cx, cy).ToArgb());
+                        int[] xs = coords.SelectMany(c => c.Where((v, i) => i % 2 == 0)).ToArray(), ys = coords.SelectMany(c => c.Where((v, i) => i % 2 == 1)).ToArray();
+                        float x0 = xs.Min() + (xs.Max() - xs.Min()) / 3f, x1 = xs.Max() - (xs.Max() - xs.Min()) / 3f, y0 = ys.Min() + (ys.Max() - ys.Min()) / 3f, y1 = ys.Max() - (ys.Max() - ys.Min()) / 3f;
+                        foreach (int[] c in coords)
+                        {
+                            int cx = (int)((Math.Max(x0, c.Where((v, i) => i % 2 == 0).Min()) + Math.Min(x1, c.Where((v, i) => i % 2 == 0).Max())) / 2);
+                            int cy = (int)((Math.Max(y0, c.Where((v, i) => i % 2 == 1).Min()) + Math.Min(y1, c.Where((v, i) => i % 2 == 1).Max())) / 2);
+                            Assert.NotEqual(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(cx, cy).ToArgb());
+                        }
                     }
                 }
             }
