@@ -253,6 +253,38 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAreaColouringPastedWithItsMapHasItsLegendInInhaltInTheSameAndInAnotherDocumentAfterOpeningAgain()
+        {
+            InANewDocument("easymap-test-copy-content-legend-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                InsertAreaColouring(doc, layer, table, "Umsatz");
+                var other = HierarchyTests.NewDocument();
+                try
+                {
+                    // Bearbeiten > Kopieren of the map, Bearbeiten > Einfügen on this sheet and on the other document's, which is saved and opened again.
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, layer.Parent);
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(doc, doc.ActivePage.MapContainer.Zeichenflaeche);
+                    BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, other.ActivePage.MapContainer.Zeichenflaeche);
+                    other = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref other, System.IO.Path.Combine(folder, "kopie.empxs"));
+
+                    // Each copied analysis has its own legend in Inhalt, as one inserted through its wizard, and it goes with its analysis.
+                    Assert.Equal(2, doc.AnalysisManager.Items.OfType<EinfacheFlaechenfarbung>().Select(a => doc.NodeManager.ContentContainer.GetContentComponentsOf(a).Single()).Distinct().Count());
+                    var copied = other.AnalysisManager.Items.OfType<EinfacheFlaechenfarbung>().Single();
+                    var legend = other.NodeManager.ContentContainer.GetContentComponentsOf(copied).Single();
+                    Assert.Equal("Legende für 'Flächenfärbung'", legend.Caption);
+                    BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponent(other, copied);
+                    Assert.True(legend.Deleted);
+                }
+                finally
+                {
+                    if (other != null)
+                        BriveVik.Easymap.App.EMApplication.Current.CloseDocument(other, false);
+                }
+            });
+        }
+
+        [Fact]
         public void UndoingASecondAnalysisOnAMapLeavesTheFirstAndTheBaseLayer()
         {
             InANewDocument("easymap-test-undo-analysis-" + Guid.NewGuid().ToString("N"), (doc, folder) =>

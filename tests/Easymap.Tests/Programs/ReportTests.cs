@@ -171,6 +171,30 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AReportPageCopiedWithTheAnalysesOfItsMapLeavesNoLegendInInhaltBehind()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            EMDocument doc = NewDocument();
+            try
+            {
+                var layer = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out var table);
+                Easymap.Tests.Maps.AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
+                var inhalt = doc.NodeManager.ContentContainer.Items.ToArray();
+
+                // A page of a report on the sheet is a copy of the sheet, its map's analyses and their Inhalt legends with it; released after drawing.
+                var report = new EMSimpleReport { Master = doc.ActivePage.MapContainer.Zeichenflaeche, IterationArea = (GeographicArea)layer.Parent, ControllingLayer = layer };
+                var pages = new EMSimpleReportGenerator { Document = doc, Report = report };
+                pages.ReleasePage(pages.GetPage(0));
+                Assert.Equal(inhalt, doc.NodeManager.ContentContainer.Items.ToArray());
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void RegionReportExportsOnePagePerRegionZoomedToIt()
         {
             string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));

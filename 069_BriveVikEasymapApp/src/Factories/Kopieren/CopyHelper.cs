@@ -16,7 +16,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
     /// Helpers for copying components between documents. A copy is the component written to XML
     /// (as the document saves it) and read back in the target document; the copy and all its
     /// children get new names (recorded in the renaming table) and what depends on the copied
-    /// components (analyses, bindings, control UIs) is copied with them and bound
+    /// components (analyses, content legends, bindings, control UIs) is copied with them and bound
     /// again by name.
     /// </summary>
     public static class CopyHelper
@@ -96,17 +96,16 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
 
         /// <summary>
         /// The containers of a document that hold what goes with a copied component, in the order
-        /// the copies are put in: analyses, bindings, control UIs. (A content legend in Inhalt is
-        /// copied on its own, by the content container's clipboard format.)
+        /// the copies are put in: analyses, content legends (Inhalt), bindings, control UIs.
         /// </summary>
         internal static ILTContainer[] GetDependencyManagers(EMDocument doc)
         {
-            return new ILTContainer[] { doc.AnalysisManager, doc.DataBindingManager, doc.ControlUIManager };
+            return new ILTContainer[] { doc.AnalysisManager, doc.NodeManager.ContentContainer, doc.DataBindingManager, doc.ControlUIManager };
         }
 
         /// <summary>
         /// What goes with the given source components, as it goes with them when they are deleted
-        /// (RunningObjectTable.GetDependencyTree): the analyses, bindings and control
+        /// (RunningObjectTable.GetDependencyTree): the analyses, content legends, bindings and control
         /// UIs of the source document that depend on them, each once, in the order of their
         /// containers. A binding or control UI comes only when everything it is deleted with is
         /// copied too (the binding of a legend or Lupe on the sheet stays with that element). A table

@@ -116,11 +116,12 @@ namespace BriveVik.Easymap.App.Factories.Services
                 // parent's child list.
                 var i = parent.Childs.IndexOf(elem) + 1;
                 var newComps = Document.RunningObjectTable.Except(oldComps).ToArray();
-                var emptyComps = newComps.OfType<WindowlessComponent>().ToArray();
+                var emptyComps = newComps.OfType<WindowlessComponent>().Where(c => c.Parent == parent).ToArray();
                 foreach (var item in emptyComps)
                 {
-                    // Every new windowless component is moved to the same index, so the copies end
-                    // up directly after the original.
+                    // Every new windowless component in the parent (not a content legend that came
+                    // with a copied analysis) is moved to the same index, so the copies end up
+                    // directly after the original.
                     parent.Childs.MoveChildTo(item, i);
                 }
             }

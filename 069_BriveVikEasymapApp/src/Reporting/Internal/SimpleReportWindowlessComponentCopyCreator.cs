@@ -176,6 +176,8 @@ namespace BriveVik.Easymap.App.Reporting.Internal
 					doc.ReportsManager.Items.Remove(c);
 				else if (c is DataBinding.IDataBinding)
 					doc.DataBindingManager.Items.Remove(c);
+				else if (doc.NodeManager.ContentContainer.Items.Contains(c))
+					doc.NodeManager.ContentContainer.Items.Remove(c);
 				else
 					doc.NodeManager.Items.Remove(c);
 			}
