@@ -100,9 +100,13 @@ namespace BriveVik.Easymap.App.Doc
             return Bindings.Where(b => b.BindTo == name && IsOfType(b, t)).ToArray();
         }
 
+        /// <summary>
+        /// Bindings of the type whose BindTo is the name, not marked deleted: a control UI takes the
+        /// one found as the element's current binding (a Grenzlegende's map, a Lupe's master).
+        /// </summary>
         public IEnumerable<T> FindTo<T>(string name) where T : IDataBinding
         {
-            return Bindings.OfType<T>().Where(b => b.BindTo == name).ToList();
+            return Bindings.OfType<T>().Where(b => !b.Deleted && b.BindTo == name).ToList();
         }
 
         public IDataBinding[] FindFromTo(string from, string to, Type t)

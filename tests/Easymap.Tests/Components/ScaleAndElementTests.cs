@@ -141,5 +141,24 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void TheGrenzlegendeKeepsItsMapWhenItIsRebuilt()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // The map's "Neue Grenzlegende auf Blatt", then the legend's "Legende neu aufbauen": its binding to the map
+                // stays, to be saved.
+                area.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
+                var legend = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
+                legend.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandRebuildLegend").ExecuteAsync().AssertCompleted();
+                Assert.Contains(doc.DataBindingManager.Find(legend.Name), b => b.BindFrom == area.Name);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
