@@ -160,5 +160,26 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void OneRueckgaengigTakesBackTheGrenzlegendeRebuild()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // "Legende neu aufbauen" is one step: one Rückgängig leaves the legend with its map, as before the rebuild.
+                area.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
+                var legend = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
+                int steps = doc.UndoManager.UndoContainers.Count;
+                legend.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandRebuildLegend").ExecuteAsync().AssertCompleted();
+                doc.UndoManager.Undo();
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+                Assert.Same(area, legend.LegendProvider);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

@@ -45,8 +45,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands
                 var legendProvider = legendComponent.LegendProvider;
                 // Setting the provider to null and back makes a legend rebuild from its provider
                 // instead of Grid.Rebuild.
-                legendComponent.LegendProvider = null;
-                legendComponent.LegendProvider = legendProvider;
+                using (var scope = new BriveVik.Common.Undo.CommandUndoScope(legendComponent))
+                {
+                    scope.BeginTransaction(Text);
+                    legendComponent.LegendProvider = null;
+                    legendComponent.LegendProvider = legendProvider;
+                }
                 return;
             }
 
