@@ -690,40 +690,23 @@ namespace Easymap.Tests.Maps
             {
                 // A00 drawn to Nord and A01 to Sued, where the table has them the other way round; the others not assigned.
                 BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { (string)k == "A00" ? "Nord" : (string)k == "A01" ? "Sued" : (object)System.DBNull.Value }, null, false);
-                using (var window = new System.Windows.Forms.Form())
+                object mode = null;
+                RunWizardFromWindow(bezirke, "CommandZuordnungLaden", wizard =>
                 {
-                    window.Show();
-                    var command = bezirke.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandZuordnungLaden");
-                    object mode = null;
-                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
-                    timer.Tick += (s, e) =>
+                    if (mode != null)
                     {
-                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
-                        if (wizard == null)
-                            return;
-                        if (mode != null)
-                        {
-                            // The table page with its proposal, the document's table Zuordnung.
-                            timer.Stop();
-                            wizard.FinishButton.PerformClick();
-                            return;
-                        }
-                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnErsetzenPriorAlt").PerformClick();
-                        object info = ((System.Collections.IList)Get(Get(wizard, "CreationInfo"), "StructureCreationInfos"))[0];
-                        mode = wizard.ActivePage.GetType().Name + " " + Get(info, "UpdateMode");
-                    };
-                    timer.Start();
-                    var load = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
-                    var wait = System.Diagnostics.Stopwatch.StartNew();
-                    while (!load.IsCompleted && wait.ElapsedMilliseconds < 20000)
-                        System.Windows.Forms.Application.DoEvents();
-                    timer.Stop();
-                    Assert.Equal("PageAskGivenReference MergeLeaveOld", mode);
-                    Assert.True(load.IsCompleted);
-                    load.GetAwaiter().GetResult();
-                    var keys = new[] { "A00", "A01", "A10", "A11" };
-                    Assert.Equal(new[] { "Nord", "Sued", "Sued", "Nord" }, keys.Select(k => string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
-                }
+                        // The table page with its proposal, the document's table Zuordnung.
+                        wizard.FinishButton.PerformClick();
+                        return true;
+                    }
+                    Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnErsetzenPriorAlt").PerformClick();
+                    object info = ((System.Collections.IList)Get(Get(wizard, "CreationInfo"), "StructureCreationInfos"))[0];
+                    mode = wizard.ActivePage.GetType().Name + " " + Get(info, "UpdateMode");
+                    return false;
+                });
+                Assert.Equal("PageAskGivenReference MergeLeaveOld", mode);
+                var keys = new[] { "A00", "A01", "A10", "A11" };
+                Assert.Equal(new[] { "Nord", "Sued", "Sued", "Nord" }, keys.Select(k => string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
             }, internalReference: true);
         }
 
@@ -731,37 +714,46 @@ namespace Easymap.Tests.Maps
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)
         {
+            RunWizardFromWindow(level, "CommandBasisdatenLaden", wizard =>
+            {
+                if (wizard.ActivePage.GetType().Name != "PageAskGivenDistrictData")
+                {
+                    Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                    return false;
+                }
+                var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                chooser.ComboBox.DroppedDown = true;
+                chooser.ComboBox.SelectedItem = table;
+                chooser.ComboBox.DroppedDown = false;
+                onPage?.Invoke(wizard.ActivePage);
+                wizard.FinishButton.PerformClick();
+                return true;
+            });
+        }
+
+        // Runs the level's command of that type name from a shown window as its menu does; onWizard sees its wizard
+        // every 300 ms until it returns true, and the command has to end within 20 seconds.
+        static void RunWizardFromWindow(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, string commandName, System.Func<BriveVik.Common.Controls.Wizard.WizardDialog, bool> onWizard)
+        {
             using (var window = new System.Windows.Forms.Form())
             {
                 window.Show();
-                var command = level.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == "CommandBasisdatenLaden");
+                var command = level.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.GetType().Name == commandName);
                 var timer = new System.Windows.Forms.Timer { Interval = 300 };
                 timer.Tick += (s, e) =>
                 {
                     var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
-                    if (wizard == null)
-                        return;
-                    if (wizard.ActivePage.GetType().Name != "PageAskGivenDistrictData")
-                    {
-                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
-                        return;
-                    }
-                    timer.Stop();
-                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
-                    chooser.ComboBox.DroppedDown = true;
-                    chooser.ComboBox.SelectedItem = table;
-                    chooser.ComboBox.DroppedDown = false;
-                    onPage?.Invoke(wizard.ActivePage);
-                    wizard.FinishButton.PerformClick();
+                    if (wizard != null && onWizard(wizard))
+                        timer.Stop();
                 };
                 timer.Start();
-                var load = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
+                var run = System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, window);
                 var wait = System.Diagnostics.Stopwatch.StartNew();
-                while (!load.IsCompleted && wait.ElapsedMilliseconds < 20000)
+                while (!run.IsCompleted && wait.ElapsedMilliseconds < 20000)
                     System.Windows.Forms.Application.DoEvents();
                 timer.Stop();
-                Assert.True(load.IsCompleted);
-                load.GetAwaiter().GetResult();
+                Assert.True(run.IsCompleted);
+                run.GetAwaiter().GetResult();
             }
         }
 

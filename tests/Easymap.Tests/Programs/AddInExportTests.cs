@@ -168,15 +168,7 @@ namespace Easymap.Tests.Programs
         [Fact]
         public void HtmlExportWritesThePageOfASavedDesign()
         {
-            string target = Path.Combine(Path.GetTempPath(), "htmlexport" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(target);
-            EMDocument doc = NewDocument();
-            var plugin = new HTMLExportPlugin();
-            plugin.Initialize(EMApplication.Current.Plugins);
-            // The designs shipped in the program's folder (037 copies HTMLExport/ beside Easymap.exe and
-            // the tests); under the test host Application.StartupPath is the host's folder.
-            HTMLExport.ApplicationVorlagenPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HTMLExport");
-            try
+            WithHtmlExport((doc, target) =>
             {
                 MapView view = doc.ActivePage;
                 // A GeoJSON map of two squares on the sheet, inserted as the map selection does; its key column is
@@ -247,6 +239,23 @@ namespace Easymap.Tests.Programs
                         }
                     }
                 }
+            });
+        }
+
+        // A new document with the web page export plugin on and the designs shipped in the program's folder (037 copies
+        // HTMLExport/ beside Easymap.exe and the tests; under the test host Application.StartupPath is the host's folder),
+        // and a folder for the pages (in the temporary folder), all gone after the test.
+        static void WithHtmlExport(Action<EMDocument, string> test)
+        {
+            string target = Path.Combine(Path.GetTempPath(), "htmlexport" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(target);
+            EMDocument doc = NewDocument();
+            var plugin = new HTMLExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            HTMLExport.ApplicationVorlagenPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HTMLExport");
+            try
+            {
+                test(doc, target);
             }
             finally
             {
@@ -260,12 +269,7 @@ namespace Easymap.Tests.Programs
         [Fact]
         public void TheWebPagesImageShowsTheSheetWithPapierExportieren()
         {
-            string target = Path.Combine(Path.GetTempPath(), "htmlexport" + Guid.NewGuid().ToString("N"));
-            EMDocument doc = NewDocument();
-            var plugin = new HTMLExportPlugin();
-            plugin.Initialize(EMApplication.Current.Plugins);
-            HTMLExport.ApplicationVorlagenPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HTMLExport");
-            try
+            WithHtmlExport((doc, target) =>
             {
                 MapView view = doc.ActivePage;
                 var state = new HTMLExportPluginState();
@@ -284,14 +288,7 @@ namespace Easymap.Tests.Programs
                     using (var image = new System.Drawing.Bitmap(Path.Combine(output, "image.png")))
                         Assert.Equal(paper ? System.Drawing.Color.White.ToArgb() : 0, image.GetPixel(0, 0).ToArgb());
                 }
-            }
-            finally
-            {
-                HTMLExport.ApplicationVorlagenPath = null;
-                plugin.UnInitialize(EMApplication.Current.Plugins);
-                Close(doc);
-                Directory.Delete(target, true);
-            }
+            });
         }
 
         [Fact]
