@@ -246,7 +246,9 @@ namespace Easymap.Tests.Data
                 menu.Show(panel.Tree, System.Drawing.Point.Empty);
                 Assert.True(menu.toolShowTableWindow.Available);
                 Assert.False(menu.toolPaste.Available);
-                menu.Close();
+                // Escape closes it, as the user does (Close alone leaves Mono's keyboard capture on the menu, which closing the
+                // document disposes: the next modal dialog's message loop then fails on it).
+                typeof(ToolStripDropDown).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { Keys.Escape });
                 Assert.Empty(errors);
             }
             finally
