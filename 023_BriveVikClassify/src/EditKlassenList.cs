@@ -196,13 +196,14 @@ namespace BriveVik.Classify
             List<BriveVik.Drawing.Color> colors = new List<BriveVik.Drawing.Color>();
             List<double> sizes = new List<double>();
 
-            // Row 0 is the rest class, so the sorted grid is copied back from row 1 on. With
-            // ShowRestKlasse off, the first value class sits in row 0 and is left out of the
-            // rebuilt list.
-            for (int i = 1; i < dataGridView1.Rows.Count; i++)
+            // The value classes are copied back in the grid's order, the rest class left out
+            // wherever it is (Mono's grid sorts without SortCompare, which keeps it in row 0).
+            for (int i = 0; i < dataGridView1.Rows.Count; i++)
             {
                 Werteklasse wk = dataGridView1.Rows[i].Tag as Werteklasse;
-                Klassifizierung.InsertKlasse(i - 1, wk);
+                if (wk == Klassifizierung.Restklasse)
+                    continue;
+                Klassifizierung.InsertKlasse(Klassifizierung.Count, wk);
 
                 // The feature is compared with ==, not as flags, so only exactly Color, Size or
                 // Combi collect values here.
@@ -212,7 +213,7 @@ namespace BriveVik.Classify
                 }
                 if (EditedFeature == Classify.EditedFeature.Size || EditedFeature == Classify.EditedFeature.Combi)
                 {
-                    sizes.Add((double)dataGridView1.Rows[i].Cells[ColumnSize.Index].Value);
+                    sizes.Add(Convert.ToDouble(dataGridView1.Rows[i].Cells[ColumnSize.Index].Value));
                 }
             }
 

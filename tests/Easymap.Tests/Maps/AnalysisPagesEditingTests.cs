@@ -247,21 +247,26 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // A symbol analysis of the squares by their table as its wizard inserts it, its pages shown in Eigenschaften (their tabs).
+        static TabControl SymbolAnalysisPages(EMDocument doc, out Symbolanalyse analysis)
+        {
+            ((Form)doc.Form).Show();
+            var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table);
+            analysis = Easymap.Tests.Maps.AnalysisTests.InsertAnalysis<Symbolanalyse>(doc, layer, table);
+            DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+            return Find<TabControl>(doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single());
+        }
+
         [Fact]
         public void ASymbolAnalysisGroesseTabShownRecordsNothing()
         {
             OnTheUiThread(doc =>
             {
-                ((Form)doc.Form).Show();
-                var layer = KopplungTests.SquaresAndTable(doc, Folder, out var table);
-                var analysis = Easymap.Tests.Maps.AnalysisTests.InsertAnalysis<Symbolanalyse>(doc, layer, table);
-                DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
-                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                var tabs = SymbolAnalysisPages(doc, out _);
                 Pump();
                 doc.UndoManager.Clear();
                 doc.Modified = false;
                 // The Größe tab clicked: no step, the document unmarked.
-                var tabs = Find<TabControl>(view);
                 tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Größe");
                 Pump();
                 Assert.Empty(doc.UndoManager.UndoContainers);
@@ -272,6 +277,36 @@ namespace Easymap.Tests.Maps
                 grid.EndEdit();
                 Pump();
                 Assert.Equal(new[] { "Symbole bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+            });
+        }
+
+        [Fact]
+        public void ASizeTypedOnTheGroesseTabStaysWithItsClassWhenTheListIsSorted()
+        {
+            OnTheUiThread(doc =>
+            {
+                var tabs = SymbolAnalysisPages(doc, out var analysis);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Größe");
+                Find<PageKlassifizierung>(tabs.SelectedTab).DataColumnName = "Umsatz";
+                Pump();
+                // A bound typed (the classes become user-defined and the list sortable), then the last class's size.
+                var grid = Find<DataGridView>(Find<EditCtrl>(tabs.SelectedTab));
+                foreach (var (row, column, text) in new[] { (1, "ColumnBis", "40"), (3, "ColumnSize", "0.6 cm") })
+                {
+                    grid.CurrentCell = grid[column, row];
+                    grid.BeginEdit(false);
+                    grid.EditingControl.Text = text;
+                    grid.EndEdit();
+                    Pump();
+                }
+                // Von clicked, and clicked again: the classes take the list's order, each with its size; the rest class stays apart.
+                Func<double[]> sizes = () => analysis.SymbolanalyseImplementation.KlassifizierungGroesse.Klassen.Select(k => Math.Round(k.Symbolsize, 2)).ToArray();
+                grid.Sort(grid.Columns["ColumnVon"], System.ComponentModel.ListSortDirection.Ascending);
+                Pump();
+                Assert.Equal(new[] { 0.1, 0.3, 0.6 }, sizes());
+                grid.Sort(grid.Columns["ColumnVon"], System.ComponentModel.ListSortDirection.Descending);
+                Pump();
+                Assert.Equal(new[] { 0.6, 0.3, 0.1 }, sizes());
             });
         }
 
