@@ -143,35 +143,18 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
-        public void TheGrenzlegendeKeepsItsMapWhenItIsRebuilt()
+        public void TheGrenzlegendeRebuiltKeepsItsMapInOneStep()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet, out GeographicArea area);
             try
             {
                 // The map's "Neue Grenzlegende auf Blatt", then the legend's "Legende neu aufbauen": its binding to the map
-                // stays, to be saved.
-                area.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
-                var legend = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
-                legend.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandRebuildLegend").ExecuteAsync().AssertCompleted();
-                Assert.Contains(doc.DataBindingManager.Find(legend.Name), b => b.BindFrom == area.Name);
-            }
-            finally
-            {
-                EMApplication.Current.CloseDocument(doc, false);
-            }
-        }
-
-        [Fact]
-        public void OneRueckgaengigTakesBackTheGrenzlegendeRebuild()
-        {
-            EMDocument doc = DocumentWithMap(out Paper sheet, out GeographicArea area);
-            try
-            {
-                // "Legende neu aufbauen" is one step: one Rückgängig leaves the legend with its map, as before the rebuild.
+                // stays, to be saved, and the rebuild is one step: one Rückgängig leaves the legend with its map, as before.
                 area.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
                 var legend = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
                 int steps = doc.UndoManager.UndoContainers.Count;
                 legend.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandRebuildLegend").ExecuteAsync().AssertCompleted();
+                Assert.Contains(doc.DataBindingManager.Find(legend.Name), b => b.BindFrom == area.Name);
                 doc.UndoManager.Undo();
                 Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
                 Assert.Same(area, legend.LegendProvider);

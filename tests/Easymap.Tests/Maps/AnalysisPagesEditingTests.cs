@@ -151,6 +151,18 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // "Feld hinzufügen" on the table: the Tabellen panel's dialog, a field "Neu", OK.
+        static void AddField(EMDocument doc, BriveVik.Easymap.App.DataManager.EMDataSource table)
+        {
+            using (var dialog = new BriveVik.Easymap.App.Dialogs.AddColumnDialog { DataSource = table })
+            {
+                dialog.Show(doc.Form);
+                dialog.Controls.OfType<TextBox>().Single().Text = "Neu";
+                dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }
+            Deferrer.RunPendingActions();
+        }
+
         [Fact]
         public void AFieldAddedToTheShownAnalysisTableIsOneUndoStep()
         {
@@ -159,13 +171,7 @@ namespace Easymap.Tests.Maps
                 var analysis = AreaColouring(doc, out var view);
                 doc.UndoManager.Clear();
                 // "Feld hinzufügen" on its table (the Tabellen panel's dialog, OK): one step, which one Rückgängig takes back.
-                using (var dialog = new BriveVik.Easymap.App.Dialogs.AddColumnDialog { DataSource = (BriveVik.Easymap.App.DataManager.EMDataSource)analysis.DataSource })
-                {
-                    dialog.Show(doc.Form);
-                    dialog.Controls.OfType<TextBox>().Single().Text = "Neu";
-                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                }
-                Deferrer.RunPendingActions();
+                AddField(doc, (BriveVik.Easymap.App.DataManager.EMDataSource)analysis.DataSource);
                 Assert.Equal(new[] { "Feld hinzufügen annullieren" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 doc.UndoManager.Undo();
                 Deferrer.RunPendingActions();
@@ -183,13 +189,7 @@ namespace Easymap.Tests.Maps
                 Deferrer.RunPendingActions();
                 doc.UndoManager.Clear();
                 // "Feld hinzufügen" on its table (the Tabellen panel's dialog, OK): one step, which one Rückgängig takes back.
-                using (var dialog = new BriveVik.Easymap.App.Dialogs.AddColumnDialog { DataSource = table })
-                {
-                    dialog.Show(doc.Form);
-                    dialog.Controls.OfType<TextBox>().Single().Text = "Neu";
-                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                }
-                Deferrer.RunPendingActions();
+                AddField(doc, table);
                 Assert.Equal(new[] { "Feld hinzufügen annullieren" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 doc.UndoManager.Undo();
                 Deferrer.RunPendingActions();
