@@ -332,10 +332,10 @@ namespace Easymap.Tests.Programs
             }
         }
 
-        [Fact]
-        public void ANewReportIsOfTheKindChosenBeforeItsSettings()
+        // Einfügen > Objekte > Report on the sheet: the report type named by kind chosen (OK), then its settings (Fertig stellen);
+        // returns the types offered.
+        private static string[] InsertReport(EMDocument doc, string kind)
         {
-            EMDocument doc = NewDocument();
             // The wizard comes after an await, which goes on on the program's UI thread, played here by the test's thread.
             var formerContext = System.Threading.SynchronizationContext.Current;
             var uiContext = new TestThreadContext();
@@ -347,15 +347,6 @@ namespace Easymap.Tests.Programs
             uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
             {
-                var data = new System.Data.DataTable("Filialen");
-                data.Columns.Add("Region", typeof(string));
-                data.Rows.Add("Nord");
-                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
-                table.SetInnerDataSource((object)data);
-                table.AutoGenerateColumns();
-                doc.CreateNewDataSource(table);
-
-                // Einfügen > Objekte > Report: "Filterreport" chosen as the report type (OK), then its settings (Fertig stellen).
                 string[] kinds = null;
                 var timer = new System.Windows.Forms.Timer { Interval = 500 };
                 timer.Tick += (s, e) =>
@@ -363,11 +354,11 @@ namespace Easymap.Tests.Programs
                     var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
                     if (dialog == null || !dialog.Visible || !dialog.FinishButton.Enabled)
                         return;
-                    var filter = dialog.Controls.Find("EMDataFilterIterationController", true).OfType<System.Windows.Forms.RadioButton>().FirstOrDefault();
-                    if (filter != null)
+                    var choice = dialog.Controls.Find(kind, true).OfType<System.Windows.Forms.RadioButton>().FirstOrDefault();
+                    if (choice != null)
                     {
-                        kinds = filter.Parent.Controls.OfType<System.Windows.Forms.RadioButton>().Select(r => r.Text).ToArray();
-                        filter.Checked = true;
+                        kinds = choice.Parent.Controls.OfType<System.Windows.Forms.RadioButton>().Select(r => r.Text).ToArray();
+                        choice.Checked = true;
                     }
                     else
                         timer.Stop();
@@ -386,6 +377,38 @@ namespace Easymap.Tests.Programs
                     System.Windows.Forms.Application.DoEvents();
                 }
                 timer.Stop();
+                return kinds;
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                uiThread.SetValue(null, formerUiThread);
+            }
+        }
+
+        // A table Filialen (Region: Nord) among the document's tables.
+        private static EMDataSource Filialen(EMDocument doc)
+        {
+            var data = new System.Data.DataTable("Filialen");
+            data.Columns.Add("Region", typeof(string));
+            data.Rows.Add("Nord");
+            var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+            table.SetInnerDataSource((object)data);
+            table.AutoGenerateColumns();
+            doc.CreateNewDataSource(table);
+            return table;
+        }
+
+        [Fact]
+        public void ANewReportIsOfTheKindChosenBeforeItsSettings()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                var table = Filialen(doc);
+
+                // Einfügen > Objekte > Report: "Filterreport" chosen as the report type (OK), then its settings (Fertig stellen).
+                string[] kinds = InsertReport(doc, "EMDataFilterIterationController");
 
                 Assert.Equal(new[] { "Inseldarstellungsreport", "Filterreport", "Spaltenreport", "Kombireport" }, kinds);
                 EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
@@ -394,9 +417,58 @@ namespace Easymap.Tests.Programs
             }
             finally
             {
-                System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
-                uiThread.SetValue(null, formerUiThread);
                 Close(doc);
+            }
+        }
+
+        [Fact]
+        public void APastedReportFrameShowsACopyOfItsReportInTheSameAndInAnotherDocumentAndGoesWithOneUndo()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            EMDocument other = NewDocument();
+            try
+            {
+                // Einfügen > Objekte > Report on the sheet of a map, an Inseldarstellungsreport over its areas.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicArea map = (GeographicArea)InsertMap(sheet, folder).Parent;
+                InsertReport(doc, "EMInseldarstellungIterationController");
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
+                doc.UndoManager.Clear();
+
+                // Bearbeiten > Kopieren of the report frame, Bearbeiten > Einfügen on its sheet; the sheet drawn.
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, report.WindowlessComponent);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(doc, sheet);
+                doc.Export(Path.Combine(folder, "Blatt.png"), sheet, 0, 48);
+                var pasted = sheet.Childs.OfType<EMReportWindowlessComponent>().Single(f => f != report.WindowlessComponent);
+                // The copy shows a report of its own over the same map, in the document's list; the original keeps its report.
+                Assert.Contains(pasted.Report, doc.ReportsManager.Items.Cast<object>());
+                Assert.NotSame(report, pasted.Report);
+                Assert.Same(map, ((EMInseldarstellungIterationController)pasted.Report.IterationController).IterationArea);
+                Assert.Same(report, report.WindowlessComponent.Report);
+                // One Rückgängig takes the paste back, the copied report with it.
+                Assert.Equal(new[] { "Report 1 einfügen" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Assert.True(pasted.Deleted);
+                Assert.Equal(new[] { report }, doc.ReportsManager.Items.OfType<EMReportComponent>().Where(r => !r.Deleted));
+
+                // Einfügen on the other document's sheet, which is saved and opened again: the report came along, on that
+                // sheet, without the map, and is edited through its own control UI.
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, other.ActivePage.MapContainer.Zeichenflaeche);
+                other = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref other, Path.Combine(folder, "kopie.empxs"));
+                Paper otherSheet = other.ActivePage.MapContainer.Zeichenflaeche;
+                EMReportComponent copied = Assert.IsType<EMReportComponent>(otherSheet.Childs.OfType<EMReportWindowlessComponent>().Single().Report);
+                Assert.Same(otherSheet, copied.Master);
+                Assert.Null(((EMInseldarstellungIterationController)copied.IterationController).IterationArea);
+                Assert.Contains(other.ControlUIManager.FindByType<BriveVik.Easymap.App.Reporting.ControlUI.EMReportComponentControlUI>(true), ui => ui.ControlName == copied.Name);
+            }
+            finally
+            {
+                if (other != null)
+                    Close(other);
+                Close(doc);
+                Directory.Delete(folder, true);
             }
         }
 
@@ -407,13 +479,7 @@ namespace Easymap.Tests.Programs
             EMDocument doc = NewDocument();
             try
             {
-                var data = new System.Data.DataTable("Filialen");
-                data.Columns.Add("Region", typeof(string));
-                data.Rows.Add("Nord");
-                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
-                table.SetInnerDataSource((object)data);
-                table.AutoGenerateColumns();
-                doc.CreateNewDataSource(table);
+                var table = Filialen(doc);
                 EMReportComponent report = new EMReportComponentFactory { Document = doc }.Create();
                 report.IterationController = new EMDataFilterIterationController { DataSource = table };
 

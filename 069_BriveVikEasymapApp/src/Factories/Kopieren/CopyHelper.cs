@@ -16,7 +16,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
     /// Helpers for copying components between documents. A copy is the component written to XML
     /// (as the document saves it) and read back in the target document; the copy and all its
     /// children get new names (recorded in the renaming table) and what depends on the copied
-    /// components (analyses, content legends, bindings, control UIs) is copied with them and bound
+    /// components (analyses, content legends, reports, bindings, control UIs) is copied with them and bound
     /// again by name.
     /// </summary>
     public static class CopyHelper
@@ -96,16 +96,16 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
 
         /// <summary>
         /// The containers of a document that hold what goes with a copied component, in the order
-        /// the copies are put in: analyses, content legends (Inhalt), bindings, control UIs.
+        /// the copies are put in: analyses, content legends (Inhalt), reports, bindings, control UIs.
         /// </summary>
         internal static ILTContainer[] GetDependencyManagers(EMDocument doc)
         {
-            return new ILTContainer[] { doc.AnalysisManager, doc.NodeManager.ContentContainer, doc.DataBindingManager, doc.ControlUIManager };
+            return new ILTContainer[] { doc.AnalysisManager, doc.NodeManager.ContentContainer, doc.ReportsManager, doc.DataBindingManager, doc.ControlUIManager };
         }
 
         /// <summary>
         /// What goes with the given source components, as it goes with them when they are deleted
-        /// (RunningObjectTable.GetDependencyTree): the analyses, content legends, bindings and control
+        /// (RunningObjectTable.GetDependencyTree): the analyses, content legends, reports, bindings and control
         /// UIs of the source document that depend on them, each once, in the order of their
         /// containers. A binding or control UI comes only when everything it is deleted with is
         /// copied too (the binding of a legend or Lupe on the sheet stays with that element). A table
@@ -142,7 +142,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// <summary>
         /// Points the bound properties (the names in the type's BoundProperty attributes) of a
         /// copied binding at the renamed components. A name that was not copied stays when the
-        /// target document knows it; otherwise false is returned with the unresolved name.
+        /// target document knows it, else it is cleared when the binding does not go with what it names;
+        /// otherwise false is returned with the unresolved name.
         /// </summary>
         internal static bool Rebind(ILTComponent binding, EMDocument targetDoc, IDictionary<string, string> renaming, out string unresolved)
         {
@@ -164,6 +165,13 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 }
                 else if (targetDoc.RunningObjectTable[target] == null)
                 {
+                    // What it binds without going with it, neither copied nor in the target document (the map of a
+                    // report frame's report, pasted into another document), it binds no more, until it is set again.
+                    if (bpa.BindingType != BindingType.forceDeletion && pi.CanWrite)
+                    {
+                        pi.SetValue(binding, null, null);
+                        continue;
+                    }
                     unresolved = target;
                     return false;
                 }

@@ -181,6 +181,15 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
             if (m_Finished)
                 return;
             m_Finished = true;
+            // What came with a copy binds the container it stands in where it bound the original's (a report frame's
+            // report has the page the frame is pasted on as its master).
+            for (int i = 0; i < m_Copies.Count; i++)
+            {
+                WindowlessContainer from = (m_Sources[i] as WindowlessComponent)?.Parent;
+                WindowlessContainer to = (m_Copies[i] as WindowlessComponent)?.Parent;
+                if (from != null && to != null && !m_Renaming.ContainsKey(from.Name))
+                    m_Renaming[from.Name] = to.Name;
+            }
             CopyHelper.NotifyCopies(m_Copies, new RequestCopyNotificationArgs(m_SourceDocument, m_TargetDocument, m_Renaming), m_TargetDocument);
             ILTContainer[] sourceManagers = CopyHelper.GetDependencyManagers(m_SourceDocument);
             ILTContainer[] targetManagers = CopyHelper.GetDependencyManagers(m_TargetDocument);

@@ -6,6 +6,7 @@ using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Interfaces;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Easymap.App.ControlUI;
+using BriveVik.Easymap.App.Doc.Attributes;
 using BriveVik.Easymap.App.Reporting.IterationController;
 using BriveVik.Easymap.App.Reporting.UI;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
@@ -18,6 +19,7 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 	/// report in a wizard with the pages of its iteration controller. An edit (wizard or property
 	/// pages, BeginEditReport...EndEditReport) is one undo step.
 	/// </summary>
+	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class EMReportComponentControlUI : BaseControlUI
 	{
 		/// <summary>

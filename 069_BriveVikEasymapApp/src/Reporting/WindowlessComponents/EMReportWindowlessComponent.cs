@@ -111,6 +111,8 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
             if (newParent is Paper)
             {
                 this.AllowedContainerName = newParent.Name;
+                // It covers its page from when it is put there (as BeginDraw keeps it), within the step that puts it.
+                this.Location = newParent.Viewport;
             }
         }
 
