@@ -73,6 +73,9 @@ namespace Easymap.Tests.Components
             var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
             try
             {
+                // The legend inserted in the shown window, as a user inserts it: its texts are measured at the view's
+                // scale (in device pixels, as they are drawn), as every layout after it measures them.
+                Show(doc);
                 var legend = AreaColouringWithLegend(doc);
                 Show(doc);
                 doc.UndoManager.Clear();
