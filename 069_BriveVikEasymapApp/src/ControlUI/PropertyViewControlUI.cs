@@ -94,7 +94,8 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// The first change event of the shown analysis keeps its state before, recorded when the program
 		/// is idle again (or an undo or redo begins); the others of the same change join it. A change
 		/// within another recorded action, by undo or redo, or by an action that records its step after
-		/// its changes, is that action's; the pages then show the analysis anew. The deletion
+		/// its changes, is that action's; the pages then show the analysis anew (any shown object's after
+		/// an undo or redo). The deletion
 		/// of a shown object (any, by Löschen, Entf or undo of its insert) is the deletion's; the pane then
 		/// shows the other objects, none if it was the only one. A change while the map is drawn (the
 		/// drawing fits the analysis's sizes to the scale drawn, a Lupe's too) is no edit and leaves the
@@ -103,7 +104,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			if (!e.IsDeletedEvent && (m_State == null || sender != m_State.Analyse || undo == null || Document.ActivePage?.MapContainer.IsPainting == true))
+			if (!e.IsDeletedEvent && (undo == null || Document.ActivePage?.MapContainer.IsPainting == true || !undo.UndoInProgress && (m_State == null || sender != m_State.Analyse)))
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
 			if (onPages)

@@ -247,6 +247,28 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void ALegendsTitelUndoneIsShownUndoneInEigenschaften()
+        {
+            OnTheUiThread(doc =>
+            {
+                var legend = Easymap.Tests.Components.LegendUndoTests.AreaColouringWithLegend(doc, Folder);
+                string header = legend.Header;
+                DocumentHelper.DoEditPropertiesAsync(doc, legend).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                Func<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem> titel = () => Find<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>(view).GridItems
+                    .OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.Name == "Header");
+                // "Umsatz aller Gebiete" typed into its Titel row (Überschrift "Inhalt"), then Rückgängig: the row shows the Titel before.
+                titel().SetFormattedValue("Umsatz aller Gebiete");
+                Pump();
+                Assert.Equal("Umsatz aller Gebiete", legend.Header);
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(header, legend.Header);
+                Assert.Equal(header, titel().GetFormattedValue());
+            });
+        }
+
         // A symbol analysis of the squares by their table as its wizard inserts it, its pages shown in Eigenschaften (their tabs).
         static TabControl SymbolAnalysisPages(EMDocument doc, out Symbolanalyse analysis)
         {
