@@ -6,6 +6,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Maps.Analysis.LegendComponents;
+using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.Maps.Analysis.Mapbased;
 using Xunit;
 
@@ -99,6 +100,28 @@ namespace Easymap.Tests.Components
                 Show(doc);
                 Assert.Equal("Umsatz aller Gebiete", legend.Header);
                 Assert.Single(doc.UndoManager.UndoContainers);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        [Fact]
+        public void TheLegendsLayoutEntriesAndTheirUndoStepsReadTheLayoutsNames()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            try
+            {
+                var legend = AreaColouringWithLegend(doc);
+                doc.UndoManager.Clear();
+                // The layout entries of the legend's context menu, as the legend wizard's layout page names them.
+                var entries = legend.Commands.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands.CommandChangeBuilder>().ToArray();
+                Assert.Equal(MetaInfos.GetLegendBuilderTypes().Select(MetaInfos.GetDescription), entries.Select(c => c.Text));
+                var histogramm = entries.Single(c => c.BuilderType == typeof(HistogrammBuilder));
+                histogramm.ExecuteAsync().AssertCompleted();
+                Assert.Equal(new[] { "Histogramm" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Maps.Analysis.LegendComponents.LegendBuilders;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.Commands;
 
@@ -14,6 +15,8 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.LegendComponentCommands
 		public EMCommandChangeBuilder(LegendComponent legendComponent, Type builderType)
 			: base(legendComponent, builderType)
 		{
+			// The layout's name, as the legend wizard's layout page shows it; the undo step reads it too.
+			Text = MetaInfos.GetDescription(builderType);
 		}
 
 		public EMDocument Document { get; set; }
