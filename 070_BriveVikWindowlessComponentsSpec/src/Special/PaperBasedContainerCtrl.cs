@@ -191,7 +191,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		private static void InitScrollbar(ScrollBar sb)
 		{
 			sb.Minimum = 0;
-			// The arrows and page clicks reach Maximum - LargeChange + 1: ScrollRange, the default view's edge.
+			// The arrows and page clicks reach Maximum - LargeChange + 1: ScrollRange, the spanned area's edge.
 			sb.Maximum = ScrollRange + ScrollRange / 10 - 1;
 			sb.LargeChange = ScrollRange / 10;
 			sb.SmallChange = ScrollRange / 100;
@@ -200,14 +200,14 @@ namespace BriveVik.WindowlessComponents.Special.Special
 
 		/// <summary>
 		/// Moves the view over the page (the viewport of the zoom target, as panning and the wheel
-		/// do): an arrow or page click by its step from where the view is, up to the default view's
-		/// edge, the thumb so that the view's centre lies at the scrolled fraction of the target's default view.
+		/// do): an arrow or page click by its step from where the view is, up to the spanned area's
+		/// edge, the thumb so that the view's centre lies at the scrolled fraction of <see cref="ScrollArea"/>.
 		/// </summary>
 		private void Scrollbar_Scroll(object sender, ScrollEventArgs e)
 		{
 			var zt = ZoomTarget;
 			var vp = zt?.Viewport;
-			var loc = zt?.DefaultViewport;
+			var loc = ScrollArea(zt);
 			var sb = (ScrollBar)sender;
 			if (vp == null || loc == null || e.Type == ScrollEventType.EndScroll)
 				return;
@@ -227,7 +227,7 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		}
 
 		/// <summary>
-		/// An arrow or page click's step of the view's centre, which stops at the default view's edge
+		/// An arrow or page click's step of the view's centre, which stops at the spanned area's edge
 		/// (the bar's end) and moves no further where the centre already lies beyond it.
 		/// </summary>
 		private static float StepTo(float step, float center, float min, float max)
@@ -236,13 +236,13 @@ namespace BriveVik.WindowlessComponents.Special.Special
 		}
 
 		/// <summary>
-		/// Sets the bars to the view's centre as a fraction of the default view, as
+		/// Sets the bars to the view's centre as a fraction of the spanned area, as
 		/// <see cref="Scrollbar_Scroll"/> reads them, so an arrow moves the view from where it is.
 		/// </summary>
 		private void Root_ViewportChanged(object sender, EventArgs e)
 		{
 			var zt = ZoomTarget;
-			var loc = zt?.DefaultViewport;
+			var loc = ScrollArea(zt);
 			if (sender != zt || loc == null)
 				return;
 			var bounds = loc.Bounds;
@@ -251,6 +251,15 @@ namespace BriveVik.WindowlessComponents.Special.Special
 				m_hScrollbar.Value = ToScrollValue((center.X - bounds.Left) / bounds.Width);
 			if (m_vScrollbar != null)
 				m_vScrollbar.Value = ToScrollValue((center.Y - bounds.Top) / bounds.Height);
+		}
+
+		/// <summary>
+		/// What the bars span: the sheet when the root is the zoom target (so at either end of a bar the view's centre
+		/// lies on the sheet's edge), else the target's default view.
+		/// </summary>
+		private BriveVik.Drawing.Drawing2D.ParallelogramF ScrollArea(WindowlessZoomableContainer zt)
+		{
+			return zt == Root && m_zeichenflaeche != null ? m_zeichenflaeche.Location : zt?.DefaultViewport;
 		}
 
 		private static int ToScrollValue(float fraction)

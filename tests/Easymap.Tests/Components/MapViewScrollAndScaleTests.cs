@@ -93,12 +93,36 @@ namespace Easymap.Tests.Components
             EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
             try
             {
-                // 150 clicks on the lower arrow: the view's centre stops at the default view's lower edge (the bar's end).
+                // 150 clicks on the lower arrow: the view's centre stops at the sheet's lower edge (the bar's end).
                 var ctrl = doc.ActivePage.MapContainer;
-                var full = ctrl.ZoomTarget.DefaultViewport.Bounds;
+                var full = sheet.Location.Bounds;
                 for (int i = 0; i < 150; i++)
                     Click(ctrl.VScrollbar, "SmallIncrement");
                 Assert.Equal(full.Bottom, ctrl.ZoomTarget.Viewport.Bounds.GetCenter().Y, 3);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ZoomedInEitherEndOfTheHorizontalScrollBarShowsTheSheetsEdge()
+        {
+            EMDocument doc = ScaleAndElementTests.DocumentWithMap(out Paper sheet, out GeographicArea area);
+            try
+            {
+                // A zoom frame in the view's middle, then the thumb dragged to the bar's left end, then 150 clicks on the right arrow.
+                var ctrl = doc.ActivePage.MapContainer;
+                var full = ctrl.Root.Viewport.Bounds;
+                var page = sheet.Location.Bounds;
+                ctrl.ZoomTarget.ZoomRect(new BriveVik.Drawing.RectangleF(full.X + full.Width * 3 / 8, full.Y + full.Height * 3 / 8, full.Width / 4, full.Height / 4));
+                typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctrl.HScrollbar,
+                    new object[] { new ScrollEventArgs(ScrollEventType.ThumbPosition, ctrl.HScrollbar.Value, 0) });
+                Assert.InRange(page.Left, ctrl.Root.Viewport.Bounds.Left, ctrl.Root.Viewport.Bounds.Right);
+                for (int i = 0; i < 150; i++)
+                    Click(ctrl.HScrollbar, "SmallIncrement");
+                Assert.InRange(page.Right, ctrl.Root.Viewport.Bounds.Left, ctrl.Root.Viewport.Bounds.Right);
             }
             finally
             {
