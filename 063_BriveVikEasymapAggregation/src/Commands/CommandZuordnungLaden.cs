@@ -175,8 +175,18 @@ namespace BriveVik.Easymap.Aggregation.Commands
             wrapper.BeforeMultiAssign();
             try
             {
-                Struktur.Reference = null;
-                factory.InitReference(Struktur);
+                // Die Ebene meldet den Wechsel erst mit der neuen Zuordnung: ohne Zuordnung dazwischen liest eine
+                // Basisdatentabelle der Ebene keine Zeilen.
+                Struktur.BeginInit();
+                try
+                {
+                    Struktur.Reference = null;
+                    factory.InitReference(Struktur);
+                }
+                finally
+                {
+                    Struktur.EndInit();
+                }
                 AddPropertyChangeUndo(Struktur, "Reference", oldReference, Struktur.Reference);
                 OnAfterSetNewReferenceRaw();
             }

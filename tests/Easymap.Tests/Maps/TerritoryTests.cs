@@ -710,6 +710,43 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // Zuordnung laden with "Neue Tabelle laden" on a level with a Basisdatentabelle (made as Basisdatentabelle anlegen
+        // makes it): the table picked on the next page is the level's new assignment in one step that Rückgängig takes back
+        // and Wiederholen does again (the table's update read the level without an assignment and stopped the load).
+        [Fact]
+        public void ZuordnungLadenWithANewTableOnALevelWithABasisdatentabelleIsOneStep()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-loadnewtable");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                ((BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateBasisdatentabelle"), (IGeographicStructure)bezirke, doc)).ExecuteAsync().GetAwaiter().GetResult();
+                var zuord = Table(doc, folder, "Zuord", "KEY;Bezirk\nA00;Nord\nA22;Sued");
+                System.Func<string> assigned = () => string.Join(",", new[] { "A00", "A22", "A11" }.Select(k => string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
+                Assert.Equal("Sued,Nord,Nord", assigned());
+                int steps = doc.UndoManager.UndoContainers.Count;
+                RunWizardFromWindow(bezirke, "CommandZuordnungLaden", wizard =>
+                {
+                    if (wizard.ActivePage.GetType().Name != "PageAskGivenReference")
+                    {
+                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                        return false;
+                    }
+                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                    chooser.ComboBox.DroppedDown = true;
+                    chooser.ComboBox.SelectedItem = zuord;
+                    chooser.ComboBox.DroppedDown = false;
+                    wizard.FinishButton.PerformClick();
+                    return true;
+                });
+                Assert.Equal("Nord,Sued,", assigned());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                doc.UndoManager.Undo();
+                Assert.Equal("Sued,Nord,Nord", assigned());
+                doc.UndoManager.Redo();
+                Assert.Equal("Nord,Sued,", assigned());
+            });
+        }
+
         // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)
