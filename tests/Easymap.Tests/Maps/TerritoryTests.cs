@@ -747,6 +747,20 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // The map's context menu on a district: its items that lock the district or protect its areas read with the level's
+        // word for one district, as its other items do (they read "[S_SINGULAR] sperren").
+        [Fact]
+        public void TheDistrictLockItemsOfTheMapsMenuReadWithTheLevelsWord()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-lockitems"), (doc, bezirke) =>
+            {
+                // The district layer's items, as the plug-in puts them on the map's layer (Bezirke's word for one is "Gebiet").
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                var items = layer.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Where(c => c.Name.StartsWith("MapObjectWrapper.CommandDistrikt")).Select(c => c.Text);
+                Assert.Equal(new[] { "Gebiet sperren", "Gebiet freigeben", "Flächenschutz für Gebiet setzen", "Flächenschutz für Gebiet entfernen" }, items);
+            }, true);
+        }
+
         // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)

@@ -20,6 +20,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.LayerElementCommands {
     public abstract class CommandDistriktSperrenBasis : LayerElementCommand {
         protected CommandDistriktSperrenBasis(ILayerElement mow, Easymap.App.Doc.EMDocument doc, string defaultName, string defaultCaption)
             : base(mow, doc, defaultName, defaultCaption) {
+            // Der Menütext steht schon beim Anlegen mit dem Wort der Ebene, wie bei den anderen Distriktbefehlen: die
+            // Befehle der Karte übernehmen ihn da.
+            Update(null);
         }
 
         /// <summary>
