@@ -710,19 +710,34 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
-        // Zuordnung laden with "Neue Tabelle laden" on a level with a Basisdatentabelle (made as Basisdatentabelle anlegen
-        // makes it): the table picked on the next page is the level's new assignment in one step that Rückgängig takes back
-        // and Wiederholen does again (the table's update read the level without an assignment and stopped the load).
+        // Zuordnung laden with "Neue Tabelle laden" on a level with a Basisdatentabelle of the areas' Umsatz (made as
+        // Basisdatentabelle anlegen makes it): the table picked on the next page is the level's new assignment and the
+        // Basisdatentabelle sums by it, in one step that Rückgängig takes back and Wiederholen does again. The load stopped
+        // with an error when the Basisdatentabelle read the level without an assignment; the table kept the sums of the
+        // assignment it was made with; Wiederholen was lost once the table had been made anew after Rückgängig.
         [Fact]
         public void ZuordnungLadenWithANewTableOnALevelWithABasisdatentabelleIsOneStep()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-loadnewtable");
             WithPlugin(folder, (doc, bezirke) =>
             {
-                ((BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateBasisdatentabelle"), (IGeographicStructure)bezirke, doc)).ExecuteAsync().GetAwaiter().GetResult();
+                var umsatz = Table(doc, folder, "Umsatz", "KEY;UMSATZ\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + ";" + 10 * (i + 1))));
+                var create = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateBasisdatentabelle"), (IGeographicStructure)bezirke, doc);
+                var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties { SachdatenTableName = umsatz.Name, SachdatenAggKeyColumn = "KEY" };
+                sachdaten.SetSachdatenBezug(doc, bezirke.BaseLayer);
+                sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
+                Call(Get(Get(create, "Properties"), "Sachdaten"), "Add", sachdaten);
+                create.ExecuteAsync().GetAwaiter().GetResult();
+                // The sums as the table shows them once the program is idle.
+                System.Func<string> sums = () =>
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    var view = (DataSourceBase)((System.ComponentModel.IListSource)doc.DataSources.Cast<object>().Single(d => d.GetType().Name == "DynamicBasisdatenView")).GetList();
+                    Column name = view.Columns.Cast<Column>().Single(c => c.Caption == "Name"), sum = view.Columns.Cast<Column>().Single(c => c.Caption == "UMSATZ");
+                    return string.Join(",", Enumerable.Range(0, view.Count).Where(i => view[name.Name, i] as string != "(nicht zugeordnet)").Select(i => view[name.Name, i] + "=" + view[sum.Name, i]));
+                };
                 var zuord = Table(doc, folder, "Zuord", "KEY;Bezirk\nA00;Nord\nA22;Sued");
-                System.Func<string> assigned = () => string.Join(",", new[] { "A00", "A22", "A11" }.Select(k => string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
-                Assert.Equal("Sued,Nord,Nord", assigned());
+                Assert.Equal("Nord=390,Sued=60", sums());
                 int steps = doc.UndoManager.UndoContainers.Count;
                 RunWizardFromWindow(bezirke, "CommandZuordnungLaden", wizard =>
                 {
@@ -738,12 +753,12 @@ namespace Easymap.Tests.Maps
                     wizard.FinishButton.PerformClick();
                     return true;
                 });
-                Assert.Equal("Nord,Sued,", assigned());
+                Assert.Equal("Nord=10,Sued=90", sums());
                 Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
                 doc.UndoManager.Undo();
-                Assert.Equal("Sued,Nord,Nord", assigned());
+                Assert.Equal("Nord=390,Sued=60", sums());
                 doc.UndoManager.Redo();
-                Assert.Equal("Nord,Sued,", assigned());
+                Assert.Equal("Nord=10,Sued=90", sums());
             });
         }
 

@@ -192,8 +192,6 @@ namespace BriveVik.Undo
                 return;
             }
 
-            // a new operation makes the undone ones unreachable
-            ClearRedo();
             m_undoContainers.Push(container);
             m_open.Push(container);
             StartingOperation?.Invoke(this, new UndoContainerEventArgs(container, false));
@@ -452,10 +450,14 @@ namespace BriveVik.Undo
 
         private void FinishOperation(UndoContainer container, bool canceled)
         {
-            // an operation that recorded nothing is no undo step
+            // an operation that recorded nothing is no undo step; one that did makes the undone ones unreachable
             if (!container.ContainsItemsRecursive())
             {
                 RemoveTopLevel(container);
+            }
+            else
+            {
+                ClearRedo();
             }
             EndingOperation?.Invoke(this, new UndoContainerEventArgs(container, canceled));
         }

@@ -367,12 +367,12 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 		}
 
 		/// <summary>
-		/// True only when the creating structure itself got a new, non-null DistrictPropertyStore;
-		/// clearing the store does not trigger a rebuild.
+		/// True only when the creating structure itself got a new, non-null DistrictPropertyStore or
+		/// Reference (the view joins their tables); clearing either does not trigger a rebuild.
 		/// </summary>
 		private bool IsPropertyStoreReplacement(Object sender, LTComponentChangedEventArgs e)
 		{
-			if(e.GetChangedProperty() != "DistrictPropertyStore")
+			if(e.GetChangedProperty() != "DistrictPropertyStore" && e.GetChangedProperty() != "Reference")
 			{
 				return false;
 			}
