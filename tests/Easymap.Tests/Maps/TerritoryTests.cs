@@ -710,6 +710,72 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // Zuordnung laden with "Neue Tabelle laden" on a level with a Basisdatentabelle of the areas' Umsatz (made as
+        // Basisdatentabelle anlegen makes it): the table picked on the next page is the level's new assignment and the
+        // Basisdatentabelle sums by it, in one step that Rückgängig takes back and Wiederholen does again. The load stopped
+        // with an error when the Basisdatentabelle read the level without an assignment; the table kept the sums of the
+        // assignment it was made with; Wiederholen was lost once the table had been made anew after Rückgängig.
+        [Fact]
+        public void ZuordnungLadenWithANewTableOnALevelWithABasisdatentabelleIsOneStep()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-loadnewtable");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var umsatz = Table(doc, folder, "Umsatz", "KEY;UMSATZ\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + ";" + 10 * (i + 1))));
+                var create = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateBasisdatentabelle"), (IGeographicStructure)bezirke, doc);
+                var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties { SachdatenTableName = umsatz.Name, SachdatenAggKeyColumn = "KEY" };
+                sachdaten.SetSachdatenBezug(doc, bezirke.BaseLayer);
+                sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
+                Call(Get(Get(create, "Properties"), "Sachdaten"), "Add", sachdaten);
+                create.ExecuteAsync().GetAwaiter().GetResult();
+                // The sums as the table shows them once the program is idle.
+                System.Func<string> sums = () =>
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    var view = (DataSourceBase)((System.ComponentModel.IListSource)doc.DataSources.Cast<object>().Single(d => d.GetType().Name == "DynamicBasisdatenView")).GetList();
+                    Column name = view.Columns.Cast<Column>().Single(c => c.Caption == "Name"), sum = view.Columns.Cast<Column>().Single(c => c.Caption == "UMSATZ");
+                    return string.Join(",", Enumerable.Range(0, view.Count).Where(i => view[name.Name, i] as string != "(nicht zugeordnet)").Select(i => view[name.Name, i] + "=" + view[sum.Name, i]));
+                };
+                var zuord = Table(doc, folder, "Zuord", "KEY;Bezirk\nA00;Nord\nA22;Sued");
+                Assert.Equal("Nord=390,Sued=60", sums());
+                int steps = doc.UndoManager.UndoContainers.Count;
+                RunWizardFromWindow(bezirke, "CommandZuordnungLaden", wizard =>
+                {
+                    if (wizard.ActivePage.GetType().Name != "PageAskGivenReference")
+                    {
+                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                        return false;
+                    }
+                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                    chooser.ComboBox.DroppedDown = true;
+                    chooser.ComboBox.SelectedItem = zuord;
+                    chooser.ComboBox.DroppedDown = false;
+                    wizard.FinishButton.PerformClick();
+                    return true;
+                });
+                Assert.Equal("Nord=10,Sued=90", sums());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                doc.UndoManager.Undo();
+                Assert.Equal("Nord=390,Sued=60", sums());
+                doc.UndoManager.Redo();
+                Assert.Equal("Nord=10,Sued=90", sums());
+            });
+        }
+
+        // The map's context menu on a district: its items that lock the district or protect its areas read with the level's
+        // word for one district, as its other items do (they read "[S_SINGULAR] sperren").
+        [Fact]
+        public void TheDistrictLockItemsOfTheMapsMenuReadWithTheLevelsWord()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-lockitems"), (doc, bezirke) =>
+            {
+                // The district layer's items, as the plug-in puts them on the map's layer (Bezirke's word for one is "Gebiet").
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                var items = layer.Commands.Cast<BriveVik.Common.CommandSupport.Command>().Where(c => c.Name.StartsWith("MapObjectWrapper.CommandDistrikt")).Select(c => c.Text);
+                Assert.Equal(new[] { "Gebiet sperren", "Gebiet freigeben", "Flächenschutz für Gebiet setzen", "Flächenschutz für Gebiet entfernen" }, items);
+            }, true);
+        }
+
         // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)
