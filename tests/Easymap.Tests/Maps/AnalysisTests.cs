@@ -288,7 +288,7 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void AnAnalysisLegendPastedAloneIntoAnotherDocumentIsOneStepThatOneUndoTakesBack()
+        public void AnAnalysisLegendPastedAloneIntoAnotherDocumentIsNotPastedAndLeavesNothingThere()
         {
             InANewDocument("easymap-test-copy-legend-" + Guid.NewGuid().ToString("N"), (doc, folder) =>
             {
@@ -296,16 +296,16 @@ namespace Easymap.Tests.Maps
                 var other = HierarchyTests.NewDocument();
                 try
                 {
-                    // Bearbeiten > Kopieren of the legend, Bearbeiten > Einfügen on the other document's sheet; the page laid out.
+                    // Bearbeiten > Kopieren of the legend, Bearbeiten > Einfügen on the other document's sheet, which has no analysis.
                     var sheet = other.ActivePage.MapContainer.Zeichenflaeche;
+                    Func<int> bindingsAndUIs = () => new BriveVik.Common.ComponentModel.ILTContainer[] { other.DataBindingManager, other.ControlUIManager }.Sum(m => m.Items.Cast<BriveVik.Common.ComponentModel.ILTComponent>().Count(c => !c.Deleted));
+                    int before = bindingsAndUIs();
                     BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, legend);
                     BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, sheet);
-                    other.ActivePage.MapContainer.DoPerformLayout();
-                    var copy = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>().Single();
-                    Assert.Equal(new[] { "Analyselegende einfügen" }, other.UndoManager.UndoContainers.Select(c => c.Name));
 
-                    other.UndoManager.Undo();
-                    Assert.True(copy.Deleted);
+                    // Nothing of the legend, its binding or its control UI is left, and no step was recorded.
+                    Assert.DoesNotContain(sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(), c => !c.Deleted);
+                    Assert.Equal(before, bindingsAndUIs());
                     Assert.False(other.UndoManager.CanUndo);
                 }
                 finally

@@ -453,14 +453,19 @@ namespace Easymap.Tests.Programs
                 Assert.True(pasted.Deleted);
                 Assert.Equal(new[] { report }, doc.ReportsManager.Items.OfType<EMReportComponent>().Where(r => !r.Deleted));
 
-                // Einfügen on the other document's sheet, which is saved and opened again: the report came along, on that
-                // sheet, without the map, and is edited through its own control UI.
+                // Einfügen on the other document's sheet, which has no map: nothing is pasted. Kopieren of the frame with
+                // its map and Einfügen there, saved and opened again: the report came along, on that sheet, over the
+                // copied map, and is edited through its own control UI.
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, other.ActivePage.MapContainer.Zeichenflaeche);
+                Assert.Empty(other.ReportsManager.Items.OfType<EMReportComponent>().Where(r => !r.Deleted));
+                Assert.False(other.UndoManager.CanUndo);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, new BriveVik.WindowlessComponents.WindowlessComponent[] { report.WindowlessComponent, map });
                 BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, other.ActivePage.MapContainer.Zeichenflaeche);
                 other = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref other, Path.Combine(folder, "kopie.empxs"));
                 Paper otherSheet = other.ActivePage.MapContainer.Zeichenflaeche;
                 EMReportComponent copied = Assert.IsType<EMReportComponent>(otherSheet.Childs.OfType<EMReportWindowlessComponent>().Single().Report);
                 Assert.Same(otherSheet, copied.Master);
-                Assert.Null(((EMInseldarstellungIterationController)copied.IterationController).IterationArea);
+                Assert.Same(otherSheet.Childs.OfType<GeographicArea>().Single(), ((EMInseldarstellungIterationController)copied.IterationController).IterationArea);
                 Assert.Contains(other.ControlUIManager.FindByType<BriveVik.Easymap.App.Reporting.ControlUI.EMReportComponentControlUI>(true), ui => ui.ControlName == copied.Name);
             }
             finally

@@ -142,8 +142,7 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// <summary>
         /// Points the bound properties (the names in the type's BoundProperty attributes) of a
         /// copied binding at the renamed components. A name that was not copied stays when the
-        /// target document knows it, else it is cleared when the binding does not go with what it names;
-        /// otherwise false is returned with the unresolved name.
+        /// target document knows it; otherwise false is returned with the unresolved name.
         /// </summary>
         internal static bool Rebind(ILTComponent binding, EMDocument targetDoc, IDictionary<string, string> renaming, out string unresolved)
         {
@@ -165,13 +164,6 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 }
                 else if (targetDoc.RunningObjectTable[target] == null)
                 {
-                    // What it binds without going with it, neither copied nor in the target document (the map of a
-                    // report frame's report, pasted into another document), it binds no more, until it is set again.
-                    if (bpa.BindingType != BindingType.forceDeletion && pi.CanWrite)
-                    {
-                        pi.SetValue(binding, null, null);
-                        continue;
-                    }
                     unresolved = target;
                     return false;
                 }

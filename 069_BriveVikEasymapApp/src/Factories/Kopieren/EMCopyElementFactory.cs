@@ -138,6 +138,13 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                 ce.AddChild(wc, Rect);
                 Finish(wc);
             }
+            catch when (host != null)
+            {
+                // A copy that cannot be bound (what a pasted legend or report shows is neither copied nor in
+                // the target document) takes back what its step put in: nothing of it is left.
+                m_Copier.TargetDocument.UndoManager.CancelCurrentContainer();
+                throw;
+            }
             finally
             {
                 host?.EndComponentAction();
@@ -223,6 +230,13 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
                     ce.AddChild(wc, wc.Location.Translate(dx, dy));
                 }
                 Finish(wc);
+            }
+            catch when (host != null)
+            {
+                // A copy that cannot be bound (what a pasted legend or report shows is neither copied nor in
+                // the target document) takes back what its step put in: nothing of it is left.
+                m_Copier.TargetDocument.UndoManager.CancelCurrentContainer();
+                throw;
             }
             finally
             {
