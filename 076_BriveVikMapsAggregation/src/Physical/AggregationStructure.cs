@@ -1239,12 +1239,21 @@ namespace BriveVik.Maps.Aggregation.Physical
                 var changed = m_batchChangedAggregates.ToArray();
                 m_batchChangedAggregates.Clear();
                 m_batchChanged = false;
-                var args = new AggregatesChangedEventArgs(changed, null, AggregatesChangedEventArgs.SenderStates.BatchModeFinished,
-                    m_batchReasons | AggregatesChangedEventArgs.Reasons.BatchModeEnd, m_batchPhysicalMapChange);
-                if (BeforeAggregatesChanged != null)
-                    BeforeAggregatesChanged(this, args);
-                if (AfterAggregatesChanged != null)
-                    AfterAggregatesChanged(this, args);
+                // Districts added, removed or rekeyed, and names, colours and locks, are each reported apart from the
+                // batch's other changes: a map layer skips an event with such a reason (the district layers leave the
+                // first to the structure, the border layer the second) and would skip the assignments changed with them.
+                var core = m_batchReasons & (AggregatesChangedEventArgs.Reasons.KeyChanged | AggregatesChangedEventArgs.Reasons.DistrictAdded | AggregatesChangedEventArgs.Reasons.DistrictRemoved);
+                var meta = m_batchReasons & (AggregatesChangedEventArgs.Reasons.MetaDataChanged | AggregatesChangedEventArgs.Reasons.ReferenceMetadataChanged);
+                bool physicalMapChange = m_batchPhysicalMapChange;
+                foreach (var reason in new[] { core, meta, m_batchReasons & ~core & ~meta }.Where(r => r != 0))
+                {
+                    var args = new AggregatesChangedEventArgs(changed, null, AggregatesChangedEventArgs.SenderStates.BatchModeFinished,
+                        reason | AggregatesChangedEventArgs.Reasons.BatchModeEnd, physicalMapChange);
+                    if (BeforeAggregatesChanged != null)
+                        BeforeAggregatesChanged(this, args);
+                    if (AfterAggregatesChanged != null)
+                        AfterAggregatesChanged(this, args);
+                }
             }
             CheckReadyStateChanged();
         }
@@ -1282,7 +1291,7 @@ namespace BriveVik.Maps.Aggregation.Physical
 
         /// <summary>
         /// Führt die Referenz den Distriktdaten nach: Zuordnungen auf Distrikte, die es im
-        /// Distriktdatenspeicher nicht mehr gibt, werden gelöscht.
+        /// Distriktdatenspeicher nicht mehr gibt, zeigen danach auf DBNull (nicht zugeordnet).
         /// </summary>
         private void SynchronizeReference()
         {
@@ -1301,7 +1310,10 @@ namespace BriveVik.Maps.Aggregation.Physical
             UpdatingReferenceInfos = true;
             try
             {
-                writable.RemoveReferences((baseKey, aggKey) => aggKey != null && !(aggKey is DBNull) && !stored.Contains(aggKey));
+                var gone = writable.SourceKeys.Cast<object>().SelectMany(baseKey => writable.BelongsTo(baseKey).Cast<object>())
+                    .Where(aggKey => aggKey != null && !(aggKey is DBNull) && !stored.Contains(aggKey)).Distinct(KeyComparer.Instance).ToList();
+                foreach (object aggKey in gone)
+                    writable.ChangeReferenceTarget(aggKey, DBNull.Value);
             }
             finally
             {

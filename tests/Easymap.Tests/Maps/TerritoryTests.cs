@@ -802,6 +802,37 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // The same load on the map, with a Basisdatentabelle of the areas' Umsatz: the map's district areas, labels and borders
+        // are drawn anew (the level reported the batch's changes as one event with the district's removal, which the map's
+        // layers leave aside), and the areas that lost Sued (A00, A10, A20: 1 + 2 + 3) count in the table's "(nicht zugeordnet)" row (their assignments
+        // were deleted, not set to none, and such an area was drawn black).
+        [Fact]
+        public void BasisdatenLadenWithATableLackingADistrictRedrawsTheMapAndCountsItsAreasAsUnassigned()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata-unassigned");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : "Nord" }, null, false);
+                var umsatz = Table(doc, folder, "Umsatz", "KEY;UMSATZ\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + ";" + (i + 1))));
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateAggregatedTable"), (IGeographicStructure)bezirke, doc);
+                var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties { SachdatenTableName = umsatz.Name, SachdatenAggKeyColumn = "KEY" };
+                sachdaten.SetSachdatenBezug(doc, bezirke.BaseLayer);
+                sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
+                Call(Get(Get(command, "Properties"), "Sachdaten"), "Add", sachdaten);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var list = (DataSourceBase)((System.ComponentModel.IListSource)doc.DataSources.Cast<object>().Single(d => d.GetType().Name == "DynamicBasisdatenView")).GetList();
+                var redrawn = new List<string>();
+                foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Select(l => l.LogicalLayer).OfType<BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer>())
+                    layer.Invalidated += (s, e) => redrawn.Add(s.GetType().Name);
+
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu\nWest;West"));
+                Assert.Equal(new[] { "AggregationAreaLayer", "AggregationBorderLayer", "AggregationTextLayer" }, redrawn.Distinct().OrderBy(n => n));
+                var columns = list.Columns.Cast<Column>().ToDictionary(c => c.Caption, c => c.Name);
+                int unassigned = Enumerable.Range(0, list.Count).Single(r => System.Convert.ToString(list[columns["Name"], r]) == "(nicht zugeordnet)");
+                Assert.Equal("6", System.Convert.ToString(list[columns["UMSATZ"], unassigned], System.Globalization.CultureInfo.InvariantCulture));
+            }, onMap: true, internalReference: true);
+        }
+
         static object Get(object target, string name)
         {
             var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
