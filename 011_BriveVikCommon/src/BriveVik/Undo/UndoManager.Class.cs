@@ -450,8 +450,8 @@ namespace BriveVik.Undo
 
         private void FinishOperation(UndoContainer container, bool canceled)
         {
-            // an operation that recorded nothing is no undo step; one that did makes the undone ones unreachable
-            if (!container.ContainsItemsRecursive())
+            // an operation that recorded nothing but markers is no undo step; one that did makes the undone ones unreachable
+            if (!HoldsSteps(container))
             {
                 RemoveTopLevel(container);
             }
@@ -460,6 +460,12 @@ namespace BriveVik.Undo
                 ClearRedo();
             }
             EndingOperation?.Invoke(this, new UndoContainerEventArgs(container, canceled));
+        }
+
+        // true if the container holds a step other than a marker, at any depth
+        private static bool HoldsSteps(UndoContainer container)
+        {
+            return container.UndoStack.Any(_u => _u is UndoContainer c ? HoldsSteps(c) : !(_u is Special.AutoSyncUndo));
         }
 
         private void RemoveTopLevel(UndoContainer container)
