@@ -807,8 +807,8 @@ namespace BriveVik.Classify
             timerForManualEditEvent.Stop();
             try
             {
-                // This is raised from the timer, so rapid edits within 200 ms raise the event only
-                // once. Exceptions from handlers are swallowed.
+                // Raised deferred (RaiseManuallyEditedKlassenlisteThreaded), so rapid edits raise the
+                // event only once. Exceptions from handlers are swallowed.
                 ManuallyEditedKlassenliste(this, EventArgs.Empty);
             }
             catch { }
@@ -819,9 +819,9 @@ namespace BriveVik.Classify
             if (ManuallyEditedKlassenliste == null)
                 return;
 
-            // Restarting the timer pushes the event back by one more interval after each edit.
-            timerForManualEditEvent.Stop();
-            timerForManualEditEvent.Start();
+            // Raised once the program is idle again, before the edit is recorded as a step on the
+            // pages (which it joins); rapid edits raise it once.
+            BriveVik.Common.Deferrer.EnqueueDeferredAction(() => timerForManualEditEvent_Tick(this, EventArgs.Empty));
         }
 
         private int FirstWeteklasseRowIndex

@@ -332,6 +332,32 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void ABoundTypedOnTheGroesseTabIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                var tabs = SymbolAnalysisPages(doc, out var analysis);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Größe");
+                Find<PageKlassifizierung>(tabs.SelectedTab).DataColumnName = "Umsatz";
+                Pump();
+                doc.UndoManager.Clear();
+                Func<string> bounds = () => string.Join(" ", analysis.SymbolanalyseImplementation.KlassifizierungGroesse.Klassen.Select(k => k.von + "-" + k.bis));
+                string before = bounds();
+                // Bis 40 typed into the first class: one step "Symbole bearbeiten", which one Rückgängig takes back.
+                var grid = Find<DataGridView>(Find<EditCtrl>(tabs.SelectedTab));
+                grid.CurrentCell = grid["ColumnBis", 1];
+                grid.BeginEdit(false);
+                grid.EditingControl.Text = "40";
+                grid.EndEdit();
+                Pump();
+                Assert.Equal(new[] { "Symbole bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(before, bounds());
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {
