@@ -87,7 +87,22 @@ namespace BriveVik.Easymap.App.ControlUI
 		{
 			var a = m_View?.SelectectedObjects.Length == 1 ? m_View.SelectectedObjects[0] as BriveVik.Maps.Analysis.Analysis : null;
 			m_State = a == null ? null : new AnalysisState(a);
-			m_State?.Save(Document);
+			WithoutResultTables(() => m_State?.Save(Document));
+		}
+
+		// The analysis's state without its result table, which a table window builds when it shows it.
+		private static void WithoutResultTables(Action action)
+		{
+			bool serialize = BriveVik.Maps.Analysis.Analysis.SerializeResultTables;
+			BriveVik.Maps.Analysis.Analysis.SerializeResultTables = false;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				BriveVik.Maps.Analysis.Analysis.SerializeResultTables = serialize;
+			}
 		}
 
 		/// <summary>
@@ -121,8 +136,9 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// Records the change on the pages, unless the action that made it has recorded its own step
 		/// since (Feld hinzufügen and Spalte löschen record theirs after their changes), or it left the
 		/// analysis as it was (a page that writes back what it was shown, as the Kontinuierlich page
-		/// when its data arrive). The batch-update markers of the analysis's table recorded since
-		/// (a Datengebirge's tables built anew over it) are the change's own and no step of their own.
+		/// when its data arrive; a table window that builds its result table). The batch-update
+		/// markers of the analysis's table recorded since (a Datengebirge's tables built anew over it)
+		/// are the change's own and no step of their own.
 		/// </summary>
 		private void Record()
 		{
@@ -140,7 +156,9 @@ namespace BriveVik.Easymap.App.ControlUI
 			}
 			foreach (var c in since)
 				undo.UndoContainers.Pop().Dispose();
-			if (state.IsUnchanged(Document))
+			bool unchanged = false;
+			WithoutResultTables(() => unchanged = state.IsUnchanged(Document));
+			if (unchanged)
 			{
 				m_State = state;
 				return;

@@ -248,6 +248,27 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheTableWindowsOpenedWhileTheAnalysisIsShownRecordNothing()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                Pump();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                // Tabelle anzeigen on its table in Tabellen, and on the analysis in Inhalt (its result table): no step, the
+                // document unmarked.
+                ((BriveVik.Easymap.App.DataManager.EMDataSource)analysis.DataSource).Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.Name == "cmdShowTableWindow").ExecuteAsync().AssertCompleted();
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowResultTable"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                Pump();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            });
+        }
+
+        [Fact]
         public void ALegendsTitelUndoneIsShownUndoneInEigenschaften()
         {
             OnTheUiThread(doc =>
