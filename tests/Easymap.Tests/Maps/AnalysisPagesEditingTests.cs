@@ -248,6 +248,27 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheTableWindowsOpenedWhileTheAnalysisIsShownRecordNothing()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                Pump();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                // Tabelle anzeigen on its table in Tabellen, and on the analysis in Inhalt (its result table): no step, the
+                // document unmarked.
+                ((BriveVik.Easymap.App.DataManager.EMDataSource)analysis.DataSource).Commands.Cast<BriveVik.Common.CommandSupport.Command>().Single(c => c.Name == "cmdShowTableWindow").ExecuteAsync().AssertCompleted();
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowResultTable"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                Pump();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            });
+        }
+
+        [Fact]
         public void ALegendsTitelUndoneIsShownUndoneInEigenschaften()
         {
             OnTheUiThread(doc =>
@@ -329,6 +350,32 @@ namespace Easymap.Tests.Maps
                 grid.Sort(grid.Columns["ColumnVon"], System.ComponentModel.ListSortDirection.Descending);
                 Pump();
                 Assert.Equal(new[] { 0.6, 0.3, 0.1 }, sizes());
+            });
+        }
+
+        [Fact]
+        public void ABoundTypedOnTheGroesseTabIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                var tabs = SymbolAnalysisPages(doc, out var analysis);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Größe");
+                Find<PageKlassifizierung>(tabs.SelectedTab).DataColumnName = "Umsatz";
+                Pump();
+                doc.UndoManager.Clear();
+                Func<string> bounds = () => string.Join(" ", analysis.SymbolanalyseImplementation.KlassifizierungGroesse.Klassen.Select(k => k.von + "-" + k.bis));
+                string before = bounds();
+                // Bis 40 typed into the first class: one step "Symbole bearbeiten", which one Rückgängig takes back.
+                var grid = Find<DataGridView>(Find<EditCtrl>(tabs.SelectedTab));
+                grid.CurrentCell = grid["ColumnBis", 1];
+                grid.BeginEdit(false);
+                grid.EditingControl.Text = "40";
+                grid.EndEdit();
+                Pump();
+                Assert.Equal(new[] { "Symbole bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(before, bounds());
             });
         }
 
