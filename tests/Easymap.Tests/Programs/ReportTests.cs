@@ -472,6 +472,36 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void AReportFrameOnALandscapeSheetOpensAsSavedWithNothingRecorded()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Datei > Seite einrichten: A4 quer; Einfügen > Objekte > Report on the sheet; saved and opened again, drawn.
+                Filialen(doc);
+                var landscape = new BriveVik.Common.Printing.DeviceIndependentPageSettings(29.7f, 21f, new[] { 1f, 1f, 1f, 1f }, BriveVik.Common.Printing.DeviceIndependentPageSettings.MeasurementUnit.Centimeter);
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                sheet.SetPageParameters(landscape, landscape, sheet.Overlap, false);
+                InsertReport(doc, "EMDataFilterIterationController");
+                doc = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "quer.empxs"));
+                sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                var frame = sheet.Childs.OfType<EMReportWindowlessComponent>().Single();
+                Assert.Equal(sheet.Viewport.Bounds, frame.Location.Bounds);
+                doc.Export(Path.Combine(folder, "Blatt.png"), sheet, 0, 48);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            }
+            finally
+            {
+                if (doc != null)
+                    Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()

@@ -111,8 +111,10 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
             if (newParent is Paper)
             {
                 this.AllowedContainerName = newParent.Name;
-                // It covers its page from when it is put there (as BeginDraw keeps it), within the step that puts it.
-                this.Location = newParent.Viewport;
+                // It covers its page from when it is put there (as BeginDraw keeps it), within the step that puts it; a sheet
+                // being read (not yet in its window) has no page size yet, and the frame keeps the place it was read with.
+                if (newParent.Control != null)
+                    this.Location = newParent.Viewport;
             }
         }
 
