@@ -502,6 +502,50 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void AReopenedRegionReportOutputsItsCoupledTable()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // An Inseldarstellungsreport over the sheet's map with the table Werte coupled, as its data settings page
+                // couples it; saved and opened again.
+                File.WriteAllText(Path.Combine(folder, "Werte.csv"), "KEY;Wert\nA;10\nB;90\n");
+                var provider = new TextDataProvider { SeperatorChar = ';', CultureInfo = CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = Path.Combine(folder, "Werte.csv");
+                var table = new EMDataSource(doc.DataManager, provider) { Caption = "Werte" };
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                var regions = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
+                regions.FilteredTablesCollection.Add(table, "KEY");
+                report.IterationController = regions;
+                reports.InsertBindings(report);
+                doc = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "report.empxs"));
+
+                // The reopened report outputs the table Werte with its pages, as before saving.
+                regions = (EMInseldarstellungIterationController)doc.ReportsManager.Items.OfType<EMReportComponent>().Single().IterationController;
+                Assert.Equal("Werte", Assert.IsType<EMDataSource>(regions.FilteredTablesCollection.Single().DataSource).Caption);
+                Assert.Single(((BriveVik.WindowlessComponents.Special.Predefined.Reporting.IExportsTables)regions).GetExportedTables());
+            }
+            finally
+            {
+                if (doc != null)
+                    Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()

@@ -79,6 +79,8 @@ using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationContro
                 return;
 
             insitc.IterationArea = IterationArea;
+            // The tables filtered on the area have no binding of their own: they are found by their names here.
+            (insitc as IProvideDataSourcesWithoutBind)?.ProvideDataSources(Document);
         }
 
         protected override void UnBind(EMReportComponent r)
