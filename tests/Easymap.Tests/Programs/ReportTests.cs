@@ -546,6 +546,44 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void AReportOutputWithAGebietslegendeOnTheSheetRecordsNothing()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // A region report on a sheet with the map's "Neue Gebietslegende auf Blatt", the document unmodified.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
+                sheet.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(false).SelectMany(c => c.Commands.Cast<BriveVik.Common.CommandSupport.Command>()).First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
+                reports.InsertBindings(report);
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+
+                // Produzieren: the report's pages output; nothing recorded, the document unmodified.
+                doc.Export(Path.Combine(folder, "Gebiete.png"), frame, 0, 48);
+                doc.ActivePage.MapContainer.DoPerformLayout();
+                Assert.Equal(3, Directory.GetFiles(folder, "Gebiete*.png").Length);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()

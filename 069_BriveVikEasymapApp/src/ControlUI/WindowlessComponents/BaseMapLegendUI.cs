@@ -45,14 +45,12 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
 
 
         /// <summary>
-        /// On rebinding, the previous legend and the document are handed to the undo handler. Its
-        /// master enumerator is cleared and its Changed handler removed before the new component is
-        /// bound.
+        /// On rebinding, the previous legend's master enumerator is cleared and its Changed handler
+        /// removed before the new component is bound; the bound legend and the document are handed to
+        /// the undo handler.
         /// </summary>
         public override void Bind(ILTComponent o) {
             if(m_MapLegend != null) {
-                m_legendRebuildUndoHandler.LegendComponent=m_MapLegend;
-                m_legendRebuildUndoHandler.Document=Document;
                 var ggc=m_MapLegend as GeographicLegendComponent;
                 TraceHelper.Assert(ggc!=null,false);
                 if(ggc!=null) {
@@ -63,6 +61,8 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
             base.Bind(o);
 
             m_MapLegend=o as LegendComponent;
+            m_legendRebuildUndoHandler.LegendComponent=m_MapLegend;
+            m_legendRebuildUndoHandler.Document=Document;
             if(m_MapLegend!=null) {
                 var ggc=m_MapLegend as GeographicLegendComponent;
                 TraceHelper.Assert(ggc!=null,false);
