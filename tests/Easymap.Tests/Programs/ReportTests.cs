@@ -477,6 +477,118 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        [Fact]
+        public void AReportFrameOnALandscapeSheetOpensAsSavedWithNothingRecorded()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Datei > Seite einrichten: A4 quer; Einfügen > Objekte > Report on the sheet; saved and opened again, drawn.
+                Filialen(doc);
+                var landscape = new BriveVik.Common.Printing.DeviceIndependentPageSettings(29.7f, 21f, new[] { 1f, 1f, 1f, 1f }, BriveVik.Common.Printing.DeviceIndependentPageSettings.MeasurementUnit.Centimeter);
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                sheet.SetPageParameters(landscape, landscape, sheet.Overlap, false);
+                InsertReport(doc, "EMDataFilterIterationController");
+                doc = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "quer.empxs"));
+                sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                var frame = sheet.Childs.OfType<EMReportWindowlessComponent>().Single();
+                Assert.Equal(sheet.Viewport.Bounds, frame.Location.Bounds);
+                doc.Export(Path.Combine(folder, "Blatt.png"), sheet, 0, 48);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            }
+            finally
+            {
+                if (doc != null)
+                    Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AReopenedRegionReportOutputsItsCoupledTable()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // An Inseldarstellungsreport over the sheet's map with the table Werte coupled, as its data settings page
+                // couples it; saved and opened again.
+                File.WriteAllText(Path.Combine(folder, "Werte.csv"), "KEY;Wert\nA;10\nB;90\n");
+                var provider = new TextDataProvider { SeperatorChar = ';', CultureInfo = CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                provider.Filename = Path.Combine(folder, "Werte.csv");
+                var table = new EMDataSource(doc.DataManager, provider) { Caption = "Werte" };
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                var regions = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
+                regions.FilteredTablesCollection.Add(table, "KEY");
+                report.IterationController = regions;
+                reports.InsertBindings(report);
+                doc = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "report.empxs"));
+
+                // The reopened report outputs the table Werte with its pages, as before saving.
+                regions = (EMInseldarstellungIterationController)doc.ReportsManager.Items.OfType<EMReportComponent>().Single().IterationController;
+                Assert.Equal("Werte", Assert.IsType<EMDataSource>(regions.FilteredTablesCollection.Single().DataSource).Caption);
+                Assert.Single(((BriveVik.WindowlessComponents.Special.Predefined.Reporting.IExportsTables)regions).GetExportedTables());
+            }
+            finally
+            {
+                if (doc != null)
+                    Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AReportOutputWithAGebietslegendeOnTheSheetRecordsNothing()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // A region report on a sheet with the map's "Neue Gebietslegende auf Blatt", the document unmodified.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
+                sheet.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(false).SelectMany(c => c.Commands.Cast<BriveVik.Common.CommandSupport.Command>()).First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                var reports = new EMReportComponentFactory { Document = doc };
+                EMReportComponent report = reports.Create();
+                var frame = new EMReportWindowlessComponent();
+                sheet.AddChild(frame, sheet.Viewport);
+                frame.Report = report;
+                report.WindowlessComponent = frame;
+                report.Master = sheet;
+                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
+                reports.InsertBindings(report);
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+
+                // Produzieren: the report's pages output; nothing recorded, the document unmodified.
+                doc.Export(Path.Combine(folder, "Gebiete.png"), frame, 0, 48);
+                doc.ActivePage.MapContainer.DoPerformLayout();
+                Assert.Equal(3, Directory.GetFiles(folder, "Gebiete*.png").Length);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()
