@@ -395,7 +395,17 @@ namespace C1.Win.C1FlexGrid
 			}
 			if (_editRow >= count)
 				FinishEditing(true);
+			SelectRowsOfSelection();
 			OnLayoutChanged();
+		}
+
+		// Outside ListBox mode the rows of the selection are the selected rows (Row.Selected).
+		private void SelectRowsOfSelection()
+		{
+			if (SelectionMode == SelectionModeEnum.ListBox)
+				return;
+			for (int i = _rows.Fixed; i < _rows.Count; i++)
+				_rows._list[i].Selected = _row >= 0 && i >= (_rowSel < 0 ? _row : Math.Min(_row, _rowSel)) && i <= Math.Max(_row, _rowSel);
 		}
 
 		internal void OnColsChanged()
@@ -1050,6 +1060,7 @@ namespace C1.Win.C1FlexGrid
 			_col = col;
 			_rowSel = rowSel;
 			_colSel = colSel;
+			SelectRowsOfSelection();
 			if (show && row >= 0 && col >= 0)
 				ShowCell(row, col);
 			Invalidate();

@@ -121,7 +121,7 @@ namespace C1.Win.C1FlexGrid
 			set { _allowEditing = value; }
 		}
 
-		/// <summary>Selection flag (list-box style selection of whole rows or columns).</summary>
+		/// <summary>Selection flag: the rows of the selection, or in ListBox mode the rows picked one by one.</summary>
 		public bool Selected
 		{
 			get { return _selected; }

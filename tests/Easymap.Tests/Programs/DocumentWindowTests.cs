@@ -195,6 +195,62 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AValueTypedInATableWindowIsWrittenToTheClickedRowAndZeilenLoeschenDeletesTheClickedRow()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            var data = new System.Data.DataTable("Filialen");
+            data.Columns.Add("Name", typeof(string));
+            data.Columns.Add("Umsatz", typeof(double));
+            data.Rows.Add("Nord", 150);
+            data.Rows.Add("Sued", 80);
+            data.Rows.Add("West", 300);
+            new System.Data.DataSet("Daten") { Tables = { data } }.WriteXml(xml, System.Data.XmlWriteMode.WriteSchema);
+            EMDocument doc = NewDocument();
+            try
+            {
+                ((Form)doc.Form).Show();
+                // Daten > Importieren (XML): the table as the import wizard makes it (ImportWizard.CreateDataSource), shown in its window.
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(new BriveVik.Data.Providers.XMLDataProvider.XMLDataProvider { Filename = xml, TableName = "Filialen" })
+                    { DataManager = doc.DataManager, PersistData = true, Caption = "Filialen" };
+                table.AutoGenerateColumns();
+                Assert.NotNull(table.InnerDataSource);
+                doc.CreateNewDataSource(table);
+                BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, table).GetAwaiter().GetResult();
+                GridControl grid = doc.FindBoundComponents(table, null, typeof(GridControl)).OfType<GridControl>().Single();
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, umsatz = grid.GetColumnIndex("Umsatz");
+                Action<int, int> click = (row, col) =>
+                {
+                    var cell = flex.GetCellRect(row, col);
+                    var e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                    foreach (string name in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                        typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { e });
+                };
+
+                // A click on Sued's Umsatz, 999 typed, Enter: Sued holds 999, in one step that Rückgängig takes back.
+                int steps = doc.UndoManager.UndoContainers.Count;
+                click(first + 1, umsatz);
+                Assert.True(flex.StartEditing(first + 1, umsatz));
+                flex.Editor.Text = "999";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal(new object[] { 150.0, 999.0, 300.0 }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Umsatz"], i]));
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                Assert.Equal(new object[] { 150.0, 80.0, 300.0 }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Umsatz"], i]));
+
+                // West's row header clicked, then Zeilen löschen: West goes.
+                click(first + 2, 0);
+                grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single().Items["bindingNavigatorDeleteItem"].PerformClick();
+                Assert.Equal(new object[] { "Nord", "Sued" }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Name"], i]));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void TheContentViewListsAPageAndAMapAddedLaterAndDropsItWhileDeleted()
         {
             string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
