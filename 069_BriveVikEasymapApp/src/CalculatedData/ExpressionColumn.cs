@@ -236,6 +236,7 @@ namespace BriveVik.Easymap.App.CalculatedData
 		{
 			LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
 			helper.WriteAttributeString("Expression", Expression);
+			helper.WriteBaseClass(base.WriteXml);
 			if (ExpressionFunction != null && ExpressionFunction.SerializeSettings)
 			{
 				writer.WriteStartElement("ExpressionFunction");
@@ -243,7 +244,6 @@ namespace BriveVik.Easymap.App.CalculatedData
 				ExpressionFunction.WriteXml(writer);
 				writer.WriteEndElement();
 			}
-			helper.WriteBaseClass(base.WriteXml);
 		}
 
 		#region ICalculatedColumnEditor

@@ -356,6 +356,42 @@ namespace Easymap.Tests.Data
             for (int i = 0; i < expected.Length; i++)
                 Assert.Equal(expected[i], Convert.ToDouble(values[i], CultureInfo.InvariantCulture), 6);
         }
+
+        /// <summary>
+        /// A Score and a Teilstring column on a table, the table copied and pasted on the Tabellen page of Tabellen verwalten,
+        /// Datei > Speichern and the document opened again: both tables compute the same values.
+        /// </summary>
+        [Fact]
+        public void ScoreAndTeilstringColumnsAreSavedOpenedAgainAndPastedWithTheirTable()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            EMDataSource table = AddTable(doc, m_Fixture.Folder, "Rangliste", "Name;Umsatz\nNord;150\nSued;80\n");
+            var score = new ScoreExpressionColumnFactory { Document = doc };
+            var column = (ExpressionColumn)score.Create(table).Single();
+            Column umsatz = table.Columns["Umsatz"];
+            column.Expression = ScoreExpression.GetExpression(ScoreModes.AddValuePercents, new[] { umsatz.ToTag() }, new[] { umsatz.Name }, new[] { 1.0 });
+            score.Insert(table, column);
+            var substring = new SubstringExpressionColumnFactory { Document = doc };
+            column = (ExpressionColumn)substring.Create(table).Single();
+            column.Expression = SubstringExpression.GetExpression(SubstringExpressionMode.Mid, table.Columns["Name"].PropertyDescriptor, 2, 3);
+            substring.Insert(table, column);
+            Func<EMDocument, string[]> computed = d => d.DataManager.DataSources.OfType<EMDataSource>().Where(t => !t.Deleted).Select(t => t.Caption + ": "
+                + string.Join(" ", t.Columns.Cast<Column>().OfType<ExpressionColumn>().SelectMany(c => new object[] { c.ExpressionName }.Concat(Values(t, c))).Select(v => Convert.ToString(v, CultureInfo.InvariantCulture)))).ToArray();
+
+            var expected = new[] { "Rangliste: ScoreExpression 100 53.3333333333333 SubstringExpression ord ued", "Rangliste (2): ScoreExpression 100 53.3333333333333 SubstringExpression ord ued" };
+            try
+            {
+                TableSettingsTests.CopyAndPasteOnTheTablesPage(doc, "Rangliste");
+                Assert.Equal(expected, computed(doc));
+                doc = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(m_Fixture.Folder, "Rangliste.empx"));
+                Assert.Equal(expected, computed(doc));
+            }
+            finally
+            {
+                if (doc != null)
+                    EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     
         [Fact]
         public void ScoreDialogOffersTheNumberColumnsOfTheTable()

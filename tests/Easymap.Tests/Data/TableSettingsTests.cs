@@ -260,7 +260,7 @@ namespace Easymap.Tests.Data
         }
 
         // The dialog's Tabellen page: the table selected in its list, Kopieren, Einfügen.
-        static void CopyAndPasteOnTheTablesPage(EMDocument doc, string caption)
+        internal static void CopyAndPasteOnTheTablesPage(EMDocument doc, string caption)
         {
             using (var dialog = new TableSettingsDialog { Document = doc })
             {
