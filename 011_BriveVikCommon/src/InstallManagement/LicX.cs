@@ -42,9 +42,9 @@ namespace BriveVik.Common.InstallManagement
 		}
 
 		/// <summary>
-		/// Reads a licence file; null when the file is not a licence file. Throws
-		/// <see cref="InvalidLicXException"/> when it cannot be read or one of its licences is not
-		/// backed by a signed key.
+		/// Reads a licence file; null when the file is not a licence file (no XML or another root).
+		/// Throws <see cref="InvalidLicXException"/> when one of its licences is not backed by a
+		/// signed key.
 		/// </summary>
 		public static LicX LoadFromFile(string filename)
 		{
@@ -56,9 +56,10 @@ namespace BriveVik.Common.InstallManagement
 			{
 				root = XElement.Parse(File.ReadAllText(filename, Encoding.UTF8), LoadOptions.PreserveWhitespace);
 			}
-			catch (XmlException ex)
+			catch (XmlException)
 			{
-				throw new InvalidLicXException(ex.Message, ex);
+				// A file that is no XML is no licence file either.
+				return null;
 			}
 
 			if (root.Name.LocalName != "LicX")

@@ -172,5 +172,25 @@ namespace Easymap.Tests.Programs
                 File.Delete(file);
             }
         }
+
+        // Netzwerklizenz with an "EasyMap 10.0.licx" that is no XML: the licence manager refuses it with its own message.
+        [Fact]
+        public void ALicenceFileThatIsNoXmlIsRefusedWithTheProgramsMessage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "junk" + Guid.NewGuid().ToString("N") + ".licx");
+            File.WriteAllText(file, "kein XML");
+            try
+            {
+                // The check of the file that Weiter (SetMultiuser), the single user mode and the start all run.
+                var check = typeof(ClientLicenseManager.App).GetMethod("LoadAndValidateLicX", BindingFlags.NonPublic | BindingFlags.Instance);
+                var ex = Assert.Throws<TargetInvocationException>(() => check.Invoke(ClientLicenseManager.App.Current, new object[] { file, null }));
+                Assert.IsType<InvalidLicXException>(ex.InnerException);
+                Assert.StartsWith("Die Lizenzdatei ist ungültig.", ex.InnerException.Message);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
