@@ -63,9 +63,9 @@ namespace BriveVik.Easymap.App.Properties
         internal static string OpenImageFilter => "Bilddateien (*.bmp;*.gif;*.jpg;*.jpeg;*.png;*.tif;*.tiff;*.emf;*.wmf;*.svg)|*.bmp;*.gif;*.jpg;*.jpeg;*.png;*.tif;*.tiff;*.emf;*.wmf;*.svg|Alle Dateien (*.*)|*.*";
         internal static string OpenImageFilterLTIntern => "Bilddateien (*.bmp;*.gif;*.jpg;*.jpeg;*.png;*.tif;*.tiff;*.emf;*.wmf;*.svg;*.xaml)|*.bmp;*.gif;*.jpg;*.jpeg;*.png;*.tif;*.tiff;*.emf;*.wmf;*.svg;*.xaml|Alle Dateien (*.*)|*.*";
         internal static string SamplesPDFPath => "Samples";
-        internal static string LnkWebsite2 => string.Empty;
-        internal static string LnkWebsiteSchulungen => string.Empty;
-        internal static string LnkProProductInfo => string.Empty;
+        internal static string LnkWebsite2 => "https://www.vendor.example/";
+        internal static string LnkWebsiteSchulungen => "https://www.vendor.example/schulungen";
+        internal static string LnkProProductInfo => "https://www.vendor.example/versionen";
         #endregion
 
         #region Texts

@@ -91,6 +91,77 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // A menu item of a new document's main window (the program's window after its licence check), its menu opened and closed.
+        static ToolStripItem MenuItem(BriveVik.Easymap.App.Doc.EMDocument doc, string name)
+        {
+            var item = (ToolStripItem)doc.MainForm.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(doc.MainForm);
+            ((ToolStripMenuItem)item.OwnerItem).ShowDropDown();
+            ((ToolStripMenuItem)item.OwnerItem).HideDropDown();
+            return item;
+        }
+
+        // Hilfe > Schulungen and easymap im Internet, Extras > easymap Versionen...: each link is enabled and its click hands an
+        // address on to be opened (Mono here opens none and traces why; an empty address was traced as no file name given).
+        [Fact]
+        public void TheWebLinksOfTheMenusAreEnabledAndHandTheirAddressesOn()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            var errors = new List<string>();
+            EventHandler traced = (s, e) => errors.Add((string)s);
+            BriveVik.Common.Logging.TraceHelper.TracingError += traced;
+            try
+            {
+                foreach (string name in new[] { "mnuHelpSchulungen", "mnuHelpLink2", "mnuProProductInfo" })
+                {
+                    ToolStripItem item = MenuItem(doc, name);
+                    Assert.True(item.Enabled, name);
+                    item.PerformClick();
+                }
+                Assert.DoesNotContain(errors, e => e.Contains("file name has not been provided"));
+            }
+            finally
+            {
+                BriveVik.Common.Logging.TraceHelper.TracingError -= traced;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        // Extras > Einstellungen der AddIn-Dialoge löschen: the dialog shows its caption, its tab's text and its list's column header.
+        [Fact]
+        public void TheAddInDialogShowsItsCaptionTabAndColumnHeader()
+        {
+            // The add-ins loaded as the program's start loads them.
+            typeof(Easymap.AppLoader.AppLoader).GetMethod("InitializeAddIns", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Easymap.AppLoader.AppLoader.Current, null);
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            var texts = new List<string>();
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.GetType().Name == "AddInDialog");
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                Func<Control, IEnumerable<Control>> all = null;
+                all = c => c.Controls.Cast<Control>().SelectMany(ch => new[] { ch }.Concat(all(ch)));
+                texts.Add(dialog.Text);
+                texts.AddRange(all(dialog).OfType<Label>().Where(l => l.Visible && l.Text != "").Select(l => l.Text));
+                texts.AddRange(all(dialog).OfType<TabControl>().SelectMany(t => t.TabPages.Cast<TabPage>()).Select(t => t.Text));
+                texts.Add(all(dialog).OfType<ListView>().Single().Columns[0].Text);
+                dialog.Close();
+            };
+            try
+            {
+                timer.Start();
+                MenuItem(doc, "mnuExtrasAddIns").PerformClick();
+                Assert.Equal(new[] { "AddIns verwalten", "AddIns verwalten", "AddIns", "AddIn" }, texts);
+            }
+            finally
+            {
+                timer.Dispose();
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         /// <summary>
         /// string.Format(Class.Key, arguments) in the program's sources, one call per line: the text of
         /// Key in the .resx the build embeds for Class (Resources.props) names each argument once.
