@@ -64,7 +64,16 @@ namespace BriveVik.Common.TypeConverter
     /// </summary>
     protected virtual bool CompareObjects(object objStandardValue, object objValue)
     {
-      return Equals(objStandardValue, objValue);
+      return Equals(objStandardValue, objValue) || Equals(ToPropertyType(objValue?.GetType(), objStandardValue), objValue);
+    }
+
+    /// <summary>
+    /// A value of another enum type (a converter's own enum beside the property's) as the value of
+    /// the property's enum type with the same number.
+    /// </summary>
+    private static object ToPropertyType(Type propertyType, object value)
+    {
+      return propertyType != null && propertyType.IsEnum && value is Enum && value.GetType() != propertyType ? Enum.ToObject(propertyType, value) : value;
     }
 
     public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
@@ -100,7 +109,7 @@ namespace BriveVik.Common.TypeConverter
       {
         if (string.Equals(m_Descriptions[i], s, StringComparison.CurrentCultureIgnoreCase))
         {
-          return m_Values[i];
+          return ToPropertyType(context?.PropertyDescriptor?.PropertyType, m_Values[i]);
         }
       }
       foreach (object v in m_Values)
@@ -135,7 +144,8 @@ namespace BriveVik.Common.TypeConverter
 
     public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
     {
-      return new StandardValuesCollection((ICollection)m_Values.Clone());
+      Type t = context?.PropertyDescriptor?.PropertyType;
+      return new StandardValuesCollection(Array.ConvertAll(m_Values, v => ToPropertyType(t, v)));
     }
   }
 }

@@ -285,6 +285,46 @@ namespace Easymap.Tests.Programs
             });
         }
 
+        // Kartenmappe freigeben, Einstellungen, Erweiterte Einstellungen, the map's node: Ebenenauswahl, Position des Exports,
+        // Anzeige des Titels and Aktuelle Position zeigen show their values and lists in German, and a chosen title display takes.
+        [Fact]
+        public void TheAdvancedSettingsOfAMapShowTheirChoicesInGermanAndTakeOne()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                wizard.InitialPage = wizard.PageSettings;
+                wizard.Show();
+                Application.DoEvents();
+                var shown = new List<string>();
+                BriveVik.Easymap.Publisher.Model.Treeview.ViewModel view = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    if (!wizard.PageTreeview.Visible)
+                        return;
+                    timer.Stop();
+                    var tree = (TreeView)wizard.PageTreeview.Controls.Find("tvElements", true)[0];
+                    Func<TreeNodeCollection, IEnumerable<TreeNode>> all = null;
+                    all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    tree.SelectedNode = all(tree.Nodes).First(n => n.Tag is BriveVik.Easymap.Publisher.Model.Treeview.ViewModel);
+                    view = (BriveVik.Easymap.Publisher.Model.Treeview.ViewModel)tree.SelectedNode.Tag;
+                    var grid = (BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid)wizard.PageTreeview.Controls.Find("propertyGrid", true)[0];
+                    var rows = grid.GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().ToDictionary(r => r.PropertyDescriptor.Name);
+                    foreach (string name in new[] { "TabState", "ExportPosition", "TitleVisibility", "EnableShowCurrentPosition" })
+                        shown.Add(rows[name].GetFormattedValue() + ": " + string.Join(" | ", rows[name].GetStandardValues().Select(v => rows[name].Converter.ConvertToString(v))));
+                    rows["TitleVisibility"].PropertyValue = rows["TitleVisibility"].GetStandardValues().ElementAt(1);
+                    wizard.PageTreeview.FindForm().Close();
+                };
+                timer.Start();
+                ((Button)wizard.PanelBottom.Controls["buttonTreeview"]).PerformClick();
+                timer.Dispose();
+                Assert.Equal(new[] { "Reiter Ebenen: Keine | Nicht sichtbar | Reiter Info | Reiter Ebenen", "Im Menü: Kein Export | Neben der Suche | Im Menü",
+                    "Text und Logo: Nichts | Nur Text | Nur Logo | Text und Logo", "Nein: Ja | Nein" }, shown);
+                Assert.Equal(EasyView.WorkbookInfo.TitleVisibility.TextOnly, view.TitleVisibility);
+            });
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {

@@ -7,6 +7,7 @@ using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Easymap.Publisher.Model.Attributes;
 using BriveVik.Easymap.Publisher.Model.Treeview.Interfaces;
+using BriveVik.Easymap.Publisher.Model.Treeview.TypeConverter;
 using EasyView.WorkbookInfo;
 
 namespace BriveVik.Easymap.Publisher.Model.Treeview
@@ -214,14 +215,17 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview
 
         public string Comment { get; set; }
 
+        [TypeConverter(typeof(ViewLayerSwitcherStateEnumTypeConverter))]
         [CategoryResAttribute("Cat_Allgemein", 0)]
         [LTPropertyResAttribute("ViewLayerSwitcherState", Order = 6)]
         public ViewLayerSwitcherStateEnum TabState { get; set; }
 
+        [TypeConverter(typeof(ExportPositionEnumTypeConverter))]
         [CategoryResAttribute("Cat_Allgemein", 0)]
         [LTPropertyResAttribute("ExportPosition", Order = 7)]
         public ExportPosition ExportPosition { get; set; }
 
+        [TypeConverter(typeof(BoolDefaultTypeConverter))]
         [CategoryResAttribute("Cat_Allgemein", 0)]
         [LTPropertyResAttribute("ShowCurrentPosition", Order = 8)]
         public bool EnableShowCurrentPosition { get; set; }
@@ -280,6 +284,7 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview
 
         #region Title
 
+        [TypeConverter(typeof(TitleControlVisibilityEnumTypeConverter))]
         [CategoryResAttribute("Cat_Title", 1)]
         [LTPropertyResAttribute("TitleVisibility", Order = 0)]
         public TitleVisibility TitleVisibility { get; set; }
