@@ -729,6 +729,17 @@ namespace C1.Win.C1FlexGrid
 			Invalidate();
 		}
 
+		/// <summary>A font set on the grid sets the rows' default height to fit its text, as the grid does.</summary>
+		public override Font Font
+		{
+			get { return base.Font; }
+			set
+			{
+				base.Font = value;
+				_rows.DefaultSize = Font.Height + 4;
+			}
+		}
+
 		protected override void OnFontChanged(EventArgs e)
 		{
 			base.OnFontChanged(e);

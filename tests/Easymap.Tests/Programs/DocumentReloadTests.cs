@@ -7,6 +7,7 @@ using BriveVik.Common.CommandSupport;
 using BriveVik.Drawing;
 using BriveVik.Easymap.App;
 using BriveVik.Easymap.App.Doc;
+using BriveVik.Easymap.Controls.GridControl;
 using BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog;
 using BriveVik.Maps.Analysis.LegendComponents;
 using BriveVik.Maps.Analysis.Mapbased;
@@ -89,6 +90,36 @@ namespace Easymap.Tests.Programs
             finally
             {
                 uiThread.SetValue(null, formerUiThread);
+                EMApplication.Current.CloseDocument(loaded ?? doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ATableWindowSavedOpenAndOpenedAgainShowsItsRowsAsTall()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-table-window-reload");
+            var doc = HierarchyTests.NewDocument();
+            EMDocument loaded = null;
+            try
+            {
+                // A table shown in its window (Daten > Tabelle anzeigen), saved with the window open and opened again.
+                KopplungTests.SquaresAndTable(doc, folder, out var table);
+                BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, table).GetAwaiter().GetResult();
+                Func<EMDocument, int[]> heights = d =>
+                {
+                    var flex = d.FindTypedObject(typeof(GridControl), false).Cast<GridControl>().Single().Grid;
+                    return Enumerable.Range(0, flex.Rows.Count).Select(i => flex.Rows[i].HeightDisplay).ToArray();
+                };
+                int[] before = heights(doc);
+                Assert.True(before.All(h => h > 10));
+
+                loaded = SaveAndReload(ref doc, Path.Combine(folder, "Tabelle.empx"));
+
+                Assert.Equal(before, heights(loaded));
+            }
+            finally
+            {
                 EMApplication.Current.CloseDocument(loaded ?? doc, false);
                 Directory.Delete(folder, true);
             }
