@@ -56,6 +56,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
             // one not in this list.
             AggregationStructure[] strukturenVorher = AlleStrukturen.ToArray();
 
+            // As the inner command does before its own operation: a view window made while the operation is open
+            // makes the main window close it, and the level would be more than one step.
+            AggregationPluginState.ShowDistriktverwaltung(Document, false);
             BeginUndoAction(SolidCaption);
             // Stays true on every early exit, so the undo action is ended as cancelled unless the
             // whole sequence completes.

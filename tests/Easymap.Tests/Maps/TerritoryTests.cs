@@ -1296,6 +1296,23 @@ namespace Easymap.Tests.Maps
             }, createViews: true);
         }
 
+        // Ebene oberhalb einfügen in a shown main window, its wizard taken as proposed: one step that one Rückgängig takes
+        // back. The Gebietsplanung view, made while the operation was open, made the main window close it: two steps.
+        [Fact]
+        public void EbeneOberhalbEinfuegenIsOneStepThatOneRueckgaengigTakesBack()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-above"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var steps = doc.UndoManager.UndoContainers.Select(c => c.Name).ToArray();
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard => { wizard.FinishButton.PerformClick(); return true; });
+                var above = (BriveVik.Common.ComponentModel.ILTComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Über Bezirke");
+                Assert.Equal(new[] { "Ebene oberhalb einfügen" }.Concat(steps), doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Assert.True(above.Deleted);
+            });
+        }
+
         [Fact]
         public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
         {
