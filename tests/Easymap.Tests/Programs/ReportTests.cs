@@ -332,11 +332,11 @@ namespace Easymap.Tests.Programs
             }
         }
 
-        // Einfügen > Objekte > Report on the sheet: the report type named by kind chosen (OK), then its settings (Fertig stellen);
-        // returns the types offered.
-        private static string[] InsertReport(EMDocument doc, string kind)
+        // Einfügen > Objekte > Report on the sheet: the report type named by kind chosen (OK), then its settings (Fertig stellen,
+        // or Abbrechen with cancel); returns the types offered.
+        private static string[] InsertReport(EMDocument doc, string kind, bool cancel = false)
         {
-            // The wizard comes after an await, which goes on on the program's UI thread, played here by the test's thread.
+            // What the report's edit defers goes on on the program's UI thread, played here by the test's thread.
             var formerContext = System.Threading.SynchronizationContext.Current;
             var uiContext = new TestThreadContext();
             System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
@@ -362,7 +362,7 @@ namespace Easymap.Tests.Programs
                     }
                     else
                         timer.Stop();
-                    dialog.FinishButton.PerformClick();
+                    (cancel && choice == null ? dialog.AbbrechenButton : dialog.FinishButton).PerformClick();
                 };
                 timer.Start();
                 Type factory = typeof(EMReportComponentFactory).Assembly.GetType("BriveVik.Easymap.App.Reporting.Factories.EMReportWindowlessComponentFactory", true);
@@ -414,6 +414,33 @@ namespace Easymap.Tests.Programs
                 EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
                 var filters = Assert.IsType<EMDataFilterIterationController>(report.IterationController);
                 Assert.Same(table, filters.DataSource);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
+        // Einfügen > Objekte > Report is one step that one Rückgängig takes back, and a cancelled wizard leaves no report and
+        // no step. The wizard came after the insertion's step: the header recorded two steps of its own, and a report whose
+        // wizard was cancelled stayed.
+        [Fact]
+        public void AnInsertedReportIsOneStepAndOneWhoseWizardIsCancelledLeavesNothing()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                Filialen(doc);
+                doc.UndoManager.Clear();
+                Func<int> frames = () => doc.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<EMReportWindowlessComponent>().Count(f => !f.Deleted);
+                InsertReport(doc, "EMDataFilterIterationController");
+                Assert.Equal(new[] { "Report 1 einfügen" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Assert.Equal(0, frames());
+
+                InsertReport(doc, "EMDataFilterIterationController", true);
+                Assert.Equal(0, frames());
+                Assert.Empty(doc.UndoManager.UndoContainers);
             }
             finally
             {

@@ -99,8 +99,6 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 		/// </summary>
 		public async Task DoEditAsync(object src, EventArgs e)
 		{
-			await Task.Yield();
-
 			EMReportComponent report = Report;
 			ReportEditEventArgs args = e as ReportEditEventArgs;
 			if (report == null || Document == null)

@@ -141,7 +141,8 @@ namespace BriveVik.Easymap.App.Reporting.Factories
 
 		/// <summary>
 		/// This is an async void override, so exceptions after the await are not passed back to the
-		/// caller, and CreateAndInsert may check Canceled before the wizard has finished.
+		/// caller. The wizard is modal: it has finished, and the header with it, when CreateAndInsert
+		/// checks Canceled, all within the insertion's undo step.
 		/// </summary>
 		override public async void Finish(object[] createdObjects)
 		{
