@@ -95,22 +95,12 @@ namespace Easymap.Tests.Programs
                 table.AutoGenerateColumns();
                 doc.CreateNewDataSource(table);
 
-                // A report on the sheet as the report element's insertion makes it: the report
-                // (EMReportComponentFactory), its frame on the sheet, the sheet as the report's master; a
-                // filter report over a list of filters with their page captions (the wizard's list mode).
+                // A filter report on the sheet over a list of filters with their page captions (the wizard's list mode).
                 MapView view = doc.ActivePage;
                 Paper sheet = view.MapContainer.Zeichenflaeche;
                 InsertMap(sheet, folder);
                 string page = Path.Combine(folder, "blatt", "Karte.png");
                 doc.Export(page, sheet, 0, 96);
-                var reports = new EMReportComponentFactory { Document = doc };
-                EMReportComponent report = reports.Create();
-                var frame = new EMReportWindowlessComponent();
-                sheet.AddChild(frame, sheet.Viewport);
-                frame.Report = report;
-                report.WindowlessComponent = frame;
-                report.Master = sheet;
-
                 string[] regions = { "Nord", "Sued", "West" };
                 var filters = new ListValueCollection();
                 for (int i = 0; i < regions.Length; i++)
@@ -118,8 +108,8 @@ namespace Easymap.Tests.Programs
                     filters.FilterExpressions.Add("[Region]=\"" + regions[i] + "\"");
                     filters.SetDescription(table.ToDataSource(), i, "Region " + regions[i]);
                 }
-                report.IterationController = new EMDataFilterIterationController { DataSource = table, FilterValueCollection = filters };
-                reports.InsertBindings(report);
+                var frame = InsertReportFrame(doc, sheet, new EMDataFilterIterationController { DataSource = table, FilterValueCollection = filters });
+                EMReportComponent report = frame.Report;
                 // The report's header with its default text, as the insertion adds it; its control UI bound as the document
                 // binds it after reading.
                 var header = new EMReportHeader();
@@ -210,15 +200,7 @@ namespace Easymap.Tests.Programs
                 BriveVik.Drawing.Drawing2D.ParallelogramF viewport = map.Viewport;
                 string whole = Path.Combine(folder, "blatt", "Karte.png");
                 doc.Export(whole, sheet, 0, 48);
-                var reports = new EMReportComponentFactory { Document = doc };
-                EMReportComponent report = reports.Create();
-                var frame = new EMReportWindowlessComponent();
-                sheet.AddChild(frame, sheet.Viewport);
-                frame.Report = report;
-                report.WindowlessComponent = frame;
-                report.Master = sheet;
-                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = map };
-                reports.InsertBindings(report);
+                var frame = InsertReportFrame(doc, sheet, new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = map });
 
                 doc.Export(Path.Combine(folder, "Gebiete.png"), frame, 0, 48);
                 string[] written = Directory.GetFiles(folder, "Gebiete*.png");
@@ -260,15 +242,7 @@ namespace Easymap.Tests.Programs
                 GeographicLayer areas = InsertMap(sheet, folder);
                 string whole = Path.Combine(folder, "blatt", "Karte.png");
                 doc.Export(whole, sheet, 0, 48);
-                var reports = new EMReportComponentFactory { Document = doc };
-                EMReportComponent report = reports.Create();
-                var frame = new EMReportWindowlessComponent();
-                sheet.AddChild(frame, sheet.Viewport);
-                frame.Report = report;
-                report.WindowlessComponent = frame;
-                report.Master = sheet;
-                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() };
-                reports.InsertBindings(report);
+                var frame = InsertReportFrame(doc, sheet, new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() });
 
                 // "Report produzieren" draws at 150 dpi: each page shows its square in the middle, and the map's mask and
                 // frame still hold (the sheet's margin stays paper).
@@ -304,15 +278,7 @@ namespace Easymap.Tests.Programs
                 // "Report produzieren" with the PDF format chosen: the report frame exported at the command's 150 dpi.
                 Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
                 GeographicLayer areas = InsertMap(sheet, folder);
-                var reports = new EMReportComponentFactory { Document = doc };
-                EMReportComponent report = reports.Create();
-                var frame = new EMReportWindowlessComponent();
-                sheet.AddChild(frame, sheet.Viewport);
-                frame.Report = report;
-                report.WindowlessComponent = frame;
-                report.Master = sheet;
-                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() };
-                reports.InsertBindings(report);
+                var frame = InsertReportFrame(doc, sheet, new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = sheet.FindByType<GeographicArea>(false).Single() });
 
                 string pdf = Path.Combine(folder, "Gebiete.pdf");
                 doc.Export(pdf, frame, 0, 150);
@@ -330,6 +296,22 @@ namespace Easymap.Tests.Programs
                 Close(doc);
                 Directory.Delete(folder, true);
             }
+        }
+
+        // A report on the sheet as the report element's insertion makes it: the report (EMReportComponentFactory), its frame
+        // on the sheet, the sheet as the report's master, its pages by the iteration controller, its bindings.
+        private static EMReportWindowlessComponent InsertReportFrame(EMDocument doc, Paper sheet, BriveVik.WindowlessComponents.Special.Predefined.Reporting.IIterationController pages)
+        {
+            var reports = new EMReportComponentFactory { Document = doc };
+            EMReportComponent report = reports.Create();
+            var frame = new EMReportWindowlessComponent();
+            sheet.AddChild(frame, sheet.Viewport);
+            frame.Report = report;
+            report.WindowlessComponent = frame;
+            report.Master = sheet;
+            report.IterationController = pages;
+            reports.InsertBindings(report);
+            return frame;
         }
 
         // Einfügen > Objekte > Report on the sheet: the report type named by kind chosen (OK), then its settings (Fertig stellen,
@@ -552,17 +534,9 @@ namespace Easymap.Tests.Programs
                 doc.CreateNewDataSource(table);
                 Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
                 GeographicLayer areas = InsertMap(sheet, folder);
-                var reports = new EMReportComponentFactory { Document = doc };
-                EMReportComponent report = reports.Create();
-                var frame = new EMReportWindowlessComponent();
-                sheet.AddChild(frame, sheet.Viewport);
-                frame.Report = report;
-                report.WindowlessComponent = frame;
-                report.Master = sheet;
                 var regions = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
                 regions.FilteredTablesCollection.Add(table, "KEY");
-                report.IterationController = regions;
-                reports.InsertBindings(report);
+                var frame = InsertReportFrame(doc, sheet, regions);
                 doc = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "report.empxs"));
 
                 // The reopened report outputs the table Werte with its pages, as before saving.
@@ -590,15 +564,7 @@ namespace Easymap.Tests.Programs
                 Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
                 GeographicLayer areas = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
                 sheet.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(false).SelectMany(c => c.Commands.Cast<BriveVik.Common.CommandSupport.Command>()).First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
-                var reports = new EMReportComponentFactory { Document = doc };
-                EMReportComponent report = reports.Create();
-                var frame = new EMReportWindowlessComponent();
-                sheet.AddChild(frame, sheet.Viewport);
-                frame.Report = report;
-                report.WindowlessComponent = frame;
-                report.Master = sheet;
-                report.IterationController = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
-                reports.InsertBindings(report);
+                var frame = InsertReportFrame(doc, sheet, new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent });
                 doc.UndoManager.Clear();
                 doc.Modified = false;
 
