@@ -899,6 +899,54 @@ namespace Easymap.Tests.Maps
             }, onMap: true, internalReference: true);
         }
 
+        // Ebene oberhalb einfügen on a level whose Basisdatentabelle of the areas' Umsatz is open in its table window: the
+        // window shows the table made anew at once, the upper level's column with the sums under Umsatz, and after
+        // Rückgängig the table as it was. The grid kept the rows and columns of the table it was bound to until the next
+        // change, then showed the columns one change late (the new ones after Rückgängig).
+        [Fact]
+        public void EbeneOberhalbEinfuegenShowsTheBasisdatentabelleMadeAnewInItsTableWindow()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-above-table");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : "Nord" }, null, false);
+                var umsatz = Table(doc, folder, "Umsatz", "KEY;UMSATZ\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + ";" + 10 * (i + 1))));
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateBasisdatentabelle"), (IGeographicStructure)bezirke, doc);
+                var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties { SachdatenTableName = umsatz.Name, SachdatenAggKeyColumn = "KEY" };
+                sachdaten.SetSachdatenBezug(doc, bezirke.BaseLayer);
+                sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
+                Call(Get(Get(command, "Properties"), "Sachdaten"), "Add", sachdaten);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var view = doc.DataSources.Cast<BriveVik.Common.ComponentModel.ILTComponent>().Single(d => d.GetType().Name == "DynamicBasisdatenView");
+                BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, view).GetAwaiter().GetResult();
+                var grid = doc.FindBoundComponents(view, null, typeof(BriveVik.Easymap.Controls.GridControl.GridControl)).OfType<BriveVik.Easymap.Controls.GridControl.GridControl>().Single();
+                // The grid's header row, and the districts' sums in the column headed UMSATZ, once the program is idle.
+                System.Func<string> shown = () =>
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    var flex = grid.Grid;
+                    var headers = Enumerable.Range(0, flex.Cols.Count).Select(c => flex.GetDataDisplay(0, c)).ToList();
+                    int sum = headers.IndexOf("UMSATZ");
+                    return string.Join("|", headers) + " " + string.Join(",", Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => flex.GetDataDisplay(r, sum)));
+                };
+                string before = shown();
+                Assert.EndsWith(" ,390,60", before);
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard =>
+                {
+                    wizard.FinishButton.PerformClick();
+                    return true;
+                });
+                string after = shown();
+                Assert.Contains("|Über Gebiet|", after);
+                Assert.EndsWith(before.Substring(before.IndexOf(' ')), after);
+                while (doc.UndoManager.UndoContainers.Count > steps)
+                    doc.UndoManager.Undo();
+                Assert.Equal(before, shown());
+            }, internalReference: true);
+        }
+
         static object Get(object target, string name)
         {
             var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;

@@ -1055,6 +1055,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 
             Document.UndoManager.BeginContainer("$__Erneuern einer Arbeitstabelle__", null);
 
+            // The grids showing the view are unbound during the rebuild and bound again to its new
+            // columns and rows at its end.
+            bdv.BeginBatchUpdate();
             bdv.BeginEdit();
 
             try
@@ -1074,6 +1077,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
             }
             finally
             {
+                bdv.EndBatchUpdate();
                 Document.UndoManager.CancelContainer();
             }
         }
