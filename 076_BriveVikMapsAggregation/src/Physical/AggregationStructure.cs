@@ -1231,9 +1231,6 @@ namespace BriveVik.Maps.Aggregation.Physical
             if (m_nBatch > 0)
                 return;
 
-            if (raiseComplexAction && EndComplexAction != null)
-                EndComplexAction(this, new ComplexAggregationActionArgs { Description = "AggregationStructure.EndInit", IsOutermostAction = true });
-
             if (m_batchChanged)
             {
                 var changed = m_batchChangedAggregates.ToArray();
@@ -1255,6 +1252,10 @@ namespace BriveVik.Maps.Aggregation.Physical
                         AfterAggregatesChanged(this, args);
                 }
             }
+            // Raised once the batch's changes are reported: its handlers may begin a batch of their own (a district
+            // removal that synchronises the reference), which would drop what this one collected.
+            if (raiseComplexAction && EndComplexAction != null)
+                EndComplexAction(this, new ComplexAggregationActionArgs { Description = "AggregationStructure.EndInit", IsOutermostAction = true });
             CheckReadyStateChanged();
         }
 

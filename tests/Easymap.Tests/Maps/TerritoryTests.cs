@@ -871,7 +871,9 @@ namespace Easymap.Tests.Maps
         // The same load on the map, with a Basisdatentabelle of the areas' Umsatz: the map's district areas, labels and borders
         // are drawn anew (the level reported the batch's changes as one event with the district's removal, which the map's
         // layers leave aside), and the areas that lost Sued (A00, A10, A20: 1 + 2 + 3) count in the table's "(nicht zugeordnet)" row (their assignments
-        // were deleted, not set to none, and such an area was drawn black).
+        // were deleted, not set to none, and such an area was drawn black). After Rückgängig and Wiederholen the map is drawn
+        // anew too (the level's batch ended with its district data table committing the removal, whose reference
+        // synchronisation began a batch that dropped the changes collected, so none were reported).
         [Fact]
         public void BasisdatenLadenWithATableLackingADistrictRedrawsTheMapAndCountsItsAreasAsUnassigned()
         {
@@ -891,11 +893,17 @@ namespace Easymap.Tests.Maps
                 foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Select(l => l.LogicalLayer).OfType<BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer>())
                     layer.Invalidated += (s, e) => redrawn.Add(s.GetType().Name);
 
-                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu\nWest;West"));
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu"));
                 Assert.Equal(new[] { "AggregationAreaLayer", "AggregationBorderLayer", "AggregationTextLayer" }, redrawn.Distinct().OrderBy(n => n));
                 var columns = list.Columns.Cast<Column>().ToDictionary(c => c.Caption, c => c.Name);
                 int unassigned = Enumerable.Range(0, list.Count).Single(r => System.Convert.ToString(list[columns["Name"], r]) == "(nicht zugeordnet)");
                 Assert.Equal("6", System.Convert.ToString(list[columns["UMSATZ"], unassigned], System.Globalization.CultureInfo.InvariantCulture));
+                // Rückgängig, and Wiederholen once the program is idle again: the map is drawn anew again.
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                redrawn.Clear();
+                doc.UndoManager.Redo();
+                Assert.Superset(new HashSet<string> { "AggregationAreaLayer", "AggregationBorderLayer" }, new HashSet<string>(redrawn));
             }, onMap: true, internalReference: true);
         }
 
