@@ -871,7 +871,9 @@ namespace Easymap.Tests.Maps
         // The same load on the map, with a Basisdatentabelle of the areas' Umsatz: the map's district areas, labels and borders
         // are drawn anew (the level reported the batch's changes as one event with the district's removal, which the map's
         // layers leave aside), and the areas that lost Sued (A00, A10, A20: 1 + 2 + 3) count in the table's "(nicht zugeordnet)" row (their assignments
-        // were deleted, not set to none, and such an area was drawn black).
+        // were deleted, not set to none, and such an area was drawn black). After Rückgängig and Wiederholen the map is drawn
+        // anew too (the level's batch ended with its district data table committing the removal, whose reference
+        // synchronisation began a batch that dropped the changes collected, so none were reported).
         [Fact]
         public void BasisdatenLadenWithATableLackingADistrictRedrawsTheMapAndCountsItsAreasAsUnassigned()
         {
@@ -891,12 +893,66 @@ namespace Easymap.Tests.Maps
                 foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Select(l => l.LogicalLayer).OfType<BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer>())
                     layer.Invalidated += (s, e) => redrawn.Add(s.GetType().Name);
 
-                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu\nWest;West"));
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu"));
                 Assert.Equal(new[] { "AggregationAreaLayer", "AggregationBorderLayer", "AggregationTextLayer" }, redrawn.Distinct().OrderBy(n => n));
                 var columns = list.Columns.Cast<Column>().ToDictionary(c => c.Caption, c => c.Name);
                 int unassigned = Enumerable.Range(0, list.Count).Single(r => System.Convert.ToString(list[columns["Name"], r]) == "(nicht zugeordnet)");
                 Assert.Equal("6", System.Convert.ToString(list[columns["UMSATZ"], unassigned], System.Globalization.CultureInfo.InvariantCulture));
+                // Rückgängig, and Wiederholen once the program is idle again: the map is drawn anew again.
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                redrawn.Clear();
+                doc.UndoManager.Redo();
+                Assert.Superset(new HashSet<string> { "AggregationAreaLayer", "AggregationBorderLayer" }, new HashSet<string>(redrawn));
             }, onMap: true, internalReference: true);
+        }
+
+        // Ebene oberhalb einfügen on a level whose Basisdatentabelle of the areas' Umsatz is open in its table window: the
+        // window shows the table made anew at once, the upper level's column with the sums under Umsatz, and after
+        // Rückgängig the table as it was. The grid kept the rows and columns of the table it was bound to until the next
+        // change, then showed the columns one change late (the new ones after Rückgängig).
+        [Fact]
+        public void EbeneOberhalbEinfuegenShowsTheBasisdatentabelleMadeAnewInItsTableWindow()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-above-table");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : "Nord" }, null, false);
+                var umsatz = Table(doc, folder, "Umsatz", "KEY;UMSATZ\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + ";" + 10 * (i + 1))));
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateBasisdatentabelle"), (IGeographicStructure)bezirke, doc);
+                var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties { SachdatenTableName = umsatz.Name, SachdatenAggKeyColumn = "KEY" };
+                sachdaten.SetSachdatenBezug(doc, bezirke.BaseLayer);
+                sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
+                Call(Get(Get(command, "Properties"), "Sachdaten"), "Add", sachdaten);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var view = doc.DataSources.Cast<BriveVik.Common.ComponentModel.ILTComponent>().Single(d => d.GetType().Name == "DynamicBasisdatenView");
+                BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, view).GetAwaiter().GetResult();
+                var grid = doc.FindBoundComponents(view, null, typeof(BriveVik.Easymap.Controls.GridControl.GridControl)).OfType<BriveVik.Easymap.Controls.GridControl.GridControl>().Single();
+                // The grid's header row, and the districts' sums in the column headed UMSATZ, once the program is idle.
+                System.Func<string> shown = () =>
+                {
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    var flex = grid.Grid;
+                    var headers = Enumerable.Range(0, flex.Cols.Count).Select(c => flex.GetDataDisplay(0, c)).ToList();
+                    int sum = headers.IndexOf("UMSATZ");
+                    return string.Join("|", headers) + " " + string.Join(",", Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => flex.GetDataDisplay(r, sum)));
+                };
+                string before = shown();
+                Assert.EndsWith(" ,390,60", before);
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard =>
+                {
+                    wizard.FinishButton.PerformClick();
+                    return true;
+                });
+                string after = shown();
+                Assert.Contains("|Über Gebiet|", after);
+                Assert.EndsWith(before.Substring(before.IndexOf(' ')), after);
+                while (doc.UndoManager.UndoContainers.Count > steps)
+                    doc.UndoManager.Undo();
+                Assert.Equal(before, shown());
+            }, internalReference: true);
         }
 
         static object Get(object target, string name)
