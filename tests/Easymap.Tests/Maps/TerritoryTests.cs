@@ -333,7 +333,8 @@ namespace Easymap.Tests.Maps
         // A document with a page showing 3 x 3 GeoJSON squares and a new hierarchy "Bezirke" over them, as the
         // new-hierarchy command makes it from the wizard's defaults (StructureCommonCreationInfoFactory: the layer with
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
-        // With internalReference the level keeps its assignment in a table of its own, which the program may change.
+        // With internalReference the level keeps its assignment in a table of its own, which the program may change; it
+        // starts empty (the factory reads the assignment table only for an external one): tests assign what they need.
         // With createViews the wizard's views come with it (the Basisdaten table of Quadrate in the main window).
         internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false, bool createViews = false)
         {
