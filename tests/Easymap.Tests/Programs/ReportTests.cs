@@ -487,6 +487,33 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AMapPastedIntoAnotherDocumentWithoutTheFrameOfItsReportBringsNoReport()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            EMDocument other = NewDocument();
+            try
+            {
+                // A report over the sheet's map; Bearbeiten > Kopieren of the map alone, Einfügen on the other document's sheet:
+                // the map is pasted, the report (which goes with its frame) is not.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicArea map = (GeographicArea)InsertMap(sheet, folder).Parent;
+                InsertReport(doc, "EMInseldarstellungIterationController");
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, map);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(other, other.ActivePage.MapContainer.Zeichenflaeche);
+                Assert.Single(other.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>());
+                Assert.Empty(other.ReportsManager.Items.OfType<EMReportComponent>().Where(r => !r.Deleted));
+            }
+            finally
+            {
+                Close(other);
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AReportFrameOnALandscapeSheetOpensAsSavedWithNothingRecorded()
         {
             string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));

@@ -108,7 +108,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
         /// (RunningObjectTable.GetDependencyTree): the analyses, content legends, reports, bindings and control
         /// UIs of the source document that depend on them, each once, in the order of their
         /// containers. A binding or control UI comes only when everything it is deleted with is
-        /// copied too (the binding of a legend or Lupe on the sheet stays with that element). A table
+        /// copied too (the binding of a legend or Lupe on the sheet stays with that element), a report only with
+        /// its frame. A table
         /// such a binding binds comes first when the target document does not hold it.
         /// </summary>
         internal static List<ILTComponent> FindDependencies(EMDocument srcDoc, EMDocument targetDoc, IEnumerable<ILTComponent> sources)
@@ -122,7 +123,8 @@ namespace BriveVik.Easymap.App.Factories.Kopieren
             {
                 foreach (ILTComponent c in srcDoc.RunningObjectTable.GetDependencyTree(source, args))
                 {
-                    if (!c.Deleted && !copied.Contains(c.Name) && !found.Contains(c) && managers.Any(m => m.Items.Contains(c)))
+                    if (!c.Deleted && !copied.Contains(c.Name) && !found.Contains(c) && managers.Any(m => m.Items.Contains(c))
+                        && !(c is Reporting.EMReportComponent report && report.WindowlessComponent != null && !copied.Contains(report.WindowlessComponent.Name)))
                         found.Add(c);
                 }
             }
