@@ -777,6 +777,43 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        // The map's context menu on Nord, selected on the map: the district lock items are enabled when they would change
+        // Nord's lock, and Gebiet sperren locks Nord alone, in one step that Rückgängig takes back.
+        [Fact]
+        public void TheDistrictLockItemsOfTheMapsMenuActOnTheDistrictSelectedOnTheMap()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-lockselected"), (doc, bezirke) =>
+            {
+                var map = doc.ActivePage.MapContainer;
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                map.SelectionTarget = layer;
+                var nord = layer.GetChild("Nord");
+                map.SelectedObjects.Add(nord);
+                // The menu as a right click on Nord shows it; its items by text.
+                System.Func<Dictionary<string, System.Windows.Forms.ToolStripItem>> menu = () =>
+                {
+                    var shown = new BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu(map, doc);
+                    shown.SelectedObjects.Add(nord);
+                    shown.ContextMenu.Show(map, new System.Drawing.Point(10, 10));
+                    return shown.ContextMenu.Items.Cast<System.Windows.Forms.ToolStripItem>().GroupBy(i => i.Text).ToDictionary(g => g.Key, g => g.First());
+                };
+                System.Func<string> locks = () => string.Join(",", new[] { "Nord", "Sued" }.Select(k => BriveVik.Easymap.Aggregation.Sperrung.EMDistrictLockStatesExtensionMethods.ToEMLockStates(bezirke.DistrictPropertyStore.GetDistrictData(k).LockState)).Select(s => (s.EMExplicitPreventAll ? "gesperrt" : "frei") + (s.EMPreventBorderChange ? "+Flächenschutz" : "")));
+                var items = menu();
+                Assert.Equal(new[] { true, false, true, false }, new[] { "Gebiet sperren", "Gebiet freigeben", "Flächenschutz für Gebiet setzen", "Flächenschutz für Gebiet entfernen" }.Select(t => items[t].Enabled));
+
+                int steps = doc.UndoManager.UndoContainers.Count;
+                items["Gebiet sperren"].PerformClick();
+                System.Windows.Forms.Application.DoEvents();
+                Assert.Equal("gesperrt,frei", locks());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                items = menu();
+                Assert.Equal(new[] { false, true }, new[] { "Gebiet sperren", "Gebiet freigeben" }.Select(t => items[t].Enabled));
+                items.Values.First().Owner.Hide();
+                doc.UndoManager.Undo();
+                Assert.Equal("frei,frei", locks());
+            }, true);
+        }
+
         // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)

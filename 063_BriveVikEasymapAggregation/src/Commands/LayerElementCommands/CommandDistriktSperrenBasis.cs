@@ -8,8 +8,11 @@ using BriveVik.Easymap.Aggregation.Assignment;
 using BriveVik.Easymap.Aggregation.Assignment.ComplexActions;
 using BriveVik.Easymap.Aggregation.Sperrung;
 using BriveVik.Maps.Aggregation.AggregateData;
+using BriveVik.Maps.Aggregation.Layer;
 using BriveVik.Maps.Aggregation.Physical;
 using BriveVik.Maps.Providers;
+using BriveVik.WindowlessComponents;
+using BriveVik.WindowlessComponents.Special.Predefined;
 
 namespace BriveVik.Easymap.Aggregation.Commands.LayerElementCommands {
     /// <summary>
@@ -56,17 +59,31 @@ namespace BriveVik.Easymap.Aggregation.Commands.LayerElementCommands {
             return ast.DistrictPropertyStore.GetDistrictData(key);
         }
 
-        protected override bool CalcEnabled {
-            get {
-                if (!base.CalcEnabled) {
-                    return false;
+        /// <summary>
+        /// Die Distrikte, für die der Befehl gilt: der eigene. Der Sammeldistrikt der nicht zugeordneten Elemente (DBNull,
+        /// ohne eigene Sperrung) ist das erste Element der Ebene, auf dem die Befehle der Karte
+        /// (<see cref="GeographicLayerCommands.ElementCommandWrapper{WrappedCommand}"/>) diesen Befehl als Vorlage bauen, um
+        /// ihn für die auf der Karte markierten Distrikte auszuführen: für ihn gelten mit einem Kontext diese, wenn die
+        /// Markierungsebene der Karte (der des Kontexts, sonst der des Dokuments) die Ebene zeigt.
+        /// </summary>
+        private IEnumerable<object> KeysToChange(AggregationStructure ast, IExecutionContext executionContext) {
+            if (MapObjectWrapper.Key is DBNull && executionContext != null) {
+                var host = (executionContext.GetService(typeof(IWindowlessHost)) ?? Document?.GetService(typeof(IWindowlessHost))) as IWindowlessHost;
+                var layer = (host?.SelectionTarget as GeographicLayer)?.LogicalLayer as AggregationBaseLayer;
+                if (layer != null && layer.Structure == ast) {
+                    return host.SelectedObjects.OfType<BriveVik.WindowlessComponents.Special.Predefined.MapObjectWrapper>().Select(o => o.ElementKey);
                 }
-                var ast = StructureOfMapObjectWrapper;
-                if (ast == null || MapObjectWrapper == null) {
-                    return false;
-                }
-                return WouldDoesSomething(ast, new[] { MapObjectWrapper.Key });
             }
+            return new[] { MapObjectWrapper.Key };
+        }
+
+        protected override void OnUpdate(CommandUpdateArgs updateArgs) {
+            base.OnUpdate(updateArgs);
+            if (!Enabled) {
+                return;
+            }
+            var ast = StructureOfMapObjectWrapper;
+            Enabled = ast != null && MapObjectWrapper != null && WouldDoesSomething(ast, KeysToChange(ast, updateArgs.ExecutionContext));
         }
 
         protected override void OnDoCommand(IExecutionContext executionContext, AggregationStructure ast, IEnumerable<object> keysAffected) {
