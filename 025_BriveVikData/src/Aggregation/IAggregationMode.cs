@@ -6,8 +6,9 @@ namespace BriveVik.Data.Aggregation
   public enum AggregationMode
   {
     /// <summary>
-    /// No aggregation chosen (an empty selection in the editors).
+    /// No aggregation chosen (an empty selection in the editors); not offered in the lists.
     /// </summary>
+    [System.ComponentModel.Browsable(false)]
     None = -1,
 
     Sum,

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
 
 using BriveVik.Maps.Layout.Styles;
@@ -18,9 +19,11 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 
 		[Category("Beschriftung")]
 		[DisplayName("Ausrichtung")]
+		[TypeConverter(typeof(AnchorStylesTypeConverter))]
 		public AnchorStyles LabellingAnchor
 		{
-			get { return Analyse == null ? default(AnchorStyles) : Analyse.LabellingAnchor; }
+			// Middle, the anchor a map-based analysis starts with, is drawn centred as None is; the converter lists None as centred.
+			get { return Analyse == null || Analyse.LabellingAnchor == AnchorStyles.Middle ? AnchorStyles.None : Analyse.LabellingAnchor; }
 			set { if (Analyse != null) Analyse.LabellingAnchor = value; }
 		}
 
@@ -34,6 +37,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 
 		[Category("Beschriftung")]
 		[DisplayName("Vorgaben der Ebene verwenden")]
+		[TypeConverter(typeof(BoolDefaultTypeConverter))]
 		public bool UseLayerLabelDefaults
 		{
 			get { return Analyse != null && Analyse.UseLayerLabelDefaults; }

@@ -379,6 +379,51 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void TheSymboltextTabsAusrichtungAndVorgabenDerEbeneShowTheProgramsTextsAndAChoiceTakes()
+        {
+            OnTheUiThread(doc =>
+            {
+                var tabs = SymbolAnalysisPages(doc, out var analysis);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Symboltext");
+                Pump();
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                Func<string, ComboBox> row = name => all(tabs.SelectedTab).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == name)).Controls.OfType<ComboBox>().Single();
+                Func<ComboBox, string[]> items = combo => combo.Items.Cast<object>().Select(combo.GetItemText).ToArray();
+                // Ausrichtung and Vorgaben der Ebene verwenden show the program's texts; a text chosen in each list takes.
+                Assert.Equal("Die Linie ist zentriert", row("Ausrichtung").Text);
+                Assert.Contains("Die Linie liegt rechts vom Objekt", items(row("Ausrichtung")));
+                Assert.Equal(new[] { "Ja", "Nein" }, items(row("Vorgaben der Ebene verwenden")));
+                row("Ausrichtung").SelectedIndex = Array.IndexOf(items(row("Ausrichtung")), "Die Linie liegt rechts vom Objekt");
+                row("Vorgaben der Ebene verwenden").SelectedIndex = 1;
+                Pump();
+                Assert.Equal(BriveVik.Drawing.AnchorStyles.Right, analysis.LabellingAnchor);
+                Assert.False(analysis.UseLayerLabelDefaults);
+            });
+        }
+
+        [Fact]
+        public void TheAggregationListOffersEachAggregationOnce()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                AreaColouring(doc, out var view);
+                Pump();
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var combo = all(Find<PageKlassifizierung>(view).GetSettingsGrid()).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Aggregation")).Controls.OfType<ComboBox>().Single();
+                // The Aggregation row's list dropped down: Summe first, each aggregation once.
+                combo.DroppedDown = true;
+                Pump();
+                var items = combo.Items.Cast<object>().Select(combo.GetItemText).ToArray();
+                combo.DroppedDown = false;
+                Assert.Equal("Summe", items.First());
+                Assert.Equal(items.Distinct(), items);
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {
