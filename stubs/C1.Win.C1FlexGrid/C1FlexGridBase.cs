@@ -60,6 +60,7 @@ namespace C1.Win.C1FlexGrid
 		private PropertyDescriptorCollection _props;
 		private BindingContext _ownBindingContext;
 		private bool _syncingPosition;
+		private int _sourcePosition = -1;
 
 		// editing
 		private Control _editor;
@@ -1170,6 +1171,7 @@ namespace C1.Win.C1FlexGrid
 			}
 			_cm.ListChanged += OnSourceListChanged;
 			_cm.PositionChanged += OnSourcePositionChanged;
+			_sourcePosition = _cm.Position;
 			_list = _cm.List;
 			if (AutoGenerateColumns)
 				GenerateColumns();
@@ -1305,7 +1307,21 @@ namespace C1.Win.C1FlexGrid
 
 		private void OnSourcePositionChanged(object sender, EventArgs e)
 		{
+			EndNew(_sourcePosition);
+			_sourcePosition = _cm.Position;
 			SyncPositionFromSource();
+		}
+
+		/// <summary>
+		/// Commits the new item (AddNew) at the position that was left. The CurrencyManager ends it on
+		/// the BindingSource (ICancelAddNew.EndNew), which on .NET passes it on to its list; Mono's
+		/// BindingSource does not, so the list kept the item as a pending new one.
+		/// </summary>
+		private void EndNew(int position)
+		{
+			BindingSource source = _cm.List as BindingSource;
+			if (position >= 0 && source != null)
+				(source.List as ICancelAddNew)?.EndNew(position);
 		}
 
 		private void SyncPositionFromSource()

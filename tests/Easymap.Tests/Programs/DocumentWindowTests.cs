@@ -194,10 +194,12 @@ namespace Easymap.Tests.Programs
             }
         }
 
-        [Fact]
-        public void AValueTypedInATableWindowIsWrittenToTheClickedRowAndZeilenLoeschenDeletesTheClickedRow()
+        /// <summary>
+        /// A table Filialen (Name, Umsatz: Nord 150, Sued 80, West 300) brought in with Daten > Importieren (XML), the
+        /// table as the import wizard makes it (ImportWizard.CreateDataSource), shown in its window; gives the window.
+        /// </summary>
+        private static GridControl ShowImportedTable(EMDocument doc, string xml, out BriveVik.Easymap.App.DataManager.EMDataSource table)
         {
-            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
             var data = new System.Data.DataTable("Filialen");
             data.Columns.Add("Name", typeof(string));
             data.Columns.Add("Umsatz", typeof(double));
@@ -205,27 +207,36 @@ namespace Easymap.Tests.Programs
             data.Rows.Add("Sued", 80);
             data.Rows.Add("West", 300);
             new System.Data.DataSet("Daten") { Tables = { data } }.WriteXml(xml, System.Data.XmlWriteMode.WriteSchema);
+            ((Form)doc.Form).Show();
+            table = new BriveVik.Easymap.App.DataManager.EMDataSource(new BriveVik.Data.Providers.XMLDataProvider.XMLDataProvider { Filename = xml, TableName = "Filialen" })
+                { DataManager = doc.DataManager, PersistData = true, Caption = "Filialen" };
+            table.AutoGenerateColumns();
+            Assert.NotNull(table.InnerDataSource);
+            doc.CreateNewDataSource(table);
+            BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, table).GetAwaiter().GetResult();
+            return doc.FindBoundComponents(table, null, typeof(GridControl)).OfType<GridControl>().Single();
+        }
+
+        /// <summary>A click on a cell of the table window (a row header in column 0).</summary>
+        private static void ClickCell(GridControl grid, int row, int col)
+        {
+            var cell = grid.Grid.GetCellRect(row, col);
+            var e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Grid, new object[] { e });
+        }
+
+        [Fact]
+        public void AValueTypedInATableWindowIsWrittenToTheClickedRowAndZeilenLoeschenDeletesTheClickedRow()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
             EMDocument doc = NewDocument();
             try
             {
-                ((Form)doc.Form).Show();
-                // Daten > Importieren (XML): the table as the import wizard makes it (ImportWizard.CreateDataSource), shown in its window.
-                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(new BriveVik.Data.Providers.XMLDataProvider.XMLDataProvider { Filename = xml, TableName = "Filialen" })
-                    { DataManager = doc.DataManager, PersistData = true, Caption = "Filialen" };
-                table.AutoGenerateColumns();
-                Assert.NotNull(table.InnerDataSource);
-                doc.CreateNewDataSource(table);
-                BriveVik.Easymap.App.ControlUI.TabellenauswahlControlUI.ShowTableViewAsync(null, doc, table).GetAwaiter().GetResult();
-                GridControl grid = doc.FindBoundComponents(table, null, typeof(GridControl)).OfType<GridControl>().Single();
+                GridControl grid = ShowImportedTable(doc, xml, out var table);
                 var flex = grid.Grid;
                 int first = flex.Rows.Fixed, umsatz = grid.GetColumnIndex("Umsatz");
-                Action<int, int> click = (row, col) =>
-                {
-                    var cell = flex.GetCellRect(row, col);
-                    var e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
-                    foreach (string name in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
-                        typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { e });
-                };
+                Action<int, int> click = (row, col) => ClickCell(grid, row, col);
 
                 // A click on Sued's Umsatz, 999 typed, Enter: Sued holds 999, in one step that Rückgängig takes back.
                 int steps = doc.UndoManager.UndoContainers.Count;
@@ -242,6 +253,48 @@ namespace Easymap.Tests.Programs
                 click(first + 2, 0);
                 grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single().Items["bindingNavigatorDeleteItem"].PerformClick();
                 Assert.Equal(new object[] { "Nord", "Sued" }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Name"], i]));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
+        public void ARowAddedWithNeuerDatensatzInATableWindowIsOneStepAndTheTablesLaterEditsAreRecorded()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out var table);
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, name = grid.GetColumnIndex("Name"), umsatz = grid.GetColumnIndex("Umsatz");
+                var undo = (ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                Func<object[]> names = () => Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Name"], i]).ToArray();
+
+                // Neuer Datensatz, 55 typed into its Name, Enter, then Nord's Umsatz clicked: the row is one step.
+                int steps = doc.UndoManager.UndoContainers.Count;
+                grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single().Items["bindingNavigatorAddNewItem"].PerformClick();
+                Assert.True(flex.StartEditing(first + 3, name));
+                flex.Editor.Text = "55";
+                Assert.True(flex.FinishEditing());
+                ClickCell(grid, first, umsatz);
+                Assert.Equal(new object[] { "Nord", "Sued", "West", "55" }, names());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+
+                // Nord's Umsatz 777 typed: a step of its own.
+                Assert.True(flex.StartEditing(first, umsatz));
+                flex.Editor.Text = "777";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal(steps + 2, doc.UndoManager.UndoContainers.Count);
+
+                // Rückgängig twice: Nord's 150 again, then the added row gone.
+                undo.PerformClick();
+                Assert.Equal(150.0, table[table.Columns["Umsatz"], 0]);
+                undo.PerformClick();
+                Assert.Equal(new object[] { "Nord", "Sued", "West" }, names());
             }
             finally
             {
