@@ -163,7 +163,9 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_State = state;
 				return;
 			}
-			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new UndoAnalysis(Document, state));
+			// Undone and redone without the result table, as compared: a table window keeps the one it shows.
+			var step = new UndoAnalysis(Document, state);
+			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new BriveVik.Undo.GenericUndo(() => WithoutResultTables(step.DoUndo), () => WithoutResultTables(step.DoRedo)));
 			SaveState();
 		}
 

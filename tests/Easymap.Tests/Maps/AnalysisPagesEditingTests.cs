@@ -269,6 +269,37 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AClassCountRedoneKeepsTheColumnsOfTheOpenResultTable()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                // Inhalt > Ergebnistabelle anzeigen: Umsatz | Farbe | Schlüssel | Gebietsname.
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowResultTable"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                Pump();
+                var grid = doc.FindTypedObject(typeof(BriveVik.Easymap.Controls.GridControl.GridControl), false).Cast<BriveVik.Easymap.Controls.GridControl.GridControl>().Single().Grid;
+                Func<string> columns = () => string.Join(" | ", grid.Cols.Cast<C1.Win.C1FlexGrid.Column>().Where(c => c.Visible && c.Caption != "").Select(c => c.Caption));
+                Assert.Equal("Umsatz | Farbe | Schlüssel | Gebietsname", columns());
+                // Klassen 3 -> 4, Rückgängig, Wiederholen: the window shows the same columns, nothing traced.
+                Find<EditCtrl>(view).SetAnzahlKlassen(4);
+                Pump();
+                doc.UndoManager.Undo();
+                Pump();
+                int traced = 0;
+                EventHandler count = (s, e) => traced++;
+                BriveVik.Common.Logging.TraceHelper.TracingError += count;
+                doc.UndoManager.Redo();
+                Pump();
+                BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+                Assert.Equal(4, analysis.Klassifizierung.Count);
+                Assert.Equal("Umsatz | Farbe | Schlüssel | Gebietsname", columns());
+                Assert.Equal(0, traced);
+            });
+        }
+
+        [Fact]
         public void ALegendsTitelUndoneIsShownUndoneInEigenschaften()
         {
             OnTheUiThread(doc =>
