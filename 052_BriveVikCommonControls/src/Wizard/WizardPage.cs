@@ -402,7 +402,7 @@ namespace BriveVik.Common.Controls.Wizard
 				return false;
 			if (HasRollbacks() && !OnPageCancel())
 				return false;
-			return OnPageApply(ApplyReasons.Cancel);
+			return true;
 		}
 
 		#endregion

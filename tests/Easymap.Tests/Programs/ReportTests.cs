@@ -609,6 +609,64 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The report's settings as the frame's edit opens them (tabs Gebiete | Daten): the area keyed key unticked on Gebiete,
+        // then OK or Abbrechen.
+        private static void EditReportSettings(EMReportWindowlessComponent frame, string key, bool ok)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                if (dialog == null || !dialog.Visible)
+                    return;
+                timer.Stop();
+                var tree = dialog.Controls.Find("treeView1", true).OfType<BriveVik.Common.Controls.TreeViews.TriStateTreeView>().Single();
+                Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                tree.SetChecked(all(tree.Nodes).Single(n => n.Nodes.Count == 0 && Equals(n.Tag?.ToString(), key)), System.Windows.Forms.CheckState.Unchecked);
+                (ok ? dialog.FinishButton : dialog.AbbrechenButton).PerformClick();
+            };
+            timer.Start();
+            frame.EditPropertiesAsync().AssertCompleted();
+            timer.Stop();
+        }
+
+        // A region report over the squares A/B/C: area C cleared in its settings and Abbrechen leaves it as it was with nothing
+        // recorded; with OK the change is one step that Rückgängig takes back and Wiederholen redoes. Before, Abbrechen applied
+        // the pages (2 Blätter) and no change was recorded.
+        [Fact]
+        public void AChangeOfAReportsSettingsIsOneStepAndAbbrechenKeepsNone()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            EMDocument doc = NewDocument();
+            try
+            {
+                GeographicLayer areas = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
+                ((IHasSelectableKeyColumn)areas.LogicalLayer).KeyColumnName = "KEY";
+                InsertReport(doc, "EMInseldarstellungIterationController");
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
+                Assert.Equal("Report 1 (3 Blätter)", report.ShortDescription);
+                doc.UndoManager.Clear();
+
+                EditReportSettings(report.WindowlessComponent, "C", false);
+                Assert.Equal("Report 1 (3 Blätter)", report.ShortDescription);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+
+                EditReportSettings(report.WindowlessComponent, "C", true);
+                Assert.Equal("Report 1 (2 Blätter)", report.ShortDescription);
+                Assert.Equal(new[] { "Report \"Report 1\" bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Assert.Equal("Report 1 (3 Blätter)", report.ShortDescription);
+                doc.UndoManager.Redo();
+                Assert.Equal("Report 1 (2 Blätter)", report.ShortDescription);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The report's settings as its edit opens them: a filter report gets the filter page, set to the report's table.
         [Fact]
         public void AFilterReportsSettingsPageOpensOnItsTable()

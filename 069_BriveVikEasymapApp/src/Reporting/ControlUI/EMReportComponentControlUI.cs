@@ -11,6 +11,7 @@ using BriveVik.Easymap.App.Reporting.IterationController;
 using BriveVik.Easymap.App.Reporting.UI;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
+using BriveVik.Undo;
 
 namespace BriveVik.Easymap.App.Reporting.ControlUI
 {
@@ -34,6 +35,8 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 		}
 
 		private readonly Dictionary<EMReportComponent, int> m_EditCounts = new Dictionary<EMReportComponent, int>();
+
+		private readonly Dictionary<EMReportComponent, Tuple<PropertyChangeAdapter, UndoContainer>> m_EditSteps = new Dictionary<EMReportComponent, Tuple<PropertyChangeAdapter, UndoContainer>>();
 
 		public EMReportComponentControlUI()
 		{
@@ -68,15 +71,28 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 			m_EditCounts[report] = count + 1;
 			if (count == 0)
 			{
-				Document.UndoManager.BeginContainer(string.Format("Report \"{0}\" bearbeiten", report.Caption));
+				string caption = string.Format("Report \"{0}\" bearbeiten", report.Caption);
+				Document.UndoManager.BeginContainer(caption);
+				// The settings pages write to the report's iteration controller, whose changes nothing else records: they are
+				// collected here and recorded at the end (the main window closes an operation still open when a dialog shows).
+				var steps = new UndoContainer(Document.UndoManager, null, caption);
+				var recorder = new PropertyChangeAdapter(report.IterationController);
+				recorder.PropertyChanged += (s, a) =>
+				{
+					if (!Equals(a.OldValue, a.NewValue))
+					{
+						steps.Push(new PropertyChangeUndo(s, a.PropertyName, a.OldValue, a.NewValue));
+					}
+				};
+				m_EditSteps[report] = Tuple.Create(recorder, steps);
 			}
 		}
 
 		/// <summary>
 		/// Ends the edit begun by BeginEditReport; the outermost call closes the undo step and
-		/// reports the document as changed.
+		/// reports the document as changed. A cancelled edit takes back what it changed.
 		/// </summary>
-		public void EndEditReport(EMReportComponent report)
+		public void EndEditReport(EMReportComponent report, bool cancelled = false)
 		{
 			int count;
 			if (report == null || Document == null || !m_EditCounts.TryGetValue(report, out count))
@@ -89,7 +105,22 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 				return;
 			}
 			m_EditCounts.Remove(report);
+			Tuple<PropertyChangeAdapter, UndoContainer> edit = m_EditSteps[report];
+			m_EditSteps.Remove(report);
+			edit.Item1.Dispose();
 			Document.UndoManager.EndContainer();
+			if (!cancelled && edit.Item2.Count > 0)
+			{
+				Document.UndoManager.AddUndo(edit.Item2.Name, edit.Item2);
+			}
+			else
+			{
+				if (cancelled)
+				{
+					edit.Item2.Undo();
+				}
+				edit.Item2.Dispose();
+			}
 			Document.FireDocumentChanged();
 		}
 
@@ -148,7 +179,7 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 			}
 			finally
 			{
-				EndEditReport(report);
+				EndEditReport(report, !result);
 			}
 			if (args != null)
 			{
