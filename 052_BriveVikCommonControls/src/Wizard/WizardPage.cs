@@ -402,7 +402,7 @@ namespace BriveVik.Common.Controls.Wizard
 				return false;
 			if (HasRollbacks() && !OnPageCancel())
 				return false;
-			return true;
+			return OnPageApply(ApplyReasons.Cancel);
 		}
 
 		#endregion
