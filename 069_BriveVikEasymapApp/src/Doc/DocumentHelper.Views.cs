@@ -349,11 +349,12 @@ namespace BriveVik.Easymap.App.Doc
 
         /// <summary>
         /// Shows the property editor for the objects; the changes are one undo step. A single object whose
-        /// editing is handed to a function (an analysis layer: its analysis's pages) is edited by it.
+        /// editing is handed to a function (an analysis layer: its analysis's pages; a report frame: its report's settings)
+        /// is edited by it.
         /// </summary>
         public static async Task DoEditPropertiesAsync(EMDocument doc, IEnumerable<object> objects)
         {
-            if (objects.Count() == 1 && (objects.First() as Analysen.Layer.ISupportsEditPropertiesFunc)?.EditPropertiesFunc != null && objects.First() is BriveVik.Common.Interfaces.ICustomPropertyEditing custom)
+            if (objects.Count() == 1 && ((objects.First() as Analysen.Layer.ISupportsEditPropertiesFunc)?.EditPropertiesFunc != null || (objects.First() as Reporting.WindowlessComponents.EMReportWindowlessComponent)?.EditPropertiesHandler != null) && objects.First() is BriveVik.Common.Interfaces.ICustomPropertyEditing custom)
             {
                 await custom.EditPropertiesAsync();
                 return;

@@ -611,7 +611,7 @@ namespace Easymap.Tests.Programs
 
         // The report's settings as the frame's edit opens them (tabs Gebiete | Daten): the area keyed key unticked on Gebiete,
         // then OK or Abbrechen.
-        private static void EditReportSettings(EMReportWindowlessComponent frame, string key, bool ok)
+        private static void EditReportSettings(EMDocument doc, EMReportWindowlessComponent frame, string key, bool ok)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 500 };
             timer.Tick += (s, e) =>
@@ -627,7 +627,8 @@ namespace Easymap.Tests.Programs
                 (ok ? dialog.FinishButton : dialog.AbbrechenButton).PerformClick();
             };
             timer.Start();
-            frame.EditPropertiesAsync().AssertCompleted();
+            // Eigenschaften (or a double click) on the frame, as EasyMapContainerCtrlUI runs it.
+            DocumentHelper.DoEditPropertiesAsync(doc, frame).AssertCompleted();
             timer.Stop();
         }
 
@@ -648,11 +649,11 @@ namespace Easymap.Tests.Programs
                 Assert.Equal("Report 1 (3 Blätter)", report.ShortDescription);
                 doc.UndoManager.Clear();
 
-                EditReportSettings(report.WindowlessComponent, "C", false);
+                EditReportSettings(doc, report.WindowlessComponent, "C", false);
                 Assert.Equal("Report 1 (3 Blätter)", report.ShortDescription);
                 Assert.Empty(doc.UndoManager.UndoContainers);
 
-                EditReportSettings(report.WindowlessComponent, "C", true);
+                EditReportSettings(doc, report.WindowlessComponent, "C", true);
                 Assert.Equal("Report 1 (2 Blätter)", report.ShortDescription);
                 Assert.Equal(new[] { "Report \"Report 1\" bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 doc.UndoManager.Undo();
