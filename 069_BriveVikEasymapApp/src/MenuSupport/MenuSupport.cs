@@ -205,6 +205,41 @@ namespace BriveVik.Easymap.App.MenuSupport
         }
 
         /// <summary>
+        /// The menus put in by MergeByHand, each with what takes them out again.
+        /// </summary>
+        private readonly Dictionary<ToolStrip, Action> m_HandMerges = new Dictionary<ToolStrip, Action>();
+
+        /// <summary>
+        /// Mono's ToolStripManager.Merge merges a strip with one other only, and refuses a menu while the active page's
+        /// menu is merged into the main menu (as the Gebietsplanung view's Bearbeiten). Its items are then put in as their
+        /// MergeAction says: MatchOnly goes into the item of the same text, Replace takes the place of the item of the
+        /// same text. Returns what puts them all back.
+        /// </summary>
+        private static Action MergeByHand(ToolStripItemCollection source, ToolStripItemCollection target)
+        {
+            Action takeOut = () => { };
+            foreach(ToolStripItem item in new List<ToolStripItem>(System.Linq.Enumerable.Cast<ToolStripItem>(source)))
+            {
+                ToolStripItem match = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Cast<ToolStripItem>(target), t => t.Text == item.Text);
+                if(match is ToolStripMenuItem && item is ToolStripMenuItem && item.MergeAction == MergeAction.MatchOnly)
+                    takeOut = MergeByHand(((ToolStripMenuItem)item).DropDownItems, ((ToolStripMenuItem)match).DropDownItems) + takeOut;
+                else if(match != null && item.MergeAction == MergeAction.Replace)
+                {
+                    int index = source.IndexOf(item);
+                    target.Insert(target.IndexOf(match), item);
+                    target.Remove(match);
+                    takeOut = (Action)(() =>
+                    {
+                        if(target.Contains(item))
+                            target.Insert(target.IndexOf(item), match);
+                        source.Insert(index, item);
+                    }) + takeOut;
+                }
+            }
+            return takeOut;
+        }
+
+        /// <summary>
         /// Attach and Detach must stay symmetric: every merge done here is undone by RevertMerge in
         /// Detach under the same conditions.
         /// </summary>
@@ -215,7 +250,8 @@ namespace BriveVik.Easymap.App.MenuSupport
                 ILTMenuStripSupport toolbar = component as ILTMenuStripSupport;
                 if(toolbar.MenuStrip != null && toolbar.EmbedMenuStrip)
                 {
-                    ToolStripManager.Merge(toolbar.MenuStrip, m_MainForm.MainMenuStrip);
+                    if(!ToolStripManager.Merge(toolbar.MenuStrip, m_MainForm.MainMenuStrip))
+                        m_HandMerges[toolbar.MenuStrip] = MergeByHand(toolbar.MenuStrip.Items, m_MainForm.MainMenuStrip.Items);
                     m_MainForm.MainMenuStrip.UpdateItems();
                 }
             }
@@ -241,6 +277,9 @@ namespace BriveVik.Easymap.App.MenuSupport
                 ILTMenuStripSupport toolbar = component as ILTMenuStripSupport;
                 if(toolbar.MenuStrip != null && toolbar.EmbedMenuStrip)
                 {
+                    Action takeOut;
+                    if(m_HandMerges.TryGetValue(toolbar.MenuStrip, out takeOut) && m_HandMerges.Remove(toolbar.MenuStrip))
+                        takeOut();
                     bool reverted = ToolStripManager.RevertMerge(m_MainForm.MainMenuStrip, toolbar.MenuStrip);
                 }
             }

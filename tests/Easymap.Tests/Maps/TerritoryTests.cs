@@ -1512,5 +1512,36 @@ namespace Easymap.Tests.Maps
                 }
             });
         }
+
+        // The Gebietsplanung view in a shown main window, its panel pinned to the side: slid out, as Gebietsplanung shows
+        // it, the view's Bearbeiten items (merged by their texts) take the place of the page's Kopieren, Einfügen and
+        // Löschen in the main menu's Bearbeiten; with another panel slid out instead, the page's are there again.
+        [Fact]
+        public void TheGebietsplanungViewsBearbeitenItemsTakeThePlaceOfThePagesWhileItIsOpen()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-edit-menu"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPluginState").GetMethod("ShowDistriktverwaltung", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { doc, false });
+                var view = (BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single();
+                var panels = doc.MainForm.DockingManager.Contents.Where(c => c.Control == view).Concat(doc.MainForm.DockingManager.Contents.Where(c => c.Control != view && c.Control is BriveVik.Common.ComponentModel.ILTComponent).Take(1)).ToArray();
+                foreach (var panel in panels)
+                    doc.MainForm.DockingManager.ToggleContentAutoHide(panel);
+                var viewItems = ((System.Windows.Forms.ToolStripMenuItem)view.MenuStrip.Items[0]).DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().ToArray();
+                Assert.Equal(new[] { "Kopieren", "Einfügen", "Löschen" }, viewItems.Select(i => i.Text));
+                var edit = (System.Windows.Forms.ToolStripMenuItem)doc.MainForm.MainMenuStrip.Items["mnuEdit"];
+                System.Func<System.Windows.Forms.ToolStripItem[]> shown = () => edit.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Where(i => i.Available && viewItems.Any(v => v.Text == i.Text)).ToArray();
+                var pages = shown();
+                Assert.Equal(3, pages.Length);
+                Assert.Empty(pages.Intersect(viewItems));
+
+                doc.Form.ActivateComponent(view);
+                Assert.Equal(viewItems, shown());
+
+                doc.Form.ActivateComponent((BriveVik.Common.ComponentModel.ILTComponent)panels[1].Control);
+                Assert.Equal(pages, shown());
+                Assert.Equal(viewItems, ((System.Windows.Forms.ToolStripMenuItem)view.MenuStrip.Items[0]).DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
+            });
+        }
     }
 }
