@@ -40,6 +40,12 @@ namespace BriveVik.Easymap.App.DataBinding
 			{
 				ds.Columns.Add(new EMRowStateColumn(doc, dsb));
 			}
+			else if (doc != null && ds.Columns[RowStateColumn.RowStateColumnName] is EMRowStateColumn readColumn)
+			{
+				// A row-state column read back with its table (an analysis's saved result table) leads to no document
+				// through that table; it gets the document it is shown in.
+				readColumn.Document ??= doc;
+			}
 		}
 
 		/// <summary>

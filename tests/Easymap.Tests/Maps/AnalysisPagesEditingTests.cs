@@ -300,6 +300,44 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnOpenResultTableSavedAndOpenedAgainShowsItsValues()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out _);
+                // Inhalt > Ergebnistabelle anzeigen, then Speichern, closed and opened again: the window shows the same cells, nothing traced.
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowResultTable"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                Pump();
+                Func<EMDocument, string[]> cells = d =>
+                {
+                    var grid = d.FindTypedObject(typeof(BriveVik.Easymap.Controls.GridControl.GridControl), false).Cast<BriveVik.Easymap.Controls.GridControl.GridControl>().Single().Grid;
+                    var cols = Enumerable.Range(0, grid.Cols.Count).Where(c => grid.Cols[c].Visible && grid.Cols[c].Caption != "");
+                    return Enumerable.Range(0, grid.Rows.Count).Select(r => string.Join(" | ", cols.Select(c => grid.GetDataDisplay(r, c)))).ToArray();
+                };
+                string[] before = cells(doc);
+                Assert.NotEqual("", before[1].Split('|')[0].Trim());
+                int traced = 0;
+                EventHandler count = (s, e) => traced++;
+                BriveVik.Common.Logging.TraceHelper.TracingError += count;
+                EMDocument loaded = null;
+                try
+                {
+                    loaded = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(Folder, "Ergebnis.empx"));
+                    Pump();
+                    Assert.Equal(before, cells(loaded));
+                    Assert.Equal(0, traced);
+                }
+                finally
+                {
+                    BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+                    EMApplication.Current.CloseDocument(loaded, false);
+                }
+            });
+        }
+
+        [Fact]
         public void ALegendsTitelUndoneIsShownUndoneInEigenschaften()
         {
             OnTheUiThread(doc =>
