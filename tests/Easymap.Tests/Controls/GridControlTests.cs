@@ -97,49 +97,98 @@ namespace Easymap.Tests.Controls
                 grid.DataSource = new DataSource(table, true) { Name = "Orte" };
 
                 // "Filter bearbeiten" on the toolbar: the expression typed into the editor, then OK.
-                var timer = new Timer { Interval = 500 };
-                timer.Tick += (s, e) =>
+                EditFilter(grid, (dialog, page) =>
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                    System.Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
-                    all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
-                    var page = dialog == null ? null : all(dialog).OfType<BriveVik.Data.Common.UI.DlgEditExpressionColumn>().FirstOrDefault();
-                    if (page == null)
-                        return;
-                    timer.Stop();
                     page.Expression = "[Einwohner] > 280";
                     ((Button)dialog.Controls.Find("btnFinish", true)[0]).PerformClick();
-                };
-                // The command goes on after an await and through the Deferrer on the program's UI thread, played by the test's.
-                var formerContext = System.Threading.SynchronizationContext.Current;
-                var uiContext = new TestThreadContext();
-                System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
-                var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-                object formerUiThread = uiThread.GetValue(null);
-                uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
-                try
-                {
-                    timer.Start();
-                    grid.ToolStrip.Items["btnEditFilter"].PerformClick();
-                    var wait = System.Diagnostics.Stopwatch.StartNew();
-                    while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
-                    {
-                        uiContext.RunPending();
-                        BriveVik.Common.Deferrer.RunPendingActions();
-                        Application.DoEvents();
-                    }
-                    timer.Stop();
-                }
-                finally
-                {
-                    System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
-                    uiThread.SetValue(null, formerUiThread);
-                }
+                });
 
                 Assert.Equal("[Einwohner] > 280", grid.FilterExpression);
                 var flex = grid.Grid;
                 int name = grid.GetColumnIndex("Name");
                 Assert.Equal(new[] { "Bonn", "Koeln" }, Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => "" + flex.GetData(r, name)).ToArray());
+            }
+        }
+
+        /// <summary>
+        /// "Filter bearbeiten" on the grid's toolbar; onPage gets the dialog and its Formel page (DlgEditExpressionColumn) once
+        /// it is shown, and closes it.
+        /// </summary>
+        private static void EditFilter(GridControl grid, System.Action<Form, BriveVik.Data.Common.UI.DlgEditExpressionColumn> onPage)
+        {
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                System.Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var page = dialog == null ? null : all(dialog).OfType<BriveVik.Data.Common.UI.DlgEditExpressionColumn>().FirstOrDefault();
+                if (page == null)
+                    return;
+                timer.Stop();
+                onPage(dialog, page);
+            };
+            // The command goes on after an await and through the Deferrer on the program's UI thread, played by the test's.
+            var formerContext = System.Threading.SynchronizationContext.Current;
+            var uiContext = new TestThreadContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                timer.Start();
+                grid.ToolStrip.Items["btnEditFilter"].PerformClick();
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                {
+                    uiContext.RunPending();
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    Application.DoEvents();
+                }
+                timer.Stop();
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                uiThread.SetValue(null, formerUiThread);
+            }
+        }
+
+        [Fact]
+        public void TheFormelDialogsFunctionMenusAndOperatorButtonsReadTheirTexts()
+        {
+            BriveVik.Easymap.App.EMApplication.Create();
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Einwohner", typeof(int));
+            table.Rows.Add("Bonn", 300);
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+
+                // "Filter bearbeiten" opens the Formel page; its operator buttons and function menus read, then Abbrechen.
+                string[] operators = null;
+                string[][] menus = null;
+                EditFilter(grid, (dialog, page) =>
+                {
+                    var strip = (ToolStrip)page.Controls.Find("toolStrip2", true)[0];
+                    operators = strip.Items.OfType<ToolStripButton>().Select(b => b.Text).ToArray();
+                    menus = strip.Items.OfType<ToolStripDropDownButton>().Where(b => b.Available)
+                        .Select(b => b.DropDownItems.OfType<ToolStripMenuItem>().Select(i => i.Text).ToArray()).ToArray();
+                    dialog.DialogResult = DialogResult.Cancel;
+                });
+
+                Assert.Equal(new[] { "+", "-", "*", "/", "(", ")" }, operators);
+                Assert.Equal(new[] { "Min (kleinerer von zwei Werten)", "Sum (Summe)", "= (gleich)", "Left (Zeichen vom Anfang)" }, menus.Select(m => m[0]));
+                Assert.Contains("Abs (Betrag)", menus[0]);
+                Assert.Contains("Avg (Durchschnitt)", menus[1]);
+                Assert.Contains("IIF (wenn, dann, sonst)", menus[2]);
+                Assert.Contains("Format (Wert formatieren)", menus[3]);
+                Assert.DoesNotContain("", menus.SelectMany(m => m));
             }
         }
 

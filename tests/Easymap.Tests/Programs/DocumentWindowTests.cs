@@ -304,6 +304,49 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ALeftClickOnAColumnHeaderOfATableWindowOpensAMenuWhoseItemsReadTheirTexts()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out _);
+                // A left click in the middle of Umsatz's header, its events in the order Windows raises them (the grid takes a header
+                // click only while it knows where the button went down, which MouseUp forgets).
+                var cell = grid.Grid.GetCellRect(0, grid.GetColumnIndex("Umsatz"));
+                var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                    typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Grid, new object[] { click });
+
+                // The menu shown (Mono's list of tool strips holds it): the sort items, Statistik, the filter's removal and, for a
+                // number column, Zahlenfilter with its items.
+                var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                var menu = strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible);
+                try
+                {
+                    // Its statistics come 100 ms after it opened.
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (wait.ElapsedMilliseconds < 300)
+                        Application.DoEvents();
+                    var items = menu.Items.OfType<ToolStripMenuItem>().Where(i => i.Available).ToArray();
+                    Assert.Equal(new[] { "Aufsteigend sortieren", "Absteigend sortieren", "Statistik", "Spaltenfilter von Umsatz entfernen", "Zahlenfilter" }, items.Select(i => i.Text));
+                    Assert.Equal(new[] { "Ist gleich...", "Ist nicht gleich...", "Größer als...", "Größer oder gleich...", "Kleiner als...", "Kleiner oder gleich...", "Zwischen...", "Benutzerdefinierter Filter..." },
+                        items.Last().DropDownItems.OfType<ToolStripMenuItem>().Select(i => i.Text));
+                }
+                finally
+                {
+                    // Escape closes it, as the user does (see TableSettingsTests.TheTablesPanelsContextMenuOpensOnAnEmptyClipboardWithoutAnError).
+                    typeof(ToolStripDropDown).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { Keys.Escape });
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void TheContentViewListsAPageAndAMapAddedLaterAndDropsItWhileDeleted()
         {
             string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
