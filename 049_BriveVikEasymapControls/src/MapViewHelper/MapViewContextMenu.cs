@@ -129,12 +129,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
 
         private static IEnumerable<Command> GetCommands(ILTComponent component)
         {
+            // Each name once, the nearest object's command: a group layer carries its layers' commands under their names.
+            var names = new HashSet<string>();
             var commands = (component as ICommandSupport)?.Commands;
             if (commands != null)
             {
                 foreach (Command c in commands)
                 {
-                    if (c != null) yield return c;
+                    if (c != null && names.Add(c.Name)) yield return c;
                 }
             }
             // Then the commands its parents mark to be shown for their children ([ShowForChilds]), e.g. a
@@ -146,7 +148,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
                 foreach (Command c in parentCommands)
                 {
                     var mode = c == null ? ParentCommandModes.Hide : ShowForChildsAttribute.GetMode(c);
-                    if (mode == ParentCommandModes.ShowAsChildsCommand || mode == ParentCommandModes.ShowOnlyAsChildsCommand)
+                    if ((mode == ParentCommandModes.ShowAsChildsCommand || mode == ParentCommandModes.ShowOnlyAsChildsCommand) && names.Add(c.Name))
                         yield return c;
                 }
             }

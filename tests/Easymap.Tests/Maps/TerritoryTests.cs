@@ -814,6 +814,40 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        // The map's context menu on Nord, selected on the map, offers each item once, and so does the menu on an area of
+        // an ordinary layer put into a group layer: the group layer carries its layers' items (lock items, Zuordnung,
+        // Suchen, "Markierung zu Bezirke zuordnen") too.
+        [Fact]
+        public void TheMapsMenuOnADistrictOrAnAreaInAGroupLayerOffersEachItemOnce()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-menuonce"), (doc, bezirke) =>
+            {
+                var map = doc.ActivePage.MapContainer;
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).ToList();
+                System.Func<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer, string, string[]> menu = (layer, key) =>
+                {
+                    map.SelectionTarget = layer;
+                    using (var shown = new BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu(map, doc))
+                    {
+                        shown.SelectedObjects.Add(layer.GetChild(key));
+                        return shown.ContextMenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Select(i => i.Text).ToArray();
+                    }
+                };
+                var items = menu(layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer), "Nord");
+                Assert.Contains("Gebiet sperren", items);
+                Assert.Equal(items.Distinct(), items);
+
+                // Quadrate - Flächen put into a new group layer of the map.
+                var quadrate = layers.Single(l => l.Caption == "Quadrate - Flächen");
+                var group = (BriveVik.WindowlessComponents.Special.Predefined.CompoundLayer)System.ServiceProviderExtensions.GetService<BriveVik.Common.ComponentModel.Services.ICreateComponentService>(quadrate).Create(new BriveVik.Common.ComponentModel.Services.CreateComponentArgs { Container = Map(doc), ComponentType = typeof(BriveVik.WindowlessComponents.Special.Predefined.CompoundLayer) });
+                Map(doc).Childs.Remove(quadrate);
+                group.Childs.Add(quadrate);
+                items = menu(quadrate, "A00");
+                Assert.Contains("Markierung zu Bezirke zuordnen", items);
+                Assert.Equal(items.Distinct(), items);
+            }, true);
+        }
+
         // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)
