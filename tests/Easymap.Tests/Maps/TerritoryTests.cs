@@ -1580,5 +1580,19 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(viewItems, ((System.Windows.Forms.ToolStripMenuItem)view.MenuStrip.Items[0]).DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
             });
         }
+
+        // The Gebietsplanung view in a shown main window: its panel (caption and side tab) reads "Gebietsplanung", the
+        // caption its .resx gives the view.
+        [Fact]
+        public void TheGebietsplanungViewsPanelShowsItsCaption()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-caption"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPluginState").GetMethod("ShowDistriktverwaltung", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { doc, false });
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single();
+                Assert.Equal("Gebietsplanung", doc.MainForm.DockingManager.Contents.Single(c => c.Control == view).Title);
+            });
+        }
     }
 }
