@@ -1195,6 +1195,8 @@ namespace BriveVik.Classify
                 // The drag support is made in the constructor and belongs to this control. The
                 // event handlers are cleared so that subscribers are no longer referenced.
                 m_dragDropSupport.Dispose();
+                // A recount still queued would run on the disposed list, whose owner has taken its classes away.
+                Deferrer.RemoveDeferredAction(UpdateBelegungen);
                 ManuallyEditedKlassenliste = null;
                 RemoveSelectedWerteklassen = null;
             }

@@ -300,6 +300,34 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AClassCountUndoneOnTheAnalysisPagesTracesNothing()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                Pump();
+                // Klassen 3 -> 4, Rückgängig: three classes again, nothing traced.
+                var traced = new System.Collections.Generic.List<object>();
+                EventHandler count = (s, e) => traced.Add(s);
+                BriveVik.Common.Logging.TraceHelper.TracingError += count;
+                try
+                {
+                    Find<EditCtrl>(view).SetAnzahlKlassen(4);
+                    Pump();
+                    doc.UndoManager.Undo();
+                    Pump();
+                }
+                finally
+                {
+                    BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+                }
+                Assert.Equal(3, analysis.Klassifizierung.Count);
+                Assert.Empty(traced);
+            });
+        }
+
+        [Fact]
         public void AnOpenResultTableSavedAndOpenedAgainShowsItsValues()
         {
             OnTheUiThread(doc =>
