@@ -359,6 +359,9 @@ namespace Easymap.Tests.Programs
                     System.Windows.Forms.Application.DoEvents();
                 }
                 timer.Stop();
+                // The program idles after the insertion: what it deferred (Eigenschaften on the new report) runs.
+                uiContext.RunPending();
+                BriveVik.Common.Deferrer.RunPendingActions();
                 return kinds;
             }
             finally
@@ -423,6 +426,31 @@ namespace Easymap.Tests.Programs
                 InsertReport(doc, "EMDataFilterIterationController", true);
                 Assert.Equal(0, frames());
                 Assert.Empty(doc.UndoManager.UndoContainers);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
+        // Einfügen > Objekte > Report cancelled in a shown main window, then again: nothing is left of the first (it opened
+        // Eigenschaften on its deleted frame), and the second is one step "Report 1 einfügen" with a report of its own.
+        [Fact]
+        public void AReportInsertedAfterACancelledOneIsOneStepWithItsOwnReport()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                Filialen(doc);
+                doc.UndoManager.Clear();
+                InsertReport(doc, "EMDataFilterIterationController", true);
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Cast<BriveVik.Easymap.Controls.PropertyView.PropertyView>().SingleOrDefault();
+                Assert.Empty((view?.SelectectedObjects ?? new object[0]).OfType<EMReportWindowlessComponent>());
+                InsertReport(doc, "EMDataFilterIterationController");
+                Assert.Equal(new[] { "Report 1 einfügen" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single(r => !r.Deleted);
+                Assert.Same(report, doc.ActivePage.MapContainer.Zeichenflaeche.Childs.OfType<EMReportWindowlessComponent>().Single(f => !f.Deleted).Report);
             }
             finally
             {

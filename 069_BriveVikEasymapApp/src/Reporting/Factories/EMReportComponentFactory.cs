@@ -173,10 +173,13 @@ namespace BriveVik.Easymap.App.Reporting.Factories
             Canceled = false;
 			await ui.DoEditAsync(this, reea);
 			if (!reea.Result)
+			{
 			    Canceled = true;
+			    return;
+			}
 
 			// Bindings are added after the wizard because CanUseFor depends on the iteration
-			// controller chosen there; they are added even if the wizard was cancelled.
+			// controller chosen there.
 			InsertBindings();
 			FinishInitTextHeader();
 			ShowNewReportEigenschaften();
