@@ -112,9 +112,24 @@ namespace BriveVik.Common.Controls.PropertyEditors {
       return _settingsGrid.GetItemAt(inGrid);
     }
 
+    private bool _enabledChanging;
+
+    // Mono's OnEnabledChanged calls Refresh, .NET's only repaints: a modal dialog, disabling the
+    // window, does not make the rows anew.
+    protected override void OnEnabledChanged(EventArgs e) {
+      _enabledChanging = true;
+      try {
+        base.OnEnabledChanged(e);
+      } finally {
+        _enabledChanging = false;
+      }
+    }
+
     /// <summary>Reads all values from the selected objects again.</summary>
     public override void Refresh() {
-      BuildItems();
+      if (!_enabledChanging) {
+        BuildItems();
+      }
       base.Refresh();
     }
 
@@ -199,8 +214,8 @@ namespace BriveVik.Common.Controls.PropertyEditors {
       item.SetError(null);
       OnPropertyChanged(item);
       RefreshProperties mode = item.GetRefreshPropertiesMode();
-      // A row the grid replaced while its editor was open (Mono's OnEnabledChanged calls Refresh when
-      // a modal dialog disables the window) is no longer shown: the rows then read the value anew.
+      // A row the grid replaced while its editor was open is no longer shown: the rows then read the
+      // value anew.
       if (mode == RefreshProperties.None && _settingsGrid.GridItems.IndexOf(item) >= 0) {
         return;
       }

@@ -458,6 +458,27 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Einfügen > Objekte > Report in a shown main window while Eigenschaften shows an element: one step "Report 1 einfügen". Its
+        // rows, made anew when the report's dialogs disabled the window, closed the insertion's step: it recorded ''.
+        [Fact]
+        public void AReportInsertedWhileEigenschaftenShowsAnElementIsOneStep()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                Filialen(doc);
+                DocumentHelper.DoEditPropertiesAsync(doc, doc.ActivePage.MapContainer.Zeichenflaeche).Wait();
+                doc.UndoManager.Clear();
+                InsertReport(doc, "EMDataFilterIterationController");
+                Assert.Equal(new[] { "Report 1 einfügen" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
         [Fact]
         public void APastedReportFrameShowsACopyOfItsReportInTheSameAndInAnotherDocumentAndGoesWithOneUndo()
         {
