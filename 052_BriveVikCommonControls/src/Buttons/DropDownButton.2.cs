@@ -274,9 +274,15 @@ namespace BriveVik.Common.Controls.Buttons {
 
 				// Auto-sizing and docking are switched off in FillArea mode so the explicit sizes
 				// and the negative location from SetButtonSize are kept.
+				toolStrip1.SuspendLayout();
 				toolStripDropDownButton1.AutoSize = !this.m_bFillArea;
 				toolStrip1.AutoSize = !this.m_bFillArea;
 				toolStrip1.Dock = (this.m_bFillArea) ? DockStyle.None : DockStyle.Fill;
+				// Mono's ToolStrip turns a new Dock into a stack layout, which widens the button by its
+				// arrow, stretches it over the oversized strip and cuts off its frame; the strip keeps
+				// the designer's flow layout, laid out once the settings are made.
+				toolStrip1.LayoutStyle = ToolStripLayoutStyle.Flow;
+				toolStrip1.ResumeLayout();
 
 
 				// Switching off does not recalculate here; the region is rebuilt on the next
