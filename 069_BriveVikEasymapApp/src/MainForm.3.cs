@@ -607,6 +607,9 @@ namespace BriveVik.Easymap.App
                 case EMRegisteredCommandType.Export: return exportToolStripMenuItem;
                 case EMRegisteredCommandType.Ansicht: return mnuView;
                 case EMRegisteredCommandType.Steuerungsfenster:
+                // A plug-in's check command shows or hides its panel (the district plug-in's, its Gebietsplanung
+                // panel), as the panel commands of the window menu do.
+                case EMRegisteredCommandType.CheckBox:
                 case EMRegisteredCommandType.Window: return mnuWindow;
                 case EMRegisteredCommandType.File: return mnuFile;
                 case EMRegisteredCommandType.Edit: return mnuEdit;
@@ -614,7 +617,7 @@ namespace BriveVik.Easymap.App
                 case EMRegisteredCommandType.Data: return mnuData;
                 case EMRegisteredCommandType.Analysis: return mnuAnalyse;
                 case EMRegisteredCommandType.Help: return mnuHelp;
-                // The map's context menu and the plugin command kinds have no main menu of their own; the
+                // The map's context menu and the other plugin command kinds have no main menu of their own; the
                 // toolbar dialog offers them, and one with a category stands in the export menu.
                 default: return null;
             }

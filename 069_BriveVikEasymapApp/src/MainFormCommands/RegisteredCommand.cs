@@ -61,6 +61,8 @@ namespace BriveVik.Easymap.App.MainFormCommands
                 // A command the plug-in hides (without its licence or host) is not available: the toolbar dialog does
                 // not offer it, and a button of it is hidden as its menu item is.
                 this.Available = this.InnerCommand.Visible;
+                // A check command's item shows the state its Update sets (the panel open).
+                this.Checked = this.InnerCommand.Checked;
 
                 this.Text = ToCommandText(this.InnerCommand);
             }

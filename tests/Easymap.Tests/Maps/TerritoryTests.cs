@@ -1615,6 +1615,54 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // The district plug-in's command that shows and hides the Gebietsplanung panel, in the Fenster menu of a shown main
+        // window: a click opens the panel and ticks the item, a second click closes the panel.
+        [Fact]
+        public void TheWindowMenusItemOfTheDistrictPluginShowsAndHidesTheGebietsplanungPanel()
+        {
+            var plugin = (BriveVik.Easymap.App.IEMPlugin)System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
+            var plugins = (BriveVik.Easymap.App.EMApplication.Current ?? BriveVik.Easymap.App.EMApplication.Create()).Plugins;
+            plugin.Initialize(plugins);
+            // The test's thread plays the program's UI thread, whose deferred actions attach the plug-in to the window.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                doc = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+                BriveVik.Common.Deferrer.RunPendingActions();
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                string text = plugins.RegisteredCommands.Cast<BriveVik.Easymap.App.EMRegisteredCommand>().Single(c => c.Type == BriveVik.Easymap.App.EMRegisteredCommandType.CheckBox).Text;
+                var window = (System.Windows.Forms.ToolStripMenuItem)doc.MainForm.MainMenuStrip.Items["mnuWindow"];
+                System.Func<System.Windows.Forms.ToolStripMenuItem> item = () =>
+                {
+                    window.ShowDropDown();
+                    var entry = window.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == text && i.Available);
+                    window.HideDropDown();
+                    return entry;
+                };
+                System.Func<bool> shown = () => doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht))
+                    .Any(view => doc.MainForm.DockingManager.Contents.Any(c => c.Control == view && c.Visible));
+                Assert.False(shown());
+                Assert.False(item().Checked);
+
+                item().PerformClick();
+                Assert.True(shown());
+                Assert.True(item().Checked);
+
+                item().PerformClick();
+                Assert.False(shown());
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                plugin.UnInitialize(plugins);
+            }
+        }
+
         // The Gebietsplanung view in a shown main window: its panel (caption and side tab) reads "Gebietsplanung", the
         // caption its .resx gives the view.
         [Fact]
