@@ -917,6 +917,28 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // The data button beside "Tabelle:" on the district data page (Basisdaten laden; Neue Distrikthierarchie's Basisdaten
+        // page is the same) is one button over the whole of its control, its frame and arrow inside it.
+        [Fact]
+        public void TheDataButtonBesideTheTableOfTheDistrictDataPageIsOneButtonOverItsControl()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-databutton");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var neu = Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord\nSued;Sued");
+                System.Drawing.Rectangle control = System.Drawing.Rectangle.Empty, button = System.Drawing.Rectangle.Empty;
+                BasisdatenLaden(bezirke, neu, page =>
+                {
+                    var data = (BriveVik.Common.Controls.Buttons.DropDownButton)Descendants(page).Single(c => c.Name == "btnCreateDataSource");
+                    var strip = data.Controls.OfType<System.Windows.Forms.ToolStrip>().Single();
+                    control = data.ClientRectangle;
+                    if (data.Button.Placement == System.Windows.Forms.ToolStripItemPlacement.Main)
+                        button = new System.Drawing.Rectangle(strip.Left + data.Button.Bounds.Left, strip.Top + data.Button.Bounds.Top, data.Button.Bounds.Width, data.Button.Bounds.Height);
+                });
+                Assert.Equal(control, button);
+            }, internalReference: true);
+        }
+
         // Basisdaten laden with a new table that lacks Sued: Sued goes and its areas (the lower row) lose it, in one
         // step that Rückgängig takes back (it stayed open: the district deletion's step inside it was never ended).
         [Fact]
