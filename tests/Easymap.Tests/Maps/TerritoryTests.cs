@@ -917,6 +917,28 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // The data button beside "Tabelle:" on the district data page (Basisdaten laden; Neue Distrikthierarchie's Basisdaten
+        // page is the same) is one button over the whole of its control, its frame and arrow inside it.
+        [Fact]
+        public void TheDataButtonBesideTheTableOfTheDistrictDataPageIsOneButtonOverItsControl()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-databutton");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var neu = Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord\nSued;Sued");
+                System.Drawing.Rectangle control = System.Drawing.Rectangle.Empty, button = System.Drawing.Rectangle.Empty;
+                BasisdatenLaden(bezirke, neu, page =>
+                {
+                    var data = (BriveVik.Common.Controls.Buttons.DropDownButton)Descendants(page).Single(c => c.Name == "btnCreateDataSource");
+                    var strip = data.Controls.OfType<System.Windows.Forms.ToolStrip>().Single();
+                    control = data.ClientRectangle;
+                    if (data.Button.Placement == System.Windows.Forms.ToolStripItemPlacement.Main)
+                        button = new System.Drawing.Rectangle(strip.Left + data.Button.Bounds.Left, strip.Top + data.Button.Bounds.Top, data.Button.Bounds.Width, data.Button.Bounds.Height);
+                });
+                Assert.Equal(control, button);
+            }, internalReference: true);
+        }
+
         // Basisdaten laden with a new table that lacks Sued: Sued goes and its areas (the lower row) lose it, in one
         // step that Rückgängig takes back (it stayed open: the district deletion's step inside it was never ended).
         [Fact]
@@ -1613,6 +1635,54 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(pages, shown());
                 Assert.Equal(viewItems, ((System.Windows.Forms.ToolStripMenuItem)view.MenuStrip.Items[0]).DropDownItems.Cast<System.Windows.Forms.ToolStripItem>());
             });
+        }
+
+        // The district plug-in's command that shows and hides the Gebietsplanung panel, in the Fenster menu of a shown main
+        // window: a click opens the panel and ticks the item, a second click closes the panel.
+        [Fact]
+        public void TheWindowMenusItemOfTheDistrictPluginShowsAndHidesTheGebietsplanungPanel()
+        {
+            var plugin = (BriveVik.Easymap.App.IEMPlugin)System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
+            var plugins = (BriveVik.Easymap.App.EMApplication.Current ?? BriveVik.Easymap.App.EMApplication.Create()).Plugins;
+            plugin.Initialize(plugins);
+            // The test's thread plays the program's UI thread, whose deferred actions attach the plug-in to the window.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            BriveVik.Easymap.App.Doc.EMDocument doc = null;
+            try
+            {
+                doc = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+                BriveVik.Common.Deferrer.RunPendingActions();
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                string text = plugins.RegisteredCommands.Cast<BriveVik.Easymap.App.EMRegisteredCommand>().Single(c => c.Type == BriveVik.Easymap.App.EMRegisteredCommandType.CheckBox).Text;
+                var window = (System.Windows.Forms.ToolStripMenuItem)doc.MainForm.MainMenuStrip.Items["mnuWindow"];
+                System.Func<System.Windows.Forms.ToolStripMenuItem> item = () =>
+                {
+                    window.ShowDropDown();
+                    var entry = window.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == text && i.Available);
+                    window.HideDropDown();
+                    return entry;
+                };
+                System.Func<bool> shown = () => doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht))
+                    .Any(view => doc.MainForm.DockingManager.Contents.Any(c => c.Control == view && c.Visible));
+                Assert.False(shown());
+                Assert.False(item().Checked);
+
+                item().PerformClick();
+                Assert.True(shown());
+                Assert.True(item().Checked);
+
+                item().PerformClick();
+                Assert.False(shown());
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                plugin.UnInitialize(plugins);
+            }
         }
 
         // The Gebietsplanung view in a shown main window: its panel (caption and side tab) reads "Gebietsplanung", the
