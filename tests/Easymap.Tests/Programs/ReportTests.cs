@@ -659,8 +659,8 @@ namespace Easymap.Tests.Programs
         }
 
         // The report's settings as the frame's edit opens them (tabs Gebiete | Daten): the area keyed key unticked on Gebiete,
-        // then OK or Abbrechen.
-        private static void EditReportSettings(EMDocument doc, EMReportWindowlessComponent frame, string key, bool ok)
+        // then OK or Abbrechen; with change given, that change in place of the unticking.
+        private static void EditReportSettings(EMDocument doc, EMReportWindowlessComponent frame, string key, bool ok, Action<BriveVik.Common.Controls.Wizard.WizardDialog> change = null)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 500 };
             timer.Tick += (s, e) =>
@@ -669,6 +669,12 @@ namespace Easymap.Tests.Programs
                 if (dialog == null || !dialog.Visible)
                     return;
                 timer.Stop();
+                if (change != null)
+                {
+                    change(dialog);
+                    (ok ? dialog.FinishButton : dialog.AbbrechenButton).PerformClick();
+                    return;
+                }
                 var tree = dialog.Controls.Find("treeView1", true).OfType<BriveVik.Common.Controls.TreeViews.TriStateTreeView>().Single();
                 Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
                 all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
@@ -709,6 +715,45 @@ namespace Easymap.Tests.Programs
                 Assert.Equal("Report 1 (3 Blätter)", report.ShortDescription);
                 doc.UndoManager.Redo();
                 Assert.Equal("Report 1 (2 Blätter)", report.ShortDescription);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // A region report over the squares A/B/C: the table Gebiete coupled on its Daten tab and Abbrechen leaves the report
+        // without it with nothing recorded; with OK the change is one step that Rückgängig takes back and Wiederholen redoes.
+        // Before, the tab changed the table collection in place: no step, and Abbrechen kept the table.
+        [Fact]
+        public void ATableCoupledOnTheDatenTabIsOneStepAndAbbrechenKeepsNone()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            EMDocument doc = NewDocument();
+            try
+            {
+                GeographicLayer areas = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out EMDataSource table);
+                ((IHasSelectableKeyColumn)areas.LogicalLayer).KeyColumnName = "KEY";
+                InsertReport(doc, "EMInseldarstellungIterationController");
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
+                var tables = ((EMInseldarstellungIterationController)report.IterationController).FilteredTablesCollection;
+                Assert.Empty(tables);
+                doc.UndoManager.Clear();
+                Action<BriveVik.Common.Controls.Wizard.WizardDialog> couple = dialog => dialog.Controls.Find("kopplungList1", true).OfType<BriveVik.Easymap.Controls.Kopplung.KopplungList>().Single()
+                    .Add(new BriveVik.Easymap.Controls.Kopplung.StructuralKopplungDefinition { DataSource = table, BoundColumn = table.Columns["Gebiet"], SampleStructure = (IGeographicStructure)areas.LogicalLayer });
+
+                EditReportSettings(doc, report.WindowlessComponent, null, false, couple);
+                Assert.Empty(tables);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+
+                EditReportSettings(doc, report.WindowlessComponent, null, true, couple);
+                Assert.Same(table, tables.Single().DataSource);
+                Assert.Equal(new[] { "Report \"Report 1\" bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Assert.Empty(tables);
+                doc.UndoManager.Redo();
+                Assert.Equal("Gebiet", tables.Single().FilterColumnName);
             }
             finally
             {

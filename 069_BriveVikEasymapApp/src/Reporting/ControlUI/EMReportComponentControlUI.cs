@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
@@ -11,6 +12,7 @@ using BriveVik.Easymap.App.Reporting.IterationController;
 using BriveVik.Easymap.App.Reporting.UI;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting;
 using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers;
+using BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationControllers.Internal;
 using BriveVik.Undo;
 
 namespace BriveVik.Easymap.App.Reporting.ControlUI
@@ -36,7 +38,7 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 
 		private readonly Dictionary<EMReportComponent, int> m_EditCounts = new Dictionary<EMReportComponent, int>();
 
-		private readonly Dictionary<EMReportComponent, Tuple<PropertyChangeAdapter, UndoContainer>> m_EditSteps = new Dictionary<EMReportComponent, Tuple<PropertyChangeAdapter, UndoContainer>>();
+		private readonly Dictionary<EMReportComponent, Tuple<PropertyChangeAdapter, UndoContainer, Action>> m_EditSteps = new Dictionary<EMReportComponent, Tuple<PropertyChangeAdapter, UndoContainer, Action>>();
 
 		public EMReportComponentControlUI()
 		{
@@ -84,7 +86,19 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 						steps.Push(new PropertyChangeUndo(s, a.PropertyName, a.OldValue, a.NewValue));
 					}
 				};
-				m_EditSteps[report] = Tuple.Create(recorder, steps);
+				// The Daten page rewrites the table collection in place (old and new value are the same object): its entries
+				// before and after the edit are compared at the end and recorded when they differ.
+				FilteredTablesCollection tables = (report.IterationController as InseldarstellungIterationController)?.FilteredTablesCollection;
+				List<FilteredTableEntry> before = tables?.ToList();
+				Action recordTables = () =>
+				{
+					List<FilteredTableEntry> after = tables?.ToList();
+					if (after != null && !after.Select(t => Tuple.Create(t.DataSource, t.FilterColumnName)).SequenceEqual(before.Select(t => Tuple.Create(t.DataSource, t.FilterColumnName))))
+					{
+						steps.Push(new GenericUndo(() => SetTables(tables, before), () => SetTables(tables, after)));
+					}
+				};
+				m_EditSteps[report] = Tuple.Create(recorder, steps, recordTables);
 			}
 		}
 
@@ -105,9 +119,10 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 				return;
 			}
 			m_EditCounts.Remove(report);
-			Tuple<PropertyChangeAdapter, UndoContainer> edit = m_EditSteps[report];
+			Tuple<PropertyChangeAdapter, UndoContainer, Action> edit = m_EditSteps[report];
 			m_EditSteps.Remove(report);
 			edit.Item1.Dispose();
+			edit.Item3();
 			Document.UndoManager.EndContainer();
 			if (!cancelled && edit.Item2.Count > 0)
 			{
@@ -122,6 +137,15 @@ namespace BriveVik.Easymap.App.Reporting.ControlUI
 				edit.Item2.Dispose();
 			}
 			Document.FireDocumentChanged();
+		}
+
+		private static void SetTables(FilteredTablesCollection tables, IEnumerable<FilteredTableEntry> entries)
+		{
+			tables.Clear();
+			foreach (FilteredTableEntry entry in entries)
+			{
+				tables.Add(entry.DataSource, entry.FilterColumnName);
+			}
 		}
 
 		/// <summary>
