@@ -91,7 +91,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		}
 
 		// The analysis's state without its result table, which a table window builds when it shows it.
-		private static void WithoutResultTables(Action action)
+		internal static void WithoutResultTables(Action action)
 		{
 			bool serialize = BriveVik.Maps.Analysis.Analysis.SerializeResultTables;
 			BriveVik.Maps.Analysis.Analysis.SerializeResultTables = false;
@@ -163,9 +163,7 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_State = state;
 				return;
 			}
-			// Undone and redone without the result table, as compared: a table window keeps the one it shows.
-			var step = new UndoAnalysis(Document, state);
-			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new BriveVik.Undo.GenericUndo(() => WithoutResultTables(step.DoUndo), () => WithoutResultTables(step.DoRedo)));
+			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new UndoAnalysis(Document, state));
 			SaveState();
 		}
 

@@ -299,6 +299,81 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // Inhalt > Ergebnistabelle anzeigen on the analysis; the columns its window shows.
+        static Func<string> ShowResultTable(EMDocument doc, BriveVik.Maps.Analysis.Analysis analysis)
+        {
+            var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowResultTable"), doc, analysis);
+            command.ExecuteAsync().AssertCompleted();
+            Pump();
+            var grid = doc.FindTypedObject(typeof(BriveVik.Easymap.Controls.GridControl.GridControl), false).Cast<BriveVik.Easymap.Controls.GridControl.GridControl>().Single().Grid;
+            return () => string.Join(" | ", grid.Cols.Cast<C1.Win.C1FlexGrid.Column>().Where(c => c.Visible && c.Caption != "").Select(c => c.Caption));
+        }
+
+        // Rückgängig and Wiederholen of the last step: the open result table keeps its columns, nothing traced.
+        static void UndoAndRedoKeepTheColumns(EMDocument doc, Func<string> columns)
+        {
+            string shown = columns();
+            int traced = 0;
+            EventHandler count = (s, e) => traced++;
+            BriveVik.Common.Logging.TraceHelper.TracingError += count;
+            try
+            {
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(shown, columns());
+                doc.UndoManager.Redo();
+                Pump();
+                Assert.Equal(shown, columns());
+                Assert.Equal(0, traced);
+            }
+            finally
+            {
+                BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+            }
+        }
+
+        [Fact]
+        public void ADataBasisChangeUndoneAndRedoneKeepsTheColumnsOfTheOpenResultTable()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out _);
+                var columns = ShowResultTable(doc, analysis);
+                Assert.Equal("Umsatz | Farbe | Schlüssel | Gebietsname", columns());
+                // The Tabelle row's editor (Datengrundlage): the data-basis wizard finished on the same table.
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog)?.FinishButton.PerformClick();
+                timer.Start();
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandShowDatengrundlage"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                timer.Dispose();
+                Pump();
+                Assert.Equal("Flächenfärbung: Datengrundlage", doc.UndoManager.UndoContainers.First().Name);
+                UndoAndRedoKeepTheColumns(doc, columns);
+            });
+        }
+
+        [Fact]
+        public void ACouplingUndoneAndRedoneKeepsTheColumnsOfTheOpenResultTable()
+        {
+            OnTheUiThread(doc =>
+            {
+                SymbolAnalysisPages(doc, out var analysis);
+                var columns = ShowResultTable(doc, analysis);
+                // The analysis's command Größe und Farbe koppeln (CommandUnivariatSetzen), its dialog accepted.
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible)?.AcceptButton as Button)?.PerformClick();
+                timer.Start();
+                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandUnivariatSetzen"), doc, analysis);
+                command.ExecuteAsync().AssertCompleted();
+                timer.Dispose();
+                Pump();
+                Assert.Equal("Symbole: Gestaltungsmerkmale koppeln", doc.UndoManager.UndoContainers.First().Name);
+                UndoAndRedoKeepTheColumns(doc, columns);
+            });
+        }
+
         [Fact]
         public void AnOpenResultTableSavedAndOpenedAgainShowsItsValues()
         {

@@ -6,7 +6,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.UI
 {
 	/// <summary>
 	/// Undo step for a change of an analysis: the saved AnalysisState swaps the analysis with its
-	/// snapshot on undo and again on redo.
+	/// snapshot on undo and again on redo, without result tables: a table window keeps the one it shows.
 	/// </summary>
 	internal class UndoAnalysis : IUndo
 	{
@@ -21,12 +21,12 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.UI
 
 		public void DoUndo()
 		{
-			m_State?.Undo(m_Document);
+			PropertyViewControlUI.WithoutResultTables(() => m_State?.Undo(m_Document));
 		}
 
 		public void DoRedo()
 		{
-			m_State?.Redo(m_Document);
+			PropertyViewControlUI.WithoutResultTables(() => m_State?.Redo(m_Document));
 		}
 
 		public void Dispose()
