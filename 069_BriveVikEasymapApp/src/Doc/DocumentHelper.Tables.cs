@@ -150,7 +150,7 @@ namespace BriveVik.Easymap.App.Doc
                 var columns = new List<Column>();
                 foreach (Column column in dataSource.Columns)
                 {
-                    if (table.Columns.Contains(column.InnerColumnName))
+                    if (column.InnerColumnName != null && table.Columns.Contains(column.InnerColumnName))
                     {
                         columns.Add(column);
                         list.Items.Add(column.Name, current.Contains(column.Name));

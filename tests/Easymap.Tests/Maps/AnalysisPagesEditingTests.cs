@@ -375,6 +375,31 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void PrimaerschluesselFestlegenOnTheTableOfAnAnalysisSetsTheKey()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var table = (BriveVik.Easymap.App.DataManager.EMDataSource)AreaColouring(doc, out _).DataSource;
+                // Tabellen: Primärschlüssel festlegen... on Daten, Gebiet checked, OK.
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    var list = dialog == null ? null : Find<CheckedListBox>(dialog);
+                    if (list == null)
+                        return;
+                    list.SetItemChecked(list.Items.IndexOf("Gebiet"), true);
+                    ((Button)dialog.AcceptButton).PerformClick();
+                };
+                timer.Start();
+                DocumentHelper.EMDataSourceSetPrimaryKey((IWin32Window)doc.Form, doc, table);
+                timer.Dispose();
+                Assert.Equal("Gebiet", ((System.Data.DataTable)table.InnerDataSource).PrimaryKey.Single().ColumnName);
+            });
+        }
+
+        [Fact]
         public void AnOpenResultTableSavedAndOpenedAgainShowsItsValues()
         {
             OnTheUiThread(doc =>
