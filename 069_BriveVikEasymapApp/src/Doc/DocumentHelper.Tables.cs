@@ -182,6 +182,8 @@ namespace BriveVik.Easymap.App.Doc
                 try
                 {
                     table.PrimaryKey = key.ToArray();
+                    // The table keeps the key too: it is saved with it, and the dialog, the table window and the analyses read it.
+                    dataSource.PrimaryKey = columns.Where((c, i) => list.GetItemChecked(i)).Select(c => c.Name).ToArray();
                 }
                 catch (Exception ex)
                 {

@@ -400,6 +400,40 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void APrimaerschluesselSetOnATableIsKeptAfterSpeichernAndOpeningAgain()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                KopplungTests.SquaresAndTable(doc, Folder, out var table);
+                // Tabellen: Primärschlüssel festlegen... on Gebiete, Gebiet checked, OK; then Speichern, closed and opened again.
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    var list = dialog == null ? null : Find<CheckedListBox>(dialog);
+                    if (list == null)
+                        return;
+                    list.SetItemChecked(list.Items.IndexOf("Gebiet"), true);
+                    ((Button)dialog.AcceptButton).PerformClick();
+                };
+                timer.Start();
+                DocumentHelper.EMDataSourceSetPrimaryKey((IWin32Window)doc.Form, doc, table);
+                timer.Dispose();
+                var loaded = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(Folder, "Schluessel.empx"));
+                try
+                {
+                    var gebiete = loaded.DataManager.DataSources.OfType<BriveVik.Easymap.App.DataManager.EMDataSource>().Single(t => t.Caption == "Gebiete");
+                    Assert.Equal(new[] { "Gebiet" }, gebiete.PrimaryKey);
+                }
+                finally
+                {
+                    EMApplication.Current.CloseDocument(loaded, false);
+                }
+            });
+        }
+
+        [Fact]
         public void AClassCountUndoneOnTheAnalysisPagesTracesNothing()
         {
             OnTheUiThread(doc =>
