@@ -332,6 +332,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
             m_bInitAggregationTableOk = true;
             if (bChangedAggTable)
                 m_aggTable.Reset();
+            // Other data columns (e.g. coupled Gestaltungsmerkmale) need other result columns.
+            if (!bCanReuseColumns)
+                InvalidateResultTable();
             // Cached tag information depends on the column types, so it is discarded after the
             // columns change.
             if (m_tis != null)

@@ -309,8 +309,9 @@ namespace Easymap.Tests.Maps
             return () => string.Join(" | ", grid.Cols.Cast<C1.Win.C1FlexGrid.Column>().Where(c => c.Visible && c.Caption != "").Select(c => c.Caption));
         }
 
-        // Rückgängig and Wiederholen of the last step: the open result table keeps its columns, nothing traced.
-        static void UndoAndRedoKeepTheColumns(EMDocument doc, Func<string> columns)
+        // Rückgängig and Wiederholen of the last step: the open result table keeps its columns (or shows those of the
+        // step undone), nothing traced.
+        static void UndoAndRedoKeepTheColumns(EMDocument doc, Func<string> columns, string undone = null)
         {
             string shown = columns();
             int traced = 0;
@@ -320,7 +321,7 @@ namespace Easymap.Tests.Maps
             {
                 doc.UndoManager.Undo();
                 Pump();
-                Assert.Equal(shown, columns());
+                Assert.Equal(undone ?? shown, columns());
                 doc.UndoManager.Redo();
                 Pump();
                 Assert.Equal(shown, columns());
@@ -354,23 +355,63 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // The analysis's command Gestaltungsmerkmale koppeln (CommandUnivariatSetzen), its dialog accepted.
+        static void Koppeln(EMDocument doc, Symbolanalyse analysis)
+        {
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible)?.AcceptButton as Button)?.PerformClick();
+            timer.Start();
+            var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandUnivariatSetzen"), doc, analysis);
+            command.ExecuteAsync().AssertCompleted();
+            timer.Dispose();
+            Pump();
+        }
+
         [Fact]
-        public void ACouplingUndoneAndRedoneKeepsTheColumnsOfTheOpenResultTable()
+        public void ACouplingUndoneAndRedoneShowsTheColumnsOfEachStateInTheOpenResultTable()
         {
             OnTheUiThread(doc =>
             {
                 SymbolAnalysisPages(doc, out var analysis);
                 var columns = ShowResultTable(doc, analysis);
-                // The analysis's command Größe und Farbe koppeln (CommandUnivariatSetzen), its dialog accepted.
-                var timer = new Timer { Interval = 300 };
-                timer.Tick += (s, e) => (Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible)?.AcceptButton as Button)?.PerformClick();
-                timer.Start();
-                var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandUnivariatSetzen"), doc, analysis);
-                command.ExecuteAsync().AssertCompleted();
-                timer.Dispose();
-                Pump();
+                Koppeln(doc, analysis);
                 Assert.Equal("Symbole: Gestaltungsmerkmale koppeln", doc.UndoManager.UndoContainers.First().Name);
-                UndoAndRedoKeepTheColumns(doc, columns);
+                Assert.Equal("Schlüssel | Gebietsname | Kombiniert", columns());
+                UndoAndRedoKeepTheColumns(doc, columns, "Schlüssel | Gebietsname | Farbe | Größe | Benutzerdefiniert");
+            });
+        }
+
+        [Fact]
+        public void ACouplingFillsTheOpenResultTableWithTheCoupledClasses()
+        {
+            OnTheUiThread(doc =>
+            {
+                // Farbe, Größe and Benutzerdefiniert on Umsatz, the result table open.
+                var tabs = SymbolAnalysisPages(doc, out var analysis);
+                foreach (TabPage tab in tabs.TabPages.Cast<TabPage>().Where(t => t.Text == "Farbe" || t.Text == "Größe" || t.Text == "Benutzerdefiniert").ToArray())
+                {
+                    tabs.SelectedTab = tab;
+                    Find<PageKlassifizierung>(tab).DataColumnName = "Umsatz";
+                    Pump();
+                }
+                var columns = ShowResultTable(doc, analysis);
+                var grid = doc.FindTypedObject(typeof(BriveVik.Easymap.Controls.GridControl.GridControl), false).Cast<BriveVik.Easymap.Controls.GridControl.GridControl>().Single().Grid;
+                Func<int> blanks = () => Enumerable.Range(grid.Rows.Fixed, grid.Rows.Count - grid.Rows.Fixed)
+                    .Sum(r => Enumerable.Range(0, grid.Cols.Count).Count(c => grid.Cols[c].Visible && grid.Cols[c].Caption != "" && grid.GetDataDisplay(r, c) == ""));
+                Assert.Equal("Umsatz | Farbe | Umsatz | Größe | Umsatz | Benutzerdefiniert | Schlüssel | Gebietsname", columns());
+                // Gestaltungsmerkmale koppeln: Umsatz and its coupled class in every row; Rückgängig: Farbe, Größe and
+                // Benutzerdefiniert again, filled; Wiederholen: the coupled classes again.
+                Koppeln(doc, analysis);
+                Assert.Equal("Schlüssel | Gebietsname | Umsatz | Kombiniert", columns());
+                Assert.Equal(0, blanks());
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal("Schlüssel | Gebietsname | Umsatz | Farbe | Umsatz | Größe | Umsatz | Benutzerdefiniert", columns());
+                Assert.Equal(0, blanks());
+                doc.UndoManager.Redo();
+                Pump();
+                Assert.Equal("Schlüssel | Gebietsname | Umsatz | Kombiniert", columns());
+                Assert.Equal(0, blanks());
             });
         }
 

@@ -188,6 +188,8 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 					undo?.EndContainer();
 					this.Update(executionContext);
 				}
+				// The result table builds its columns for the coupled or separate features anew (an open window shows them).
+				a.GetResultTable();
 			}
 		}
 

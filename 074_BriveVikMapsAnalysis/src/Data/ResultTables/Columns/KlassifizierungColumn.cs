@@ -35,7 +35,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
 
         /// <summary>
         /// Must stay in step with GetResultValue: Symbolgroesse yields a double, Klasse and Styles
-        /// yield plain objects, and any other feature, Color included, yields a Brush.
+        /// yield plain objects (as does Combi, the coupled features), and any other feature, Color included, yields a Brush.
         /// </summary>
         protected override Type GetResultType()
         {
@@ -46,6 +46,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
                 case EditedFeature.Symbolgroesse:
                     return typeof(Double);
                 case EditedFeature.Styles:
+                case EditedFeature.Combi:
                     return typeof(object);
                 default:
                     return typeof(Brush);
@@ -88,6 +89,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
                 case EditedFeature.Symbolgroesse:
                     return w.Symbolsize;
                 case EditedFeature.Styles:
+                case EditedFeature.Combi:
                     return w;
                 case EditedFeature.Color:
                     return w.farbe;
@@ -163,7 +165,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
                         TypeEditor = o.GetType();
                 }
             }
-            else if (EditedFeature == EditedFeature.Styles)
+            else if (EditedFeature == EditedFeature.Styles || EditedFeature == EditedFeature.Combi)
             {
                 if (CustomType != null)
                 {
