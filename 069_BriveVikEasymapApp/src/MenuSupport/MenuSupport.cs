@@ -226,12 +226,20 @@ namespace BriveVik.Easymap.App.MenuSupport
                 else if(match != null && item.MergeAction == MergeAction.Replace)
                 {
                     int index = source.IndexOf(item);
+                    ToolStrip owner = match.Owner;
                     target.Insert(target.IndexOf(match), item);
                     target.Remove(match);
                     takeOut = (Action)(() =>
                     {
+                        // The replaced item goes back into its own menu (the page's), which is merged in again: put in by hand, the
+                        // main menu would own it, and RevertMerge takes back only the items the page's menu owns (after a change of
+                        // page it stayed, beside the next page's).
                         if(target.Contains(item))
-                            target.Insert(target.IndexOf(item), match);
+                        {
+                            owner.Items.Add(match);
+                            ToolStripManager.RevertMerge(item.Owner, owner);
+                            ToolStripManager.Merge(owner, item.Owner);
+                        }
                         source.Insert(index, item);
                     }) + takeOut;
                 }
@@ -252,6 +260,9 @@ namespace BriveVik.Easymap.App.MenuSupport
                 {
                     if(!ToolStripManager.Merge(toolbar.MenuStrip, m_MainForm.MainMenuStrip))
                         m_HandMerges[toolbar.MenuStrip] = MergeByHand(toolbar.MenuStrip.Items, m_MainForm.MainMenuStrip.Items);
+                    else // a page's menu: the menus taken out by hand when the page before went are put in again
+                        foreach(ToolStrip handMerged in new List<ToolStrip>(m_HandMerges.Keys))
+                            m_HandMerges[handMerged] = MergeByHand(handMerged.Items, m_MainForm.MainMenuStrip.Items);
                     m_MainForm.MainMenuStrip.UpdateItems();
                 }
             }
@@ -280,6 +291,12 @@ namespace BriveVik.Easymap.App.MenuSupport
                     Action takeOut;
                     if(m_HandMerges.TryGetValue(toolbar.MenuStrip, out takeOut) && m_HandMerges.Remove(toolbar.MenuStrip))
                         takeOut();
+                    else // a page's menu: the menus put in by hand in the place of its items come out before it goes
+                        foreach(ToolStrip handMerged in new List<ToolStrip>(m_HandMerges.Keys))
+                        {
+                            m_HandMerges[handMerged]();
+                            m_HandMerges[handMerged] = () => { };
+                        }
                     bool reverted = ToolStripManager.RevertMerge(m_MainForm.MainMenuStrip, toolbar.MenuStrip);
                 }
             }

@@ -1637,6 +1637,73 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // As above, the view and another panel pinned to the side; test gets the view and the other panel's component.
+        static void WithPinnedGebietsplanung(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.UI.Aggregationsansicht, BriveVik.Common.ComponentModel.ILTComponent> test)
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), name), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPluginState").GetMethod("ShowDistriktverwaltung", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { doc, false });
+                var view = (BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single();
+                var panels = doc.MainForm.DockingManager.Contents.Where(c => c.Control == view).Concat(doc.MainForm.DockingManager.Contents.Where(c => c.Control != view && c.Control is BriveVik.Common.ComponentModel.ILTComponent).Take(1)).ToArray();
+                foreach (var panel in panels)
+                    doc.MainForm.DockingManager.ToggleContentAutoHide(panel);
+                test(doc, view, (BriveVik.Common.ComponentModel.ILTComponent)panels[1].Control);
+            });
+        }
+
+        // Einfügen > Seite: a new page, the active one.
+        static void InsertPage(BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync((BriveVik.Common.CommandSupport.Command)doc.Form.GetType().GetField("cmdInsertPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(doc.Form), doc.Form).Wait();
+        }
+
+        // The main menu's Bearbeiten items shown as Kopieren, Einfügen or Löschen.
+        static System.Windows.Forms.ToolStripItem[] CopyPasteDelete(BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            var edit = (System.Windows.Forms.ToolStripMenuItem)doc.MainForm.MainMenuStrip.Items["mnuEdit"];
+            return edit.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Where(i => i.Available && new[] { "Kopieren", "Einfügen", "Löschen" }.Contains(i.Text)).ToArray();
+        }
+
+        static System.Windows.Forms.ToolStrip EditMenuOf(BriveVik.Common.Winforms.ComponentModel.ILTMenuStripSupport component)
+        {
+            return ((System.Windows.Forms.ToolStripMenuItem)component.MenuStrip.Items["mnuEdit"]).DropDown;
+        }
+
+        // The panel slid out and in again on a second page (Einfügen > Seite), then back to the first page: Bearbeiten lists
+        // Kopieren, Einfügen and Löschen once, the first page's (the second page's stayed beside them).
+        [Fact]
+        public void AfterTheGebietsplanungPanelWasOutOnAnotherPageBearbeitenListsThePagesItemsOnce()
+        {
+            WithPinnedGebietsplanung("easymap-test-territory-edit-menu-pages", (doc, view, other) =>
+            {
+                var first = doc.ActivePage;
+                InsertPage(doc);
+                doc.Form.ActivateComponent(view);
+                doc.Form.ActivateComponent(other);
+                doc.ActivePage = first;
+                Assert.Equal(new[] { "Kopieren", "Einfügen", "Löschen" }, CopyPasteDelete(doc).Select(i => i.Text));
+                Assert.All(CopyPasteDelete(doc), i => Assert.Same(EditMenuOf(first), i.Owner));
+            });
+        }
+
+        // Einfügen > Seite while the panel is out: Bearbeiten lists the view's Kopieren, Einfügen and Löschen once (the new page's
+        // stood beside them), and with the panel in again the new page's, once.
+        [Fact]
+        public void ANewPageWhileTheGebietsplanungPanelIsOutLeavesBearbeitenTheViewsItemsOnce()
+        {
+            WithPinnedGebietsplanung("easymap-test-territory-edit-menu-newpage", (doc, view, other) =>
+            {
+                var viewItems = ((System.Windows.Forms.ToolStripMenuItem)view.MenuStrip.Items[0]).DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().ToArray();
+                doc.Form.ActivateComponent(view);
+                InsertPage(doc);
+                Assert.Equal(viewItems, CopyPasteDelete(doc));
+                doc.Form.ActivateComponent(other);
+                Assert.Equal(new[] { "Kopieren", "Einfügen", "Löschen" }, CopyPasteDelete(doc).Select(i => i.Text));
+                Assert.All(CopyPasteDelete(doc), i => Assert.Same(EditMenuOf(doc.ActivePage), i.Owner));
+            });
+        }
+
         // The district plug-in's command that shows and hides the Gebietsplanung panel, in the Fenster menu of a shown main
         // window: a click opens the panel and ticks the item, a second click closes the panel.
         [Fact]
