@@ -1638,7 +1638,7 @@ namespace Easymap.Tests.Maps
         }
 
         // As above, the view and another panel pinned to the side; test gets the view and the other panel's component.
-        static void WithPinnedGebietsplanung(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.UI.Aggregationsansicht, BriveVik.Common.ComponentModel.ILTComponent> test)
+        static void WithPinnedGebietsplanung(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.UI.Aggregationsansicht, BriveVik.Common.ComponentModel.ILTComponent> test, bool onMap = false)
         {
             WithPlugin(Path.Combine(Path.GetTempPath(), name), (doc, bezirke) =>
             {
@@ -1649,7 +1649,38 @@ namespace Easymap.Tests.Maps
                 foreach (var panel in panels)
                     doc.MainForm.DockingManager.ToggleContentAutoHide(panel);
                 test(doc, view, (BriveVik.Common.ComponentModel.ILTComponent)panels[1].Control);
-            });
+            }, onMap);
+        }
+
+        // The panel out and the level, on the map, clicked in its tree: Bearbeiten > Löschen (the view's) asks first, as the
+        // level's own Ebene löschen does; answered with No, the level stays.
+        [Fact]
+        public void BearbeitenLoeschenOfTheGebietsplanungViewAsksBeforeItDeletesTheLevel()
+        {
+            WithPinnedGebietsplanung("easymap-test-territory-edit-menu-delete", (doc, view, other) =>
+            {
+                var bezirke = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent>().Single();
+                doc.Form.ActivateComponent(view);
+                view.Explorer.SelectedStructure = bezirke;
+                var questions = new List<string>();
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var modal = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (modal == null)
+                        return;
+                    questions.Add(modal.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(modal) as string ?? modal.Text);
+                    modal.Close();
+                };
+                timer.Start();
+                CopyPasteDelete(doc).Single(i => i.Text == "Löschen").PerformClick();
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (questions.Count == 0 && wait.ElapsedMilliseconds < 3000)
+                    System.Windows.Forms.Application.DoEvents();
+                timer.Stop();
+                Assert.Contains("Fortfahren?", Assert.Single(questions));
+                Assert.False(bezirke.Deleted);
+            }, true);
         }
 
         // Einfügen > Seite: a new page, the active one.

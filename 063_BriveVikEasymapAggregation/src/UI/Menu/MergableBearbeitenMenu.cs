@@ -130,7 +130,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
     {
       var content = Explorer.SelectedStructure as EMAggregationStructureComponent;
       CommandStrukturLoeschen cmd = new CommandStrukturLoeschen(content, Document);
-      await WinformsCommandExtensions.ExecuteAsync(cmd, GetParentWindow());
+      await WinformsCommandExtensions.ExecuteAsync(cmd, (ToolStripItem)sender);
     }
 
     private void mnuInhalteEinfuegen_Click(object sender, System.EventArgs e)
