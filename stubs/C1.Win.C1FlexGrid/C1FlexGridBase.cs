@@ -1831,6 +1831,8 @@ namespace C1.Win.C1FlexGrid
 					int keepIndex = _row >= _rows.Fixed ? _row - _rows.Fixed : -1;
 					object current = keepIndex >= 0 && keepIndex < _list.Count ? _list[keepIndex] : null;
 					bl.ApplySort(pd, descending ? ListSortDirection.Descending : ListSortDirection.Ascending);
+					// Set again after the list is sorted: its reset has the grid's user set the columns again from their data, which holds no sort yet.
+					_cols._list[col1].Sort = descending ? SortFlags.Descending : SortFlags.Ascending;
 					if (current != null)
 					{
 						int i = _list.IndexOf(current);

@@ -347,6 +347,50 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ASortChosenInAColumnHeaderMenuOfATableWindowComesBackWithRueckgaengigAndWiederholen()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out _);
+                var flex = grid.Grid;
+                Func<object[]> shown = () => Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => flex.Rows[r][grid.GetColumnIndex("Name")]).ToArray();
+                Action pump = () => { var wait = System.Diagnostics.Stopwatch.StartNew(); while (wait.ElapsedMilliseconds < 300) Application.DoEvents(); };
+                // An item of a column's header menu clicked (the menu opened by a left click on the header, as the user does).
+                Action<string, string> sort = (column, item) =>
+                {
+                    var cell = flex.GetCellRect(0, grid.GetColumnIndex(column));
+                    var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                    foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                        typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { click });
+                    var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                    strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                        .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == item).PerformClick();
+                    pump();
+                };
+                ToolStripMenuItem Menu(string field) => (ToolStripMenuItem)doc.Form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+
+                // Umsatz ascending, then Name descending; Rückgängig brings back the Umsatz order, Wiederholen the Name order.
+                sort("Umsatz", "Aufsteigend sortieren");
+                Assert.Equal(new object[] { "Sued", "Nord", "West" }, shown());
+                sort("Name", "Absteigend sortieren");
+                Assert.Equal(new object[] { "West", "Sued", "Nord" }, shown());
+                Menu("mnuEditUndo").PerformClick();
+                pump();
+                Assert.Equal(new object[] { "Sued", "Nord", "West" }, shown());
+                Menu("mnuEditRedo").PerformClick();
+                pump();
+                Assert.Equal(new object[] { "West", "Sued", "Nord" }, shown());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void TheContentViewListsAPageAndAMapAddedLaterAndDropsItWhileDeleted()
         {
             string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
