@@ -1830,12 +1830,19 @@ namespace C1.Win.C1FlexGrid
 				{
 					int keepIndex = _row >= _rows.Fixed ? _row - _rows.Fixed : -1;
 					object current = keepIndex >= 0 && keepIndex < _list.Count ? _list[keepIndex] : null;
+					// A list may hand out a new item on each read that keeps its old position (its IndexOf gives that back after
+					// the sort): the record is then found again by its values, read before the sort.
+					List<object> values = new List<object>();
+					foreach (PropertyDescriptor p in current == null ? new PropertyDescriptorCollection(null) : _props)
+						values.Add(p.GetValue(current));
 					bl.ApplySort(pd, descending ? ListSortDirection.Descending : ListSortDirection.Ascending);
 					// Set again after the list is sorted: its reset has the grid's user set the columns again from their data, which holds no sort yet.
 					_cols._list[col1].Sort = descending ? SortFlags.Descending : SortFlags.Ascending;
 					if (current != null)
 					{
 						int i = _list.IndexOf(current);
+						if (i < 0 || _list[i] != current)
+							i = IndexOfValues(values);
 						if (i >= 0)
 							Select(_rows.Fixed + i, _col, false);
 					}
@@ -1859,6 +1866,20 @@ namespace C1.Win.C1FlexGrid
 			SortRowBlocks(_rows.Fixed, _rows.Count, cmp);
 			_rows.MarkDirty();
 			OnRowsChanged();
+		}
+
+		/// <summary>The first item of the bound list whose properties hold the values, or -1.</summary>
+		private int IndexOfValues(List<object> values)
+		{
+			for (int r = 0; r < _list.Count; r++)
+			{
+				int p = 0;
+				while (p < values.Count && Equals(_props[p].GetValue(_list[r]), values[p]))
+					p++;
+				if (p == values.Count)
+					return r;
+			}
+			return -1;
 		}
 
 		/// <summary>Sorts the rows [start, end) as blocks: a node with its subtree moves as one.</summary>

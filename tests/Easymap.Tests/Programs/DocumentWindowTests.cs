@@ -391,6 +391,44 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheCurrentRowOfATableWindowStaysOnItsRecordAfterASortAndATypedValueGoesToIt()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out var table);
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, umsatz = grid.GetColumnIndex("Umsatz");
+                // West's Umsatz clicked, then Umsatz sorted descending from its header menu: West comes first and stays current.
+                ClickCell(grid, first + 2, umsatz);
+                var cell = flex.GetCellRect(0, umsatz);
+                var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                    typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { click });
+                var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                    .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Absteigend sortieren").PerformClick();
+                var wait = System.Diagnostics.Stopwatch.StartNew();
+                while (wait.ElapsedMilliseconds < 300)
+                    Application.DoEvents();
+                Assert.Equal("West", flex.Rows[first][grid.GetColumnIndex("Name")]);
+                Assert.Equal(first, flex.Row);
+
+                // 999 typed into the current row's Umsatz: West holds it.
+                Assert.True(flex.StartEditing(flex.Row, umsatz));
+                flex.Editor.Text = "999";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal(new object[] { 150.0, 80.0, 999.0 }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Umsatz"], i]));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void TheContentViewListsAPageAndAMapAddedLaterAndDropsItWhileDeleted()
         {
             string json = Path.Combine(Path.GetTempPath(), "contentview" + Guid.NewGuid().ToString("N") + ".geojson");
