@@ -217,6 +217,8 @@ namespace BriveVik.Common.Controls.PropertyEditors {
       // A row the grid replaced while its editor was open is no longer shown: the rows then read the
       // value anew.
       if (mode == RefreshProperties.None && _settingsGrid.GridItems.IndexOf(item) >= 0) {
+        // The other rows may follow the value set (a text element's Bezeichnung its Inhalt): they read theirs again.
+        ReadValues();
         return;
       }
       // The rows are rebuilt after the edit control that set the value has finished.
@@ -230,6 +232,22 @@ namespace BriveVik.Common.Controls.PropertyEditors {
           BuildItems();
         }
       }));
+    }
+
+    // The rows read their values from the objects again, as after a change the objects report; no rows are made anew.
+    private void ReadValues() {
+      foreach (TypeDescriptorSettingsGridItem item in _settingsGrid.GridItems.OfType<TypeDescriptorSettingsGridItem>().ToArray()) {
+        ((MultiObjectPropertyDescriptor)item.PropertyDescriptor).ReadAgain(item.Component);
+      }
+    }
+
+    // A row may follow a value set on another page (the Allgemein tab's Bezeichnung the Einstellungen tab's Inhalt): a
+    // grid shown again reads its values.
+    protected override void OnVisibleChanged(EventArgs e) {
+      base.OnVisibleChanged(e);
+      if (Visible) {
+        ReadValues();
+      }
     }
 
     /// <summary>
@@ -350,6 +368,11 @@ namespace BriveVik.Common.Controls.PropertyEditors {
         if (ValueSet != null) {
           ValueSet();
         }
+      }
+
+      /// <summary>Tells the row of <paramref name="component"/> to read the value again.</summary>
+      public void ReadAgain(object component) {
+        OnValueChanged(component, EventArgs.Empty);
       }
 
       public override bool ShouldSerializeValue(object component) {

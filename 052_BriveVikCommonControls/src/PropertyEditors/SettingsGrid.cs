@@ -331,6 +331,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				m_combo.SelectedIndexChanged += Combo_SelectedIndexChanged;
 				m_combo.Enter += (s, e) => m_grid.EditedGridItem = m_item;
 				m_combo.DropDown += (s, e) => FillCombo();
+				m_combo.DropDownClosed += Combo_SelectedIndexChanged;
 
 				m_button = new Button();
 				m_button.Text = "...";
@@ -452,7 +453,8 @@ namespace BriveVik.Common.Controls.PropertyEditors
 
 			private void Combo_SelectedIndexChanged(object sender, EventArgs e)
 			{
-				if (m_updating)
+				// Moving through the open list chooses nothing; the entry it is closed on is the choice (Enter, a click).
+				if (m_updating || m_combo.DroppedDown)
 					return;
 				ComboEntry entry = m_combo.SelectedItem as ComboEntry;
 				if (entry != null)

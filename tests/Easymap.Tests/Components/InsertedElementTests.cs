@@ -530,6 +530,70 @@ namespace Easymap.Tests.Components
             }
         }
 
+        // An inserted text shown in Eigenschaften (a PropertyView in a shown window), its Einstellungen tab chosen; the
+        // test gets the view's row (label and editor) of a name.
+        static void TextInEigenschaften(Action<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement, System.Windows.Forms.TabControl, Func<string, System.Windows.Forms.Control>> test)
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TextFactory { Document = doc }.CreateAndInsert(sheet));
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = new object[] { text };
+                    var tabs = view.Controls.OfType<System.Windows.Forms.TabControl>().Single();
+                    tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Text == "Einstellungen");
+                    System.Windows.Forms.Application.DoEvents();
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    test(text, tabs, name => all(tabs.SelectedTab).OfType<System.Windows.Forms.Panel>().Single(p => p.Controls.OfType<System.Windows.Forms.Label>().Any(l => l.Text == name)));
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ATextsBezeichnungRowShowsTheCaptionThatFollowsItsInhalt()
+        {
+            TextInEigenschaften((text, tabs, row) =>
+            {
+                // Inhalt "Bezirk Sued" typed on the Einstellungen tab (what its text box commits).
+                var grid = (BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridBase)row("Inhalt").Parent.Parent.Parent;
+                Assert.True(grid.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>().Single(i => i.PropertyName == "Inhalt").SetFormattedValue("Bezirk Sued"));
+                Assert.Equal("Text \"Bezirk Sued\"", text.Caption);
+                // The Allgemein tab's Bezeichnung row shows the caption.
+                tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Text == "Allgemein");
+                System.Windows.Forms.Application.DoEvents();
+                Assert.Equal("Text \"Bezirk Sued\"", row("Bezeichnung").Controls.OfType<System.Windows.Forms.TextBox>().Single().Text);
+            });
+        }
+
+        [Fact]
+        public void MovingThroughTheOpenAusrichtungListSetsNothingUntilItIsClosedOnAnEntry()
+        {
+            TextInEigenschaften((text, tabs, row) =>
+            {
+                var combo = row("Ausrichtung").Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                Assert.Equal(BriveVik.Drawing.StringAlignment.Center, text.HorizontalAlignment);
+                // The list opened and moved through (the arrow keys set its index): nothing is set.
+                combo.DroppedDown = true;
+                combo.SelectedIndex = 0;
+                combo.SelectedIndex = 2;
+                Assert.Equal(BriveVik.Drawing.StringAlignment.Center, text.HorizontalAlignment);
+                // The list closed on Rechtsbündig: that is the choice.
+                combo.DroppedDown = false;
+                Assert.Equal(BriveVik.Drawing.StringAlignment.Far, text.HorizontalAlignment);
+            });
+        }
+
         [Fact]
         public void AnInsertedRtfTextIsPaintedOnAPageWithAMap()
         {
