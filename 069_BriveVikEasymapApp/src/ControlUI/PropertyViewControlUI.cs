@@ -13,7 +13,8 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// <summary>
 	/// Control UI of the property panel (Eigenschaften): docks on the right together with the
 	/// table windows and shows the properties of the selected objects. A change on the pages of a shown
-	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it).
+	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it), and so is a
+	/// change on a shown layer's style pages (its logical layer's style generator before and after).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
@@ -24,6 +25,9 @@ namespace BriveVik.Easymap.App.ControlUI
 		// The shown analysis's state before a change on the pages not yet recorded, and the newest step then.
 		private AnalysisState m_Pending;
 		private BriveVik.Undo.UndoContainer m_Last;
+		// The shown layer and its style generator's change (the generator before) not yet recorded.
+		private ILTComponent m_Styled;
+		private LTComponentForeignPropertyChangedEventArgs m_Style;
 
 		public PropertyViewControlUI()
 			: base()
@@ -114,17 +118,21 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// of a shown object (any, by Löschen, Entf or undo of its insert) is the deletion's; the pane then
 		/// shows the other objects, none if it was the only one. A change while the map is drawn (the
 		/// drawing fits the analysis's sizes to the scale drawn, a Lupe's too) is no edit and leaves the
-		/// pages as they are.
+		/// pages as they are. The style change of a shown layer (its style pages) joins the same way, its
+		/// first change event keeping the style generator before.
 		/// </summary>
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			if (!e.IsDeletedEvent && (undo == null || Document.ActivePage?.MapContainer.IsPainting == true || !undo.UndoInProgress && (m_State == null || sender != m_State.Analyse)))
+			var style = (e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName == "StyleGenerator" ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			if (!e.IsDeletedEvent && (undo == null || Document.ActivePage?.MapContainer.IsPainting == true || !undo.UndoInProgress && (style == null ? m_State == null || sender != m_State.Analyse : m_Style != null)))
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
 			if (onPages)
 			{
 				m_Pending = m_State;
+				m_Styled = sender as ILTComponent;
+				m_Style = style;
 				m_Last = undo.CurrentUndoContainer;
 				undo.BeginUndo += Undo_BeginUndo;
 			}
@@ -143,11 +151,13 @@ namespace BriveVik.Easymap.App.ControlUI
 		private void Record()
 		{
 			var undo = Document?.UndoManager;
-			if (m_Pending == null || undo == null)
+			if (m_Pending == null && m_Style == null || undo == null)
 				return;
 			undo.BeginUndo -= Undo_BeginUndo;
 			var state = m_Pending;
+			var style = m_Style;
 			m_Pending = null;
+			m_Style = null;
 			var since = undo.UndoContainers.TakeWhile(c => c != m_Last).ToArray();
 			if (since.Any(c => c.UndoStack.Any(u => !(u is BriveVik.Undo.Special.AutoSyncUndo))))
 			{
@@ -156,6 +166,15 @@ namespace BriveVik.Easymap.App.ControlUI
 			}
 			foreach (var c in since)
 				undo.UndoContainers.Pop().Dispose();
+			if (style != null)
+			{
+				// Each undo and redo sets a copy, so the generator the pages then edit is none the step keeps.
+				var property = style.PropertyOwner.GetType().GetProperty(style.PropertyName);
+				object before = style.OldValue, after = property.GetValue(style.PropertyOwner).CloneIfClonable();
+				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new BriveVik.Undo.GenericUndo(
+					() => property.SetValue(style.PropertyOwner, before.CloneIfClonable()), () => property.SetValue(style.PropertyOwner, after.CloneIfClonable())));
+				return;
+			}
 			bool unchanged = false;
 			WithoutResultTables(() => unchanged = state.IsUnchanged(Document));
 			if (unchanged)

@@ -696,6 +696,33 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void AFillColourChangedOnALayersStylePageIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, Folder, out _);
+                DocumentHelper.DoEditPropertiesAsync(doc, layer).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                Pump();
+                doc.UndoManager.Clear();
+                Func<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem> fill = () => Find<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>(Find<BriveVik.Maps.Layout.Styles.UI.StylesEditor>(view)).GridItems
+                    .OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.DisplayName == "Füllfarbe");
+                string before = fill().GetFormattedValue();
+                // Füllfarbe red on the Flächen layer's style page: one step, which Rückgängig takes back and Wiederholen brings again.
+                fill().SetFormattedValue("#FF0000");
+                Pump();
+                Assert.Equal(new[] { "Quadrate - Flächen bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(before, fill().GetFormattedValue());
+                doc.UndoManager.Redo();
+                Pump();
+                Assert.Equal("#FF0000", fill().GetFormattedValue());
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {
