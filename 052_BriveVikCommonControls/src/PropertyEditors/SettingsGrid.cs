@@ -324,7 +324,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				m_text.BorderStyle = BorderStyle.FixedSingle;
 				m_text.Leave += (s, e) => CommitText();
 				m_text.KeyDown += Text_KeyDown;
-				m_text.Enter += (s, e) => m_grid.EditedGridItem = m_item;
+				m_text.GotFocus += (s, e) => m_grid.EditedGridItem = m_item;
 
 				m_combo = new ComboBox();
 				m_combo.DropDownStyle = ComboBoxStyle.DropDownList;

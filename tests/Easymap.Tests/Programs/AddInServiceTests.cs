@@ -325,6 +325,77 @@ namespace Easymap.Tests.Programs
             });
         }
 
+        // Kartenmappe freigeben, Erweiterte Einstellungen, the map's node, a click into its Beschriftung row: "Werte
+        // übernehmen" enables (the row was marked edited while the tree still had the focus, and the button stayed greyed);
+        // the dialog it opens names the row in its title and shows Abbrechen whole (a panel lay over it).
+        [Fact]
+        public void WerteUebernehmenEnablesForAnEditedRowAndItsDialogShowsAbbrechen()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                wizard.InitialPage = wizard.PageSettings;
+                wizard.Show();
+                Application.DoEvents();
+                bool enabled = false;
+                string title = null;
+                Control cancel = null, atCancel = null;
+                int ticks = 0;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    if (!wizard.PageTreeview.Visible)
+                        return;
+                    var tree = (TreeView)wizard.PageTreeview.Controls.Find("tvElements", true)[0];
+                    var transfer = (ToolStripButton)typeof(frmPage_03_Treeview).GetField("btnTransferValues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wizard.PageTreeview);
+                    var dialog = Application.OpenForms.OfType<frmPage_03_Treeview_Selection>().FirstOrDefault();
+                    if (++ticks == 1)
+                    {
+                        tree.Focus();
+                        Func<TreeNodeCollection, IEnumerable<TreeNode>> all = null;
+                        all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                        tree.SelectedNode = all(tree.Nodes).First(n => n.Tag is BriveVik.Easymap.Publisher.Model.Treeview.ViewModel);
+                    }
+                    else if (ticks == 2)
+                    {
+                        // The display's own click into the row's text box.
+                        Func<Control, IEnumerable<Control>> under = null;
+                        under = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(under(x)));
+                        var box = under(wizard.PageTreeview).OfType<Label>().Single(l => l.Text == "Beschriftung").Parent.Controls.OfType<TextBox>().Single();
+                        System.Drawing.Point p = box.PointToScreen(new System.Drawing.Point(box.Width / 2, box.Height / 2));
+                        IntPtr display = PageTextsTests.XOpenDisplay(null);
+                        PageTextsTests.XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                        PageTextsTests.XTestFakeButtonEvent(display, 1, true, 50);
+                        PageTextsTests.XTestFakeButtonEvent(display, 1, false, 50);
+                        PageTextsTests.XCloseDisplay(display);
+                    }
+                    else if (ticks == 3)
+                    {
+                        enabled = transfer.Enabled;
+                        wizard.PageTreeview.BeginInvoke(new Action(() =>
+                        {
+                            transfer.PerformClick();
+                            timer.Stop();
+                            wizard.PageTreeview.FindForm().Close();
+                        }));
+                    }
+                    else if (dialog != null)
+                    {
+                        title = dialog.Text;
+                        cancel = dialog.Controls.Find("btnCancel", true)[0];
+                        atCancel = cancel.Parent.GetChildAtPoint(new System.Drawing.Point(cancel.Left + cancel.Width / 2, cancel.Top + cancel.Height / 2));
+                        dialog.Close();
+                    }
+                };
+                timer.Start();
+                ((Button)wizard.PanelBottom.Controls["buttonTreeview"]).PerformClick();
+                timer.Dispose();
+                Assert.True(enabled);
+                Assert.Equal("Beschriftung auf Auswahl anwenden", title);
+                Assert.Same(cancel, atCancel);
+            });
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {

@@ -48,6 +48,40 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The Farbe row of a colour classification's page: its "..." drops the palette down as the program does (themed),
+        // its 40 cells show their colours (all drew the button colour) and a click on the red cell sets red.
+        [Fact]
+        public void TheColourPalettesCellsShowTheirColoursAndAClickSetsThatColour()
+        {
+            var page = new BriveVik.Classify.WinForms.TabbedEditCtrl.UniformKlassifizierungCtrl { EditedFeature = BriveVik.Classify.EditedFeature.COLOR, Klassifizierung = new BriveVik.Classify.Klassifizierung() };
+            var cells = new List<Color>();
+            using (var form = new Form())
+            using (var timer = new Timer { Interval = 200 })
+            {
+                form.Controls.Add(page);
+                form.Show();
+                Application.DoEvents();
+                timer.Tick += (s, e) =>
+                {
+                    var picker = Application.OpenForms.Cast<Form>().SelectMany(All).OfType<BriveVik.Common.Controls.TypeEditors.Controls.BrushPicker>().FirstOrDefault();
+                    if (picker == null)
+                        return;
+                    timer.Stop();
+                    var palette = All(picker).OfType<Button>().Where(b => b.Parent.Parent == picker).ToList();
+                    cells.AddRange(palette.Select(b => b.BackColor));
+                    palette[16].PerformClick();
+                };
+                timer.Start();
+                var row = All(page).Where(c => c.GetType().Name == "Row").Single(r => r.Controls.OfType<Label>().First().Text == "Farbe");
+                row.Controls.OfType<Button>().Single().PerformClick();
+                var value = (BriveVik.Drawing.SolidBrush)All(page).OfType<SettingsGrid>().Single().GridItems.Cast<SettingsGridItem>().Single(i => i.PropertyName == "Farbe").PropertyValue;
+
+                Assert.Equal(40, cells.Select(c => c.ToArgb()).Distinct().Count());
+                Assert.Equal(Color.Red.ToArgb(), cells[16].ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), value.Color.ToArgb());
+            }
+        }
+
         /// <summary>
         /// Daten > Importieren, B2B-Auswahl without a licence: the service refuses and the page shows why. Each tick of a
         /// timer hands the page's dialog to look, the count of ticks beside it, until it answers true; the dialog then closes.

@@ -45,7 +45,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			m_btnNoColor.UseVisualStyleBackColor = true;
 			m_btnNoColor.Click += BtnNoColor_Click;
 
-			m_palette = new Panel();
+			m_palette = new PalettePanel();
 			for (int i = 0; i < PaletteArgb.Length; i++)
 			{
 				Button cell = new Button();
@@ -183,6 +183,15 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 					dlg.Color = solid.Color.ToGDI();
 				if (dlg.ShowDialog(FindForm()) == DialogResult.OK)
 					Pick(new BriveVik.Drawing.SolidBrush(dlg.Color.FromGDI()));
+			}
+		}
+
+		/// <summary>The palette; theming leaves its colour cells as they are.</summary>
+		private class PalettePanel : Panel
+		{
+			static PalettePanel()
+			{
+				BriveVik.Theming.Winforms.AmbientColorTheming.ExceptChildsFromTheming(typeof(PalettePanel));
 			}
 		}
 
