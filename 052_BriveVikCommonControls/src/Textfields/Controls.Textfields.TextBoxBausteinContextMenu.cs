@@ -59,7 +59,11 @@ namespace BriveVik.Common.Controls.Textfields
                     m_textbox.ContextMenuStrip = null;
                 m_textbox = value;
                 if (m_textbox != null)
+                {
                     m_textbox.ContextMenuStrip = this;
+                    // Mono's TextBox keeps a built-in ContextMenu, which a right click shows before the strip.
+                    m_textbox.ContextMenu = null;
+                }
             }
         }
 

@@ -39,6 +39,8 @@ namespace BriveVik.Maps.Analysis.Common
 
 		public SymbolanalyseImplementation()
 		{
+			// As the layers' arrows to the original position: a black line, in points as the symbol layer draws it.
+			StylePosArrows = new BasicLinearStyle { Unit = Units.Point };
 		}
 
 		#region Gestaltungsmerkmale
@@ -156,8 +158,8 @@ namespace BriveVik.Maps.Analysis.Common
 		}
 
 		/// <summary>Linienstil der Pfeile zu verschobenen Symbolen; null zeichnet keine Pfeile.</summary>
-		[CategoryRes("Verhalten")]
-		[LTPropertyRes("Originalpositionsanzeige")]
+		[CategoryRes("Originalpositionsanzeige")]
+		[LtNestedObject]
 		public ILinearStyle StylePosArrows
 		{
 			get { return m_stylePosArrows; }
@@ -166,9 +168,19 @@ namespace BriveVik.Maps.Analysis.Common
 				if (object.ReferenceEquals(m_stylePosArrows, value))
 					return;
 				RaisePropertyChanging(nameof(StylePosArrows));
+				if (m_stylePosArrows != null)
+					m_stylePosArrows.PropertyChanged -= StylePosArrows_PropertyChanged;
 				m_stylePosArrows = value;
+				if (m_stylePosArrows != null)
+					m_stylePosArrows.PropertyChanged += StylePosArrows_PropertyChanged;
 				RaisePropertyChanged(nameof(StylePosArrows));
 			}
+		}
+
+		/// <summary>A change of the nested style (its rows on the Symbole tab) is a change of the arrows.</summary>
+		private void StylePosArrows_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			RaisePropertyChanged(nameof(StylePosArrows));
 		}
 
 		/// <summary>
@@ -363,7 +375,7 @@ namespace BriveVik.Maps.Analysis.Common
 			m_groesseUnit = xml.GetEnumValue("KlassifizierungGroesseUnit", m_groesseUnit);
 			m_shadowColor = Color.FromArgb(xml.GetAttribute("ShadowColor", m_shadowColor.ToArgb()));
 			m_cmShadowWidth = xml.GetAttribute("CmShadowWidth", m_cmShadowWidth);
-			xml.ReadDelayed("StylePosArrows", (ILinearStyle s) => m_stylePosArrows = s);
+			xml.ReadDelayed("StylePosArrows", (ILinearStyle s) => StylePosArrows = s);
 			xml.ReadElements(base.ReadXml);
 		}
 

@@ -137,7 +137,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 		void button1_Click(object sender, EventArgs e)
 		{
 			string sPaste = null;
-			DataColumn dataColumn = (DataColumn)cbSpalte.SelectedItem;
+			BriveVik.Data.Common.Column dataColumn = (BriveVik.Data.Common.Column)cbSpalte.SelectedItem;
 			if (m_bUseAggregation)
 			{
 				// Example: caption "Einwohner" with mode "Summe" inserts "[Einwohner;Summe]". The
@@ -238,7 +238,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			Type typeDataColumn = typeof(string);
 			try
 			{
-				DataColumn dataColumn = cbSpalte.SelectedItem as DataColumn;
+				BriveVik.Data.Common.Column dataColumn = cbSpalte.SelectedItem as BriveVik.Data.Common.Column;
 				typeDataColumn = dataColumn.DataType;
 			}
 			catch { }
@@ -285,7 +285,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 
 		private void cbSpalte_ImageRequested(object sender, object item, BriveVik.Drawing.Size preferredSize, out BriveVik.Drawing.IImage image)
 		{
-			DataColumn dataColumn = item as DataColumn;
+			BriveVik.Data.Common.Column dataColumn = item as BriveVik.Data.Common.Column;
 			image = null;
 			if (dataColumn == null)
 			{

@@ -531,6 +531,74 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void ARightClickInTheTextElementsEditorOpensTheProgramsMenu()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            try
+            {
+                // Einfügen > Objekte > Text, moved into the shown page; clicked with the display's own mouse to select it,
+                // clicked again to open its editor.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TextFactory { Document = doc }.CreateAndInsert(sheet));
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Single();
+                text.Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(4, 6, 6, 1));
+                doc.Form.Show();
+                var host = (System.Windows.Forms.Control)sheet.Control;
+                System.Func<System.Func<bool>, int, bool> pump = (done, milliseconds) =>
+                {
+                    var watch = System.Diagnostics.Stopwatch.StartNew();
+                    while (!done() && watch.ElapsedMilliseconds < milliseconds)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    return done();
+                };
+                System.Action<System.Drawing.Point, uint> click = (p, button) =>
+                {
+                    IntPtr display = Easymap.Tests.Programs.PageTextsTests.XOpenDisplay(null);
+                    Easymap.Tests.Programs.PageTextsTests.XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                    Easymap.Tests.Programs.PageTextsTests.XTestFakeButtonEvent(display, button, true, 50);
+                    Easymap.Tests.Programs.PageTextsTests.XTestFakeButtonEvent(display, button, false, 50);
+                    Easymap.Tests.Programs.PageTextsTests.XCloseDisplay(display);
+                };
+                pump(() => false, 1000);
+                var bounds = text.GetScaledRootLocation().Bounds;
+                var middle = host.PointToScreen(new System.Drawing.Point((int)(bounds.X + bounds.Width / 2), (int)(bounds.Y + bounds.Height / 2)));
+                click(middle, 1);
+                pump(() => ((IWindowlessHost)host).SelectedObjects.Contains(text), 2000);
+                pump(() => false, 1000);
+                click(middle, 1);
+                System.Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => all(k)));
+                Assert.True(pump(() => all(host).OfType<BriveVik.Common.Controls.Textfields.TextboxWithShortcuts>().Any(b => b.Visible), 4000));
+                var box = all(host).OfType<BriveVik.Common.Controls.Textfields.TextboxWithShortcuts>().Single();
+
+                // A right click into the editor opens the menu with the Textbausteine; any other menu is closed by a click
+                // into the editor's corner a second later.
+                bool opened = false;
+                box.ContextMenuStrip.Opened += (s, e) => opened = true;
+                int ticks = 0;
+                timer.Tick += (s, e) =>
+                {
+                    if (++ticks == 10)
+                        click(box.PointToScreen(new System.Drawing.Point(2, 2)), 1);
+                };
+                timer.Start();
+                click(box.PointToScreen(new System.Drawing.Point(box.Width / 2, box.Height / 2)), 3);
+                pump(() => opened || ticks > 20, 4000);
+                box.ContextMenuStrip.Close();
+                Assert.True(opened);
+            }
+            finally
+            {
+                timer.Dispose();
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedRtfTextIsPaintedOnAPageWithAMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using BriveVik.Easymap.App.Analysen;
@@ -158,6 +159,93 @@ namespace Easymap.Tests.Maps
             finally
             {
                 uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // A Symbole analysis (gebietsbezogen) on the squares A-C and their table, as its wizard inserts it, with its
+        // property panel open in the shown main window.
+        private static Symbolanalyse SymbolanalyseWithItsPanel(EMDocument doc, string folder, out System.Windows.Forms.Control view)
+        {
+            var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+            var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+            settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+            var factory = new AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+            var analysis = (Symbolanalyse)factory.Create();
+            factory.InitializeAnalysis(analysis, settings);
+            factory.Insert(analysis);
+            doc.Form.Show();
+            DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
+            view = doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Cast<System.Windows.Forms.Control>().Single();
+            return analysis;
+        }
+
+        private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c)
+        {
+            return new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(All));
+        }
+
+        [Fact]
+        public void TheSymboltextPagesEinfuegenInsertsTheNumberColumnWithSumme()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelling-einfuegen-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                SymbolanalyseWithItsPanel(doc, folder, out var view);
+                var page = All(view).OfType<BriveVik.Maps.Analysis.PropertyPages.PageLabelling>().Single();
+                var tabs = All(view).OfType<System.Windows.Forms.TabControl>().First();
+                tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Text == "Symboltext");
+                System.Func<string, System.Windows.Forms.Control> named = name => All(page).Single(c => c.Name == name);
+
+                // Spalte Umsatz: its Aggregat list offers Summe and Durchschnitt; with the cursor after "U ", Einfügen.
+                var spalte = (System.Windows.Forms.ComboBox)named("cbSpalte");
+                spalte.SelectedIndex = spalte.Items.Cast<object>().Select(spalte.GetItemText).ToList().IndexOf("Umsatz");
+                var aggregat = (System.Windows.Forms.ComboBox)named("cbAggregat");
+                var modes = aggregat.Items.Cast<object>().Select(aggregat.GetItemText).ToList();
+                Assert.Contains("Summe", modes);
+                Assert.Contains("Durchschnitt", modes);
+                var text = (System.Windows.Forms.TextBox)named("textBox1");
+                text.Text = "U ";
+                text.SelectionStart = 2;
+                ((System.Windows.Forms.Button)named("button1")).PerformClick();
+                Assert.Equal("U [Umsatz;Summe]", text.Text);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TheSymboleTabsOriginalpositionsanzeigeRowsSetTheArrowStyleWhichTheSavedDocumentKeeps()
+        {
+            var doc = HierarchyTests.NewDocument();
+            EMDocument back = null;
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-originalposition-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
+
+                // Symbole: Linienfarbe Red under Originalpositionsanzeige; the arrows the symbol layer draws take it.
+                var rows = All(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).ToList();
+                Assert.True(rows.Single(i => i.PropertyName == "Linienfarbe").SetFormattedValue("Red"));
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), analysis.StylePosArrows.Pen.Color.ToArgb());
+
+                // Saved and opened again: the analysis keeps its arrows' style.
+                string file = Path.Combine(folder, "Pfeile.empxs");
+                doc.Filename = file;
+                Assert.True(doc.Save(false));
+                var open = typeof(BriveVik.Easymap.App.EMApplication).GetMethod("CreateInNewForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                back = (EMDocument)open.Invoke(BriveVik.Easymap.App.EMApplication.Current, new object[] { new CreateEMDocumentArgs(EMDocumentFileMoniker.Create("Pfeile", file), false), false, false });
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), back.AnalysisManager.Items.OfType<Symbolanalyse>().Single().StylePosArrows.Pen.Color.ToArgb());
+            }
+            finally
+            {
+                if (back != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(back, false);
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }
