@@ -238,14 +238,21 @@ namespace BriveVik.Maps.Analysis.Common
 			return new SizeF(2 * r.Width, 2 * r.Height);
 		}
 
-		private double CalcValueAt(HeatmapImageArgs args, PointF pt, SymbolInfo[] points)
+		/// <summary>Halbachsen der Einflusskreise aller Punkte, einmal je Zeichnung bestimmt (nicht je Pixel).</summary>
+		private SizeF[] GetRadiiInKoord(HeatmapImageArgs args, SymbolInfo[] points)
+		{
+			return points.Select(si => si.HasValidColorBaseValue() ? GetRadiusInKoord(si.Midpoint, args) : SizeF.Empty).ToArray();
+		}
+
+		private double CalcValueAt(HeatmapImageArgs args, PointF pt, SymbolInfo[] points, SizeF[] radii)
 		{
 			double sum = 0;
-			foreach (var si in points)
+			for (int i = 0; i < points.Length; i++)
 			{
+				var si = points[i];
 				if (!si.HasValidColorBaseValue())
 					continue;
-				var r = GetRadiusInKoord(si.Midpoint, args);
+				var r = radii[i];
 				if (r.Width <= 0 || r.Height <= 0)
 					continue;
 				// Abstand in Radien (elliptisch, weil die Koordinaten pro Meter je Achse abweichen).
@@ -265,7 +272,7 @@ namespace BriveVik.Maps.Analysis.Common
 			if (cached.HasValue)
 				return cached.Value;
 			var points = args.Midpoints?.ToArray() ?? new SymbolInfo[0];
-			double v = CalcValueAt(args, pt, points);
+			double v = CalcValueAt(args, pt, points, GetRadiiInKoord(args, points));
 			if (useCache)
 				m_kumulCache.StoreValue(pt, v);
 			return v;
@@ -282,7 +289,8 @@ namespace BriveVik.Maps.Analysis.Common
 			var args = m_lastArgs;
 			if (args == null)
 				return points.Where(p => p.HasValidColorBaseValue()).Select(p => p.ColorBaseValue.Value).ToArray();
-			return points.Select(p => CalcValueAt(args, p.Midpoint, points)).ToArray();
+			var radii = GetRadiiInKoord(args, points);
+			return points.Select(p => CalcValueAt(args, p.Midpoint, points, radii)).ToArray();
 		}
 
 		private HeatmapImageArgs m_lastArgs;
@@ -325,6 +333,7 @@ namespace BriveVik.Maps.Analysis.Common
 			var klass = Klassifizierung;
 			var bmp = e.DrawingFactory.CreateBitmap(e.ImageSize.Width, e.ImageSize.Height);
 			var toCoord = e.TransformImageToCoordinates;
+			var radii = GetRadiiInKoord(e, points);
 			using (var g = e.DrawingFactory.CreateGraphics(bmp))
 			{
 				g.Clear(Color.Transparent);
@@ -335,7 +344,7 @@ namespace BriveVik.Maps.Analysis.Common
 					{
 						pixel[0] = new PointF(x + 0.5f, y + 0.5f);
 						toCoord.TransformPoints(pixel);
-						double v = CalcValueAt(e, pixel[0], points);
+						double v = CalcValueAt(e, pixel[0], points, radii);
 						if (v == 0)
 							continue;
 						var wk = klass.Analyse(v);

@@ -658,6 +658,51 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void LabelsOfASymbolAnalysisInsertedByItsWizardAreDrawnAtTheFontsSizeInPointsInAPageExport()
+        {
+            InANewDocument("easymap-test-symbol-labels", (doc, folder) =>
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table, "Gebiet;Umsatz\nA;10\nB;55\nC;90\n");
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table, "Umsatz");
+                // The page exported as PNG 1200 px wide: its dark pixels (the page's texts, and the labels).
+                System.Func<int> dark = () =>
+                {
+                    string png = System.IO.Path.Combine(folder, "labels.png");
+                    doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 1200, 96);
+                    using (var image = new System.Drawing.Bitmap(png))
+                        return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.3f));
+                };
+                int without = dark();
+
+                // Symboltext tab: text 'U [Umsatz;Summe]', Vorgaben der Ebene verwenden Nein. The labels 'U 10.00' ... are drawn
+                // in the application's font at its size in points (in meters on the earth they were far below a pixel).
+                analysis.TextFormat = "U [Umsatz;Summe]";
+                analysis.UseLayerLabelDefaults = false;
+                Assert.Equal("U 10.00", analysis.GetObjectLabel(0));
+                int with = dark();
+                Assert.True(with - without > 100, without + " " + with);
+            });
+        }
+
+        [Fact]
+        public void AHeatmapOfFivePlacesIsExportedInAFewSecondsAfterItsRadiusIsSet()
+        {
+            InANewDocument("easymap-test-heatmap-time", (doc, folder) =>
+            {
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse)LocationAnalysisTests.Insert(doc, folder, "Heatmapanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Heatmapanalyse));
+                string png = System.IO.Path.Combine(folder, "heatmap.png");
+                doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 297, 96);
+
+                // Radius 20 km on the Heatmap tab, then the page exported 800 px wide (each place's radius was worked out
+                // again for every pixel: 35 s).
+                analysis.HeatmapanalyseImplementation.Radius = 20000;
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                doc.Export(png, doc.ActivePage.MapContainer.Zeichenflaeche, 800, 96);
+                Assert.True(watch.Elapsed.TotalSeconds < 10, watch.Elapsed.TotalSeconds + " s");
+            });
+        }
+
+        [Fact]
         public void IsolineAnalysisOnAPointTableDrawsItsRangesInAPageExport()
         {
             InANewDocument("easymap-test-isolines", (doc, folder) =>

@@ -176,7 +176,7 @@ namespace BriveVik.Easymap.App.Analysen.Factory
 			{
 				lblnalysis.LabellingStyle.Font = System.FontHelper
 					.AssignUnitRaw(GlobalSettings.Current.DefaultAnalysisLabellingFont, GraphicsUnit.World);
-				lblnalysis.LabellingStyle.SetUnit(Units.World, true);
+				lblnalysis.LabellingStyle.SetUnit(Units.Point, true);
 			}
 
 			var diag = a as IDiagramAnalysis;
