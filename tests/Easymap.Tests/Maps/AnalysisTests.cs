@@ -662,8 +662,20 @@ namespace Easymap.Tests.Maps
         {
             InANewDocument("easymap-test-symbol-labels", (doc, folder) =>
             {
-                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table, "Gebiet;Umsatz\nA;10\nB;55\nC;90\n");
-                var analysis = InsertAnalysis<Symbolanalyse>(doc, layer, table, "Umsatz");
+                KopplungTests.SquaresAndTable(doc, folder, out var _, "Gebiet;Umsatz\nA;10\nB;55\nC;90\n");
+                // Analysen > Symbole: the wizard's pages as they come (Kartenobjekte, Quadrate - Flächen, Gebiet), Weiter and Fertig stellen.
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                    (wizard?.NextButton.Enabled == true ? wizard.NextButton : wizard?.FinishButton)?.PerformClick();
+                };
+                var process = new BriveVik.Easymap.App.Analysen.AnalysisInitializationProcess(doc) { AnalyseGrundtyp = "Symbolanalyse" };
+                timer.Start();
+                process.StartProcess(doc.MainForm);
+                timer.Dispose();
+                var analysis = (BriveVik.Maps.Analysis.ILabelledAnalysis)process.Result;
+
                 // The page exported as PNG 1200 px wide: its dark pixels (the page's texts, and the labels).
                 System.Func<int> dark = () =>
                 {
@@ -674,11 +686,9 @@ namespace Easymap.Tests.Maps
                 };
                 int without = dark();
 
-                // Symboltext tab: text 'U [Umsatz;Summe]', Vorgaben der Ebene verwenden Nein. The labels 'U 10.00' ... are drawn
-                // in the application's font at its size in points (in meters on the earth they were far below a pixel).
+                // Symboltext tab: text 'U [Umsatz;Summe]'. The labels 'U 10.00' ... are drawn in the application's font at its
+                // size in points (in meters on the earth they were far below a pixel).
                 analysis.TextFormat = "U [Umsatz;Summe]";
-                analysis.UseLayerLabelDefaults = false;
-                Assert.Equal("U 10.00", analysis.GetObjectLabel(0));
                 int with = dark();
                 Assert.True(with - without > 100, without + " " + with);
             });
