@@ -219,6 +219,50 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        // Linienbreite under Originalpositionsanzeige: its "..." drops the list of widths down (which themed itself through
+        // uxtheme.dll, missing here, and threw), and the width picked in it is the arrows' width.
+        [Fact]
+        public void TheArrowsLinienbreiteIsPickedFromItsDropDownList()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-arrow-width-" + Guid.NewGuid().ToString("N"));
+            object picked = null;
+            // Errors in a window's message handling reach Application.ThreadException, not the caller.
+            var errors = new System.Collections.Generic.List<Exception>();
+            System.Threading.ThreadExceptionEventHandler caught = (s, e) => errors.Add(e.Exception);
+            System.Windows.Forms.Application.ThreadException += caught;
+            try
+            {
+                var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
+                var tabs = All(view).OfType<System.Windows.Forms.TabControl>().First();
+                tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Text == "Symbole");
+                using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        var list = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(All).OfType<BriveVik.Common.Controls.TypeEditors.Controls.LineWidthList>().FirstOrDefault();
+                        if (list == null)
+                            return;
+                        timer.Stop();
+                        list.SelectedIndex = list.Items.Count - 1;
+                        picked = list.SelectedItem;
+                    };
+                    timer.Start();
+                    var row = All(view).Where(c => c.GetType().Name == "Row").Single(r => r.Controls.OfType<System.Windows.Forms.Label>().First().Text == "Linienbreite");
+                    row.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                }
+                Assert.Empty(errors);
+                Assert.NotNull(picked);
+                Assert.Equal((float)picked, ((BriveVik.Maps.Layout.Styles.BasicLinearStyle)analysis.StylePosArrows).Width);
+            }
+            finally
+            {
+                System.Windows.Forms.Application.ThreadException -= caught;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void TheSymboleTabsOriginalpositionsanzeigeRowsSetTheArrowStyleWhichTheSavedDocumentKeeps()
         {

@@ -207,8 +207,8 @@ namespace System.Windows.Forms
         public static void SetWindowTheme(this Control c, string theme, string idList)
         {
             // Without a created handle there is no window to theme, so the call is skipped rather
-            // than creating the handle early.
-            if (c == null || !c.IsHandleCreated || c.Handle == IntPtr.Zero)
+            // than creating the handle early; a system without uxtheme.dll keeps its own look.
+            if (c == null || !c.IsHandleCreated || c.Handle == IntPtr.Zero || Environment.OSVersion.Platform != PlatformID.Win32NT)
                 return;
             SetWindowTheme(c.Handle, theme, idList);
         }
