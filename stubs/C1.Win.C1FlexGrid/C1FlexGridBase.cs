@@ -1313,9 +1313,10 @@ namespace C1.Win.C1FlexGrid
 		}
 
 		/// <summary>
-		/// Commits the new item (AddNew) at the position that was left. The CurrencyManager ends it on
-		/// the BindingSource (ICancelAddNew.EndNew), which on .NET passes it on to its list; Mono's
-		/// BindingSource does not, so the list kept the item as a pending new one.
+		/// Commits the new item (AddNew) at the position that was left or whose cell edit was
+		/// finished. The CurrencyManager ends it on the BindingSource (ICancelAddNew.EndNew), which
+		/// on .NET passes it on to its list; Mono's BindingSource does not, so the list kept the item
+		/// as a pending new one.
 		/// </summary>
 		private void EndNew(int position)
 		{
@@ -3263,6 +3264,8 @@ namespace C1.Win.C1FlexGrid
 					}
 				}
 				CloseEditor();
+				if (!cancel && _list != null)
+					EndNew(row - _rows.Fixed);
 				if (!cancel)
 					AfterEdit?.Invoke(this, new RowColEventArgs(row, col));
 				LeaveEdit?.Invoke(this, new RowColEventArgs(row, col));

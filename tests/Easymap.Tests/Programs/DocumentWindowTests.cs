@@ -304,6 +304,42 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ARowAddedWithNeuerDatensatzAndDeletedBeforeItIsLeftLeavesTheTablesLaterEditsRecorded()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out var table);
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, name = grid.GetColumnIndex("Name"), umsatz = grid.GetColumnIndex("Umsatz");
+                var navigator = grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single();
+
+                // Neuer Datensatz, "Neu" typed into its Name, Enter, Zeilen löschen: the table is as before.
+                navigator.Items["bindingNavigatorAddNewItem"].PerformClick();
+                Assert.True(flex.StartEditing(first + 3, name));
+                flex.Editor.Text = "Neu";
+                Assert.True(flex.FinishEditing());
+                navigator.Items["bindingNavigatorDeleteItem"].PerformClick();
+                Assert.Equal(new object[] { "Nord", "Sued", "West" }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Name"], i]));
+
+                // Nord's Umsatz 777 typed: a step of its own, which Rückgängig takes back, the table staying.
+                int steps = doc.UndoManager.UndoContainers.Count;
+                Assert.True(flex.StartEditing(first, umsatz));
+                flex.Editor.Text = "777";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                Assert.Equal(new object[] { 150.0, 80.0, 300.0 }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Umsatz"], i]));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void ALeftClickOnAColumnHeaderOfATableWindowOpensAMenuWhoseItemsReadTheirTexts()
         {
             string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
@@ -341,6 +377,47 @@ namespace Easymap.Tests.Programs
             }
             finally
             {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
+        public void TheUserFilterDialogsOfAColumnHeaderMenuShowTheirGermanTitles()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            var titles = new System.Collections.Generic.List<string>();
+            // The dialog shown (modal) is read and closed.
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (dialog == null)
+                    return;
+                titles.Add(dialog.Text);
+                dialog.Close();
+            };
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out _);
+                timer.Start();
+                // Benutzerdefinierter Filter... of Zahlenfilter (Umsatz) and of Textfilter (Name), from the header menu a left click opens.
+                foreach (var (column, filter) in new[] { ("Umsatz", "Zahlenfilter"), ("Name", "Textfilter") })
+                {
+                    var cell = grid.Grid.GetCellRect(0, grid.GetColumnIndex(column));
+                    var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                    foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                        typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Grid, new object[] { click });
+                    var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                    strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                        .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == filter).DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Benutzerdefinierter Filter...").PerformClick();
+                }
+                Assert.Equal(new[] { "Benutzerdefinierter Zahlenfilter", "Benutzerdefinierter Textfilter" }, titles);
+            }
+            finally
+            {
+                timer.Dispose();
                 EMApplication.Current.CloseDocument(doc, false);
                 File.Delete(xml);
             }
