@@ -16,7 +16,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
     /// <summary>
     /// Context menu of a map view for the objects in <see cref="SelectedObjects"/>: the commands of
     /// the objects (for several objects only the commands all of them offer and that support
-    /// multiple selection; such an item runs the command of every object), and a delete entry when
+    /// multiple selection; such an item runs the command of every object, a parent's command they
+    /// share once), and a delete entry when
     /// <see cref="DeleteObjectProc"/> is set. The menu is built on the first access to
     /// <see cref="ContextMenu"/>; disposing this object disposes the menu.
     /// Also holds the helpers that put command items into menus and tool strips.
@@ -81,9 +82,11 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
                 {
                     var all = objects.Select(o => GetCommands(o).FirstOrDefault(c => c.Name == first.Name)).ToArray();
                     if (all.Any(c => c == null)) continue;
+                    // A parent's command shown for its children is one command for all of them: it goes in once and runs once.
+                    all = all.Distinct().ToArray();
                     foreach (var c in all) c.Update(m_map);
                     if (!all.All(c => c.Visible)) continue;
-                    if (first is ICustomMultiCommandProvider)
+                    if (first is ICustomMultiCommandProvider || all.Length == 1)
                     {
                         InsertCommandItem(menu, menu.Items, WithMultiCommand(first, all), null, menu.Items.Count);
                         continue;
@@ -200,36 +203,18 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
         }
 
         /// <summary>
-        /// All components under the point (in the host's coordinates) below the root, from the top
-        /// of each container's drawing order; containers come before their children.
+        /// All components under the point (in the host's coordinates) below the root that a click
+        /// there could select, in the order the click tries them: children before their container,
+        /// the topmost first.
         /// </summary>
         public static List<WindowlessComponent> GetMultiselectList(WindowlessRoot root, BriveVik.Drawing.Point location)
         {
-            var result = new List<WindowlessComponent>();
             if (root == null)
-                return result;
-            var args = new HitTestArgs(new BriveVik.Drawing.PointF(location.X, location.Y), HitTestAccuracy.Simple);
-            Collect(root, args, result);
-            return result;
-        }
-
-        private static void Collect(WindowlessContainer container, HitTestArgs args, List<WindowlessComponent> result)
-        {
-            foreach (WindowlessComponent hit in container.GetChildsAt(args))
-            {
-                result.Add(hit);
-                var sub = hit as WindowlessContainer;
-                if (sub == null) continue;
-                args.Transform(container, TransformMethod.ToChilds);
-                try
-                {
-                    Collect(sub, args, result);
-                }
-                finally
-                {
-                    args.Retransform();
-                }
-            }
+                return new List<WindowlessComponent>();
+            var args = new GetAtEventArgs(EventArgs.Empty, new BriveVik.Drawing.PointF(location.X, location.Y), MessageTypes.Select);
+            root.GetAt(args);
+            args.Objects.Remove(root);
+            return args.Objects;
         }
 
         public void Dispose()

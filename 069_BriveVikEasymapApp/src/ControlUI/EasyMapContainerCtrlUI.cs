@@ -705,6 +705,8 @@ namespace BriveVik.Easymap.App.ControlUI
 
                     if (toSelect != null)
                     {
+                        // The object is selected, as a left click selects it, so its commands act on it.
+                        toSelect.Select();
                         objectsToProcess.Clear();
                         objectsToProcess.Add(toSelect);
                         selectionChanged = true;

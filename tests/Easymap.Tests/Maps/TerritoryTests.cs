@@ -848,6 +848,50 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        // A right click on Nord, not selected, selects it as a left click does and opens its menu with the district's items
+        // (it opened the sheet's menu); with Sued selected too, the menu's Gebiet sperren stands once and locks both, in one step.
+        [Fact]
+        public void ARightClickOnADistrictSelectsItAndItsLockItemsActOnAllSelectedDistricts()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-rightclick"), (doc, bezirke) =>
+            {
+                var map = doc.ActivePage.MapContainer;
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                // The district layer as the held Markierungsebene.
+                map.SelectionTarget = layer;
+                map.LockSelectionTarget = true;
+                var nord = layer.GetChild("Nord");
+                var ui = doc.ControlUIManager.ControlUIs.Cast<object>().Single(u => u is BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI && ((BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI)u).Control == map);
+                // A right click (pressed and released) on a point of Nord; the items of the menu it shows.
+                System.Func<System.Windows.Forms.ToolStripItem[]> rightClick = () =>
+                {
+                    var at = Enumerable.Range(0, map.Width * map.Height / 25).Select(i => new System.Drawing.Point(i * 5 % map.Width, i * 5 / map.Width * 5))
+                        .First(p => BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu.GetMultiselectList(map.Root, new BriveVik.Drawing.Point(p.X, p.Y)).Contains(nord));
+                    var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Right, 1, at.X, at.Y, 0);
+                    foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
+                        typeof(System.Windows.Forms.Control).GetMethod(on, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(map, new object[] { click });
+                    object lifetime = ui.GetType().GetField("_MapViewContextMenuLifetimeMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui);
+                    var last = (System.WeakReference<System.IDisposable>)lifetime.GetType().GetField("_LastCtxMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lifetime);
+                    Assert.True(last.TryGetTarget(out System.IDisposable shown));
+                    return ((BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu)shown).ContextMenu.Items.Cast<System.Windows.Forms.ToolStripItem>().ToArray();
+                };
+                var items = rightClick();
+                items[0].Owner.Hide();
+                Assert.Equal(new object[] { nord }, map.SelectedObjects.Cast<object>());
+                Assert.Contains(items, i => i.Text == "Gebiet sperren");
+
+                // Sued added to the selection (Ctrl+click), and a right click on Nord.
+                layer.GetChild("Sued").Select(true);
+                items = rightClick();
+                int steps = doc.UndoManager.UndoContainers.Count;
+                Assert.Single(items, i => i.Text == "Gebiet sperren").PerformClick();
+                System.Windows.Forms.Application.DoEvents();
+                items[0].Owner.Hide();
+                Assert.All(new[] { "Nord", "Sued" }, k => Assert.True(BriveVik.Easymap.Aggregation.Sperrung.EMDistrictLockStatesExtensionMethods.ToEMLockStates(bezirke.DistrictPropertyStore.GetDistrictData(k).LockState).EMExplicitPreventAll));
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+            }, true);
+        }
+
         // Basisdaten laden on the level, from a shown window: "Neue Tabelle laden" on the Modus page, then the table
         // picked from the district data page's list and Fertig stellen. onPage sees that page with the table picked.
         static void BasisdatenLaden(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent level, BriveVik.Easymap.App.DataManager.EMDataSource table, System.Action<System.Windows.Forms.Control> onPage = null)

@@ -50,6 +50,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands
 			// the same command collection.
 			Name = m_cmdInstance.Name + "-Wrap";
 			Text = m_cmdInstance.Text;
+			SupportsMultiselect = true;
 		}
 
 
