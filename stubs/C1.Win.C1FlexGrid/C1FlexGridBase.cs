@@ -1314,9 +1314,9 @@ namespace C1.Win.C1FlexGrid
 
 		/// <summary>
 		/// Commits the new item (AddNew) at the position that was left or whose cell edit was
-		/// finished. The CurrencyManager ends it on the BindingSource (ICancelAddNew.EndNew), which
-		/// on .NET passes it on to its list; Mono's BindingSource does not, so the list kept the item
-		/// as a pending new one.
+		/// finished or cancelled. The CurrencyManager ends it on the BindingSource
+		/// (ICancelAddNew.EndNew), which on .NET passes it on to its list; Mono's BindingSource does
+		/// not, so the list kept the item as a pending new one.
 		/// </summary>
 		private void EndNew(int position)
 		{
@@ -3264,7 +3264,7 @@ namespace C1.Win.C1FlexGrid
 					}
 				}
 				CloseEditor();
-				if (!cancel && _list != null)
+				if (_list != null)
 					EndNew(row - _rows.Fixed);
 				if (!cancel)
 					AfterEdit?.Invoke(this, new RowColEventArgs(row, col));

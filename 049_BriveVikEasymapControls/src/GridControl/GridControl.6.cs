@@ -340,6 +340,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 
             // Any pending edit is cancelled first so the list is not in edit state while rows are
             // removed.
+            m_Grid.FinishEditing(true);
             BindingSource.CancelEdit();
 
             int[] _SelectedDataRowIndizies = SelectedDataRowIndizies;

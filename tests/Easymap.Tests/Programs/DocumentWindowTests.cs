@@ -303,8 +303,10 @@ namespace Easymap.Tests.Programs
             }
         }
 
-        [Fact]
-        public void ARowAddedWithNeuerDatensatzAndDeletedBeforeItIsLeftLeavesTheTablesLaterEditsRecorded()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ARowAddedWithNeuerDatensatzAndDeletedBeforeItIsLeftLeavesTheTablesLaterEditsRecorded(bool typed)
         {
             string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
             EMDocument doc = NewDocument();
@@ -315,11 +317,14 @@ namespace Easymap.Tests.Programs
                 int first = flex.Rows.Fixed, name = grid.GetColumnIndex("Name"), umsatz = grid.GetColumnIndex("Umsatz");
                 var navigator = grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single();
 
-                // Neuer Datensatz, "Neu" typed into its Name, Enter, Zeilen löschen: the table is as before.
+                // Neuer Datensatz, "Neu" typed into its Name and Enter (or nothing typed), Zeilen löschen: the table is as before.
                 navigator.Items["bindingNavigatorAddNewItem"].PerformClick();
-                Assert.True(flex.StartEditing(first + 3, name));
-                flex.Editor.Text = "Neu";
-                Assert.True(flex.FinishEditing());
+                if (typed)
+                {
+                    Assert.True(flex.StartEditing(first + 3, name));
+                    flex.Editor.Text = "Neu";
+                    Assert.True(flex.FinishEditing());
+                }
                 navigator.Items["bindingNavigatorDeleteItem"].PerformClick();
                 Assert.Equal(new object[] { "Nord", "Sued", "West" }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Name"], i]));
 
