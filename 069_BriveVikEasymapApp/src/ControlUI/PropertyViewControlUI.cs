@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Analysen.Internal;
@@ -25,9 +26,9 @@ namespace BriveVik.Easymap.App.ControlUI
 		// The shown analysis's state before a change on the pages not yet recorded, and the newest step then.
 		private AnalysisState m_Pending;
 		private BriveVik.Undo.UndoContainer m_Last;
-		// The shown layer and its style generator's change (the generator before) not yet recorded.
+		// The shown layer and its style generator's (or a territory layer's styles') changes (each before) not yet recorded.
 		private ILTComponent m_Styled;
-		private LTComponentForeignPropertyChangedEventArgs m_Style;
+		private List<LTComponentForeignPropertyChangedEventArgs> m_Style;
 
 		public PropertyViewControlUI()
 			: base()
@@ -124,7 +125,10 @@ namespace BriveVik.Easymap.App.ControlUI
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			var style = (e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName == "StyleGenerator" ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			// A territory border layer's commit sets its inner and its outer style: both join the step.
+			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
+				m_Style.Add(style);
 			if (!e.IsDeletedEvent && (undo == null || Document.ActivePage?.MapContainer.IsPainting == true || !undo.UndoInProgress && (style == null ? m_State == null || sender != m_State.Analyse : m_Style != null)))
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
@@ -132,7 +136,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			{
 				m_Pending = m_State;
 				m_Styled = sender as ILTComponent;
-				m_Style = style;
+				m_Style = style == null ? null : new List<LTComponentForeignPropertyChangedEventArgs> { style };
 				m_Last = undo.CurrentUndoContainer;
 				undo.BeginUndo += Undo_BeginUndo;
 			}
@@ -168,11 +172,12 @@ namespace BriveVik.Easymap.App.ControlUI
 				undo.UndoContainers.Pop().Dispose();
 			if (style != null)
 			{
-				// Each undo and redo sets a copy, so the generator the pages then edit is none the step keeps.
-				var property = style.PropertyOwner.GetType().GetProperty(style.PropertyName);
-				object before = style.OldValue, after = property.GetValue(style.PropertyOwner).CloneIfClonable();
-				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new BriveVik.Undo.GenericUndo(
-					() => property.SetValue(style.PropertyOwner, before.CloneIfClonable()), () => property.SetValue(style.PropertyOwner, after.CloneIfClonable())));
+				// Each undo and redo sets a copy, so the generator the pages then edit is none the step keeps; a
+				// territory layer's style setter reports no change, so the pages are shown anew after it.
+				var properties = style.Select(s => s.PropertyOwner.GetType().GetProperty(s.PropertyName)).ToArray();
+				object[] before = style.Select(s => s.OldValue).ToArray(), after = style.Select((s, i) => properties[i].GetValue(s.PropertyOwner).CloneIfClonable()).ToArray();
+				Action<object[]> set = values => { for (int i = 0; i < properties.Length; i++) properties[i].SetValue(style[i].PropertyOwner, values[i].CloneIfClonable()); BriveVik.Common.Deferrer.EnqueueDeferredAction(ShowAgain, BriveVik.Common.Deferrer.Priority.Idle); };
+				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new BriveVik.Undo.GenericUndo(() => set(before), () => set(after)));
 				return;
 			}
 			bool unchanged = false;

@@ -1783,6 +1783,40 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        // The district borders shown in Eigenschaften (Bearbeiten > Eigenschaften): Linienfarbe red on their style page
+        // reaches the layer, and is one step that Rückgängig takes back and Wiederholen brings again.
+        [Fact]
+        public void ALineColourChangedOnTheDistrictBordersStylePageReachesTheLayerAndIsOneUndoStep()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-border-style"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationBorderLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                System.Func<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem> colour = () => Descendants(Descendants(view).OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().Single()).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First()
+                    .GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.DisplayName == "Linienfarbe");
+                System.Func<int> drawn = () => ((BriveVik.Maps.Layout.Styles.BasicLinearStyle)((BriveVik.Maps.Aggregation.Layer.AggregationBorderLayer)layer.LogicalLayer).DefaultStyle).EditColor.ToArgb();
+                int before = drawn();
+
+                colour().SetFormattedValue("#FF0000");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), drawn());
+                Assert.Equal(new[] { "Bezirke - Grenzen bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(before, drawn());
+                Assert.Equal("#333333", colour().GetFormattedValue());
+                doc.UndoManager.Redo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), drawn());
+                Assert.Equal("#FF0000", colour().GetFormattedValue());
+            }, onMap: true);
+        }
+
         // The Gebietsplanung view in a shown main window: its panel (caption and side tab) reads "Gebietsplanung", the
         // caption its .resx gives the view.
         [Fact]
