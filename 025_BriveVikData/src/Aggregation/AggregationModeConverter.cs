@@ -21,8 +21,16 @@ namespace BriveVik.Data.Aggregation
 
 	static IEnumerable<AggregationMode> GetAggregationModes()
 	{
-		return Enum.GetValues(typeof(AggregationMode)).Cast<AggregationMode>()
-			.Where(m => !typeof(AggregationMode).GetField(m.ToString()).IsDefined(typeof(System.ComponentModel.BrowsableAttribute), false));
+		return Enum.GetValues(typeof(AggregationMode)).Cast<AggregationMode>();
+	}
+
+	/// <summary>
+	/// The hidden values keep their text but stay out of the lists.
+	/// </summary>
+	public override StandardValuesCollection GetStandardValues(System.ComponentModel.ITypeDescriptorContext context)
+	{
+		return new StandardValuesCollection(base.GetStandardValues(context).Cast<object>()
+			.Where((v, i) => !typeof(AggregationMode).GetField(m_Values[i].ToString()).IsDefined(typeof(System.ComponentModel.BrowsableAttribute), false)).ToArray());
 	}
 
 

@@ -35,11 +35,18 @@ namespace BriveVik.Common.Controls.TreeViews
             return CheckState.Unchecked;
         }
 
-        /// <summary>Sets the check state of the node only; children and parents stay as they are.</summary>
+        /// <summary>Sets the check state of the node; its children stay as they are, each parent takes the state of its children.</summary>
         public void SetChecked(TreeNode node, CheckState state)
         {
             if (node == null)
                 return;
+            SetState(node, state);
+            for (TreeNode parent = node.Parent; parent != null; parent = parent.Parent)
+                SetState(parent, StateFromChilds(parent));
+        }
+
+        private void SetState(TreeNode node, CheckState state)
+        {
             m_states[node] = state;
             node.StateImageIndex = (int)state;
             if (node.Checked != (state == CheckState.Checked))
@@ -87,7 +94,7 @@ namespace BriveVik.Common.Controls.TreeViews
             {
                 SetCheckedWithChilds(node, state);
                 for (TreeNode parent = node.Parent; parent != null; parent = parent.Parent)
-                    SetChecked(parent, StateFromChilds(parent));
+                    SetState(parent, StateFromChilds(parent));
             }
             finally
             {
@@ -98,7 +105,7 @@ namespace BriveVik.Common.Controls.TreeViews
 
         private void SetCheckedWithChilds(TreeNode node, CheckState state)
         {
-            SetChecked(node, state);
+            SetState(node, state);
             foreach (TreeNode child in node.Nodes)
                 SetCheckedWithChilds(child, state);
         }

@@ -1463,6 +1463,47 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // Gebietsoptimierung on the level Ebene oberhalb einfügen made, "Von oben nach unten", the count of base areas, Weiter:
+        // the page shows the levels' tree, the criterion with its aggregation's German text, and the Art choice's tooltip with
+        // the level's count. Before, entering the page threw (its resources held no such tooltip) and left it empty, and the
+        // criterion read "(None)".
+        [Fact]
+        public void TheTopDownPageOfTheTerritoryOptimisationShowsItsTreeCriterionAndTooltip()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-topdown"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : "Nord" }, null, false);
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard => { wizard.FinishButton.PerformClick(); return true; });
+                var above = (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Über Bezirke");
+                string criterion = null, tooltip = null;
+                int rows = -1;
+                RunWizardFromWindow(above, "CommandGebietsoptimierung", wizard =>
+                {
+                    var page = wizard.ActivePage;
+                    if (page is BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskModus)
+                        Descendants(page).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnOptTopDown").PerformClick();
+                    else if (page is BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskDatenquelle)
+                    {
+                        Descendants(page).OfType<System.Windows.Forms.RadioButton>().Single(r => r.Name == "rbAnzahlBausteine").Checked = true;
+                        wizard.NextButton.PerformClick();
+                    }
+                    else if (page is BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageDefineDistrictTree)
+                    {
+                        rows = Descendants(page).OfType<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.DefineDistrictsTree>().Single().GetNodeCount(true);
+                        criterion = Descendants(page).Single(c => c.Name == "rtfLabelOptimierungsziel").Text;
+                        tooltip = Descendants(page).OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Name == "toolStripComboBoxArt").ToolTipText;
+                        wizard.AbbrechenButton.PerformClick();
+                        return true;
+                    }
+                    return false;
+                });
+                Assert.True(rows > 0);
+                Assert.Equal("<B>Optimierungskriterium</B>: Anzahl Bausteine (Summe)", criterion);
+                Assert.Equal("Vorgabe nach Datenwert oder nach Anzahl Gebiete", tooltip);
+            }, internalReference: true);
+        }
+
         [Fact]
         public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
         {

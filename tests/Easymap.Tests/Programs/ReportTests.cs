@@ -723,6 +723,61 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The Gebiete tab of a region report over the squares A/B/C: each parent row shows the box of its children, ticked
+        // as A, B and C are, mixed once C is cleared; Space on the top row ticks all, a second Space clears all. Before, the
+        // parents showed no box and the top row counted as cleared, so its first Space ticked all again.
+        [Fact]
+        public void TheParentsOfTheReportsAreaTreeShowTheStateOfTheirChildren()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            EMDocument doc = NewDocument();
+            try
+            {
+                GeographicLayer areas = Easymap.Tests.Maps.KopplungTests.SquaresAndTable(doc, folder, out _);
+                ((IHasSelectableKeyColumn)areas.LogicalLayer).KeyColumnName = "KEY";
+                InsertReport(doc, "EMInseldarstellungIterationController");
+                EMReportComponent report = doc.ReportsManager.Items.OfType<EMReportComponent>().Single();
+                var seen = new System.Collections.Generic.List<string>();
+                EditReportSettings(doc, report.WindowlessComponent, null, false, dialog =>
+                {
+                    var tree = dialog.Controls.Find("treeView1", true).OfType<BriveVik.Common.Controls.TreeViews.TriStateTreeView>().Single();
+                    Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    var top = tree.Nodes[0];
+                    // The boxes shown (state images 0 cleared, 1 ticked, 2 mixed) of the top row and of all rows.
+                    Action look = () => seen.Add(top.StateImageIndex + ":" + string.Concat(all(tree.Nodes).Select(n => n.StateImageIndex)));
+                    try
+                    {
+                        look();
+                        tree.SetChecked(all(tree.Nodes).Single(n => n.Nodes.Count == 0 && Equals(n.Tag?.ToString(), "C")), System.Windows.Forms.CheckState.Unchecked);
+                        look();
+                        tree.SelectedNode = top;
+                        var space = typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                        space.Invoke(tree, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Space) });
+                        look();
+                        space.Invoke(tree, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Space) });
+                        look();
+                        // Ticked again: Abbrechen with no area asks for one.
+                        space.Invoke(tree, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Space) });
+                    }
+                    catch (Exception ex)
+                    {
+                        seen.Add(ex.ToString());
+                    }
+                });
+                Assert.Equal(4, seen.Count);
+                Assert.Matches("^1:1+$", seen[0]);
+                Assert.StartsWith("2:", seen[1]);
+                Assert.Matches("^1:1+$", seen[2]);
+                Assert.Matches("^0:0+$", seen[3]);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // A region report over the squares A/B/C: the table Gebiete coupled on its Daten tab and Abbrechen leaves the report
         // without it with nothing recorded; with OK the change is one step that Rückgängig takes back and Wiederholen redoes.
         // Before, the tab changed the table collection in place: no step, and Abbrechen kept the table.
