@@ -1861,6 +1861,30 @@ namespace Easymap.Tests.Maps
             }, onMap: true);
         }
 
+        // The district areas shown in Eigenschaften: their style page names its rows in German and shows only the rows a
+        // user sets, as the style pages of other layers do; Randbreite follows a Füllstil with a border band.
+        [Fact]
+        public void TheDistrictAreasStylePageShowsItsRowsByTheirGermanNames()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-area-style"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                System.Func<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem[]> rows = () => Descendants(Descendants(view).OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().Single()).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First()
+                    .GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().ToArray();
+                Assert.Equal(new[] { "Füllstil", "Maßstabsbereich", "Sichtbar in der Karte" }, rows().Select(i => i.PropertyDescriptor.DisplayName));
+
+                rows().Single(i => i.PropertyDescriptor.DisplayName == "Füllstil").SetFormattedValue("Randfärbung");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                System.Windows.Forms.Application.DoEvents();
+                Assert.Equal(new[] { "Füllstil", "Randbreite", "Maßstabsbereich", "Sichtbar in der Karte" }, rows().Select(i => i.PropertyDescriptor.DisplayName));
+            }, onMap: true);
+        }
+
         // The Gebietsplanung view in a shown main window: its panel (caption and side tab) reads "Gebietsplanung", the
         // caption its .resx gives the view.
         [Fact]

@@ -1,5 +1,10 @@
+using System.ComponentModel;
 using System.Xml;
+using BriveVik.Common.Controls.TypeEditors;
+using BriveVik.Common.PropertyGrid;
+using BriveVik.Common.TypeConverter;
 using BriveVik.Common.Xml;
+using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Maps.Layout.Styles.Special;
 
@@ -19,6 +24,7 @@ namespace BriveVik.Maps.Aggregation.Layer.SpecialStyles
         public bool ShowHatchProperties { get; set; }
 
         [CategoryDarstellungMehrfachzuordnung]
+        [LTPropertyRes("Schraffurbreite", Order = 2, Condition = nameof(ShowHatchProperties))]
         public float HatchWidth
         {
             get { return m_hatchWidth; }
@@ -33,6 +39,9 @@ namespace BriveVik.Maps.Aggregation.Layer.SpecialStyles
         }
 
         [CategoryDarstellungMehrfachzuordnung]
+        [LTPropertyRes("Schraffurart", Order = 1, Condition = nameof(ShowHatchProperties))]
+        [Editor(typeof(WideHatchStyleEditor), typeof(LTTypeEditor))]
+        [TypeConverter(typeof(ReadOnlyHatchStyleConverter))]
         public HatchStyle HatchStyle
         {
             get { return m_hatchStyle; }

@@ -2,9 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Xml;
 using BriveVik.Common.Graphics;
+using BriveVik.Common.PropertyGrid;
+using BriveVik.Common.TypeConverter;
+using BriveVik.Common.TypeEditors;
 using BriveVik.Common.Xml;
 using BriveVik.Drawing;
+using BriveVik.Drawing.Design;
 using BriveVik.Drawing.Drawing2D;
+using BriveVik.Maps.Layout.Styles.UI;
+using BriveVik.Maps.Layout.Styles.UI.CommonProperties;
 
 namespace BriveVik.Maps.Layout.Styles.Special
 {
@@ -12,8 +18,15 @@ namespace BriveVik.Maps.Layout.Styles.Special
     /// Area style of the aggregation layers: it holds no colours of its own but says how the
     /// colour of each aggregate (its brush) is turned into the brush and pen that paint the area.
     /// </summary>
+    [DefaultResourceClass(typeof(BriveVik.Maps.Aggregation.Layer.SpecialStyles.SpecialStyles_Resources))]
     public class FillTypeOnlyStyle : BasicStyle
     {
+        static FillTypeOnlyStyle()
+        {
+            // The style pages show the marked properties alone, as on the other styles.
+            LtPropertySpecTypeDescriptionProvider.Register(typeof(FillTypeOnlyStyle));
+        }
+
         /// <summary>
         /// How an aggregate's area is painted. Solid is the plain default.
         /// </summary>
@@ -73,6 +86,9 @@ namespace BriveVik.Maps.Layout.Styles.Special
             m_borderWidth *= fakY;
         }
 
+        [CategoryDarstellung]
+        [PropertyFillStyle]
+        [RefreshProperties(RefreshProperties.All)]
         public Styles Style
         {
             get { return m_style; }
@@ -95,6 +111,9 @@ namespace BriveVik.Maps.Layout.Styles.Special
             set { m_borderWidth = value; }
         }
 
+        [CategoryDarstellung]
+        [LTPropertyRes("Randbreite", Order = 320, Condition = nameof(ShowBorderWidth))]
+        [TypeConverter(typeof(LineWidthConverter))]
         public float _EditBorderWidth
         {
             get { return m_borderWidth; }
@@ -108,9 +127,15 @@ namespace BriveVik.Maps.Layout.Styles.Special
             }
         }
 
+        private bool ShowBorderWidth => m_style == Styles.Hatch || m_style == Styles.Randfaerbung;
+
         /// <summary>
         /// The brush of the uniform fill (<see cref="Styles.Fill"/>).
         /// </summary>
+        [CategoryDarstellung]
+        [PropertyFill(Order = 311, Condition = nameof(ShowEinheitlichBrush))]
+        [Editor(typeof(BrushDropDownEditor), typeof(LTTypeEditor))]
+        [TypeConverter(typeof(BrushRGBTypeConverter))]
         public Brush EinheitlichBrush
         {
             get { return m_einheitlichBrush; }
@@ -123,6 +148,8 @@ namespace BriveVik.Maps.Layout.Styles.Special
                 RaisePropertyChanged();
             }
         }
+
+        private bool ShowEinheitlichBrush => m_style == Styles.Fill;
 
         /// <summary>
         /// Turns the aggregate's brush into the brush and pen to paint with; either may be null

@@ -6,5 +6,8 @@ namespace BriveVik.Maps.Aggregation.Layer.SpecialStyles
     internal class SpecialStyles_Resources
     {
         internal static string DarstellungDerMehrfachzuordnung => "Darstellung der Mehrfachzuordnung";
+        internal static string Randbreite => "Randbreite";
+        internal static string Schraffurart => "Schraffurart";
+        internal static string Schraffurbreite => "Schraffurbreite";
     }
 }
