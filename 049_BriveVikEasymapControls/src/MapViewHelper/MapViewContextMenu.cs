@@ -16,8 +16,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
     /// <summary>
     /// Context menu of a map view for the objects in <see cref="SelectedObjects"/>: the commands of
     /// the objects (for several objects only the commands all of them offer and that support
-    /// multiple selection; such an item runs the command of every object, a parent's command they
-    /// share once), and a delete entry when
+    /// multiple selection; such an item runs the command of every object; a parent's command they
+    /// share goes in once and runs once), and a delete entry when
     /// <see cref="DeleteObjectProc"/> is set. The menu is built on the first access to
     /// <see cref="ContextMenu"/>; disposing this object disposes the menu.
     /// Also holds the helpers that put command items into menus and tool strips.
@@ -78,12 +78,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
             }
             else if (objects.Length > 1)
             {
-                foreach (Command first in GetCommands(objects[0]).Where(c => c.SupportsMultiselect))
+                foreach (Command first in GetCommands(objects[0]))
                 {
                     var all = objects.Select(o => GetCommands(o).FirstOrDefault(c => c.Name == first.Name)).ToArray();
                     if (all.Any(c => c == null)) continue;
-                    // A parent's command shown for its children is one command for all of them: it goes in once and runs once.
+                    // A parent's command shown for its children is one command for all of them: it goes in once and runs once,
+                    // on its own object, so it needs no multiple selection support (Suchen on the districts' layer).
                     all = all.Distinct().ToArray();
+                    if (all.Length > 1 && !first.SupportsMultiselect) continue;
                     foreach (var c in all) c.Update(m_map);
                     if (!all.All(c => c.Visible)) continue;
                     if (first is ICustomMultiCommandProvider || all.Length == 1)

@@ -883,6 +883,7 @@ namespace Easymap.Tests.Maps
                 // Sued added to the selection (Ctrl+click), and a right click on Nord.
                 layer.GetChild("Sued").Select(true);
                 items = rightClick();
+                Assert.All(new[] { "Suchen", "In Gebietsorganisation anzeigen", "Markierte Gebiete" }, t => Assert.Contains(items, i => i.Text == t));
                 int steps = doc.UndoManager.UndoContainers.Count;
                 Assert.Single(items, i => i.Text == "Gebiet sperren").PerformClick();
                 System.Windows.Forms.Application.DoEvents();
