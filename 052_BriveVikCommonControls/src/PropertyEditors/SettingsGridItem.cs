@@ -234,8 +234,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			try
 			{
 				System.ComponentModel.TypeConverter tc = m_converter ?? TypeDescriptor.GetConverter(v);
-				if (tc != null && tc.CanConvertTo(typeof(string)))
-					return tc.ConvertToString(v) ?? string.Empty;
+				var context = StandardValuesContext();
+				if (tc != null && tc.CanConvertTo(context, typeof(string)))
+					return tc.ConvertToString(context, v) ?? string.Empty;
 			}
 			catch (Exception)
 			{
@@ -256,8 +257,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			try
 			{
 				System.ComponentModel.TypeConverter tc = m_converter ?? (m_propertyValue != null ? TypeDescriptor.GetConverter(m_propertyValue) : null);
-				if (tc != null && tc.CanConvertFrom(typeof(string)))
-					PropertyValue = tc.ConvertFromString(text);
+				var context = StandardValuesContext();
+				if (tc != null && tc.CanConvertFrom(context, typeof(string)))
+					PropertyValue = tc.ConvertFromString(context, text);
 				else
 					PropertyValue = text;
 				SetError(null);

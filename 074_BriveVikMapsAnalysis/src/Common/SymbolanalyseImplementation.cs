@@ -122,6 +122,8 @@ namespace BriveVik.Maps.Analysis.Common
 
 		[CategoryRes("Schatten")]
 		[LTPropertyRes("Schattenfarbe", Condition = "ShowShadowProperties", Order = 1)]
+		[System.ComponentModel.Editor(typeof(BriveVik.Common.TypeEditors.ColorDropDownEditor), typeof(BriveVik.Drawing.Design.LTTypeEditor))]
+		[System.ComponentModel.TypeConverter(typeof(BriveVik.Common.TypeConverter.ColorRGBTypeConverter))]
 		public Color ShadowColor
 		{
 			get { return m_shadowColor; }

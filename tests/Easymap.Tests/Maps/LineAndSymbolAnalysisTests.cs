@@ -263,6 +263,48 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        // Linienbreite under Originalpositionsanzeige typed in: the row's converter reads the arrows' style (its unit) to
+        // take "2" (it threw without it and the width stayed).
+        [Fact]
+        public void AWidthTypedIntoTheArrowsLinienbreiteRowIsTheArrowsWidth()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-arrow-width-typed-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
+                var rows = All(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).ToList();
+                Assert.True(rows.Single(i => i.PropertyName == "Linienbreite").SetFormattedValue("2"));
+                Assert.Equal(2f, ((BriveVik.Maps.Layout.Styles.BasicLinearStyle)analysis.StylePosArrows).Width);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Schattenfarbe on the Symbole tab shows and takes colours as the other colour rows ("#…"), not "Color [A=128, …]".
+        [Fact]
+        public void TheSymboleTabsSchattenfarbeRowShowsAndTakesColoursAsHtml()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-shadow-colour-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
+                var row = All(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Schattenfarbe");
+                Assert.Equal("#80808080", row.GetFormattedValue());
+                Assert.True(row.SetFormattedValue("#FF0000"));
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), analysis.SymbolanalyseImplementation.ShadowColor.ToArgb());
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void TheSymboleTabsOriginalpositionsanzeigeRowsSetTheArrowStyleWhichTheSavedDocumentKeeps()
         {
