@@ -422,7 +422,8 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			private bool CanEditAsText()
 			{
 				System.ComponentModel.TypeConverter tc = m_item.Converter;
-				return tc != null && tc.CanConvertFrom(typeof(string));
+				var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = m_item.IntlGetPropertyInstance(), PropertyDescriptor = m_item.IntlGetPropertyDescriptor() };
+				return tc != null && tc.CanConvertFrom(context, typeof(string));
 			}
 
 			public void FillCombo()

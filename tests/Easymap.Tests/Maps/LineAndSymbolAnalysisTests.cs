@@ -273,8 +273,11 @@ namespace Easymap.Tests.Maps
             try
             {
                 var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
-                var rows = All(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).ToList();
-                Assert.True(rows.Single(i => i.PropertyName == "Linienbreite").SetFormattedValue("2"));
+                // "2" typed into the row's box and Enter, as a user types it.
+                var row = All(view).Where(c => c.GetType().Name == "Row").Single(r => r.Controls.OfType<System.Windows.Forms.Label>().First().Text == "Linienbreite");
+                var box = row.Controls.OfType<System.Windows.Forms.TextBox>().Single();
+                box.Text = "2";
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Enter) });
                 Assert.Equal(2f, ((BriveVik.Maps.Layout.Styles.BasicLinearStyle)analysis.StylePosArrows).Width);
             }
             finally
