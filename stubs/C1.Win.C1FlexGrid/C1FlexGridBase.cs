@@ -69,6 +69,7 @@ namespace C1.Win.C1FlexGrid
 		private ComboBox _comboEditor;
 		private int _editRow = -1;
 		private int _editCol = -1;
+		private string _editText;
 		private bool _finishing;
 
 		// mouse
@@ -1313,10 +1314,9 @@ namespace C1.Win.C1FlexGrid
 		}
 
 		/// <summary>
-		/// Commits the new item (AddNew) at the position that was left or whose cell edit was
-		/// finished or cancelled. The CurrencyManager ends it on the BindingSource
-		/// (ICancelAddNew.EndNew), which on .NET passes it on to its list; Mono's BindingSource does
-		/// not, so the list kept the item as a pending new one.
+		/// Commits the new item (AddNew) at the position that was left. The CurrencyManager ends it on
+		/// the BindingSource (ICancelAddNew.EndNew), which on .NET passes it on to its list; Mono's
+		/// BindingSource does not, so the list kept the item as a pending new one.
 		/// </summary>
 		private void EndNew(int position)
 		{
@@ -3108,6 +3108,7 @@ namespace C1.Win.C1FlexGrid
 			_editor = editor;
 			AttachEditor(editor);
 			SetupEditor?.Invoke(this, new RowColEventArgs(row, col));
+			_editText = editor.Text;
 			PositionEditor();
 			editor.Visible = true;
 			editor.BringToFront();
@@ -3227,7 +3228,7 @@ namespace C1.Win.C1FlexGrid
 
 		/// <summary>
 		/// Closes the editor. Unless cancelled, ValidateEdit may refuse the value (the editor
-		/// stays open), then SetDataEdit writes it and AfterEdit follows.
+		/// stays open), then SetDataEdit writes it if its text was changed and AfterEdit follows.
 		/// </summary>
 		public bool FinishEditing(bool cancel)
 		{
@@ -3251,7 +3252,7 @@ namespace C1.Win.C1FlexGrid
 					ComboBox cb = editor as ComboBox;
 					if (cb != null && cb.DropDownStyle == ComboBoxStyle.DropDownList)
 						value = cb.SelectedItem != null ? cb.SelectedItem.ToString() : cb.Text;
-					if (row >= 0 && row < _rows.Count && col >= 0 && col < _cols.Count)
+					if (row >= 0 && row < _rows.Count && col >= 0 && col < _cols.Count && editor.Text != _editText)
 					{
 						try
 						{
@@ -3264,8 +3265,6 @@ namespace C1.Win.C1FlexGrid
 					}
 				}
 				CloseEditor();
-				if (_list != null)
-					EndNew(row - _rows.Fixed);
 				if (!cancel)
 					AfterEdit?.Invoke(this, new RowColEventArgs(row, col));
 				LeaveEdit?.Invoke(this, new RowColEventArgs(row, col));

@@ -339,8 +339,9 @@ namespace BriveVik.Easymap.Controls.GridControl
                 return;
 
             // Any pending edit is cancelled first so the list is not in edit state while rows are
-            // removed.
+            // removed; a row still being added is ended, so its removal is a step of its own.
             m_Grid.FinishEditing(true);
+            (Filter as ICancelAddNew)?.EndNew(BindingSource.Position);
             BindingSource.CancelEdit();
 
             int[] _SelectedDataRowIndizies = SelectedDataRowIndizies;

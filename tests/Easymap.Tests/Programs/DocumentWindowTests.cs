@@ -345,6 +345,55 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ARowAddedWithNeuerDatensatzInASortedTableWindowKeepsItsTypedValuesAndIsSavedAsOneStepWhenLeft()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out var table);
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, name = grid.GetColumnIndex("Name"), umsatz = grid.GetColumnIndex("Umsatz");
+                Func<string, object[]> values = column => Enumerable.Range(0, table.Count).Select(i => table[table.Columns[column], i]).ToArray();
+
+                // Name sorted from its header menu, Nord's Umsatz clicked, Neuer Datensatz: the editor opens on the new row's Umsatz.
+                var cell = flex.GetCellRect(0, name);
+                var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                foreach (string method in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                    typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { click });
+                var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                    .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Aufsteigend sortieren").PerformClick();
+                ClickCell(grid, first, umsatz);
+                int steps = doc.UndoManager.UndoContainers.Count;
+                grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single().Items["bindingNavigatorAddNewItem"].PerformClick();
+
+                // Mitte typed into its Name (the Umsatz left untyped stays empty), then 500 into its Umsatz: both in the new row.
+                Assert.True(flex.StartEditing(first + 3, name));
+                flex.Editor.Text = "Mitte";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal(DBNull.Value, values("Umsatz")[3]);
+                Assert.True(flex.StartEditing(first + 3, umsatz));
+                flex.Editor.Text = "500";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal("Mitte", flex.Rows[first + 3][name]);
+
+                // Nord's Umsatz clicked: the row left is saved as one step, which Rückgängig takes back whole.
+                ClickCell(grid, first, umsatz);
+                Assert.Equal(new object[] { "Nord", "Sued", "West", "Mitte" }, values("Name"));
+                Assert.Equal(new object[] { 150.0, 80.0, 300.0, 500.0 }, values("Umsatz"));
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                ((ToolStripMenuItem)doc.Form.GetType().GetField("mnuEditUndo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                Assert.Equal(new object[] { "Nord", "Sued", "West" }, values("Name"));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void ALeftClickOnAColumnHeaderOfATableWindowOpensAMenuWhoseItemsReadTheirTexts()
         {
             string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
