@@ -1045,8 +1045,8 @@ namespace BriveVik.Maps.Analysis.Layers
 
         protected virtual bool SendMessageToChilds(MessageTypes t)
         {
-            // By default only mouse-down messages reach the virtual children.
-            if (t == MessageTypes.MouseDown)
+            // By default only the click's select query reaches the virtual children.
+            if (t == MessageTypes.Select)
             {
                 return true;
             }
@@ -1060,9 +1060,9 @@ namespace BriveVik.Maps.Analysis.Layers
                 return false;
             }
 
-            // While the host locks the selection target on another component, mouse-down does not
-            // reach this layer's elements, so a click cannot select them.
-            if (e.MessageType == MessageTypes.MouseDown
+            // While the host locks the selection target on another component, the select query does
+            // not reach this layer's elements, so a click cannot select them.
+            if (e.MessageType == MessageTypes.Select
                 && Control != null
                 && Control.LockSelectionTarget
                 && Control.SelectionTarget != this)

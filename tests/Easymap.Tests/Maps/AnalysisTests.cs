@@ -657,6 +657,34 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // The symbols' layer as the held Markierungsebene: a click on area B's symbol selects it (it selected the squares'
+        // labels), and a drag from it moves the symbol by the drag.
+        [Fact]
+        public void AClickOnASymbolSelectsItAndADragMovesIt()
+        {
+            InANewDocument("easymap-test-symbol-click", (doc, folder) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var analysis = InsertAnalysis<Symbolanalyse>(doc, KopplungTests.SquaresAndTable(doc, folder, out var table), table);
+                var map = doc.ActivePage.MapContainer;
+                var symbols = (SymbolAnalysisLayer)analysis.AnalyseLayer;
+                map.SelectionTarget = symbols;
+                map.LockSelectionTarget = true;
+                System.Func<RectangleF> symbolB = () => ((WindowlessComponent)symbols.GetVChild("B")).RootLocation.Bounds;
+                var at = symbolB();
+                int x = (int)(at.X + at.Width / 2), y = (int)(at.Y + at.Height / 2);
+                System.Action<string, int, int> mouse = (name, px, py) => typeof(System.Windows.Forms.Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(map, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, px, py, 0) });
+                mouse("OnMouseDown", x, y);
+                mouse("OnMouseUp", x, y);
+                Assert.Equal("B", Assert.IsAssignableFrom<IVirtualChild>(Assert.Single(map.SelectedObjects.Cast<object>())).Key);
+
+                foreach (var (name, dx) in new[] { ("OnMouseDown", 0), ("OnMouseMove", 20), ("OnMouseMove", 40), ("OnMouseUp", 40) })
+                    mouse(name, x + dx, y);
+                Assert.Equal(at.X + 40, symbolB().X, 0);
+            });
+        }
+
         [Fact]
         public void LabelsOfASymbolAnalysisInsertedByItsWizardAreDrawnAtTheFontsSizeInPointsInAPageExport()
         {
