@@ -658,7 +658,7 @@ namespace Easymap.Tests.Maps
         }
 
         // The symbols' layer as the held Markierungsebene: a click on area B's symbol selects it (it selected the squares'
-        // labels), and a drag from it moves the symbol by the drag.
+        // labels), and a drag from it moves the symbol (not the view) by the drag.
         [Fact]
         public void AClickOnASymbolSelectsItAndADragMovesIt()
         {
@@ -670,8 +670,8 @@ namespace Easymap.Tests.Maps
                 var symbols = (SymbolAnalysisLayer)analysis.AnalyseLayer;
                 map.SelectionTarget = symbols;
                 map.LockSelectionTarget = true;
-                System.Func<RectangleF> symbolB = () => ((WindowlessComponent)symbols.GetVChild("B")).RootLocation.Bounds;
-                var at = symbolB();
+                System.Func<string, RectangleF> symbol = key => ((WindowlessComponent)symbols.GetVChild(key)).RootLocation.Bounds;
+                var at = symbol("B");
                 int x = (int)(at.X + at.Width / 2), y = (int)(at.Y + at.Height / 2);
                 System.Action<string, int, int> mouse = (name, px, py) => typeof(System.Windows.Forms.Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Invoke(map, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, px, py, 0) });
@@ -681,7 +681,7 @@ namespace Easymap.Tests.Maps
 
                 foreach (var (name, dx) in new[] { ("OnMouseDown", 0), ("OnMouseMove", 20), ("OnMouseMove", 40), ("OnMouseUp", 40) })
                     mouse(name, x + dx, y);
-                Assert.Equal(at.X + 40, symbolB().X, 0);
+                Assert.Equal(at.X - symbol("A").X + 40, symbol("B").X - symbol("A").X, 0);
             });
         }
 
