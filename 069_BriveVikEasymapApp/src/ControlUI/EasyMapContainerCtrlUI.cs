@@ -428,7 +428,12 @@ namespace BriveVik.Easymap.App.ControlUI
                     // The undo entry is stored against the object that owns the property, which
                     // may differ from the sender.
                     object owner = args.GetPropertyOwner(sender);
+                    // A change made while the map is drawn (an analysis layer built anew from its changed
+                    // base layer) is the drawing's work, recorded only within a user's action.
+                    bool unrecorded = m_ec.IsPainting && Document.BeginUnrecordedChanges();
                     AddComponentUndo(Document.UndoManager, owner, args.PropertyName, args.OldValue, args.NewValue);
+                    if (unrecorded)
+                        Document.EndUnrecordedChanges();
                 }
             }
         }

@@ -15,7 +15,8 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// Control UI of the property panel (Eigenschaften): docks on the right together with the
 	/// table windows and shows the properties of the selected objects. A change on the pages of a shown
 	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it), and so is a
-	/// change on a shown layer's style pages (its logical layer's style generator before and after).
+	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA area layer's
+	/// fill, before and after).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
@@ -125,7 +126,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
 			// A territory border layer's commit sets its inner and its outer style: both join the step.
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);

@@ -723,6 +723,30 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void AFillColourChangedOnTheStylePageOfAnAreaColouringsBaseLayerIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis.Layer).AssertCompleted();
+                Pump();
+                doc.UndoManager.Clear();
+                var fill = Find<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>(Find<BriveVik.Maps.Layout.Styles.UI.StylesEditor>(view)).GridItems
+                    .OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.DisplayName == "Füllfarbe");
+                // Füllfarbe red on the Flächen layer's style page: the colouring built anew from its layer is no step of its own,
+                // neither then nor after Rückgängig, which leaves the step to Wiederholen.
+                fill.SetFormattedValue("#FF0000");
+                Pump();
+                Assert.Equal(new[] { "Quadrate - Flächen bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.True(doc.UndoManager.CanRedo);
+            });
+        }
+
         // Lets the shown window draw and the deferred actions run.
         static void Pump()
         {

@@ -1903,6 +1903,38 @@ namespace Easymap.Tests.Maps
             }, onMap: true);
         }
 
+        // The level's compound layer Bezirke shown in Eigenschaften: Linienfarbe red on its Linie page is one step
+        // "Bezirke bearbeiten" that marks the document changed, and that Rückgängig takes back and Wiederholen brings again.
+        [Fact]
+        public void ALineColourChangedOnTheLevelsCompoundLayerIsOneUndoStep()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-compound-style"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationBorderLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer.Parent).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                System.Func<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem> colour = () => Descendants(view).OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().SelectMany(e => Descendants(e).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).Single(i => i.PropertyDescriptor.DisplayName == "Linienfarbe");
+                System.Func<int> drawn = () => ((BriveVik.Maps.Layout.Styles.BasicLinearStyle)((BriveVik.Maps.Aggregation.Layer.AggregationBorderLayer)layer.LogicalLayer).DefaultStyle).EditColor.ToArgb();
+                int before = drawn();
+
+                colour().SetFormattedValue("#FF0000");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(new[] { "Bezirke bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                Assert.True(doc.Modified);
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(before, drawn());
+                doc.UndoManager.Redo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), drawn());
+            }, onMap: true);
+        }
+
         // The district areas shown in Eigenschaften: their style page names its rows in German and shows only the rows a
         // user sets, as the style pages of other layers do; Randbreite follows a Füllstil with a border band.
         [Fact]
