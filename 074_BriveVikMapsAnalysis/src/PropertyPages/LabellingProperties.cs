@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.TypeConverter;
 using BriveVik.Drawing;
 
@@ -13,12 +14,18 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 	/// </summary>
 	public class LabellingProperties
 	{
+		static LabellingProperties()
+		{
+			// The grid shows the rows that carry LTProperty, and the labelling style's own rows (as on a text layer's style page).
+			LtPropertySpecTypeDescriptionProvider.Register(typeof(LabellingProperties));
+		}
+
 		/// <summary>Die beschriftete Analyse.</summary>
 		[Browsable(false)]
 		public ILabelledAnalysis Analyse { get; set; }
 
 		[Category("Beschriftung")]
-		[DisplayName("Ausrichtung")]
+		[LTProperty("Ausrichtung")]
 		[TypeConverter(typeof(AnchorStylesTypeConverter))]
 		public AnchorStyles LabellingAnchor
 		{
@@ -27,8 +34,8 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 			set { if (Analyse != null) Analyse.LabellingAnchor = value; }
 		}
 
-		[Category("Beschriftung")]
-		[DisplayName("Schrift")]
+		[Category("Schrift")]
+		[LtNestedObject(ApplyParentCategory = true)]
 		public IMutualTextualStyle LabellingStyle
 		{
 			get { return Analyse?.LabellingStyle; }
@@ -36,7 +43,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
 		}
 
 		[Category("Beschriftung")]
-		[DisplayName("Vorgaben der Ebene verwenden")]
+		[LTProperty("Vorgaben der Ebene verwenden")]
 		[TypeConverter(typeof(BoolDefaultTypeConverter))]
 		public bool UseLayerLabelDefaults
 		{

@@ -219,6 +219,34 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        // Schrift on the Symboltext tab: the labelling style's rows as on a text layer's style page; a size set in Schriftart is
+        // the labels' font size, one step Rückgängig takes back (the row read '' and set nothing).
+        [Fact]
+        public void TheSymboltextTabsSchriftartRowSetsTheLabelsFontSize()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelling-font-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
+                var page = All(view).OfType<BriveVik.Maps.Analysis.PropertyPages.PageLabelling>().Single();
+                var row = All(page).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Schriftart");
+                float size = analysis.LabellingStyle.Font.Size;
+                doc.UndoManager.Clear();
+                Assert.True(row.SetFormattedValue(row.GetFormattedValue().Replace(size.ToString(), "16")));
+                Assert.Equal(16f, analysis.LabellingStyle.Font.Size);
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Single(doc.UndoManager.UndoContainers);
+                doc.UndoManager.Undo();
+                Assert.Equal(size, analysis.LabellingStyle.Font.Size);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // Linienbreite under Originalpositionsanzeige: its "..." drops the list of widths down (which themed itself through
         // uxtheme.dll, missing here, and threw), and the width picked in it is the arrows' width.
         [Fact]
