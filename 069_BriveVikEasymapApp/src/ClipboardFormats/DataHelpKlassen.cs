@@ -447,6 +447,7 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
             try {
 
                 MapView ctrl = doc.CreateMapView();
+                DocumentHelper.AddCreateUndo(doc, ctrl, doc.NodeManager);
 
                 doc.Form.ActivePage = ctrl;
 

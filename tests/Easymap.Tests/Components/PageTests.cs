@@ -65,6 +65,36 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void APagePastedAsANewPageIsTakenBackByUndoAndComesBackByRedo()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            try
+            {
+                // The sheet copied (Bearbeiten > Kopieren) and pasted as a new page "Karte (2)".
+                var tabs = doc.MainForm.TabControl.TabPages;
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, doc.ActivePage.MapContainer.Zeichenflaeche);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.PasteAsNewPage(doc);
+                MapView page = doc.ActivePage;
+                Paper pasted = page.MapContainer.Zeichenflaeche;
+                Assert.Equal(2, tabs.Count);
+                Action<string> click = item => ((System.Windows.Forms.ToolStripMenuItem)doc.Form.GetType().GetField(item, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(doc.Form)).PerformClick();
+                // Bearbeiten > Rückgängig: the page and its tab are gone; Wiederholen: the page is back with the pasted sheet.
+                click("mnuEditUndo");
+                Assert.Equal(1, tabs.Count);
+                Assert.True(page.Deleted);
+                click("mnuEditRedo");
+                Assert.Equal(2, tabs.Count);
+                Assert.False(page.Deleted);
+                Assert.Same(pasted, Assert.Single(page.MapContainer.Root.Childs.OfType<Paper>()));
+                Assert.Same(pasted, page.MapContainer.Zeichenflaeche);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void APageWithAMapIsPaintedInTheColoursOfItsLayer()
         {
             // Two areas side by side (KEY 1 west, KEY 2 east), coloured by an SLD as the layer command

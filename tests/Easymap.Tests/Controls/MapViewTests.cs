@@ -343,6 +343,67 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void RasterungNachListeOpensWithTheLayersMaskTickedAndItsStepReadsAsItsMenuItem()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + Path.Combine(Path.GetDirectoryName(MakeMap("masklist")), "areas.geojson") }.CreateAndInsert(host.Zeichenflaeche));
+                var layer = host.Zeichenflaeche.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is ILogicalAreaLayer);
+                // A "Rasterung nach Liste..." of the Inhalt's rows opened; in its dialog the list is read or edited, then closed.
+                Action<BriveVik.Common.CommandSupport.Command, Action<BriveVik.Easymap.Controls.Dialogs.Hierarchical.DlgHierarchicalSelectionInsel, BriveVik.Common.Controls.TreeViews.TriStateTreeView>> open = (command, inDialog) =>
+                {
+                    using (var timer = new Timer { Interval = 50 })
+                    {
+                        timer.Tick += (s, e) =>
+                        {
+                            var dialog = Application.OpenForms.OfType<BriveVik.Easymap.Controls.Dialogs.Hierarchical.DlgHierarchicalSelectionInsel>().SingleOrDefault(d => d.Visible);
+                            if (dialog == null)
+                                return;
+                            timer.Stop();
+                            inDialog(dialog, Descendants(dialog).OfType<BriveVik.Common.Controls.TreeViews.TriStateTreeView>().Single());
+                        };
+                        timer.Start();
+                        command.ExecuteAsync((IWin32Window)doc.Form).Wait();
+                    }
+                };
+                Action<BriveVik.Easymap.Controls.Dialogs.Hierarchical.DlgHierarchicalSelectionInsel, BriveVik.Common.Controls.TreeViews.TriStateTreeView> tickTheSecondArea = (dialog, tree) =>
+                {
+                    tree.SetChecked(Nodes(tree.Nodes).Single(n => Convert.ToString(n.Tag) == "1"), CheckState.Checked);
+                    dialog.FinishButton.PerformClick();
+                };
+                // The layer's row: the second area ticked, Fertig stellen; opened again, the dialog shows that mask.
+                var layerCommand = layer.Commands.OfType<BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.LayerBased.CommandSetMaskByList>().Single();
+                open(layerCommand, tickTheSecondArea);
+                object[] ticked = null;
+                open(layerCommand, (dialog, tree) =>
+                {
+                    ticked = dialog.PageHierachicalSelection.SelectedKeys.ToArray();
+                    dialog.Close();
+                });
+                Assert.Equal(new[] { "1" }, ticked.Select(Convert.ToString));
+                // The map's row: its step reads as its menu item, with the map's name.
+                open(layer.GeographicArea.Commands.OfType<BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapBased.CommandSetMaskByList>().Single(), tickTheSecondArea);
+                Assert.Equal(layer.GeographicArea.Caption + " Rasterung nach Liste...", doc.UndoManager.UndoContainers.Peek().Name);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        [Fact]
         public void RouteToolIsOfferedWithTheProLicenceOnly()
         {
             using (var view = new MapView())

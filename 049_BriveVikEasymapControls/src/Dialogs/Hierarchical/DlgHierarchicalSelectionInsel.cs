@@ -68,5 +68,10 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
         {
             return new PageHierachicalSelectionInselOneLayer();
         }
+
+        public new PageHierachicalSelectionInselOneLayer PageHierachicalSelection
+        {
+            get { return (PageHierachicalSelectionInselOneLayer)base.PageHierachicalSelection; }
+        }
     }
 }

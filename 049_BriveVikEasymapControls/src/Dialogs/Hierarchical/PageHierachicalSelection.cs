@@ -143,12 +143,6 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
             }
         }
 
-        /// <summary>
-        /// The layers the selection is applied to (the dialog changes only these); set by the caller
-        /// before the dialog is shown, null when not restricted.
-        /// </summary>
-        public WindowlessComponent[] LayersToChange { get; set; }
-
         public WindowlessComponent PreselectedLayer
         {
             get

@@ -107,7 +107,7 @@ namespace BriveVik.Easymap.App.ControlUI.InseldarstellungCommandManager {
         private void Cmd_BeforeSetMask(object sender, EventArgs e) {
             var undo = m_doc?.UndoManager;
             if (undo == null) return;
-            undo.BeginContainer(m_cmd.OriginalDescription ?? m_cmd.Text);
+            undo.BeginContainer(m_cmd.GetToolItemText());
             m_containerOpen = true;
         }
 
