@@ -442,14 +442,14 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
 
 		public static void PasteAsNewPage(EMDocument doc, IDataObject dataObject)
         {
+            MapView ctrl = doc.CreateMapView();
+
+            doc.Form.ActivePage = ctrl;
+
             //Objekt im MapView einfügen
             doc.UndoManager.BeginContainer(ClipboardFormats_Resources.UndoTextEinfügen);
             try {
-
-                MapView ctrl = doc.CreateMapView();
                 DocumentHelper.AddCreateUndo(doc, ctrl, doc.NodeManager);
-
-                doc.Form.ActivePage = ctrl;
 
                 // Drawing surfaces are detached while inserting and reattached afterwards.
                 var bindings = DocumentHelper.FindBindings(doc, ctrl, typeof(MapViewUI));

@@ -67,7 +67,7 @@ namespace Easymap.Tests.Components
         [Fact]
         public void APagePastedAsANewPageIsTakenBackByUndoAndComesBackByRedo()
         {
-            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            var doc = Easymap.Tests.Controls.MapViewTests.NewDocumentShown();
             try
             {
                 // The sheet copied (Bearbeiten > Kopieren) and pasted as a new page "Karte (2)".

@@ -134,7 +134,7 @@ namespace Easymap.Tests.Controls
         }
 
         // A new document in its shown main window, as EMApplication.CreateDoc makes it once the licence check has passed.
-        static EMDocument NewDocumentShown()
+        internal static EMDocument NewDocumentShown()
         {
             MethodInfo create = typeof(EMApplication).GetMethod("CreateInNewForm", BindingFlags.NonPublic | BindingFlags.Instance);
             try
