@@ -23,6 +23,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		private readonly Dictionary<SettingsGridItem, Row> m_rows = new Dictionary<SettingsGridItem, Row>();
 		private readonly HashSet<SettingsGridCategoryItem> m_collapsed = new HashSet<SettingsGridCategoryItem>();
 		private readonly Panel m_rowPanel;
+		private readonly ToolTip m_toolTip = new ToolTip();
 		private int m_initCount;
 		private int m_sliderValue = 120;
 		private SettingsGridItem m_editedItem;
@@ -107,7 +108,11 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				m_initCount--;
 			m_rowPanel.ResumeLayout(false);
 			if (m_initCount == 0)
+			{
+				if (m_editedItem != null && !m_rows.ContainsKey(m_editedItem))
+					EditedGridItem = null;
 				LayoutRows();
+			}
 		}
 
 		/// <summary>Expands or collapses the rows below a category.</summary>
@@ -133,6 +138,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			m_rows[item] = row;
 			m_rowPanel.Controls.Add(row);
 			item.DisplayChanged += Item_DisplayChanged;
+			// Rows made anew (after a value that changes the other rows) keep the edited row by its name, as the property grid keeps its selected row.
+			if (m_editedItem != null && !m_rows.ContainsKey(m_editedItem) && m_editedItem.PropertyName == item.PropertyName)
+				EditedGridItem = item;
 			if (m_initCount == 0)
 				LayoutRows();
 		}
@@ -167,7 +175,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				m_rowPanel.Controls.Remove(row);
 				row.Dispose();
 			}
-			if (m_editedItem == item)
+			if (m_editedItem == item && m_initCount == 0)
 				EditedGridItem = null;
 			var cat = item as SettingsGridCategoryItem;
 			if (cat != null)
@@ -280,6 +288,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				foreach (SettingsGridItem item in m_inserted.ToArray())
 					DetachItem(item);
 				m_inserted.Clear();
+				m_toolTip.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -329,7 +338,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				m_combo = new ComboBox();
 				m_combo.DropDownStyle = ComboBoxStyle.DropDownList;
 				m_combo.SelectedIndexChanged += Combo_SelectedIndexChanged;
-				m_combo.Enter += (s, e) => m_grid.EditedGridItem = m_item;
+				m_combo.GotFocus += (s, e) => m_grid.EditedGridItem = m_item;
 				m_combo.DropDown += (s, e) => FillCombo();
 				m_combo.DropDownClosed += Combo_SelectedIndexChanged;
 
@@ -394,6 +403,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					}
 					m_label.Text = m_item.PropertyName;
 					m_label.ForeColor = string.IsNullOrEmpty(m_item.Error) ? SystemColors.ControlText : Color.Red;
+					// The error text is read at the row: its name and editor show it as their tooltip.
+					foreach (Control c in new Control[] { m_label, m_text, m_combo })
+						m_grid.m_toolTip.SetToolTip(c, m_item.Error);
 					// An editor without a dialog or drop-down of its own leaves the choice to the standard values, as in the property grid.
 					var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = m_item.IntlGetPropertyInstance(), PropertyDescriptor = m_item.IntlGetPropertyDescriptor() };
 					bool standard = m_standard = m_item.SupportsStandardValues && (m_item.Editor == null || m_item.Editor.GetEditStyle(context) == BriveVik.Drawing.Design.LTTypeEditorEditStyle.None);

@@ -198,6 +198,29 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // Klassen: "abc" typed into Anzahl Klassen + Return: the row's label turns red and its tooltip reads why the value was
+        // refused (the text was shown nowhere).
+        [Fact]
+        public void ARefusedValuesMessageIsTheTooltipOfItsRow()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                AreaColouring(doc, out var view);
+                var grid = Find<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>(Find<EditCtrl>(view));
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var label = all(grid).OfType<Label>().Single(l => l.Text == "Anzahl Klassen");
+                var box = label.Parent.Controls.OfType<TextBox>().Single();
+                box.Text = "abc";
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+                string error = grid.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>().Single(i => i.PropertyName == "Anzahl Klassen").Error;
+                Assert.False(string.IsNullOrEmpty(error));
+                Assert.Equal(System.Drawing.Color.Red, label.ForeColor);
+                Assert.Equal(error, ((ToolTip)typeof(BriveVik.Common.Controls.PropertyEditors.SettingsGrid).GetField("m_toolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid)).GetToolTip(label));
+            });
+        }
+
         [Fact]
         public void ADatengebirgesColumnChangedOnItsPagesIsOneUndoStep()
         {

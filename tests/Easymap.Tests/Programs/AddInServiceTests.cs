@@ -396,6 +396,68 @@ namespace Easymap.Tests.Programs
             });
         }
 
+        // Kartenmappe freigeben, Erweiterte Einstellungen, a workbook of two maps, a Straßenkarte node: a map chosen in its list
+        // row, "Werte übernehmen" enables (the row was marked edited while the tree still had the focus, and the rows made
+        // anew by the choice left no row edited).
+        [Fact]
+        public void WerteUebernehmenEnablesAfterAListRowsChoice()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.CopyWindowlessComponent(doc, doc.ActivePage.MapContainer.Zeichenflaeche);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.PasteAsNewPage(doc);
+                wizard.InitialPage = wizard.PageSettings;
+                wizard.Show();
+                Application.DoEvents();
+                bool enabled = false;
+                object before = null, chosen = null;
+                int ticks = 0;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    if (!wizard.PageTreeview.Visible)
+                        return;
+                    var tree = (TreeView)wizard.PageTreeview.Controls.Find("tvElements", true)[0];
+                    Func<Control, IEnumerable<Control>> under = null;
+                    under = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(under(x)));
+                    IntPtr display = PageTextsTests.XOpenDisplay(null);
+                    if (++ticks == 1)
+                    {
+                        tree.Focus();
+                        Func<TreeNodeCollection, IEnumerable<TreeNode>> all = null;
+                        all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                        tree.SelectedNode = all(tree.Nodes).First(n => n.Tag is BriveVik.Easymap.Publisher.Model.Treeview.Layer.StreetMapLayerModel);
+                        before = ((BriveVik.Easymap.Publisher.Model.Treeview.Layer.StreetMapLayerModel)tree.SelectedNode.Tag).StreetMap;
+                    }
+                    else if (ticks <= 3)
+                    {
+                        // The list row clicked, then its entry after the current one in the open list.
+                        var list = under(wizard.PageTreeview).OfType<Label>().Single(l => l.Text == "Straßenkarte").Parent.Controls.OfType<ComboBox>().Single();
+                        int y = ticks == 2 ? list.Height / 2 : list.Height + (list.SelectedIndex + 1) * list.ItemHeight + list.ItemHeight / 2;
+                        System.Drawing.Point p = list.PointToScreen(new System.Drawing.Point(list.Width / 2, y));
+                        PageTextsTests.XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                        PageTextsTests.XTestFakeButtonEvent(display, 1, true, 50);
+                        PageTextsTests.XTestFakeButtonEvent(display, 1, false, 50);
+                    }
+                    else
+                    {
+                        chosen = ((BriveVik.Easymap.Publisher.Model.Treeview.Layer.StreetMapLayerModel)tree.SelectedNode.Tag).StreetMap;
+                        enabled = ((ToolStripButton)typeof(frmPage_03_Treeview).GetField("btnTransferValues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wizard.PageTreeview)).Enabled;
+                        timer.Stop();
+                        wizard.PageTreeview.FindForm().Close();
+                    }
+                    PageTextsTests.XCloseDisplay(display);
+                };
+                timer.Start();
+                ((Button)wizard.PanelBottom.Controls["buttonTreeview"]).PerformClick();
+                timer.Dispose();
+                Assert.NotNull(chosen);
+                Assert.NotSame(before, chosen);
+                Assert.True(enabled);
+            });
+        }
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {

@@ -162,6 +162,42 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The Isolinien analysis's Reichweite tab: its class list's column Von reads "Von" (it read "ColumnVon"); a Mehrfache
+        // Flächenfärbung inserted: its layer and its step read the kind's name (they read "[UseResourcesKey=…]").
+        [Fact]
+        public void TheIsolinesClassListAndAMehrfacheFlaechenfaerbungReadTheirTexts()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-texts-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var isolines = Easymap.Tests.Maps.LocationAnalysisTests.Insert(doc, folder, "Isolinienanalyse", null, "Umsatz");
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(isolines, null, null).ToArray();
+                Func<Control, IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var range = pages.SelectMany(all).OfType<BriveVik.Maps.Analysis.PropertyPages.PageKlassifizierung>().Single(p => p.EditCtrl.EditedFeature == BriveVik.Classify.EditedFeature.Reichweite);
+                Assert.Equal("Von", all(range).OfType<DataGridView>().Single().Columns["ColumnVon"].HeaderText);
+                BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+
+                var table = doc.DataManager.DataSources.Cast<BriveVik.Easymap.App.DataManager.EMDataSource>().Single(t => t.Caption == "Gebiete");
+                var layer = doc.NodeManager.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(false).First(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                var settings = new BriveVik.Easymap.App.Analysen.MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new BriveVik.Easymap.Controls.Kopplung.MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["MultiFlaechenfaerbung"].Derivate.Single();
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                doc.UndoManager.Clear();
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+                Assert.Equal("Mehrfache Flächenfärbung", analysis.AnalyseLayer.Caption);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         /// <summary>
         /// string.Format(Class.Key, arguments) in the program's sources, one call per line: the text of
         /// Key in the .resx the build embeds for Class (Resources.props) names each argument once.
