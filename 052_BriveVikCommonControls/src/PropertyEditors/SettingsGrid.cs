@@ -23,7 +23,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 		private readonly Dictionary<SettingsGridItem, Row> m_rows = new Dictionary<SettingsGridItem, Row>();
 		private readonly HashSet<SettingsGridCategoryItem> m_collapsed = new HashSet<SettingsGridCategoryItem>();
 		private readonly Panel m_rowPanel;
-		private readonly ToolTip m_toolTip = new ToolTip();
+		private readonly ToolTip m_toolTip = new ToolTip { ShowAlways = true };
 		private int m_initCount;
 		private int m_sliderValue = 120;
 		private SettingsGridItem m_editedItem;
