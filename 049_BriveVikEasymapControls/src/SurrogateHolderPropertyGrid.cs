@@ -122,6 +122,22 @@ namespace BriveVik.Easymap.Controls
 			return this.SupervisedComponent != null;
 		}
 		private static int GlobalSupervisionCount;
+		/// <summary>
+		/// A row's edit is one action on the supervised component's host, as the component's own editors make theirs.
+		/// </summary>
+		protected override void WriteValue(Action write)
+		{
+			var host = SupervisedComponent?.Control as IInteractiveWindowlessHost;
+			host?.BeginComponentAction(string.Format(BriveVik.WindowlessComponents.Special.Properties.Resources.AenderungAn0, SupervisedComponent.Caption));
+			try
+			{
+				write();
+			}
+			finally
+			{
+				host?.EndComponentAction();
+			}
+		}
 		private void Wc_MeasurementScaleChanged(object sender, EventArgs e)
 		{
 			PrepareCheckMeasurementChanged();

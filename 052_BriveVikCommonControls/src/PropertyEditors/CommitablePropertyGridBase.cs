@@ -106,6 +106,14 @@ namespace BriveVik.Common.Controls.PropertyEditors {
     protected virtual void OnPropertyChanged(SettingsGridItem item) {
     }
 
+    /// <summary>
+    /// Writes the value the user gave a row to the selected objects (<paramref name="write"/>); a grid
+    /// of components whose host records their changes makes it one action.
+    /// </summary>
+    protected virtual void WriteValue(Action write) {
+      write();
+    }
+
     /// <summary>The row under a point in client coordinates, or null.</summary>
     public SettingsGridItem GetGridItemFromPoint(Point pt) {
       Point inGrid = _settingsGrid.PointToClient(PointToScreen(pt));
@@ -199,6 +207,7 @@ namespace BriveVik.Common.Controls.PropertyEditors {
         new CommitablePropertyGridTypeDescriptorSettingsGridItem(
           _selectedObjects.Length == 1 ? _selectedObjects[0] : _selectedObjects, multi, indent);
       multi.ValueSet = () => ItemValueSet(item);
+      multi.Write = WriteValue;
       item.PropertyValueApplyError += Item_PropertyValueApplyError;
       _settingsGrid.GridItems.Add(item);
     }
@@ -298,6 +307,8 @@ namespace BriveVik.Common.Controls.PropertyEditors {
 
       public Action ValueSet { get; set; }
 
+      public Action<Action> Write { get; set; }
+
       private object Target(object component) {
         object[] arr = component as object[];
         return arr != null && arr.Length > 0 ? arr[0] : component;
@@ -361,9 +372,11 @@ namespace BriveVik.Common.Controls.PropertyEditors {
       }
 
       public override void SetValue(object component, object value) {
-        foreach (object target in _components) {
-          For(target).SetValue(target, value);
-        }
+        Write(() => {
+          foreach (object target in _components) {
+            For(target).SetValue(target, value);
+          }
+        });
         OnValueChanged(component, EventArgs.Empty);
         if (ValueSet != null) {
           ValueSet();

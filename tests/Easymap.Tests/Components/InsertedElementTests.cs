@@ -1101,6 +1101,41 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void ARectanglesHoeheTypedIntoItsRowIsOneStepThatRueckgaengigTakesBack()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Rechteck, shown in Eigenschaften; Höhe 3 typed into its row.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                WindowlessComponent rect = sheet.Childs.OfType<WindowlessComponent>().Last();
+                var location = rect.Location;
+                doc.UndoManager.Clear();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = new object[] { rect };
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    var row = all(view).OfType<BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridBase>()
+                        .SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Höhe");
+                    Assert.True(row.SetFormattedValue("3"));
+                    // One step; Rückgängig gives back the height and the position.
+                    Assert.Single(doc.UndoManager.UndoContainers);
+                    doc.UndoManager.Undo();
+                    Assert.Equal(location, rect.Location);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedAreaLegendIsOneUndoStepAndComesBackAsItWas()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
