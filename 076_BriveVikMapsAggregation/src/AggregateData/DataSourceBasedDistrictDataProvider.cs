@@ -739,16 +739,15 @@ namespace BriveVik.Maps.Aggregation.AggregateData
                             e.Cancel = true;
                             return;
                         }
-                        m_pendingRemovedKey = key;
+                        if (key != null)
+                            m_pendingRemovedKeys.Add(key);
                     }
                     break;
                 case ExtendedListChangedType.CommitRemove:
-                    if (m_pendingRemovedKey != null)
-                    {
-                        object key = m_pendingRemovedKey;
-                        m_pendingRemovedKey = null;
+                    var removedKeys = m_pendingRemovedKeys.ToArray();
+                    m_pendingRemovedKeys.Clear();
+                    foreach (object key in removedKeys)
                         DistrictDeleted?.Invoke(this, new DistrictDeletionEventArgs(key));
-                    }
                     break;
                 case ExtendedListChangedType.AfterItemAdded:
                     if (e.RowIndex >= 0 && e.RowIndex < m_dataSource.Count)
@@ -804,7 +803,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
             }
         }
 
-        private object m_pendingRemovedKey;
+        private readonly List<object> m_pendingRemovedKeys = new List<object>();
 
         /// <summary>
         /// Metadatenkategorie der Spalte (None, wenn die Spalte keine Distrikteigenschaft hält).

@@ -149,7 +149,7 @@ namespace BriveVik.Maps.Aggregation.Physical
         private bool m_batchPhysicalMapChange;
         private int m_nSuspendCheckLocks;
         private int m_nSuspendAutoReferenceSynchronisation;
-        private bool m_pendingAutoReferenceSynchronisation;
+        private readonly HashSet<object> m_pendingAutoReferenceSynchronisation = new HashSet<object>(KeyComparer.Instance);
         private bool m_lastReady;
         private bool m_disposed;
 
@@ -1283,28 +1283,30 @@ namespace BriveVik.Maps.Aggregation.Physical
         {
             if (m_nSuspendAutoReferenceSynchronisation > 0)
                 m_nSuspendAutoReferenceSynchronisation--;
-            if (m_nSuspendAutoReferenceSynchronisation == 0 && force && m_pendingAutoReferenceSynchronisation)
+            if (m_nSuspendAutoReferenceSynchronisation == 0 && force && m_pendingAutoReferenceSynchronisation.Count > 0)
             {
-                m_pendingAutoReferenceSynchronisation = false;
-                SynchronizeReference();
+                var deletedKeys = m_pendingAutoReferenceSynchronisation.ToArray();
+                m_pendingAutoReferenceSynchronisation.Clear();
+                SynchronizeReference(deletedKeys);
             }
         }
 
         /// <summary>
-        /// Führt die Referenz den Distriktdaten nach: Zuordnungen auf Distrikte, die es im
+        /// Führt die Referenz den Distriktdaten nach: Zuordnungen auf gelöschte Distrikte, die es im
         /// Distriktdatenspeicher nicht mehr gibt, zeigen danach auf DBNull (nicht zugeordnet).
         /// </summary>
-        private void SynchronizeReference()
+        private void SynchronizeReference(IEnumerable<object> deletedKeys)
         {
             var writable = m_reference as IWritableReference;
             if (m_propertyStore == null || writable == null || !writable.CanModifyReference || !m_autoSynchronizeReference)
                 return;
             if (m_nSuspendAutoReferenceSynchronisation > 0)
             {
-                m_pendingAutoReferenceSynchronisation = true;
+                m_pendingAutoReferenceSynchronisation.UnionWith(deletedKeys);
                 return;
             }
             var stored = new HashSet<object>(m_propertyStore.StoredKeys.Cast<object>(), KeyComparer.Instance);
+            var deleted = new HashSet<object>(deletedKeys, KeyComparer.Instance);
             var args = new AutoUpdateEventArgs(AutoUpdateEventArgs.Operationen.SynchronizingDistrictData);
             if (BeforeAutoUpdateData != null)
                 BeforeAutoUpdateData(this, args);
@@ -1312,7 +1314,7 @@ namespace BriveVik.Maps.Aggregation.Physical
             try
             {
                 var gone = writable.SourceKeys.Cast<object>().SelectMany(baseKey => writable.BelongsTo(baseKey).Cast<object>())
-                    .Where(aggKey => aggKey != null && !(aggKey is DBNull) && !stored.Contains(aggKey)).Distinct(KeyComparer.Instance).ToList();
+                    .Where(aggKey => aggKey != null && !(aggKey is DBNull) && deleted.Contains(aggKey) && !stored.Contains(aggKey)).Distinct(KeyComparer.Instance).ToList();
                 foreach (object aggKey in gone)
                     writable.ChangeReferenceTarget(aggKey, DBNull.Value);
             }
@@ -1528,7 +1530,7 @@ namespace BriveVik.Maps.Aggregation.Physical
 
         private void PropertyStore_DistrictDeleted(object sender, DistrictDeletionEventArgs e)
         {
-            SynchronizeReference();
+            SynchronizeReference(new[] { e.Key });
             m_keyToIndexMapperValid = false;
             ForgetShapes(e.Key);
             m_locations.Remove(e.Key);

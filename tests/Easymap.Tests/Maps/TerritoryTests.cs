@@ -1549,6 +1549,44 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // Gebietsoptimierung "Von oben nach unten" on the level Ebene oberhalb einfügen made (its districts stand only in its
+        // assignment), by the count of base areas, taken as proposed: one step, and Rückgängig gives back the upper level's
+        // districts with their assignments. Before, removing the districts the step had added unassigned them all.
+        [Fact]
+        public void RueckgaengigOfTheTopDownOptimisationGivesBackTheUpperLevel()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-topdown-undo"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : "Nord" }, null, false);
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard => { wizard.FinishButton.PerformClick(); return true; });
+                var above = (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Über Bezirke");
+                System.Func<string> state = () => string.Join(", ", above.Elements.Cast<object>()) + " | " + string.Join(", ", new[] { "Nord", "Sued" }.Select(k => k + " in " + string.Join("+", above.Reference.BelongsTo(k).Cast<object>())));
+                string before = state();
+                RunWizardFromWindow(above, "CommandGebietsoptimierung", wizard =>
+                {
+                    var page = wizard.ActivePage;
+                    if (page is BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskModus)
+                        Descendants(page).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnOptTopDown").PerformClick();
+                    else if (page is BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskDatenquelle)
+                    {
+                        Descendants(page).OfType<System.Windows.Forms.RadioButton>().Single(r => r.Name == "rbAnzahlBausteine").Checked = true;
+                        wizard.NextButton.PerformClick();
+                    }
+                    else
+                    {
+                        wizard.FinishButton.PerformClick();
+                        return true;
+                    }
+                    return false;
+                });
+                Assert.Equal("Gebietsoptimierung", doc.UndoManager.UndoContainers.Peek().Name);
+                Assert.NotEqual(before, state());
+                doc.UndoManager.Undo();
+                Assert.Equal(before, state());
+            }, internalReference: true);
+        }
+
         [Fact]
         public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
         {
