@@ -247,6 +247,50 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        // Schriftart's "..." under Mono: the font dialog opens on the labels' size 20 and a size of 24 chosen in it is the
+        // labels' size, in the font's own unit (it opened on 6 and OK kept 20).
+        [Fact]
+        public void TheSchriftartRowsFontDialogShowsTheSizeAndTakesTheChosenOne()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelling-font-dialog-" + Guid.NewGuid().ToString("N"));
+            string shown = null;
+            try
+            {
+                var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
+                var row = All(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Schriftart");
+                Assert.True(row.SetFormattedValue(row.GetFormattedValue().Replace(analysis.LabellingStyle.Font.Size.ToString(), "20")));
+                var unit = analysis.LabellingStyle.Font.Unit;
+                var tabs = All(view).OfType<System.Windows.Forms.TabControl>().First();
+                tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(t => t.Text == "Symboltext");
+                using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible);
+                        var sizes = dialog == null ? null : All(dialog).OfType<System.Windows.Forms.ListBox>().FirstOrDefault(l => l.Items.Contains("24"));
+                        if (sizes == null)
+                            return;
+                        timer.Stop();
+                        shown = All(dialog).OfType<System.Windows.Forms.TextBox>().Single(t => t.Left == sizes.Left).Text;
+                        sizes.SelectedItem = "24";
+                        ((System.Windows.Forms.Button)dialog.AcceptButton).PerformClick();
+                    };
+                    timer.Start();
+                    All(view).Where(c => c.GetType().Name == "Row").Single(r => r.Controls.OfType<System.Windows.Forms.Label>().First().Text == "Schriftart")
+                        .Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                }
+                Assert.Equal("20", shown);
+                Assert.Equal(24f, analysis.LabellingStyle.Font.Size);
+                Assert.Equal(unit, analysis.LabellingStyle.Font.Unit);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // Linienbreite under Originalpositionsanzeige: its "..." drops the list of widths down (which themed itself through
         // uxtheme.dll, missing here, and threw), and the width picked in it is the arrows' width.
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BriveVik.Common.Logging;
@@ -320,6 +321,33 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 
 			// Every other message, and OK after the checks, goes to the base hook.
 			return base.HookProc(hWnd, msg, wparam, lparam);
+		}
+
+		/// <summary>
+		/// Mono's own dialog never calls HookProc, so there the size is shown in and read back from
+		/// its size text box as the hook does with the size combo box.
+		/// </summary>
+		protected override bool RunDialog(IntPtr hWndOwner)
+		{
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+			{
+				MonoFontSizeTextBox.Text = m_bFontSizeValid ? m_fontSize.ToString() : "";
+				MonoFontSizeTextBox.FindForm().FormClosed -= MonoDialogClosed;
+				MonoFontSizeTextBox.FindForm().FormClosed += MonoDialogClosed;
+			}
+			return base.RunDialog(hWndOwner);
+		}
+
+		private TextBox MonoFontSizeTextBox => (TextBox)typeof(FontDialog).GetField("fontsizeTextBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
+
+		private void MonoDialogClosed(object sender, FormClosedEventArgs e)
+		{
+			if (((Form)sender).DialogResult != DialogResult.OK)
+				return;
+			string strFontSize = MonoFontSizeTextBox.Text;
+			if (strFontSize != "" && !float.TryParse(strFontSize, out m_fontSize))
+				m_fontSize = 8; // Default
+			m_bFontSizeValid = strFontSize != "";
 		}
 
 		private bool _initialized;
