@@ -325,12 +325,14 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 
 		/// <summary>
 		/// Mono's own dialog never calls HookProc, so there the size is shown in and read back from
-		/// its size text box as the hook does with the size combo box.
+		/// its size text box as the hook does with the size combo box. Its size list and sample show
+		/// Font's size in points, so Font gets the same number.
 		/// </summary>
 		protected override bool RunDialog(IntPtr hWndOwner)
 		{
 			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
 			{
+				Font = new Font(Font.FontFamily, m_fontSize, Font.Style);
 				MonoFontSizeTextBox.Text = m_bFontSizeValid ? m_fontSize.ToString() : "";
 				MonoFontSizeTextBox.FindForm().FormClosed -= MonoDialogClosed;
 				MonoFontSizeTextBox.FindForm().FormClosed += MonoDialogClosed;
