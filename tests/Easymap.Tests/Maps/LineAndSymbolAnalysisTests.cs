@@ -232,6 +232,7 @@ namespace Easymap.Tests.Maps
                 var page = All(view).OfType<BriveVik.Maps.Analysis.PropertyPages.PageLabelling>().Single();
                 var row = All(page).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Schriftart");
                 float size = analysis.LabellingStyle.Font.Size;
+                BriveVik.Common.Deferrer.RunPendingActions();
                 doc.UndoManager.Clear();
                 Assert.True(row.SetFormattedValue(row.GetFormattedValue().Replace(size.ToString(), "16")));
                 Assert.Equal(16f, analysis.LabellingStyle.Font.Size);
