@@ -130,6 +130,53 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ABorderColourChangedOnTheBorderLayersGrenzenPageIsOneUndoStep()
+        {
+            BuildMap("melrania-border-undo");
+            var doc = HierarchyTests.NewDocument();
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(Path.GetTempPath(), "easymap-test-melrania-border-undo", "areas.melrania") }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is MelraniaAreaBorderLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                Func<string> colours = () => string.Join(",", ((MelraniaAreaBorderLayer)layer.LogicalLayer).Grenzdarstellungen.Select(g => g.LineStyle.Color.ToArgb()));
+                string before = colours();
+
+                // Its Grenzen page's Linienfarbe red: one step "<Ebene> bearbeiten", the document marked changed.
+                all(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()
+                    .Single(i => i.PropertyDescriptor.Name == "LineColor").SetFormattedValue("#FF0000");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                string red = colours();
+                Assert.NotEqual(before, red);
+                Assert.Equal(new[] { layer.Caption + " bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                Assert.True(doc.Modified);
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(before, colours());
+                doc.UndoManager.Redo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(red, colours());
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
         {
             bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
