@@ -432,8 +432,26 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		{
 			if (GetGrenzdarstellungLegendVisibility(id) == visible)
 				return;
+			ushort[] old = HiddenLegendEntries;
 			m_legendVisibilities[id] = visible;
-			RaiseComponentPropertyChanged("GrenzdarstellungLegendVisibility", !visible, visible);
+			RaiseComponentPropertyChanged(nameof(HiddenLegendEntries), old, HiddenLegendEntries);
+		}
+
+		/// <summary>
+		/// Die IDs der Grenzdarstellungen, die nicht in Legenden erscheinen.
+		/// </summary>
+		[Browsable(false)]
+		public ushort[] HiddenLegendEntries
+		{
+			get { return m_legendVisibilities.Where(_kv => !_kv.Value).Select(_kv => _kv.Key).ToArray(); }
+			set
+			{
+				ushort[] old = HiddenLegendEntries;
+				m_legendVisibilities.Clear();
+				foreach (ushort id in value)
+					m_legendVisibilities[id] = false;
+				RaiseComponentPropertyChanged(nameof(HiddenLegendEntries), old, value);
+			}
 		}
 
 		#endregion

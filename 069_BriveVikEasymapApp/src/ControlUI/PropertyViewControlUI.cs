@@ -126,7 +126,7 @@ namespace BriveVik.Easymap.App.ControlUI
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite", "Grenzdarstellungen", "Textdarstellungen", "Symboldarstellungen" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite", "Grenzdarstellungen", "Textdarstellungen", "Symboldarstellungen", "HiddenLegendEntries" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
 			// A territory border layer's commit sets its inner and its outer style: both join the step.
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);
