@@ -15,8 +15,8 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// Control UI of the property panel (Eigenschaften): docks on the right together with the
 	/// table windows and shows the properties of the selected objects. A change on the pages of a shown
 	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it), and so is a
-	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA area layer's
-	/// fill, before and after).
+	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA layer's
+	/// fill, border, text and symbol styles, before and after).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
