@@ -393,6 +393,28 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        [Fact]
+        public void ALayerInsertedIntoAnOpenDocumentsMapHasTheMapsRasterungNachListeInItsMenu()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                string json = "Provider=GEOJSON;DSN=" + Path.Combine(Path.GetDirectoryName(MakeMap("newlayer")), "areas.geojson");
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = json }.CreateAndInsert(host.Zeichenflaeche));
+                GeographicArea map = host.Zeichenflaeche.FindByType<GeographicArea>(false).Single();
+                var before = map.FindByType<GeographicLayer>(false).ToArray();
+                // A second layer inserted into the open map: its menu carries the map's commands, as in a document opened from file.
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = json }.CreateAndInsert(map));
+                var layer = map.FindByType<GeographicLayer>(false).Except(before).First(l => l.LogicalLayer is ILogicalAreaLayer);
+                Assert.Single(layer.Commands.OfType<BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapBased.CommandSetMaskByList>());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));

@@ -1,5 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.CommandSupport;
+using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Doc;
 using BriveVik.Easymap.Controls.Dialogs.InseldarstellungOverview;
 using BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapBased;
@@ -86,6 +87,8 @@ namespace BriveVik.Easymap.App.ControlUI.InseldarstellungCommandManager {
             // was assigned.
             Map = Component?.FindTypedParent<GeographicArea>();
 
+            // A component not yet inside a map gets the commands once it is placed into one.
+            if (Map == null && Component != null) Component.Changed += Component_Changed;
             // With no map, when disabled, or with no command list, nothing is added and no
             // listeners are created.
             if (Map == null || !Enabled || Component?.Commands == null) return;
@@ -129,11 +132,17 @@ namespace BriveVik.Easymap.App.ControlUI.InseldarstellungCommandManager {
             MoveToInseldarstellungSubmenu(cioC, UseSubMenu);
             Component.Commands.Add(cioC);
         }
+        void Component_Changed(object sender, LTComponentChangedEventArgs e) {
+            if ((e as LTComponentPropertyChangedEventArgs)?.PropertyName != "Parent" || Component.FindTypedParent<GeographicArea>() == null) return;
+            Component.Changed -= Component_Changed;
+            Attach();
+        }
         /// <summary>
         /// The guard matches Attach. If Enabled was switched off after Attaching, the commands and
         /// listeners stay in place.
         /// </summary>
         public void Detach() {
+            if (Component != null) Component.Changed -= Component_Changed;
             if (Map == null || !Enabled || Component?.Commands == null) return;
 
             // Iterates over a copy because items are removed while looping.
