@@ -226,13 +226,16 @@ namespace Easymap.Tests.Maps
         {
             var doc = HierarchyTests.NewDocument();
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelling-font-" + Guid.NewGuid().ToString("N"));
+            // The panel records its step with the deferred actions of the UI thread, this test's thread.
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
             try
             {
                 var analysis = SymbolanalyseWithItsPanel(doc, folder, out var view);
                 var page = All(view).OfType<BriveVik.Maps.Analysis.PropertyPages.PageLabelling>().Single();
                 var row = All(page).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Schriftart");
                 float size = analysis.LabellingStyle.Font.Size;
-                BriveVik.Common.Deferrer.RunPendingActions();
                 doc.UndoManager.Clear();
                 Assert.True(row.SetFormattedValue(row.GetFormattedValue().Replace(size.ToString(), "16")));
                 Assert.Equal(16f, analysis.LabellingStyle.Font.Size);
@@ -243,6 +246,7 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
+                uiThread.SetValue(null, formerUiThread);
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }
