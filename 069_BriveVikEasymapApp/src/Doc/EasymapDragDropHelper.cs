@@ -112,6 +112,12 @@ namespace BriveVik.Easymap.App.Doc
                 return new ElementFactory[] { new EMCopyElementFactory(srcDoc, targetDoc, names) };
             }
 
+            // A file list comes as FileDrop only under Mono; the file formats read it as "FileNameW", as Windows gives it beside.
+            if (dataObject.GetDataPresent(DataFormats.FileDrop) && !dataObject.GetDataPresent("FileNameW"))
+            {
+                dataObject = new DataObject("FileNameW", dataObject.GetData(DataFormats.FileDrop));
+            }
+
             // Any other format is handed to the registered clipboard formats.
             foreach (string format in dataObject.GetFormats())
             {

@@ -415,6 +415,34 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        [Fact]
+        public void AGeoJsonFileDroppedOntoAnOpenDocumentsMapIsInsertedAsALayer()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                string json = Path.Combine(Path.GetDirectoryName(MakeMap("filedrop")), "areas.geojson");
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(host.Zeichenflaeche));
+                GeographicArea map = host.Zeichenflaeche.FindByType<GeographicArea>(false).Single();
+                int before = map.FindByType<GeographicLayer>(false).Count();
+                // The file manager drags the file as a file list (FileDrop); it is dropped onto the middle of the map.
+                var data = new DataObject(DataFormats.FileDrop, new[] { json });
+                var b = map.Location.Bounds;
+                PointF p = host.Zeichenflaeche.CompositeTransform.TransformPoint(new PointF(b.X + b.Width / 2, b.Y + b.Height / 2));
+                System.Drawing.Point screen = host.PointToScreen(new System.Drawing.Point((int)p.X, (int)p.Y));
+                var e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy | DragDropEffects.Link, DragDropEffects.Copy);
+                typeof(Control).GetMethod("OnDragOver", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { e });
+                Assert.NotEqual(DragDropEffects.None, e.Effect);
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { e });
+                Assert.True(map.FindByType<GeographicLayer>(false).Count() > before);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
