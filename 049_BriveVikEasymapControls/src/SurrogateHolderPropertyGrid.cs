@@ -51,7 +51,9 @@ namespace BriveVik.Easymap.Controls
 		public SurrogateHolderPropertyGrid(IEnumerable objs) : this()
 		{
 			this.AutoSelectSupervisedComponent(objs);
+			_shown = objs?.OfType<WindowlessComponent>().ToArray() ?? _shown;
 		}
+		WindowlessComponent[] _shown = new WindowlessComponent[0];
 		private void Init()
 		{
 			this.PropertySort = PropertySort.Categorized;
@@ -123,12 +125,12 @@ namespace BriveVik.Easymap.Controls
 		}
 		private static int GlobalSupervisionCount;
 		/// <summary>
-		/// A row's edit is one action on the supervised component's host, as the component's own editors make theirs.
+		/// A row's edit is one action on the shown components' host, as the components' own editors make theirs.
 		/// </summary>
 		protected override void WriteValue(Action write)
 		{
-			var host = SupervisedComponent?.Control as IInteractiveWindowlessHost;
-			host?.BeginComponentAction(string.Format(BriveVik.WindowlessComponents.Special.Properties.Resources.AenderungAn0, SupervisedComponent.Caption));
+			var host = _shown.Select(c => c.Control).FirstOrDefault() as IInteractiveWindowlessHost;
+			host?.BeginComponentAction(string.Format(BriveVik.WindowlessComponents.Special.Properties.Resources.AenderungAn0, string.Join(", ", _shown.Select(c => c.Caption))));
 			try
 			{
 				write();

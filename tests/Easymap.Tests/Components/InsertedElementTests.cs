@@ -1136,6 +1136,42 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void HoeheTypedIntoTheCommonRowOfTwoRectanglesIsOneStep()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Two rectangles selected together; Höhe 3 typed into their common row in Eigenschaften.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                var factory = new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc };
+                Assert.True(factory.CreateAndInsert(sheet) && factory.CreateAndInsert(sheet));
+                var rects = sheet.Childs.OfType<WindowlessComponent>().Reverse().Take(2).ToArray();
+                var locations = rects.Select(r => r.Location).ToArray();
+                doc.UndoManager.Clear();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = rects;
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    var row = all(view).OfType<BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridBase>()
+                        .SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Höhe");
+                    Assert.True(row.SetFormattedValue("3"));
+                    // One step; Rückgängig gives back both rectangles.
+                    Assert.Single(doc.UndoManager.UndoContainers);
+                    doc.UndoManager.Undo();
+                    Assert.Equal(locations, rects.Select(r => r.Location).ToArray());
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedAreaLegendIsOneUndoStepAndComesBackAsItWas()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
