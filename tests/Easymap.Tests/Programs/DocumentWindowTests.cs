@@ -362,7 +362,7 @@ namespace Easymap.Tests.Programs
                 foreach (string method in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                     typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { click });
                 var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Last(m => m.Visible)
                     .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Aufsteigend sortieren").PerformClick();
                 ClickCell(grid, first, umsatz);
                 int steps = doc.UndoManager.UndoContainers.Count;
@@ -408,10 +408,10 @@ namespace Easymap.Tests.Programs
                 foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                     typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Grid, new object[] { click });
 
-                // The menu shown (Mono's list of tool strips holds it): the sort items, Statistik, the filter's removal and, for a
+                // The menu shown last (Mono's list of tool strips holds it, and may still hold an earlier table's menu): the sort items, Statistik, the filter's removal and, for a
                 // number column, Zahlenfilter with its items.
                 var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                var menu = strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible);
+                var menu = strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Last(m => m.Visible);
                 try
                 {
                     // Its statistics come 100 ms after it opened.
@@ -464,7 +464,7 @@ namespace Easymap.Tests.Programs
                     foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                         typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Grid, new object[] { click });
                     var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                    strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                    strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Last(m => m.Visible)
                         .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == filter).DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Benutzerdefinierter Filter...").PerformClick();
                 }
                 Assert.Equal(new[] { "Benutzerdefinierter Zahlenfilter", "Benutzerdefinierter Textfilter" }, titles);
@@ -496,7 +496,7 @@ namespace Easymap.Tests.Programs
                     foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                         typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { click });
                     var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                    strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                    strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Last(m => m.Visible)
                         .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == item).PerformClick();
                     pump();
                 };
@@ -538,7 +538,7 @@ namespace Easymap.Tests.Programs
                 foreach (string name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                     typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flex, new object[] { click });
                 var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Single(m => m.Visible)
+                strips.Select(w => w.Target).OfType<BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu.ColumnHeaderContextMenuStrip>().Last(m => m.Visible)
                     .Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Absteigend sortieren").PerformClick();
                 var wait = System.Diagnostics.Stopwatch.StartNew();
                 while (wait.ElapsedMilliseconds < 300)
