@@ -88,6 +88,8 @@ namespace Easymap.Tests.Maps
                 doc.UndoManager.Clear();
                 // Spalte Gebiet on its pages, then "Neue Legende auf dem Blatt"; both undone, both redone in order.
                 Find<PageKlassifizierung>(view).DataColumnName = "Gebiet";
+                // The panel's step is an idle action, which a pass longer than 200 ms leaves to the next.
+                Deferrer.RunPendingActions();
                 Deferrer.RunPendingActions();
                 var command = (BriveVik.Common.CommandSupport.Command)Activator.CreateInstance(typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.CommandNeueAnalyselegendeBlatt"), doc, analysis);
                 command.ExecuteAsync().AssertCompleted();
