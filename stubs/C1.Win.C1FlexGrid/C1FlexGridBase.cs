@@ -1325,6 +1325,17 @@ namespace C1.Win.C1FlexGrid
 				(source.List as ICancelAddNew)?.EndNew(position);
 		}
 
+		/// <summary>
+		/// Cancels the new item (AddNew) at the position, which Mono's BindingSource, as with EndNew,
+		/// does not pass on to its list.
+		/// </summary>
+		private void CancelNew(int position)
+		{
+			BindingSource source = _cm.List as BindingSource;
+			if (position >= 0 && source != null)
+				(source.List as ICancelAddNew)?.CancelNew(position);
+		}
+
 		private void SyncPositionFromSource()
 		{
 			if (_cm == null || _syncingPosition)
@@ -2825,6 +2836,10 @@ namespace C1.Win.C1FlexGrid
 				case Keys.F2:
 					StartEditing(row, col);
 					e.Handled = true;
+					return;
+				case Keys.Escape:
+					if (_list != null)
+						CancelNew(row - _rows.Fixed);
 					return;
 				case Keys.Space:
 					if (GetCellCheck(row, col) != CheckEnum.None)

@@ -394,6 +394,40 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void TheRasterungNachListeAndMarkierenDialogsAreTitledAsTheirCommands()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + Path.Combine(Path.GetDirectoryName(MakeMap("listtitles")), "areas.geojson") }.CreateAndInsert(host.Zeichenflaeche));
+                var layer = host.Zeichenflaeche.FindByType<GeographicLayer>(false).First(l => l.LogicalLayer is ILogicalAreaLayer);
+                // The layer's "Rasterung nach Liste..." and Markieren opened: each dialog's title and heading read, then it is closed.
+                var titles = new System.Collections.Generic.List<string>();
+                var heading = typeof(BriveVik.Common.Controls.Wizard.WizardDialog).GetField("m_labelCaption", BindingFlags.NonPublic | BindingFlags.Instance);
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        var dialog = Application.OpenForms.OfType<BriveVik.Easymap.Controls.Dialogs.Hierarchical.DlgHierachicalSelection>().SingleOrDefault(d => d.Visible);
+                        if (dialog == null)
+                            return;
+                        titles.Add(dialog.Text + " / " + ((Control)heading.GetValue(dialog)).Text);
+                        dialog.Close();
+                    };
+                    timer.Start();
+                    layer.Commands.OfType<BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.LayerBased.CommandSetMaskByList>().Single().ExecuteAsync((IWin32Window)doc.Form).Wait();
+                    new BriveVik.Easymap.Controls.MapViewHelper.Markierung.Commands.CommandMarkierungNachListe(host).ExecuteAsync((IWin32Window)doc.Form).Wait();
+                }
+                Assert.Equal(new[] { "Rasterung nach Liste / Rasterung nach Liste", "Markieren / Markieren" }, titles);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void ALayerInsertedIntoAnOpenDocumentsMapHasTheMapsRasterungNachListeInItsMenu()
         {
             EMDocument doc = NewDocumentShown();

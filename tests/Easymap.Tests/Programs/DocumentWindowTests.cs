@@ -394,6 +394,40 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void EscapeOnARowAddedWithNeuerDatensatzAndNoLongerEditedCancelsTheRowWithoutAStep()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out var table);
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, name = grid.GetColumnIndex("Name"), umsatz = grid.GetColumnIndex("Umsatz");
+                var escape = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                // Neuer Datensatz, Neu typed into its Name, Escape in the editor, then Escape in the grid: the new row goes.
+                int steps = doc.UndoManager.UndoContainers.Count;
+                grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single().Items["bindingNavigatorAddNewItem"].PerformClick();
+                Assert.True(flex.StartEditing(first + 3, name));
+                flex.Editor.Text = "Neu";
+                escape.Invoke(flex.Editor, new object[] { new KeyEventArgs(Keys.Escape) });
+                Assert.Null(flex.Editor);
+                escape.Invoke(flex, new object[] { new KeyEventArgs(Keys.Escape) });
+
+                // Nord's Umsatz clicked: the table as before, and no step.
+                ClickCell(grid, first, umsatz);
+                Assert.Equal(new object[] { "Nord", "Sued", "West" }, Enumerable.Range(0, table.Count).Select(i => table[table.Columns["Name"], i]));
+                Assert.Equal(first + 3, flex.Rows.Count);
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void ALeftClickOnAColumnHeaderOfATableWindowOpensAMenuWhoseItemsReadTheirTexts()
         {
             string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");

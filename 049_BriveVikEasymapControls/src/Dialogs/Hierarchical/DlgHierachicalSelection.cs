@@ -17,6 +17,7 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
             m_page = CreatePage();
             Pages.Add(m_page);
             ApplyPageCaption = true;
+            UsePageCaptionAsTitle = true;
         }
 
         /// <summary>
