@@ -377,6 +377,14 @@ namespace BriveVik.Maps.Providers.MELRANIA
 			VisibilityCache.Invalidate();
 			RaiseScaleDependentStylesChanged();
 			RaiseInvalidated();
+			OnLegendEntriesChanged();
+		}
+
+		/// <summary>
+		/// Nach Änderungen an Darstellungen oder ihrer Sichtbarkeit in Legenden.
+		/// </summary>
+		protected virtual void OnLegendEntriesChanged()
+		{
 		}
 
 		/// <summary>
@@ -434,6 +442,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 				return;
 			ushort[] old = HiddenLegendEntries;
 			m_legendVisibilities[id] = visible;
+			OnLegendEntriesChanged();
 			RaiseComponentPropertyChanged(nameof(HiddenLegendEntries), old, HiddenLegendEntries);
 		}
 
@@ -450,6 +459,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 				m_legendVisibilities.Clear();
 				foreach (ushort id in value)
 					m_legendVisibilities[id] = false;
+				OnLegendEntriesChanged();
 				RaiseComponentPropertyChanged(nameof(HiddenLegendEntries), old, value);
 			}
 		}
@@ -1325,7 +1335,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 			{
 				byte[] data;
 				if (m_differentialTemplate.BinaryWrite(out data))
-					writerHelper.Write("Template", data, true, "template.ltt", FolderType.Unknown());
+					writerHelper.Write("Template", data, true, "template_" + m_uniqueID + ".ltt", FolderType.Unknown());
 			}
 			if (m_mask != null)
 				writerHelper.Write("Mask", m_mask);

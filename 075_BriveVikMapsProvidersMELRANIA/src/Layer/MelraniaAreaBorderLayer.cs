@@ -332,6 +332,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 
         public event EventHandler LegendEntriesChanged;
 
+        protected override void OnLegendEntriesChanged()
+        {
+            LegendEntriesChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         public IGeographicLegendEntry[] GetLegendEntries(LegendEntryType t)
         {
             List<IGeographicLegendEntry> l = new List<IGeographicLegendEntry>();

@@ -7,6 +7,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Common.Hierarchy;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Common.Xml;
+using BriveVik.Common.Xml.Special;
 using BriveVik.Drawing;
 using BriveVik.Maps.Layout.Styles;
 using BriveVik.Maps.Providers.MELRANIA.Element;
@@ -321,7 +322,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 			for (uint i = 0; i < count; i++)
 			{
 				string key = Ebene.IndexToAreaID(i).ToString();
-				Brush b = readerHelper.Read<Brush>("AreaBrush_" + key, null);
+				Brush b = readerHelper.Read<BrushSerializer>("AreaBrush_" + key, null)?.Brush;
 				if (b != null)
 				{
 					if (m_areaBrushes == null)

@@ -177,6 +177,99 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheFillBorderColourAndShadowOfAMelraniaMapComeBackWhenTheDocumentIsOpenedAgain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-reload");
+            BuildMap("melrania-reload");
+            var doc = HierarchyTests.NewDocument();
+            BriveVik.Easymap.App.Doc.EMDocument loaded = null;
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(folder, "areas.melrania") }.CreateAndInsert(sheet));
+                Func<BriveVik.Easymap.App.Doc.EMDocument, MelraniaLogicalLayer[]> layers = d => BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(d.ActivePage.MapContainer.Zeichenflaeche).Select(l => (MelraniaLogicalLayer)l.LogicalLayer).ToArray();
+                // The areas red, their shadow green and the borders red: each layer's own style.
+                var areas = layers(doc).OfType<MelraniaAreaLayer>().Single();
+                areas.SetAreaBrush(0, new SolidBrush(Color.FromArgb(255, 0, 0)));
+                areas.Schattenfarbe = Color.FromArgb(0, 128, 0);
+                var borders = layers(doc).OfType<MelraniaAreaBorderLayer>().Single();
+                foreach (MGrenzdarstellung gd in borders.Grenzdarstellungen)
+                {
+                    var red = (MGrenzdarstellung)gd.Clone();
+                    red.LineStyle.Color = Color.FromArgb(255, 0, 0);
+                    borders.SetDarstellung(red);
+                }
+
+                loaded = Easymap.Tests.Programs.DocumentReloadTests.SaveAndReload(ref doc, Path.Combine(folder, "reload.empx"));
+                areas = layers(loaded).OfType<MelraniaAreaLayer>().Single();
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), ((SolidBrush)areas.GetAreaBrush(0)).Color.ToArgb());
+                Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), areas.Schattenfarbe.ToArgb());
+                Assert.All(layers(loaded).OfType<MelraniaAreaBorderLayer>().Single().Grenzdarstellungen, gd => Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), gd.LineStyle.Color.ToArgb()));
+            }
+            finally
+            {
+                if (doc != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                if (loaded != null)
+                    BriveVik.Easymap.App.EMApplication.Current.CloseDocument(loaded, false);
+            }
+        }
+
+        [Fact]
+        public void TheGrenzlegendeFollowsTheBorderStylesLegendVisibilityAndItsUndo()
+        {
+            BuildMap("melrania-legend");
+            var doc = HierarchyTests.NewDocument();
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(Path.GetTempPath(), "easymap-test-melrania-legend", "areas.melrania") }.CreateAndInsert(sheet));
+                // The map's "Neue Grenzlegende auf Blatt"; its rows as laid out on the page.
+                var area = sheet.FindByType<BriveVik.WindowlessComponents.WindowlessComponent>(false).First(c => c.Commands.Cast<object>().Any(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt"));
+                area.Commands.Cast<BriveVik.Common.CommandSupport.Command>().First(m => m.GetType().Name == "CommandNeueGrenzlegendeBlatt").ExecuteAsync().AssertCompleted();
+                var legend = sheet.FindByType<BriveVik.WindowlessComponents.Special.Predefined.Legends.LegendComponent>(false).Single();
+                Func<string> rows = () =>
+                {
+                    doc.ActivePage.MapContainer.DoPerformLayout();
+                    return string.Join(",", legend.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement>().Select(t => t.GetDisplayText()).OrderBy(t => t));
+                };
+                string shown = rows();
+                Assert.Contains("Außengrenze", shown);
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is MelraniaAreaBorderLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+
+                // Its Grenzen page's "Sichtbar in der Legende" Unsichtbar: the entry leaves the legend, Rückgängig brings it back.
+                all(view).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()
+                    .Single(i => i.PropertyDescriptor.Name == "VisibleInLegends").SetFormattedValue("Unsichtbar");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                string hidden = rows();
+                Assert.DoesNotContain("Außengrenze", hidden);
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(shown, rows());
+                doc.UndoManager.Redo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(hidden, rows());
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
         {
             bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
