@@ -91,6 +91,67 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Schriftart (Elementvorgaben), the legend fonts and Analysen > Beschriftung's font: each row opens the program's font dialog.
+        [Fact]
+        public void TheDefaultFontRowsOpenTheFontDialog()
+        {
+            using (var dialog = new AppSettingsWizard { GlobalSettings = GlobalSettings.Current })
+            {
+                dialog.Show();
+                Application.DoEvents();
+                var rows = new List<GridItem>();
+                foreach (WizardPage page in dialog.Pages)
+                {
+                    GridItem root = page.Controls.OfType<PropertyGrid>().Single().SelectedGridItem;
+                    while (root?.Parent != null)
+                        root = root.Parent;
+                    rows.AddRange(root == null ? Enumerable.Empty<GridItem>() : Properties(root).Where(i => i.Value is BriveVik.Drawing.Font && i.PropertyDescriptor.Name != "TableFont"));
+                }
+                Assert.Equal(new[] { "DefaultAnalysisLabellingFont", "DefaultFont", "DefaultLegendFont", "DefaultLegendHeaderFont" }, rows.Select(r => r.PropertyDescriptor.Name).OrderBy(n => n));
+                foreach (GridItem row in rows)
+                {
+                    var editor = (System.Drawing.Design.UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+                    Assert.Equal(System.Drawing.Design.UITypeEditorEditStyle.Modal, editor?.GetEditStyle());
+                }
+                dialog.Close();
+            }
+        }
+
+        // A map's label layer, Beschriftung tab: the labelling rows (Schrift, Ausrichtung, Vorgaben der Ebene) are hidden, as the
+        // layer draws its labels with its Textdarstellung style and the label analysis gives only their text.
+        [Fact]
+        public void TheLabelLayersBeschriftungTabShowsNoLabellingRows()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelrows-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Directory.CreateDirectory(folder);
+                string json = Path.Combine(folder, "square.geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+                var labels = sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
+                using (var form = new Form { Width = 400, Height = 700 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = new object[] { labels };
+                    var tabs = view.Controls.OfType<TabControl>().Single();
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Controls.Find("pageLabelling", true).Any());
+                    Application.DoEvents();
+                    Assert.True(tabs.SelectedTab.Controls.Find("textBox1", true).Single().Visible);
+                    Assert.False(tabs.SelectedTab.Controls.Find("propertyGrid1", true).Single().Visible);
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // A menu item of a new document's main window (the program's window after its licence check), its menu opened and closed.
         static ToolStripItem MenuItem(BriveVik.Easymap.App.Doc.EMDocument doc, string name)
         {

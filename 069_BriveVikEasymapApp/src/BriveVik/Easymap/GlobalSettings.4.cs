@@ -691,6 +691,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Elementvorgaben", 3)]
         [LTPropertyRes("DefaultFont", Order = 2)]
+        [Editor(typeof(BriveVik.Drawing.Winforms.Design.Generic.UIOnLTTypeEditor<BriveVik.Common.TypeEditors.FontEditor>), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverter(typeof(FontTypeConverter))]
         public Font DefaultFont
         {
@@ -705,6 +706,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Legenden", 2)]
         [LTPropertyRes("DefaultLegendFont", Order = 1)]
+        [Editor(typeof(BriveVik.Drawing.Winforms.Design.Generic.UIOnLTTypeEditor<BriveVik.Common.TypeEditors.FontEditor>), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverter(typeof(FontTypeConverter))]
         public Font DefaultLegendFont
         {
@@ -719,6 +721,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabKartenobjekte)]
         [CategoryRes("Cat_Legenden", 2)]
         [LTPropertyRes("DefaultLegendHeaderFont", Order = 2)]
+        [Editor(typeof(BriveVik.Drawing.Winforms.Design.Generic.UIOnLTTypeEditor<BriveVik.Common.TypeEditors.FontEditor>), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverter(typeof(FontTypeConverter))]
         public Font DefaultLegendHeaderFont
         {
@@ -733,6 +736,7 @@ namespace BriveVik.Easymap
         [GlobalSettingsTab(GlobalSettingsTabs.TabAnalysen)]
         [CategoryRes("Cat_Beschriftung", 1)]
         [LTPropertyRes("DefaultAnalysisLabellingFont", Order = 1)]
+        [Editor(typeof(BriveVik.Drawing.Winforms.Design.Generic.UIOnLTTypeEditor<BriveVik.Common.TypeEditors.FontEditor>), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverter(typeof(FontTypeConverter))]
         public Font DefaultAnalysisLabellingFont
         {

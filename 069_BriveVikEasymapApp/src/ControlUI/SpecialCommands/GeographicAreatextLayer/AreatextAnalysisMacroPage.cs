@@ -21,6 +21,8 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.GeographicAreatextLayer
 			this.SuspendLayout();
 			this.pageLabelling.Dock = DockStyle.Fill;
 			this.pageLabelling.Name = "pageLabelling";
+			// The layer draws its labels with its own Textdarstellung style: the analysis gives only their text.
+			this.pageLabelling.HideProperties();
 			this.Controls.Add(this.pageLabelling);
 			this.Name = BriveVik.Maps.Analysis.Mapbased.Editors.MapbasedAnalysisEditors_Resources.LabelPageCaption;
 			this.Size = new System.Drawing.Size(400, 320);
