@@ -139,8 +139,8 @@ namespace BriveVik.Maps.Aggregation.Physical
         private readonly Dictionary<object, PolyPolygonF> m_shapeCache = new Dictionary<object, PolyPolygonF>();
         private readonly Dictionary<object, RectangleF> m_boundsCache = new Dictionary<object, RectangleF>();
         private readonly Dictionary<object, IGeoCoordinate> m_locations = new Dictionary<object, IGeoCoordinate>();
-        // The properties BeforeDeleteDistrict's handlers marked; AfterDeleteDistrict of the same deletion gets them.
-        private PropertyBag m_deletingDistrictProperties;
+        // The properties BeforeDeleteDistrict's handlers marked, by district; AfterDeleteDistrict of the same district gets them.
+        private readonly Dictionary<object, PropertyBag> m_deletingDistrictProperties = new Dictionary<object, PropertyBag>(KeyComparer.Instance);
 
         private int m_nBatch;
         private bool m_batchChanged;
@@ -1518,7 +1518,10 @@ namespace BriveVik.Maps.Aggregation.Physical
                     return;
                 }
             }
-            var args = new BeforeDeleteDistrictEventArgs(e.Key, m_deletingDistrictProperties = new PropertyBag());
+            var properties = new PropertyBag();
+            if (e.Key != null)
+                m_deletingDistrictProperties[e.Key] = properties;
+            var args = new BeforeDeleteDistrictEventArgs(e.Key, properties);
             if (BeforeDeleteDistrict != null)
                 BeforeDeleteDistrict(this, args);
             if (args.Cancel)
@@ -1534,8 +1537,10 @@ namespace BriveVik.Maps.Aggregation.Physical
             m_keyToIndexMapperValid = false;
             ForgetShapes(e.Key);
             m_locations.Remove(e.Key);
-            var properties = m_deletingDistrictProperties ?? new PropertyBag();
-            m_deletingDistrictProperties = null;
+            PropertyBag properties;
+            if (!m_deletingDistrictProperties.TryGetValue(e.Key, out properties))
+                properties = new PropertyBag();
+            m_deletingDistrictProperties.Remove(e.Key);
             if (AfterDeleteDistrict != null)
                 AfterDeleteDistrict(this, new AfterDeleteDistrictEventArgs(e.Key, false, properties));
             RaiseAggregatesChanged(new[] { e.Key }, AggregatesChangedEventArgs.Reasons.DistrictRemoved);

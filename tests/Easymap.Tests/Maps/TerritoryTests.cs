@@ -1587,6 +1587,64 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // Nord, Mitte and Sued on the nine squares; Nord and Mitte deleted together, in the district table (Zeilen löschen
+        // removes the rows in one batch of its table) or with Bezirk löschen on both: one step that Rückgängig and
+        // Wiederholen give back, and a later change is a step. Before, each deletion of the batch took the properties the
+        // last one had left: from the table a step stayed open (Rückgängig greyed), after Wiederholen of Bezirk löschen
+        // nothing was recorded any more.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TwoDistrictsDeletedTogetherAreOneStepThatRueckgaengigAndWiederholenGiveBack(bool inTheTable)
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-two"), (doc, bezirke) =>
+            {
+                Assert.True(bezirke.DistrictPropertyStore.AddDistrictData(new AutoDistrictProperties("Mitte") { Name = "Mitte" }));
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "Sued" : ((string)k).EndsWith("1") ? "Mitte" : "Nord" }, null, false);
+                var squares = bezirke.BaseLayer.Elements.Cast<ILayerElement>().Select(e => e.Key).ToArray();
+                System.Func<string> state = () => string.Join(", ", bezirke.DistrictPropertyStore.StoredKeys.Cast<object>().OrderBy(k => k.ToString())) + " | "
+                    + string.Join(", ", squares.Select(k => k + ">" + string.Join("+", bezirke.Reference.BelongsTo(k).Cast<object>())));
+                string before = state();
+                Assert.StartsWith(", Mitte, Nord, Sued |", before);
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                if (inTheTable)
+                {
+                    var store = (DataSourceBasedDistrictDataProvider)bezirke.DistrictPropertyStore;
+                    var table = (DataSourceBase)store.DataSource;
+                    var rows = Enumerable.Range(0, table.Count).Where(i => new[] { "Nord", "Mitte" }.Contains(table[store.KeyColumnName, i])).OrderByDescending(i => i).ToArray();
+                    table.BeginDataBatchUpdate();
+                    foreach (int row in rows)
+                        table.RemoveAt(row);
+                    table.EndDataBatchUpdate();
+                }
+                else
+                {
+                    var both = new BriveVik.Common.CommandSupport.MultiCommand();
+                    foreach (var district in bezirke.Elements.Cast<ILayerElement>().Where(e => "Nord".Equals(e.Key) || "Mitte".Equals(e.Key)))
+                    {
+                        var command = new BriveVik.Easymap.Aggregation.Commands.LayerElementCommands.CommandDistriktLoeschen(district, doc);
+                        command.Update(null);
+                        both.Add(command);
+                    }
+                    both.ExecuteAsync().GetAwaiter().GetResult();
+                }
+                string after = state();
+                Assert.StartsWith(", Sued |", after);
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.True(doc.UndoManager.CanUndo);
+
+                doc.UndoManager.Undo();
+                Assert.Equal(before, state());
+                doc.UndoManager.Redo();
+                Assert.Equal(after, state());
+
+                // Alle Bausteine to Sued: a step of its own.
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { "Sued" }, null, false, doc);
+                Assert.Equal(steps + 2, doc.UndoManager.UndoContainers.Count);
+            }, internalReference: true);
+        }
+
         [Fact]
         public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
         {
