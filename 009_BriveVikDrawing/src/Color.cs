@@ -9,6 +9,7 @@ namespace BriveVik.Drawing
     /// system colours). The back ends convert it with ToGDI/FromGDI through ToArgb/FromArgb.
     /// </summary>
     [Serializable]
+    [TypeConverter(typeof(ColorConverter))]
     public struct Color : IEquatable<Color>
     {
         [Flags]

@@ -23,6 +23,23 @@ namespace BriveVik.Drawing
             return StaticConvertFromString(context, s, culture);
         }
 
+        /// <summary>
+        /// A known or named colour gives its name, any other "r, g, b" (or "a, r, g, b" when not
+        /// opaque), an empty colour an empty text, as System.Drawing.ColorConverter does.
+        /// </summary>
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType != typeof(string) || !(value is Color))
+                return base.ConvertTo(context, culture, value, destinationType);
+            var color = (Color)value;
+            if (color.IsEmpty)
+                return string.Empty;
+            if (color.IsNamedColor)
+                return color.Name;
+            string separator = (culture ?? CultureInfo.CurrentCulture).TextInfo.ListSeparator + " ";
+            return (color.A < 255 ? color.A + separator : string.Empty) + color.R + separator + color.G + separator + color.B;
+        }
+
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
             return true;

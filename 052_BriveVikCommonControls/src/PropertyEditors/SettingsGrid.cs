@@ -333,6 +333,8 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				m_text.BorderStyle = BorderStyle.FixedSingle;
 				m_text.Leave += (s, e) => CommitText();
 				m_text.KeyDown += Text_KeyDown;
+				// Return takes the typed text in the row, as in the property grid, instead of pressing the dialog's default button.
+				m_text.PreviewKeyDown += (s, e) => e.IsInputKey |= e.KeyCode == Keys.Enter;
 				m_text.GotFocus += (s, e) => m_grid.EditedGridItem = m_item;
 
 				m_combo = new ComboBox();
@@ -452,7 +454,8 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					foreach (object v in m_item.GetStandardValues())
 					{
 						int i = m_combo.Items.Add(new ComboEntry(m_item, v));
-						if (Equals(v, m_item.PropertyValue))
+						// A list made anew for each call (a model without Equals) holds the value as an entry of the same text.
+						if (Equals(v, m_item.PropertyValue) || sel < 0 && m_combo.Items[i].ToString() == m_item.GetFormattedValue())
 							sel = i;
 					}
 					m_combo.SelectedIndex = sel;
@@ -493,7 +496,7 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			{
 				if (m_updating || m_text.ReadOnly)
 					return;
-				if (m_text.Text == m_item.GetFormattedValue())
+				if (m_text.Text == m_item.GetFormattedValue() && m_item.Error == null)
 					return;
 				if (!m_item.SetFormattedValue(m_text.Text))
 					m_text.Text = m_item.GetFormattedValue();

@@ -223,6 +223,30 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // Klassen: "abc" refused in Anzahl Klassen, then the value the row shows (3) typed back + Return: the label is no longer
+        // red and has no tooltip (a text equal to the shown value was passed over before the mark was cleared).
+        [Fact]
+        public void ARefusedValuesMarkGoesWhenTheShownValueIsTypedBack()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                AreaColouring(doc, out var view);
+                var grid = Find<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>(Find<EditCtrl>(view));
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var label = all(grid).OfType<Label>().Single(l => l.Text == "Anzahl Klassen");
+                var box = label.Parent.Controls.OfType<TextBox>().Single();
+                foreach (string text in new[] { "abc", "3" })
+                {
+                    box.Text = text;
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+                }
+                Assert.Equal(System.Drawing.SystemColors.ControlText, label.ForeColor);
+                Assert.Equal("", ((ToolTip)typeof(BriveVik.Common.Controls.PropertyEditors.SettingsGrid).GetField("m_toolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid)).GetToolTip(label));
+            });
+        }
+
         [Fact]
         public void ADatengebirgesColumnChangedOnItsPagesIsOneUndoStep()
         {

@@ -458,6 +458,116 @@ namespace Easymap.Tests.Programs
             });
         }
 
+        // Kartenmappe freigeben, Erweiterte Einstellungen, the Straßenkarte node: its Straßenkarte row reads the map's
+        // "Keine Straßenkarte" before and after it is chosen in the list (the row was blank: the list, made anew for each
+        // call, never held the model's own provider object).
+        [Fact]
+        public void TheStreetMapRowReadsTheStreetMapBeforeAndAfterAChoice()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                wizard.InitialPage = wizard.PageSettings;
+                wizard.Show();
+                Application.DoEvents();
+                var shown = new List<string>();
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    if (!wizard.PageTreeview.Visible)
+                        return;
+                    timer.Stop();
+                    var tree = (TreeView)wizard.PageTreeview.Controls.Find("tvElements", true)[0];
+                    Func<TreeNodeCollection, IEnumerable<TreeNode>> all = null;
+                    all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    tree.SelectedNode = all(tree.Nodes).First(n => n.Tag is BriveVik.Easymap.Publisher.Model.Treeview.Layer.StreetMapLayerModel);
+                    Func<Control, IEnumerable<Control>> under = null;
+                    under = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(under(x)));
+                    Func<ComboBox> list = () => under(wizard.PageTreeview).OfType<Label>().Single(l => l.Text == "Straßenkarte").Parent.Controls.OfType<ComboBox>().Single();
+                    shown.Add(list().Text);
+                    var grid = (BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid)wizard.PageTreeview.Controls.Find("propertyGrid", true)[0];
+                    var row = grid.GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(r => r.PropertyDescriptor.Name == "StreetMap");
+                    row.PropertyValue = row.GetStandardValues().First();
+                    shown.Add(list().Text);
+                    wizard.PageTreeview.FindForm().Close();
+                };
+                timer.Start();
+                ((Button)wizard.PanelBottom.Controls["buttonTreeview"]).PerformClick();
+                timer.Dispose();
+                Assert.Equal(new[] { "Keine Straßenkarte", "Keine Straßenkarte" }, shown);
+            });
+        }
+
+        // Kartenmappe freigeben, Erweiterte Einstellungen, the map's node: the colour rows read their colours, and "#FF0000"
+        // typed into Hintergrundfarbe des Titels + Return (the display's own key) is the title's colour the upload's settings
+        // carry, the dialog still open (the rows read "Color [White]" and dropped a typed colour; Return closed the dialog).
+        [Fact]
+        public void TheColourRowsOfAMapReadTheirColoursAndTakeATypedOne()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                wizard.InitialPage = wizard.PageSettings;
+                wizard.Show();
+                Application.DoEvents();
+                var shown = new List<string>();
+                bool open = false;
+                BriveVik.Easymap.Publisher.Model.Treeview.ViewModel view = null;
+                int ticks = 0;
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    if (ticks == 0 && !wizard.PageTreeview.Visible)
+                        return;
+                    Func<Control, IEnumerable<Control>> under = null;
+                    under = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(under(x)));
+                    Func<string, TextBox> box = name => under(wizard.PageTreeview).OfType<Label>().Single(l => l.Text == name).Parent.Controls.OfType<TextBox>().Single();
+                    IntPtr display = PageTextsTests.XOpenDisplay(null);
+                    if (++ticks == 1)
+                    {
+                        var tree = (TreeView)wizard.PageTreeview.Controls.Find("tvElements", true)[0];
+                        Func<TreeNodeCollection, IEnumerable<TreeNode>> all = null;
+                        all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                        tree.SelectedNode = all(tree.Nodes).First(n => n.Tag is BriveVik.Easymap.Publisher.Model.Treeview.ViewModel);
+                        view = (BriveVik.Easymap.Publisher.Model.Treeview.ViewModel)tree.SelectedNode.Tag;
+                        System.Drawing.Point p = box("Hintergrundfarbe des Titels").PointToScreen(new System.Drawing.Point(10, 5));
+                        PageTextsTests.XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+                        PageTextsTests.XTestFakeButtonEvent(display, 1, true, 50);
+                        PageTextsTests.XTestFakeButtonEvent(display, 1, false, 50);
+                    }
+                    else if (ticks == 2)
+                    {
+                        box("Hintergrundfarbe des Titels").Text = "#FF0000";
+                        uint enter = XKeysymToKeycode(display, (IntPtr)0xff0d);
+                        XTestFakeKeyEvent(display, enter, true, 50);
+                        XTestFakeKeyEvent(display, enter, false, 50);
+                    }
+                    else
+                    {
+                        open = wizard.PageTreeview.Visible;
+                        foreach (string name in new[] { "Hintergrundfarbe der Ansicht", "Hintergrundfarbe des Titels", "Schriftfarbe des Titels" })
+                            shown.Add(box(name).Text);
+                        timer.Stop();
+                        wizard.PageTreeview.FindForm().Close();
+                    }
+                    PageTextsTests.XCloseDisplay(display);
+                };
+                timer.Start();
+                ((Button)wizard.PanelBottom.Controls["buttonTreeview"]).PerformClick();
+                timer.Dispose();
+                Assert.True(open);
+                Assert.Equal(new[] { "White", "Red", "Black" }, shown);
+                management.SurrogateSettings.ApplySurrogateSettings(doc, view.WorkbookInfo);
+                Assert.Equal("Red", management.SurrogateSettings.GenerateWorkbookInfo(view.WorkbookInfo, doc).Views.Single().TitleBackgroundColor);
+            });
+        }
+
+        [System.Runtime.InteropServices.DllImport("libXtst.so.6")]
+        private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, ulong delay);
+
+        [System.Runtime.InteropServices.DllImport("libX11")]
+        private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+
         // Great-circle metres on the sphere the xServer replacement measures on.
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {

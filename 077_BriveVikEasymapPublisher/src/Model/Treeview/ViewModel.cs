@@ -211,6 +211,7 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview
 
         [CategoryResAttribute("Cat_Allgemein", 0)]
         [LTPropertyResAttribute("ViewBackgroundColor", Order = 5)]
+        [Editor(typeof(BriveVik.Common.TypeEditors.ColorDropDownEditor), typeof(BriveVik.Drawing.Design.LTTypeEditor))]
         public BriveVik.Drawing.Color BackgroundColor { get; set; }
 
         public string Comment { get; set; }
@@ -291,10 +292,12 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview
 
         [CategoryResAttribute("Cat_Title", 1)]
         [LTPropertyResAttribute("TitleBackgroundColor", Order = 1)]
+        [Editor(typeof(BriveVik.Common.TypeEditors.ColorDropDownEditor), typeof(BriveVik.Drawing.Design.LTTypeEditor))]
         public BriveVik.Drawing.Color TitleBackgroundColor { get; set; }
 
         [CategoryResAttribute("Cat_Title", 1)]
         [LTPropertyResAttribute("TitleForeColor", Order = 2)]
+        [Editor(typeof(BriveVik.Common.TypeEditors.ColorDropDownEditor), typeof(BriveVik.Drawing.Design.LTTypeEditor))]
         public BriveVik.Drawing.Color TitleForeColor { get; set; }
 
         public float TitleOpacity { get; set; }
