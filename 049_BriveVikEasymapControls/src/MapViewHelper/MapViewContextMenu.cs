@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BriveVik.Common.CommandSupport;
 using BriveVik.Common.CommandSupport.Controls;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Easymap.Controls.MapView_.Commands.Edit;
 using BriveVik.Easymap.Controls.Toolstrips;
 using BriveVik.WindowlessComponents;
 using ItemTypes = BriveVik.Common.CommandSupport.Controls.Helper.ItemTypes;
@@ -18,8 +19,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
     /// the objects (for several objects only the commands all of them offer and that support
     /// multiple selection; such an item runs the command of every object; a parent's command they
     /// share goes in once and runs once), and a delete entry when
-    /// <see cref="DeleteObjectProc"/> is set. The menu is built on the first access to
-    /// <see cref="ContextMenu"/>; disposing this object disposes the menu.
+    /// <see cref="DeleteObjectProc"/> is set and all of them can be deleted. The menu is built
+    /// on the first access to <see cref="ContextMenu"/>; disposing this object disposes the menu.
     /// Also holds the helpers that put command items into menus and tool strips.
     /// </summary>
     public class MapViewContextMenu : IDisposable
@@ -103,7 +104,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
                 }
             }
 
-            if (DeleteObjectProc != null && objects.Length > 0)
+            if (DeleteObjectProc != null && objects.Length > 0 && objects.All(CommandDelete.CanDelete))
             {
                 if (menu.Items.Count > 0) menu.Items.Add(new ToolStripSeparator());
                 var delete = new ToolStripMenuItem("Löschen");

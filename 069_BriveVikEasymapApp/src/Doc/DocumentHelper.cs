@@ -106,7 +106,8 @@ namespace BriveVik.Easymap.App.Doc
         }
 
         /// <summary>
-        /// Deletes the components with everything that depends on them, as one undo step.
+        /// Deletes the components with everything that depends on them, as one undo step; those that
+        /// cannot be deleted (CommandDelete.CanDelete) are left, and without any no step is recorded.
         /// </summary>
         public static void DeleteComponents(EMDocument doc, IEnumerable<ILTComponent> components)
         {
@@ -114,7 +115,7 @@ namespace BriveVik.Easymap.App.Doc
             {
                 throw new ArgumentNullException("doc");
             }
-            List<ILTComponent> roots = components?.Where(c => c != null && !c.Deleted).ToList() ?? new List<ILTComponent>();
+            List<ILTComponent> roots = components?.Where(c => c != null && !c.Deleted && BriveVik.Easymap.Controls.MapView_.Commands.Edit.CommandDelete.CanDelete(c)).ToList() ?? new List<ILTComponent>();
             if (roots.Count == 0)
             {
                 return;

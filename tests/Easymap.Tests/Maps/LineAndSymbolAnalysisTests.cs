@@ -416,5 +416,114 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        // The symbols' layer as the held Markierungsebene, a right click on area B's symbol: its menu offers no Löschen, as
+        // Bearbeiten > Löschen is greyed for it (it offered Löschen, and the deletion it ran recorded a step and deleted nothing).
+        [Fact]
+        public void ARightClickOnASymbolOffersNoLoeschenAndItsDeletionRecordsNoStep()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-symbol-delete-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var table);
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var factory = new AnalyseFactory(doc) { AnalysisType = typeof(Symbolanalyse) };
+                var analysis = (Symbolanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+                var map = doc.ActivePage.MapContainer;
+                var symbols = (BriveVik.Maps.Analysis.Layers.SymbolAnalysisLayer)analysis.AnalyseLayer;
+                map.SelectionTarget = symbols;
+                map.LockSelectionTarget = true;
+                var at = ((BriveVik.WindowlessComponents.WindowlessComponent)symbols.GetVChild("B")).RootLocation.Bounds;
+                var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Right, 1, (int)(at.X + at.Width / 2), (int)(at.Y + at.Height / 2), 0);
+                foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(System.Windows.Forms.Control).GetMethod(on, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(map, new object[] { click });
+                var ui = doc.ControlUIManager.ControlUIs.Cast<object>().Single(u => u is BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI && ((BriveVik.Easymap.App.ControlUI.EasyMapContainerCtrlUI)u).Control == map);
+                object lifetime = ui.GetType().GetField("_MapViewContextMenuLifetimeMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui);
+                var last = (WeakReference<IDisposable>)lifetime.GetType().GetField("_LastCtxMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lifetime);
+                Assert.True(last.TryGetTarget(out IDisposable shown));
+                var menu = ((BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu)shown).ContextMenu;
+                menu.Hide();
+                var symbol = Assert.Single(map.SelectedObjects.Cast<BriveVik.Common.ComponentModel.ILTComponent>());
+                Assert.Equal("B", Assert.IsAssignableFrom<IVirtualChild>(symbol).Key);
+                Assert.DoesNotContain(menu.Items.Cast<System.Windows.Forms.ToolStripItem>(), i => i.Text == "Löschen");
+
+                // Deleting it anyway (as the menu did) records no step and leaves the document unchanged.
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                DocumentHelper.DeleteComponents(doc, new[] { symbol });
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.False(doc.Modified);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Graphanalyse (standortbezogen) of one slanting line, its layer as the held Markierungsebene: a click on the line
+        // selects it, and a drag of 40 px moves nothing and records no step (it moved the selection frame and recorded
+        // "Verschieben/Größenänderung bei Speiche (Datensatz 0)", the line staying).
+        [Fact]
+        public void AGraphanalysesLineSelectedOnTheMapIsNotDraggedAndRecordsNoStep()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-spoke-drag-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = Path.Combine(folder, "Beziehungen.csv");
+                File.WriteAllText(csv, "Nr;Lon;Lat;Lon2;Lat2;Menge\n1;9.1;48.2;9.9;48.8;10\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Beziehungen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                var settings = new RecordBasedAnalysisEditSettings { DataSource = table, Map = layer.GeographicArea };
+                settings.GeocoderSettings.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" }, table, layer.GeographicArea, null);
+                settings.GeocoderSettings2.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat2", m_FieldLon = "Lon2" }, table, layer.GeographicArea, null);
+                var derivat = Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "standortbezogen");
+                var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                var map = doc.ActivePage.MapContainer;
+                var lines = (BriveVik.Maps.Analysis.Layers.GraphAnalysisLayer)analysis.AnalyseLayer;
+                map.SelectionTarget = lines;
+                map.LockSelectionTarget = true;
+                // A point of the line a fifth of the way from its lower left end.
+                var at = ((BriveVik.WindowlessComponents.WindowlessComponent)lines.GetVChild(0)).RootLocation.Bounds;
+                int x = (int)(at.X + at.Width / 5), y = (int)(at.Bottom - at.Height / 5);
+                System.Action<string, int> mouse = (name, dx) => typeof(System.Windows.Forms.Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(map, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x + dx, y, 0) });
+                mouse("OnMouseDown", 0);
+                mouse("OnMouseUp", 0);
+                var spoke = Assert.IsAssignableFrom<BriveVik.Maps.Analysis.Layers.Elements.VirtualSpoke>(Assert.Single(map.SelectedObjects.Cast<object>()));
+                // A pause after the click, as a user makes it: the map handles a single click once the double-click time is over.
+                var pause = System.Diagnostics.Stopwatch.StartNew();
+                while (pause.ElapsedMilliseconds < System.Windows.Forms.SystemInformation.DoubleClickTime + 200)
+                    System.Windows.Forms.Application.DoEvents();
+
+                // Where the line's selection frame lies from area B.
+                System.Func<float> fromB = () => spoke.RootLocation.Bounds.X - ((BriveVik.WindowlessComponents.WindowlessComponent)layer.GetVChild("B")).RootLocation.Bounds.X;
+                float before = fromB();
+                doc.UndoManager.Clear();
+                foreach (var (name, dx) in new[] { ("OnMouseDown", 0), ("OnMouseMove", 20), ("OnMouseMove", 40), ("OnMouseUp", 40) })
+                    mouse(name, dx);
+                Assert.Empty(doc.UndoManager.UndoContainers);
+                Assert.Equal(before, fromB(), 1);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

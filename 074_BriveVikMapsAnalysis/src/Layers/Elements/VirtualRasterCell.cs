@@ -96,5 +96,13 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
                 return -1;
             return m_rl.KeyToIndex(m_location);
         }
+
+        public override bool CanDelete
+        {
+            get
+            {
+                return false;
+            }
+        }
     }
 }

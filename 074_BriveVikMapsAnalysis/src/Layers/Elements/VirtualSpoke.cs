@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Interfaces.ControlBehaviour;
 using BriveVik.Common.PropertyGrid;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
@@ -155,6 +156,30 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
             if (m_gl == null || m_gl.Graphanalyse == null)
                 return -1;
             return m_gl.Graphanalyse.ObjectIndex(m_key);
+        }
+
+        public override SizeMode SizeMode
+        {
+            get
+            {
+                return SizeMode.NoChange;
+            }
+        }
+
+        public override MoveMode MoveMode
+        {
+            get
+            {
+                return MoveMode.NoChildInteraction;
+            }
+        }
+
+        public override bool CanDelete
+        {
+            get
+            {
+                return false;
+            }
         }
     }
 }
