@@ -141,13 +141,19 @@ namespace BriveVik.Easymap.App.Doc
                 .Concat(all.Where(c => !(c is IDataBinding) && c is IControlUI))
                 .Concat(all.Where(c => !(c is IDataBinding) && !(c is IControlUI))))
             {
+                CustomizedDeleteArgs customized = new CustomizedDeleteArgs();
+                (c as ICustomizedDelete)?.DoDelete(customized);
+                if (customized.Handled)
+                {
+                    continue;
+                }
                 c.Deleted = true;
                 undo.Add(c);
             }
             doc.RaiseObjectsDeleted(deleteArgs);
 
             string caption = roots.Count == 1 ? roots[0].Caption : string.Join(", ", roots.Select(r => r.Caption));
-            if (doc.UndoManager != null)
+            if (doc.UndoManager != null && undo.Any())
             {
                 doc.UndoManager.AddUndo(string.Format("Löschen von {0}", caption), undo);
             }

@@ -283,8 +283,16 @@ namespace BriveVik.Maps.Aggregation.Elements
             {
                 if (!value || !CanDelete)
                     return;
-                if (m_structure.DistrictPropertyStore.RemoveDistrict(m_key))
-                    OnElementDeleted();
+                m_structure.BeginInit();
+                try
+                {
+                    if (m_structure.DistrictPropertyStore.RemoveDistrict(m_key))
+                        OnElementDeleted();
+                }
+                finally
+                {
+                    m_structure.EndInit();
+                }
             }
         }
 

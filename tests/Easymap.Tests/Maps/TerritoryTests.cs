@@ -1645,6 +1645,25 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
+        // Nord on the map deleted with the map's Löschen (DeleteComponents, as the menu's item calls it): Nord is gone in one
+        // step, and Rückgängig gives it back. Before, the step marked only Nord's map object deleted and Nord stayed.
+        [Fact]
+        public void ADistrictDeletedWithTheMapsLoeschenIsGoneInOneStepAndRueckgaengigGivesItBack()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-map"), (doc, bezirke) =>
+            {
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                System.Func<string> keys = () => string.Join(", ", bezirke.DistrictPropertyStore.StoredKeys.Cast<object>().OrderBy(k => k.ToString()));
+                string before = keys();
+                int steps = doc.UndoManager.UndoContainers.Count;
+                BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layer.GetChild("Nord") });
+                Assert.Equal(before.Replace("Nord, ", ""), keys());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                doc.UndoManager.Undo();
+                Assert.Equal(before, keys());
+            }, true);
+        }
+
         [Fact]
         public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
         {
