@@ -43,7 +43,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 		private Guid m_uniqueID = Guid.NewGuid();
 		private int m_nBatchUpdate;
 		private bool m_bFullPaintOccured;
-		private ILinearStyle m_stylePosArrows;
+		private ILinearStyle m_stylePosArrows, m_stylePosArrowsBefore;
 		private readonly Dictionary<object, bool> m_showOrgPos = new Dictionary<object, bool>();
 		private readonly GrenztypVisibilityDictionary m_legendVisibilities = new GrenztypVisibilityDictionary();
 		private string m_singularname, m_pluralname, m_shortname, m_grenzname;
@@ -1026,16 +1026,45 @@ namespace BriveVik.Maps.Providers.MELRANIA
 			get
 			{
 				if (m_stylePosArrows == null)
-					m_stylePosArrows = new MelraniaOriginalPositionPointerStyle();
+					WatchStylePosArrows(m_stylePosArrows = new MelraniaOriginalPositionPointerStyle(), true);
 				return m_stylePosArrows;
 			}
 			set
 			{
 				ILinearStyle old = m_stylePosArrows;
+				WatchStylePosArrows(old, false);
 				m_stylePosArrows = value;
+				WatchStylePosArrows(value, true);
 				RaiseInvalidated();
 				RaiseComponentPropertyChanged("StylePosArrows", old, value);
 			}
+		}
+
+		/// <summary>
+		/// Eine Änderung am Stil selbst (seine Zeilen auf der Seite der Ebene) ist eine Änderung von StylePosArrows,
+		/// von einer Kopie des Stils davor.
+		/// </summary>
+		private void WatchStylePosArrows(ILinearStyle style, bool watch)
+		{
+			if (style == null)
+				return;
+			style.PropertyChanging -= StylePosArrows_PropertyChanging;
+			style.PropertyChanged -= StylePosArrows_PropertyChanged;
+			if (!watch)
+				return;
+			style.PropertyChanging += StylePosArrows_PropertyChanging;
+			style.PropertyChanged += StylePosArrows_PropertyChanged;
+		}
+
+		private void StylePosArrows_PropertyChanging(object sender, PropertyChangingEventArgs e)
+		{
+			m_stylePosArrowsBefore = (ILinearStyle)m_stylePosArrows.Clone();
+		}
+
+		private void StylePosArrows_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			RaiseInvalidated();
+			RaiseComponentPropertyChanged("StylePosArrows", m_stylePosArrowsBefore, m_stylePosArrows);
 		}
 
 		public bool GetShowElementOrgPos(object key)
@@ -1193,6 +1222,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 				ll.m_differentialTemplate.CopyFrom(m_differentialTemplate);
 			}
 			ll.m_stylePosArrows = m_stylePosArrows == null ? null : (ILinearStyle)m_stylePosArrows.Clone();
+			ll.WatchStylePosArrows(ll.m_stylePosArrows, true);
 			ll.CloneCollections(this);
 			return ll;
 		}
@@ -1285,7 +1315,7 @@ namespace BriveVik.Maps.Providers.MELRANIA
 				m_mask.Changed += Mask_Changed;
 			ILinearStyle arrows = (ILinearStyle)readerHelper.Read("StylePosArrows", null);
 			if (arrows != null)
-				m_stylePosArrows = arrows;
+				WatchStylePosArrows(m_stylePosArrows = arrows, true);
 
 			if (hidden != null)
 			{

@@ -16,7 +16,7 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// table windows and shows the properties of the selected objects. A change on the pages of a shown
 	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it), and so is a
 	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA layer's
-	/// fill, border, text and symbol styles, before and after).
+	/// fill, border, text and symbol styles and its arrows to the original positions, before and after).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
@@ -121,24 +121,26 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// shows the other objects, none if it was the only one. A change while the map is drawn (the
 		/// drawing fits the analysis's sizes to the scale drawn, a Lupe's too) is no edit and leaves the
 		/// pages as they are. The style change of a shown layer (its style pages) joins the same way, its
-		/// first change event keeping the style generator before.
+		/// first change event keeping the style generator before; within another action it is that
+		/// action's only if the action records a step (a row of the Alle Ebenen page is an action that
+		/// records the layer's own changes, not its logical layer's).
 		/// </summary>
 		private void View_ExternalPropertyChange(object sender, ExternalPropertyChangeArgs e)
 		{
 			var undo = Document?.UndoManager;
-			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite", "Grenzdarstellungen", "Textdarstellungen", "Symboldarstellungen", "HiddenLegendEntries" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite", "Grenzdarstellungen", "Textdarstellungen", "Symboldarstellungen", "HiddenLegendEntries", "StylePosArrows" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
 			// A territory border layer's commit sets its inner and its outer style: both join the step.
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);
 			if (!e.IsDeletedEvent && (undo == null || Document.ActivePage?.MapContainer.IsPainting == true || !undo.UndoInProgress && (style == null ? m_State == null || sender != m_State.Analyse : m_Style != null)))
 				return;
-			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && undo.CurrentUndoContainer?.Closed != false;
+			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && (style != null || undo.CurrentUndoContainer?.Closed != false);
 			if (onPages)
 			{
 				m_Pending = m_State;
 				m_Styled = sender as ILTComponent;
 				m_Style = style == null ? null : new List<LTComponentForeignPropertyChangedEventArgs> { style };
-				m_Last = undo.CurrentUndoContainer;
+				m_Last = undo.UndoContainers.FirstOrDefault(c => c.Closed);
 				undo.BeginUndo += Undo_BeginUndo;
 			}
 			m_State = null;
@@ -164,7 +166,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			m_Pending = null;
 			m_Style = null;
 			var since = undo.UndoContainers.TakeWhile(c => c != m_Last).ToArray();
-			if (since.Any(c => c.UndoStack.Any(u => !(u is BriveVik.Undo.Special.AutoSyncUndo))))
+			if (since.Any(c => !c.Closed || c.UndoStack.Any(u => !(u is BriveVik.Undo.Special.AutoSyncUndo))))
 			{
 				ShowAgain();
 				return;

@@ -177,6 +177,52 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnArrowWidthChangedOnTheLabelLayersAlleEbenenPageIsOneUndoStep()
+        {
+            BuildMap("melrania-arrows-undo");
+            var doc = HierarchyTests.NewDocument();
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(Path.GetTempPath(), "easymap-test-melrania-arrows-undo", "areas.melrania") }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is MelraniaAreatextLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                doc.Modified = false;
+                Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                Func<float> width = () => ((MelraniaAreatextLayer)layer.LogicalLayer).StylePosArrows.Pen.Width;
+                float before = width();
+
+                // Its Alle Ebenen page's Originalpositionsanzeige Linienbreite 3: one step "<Ebene> bearbeiten", the document marked changed.
+                all(view).OfType<BriveVik.Easymap.Controls.SurrogateHolderPropertyGrid>().Single().Controls.OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().Single().GridItems
+                    .OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.Name == "Width").SetFormattedValue("3");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(3f, width());
+                Assert.Equal(new[] { layer.Caption + " bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                Assert.True(doc.Modified);
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(before, width());
+                doc.UndoManager.Redo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(3f, width());
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheFillBorderColourAndShadowOfAMelraniaMapComeBackWhenTheDocumentIsOpenedAgain()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-reload");
