@@ -385,6 +385,12 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			return ((Column)this.AggregatedTable.Columns[COL_HASH])[this.AggregatedTable[n]];
 		}
 
+		public int ObjectIndex(object key)
+		{
+			// The reverse of ObjectID: the row of the aggregated table with the pair key.
+			return this.AggregatedTable.Find(key);
+		}
+
 		public bool HasPersistentObjectIDs
 		{
 			get

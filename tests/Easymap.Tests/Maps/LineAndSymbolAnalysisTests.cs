@@ -525,5 +525,95 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        // Graphanalyse (standortbezogen) of one horizontal line, its layer as the held Markierungsebene: a click on the line
+        // selects it (the line's frame has no height, and the click selected nothing).
+        [Fact]
+        public void AClickOnAHorizontalGraphanalyseLineSelectsIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-spoke-horizontal-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = Path.Combine(folder, "Beziehungen.csv");
+                File.WriteAllText(csv, "Nr;Lon;Lat;Lon2;Lat2;Menge\n1;9.1;48.5;9.9;48.5;10\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Beziehungen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                var settings = new RecordBasedAnalysisEditSettings { DataSource = table, Map = layer.GeographicArea };
+                settings.GeocoderSettings.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" }, table, layer.GeographicArea, null);
+                settings.GeocoderSettings2.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat2", m_FieldLon = "Lon2" }, table, layer.GeographicArea, null);
+                var derivat = Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "standortbezogen");
+                var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                var map = doc.ActivePage.MapContainer;
+                var lines = (BriveVik.Maps.Analysis.Layers.GraphAnalysisLayer)analysis.AnalyseLayer;
+                map.SelectionTarget = lines;
+                map.LockSelectionTarget = true;
+                // The middle of the line.
+                var at = ((BriveVik.WindowlessComponents.WindowlessComponent)lines.GetVChild(0)).RootLocation.Bounds;
+                var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, (int)(at.X + at.Width / 2), (int)Math.Round(at.Y), 0);
+                foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(System.Windows.Forms.Control).GetMethod(on, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(map, new object[] { click });
+                Assert.Same(lines.GetVChild(0), Assert.Single(map.SelectedObjects.Cast<object>()));
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Graphanalyse (gebietsbezogen) of one line from area A to area B, its layer as the held Markierungsebene: a click
+        // on the line selects it (the line's key was looked up among the areas' keys, so no line element was made).
+        [Fact]
+        public void AClickOnAGebietsbezogenGraphanalyseLineSelectsIt()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-spoke-gebiete-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = Path.Combine(folder, "Beziehungen.csv");
+                File.WriteAllText(csv, "Von;Nach;Menge\nA;B;10\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Beziehungen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Von"] };
+                settings.AnalyseGeocoderDefinition2 = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Nach"] };
+                var derivat = Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "gebietsbezogen");
+                var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = (Graphanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                var map = doc.ActivePage.MapContainer;
+                var lines = (BriveVik.Maps.Analysis.Layers.GraphAnalysisLayer)analysis.AnalyseLayer;
+                map.SelectionTarget = lines;
+                map.LockSelectionTarget = true;
+                // The middle of the line, where areas A and B meet.
+                var a = ((BriveVik.WindowlessComponents.WindowlessComponent)layer.GetVChild("A")).RootLocation.Bounds;
+                var b = ((BriveVik.WindowlessComponents.WindowlessComponent)layer.GetVChild("B")).RootLocation.Bounds;
+                var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, (int)((a.X + b.Right) / 2), (int)(a.Y + a.Height / 2), 0);
+                foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(System.Windows.Forms.Control).GetMethod(on, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(map, new object[] { click });
+                var spoke = Assert.IsAssignableFrom<IVirtualChild>(Assert.Single(map.SelectedObjects.Cast<object>()));
+                Assert.Equal(analysis.ObjectID(0), spoke.Key);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -174,6 +174,18 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
             }
         }
 
+        /// <summary>
+        /// The layer finds the spokes near the line (GraphAnalysisLayer.GetChildsAt); the frame of a
+        /// horizontal or vertical line has no area that a point could lie in.
+        /// </summary>
+        public override bool HitsOutsiteLocation
+        {
+            get
+            {
+                return true;
+            }
+        }
+
         public override bool CanDelete
         {
             get
