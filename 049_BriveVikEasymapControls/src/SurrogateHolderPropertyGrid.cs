@@ -129,8 +129,12 @@ namespace BriveVik.Easymap.Controls
 		/// </summary>
 		protected override void WriteValue(Action write)
 		{
-			var host = _shown.Select(c => c.Control).FirstOrDefault() as IInteractiveWindowlessHost;
-			host?.BeginComponentAction(string.Format(BriveVik.WindowlessComponents.Special.Properties.Resources.AenderungAn0, string.Join(", ", _shown.Select(c => c.Caption))));
+			WriteAsOneAction(_shown, write);
+		}
+		internal static void WriteAsOneAction(WindowlessComponent[] shown, Action write)
+		{
+			var host = shown.Select(c => c.Control).FirstOrDefault() as IInteractiveWindowlessHost;
+			host?.BeginComponentAction(string.Format(BriveVik.WindowlessComponents.Special.Properties.Resources.AenderungAn0, string.Join(", ", shown.Select(c => c.Caption))));
 			try
 			{
 				write();

@@ -111,8 +111,20 @@ namespace BriveVik.Common.Controls.PropertyEditors {
     /// of components whose host records their changes makes it one action.
     /// </summary>
     protected virtual void WriteValue(Action write) {
-      write();
+      if (ValueWriter != null) {
+        ValueWriter(write);
+      } else {
+        write();
+      }
     }
+
+    /// <summary>
+    /// Writes a row's value in place of <see cref="WriteValue"/>'s plain write when set: a page of several components'
+    /// merged objects makes it one action of their host.
+    /// </summary>
+    [Browsable(false)]
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+    public Action<Action> ValueWriter { get; set; }
 
     /// <summary>The row under a point in client coordinates, or null.</summary>
     public SettingsGridItem GetGridItemFromPoint(Point pt) {

@@ -1172,6 +1172,83 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnImagesEigenschaftenShowItsRowsAndHoeheTypedIntoItsRowIsOneStep()
+        {
+            string png = Path.Combine(Path.GetTempPath(), "easymap-test-image-pages.png");
+            using (var bitmap = new System.Drawing.Bitmap(60, 40))
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Objekte > Bild with the PNG chosen, shown in Eigenschaften; Höhe 3 typed into its row.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.ImageFactory { Document = doc, BrowseForImage = false }.CreateAndInsert(sheet));
+                var image = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ImageElement>().Single();
+                image.ImageSource = png;
+                var location = image.Location;
+                doc.UndoManager.Clear();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = new object[] { image };
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    Assert.NotEmpty(all(view).OfType<System.Windows.Forms.TabPage>());
+                    var row = all(view).OfType<BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridBase>()
+                        .SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Höhe");
+                    Assert.True(row.SetFormattedValue("3"));
+                    // One step; Rückgängig gives back the height and the position.
+                    Assert.Single(doc.UndoManager.UndoContainers);
+                    doc.UndoManager.Undo();
+                    Assert.Equal(location, image.Location);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(png);
+            }
+        }
+
+        [Fact]
+        public void AbstandVonObenTypedIntoTheCommonRowOfARectangleAndATextIsOneStep()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // A rectangle and a text selected together; Abstand von oben 10 typed into their common row in Eigenschaften.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TextFactory { Document = doc }.CreateAndInsert(sheet));
+                var elements = sheet.Childs.OfType<WindowlessComponent>().Reverse().Take(2).ToArray();
+                var locations = elements.Select(r => r.Location).ToArray();
+                doc.UndoManager.Clear();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = elements;
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    var row = all(view).OfType<BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridBase>()
+                        .SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Abstand von oben");
+                    Assert.True(row.SetFormattedValue("10"));
+                    // One step; Rückgängig gives back both.
+                    Assert.Single(doc.UndoManager.UndoContainers);
+                    doc.UndoManager.Undo();
+                    Assert.Equal(locations, elements.Select(r => r.Location).ToArray());
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedAreaLegendIsOneUndoStepAndComesBackAsItWas()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

@@ -414,6 +414,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog
         props.UseAutoCaption = false;
         props.Name = name;
         props.Caption = name;
+        // A row's edit is one action for all the objects, as on the pages of one object or of several of one kind.
+        props.PropertyGrid.ValueWriter = write => SurrogateHolderPropertyGrid.WriteAsOneAction(value.OfType<BriveVik.WindowlessComponents.WindowlessComponent>().ToArray(), write);
         // A single object goes into the grid directly. Several objects are wrapped in
         // MergedObjects, and a group whose merge yields no properties gets no page.
         if (lstObj.Count == 1)
