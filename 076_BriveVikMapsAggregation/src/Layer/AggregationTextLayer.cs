@@ -217,6 +217,11 @@ namespace BriveVik.Maps.Aggregation.Layer
             {
                 return false;
             }
+            // A label's text comes from its district's data, so a district removed or added is redrawn here.
+            if (r.HasReason(AggregatesChangedEventArgs.Reasons.DistrictRemoved) || r.HasReason(AggregatesChangedEventArgs.Reasons.DistrictAdded))
+            {
+                return true;
+            }
             return base.HandleAggregatesChanged(r);
         }
 

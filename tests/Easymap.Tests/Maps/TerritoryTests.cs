@@ -1664,6 +1664,23 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        // Nord deleted with the map's Löschen while the level's reference cannot be changed (its areas keep the key Nord):
+        // the labels are drawn anew, as Nord's label now reads its default name. Before, the label layer left the removal
+        // to the areas and kept the name of the deleted district on the map.
+        [Fact]
+        public void ADistrictDeletedOnTheMapRedrawsItsLabel()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-label"), (doc, bezirke) =>
+            {
+                var layers = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).ToArray();
+                var labels = layers.Single(l => l.LogicalLayer.GetType() == typeof(BriveVik.Maps.Aggregation.Layer.AggregationTextLayer)).LogicalLayer;
+                var redrawn = new List<object>();
+                ((BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer)labels).Invalidated += (s, e) => redrawn.Add(e.RectangleF);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer).GetChild("Nord") });
+                Assert.NotEmpty(redrawn);
+            }, true);
+        }
+
         [Fact]
         public void TheStructurePanelLeavesTheDistrictsOfADeletedLastLevelAndRueckgaengigBringsThemBack()
         {
