@@ -749,7 +749,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
                     foreach (object key in removedKeys)
                         DistrictDeleted?.Invoke(this, new DistrictDeletionEventArgs(key));
                     break;
-                case ExtendedListChangedType.AfterItemAdded:
+                case ExtendedListChangedType.CommitItemAdded:
                     if (e.RowIndex >= 0 && e.RowIndex < m_dataSource.Count)
                     {
                         object key = KeyColumnDescriptor.GetValue(m_dataSource[e.RowIndex]);

@@ -1665,8 +1665,9 @@ namespace Easymap.Tests.Maps
         }
 
         // Nord deleted with the map's Löschen while the level's reference cannot be changed (its areas keep the key Nord):
-        // the labels are drawn anew, as Nord's label now reads its default name. Before, the label layer left the removal
-        // to the areas and kept the name of the deleted district on the map.
+        // the labels are drawn anew, as Nord's label now reads its default name, and again after Rückgängig. Before, the
+        // label layer left the removal to the areas and kept the name of the deleted district on the map, and the row that
+        // Rückgängig put back into the district table was not reported as a district added.
         [Fact]
         public void ADistrictDeletedOnTheMapRedrawsItsLabel()
         {
@@ -1677,6 +1678,9 @@ namespace Easymap.Tests.Maps
                 var redrawn = new List<object>();
                 ((BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer)labels).Invalidated += (s, e) => redrawn.Add(e.RectangleF);
                 BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer).GetChild("Nord") });
+                Assert.NotEmpty(redrawn);
+                redrawn.Clear();
+                doc.UndoManager.Undo();
                 Assert.NotEmpty(redrawn);
             }, true);
         }
