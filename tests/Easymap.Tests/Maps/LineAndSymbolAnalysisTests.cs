@@ -447,7 +447,7 @@ namespace Easymap.Tests.Maps
                 var last = (WeakReference<IDisposable>)lifetime.GetType().GetField("_LastCtxMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lifetime);
                 Assert.True(last.TryGetTarget(out IDisposable shown));
                 var menu = ((BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu)shown).ContextMenu;
-                menu.Hide();
+                menu.Close();
                 var symbol = Assert.Single(map.SelectedObjects.Cast<BriveVik.Common.ComponentModel.ILTComponent>());
                 Assert.Equal("B", Assert.IsAssignableFrom<IVirtualChild>(symbol).Key);
                 Assert.DoesNotContain(menu.Items.Cast<System.Windows.Forms.ToolStripItem>(), i => i.Text == "Löschen");

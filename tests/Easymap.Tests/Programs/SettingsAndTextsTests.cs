@@ -107,7 +107,8 @@ namespace Easymap.Tests.Programs
                         root = root.Parent;
                     rows.AddRange(root == null ? Enumerable.Empty<GridItem>() : Properties(root).Where(i => i.Value is BriveVik.Drawing.Font && i.PropertyDescriptor.Name != "TableFont"));
                 }
-                Assert.Equal(new[] { "DefaultAnalysisLabellingFont", "DefaultFont", "DefaultLegendFont", "DefaultLegendHeaderFont" }, rows.Select(r => r.PropertyDescriptor.Name).OrderBy(n => n));
+                // A territory add-in loaded before adds its own font rows, which have the editor from the first.
+                Assert.Superset(new HashSet<string> { "DefaultAnalysisLabellingFont", "DefaultFont", "DefaultLegendFont", "DefaultLegendHeaderFont" }, new HashSet<string>(rows.Select(r => r.PropertyDescriptor.Name)));
                 foreach (GridItem row in rows)
                 {
                     var editor = (System.Drawing.Design.UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(System.Drawing.Design.UITypeEditor));
