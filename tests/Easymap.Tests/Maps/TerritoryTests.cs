@@ -1677,9 +1677,13 @@ namespace Easymap.Tests.Maps
                 var labels = layers.Single(l => l.LogicalLayer.GetType() == typeof(BriveVik.Maps.Aggregation.Layer.AggregationTextLayer)).LogicalLayer;
                 var redrawn = new List<object>();
                 ((BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer)labels).Invalidated += (s, e) => redrawn.Add(e.RectangleF);
+                // A user's action comes later than the label layer's 10 ms window, in which it takes changes as a burst
+                // and redraws nothing for them (AggregationTextLayer.GetInvalidationArea).
+                System.Threading.Thread.Sleep(20);
                 BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer).GetChild("Nord") });
                 Assert.NotEmpty(redrawn);
                 redrawn.Clear();
+                System.Threading.Thread.Sleep(20);
                 doc.UndoManager.Undo();
                 Assert.NotEmpty(redrawn);
             }, true);
