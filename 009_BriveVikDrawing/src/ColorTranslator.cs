@@ -64,7 +64,8 @@ namespace BriveVik.Drawing
         }
 
         /// <summary>
-        /// "#RRGGBB", "#RGB", "LightGrey" or a colour name; an empty text gives Color.Empty.
+        /// "#RRGGBB", "#RGB", "LightGrey" or a colour name; any other text as the colour's converter
+        /// reads it ("r, g, b" in the current culture); an empty text gives Color.Empty.
         /// </summary>
         public static Color FromHtml(string htmlColor)
         {
@@ -102,7 +103,7 @@ namespace BriveVik.Drawing
                 else if (htmlColor[0] == '#' && int.TryParse(htmlColor.Substring(1), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out argb))
                     c = Color.FromArgb(argb);
                 else
-                    throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "{0} is not a valid value for Int32.", htmlColor));
+                    c = (Color)new ColorConverter().ConvertFromString(htmlColor);
             }
             return c;
         }

@@ -30,5 +30,15 @@ namespace Easymap.Tests.Common
                 DegreeFormatter.UseDecimalDegree = decimalDegree;
             }
         }
+
+        [Fact]
+        public void ColorRowReadsAColourTypedAsNumbers()
+        {
+            var converter = new ColorRGBTypeConverter();
+            string text = new BriveVik.Drawing.ColorConverter().ConvertToString(BriveVik.Drawing.Color.FromArgb(10, 20, 200));
+            var color = (BriveVik.Drawing.Color)converter.ConvertFrom(null, CultureInfo.CurrentCulture, text);
+            Assert.Equal(new[] { 255, 10, 20, 200 }, new int[] { color.A, color.R, color.G, color.B });
+            Assert.ThrowsAny<Exception>(() => converter.ConvertFrom(null, CultureInfo.CurrentCulture, "keine Farbe"));
+        }
     }
 }

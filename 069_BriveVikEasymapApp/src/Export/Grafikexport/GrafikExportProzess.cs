@@ -92,6 +92,8 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
                 page.ImageFormats = CreateFormats(null).ToArray();
                 page.Document = export;
                 page.Host = view.MapContainer;
+                // The window is titled by the first page's caption on every page, as the other export wizards.
+                dlg.Title = page.Caption;
 
                 // The file page offers the chosen format's extension and a name from the chosen
                 // part.
