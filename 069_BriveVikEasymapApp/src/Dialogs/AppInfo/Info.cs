@@ -86,6 +86,8 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
                     dlg.WizardMode = WizardModes.Tabbed;
                 foreach (WizardPage page in pages)
                     dlg.Pages.Add(page);
+                // The window is titled by the first page's caption ("Lizenz", "Module").
+                dlg.Title = pages[0].Caption;
                 dlg.SetShowCloseOnly();
                 dlg.ShowDialog(this);
             }
