@@ -15,6 +15,7 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// Control UI of the property panel (Eigenschaften): docks on the right together with the
 	/// table windows and shows the properties of the selected objects. A change on the pages of a shown
 	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it), and so is a
+	/// change on a shown label layer's Beschriftung page (its label analysis's, named as the layer's), and a
 	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA layer's
 	/// fill, border, text and symbol styles and its arrows to the original positions, before and after).
 	/// </summary>
@@ -30,6 +31,8 @@ namespace BriveVik.Easymap.App.ControlUI
 		// The shown layer and its style generator's (or a territory layer's styles') changes (each before) not yet recorded.
 		private ILTComponent m_Styled;
 		private List<LTComponentForeignPropertyChangedEventArgs> m_Style;
+		// The shown label layer's analysis, whose text its Beschriftung page edits.
+		private BriveVik.Maps.Analysis.Analysis m_Label;
 
 		public PropertyViewControlUI()
 			: base()
@@ -91,9 +94,21 @@ namespace BriveVik.Easymap.App.ControlUI
 
 		private void SaveState()
 		{
-			var a = m_View?.SelectectedObjects.Length == 1 ? m_View.SelectectedObjects[0] as BriveVik.Maps.Analysis.Analysis : null;
+			var shown = m_View?.SelectectedObjects.Length == 1 ? m_View.SelectectedObjects[0] : null;
+			if (m_Label != null)
+				m_Label.Changed -= Label_Changed;
+			m_Label = (shown as BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer)?.AreatextAnalysis;
+			if (m_Label != null)
+				m_Label.Changed += Label_Changed;
+			var a = shown as BriveVik.Maps.Analysis.Analysis ?? m_Label;
 			m_State = a == null ? null : new AnalysisState(a);
 			WithoutResultTables(() => m_State?.Save(Document));
+		}
+
+		// A change of the shown label layer's analysis is a change of a shown analysis.
+		private void Label_Changed(object sender, LTComponentChangedEventArgs e)
+		{
+			View_ExternalPropertyChange(sender, new ExternalPropertyChangeArgs(e, m_Label.Deleted));
 		}
 
 		// The analysis's state without its result table, which a table window builds when it shows it.
@@ -138,7 +153,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			if (onPages)
 			{
 				m_Pending = m_State;
-				m_Styled = sender as ILTComponent;
+				m_Styled = (sender == m_Label ? m_View.SelectectedObjects[0] : sender) as ILTComponent;
 				m_Style = style == null ? null : new List<LTComponentForeignPropertyChangedEventArgs> { style };
 				m_Last = undo.UndoContainers.FirstOrDefault(c => c.Closed);
 				undo.BeginUndo += Undo_BeginUndo;
@@ -190,7 +205,7 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_State = state;
 				return;
 			}
-			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, state.Analyse.Caption), new UndoAnalysis(Document, state));
+			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new UndoAnalysis(Document, state));
 			SaveState();
 		}
 

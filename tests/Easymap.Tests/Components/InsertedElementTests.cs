@@ -143,7 +143,7 @@ namespace Easymap.Tests.Components
             try
             {
                 var labels = sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
-                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 420 })
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 200 })
                 using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
                 {
                     form.Controls.Add(view);

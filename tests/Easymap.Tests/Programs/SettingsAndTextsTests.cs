@@ -118,6 +118,17 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The label layer of a map of one square (KEY A) from a GeoJSON file in folder, as Einfügen > Karte inserts it.
+        static BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer LabelLayer(BriveVik.Easymap.App.Doc.EMDocument doc, string folder)
+        {
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "square.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+            Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+            return sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
+        }
+
         // A map's label layer, Beschriftung tab: the labelling rows (Schrift, Ausrichtung, Vorgaben der Ebene) are hidden, as the
         // layer draws its labels with its Textdarstellung style and the label analysis gives only their text.
         [Fact]
@@ -127,12 +138,7 @@ namespace Easymap.Tests.Programs
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelrows-" + Guid.NewGuid().ToString("N"));
             try
             {
-                Directory.CreateDirectory(folder);
-                string json = Path.Combine(folder, "square.geojson");
-                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
-                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
-                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
-                var labels = sheet.FindByType<BriveVik.Easymap.Controls.WindowlessComponents.EMGeographicAreatextLayer>(false).Single();
+                var labels = LabelLayer(doc, folder);
                 using (var form = new Form { Width = 400, Height = 700 })
                 using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = DockStyle.Fill })
                 {
@@ -144,10 +150,51 @@ namespace Easymap.Tests.Programs
                     Application.DoEvents();
                     Assert.True(tabs.SelectedTab.Controls.Find("textBox1", true).Single().Visible);
                     Assert.False(tabs.SelectedTab.Controls.Find("propertyGrid1", true).Single().Visible);
+                    // Tabelle, Spalte and Aggregat act on nothing, as the label analysis has no table.
+                    Assert.DoesNotContain(new[] { "textBoxTabelle", "cbSpalte", "cbAggregat", "button1" }, n => tabs.SelectedTab.Controls.Find(n, true).Single().Visible);
                 }
             }
             finally
             {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // The label layer's Beschriftung tab in the main window's Eigenschaften: "Nr " typed before the text is one step named as the
+        // layer's other changes, and Rückgängig takes the labels back (before, no step was recorded, and Rückgängig took back the map).
+        [Fact]
+        public void TextTypedOnTheLabelLayersBeschriftungTabIsOneUndoStep()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labeltext-" + Guid.NewGuid().ToString("N"));
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((Form)doc.Form).Show();
+                var labels = LabelLayer(doc, folder);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, labels).Wait();
+                var view = (Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                string before = labels.AreatextAnalysis.TextFormat;
+                var text = (TextBox)view.Controls.Find("textBox1", true).Single();
+                text.SelectionStart = 0;
+                text.SelectedText = "Nr ";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.StartsWith("Nr ", labels.AreatextAnalysis.GetObjectLabel(0));
+                Assert.Equal(new[] { labels.Caption + " bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(before, labels.AreatextAnalysis.TextFormat);
+                Assert.DoesNotContain("Nr ", labels.AreatextAnalysis.GetObjectLabel(0));
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 Directory.Delete(folder, true);
             }
