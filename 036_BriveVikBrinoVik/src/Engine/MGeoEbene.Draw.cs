@@ -165,8 +165,9 @@ namespace BriveVik.BrinoVik
                         }
                     }
                     MTextdarstellung td;
-                    tpl.Template.Textdarstellungen.TryGetValue(nDarst, out td);
-                    if (td != null && !MelraniaRenderer.IsVisible(td.VisibleFrom, td.VisibleTo, td.Invisible, args.VisibilityLevel, ignoreZoom))
+                    // A text without a text style of the template (style 0: deleted) is not drawn.
+                    if (!tpl.Template.Textdarstellungen.TryGetValue(nDarst, out td) ||
+                        !MelraniaRenderer.IsVisible(td.VisibleFrom, td.VisibleTo, td.Invisible, args.VisibilityLevel, ignoreZoom))
                     {
                         continue;
                     }

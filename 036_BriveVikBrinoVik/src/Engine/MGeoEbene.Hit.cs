@@ -124,8 +124,8 @@ namespace BriveVik.BrinoVik
                         continue;
                     }
                     MTextdarstellung td;
-                    tpl.Template.Textdarstellungen.TryGetValue(nDarst, out td);
-                    if (td != null && !MelraniaRenderer.IsVisible(td.VisibleFrom, td.VisibleTo, td.Invisible, e.VisibilityLevel, ignoreZoom))
+                    if (!tpl.Template.Textdarstellungen.TryGetValue(nDarst, out td) ||
+                        !MelraniaRenderer.IsVisible(td.VisibleFrom, td.VisibleTo, td.Invisible, e.VisibilityLevel, ignoreZoom))
                     {
                         continue;
                     }

@@ -45,7 +45,7 @@ namespace Easymap.Tests.Maps
         }
 
         // A MELRANIA map made from GeoJSON squares (KEY 1, 2, NAME "Gebiet 1"...), as MapBuiltFromGeoJsonAreasIsSavedAndLoadedBack makes it.
-        static string SquaresMap(string folder)
+        static string SquaresMap(string folder, bool withLabels = false)
         {
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
@@ -56,13 +56,21 @@ namespace Easymap.Tests.Maps
  {""type"":""Feature"",""properties"":{""KEY"":2,""NAME"":""Gebiet 2""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
             var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
             source.Open("Provider=GEOJSON;DSN=" + json);
-            ILogicalLayer areas = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            ILogicalLayer[] layers = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).ToArray();
+            ILogicalLayer areas = layers.First();
             ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
             string map = Path.Combine(folder, "Quadrate.melrania");
             using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
             {
                 creator.Filename = map;
                 creator.AddLayer(areas);
+                // With the label layer the texts get its style (10001 "Standarddarstellung"); without it, style 0.
+                if (withLabels)
+                {
+                    ILogicalLayer labels = layers.OfType<ILogicalAreatextLayer>().First();
+                    ((IHasSelectableKeyColumn)labels).KeyColumnName = "KEY";
+                    creator.AddLayer(labels);
+                }
                 creator.AddLayersComplete();
                 creator.Create(new PhysicalMapCreationArgs());
             }
@@ -103,7 +111,7 @@ namespace Easymap.Tests.Maps
         public void APageWithAMelraniaMapAndItsAreaTextsIsExportedAsPng()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-export");
-            string map = SquaresMap(folder);
+            string map = SquaresMap(folder, true);
             var doc = HierarchyTests.NewDocument();
             try
             {
@@ -223,6 +231,44 @@ namespace Easymap.Tests.Maps
             finally
             {
                 allow.SetValue(null, false);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void DeletedAreaTextsAreNoLongerDrawnAndRueckgaengigDrawsThemAgain()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-delete-texts"), true);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                // The label layer drawn onto 8..10° E, 48..49° N: the pixels its texts cover.
+                Func<int> covered = () =>
+                {
+                    var bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(200, 100);
+                    using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+                    {
+                        g.Clear(BriveVik.Drawing.Color.White);
+                        g.Transform = new BriveVik.Drawing.Drawing2D.Matrix(100f, 0f, 0f, -100f, -800f, 4900f);
+                        layer.LogicalLayer.Draw(new DrawArgs(g, new BriveVik.Maps.Layout.Styles.StyleSizeConversion.DefaultStylingContext(() => 100000, () => 1)));
+                    }
+                    return Enumerable.Range(0, 200 * 100).Count(i => bitmap.GetPixel(i % 200, i / 200).ToArgb() != BriveVik.Drawing.Color.White.ToArgb());
+                };
+                int drawn = covered();
+                Assert.NotEqual(0, drawn);
+                // Löschen on each text (one step each, its style set to 0): none is drawn; Rückgängig draws them again.
+                BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layer.GetVChild(0) });
+                BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layer.GetVChild(1) });
+                Assert.Equal(0, covered());
+                doc.UndoManager.Undo();
+                doc.UndoManager.Undo();
+                Assert.Equal(drawn, covered());
+            }
+            finally
+            {
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
             }
         }
