@@ -52,7 +52,8 @@ namespace BriveVik.Easymap.App.DataManager {
         /// <summary>
         /// Counts ItemAdding against ItemAdded, so that cell changes made while a new row is being
         /// filled in are not recorded on their own. The add step stores the whole row once the row
-        /// is complete.
+        /// is complete. A new row cancelled (CancelNew) gets no ItemAdded, so once no row is pending
+        /// any more (AddNewRowIndex), cell changes are recorded again.
         /// </summary>
         void EMDataSource_ExtendedListChanged(object sender, ExtendedListChangedEventArgs e) {
             if (IsGenerateUndoSuspended)
@@ -62,7 +63,7 @@ namespace BriveVik.Easymap.App.DataManager {
                 ++m_nAddingItem;
 
             if (e.ExtendedListChangedType == ExtendedListChangedType.ItemChanged)
-                if (m_nAddingItem == 0)
+                if (m_nAddingItem == 0 || AddNewRowIndex < 0)
                     SaveItemChangedUndo(e);
 
             if (e.ExtendedListChangedType == ExtendedListChangedType.ItemAdded) {

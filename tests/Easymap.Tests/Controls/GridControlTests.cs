@@ -301,5 +301,50 @@ namespace Easymap.Tests.Controls
                 Assert.InRange(flex.Row, flex.TopRow, flex.BottomRow);
             }
         }
+
+        [Fact]
+        public void AfterANewRowIsCancelledWithEscapeEachCellEditOfTheTableWindowIsOneStep()
+        {
+            string csv = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "filialen" + System.Guid.NewGuid().ToString("N") + ".csv");
+            System.IO.File.WriteAllText(csv, "Name;Umsatz\nNord;150\nSued;80\n");
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            try
+            {
+                ((Form)doc.Form).Show();
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, new BriveVik.Data.Providers.TextDataProvider.TextDataProvider
+                    { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv }) { PersistData = true, Caption = "Filialen" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table, true);
+                var grid = doc.FindBoundComponents(table, null, typeof(GridControl)).OfType<GridControl>().Single();
+                var flex = grid.Grid;
+                int first = flex.Rows.Fixed, name = grid.GetColumnIndex("Name"), umsatz = grid.GetColumnIndex("Umsatz");
+                var key = typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                System.Func<object[]> values = () => Enumerable.Range(0, table.Count).Select(i => "" + table[table.Columns["Name"], i] + table[table.Columns["Umsatz"], i]).ToArray();
+
+                // Neuer Datensatz, Neu typed, Escape, Escape: the row goes, and no step.
+                int steps = doc.UndoManager.UndoContainers.Count;
+                grid.Controls.Find("bindingNavigator1", true).OfType<BindingNavigator>().Single().Items["bindingNavigatorAddNewItem"].PerformClick();
+                Assert.True(flex.StartEditing(first + 2, name));
+                flex.Editor.Text = "Neu";
+                key.Invoke(flex.Editor, new object[] { new KeyEventArgs(Keys.Escape) });
+                key.Invoke(flex, new object[] { new KeyEventArgs(Keys.Escape) });
+                Assert.Equal(new object[] { "Nord150", "Sued80" }, values());
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+
+                // Nord's Umsatz 150 -> 151, Enter: one step, which Rückgängig takes back.
+                Assert.True(flex.StartEditing(first, umsatz));
+                flex.Editor.Text = "151";
+                Assert.True(flex.FinishEditing());
+                Assert.Equal(new object[] { "Nord151", "Sued80" }, values());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                doc.UndoManager.Undo();
+                Assert.Equal(new object[] { "Nord150", "Sued80" }, values());
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.File.Delete(csv);
+            }
+        }
     }
 }
