@@ -47,16 +47,16 @@ namespace MelraniaEngine
             text = text ?? "";
             if (g != null)
             {
-                // As in DrawText, with the transform's scale taken out of the transform and put into the font.
+                // As in DrawText, with the transform's scale taken out of the transform (and put into a World-unit font).
                 Matrix m = g.Transform;
                 float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
-                if (font.Unit == GraphicsUnit.World && scale > 0f)
+                if (scale > 0f)
                 {
                     GraphicsState state = g.Save();
                     try
                     {
                         g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
-                        SizeF size = g.MeasureString(text, new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit));
+                        SizeF size = g.MeasureString(text, font.Unit == GraphicsUnit.World ? new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit) : font);
                         return new SizeF(size.Width / scale, size.Height / scale);
                     }
                     finally
@@ -285,14 +285,18 @@ namespace MelraniaEngine
                 {
                     g.RotateTransform(-angle, MatrixOrder.Prepend);
                 }
-                // libgdiplus applies the transform's scale to a World-unit font twice (a label of 10 units on a map
-                // at 180 pixels a unit went to Pango as 244,000 pt, and every later paint failed): the text is drawn
-                // with that scale taken out of the transform and put into the font.
+                // libgdiplus applies the transform's scale to a font twice (a label of 10 units on a map at 180 pixels
+                // a unit went to Pango as 244,000 pt, a 12 pt label as 158,066 pt, and every later paint failed): the
+                // text is drawn with that scale taken out of the transform, and put into the font if it is in World
+                // units (map units); a font in points keeps its size.
                 float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
-                if (font.Unit == GraphicsUnit.World && scale > 0f)
+                if (scale > 0f)
                 {
                     g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
-                    font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
+                    if (font.Unit == GraphicsUnit.World)
+                    {
+                        font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
+                    }
                     size = new SizeF(size.Width * scale, size.Height * scale);
                 }
                 StringFormat sf = new StringFormat(format ?? new StringFormat());

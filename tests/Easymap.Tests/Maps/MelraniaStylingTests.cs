@@ -19,8 +19,9 @@ namespace Easymap.Tests.Maps
 {
     public class MelraniaStylingTests
     {
-        /// <summary>Two areas, KEY 1 west of 9° and KEY 2 east of it, built into a MELRANIA map and opened again.</summary>
-        private static MelraniaLogicalLayer[] BuildMap(string name)
+        /// <summary>Two areas, KEY 1 west of 9° and KEY 2 east of it, built into a MELRANIA map (with their label layer's texts if
+        /// asked) and opened again.</summary>
+        private static MelraniaLogicalLayer[] BuildMap(string name, bool labels = false)
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-" + name);
             if (Directory.Exists(folder))
@@ -32,13 +33,19 @@ namespace Easymap.Tests.Maps
  {""type"":""Feature"",""properties"":{""KEY"":2},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
             var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
             source.Open("Provider=GEOJSON;DSN=" + json);
-            ILogicalLayer areas = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            ILogicalLayer[] layers = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).ToArray();
+            ILogicalLayer areas = layers.First();
             ((IHasSelectableKeyColumn)areas).KeyColumnName = "KEY";
             string map = Path.Combine(folder, "areas.melrania");
             using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
             {
                 creator.Filename = map;
                 creator.AddLayer(areas);
+                if (labels)
+                {
+                    ((IHasSelectableKeyColumn)layers.OfType<ILogicalAreatextLayer>().Single()).KeyColumnName = "KEY";
+                    creator.AddLayer(layers.OfType<ILogicalAreatextLayer>().Single());
+                }
                 creator.AddLayersComplete();
                 creator.Create(new PhysicalMapCreationArgs());
             }
@@ -311,6 +318,37 @@ namespace Easymap.Tests.Maps
             finally
             {
                 uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ATextFromTheLabelLayerHasTheBoxOfItsTextAndAClickSelectsIt()
+        {
+            BuildMap("melrania-label-click", true);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var map = doc.ActivePage.MapContainer;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(Path.GetTempPath(), "easymap-test-melrania-label-click", "areas.melrania") }.CreateAndInsert(map.Zeichenflaeche));
+                Func<Type, BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer> layer = t => BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(map.Zeichenflaeche).Single(l => t.IsInstanceOfType(l.LogicalLayer));
+                var texts = layer(typeof(MelraniaAreatextLayer));
+                map.SelectionTarget = texts;
+                map.LockSelectionTarget = true;
+
+                // The texts have the label layer's style, its size in meters on the earth: the box of area KEY 1's text lies
+                // inside the area (it was thousands of map units wide), and a click at the area's centre selects that text.
+                RectangleF area = ((BriveVik.WindowlessComponents.WindowlessComponent)layer(typeof(MelraniaAreaLayer)).GetVChild(0)).RootLocation.Bounds;
+                Assert.True(area.Contains(((BriveVik.WindowlessComponents.WindowlessComponent)texts.GetVChild(0)).RootLocation.Bounds));
+                int x = (int)(area.X + area.Width / 2), y = (int)(area.Y + area.Height / 2);
+                foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(map, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
+                Assert.Equal("1", Assert.IsAssignableFrom<BriveVik.WindowlessComponents.Special.Predefined.IVirtualChild>(Assert.Single(map.SelectedObjects.Cast<object>())).Key.ToString());
+            }
+            finally
+            {
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
             }
         }

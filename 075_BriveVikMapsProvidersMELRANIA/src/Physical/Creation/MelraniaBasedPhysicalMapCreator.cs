@@ -526,6 +526,13 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 			} else {
 				td = new MTextdarstellung();
 				float fontsize = e.Style.Font.Size * ProjectionScaleTransform;
+				// A size in meters on the earth (as a shapefile's label layer gives it) becomes map units by the map's
+				// coordinates per meter; the projection's scale is for sizes in the source's coordinates.
+				var first = this.LayerCreators?.FirstOrDefault()?.LogicalLayer;
+				if (e.Style.Unit == Layout.Styles.Units.MetersOnEarth && CoordinateSystem != null && first?.ProjectionSettings != null) {
+					var c = ProjectionCache.Instance.Get(first.ProjectionSettings, CoordinateSystem).Transform(first.ParentPlacement.GetCenter());
+					fontsize = (float)(e.Style.Font.Size * DistanceCalculation.GetCoordinatesPerMeter(c, CoordinateSystem).Average);
+				}
 				td.m_lfSchriftart = new Font(e.Style.Font.FontFamily, fontsize, e.Style.Font.Style, GraphicsUnit.World);
 
 				td.m_crVg = CommonBrush.GetRepresentativeColor(e.Style.Brush);
