@@ -15,6 +15,10 @@ namespace MelraniaEngine
         // from GeoJSON are).
         private static readonly Font s_defaultFont = new Font("Arial", 0.1f, FontStyle.Regular, GraphicsUnit.World);
 
+        // Map units per point at the last text drawn: the box of a text in a points font (which keeps its size as the map is
+        // zoomed) is reckoned by it where no graphics is at hand, as the engine's text boxes come from its last drawing.
+        private static float s_unitsPerPoint;
+
         public static Font FontOf(MTextdarstellung td)
         {
             return td != null && td.Schriftart != null ? td.Schriftart : s_defaultFont;
@@ -72,7 +76,8 @@ namespace MelraniaEngine
             {
                 longest = Math.Max(longest, l.Length);
             }
-            return new SizeF(font.Size * longest * 0.6f, font.Size * 1.2f * lines.Length);
+            float em = font.Unit == GraphicsUnit.World || s_unitsPerPoint == 0f ? font.Size : font.SizeInPoints * s_unitsPerPoint;
+            return new SizeF(em * longest * 0.6f, em * 1.2f * lines.Length);
         }
 
         public static RectangleF Bounds(PointF[] pts)
@@ -293,6 +298,7 @@ namespace MelraniaEngine
                 if (scale > 0f)
                 {
                     g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
+                    s_unitsPerPoint = g.DpiY / 72f / scale;
                     if (font.Unit == GraphicsUnit.World)
                     {
                         font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);

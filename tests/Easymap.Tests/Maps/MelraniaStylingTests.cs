@@ -354,6 +354,21 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ATextInAStyleInPointsIsDrawnAtThatSize()
+        {
+            var texts = BuildMap("melrania-label-points", true).OfType<MelraniaAreatextLayer>().Single();
+            // Texte > Neu (Arial 12 pt), then that style in area KEY 1's text's Darstellungstyp row.
+            var kind = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.StyleTypes.Textdarstellungen;
+            texts.SetStyles(texts.GetStyles(kind).Concat(new[] { texts.CreateNewStyle(kind) }).ToList(), kind);
+            texts.Elements.Cast<BriveVik.Maps.Providers.MELRANIA.Element.MelraniaAreatextElement>().First().Darstellung = texts.Textdarstellungen.Single(td => td.Legendentext == "<Neu>").ID;
+
+            // Drawn at 100 pixels a degree: its letters are about 12 pt high (it went to Pango as 1,200 pt and more).
+            IBitmap bitmap = Draw(texts, 100000);
+            var dark = Enumerable.Range(0, 200).SelectMany(x => Enumerable.Range(0, 200).Where(y => bitmap.GetPixel(x, y).GetBrightness() < 0.5f)).ToList();
+            Assert.InRange(dark.Max() - dark.Min(), 5, 25);
+        }
+
+        [Fact]
         public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
         {
             bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
