@@ -15,6 +15,10 @@ namespace MelraniaEngine
         // from GeoJSON are).
         private static readonly Font s_defaultFont = new Font("Arial", 0.1f, FontStyle.Regular, GraphicsUnit.World);
 
+        // Map units per point at the last text drawn: the box of a text in a points font (which keeps its size as the map is
+        // zoomed) is reckoned by it where no graphics is at hand, as the engine's text boxes come from its last drawing.
+        private static float s_unitsPerPoint;
+
         public static Font FontOf(MTextdarstellung td)
         {
             return td != null && td.Schriftart != null ? td.Schriftart : s_defaultFont;
@@ -47,16 +51,16 @@ namespace MelraniaEngine
             text = text ?? "";
             if (g != null)
             {
-                // As in DrawText, with the transform's scale taken out of the transform and put into the font.
+                // As in DrawText, with the transform's scale taken out of the transform (and put into a World-unit font).
                 Matrix m = g.Transform;
                 float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
-                if (font.Unit == GraphicsUnit.World && scale > 0f)
+                if (scale > 0f)
                 {
                     GraphicsState state = g.Save();
                     try
                     {
                         g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
-                        SizeF size = g.MeasureString(text, new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit));
+                        SizeF size = g.MeasureString(text, font.Unit == GraphicsUnit.World ? new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit) : font);
                         return new SizeF(size.Width / scale, size.Height / scale);
                     }
                     finally
@@ -72,7 +76,8 @@ namespace MelraniaEngine
             {
                 longest = Math.Max(longest, l.Length);
             }
-            return new SizeF(font.Size * longest * 0.6f, font.Size * 1.2f * lines.Length);
+            float em = font.Unit == GraphicsUnit.World || s_unitsPerPoint == 0f ? font.Size : font.SizeInPoints * s_unitsPerPoint;
+            return new SizeF(em * longest * 0.6f, em * 1.2f * lines.Length);
         }
 
         public static RectangleF Bounds(PointF[] pts)
@@ -285,14 +290,19 @@ namespace MelraniaEngine
                 {
                     g.RotateTransform(-angle, MatrixOrder.Prepend);
                 }
-                // libgdiplus applies the transform's scale to a World-unit font twice (a label of 10 units on a map
-                // at 180 pixels a unit went to Pango as 244,000 pt, and every later paint failed): the text is drawn
-                // with that scale taken out of the transform and put into the font.
+                // libgdiplus applies the transform's scale to a font twice (a label of 10 units on a map at 180 pixels
+                // a unit went to Pango as 244,000 pt, a 12 pt label as 158,066 pt, and every later paint failed): the
+                // text is drawn with that scale taken out of the transform, and put into the font if it is in World
+                // units (map units); a font in points keeps its size.
                 float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
-                if (font.Unit == GraphicsUnit.World && scale > 0f)
+                if (scale > 0f)
                 {
                     g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
-                    font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
+                    s_unitsPerPoint = g.DpiY / 72f / scale;
+                    if (font.Unit == GraphicsUnit.World)
+                    {
+                        font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
+                    }
                     size = new SizeF(size.Width * scale, size.Height * scale);
                 }
                 StringFormat sf = new StringFormat(format ?? new StringFormat());
