@@ -1249,6 +1249,43 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void FuellungSetOnTheCommonPageOfARectangleAndATextIsOneStepForBoth()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // A rectangle and a text selected together; Füllung #0000FF typed into their common row in Eigenschaften.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TextFactory { Document = doc }.CreateAndInsert(sheet));
+                var elements = sheet.Childs.OfType<WindowlessComponent>().Reverse().Take(2).ToArray();
+                var fills = elements.Select(e => e.Fill).ToArray();
+                doc.UndoManager.Clear();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = elements;
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    var row = all(view).OfType<BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGridBase>()
+                        .SelectMany(g => g.GridItems.Cast<BriveVik.Common.Controls.PropertyEditors.SettingsGridItem>()).Single(i => i.PropertyName == "Füllung");
+                    Assert.True(row.SetFormattedValue("#0000FF"));
+                    // Both are filled blue in one step; Rückgängig gives back both fills.
+                    Assert.All(elements, e => Assert.Equal(BriveVik.Drawing.Color.FromArgb(0, 0, 255).ToArgb(), ((BriveVik.Drawing.SolidBrush)e.Fill).Color.ToArgb()));
+                    Assert.Single(doc.UndoManager.UndoContainers);
+                    doc.UndoManager.Undo();
+                    Assert.Equal(fills, elements.Select(e => e.Fill).ToArray());
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedAreaLegendIsOneUndoStepAndComesBackAsItWas()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
