@@ -34,5 +34,39 @@ namespace Easymap.Tests.Common
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AClickThatChangesNothingLeavesASavedDocumentUnmarked()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-undo-click");
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                // A chart analysis inserted as its wizard's command does (its operation around the factory's own), and saved.
+                doc.UndoManager.BeginContainer("Analyse einfügen");
+                var analysis = LocationAnalysisTests.Insert(doc, folder, "Diagrammanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Diagrammanalyse));
+                doc.UndoManager.EndContainer();
+                doc.Filename = Path.Combine(folder, "Klick.emp");
+                Assert.True(doc.Save(false));
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                // A click on the map that moves nothing: its move action records no step and leaves the document unmarked.
+                var map = doc.ActivePage.MapContainer;
+                map.BeginComponentAction("Verschieben");
+                map.EndComponentAction();
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+                Assert.False(doc.Modified);
+
+                // The chart's layer hidden: a step, and the document is marked.
+                analysis.AnalyseLayer.Visible = false;
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.True(doc.Modified);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -246,8 +246,13 @@ namespace BriveVik.Undo
                 RemoveTopLevel(container);
                 EndingOperation?.Invoke(this, new UndoContainerEventArgs(container, true));
             }
+            // a container that recorded nothing leaves the history as it was: no Changed, as at BeginContainer and EndContainer
+            bool recorded = container.UndoStack.Count > 0;
             container.Dispose();
-            OnChanged(EventArgs.Empty);
+            if (recorded)
+            {
+                OnChanged(EventArgs.Empty);
+            }
         }
 
         /// <summary>
