@@ -31,7 +31,7 @@ namespace MelraniaEngine
         public short GKZone;
         public string OpenInfos = "";
         public string Masstab;
-        public float SourceMappingScale;
+        public float SourceMappingScale = 1f;
         public float Koein = 1f;
         public bool Closed = true;
         public bool TopoMelrania;

@@ -146,16 +146,16 @@ namespace BriveVik.BrinoVik
             raise_GeopathChanged();
         }
 
-        /// <summary>The engine stores style sizes as whole map units: the nearest storable size.</summary>
+        /// <summary>The engine stores style sizes as whole steps of the map's Darstellungsmapping (steps per map unit): the nearest storable size.</summary>
         public double GetStorableDarstellungSize(double size)
         {
-            return Math.Round(size);
+            return Math.Round(size * Map.SourceMappingScale) / Map.SourceMappingScale;
         }
 
-        /// <summary>The smallest style size the engine can store (one map unit).</summary>
+        /// <summary>The smallest style size the engine can store (one step of the Darstellungsmapping).</summary>
         public double GetMinimumStorableDarstellungSize()
         {
-            return 1.0;
+            return 1.0 / Map.SourceMappingScale;
         }
 
         public MGeoProgress SetProgressObject(MGeoProgress progress)

@@ -66,21 +66,12 @@ namespace BriveVik.BrinoVik
         }
 
         /// <summary>
-        /// The native form of this style: the engine keeps font heights as whole map units, so the
-        /// font size is rounded.
+        /// The native form of this style: the font as it is, its size already on the geography's
+        /// raster (MGeographie.GetStorableDarstellungSize, steps of the Darstellungsmapping).
         /// </summary>
         private unsafe CTextdarstellung* GetAsCTextdarstellung()
         {
-            MTextdarstellung copy = (MTextdarstellung)MemberwiseClone();
-            if (m_lfSchriftart != null)
-            {
-                float rounded = (float)Math.Max(1.0, Math.Round(m_lfSchriftart.Size));
-                if (rounded != m_lfSchriftart.Size)
-                {
-                    copy.m_lfSchriftart = new Font(m_lfSchriftart.FontFamily, rounded, m_lfSchriftart.Style, m_lfSchriftart.Unit);
-                }
-            }
-            return NativeObjects.New<CTextdarstellung>(copy);
+            return NativeObjects.New<CTextdarstellung>((MTextdarstellung)MemberwiseClone());
         }
     }
 }

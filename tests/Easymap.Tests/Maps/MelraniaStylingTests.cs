@@ -369,6 +369,43 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AFontSizeEditedOnTheLabelLayersTextePageKeepsTheSizeChosen()
+        {
+            BuildMap("melrania-label-font", true);
+            var doc = HierarchyTests.NewDocument();
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(Path.GetTempPath(), "easymap-test-melrania-label-font", "areas.melrania") }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is MelraniaAreatextLayer);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                doc.UndoManager.Clear();
+                Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+
+                // Its Texte page's Schrift of the style 0.5 map units (half a degree): one step, the map's text that size (it became 5).
+                var page = all(view).OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().Single();
+                all(page).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()
+                    .Single(i => i.PropertyDescriptor.Name == "Font").SetFormattedValue("Segoe UI, 0.5world");
+                BriveVik.Common.Deferrer.RunPendingActions();
+                Assert.Equal(new[] { layer.Caption + " bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                Assert.Equal(0.5f, ((MelraniaAreatextLayer)layer.LogicalLayer).Textdarstellungen.Single(td => td.ID == 10001).Schriftart.Size);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
         {
             bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
