@@ -984,8 +984,9 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
-        // Basisdaten laden with a new table that lacks Sued: Sued goes and its areas (the lower row) lose it, in one
-        // step that Rückgängig takes back (it stayed open: the district deletion's step inside it was never ended).
+        // Basisdaten laden with a new table that lacks Sued, taken "Als Kopie" (the page offers the access chosen last, kept in
+        // the user's settings): Sued goes and its areas (the lower row) lose it, in one step that Rückgängig takes back
+        // (it stayed open: the district deletion's step inside it was never ended).
         [Fact]
         public void BasisdatenLadenWithATableLackingADistrictIsOneStepThatRueckgaengigTakesBack()
         {
@@ -997,7 +998,7 @@ namespace Easymap.Tests.Maps
                 var neu = Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu\nWest;West");
                 int steps = doc.UndoManager.UndoContainers.Count;
 
-                BasisdatenLaden(bezirke, neu);
+                BasisdatenLaden(bezirke, neu, page => ((System.Windows.Forms.RadioButton)Descendants(page).Single(c => c.Name == "rbAccessCopy")).Checked = true);
                 Assert.Equal("False ,,", sued());
                 Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
                 Assert.True(doc.UndoManager.CanUndo);
@@ -1007,7 +1008,7 @@ namespace Easymap.Tests.Maps
             }, internalReference: true);
         }
 
-        // The same load on the map, with a Basisdatentabelle of the areas' Umsatz: the map's district areas, labels and borders
+        // The same load (as a copy) on the map, with a Basisdatentabelle of the areas' Umsatz: the map's district areas, labels and borders
         // are drawn anew (the level reported the batch's changes as one event with the district's removal, which the map's
         // layers leave aside), and the areas that lost Sued (A00, A10, A20: 1 + 2 + 3) count in the table's "(nicht zugeordnet)" row (their assignments
         // were deleted, not set to none, and such an area was drawn black). After Rückgängig and Wiederholen the map is drawn
@@ -1032,7 +1033,7 @@ namespace Easymap.Tests.Maps
                 foreach (var layer in BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Select(l => l.LogicalLayer).OfType<BriveVik.Maps.Aggregation.Layer.AggregationBaseLayer>())
                     layer.Invalidated += (s, e) => redrawn.Add(s.GetType().Name);
 
-                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu"));
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord neu"), page => ((System.Windows.Forms.RadioButton)Descendants(page).Single(c => c.Name == "rbAccessCopy")).Checked = true);
                 Assert.Equal(new[] { "AggregationAreaLayer", "AggregationBorderLayer", "AggregationTextLayer" }, redrawn.Distinct().OrderBy(n => n));
                 var columns = list.Columns.Cast<Column>().ToDictionary(c => c.Caption, c => c.Name);
                 int unassigned = Enumerable.Range(0, list.Count).Single(r => System.Convert.ToString(list[columns["Name"], r]) == "(nicht zugeordnet)");
