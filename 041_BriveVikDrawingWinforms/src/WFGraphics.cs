@@ -1061,7 +1061,7 @@ public void ExcludeClip(Rectangle rect) {
 public void ExcludeClip(IRegion region) {
     if (region == null)
       throw new ArgumentNullException("region");
-    GdiplusGraphics.ExcludeClip(Extensions.ToGDI(region));
+    CombineClipInPageUnits(Extensions.ToGDI(region), null, System.Drawing.Drawing2D.CombineMode.Exclude);
   }
 
   #region FillClosedCurve
@@ -1242,7 +1242,9 @@ public void IntersectClip(IRegion region) {
   /// libgdiplus (Mono) turns a clip combined from a path and a further shape into a bitmap in world
   /// units whenever the clip is set for drawing under the world transform; a map's coordinates make that
   /// bitmap too large ("Path conversion requested ... Maximum size") and the clip was dropped, so what
-  /// lies outside a map's mask was painted. The region or path is combined in page units (taken there
+  /// lies outside a map's mask was painted; on a page (in centimetres) the bitmap's cells were whole centimetres, so a
+  /// rectangle's shape excluded for its shadow was cut in whole centimetres and the shadow lay over its fill.
+  /// The region or path is combined (intersected or excluded) in page units (taken there
   /// through the world transform, as GDI+ holds the clip) and a clip that is no longer one rectangle is
   /// kept as one path of its scan rectangles, which libgdiplus takes through the transform as it is
   /// (GDI+ keeps the clip's paths, e.g. for a metafile).

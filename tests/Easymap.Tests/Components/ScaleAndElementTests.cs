@@ -164,5 +164,41 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void ARectanglesShadowIsDrawnBesideItNotOverItsFill()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // Einfügen > Rechteck, placed off the whole centimetres, its Füllung yellow, Schattenfarbe grey and
+                // Schattenabstand 12 pt; the page drawn as on screen.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new RectFactory { Document = doc }.CreateAndInsert(sheet));
+                Rect rect = sheet.Childs.OfType<Rect>().Single();
+                rect.Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(4.5f, 6.5f, 6, 3));
+                rect.Fill = new BriveVik.Drawing.SolidBrush(BriveVik.Drawing.Color.Yellow);
+                rect.Shadow = new BriveVik.Drawing.Pen(BriveVik.Drawing.Color.Gray, LayoutMetricHelper.GetPointDistanceInCoords(12, sheet));
+                var host = doc.ActivePage.MapContainer;
+                BriveVik.Drawing.IBitmap bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(host.Width, host.Height);
+                using (BriveVik.Drawing.IGraphics g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+                    host.DrawUnscaled(new PaintArgs(g, DrawAction.Grafikexport, new BriveVik.Drawing.Rectangle(0, 0, host.Width, host.Height)));
+
+                // The rectangle's fill is yellow all over; its shadow lies beside it, to the right and below.
+                var corners = rect.Location.Corners.Select(rect.CompositeTransform.TransformPoint).ToArray();
+                float left = corners.Min(c => c.X), right = corners.Max(c => c.X), top = corners.Min(c => c.Y), bottom = corners.Max(c => c.Y);
+                float shift = rect.CompositeTransform.TransformSize(rect.Shadow.Width);
+                Func<float, float, int> pixel = (x, y) => bitmap.GetPixel((int)x, (int)y).ToArgb();
+                for (float x = left + 3; x < right - 3; x += (right - left) / 12)
+                    for (float y = top + 3; y < bottom - 3; y += (bottom - top) / 12)
+                        Assert.Equal(BriveVik.Drawing.Color.Yellow.ToArgb(), pixel(x, y));
+                Assert.Equal(BriveVik.Drawing.Color.Gray.ToArgb(), pixel(right + shift / 2, (top + bottom) / 2));
+                Assert.Equal(BriveVik.Drawing.Color.Gray.ToArgb(), pixel((left + right) / 2, bottom + shift / 2));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
