@@ -233,7 +233,7 @@ namespace BriveVik.Maps.Analysis.Mapbased {
 
             // The standard label must be captured before GetObjectLabel runs, because
             // GetStandardbeschriftung returns this field and the label text can embed the standard
-            // label.
+            // label. It holds only while this area's label is built.
             m_currentStandardbeschriftung = args.Text;
             // The default text is emptied only while the label is built and is restored in the
             // finally block, so an exception in GetObjectLabel cannot leave it empty.
@@ -243,12 +243,15 @@ namespace BriveVik.Maps.Analysis.Mapbased {
                 args.Text = s;
             } finally {
                 m_tsbBeschriftung.DefaultText = this.DefaultText;
+                m_currentStandardbeschriftung = null;
             }
             return true;
         }
 
+        // Outside the layer's drawing (the result table, the legend's sample) the standard label is
+        // the area's own name, not the one of the area drawn last.
         protected override string GetStandardbeschriftung(uint nObjIndex) {
-            return m_currentStandardbeschriftung;
+            return m_currentStandardbeschriftung ?? (Layer.LogicalLayer.Elements[nObjIndex] as INameProperty)?.Name;
         }
 
         protected override Object GetAllDBNullValue() {

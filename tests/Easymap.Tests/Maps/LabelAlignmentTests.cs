@@ -57,5 +57,30 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        // A map of the areas A and L3, "Nr " typed before the label layer's [Standardbeschriftung]: each area's label is its own
+        // ("Nr A", "Nr L3"), also after the layer built L3's label (the label analysis took the name of the area drawn last).
+        [Fact]
+        public void EachAreasLabelOnTheLabelLayerHasItsOwnStandardLabel()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-label-own-" + System.Guid.NewGuid().ToString("N"));
+            try
+            {
+                Directory.CreateDirectory(folder);
+                string json = Path.Combine(folder, "areas.geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},{""type"":""Feature"",""properties"":{""KEY"":""L3""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}]}");
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
+                var labels = doc.NodeManager.FindByType<EMGeographicAreatextLayer>(false).Single();
+                labels.AreatextAnalysis.TextFormat = "Nr " + labels.AreatextAnalysis.TextFormat;
+                Assert.Equal("Nr L3", ((BriveVik.Maps.Providers.SHP.Element.TextElement)labels.LogicalLayer.Elements[1u]).EffectiveText);
+                Assert.Equal(new[] { "Nr A", "Nr L3" }, new[] { labels.AreatextAnalysis.GetObjectLabel(0), labels.AreatextAnalysis.GetObjectLabel(1) });
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
