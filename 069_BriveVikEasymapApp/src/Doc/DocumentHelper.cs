@@ -134,6 +134,9 @@ namespace BriveVik.Easymap.App.Doc
                 }
             }
 
+            string caption = roots.Count == 1 ? roots[0].Caption : string.Join(", ", roots.Select(r => r.Caption));
+            // components with their own deletion (ICustomizedDelete) record their own steps: all go in one
+            doc.UndoManager?.BeginContainer(string.Format("Löschen von {0}", caption));
             DeleteObjectEventArgs deleteArgs = new DeleteObjectEventArgs(all);
             doc.RaiseObjectsDeleting(deleteArgs);
             DeleteUndo undo = new DeleteUndo(doc);
@@ -152,7 +155,6 @@ namespace BriveVik.Easymap.App.Doc
             }
             doc.RaiseObjectsDeleted(deleteArgs);
 
-            string caption = roots.Count == 1 ? roots[0].Caption : string.Join(", ", roots.Select(r => r.Caption));
             if (doc.UndoManager != null && undo.Any())
             {
                 doc.UndoManager.AddUndo(string.Format("Löschen von {0}", caption), undo);
@@ -161,6 +163,7 @@ namespace BriveVik.Easymap.App.Doc
             {
                 undo.Dispose();
             }
+            doc.UndoManager?.EndContainer();
         }
 
         /// <summary>

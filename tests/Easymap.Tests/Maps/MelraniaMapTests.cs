@@ -274,6 +274,37 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AreaTextsDeletedTogetherAreOneStepThatOneRueckgaengigGivesBack()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-delete-two"), true);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                var rect = new BriveVik.WindowlessComponents.Special.Predefined.Decoration.Rect();
+                sheet.AddChild(rect, new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(2, 2, 8, 6)));
+                var texts = new[] { layer.GetVChild(0), layer.GetVChild(1) };
+                // Bearbeiten > Löschen with both texts marked, then with a text and a rectangle: one step each, undone at once.
+                foreach (var marked in new[] { texts, new BriveVik.Common.ComponentModel.ILTComponent[] { texts[0], rect } })
+                {
+                    int steps = doc.UndoManager.UndoContainers.Count;
+                    BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, marked);
+                    Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                    Assert.StartsWith("Löschen von ", doc.UndoManager.UndoContainers.Peek().Name);
+                    Assert.All(marked, c => Assert.True(c.Deleted));
+                    doc.UndoManager.Undo();
+                    Assert.All(marked, c => Assert.False(c.Deleted));
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void ARenamedAreaTextIsListedForUndoUnderItsRename()
         {
             string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-undo"));
