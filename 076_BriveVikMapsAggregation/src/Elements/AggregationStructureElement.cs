@@ -267,7 +267,7 @@ namespace BriveVik.Maps.Aggregation.Elements
         {
             get
             {
-                return DeleteDeletesDistrict && m_structure != null && !m_structure.ReadOnly
+                return DeleteDeletesDistrict && m_structure != null && m_structure.CanModifyReference
                     && m_structure.DistrictPropertyStore != null
                     && m_structure.DistrictPropertyStore.CanModify(DistrictMetadataCategories.Key);
             }

@@ -1661,15 +1661,16 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
                 doc.UndoManager.Undo();
                 Assert.Equal(before, keys());
-            }, true);
+            }, true, internalReference: true);
         }
 
-        // Nord deleted with the map's Löschen while the level's reference cannot be changed (its areas keep the key Nord):
-        // the labels are drawn anew, as Nord's label now reads its default name, and again after Rückgängig. Before, the
-        // label layer left the removal to the areas and kept the name of the deleted district on the map, and the row that
-        // Rückgängig put back into the district table was not reported as a district added.
+        // Nord's row deleted in the level's district table while the level's reference cannot be changed (its areas keep the
+        // key Nord; the map's Löschen is not offered there): the labels are drawn anew, as Nord's label now reads its default
+        // name, and again after Rückgängig. Before, the label layer left the removal to the areas and kept the name of the
+        // deleted district on the map, and the row that Rückgängig put back into the district table was not reported as a
+        // district added.
         [Fact]
-        public void ADistrictDeletedOnTheMapRedrawsItsLabel()
+        public void ADistrictDeletedInItsTableRedrawsItsLabel()
         {
             WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-label"), (doc, bezirke) =>
             {
@@ -1680,12 +1681,57 @@ namespace Easymap.Tests.Maps
                 // A user's action comes later than the label layer's 10 ms window, in which it takes changes as a burst
                 // and redraws nothing for them (AggregationTextLayer.GetInvalidationArea).
                 System.Threading.Thread.Sleep(20);
-                BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, new[] { layers.Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer).GetChild("Nord") });
+                var store = (DataSourceBasedDistrictDataProvider)bezirke.DistrictPropertyStore;
+                var table = (DataSourceBase)store.DataSource;
+                table.BeginDataBatchUpdate();
+                table.RemoveAt(Enumerable.Range(0, table.Count).Single(i => "Nord".Equals(table[store.KeyColumnName, i])));
+                table.EndDataBatchUpdate();
+                Assert.Null(bezirke.DistrictPropertyStore.GetDistrictData("Nord"));
                 Assert.NotEmpty(redrawn);
                 redrawn.Clear();
                 System.Threading.Thread.Sleep(20);
                 doc.UndoManager.Undo();
+                Assert.NotNull(bezirke.DistrictPropertyStore.GetDistrictData("Nord"));
                 Assert.NotEmpty(redrawn);
+            }, true);
+        }
+
+        // Zuordnung laden > Neue Tabelle laden with Datenzugriff "Als Ansicht verwenden": the level's assignment cannot be
+        // changed, so the map's menu on Nord offers no Löschen, as it offers no "Markierung zu Bezirke zuordnen". Before,
+        // Löschen removed Nord's row while its areas kept its key, and a nameless district came back.
+        [Fact]
+        public void TheMapsMenuOffersNoLoeschenOnADistrictWhoseAssignmentIsAView()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-delete-view");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var zuord = Table(doc, folder, "Zuord", "KEY;Bezirk\nA00;Nord\nA22;Sued");
+                RunWizardFromWindow(bezirke, "CommandZuordnungLaden", wizard =>
+                {
+                    if (wizard.ActivePage.GetType().Name != "PageAskGivenReference")
+                    {
+                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                        return false;
+                    }
+                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                    chooser.ComboBox.DroppedDown = true;
+                    chooser.ComboBox.SelectedItem = zuord;
+                    chooser.ComboBox.DroppedDown = false;
+                    ((System.Windows.Forms.RadioButton)Descendants(wizard.ActivePage).Single(c => c.Name == "rbUseByView")).Checked = true;
+                    wizard.FinishButton.PerformClick();
+                    return true;
+                });
+                Assert.False(bezirke.CanModifyReference);
+                var map = doc.ActivePage.MapContainer;
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                map.SelectionTarget = layer;
+                using (var menu = new BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu(map, doc) { DeleteObjectProc = objects => { BriveVik.Easymap.App.Doc.DocumentHelper.DeleteComponents(doc, objects); return true; } })
+                {
+                    menu.SelectedObjects.Add(layer.GetChild("Nord"));
+                    var items = menu.ContextMenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Select(i => i.Text).ToArray();
+                    Assert.Contains("Gebiet sperren", items);
+                    Assert.DoesNotContain("Löschen", items);
+                }
             }, true);
         }
 
@@ -1736,6 +1782,28 @@ namespace Easymap.Tests.Maps
                     Assert.InRange(point.X, bounds.Left, bounds.Right);
                     Assert.InRange(point.Y, bounds.Top - 2 * bounds.Height, bounds.Bottom + 2 * bounds.Height);
                 }
+            }, true);
+        }
+
+        // A left click on a point of the level Kunden, on its own pixel, with the points' layer as the Markierungsebene,
+        // selects that point, as a click on a district location does. Before, the click's exact test took the point's shape,
+        // the point grown by a ten-thousandth of the map (0.06 px), and selected nothing.
+        [Fact]
+        public void ALeftClickOnAPointOfAPointLevelSelectsIt()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-click"), (doc, bezirke) =>
+            {
+                PunkteEbeneEinfuegen(doc);
+                var map = doc.ActivePage.MapContainer;
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.PointStructures.PointStructureLogicalPointLayer);
+                map.SelectionTarget = layer;
+                map.LockSelectionTarget = true;
+                var point = layer.LogicalLayer.Elements.Cast<ILayerElement>().Single(e => "A11".Equals(e.Key));
+                var at = layer.CompositeTransform.TransformPoint(point.RepresentativePoint);
+                var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, (int)at.X, (int)at.Y, 0);
+                foreach (string on in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(System.Windows.Forms.Control).GetMethod(on, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(map, new object[] { click });
+                Assert.Equal(new object[] { "A11" }, map.SelectedObjects.Cast<BriveVik.WindowlessComponents.Special.Predefined.VirtualChildComponent>().Select(c => c.Key));
             }, true);
         }
 

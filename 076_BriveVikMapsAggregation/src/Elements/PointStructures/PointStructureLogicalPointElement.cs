@@ -11,7 +11,7 @@ namespace BriveVik.Maps.Aggregation.Elements.PointStructures
     /// Punkt einer Punktstruktur, wie ihn eine <see cref="PointStructureLogicalLayer"/> zeigt: Lage in der
     /// Projektion der Ebene, Begrenzung um die Vorgabebreite der Ebene vergrößert.
     /// </summary>
-    public class PointStructureLogicalPointElement : ILayerElement
+    public class PointStructureLogicalPointElement : ILayerElement, ICustomPickTest
     {
         readonly PointStructureLogicalLayer m_layer;
         readonly object m_key;
@@ -106,6 +106,21 @@ namespace BriveVik.Maps.Aggregation.Elements.PointStructures
         public virtual RectangleF GetOutputBounds(OutputBoundsArgs args)
         {
             return ParentPlacement;
+        }
+
+        /// <summary>
+        /// Ein Punkt der Punktebene ist getroffen, wo sein Symbol gezeichnet ist (wie bei der Suche der Ebene);
+        /// sonst gilt die Form.
+        /// </summary>
+        bool ICustomPickTest.IsPicked(CustomPickTestArgs e)
+        {
+            var pointLayer = m_layer as PointStructureLogicalPointLayer;
+            if (pointLayer == null)
+                return Shape.Contains(e.Point);
+
+            RectangleF symbol = new RectangleF(RepresentativePoint, pointLayer.GetRealSymbolSize(e.StylingContext));
+            symbol.Offset(-symbol.Width / 2, -symbol.Height / 2);
+            return symbol.Contains(e.Point);
         }
     }
 }
