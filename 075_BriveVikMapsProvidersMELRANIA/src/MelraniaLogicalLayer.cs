@@ -834,6 +834,9 @@ namespace BriveVik.Maps.Providers.MELRANIA
 				LastStylingContext = drawArgs.StylingContext;
 			if (m_ebene == null || !m_ebene.Valid)
 				return;
+			// The engine sizes a text in points by the map units a point takes on the sheet (by its layout), so it zooms with the sheet.
+			var layout = drawArgs.StylingContext as BriveVik.Maps.Layout.Styles.StyleSizeConversion.LayoutMetricStylingContext;
+			MGeographie.UnitsPerPoint = layout != null && layout.LayoutMetric != null ? layout.ToOutputSize(1f, Units.Points) : 0f;
 			InternalDraw(drawArgs);
 			m_bFullPaintOccured = true;
 		}
@@ -937,7 +940,9 @@ namespace BriveVik.Maps.Providers.MELRANIA
 			try
 			{
 				float fltGap = GetMaskPixelInflation(g) / g.Transform.Elements[0];
-				IRegion drawn = GetDrawnRegion(g);
+				// The drawn region only for printer output, as the other layers take it: on the screen and in exports the
+				// border layer's region of its hairlines cut the clip down to nothing, and a masked map drew no borders.
+				IRegion drawn = Providers.Masks.RegionFuncs.PolylineLayerMaskSimplification.ShouldUse(g) ? GetDrawnRegion(g) : null;
 				if (drawn != null)
 					Providers.Geometry.PolygonClippingOps.IntersectClip(g, curMask, fltGap, drawn);
 				else

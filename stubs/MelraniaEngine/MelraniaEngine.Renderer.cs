@@ -19,6 +19,10 @@ namespace MelraniaEngine
         // zoomed) is reckoned by it where no graphics is at hand, as the engine's text boxes come from its last drawing.
         private static float s_unitsPerPoint;
 
+        // Map units a point takes on the sheet the maps are drawn on (0 if not known), given by the program for each drawing
+        // (MGeographie.UnitsPerPoint): a text in points is that size on the sheet and grows and shrinks with its zoom.
+        internal static float SheetUnitsPerPoint;
+
         public static Font FontOf(MTextdarstellung td)
         {
             return td != null && td.Schriftart != null ? td.Schriftart : s_defaultFont;
@@ -60,7 +64,7 @@ namespace MelraniaEngine
                     try
                     {
                         g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
-                        SizeF size = g.MeasureString(text, font.Unit == GraphicsUnit.World ? new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit) : font);
+                        SizeF size = g.MeasureString(text, Unscaled(font, scale));
                         return new SizeF(size.Width / scale, size.Height / scale);
                     }
                     finally
@@ -78,6 +82,17 @@ namespace MelraniaEngine
             }
             float em = font.Unit == GraphicsUnit.World || s_unitsPerPoint == 0f ? font.Size : font.SizeInPoints * s_unitsPerPoint;
             return new SizeF(em * longest * 0.6f, em * 1.2f * lines.Length);
+        }
+
+        // The font for the transform with its scale taken out: a World font (map units) with that scale put into it, a font in
+        // points as well when the map units of a point on the sheet are known, else as it is (its size on the device).
+        private static Font Unscaled(Font font, float scale)
+        {
+            if (font.Unit == GraphicsUnit.World)
+            {
+                return new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
+            }
+            return SheetUnitsPerPoint > 0f ? new Font(font.FontFamily, font.SizeInPoints * SheetUnitsPerPoint * scale, font.Style, GraphicsUnit.World) : font;
         }
 
         public static RectangleF Bounds(PointF[] pts)
@@ -292,17 +307,14 @@ namespace MelraniaEngine
                 }
                 // libgdiplus applies the transform's scale to a font twice (a label of 10 units on a map at 180 pixels
                 // a unit went to Pango as 244,000 pt, a 12 pt label as 158,066 pt, and every later paint failed): the
-                // text is drawn with that scale taken out of the transform, and put into the font if it is in World
-                // units (map units); a font in points keeps its size.
+                // text is drawn with that scale taken out of the transform, and put into the font (see Unscaled); a font in
+                // points is sized by the map units of a point on the sheet, so it zooms with the sheet as the map does.
                 float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
                 if (scale > 0f)
                 {
                     g.ScaleTransform(1f / scale, 1f / scale, MatrixOrder.Prepend);
-                    s_unitsPerPoint = g.DpiY / 72f / scale;
-                    if (font.Unit == GraphicsUnit.World)
-                    {
-                        font = new Font(font.FontFamily, font.Size * scale, font.Style, font.Unit);
-                    }
+                    s_unitsPerPoint = SheetUnitsPerPoint > 0f ? SheetUnitsPerPoint : g.DpiY / 72f / scale;
+                    font = Unscaled(font, scale);
                     size = new SizeF(size.Width * scale, size.Height * scale);
                 }
                 StringFormat sf = new StringFormat(format ?? new StringFormat());

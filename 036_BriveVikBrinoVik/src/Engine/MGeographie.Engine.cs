@@ -24,6 +24,13 @@ namespace BriveVik.BrinoVik
             get { return GetCGeographie(true)->Map; }
         }
 
+        /// <summary>Map units a point takes on the sheet for the drawing to come (0 if not known): a text in points is that size there.</summary>
+        public static float UnitsPerPoint
+        {
+            get { return MelraniaRenderer.SheetUnitsPerPoint; }
+            set { MelraniaRenderer.SheetUnitsPerPoint = value; }
+        }
+
         /// <summary>Drawing techniques the engine offers here.</summary>
         public static MGeoDrawingImplTex[] AvailableDrawingImplTexs
         {

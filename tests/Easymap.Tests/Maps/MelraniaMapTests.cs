@@ -130,6 +130,32 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AMaskOnAMelraniaMapDrawsTheBordersInsideIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-mask");
+            string map = SquaresMap(folder);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                var area = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.GeographicArea>().Single();
+                // A rectangle over the border of the two squares, set as the Rechteck mode sets the one dragged (the map zoomed to it).
+                BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.InseldarstellungHelper.Map.AlterMask(area,
+                    new BriveVik.Maps.Providers.Masks.SimpleMask(new BriveVik.Geometry.PolyPolygonF(new BriveVik.Drawing.RectangleF(8.5f, 48.2f, 1f, 0.5f)), area.ProjectionObject.Source), BriveVik.Maps.Providers.Masks.MaskAlterOp.Set);
+                // The exported page shows that border (blue, on white areas).
+                string png = Path.Combine(folder, "page.png");
+                doc.Export(png, sheet, 0, 96);
+                using (var image = new System.Drawing.Bitmap(png))
+                    Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.GetPixel(i % image.Width, i / image.Width) is var c && c.B > 128 && c.R < 128);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnEditOnAMelraniaTextLayersTextsPageChangesTheLayer()
         {
             string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-pages"));
