@@ -487,7 +487,9 @@ namespace BriveVik.Common.Controls.PropertyEditors
 				}
 				else if (e.KeyCode == Keys.Escape)
 				{
+					// The row as it was: the shown value, without the mark of a refused text.
 					m_text.Text = m_item.GetFormattedValue();
+					m_item.SetError(null);
 					e.Handled = true;
 				}
 			}
@@ -496,8 +498,13 @@ namespace BriveVik.Common.Controls.PropertyEditors
 			{
 				if (m_updating || m_text.ReadOnly)
 					return;
-				if (m_text.Text == m_item.GetFormattedValue() && m_item.Error == null)
+				// The shown value, typed back or left after a refused text, writes nothing; it only takes away the refused value's mark.
+				if (m_text.Text == m_item.GetFormattedValue())
+				{
+					if (m_item.Error != null)
+						m_item.SetError(null);
 					return;
+				}
 				if (!m_item.SetFormattedValue(m_text.Text))
 					m_text.Text = m_item.GetFormattedValue();
 			}
@@ -521,8 +528,10 @@ namespace BriveVik.Common.Controls.PropertyEditors
 					try
 					{
 						System.ComponentModel.TypeConverter tc = m_owner.Converter ?? TypeDescriptor.GetConverter(Value);
-						if (tc != null && tc.CanConvertTo(typeof(string)))
-							return tc.ConvertToString(Value) ?? string.Empty;
+						// With the row's object and property, as the row's own text: a converter may name a value only through them (a layer's styles).
+						var context = new BriveVik.Common.Controls.TypeEditors.Helper.SimpleTypeDescriptorContext { Instance = m_owner.IntlGetPropertyInstance(), PropertyDescriptor = m_owner.IntlGetPropertyDescriptor() };
+						if (tc != null && tc.CanConvertTo(context, typeof(string)))
+							return tc.ConvertToString(context, Value) ?? string.Empty;
 					}
 					catch (Exception)
 					{

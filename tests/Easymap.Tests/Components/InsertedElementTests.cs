@@ -1286,6 +1286,54 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void ARefusedFuellungOnTheCommonPageOfARectangleAndATextWritesNothingWhenTheRowIsLeftWithOrWithoutEscape()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // A rectangle and a text selected together; "keineFarbe" + Return in their common Füllung row (refused), Escape, the row left;
+                // then "keineFarbe" + Return and the row left without Escape.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.RectFactory { Document = doc }.CreateAndInsert(sheet));
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TextFactory { Document = doc }.CreateAndInsert(sheet));
+                var elements = sheet.Childs.OfType<WindowlessComponent>().Reverse().Take(2).ToArray();
+                var fills = elements.Select(e => e.Fill).ToArray();
+                doc.UndoManager.Clear();
+                using (var form = new System.Windows.Forms.Form { Width = 340, Height = 600 })
+                using (var view = new BriveVik.Easymap.Controls.PropertyView.PropertyView { Dock = System.Windows.Forms.DockStyle.Fill })
+                {
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.SelectectedObjects = elements;
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    var label = all(view).OfType<System.Windows.Forms.Label>().Single(l => l.Text == "Füllung");
+                    var box = label.Parent.Controls.OfType<System.Windows.Forms.TextBox>().Single();
+                    Action<System.Windows.Forms.Keys[]> keys = ks =>
+                    {
+                        box.Text = "keineFarbe";
+                        foreach (var key in ks)
+                            typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new System.Windows.Forms.KeyEventArgs(key) });
+                    };
+                    Action leave = () => typeof(System.Windows.Forms.Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+                    keys(new[] { System.Windows.Forms.Keys.Enter, System.Windows.Forms.Keys.Escape });
+                    Assert.Equal(System.Drawing.SystemColors.ControlText, label.ForeColor);
+                    leave();
+                    keys(new[] { System.Windows.Forms.Keys.Enter });
+                    Assert.Equal(System.Drawing.Color.Red, label.ForeColor);
+                    leave();
+                    // No step, both fills as they were.
+                    Assert.Empty(doc.UndoManager.UndoContainers);
+                    Assert.Equal(fills, elements.Select(e => e.Fill).ToArray());
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedAreaLegendIsOneUndoStepAndComesBackAsItWas()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);

@@ -406,6 +406,43 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void TheDarstellungstypRowOfALabelLayersTextNamesItsStyles()
+        {
+            BuildMap("melrania-label-style", true);
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                var map = doc.ActivePage.MapContainer;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + Path.Combine(Path.GetTempPath(), "easymap-test-melrania-label-style", "areas.melrania") }.CreateAndInsert(map.Zeichenflaeche));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(map.Zeichenflaeche).Single(l => l.LogicalLayer is MelraniaAreatextLayer);
+                var texts = (MelraniaAreatextLayer)layer.LogicalLayer;
+                var kind = BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.StyleTypes.Textdarstellungen;
+                texts.SetStyles(texts.GetStyles(kind).Concat(new[] { texts.CreateNewStyle(kind) }).ToList(), kind);
+                // Area KEY 1's text in Eigenschaften.
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, layer.GetVChild(0)).Wait();
+                var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                System.Windows.Forms.Application.DoEvents();
+                doc.UndoManager.Clear();
+                Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                var combo = all(view).OfType<System.Windows.Forms.Label>().Single(l => l.Text == "Darstellungstyp").Parent.Controls.OfType<System.Windows.Forms.ComboBox>().Single();
+                Assert.Equal("10001 Standarddarstellung", combo.Text);
+                Assert.Equal(new[] { "10001 Standarddarstellung", "10002 <Neu>" }, combo.Items.Cast<object>().Select(o => o.ToString()));
+                // The list closed on "10002 <Neu>": the text has that style, one step.
+                combo.DroppedDown = true;
+                combo.SelectedIndex = 1;
+                combo.DroppedDown = false;
+                Assert.Equal(10002, texts.Elements.Cast<BriveVik.Maps.Providers.MELRANIA.Element.MelraniaAreatextElement>().First().Darstellung);
+                Assert.Single(doc.UndoManager.UndoContainers);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
         {
             bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
