@@ -118,8 +118,10 @@ namespace BriveVik.Easymap.App.DataManager
                 combo.SelectedItem = fixedItem;
                 return;
             }
+            // Only tables with a spatial index or a position column can take part in the join.
             foreach (SourceItem item in Host.SelectedSourceItems)
-                combo.Items.Add(item);
+                if (item.SupportsSpatialIndexOrLatLngColumn())
+                    combo.Items.Add(item);
             if (combo.Items.Count > 0)
                 combo.SelectedIndex = combo == cmbRightTable ? combo.Items.Count - 1 : 0;
         }

@@ -193,11 +193,21 @@ namespace Easymap.Tests.Data
         }
 
         // Räumliche Beziehung for a new relation: it opens on its preset (only rows with a partner), offers the join's
-        // modes, one button each, and its lists show the tables by name, the right one on the other table.
+        // modes, one button each, and its lists show the tables with geometry (the areas of two layers) by name, the right
+        // one on the other table; a plain table of the view, Gebiete (Name, Gebietsnummer), is not offered.
         [Fact]
-        public void TheSpatialRelationDialogOpensOnItsPresetModeAndItsListsShowTheTablesNames()
+        public void TheSpatialRelationDialogOpensOnItsPresetModeAndItsListsShowTheTablesWithGeometryByName()
         {
-            var host = FilialenAndRegionenInTheViewEditor(out _, out _);
+            var gebiete = new DataTable("Gebiete");
+            gebiete.Columns.Add("Name", typeof(string));
+            gebiete.Columns.Add("Gebietsnummer", typeof(int));
+            var sources = new ILTComponent[] { new DataSource(gebiete, true) { Name = "Gebiete" },
+                new BriveVik.Maps.Providers.Data.LogicalLayerDataSource(Maps.TerritoryTests.CreateSquares("Gebiete", 2, 1)),
+                new BriveVik.Maps.Providers.Data.LogicalLayerDataSource(Maps.TerritoryTests.CreateSquares("Bezirke", 1, 1)) };
+            var view = new DefaultView { DataSources = sources };
+            var host = (DefaultViewEditorHost)Activator.CreateInstance(typeof(EMViewEditorHost),
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { view }, null);
+            host.SelectedSourceItems.AddRange(sources.Select(s => new SourceItem(s) { View = view }));
             // JoinedTableControl.EditSpatialRelation's steps for a new relation.
             var page = (WizardPage)host.CreateSpatialRelationEditor();
             using (var wizard = ShowForANewRelation(page))
@@ -208,8 +218,8 @@ namespace Easymap.Tests.Data
                 Assert.Equal(new[] { "Nur Zeilen mit räumlichem Partner", "Alle Zeilen der linken Tabelle", "Alle Zeilen der rechten Tabelle" }, radios.Select(r => r.Text));
                 Assert.True(radios[0].Checked);
                 var tables = all(page).OfType<ComboBox>().Take(2).ToArray();
-                Assert.All(tables, c => Assert.Equal(new[] { "Filialen", "Regionen" }, c.Items.Cast<object>().Select(c.GetItemText)));
-                Assert.Equal(new[] { "Filialen", "Regionen" }, tables.Select(c => c.Text));
+                Assert.All(tables, c => Assert.Equal(new[] { "Gebiete - Flächen", "Bezirke - Flächen" }, c.Items.Cast<object>().Select(c.GetItemText)));
+                Assert.Equal(new[] { "Gebiete - Flächen", "Bezirke - Flächen" }, tables.Select(c => c.Text));
             }
         }
 

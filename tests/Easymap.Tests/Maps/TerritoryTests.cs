@@ -23,7 +23,7 @@ namespace Easymap.Tests.Maps
     public class TerritoryTests
     {
         // A layer of unit squares, columns x rows, keyed "A<col><row>", made from GeoJSON.
-        static ILogicalLayer CreateSquares(string name, int columns, int rows)
+        internal static ILogicalLayer CreateSquares(string name, int columns, int rows)
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory");
             Directory.CreateDirectory(folder);
