@@ -133,9 +133,10 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// its changes, is that action's; the pages then show the analysis anew (any shown object's after
 		/// an undo or redo). The deletion
 		/// of a shown object (any, by Löschen, Entf or undo of its insert) is the deletion's; the pane then
-		/// shows the other objects, none if it was the only one. A change while the map is drawn (the
-		/// drawing fits the analysis's sizes to the scale drawn, a Lupe's too) is no edit and leaves the
-		/// pages as they are. The style change of a shown layer (its style pages) joins the same way, its
+		/// shows the other objects, none if it was the only one. A change while the map is drawn or laid
+		/// out (the layout fits the analysis's sizes to the scale drawn, a Lupe's too, and to the sheet
+		/// Seite einrichten left, at the next drawing or mouse move) is no edit and leaves the pages as
+		/// they are. The style change of a shown layer (its style pages) joins the same way, its
 		/// first change event keeping the style generator before; within another action it is that
 		/// action's only if the action records a step (a row of the Alle Ebenen page is an action that
 		/// records the layer's own changes, not its logical layer's).
@@ -147,7 +148,8 @@ namespace BriveVik.Easymap.App.ControlUI
 			// A territory border layer's commit sets its inner and its outer style: both join the step.
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);
-			if (!e.IsDeletedEvent && (undo == null || Document.ActivePage?.MapContainer.IsPainting == true || !undo.UndoInProgress && (style == null ? m_State == null || sender != m_State.Analyse : m_Style != null)))
+			var map = Document?.ActivePage?.MapContainer;
+			if (!e.IsDeletedEvent && (undo == null || map?.IsPainting == true || map?.IsPerformingLayout == true || !undo.UndoInProgress && (style == null ? m_State == null || sender != m_State.Analyse : m_Style != null)))
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && (style != null || undo.CurrentUndoContainer?.Closed != false);
 			if (onPages)
@@ -196,6 +198,8 @@ namespace BriveVik.Easymap.App.ControlUI
 				object[] before = style.Select(s => s.OldValue).ToArray(), after = style.Select((s, i) => properties[i].GetValue(s.PropertyOwner).CloneIfClonable()).ToArray();
 				Action<object[]> set = values => { for (int i = 0; i < properties.Length; i++) properties[i].SetValue(style[i].PropertyOwner, values[i].CloneIfClonable()); BriveVik.Common.Deferrer.EnqueueDeferredAction(ShowAgain, BriveVik.Common.Deferrer.Priority.Idle); };
 				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new BriveVik.Undo.GenericUndo(() => set(before), () => set(after)));
+				// A label layer's analysis state, set aside at the change, is kept again for its Beschriftung page.
+				SaveState();
 				return;
 			}
 			bool unchanged = false;

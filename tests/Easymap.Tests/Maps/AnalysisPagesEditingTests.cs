@@ -833,6 +833,8 @@ namespace Easymap.Tests.Maps
             {
                 ((Form)doc.Form).Show();
                 var analysis = AreaColouring(doc, out var view);
+                // The panel's step is an idle action, which a pass of the deferred actions longer than 200 ms leaves to the next.
+                Pump();
                 doc.UndoManager.Clear();
                 // The Spalte row's button drops down the table's columns and no column; no column chosen there leaves the analysis
                 // without one, one undo step; Gebiet chosen then becomes its column, one more.
@@ -854,7 +856,7 @@ namespace Easymap.Tests.Maps
                 timer.Start();
                 button.PerformClick();
                 timer.Stop();
-                Deferrer.RunPendingActions();
+                Pump();
                 Assert.Equal("Gebiet, Umsatz, (keine Datenspalte)", shown);
                 Assert.Null(analysis.DataColumnNames[0]);
                 Assert.Single(doc.UndoManager.UndoContainers);
@@ -862,9 +864,68 @@ namespace Easymap.Tests.Maps
                 timer.Start();
                 button.PerformClick();
                 timer.Stop();
-                Deferrer.RunPendingActions();
+                Pump();
                 Assert.Equal("Gebiet", analysis.DataColumnNames[0]);
                 Assert.Equal(2, doc.UndoManager.UndoContainers.Count());
+            });
+        }
+
+        [Fact]
+        public void SeiteEinrichtenWhileASymbolAnalysisIsShownIsOneUndoStep()
+        {
+            OnTheUiThread(doc =>
+            {
+                SymbolAnalysisPages(doc, out _);
+                Pump();
+                doc.UndoManager.Clear();
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                float width = sheet.LogicalPageSettings.OuterBounds.Width;
+                // Seite einrichten..., Querformat, OK (Elemente anpassen ticked): one step, whose Rückgängig gives the page back.
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<BriveVik.Easymap.Controls.Dialogs.PageSetup.DlgPageSetup>().FirstOrDefault(f => f.Visible);
+                    if (dlg == null)
+                        return;
+                    timer.Stop();
+                    Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                    all(dlg).OfType<RadioButton>().Single(r => r.Name == "rbQuerformat").Checked = true;
+                    dlg.FinishButton.PerformClick();
+                };
+                timer.Start();
+                DocumentHelper.ShowPageSettingsDialog(doc, doc.NodeManager.FindByType<BriveVik.Easymap.Controls.MapView>().Single(v => v.MapContainer?.Zeichenflaeche == sheet));
+                timer.Dispose();
+                // The mouse moved over the map: its hit test lays the sheet out, and the analysis's sizes follow the new sheet.
+                var host = doc.ActivePage.MapContainer;
+                typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { new MouseEventArgs(MouseButtons.None, 0, host.Width / 2, host.Height / 2, 0) });
+                Pump();
+                Assert.NotEqual(width, sheet.LogicalPageSettings.OuterBounds.Width);
+                Assert.Equal(new[] { "Seite einrichten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(width, sheet.LogicalPageSettings.OuterBounds.Width);
+            });
+        }
+
+        [Fact]
+        public void AClassCountTheMerkmalDistributionDoesNotTakeRecordsNothing()
+        {
+            OnTheUiThread(doc =>
+            {
+                ((Form)doc.Form).Show();
+                var analysis = AreaColouring(doc, out var view);
+                // Verteilung Merkmal (one class per value), then Anzahl Klassen 4: the row stays 3, and no step is recorded.
+                Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var combo = all(Find<EditCtrl>(view)).OfType<Panel>().Single(p => p.Controls.OfType<Label>().Any(l => l.Text == "Verteilung")).Controls.OfType<ComboBox>().Single();
+                combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => combo.GetItemText(o) == "Merkmal");
+                Pump();
+                doc.UndoManager.Clear();
+                Find<EditCtrl>(view).SetAnzahlKlassen(4);
+                Pump();
+                Assert.Equal(3, analysis.Klassifizierung.Count);
+                Assert.Empty(doc.UndoManager.UndoContainers);
             });
         }
     }

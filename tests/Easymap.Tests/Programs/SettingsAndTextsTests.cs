@@ -200,6 +200,48 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // The label layer's Schriftfarbe changed on its style tab, then "Nr " typed on its Beschriftung tab: a step each, and Rückgängig
+        // takes the text back (before, the text recorded nothing after the style's step, and Rückgängig took back the Schriftfarbe).
+        [Fact]
+        public void TextTypedOnTheBeschriftungTabAfterAStyleChangeIsAStepOfItsOwn()
+        {
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-labelstyle-" + Guid.NewGuid().ToString("N"));
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                ((Form)doc.Form).Show();
+                // The panel's steps are idle actions, which a pass of the deferred actions longer than 200 ms leaves to the next.
+                Action settle = () => { for (int i = 0; i < 10; i++) { Application.DoEvents(); BriveVik.Common.Deferrer.RunPendingActions(); } };
+                var labels = LabelLayer(doc, folder);
+                BriveVik.Easymap.App.Doc.DocumentHelper.DoEditPropertiesAsync(doc, labels).Wait();
+                var view = (Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
+                settle();
+                doc.UndoManager.Clear();
+                Func<Control, IEnumerable<Control>> all = null;
+                all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+                var grid = all(all(view).OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().Single()).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().Single();
+                grid.GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>().Single(i => i.PropertyDescriptor.DisplayName == "Schriftfarbe").SetFormattedValue("#FF0000");
+                settle();
+                var text = (TextBox)view.Controls.Find("textBox1", true).Single();
+                text.SelectionStart = 0;
+                text.SelectedText = "Nr ";
+                settle();
+                Assert.Equal(2, doc.UndoManager.UndoContainers.Count());
+                doc.UndoManager.Undo();
+                settle();
+                Assert.DoesNotContain("Nr ", labels.AreatextAnalysis.GetObjectLabel(0));
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // A menu item of a new document's main window (the program's window after its licence check), its menu opened and closed.
         static ToolStripItem MenuItem(BriveVik.Easymap.App.Doc.EMDocument doc, string name)
         {

@@ -133,10 +133,12 @@ namespace BriveVik.Easymap.App.Analysen.Internal
 			m_State = AnalysisState.SaveAnalysis(doc, m_Analyse);
 		}
 
-		// True if the analysis is as saved.
+		// True if the analysis is as saved. The classes' marks of a colour or size kept by hand are no change of
+		// it: a Merkmal classification generated anew (a class count it does not take) marks each value it keeps.
 		public bool IsUnchanged(EMDocument doc)
 		{
-			return m_State != null && System.Linq.Enumerable.SequenceEqual(m_State, AnalysisState.SaveAnalysis(doc, m_Analyse));
+			Func<byte[], string> shown = state => System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.UTF8.GetString(state), " (FarbeExpl|SizeExpl)=\"\\w+\"", "");
+			return m_State != null && shown(m_State) == shown(AnalysisState.SaveAnalysis(doc, m_Analyse));
 		}
 
 		/*Stellt die Analyse wieder her. Die Datenkopplung wird
