@@ -27,6 +27,8 @@ namespace Easymap.Tests.Maps
             DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
             view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
             Find<PageKlassifizierung>(view).DataColumnName = "Umsatz";
+            // The panel's step is an idle action, which a pass longer than 200 ms leaves to the next.
+            Deferrer.RunPendingActions();
             Deferrer.RunPendingActions();
             return analysis;
         }
@@ -65,6 +67,7 @@ namespace Easymap.Tests.Maps
 
                 // Anzahl Klassen 3 -> 2.
                 Find<EditCtrl>(view).SetAnzahlKlassen(2);
+                Deferrer.RunPendingActions();
                 Deferrer.RunPendingActions();
                 Assert.Equal(2, analysis.Klassifizierung.Count);
                 Assert.True(doc.Modified);
@@ -257,9 +260,11 @@ namespace Easymap.Tests.Maps
                 DocumentHelper.DoEditPropertiesAsync(doc, analysis).AssertCompleted();
                 var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
                 Deferrer.RunPendingActions();
+                Deferrer.RunPendingActions();
                 doc.UndoManager.Clear();
                 // Spalte Kosten on its pages: one step "Datengebirge bearbeiten", which one Rückgängig takes back and Wiederholen brings again.
                 Find<PageKlassifizierung>(view).DataColumnName = "Kosten";
+                Deferrer.RunPendingActions();
                 Deferrer.RunPendingActions();
                 Assert.Equal(new[] { "Datengebirge bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 doc.UndoManager.Undo();

@@ -240,6 +240,7 @@ namespace Easymap.Tests.Maps
                 Assert.True(row.SetFormattedValue(row.GetFormattedValue().Replace(size.ToString(), "16")));
                 Assert.Equal(16f, analysis.LabellingStyle.Font.Size);
                 BriveVik.Common.Deferrer.RunPendingActions();
+                BriveVik.Common.Deferrer.RunPendingActions();
                 Assert.Single(doc.UndoManager.UndoContainers);
                 doc.UndoManager.Undo();
                 Assert.Equal(size, analysis.LabellingStyle.Font.Size);

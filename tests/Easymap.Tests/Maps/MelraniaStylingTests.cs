@@ -395,6 +395,7 @@ namespace Easymap.Tests.Maps
                 all(page).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()
                     .Single(i => i.PropertyDescriptor.Name == "Font").SetFormattedValue("Segoe UI, 0.5world");
                 BriveVik.Common.Deferrer.RunPendingActions();
+                BriveVik.Common.Deferrer.RunPendingActions();
                 Assert.Equal(new[] { layer.Caption + " bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 Assert.Equal(0.5f, ((MelraniaAreatextLayer)layer.LogicalLayer).Textdarstellungen.Single(td => td.ID == 10001).Schriftart.Size);
             }

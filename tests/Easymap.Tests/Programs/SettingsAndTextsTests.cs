@@ -179,11 +179,13 @@ namespace Easymap.Tests.Programs
                 var view = (Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
                 Application.DoEvents();
                 BriveVik.Common.Deferrer.RunPendingActions();
+                BriveVik.Common.Deferrer.RunPendingActions();
                 doc.UndoManager.Clear();
                 string before = labels.AreatextAnalysis.TextFormat;
                 var text = (TextBox)view.Controls.Find("textBox1", true).Single();
                 text.SelectionStart = 0;
                 text.SelectedText = "Nr ";
+                BriveVik.Common.Deferrer.RunPendingActions();
                 BriveVik.Common.Deferrer.RunPendingActions();
                 Assert.StartsWith("Nr ", labels.AreatextAnalysis.GetObjectLabel(0));
                 Assert.Equal(new[] { labels.Caption + " bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
