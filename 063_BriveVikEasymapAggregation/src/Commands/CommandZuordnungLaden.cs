@@ -195,6 +195,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 wrapper.AfterMultiAssign();
                 bm.InsertBindings(Struktur);
             }
+            // The new assignment table records its changes from here on (the factory held them back while it was built).
+            factory.StartDataTableUndos();
 
             var ri = new InformationalReferenceInitializationData(Document, factory.ExternalReferenceDefinition, Struktur.StructureType);
             Document.UndoManager.AddUndoDirect(new BriveVik.Undo.PropertyChangeUndo(Struktur, "InformationalReferenceInitializationData",

@@ -5,10 +5,6 @@ namespace BriveVik.Easymap.Aggregation.Factories {
 	public enum CreateSelectedRefTableCopyOps {
 		CreateCopy,
 		CreateWrapper,
-		DirectUse,
-		/// <summary>
-		/// The table is cloned (calculated columns become fixed values); the factory's clone branch.
-		/// </summary>
-		CloneReference
+		DirectUse
 	}
 }

@@ -1142,7 +1142,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
       //und wie stark das im Gegenzug dafür ist, dass die Bindungen erhalten... nee, das haut alles nicht hin, weil die
       //berechneten Felder sind ja der Witz an der ganzen Sache. Daher nur:
 
-      if (creationOps == CreateSelectedRefTableCopyOps.CloneReference)
+      if (creationOps == CreateSelectedRefTableCopyOps.CreateCopy)
       {
         tgtDataSource = CreateClone(srcDataSource);
         var tgtcemds = tgtDataSource as EMDataSource;

@@ -48,6 +48,9 @@ namespace BriveVik.Maps.Aggregation.AggregateData
         {
             get
             {
+                // A table without a colour column gives its districts the default fill, as the map draws them.
+                if (m_provider.FillColumnDescriptor == null)
+                    return Physical.AggregationStructure.GetDefaultAggregateFill(Key);
                 return DataSourceBasedDistrictDataProvider.ColumnValueToFill(m_provider.GetValue(DBStoredKey, m_provider.FillColumnDescriptor));
             }
             set

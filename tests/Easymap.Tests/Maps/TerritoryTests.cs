@@ -220,10 +220,10 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
-        public void CopiedAssignmentTableLeavesOutRowsWithAnEmptyKey()
+        public void AnAssignmentTableUsedAsAViewLeavesOutRowsWithAnEmptyKey()
         {
             // A new hierarchy as the new-hierarchy wizard makes it with an existing assignment table
-            // taken "as a copy" (CreateSelectedRefTableCopyOps.CreateCopy): the structure's reference
+            // used "as a view" (CreateSelectedRefTableCopyOps.CreateWrapper): the structure's reference
             // reads the table through LinkedReferenceIntegrityCheckedDataSource, whose filter
             // "!IsNull([KEY]) and !IsNull([Bezirk])" drops rows without an area or a district.
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
@@ -252,7 +252,7 @@ namespace Easymap.Tests.Maps
                 Set(level, "ReferenceDataSource", table);
                 Set(level, "ReferenceFromColumn", "KEY");
                 Set(level, "ReferenceToColumn", "Bezirk");
-                Set(level, "ExternalReferenceAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "CreateCopy"));
+                Set(level, "ExternalReferenceAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "CreateWrapper"));
                 ((System.Collections.IList)common.GetType().GetField("StructureCreationInfos").GetValue(common)).Add(level);
                 Set(common, "RootStructure", (IGeographicStructure)CreateSquares("copy", 3, 2));
                 Set(common, "CreateViews", false);
@@ -536,6 +536,33 @@ namespace Easymap.Tests.Maps
                     var listed = chart.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Tag.GetType().GetField("Key").GetValue(n.Tag).ToString());
                     Assert.Equal(4u, bezirke.Elements.Count);
                     Assert.Equal(bezirke.Elements.Cast<ILayerElement>().Select(e => e.Key.ToString()).OrderBy(k => k), listed.OrderBy(k => k));
+                }
+            });
+        }
+
+        // Basisdaten laden with Datenzugriff "Als Ansicht verwenden" from a table without a colour column: the chart draws
+        // each district in the colour the map gives a district without one. Before, such a district had no fill, and the
+        // chart's drawing failed on it (the Struktur panel turned into a red cross).
+        [Fact]
+        public void TheOrganisationChartDrawsTheDistrictsOfAViewWithoutAColourColumn()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-chart-view");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\nNord;Nord\nSued;Sued"), page => ((System.Windows.Forms.RadioButton)Descendants(page).Single(c => c.Name == "rbAccessView")).Checked = true);
+                using (var window = new System.Windows.Forms.Form())
+                using (var chart = new BriveVik.Easymap.Aggregation.UI.OrganigramView.OrganigrammTreeView { Dock = System.Windows.Forms.DockStyle.Fill, Struktur = bezirke })
+                using (var bitmap = new System.Drawing.Bitmap(300, 200))
+                {
+                    window.Controls.Add(chart);
+                    window.Show();
+                    BriveVik.Common.Deferrer.RunPendingActions();
+                    chart.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 300, 200));
+                    var nord = chart.Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => n.Tag.GetType().GetField("Key").GetValue(n.Tag).Equals("Nord")).Bounds;
+                    var colour = ((SolidBrush)bezirke.GetAggregateBrush("Nord")).Color;
+                    // Nord's tile in that colour, under the chart's light gradient.
+                    var drawn = bitmap.GetPixel(nord.X + 4, nord.Y + nord.Height / 2);
+                    Assert.True(System.Math.Abs(drawn.R - colour.R) + System.Math.Abs(drawn.G - colour.G) + System.Math.Abs(drawn.B - colour.B) < 48, drawn + " for " + colour);
                 }
             });
         }
@@ -1045,6 +1072,35 @@ namespace Easymap.Tests.Maps
                 doc.UndoManager.Redo();
                 Assert.Superset(new HashSet<string> { "AggregationAreaLayer", "AggregationBorderLayer" }, new HashSet<string>(redrawn));
             }, onMap: true, internalReference: true);
+        }
+
+        // Basisdaten laden with Datenzugriff "Als Ansicht verwenden" from a table that lacks district 2, then Rückgängig: the
+        // Basisdatentabelle sums the areas' Umsatz by the assignment shown again. It joined the sums through an index over the
+        // level's districts that kept their order in the undone load (2 last), so Mitte read Sued's sum and Sued Mitte's.
+        [Fact]
+        public void RueckgaengigOfBasisdatenLadenAsAViewGivesTheBasisdatentabelleTheSumsOfTheAssignmentShown()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-districtdata-view-undo");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                // The districts 1 Nord, 2 Mitte and 3 Sued, each a row of areas (Umsatz 24, 15 and 6).
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.AssignByFunction(bezirke, null, k => new[] { ((string)k).EndsWith("0") ? "3" : ((string)k).EndsWith("1") ? "2" : "1" }, null, false);
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke1", "Bezirk;Name\n1;Nord\n2;Mitte\n3;Sued"), page => ((System.Windows.Forms.RadioButton)Descendants(page).Single(c => c.Name == "rbAccessCopy")).Checked = true);
+                var umsatz = Table(doc, folder, "Umsatz", "KEY;UMSATZ\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => Key(i % 3, i / 3) + ";" + (i + 1))));
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandCreateAggregatedTable"), (IGeographicStructure)bezirke, doc);
+                var sachdaten = new BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties { SachdatenTableName = umsatz.Name, SachdatenAggKeyColumn = "KEY" };
+                sachdaten.SetSachdatenBezug(doc, bezirke.BaseLayer);
+                sachdaten.AutoGenerateColumnProperties(doc, BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.NumericOnly);
+                Call(Get(Get(command, "Properties"), "Sachdaten"), "Add", sachdaten);
+                command.ExecuteAsync().GetAwaiter().GetResult();
+                var list = (DataSourceBase)((System.ComponentModel.IListSource)doc.DataSources.Cast<object>().Single(d => d.GetType().Name == "DynamicBasisdatenView")).GetList();
+
+                BasisdatenLaden(bezirke, Table(doc, folder, "Bezirke2", "Bezirk;Name\n1;Nord\n3;Sued"), page => ((System.Windows.Forms.RadioButton)Descendants(page).Single(c => c.Name == "rbAccessView")).Checked = true);
+                doc.UndoManager.Undo();
+                BriveVik.Common.Deferrer.RunPendingActions();
+                var columns = list.Columns.Cast<Column>().ToDictionary(c => c.Caption, c => c.Name);
+                Assert.Equal("(nicht zugeordnet)= Mitte=15 Nord=24 Sued=6", string.Join(" ", Enumerable.Range(0, list.Count).Select(r => list[columns["Name"], r] + "=" + System.Convert.ToString(list[columns["UMSATZ"], r], System.Globalization.CultureInfo.InvariantCulture)).OrderBy(t => t)));
+            }, internalReference: true);
         }
 
         // Ebene oberhalb einfügen on a level whose Basisdatentabelle of the areas' Umsatz is open in its table window: the
@@ -1733,6 +1789,44 @@ namespace Easymap.Tests.Maps
                     Assert.Contains("Gebiet sperren", items);
                     Assert.DoesNotContain("Löschen", items);
                 }
+            }, true);
+        }
+
+        // The same load with Datenzugriff "Als Kopie übernehmen": the level's assignment is a copy it can change, so an
+        // area assigned anew is one step that Rückgängig takes back and Wiederholen brings again. Before, the copy was the
+        // read-only view, as with "Als Ansicht verwenden" (the factory cloned the table only for a name no page passed),
+        // and a copy kept the factory's hold on its undo records.
+        [Fact]
+        public void ZuordnungLadenAsACopyGivesAnAssignmentTheLevelCanChange()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-load-copy");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var zuord = Table(doc, folder, "Zuord", "KEY;Bezirk\nA00;Nord\nA22;Sued");
+                RunWizardFromWindow(bezirke, "CommandZuordnungLaden", wizard =>
+                {
+                    if (wizard.ActivePage.GetType().Name != "PageAskGivenReference")
+                    {
+                        Descendants(wizard.ActivePage).OfType<BriveVik.Common.Controls.CommandLink>().Single(l => l.Name == "btnLoadNewTable").PerformClick();
+                        return false;
+                    }
+                    var chooser = (BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard.ActivePage).Single(c => c.Name == "cbTables");
+                    chooser.ComboBox.DroppedDown = true;
+                    chooser.ComboBox.SelectedItem = zuord;
+                    chooser.ComboBox.DroppedDown = false;
+                    ((System.Windows.Forms.RadioButton)Descendants(wizard.ActivePage).Single(c => c.Name == "rbAccessByCopy")).Checked = true;
+                    wizard.FinishButton.PerformClick();
+                    return true;
+                });
+                Assert.True(bezirke.CanModifyReference);
+                int steps = doc.UndoManager.UndoContainers.Count;
+                BriveVik.Easymap.Aggregation.Assignment.AssignmentHelper.Assign(bezirke, k => (string)k == "A00", null, "Sued", false, doc);
+                Assert.Equal("Sued", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                doc.UndoManager.Undo();
+                Assert.Equal("Nord", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
+                doc.UndoManager.Redo();
+                Assert.Equal("Sued", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
             }, true);
         }
 

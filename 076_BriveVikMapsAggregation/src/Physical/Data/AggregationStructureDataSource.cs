@@ -160,11 +160,12 @@ public class AggregationStructureDataSource : DataSourceBase, IStructureBound, I
 
     private void Struktur_AfterAggregatesChanged(object sender, AggregatesChangedEventArgs e)
     {
-        // Update the view when all is done.
+        // Update the view when all is done. The rows are read anew (Reset, not only its event): a district store put
+        // back by Rückgängig orders the districts otherwise, and an index over the rows must not keep the former order.
         if (! BatchUpdateRunning
             && m_nIgnorePhysicalMapChanged == 0)
         {
-            FireResetList();
+            Reset();
         }
     }
 
