@@ -2219,6 +2219,7 @@ namespace Easymap.Tests.Maps
                 var view = (System.Windows.Forms.Control)doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Controls.PropertyView.PropertyView)).Single();
                 System.Windows.Forms.Application.DoEvents();
                 BriveVik.Common.Deferrer.RunPendingActions();
+                BriveVik.Common.Deferrer.RunPendingActions();
                 doc.UndoManager.Clear();
                 doc.Modified = false;
                 System.Func<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem> colour = () => Descendants(view).OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>().SelectMany(e => Descendants(e).OfType<BriveVik.Common.Controls.PropertyEditors.SettingsGrid>().First().GridItems.OfType<BriveVik.Common.Controls.PropertyEditors.TypeDescriptorSettingsGridItem>()).Single(i => i.PropertyDescriptor.DisplayName == "Linienfarbe");
@@ -2226,6 +2227,7 @@ namespace Easymap.Tests.Maps
                 int before = drawn();
 
                 colour().SetFormattedValue("#FF0000");
+                BriveVik.Common.Deferrer.RunPendingActions();
                 BriveVik.Common.Deferrer.RunPendingActions();
                 Assert.Equal(new[] { "Bezirke bearbeiten" }, doc.UndoManager.UndoContainers.Select(c => c.Name));
                 Assert.True(doc.Modified);
