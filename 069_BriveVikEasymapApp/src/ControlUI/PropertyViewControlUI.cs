@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
 using BriveVik.Easymap.App.Analysen.Internal;
 using BriveVik.Easymap.App.ControlUI.CommonCommands;
@@ -135,8 +136,8 @@ namespace BriveVik.Easymap.App.ControlUI
 		/// of a shown object (any, by Löschen, Entf or undo of its insert) is the deletion's; the pane then
 		/// shows the other objects, none if it was the only one. A change while the map is drawn or laid
 		/// out (the layout fits the analysis's sizes to the scale drawn, a Lupe's too, and to the sheet
-		/// Seite einrichten left, at the next drawing or mouse move) is no edit and leaves the pages as
-		/// they are. The style change of a shown layer (its style pages) joins the same way, its
+		/// Seite einrichten left, at the next drawing or mouse move) is no edit; the pages then show the
+		/// analysis as it now is (<see cref="Refit"/>). The style change of a shown layer (its style pages) joins the same way, its
 		/// first change event keeping the style generator before; within another action it is that
 		/// action's only if the action records a step (a row of the Alle Ebenen page is an action that
 		/// records the layer's own changes, not its logical layer's).
@@ -149,6 +150,8 @@ namespace BriveVik.Easymap.App.ControlUI
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);
 			var map = Document?.ActivePage?.MapContainer;
+			if (!e.IsDeletedEvent && undo != null && m_State != null && sender == m_State.Analyse && (map?.IsPainting == true || map?.IsPerformingLayout == true))
+				BriveVik.Common.Deferrer.EnqueueDeferredAction(Refit, BriveVik.Common.Deferrer.Priority.Idle);
 			if (!e.IsDeletedEvent && (undo == null || map?.IsPainting == true || map?.IsPerformingLayout == true || !undo.UndoInProgress && (style == null ? m_State == null || sender != m_State.Analyse : m_Style != null)))
 				return;
 			bool onPages = !e.IsDeletedEvent && !undo.UndoInProgress && (style != null || undo.CurrentUndoContainer?.Closed != false);
@@ -219,6 +222,33 @@ namespace BriveVik.Easymap.App.ControlUI
 		{
 			Record();
 			e.Cancel = e.Action == BriveVik.Undo.UndoAction.Redo && !((BriveVik.Undo.UndoManager)sender).CanRedo;
+		}
+
+		/// <summary>
+		/// After a change of the shown analysis made while the map was drawn or laid out, the pages show
+		/// it as it now is, so that their next edit starts from it and its Rückgängig gives it back; a
+		/// row being typed into keeps its text, and only the state the edit's step starts from is kept
+		/// anew. A drawing that left the analysis as it was changes nothing.
+		/// </summary>
+		private void Refit()
+		{
+			bool unchanged = true;
+			if (m_State != null && m_View != null)
+				WithoutResultTables(() => unchanged = m_State.IsUnchanged(Document));
+			if (unchanged)
+				return;
+			if (Typing(m_View))
+				SaveState();
+			else
+				ShowAgain();
+		}
+
+		// A row being typed into: a list's cell whose editor holds a changed text, or a text box with the focus.
+		private static bool Typing(Control c)
+		{
+			if (c is DataGridView list)
+				return (list.EditingControl as IDataGridViewEditingControl)?.EditingControlValueChanged == true;
+			return c is TextBoxBase ? c.Focused : c.Controls.Cast<Control>().Any(Typing);
 		}
 
 		private void ShowAgain()

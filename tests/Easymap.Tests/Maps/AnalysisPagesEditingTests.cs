@@ -914,6 +914,49 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AfterAZoomTheGroesseTabShowsTheSizesTheMapDrawsAndItsNextEditStartsFromThem()
+        {
+            OnTheUiThread(doc =>
+            {
+                var tabs = SymbolAnalysisPages(doc, out var analysis);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Größe");
+                Find<PageKlassifizierung>(tabs.SelectedTab).DataColumnName = "Umsatz";
+                Pump();
+                Func<double[]> sizes = () => analysis.SymbolanalyseImplementation.KlassifizierungGroesse.Klassen.Select(k => Math.Round(k.Symbolsize, 3)).ToArray();
+                double[] before = sizes();
+                // Ansicht > Wegzoomen: the map fits the sizes to the new scale when it is laid out (here by a mouse move), no step.
+                var host = doc.ActivePage.MapContainer;
+                var view = doc.NodeManager.FindByType<BriveVik.Easymap.Controls.MapView>().Single(v => v.MapContainer == host);
+                Action zoomOut = () =>
+                {
+                    view.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.CommandZoomOut>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                    typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { new MouseEventArgs(MouseButtons.None, 0, host.Width / 2, host.Height / 2, 0) });
+                    Pump();
+                };
+                zoomOut();
+                double[] zoomed = sizes();
+                Assert.True(zoomed.Last() < before.Last());
+                doc.UndoManager.Clear();
+                // Anzahl Klassen 4 on the tab: the classes span the sizes the map draws, and Rückgängig gives them back.
+                Find<EditCtrl>(tabs.SelectedTab).SetAnzahlKlassen(4);
+                Pump();
+                Assert.Equal(new[] { zoomed.First(), zoomed.Last() }, new[] { sizes().First(), sizes().Last() });
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(zoomed, sizes());
+                // A size being typed into the list when the map zooms again keeps its text.
+                var grid = Find<DataGridView>(Find<EditCtrl>(tabs.SelectedTab));
+                grid.CurrentCell = grid["ColumnSize", 1];
+                grid.BeginEdit(false);
+                grid.EditingControl.Text = "0.7 cm";
+                zoomOut();
+                Assert.True(sizes().Last() < zoomed.Last());
+                Assert.Same(grid, Find<DataGridView>(Find<EditCtrl>(tabs.SelectedTab)));
+                Assert.Equal("0.7 cm", grid.EditingControl.Text);
+            });
+        }
+
+        [Fact]
         public void AClassCountTheMerkmalDistributionDoesNotTakeRecordsNothing()
         {
             OnTheUiThread(doc =>
