@@ -145,15 +145,11 @@ namespace BriveVik.Charts
 		public event PropertyChangingEventHandler PropertyChanging;
 
 		/// <summary>
-		/// Releases the listeners of the chart, so a copy made for an editor does not keep them
-		/// alive.
+		/// A chart holds nothing to release. Its listeners stay: an editor is handed the live chart
+		/// of an analysis and lets go of its own handlers only.
 		/// </summary>
 		public void Dispose()
 		{
-			Changed = null;
-			PropertyChanged = null;
-			PropertyChanging = null;
-			SizeRelevantValueCalcChanged = null;
 		}
 
 		protected void RaisePropertyChangingEvent(string name)

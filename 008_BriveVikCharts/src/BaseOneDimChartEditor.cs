@@ -93,7 +93,11 @@ namespace BriveVik.Charts
 		protected override void Dispose(bool disposing)
 		{
 			if (m_pie != null)
+			{
+				m_pie.PropertyChanged -= m_pie_PropertyChanged;
+				m_pie.SizeRelevantValueCalcChanged -= m_chartSizingChanged.EventHandlerUntyped;
 				m_pie.Dispose();
+			}
 			if (m_sizingProps != null)
 				m_sizingProps.Dispose();
 			if (disposing && components != null)

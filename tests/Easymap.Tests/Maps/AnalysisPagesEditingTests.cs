@@ -976,5 +976,29 @@ namespace Easymap.Tests.Maps
                 Assert.Empty(doc.UndoManager.UndoContainers);
             });
         }
+
+        [Fact]
+        public void ASegmentColourChosenAfterTheChartsPagesAreShownAgainIsOneStepAndMarksTheDocument()
+        {
+            OnTheUiThread(doc =>
+            {
+                var analysis = LocationAnalysisTests.Insert(doc, Folder, "Diagrammanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Diagrammanalyse));
+                ((Form)doc.Form).Show();
+                // The pages shown, and shown again (Inhalt's double click on the analysis's row, twice): the first chart editor is let go.
+                for (int i = 0; i < 2; i++)
+                    DocumentHelper.DoEditPropertiesAsync(doc, analysis.AnalyseLayer).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                var grid = Find<DataGridView>(Find<BriveVik.Charts.BaseOneDimChartEditor>(view));
+                doc.Modified = false;
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                // A segment colour chosen in the list: the analysis takes it as one step, and the document is marked.
+                grid.Rows[0].Cells["ColFarbe"].Value = new BriveVik.Drawing.SolidBrush(BriveVik.Drawing.Color.FromArgb(0, 0, 255));
+                Deferrer.RunPendingActions();
+                Deferrer.RunPendingActions();
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.True(doc.Modified);
+            });
+        }
     }
 }
