@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.ComponentModel;
+using BriveVik.Common.Xml;
 using BriveVik.Easymap.App.Analysen.Internal;
 using BriveVik.Easymap.App.ControlUI.CommonCommands;
 using BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen.UI;
@@ -18,7 +19,8 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// analysis is one undo step (its state before, as CommandUnivariatSetzen saves it), and so is a
 	/// change on a shown label layer's Beschriftung page (its label analysis's, named as the layer's), and a
 	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA layer's
-	/// fill, border, text and symbol styles and its arrows to the original positions, before and after).
+	/// fill, border, text and symbol styles and its arrows to the original positions, before and after), and
+	/// so is a chart edit on a shown sheet diagram's pages (its chart, before and after).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
@@ -34,6 +36,8 @@ namespace BriveVik.Easymap.App.ControlUI
 		private List<LTComponentForeignPropertyChangedEventArgs> m_Style;
 		// The shown label layer's analysis, whose text its Beschriftung page edits.
 		private BriveVik.Maps.Analysis.Analysis m_Label;
+		// A copy of the shown sheet diagram's chart before its next edit on the pages.
+		private BriveVik.Charts.IMultiChart m_Chart;
 
 		public PropertyViewControlUI()
 			: base()
@@ -104,6 +108,7 @@ namespace BriveVik.Easymap.App.ControlUI
 			var a = shown as BriveVik.Maps.Analysis.Analysis ?? m_Label;
 			m_State = a == null ? null : new AnalysisState(a);
 			WithoutResultTables(() => m_State?.Save(Document));
+			m_Chart = (shown as BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent)?.MultiChart?.CloneBySerialization();
 		}
 
 		// A change of the shown label layer's analysis is a change of a shown analysis.
@@ -146,6 +151,9 @@ namespace BriveVik.Easymap.App.ControlUI
 		{
 			var undo = Document?.UndoManager;
 			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite", "Grenzdarstellungen", "Textdarstellungen", "Symboldarstellungen", "HiddenLegendEntries", "StylePosArrows" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
+			// The chart editors on a shown sheet diagram's pages change its chart itself, which the diagram reports as an inner change.
+			if (style == null && m_Chart != null && e.InnerArgs.Category == ChangeCategory.Internal)
+				style = new LTComponentForeignPropertyChangedEventArgs(sender, "MultiChart", m_Chart, null);
 			// A territory border layer's commit sets its inner and its outer style: both join the step.
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);
@@ -198,8 +206,14 @@ namespace BriveVik.Easymap.App.ControlUI
 				// Each undo and redo sets a copy, so the generator the pages then edit is none the step keeps; a
 				// territory layer's style setter reports no change, so the pages are shown anew after it.
 				var properties = style.Select(s => s.PropertyOwner.GetType().GetProperty(s.PropertyName)).ToArray();
-				object[] before = style.Select(s => s.OldValue).ToArray(), after = style.Select((s, i) => properties[i].GetValue(s.PropertyOwner).CloneIfClonable()).ToArray();
-				Action<object[]> set = values => { for (int i = 0; i < properties.Length; i++) properties[i].SetValue(style[i].PropertyOwner, values[i].CloneIfClonable()); BriveVik.Common.Deferrer.EnqueueDeferredAction(ShowAgain, BriveVik.Common.Deferrer.Priority.Idle); };
+				object[] before = style.Select(s => s.OldValue).ToArray(), after = style.Select((s, i) => Copy(properties[i].GetValue(s.PropertyOwner))).ToArray();
+				// A sheet diagram's chart left as it was (its pages set up anew) is no edit.
+				if (before[0] is BriveVik.Charts.IMultiChart chart && ObjectToStringConverter.ToXmlString(chart, null) == ObjectToStringConverter.ToXmlString((BriveVik.Charts.IMultiChart)after[0], null))
+				{
+					SaveState();
+					return;
+				}
+				Action<object[]> set = values => { for (int i = 0; i < properties.Length; i++) properties[i].SetValue(style[i].PropertyOwner, Copy(values[i])); BriveVik.Common.Deferrer.EnqueueDeferredAction(ShowAgain, BriveVik.Common.Deferrer.Priority.Idle); };
 				undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new BriveVik.Undo.GenericUndo(() => set(before), () => set(after)));
 				// A label layer's analysis state, set aside at the change, is kept again for its Beschriftung page.
 				SaveState();
@@ -214,6 +228,12 @@ namespace BriveVik.Easymap.App.ControlUI
 			}
 			undo.AddUndo(string.Format(ControlUI_CommonCommands_Resources.FmtObjekt0Bearbeiten, m_Styled.Caption), new UndoAnalysis(Document, state));
 			SaveState();
+		}
+
+		// A value a step keeps or sets is a copy (a chart by its serialization), so the pages never edit one a step keeps.
+		private static object Copy(object value)
+		{
+			return value is BriveVik.Charts.IMultiChart chart ? chart.CloneBySerialization() : value.CloneIfClonable();
 		}
 
 		// Rückgängig or Wiederholen before the change on the pages is recorded: it is recorded first, the
@@ -240,7 +260,11 @@ namespace BriveVik.Easymap.App.ControlUI
 			if (Typing(m_View))
 				SaveState();
 			else
+			{
+				// The pages built anew write back what they show (a Diagramme's chart editor its parts): no edit on the pages.
+				m_State = null;
 				ShowAgain();
+			}
 		}
 
 		// A row being typed into: a list's cell whose editor holds a changed text, or a text box with the focus.

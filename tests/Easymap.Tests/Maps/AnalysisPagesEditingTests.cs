@@ -1000,5 +1000,70 @@ namespace Easymap.Tests.Maps
                 Assert.True(doc.Modified);
             });
         }
+
+        [Fact]
+        public void AZoomBesideAShownDiagrammeIsTheZoomsStepAloneAndShowsThePagesAnew()
+        {
+            OnTheUiThread(doc =>
+            {
+                var analysis = LocationAnalysisTests.Insert(doc, Folder, "Diagrammanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Diagrammanalyse));
+                ((Form)doc.Form).Show();
+                DocumentHelper.DoEditPropertiesAsync(doc, analysis.AnalyseLayer).AssertCompleted();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                var editor = Find<BriveVik.Charts.BaseOneDimChartEditor>(view);
+                Pump();
+                doc.UndoManager.Clear();
+                // Ansicht > Wegzoomen and the mouse over the map: the map fits the charts' sizes, the pages show them anew, and
+                // Rückgängig takes back the zoom.
+                var host = doc.ActivePage.MapContainer;
+                var map = doc.NodeManager.FindByType<BriveVik.Easymap.Controls.MapView>().Single(v => v.MapContainer == host);
+                map.Commands.OfType<BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.CommandZoomOut>().Single().ExecuteAsync().GetAwaiter().GetResult();
+                typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { new MouseEventArgs(MouseButtons.None, 0, host.Width / 2, host.Height / 2, 0) });
+                Pump();
+                Assert.NotSame(editor, Find<BriveVik.Charts.BaseOneDimChartEditor>(view));
+                Assert.DoesNotContain(doc.UndoManager.UndoContainers, c => c.Name.EndsWith(" bearbeiten"));
+            });
+        }
+
+        [Fact]
+        public void ASegmentColourOnASheetDiagrammsPagesIsOneStepThatMarksTheDocumentAndRueckgaengigGivesItBack()
+        {
+            OnTheUiThread(doc =>
+            {
+                Directory.CreateDirectory(Folder);
+                string csv = Path.Combine(Folder, "Werte.csv");
+                File.WriteAllText(csv, "Name;Kosten;Umsatz\nA;10;40\nB;55;20\nC;90;70\nD;30;50\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Werte" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                ((Form)doc.Form).Show();
+                // The table dropped on the sheet, "Einfügen als:" Kreis, Fertig stellen: the Diagramm's pages are shown.
+                var factories = typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Factories.WindowlessComponents.PreselectedDiagramComponentFactory").GetMethod("CreateAvailableFactories").Invoke(null, new object[] { table, new[] { "Kosten" } });
+                var kreis = ((System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Special.ElementFactory>)factories).Single(f => f.ToString() == "Kreis");
+                ((BriveVik.Easymap.App.Factories.IEMDocumentProperty)kreis).Document = doc;
+                kreis.GetType().GetProperty("ShowPropertyWindow").SetValue(kreis, true);
+                Assert.True(kreis.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
+                Pump();
+                var diagram = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent>(false).Single();
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                var grid = Find<DataGridView>(Find<BriveVik.Charts.BaseOneDimChartEditor>(view));
+                doc.Modified = false;
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                // A segment colour chosen in the list: one step, the document marked; Rückgängig gives the colour back.
+                Func<BriveVik.Drawing.Color> colour = () => ((BriveVik.Drawing.SolidBrush)((BriveVik.Charts.BaseOneDimChart)diagram.MultiChart).ChartParts[0].Brush).Color;
+                var before = colour();
+                var blue = new BriveVik.Drawing.SolidBrush(BriveVik.Drawing.Color.FromArgb(0, 0, 255));
+                grid.Rows[0].Cells["ColFarbe"].Value = blue;
+                Pump();
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.True(doc.Modified);
+                Assert.Equal(blue.Color, colour());
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(before, colour());
+            });
+        }
     }
 }
