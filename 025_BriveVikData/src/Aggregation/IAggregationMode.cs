@@ -45,24 +45,6 @@ namespace BriveVik.Data.Aggregation
     [System.ComponentModel.Browsable(false)]
     ConcatenateDistinctValuesContentAsc = 12,
 
-    // Set operations and row/column totals, which only the diagrams' row-mode converters of 049 offer.
-    [System.ComponentModel.Browsable(false)]
-    Except = 64,
-    [System.ComponentModel.Browsable(false)]
-    InterSection,
-    [System.ComponentModel.Browsable(false)]
-    Disabled,
-    [System.ComponentModel.Browsable(false)]
-    Column,
-    [System.ComponentModel.Browsable(false)]
-    Total,
-    [System.ComponentModel.Browsable(false)]
-    TotalAndColumn,
-    [System.ComponentModel.Browsable(false)]
-    TotalAndRow,
-    [System.ComponentModel.Browsable(false)]
-    TotalAndRowAndColumn,
-
     // Modes of the territory planning (063), never offered in the lists.
     /// <summary>The value is the analysis' own source column, not an aggregate of it.</summary>
     [System.ComponentModel.Browsable(false)]

@@ -20,7 +20,7 @@ namespace BriveVik.Easymap.App.ControlUI
 	/// change on a shown label layer's Beschriftung page (its label analysis's, named as the layer's), and a
 	/// change on a shown layer's style pages (its logical layer's style generator, a MELRANIA layer's
 	/// fill, border, text and symbol styles and its arrows to the original positions, before and after), and
-	/// so is a chart edit on a shown sheet diagram's pages (its chart, before and after).
+	/// so is a chart edit on a shown sheet diagram's pages (its columns and chart, before and after).
 	/// </summary>
 	[BoundProperty("ControlName", BindingType.forceDeletion)]
 	public class PropertyViewControlUI : DockingControlUI
@@ -36,8 +36,8 @@ namespace BriveVik.Easymap.App.ControlUI
 		private List<LTComponentForeignPropertyChangedEventArgs> m_Style;
 		// The shown label layer's analysis, whose text its Beschriftung page edits.
 		private BriveVik.Maps.Analysis.Analysis m_Label;
-		// A copy of the shown sheet diagram's chart before its next edit on the pages.
-		private BriveVik.Charts.IMultiChart m_Chart;
+		// The shown sheet diagram's columns and a copy of its chart before its next edit on the pages; null while a change is under way.
+		private LTComponentForeignPropertyChangedEventArgs[] m_Chart;
 
 		public PropertyViewControlUI()
 			: base()
@@ -108,7 +108,21 @@ namespace BriveVik.Easymap.App.ControlUI
 			var a = shown as BriveVik.Maps.Analysis.Analysis ?? m_Label;
 			m_State = a == null ? null : new AnalysisState(a);
 			WithoutResultTables(() => m_State?.Save(Document));
-			m_Chart = (shown as BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent)?.MultiChart?.CloneBySerialization();
+			var diagram = shown as BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent;
+			m_Chart = diagram?.MultiChart == null ? null : new[] { new LTComponentForeignPropertyChangedEventArgs(diagram, "DataColumnNames", diagram.DataColumnNames.ToArray(), null), new LTComponentForeignPropertyChangedEventArgs(diagram, "MultiChart", diagram.MultiChart.CloneBySerialization(), null) };
+			var map = Document?.ActivePage?.MapContainer;
+			if (map != null)
+			{
+				map.AfterPaintContent -= Map_AfterPaintContent;
+				map.AfterPaintContent += Map_AfterPaintContent;
+			}
+		}
+
+		// A drawing sets up the shown sheet diagram's chart (its pen's joins) without a change event: its copy is taken anew, unless an edit is under way.
+		private void Map_AfterPaintContent(object sender, EventArgs e)
+		{
+			if (m_Chart != null)
+				SaveState();
 		}
 
 		// A change of the shown label layer's analysis is a change of a shown analysis.
@@ -152,8 +166,8 @@ namespace BriveVik.Easymap.App.ControlUI
 			var undo = Document?.UndoManager;
 			var style = new[] { "StyleGenerator", "DefaultStyle", "OutwardStyle", "AllAreaBrushes", "Schattenfarbe", "Schattenbreite", "Grenzdarstellungen", "Textdarstellungen", "Symboldarstellungen", "HiddenLegendEntries", "StylePosArrows" }.Contains((e.InnerArgs as LTComponentForeignPropertyChangedEventArgs)?.PropertyName) ? (LTComponentForeignPropertyChangedEventArgs)e.InnerArgs : null;
 			// The chart editors on a shown sheet diagram's pages change its chart itself, which the diagram reports as an inner change.
-			if (style == null && m_Chart != null && e.InnerArgs.Category == ChangeCategory.Internal)
-				style = new LTComponentForeignPropertyChangedEventArgs(sender, "MultiChart", m_Chart, null);
+			if (style == null && m_Chart?[1].PropertyOwner == sender && e.InnerArgs.Category == ChangeCategory.Internal)
+				style = m_Chart[1];
 			// A territory border layer's commit sets its inner and its outer style: both join the step.
 			if (style != null && m_Style != null && undo?.UndoInProgress == false && m_Style.All(s => s.PropertyName != style.PropertyName))
 				m_Style.Add(style);
@@ -167,11 +181,12 @@ namespace BriveVik.Easymap.App.ControlUI
 			{
 				m_Pending = m_State;
 				m_Styled = (sender == m_Label ? m_View.SelectectedObjects[0] : sender) as ILTComponent;
-				m_Style = style == null ? null : new List<LTComponentForeignPropertyChangedEventArgs> { style };
+				m_Style = style == null ? null : style == m_Chart?[1] ? m_Chart.ToList() : new List<LTComponentForeignPropertyChangedEventArgs> { style };
 				m_Last = undo.UndoContainers.FirstOrDefault(c => c.Closed);
 				undo.BeginUndo += Undo_BeginUndo;
 			}
 			m_State = null;
+			m_Chart = null;
 			BriveVik.Common.Deferrer.EnqueueDeferredAction(onPages ? (Action)Record : ShowAgain, BriveVik.Common.Deferrer.Priority.Idle);
 		}
 
@@ -207,8 +222,8 @@ namespace BriveVik.Easymap.App.ControlUI
 				// territory layer's style setter reports no change, so the pages are shown anew after it.
 				var properties = style.Select(s => s.PropertyOwner.GetType().GetProperty(s.PropertyName)).ToArray();
 				object[] before = style.Select(s => s.OldValue).ToArray(), after = style.Select((s, i) => Copy(properties[i].GetValue(s.PropertyOwner))).ToArray();
-				// A sheet diagram's chart left as it was (its pages set up anew) is no edit.
-				if (before[0] is BriveVik.Charts.IMultiChart chart && ObjectToStringConverter.ToXmlString(chart, null) == ObjectToStringConverter.ToXmlString((BriveVik.Charts.IMultiChart)after[0], null))
+				// A sheet diagram's columns and chart left as they were (its pages set up anew) are no edit.
+				if (before.Last() is BriveVik.Charts.IMultiChart chart && ((string[])before[0]).SequenceEqual((IEnumerable<string>)after[0]) && ObjectToStringConverter.ToXmlString(chart, null) == ObjectToStringConverter.ToXmlString((BriveVik.Charts.IMultiChart)after.Last(), null))
 				{
 					SaveState();
 					return;

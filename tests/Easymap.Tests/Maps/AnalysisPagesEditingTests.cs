@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -1030,28 +1030,13 @@ namespace Easymap.Tests.Maps
         {
             OnTheUiThread(doc =>
             {
-                Directory.CreateDirectory(Folder);
-                string csv = Path.Combine(Folder, "Werte.csv");
-                File.WriteAllText(csv, "Name;Kosten;Umsatz\nA;10;40\nB;55;20\nC;90;70\nD;30;50\n");
-                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
-                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Werte" };
-                table.AutoGenerateColumns();
-                DocumentHelper.CreateNewDataSource(doc, table);
-                ((Form)doc.Form).Show();
-                // The table dropped on the sheet, "Einfügen als:" Kreis, Fertig stellen: the Diagramm's pages are shown.
-                var factories = typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Factories.WindowlessComponents.PreselectedDiagramComponentFactory").GetMethod("CreateAvailableFactories").Invoke(null, new object[] { table, new[] { "Kosten" } });
-                var kreis = ((System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Special.ElementFactory>)factories).Single(f => f.ToString() == "Kreis");
-                ((BriveVik.Easymap.App.Factories.IEMDocumentProperty)kreis).Document = doc;
-                kreis.GetType().GetProperty("ShowPropertyWindow").SetValue(kreis, true);
-                Assert.True(kreis.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
-                Pump();
-                var diagram = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent>(false).Single();
+                var diagram = SheetKreis(doc, Werte(doc));
                 var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
                 var grid = Find<DataGridView>(Find<BriveVik.Charts.BaseOneDimChartEditor>(view));
                 doc.Modified = false;
                 int steps = doc.UndoManager.UndoContainers.Count;
 
-                // A segment colour chosen in the list: one step, the document marked; Rückgängig gives the colour back.
+                // A segment colour chosen in the list: one step, the document marked; Rückgängig gives the colour back, Wiederholen the new one.
                 Func<BriveVik.Drawing.Color> colour = () => ((BriveVik.Drawing.SolidBrush)((BriveVik.Charts.BaseOneDimChart)diagram.MultiChart).ChartParts[0].Brush).Color;
                 var before = colour();
                 var blue = new BriveVik.Drawing.SolidBrush(BriveVik.Drawing.Color.FromArgb(0, 0, 255));
@@ -1063,7 +1048,138 @@ namespace Easymap.Tests.Maps
                 doc.UndoManager.Undo();
                 Pump();
                 Assert.Equal(before, colour());
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+                Assert.True(doc.UndoManager.CanRedo);
+                doc.UndoManager.Redo();
+                Pump();
+                Assert.Equal(blue.Color, colour());
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
             });
+        }
+
+        [Fact]
+        public void AlleHinzufuegenOnASheetDiagrammUndoneGivesBackItsColumnsAndChart()
+        {
+            OnTheUiThread(doc =>
+            {
+                var diagram = SheetKreis(doc, Werte(doc));
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                int steps = doc.UndoManager.UndoContainers.Count;
+                Func<int> parts = () => ((BriveVik.Charts.BaseOneDimChart)diagram.MultiChart).ChartParts.Count;
+                Assert.Equal(new[] { "Kosten" }, diagram.DataColumnNames);
+                Assert.Equal(1, parts());
+
+                // "Alle hinzufügen": one step; Rückgängig gives back the one column and its one part, Wiederholen all of them.
+                ((Button)Find<BriveVik.Charts.BaseOneDimChartEditor>(view).Controls.Find("btnAddAll", true).Single()).PerformClick();
+                Pump();
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                var columns = diagram.DataColumnNames.ToArray();
+                Assert.True(columns.Length > 1);
+                Assert.Equal(columns.Length, parts());
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(new[] { "Kosten" }, diagram.DataColumnNames);
+                Assert.Equal(1, parts());
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+                doc.UndoManager.Redo();
+                Pump();
+                Assert.Equal(columns, diagram.DataColumnNames);
+                Assert.Equal(columns.Length, parts());
+            });
+        }
+
+        [Fact]
+        public void AnotherSheetDiagrammShownRecordsNothingAndEachKeepsItsOwnChart()
+        {
+            OnTheUiThread(doc =>
+            {
+                var table = Werte(doc);
+                var first = SheetKreis(doc, table);
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                Func<BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent, string> chart = d => BriveVik.Common.Xml.ObjectToStringConverter.ToXmlString(d.MultiChart, null);
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                // The Diagramm just dropped shown again after the sheet has drawn it: no step.
+                view.SelectectedObjects = new object[] { first };
+                Pump();
+                Assert.Equal(steps, doc.UndoManager.UndoContainers.Count);
+                string firstChart = chart(first);
+
+                // A second Diagramm dropped while the first is shown: its insert alone; a colour on its pages is one step of its own.
+                var second = SheetKreis(doc, table);
+                Assert.Equal(new[] { second }, view.SelectectedObjects);
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Find<DataGridView>(Find<BriveVik.Charts.BaseOneDimChartEditor>(view)).Rows[0].Cells["ColFarbe"].Value = new BriveVik.Drawing.SolidBrush(BriveVik.Drawing.Color.FromArgb(255, 0, 0));
+                Pump();
+                Assert.Equal(steps + 2, doc.UndoManager.UndoContainers.Count);
+                string secondChart = chart(second);
+                Assert.NotEqual(firstChart, secondChart);
+
+                // The first shown again: no step, each keeps its own chart.
+                view.SelectectedObjects = new object[] { first };
+                Pump();
+                Assert.Equal(steps + 2, doc.UndoManager.UndoContainers.Count);
+                Assert.Equal(firstChart, chart(first));
+                Assert.Equal(secondChart, chart(second));
+            });
+        }
+
+        [Fact]
+        public void ASheetDiagrammsAggregationRowOffersTheAggregationsAndAChoiceIsOneStepTheChartTakes()
+        {
+            OnTheUiThread(doc =>
+            {
+                var diagram = SheetKreis(doc, Werte(doc));
+                var view = doc.NodeManager.Items.FindByTypeLocal(typeof(PropertyView)).Cast<PropertyView>().Single();
+                var tabs = Find<TabControl>(view);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Darstellung");
+                Pump();
+                // The row Aggregation as the page's list shows it (Mono's grid row: its list and its choice by caption).
+                var row = Find<PropertyGrid>(tabs.SelectedTab).SelectedGridItem;
+                Assert.Equal("Aggregation", row.Label);
+                Assert.Equal("Summe", row.GetType().GetProperty("ValueText").GetValue(row));
+                Assert.Equal(new[] { "Summe", "Anzahl Datensätze", "Minimum", "Maximum" }, ((System.Collections.IEnumerable)row.GetType().GetProperty("AcceptedValues").GetValue(row)).Cast<object>().Select(Convert.ToString));
+                Func<object[]> values = () => diagram.GetDataSourceDummy().Columns.Cast<BriveVik.Data.Common.Column>().Select(c => c[0]).ToArray();
+                var sums = values();
+                int steps = doc.UndoManager.UndoContainers.Count;
+
+                // Anzahl Datensätze chosen: one step, the chart's values are the counts; Rückgängig gives the sums back.
+                row.GetType().GetMethod("SetValue").Invoke(row, new object[] { "Anzahl Datensätze", null });
+                Pump();
+                Assert.Equal(BriveVik.Data.Aggregation.AggregationMode.Count, diagram.AggregationMode);
+                Assert.Equal(steps + 1, doc.UndoManager.UndoContainers.Count);
+                Assert.All(values(), v => Assert.Equal(4.0, v));
+                doc.UndoManager.Undo();
+                Pump();
+                Assert.Equal(sums, values());
+            });
+        }
+
+        // A table Werte with the columns Kosten and Umsatz.
+        static BriveVik.Easymap.App.DataManager.EMDataSource Werte(EMDocument doc)
+        {
+            Directory.CreateDirectory(Folder);
+            string csv = Path.Combine(Folder, "Werte.csv");
+            File.WriteAllText(csv, "Name;Kosten;Umsatz\nA;10;40\nB;55;20\nC;90;70\nD;30;50\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Werte" };
+            table.AutoGenerateColumns();
+            DocumentHelper.CreateNewDataSource(doc, table);
+            ((Form)doc.Form).Show();
+            return table;
+        }
+
+        // The table dropped on the sheet, "Einfügen als:" Kreis, Fertig stellen: the new Diagramm's pages are shown.
+        static BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent SheetKreis(EMDocument doc, BriveVik.Easymap.App.DataManager.EMDataSource table)
+        {
+            var old = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent>(false).ToArray();
+            var factories = typeof(EMApplication).Assembly.GetType("BriveVik.Easymap.App.Factories.WindowlessComponents.PreselectedDiagramComponentFactory").GetMethod("CreateAvailableFactories").Invoke(null, new object[] { table, new[] { "Kosten" } });
+            var kreis = ((System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Special.ElementFactory>)factories).Single(f => f.ToString() == "Kreis");
+            ((BriveVik.Easymap.App.Factories.IEMDocumentProperty)kreis).Document = doc;
+            kreis.GetType().GetProperty("ShowPropertyWindow").SetValue(kreis, true);
+            Assert.True(kreis.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
+            Pump();
+            return doc.NodeManager.FindByType<BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent.DataSourceBoundDiagramComponent>(false).Except(old).Single();
         }
     }
 }

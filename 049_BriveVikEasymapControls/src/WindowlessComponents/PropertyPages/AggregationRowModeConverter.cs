@@ -32,8 +32,6 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
             yield return AggregationMode.Count;
             yield return AggregationMode.Minimum;
             yield return AggregationMode.Maximum;
-            yield return AggregationMode.Except;
-            yield return AggregationMode.InterSection;
         }
 
         private static IEnumerable<string> GetAggregationModeCaptions()
