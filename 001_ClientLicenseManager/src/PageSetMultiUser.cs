@@ -71,7 +71,7 @@ namespace ClientLicenseManager
 				return;
 			}
 
-			if (!string.Equals(Path.GetFileName(checkPath), Properties.Settings.Default.LicXName, StringComparison.InvariantCultureIgnoreCase))
+			if (checkPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0 || !string.Equals(Path.GetFileName(checkPath), Properties.Settings.Default.LicXName, StringComparison.InvariantCultureIgnoreCase))
 			{
 				e.Cancel = true;
 				this.CanNext = false;
