@@ -86,7 +86,7 @@ namespace ClientLicenseManager
 			// exists. "C:\x\A.LICX" passes if present.
 			string lFile = this.txtLicFile.Text;
 
-			if (string.IsNullOrEmpty(lFile))
+			if (string.IsNullOrEmpty(lFile) || lFile.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
 			{
 				e.Cancel = true;
 				CanNext = false;
