@@ -79,6 +79,7 @@ namespace ClientLicenseManager
                if (File.Exists(Path.Combine(path, "easymap.exe")))
                {
                   this._ResourceFilenames = new string[] { Path.Combine(path, "easymap.exe") };
+                  break;
                }
             }
          }
@@ -177,8 +178,12 @@ namespace ClientLicenseManager
             // Restart stopped servces, applications, and processes.
             try
             {
-               RmRestart(this._hSession, 0, IntPtr.Zero);
+               int rv = RmRestart(this._hSession, 0, IntPtr.Zero);
                RmEndSession(this._hSession);
+               if (rv != 0)
+               {
+                  return false;
+               }
             }
             finally
             {
