@@ -15,7 +15,7 @@ namespace CYRINO.XServer.Client
     public partial class WorkloadOptions 
     {
         /// <summary>Gets or sets the maximum allowable workload across all days. Optional, units must be consistent with referenced distance matrices. Hint: for hours, multiply by 60.</summary>
-        [Newtonsoft.Json.JsonProperty("maximumWeeklyWorkload", Required = Newtonsoft.Json.Required.AllowNull)]
+        [Newtonsoft.Json.JsonProperty("maximumWeeklyWorkload", Required = Newtonsoft.Json.Required.Default)]
         public double MaximumWeeklyWorkload { get; set; }
     
         /// <summary>Gets or sets the workload constraints by day of the week.</summary>
