@@ -344,8 +344,10 @@ namespace Easymap.AddIn
 		/// </summary>
 		object System.Collections.ICollection.SyncRoot
 		{
-			get { return null; }
+			get { return s_SyncRoot; }
 		}
+
+		private static readonly object s_SyncRoot = new object();
 
 		/// <summary>
 		/// Gets the enumerator
