@@ -113,7 +113,7 @@ namespace Easymap.AddIn.Common
 		{
 			// Count is read again on every step, so a highlighting change during enumeration
 			// changes the range.
-			for (int i = 0; i < Count; i++) yield return (WindowlessComponent)Creator.Current.CreateWrapper(this[i], ((IWrapperContext)this).WrapperContext);
+			for (int i = 0; i < Count; i++) yield return (WindowlessComponent)Creator.Current.CreateWrapper(Collection[i], ((IWrapperContext)this).WrapperContext);
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
