@@ -250,7 +250,7 @@ namespace Easymap.AddIn.Common
         {
             Verify();
 
-            if (!IsContainer(Component.Component))
+            if (item == null || !IsContainer(Component.Component))
                 return false;
 
             var container = (BriveVik.Common.ComponentModel.ILTContainer)Component.Component;
