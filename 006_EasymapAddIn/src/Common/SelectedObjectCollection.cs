@@ -159,7 +159,7 @@ namespace Easymap.AddIn.Common
             // Count and the indexer are re-read at each step, so selection changes during
             // enumeration alter what is yielded.
             for (var i = 0; i < Count; i++)
-                yield return (WindowlessComponent)Creator.Current.CreateWrapper(this[i], ((IWrapperContext)this).WrapperContext, true);
+                yield return this[i];
         }
 
         #endregion
