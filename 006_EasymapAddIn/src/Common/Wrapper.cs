@@ -34,6 +34,7 @@ namespace Easymap.AddIn.Common
 		/// Default mode the caller chose; ReleaseLock restores it, so a lock does not overwrite it.
 		/// </summary>
 		private bool m_UseWeakReferenceDef = true;
+		private readonly object m_LockSync = new object();
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		internal Wrapper()
@@ -130,9 +131,9 @@ namespace Easymap.AddIn.Common
 			get{return InternalUseWeakReference;}
 			set
 			{
-				// The test uses the current mode, which a lock may hold at false; then setting
-				// false is ignored and the default stays unchanged.
-				if (m_UseWeakReference==value)
+				// The test uses the default mode, so a request made while a lock holds the
+				// current mode at false is still recorded.
+				if (m_UseWeakReferenceDef==value)
 					return;
 
 				m_UseWeakReferenceDef=value;
@@ -149,11 +150,11 @@ namespace Easymap.AddIn.Common
 					return;
 
 				m_UseWeakReference=value;
-				// The strong reference is cleared before being set again; Object throws if the
-				// weak target is already gone.
+				// The strong reference is cleared before being set again; it stays null if the
+				// weak target is not assigned or already gone.
 				m_Object=null;
 				if (!m_UseWeakReference)
-					m_Object=Object;
+					m_Object=InternalGetObject;
 			}
 		}
 
@@ -164,16 +165,22 @@ namespace Easymap.AddIn.Common
 		{
 			// Interlocked keeps the count right when locks come from several threads, and only the
 			// change from 0 to 1 pins the object.
-			int count=Interlocked.Increment(ref _LockRef);
-			if (count==1)
-				InternalUseWeakReference=false;
+			lock (m_LockSync)
+			{
+				int count=Interlocked.Increment(ref _LockRef);
+				if (count==1)
+					InternalUseWeakReference=false;
+			}
 		}
 
 		protected internal void ReleaseLock()
 		{
-			int count=Interlocked.Decrement(ref _LockRef);
-			if (count==0)
-				InternalUseWeakReference=m_UseWeakReferenceDef;
+			lock (m_LockSync)
+			{
+				int count=Interlocked.Decrement(ref _LockRef);
+				if (count==0)
+					InternalUseWeakReference=m_UseWeakReferenceDef;
+			}
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -260,7 +267,18 @@ namespace Easymap.AddIn.Common
 		public override bool Equals(object obj)
 		{
 			if (obj is IWrapperContext)
-				return ((IWrapperContext)this).Object.Equals(((IWrapperContext)obj).Object);
+			{
+				if (ReferenceEquals(this, obj))
+					return true;
+				try
+				{
+					return ((IWrapperContext)this).Object.Equals(((IWrapperContext)obj).Object);
+				}
+				catch (ObjectDisposedException)
+				{
+					return false;
+				}
+			}
 
 			return base.Equals(obj);
 		}
