@@ -379,7 +379,23 @@ namespace Easymap.AddIn.Data
         /// <returns>Der nullbasierte Index, falls die angegebene Datenquelle gefunden wurde, andernfalls -1.</returns>
         public int IndexOf(TableDataSource item)
         {
-            return this.Document.EMDocument.DataManager.Items.IndexOf(item.EMDataSource);
+            var items = this.Document.EMDocument.DataManager.Items;
+            int rawIndex = items.IndexOf(item.EMDataSource);
+            if (rawIndex < 0)
+            {
+                return -1;
+            }
+
+            int index = 0;
+            for (int i = 0; i < rawIndex; i++)
+            {
+                if (items[i] is BriveVik.Easymap.App.DataManager.EMDataSource)
+                {
+                    index++;
+                }
+            }
+
+            return index;
         }
 
         /// <summary>
