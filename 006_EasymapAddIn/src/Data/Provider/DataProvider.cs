@@ -59,10 +59,22 @@ namespace Easymap.AddIn.Data.Provider
                 // white.
                 var image = ((IIconProvider)EMDataProvider).GetIcon(
                     new BriveVik.Common.Graphics.IconProviderArgs(new BriveVik.Drawing.Size(32, 32), BriveVik.Drawing.Color.White, WinformsFactory.Default)).ToGDI();
-                // Only a Bitmap can become an Icon; any other image yields null.
+                // Only a Bitmap can become an Icon; any other image yields null. The image may be
+                // a provider's cached bitmap, so it is not disposed here.
                 if (image is Bitmap)
                 {
-                    return Icon.FromHandle(((Bitmap)image).GetHicon());                    
+                    IntPtr hIcon = ((Bitmap)image).GetHicon();
+                    try
+                    {
+                        using (var icon = Icon.FromHandle(hIcon))
+                        {
+                            return (Icon)icon.Clone();
+                        }
+                    }
+                    finally
+                    {
+                        BriveVik.WinApi.Win32.User32.DestroyIcon(hIcon);
+                    }
                 }
                 return null;
             }
