@@ -60,7 +60,7 @@ namespace Easymap.AddIn.Data.Provider
 
             // Matches on the full type name; if several add-ins share it the first wins. Unknown
             // names leave AddInProvider unchanged.
-            var addin = AddInLoader.Current.UserDataProviders.FirstOrDefault(l => l.Value.GetType().FullName == AddInTypeName);
+            var addin = AddInLoader.Current.UserDataProviders.FirstOrDefault(l => l.Value != null && l.Value.GetType().FullName == AddInTypeName);
 
             if (addin == null) return;
 
