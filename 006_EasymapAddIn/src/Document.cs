@@ -504,6 +504,7 @@ namespace Easymap.AddIn
 
             if (m_Nodes != null)
                 m_Nodes.Dispose();
+            m_Nodes = null;
 
             // DocumentFunctions is disposed last, after every collection has been released.
             if (DocumentFunctions != null)
