@@ -225,7 +225,7 @@ namespace Easymap.AddIn
 
         public bool IsReadOnly
         {
-            get { return false; }
+            get { return true; }
         }
 
         public void Remove(object value)
