@@ -43,7 +43,7 @@ namespace Easymap.AddIn.DocumentFunctions
             // The object is unwrapped first, so an add-in wrapper is described by the inner object
             // it holds.
             var description = UITypeDescriptor.Default.GetTypeDescription(obj.Unwrap(), null, default(BriveVik.Drawing.Size), false);
-            return new ObjectDescription(description);
+            return description == null ? null : new ObjectDescription(description);
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Easymap.AddIn.DocumentFunctions
             // This uses the table descriptor instead of the general type descriptor, so data
             // tables get their table-specific caption and icon.
             var description = TableUIDescriptor.Default.GetTypeDescription(obj.Unwrap(), null, default(BriveVik.Drawing.Size), false);
-            return new ObjectDescription(description);
+            return description == null ? null : new ObjectDescription(description);
         }
     }
 
