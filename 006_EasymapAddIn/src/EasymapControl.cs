@@ -332,6 +332,7 @@ namespace Easymap.AddIn
     private int m_AttachedControlContainerIndex;
     private bool m_AttachedControlShowAddTab;
     private bool m_AttachingView;
+    private Document m_AttachedDocument;
 
     private void AttachView()
     {
@@ -370,6 +371,7 @@ namespace Easymap.AddIn
         m_AttachedControlContainerIndex = m_AttachedControlContainer.Controls.IndexOf(ctl);
 
         ((IDocumentViewState)this.Document.EMDocument).AttachView(this);
+        m_AttachedDocument = this.Document;
 
         // The control must be removed from its old parent before it is added to panelContent.
         m_AttachedControlContainer.Controls.Remove(ctl);
@@ -413,9 +415,11 @@ namespace Easymap.AddIn
         m_AttachedControl = null;
         m_AttachedControlContainer = null;
 
-        if ((this.Document != null) && (this.Document.EMDocument != null))
+        var attachedDoc = m_AttachedDocument;
+        m_AttachedDocument = null;
+        if ((attachedDoc != null) && (attachedDoc.EMDocument != null))
         {
-          ((IDocumentViewState)this.Document.EMDocument).DetachView(this);
+          ((IDocumentViewState)attachedDoc.EMDocument).DetachView(this);
         }
       }
       finally
