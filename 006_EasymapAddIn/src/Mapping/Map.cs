@@ -149,7 +149,7 @@ namespace Easymap.AddIn.Mapping {
     }
     public void SetClip(ClipOperation op, MapLayer referenceLayer, ref string[] keys, bool zoomTo) {
       // The keys are copied into a List<object> and the array is not written back.
-      var l = new System.Collections.Generic.List<object>(keys);
+      var l = keys == null ? null : new System.Collections.Generic.List<object>(keys);
       SetClip(op, referenceLayer, l, zoomTo);
     }
     /// <summary>
