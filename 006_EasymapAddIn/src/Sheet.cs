@@ -714,6 +714,7 @@ namespace Easymap.AddIn
 
             AfterSelectionContainerChanged = null;
             BeforeSelectionContainerChanged = null;
+            SheetStatusChanged = null;
             base.Dispose();
         }
     }
