@@ -205,9 +205,9 @@ public class MsCloudFileProvider : HttpFileProviderBase
 
         FileProviderInfo? fileProviderInfo = null;
         
-        // A cached existence result, when still valid, is returned without a request, for files
-        // and folders alike.
-        if (!isNewCopy && tempCopyFileInfo.Tag is FileProviderInfo fileInfo)
+        // A cached existence result, when still valid, is returned without a request. The cache
+        // holds file results only, so folder checks always ask the service.
+        if (!directory && !isNewCopy && tempCopyFileInfo.Tag is FileProviderInfo fileInfo)
         {
             fileProviderInfo = fileInfo;
             
@@ -224,9 +224,10 @@ public class MsCloudFileProvider : HttpFileProviderBase
                 OriginalFilename = tempCopyFileInfo.OrigFilename
             };
         
-            // A fresh info is attached straight away so the outcome of this check is cached even
-            // when the request fails.
-            tempCopyFileInfo.Tag = fileProviderInfo;
+            // A fresh info for a file check is attached straight away so the outcome of this check
+            // is cached even when the request fails.
+            if (!directory)
+                tempCopyFileInfo.Tag = fileProviderInfo;
             tempCopyFileInfo.TrackFileChanged = false;
         }
 
