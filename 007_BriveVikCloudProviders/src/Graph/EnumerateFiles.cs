@@ -154,7 +154,8 @@ namespace BriveVik.Cloud.Providers.Graph
                 return (r, path);
             }
             catch (ServiceException ex)
-                when (ex.StatusCode == HttpStatusCode.Forbidden || ex.StatusCode == HttpStatusCode.Unauthorized)
+                when (ex.StatusCode == HttpStatusCode.Forbidden || ex.StatusCode == HttpStatusCode.Unauthorized ||
+                      (checkExists && ex.StatusCode == HttpStatusCode.NotFound))
             {
                 if (checkExists)
                 {
