@@ -60,9 +60,8 @@ namespace BriveVik.Cloud.Providers
             // width or height divides by zero and gives an infinite scale.
             var box = BoundingBox(points);
             var scale = Math.Min(rect.Width / box.Width, rect.Height / box.Height);
-            // Only offsets by the target origin and does not subtract the box minimum, so a shape
-            // not starting at 0,0 keeps that offset after scaling.
-            var shifted = Shift(points.Scale(scale), rect.X, rect.Y);
+            // Moves the box minimum to 0,0, scales, then offsets by the target origin.
+            var shifted = Shift(points.Shift(-box.X, -box.Y).Scale(scale), rect.X, rect.Y);
 
             return shifted.ToArray();
         }
