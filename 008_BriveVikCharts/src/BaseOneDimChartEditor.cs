@@ -123,8 +123,8 @@ namespace BriveVik.Charts
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			// Ctrl+Enter and Alt+Enter are passed on as Shift+Enter.
-			bool ctrlEnter = (keyData & (Keys.Return | Keys.Control)) == (Keys.Return | Keys.Control);
-			bool altEnter = (keyData & (Keys.Return | Keys.Alt)) == (Keys.Return | Keys.Alt);
+			bool ctrlEnter = (keyData & Keys.KeyCode) == Keys.Return && (keyData & Keys.Control) == Keys.Control;
+			bool altEnter = (keyData & Keys.KeyCode) == Keys.Return && (keyData & Keys.Alt) == Keys.Alt;
 			// Ctrl+Enter arrives as WM_KEYDOWN, Alt+Enter as WM_SYSKEYDOWN, so each combination is
 			// checked against its own message. The key is replaced by Shift+Enter and the original
 			// is consumed.
@@ -173,6 +173,7 @@ namespace BriveVik.Charts
 				m_bSettingNewPie = true;
 				m_bIgnoreRowValidated = true;
 
+				dataGridView1.Rows.Clear();
 				for (int i=0; i<m_pie.PartCount; i++)
 				{
 					int iRow = dataGridView1.Rows.Add();
@@ -195,6 +196,11 @@ namespace BriveVik.Charts
 				SegmentDefChanged();
 				m_pie.PropertyChanged += m_pie_PropertyChanged;
 			
+				if (m_sizingProps != null)
+				{
+					m_sizingProps.PropertyChanged -= m_sizingProps_PropertyChanged;
+					m_sizingProps.Dispose();
+				}
 				m_sizingProps = new SizingPropertiesSurrogate(m_pie);
 				m_sizingProps.SizeColumnNameProperty = this;
 				m_sizingProps.RecalcSums(m_dt, DataColumnNames);
@@ -725,7 +731,10 @@ namespace BriveVik.Charts
 					dataGridView1.Rows.RemoveAt(dataGridView1.Rows.Count - 1);
 				while (dataGridView1.Rows.Count < newValue)
 				{
+					int rowCountBefore = dataGridView1.Rows.Count;
 					InsertRow();
+					if (dataGridView1.Rows.Count == rowCountBefore)
+						break;
 				}
 			}
 			finally
