@@ -225,7 +225,10 @@ namespace BriveVik.Charts
 			frt.Inflate(cslParmas.Font.Size / 2, cslParmas.Font.Size / 2);
 			// Measure-only mode returns the same bounds as drawing, so layout and painting agree.
 			if (cslParmas.CalcOnly)
+			{
+				sf.Dispose();
 				return frt;
+			}
 
 			float left = cslParmas.Center.X - totalWidth / 2 + middle;
 			float right = cslParmas.Center.X + totalWidth / 2 - width2;
@@ -277,6 +280,7 @@ namespace BriveVik.Charts
 			g.DrawLine(cslParmas.Pen, ptline.X, cslParmas.Center.Y - totalHeight / 2, ptline.X, ptline.Y);
 
 			cslParmas.OutDrawnRegions = drawnRegions.ToArray();
+			sf.Dispose();
 
 			return frt;
 		}
@@ -559,7 +563,7 @@ namespace BriveVik.Charts
 		{
 			// Shown angle = stored angle − 90, so the default stored 90 appears as 0° (12
 			// o'clock).
-			if (!(value is float) && destinationType != typeof(string))
+			if (!(value is float) || destinationType != typeof(string))
 				return base.ConvertTo(context, culture, value, destinationType);
 
 			float f = ((float)value) - 90;
