@@ -33,6 +33,7 @@ namespace BriveVik.Charts
 		{
 			double sum = 0;
 			List<double?> tmpValues = new List<double?>();
+			m_tmpChartParts = new ChartPartCollection();
 
 			// Each value below the threshold is left out of the temp list and added to the sum; an
 			// empty input gives an empty list.
