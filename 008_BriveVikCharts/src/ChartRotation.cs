@@ -33,11 +33,19 @@ namespace BriveVik.Charts
             {
                 // Kept so EndRotation can put back the exact transform that was in place before
                 // this rotation.
+                if (m_Savedtransform != null)
+                {
+                    m_Savedtransform.Dispose();
+                }
                 m_Savedtransform = g.Transform;
             }
 
             // Matrix operations prepend by default, so points are moved by minus the pivot,
             // rotated, then moved back. The result is a rotation about the pivot.
+            if (m_transform != null)
+            {
+                m_transform.Dispose();
+            }
             m_transform = new Matrix();
             m_transform.Translate(fptPivot.X, fptPivot.Y); // Backward
             m_transform.Rotate(fRotation);
@@ -50,9 +58,11 @@ namespace BriveVik.Charts
 
         public void EndRotation(Graphics g)
         {
-            if (g != null)
+            if (g != null && m_Savedtransform != null)
             {
                 g.Transform = m_Savedtransform;
+                m_Savedtransform.Dispose();
+                m_Savedtransform = null;
             }
         }
 
