@@ -26,6 +26,8 @@ namespace BriveVik.Charts.Conversion
             // The destination type needs a public parameterless constructor. Activator throws
             // outside the try block, so that exception reaches the caller instead of turning into
             // null.
+            if (destinationType == null || !typeof(BaseOneDimChart).IsAssignableFrom(destinationType))
+                return base.ConvertTo(context, culture, value, destinationType);
             BaseOneDimChart chart = Activator.CreateInstance(destinationType) as BaseOneDimChart;
             if (chart == null)
                 return null;
