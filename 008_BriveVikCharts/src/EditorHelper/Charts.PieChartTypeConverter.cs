@@ -114,9 +114,8 @@ namespace BriveVik.Charts.EditorHelper
 			CheckFill(context);
 			if (value is string)
 			{
-				// Index "i" is a byte, so this loop only terminates while the list holds fewer
-				// than 256 entries.
-				for (byte i = 0; i < sBezeichnungen.Count; i++)
+				// Index "i" is an int, so this loop terminates for any number of entries.
+				for (int i = 0; i < sBezeichnungen.Count; i++)
 				{
 					if (value.Equals(sBezeichnungen[i]))
 					{
@@ -149,7 +148,7 @@ namespace BriveVik.Charts.EditorHelper
 
 			if (destinationType == typeof(string))
 			{
-				for (byte x = 0; x < sNumbers.Count; x++)
+				for (int x = 0; x < sNumbers.Count; x++)
 				{
 					if (i == sNumbers[x])
 					{
