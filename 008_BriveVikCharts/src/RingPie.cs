@@ -135,6 +135,7 @@ namespace BriveVik.Charts
 
 			// The inner border is drawn after the segments so fills do not cover it.
 			g.DrawPath(pen, path);
+			path.Dispose();
 			return result;
 		}
 
