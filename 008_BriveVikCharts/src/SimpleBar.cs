@@ -277,7 +277,7 @@ namespace BriveVik.Charts
             // first determine fWachstum and fFall
             for (int runner = 0; runner < this.PartCount; runner++)
             {
-                if (this.SkipBar(data[runner]))
+                if (this.SkipBar(data[runner]) || !data[runner].HasValue)
                 {
                     continue;
                 }
