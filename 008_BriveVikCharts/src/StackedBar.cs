@@ -146,9 +146,9 @@ namespace BriveVik.Charts
 
             #endregion
 
-            // Fixed at 1, so the offset is half the total height and the bar's top moves up to the
-            // given centre.
-            float fCenter = 1;
+            // The positive share of the total height, so the bar shifts until the zero line lies on
+            // the given centre.
+            float fCenter = fHoeheGes > 0 ? fHoeheHaupt / fHoeheGes : 0.5f;
             float fCenteroffset = (fCenter - 0.5f) * fHoeheGes;
             PointF ptTrueCenter = ptCenter;
             if (this.VerticalCenter == VerticalCenterOptions.CenterOnNullline)
