@@ -402,7 +402,7 @@ namespace BriveVik.Charts
 				{
 					return;
 				}
-				if (this.m_nSymbolsPerRow <= 0)
+				if (value <= 0)
 				{
 					throw new ArgumentOutOfRangeException("value", Charts.WertMussGroesserAls0Sein);
 				}
@@ -642,7 +642,7 @@ namespace BriveVik.Charts
 			if (szWorld.Width < 1.5f && szWorld.Height < 1.5f)
 			{
 				s_sbRect.Color = colorization;
-                g.FillRectangle(s_sbRect, ptCenter.X, ptCenter.Y, rtFullSymbol.Size.Width, rtFullSymbol.Size.Height);
+                g.FillRectangle(s_sbRect, ptCenter.X - rtFullSymbol.Size.Width / 2, ptCenter.Y - rtFullSymbol.Size.Height / 2, rtFullSymbol.Size.Width, rtFullSymbol.Size.Height);
 
 				s_pnRect.Color = colorization;
 				// The outline is drawn only for a positive width and height.
@@ -650,7 +650,7 @@ namespace BriveVik.Charts
 				{
 					if (rtFullSymbol.Size.Height>0f)
 					{
-                        g.DrawRectangle(s_pnRect, ptCenter.X, ptCenter.Y, rtFullSymbol.Size.Width, rtFullSymbol.Size.Height);		
+                        g.DrawRectangle(s_pnRect, ptCenter.X - rtFullSymbol.Size.Width / 2, ptCenter.Y - rtFullSymbol.Size.Height / 2, rtFullSymbol.Size.Width, rtFullSymbol.Size.Height);		
 					}
 				}
 			}
@@ -821,9 +821,9 @@ namespace BriveVik.Charts
 					var rtSymbol = new RectangleF(posCurrent, parWh);
 
 					// exit loop prematurely if are data bigger than our symbolsize limits the chart (MaxCols) can handle.
-					if (fpercent >= 100 
+					if (fpercent > 100 
 						&& colcounter+1 == this.m_nSymbolsPerRow 
-						&& currentrow+1 > this.m_nMaxCols)
+						&& currentrow+1 >= this.m_nMaxCols)
 					{
 						// The marker takes the slot of the symbol, and the rest of this value is
 						// not drawn.
