@@ -5,7 +5,13 @@ namespace BriveVik.Drawing
     [System.Diagnostics.DebuggerDisplay("Matrix m11={M11},m12={M12},m21={M21},m22={M22},m31={M31},m32={M32}")]
     public sealed class Matrix: System.IDisposable
     {
-      public static BriveVik.Drawing.Drawing2D.Matrix Identity = new BriveVik.Drawing.Drawing2D.Matrix();
+      public static BriveVik.Drawing.Drawing2D.Matrix Identity
+      {
+        get
+        {
+          return new BriveVik.Drawing.Drawing2D.Matrix();
+        }
+      }
       private double[] m_elements = new double[6];
       private float[] m_felements = new float[6];
       public Matrix()
