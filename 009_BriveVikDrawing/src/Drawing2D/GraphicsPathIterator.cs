@@ -3,7 +3,8 @@ namespace BriveVik.Drawing.Drawing2D
 {  
     /// <summary>
     /// Walks one PathData using three independent cursors: figures, markers and runs of path types.
-    /// Each method moves only its own cursor, and Rewind resets all three together.
+    /// NextSubpath also moves the run cursor to the start of the figure it returns; otherwise each
+    /// method moves only its own cursor, and Rewind resets all three together.
     /// </summary>
     public sealed class GraphicsPathIterator:IDisposable
     {
@@ -65,6 +66,7 @@ namespace BriveVik.Drawing.Drawing2D
             }
             // The point at the cursor opens the figure, whatever its type.
             startIndex = endIndex = subpathPosition;
+            pathTypePosition = subpathPosition;
             subpathPosition++;
             bool isStart = false;
             // The figure ends just before the next Start point, or at the end of the data.
@@ -104,7 +106,7 @@ namespace BriveVik.Drawing.Drawing2D
             }
 
             int i;
-            if (pathTypePosition < subpathPosition)
+            if (pathTypePosition + 1 < subpathPosition)
             {
                 byte pathData3;
                 // The run type is read from the point after the cursor, because the cursor point
@@ -126,10 +128,10 @@ namespace BriveVik.Drawing.Drawing2D
                 endIndex = i - 1;
                 int num = endIndex - startIndex + 1;
                 pathType = st;
-                // A line run that stops before the figure ends leaves its last point as the start
+                // A run that stops before the figure ends leaves its last point as the start
                 // of the next run. For types 0,1,1,3,3,3 this gives 0–2 (3 points), then 2–5 (4
                 // points), then 0.
-                if (st == (byte)PathPointType.Line && i != subpathPosition)
+                if (i != subpathPosition)
                 {
 
                     pathTypePosition = i - 1;
