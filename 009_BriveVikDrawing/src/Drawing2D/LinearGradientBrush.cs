@@ -377,7 +377,7 @@ namespace BriveVik.Drawing.Drawing2D
             // original. That sharing holds only while setters replace these fields and never
             // change them in place.
             LinearGradientBrush brush = (LinearGradientBrush)this.MemberwiseClone();
-            this.ResetCache();
+            brush.ResetCache();
             return brush;
         }
 
