@@ -234,8 +234,8 @@ namespace BriveVik.Drawing.Drawing2D
     {
       // MemberwiseClone copies field references, so the clone shares the path, blend, colour
       // arrays and transform objects with this brush until a setter on either side replaces them.
-      var result = this.MemberwiseClone();
-      ResetCache();
+      var result = (PathGradientBrush)this.MemberwiseClone();
+      result.ResetCache();
 
       return result;
     }
