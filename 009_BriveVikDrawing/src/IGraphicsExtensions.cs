@@ -526,7 +526,7 @@ public static class IGraphicsExtensions
             }
             else
             {
-                DrawImage(graphics, image, F(destPoints), F(srcRect), srcUnit);
+                InternalDrawImageF(graphics, image, F(destPoints), F(srcRect), srcUnit, imageAttr, callback, callbackData);
             }
         }
 
@@ -755,9 +755,10 @@ public static class IGraphicsExtensions
             // and whatever unit it returns is the one sent with the bounds.
             GraphicsUnit unit = GraphicsUnit.Millimeter;
             RectangleF bounds = ((IImage)metafile).GetBounds(ref unit);
-            // The destination parallelogram is built from the metafile's own bounds, so the
-            // metafile is drawn at its natural size and position.
-            EnumerateMetafile(graphics, metafile, ToDestinationPoints(bounds), F(bounds), unit, callback, IntPtr.Zero, null);
+            // The destination parallelogram starts at destPoint and takes the size of the
+            // metafile's own bounds, so the metafile is drawn at its natural size.
+            RectangleF destRect = new RectangleF(F(destPoint), bounds.Size);
+            EnumerateMetafile(graphics, metafile, ToDestinationPoints(destRect), F(bounds), unit, callback, IntPtr.Zero, null);
         }
 
         public static void EnumerateMetafile(this IGraphics graphics, IMetafile metafile, PointF destPoint, RectangleF srcRect, GraphicsUnit srcUnit, EnumerateMetafileProc callback)
