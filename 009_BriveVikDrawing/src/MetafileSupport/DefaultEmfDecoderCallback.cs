@@ -98,15 +98,16 @@ namespace BriveVik.Drawing.MetafileSupport
 				}
 			}
 
-			// Keeps thin lines visible: with an average scale of 0.5, a 1-unit pen is 0.5 device
+			// Keeps thin lines visible: with a scale of 0.5, a 1-unit pen is 0.5 device
 			// units wide and is widened to 2 units so it draws at 1.
 			if (UseGdiCompatibility)
 			{
-				// Averages only the diagonal terms, so rotation or skew is not taken into account.
-				float scale = (Graphics.Transform.M11 + Graphics.Transform.M22) / 2;
+				// Uses the square root of the absolute determinant, so rotation and mirroring do not change the scale.
+				Matrix t = Graphics.Transform;
+				float scale = (float)Math.Sqrt(Math.Abs(t.M11 * t.M22 - t.M12 * t.M21));
 
 				float width = p.Width * scale;
-				if (width < 1.0f)
+				if (scale > 0 && width < 1.0f)
 				{
 					p.Width = 1.0f / scale;
 				}
@@ -262,7 +263,7 @@ namespace BriveVik.Drawing.MetafileSupport
 			Adapt(null, b);
 
 			if (b != null && f != null)
-				Graphics.DrawString(text, f, b, frt);
+				Graphics.DrawString(text, f, b, frt, sf);
 		}
 
 		private static PointF InternalGetTopLeftCharPosFromGlyphPos(PointF p, Font f)
