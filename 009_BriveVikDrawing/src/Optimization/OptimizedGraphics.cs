@@ -312,21 +312,29 @@ namespace BriveVik.Drawing.Optimization
 
         public GraphicsContainer BeginContainer()
         {
-            return InnerGraphics.BeginContainer();
+            Flush();
+            var container = InnerGraphics.BeginContainer();
+            TransformChanged();
+            return container;
         }
 
         public GraphicsContainer BeginContainer(RectangleF dstrect, RectangleF srcrect, GraphicsUnit unit)
         {
-            return InnerGraphics.BeginContainer(dstrect, srcrect, unit);
+            Flush();
+            var container = InnerGraphics.BeginContainer(dstrect, srcrect, unit);
+            TransformChanged();
+            return container;
         }
 
         public void Clear(Color color)
         {
+            Flush();
             InnerGraphics.Clear(color);
         }
 
         public void CopyFromScreen(int sourceX, int sourceY, int destinationX, int destinationY, Size blockRegionSize, CopyPixelOperation copyPixelOperation)
         {
+            Flush();
             InnerGraphics.CopyFromScreen(sourceX, sourceY, destinationX, destinationY, blockRegionSize, copyPixelOperation);
         }
 
@@ -731,7 +739,7 @@ namespace BriveVik.Drawing.Optimization
                 throw new ArgumentNullException(argName);
 
             if(font.Size > 10E6)
-                throw new ArgumentOutOfRangeException("Font size > 10E6", argName);
+                throw new ArgumentOutOfRangeException(argName, "Font size > 10E6");
         }
         
         public void DrawString(string s, Font font, Brush brush, RectangleF layoutRectangle, StringFormat format)
@@ -768,10 +776,12 @@ namespace BriveVik.Drawing.Optimization
         {
             Flush();
             InnerGraphics.EndContainer(container);
+            TransformChanged();
         }
 
         public void EnumerateMetafile(Imaging.IMetafile metafile, EnumerateMetafileArgsF e)
         {
+            Flush();
             InnerGraphics.EnumerateMetafile(metafile, e);
         }
 
@@ -836,6 +846,15 @@ namespace BriveVik.Drawing.Optimization
         {
             if (IsOutputSuspended())
                 return;
+
+            // The merged path fills with Winding. An Alternate polygon would lose its holes if
+            // merged, so it is drawn on its own after a flush.
+            if (fillMode == FillMode.Alternate)
+            {
+                Flush();
+                InnerGraphics.FillPolygon(brush, points, fillMode);
+                return;
+            }
 
             CheckFlush(null, brush);
             // When the fill modes differ, the polygon is first put into its own path with the
@@ -1055,7 +1074,12 @@ namespace BriveVik.Drawing.Optimization
 
         public ResolutionInformation GetResolutionInformation() => InnerGraphics.GetResolutionInformation();
 
-        public void CopySettingsFrom(IGraphics gSource) => InnerGraphics.CopySettingsFrom(gSource);
+        public void CopySettingsFrom(IGraphics gSource)
+        {
+            Flush();
+            InnerGraphics.CopySettingsFrom(gSource);
+            TransformChanged();
+        }
 
         public IImage GetBackingImage() => InnerGraphics.GetBackingImage();
 
