@@ -117,15 +117,15 @@ namespace BriveVik.Drawing
             if (frtToMove.Width < frtMaster.Width)
             {
                 frtResult.X = Math.Max(frtToMove.Left, frtMaster.Left);
-                // This is an intersection, not a shift. Example: master X 0..10 and toMove X 8..12
-                // give a result of X 8..10, width 2.
-                frtResult.Width = Math.Min(frtToMove.Right, frtMaster.Right) - frtResult.X;
+                // This is a shift, not an intersection. Example: master X 0..10 and toMove X 8..12
+                // give a result of X 6..10, width 4.
+                frtResult.X = Math.Min(frtResult.X, frtMaster.Right - frtResult.Width);
             }
 
             if (frtToMove.Height < frtMaster.Height)
             {
                 frtResult.Y = Math.Max(frtToMove.Top, frtMaster.Top);
-                frtResult.Height = Math.Min(frtToMove.Bottom, frtMaster.Bottom) - frtResult.Y;
+                frtResult.Y = Math.Min(frtResult.Y, frtMaster.Bottom - frtResult.Height);
             }
 
             return frtResult;
