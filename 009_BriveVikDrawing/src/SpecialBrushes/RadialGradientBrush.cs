@@ -174,6 +174,7 @@ namespace BriveVik.Drawing.SpecialBrushes
             RectangleF frtSource = new RectangleF(0, 0, 100, 100);
             RectangleF frtTarget = gp.GetBounds();
             var rgb = (RadialGradientBrush)this.Clone();
+            rgb.m_innerBrush.Dispose();
             // The path is used as given, so the gradient follows its outline without the ellipse
             // inflation that the rectangle-based overload applies.
             rgb.CreateBrush(gp);
