@@ -135,6 +135,7 @@ namespace BriveVik.Drawing.SpecialBrushes
                 }
 
                 m_img = value;
+                m_nImageHashValid = false;
                 CreateBrush();
             }
 
@@ -269,6 +270,8 @@ namespace BriveVik.Drawing.SpecialBrushes
             finally
             {
                 bmp.UnlockBits(bmpData);
+                if (!ReferenceEquals(bmp, m_img))
+                    bmp.Dispose();
             }
             return nHash;
         }
@@ -291,10 +294,24 @@ namespace BriveVik.Drawing.SpecialBrushes
             // The alpha fraction is transparency / 255; for example, 128 gives about 0.502.
             if (m_btTransparency != 255)
             {
+                var imgOpaque = imgStyleGradient;
                 imgStyleGradient = imgStyleGradient.GetTransparentBitmap(m_btTransparency / 255.0f, Factories.Instance);
+                if (!ReferenceEquals(imgOpaque, m_img))
+                    imgOpaque.Dispose();
+            }
+
+            if (m_tb != null)
+            {
+                IImage oldImg = m_tb.Image;
+                m_tb.Dispose();
+                if (oldImg != null && !ReferenceEquals(oldImg, m_img))
+                    oldImg.Dispose();
             }
 
             m_tb = new TextureBrush(imgStyleGradient, m_wrapMode);
+            // The texture brush keeps its own clone, so a bitmap made here is released.
+            if (!ReferenceEquals(imgStyleGradient, m_img))
+                imgStyleGradient.Dispose();
             if (m_transform.IsIdentity == false)
             {
                 m_tb.Transform = m_transform;
@@ -387,7 +404,7 @@ namespace BriveVik.Drawing.SpecialBrushes
         private static IBitmap GetAsBitmap(IMetafile mf)
         {
             var scale = 96.0f;
-            var size = new Size((int)((float)mf.Width / (float)mf.VerticalResolution * scale), (int)((float)mf.Height / (float)mf.HorizontalResolution * scale));
+            var size = new Size((int)((float)mf.Width / (float)mf.HorizontalResolution * scale), (int)((float)mf.Height / (float)mf.VerticalResolution * scale));
 
             GraphicsUnit unit = GraphicsUnit.Pixel;
             RectangleF bounds = mf.GetBounds(ref unit);
@@ -397,14 +414,14 @@ namespace BriveVik.Drawing.SpecialBrushes
 
             GraphicsUnit unitClone = unit;
             var boundsClone = mf.GetBounds(ref unitClone);
-            // Both GetBounds calls must report the same unit, because DrawImage takes one unit for
-            // both rectangles.
+            // Both GetBounds calls must report the same unit, because DrawImage takes the source
+            // rectangle in that unit.
             if (unit != unitClone) throw new InvalidOperationException("2638548654 GraphicsUnit können nicht abgerufen werden.");
 
             using (var g = bmp.CreateGraphics())
             {
                 g.CompositingQuality = CompositingQuality.HighQuality;
-                g.DrawImage(mf, boundsClone, bounds, unit);
+                g.DrawImage(mf, new RectangleF(0, 0, size.Width, size.Height), bounds, unit);
             }
             return bmp;
         }
