@@ -72,6 +72,15 @@ namespace BriveVik.Drawing.SpecialBrushes
       if(_disposed)
         throw new System.ObjectDisposedException("WideHatchBrush");
     }
+    private static void DisposeTextureBrush(TextureBrush tb)
+    {
+      if (tb == null)
+        return;
+      IImage img = tb.Image;
+      tb.Dispose();
+      if (img != null)
+        img.Dispose();
+    }
     public override void Dispose()
     {
       if(m_tb != null)
@@ -162,8 +171,8 @@ namespace BriveVik.Drawing.SpecialBrushes
     {
       get
       {
-          // Reads index 1, while the setter writes the last entry.
-          return m_farben.Count >= 2 ? m_farben[1] : m_farben[0];
+          // Reads the last entry, which is also what the setter writes.
+          return m_farben[m_farben.Count - 1];
       }
       set
       {
@@ -286,6 +295,7 @@ namespace BriveVik.Drawing.SpecialBrushes
       
       // Per-stripe widths are used only if the generator implements the extended interface;
       // otherwise the single width applies.
+      TextureBrush old = m_tb;
       if (m_hatchWidths != null && s_wideHatchBrushGenerator is IWideHatchBrushGeneratorEx )
       {
         m_tb = ((IWideHatchBrushGeneratorEx)s_wideHatchBrushGenerator).GeneratePattern(m_farben.ToArray(), m_fAngle, m_hatchWidths.ToArray(), 1.0f, Factories.Instance);
@@ -301,6 +311,8 @@ namespace BriveVik.Drawing.SpecialBrushes
       {
         CreateDummyBrush();
       }
+      if (old != null && old != m_tb)
+        DisposeTextureBrush(old);
       return true;
     }
 
@@ -335,7 +347,10 @@ namespace BriveVik.Drawing.SpecialBrushes
         
       // The existing pattern is cloned rather than generated again.
       if (m_tb != null)
+      {
+        DisposeTextureBrush(shb.m_tb);
         shb.m_tb = (TextureBrush)m_tb.Clone();
+      }
 
       return shb;
     }
