@@ -145,7 +145,10 @@ namespace BriveVik.Drawing
             get { return new Matrix(transform); }
             set
             {
+                var previous = transform;
                 transform = new Matrix(value);
+                if (previous != null)
+                    previous.Dispose();
                 this.Changed();
             }
         }
