@@ -30,12 +30,14 @@ namespace BriveVik.Maps.Layout.Styles
 		}
 
 		/// <summary>
-		/// Only the brush is cloned here; the pen is not carried over, so a clone has no outline.
+		/// The brush and, when present, the pen are cloned here, so a clone keeps its outline.
 		/// </summary>
 		public override object Clone()
 		{
 			BasicArealStyle bas = new BasicArealStyle();
 			bas.m_brush = (Brush)m_brush.Clone();
+			if (m_pen != null)
+				bas.m_pen = (Pen)m_pen.Clone();
 			CopyBaseMembers(bas);
 			return bas;
 		}
