@@ -427,9 +427,11 @@ namespace BriveVik.Maps.Layout.Styles
 					// stroke fills them with the background colour.
 					if (Style.Pen.CompoundArray != null && Style.Pen.CompoundArray.Length != 0)
 					{
-						var pe = new Pen(Style.BackgroundColor, deviceWidth);
-						pe.SetLineCap(LineCap.Flat, LineCap.Flat, DashCap.Flat);
-						e.Graphics.DrawPath(pe, gpWC);
+						using (var pe = new Pen(Style.BackgroundColor, deviceWidth))
+						{
+							pe.SetLineCap(LineCap.Flat, LineCap.Flat, DashCap.Flat);
+							e.Graphics.DrawPath(pe, gpWC);
+						}
 					}
 
 					// The shared pen is widened in place for drawing; the finally block puts back
