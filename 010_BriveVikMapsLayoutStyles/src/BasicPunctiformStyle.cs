@@ -278,7 +278,7 @@ namespace BriveVik.Maps.Layout.Styles
 
         protected virtual bool AllowEditTransparentImage => true;
 
-        [CategoryDarstellung, PropertyImage(Condition = nameof(AllowEditSize))]
+        [CategoryDarstellung, PropertyImage(Condition = nameof(AllowEditTransparentImage))]
         [Editor(typeof(TransparentImageFlexiEditor), typeof(LTTypeEditor))]
         public TransparentImage TransparentImage
         {
