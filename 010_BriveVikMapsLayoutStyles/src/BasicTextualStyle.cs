@@ -91,7 +91,7 @@ namespace BriveVik.Maps.Layout.Styles
         [TypeConverter(typeof(ColorRGBTypeConverter))]
         public virtual BriveVik.Drawing.Color EditColor
         {
-            get { return ((SolidBrush) m_brush).Color; }
+            get { return m_brush is SolidBrush sb ? sb.Color : default(BriveVik.Drawing.Color); }
             set
             {
                 // Only a SolidBrush colour can be edited; other brushes ignore the value. The
@@ -150,7 +150,7 @@ namespace BriveVik.Maps.Layout.Styles
 
             // These callbacks assign only when ReadElements meets the matching element; a missing
             // element keeps the current value.
-            rh.ReadDelayed("Brush", ab => m_brush = ab);
+            rh.ReadDelayed("Brush", ab => Brush = ab);
             rh.ReadDelayed("Font",  af => m_font = af);
 
             rh.ReadElements(base.ReadXml);
