@@ -162,6 +162,7 @@ namespace BriveVik.Maps.Layout.Styles
 
 
 			ts.ShowEditHorizontalAlignment = ShowEditHorizontalAlignment;
+			ts.ShowEditVerticalAlignment = ShowEditVerticalAlignment;
 			ts.m_horizontalAlignment = m_horizontalAlignment;
 			ts.m_verticalAlignment = m_verticalAlignment;
 			ts.ShowEditLabellingAnchor = ShowEditLabellingAnchor;
@@ -629,7 +630,7 @@ namespace BriveVik.Maps.Layout.Styles
             rectf = rectf.CenterOn(fptCenter);
 
             // differs between little enlargement for filling and line or not
-            if (!(BoxFill == Brushes.Transparent && BoxBorder.Color.A == 0))   
+            if (!(BoxFill.IsTransparent() && BoxBorder.Color.A == 0))   
             {
 				// because sEnlarge is DeviceIndependentUnits, like Font.Size
 				// calculate Font.Size as well (automatic ToD) 
