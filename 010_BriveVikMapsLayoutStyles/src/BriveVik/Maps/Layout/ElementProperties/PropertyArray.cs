@@ -60,10 +60,12 @@ namespace BriveVik.Maps.Layout.ElementProperties
             set
             {
                 // Writing the default past the end is a no-op, so the array never grows just to
-                // store a default. Any other value written past the end goes to the base indexer
-                // without growing the array first.
+                // store a default. Any other value written past the end grows the array first.
                 if (value == DefaultValue && n >= Count)
                     return;
+
+                if (n >= Count)
+                    EnsureSize(n + 1);
 
                 base[n] = value;
             }
@@ -76,7 +78,7 @@ namespace BriveVik.Maps.Layout.ElementProperties
         public void EnsureSize(int n)
         {
             // speicher erweitern
-            Capacity = n;
+            Capacity = Math.Max(Capacity, n);
 
             // auffüllen
             for (int ii = Count; ii < n; ii++)
@@ -115,14 +117,13 @@ namespace BriveVik.Maps.Layout.ElementProperties
             Reset();
 
             // ArrayPropertyBag
-            int nMax = 0;
+            int nMax = -1;
             foreach (KeyValuePair<int, T> p in pb.NonDefaultValues)
                 nMax = Math.Max(nMax, p.Key);
 
-            // The largest key is one more than the size this makes. For example, with keys 0 and 3
-            // the size is 3, and writing key 3 relies on the base indexer. An empty source leaves
-            // the size at 0.
-            this.EnsureSize(nMax);
+            // The size this makes is one more than the largest key. For example, with keys 0 and 3
+            // the size is 4. An empty source leaves the size at 0.
+            this.EnsureSize(nMax + 1);
 
             foreach (KeyValuePair<int, T> p in pb.NonDefaultValues)
                 this[p.Key] = p.Value;
