@@ -15,9 +15,9 @@ namespace BriveVik.Maps.Layout
 	{
 		static Initializer()
 		{
-			// Registration runs on a thread-pool thread, so callers do not wait for it and
-			// exceptions there are not returned to them.
-			ThreadPool.QueueUserWorkItem(_ =>
+			// Registration runs on the calling thread, so it is complete before Initialize
+			// returns and exceptions reach the caller as a TypeInitializationException.
+			WaitCallback register = _ =>
 			{
 				Trace.TraceInformation("BriveVik.Maps.Layout.AssemblyTypeRegistration: " + Settings.Default.Initializer);
 				TypeEditorImplementations.RegisterAssembly(Assembly.GetExecutingAssembly(), true);
@@ -28,7 +28,8 @@ namespace BriveVik.Maps.Layout
 					// argument also permits a non-public constructor.
 					Activator.CreateInstance(Type.GetType(Settings.Default.Initializer, true), true);
 				}
-			});
+			};
+			register(null);
 		}
 
 		public static void Initialize()
