@@ -44,9 +44,10 @@ namespace BriveVik.Maps.Layout.Styles
 
         public override object Clone()
         {
-            var ret = Activator.CreateInstance(GetType()) as ImagePunctiformStyle;
+            var ret = Activator.CreateInstance(GetType(), Padding) as ImagePunctiformStyle;
             ret.Image = Image.CloneTyped();
             ret.Size = Size;
+            ret._transparency = _transparency;
             CopyBaseMembers(ret);
             return ret;
         }
