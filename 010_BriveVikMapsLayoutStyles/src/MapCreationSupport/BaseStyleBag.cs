@@ -27,7 +27,7 @@ namespace BriveVik.Maps.Layout.Styles.MapCreationSupport
 				if (sx == null && sy == null)
 					return true;
 				if (sx == null || sy == null)
-					return true;
+					return false;
 
 				if (sx != null && sy != null)
 				{
