@@ -54,7 +54,8 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Internal
 
             if (expression as BinaryOperatorType is { } exprBinOp)
             {
-                return ToExpressionString(exprBinOp);
+                var binRes = ToExpressionString(exprBinOp);
+                return new ParseResult("(" + binRes.Expression + ")", binRes.ResultType);
             }
 
             throw new NotSupportedException(string.Format("ExpressionType {0} nicht unterstützt.", expression));
@@ -207,7 +208,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Internal
                 // Any other count, including zero or more than two children, throws.
                 throw new InvalidOperationException(string.Format("Für den Vergleich {0} werden 2 Expressions erwartet.", binaryLogicOp.Function));
             }
-            string expr = exprLeft + GetOperator(binaryLogicOp) + exprRight;
+            string expr = "(" + exprLeft + GetOperator(binaryLogicOp) + exprRight + ")";
             return new ParseResult(expr, RenderScriptingContextExpressionHelper.FieldTypes.Unknown);
         }
 
@@ -339,7 +340,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Internal
             if (expression as ConstantExpression is { } ce)
             {
                 LiteralType literalType = new LiteralType();
-                literalType.LiteralValue = ce.Value.ToString();
+                literalType.LiteralValue = (ce.Value as IFormattable)?.ToString(null, System.Globalization.CultureInfo.InvariantCulture) ?? ce.Value.ToString();
                 return literalType;
             }
 
