@@ -55,7 +55,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Internal
                 {
                     // Takes the text before the first child tag. For example, "Roads<sld:Localized
                     // …/>" gives "Roads".
-                    string s1 = titleIt.Current.InnerXml.Split('<').FirstOrDefault();
+                    string s1 = System.Net.WebUtility.HtmlDecode(titleIt.Current.InnerXml.Split('<').FirstOrDefault());
                     var localizedTitleIt = titleIt.Current.Select($"sld:Localized[@lang='{lang}']", namespaceManager);
                     while (localizedTitleIt.MoveNext())
                     {
