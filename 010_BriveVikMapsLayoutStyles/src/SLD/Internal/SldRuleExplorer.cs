@@ -169,13 +169,19 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Internal
                             var ruleCaption = rule.Name ?? featureTypeStyleCaption;
                             var ruleTitle = rule.Title ?? ruleCaption;
                             StringBuilder sb = new StringBuilder();
+                            if (includeLayerInPath)
+                            {
+                                AddToPath(sb, namedLayer.Name);
+                                AddToPath(sb, userStyle.Title ?? userStyle.Name);
+                                AddToPath(sb, featureTypeStyle.Title ?? featureTypeStyle.Name);
+                            }
                             if (!string.IsNullOrEmpty(ruleTitle))
                             {
-                                sb.Append(ruleTitle);
+                                AddToPath(sb, ruleTitle);
                             }
                             else
                             {
-                                sb.Append(string.Format("{0} {1}", SLD_Internal_Resources.Darstellungsregel, ++nNamedRuleCnt));
+                                AddToPath(sb, string.Format("{0} {1}", SLD_Internal_Resources.Darstellungsregel, ++nNamedRuleCnt));
                             }
 
                             yield return new RuleWithPath
@@ -183,6 +189,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Internal
                                 Rule = rule,
                                 CaptionPath = sb.ToString(),
                                 OutermostCaption = ruleTitle,
+                                OutermostTitle = includeLayerInPath ? (namedLayer.Name ?? userStyleCaption) : ruleTitle,
                                 LayerName = namedLayer.Name
                             };
                         }
