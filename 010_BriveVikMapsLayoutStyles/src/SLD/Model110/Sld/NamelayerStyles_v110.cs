@@ -41,7 +41,6 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Model110.Sld {
         
         [System.Xml.Serialization.XmlArray(Namespace="http://www.opengis.net/sld", ElementName="LayerFeatureConstraints")]
         [System.Xml.Serialization.XmlArrayItem("FeatureTypeConstraint", Namespace="http://www.opengis.net/sld")]
-        [System.Xml.Serialization.XmlIgnore()]
         public System.Collections.ObjectModel.Collection<FeatureTypeConstraint> LayerFeatureConstraints {
             get {
                 return this._layerFeatureConstraints;
