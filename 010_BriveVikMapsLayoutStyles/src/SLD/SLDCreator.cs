@@ -372,16 +372,21 @@ namespace BriveVik.Maps.Layout.Styles.SLD
             userStyle.FeatureTypeStyle.Add(featureTypleStyle);
 
             // The context is bound for filter parsing across all templates. If any conversion
-            // throws, UnbindScriptingContext is never reached.
+            // throws, the context is still unbound before the exception propagates.
             var scriptingContext = ScriptingContextProvider.BindScriptingContext();
 
-            foreach (var styleTemplate in StyleTemplates)
+            try
             {
-                foreach (var ruleType in ToRules(styleTemplate, scriptingContext))
-                    featureTypleStyle.Rule.Add(ruleType);
+                foreach (var styleTemplate in StyleTemplates)
+                {
+                    foreach (var ruleType in ToRules(styleTemplate, scriptingContext))
+                        featureTypleStyle.Rule.Add(ruleType);
+                }
             }
-
-            ScriptingContextProvider.UnbindScriptingContext(scriptingContext);
+            finally
+            {
+                ScriptingContextProvider.UnbindScriptingContext(scriptingContext);
+            }
 
             return sld;
         }
