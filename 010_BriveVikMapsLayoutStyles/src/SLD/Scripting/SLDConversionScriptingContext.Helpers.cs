@@ -124,9 +124,13 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 		public static string AppendFromSldFontStyle(this string fontStyleExpression, string fontWeightExpression)
 		{
 			// A constant Regular is emitted only when both parts are empty. If just one part is
-			// empty, it is passed on to FromSldFontStyle as it stands.
+			// empty, the SLD default "normal" is passed on to FromSldFontStyle in its place.
 			if (IsEmptyExpression(fontStyleExpression) && IsEmptyExpression(fontWeightExpression))
 				return FontStyle.Regular.ToString().LiteralToExpression();
+			if (IsEmptyExpression(fontStyleExpression))
+				fontStyleExpression = "normal".LiteralToExpression();
+			if (IsEmptyExpression(fontWeightExpression))
+				fontWeightExpression = "normal".LiteralToExpression();
 			return "FromSldFontStyle(" + fontStyleExpression + "," + fontWeightExpression + ")";
 		}
 
