@@ -357,7 +357,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
                      melraniaDefaults.TextBackgroundSymbolResizeOptions = BackgroundSymbolResizeOptions.AdaptToText;
                      melraniaDefaults.SymbolColor = tlsL2.BoxFill.GetRepresentativeColor();
                      melraniaDefaults.SymbolSize = melraniaDefaults.Font.Size;
-                     melraniaDefaults.Stroke = tlsL2.BoxBorder;
+                     melraniaDefaults.Stroke = tlsL2.BoxBorder.CloneTyped();
+                     melraniaDefaults.Stroke.Width /= fCoordinatesPerMeter;
                   }
                }
 
@@ -397,7 +398,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.Conversion
             case WellKnownSymbols.Square:
                return "square";
             case WellKnownSymbols.Triangle:
-               return "traingle";
+               return "triangle";
             case WellKnownSymbols.Star:
                return "star";
             default:
