@@ -59,8 +59,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
         /// </summary>
         public static DefaultStyleGenerator Create(RectangleF layerCoordinateExtent, int featureCount)
         {
-            // A feature count of zero makes the divisor zero and the sizes infinite.
-            float randomSteps = (float) Math.Sqrt(featureCount);
+            // A feature count of zero is treated as one so the divisor stays positive.
+            float randomSteps = (float) Math.Sqrt(Math.Max(featureCount, 1));
             float randomDistance = 10 * randomSteps;
 
             float fontHeight = layerCoordinateExtent.Height/randomDistance;
