@@ -84,6 +84,11 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
                 return _borderStyle;
             }
             set {
+                // The unit check runs before anything changes, so a failing value leaves the
+                // current border and events untouched.
+                if (value != null && Unit != value.Unit) {
+                    throw new System.ComponentModel.InvalidEnumArgumentException("Der gesetzte untergeordnete Style muss die gleiche Einheit haben");
+                }
                 // The old border is detached before the new one is attached, so a replaced border
                 // no longer forwards its events here and no longer resolves services through this
                 // template.
@@ -98,12 +103,6 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
                 }
                 _borderStyle = value;
                 if (_borderStyle != null) {
-                    // The unit check runs after the field is assigned, so a failing value stays
-                    // stored, and the changing event has already fired without a matching changed
-                    // event.
-                    if (Unit != _borderStyle.Unit) {
-                        throw new System.ComponentModel.InvalidEnumArgumentException("Der gesetzte untergeordnete Style muss die gleiche Einheit haben");
-                    }
                     // The border takes over unit and scale range, with its own events suspended
                     // during the copy.
                     CopyBasicSettings(this, _borderStyle);
@@ -181,6 +180,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             // Change events are suspended for the whole load, so setters called during reading
             // raise no events to subscribers.
             SuspendRaiseChanged();
+            try {
             var helper = new LTXmlReaderHelper(reader);
             helper.AddCustomHandler("FillColorExpressionObject", this.FillColorExpressionObject.ReadXml);
             helper.AddCustomHandler("FillOpacityExpression", this.FillOpacityExpressionObject.ReadXml);
@@ -192,7 +192,10 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             // BorderStyle is assigned after the base elements, so the unit read by the base is
             // already set when the setter checks that the units match.
             BorderStyle = helper.Read("BorderStyle", (System.Xml.Serialization.IXmlSerializable)this.BorderStyle) as LineStyleTemplate;
-            ResumeRaiseChanged();
+            }
+            finally {
+                ResumeRaiseChanged();
+            }
         }
 
         private void InitCaches() {
