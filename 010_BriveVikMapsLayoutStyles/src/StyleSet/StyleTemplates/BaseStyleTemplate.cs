@@ -270,6 +270,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             // The helper is created before events are suspended; reading attributes falls back to
             // the current value when an attribute is missing.
             SuspendRaiseChanged();
+            try {
             this.IsSubordinate = helper.GetAttribute("IsSubordinate", this.IsSubordinate);
             this.Visible = helper.GetAttribute("Visible", this.Visible);
             this.Name = helper.GetAttribute("Name", this.Name);
@@ -307,7 +308,10 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
                 TraceHelper.Assert(false);
                 this.ElementSelectionOptions.Unit = this.Unit;
             }
-            ResumeRaiseChanged();
+            }
+            finally {
+                ResumeRaiseChanged();
+            }
         }
 
         public virtual void WriteXml(XmlWriter writer) {
@@ -457,6 +461,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             }
 
             var result = OnCreateStyle(scriptingContext);
+            if (scriptingContext != null) {
+                _lastUsedContextType = scriptingContext.GetType();
+            }
             return result;
         }
 
