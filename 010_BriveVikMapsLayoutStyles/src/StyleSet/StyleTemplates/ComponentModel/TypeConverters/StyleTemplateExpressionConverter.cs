@@ -73,7 +73,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
 				return EmptyExpression;
 
 			if (value is not string expression)
-				throw new ArgumentOutOfRangeException("Der angegebene Wert ist ungültig.");
+				throw new ArgumentOutOfRangeException(nameof(value), "Der angegebene Wert ist ungültig.");
 
 			if (destinationType != typeof(string))
 				throw new NotSupportedException();
