@@ -54,14 +54,12 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
             {
                 using (var pen = new Pen(c))
                 {
-                    // The third argument is an end x-coordinate, but it is computed from Width
-                    // without adding Left, so the line only ends at the intended point when Left
-                    // is 0.
-                    g.DrawLine(pen, drawingBounds.Left + border, pCenter.Y, drawingBounds.Width - 2 * border, pCenter.Y);
+                    // The third argument is an end x-coordinate, computed from Left and Width.
+                    g.DrawLine(pen, drawingBounds.Left + border, pCenter.Y, drawingBounds.Left + drawingBounds.Width - 2 * border, pCenter.Y);
 
                     // A line band 2 units high, centered on the middle of the bounds; the pen
                     // width is passed on to the label geometry.
-                    var rectLabel = GetLabel(new RectangleF(widthTwoBorders, pCenter.Y - lineHeight / 2f, drawingBounds.Width - widthTwoBorders, lineHeight), anchor, new SizeF(pen.Width, pen.Width));
+                    var rectLabel = GetLabel(new RectangleF(drawingBounds.Left + widthTwoBorders, pCenter.Y - lineHeight / 2f, drawingBounds.Width - widthTwoBorders, lineHeight), anchor, new SizeF(pen.Width, pen.Width));
 
                     using (var brush = new SolidBrush(c))
                     {
