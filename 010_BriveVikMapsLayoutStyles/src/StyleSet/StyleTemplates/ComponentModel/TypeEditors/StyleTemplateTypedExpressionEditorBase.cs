@@ -163,7 +163,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
 				if (e.Value is string @string)
 				{
 					var value = ConvertFromExpression(@string);
-					var e2 = new PaintValueEventArgs(e.Context, value, e.Graphics, e.Bounds);
+					var e2 = new PaintValueEventArgs(e.Context, ConvertValueToEditorValue(value), e.Graphics, e.Bounds);
 					SpecificEditor.PaintValue(e2);
 				}
 			}
