@@ -36,10 +36,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.EditCommands
         {
             base.OnUpdate(updateArgs);
             this.Enabled = this.StyleTemplateSurrogate != null;
-            // The command is visible only while the surrogate is in the other mode. The
-            // null-forgiving operator does not prevent a NullReferenceException when no surrogate
-            // is set.
-            this.Visible = this.ShowFriendly != this.StyleTemplateSurrogate!.ShowFriendly;
+            // The command is visible only while the surrogate is in the other mode. Without a
+            // surrogate the command stays visible but disabled.
+            this.Visible = this.ShowFriendly != this.StyleTemplateSurrogate?.ShowFriendly;
         }
         /// <summary>
         /// Executes the Command
