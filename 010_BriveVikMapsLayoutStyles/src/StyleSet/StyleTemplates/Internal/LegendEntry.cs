@@ -89,17 +89,22 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Internal
             }
             else
             {
-                // A bound context must be unbound again. An exception thrown by CreateStyle skips
-                // the unbind, because there is no try/finally.
+                // A bound context must be unbound again, also when CreateStyle throws.
                 var scriptingContext = ScriptingContextProvider.BindScriptingContext();
                 if (scriptingContext == null)
                     throw new InvalidOperationException("ScriptingContext == null");
-                var renderScriptingContext = scriptingContext as IStyleGeneratorScriptingContext;
-                if (renderScriptingContext == null)
-                    throw new InvalidOperationException("ScriptingContext ist kein IStyleGeneratorScriptingContext");
-                var fixedStyle = styleTemplate.CreateStyle(renderScriptingContext);
-                ScriptingContextProvider.UnbindScriptingContext(scriptingContext);
-                return fixedStyle;
+                try
+                {
+                    var renderScriptingContext = scriptingContext as IStyleGeneratorScriptingContext;
+                    if (renderScriptingContext == null)
+                        throw new InvalidOperationException("ScriptingContext ist kein IStyleGeneratorScriptingContext");
+                    var fixedStyle = styleTemplate.CreateStyle(renderScriptingContext);
+                    return fixedStyle;
+                }
+                finally
+                {
+                    ScriptingContextProvider.UnbindScriptingContext(scriptingContext);
+                }
             }
         }
 
