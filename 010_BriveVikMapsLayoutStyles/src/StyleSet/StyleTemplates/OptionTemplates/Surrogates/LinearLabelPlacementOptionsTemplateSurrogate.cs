@@ -123,11 +123,11 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates.Su
                     return AnchorStyles.None;
 
                 // Reading this property changes PerpendicularOffsetInitialAmount as a side effect.
-                // The first read with a zero amount records the absolute offset, and any later
-                // read resets it to 5.
+                // The first read with a zero amount records the absolute offset, and a zero
+                // offset falls back to 5.
                 if (LinearLabelPlacementOptionsTemplate.PerpendicularOffsetInitialAmount == 0)
                     LinearLabelPlacementOptionsTemplate.PerpendicularOffsetInitialAmount = Math.Abs(o);
-                else
+                if (LinearLabelPlacementOptionsTemplate.PerpendicularOffsetInitialAmount == 0)
                     LinearLabelPlacementOptionsTemplate.PerpendicularOffsetInitialAmount = 5;
 
                 // The 0.01 band treats tiny values as no offset. For example, 0.005 gives None,
@@ -141,10 +141,11 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates.Su
             }
             set
             {
-                // o is computed as the enum value times the stored amount, but the expression
-                // written on the next line is built from the enum value itself.
-                var o = (int)value * LinearLabelPlacementOptionsTemplate.PerpendicularOffsetInitialAmount;
-                this.PerpendicularOffsetExpression = ScriptingExpressionExtensions.LiteralToExpression<AnchorStyles>(value);
+                // o is the stored amount, positive above the line (Above or Top), negative below
+                // it (Below or Bottom) and 0 for None; the expression is built from o.
+                var sign = (value & (AnchorStyles.Above | AnchorStyles.Top)) != 0 ? 1 : (value & (AnchorStyles.Below | AnchorStyles.Bottom)) != 0 ? -1 : 0;
+                var o = sign * LinearLabelPlacementOptionsTemplate.PerpendicularOffsetInitialAmount;
+                this.PerpendicularOffsetExpression = ScriptingExpressionExtensions.LiteralToExpression<double>(o);
             }
 		}
 		#endregion PerpendicularOffsetFriendly
