@@ -147,7 +147,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates.Su
 
         #region LabelDistanceX
         [CategoryTextplatzierung]
-        [LTPropertyRes("AbstandX", Order = 564, Condition = nameof(ShowAnchorUnfriendly))]
+        [LTPropertyRes("AbstandX", Order = 564)]
         [TypeConverter(typeof(StyleTemplateLineWidthExpressionConverter))]
         public string LabelDistanceXExpression
         {
@@ -161,7 +161,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates.Su
 
         #region LabelDistanceY
         [CategoryTextplatzierung]
-        [LTPropertyRes("AbstandY", Order = 565, Condition = nameof(ShowAnchorUnfriendly))]
+        [LTPropertyRes("AbstandY", Order = 565)]
         [TypeConverter(typeof(StyleTemplateLineWidthExpressionConverter))]
         public string LabelDistanceYExpression
         {
@@ -213,7 +213,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.OptionTemplates.Su
 
         #region AllowCenterExpression
         [CategoryTextplatzierung]
-        [LTPropertyRes("AllowCenter", Order = 801)]
+        [LTPropertyRes("AllowCenter", Order = 801, Condition = nameof(ShowAllowCenter))]
         [TypeConverter(typeof(StyleTemplateBoolDefaultExpressionConverter))]
         public string AllowCenterExpression
         {
