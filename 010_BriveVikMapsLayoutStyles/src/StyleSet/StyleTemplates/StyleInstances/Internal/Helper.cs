@@ -33,8 +33,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances.Int
       string fontName = fontNameExpression.EvalOrDefault(scriptingContext, "Arial");
       float fontSize = (float) fontSizeExpression.EvalOrDefault(scriptingContext, 12d);
       var fontStyleStr = fontStyleExpression
-        ?.EvalOrDefault(scriptingContext, FontStyle.Regular.ToString());
-      // Parsing ignores case; a missing expression leaves the style string null for Enum.Parse.
+        ?.EvalOrDefault(scriptingContext, FontStyle.Regular.ToString()) ?? FontStyle.Regular.ToString();
+      // Parsing ignores case; a missing expression gives the Regular style.
       FontStyle fontStyle = (FontStyle) System.Enum.Parse(typeof (FontStyle), fontStyleStr, true);
 
       var font = new Font(fontName, fontSize, fontStyle, GraphicsUnit.World);
