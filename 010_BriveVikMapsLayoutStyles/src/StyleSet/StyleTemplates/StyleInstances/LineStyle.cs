@@ -70,8 +70,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances
                 }
                 _pen = new Pen(PenColor, PenWidth);
                 _pen.LineJoin = PenLineJoin;
-                // Round line caps get flat dash caps and all other caps get round dash caps.
-                var dashCap = PenLineCap == LineCap.Round ? DashCap.Flat : DashCap.Round;
+                // Round line caps get round dash caps and all other caps get flat dash caps.
+                var dashCap = PenLineCap == LineCap.Round ? DashCap.Round : DashCap.Flat;
                 _pen.SetLineCap(PenLineCap, PenLineCap, dashCap);
                 _pen.DashStyle = PenDash;
                 if (tryPenCache)
