@@ -251,7 +251,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.StyleInstances
 
               // Adjusts one dimension so width/height matches the image ratio, growing rather than
               // shrinking.
-              if (BackgroundSymbolResizeOptions == BackgroundSymbolResizeOptions.AdaptToTextProportional)
+              if (BackgroundSymbolResizeOptions == BackgroundSymbolResizeOptions.AdaptToTextProportional &&
+                  punctiformBgS?.Image != null)
               {
                 // Höhe erzwingen (mehr als angemssen)
                 if (textSize.Height * punctiformBgS.Image.GetRationWidthPerHeight() > textSize.Width)
