@@ -451,9 +451,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
             }
             set
             {
-                RaisePropertyChangingEvent(nameof(PriorityExpression));
-                Template.PriorityExpressionObject.Expression = value;
-                RaisePropertyChangedEvent(nameof(PriorityExpression));
+                ModifyExpression(Template.PriorityExpressionObject, value, nameof(PriorityExpression));
             }
         }
 
