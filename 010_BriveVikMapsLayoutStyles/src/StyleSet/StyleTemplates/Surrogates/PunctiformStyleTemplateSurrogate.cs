@@ -411,11 +411,16 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
                 {
                     return null;
                 }
-                // The cache is not tied to the current BorderStyle instance. If the template is
-                // swapped, for example when a parked border is restored, the surrogate built
-                // earlier is returned.
-                if (_borderStyleSurrogates == null)
+                // The cache is tied to the current BorderStyle instance. If the template is
+                // swapped, for example when a parked border is restored, a new surrogate is built.
+                if (_borderStyleSurrogates == null || _borderStyleSurrogateTemplate != PunctiformStyleTemplate.BorderStyle)
                 {
+                    if (_borderStyleSurrogates != null)
+                    {
+                        _borderStyleSurrogates.PropertyChanging -= subordinate_PropertyChanging;
+                        _borderStyleSurrogates.PropertyChanged -= subordinate_PropertyChanged;
+                    }
+                    _borderStyleSurrogateTemplate = PunctiformStyleTemplate.BorderStyle;
                     _borderStyleSurrogates = new LineStyleTemplateSurrogate(PunctiformStyleTemplate.BorderStyle, ServiceProvider);
                     _borderStyleSurrogates.ShowFriendly = ShowFriendly;
                     _borderStyleSurrogates.PropertyChanging += subordinate_PropertyChanging;
@@ -432,6 +437,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
         }
         LineStyleTemplate _parkedLineStyleTemplate;
         LineStyleTemplateSurrogate _borderStyleSurrogates;
+        LineStyleTemplate _borderStyleSurrogateTemplate;
 
         protected override bool ShowPrioritySetting()
         {
