@@ -638,6 +638,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
             get { return this.TextStyleTemplate.BackgroundSymbol != null; }
             set
             {
+                RaisePropertyChangingEvent("EnableBackgroundSymbol");
                 if (!value)
                 {
                     // Parking before clearing keeps the symbol and all its settings for a later
@@ -671,6 +672,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
 
                     this.TextStyleTemplate.BackgroundSymbol = punctBaseStyleTemplate;
                 }
+                RaisePropertyChangedEvent("EnableBackgroundSymbol");
             }
         }
 
