@@ -87,6 +87,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
 		public PunctiformStyleTemplate BackgroundSymbol {
             get { return _backgroundSymbol; }
             set {
+                if (value != null && Unit != value.Unit) throw new System.ComponentModel.InvalidEnumArgumentException("Der gesetzte untergeordnete Style muss die gleiche Einheit haben");
                 RaisePropertyChangingEvent("BackgroundSymbol");
                 if (_backgroundSymbol != null)
                 {
@@ -98,10 +99,6 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
                 _backgroundSymbol = value;
                 if (_backgroundSymbol != null)
                 {
-                    // The check runs after the field has already been assigned and the old symbol
-                    // detached. If it throws, the new symbol is stored but not wired, and no
-                    // changed event has been raised.
-                    if (Unit != _backgroundSymbol.Unit) throw new System.ComponentModel.InvalidEnumArgumentException("Der gesetzte untergeordnete Style muss die gleiche Einheit haben");
                     _backgroundSymbol.IsSubordinate = true;
                     _backgroundSymbol.PropertyChanged += this.backgroundSymbol_PropertyChanged;
                     _backgroundSymbol.PropertyChanging += this.backgroundSymbol_PropertyChanging;
@@ -154,7 +151,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             set
             {
                 RaisePropertyChangingEvent("LinearLabelPlacementOptions");
+                DetachPlacementOptions(_linearAutoplacementOptions);
                 _linearAutoplacementOptions = value;
+                AttachPlacementOptions(_linearAutoplacementOptions);
                 RaisePropertyChangedEvent("LinearLabelPlacementOptions");
             }
         }
@@ -164,7 +163,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             set
             {
                 RaisePropertyChangingEvent("ArealLabelPlacementOptions");
+                DetachPlacementOptions(_arealAutoplacementOptions);
                 _arealAutoplacementOptions = value;
+                AttachPlacementOptions(_arealAutoplacementOptions);
                 RaisePropertyChangedEvent("ArealLabelPlacementOptions");
             }
         }
@@ -174,7 +175,9 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             set
             {
                 RaisePropertyChangingEvent("PointLabelAutoplacementOptions");
+                DetachPlacementOptions(_pointLabelAutoplacementOptions);
                 _pointLabelAutoplacementOptions = value;
+                AttachPlacementOptions(_pointLabelAutoplacementOptions);
                 RaisePropertyChangedEvent("PointLabelAutoplacementOptions");
             }
         }
@@ -188,6 +191,22 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             if (_linearAutoplacementOptions != null) yield return _linearAutoplacementOptions;
             if (_arealAutoplacementOptions != null) yield return _arealAutoplacementOptions;
             if (_pointLabelAutoplacementOptions != null) yield return _pointLabelAutoplacementOptions;
+        }
+
+        private void DetachPlacementOptions(LabelPlacementOptionsBaseTemplate options)
+        {
+            if (options == null) return;
+            options.PropertyChanging -= subordinate_PropertyChanging;
+            options.PropertyChanged -= subordinate_PropertyChanged;
+        }
+
+        private void AttachPlacementOptions(LabelPlacementOptionsBaseTemplate options)
+        {
+            if (options == null) return;
+            options.Unit = Unit;
+            DetachPlacementOptions(options);
+            options.PropertyChanging += subordinate_PropertyChanging;
+            options.PropertyChanged += subordinate_PropertyChanged;
         }
         #endregion
 
@@ -307,6 +326,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             // here does not trigger cache invalidation or copying of settings into the background
             // symbol while the object is only partly read.
             this.SuspendRaiseChanged();
+            try
+            {
             BriveVik.Common.Xml.LTXmlReaderHelper helper = new Common.Xml.LTXmlReaderHelper(reader);
 
             this.TaggedTextContentExpression = helper.GetAttribute("TaggedTextContentExpression", this.TaggedTextContentExpression);
@@ -347,8 +368,12 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             // elements and the expression and placement elements are all read in this one pass.
             helper.ReadElements(base.ReadXml);
             // This setter runs the unit check and hooks up events. A stored background symbol
-            // whose unit differs from this template's unit therefore throws here.
-            this.BackgroundSymbol = helper.Read("BackgroundSymbol", this.BackgroundSymbol) as PunctiformStyleTemplate;
+            // whose unit differs from this template's unit therefore throws here. A missing
+            // element means no symbol; a present one is read into the current symbol.
+            this.BackgroundSymbol = helper.Contains("BackgroundSymbol") ? helper.Read("BackgroundSymbol", this.BackgroundSymbol) as PunctiformStyleTemplate : null;
+            }
+            finally
+            {
 
             // Handlers are attached again only to the instances that exist after reading, which
             // mirrors the constructor. A unit mismatch here means the stored child did not follow
@@ -356,6 +381,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
             // unit.
             foreach (LabelPlacementOptionsBaseTemplate subordinate in GetLabelPlacementOptionsTemplates())
             {
+                DetachPlacementOptions(subordinate);
                 subordinate.PropertyChanging += subordinate_PropertyChanging;
                 subordinate.PropertyChanged += subordinate_PropertyChanged;
                 if (subordinate.Unit != this.Unit)
@@ -367,6 +393,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates
 
 
             this.ResumeRaiseChanged();
+            }
         }
         #region Caches
 
