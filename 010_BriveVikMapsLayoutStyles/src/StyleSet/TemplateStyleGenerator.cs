@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 using Newtonsoft.Json;
 
@@ -50,6 +51,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
     public SerializableList<IStyleTemplate> StyleTemplates { get; private set; } = new SerializableList<IStyleTemplate>();
 
     List<ErrorStateItem> _occuredErrors = new List<ErrorStateItem>();
+
+    ConditionalWeakTable<IStyleTemplate, object> _connectedTemplates = new ConditionalWeakTable<IStyleTemplate, object>();
     
 
     static TemplateStyleGenerator()
@@ -143,9 +146,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
     private IEnumerable<BaseStyleTemplate> GetStaticMatchingStyleTemplates(string layerName /* optional, null zum Ignorieren */, StyleTypes type, double scale)
     {
       // With IgnoreScale the scale checks are switched off, so the NaN value is never compared.
-      // Otherwise the reciprocal is tested against the template's denominator range; for example,
-      // a scale of 4 gives 0.25.
-      double mapScale = (scale == IgnoreScale) ? Double.NaN : 1 / scale;
+      // Otherwise the scale denominator is tested against the template's denominator range.
+      double mapScale = (scale == IgnoreScale) ? Double.NaN : scale;
       bool checkScale = (scale != IgnoreScale);
       bool checkVisible = true;
 
@@ -470,8 +472,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
     {
       foreach (var templ in StyleTemplates.Where(_t => styleTypes.Contains(_t.GetStyleType())))
       {
-        // A new handler is attached on every enumeration, so repeated calls subscribe the same
-        // template more than once.
+        // A handler is attached only once per template, even when enumerated repeatedly.
         this.InternalConnectEditedStyleTemplate(templ);
 
         // Evtl. Provider reichen
@@ -518,8 +519,14 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet
 
     private void InternalConnectEditedStyleTemplate(IStyleTemplate styleTemplate)
     {
+      object connected;
+      if (this._connectedTemplates.TryGetValue(styleTemplate, out connected))
+        return;
+      this._connectedTemplates.Add(styleTemplate, null);
+
       var changeHandler = new StyleChangedHandler(this);
 
+      styleTemplate.PropertyChanging += changeHandler.StylePropertyChanging;
       styleTemplate.PropertyChanged += changeHandler.StylePropertyChanged;
     }
 
