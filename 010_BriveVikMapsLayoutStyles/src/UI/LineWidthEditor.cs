@@ -65,8 +65,9 @@ namespace BriveVik.Maps.Layout.Styles.UI
 		{
 			if (LineWidthConverterHelper.ConvertToEditUnitPoints(context))
 			{
-				// Unlike the meters path, the hairline flag is not set on the points editor here.
+				// As in the meters path, the hairline flag is set on the points editor here.
 				var editor = GetEditor(Units.pt);
+				ApplyRepresentationOf0(editor, context);
 				var factorToPoints = LineWidthConverterHelper.GetFactorToPoints(context);
 				var editValue = LineWidthConverterHelper.ScaleValue(value,factorToPoints, LineWidthConverterHelper.RelevantDigitsPoints);
 				var result = editor.EditValue(context, provider, editValue);
