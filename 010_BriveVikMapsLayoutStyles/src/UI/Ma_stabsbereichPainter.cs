@@ -50,7 +50,12 @@ namespace BriveVik.Maps.Layout.Styles.UI
                 // The bar is inset 3 pixels at top and bottom so the tick lines stay visible above
                 // and below it.
                 e.Graphics.FillRectangle(drawingBrush, r.X + X1, r.Y + 3, w, r.Height - 6);
+                if (drawingBrush != brush)
+                {
+                    drawingBrush.Dispose();
+                }
             }
+            brush.Dispose();
 
             using (var cBrush = new SolidBrush(e.ColorScale))
             {
