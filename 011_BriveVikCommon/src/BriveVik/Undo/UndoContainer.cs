@@ -79,13 +79,13 @@ namespace BriveVik.Undo
         internal void PushBottom(IUndo undo)
         {
             // Rebuilds the stack so the new item ends up at the bottom: it is pushed first, then
-            // the old items are pushed, top first. This reverses the order of the existing items,
-            // so for a stack with C on top of B, the result has B on top, then C, then the new
+            // the old items are pushed, bottom first. This keeps the order of the existing items,
+            // so for a stack with C on top of B, the result has C on top, then B, then the new
             // item.
             var oldstack = new Stack<IUndo>();
             oldstack.Push(undo);
 
-            foreach (var old in undoStack)
+            foreach (var old in new Stack<IUndo>(undoStack))
                 oldstack.Push(old);
 
             undoStack = oldstack;
