@@ -19,18 +19,20 @@ namespace BriveVik.Common.Collections
         public int MaxItems { get; protected set; }
 
         /// <summary>
-        /// Stores only the key's hash code, so two different keys with equal hash codes share one
-        /// entry.
+        /// Stores the key and its hash code; lookups compare both, so keys with equal hash codes
+        /// keep separate entries.
         /// </summary>
         protected class CacheItem : IDisposable
         {
             public int Key;
+            public object KeyObject;
             public object Value;
             public DateTime Tick;
 
             public CacheItem(object key, object value)
             {
                 Key = key.GetHashCode();
+                KeyObject = key;
                 Value = value;
                 UpdateTick();
             }
@@ -86,7 +88,7 @@ namespace BriveVik.Common.Collections
         {
             // A null key throws here; Remove does not guard against null as the other members do.
             int hKey = key.GetHashCode();
-            return (from i in _List where (i.Key == hKey) select i).FirstOrDefault();
+            return (from i in _List where (i.Key == hKey && object.Equals(i.KeyObject, key)) select i).FirstOrDefault();
         }
 
         public T this[object key]
@@ -134,10 +136,13 @@ namespace BriveVik.Common.Collections
             }
             else
             {
-                // The old value is disposed before replacement, even when the same instance is
+                // The old value is disposed before replacement, unless the same instance is
                 // stored again.
                 item.UpdateTick();
-                CacheItem.DisposeItemValue(item);
+                if (!ReferenceEquals(item.Value, value))
+                {
+                    CacheItem.DisposeItemValue(item);
+                }
                 item.Value = value;
             }
         }
