@@ -24,14 +24,14 @@ namespace BriveVik.Common.Collections
             unchecked
             {
                 int accum = 17;
-                // Sortiert nach Schlüssel, damit ein gleiches Dictionary, das nur in unterschiedlicher Reihenfolge erzeut wurde,
+                // Die Paar-Hashes werden addiert, damit ein gleiches Dictionary, das nur in unterschiedlicher Reihenfolge erzeut wurde,
                 // den selben Hashcode liefert: 
-                foreach (var kvp in dictionary.OrderBy(x => x.Key))
+                foreach (var kvp in dictionary)
                 {
-                    // Each pair is mixed as accum*31+hash; an empty dictionary gives 17, null
+                    // Each pair is mixed as keyhash*31+valuehash and added to accum; an empty dictionary gives 17, null
                     // gives 0.
-                    accum = accum * 31 + (kvp.Key != null ? kvp.Key.GetHashCode() : 0);
-                    accum = accum * 31 + (kvp.Value != null ? kvp.Value.GetHashCode() : 0);
+                    accum += (kvp.Key != null ? kvp.Key.GetHashCode() : 0) * 31
+                             + (kvp.Value != null ? kvp.Value.GetHashCode() : 0);
                 }
                 return accum;
             }
