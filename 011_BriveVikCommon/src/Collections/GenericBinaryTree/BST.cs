@@ -98,6 +98,7 @@ namespace BriveVik.Common.Collections.GenericBinaryTree
 		{
 			root = null;
 			count = 0;
+			m_CurrentListEnumerator = null;
 			RaiseChange();
 		}
 
@@ -234,6 +235,7 @@ namespace BriveVik.Common.Collections.GenericBinaryTree
 				nCurrentDepth++;
 			}
 			count++;
+			m_CurrentListEnumerator = null;
 			if (current == null)
 				root = el;
 			else
@@ -404,6 +406,7 @@ namespace BriveVik.Common.Collections.GenericBinaryTree
 
 
 			count--;
+			m_CurrentListEnumerator = null;
 
 			if (current.Right == null)
 				if (parent == null)
