@@ -20,6 +20,8 @@ namespace BriveVik.Common.Collections
 
         public TValue LastValue { get; private set; }
 
+        private bool _hasEntry;
+
         public IEqualityComparer<TKey> Comparer { get; private set; }
 
         private bool EqualsyKey(TKey key1, TKey key2)
@@ -33,7 +35,7 @@ namespace BriveVik.Common.Collections
         {
             // A null last key never hits, so a null key stored via SetValue misses on the next
             // lookup.
-            if (LastKey != null && EqualsyKey(LastKey, key))
+            if (_hasEntry && LastKey != null && EqualsyKey(LastKey, key))
             {
                 value = LastValue;
                 return true;
@@ -46,6 +48,7 @@ namespace BriveVik.Common.Collections
         {
             LastKey = key;
             LastValue = value;
+            _hasEntry = true;
         }
 
         /// <summary>
