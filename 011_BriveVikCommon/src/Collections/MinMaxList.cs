@@ -28,6 +28,7 @@ namespace BriveVik.Common.Collections
             {
                 m_min = newValue;
                 m_max = newValue;
+                m_bAggsValid = true;
                 return;
             }
             // Ties leave the stored bound untouched, so among equal values the earlier instance is
@@ -61,17 +62,25 @@ namespace BriveVik.Common.Collections
         public T this[int index]
         {
             get { return m_innerList[index]; }
-            set { m_innerList[index] = value; }
+            set
+            {
+                m_innerList[index] = value;
+                m_bAggsValid = false;
+                foreach (T v in m_innerList)
+                    UpdateAggregates(v);
+            }
         }
 
         public void Add(T item)
         {
             m_innerList.Add(item);
+            UpdateAggregates(item);
         }
 
         public void Clear()
         {
             m_innerList.Clear();
+            m_bAggsValid = false;
         }
 
         public bool Contains(T item)
