@@ -48,7 +48,10 @@ namespace BriveVik.Common.Collections
             if (!m_dictionary.TryGetValue(key, out hs))
                 m_dictionary[key] = hs = CreateNewItem();
             if (bClear)
+            {
+                values = new List<V>(values);
                 hs.Clear();
+            }
             foreach (var item in values)
                 hs.Add(item);
         }
