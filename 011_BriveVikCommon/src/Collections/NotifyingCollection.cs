@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -404,16 +405,21 @@ namespace BriveVik.Common.Collections
 			if (m_liste == null)
 				return other.m_liste == null;
 
-			// List<T>.Equals is reference equality, so two distinct collections with the same
-			// items compare unequal.
-			return m_liste.Equals(other.m_liste);
+			// Items are compared in order by their own Equals, so two distinct collections with the
+			// same items compare equal.
+			return other.m_liste != null && m_liste.SequenceEqual(other.m_liste);
 		}
 
 
 		public override int GetHashCode()
 		{
 			if (m_liste != null)
-				return m_liste.GetHashCode();
+			{
+				int hash = 0;
+				foreach (T t in m_liste)
+					hash ^= (t == null ? 0 : t.GetHashCode());
+				return hash;
+			}
 			return base.GetHashCode();
 		}
 
