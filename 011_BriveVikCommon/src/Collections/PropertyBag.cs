@@ -218,7 +218,8 @@ namespace BriveVik.Common.Collections
                 throw new ArgumentNullException( "props" );
 
             var pb = new PropertyBag();
-            pb.m_Properties = props;
+            foreach ( var kvp in props )
+                pb[kvp.Key] = kvp.Value;
             return pb;
         }
 
