@@ -45,11 +45,14 @@ namespace BriveVik.Common.Collections.PropertyBags
         }
 
         /// <summary>
-        /// Setting Capacity below Count would fail, so n must not be smaller than the current size.
+        /// Setting Capacity below Count would fail, so Capacity is only set when n exceeds the current size.
         /// </summary>
         public void EnsureSize(Int32 n)
         {
-            Capacity = n;
+            if (n > Count)
+            {
+                Capacity = n;
+            }
             for (int i = Count; i < n; i++)
             {
                 this.Add(DefaultValue);
@@ -70,8 +73,8 @@ namespace BriveVik.Common.Collections.PropertyBags
         }
 
         /// <summary>
-        /// The array is sized to the largest key, so the slot at that index is not covered by
-        /// EnsureSize; keys 0 and 5 size it to 5 and writing index 5 then goes out of range.
+        /// The array is sized to one past the largest key, so the slot at that index is covered by
+        /// EnsureSize; keys 0 and 5 size it to 6 and writing index 5 stays in range.
         /// </summary>
         public void Init(IPropertyBag<T> pb)
         {
@@ -79,7 +82,7 @@ namespace BriveVik.Common.Collections.PropertyBags
             Int32 nMax = 0;
             foreach (var item in pb.NonDefaultValues)
             {
-                nMax = Math.Max(nMax, item.Key);
+                nMax = Math.Max(nMax, item.Key + 1);
             }
             this.EnsureSize(nMax);
             foreach (var item in pb.NonDefaultValues)
