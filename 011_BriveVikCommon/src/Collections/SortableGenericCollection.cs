@@ -65,6 +65,21 @@ namespace BriveVik.Common.Collections
             return value;
         }
 
+        private Int32 CompareValues(object v1, object v2)
+        {
+            if ((v1 == null || v1 is T) && (v2 == null || v2 is T))
+            {
+                return Compare(v1 as T, v2 as T);
+            }
+
+            Int32 value = Comparer.Default.Compare(v1, v2);
+            if (SortDirectionCore == ListSortDirection.Descending)
+            {
+                value = value * -1;
+            }
+            return value;
+        }
+
         /// <summary>
         /// Sorted means each property value is strictly less than the next, so equal neighbours
         /// count as unsorted. With no sort property it always reports true.
@@ -81,10 +96,10 @@ namespace BriveVik.Common.Collections
                     PropertyDescriptor pd = SortPropertyCore;
                     if (pd != null)
                     {
-                        T prop1 = t1 != null ? (T)pd.GetValue(t1) : default(T);
-                        T prop2 = t2 != null ? (T)pd.GetValue(t2) : default(T);
+                        object prop1 = t1 != null ? pd.GetValue(t1) : null;
+                        object prop2 = t2 != null ? pd.GetValue(t2) : null;
 
-                        Int32 result = prop1 == null ? -1 : prop2 == null ? 1 : Compare(prop1, prop2);
+                        Int32 result = prop1 == null ? -1 : prop2 == null ? 1 : CompareValues(prop1, prop2);
                         if (result >= 0)
                         {
                             return false;
@@ -108,7 +123,7 @@ namespace BriveVik.Common.Collections
 
         /// <summary>
         /// Items is cast to List&lt;T&gt;, so this relies on the base list being backed by a
-        /// List&lt;T&gt;. Property values are cast to T.
+        /// List&lt;T&gt;. Property values of type T go through Comparison; other values use the default comparer.
         /// </summary>
         protected override void ApplySortCore(PropertyDescriptor prop, ListSortDirection direction)
         {
@@ -121,14 +136,16 @@ namespace BriveVik.Common.Collections
             {
                 if(sortProperty != null)
                 {
-                    T oLHS = lhs != null ? (T)sortProperty.GetValue(lhs) : default(T);
-                    T oRHS = rhs != null ? (T)sortProperty.GetValue(rhs) : default(T);
-                    Int32 result = Compare(oLHS, oRHS);
+                    object oLHS = lhs != null ? sortProperty.GetValue(lhs) : null;
+                    object oRHS = rhs != null ? sortProperty.GetValue(rhs) : null;
+                    Int32 result = CompareValues(oLHS, oRHS);
                     return result;
                 }
                 
                 return 0;
             });
+
+            OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
         /// <summary>
