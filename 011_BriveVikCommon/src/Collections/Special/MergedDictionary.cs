@@ -160,8 +160,8 @@ namespace BriveVik.Common.Collections.Special
         }
 
         /// <summary>
-        /// Full enumeration records overlap only if it runs to the end; the flag is set to false
-        /// before the first item is yielded.
+        /// Full enumeration records overlap only if it runs to the end; the flag is left unset
+        /// until then.
         /// </summary>
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
         {
@@ -179,7 +179,7 @@ namespace BriveVik.Common.Collections.Special
             }
 
             var keys = new HashSet<TKey>();
-            _hasOverlappingKeys = false;
+            bool overlap = false;
 
             foreach (var item in this.Dictionary1)
             {
@@ -194,9 +194,10 @@ namespace BriveVik.Common.Collections.Special
                 }
                 else
                 {
-                    _hasOverlappingKeys = true;
+                    overlap = true;
                 }
             }
+            _hasOverlappingKeys = overlap;
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
