@@ -27,6 +27,7 @@ namespace BriveVik.Common.CommandSupport
         }
 
         public PredefinedCommand(string Name, string Text, bool bSupportsMultiselect) : base(Name, Text, bSupportsMultiselect) {
+            this.ShouldSerializeProperties = false;
         }
 
         public PredefinedCommand(string Name, string Text, bool bSupportsMultiselect, System.EventHandler onClick) : base(Name, Text, bSupportsMultiselect, onClick) {
