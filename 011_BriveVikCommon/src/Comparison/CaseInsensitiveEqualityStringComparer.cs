@@ -15,15 +15,19 @@ namespace BriveVik.Common.Comparison
 
 		public CaseInsensitiveComparer myComparer;
 
+		private System.Globalization.CultureInfo myCultureInfo;
+
 		public CaseInsensitiveEqualityStringComparer()
 		{
 			// Invariant culture by default, so results do not depend on the thread culture.
 			this.myComparer = new CaseInsensitiveComparer(System.Globalization.CultureInfo.InvariantCulture);
+			this.myCultureInfo = System.Globalization.CultureInfo.InvariantCulture;
 		}
 
 		public CaseInsensitiveEqualityStringComparer(System.Globalization.CultureInfo myCulture)
 		{
 			this.myComparer = new CaseInsensitiveComparer(myCulture);
+			this.myCultureInfo = myCulture;
 		}
 
 
@@ -37,12 +41,11 @@ namespace BriveVik.Common.Comparison
 		}
 
 		/// <summary>
-		/// ToLower uses the current culture while Equals may use another, so strings that Equals
-		/// treats as equal can hash differently. A null obj throws.
+		/// ToLower uses the same culture as Equals. A null obj throws.
 		/// </summary>
 		public int GetHashCode(string obj)
 		{
-			return obj.ToString().ToLower().GetHashCode();
+			return obj.ToString().ToLower(this.myCultureInfo).GetHashCode();
 		}
 	}
 }
