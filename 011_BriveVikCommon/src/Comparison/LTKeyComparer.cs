@@ -70,7 +70,7 @@ namespace BriveVik.Common.Comparison
             // bucket, as Equals requires.
             if (double.TryParse(obj, out myVal)) return (int)myVal;
             if (obj != null)
-                obj = obj.ToLowerInvariant().TrimEnd(' ');
+                obj = obj.ToLowerInvariant().TrimEnd();
             return obj.GetHashCode();
         }
 
