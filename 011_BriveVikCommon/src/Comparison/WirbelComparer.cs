@@ -32,8 +32,15 @@ namespace BriveVik.Common.Comparison
             }
             if ((x is IComparable) && (y is IComparable) && (x is IConvertible) && (y is IConvertible))
             {
-                var x1 = Convert.ToDouble(x);
-                var y1 = Convert.ToDouble(y);
+                double x1, y1;
+                try
+                {
+                    x1 = Convert.ToDouble(x);
+                    y1 = Convert.ToDouble(y);
+                }
+                catch (FormatException) { return x.GetHashCode().CompareTo(y.GetHashCode()); }
+                catch (InvalidCastException) { return x.GetHashCode().CompareTo(y.GetHashCode()); }
+                catch (OverflowException) { return x.GetHashCode().CompareTo(y.GetHashCode()); }
                 // The sine of the value scatters neighbouring numbers. For example, sin(1)≈0.84
                 // and sin(2)≈0.91 come before sin(0)=0.
                 return Math.Sin(x1).CompareTo(Math.Sin(y1));
