@@ -73,8 +73,8 @@ namespace BriveVik.Common.ComponentModel
 
         public override int GetHashCode()
         {
-            // The hash is taken from the base Attribute and not from ObjectType alone.
-            return base.GetHashCode();
+            // The hash is taken from ObjectType alone, matching Equals.
+            return ObjectType?.GetHashCode() ?? 0;
         }
         #endregion
 
