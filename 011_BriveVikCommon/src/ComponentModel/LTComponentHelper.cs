@@ -29,7 +29,7 @@ namespace BriveVik.Common.ComponentModel
                     }
 
                     var cc = c as ILTContainer;
-                    if (cc != null && !c.HasVirtualChilds())
+                    if (cc != null && cc.Items != null && !c.HasVirtualChilds())
                     {
                         var found = FindComponentByName(cc, Name);
                         if (found != null)
@@ -116,7 +116,7 @@ namespace BriveVik.Common.ComponentModel
                 throw new ArgumentNullException("container");
             }
 
-            if (string.IsNullOrEmpty(caption))
+            if (string.IsNullOrEmpty(caption) || container.Items == null)
             {
                 return null;
             }
