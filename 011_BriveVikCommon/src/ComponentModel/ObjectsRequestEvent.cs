@@ -86,9 +86,9 @@ namespace BriveVik.Common.ComponentModel {
         }
 
         void Init(Type t, PropertyDescriptor pd) {
-            m_getter = _c => pd.GetValue(t);
-            m_setter = (_c, _v) => pd.SetValue(t, _v);
-            m_canResetValue = _c => pd.CanResetValue(t);
+            m_getter = _c => pd.GetValue(_c);
+            m_setter = (_c, _v) => pd.SetValue(_c, _v);
+            m_canResetValue = _c => pd.CanResetValue(_c);
             m_component = null;
             m_componentType = t;
             m_bReadOnly = pd.IsReadOnly;
