@@ -167,7 +167,7 @@ namespace BriveVik.Common.ComponentModel
 			{
 				_OldPropValue oldPropValue = new _OldPropValue();
 				oldPropValue.PropertyName = e.PropertyName;
-				oldPropValue.PropertyValue = GetValue(sender, e.PropertyName);
+				oldPropValue.PropertyValue = string.IsNullOrEmpty(e.PropertyName) ? null : GetValue(sender, e.PropertyName);
 
 				m_oldPropertyValues.Push(oldPropValue);
 			}
@@ -188,7 +188,7 @@ namespace BriveVik.Common.ComponentModel
 			if (this.PropertyChanged != null)
 			{
 				object oldPropValue = null;
-				object newPropValue = GetValue(sender, e.PropertyName);
+				object newPropValue = string.IsNullOrEmpty(e.PropertyName) ? null : GetValue(sender, e.PropertyName);
 
 				// Objects without INotifyPropertyChanging report an old value of null.
 				if (this.m_supervisedObject is INotifyPropertyChanging)
