@@ -284,7 +284,7 @@ namespace BriveVik.Common.Conversion
             // value type the result is not converted.
             if (obj == null)
             {
-                converted = !t.IsValueType;
+                converted = !t.IsValueType || Nullable.GetUnderlyingType(t) != null;
                 return null;
             }
 
