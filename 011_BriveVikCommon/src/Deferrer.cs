@@ -95,7 +95,7 @@ namespace BriveVik.Common
 				actionKey = CreateActionKey(action);
 			}
 			// Prüfen, ob die Aktion schon geplant ist, um doppelte Ausführung zu verhindern.
-			ActionEntry entry = _DeferredActions.Find(pair => pair.Key == actionKey);
+			ActionEntry entry = _DeferredActions.Find(pair => pair.Key == actionKey && pair.NumExecutions == 0);
 			if (entry != null)
 			{
 				return;
@@ -139,7 +139,7 @@ namespace BriveVik.Common
 		public static string CreateActionKey(Action action)
 		{
 			string key = String.Format("{0}.{1}.{2}",
-				action.Target == null ? null : action.GetType().FullName,
+				action.Target == null ? action.Method.DeclaringType : action.Target.GetType(),
 				action.Method,
 				action.Target == null ? 0 : action.Target.GetHashCode());
 			return key;
@@ -266,7 +266,7 @@ namespace BriveVik.Common
 						if (entry.Priority == (int)Priority.Exclusive)
 						{
 							StartTimer();
-							break;
+							return;
 						}
 					}
 				}
