@@ -29,16 +29,18 @@ namespace BriveVik.Common.EventsHandling
             // The inner listener has no strong owner here, so it can be collected at any time. A
             // fresh one is made when the old one is gone, and handlers handed out earlier then
             // stop forwarding.
-            if (m_wrInnerWeakListener == null || !m_wrInnerWeakListener.IsAlive)
+            _InnerWeakListener<T> innerListener = m_wrInnerWeakListener == null ? null : (_InnerWeakListener<T>)(m_wrInnerWeakListener.Target);
+            if (innerListener == null)
             {
-                // The new inner listener is held only by this WeakReference until a delegate is
+                // The new inner listener is held by a local variable until a delegate is
                 // built from it.
-                m_wrInnerWeakListener = new WeakReference(new _InnerWeakListener<T>(this));
+                innerListener = new _InnerWeakListener<T>(this);
+                m_wrInnerWeakListener = new WeakReference(innerListener);
             }
-            // The Target is read right after the IsAlive check, so the GetInnerWeakListener()
+            // The Target is read once into a local variable, so the GetInnerWeakListener()
             // result is used at once by the callers to build a delegate, which holds the listener
             // strongly.
-            return (_InnerWeakListener<T>)(m_wrInnerWeakListener.Target);
+            return innerListener;
         }
 
         /// <summary>
