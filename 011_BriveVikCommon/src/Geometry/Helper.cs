@@ -254,16 +254,15 @@ namespace BriveVik.Common.Geometry
 
             if (frtToMove.Width < frtMaster.Width)
             {
-                // Clamps each edge on its own rather than shifting, so the rectangle can shrink
-                // instead of moving.
-                trt.Left = Math.Max(frtToMove.Left, frtMaster.Left);
-                trt.Right = Math.Min(frtToMove.Right, frtMaster.Right);
+                // Shifts the rectangle inside, keeping its size.
+                trt.Left = Math.Min(Math.Max(frtToMove.Left, frtMaster.Left), frtMaster.Right - frtToMove.Width);
+                trt.Right = trt.Left + frtToMove.Width;
             };
 
             if (frtToMove.Height < frtMaster.Height)
             {
-                trt.Top = Math.Max(frtToMove.Top, frtMaster.Top);
-                trt.Bottom = Math.Min(frtToMove.Bottom, frtMaster.Bottom);
+                trt.Top = Math.Min(Math.Max(frtToMove.Top, frtMaster.Top), frtMaster.Bottom - frtToMove.Height);
+                trt.Bottom = trt.Top + frtToMove.Height;
             };
 
             return (RectangleF)trt;
