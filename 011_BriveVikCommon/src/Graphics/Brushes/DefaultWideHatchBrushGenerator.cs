@@ -107,6 +107,7 @@ namespace BriveVik.Common.Graphics.Brushes
 			}
 			
 			objGraphics.Dispose();
+			pen.Dispose();
 			var rect = new drawing.Rectangle(0,0,iTWidth,iTWidth);
 			var br	= new drawing.TextureBrush(oBmp,drawing.Drawing2D.WrapMode.Tile,rect);
 			oBmp.Dispose();
@@ -238,6 +239,8 @@ namespace BriveVik.Common.Graphics.Brushes
 			}
 			
 			objGraphics.Dispose();		
+
+			pen.Dispose();
 
 			//PINSELBREITE NOCH NACH ORIGINAL-WINKEL-BREITE SKALIEREN
 			int iBmpWidth;
