@@ -98,6 +98,7 @@ namespace BriveVik.Common.Graphics.Brushes
 			// The clone is rebuilt on the given path, and its rectangle then takes the path's
 			// bounds so Rectangle matches the shape actually filled.
 			RadialGradientBrush result =(RadialGradientBrush)this.Clone();
+			if (result.m_innerBrush != null) result.m_innerBrush.Dispose();
 			result.CreateBrush(gp);
 			result.m_frtEllipse = gp.GetBounds();
 			return result;
