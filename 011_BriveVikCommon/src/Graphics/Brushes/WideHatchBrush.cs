@@ -247,6 +247,7 @@ namespace BriveVik.Common.Graphics.Brushes
         public bool CreateBrush()
         {
             if (_disposed) return false;
+            TextureBrush oldTb = m_tb;
             // Separate widths are used only when the generator supports them; otherwise every
             // stripe takes HatchWidth.
             if (m_hatchWidths != null && s_wideHatchBrushGenerator is IWideHatchBrushGeneratorEx)
@@ -257,12 +258,22 @@ namespace BriveVik.Common.Graphics.Brushes
             {
                 m_tb = s_wideHatchBrushGenerator.GeneratePattern(m_farben.ToArray(), m_fAngle, m_hatchWidth, 1, Factories.Instance);
             }
+            DisposeTexture(oldTb);
             // If the generator returns nothing, a fully transparent one-colour pattern is used; it
             // returns true in either case.
             if (m_tb == null)
                 CreateDummyBrush();
 
             return true;
+        }
+
+        private static void DisposeTexture(TextureBrush tb)
+        {
+            if (tb == null) return;
+            IImage img = tb.Image;
+            tb.Dispose();
+            if (img != null)
+                img.Dispose();
         }
 
         private void CreateDummyBrush()
@@ -290,7 +301,10 @@ namespace BriveVik.Common.Graphics.Brushes
             clone.m_fAngle = m_fAngle;
             clone.m_hatchStyle = m_hatchStyle;
             if (m_tb != null)
+            {
+                DisposeTexture(clone.m_tb);
                 clone.m_tb = (TextureBrush)m_tb.Clone();
+            }
             return clone;
         }
 
