@@ -250,10 +250,12 @@ namespace BriveVik.Common.Graphics
                 // The brush is cloned first, so the caller's brush is not changed through the
                 // loop.
                 LinearGradientBrush lgb = (LinearGradientBrush)b.Clone();
-                for (int i = 0; i < lgb.LinearColors.Length; i++)
+                Color[] linearColors = lgb.LinearColors;
+                for (int i = 0; i < linearColors.Length; i++)
                 {
-                    lgb.LinearColors[i] = Color.FromArgb(nAlpha, lgb.LinearColors[i]);
+                    linearColors[i] = Color.FromArgb(nAlpha, linearColors[i]);
                 }
+                lgb.LinearColors = linearColors;
                 return lgb;
             }
             else if (b is WideHatchBrush)
@@ -423,10 +425,10 @@ namespace BriveVik.Common.Graphics
                 RadialGradientBrush rgb = (RadialGradientBrush)b;
                 _bs.Modified = true;
                 _bs.DisposeBrush = true;
-                // After the path-specific radial brush is set, the call below sees a
-                // RadialGradientBrush again and replaces it once more with a brush fitted to the
-                // path bounds.
+                // The path-specific radial brush is returned directly, without the bounds-based
+                // preparation below.
                 _bs.Brush = rgb.GetNewBrushForPath(gp);
+                return _bs;
             }
 
             return PrepareForDrawingRectInplace(bs, gp.GetBounds());
@@ -440,8 +442,10 @@ namespace BriveVik.Common.Graphics
         public static Brush PrepareForDrawing(Brush b, IGraphics g)
         {
             Brush b2 = PrepareForDrawing(b, g.Transform);
-            b2 = PrepareForDrawingOnDevice(b2, new SizeF(g.DpiX, g.DpiY));
-            return b2;
+            Brush b3 = PrepareForDrawingOnDevice(b2, new SizeF(g.DpiX, g.DpiY));
+            if (b3 != b2 && b2 != b)
+                b2.Dispose();
+            return b3;
         }
 
         public static IBrushState PrepareForDrawingInplace(Brush b, IGraphics g)
