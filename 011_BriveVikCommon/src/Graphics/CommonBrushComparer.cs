@@ -257,6 +257,7 @@ namespace BriveVik.Common.Graphics
 			{
 				TextureBrushEx tb_ex = (TextureBrushEx)x;
 				IImage img = tb_ex.Image;
+				if (img == null) return 0;
 				int i_hc = tb_ex.WrapMode.GetHashCode();
 				i_hc ^= tb_ex.Transparency.GetHashCode();
 				i_hc ^= tb_ex.RepresentativeColor.GetHashCode();
