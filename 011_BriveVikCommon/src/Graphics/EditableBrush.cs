@@ -176,7 +176,7 @@ namespace BriveVik.Common.Graphics
 
 		ulong IConvertible.ToUInt64(IFormatProvider provider)
 		{
-			return (ulong)this.GetColor().ToArgb();
+			return (ulong)(uint)this.GetColor().ToArgb();
 		}
 
 		#endregion
