@@ -73,8 +73,8 @@ namespace BriveVik.Common.Graphics
 		public static GeographicCombinedPenStyle RetrieveFromPen(Drawing.Pen p)
 		{
 			if (p.CompoundArray == null || p.CompoundArray.Length == 0)
-				return p.DashStyle;
-			if (p.CompoundArray.Length == 2 && p.CompoundArray[0] == 0 && p.CompoundArray[1] == 1) return p.DashStyle;
+				return (GeographicCombinedPenStyle)p.DashStyle;
+			if (p.CompoundArray.Length == 2 && p.CompoundArray[0] == 0 && p.CompoundArray[1] == 1) return (GeographicCombinedPenStyle)p.DashStyle;
 			if ((int)p.DashStyle == (int)Drawing.Drawing2D.DashStyle.Dash &&
 					CmpFloatArray(p.CompoundArray, s_arrStreet))
 				return GeographicCombinedPenStyle.Railway;
