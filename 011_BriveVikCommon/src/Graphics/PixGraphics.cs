@@ -227,8 +227,10 @@ namespace BriveVik.Common.Graphics {
                 int penPerSide = p == null ? 1 : 2 * (int)p.Width;
                 // man beachte, hierdurch wird verhindert, dass sehr große Formen gezeichnet werden.
                 rr2 = Rectangle.Inflate(rr2, 50 + penPerSide, 50 + penPerSide);
-                // rect can become empty here when the shape lies fully outside the grown clip.
-                rect.Intersect(rr2);
+                // For rectangles, rect can become empty here when the shape lies fully outside the grown clip;
+                // ellipses keep their full rectangle, since cutting it would change the curve.
+                if(!drawingFunc.Equals((Action<Pen, Rectangle>)g.DrawEllipse))
+                    rect.Intersect(rr2);
                 if(b != null) {
                     using(var pib = new PrepareBrushInplaceScope(b)) {
                         pib.PrepareForDrawing(g, rr);
