@@ -62,8 +62,8 @@ namespace BriveVik.Common.Graphics {
         public static double GetBasicTransparency(double alphaResult, double n) {
             // No range checks; alphaResult 255 or n 0 give non-finite values.
             double t = Math.Pow(1 - alphaResult / 255d, (-1d) / n);
-            // Example: alphaResult 191.25 and n 2 give t = 2, so v = 127.5.
-            double v = 255 - 255 / t;
+            // Example: alphaResult 191.25 and n 2 give t = 2, so v = 128.
+            double v = 256 - 256 / t;
             // r= 255 -255 * 1/ b^n
 
             // r - 255 = - 255 * 1/b^n
