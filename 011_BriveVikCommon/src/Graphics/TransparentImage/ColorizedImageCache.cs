@@ -17,7 +17,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
         public static Image GetColorizedImage(string filename, 
             TransparentImageDrawAttributesSrc tida, out bool colorized)
         {
-            Image img = GlobalImageCache.GetImage(filename);
+            Image img = (Image)GlobalImageCache.GetImage(filename);
             colorized = false;
             // Metafiles are returned unchanged with colorized = false.
             if (img is Metafile) return img;
