@@ -55,9 +55,9 @@ namespace BriveVik.Common.Graphics.TransparentImage
                     }
                     if (img == null)
                     {
-                        Utilities.ResourceLoader.LoadBitmap("Resources/missing.png", typeof(GlobalImageCache), Drawing.Factories.Instance);
+                        img = Utilities.ResourceLoader.LoadBitmap("Resources/missing.png", typeof(GlobalImageCache), Drawing.Factories.Instance) as IImage;
                     }
-                    // A failed load is stored as null and returned as null on later calls without
+                    // A failed load is stored as the placeholder and returned on later calls without
                     // another attempt at loading.
                     m_images[path] = img;
                     return img;
