@@ -50,9 +50,13 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
             }
             //else Not FOUND:
             bitmapReplacementCache.AddFirst(search);
-            // The evicted entry is removed without Dispose, so its bitmap is not released here.
+            // The evicted entry is removed and disposed, so its bitmap is released here.
             if (bitmapReplacementCache.Count > MaxCachedItems)
+            {
+                var evicted = bitmapReplacementCache.Last.Value;
                 bitmapReplacementCache.RemoveLast();
+                evicted.Dispose();
+            }
 
             return search;
         }
