@@ -42,9 +42,9 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
             if (img is IBitmap)
             {
                 var bmp = (IBitmap)img;
-                // The copy is taken first so that the recoloured image is drawn onto a separate
-                // bitmap and the cached source image stays untouched.
-                IBitmap imgDraw = fact.CreateBitmap(bmp);
+                // An empty bitmap of the same size is created first so that the recoloured image
+                // is drawn onto a separate bitmap and the cached source image stays untouched.
+                IBitmap imgDraw = fact.CreateBitmap(bmp.Width, bmp.Height);
                 {
                     IGraphics gNew = fact.CreateGraphics(imgDraw);
                     // Three points give the top-left, top-right and bottom-left corners of the
@@ -200,6 +200,11 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
                 width = width * 300 / height;
                 height = 300;
             }
+            if (bmpTemp.Width != 300 || bmpTemp.Height != 300)
+            {
+                bmpTemp.Dispose();
+                bmpTemp = g.DrawingFactory.CreateBitmap(300, 300);
+            }
             // Centres the clamped picture in the scratch bitmap, e.g. 300-100 gives an offset of
             // 100 from the top for a 300x100 picture.
             int xOffset = (int)((bmpTemp.Width - width) / 2);
@@ -211,8 +216,8 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
                 // mittelgelb
                 gTemp.FillRectangle(Brushes.YellowGreen, new Rectangle(0, 0, bmpTemp.Width, bmpTemp.Height));
                 gTemp.SmoothingMode = Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                // Uses the scratch bitmap's own size for the offsets; after MetafileToTmpBitmap
-                // has shrunk it, content larger than the bitmap is clipped.
+                // Uses the scratch bitmap's own size for the offsets; it is set back to 300x300
+                // above if MetafileToTmpBitmap has shrunk it.
                 gTemp.DrawImage(mf, new Rectangle(xOffset, yOffset, (int)width, (int)height));
                 gTemp.Dispose();
                 bmpTemp.MakeTransparent(Color.YellowGreen);
