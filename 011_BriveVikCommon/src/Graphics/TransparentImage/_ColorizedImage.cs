@@ -65,13 +65,14 @@ namespace BriveVik.Common.Graphics.TransparentImage
             // do this because when DrawImage with parallelepiped, the transformatinMatrix is 
             // incorporated into the Parallelepiped, and so the image ends up mirrored 
             // and rotated 180°. Setting it to identity before drawing the image fixes this.
-            g.Transform.TransformPoints(ptDest);
+            using (Matrix mCurrent = g.Transform) mCurrent.TransformPoints(ptDest);
             // Keep the old transform so it can be restored after drawing in device space.
             Matrix mOriginal = g.Transform;
-            g.Transform = new Matrix();
+            using (Matrix mIdentity = new Matrix()) g.Transform = mIdentity;
             
             g.DrawImage(img, ptDest, rtSrc, GraphicsUnit.Pixel, attr);
             g.Transform = mOriginal;
+            mOriginal.Dispose();
         }
 
         public static void DrawMetafile(System.Drawing.Graphics g, Metafile mf, RectangleF dest, ImageAttributes attr)
@@ -89,6 +90,11 @@ namespace BriveVik.Common.Graphics.TransparentImage
             if (width > 300) { height = height * 300 / width; width = 300; }
             if (height > 300) { width = width * 300 / height; height = 300; }
 
+            if (bmpTemp.Width < width || bmpTemp.Height < height)
+            {
+                bmpTemp.Dispose();
+                bmpTemp = new Bitmap(300, 300);
+            }
             // Centers the drawing in the scratch bitmap. A 300x75 image gets dx = 0 and dy = 112.
             int dx = (int)((bmpTemp.Width - width) / 2);
             int dy = (int)((bmpTemp.Height - height) / 2);
