@@ -69,10 +69,12 @@ namespace BriveVik.Common.IO.FileProviders
         httpClient.DefaultRequestHeaders.Add("if-none-match", fileProviderInfo.ETag ?? "");
       }
 
-      HttpResponseMessage resp = await httpClient.GetAsync(args.ExternalPath, HttpCompletionOption.ResponseHeadersRead, args.CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+      using HttpResponseMessage resp = await httpClient.GetAsync(args.ExternalPath, HttpCompletionOption.ResponseHeadersRead, args.CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
       if (resp.IsSuccessStatusCode)
       {
+        fileProviderInfo.ETag = null;
+        fileProviderInfo.IsLocalCopyValid = false;
         // Headers-only completion lets the body be streamed straight into the temp file.
         using (Stream stream = await resp.Content.ReadAsStreamAsync())
         using (FileStream f = File.Create(fi.TempFilename))
@@ -146,7 +148,7 @@ namespace BriveVik.Common.IO.FileProviders
         args.Progress.Progress(new Interfaces.ProgressOperationArgs() { ProgressMarquee = true });
       }
       var httpClient = CreateHttpClient(args.ExternalPath);
-      HttpResponseMessage resp = await httpClient.GetAsync(args.ExternalPath, HttpCompletionOption.ResponseHeadersRead, args.CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+      using HttpResponseMessage resp = await httpClient.GetAsync(args.ExternalPath, HttpCompletionOption.ResponseHeadersRead, args.CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
       // Any non-success status, including server errors, is reported as missing. Network failures
       // throw.
       if (resp.IsSuccessStatusCode)
