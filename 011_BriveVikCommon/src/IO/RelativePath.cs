@@ -47,8 +47,8 @@ namespace BriveVik.Common.IO
 
     public bool IsRelative(string path)
     {
-      // Returns true for rooted paths, so the result is the opposite of what the name says.
-      return UrlPath.IsPathRooted(path);
+      // Returns true for paths that are not rooted.
+      return !UrlPath.IsPathRooted(path);
     }
 
     public string GetRelativePathFromFullPath(string path, string newDocumentPath, string? oldDocumentPath)
