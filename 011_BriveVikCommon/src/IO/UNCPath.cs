@@ -23,7 +23,7 @@ namespace BriveVik.Common.IO
           var ipath = reg.ReadValueUser(@"network\" + name, "RemotePath", "").ToString()!.ToUpperInvariant();
           // Compared by upper-case prefix. Example: remote "\\SRV\SHARE" under "Z" turns
           // "\\srv\share\a.txt" into "Z:\a.txt".
-          if (newPath.StartsWith(ipath))
+          if (newPath.StartsWith(ipath) && (newPath.Length == ipath.Length || newPath[ipath.Length] == '\\' || ipath.EndsWith(@"\")))
           {
             return name.ToUpperInvariant() + ":" + path.Substring(ipath.Length);
           }
