@@ -82,6 +82,16 @@ namespace BriveVik.Common.Interfaces
             af -= min;
             af *= 60;
             float sec = af;
+            if (Math.Round((double)sec, Math.Min(nDigits, 15), MidpointRounding.AwayFromZero) >= 60)
+            {
+                sec = 0;
+                min += 1;
+                if (min >= 60)
+                {
+                    min = 0;
+                    deg += 1;
+                }
+            }
             format = GetHexDegreeFormat(nDigits);
 			return string.Format(format, vz, deg, min, sec);
         }
@@ -125,7 +135,7 @@ namespace BriveVik.Common.Interfaces
                     vz = -1.0f;
                 }
             }
-            if (UseDecimalDegree)
+            if (UseDecimalDegree && s.Length > 0)
             {
                 // In decimal mode a trailing degree sign is dropped so plain number parsing
                 // applies.
@@ -158,10 +168,13 @@ namespace BriveVik.Common.Interfaces
             {
                 if (!string.IsNullOrEmpty(s_degminsec[2].Trim()))
                 {
-                    string test = s_degminsec[2];
-                    // Unparsable seconds are silently taken as zero, unlike degrees and minutes,
-                    // which throw.
-                    Single.TryParse(test, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out sec);
+                    string test = s_degminsec[2].Replace(',', '.');
+                    // Seconds accept '.' or ',' as decimal separator; unparsable seconds throw,
+                    // like degrees and minutes.
+                    if (!Single.TryParse(test, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out sec))
+                    {
+                        throw new System.FormatException();
+                    }
                 }
             }
 
