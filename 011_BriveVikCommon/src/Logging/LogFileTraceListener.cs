@@ -234,7 +234,7 @@ namespace BriveVik.Common.Logging
 
         /// <summary>
         /// Example: Daily, "App", instance 0 gives "App-2024-05-17-0.log", and pattern=true gives
-        /// "App-????-??-??-0.log". The date is UTC, while the rollover check uses local time.
+        /// "App-????-??-??-0.log". The date is local time, like the rollover check.
         /// </summary>
         public static string GetLogFileName(
           string path,
@@ -249,13 +249,13 @@ namespace BriveVik.Common.Logging
                     if (pattern)
                         logName += "-????-??-??";
                     else
-                        logName += string.Format("-{0:yyyy-MM-dd}", DateTime.UtcNow);
+                        logName += string.Format("-{0:yyyy-MM-dd}", DateTime.Now);
                     break;
                 case LogFileModeEnum.Monthly:
                     if (pattern)
                         logName += "-????-??";
                     else
-                        logName += string.Format("-{0:yyyy-MM}", DateTime.UtcNow);
+                        logName += string.Format("-{0:yyyy-MM}", DateTime.Now);
                     break;
             }
             // ChangeExtension only appends ".log" here when the name has no dot. A dot in logName
