@@ -86,7 +86,7 @@ namespace BriveVik.Common.MakroSupport
         }
         int posExaminierenderToken = pos;
 
-        if (!isInQuotedRange && m_listStartTokens.Contains(token))
+        if (!isInQuotedRange && m_listStartTokens.Contains(token) && !(bracketLevel > 0 && m_listEndTokens.Contains(token)))
         {
           // Nachschauen ob das Token maskiert ist
           if (pos > 0 && escapeCharacter != '\0' && s[pos - 1] == escapeCharacter && (pos <= 1 || s[pos - 2] != escapeCharacter))
