@@ -174,10 +174,10 @@ namespace BriveVik.Common.PropertyGrid
             {
                 PropertyInfo pi = component.GetType().GetProperty(Name);
                 // Only public properties are found; if the name matches several overloads, the
-                // exception is ignored and the previous state is kept.
+                // exception is ignored and the setter is treated as present.
                 m_bReadOnly = (pi != null && !pi.CanWrite);
             }
-            catch { }
+            catch { m_bReadOnly = false; }
 
 
             if (prop != null && prop.Condition != null && !m_bReadOnly)
