@@ -189,6 +189,7 @@ namespace BriveVik.Common.PropertyGrid
                             attributes,
                             attb as LtNestedObjectAttribute)
                             );
+                        break;
                     }
                     else if (TypeHelpers.MatchType(attb.GetType(),
                         typeof(LTPropertyAttribute)))
