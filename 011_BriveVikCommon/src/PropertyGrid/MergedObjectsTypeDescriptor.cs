@@ -228,9 +228,10 @@ namespace BriveVik.Common.PropertyGrid
                 if (MergedObjects.OverrideCategory != null)
                 {
                     category = MergedObjects.OverrideCategory(curMp.Name, category);
+                    curMp.ExplicitCategory = category;
                 }
-                // Normalizes curMp.Category, not the value returned by OverrideCategory, so the
-                // override result does not reach the lookup below.
+                // Normalizes curMp.Category, which already reflects any value returned by
+                // OverrideCategory, for the lookup below.
                 category = GetCategoryNormalized(curMp.Category);
                 // The first spelling seen for a normalized category wins; later properties whose
                 // raw category differs only by tabs are given that spelling, so they show under
