@@ -265,7 +265,13 @@ namespace BriveVik.Common.PropertyGrid
                         if (LtNestedObjectAttribute.IsLtNestedPropertyUseCache(pi))
                         {
                             // Restore nested
-                            var objState = m_saveValues[pi.Name] as ObjectState;
+                            object saved;
+                            m_saveValues.TryGetValue(pi.Name, out saved);
+                            var objState = saved as ObjectState;
+                            if (objState == null)
+                            {
+                                continue;
+                            }
                             objState.RestoreState();
 
                             // The saved object is set back only if the property now holds a
@@ -430,7 +436,7 @@ namespace BriveVik.Common.PropertyGrid
                 {
                     if (pi != null)
                     {
-                        if (pi.CanRead)
+                        if (pi.CanRead && pi.GetIndexParameters().Length == 0)
                         {
                             sb.Append(pi.Name);
                             sb.Append(":\t");
