@@ -46,8 +46,8 @@ namespace BriveVik.Common.PropertyGrid
 
 			public override PropertyDescriptorCollection GetProperties()
 			{
-				// Only public properties are listed; indexers also appear here.
-				PropertyInfo[] properties = _objectType.GetProperties();
+				// Only public properties are listed; indexers are left out.
+				PropertyInfo[] properties = Array.FindAll(_objectType.GetProperties(), p => p.GetIndexParameters().Length == 0);
 				PropertyDescriptor[] pds = new PropertyDescriptor[properties.Length];
 				for (int i = 0; i < properties.Length; i++)
 					pds[i] = new ReflectPropertyDescriptor(properties[i]);
