@@ -63,8 +63,11 @@ namespace BriveVik.Common.Registry
             { 
                 // Setting the value skips the lazy read; later reads return this value until
                 // Reset.
-                _Value = value;
-                _Initialized = true;
+                lock (_lock)
+                {
+                    _Value = value;
+                    _Initialized = true;
+                }
             }
         }
         #endregion
