@@ -69,8 +69,11 @@ namespace BriveVik.Common.Registry
             }
             set 
             { 
-                _Value = value;
-                _Initialized = true;
+                lock (_lock)
+                {
+                    _Value = value;
+                    _Initialized = true;
+                }
             }
         }
         #endregion
