@@ -134,6 +134,7 @@ namespace BriveVik.Common.Spatial
         {
             Lat = System.Xml.XmlConvert.ToDouble(reader.GetAttribute("Lat"));
             Lon = System.Xml.XmlConvert.ToDouble(reader.GetAttribute("Lon"));
+            reader.Skip();
         }
 
         public virtual void WriteXml(XmlWriter writer)
