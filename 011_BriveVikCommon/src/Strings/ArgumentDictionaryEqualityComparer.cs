@@ -44,16 +44,16 @@ namespace BriveVik.Common.Strings
 
         /// <summary>
         /// Values are sorted before hashing, so equal dictionaries hash alike. Keys are ordered
-        /// with the default comparer, which ignores a case-insensitive dictionary comparer.
+        /// and hashed ignoring case, so case-insensitive dictionaries also hash alike.
         /// </summary>
         public int GetHashCode( ArgumentDictionary dict )
         {
             if ( dict == null )
                 return 0;
             int hashCode = 17;
-            foreach ( var kvp in dict.OrderBy( k => k.Key ) )
+            foreach ( var kvp in dict.OrderBy( k => k.Key, StringComparer.OrdinalIgnoreCase ).ThenBy( k => k.Key, StringComparer.Ordinal ) )
             {
-                hashCode = hashCode * 23 + ( kvp.Key != null ? kvp.Key.GetHashCode() : 0 );
+                hashCode = hashCode * 23 + ( kvp.Key != null ? StringComparer.OrdinalIgnoreCase.GetHashCode( kvp.Key ) : 0 );
                 if ( kvp.Value != null )
                 {
                     foreach ( string value in kvp.Value.OrderBy( v => v ) )
