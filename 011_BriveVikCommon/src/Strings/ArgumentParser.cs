@@ -110,7 +110,7 @@ namespace BriveVik.Common.Strings
                 }
             }
             // Trim also removes a leading separator that is whitespace.
-            return result.ToString().Trim();
+            return result.ToString().TrimStart();
         }
 
         public static string StringRepresentation( Hashtable ht )
@@ -150,13 +150,12 @@ namespace BriveVik.Common.Strings
                 return false;
             }
 
-            // The key is lowercased but the table compares by its own comparer. With invariantKeys
-            // false, a key stored with uppercase letters is never found.
-            string lwrKey = key.ToLowerInvariant();
-            // A null or "[null]" argument string gives a null table, so the next line throws.
+            // The lookup uses the key as given; the table's own comparer decides whether case
+            // matters.
+            // A null or "[null]" argument string gives a null table, which finds nothing.
             var ht = Parse( arguments, invariantKeys, urlDecode, separator );
             object drop;
-            if ( ht.TryGetValue( lwrKey, out drop ) )
+            if ( ht != null && ht.TryGetValue( key, out drop ) )
             {
                 value = drop?.ToString();
                 return true;
@@ -342,7 +341,7 @@ namespace BriveVik.Common.Strings
         public static void Set( this Dictionary<string, List<string>> values, string key, string value )
         {
             List<string> list = null;
-            if ( !values.TryGetValue( key, out list ) )
+            if ( !values.TryGetValue( key, out list ) || list == null )
             {
                 list = new List<string>();
                 values[key] = list;
@@ -368,7 +367,7 @@ namespace BriveVik.Common.Strings
         public static void Add( this Dictionary<string, List<string>> values, string key, string value )
         {
             List<string> list = null;
-            if ( !values.TryGetValue( key, out list ) )
+            if ( !values.TryGetValue( key, out list ) || list == null )
             {
                 list = new List<string>();
                 values[key] = list;
