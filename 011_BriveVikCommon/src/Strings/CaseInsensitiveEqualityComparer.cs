@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace BriveVik.Common.Strings
 {
     /// <summary>
-    /// The hash uses the current culture's ToLower, to match Equals with CurrentCultureIgnoreCase.
+    /// The hash uses the current culture's case-insensitive comparer, to match Equals with CurrentCultureIgnoreCase.
     /// Culture changes at runtime break this pairing.
     /// </summary>
     public class CaseInsensitiveEqualityComparer
@@ -32,7 +32,7 @@ namespace BriveVik.Common.Strings
         {
             if ( obj == null )
                 return 0;
-            return obj.ToLower().GetHashCode();
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode( obj );
         }
     }
 }
