@@ -100,7 +100,7 @@ namespace BriveVik.Common.Strings
 
         Node ParseInterval(string s)
         {
-            var ss = s.Split(IntervalDelimiters, StringSplitOptions.RemoveEmptyEntries);
+            var ss = s.Split(IntervalDelimiters.OrderByDescending(d => d?.Length ?? 0).ToArray(), StringSplitOptions.RemoveEmptyEntries);
             // More than two parts, e.g. "1-2-3", gives an EmptyNode that matches nothing. Empty
             // parts are dropped, so "-5" is the single value "5", not an open interval.
             if (ss.Length < 1 || ss.Length > 2)
