@@ -11,6 +11,18 @@ namespace BriveVik.Common.Strings
             return Array.Exists(array, (_c) => { return _c==c; });
         }
 
+        private static char Closing(char open)
+        {
+            switch (open)
+            {
+                case '(': return ')';
+                case '[': return ']';
+                case '{': return '}';
+                case '<': return '>';
+                default: return open;
+            }
+        }
+
 
         /// <summary>
         /// Zerschneidet Zeichenketten in Einzelteile.
@@ -49,10 +61,10 @@ namespace BriveVik.Common.Strings
 
                 if (Contains(quotes, c))
                 {
-                    // A quote character closes a level only when it equals the innermost open one.
-                    // Any other quote character opens a new level, so opener and closer must be
-                    // the same character.
-                    if (openQuotes.Count == 0 || openQuotes.Peek() != c)
+                    // A quote character closes a level only when it is the closing counterpart of
+                    // the innermost open one (the matching bracket, or the same quote character).
+                    // Any other quote character opens a new level.
+                    if (openQuotes.Count == 0 || Closing(openQuotes.Peek()) != c)
                     {
                         openQuotes.Push(c);
                     }
