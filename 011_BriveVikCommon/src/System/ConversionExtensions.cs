@@ -201,9 +201,9 @@ namespace System
         {
             if (list != null)
             {
-                // A null comparer yields an empty sequence, not the unfiltered input.
+                // A null comparer falls back to the default ordering of T.
                 if (comparer == null)
-                    yield break;
+                    comparer = Comparer<T>.Default;
                 // Sorting brings equal items together so only neighbours need comparing; output
                 // comes sorted, not in input order.
                 var ordered = list.OrderBy(comparer);
