@@ -61,7 +61,7 @@ namespace System
             // Order of magnitude, e.g. 1234.5 gives 4, 0.05 gives -1.
             int skalierungsexp = (int)Math.Ceiling(Math.Log10(Math.Abs(d)));
             // Math.Round allows at most 15 decimals; d=0.05 with 2 digits gives 3 decimals.
-            if (-skalierungsexp + relevantDigits >= 0)
+            if (-skalierungsexp + relevantDigits >= 0 && -skalierungsexp + relevantDigits <= 15)
                 return Math.Round(d, -skalierungsexp + relevantDigits);
 
             // For d=123456, 2 digits: factor 10^4, giving 120000.
@@ -190,9 +190,9 @@ namespace System
         /// <returns></returns>
         public static double Snap(double value, double snapGrid)
         {
-            // Math.Round uses banker's rounding, so a midpoint goes to the even multiple; snapGrid
+            // A midpoint is rounded away from zero; snapGrid
             // 0 gives NaN.
-            var result = Math.Round(value / snapGrid) * snapGrid;
+            var result = Math.Round(value / snapGrid, MidpointRounding.AwayFromZero) * snapGrid;
             return result;
         }
 
@@ -226,11 +226,11 @@ namespace System
                 return 0;
             int factor = (d < 0) ? -1 : +1;
             d = Math.Abs(d);
-            var factors = new double[] { 1, 0.5, 0.2 };
-            // Smallest power of ten at or above d, e.g. 37 gives 100; candidates are 100, 50 and
-            // 20, and 50 is nearest.
+            var factors = new double[] { 1, 0.5, 0.2, 0.1 };
+            // Smallest power of ten at or above d, e.g. 37 gives 100; candidates are 100, 50,
+            // 20 and 10, and 50 is nearest.
             var testBaseD = Math.Pow(10, Math.Ceiling(Math.Log10(d)));
-            // Finde von den  Werten [0] = testBase*1 , [1] = testBase*0.5 , [2] = testBase*0.2
+            // Finde von den  Werten [0] = testBase*1 , [1] = testBase*0.5 , [2] = testBase*0.2 , [3] = testBase*0.1
             // denjenigen, bei dem |d - wert| am kleinsten ist
             var ret = factor * (int)factors.Select(_v => testBaseD * _v).WhereMin(_w => Math.Abs(d - _w));                        
             return ret;
