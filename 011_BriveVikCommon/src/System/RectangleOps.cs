@@ -786,18 +786,20 @@ namespace System
 		{
 			TLRBRectangleF tlrbFrtMove = (TLRBRectangleF)frtToMove;
 
-			// An edge is clamped only when the rectangle is smaller than the master on that axis.
-			// Clamping one edge alone changes the size rather than moving the rectangle.
+			// The rectangle is moved only when it is smaller than the master on that axis.
+			// Both edges are shifted by the same amount, so the size is kept.
 			if(frtToMove.Width<frtMaster.Width)
 			{
-				tlrbFrtMove.Left = Math.Max(frtToMove.Left, frtMaster.Left);
-				tlrbFrtMove.Right = Math.Min(frtToMove.Right, frtMaster.Right);
+				float dx = Math.Max(frtMaster.Left - frtToMove.Left, 0f) + Math.Min(frtMaster.Right - frtToMove.Right, 0f);
+				tlrbFrtMove.Left = frtToMove.Left + dx;
+				tlrbFrtMove.Right = frtToMove.Right + dx;
 			}
 
 			if(frtToMove.Height < frtMaster.Height)
 			{
-				tlrbFrtMove.Top = Math.Max(frtToMove.Top, frtMaster.Top);
-				tlrbFrtMove.Bottom = Math.Min(frtToMove.Bottom, frtMaster.Bottom);
+				float dy = Math.Max(frtMaster.Top - frtToMove.Top, 0f) + Math.Min(frtMaster.Bottom - frtToMove.Bottom, 0f);
+				tlrbFrtMove.Top = frtToMove.Top + dy;
+				tlrbFrtMove.Bottom = frtToMove.Bottom + dy;
 			}
 
 			return (RectangleF)tlrbFrtMove;
