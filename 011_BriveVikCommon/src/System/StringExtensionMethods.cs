@@ -318,18 +318,19 @@ namespace System
 			StringBuilder sb = new StringBuilder(text.Length);
 			// Splits on single spaces only; empty words from double spaces are kept so the spacing
 			// survives.
+			int wordIndex = 0;
 			foreach (string word in text.Split(new[] { ' ' }))
 			{
-				if (sb.Length > 0)
+				if (wordIndex++ > 0)
 				{
 					sb.Append(" ");
 				}
 				var s = word;
 				if (s.Length > 0)
 				{
-					// sb.Length == 0 only while nothing has been appended, so after leading spaces
-					// no word counts as first.
-					if ((options == CapitalizeOptions.All) || sb.Length == 0)
+					// Only the separating spaces have been appended while all earlier words are
+					// empty, so after leading spaces the first word still counts as first.
+					if ((options == CapitalizeOptions.All) || sb.Length == wordIndex - 1)
 					{
 						if (!char.IsUpper(s[0]))
 						{
@@ -351,8 +352,11 @@ namespace System
 			}
 			// Hex lowercase, two chars per byte: 64 chars for SHA-256, 40 for SHA-1. Input is
 			// hashed as UTF-8.
-			SHA256 sha256 = SHA256.Create();
-			byte[] hash = sha256.ComputeHash(Encoding.UTF8.GetBytes(value));
+			byte[] hash;
+			using (SHA256 sha256 = SHA256.Create())
+			{
+				hash = sha256.ComputeHash(Encoding.UTF8.GetBytes(value));
+			}
 			StringBuilder sb = new StringBuilder(hash.Length * 2);
 
 			foreach (byte b in hash)
@@ -368,8 +372,11 @@ namespace System
 			{
 				return value;
 			}
-			SHA1 sha1 = SHA1.Create();
-			byte[] hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(value));
+			byte[] hash;
+			using (SHA1 sha1 = SHA1.Create())
+			{
+				hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(value));
+			}
 			StringBuilder sb = new StringBuilder(hash.Length * 2);
 
 			foreach (byte b in hash)
