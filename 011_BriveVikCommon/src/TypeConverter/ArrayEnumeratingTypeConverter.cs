@@ -44,7 +44,7 @@ namespace BriveVik.Common.TypeConverter
           if (obj != null)
           {
             if (num++ > 0)
-              stringBuilder.Append(culture.TextInfo.ListSeparator + " ");
+              stringBuilder.Append((culture ?? CultureInfo.CurrentCulture).TextInfo.ListSeparator + " ");
             stringBuilder.Append(obj.ToString());
           }
         }
