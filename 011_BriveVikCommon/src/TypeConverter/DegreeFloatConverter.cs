@@ -27,7 +27,7 @@ namespace BriveVik.Common.TypeConverter
         {
             // Numeric types such as double or int are narrowed to float first so they are
             // formatted as degrees too.
-            if (value is IConvertible && !(value is String))
+            if (value is IConvertible && !(value is String) && !(value is System.DBNull))
             {
                 value = ((IConvertible)value).ToSingle(null);
             }
