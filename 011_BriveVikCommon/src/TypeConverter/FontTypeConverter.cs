@@ -40,7 +40,7 @@ namespace BriveVik.Common.TypeConverter
 
                 return font.FontFamily.GetName(0) + " (" + FormatFontSize(font.Size) + " pt)";
             }
-            else if (context.Instance is object[] && context.PropertyDescriptor != null && destinationType == typeof(string))
+            else if (context != null && context.Instance is object[] && context.PropertyDescriptor != null && destinationType == typeof(string))
             {
 
                 bool fonts = true;
