@@ -14,6 +14,7 @@ namespace BriveVik.Common.TypeConverter
 		public IImage m_image;
 		private Brush m_brush;
 		private RectangleF m_frtDest;
+		private bool m_ownsBrush;
 
 		/// <summary>
 		/// Reads the starting colours or image from the given brush; other brush types leave the
@@ -66,7 +67,7 @@ namespace BriveVik.Common.TypeConverter
 		{
 			get { return m_color1; }
 			// Only this setter rebuilds the stored brush; the other setters change fields alone.
-			set { m_color1 = value; m_brush = GetBrush(m_frtDest);}
+			set { m_color1 = value; Brush old = m_brush; m_brush = GetBrush(m_frtDest); if (m_ownsBrush && old != null) old.Dispose(); m_ownsBrush = true; }
 		}
 		public Color ColorTo
 		{
