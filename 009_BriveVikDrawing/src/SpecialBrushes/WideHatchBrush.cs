@@ -483,6 +483,7 @@ namespace BriveVik.Drawing.SpecialBrushes
       }
 
       grh.Dispose();
+      pn.Dispose();
 
       Rectangle src = new Rectangle(0, 0, nSize, nSize);
 
@@ -612,6 +613,7 @@ namespace BriveVik.Drawing.SpecialBrushes
       }
 
       grh.Dispose();
+      pn.Dispose();
       // The source rectangle is sized in unscaled units; with fScale 1 it covers the whole bitmap.
       nSize = Math.Max(1, (int)(fSize / fScale));
       Rectangle src = new Rectangle(0, 0, nSize, nSize);
