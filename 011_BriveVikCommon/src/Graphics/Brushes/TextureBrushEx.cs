@@ -83,6 +83,7 @@ namespace BriveVik.Common.Graphics.Brushes
                 if (object.ReferenceEquals(value, m_img))
                     return;
                 m_img = value;
+                m_nImageHashValid = false;
                 CreateBrush();
             }
         }
@@ -262,6 +263,8 @@ namespace BriveVik.Common.Graphics.Brushes
             finally
             {
                 bmp.UnlockBits(bd);
+                if (!ReferenceEquals(bmp, m_img))
+                    bmp.Dispose();
             }
             return nResult;
         }
@@ -273,6 +276,7 @@ namespace BriveVik.Common.Graphics.Brushes
         public bool CreateBrush()
         {
             IBitmap bmp = ToBitmap(m_img);
+            bool ownsBmp = bmp != null && !ReferenceEquals(bmp, m_img);
             if (bmp == null)
             {
                 // A missing or unconvertible image is replaced by a placeholder bitmap from the
@@ -283,9 +287,23 @@ namespace BriveVik.Common.Graphics.Brushes
             {
                 // Any opacity below 255 draws from a faded copy of the bitmap scaled to 0 to 1;
                 // 128 gives about 0.5.
+                var bmpOpaque = bmp;
                 bmp = bmp.GetTransparentBitmap(m_btTransparency / 255f, WinformsFactory.Default);
+                if (ownsBmp)
+                    bmpOpaque.Dispose();
+                ownsBmp = true;
+            }
+            if (m_tb != null)
+            {
+                IImage oldImg = m_tb.Image;
+                m_tb.Dispose();
+                if (oldImg != null)
+                    oldImg.Dispose();
             }
             m_tb = new TextureBrush(bmp, m_wrapMode);
+            // The texture brush keeps its own clone, so a bitmap made here is released.
+            if (ownsBmp)
+                bmp.Dispose();
             if (!m_transform.IsIdentity)
                 m_tb.Transform = m_transform;
             // The offset is corrected even for an identity transform, after the transform has been
@@ -333,8 +351,8 @@ namespace BriveVik.Common.Graphics.Brushes
         {
             float loResDPI = 96.0f;
             // Determine output image's canvas size in "output device pixels".
-            int ppWidth = (int)(((double)mf.Width / (double)mf.VerticalResolution) * loResDPI);
-            int ppHeight = (int)(((double)mf.Height / (double)mf.HorizontalResolution) * loResDPI);
+            int ppWidth = (int)(((double)mf.Width / (double)mf.HorizontalResolution) * loResDPI);
+            int ppHeight = (int)(((double)mf.Height / (double)mf.VerticalResolution) * loResDPI);
             // Acquire (by reference) the source canvas's size & unit of measure.
             GraphicsUnit units = GraphicsUnit.Pixel;
             RectangleF mfBounds = mf.GetBounds(ref units);
@@ -343,14 +361,14 @@ namespace BriveVik.Common.Graphics.Brushes
             // Acquire (by value) the source canvas's drawing bounds.
             GraphicsUnit imgUnits = units;
             RectangleF imgBounds = mf.GetBounds(ref imgUnits);
-            // Both bounds must come back in the same unit, or drawing from one rectangle into the
-            // other would mix units.
+            // Both bounds must come back in the same unit, because DrawImage takes the source
+            // rectangle in that unit.
             if (units != imgUnits)
                 throw new InvalidOperationException("2638548654 GraphicsUnit können nicht abgerufen werden.");
             using (IGraphics g = resized.CreateGraphics())
             {
                 g.CompositingQuality = BriveVik.Drawing.Drawing2D.CompositingQuality.HighQuality;
-                g.DrawImage(mf, imgBounds, mfBounds, units);
+                g.DrawImage(mf, new RectangleF(0, 0, ppWidth, ppHeight), mfBounds, units);
             }
             return resized;
         }
