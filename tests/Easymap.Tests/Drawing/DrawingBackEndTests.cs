@@ -122,6 +122,29 @@ namespace Easymap.Tests.Drawing
             Assert.InRange(heights[300] * 96f / 300, heights[96] - 2, heights[96] + 2);
         }
 
+        [Theory]
+        [MemberData(nameof(BackEnds))]
+        public void APolygonWithAHoleFilledThroughOptimizedGraphicsKeepsTheHole(string backEnd)
+        {
+            // An outer and an inner ring running the same way, filled with the default Alternate mode: the inner ring is a hole.
+            IDrawingFactory factory = Factory(backEnd);
+            IBitmap bitmap = factory.CreateBitmap(100, 100);
+            var ring = new[]
+            {
+                new PointF(10, 10), new PointF(90, 10), new PointF(90, 90), new PointF(10, 90), new PointF(10, 10),
+                new PointF(30, 30), new PointF(70, 30), new PointF(70, 70), new PointF(30, 70), new PointF(30, 30)
+            };
+            using (IGraphics g = factory.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                using (var og = new OptimizedGraphics(g))
+                    og.FillPolygon(new SolidBrush(Color.Red), ring, FillMode.Alternate);
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(20, 50).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
