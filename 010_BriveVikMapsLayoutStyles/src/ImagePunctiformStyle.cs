@@ -107,7 +107,7 @@ namespace BriveVik.Maps.Layout.Styles
 
         IImage _img;
         [CategoryDarstellung]
-        [PropertyImage(Condition = "AllowEditSize")]
+        [PropertyImage(Condition = "AllowEditTransparentImage")]
         public IImage Image
         {
             get { return _img; }
