@@ -53,5 +53,43 @@ namespace Easymap.Tests.Maps
             Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(80, 100).ToArgb());
             Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(120, 100).ToArgb());
         }
+
+        [Fact]
+        public void AnAndFilterAroundAnOrFilterPaintsOnlyTheAreasMatchingBoth()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-sld-andor.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,50],[8,50],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":2},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            var layer = (ShpLogicalLayer)map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+
+            // KEY = 1 and (KEY = 1 or KEY = 2): only the first area.
+            layer.SetSldStyleDefinition(@"<StyledLayerDescriptor version=""1.0.0"" xmlns=""http://www.opengis.net/sld"" xmlns:ogc=""http://www.opengis.net/ogc"">
+ <NamedLayer><Name>areas</Name><UserStyle><FeatureTypeStyle>
+  <Rule><Name>Eins</Name>
+   <ogc:Filter><ogc:And>
+    <ogc:PropertyIsEqualTo><ogc:PropertyName>KEY</ogc:PropertyName><ogc:Literal>1</ogc:Literal></ogc:PropertyIsEqualTo>
+    <ogc:Or>
+     <ogc:PropertyIsEqualTo><ogc:PropertyName>KEY</ogc:PropertyName><ogc:Literal>1</ogc:Literal></ogc:PropertyIsEqualTo>
+     <ogc:PropertyIsEqualTo><ogc:PropertyName>KEY</ogc:PropertyName><ogc:Literal>2</ogc:Literal></ogc:PropertyIsEqualTo>
+    </ogc:Or>
+   </ogc:And></ogc:Filter>
+   <PolygonSymbolizer><Fill><CssParameter name=""fill"">#FF0000</CssParameter></Fill></PolygonSymbolizer></Rule>
+ </FeatureTypeStyle></UserStyle></NamedLayer>
+</StyledLayerDescriptor>");
+
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                g.Transform = new Matrix(100f, 0f, 0f, -100f, -800f, 5000f);
+                layer.Draw(new DrawArgs(g, new DefaultStylingContext(() => 100000, () => 1 / 111000.0)));
+            }
+
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(80, 100).ToArgb());
+            Assert.NotEqual(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(120, 100).ToArgb());
+        }
     }
 }
