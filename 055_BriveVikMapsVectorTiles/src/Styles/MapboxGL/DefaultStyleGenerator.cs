@@ -73,7 +73,8 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL
         {
             // Size scales with 1/sqrt(feature count): extent height 1000 with 100 features gives
             // 10*10=100, so a font of 10 world units.
-            var area = (float)Math.Sqrt(featureCount);
+            // A feature count of zero is treated as one so the divisor stays positive.
+            var area = (float)Math.Sqrt(Math.Max(featureCount, 1));
             var multiplier = 10;
 
             // Despite its name, height is the divisor; width is the font size from the extent
