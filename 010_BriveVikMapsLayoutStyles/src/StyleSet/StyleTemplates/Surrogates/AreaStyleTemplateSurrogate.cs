@@ -34,6 +34,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
         /// </summary>
         private bool _initialEnabledBorderStyle;
         private LineStyleTemplateSurrogate _borderStyle;
+        private LineStyleTemplate _borderStyleTemplate;
 
         #endregion
 
@@ -280,10 +281,16 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
                 if (AreaStyleTemplate.BorderStyle == null)
                     return null;
 
-                // The nested surrogate is created once and cached, so its event subscriptions are
-                // made only once. Its changes are forwarded as changes of this surrogate.
-                if (_borderStyle == null)
+                // The nested surrogate is cached per border template, so its event subscriptions
+                // are made only once. Its changes are forwarded as changes of this surrogate.
+                if (_borderStyle == null || _borderStyleTemplate != AreaStyleTemplate.BorderStyle)
                 {
+                    if (_borderStyle != null)
+                    {
+                        _borderStyle.PropertyChanging -= subordinate_PropertyChanging;
+                        _borderStyle.PropertyChanged -= subordinate_PropertyChanged;
+                    }
+                    _borderStyleTemplate = AreaStyleTemplate.BorderStyle;
                     _borderStyle = (LineStyleTemplateSurrogate)BaseStyleTemplate.GetEditSurrogate(AreaStyleTemplate.BorderStyle, ServiceProvider);
                     _borderStyle.ShowFriendly = ShowFriendly;
                     _borderStyle.PropertyChanging += subordinate_PropertyChanging;
