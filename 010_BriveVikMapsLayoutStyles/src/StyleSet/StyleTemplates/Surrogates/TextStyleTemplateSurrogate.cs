@@ -706,6 +706,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
         }
 
         private PunctiformStyleTemplateSurrogate _backgroundSymbol;
+        private PunctiformStyleTemplate _backgroundSymbolTemplate;
 
         [BriveVik.Maps.Layout.Styles.UI.CommonProperties.CategoryTextfeld]
         [BriveVik.Common.PropertyGrid.LtNestedObject(ApplyParentCategory = true, Condition = "EnableBackgroundSymbol")]
@@ -717,11 +718,17 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
                 // EnableBackgroundSymbol condition that hides this nested object.
                 if (this.TextStyleTemplate.BackgroundSymbol == null) return null;
 
-                // The surrogate is created once and cached, so the change handlers are attached
-                // only once. Its edits are passed on through this surrogate's subordinate
+                // The surrogate is cached per background symbol, so the change handlers are
+                // attached only once. Its edits are passed on through this surrogate's subordinate
                 // handlers.
-                if (_backgroundSymbol == null)
+                if (_backgroundSymbol == null || _backgroundSymbolTemplate != this.TextStyleTemplate.BackgroundSymbol)
                 {
+                    if (_backgroundSymbol != null)
+                    {
+                        _backgroundSymbol.PropertyChanging -= subordinate_PropertyChanging;
+                        _backgroundSymbol.PropertyChanged -= subordinate_PropertyChanged;
+                    }
+                    _backgroundSymbolTemplate = this.TextStyleTemplate.BackgroundSymbol;
                     _backgroundSymbol = (PunctiformStyleTemplateSurrogate)BaseStyleTemplate.GetEditSurrogate(this.TextStyleTemplate.BackgroundSymbol, ServiceProvider);
                     _backgroundSymbol.ShowFriendly = this.ShowFriendly;
                     _backgroundSymbol.PropertyChanging += subordinate_PropertyChanging;
