@@ -91,5 +91,40 @@ namespace Easymap.Tests.Maps
             Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(80, 100).ToArgb());
             Assert.NotEqual(Color.FromArgb(255, 0, 0).ToArgb(), bitmap.GetPixel(120, 100).ToArgb());
         }
+
+        [Fact]
+        public void ASldRuleWithAScaleRangeFillsTheAreasOnlyInsideIt()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-sld-scale.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[10,48],[10,50],[8,50],[8,48]]]}}]}");
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            var layer = (ShpLogicalLayer)map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            layer.SetSldStyleDefinition(@"<StyledLayerDescriptor version=""1.0.0"" xmlns=""http://www.opengis.net/sld"">
+ <NamedLayer><Name>areas</Name><UserStyle><FeatureTypeStyle>
+  <Rule><Name>Mittel</Name><MinScaleDenominator>50000</MinScaleDenominator><MaxScaleDenominator>200000</MaxScaleDenominator>
+   <PolygonSymbolizer><Fill><CssParameter name=""fill"">#FF0000</CssParameter></Fill></PolygonSymbolizer></Rule>
+ </FeatureTypeStyle></UserStyle></NamedLayer>
+</StyledLayerDescriptor>");
+            // Zoom-dependent details on, as the layer's "Maßstabsabhängige Darstellung" sets it.
+            layer.UseZoomdependentDetails = true;
+
+            System.Func<double, int> centre = scale =>
+            {
+                IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+                using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+                {
+                    g.Clear(Color.White);
+                    g.Transform = new Matrix(100f, 0f, 0f, -100f, -800f, 5000f);
+                    layer.Draw(new DrawArgs(g, new DefaultStylingContext(() => scale, () => 1 / 111000.0)));
+                }
+                return bitmap.GetPixel(100, 100).ToArgb();
+            };
+
+            // 1:100000 lies in the rule's range 1:50000 to 1:200000, 1:10000 does not.
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), centre(100000));
+            Assert.Equal(Color.White.ToArgb(), centre(10000));
+        }
     }
 }
