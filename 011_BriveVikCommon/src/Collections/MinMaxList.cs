@@ -52,6 +52,7 @@ namespace BriveVik.Common.Collections
         public void Insert(int index, T item)
         {
             m_innerList.Insert(index, item);
+            UpdateAggregates(item);
         }
 
         public void RemoveAt(int index)
@@ -129,7 +130,8 @@ namespace BriveVik.Common.Collections
 
         public void AddRange(IEnumerable<T> e)
         {
-            m_innerList.AddRange(e);
+            foreach (T item in e)
+                Add(item);
         }
     }
 }
