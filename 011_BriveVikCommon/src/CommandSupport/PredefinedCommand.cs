@@ -31,6 +31,7 @@ namespace BriveVik.Common.CommandSupport
         }
 
         public PredefinedCommand(string Name, string Text, bool bSupportsMultiselect, System.EventHandler onClick) : base(Name, Text, bSupportsMultiselect, onClick) {
+            this.ShouldSerializeProperties = false;
         }
 
         /// <summary>
