@@ -154,7 +154,7 @@ namespace BriveVik.Common.ComponentModel
                         return container as ILTComponent;
                     }
 
-                    if (c is ILTContainer)
+                    if (c is ILTContainer && (c as ILTContainer).Items != null)
                     {
                         var found = FindParentOf(c as ILTContainer, Name);
                         if (found != null)
