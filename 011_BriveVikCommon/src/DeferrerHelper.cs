@@ -11,16 +11,16 @@ namespace BriveVik.Common
 
         public static string CreateActionKey(Action action)
         {
-            // Builds a key from the delegate type, the method and the target's hash, so the same
-            // method on the same target instance yields the same key. Static delegates get an
-            // empty type part and 0.
-            var key = string.Format("{0}.{1}.{2}", action.Target == null ? null : action.GetType().FullName, action.Method, action.Target == null ? 0 : action.Target.GetHashCode());
+            // Builds a key from the target's type, the method and the target's hash, so the same
+            // method on the same target instance yields the same key. Static delegates get the
+            // method's declaring type and 0.
+            var key = string.Format("{0}.{1}.{2}", action.Target == null ? action.Method.DeclaringType : action.Target.GetType(), action.Method, action.Target == null ? 0 : action.Target.GetHashCode());
             return key;
         }
 
         public static string CreateActionKey(Func<Task> func)
         {
-            var key = string.Format("{0}.{1}.{2}", func.Target == null ? null : func.GetType().FullName, func.Method, func.Target == null ? 0 : func.Target.GetHashCode());
+            var key = string.Format("{0}.{1}.{2}", func.Target == null ? func.Method.DeclaringType : func.Target.GetType(), func.Method, func.Target == null ? 0 : func.Target.GetHashCode());
             return key;
         }
 
