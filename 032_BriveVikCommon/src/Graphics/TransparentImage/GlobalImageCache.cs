@@ -35,8 +35,8 @@ namespace BriveVik.Common.Graphics.TransparentImage
 
             path = path.ToLowerInvariant();
             IImage res;
-            // A stored null also counts as a hit, so a path that once failed to load keeps
-            // returning null until RemoveImage clears it.
+            // A stored entry counts as a hit, so a path that once failed to load keeps
+            // returning the placeholder until RemoveImage clears it.
             if (m_images.TryGetValue(path, out res))
                 return res;
             // Misses with loading turned off are not recorded, so a later call with loading on can
@@ -61,9 +61,9 @@ namespace BriveVik.Common.Graphics.TransparentImage
                 res = null;
             }
             if (res == null)
-                ResourceLoader.LoadBitmap("Resources/missing.png", typeof(GlobalImageCache), BriveVik.Drawing.Factories.Instance);
+                res = ResourceLoader.LoadBitmap("Resources/missing.png", typeof(GlobalImageCache), BriveVik.Drawing.Factories.Instance);
             
-            // Null is stored as well, so a failed path is not loaded again on later calls.
+            // The placeholder is stored, so a failed path is not loaded again on later calls.
             m_images[path] = res;
             return res;
         }
