@@ -111,6 +111,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
 			// shrinks by one item per miss.
 			if (bitmapReplacementCache.Count > MaxCachedItems)
 			{
+				bitmapReplacementCache.Last.Value?.Dispose();
 				bitmapReplacementCache.RemoveLast();
 			}
 
