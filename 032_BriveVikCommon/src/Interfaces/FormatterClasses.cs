@@ -96,9 +96,18 @@ namespace BriveVik.Common.Interfaces
                 min = (float)Math.Floor(wert);
                 wert -= min;
                 wert *= 60f;
-                // Seconds are not carried over, so rounding can print 60 seconds, e.g. 59.999 with
-                // 0 digits.
+                // Seconds that would round to 60 are carried over into the minutes and degrees.
                 sek = wert;
+                if (Math.Round((double)sek, Math.Min(nDigits, 15), MidpointRounding.AwayFromZero) >= 60)
+                {
+                    sek = 0;
+                    min += 1;
+                    if (min >= 60)
+                    {
+                        min = 0;
+                        gradVolle += 1;
+                    }
+                }
 
                 string formatStr = GetHexDegreeFormat(nDigits);
                 return string.Format(formatStr, chVZ, gradVolle, min, sek);
