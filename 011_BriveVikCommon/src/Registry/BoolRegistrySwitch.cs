@@ -79,10 +79,13 @@ namespace BriveVik.Common.Registry
             }
             set 
             { 
-                // The setter does not take the lock and marks the switch initialized, so a value
-                // set before first read is never overwritten from the store.
-                _Value = value;
-                _Initialized = true;
+                // The setter takes the lock and marks the switch initialized, so a value set
+                // before first read is never overwritten from the store.
+                lock (_lock)
+                {
+                    _Value = value;
+                    _Initialized = true;
+                }
             }
         }
         #endregion

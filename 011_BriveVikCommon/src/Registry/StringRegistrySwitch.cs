@@ -60,8 +60,11 @@ namespace BriveVik.Common.Registry
             }
             set 
             { 
-                _Value = value;
-                _Initialized = true;
+                lock (_lock)
+                {
+                    _Value = value;
+                    _Initialized = true;
+                }
             }
         }
         #endregion
