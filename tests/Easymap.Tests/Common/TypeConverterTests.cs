@@ -40,5 +40,21 @@ namespace Easymap.Tests.Common
             Assert.Equal(new[] { 255, 10, 20, 200 }, new int[] { color.A, color.R, color.G, color.B });
             Assert.ThrowsAny<Exception>(() => converter.ConvertFrom(null, CultureInfo.CurrentCulture, "keine Farbe"));
         }
+
+        [Fact]
+        public void DegreeConverterCarriesSecondsThatRoundToSixty()
+        {
+            var converter = new DegreeFloatConverter();
+            bool decimalDegree = DegreeFormatter.UseDecimalDegree;
+            try
+            {
+                DegreeFormatter.UseDecimalDegree = false;
+                Assert.Equal("+10°00'00\"", (string)converter.ConvertTo(null, CultureInfo.InvariantCulture, 9.99999f, typeof(string)));
+            }
+            finally
+            {
+                DegreeFormatter.UseDecimalDegree = decimalDegree;
+            }
+        }
     }
 }
