@@ -214,7 +214,7 @@ namespace BriveVik.Services.Strings
         public static void Set(this Dictionary<string, List<string>> values, string key, string value)
         {
             List<string> vals = null;
-            if (!values.TryGetValue(key, out vals))
+            if (!values.TryGetValue(key, out vals) || vals == null)
             {
                 vals = [];
                 values[key] = vals;
@@ -237,7 +237,7 @@ namespace BriveVik.Services.Strings
         public static void Add(this Dictionary<string, List<string>> values, string key, string value)
         {
             List<string> vals = null;
-            if (!values.TryGetValue(key, out vals))
+            if (!values.TryGetValue(key, out vals) || vals == null)
             {
                 vals = new List<string>();
                 values[key] = vals;
