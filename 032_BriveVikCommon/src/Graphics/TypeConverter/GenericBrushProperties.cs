@@ -22,6 +22,7 @@ namespace BriveVik.Common.Graphics.TypeConverter
 		public IImage m_image;
 		private Brush m_brush;
 		private RectangleF m_frtDest;
+		private bool m_ownsBrush;
 		#endregion
 		#region C'tor
 		/// <summary>
@@ -68,7 +69,7 @@ namespace BriveVik.Common.Graphics.TypeConverter
 		#region Custom Properties
         public BriveVik.Drawing.Color ColorFrom {
             get { return m_color1; }
-            set { m_color1 = value; m_brush = GetBrush(m_frtDest); }
+            set { m_color1 = value; Brush old = m_brush; m_brush = GetBrush(m_frtDest); if (m_ownsBrush && old != null) old.Dispose(); m_ownsBrush = true; }
         }
 
         public BriveVik.Drawing.Color ColorTo {
