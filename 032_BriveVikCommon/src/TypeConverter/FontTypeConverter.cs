@@ -61,9 +61,9 @@ namespace BriveVik.Common.TypeConverter
 
 			// A supplied factory wins; otherwise the font editor's default helper detects
 			// multi-selection.
-			var multiEditHelper = FontEditorMultiselectionHelperFactory?.Invoke(context) ?? FontEditor.DefaultCreateFontEditorMultiselectionHelper(context);
+			var multiEditHelper = context == null ? null : FontEditorMultiselectionHelperFactory?.Invoke(context) ?? FontEditor.DefaultCreateFontEditorMultiselectionHelper(context);
 			
-			if (multiEditHelper.IsMultiSelection)
+			if (multiEditHelper != null && multiEditHelper.IsMultiSelection)
 			{
 				var fontSettings = multiEditHelper.GetFontSettings();
 				if (fontSettings != null)
