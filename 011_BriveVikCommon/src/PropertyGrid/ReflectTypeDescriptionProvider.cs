@@ -56,8 +56,8 @@ namespace BriveVik.Common.PropertyGrid
 			}
 
 			/// <summary>
-			/// Uses the first property among the type's default members (those named by a
-			/// DefaultMemberAttribute), otherwise the base result.
+			/// Uses the first property that is not an indexer among the type's default members (those
+			/// named by a DefaultMemberAttribute), otherwise the base result.
 			/// </summary>
 			public override PropertyDescriptor GetDefaultProperty()
 			{
@@ -65,7 +65,7 @@ namespace BriveVik.Common.PropertyGrid
 				foreach (MemberInfo mi in defaultMembers)
 				{
 					PropertyInfo pi = mi as PropertyInfo;
-					if (pi != null)
+					if (pi != null && pi.GetIndexParameters().Length == 0)
 						return new ReflectPropertyDescriptor(pi);
 				}
 
