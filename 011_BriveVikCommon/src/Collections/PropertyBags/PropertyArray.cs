@@ -22,7 +22,7 @@ namespace BriveVik.Common.Collections.PropertyBags
 
         /// <summary>
         /// Reading past the end gives the default; writing the default past the end is a no-op,
-        /// while any other value out of range goes to the base indexer.
+        /// while any other value out of range grows the array first.
         /// </summary>
         public T this[Int32 n]
         {
@@ -39,6 +39,10 @@ namespace BriveVik.Common.Collections.PropertyBags
                 if (ReferenceEquals(value, this.DefaultValue) && n >= Count)
                 {
                     return;
+                }
+                if (n >= Count)
+                {
+                    EnsureSize(n + 1);
                 }
                 base[n] = value;
             }
