@@ -295,6 +295,7 @@ namespace BriveVik.Charts
             // and there is nothing to draw.
             if (cslParmas.CalcOnly || fBarCenterHeight == 0) // Kommt vor, wenn alle Säulen ausgeblendet werden.
             {
+                sfgeneric.Dispose();
                 return drawnContourRegion;
             }
 
@@ -371,6 +372,7 @@ namespace BriveVik.Charts
             // this chart's orientation.
             rotation.EndRotation(grfc);
             cslParmas.OutDrawnRegions = drawnRegions.ToArray();
+            sfgeneric.Dispose();
             return drawnContourRegion;
         }
 
