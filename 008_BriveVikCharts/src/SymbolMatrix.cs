@@ -567,6 +567,7 @@ namespace BriveVik.Charts
             // Measuring callers get the centered box without anything being drawn.
             if (cslParmas.CalcOnly)
             {
+                sfFMS.Dispose();
                 return rt;
             }
 
@@ -589,6 +590,7 @@ namespace BriveVik.Charts
 			TextPaint.Draw(g, strLabel, cslParmas.Font, cslParmas.TextBrush, ptLabel, sfFMS);
 
 			cslParmas.OutDrawnRegions = rgns.ToArray();
+			sfFMS.Dispose();
 
 			return rt;
         }
