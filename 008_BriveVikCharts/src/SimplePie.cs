@@ -297,6 +297,7 @@ namespace BriveVik.Charts
             // meet.
             pPen.LineJoin = LineJoin.Round;
             gDraw.DrawPath(pPen, pathBorder);
+            pathBorder.Dispose();
 
             // Labels are drawn on the graphics returned by End, outside the bitmap buffer, so they
             // are not clipped to rect.
