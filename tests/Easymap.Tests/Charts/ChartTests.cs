@@ -39,5 +39,36 @@ namespace Easymap.Tests.Charts
             Assert.True(blue > 0);
             Assert.InRange((double)red / blue, 2.5, 3.5);
         }
+
+        [Fact]
+        public void AStackedBarCentredOnTheZeroLineHasItsNegativePartBelowTheCentre()
+        {
+            StackedBar bar = new StackedBar();
+            bar.ChartParts.Add(new ChartPart(new SolidBrush(Color.Red), "A"));
+            bar.ChartParts.Add(new ChartPart(new SolidBrush(Color.Blue), "B"));
+            bar.BarWidth = 20;
+            bar.ReferenceValue = 40;
+            bar.ReferenceSize = 80;
+            bar.InvariantMaxSize = 150;
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                bar.PaintChart(g, new PointF(100, 100), new double?[] { 30, -10 });
+            }
+
+            // The zero line lies on the centre: the positive part above it, the negative part below it.
+            int redAbove = 0, blueBelow = 0;
+            for (int x = 0; x < bitmap.Width; x++)
+                for (int y = 0; y < bitmap.Height; y++)
+                {
+                    if (bitmap.GetPixel(x, y).ToArgb() == Color.Red.ToArgb() && y < 100)
+                        redAbove++;
+                    if (bitmap.GetPixel(x, y).ToArgb() == Color.Blue.ToArgb() && y > 100)
+                        blueBelow++;
+                }
+            Assert.True(redAbove > 0);
+            Assert.True(blueBelow > 0);
+        }
     }
 }
