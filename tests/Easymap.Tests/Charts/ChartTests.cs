@@ -70,5 +70,44 @@ namespace Easymap.Tests.Charts
             Assert.True(redAbove > 0);
             Assert.True(blueBelow > 0);
         }
+
+        [Fact]
+        public void ASymbolMatrixWithMoreSymbolsThanItsColumnsHoldDrawsWithinItsBounds()
+        {
+            IBitmap symbol = WinformsFactory.Default.CreateBitmap(10, 10);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(symbol))
+                g.Clear(Color.Black);
+            BriveVik.Common.Graphics.TransparentImage.GlobalImageCache.PutImage("Easymap.Tests.Charts.Square", symbol);
+            SymbolMatrix matrix = new SymbolMatrix();
+            matrix.ChartParts.Add(new ChartPart(new SolidBrush(Color.Red), "A"));
+            matrix.Image = new BriveVik.Common.Graphics.TransparentImage.TransparentImage { FileName = "Easymap.Tests.Charts.Square", EmbedPicture = false };
+            matrix.ReferenceValue = 10;
+            matrix.ReferenceSize = 60;
+            matrix.ValuePerSymbol = 1;
+            matrix.SymbolsPerColumn = 2;
+            matrix.MaxCols = 2;
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(200, 200);
+            RectangleF bounds;
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                bounds = matrix.PaintChart(g, new PointF(100, 100), new double?[] { 10 });
+            }
+
+            // Ten symbols need five columns of two; the two columns allowed end with the marker, inside the bounds.
+            Assert.False(bounds.IsEmpty);
+            int outside = 0, inside = 0;
+            for (int x = 0; x < bitmap.Width; x++)
+                for (int y = 0; y < bitmap.Height; y++)
+                    if (bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+                    {
+                        if (x > bounds.Right + 1)
+                            outside++;
+                        else
+                            inside++;
+                    }
+            Assert.True(inside > 0);
+            Assert.Equal(0, outside);
+        }
     }
 }
