@@ -227,7 +227,7 @@ namespace BriveVik.Common.TypeConverter
                 {
                     Object potentialLTNestedProperty = info2.GetValue(obj, null);
                     // Skipping a property that returns its own owner stops endless recursion.
-                    if (potentialLTNestedProperty != obj) // never go deeper in the same propertie = Recursion
+                    if (potentialLTNestedProperty != null && potentialLTNestedProperty != obj) // never go deeper in the same propertie = Recursion
                     {
                         info = GetEnumeratorProperty(ref potentialLTNestedProperty);
                         if (info != null)
