@@ -25,11 +25,17 @@ namespace BriveVik.Common.TypeConverter
         {
             if (value is string)
             {
-                // Parsing needs a pen previously seen in ConvertTo, which is used as the template;
-                // with none, null comes back.
-                if (m_pen == null) return null;
+                // Parsing uses the edited property's current pen as the template, or else a pen
+                // previously seen in ConvertTo; with none, null comes back.
+                Pen template = m_pen;
+                if (context != null && context.PropertyDescriptor != null && context.Instance != null)
+                {
+                    Pen current = context.PropertyDescriptor.GetValue(context.Instance) as Pen;
+                    if (current != null) template = current;
+                }
+                if (template == null) return null;
                 // The clone keeps the stored pen unchanged.
-                Pen retPen = (Pen)m_pen.Clone();
+                Pen retPen = (Pen)template.Clone();
                 retPen.Color = ColorRGBTypeConverter.ColorFromString((string)value);
                 return retPen;
             }
