@@ -34,11 +34,12 @@ namespace BriveVik.Common.TypeConverter
                 try
                 {
                     // Use the RichTextBox control as a simple converter.
-                    RichTextBox rtb = new RichTextBox();
-                    rtb.Rtf = (string)value;
-                    if (rtb.Lines.Length > 0) s = rtb.Lines[0];
-                    if (rtb.Lines.Length > 1) s += "...";
-                    rtb.Dispose();
+                    using (RichTextBox rtb = new RichTextBox())
+                    {
+                        rtb.Rtf = (string)value;
+                        if (rtb.Lines.Length > 0) s = rtb.Lines[0];
+                        if (rtb.Lines.Length > 1) s += "...";
+                    }
 
                 }
                 catch { }
