@@ -316,13 +316,12 @@ namespace BriveVik.Common.TypeConverter
 
             while (user != 0f && Math.Round(user, digits) == 0.0 && digits < 7) digits++;
 
-            // For 0 this gives negative infinity, and the int cast of +infinity then feeds
-            // Math.Max below.
+            // For 0 this gives negative infinity, so 0 skips the adjustment below.
             double exponent = Math.Log10(Math.Abs(user));
 
             // Keeps AdditionalDigits significant places after the leading digit. Example: 0.0123
             // gives exponent ≈ -1.9, so (int)(1.9 + 2) = 3 digits.
-            digits = Math.Max(digits, (int)(-exponent + AdditionalDigits));
+            if (user != 0f) digits = Math.Max(digits, (int)(-exponent + AdditionalDigits));
             if (FixedDigits.HasValue)
                 digits = FixedDigits.Value;
 
@@ -611,15 +610,12 @@ namespace BriveVik.Common.TypeConverter
         public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
         {
             object o = base.ConvertFrom(context, culture, value);
-            SizeFloatConverterMeasurementUnit mu = DisplayUnit;
 
+            // If the magnitude changes the display unit, the parsed value is kept as it is; only
+            // later display uses the new unit.
             CheckUnit(o);
 
-            // If the magnitude changed the display unit, the input is parsed again so that a plain
-            // number is read in the new unit.
-            if (mu == DisplayUnit) return o;
-
-            return base.ConvertFrom(context, culture, value);
+            return o;
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
