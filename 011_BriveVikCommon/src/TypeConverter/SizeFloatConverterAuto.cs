@@ -24,11 +24,12 @@ namespace BriveVik.Common.TypeConverter
         { /* dummy */ }
 
         /// <summary>
-        /// Changes DefaultUnit on this shared converter instance, so the unit from the last context
-        /// stays set for calls without a callback.
+        /// Changes ValueUnit on this shared converter instance, falling back to M
+        /// for calls without a callback.
         /// </summary>
         void CheckUnit(ITypeDescriptorContext context)
         {
+            ValueUnit = SizeFloatConverterMeasurementUnit.M;
             if (context == null) return;
             ISizeFloatConverterMeasurementUnitCallback smuc = context.Instance as ISizeFloatConverterMeasurementUnitCallback;
             if (smuc == null) return;
