@@ -158,9 +158,12 @@ namespace BriveVik.Common.TypeEditors
     public static void AutoInitAssembly(Type tRequestedEditor)
     {
       string str = tRequestedEditor.Assembly?.FullName;
-      if (TypeEditorImplementations._autoRegisteredAssemblies.Contains(str))
-        return;
-      TypeEditorImplementations._autoRegisteredAssemblies.Add(str);
+      lock (TypeEditorImplementations._autoRegisteredAssemblies)
+      {
+        if (TypeEditorImplementations._autoRegisteredAssemblies.Contains(str))
+          return;
+        TypeEditorImplementations._autoRegisteredAssemblies.Add(str);
+      }
       AssemblyTypeEditorInitializationAttribute editorInitializationAttribute = tRequestedEditor.Assembly?.GetCustomAttributes(false).OfType<AssemblyTypeEditorInitializationAttribute>().FirstOrDefault<AssemblyTypeEditorInitializationAttribute>();
       if (editorInitializationAttribute == null)
         return;
