@@ -57,8 +57,8 @@ namespace BriveVik.Common.UIElements {
         private Tuple<IImage, Size, Color> _CachedImage = null;
 
         public IImage GetIcon(IconProviderArgs args) {
-            // The cache is keyed on size and back colour only, so a new icon provider is not
-            // picked up until one of these changes.
+            // The cache is keyed on size and back colour only; setting a new icon provider
+            // clears it.
             if (_CachedImage == null || _CachedImage.Item2 != args.Size || _CachedImage.Item3 != args.BackColor) {
                 try {
                     _CachedImage = new Tuple<IImage, Size, Color>(
@@ -98,6 +98,7 @@ namespace BriveVik.Common.UIElements {
         public void SetIconProvider(IIconProvider iconProvider, Size preferredImageSize) {
             this.IconProvider = iconProvider;
             this.PreferredImageSize = preferredImageSize;
+            _CachedImage = null;
         }
 
         /// <summary>
