@@ -27,9 +27,9 @@ namespace BriveVik.Common.Utilities
             if (tFound.IsSubclassOf(tLookFor))
                 return true;
             // Interfaces are found by full name, so a class implementing the interface matches
-            // even though IsSubclassOf never reports interfaces. Generic interfaces are matched
-            // only if the full names agree.
-            if (tLookFor.IsInterface && tFound.GetInterface(tLookFor.FullName) != null)
+            // even though IsSubclassOf never reports interfaces. Constructed generic interfaces
+            // are matched against the implemented interface types directly.
+            if (tLookFor.IsInterface && (Array.IndexOf(tFound.GetInterfaces(), tLookFor) >= 0 || tFound.GetInterface(tLookFor.FullName) != null))
                 return true;
 
             // Anything else, including a base class looked up against its subclass, does not
