@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -39,7 +40,10 @@ namespace BriveVik.Common.Web
             // Prefix with the extended-length marker so deep host/path trees are not cut off by
             // the classic path length limit; a path that already has it is left as is.
             if (!path.StartsWith("\\\\?\\"))
-                path = @"\\?\" + path;
+            {
+                path = Path.GetFullPath(path);
+                path = path.StartsWith(@"\\") ? @"\\?\UNC\" + path.Substring(2) : @"\\?\" + path;
+            }
             // Failure to create the folder is ignored here; it surfaces later as an IOException
             // when the cache file is read or written.
             try
@@ -66,7 +70,7 @@ namespace BriveVik.Common.Web
 
             localPath = localPath.ReplaceInvalidCharactersFullPathMustIncludeFilename("_");
 
-            var path = Path.GetDirectoryName(localPath);
+            var path = localPath.Length == 0 ? "" : Path.GetDirectoryName(localPath) ?? "";
             var filename = Path.GetFileName(localPath);
 
             var cacheFolder = Path.Combine(state.Uri.Host, path);
@@ -298,7 +302,7 @@ namespace BriveVik.Common.Web
             }
 
             // everything is finished, we are the only remaining consumer of the task now
-            _cachedFiles.TryRemove(st.SubPath!, out _);
+            ((ICollection<KeyValuePair<string, CacheEntry>>)_cachedFiles).Remove(new KeyValuePair<string, CacheEntry>(st.SubPath!, st.Entry));
             Debug.Assert(st.Entry.InitState == StateFinished);
 
             // Error policy: a 404 returns quietly unless ThrowOn404 is set; other errors throw
