@@ -53,6 +53,7 @@ namespace BriveVik.Common.Web
                             if (args.Cancel)
                                 throw;
 
+                            request = CloneRequest(request);
                             continue;
                         }
                     }
@@ -69,6 +70,18 @@ namespace BriveVik.Common.Web
             if (uri.IsAbsoluteUri)
                 return uri.ToString();
             return new Uri(baseAddress!, uri).ToString();
+        }
+
+        private static HttpRequestMessage CloneRequest(HttpRequestMessage request)
+        {
+            var clone = new HttpRequestMessage(request.Method, request.RequestUri)
+            {
+                Content = request.Content,
+                Version = request.Version
+            };
+            foreach (var header in request.Headers)
+                clone.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            return clone;
         }
     }
 }
