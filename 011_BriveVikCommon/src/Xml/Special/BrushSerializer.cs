@@ -74,6 +74,10 @@ namespace BriveVik.Common.Xml.Special
                         // The gradient angle is passed as 0, so any rotation comes back only
                         // through the stored Matrix.
                         LBr.Transform = Matrix;
+                        if (WrapMode != WrapMode.Clamp)
+                        {
+                            LBr.WrapMode = WrapMode;
+                        }
                         return LBr;
                     case CommonBrush.SerializeBrushType.RadialGradient:
                         // A radial gradient needs at least two colours. This is checked only in
