@@ -81,7 +81,7 @@ namespace BriveVik.Common.Xml.Special
 			{
 				l = s.Read(buffer, 0, 4096);
 				h.Writer.WriteBase64(buffer, 0, l);
-			} while (4096 == l);
+			} while (l > 0);
 		}
 	}
 }
