@@ -41,6 +41,9 @@ namespace BriveVik.Common.Xml.Special
 						{
 							using(EvtaRix xtr = new EvtaRix(streamDocument))
 							{
+								// Passes the outer reader's services on so nested objects can resolve
+								// them.
+								xtr.ServiceProvider = reader as System.IServiceProvider;
 								xtr.WhitespaceHandling = System.Xml.WhitespaceHandling.None;
 								LTXmlReaderHelper hrDocument = new LTXmlReaderHelper(xtr);
 								hrDocument.ReadElements(null);
