@@ -66,6 +66,11 @@ namespace BriveVik.Common.Xml
 		/// </summary>
 		public static void RegisterType(string shortName, Type t)
 		{
+			Type oldType;
+			string oldName;
+			if (RegisteredTypes.TryGetValue(shortName, out oldType) && oldType != t
+				&& RegisteredTypeNames.TryGetValue(oldType, out oldName) && oldName == shortName)
+				RegisteredTypeNames.Remove(oldType);
 			RegisteredTypes[shortName] = t;
 			RegisteredTypeNames[t] = shortName;
 		}
