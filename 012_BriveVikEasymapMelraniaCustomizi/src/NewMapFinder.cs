@@ -73,7 +73,7 @@ namespace BriveVik.Easymap.Melrania.Customizing
                 }
                 // The map's own folder is searched only when it is not already a search path, so
                 // no file is listed twice.
-                if (!searchPaths.Contains(directory, StringComparer.InvariantCultureIgnoreCase))
+                if (!string.IsNullOrEmpty(directory) && !searchPaths.Contains(directory, StringComparer.InvariantCultureIgnoreCase))
                 {
                     files.AddRange(Directory.GetFiles(directory, fileMask));
                     files.AddRange(Directory.GetFiles(directory, fileMask + ".lnk"));
