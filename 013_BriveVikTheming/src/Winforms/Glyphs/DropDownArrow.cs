@@ -73,6 +73,7 @@ namespace BriveVik.Theming.Winforms.Glyphs {
 				g.Transform = m;
 			}
 			g.SmoothingMode = smoothingMode;
+			m.Dispose();
 		}
 
 	}
