@@ -148,7 +148,7 @@ namespace BriveVik.Theming.Winforms {
 		public override Color CheckBackground => GlobalColorScheme.Current.TextBox.Default.Background;
 		public override Color CheckPressedBackground => base.CheckPressedBackground;
 		public override Color CheckSelectedBackground => base.CheckSelectedBackground;
-		Color ImageMarginRevealedColor => Color.Green;
+		Color ImageMarginRevealedColor => ImageMarginColor;
 		Color OverflowButtonColor => GetToolStripColorScheme().Default.Background.Extremize();
 		Color RaftingContainerColor => base.RaftingContainerGradientBegin;
 		public Color ColorToolStripPanel => GlobalColorScheme.Current.MenuBar.Default.Background;
