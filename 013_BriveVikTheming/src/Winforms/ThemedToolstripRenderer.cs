@@ -81,7 +81,7 @@ namespace BriveVik.Theming.Winforms {
 		/// </summary>
 		protected override void OnRenderToolStripPanelBackground(ToolStripPanelRenderEventArgs e) {
 			using(SolidBrush b2 = new SolidBrush(base.ColorTable.ToolStripContentPanelGradientBegin)) {
-				e.Graphics.FillRectangle(b2, e.ToolStripPanel.Bounds);
+				e.Graphics.FillRectangle(b2, e.ToolStripPanel.ClientRectangle);
 			}
 			e.Handled = true;
 		}
@@ -252,10 +252,11 @@ namespace BriveVik.Theming.Winforms {
 			// rectangle.
 			using(Font font = new Font("Segoe UI Symbol", 12f, FontStyle.Regular, GraphicsUnit.Point)) {
 				using(SolidBrush b = new SolidBrush(GlobalColorScheme.Current.ToolBar.Default.Foreground)) {
-					StringFormat sfCenter = new StringFormat();
-					sfCenter.Alignment = StringAlignment.Center;
-					sfCenter.LineAlignment = StringAlignment.Center;
-					e.Graphics.DrawString("✔", font, b, e.ImageRectangle, sfCenter);
+					using(StringFormat sfCenter = new StringFormat()) {
+						sfCenter.Alignment = StringAlignment.Center;
+						sfCenter.LineAlignment = StringAlignment.Center;
+						e.Graphics.DrawString("✔", font, b, e.ImageRectangle, sfCenter);
+					}
 				}
 			}
 		}
