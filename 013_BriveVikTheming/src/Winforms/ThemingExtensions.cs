@@ -26,9 +26,9 @@ namespace BriveVik.Theming.Winforms
                 && Environment.OSVersion.Version >= new Version(10, 0, 22000, 0)
                 && form.IsHandleCreated)
             {
-                var value = true;
-                var value_ptr = GCHandle.Alloc(value);
-                var ptr_value = GCHandle.ToIntPtr(value_ptr);
+                var value = 1;
+                var value_ptr = GCHandle.Alloc(value, GCHandleType.Pinned);
+                var ptr_value = value_ptr.AddrOfPinnedObject();
                 Win32.DwmSetWindowAttribute(form.Handle, Win32.DWMWINDOWATTRIBUTE.DWMWA_USE_IMMERSIVE_DARK_MODE, ptr_value, Marshal.SizeOf(value));
                 // Freed right after the call; otherwise every call would leak a GC handle.
                 value_ptr.Free();
