@@ -121,8 +121,8 @@ namespace CYRINO.Easymap.Tours.Commands
                 // The worker was built with the settings before the wizard ran; they are assigned
                 // again so it plans with the final values.
                 worker.Settings = wizard.PlanSettings;
-                // The result is reset so that, without UI, the tables below are never written;
-                // only a progress dialog that closes with OK lets them through.
+                // The result is reset so that only a progress dialog that closes with OK, or a
+                // completed run without UI, lets the tables below be written.
                 res = DialogResult.None;
                 //run with progress
                 var prgTitle = string.Format(Properties.Resources.prgTitle, this.ModeTitle);
@@ -141,6 +141,7 @@ namespace CYRINO.Easymap.Tours.Commands
                     using (var op = (SimpleProgressOperation)progress.BeginOperation(prgTitle, new CancellationTokenSource()))
                     {
                         await RunTourPlan(null, op, worker);
+                        res = DialogResult.OK;
                     }
                 }
                 if (res == DialogResult.OK)
