@@ -174,6 +174,7 @@ namespace CYRINO.Easymap.Tours.Commands
 						planWorker.Settings.OutputVisitsTableName = dsVisits.Name;
 						// Links the visits table to its tours table by name.
 						dsVisits.TourDataSourceName = dsEmployees.Name;
+						this.Settings = planWorker.Settings;
 					}
 					finally
 					{
