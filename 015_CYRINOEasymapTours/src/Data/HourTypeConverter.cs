@@ -16,7 +16,7 @@ namespace CYRINO.Easymap.Tours.Data
 		}
 		public override bool CanConvertTo( ITypeDescriptorContext context, Type destinationType )
 		{
-			return destinationType == typeof( Int32 ) || destinationType == typeof( Double );
+			return destinationType == typeof( string );
 		}
 
 		public override object ConvertFrom( ITypeDescriptorContext context, CultureInfo culture, object value )
