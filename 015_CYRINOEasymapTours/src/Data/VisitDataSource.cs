@@ -201,9 +201,9 @@ namespace CYRINO.Easymap.Tours.Data
 
             LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
 
-            // The name is written only while the reference is set, so a visit table that was never
-            // linked, or whose link was cleared on dispose, saves without a name.
-            if (this.TourDataSource != null)
+            // The name is written while the reference or the name is set, so a visit table that was
+            // never linked saves without a name.
+            if (this.TourDataSource != null || !String.IsNullOrEmpty(this.TourDataSourceName))
             {
                 helper.WriteAttributeString("TourDataSourceName", this.TourDataSourceName);
             }
