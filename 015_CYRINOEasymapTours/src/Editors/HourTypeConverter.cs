@@ -73,6 +73,9 @@ namespace CYRINO.Easymap.Tours.Editors
                     total = Convert.ToInt32(value, culture);
                 }
 
+                if (destinationType == typeof(int)) return total;
+                if (destinationType == typeof(double)) return (double)total;
+
                 // Hours come from TotalHours, so durations of a day or more are not wrapped: 90000
                 // seconds gives "25h 0m 0s".
                 var time = TimeSpan.FromSeconds(total);
