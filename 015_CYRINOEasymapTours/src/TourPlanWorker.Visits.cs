@@ -623,6 +623,7 @@ public partial class TourPlanWorker
             start = start.AddDays((order.WeekOfPossibleFirstVisit.Value - 1) * 7); //Wenn Woche 2 dann muss der Besuch ATF in Woche 2 sein. D.h. Tag für Tag aus Woche 1 sind nciht erlaubt
         }
 
+        var countedDays = new HashSet<DayOfWeek>();
         while( start < end )
         {
             if( part.EmployeeWorkDays[(int)start.DayOfWeek].Enabled )
@@ -632,7 +633,10 @@ public partial class TourPlanWorker
                     forbiddenVisitDays.Add(start);
 
                     var numForbidden = allForbiddenVisitDays[start.DayOfWeek];
-                    allForbiddenVisitDays[start.DayOfWeek] = numForbidden + 1;
+                    if( countedDays.Add(start.DayOfWeek) )
+                    {
+                        allForbiddenVisitDays[start.DayOfWeek] = numForbidden + 1;
+                    }
                 }
             }
 
@@ -1149,7 +1153,7 @@ public partial class TourPlanWorker
         emplRow["tours"] = tours;
         emplRow["visits"] = nVisits;
         // Sum is null only when no row got a distance, stored as DBNull.
-        var distance = visits.Sum(v => v.ContainsKey("travelDistance") ? (double?)v["travelDistance"] : null);
+        var distance = visits.Any(v => v.ContainsKey("travelDistance")) ? visits.Sum(v => v.ContainsKey("travelDistance") ? (double?)v["travelDistance"] : null) : null;
         emplRow["sumTravelDistance"] = distance.HasValue ? distance.Value : DBNull.Value;
 
         if( filterRow.TourPlanMode == TourPlanMode.Workload )
