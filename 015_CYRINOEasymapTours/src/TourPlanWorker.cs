@@ -83,7 +83,7 @@ public partial class TourPlanWorker : IDisposable
     private const int _DefaultSteps = 5;
     /// <summary>
     /// Each removal flag makes sure one kind of step is subtracted from _Steps only once per
-    /// worker, not once per employee.
+    /// run, not once per employee.
     /// </summary>
     private bool _Step0Removed; // Straßenfahrzeit
     private bool _Step4Removed; // Aussendienst-Besuchstage optimieren
@@ -179,6 +179,10 @@ public partial class TourPlanWorker : IDisposable
         _lastPercent = 0;
         _currentCount = parts.Count;
         _Steps = _DefaultSteps;
+        _Step0Removed = false;
+        _Step4Removed = false;
+        _Step5Removed = false;
+        _Step5Used = false;
 
         _XClient = TourPlanWorker.CreateClient(Document);
 
@@ -664,14 +668,14 @@ public partial class TourPlanWorker : IDisposable
                         }
 
                         // Arrival time = current time + travel; the open check covers arrival
-                        // through travel plus service. Example: start 28800, travel 1800, service
-                        // 3600 gives a check from 30600 to 36000, and the clock moves to 34200.
+                        // through the end of service. Example: start 28800, travel 1800, service
+                        // 3600 gives a check from 30600 to 34200, and the clock moves to 34200.
                         double visitTravelTime = currentWorkTime + (visit.TravelTimeToVisit ?? 0);
                         double openingTime = visit.ServiceTime + (visit.TravelTimeToVisit ?? 0);
                         currentWorkTime += openingTime;
 
                         var hourDay = customerData.OpeningHours[(int)visit.VisitDate.DayOfWeek];
-                        bool bOpen = hourDay.IsOpen((int)visitTravelTime, (int)(visitTravelTime + openingTime));
+                        bool bOpen = hourDay.IsOpen((int)visitTravelTime, (int)(visitTravelTime + visit.ServiceTime));
                         if( !bOpen )
                         {
                             bBlocked = true;
