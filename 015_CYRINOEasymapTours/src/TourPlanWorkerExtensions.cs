@@ -129,9 +129,11 @@ namespace CYRINO.Easymap.Tours {
                         break;
                     }
 
-                    // The day is cleared even if it was not active; in that case the entry of the
-                    // previous active day is removed, and with no earlier active day the index
-                    // becomes -1.
+                    // An inactive day has no entry of its own, so nothing is changed for it.
+                    if (!week.GetDay(day)) {
+                        break;
+                    }
+
                     week.SetDay(day, false);
                     workloadByDay.Remove(workloadByDay.ElementAt(remainingWorkingDays - 1));
                     break;
