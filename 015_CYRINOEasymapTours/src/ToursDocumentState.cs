@@ -38,7 +38,11 @@ namespace CYRINO.Easymap.Tours {
 
         /// <inheritdoc />
         public void Dispose() {
-            // Only drops the references; the menu item stays in the menu strip.
+            // Removes the menu item from the menu strip, disposes it and drops the references.
+            if (Menu != null) {
+                Document.MainForm.MainMenuStrip.Items.Remove(Menu);
+                Menu.Dispose();
+            }
             Menu = null;
             Document = null;
         }
