@@ -97,7 +97,7 @@ namespace CYRINO.Easymap.Tours.UI
                 DataSource = null;
                 cmbKeyColumn.DataSource = null;
                 cmbNameColumn.DataSource = null;
-                panelColumns.Visible = true;
+                panelColumns.Visible = false;
             }
 
             ValidatePage();
