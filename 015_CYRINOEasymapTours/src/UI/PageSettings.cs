@@ -99,11 +99,28 @@ namespace CYRINO.Easymap.Tours.UI
 			var fmtDouble = new EMZahlFormatSetting();
 			TypeConverter fmtBool = new BoolDefaultTypeConverter { ThrowException = true };
 
-			// Binders and their AfterValidating handlers are created once per page instance. On
-			// later activations the existing binders are only revalidated, so no handler is
-			// attached twice.
+			// AfterValidating handlers are attached once per page instance. On later activations
+			// the editors are bound again to the new copy and filter row and then revalidated, so
+			// no handler is attached twice.
 			if (_Binders != null)
 			{
+				_Binders.Clear();
+				edtNumberOfWeeks.SetScriptingExpression(PlanSettings.NumberOfWeeks, _Row, _Row.DataSource, fmtInt);
+				_Binders.Add(edtNumberOfWeeks.Binder);
+				edtVisitsPerWeek.SetScriptingExpression(PlanSettings.NumberOfVisitsPerWeek, _Row, _Row.DataSource, fmtInt);
+				_Binders.Add(edtVisitsPerWeek.Binder);
+				edtRhythm.SetScriptingExpression(PlanSettings.VisitRhythmInWeeks, _Row, _Row.DataSource, fmtInt);
+				_Binders.Add(edtRhythm.Binder);
+				edtImproveDailyWorkloadBalance.SetScriptingExpression(PlanSettings.ImproveDailyWorkloadBalance, _Row, _Row.DataSource, fmtBool);
+				_Binders.Add(edtImproveDailyWorkloadBalance.Binder);
+				edtWeeklyWorkingHours.SetScriptingExpression(PlanSettings.WeeklyWorkload, _Row, _Row.DataSource, fmtHours);
+				_Binders.Add(edtWeeklyWorkingHours.Binder);
+				edtMaximumOvernightStaysPerWeek.SetScriptingExpression(PlanSettings.MaximumOvernightStaysPerWeek, _Row, _Row.DataSource, fmtInt);
+				_Binders.Add(edtMaximumOvernightStaysPerWeek.Binder);
+				edtServiceTime.SetScriptingExpression(PlanSettings.ServiceTime, _Row, _Row.DataSource, fmtHours);
+				_Binders.Add(edtServiceTime.Binder);
+				edtScore.SetScriptingExpression(PlanSettings.Score, _Row, _Row.DataSource, fmtDouble);
+				_Binders.Add(edtScore.Binder);
 				_Binders.All(x => x.Validate());
 			}
 			else
