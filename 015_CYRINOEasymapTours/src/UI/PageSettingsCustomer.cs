@@ -198,9 +198,9 @@ namespace CYRINO.Easymap.Tours.UI
 
             var invalid = false;
 
-            // All stops at the first binder whose Validate returns false, so the binders after it
-            // are not validated in this pass.
-            invalid = !_Binders.All(x => x.Validate());
+            // Count runs Validate on every binder, so each binder's Valid flag and error display
+            // are refreshed in this pass.
+            invalid = _Binders.Count(x => !x.Validate()) > 0;
 
             // CanNext is always false. Only Finish can complete the wizard from this page.
             this.CanNext = false;
