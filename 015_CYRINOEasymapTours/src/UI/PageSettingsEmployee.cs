@@ -336,6 +336,7 @@ namespace CYRINO.Easymap.Tours.UI
             dlg.Pages.Add(page);
             dlg.Title = page.Caption;
             dlg.ShowDialog(this);
+            dlg.Dispose();
 
         }
     }
