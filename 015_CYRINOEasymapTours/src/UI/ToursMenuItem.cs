@@ -116,9 +116,9 @@ namespace CYRINO.Easymap.Tours.UI
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (this.components != null))
+            if (disposing)
             {
-                this.components.Dispose();
+                this.components?.Dispose();
 
                 // The commands are disposed only on an explicit dispose. Clearing the collection
                 // afterwards keeps them from being reached through MenuCommands.
