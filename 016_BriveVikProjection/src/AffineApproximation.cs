@@ -273,10 +273,10 @@ namespace BriveVik.Projection
             {
                 for (int j = 0; j < 4; j++)
                 {
-                    // The samples sit at 0, 1/4, 1/2 and 3/4 of each side. For a width of 100
-                    // starting at 0, x is 0, 25, 50 and 75.
-                    PointF ptTest = new PointF(m_sourceRelevantArea.Left + m_sourceRelevantArea.Width * i / 4f, 
-                        m_sourceRelevantArea.Top + m_sourceRelevantArea.Height * j / 4f);
+                    // The samples sit at 0, 1/3, 2/3 and 1 of each side. For a width of 90
+                    // starting at 0, x is 0, 30, 60 and 90.
+                    PointF ptTest = new PointF(m_sourceRelevantArea.Left + m_sourceRelevantArea.Width * i / 3f, 
+                        m_sourceRelevantArea.Top + m_sourceRelevantArea.Height * j / 3f);
 
                     // apply matrix
                     PointF ptFmx = MxTransformPoint(ptTest, matrix);
