@@ -128,8 +128,8 @@ namespace BriveVik.Projection.Internal
         /// </returns>
         public int Transform(PInvoke.PJ_DIRECTION direction, ref double x, ref double y)
         {
-            EnsureTransformation();
             ThrowIfDisposed();
+            EnsureTransformation();
 
             // Clearing the error first means the proj_errno read below reflects only this call.
             ProjLocked.proj_errno_reset(_Pointer);
@@ -178,8 +178,8 @@ namespace BriveVik.Projection.Internal
         /// </returns>
         public int Transform(PInvoke.PJ_DIRECTION direction, int point_count, int point_offset, double[] x, double[] y)
         {
-            EnsureTransformation();
             ThrowIfDisposed();
+            EnsureTransformation();
 
 
             // The arrays are pinned so the GC cannot move them while native code reads and writes
@@ -197,15 +197,15 @@ namespace BriveVik.Projection.Internal
                 // provides ProjLocked will pointers to the beginning of the x and y arrays.
                 // This optimization reduced overhead in full transformations as the amount
                 // of marshalling can be reduced.
-                IntPtr px = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(x, 0);
-                // Both pointers start at element 0. point_count must not exceed either array's
-                // length, because the native side reads and writes that many doubles from there.
-                IntPtr py = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(y, 0);
+                IntPtr px = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(x, point_offset);
+                // Both pointers start at element point_offset. point_offset plus point_count must not exceed
+                // either array's length, because the native side reads and writes that many doubles from there.
+                IntPtr py = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(y, point_offset);
                 
                 Globals.SuspendLogging();
 
-                // A stride of 8 bytes is one double, so values are contiguous. With point_count 3,
-                // x[0..2] and y[0..2] are overwritten in place. z and t are NULL with a count of
+                // A stride of 8 bytes is one double, so values are contiguous. With point_count 3 and
+                // point_offset 0, x[0..2] and y[0..2] are overwritten in place. z and t are NULL with a count of
                 // 0, so only x and y are transformed.
                 int result = ProjLocked.proj_trans_generic(_Pointer, direction,
                         px, 8, point_count,
@@ -239,8 +239,8 @@ namespace BriveVik.Projection.Internal
         /// </returns>
         public int Transform(PInvoke.PJ_DIRECTION direction, RectangleD rtIn, out RectangleD rtOut, int densify_pts = 21)
         {
-            EnsureTransformation();
             ThrowIfDisposed();
+            EnsureTransformation();
 
             // rtOut is assigned first so that its fields can receive the four native outputs.
             rtOut = new RectangleD();
