@@ -656,9 +656,9 @@ namespace BriveVik.Projection
       const string resourceName = "BriveVik.Projection.Resources.projections.xml";
       // If the embedded resource is missing, the stream is null and the StreamReader constructor
       // throws.
-      Stream dataStream = assembly.GetManifestResourceStream(resourceName);
-      StreamReader reader = new StreamReader(dataStream);
-      return reader.ReadToEnd();
+      using (Stream dataStream = assembly.GetManifestResourceStream(resourceName))
+      using (StreamReader reader = new StreamReader(dataStream))
+        return reader.ReadToEnd();
     }
 
     /// <summary>
@@ -710,7 +710,7 @@ namespace BriveVik.Projection
     {
       PointF fptTrans = Transform(fpt);
       PointF fptRetrans = Retransform(fptTrans);
-      if (float.IsNaN(fptRetrans.X) || float.IsInfinity(fptRetrans.X) || float.IsNaN(fptRetrans.X) || float.IsInfinity(fptRetrans.X))
+      if (float.IsNaN(fptRetrans.X) || float.IsInfinity(fptRetrans.X) || float.IsNaN(fptRetrans.Y) || float.IsInfinity(fptRetrans.Y))
         return float.MaxValue;
 
       double dDist = Math.Sqrt(Math.Pow(fptRetrans.X - fpt.X, 2) + Math.Pow(fptRetrans.Y - fpt.Y, 2));
