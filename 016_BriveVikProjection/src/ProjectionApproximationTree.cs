@@ -153,7 +153,7 @@ namespace BriveVik.Projection
         private float DetectInitialGridWith(PointF pt)
         {
             var _ = DistanceCalculation.GetCoordinatesPerMeter(pt, Projection.Source);
-            float initialWith = 100000 / ((float)_.Average);
+            float initialWith = 100000 * ((float)_.Average);
             bool initialOk = IsGridWithOk(pt, initialWith);
             float c = initialWith;
             float lastOkValue = 0;
