@@ -127,8 +127,8 @@ namespace BriveVik.Projection
 
         internal void CleanUp()
         {
-            // This locks the global object rather than syncObject used by Get.
-            lock (s_globalSyncObject)
+            // Serialized with Get on syncObject.
+            lock (syncObject)
             {
                 var oldProjections = m_projections.Values.SelectMany(_v => _v).ToArray();
                 m_projections.Clear();
