@@ -40,11 +40,11 @@ namespace BriveVik.Projection
         }
 
         /// <summary>
-        /// The hash comes from the object rather than from equivalence.
+        /// The hash is constant so that equivalent references always share it.
         /// </summary>
         public virtual int GetHashCode(SpatialReference obj)
         {
-            return obj.GetHashCode();
+            return 0;
         }
 
         public static ProjectionComparer Instance
