@@ -142,6 +142,8 @@ namespace BriveVik.Projection {
                 }
                 // 3. zurückgeben der Projektion im Wkt-Format
                 return sr.WktString;
+            } else if (destinationType == typeof(SpatialReference)) {
+                return sr;
             } else {
                 return base.ConvertTo(context, culture, value, destinationType);
             }
