@@ -190,9 +190,15 @@ namespace BriveVik.Projection
             var eigenschaften = new Dictionary<string, string>();
             for (int i = 0; i < eigenschaftenLinie.Length; ++i) {
                 String[] eigenschaftPaar = eigenschaftenLinie[i].Split('=');
-                // Only pieces with exactly one '=' survive, so bare flags such as "+no_defs" and
-                // values containing '=' are dropped. Example: "+proj=merc +x_0=0 +no_defs" gives
-                // {proj=merc, x_0=0}.
+                // Pieces with exactly one '=' give a key and value, and bare flags such as
+                // "+no_defs" after a '+' give a key with an empty value. Values containing '=' are
+                // dropped. Example: "+proj=merc +x_0=0 +no_defs" gives {proj=merc, x_0=0, no_defs=""}.
+                if (eigenschaftPaar.Length == 1 && i > 0) {
+                    string flag = eigenschaftPaar[0].Trim();
+                    if (!string.IsNullOrEmpty(flag) && !eigenschaften.ContainsKey(flag)) {
+                        eigenschaften[flag] = "";
+                    }
+                }
                 if (eigenschaftPaar.Length == 2) { // Code muss zerteilt sein.
                     eigenschaftPaar[0] = eigenschaftPaar[0].Trim();
                     eigenschaftPaar[1] = eigenschaftPaar[1].Trim();
@@ -470,7 +476,9 @@ namespace BriveVik.Projection
             Internal.CRS pj = ToProjStruct();
             // The definition has to be read before the native object is disposed.
             String def = GetFullExpandedProjDef(pj);
-            pj.Dispose();
+            if (pj != null) {
+                pj.Dispose();
+            }
 
             // The native definition string is parsed back through the format autodetection.
             SpatialReference expandedSr = SpatialReference.FromStringAutodetectFormat(def);
