@@ -207,7 +207,7 @@ namespace BriveVik.GDI.Interop
           GDI32.SelectObject (m_hDC, hBitmapOld);
         var hdc = (IntPtr)m_hDC;
         LoggingConfig.DebugWriteLine (string.Format("HybridBitmap: Delete CDC at {0:x}", hdc));
-        GDI32.DeleteObject (m_hDC);
+        GDI32.DeleteDC (m_hDC);
         m_hDC = IntPtr.Zero;
         // Decremented only when a DC existed, once per DC that is released.
         --s_currentlyActiveObjects;
