@@ -38,6 +38,8 @@ namespace BriveVik.Easymap.MSOfficeInterop.ClipboardFormat
         public static string SaveToTmpRtf(string filename, ref SizeF pageSize)
         {
             var res = FileCopyManager.GenerateAndRegisterTempFile("tmp.rtf", false);
+            Microsoft.Office.Interop.Word.Application wrdApp = null;
+            Microsoft.Office.Interop.Word.Document wrdDoc = null;
 
             try
             {
@@ -47,10 +49,10 @@ namespace BriveVik.Easymap.MSOfficeInterop.ClipboardFormat
 
                 //Launch Word
                 var type = Marshal.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046"));
-                var wrdApp = (Microsoft.Office.Interop.Word.Application)Activator.CreateInstance(type);
+                wrdApp = (Microsoft.Office.Interop.Word.Application)Activator.CreateInstance(type);
 
                 //Открытие
-                Microsoft.Office.Interop.Word.Document wrdDoc = wrdApp.Documents.Open(
+                wrdDoc = wrdApp.Documents.Open(
                     ref _filename, ref vtMissing, ref vtMissing, ref vtMissing, ref vtMissing,
                     ref vtMissing, ref vtMissing, ref vtMissing, ref vtMissing, ref vtMissing,
                     ref vtMissing, ref vtMissing, ref vtMissing, ref vtMissing, ref vtMissing);
@@ -102,6 +104,41 @@ namespace BriveVik.Easymap.MSOfficeInterop.ClipboardFormat
             catch (Exception ex)
             {
                 TraceHelper.TraceError(ex, true);
+
+                if (wrdDoc != null)
+                {
+                    try
+                    {
+                        object doNotSave = false; // == wdDoNotSaveChanges
+                        ((_Document)wrdDoc).Close(ref doNotSave, ref vtMissing, ref vtMissing);
+                    }
+                    catch (Exception closeEx)
+                    {
+                        TraceHelper.TraceError(closeEx, true);
+                    }
+                    ReleaseComObject(wrdDoc);
+                    wrdDoc = null;
+                }
+
+                if (wrdApp != null)
+                {
+                    try
+                    {
+                        if (wrdApp.Documents.Count == 0)
+                        {
+                            ((_Application)wrdApp).Quit(ref vtMissing, ref vtMissing, ref vtMissing);
+                        }
+                    }
+                    catch (Exception quitEx)
+                    {
+                        TraceHelper.TraceError(quitEx, true);
+                    }
+                    ReleaseComObject(wrdApp);
+                    wrdApp = null;
+                }
+
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
             }
 
             return null;
