@@ -206,7 +206,13 @@ namespace BriveVik.Easymap.MSOfficeInterop
 
     public void UnInitialize(EMPluginManager manager)
     {
+      _Command.Click -= m_Command_Click;
+      _Command.Update -= _Command_Update;
       _Manager.RegisteredCommands.Remove(_Command);
+      _CommandReportProduzieren.Click -= m_CommandReportProduzieren_Click;
+      _CommandReportProduzieren.Update -= _CommandReportProduzieren_Update;
+      _Manager.RegisteredCommands.Remove(_CommandReportProduzieren);
+      BriveVik.Easymap.App.Reporting.Commands.CommandReportProduzieren.ExportReportDataFunc = null;
 
       _Manager = null;
     }
