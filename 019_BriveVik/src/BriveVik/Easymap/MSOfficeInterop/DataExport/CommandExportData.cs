@@ -61,9 +61,8 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
         {
             base.OnUpdate(updateArgs);
             // Enabled only when the document has at least one table-exporting report or at least
-            // one data source; the Document null check comes after these calls, which dereference
-            // it.
-            bool hasDataSource = GetDataReports().FirstOrDefault() != null || GetDataSources().FirstOrDefault() != null;
+            // one data source; these calls dereference Document, so they run only when it is set.
+            bool hasDataSource = Document != null && (GetDataReports().FirstOrDefault() != null || GetDataSources().FirstOrDefault() != null);
             Enabled = Document != null & hasDataSource;
             Visible = true;
         }
