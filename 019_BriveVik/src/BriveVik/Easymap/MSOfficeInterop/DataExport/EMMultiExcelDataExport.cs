@@ -155,6 +155,8 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
             // the file name macros use it.
             if (ScriptingContext != null)
                 ScriptingContext.Tablename = dataSource.Caption;
+            // The inner warning keeps adding up, so it is cleared per table and moved over below.
+            ExcelExport.WarningMessage = null;
             ExcelExport.StartExport();
             if (ScriptingContext != null)
                 isDataSourceUsed = ScriptingContext.IsTablenameUsed;
@@ -176,6 +178,8 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
                     WarningMessage = "";
                 WarningMessage += string.Format(Resources.ErrCreatingFile + Environment.NewLine, ExcelExport.CurrentFilename);
             }
+            if (!string.IsNullOrEmpty(ExcelExport.WarningMessage))
+                WarningMessage += ExcelExport.WarningMessage;
         }
 
         public void EndExport()
