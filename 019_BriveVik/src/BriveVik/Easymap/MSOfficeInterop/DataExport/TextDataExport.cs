@@ -316,10 +316,10 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
 						{
 							if (pr.TimeElapsed)
 							{
-								// The percentage uses the count of rows already finished minus
-								// one. With 200 rows, after 50 rows it reports (49 / 200) * 100 =
-								// 24.5.
-								pr.FireProgressChanged(((float)(positionx - 1) / (float)progress) * 100,
+								// The percentage uses the count of rows already finished. With
+								// 200 rows, after 50 rows it reports (50 / 200) * 100 =
+								// 25.
+								pr.FireProgressChanged(((float)positionx / (float)progress) * 100,
 									null, false);
 							}
 						}
@@ -386,10 +386,11 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
 						positionx++;
 					}
 
-					// This runs inside the using block, so handlers see the file before the writer
-					// is closed.
-					RaiseFileCreated(filename);
 				}
+
+				// This runs after the using block, so handlers see the file once the writer
+				// is closed.
+				RaiseFileCreated(filename);
 			}
 			catch (IOException)
 			{
@@ -414,7 +415,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport
 
 			// A value containing a line break or the delimiter must be quoted, or it would split
 			// the row or the record.
-			if (text.Contains('\n'))
+			if (text.Contains('\n') || text.Contains('\r'))
 			{
 				b = true;
 			}
