@@ -175,13 +175,13 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport.UI
         private void rbTabellenauswahl_CheckedChanged(object sender, EventArgs e)
         {
             cbReports.Enabled = rbReport.Checked;
-            treeSelection.Enabled = rbTabellenauswahl.Checked;
+            treeSelection.Enabled = rbTabellenauswahl.Checked && !(Settings?.CombinedExportMode ?? false);
         }
 
         private void rbReport_CheckedChanged(object sender, EventArgs e)
         {
             cbReports.Enabled = rbReport.Checked;
-            treeSelection.Enabled = rbTabellenauswahl.Checked;
+            treeSelection.Enabled = rbTabellenauswahl.Checked && !(Settings?.CombinedExportMode ?? false);
 
             FillExportedReportDataSources();
         }
