@@ -35,10 +35,19 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport.UI_
             // further down the list.
             cultures.Insert(0, CultureInfo.CurrentCulture);
             cultures.Insert(1, CultureInfo.CreateSpecificCulture("en-US"));
+            var culture = Export.Culture;
+            var delimiter = Export.Delimiter;
             cmbCultures.DataSource = cultures.ToArray();
-            cmbCultures.SelectedIndex = 0;
+            cmbCultures.SelectedIndex = culture == null ? 0 : Math.Max(0, cultures.IndexOf(culture));
 
-            UpdateDelimiter(Export.Culture);
+            if (culture != null) {
+                Export.Culture = culture;
+                Export.Delimiter = delimiter;
+                UpdateDelimiter(delimiter);
+            }
+            else {
+                UpdateDelimiter(Export.Culture);
+            }
             UpdateTextDelimiter();
             chkUseFilteredView.Checked = Export.UseFilteredView;
         }
@@ -67,7 +76,11 @@ namespace BriveVik.Easymap.MSOfficeInterop.DataExport.UI_
         private char UpdateDelimiter(CultureInfo culture)
         {
             // Only the first character of the list separator is used.
-            var c = culture.TextInfo.ListSeparator.First();
+            return UpdateDelimiter(culture.TextInfo.ListSeparator.First());
+        }
+
+        private char UpdateDelimiter(char c)
+        {
 
             // Indices 0 to 2 must match the order of cmbDelimiter's items (';', ',', tab), as
             // mapped in cmbDelimiter_SelectedIndexChanged.
