@@ -25,6 +25,11 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                     return null;
 
                 RegistryKey lk = dk.OpenSubKey("CurVer");
+                if (lk == null)
+                {
+                    dk.Close();
+                    return null;
+                }
 
                 object val = lk.GetValue("");
 
