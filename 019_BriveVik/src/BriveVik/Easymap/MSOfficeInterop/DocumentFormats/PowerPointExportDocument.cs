@@ -162,7 +162,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                 m_defaultExtension = ".pptx";
                 m_formatDescription = string.Format("{0} (*.ppt;*.pptx)", Resources.PowerPointPraesentation);
                 m_filter = string.Format("{0} (*{1})|*{2}|{3} (*{4})|*{5}",
-                    Resources.PowerPointPraesentationen, this.DefaultExtension, this.DefaultExtension,
+                    Resources.PowerPointPraesentationen, ".ppt", ".ppt",
                     Resources.PowerPoint2007Praesentationen, ".pptx", ".pptx");
             }
             else
@@ -473,7 +473,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
             if (this.CurrentComponent.Fill is SolidBrush)
             {
                 this.SetClrAndRelease(
-                    fillFmt.BackColor,
+                    fillFmt.ForeColor,
                     BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(this.CurrentComponent.Fill));
                 return true;
             }
@@ -810,7 +810,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
             // them.
             Shape shpTitle = this.GetPlaceholder(PpPlaceholderType.ppPlaceholderTitle);
 
-            // The title shape returned by GetPlaceholder is not released here.
+            // The title shape returned by GetPlaceholder is released in finally.
             if (shpTitle == null)
                 return;
 
@@ -827,6 +827,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
             {
                 ReleaseComObject(txrObj);
                 ReleaseComObject(txfObj);
+                ReleaseComObject(shpTitle);
             }
         }
 
@@ -861,6 +862,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                     // Nothing is changed in this branch. The slide size comes from the new
                     // presentation or from the template applied in InitExport.
                     psClipboard = this.objPres.PageSetup;
+                    Marshal.ReleaseComObject(psClipboard);
                 }
                 else
                 {
@@ -869,6 +871,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                         ((this.SlideOrientation == SlideOrientationModes.Horizontal)
                             ? Microsoft.Office.Core.MsoOrientation.msoOrientationHorizontal
                             : Microsoft.Office.Core.MsoOrientation.msoOrientationVertical);
+                    Marshal.ReleaseComObject(psClipboard);
                 }
                 bPageSetupDone = true;
             }
