@@ -74,7 +74,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                                 m_formatDescription =
                                         string.Format("{0} (*.doc;*.docx)", Resources.WordDokument);
                                 m_filter =
-                                        string.Format("{0} (*{1})|*{2}|{3} (*{4})|*{5}", Resources.WordDokumente, DefaultExtension, DefaultExtension,
+                                        string.Format("{0} (*{1})|*{2}|{3} (*{4})|*{5}", Resources.WordDokumente, ".doc", ".doc",
                                                 Resources.Word2007Dokumente, ".docx", ".docx");
                         }
                         else
@@ -481,7 +481,7 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                                         // Sodann -2146823192 == Datei ist geöffnet --> Erneut versuchen:
                                         if (window == null)
                                         {
-                                                break;
+                                                throw ex;
                                         }
                                         string msg = string.Format(
                                                 Resources.FmtDateiGeoeffnetSpeichernNichtMoeglich,
