@@ -128,6 +128,8 @@ namespace BriveVik.Easymap.MSOfficeInterop
             bool assistantState;
 
             pptApplication = new PowerPoint.Application();
+            try
+            {
             pptApplication.Visible = Microsoft.Office.Core.MsoTriState.msoTrue;
 
             pptPresentations = pptApplication.Presentations;
@@ -174,28 +176,39 @@ namespace BriveVik.Easymap.MSOfficeInterop
                 assistant.Visible = false;
             }
 
+            }
+            finally
+            {
             #region close and release all ppt objects
             // References are released before Quit and the GC pass forces remaining runtime
             // callable wrappers to finalize, so the PowerPoint process can exit.
-            pptPresentation.Close();
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pptPresentation);
+            if (pptPresentation != null)
+            {
+                pptPresentation.Close();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(pptPresentation);
+            }
             pptPresentation = null;
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pptPresentations);
+            if (pptPresentations != null)
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(pptPresentations);
             pptPresentations = null;
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pptslides);
+            if (pptslides != null)
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(pptslides);
             pptslides = null;
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pptShowSettings);
+            if (pptShowSettings != null)
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(pptShowSettings);
             pptShowSettings = null;
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pptShowWindows);
+            if (pptShowWindows != null)
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(pptShowWindows);
             pptShowWindows = null;
 
             pptApplication.Quit();
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(assistant);
+            if (assistant != null)
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(assistant);
             assistant = null;
 
             System.Runtime.InteropServices.Marshal.ReleaseComObject(pptApplication);
@@ -204,6 +217,7 @@ namespace BriveVik.Easymap.MSOfficeInterop
             GC.Collect();
             GC.WaitForPendingFinalizers();
             #endregion
+            }
         }
     }
 }
