@@ -79,6 +79,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 								infos.Proj4Params = dlg.ProjectionSettings;
 								geo.ModifiedProjection = infos.Proj4Params;
 							}
+							dlg.Dispose();
 						}
 						if (infos.Proj4Params != null && infos.GeographicBounds.Width != 0.0 && infos.GeographicBounds.Height != 0.0)
 							break;
@@ -210,6 +211,8 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 			bool ret = layerFactory.Insert(list, ce);
 			var geoAreas2 = ce.FindByType<GeographicArea>(false).Except(before);
 			geoArea = geoAreas2.FirstOrDefault();
+			if (geoArea == null)
+				return null;
 			if (pmap.BoundsAvailable && !pmap.Bounds.IsEmpty)
 			{
 				var preferedBounds = pmap.Bounds;
