@@ -135,7 +135,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff.Physical.Internal
 			GeoTiffInfos result = null;
 			while (rdr.Read())
 			{
-				bool match = false;
+				bool match = true;
 				// The change time is stored as the Windows file time of the UTC last write. It is
 				// cast back to long so it can be compared with ToFileTime.
 				ulong changeTime = Convert.ToUInt64(rdr.GetValue(1));
