@@ -29,9 +29,9 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff.Physical.Internal
 
         private string ConvertPath(string s)
         {
-            // The key is a hex hash of the path, not the path itself. The full path is kept in
+            // The key is the path itself. The full path is also kept in
             // Filename.
-            return s.GetHashCode().ToString("X");
+            return s;
         }
 
         private Version sCurrentVersion = new Version(1, 0);
