@@ -233,9 +233,18 @@ namespace BriveVik.Easymap.HTMLExport
 
             foreach (HTMLExportDesign de in ret)
             {
-                // Missing SortOrder defaults to 255. A value that is not an integer throws here,
-                // outside the per-file catch.
-                int n = Convert.ToInt32(de.Properties["SortOrder", 255.ToString()]);
+                // Missing SortOrder defaults to 255. A value that is not an integer is traced and
+                // also treated as 255.
+                int n;
+                try
+                {
+                    n = Convert.ToInt32(de.Properties["SortOrder", 255.ToString()]);
+                }
+                catch (Exception ex)
+                {
+                    TraceHelper.TraceError(ex, true);
+                    n = 255;
+                }
                 // Colliding keys move up to the next free number. Example: SortOrder 10, 10, 11
                 // become keys 10, 11, 12, so ties keep folder discovery order.
                 for (; sortedRet.ContainsKey(n); n++)
