@@ -224,8 +224,8 @@ namespace BriveVik.Easymap.HTMLExport
                 generator.Start();
                 for (var i = 0; i < generator.PageCount; i++)
                 {
-                    // Example: page 3 of 8 reports 3 * 100 / 8 = 37 percent; the loop never
-                    // reports 100, which is left to Finished in the outer finally.
+                    // Example: page 3 of 8 reports 3 * 100 / 8 = 37 percent before the page is
+                    // written; the update after the last page reports 100.
                     args.Percent = i * 100 / generator.PageCount;
                     args.Text = string.Format(Resources.ExportReportProgress, i, generator.PageCount);
                     this.m_Doc.SomeProgressChanged(this, args);
@@ -240,7 +240,7 @@ namespace BriveVik.Easymap.HTMLExport
                         var outputPageIndex = generator.PageIndexToControllerOutputPageIndex(i);
                         indexPage.AddLink(Path.Combine(oldExport.OutputPath, "index.htm"), reportComponent.Report.IterationController.GetPageCaption(outputPageIndex));
 
-                        args.Percent = i * 100 / generator.PageCount;
+                        args.Percent = (i + 1) * 100 / generator.PageCount;
                         args.Text = string.Format(Resources.ExportReportProgress, i, generator.PageCount);
                         this.m_Doc.SomeProgressChanged(this, args);
                     }
@@ -520,6 +520,13 @@ namespace BriveVik.Easymap.HTMLExport
                 else
                 {
                     export.DoExport(WinformsFactory.Default);
+
+                    //Cleanup
+                    if (export.CurrentExportImage != null)
+                    {
+                        export.CurrentExportImage.Dispose();
+                        export.CurrentExportImage = null;
+                    }
                 }
             }
             finally
