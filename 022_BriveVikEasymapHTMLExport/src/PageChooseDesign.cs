@@ -54,7 +54,8 @@ namespace BriveVik.Easymap.HTMLExport
       String thumbnail = design.Properties["Thumbnail"];
       if (!String.IsNullOrEmpty(thumbnail) && File.Exists(Path.Combine(design.DesignPath, thumbnail)))
       {
-        return Image.FromFile(Path.Combine(design.DesignPath, thumbnail));
+        using (Image src = Image.FromFile(Path.Combine(design.DesignPath, thumbnail)))
+          return new Bitmap(src);
       }
       return null;
     }
@@ -65,6 +66,7 @@ namespace BriveVik.Easymap.HTMLExport
       foreach (HTMLExportDesign design in designs)
       {
         TreeNode node = new TreeNode(design.Caption);
+        node.Name = design.Name;
         node.Tag = design;
         Image img = GetDesignThumbnail(design);
         if (img != null)
@@ -152,23 +154,25 @@ namespace BriveVik.Easymap.HTMLExport
 
     private void btnChooseOutputFolder_Click(object sender, EventArgs e)
     {
-      FolderBrowserDialog fb = new FolderBrowserDialog();
-      fb.SelectedPath = cmbOutputPath.Text;
-      if (fb.ShowDialog(this) == DialogResult.OK)
+      using (FolderBrowserDialog fb = new FolderBrowserDialog())
       {
-        mruList1.AddFile(fb.SelectedPath);
-        FillOutputPathCombo();
-
-        if (treeVorlagen.SelectedNode != null)
+        fb.SelectedPath = cmbOutputPath.Text;
+        if (fb.ShowDialog(this) == DialogResult.OK)
         {
-          HTMLExportDesign design = (HTMLExportDesign)treeVorlagen.SelectedNode.Tag;
-          // Only a design that already had its own output root is updated. Designs without one
-          // keep following the shared default.
-          if (!String.IsNullOrEmpty(design.SavedOutputPathRoot))
-            design.SavedOutputPathRoot = fb.SelectedPath;
+          mruList1.AddFile(fb.SelectedPath);
+          FillOutputPathCombo();
+
+          if (treeVorlagen.SelectedNode != null)
+          {
+            HTMLExportDesign design = (HTMLExportDesign)treeVorlagen.SelectedNode.Tag;
+            // Only a design that already had its own output root is updated. Designs without one
+            // keep following the shared default.
+            if (!String.IsNullOrEmpty(design.SavedOutputPathRoot))
+              design.SavedOutputPathRoot = fb.SelectedPath;
+          }
+          m_DefaultPathRoot = fb.SelectedPath;
+          m_DefaultPathName = txtTitle.Text;
         }
-        m_DefaultPathRoot = fb.SelectedPath;
-        m_DefaultPathName = txtTitle.Text;
       }
     }
 
