@@ -338,7 +338,7 @@ namespace BriveVik.Easymap.HTMLExport
 			// ValidatePage holds the current height, target name and background flag.
 			m_HtmlExport.Design.ImageHeight = ImageHeight;
 			m_HtmlExport.Design.TargetName = m_HtmlExport.Target == null ? null : m_HtmlExport.Target.Name;
-			m_HtmlExport.Design.ExportSheetBackground = m_HtmlExport.ExportPaper;
+			m_HtmlExport.Design.ExportSheetBackground = chkExportPaper.Checked;
 
 			// This page has no separate finish rule; Finish follows the same conditions as Next.
 			CanFinish = CanNext;
