@@ -325,8 +325,8 @@ namespace BriveVik.Classify
             RectangleF mr = new RectangleF(0, 0, mb.Width, mb.Height);
             short usecase = 0;
             float umrissbreite = 0f;
-            Werteklasse wkVon = rkVon == -1 ? k.Restklasse : k[rkVon];
-            Werteklasse wkBis = rkBis == -1 ? k.Restklasse : k[rkBis];
+            Werteklasse wkVon = rkVon < 0 ? k.Restklasse : k[rkVon];
+            Werteklasse wkBis = rkBis < 0 ? k.Restklasse : k[rkBis];
             str = "";
 
             // This builds the widest possible sample line from the widest parts, and the font is
@@ -461,7 +461,7 @@ namespace BriveVik.Classify
                                 // After "and more", the pen jumps past where the separator and
                                 // upper value would be. This keeps the label aligned with the
                                 // labels of closed classes.
-                                rp.X = box.Right + boxsize / 2 + szr.Width +
+                                rp.X = box.Right + szr.Width +
                                 szw.Width + szBis.Width + szw.Width + szb.Width + szw.Width;
                             }
                             else
@@ -520,12 +520,16 @@ namespace BriveVik.Classify
                     Font copyrightFont = new Font(fnt.FontFamily, fnt.SizeInPoints * 0.8f);
                     sf.LineAlignment = StringAlignment.Center;
                     g.DrawString(copyrightText, copyrightFont, Brushes.Black, box, sf);
+                    copyrightFont.Dispose();
                 }
             }
 
             // und zurücksetzen ...
             g.Transform =
             origTrans;
+            origTrans.Dispose();
+            sf.Dispose();
+            fnt.Dispose();
         }
 
         /// <summary>
