@@ -108,15 +108,18 @@ namespace BriveVik.Classify.Comparison
             // This hash does not depend on the Respect flags or on DataType, which only costs
             // spreading; equal objects still get equal hashes.
             int i = (k.ForceMin, k.ForcedMax, k.Tag, k.KlassenlosMin, k.KlassenlosMax, k.KlassenlosProportionalDataChangeMode, k.ExtendedFlags, k.KlassenlosMode).GetHashCode();
-            // The properties dictionary is hashed by reference, while Equals compares its
-            // contents, so equal classifications with separate dictionaries may hash differently.
-            i ^= k.ExtendedProperties?.GetHashCode() ?? 0;
+            // The properties dictionary contributes only its entry count, since Equals compares
+            // its contents.
+            i ^= k.ExtendedProperties?.Count ?? 0;
             i ^= (WerteklasseEqualityComparer.Instance.GetHashCode(k.Restklasse), 33).GetHashCode();
-            for (int n = 0; n < k.Klassen.Count; n++)
+            if (!k.Klassenlos)
             {
-                // Each class hash is paired with its index, so reordering classes changes the
-                // combined value.
-                i ^= (WerteklasseEqualityComparer.Instance.GetHashCode(k.Klassen[n]), (n * 5) + 1).GetHashCode();
+                for (int n = 0; n < k.Klassen.Count; n++)
+                {
+                    // Each class hash is paired with its index, so reordering classes changes the
+                    // combined value.
+                    i ^= (WerteklasseEqualityComparer.Instance.GetHashCode(k.Klassen[n]), (n * 5) + 1).GetHashCode();
+                }
             }
             if (RespectInaktiveKlassen)
             {
@@ -125,10 +128,9 @@ namespace BriveVik.Classify.Comparison
                     i ^= (WerteklasseEqualityComparer.Instance.GetHashCode(k.InaktiveKlassen[n]), (n * 7) + 432).GetHashCode();
                 }
             }
-            // The ramps are also hashed with their own GetHashCode rather than through
-            // VerlaufEqualityComparer.
-            if (k.Farbverlauf != null) i ^= (k.Farbverlauf.GetHashCode(), 4325).GetHashCode();
-            if (k.Groessenverlauf != null) i ^= (k.Groessenverlauf.GetHashCode(), 4377).GetHashCode();
+            // The ramps are hashed through VerlaufEqualityComparer, as Equals compares them.
+            if (k.Farbverlauf != null) i ^= (VerlaufEqualityComparer<Drawing.Color>.Instance.GetHashCode(k.Farbverlauf), 4325).GetHashCode();
+            if (k.Groessenverlauf != null) i ^= (VerlaufEqualityComparer<double>.Instance.GetHashCode(k.Groessenverlauf), 4377).GetHashCode();
 
             return i;
         }
