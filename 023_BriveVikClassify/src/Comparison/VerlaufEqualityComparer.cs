@@ -40,8 +40,9 @@ namespace BriveVik.Classify.Comparison
             int i = v.AnzahlStuetzpunkte.GetHashCode();
             for (int n = 0; n < v.AnzahlStuetzpunkte; n++)
             {
-                // Positions are always hashed, even when a ValueComparer makes Equals ignore them.
-                i ^= (v[n].Anteil, v[n].Wert, n * 37).GetHashCode();
+                // Positions are hashed only when no ValueComparer makes Equals ignore them.
+                if (ValueComparer != null) i ^= (ValueComparer.GetHashCode(v[n].Wert), n * 37).GetHashCode();
+                else i ^= (v[n].Anteil, v[n].Wert, n * 37).GetHashCode();
             }
             return i;
         }
