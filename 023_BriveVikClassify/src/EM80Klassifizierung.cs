@@ -184,7 +184,7 @@ namespace BriveVik.Classify
 
             // Gradient positions are spread evenly from 0 to 1. Five classes give 0, 0.25, 0.5,
             // 0.75 and 1.
-            bestpts.Add(new Stuetzpunkt<Color>((float)i / (nAnzKlassen - 1), clrFarbe));
+            bestpts.Add(new Stuetzpunkt<Color>((float)i / Math.Max(nAnzKlassen - 1, 1), clrFarbe));
             // MUSTER 0 means a solid fill. Value n selects hatch style n-1 over a transparent
             // background.
             if (nMusterValue == 0)
