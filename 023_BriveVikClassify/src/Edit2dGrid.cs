@@ -49,6 +49,13 @@ namespace BriveVik.Classify
         {
             if (disposing && components != null)
                 components.Dispose();
+            if (disposing)
+            {
+                m_tooltip.Dispose();
+                Klassifizierung1 = null;
+                Klassifizierung2 = null;
+                KlassifizierungCommon = null;
+            }
             base.Dispose(disposing);
         }
         #endregion
@@ -96,6 +103,7 @@ namespace BriveVik.Classify
                 m_bUsedScaledFields = value;
                 // Recomputes the band edges at once, so GetCell matches the new layout.
                 CalcRects();
+                Refresh();
             }
         }
 
@@ -109,6 +117,7 @@ namespace BriveVik.Classify
             {
                 m_bShowBelegung = value;
                 CalcRects();
+                Refresh();
             }
         }
         public bool ShowNonemptyOnly
@@ -133,6 +142,8 @@ namespace BriveVik.Classify
             }
             set
             {
+                if (m_klassifizierung1 != null)
+                    m_klassifizierung1.Changed -= new KlassifizierungEventHandler(SomethingChanged);
                 m_klassifizierung1 = value;
                 if (m_klassifizierung1 != null)
                     m_klassifizierung1.Changed += new KlassifizierungEventHandler(SomethingChanged);
@@ -149,6 +160,8 @@ namespace BriveVik.Classify
             }
             set
             {
+                if (m_klassifizierung2 != null)
+                    m_klassifizierung2.Changed -= new KlassifizierungEventHandler(SomethingChanged);
                 m_klassifizierung2 = value;
                 if (m_klassifizierung2 != null)
                     m_klassifizierung2.Changed += new KlassifizierungEventHandler(SomethingChanged);
@@ -166,6 +179,8 @@ namespace BriveVik.Classify
             }
             set
             {
+                if (m_klassifizierungCommon != null)
+                    m_klassifizierungCommon.Changed -= new KlassifizierungEventHandler(SomethingChanged);
                 m_klassifizierungCommon = value;
                 if (m_klassifizierungCommon != null)
                     m_klassifizierungCommon.Changed += new KlassifizierungEventHandler(SomethingChanged);
@@ -337,6 +352,7 @@ namespace BriveVik.Classify
             pen.Width = 3;
             e.Graphics.DrawLine(pen, this.UsableBounds.Left, this.UsableBounds.Bottom, this.UsableBounds.Left, this.UsableBounds.Top);
             e.Graphics.DrawLine(pen, this.UsableBounds.Left, this.UsableBounds.Bottom, this.UsableBounds.Right, this.UsableBounds.Bottom);
+            pen.Dispose();
         }
 
         /// <summary>
@@ -516,7 +532,14 @@ namespace BriveVik.Classify
 
         private void Edit2dGrid_MouseDoubleClick(object sender, MouseEventArgs e)
         {
+            if (m_klassifizierung1 == null || m_klassifizierung2 == null || m_klassifizierungCommon == null)
+                return;
+            int[] cell = GetCell(new Point(e.X, e.Y));
+            if (cell[0] < 0 || cell[0] >= m_klassifizierung1.Count || cell[1] < 0 || cell[1] >= m_klassifizierung2.Count)
+                return;
             int id = GetCellID(new Point(e.X, e.Y));
+            if (id >= m_klassifizierungCommon.Count)
+                return;
             // The id indexes KlassifizierungCommon directly, using the same numbering as the paint
             // loop.
             Werteklasse werteklasse = m_klassifizierungCommon[id];
