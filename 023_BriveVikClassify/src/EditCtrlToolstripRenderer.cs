@@ -16,8 +16,8 @@ namespace BriveVik.Classify
             // The rectangle is inset by the margin on each side, e.g. a 24x22 button gets a 22x20
             // frame at (1,1).
             Rectangle _rect = new Rectangle(Margin, Margin, e.Item.Width - Margin * 2, e.Item.Height - Margin * 2);
-            Pen _pen = new Pen(SystemColors.ControlDark, 1);
-            e.Graphics.DrawRectangle(_pen, _rect);
+            using (Pen _pen = new Pen(SystemColors.ControlDark, 1))
+                e.Graphics.DrawRectangle(_pen, _rect);
             base.OnRenderButtonBackground(e);
         }
 
