@@ -106,6 +106,7 @@ namespace BriveVik.Classify
         private BriveVik.Common.DragDropHelper.DragDropIconSupport CreateIconSupport(System.Windows.Forms.DataGridViewRow dgr)
         {
             BriveVik.Common.DragDropHelper.DragDropIconSupport dddiconsupport = null;
+            Bitmap b = null;
 
             try
             {
@@ -113,7 +114,7 @@ namespace BriveVik.Classify
                 GridView.DrawToBitmap(bGrid, new Rectangle(Point.Empty, GridView.Size));
 
                 DataGridViewCell dgvc = dgr.Cells[0];
-                Bitmap b = new Bitmap(GridView.Columns[0].Width, dgr.Height);
+                b = new Bitmap(GridView.Columns[FirstDisplayedColumnIndex].Width, dgr.Height);
 
                 Graphics g = Graphics.FromImage(b);
                 g.DrawImage(bGrid, new Rectangle(Point.Empty, b.Size), GridView.GetCellDisplayRectangle(FirstDisplayedColumnIndex, dgr.Index, true), GraphicsUnit.Pixel);
@@ -125,6 +126,10 @@ namespace BriveVik.Classify
             }
             catch
             {
+                if (b != null)
+                {
+                    b.Dispose();
+                }
                 dddiconsupport = new BriveVik.Common.DragDropHelper.DragDropIconSupport(GridView, null, "Werteklasse");
             }
 
