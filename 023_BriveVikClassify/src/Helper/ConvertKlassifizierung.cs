@@ -233,7 +233,7 @@ namespace BriveVik.Classify.Helper
         /// </summary>
         public static Klassifizierung? KlassenlosKlassifizierungToWkKlassifizierung(Klassifizierung kSrc, object[] samples)
         {
-            return KlassenlosKlassifizierungToWkKlassifizierung(kSrc, samples, (ObjectFormatter?)null);
+            return KlassenlosKlassifizierungToWkKlassifizierung(kSrc, samples, (ObjectFormatter?)null, false);
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace BriveVik.Classify.Helper
         /// <param name="bezeichnungFormatter">Optional; Wenn null, wird ein StringConverter zur Umwandlung der Bezeichnungsobjekte in komplexen Objekttypen in Strings verwendet</param>
         public static Klassifizierung? KlassenlosKlassifizierungToWkKlassifizierung(Klassifizierung kSrc, object[] samples, System.ComponentModel.TypeConverter bezeichnungFormatter)
         {
-            return KlassenlosKlassifizierungToWkKlassifizierung(kSrc, samples, bezeichnungFormatter != null ? new ObjectFormatter(bezeichnungFormatter.ConvertToString) : null);
+            return KlassenlosKlassifizierungToWkKlassifizierung(kSrc, samples, bezeichnungFormatter != null ? new ObjectFormatter(bezeichnungFormatter.ConvertToString) : null, false);
         }
 
 
