@@ -63,7 +63,7 @@ namespace BriveVik.Classify.Helper
                     Drawing.Color c = ColorTranslator.FromOle((int)db);
                     vdi.Colors.Add(c);
                 }
-                else if (sp[i].Length >= 2 && s[0] == '#')
+                else if (sp[i].Length >= 2 && sp[i][0] == '#')
                 {
                     // The hex digits after '#' are used as the size, and the whole entry as the
                     // colour.
