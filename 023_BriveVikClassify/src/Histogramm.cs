@@ -76,9 +76,9 @@ namespace BriveVik.Classify
 
             double akt;
             int[] histo = new int[tiefe];
+            int histoMax = 0;
             {
                 int indexAkt;
-                int histoMax = 0;
                 for (IEnumerator enumerator = m_daten.GetEnumerator(); enumerator.MoveNext(); )
                 {
                     Werteklasse wkl = m_klassifizierung.Analyse(enumerator.Current);
@@ -128,6 +128,8 @@ namespace BriveVik.Classify
                     int rand = (height15 - height1 - outer) / 2;
                     g.DrawLine(pen, i, height1 + rand, i, height15 - rand);
                 }
+                if (histo[i] > 0)
+                    g.DrawLine(Pens.Black, i, height2, i, height2 - (int)((long)histo[i] * (height2 - height15) / histoMax));
             }
             pen.Dispose();
         }
