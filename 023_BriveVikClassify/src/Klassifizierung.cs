@@ -1394,7 +1394,7 @@ namespace BriveVik.Classify
 					oVon += splitSizeD;
 
 					double dVal = 0;
-					if (nLev == nKlassen)
+					if (nLev == nKlassen - 1)
 					{
 						dVal = Math.Round(oVon + Math.Pow(10, -nDezimalen) / 2, nDezimalen);
 					}
