@@ -56,11 +56,11 @@ namespace BriveVik.Classify
 				var arBytes = System.Text.Encoding.ASCII.GetBytes(str);
 
 				ulong u = 0;
-				// Characters are packed big-endian, so the numeric order follows the order of the
-				// first 5 characters; for example "AB" gives 0x41 << 8 | 0x42 = 16706.
-				for (var i = 0; i < Math.Min(MaxChars, arBytes.Length); i++)
+				// Characters are packed big-endian and padded with zero bytes to 5 characters, so the
+				// numeric order follows the order of the first 5 characters; for example "AB" gives 0x4142000000.
+				for (var i = 0; i < MaxChars; i++)
 				{
-					var j = (byte)str[i];
+					var j = i < arBytes.Length ? (byte)str[i] : (byte)0;
 					u <<= 8;
 					u |= j;
 				}
@@ -119,12 +119,13 @@ namespace BriveVik.Classify
 					return string.Empty;
 				var list = new List<byte>();
 
-				// Leading zero bytes are lost, so the decoded text is at most the first 5
+				// Zero bytes (padding) are skipped, so the decoded text is at most the first 5
 				// characters in upper case.
 				for(; u > 0; u >>= 8)
 				{
 					var b = (byte)(u & 0xFF);
-					list.Add(b);
+					if(b != 0)
+						list.Add(b);
 				}
 				list.Reverse();
 				var s = Encoding.ASCII.GetString(list.ToArray());
