@@ -132,7 +132,7 @@ namespace BriveVik.Classify
             if (wk.von == null || wk.bis == null)
                 return 2; // Anfang / Ende
 
-            if (wk.von == wk.bis)
+            if (object.Equals(wk.von, wk.bis))
                 return 0;
 
             return 1;
@@ -738,6 +738,8 @@ namespace BriveVik.Classify
             cProps.m_farbverlauf = (Verlauf<Color>)m_farbverlauf.Clone();
             cProps.m_größenverlauf = (Verlauf<double>)m_größenverlauf.Clone();
             cProps.m_bTryLocateKlassen = this.m_bTryLocateKlassen;
+            cProps.m_uniqueTag = this.m_uniqueTag;
+            cProps.SavedGenMode = this.SavedGenMode;
             return cProps;
         }
         #endregion
