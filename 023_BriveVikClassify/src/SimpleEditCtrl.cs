@@ -71,13 +71,14 @@ namespace BriveVik.Classify
 			}
 			set
 			{
+				m_klassifizierung = null;
+				// Checking this button raises CheckedChanged; with no instance assigned yet,
+				// RestoreVerteilung returns early and leaves the new instance untouched.
+				btnUser.Checked = true;
 				m_klassifizierung = value;
 				// The snapshot is a separate clone, so later edits to the live instance do not
 				// change it.
 				m_savedKlassifizierung = (m_klassifizierung == null) ? null : ((Klassifizierung)m_klassifizierung.Clone());
-				// Checking this button raises CheckedChanged and so can run RestoreVerteilung on
-				// the new instance before udCount has been updated below.
-				btnUser.Checked = true;
 				klassenliste.Klassifizierung = m_klassifizierung;
 				klassenliste.UpdateKlassen();
 				// Setting udCount.Value raises ValueChanged, which runs RestoreVerteilung and
