@@ -49,10 +49,9 @@ namespace BriveVik.Classify
             // characters are appended.
             for (int i = 0; (d != 0) && i < 20; i++)
             {
-                double dbl = Math.IEEERemainder(d, stepped);
-                dbl /= stepped;
-                dbl *= 256;
+                double dbl = Math.Floor(d / stepped * 256);
                 s += ((char)dbl).ToString();
+                d -= dbl / 256 * stepped;
                 stepped /= 10.0;
             }
             return s;
