@@ -163,6 +163,8 @@ namespace BriveVik.Classify.TabbedEditCtrl
 
                 if (ende) break;
             }
+
+            pen.Dispose();
         }
 
         private void brushPickerCombo1_BrushChanged(object sender, EventArgs e)
