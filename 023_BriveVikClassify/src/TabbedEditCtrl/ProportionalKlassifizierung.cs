@@ -548,7 +548,8 @@ namespace BriveVik.Classify.TabbedEditCtrl
         /// </summary>
         private void SizingModelChanged(object sender, EventArgs e)
         {
-            tbAvg_ValueChanged(sender, e);
+            if (m_bIgnoreValueChanged) return;
+            UpdateSizeFieldsPreserve();
         }
 
         private void cbGroessenanpassung_SelectedIndexChanged(object sender, EventArgs e)
