@@ -38,17 +38,19 @@ namespace BriveVik.Classify.TabbedEditCtrl.StetigeFarbklassifizierungCommands
         {
             // The dialog is seeded with the current gradient and previews it with 50 colours, as
             // in the temporary editor.
-            DlgFarbverlauf form = new DlgFarbverlauf();
-            form.Farbverlauf = Klassifizierung.Farbverlauf;
-            form.AnzahlFarben = 50;
-            // Only Cancel aborts; any other result applies the gradient.
-            if (form.ShowDialog(EditCtrl) == DialogResult.Cancel) return;
-            // Explicit colours would otherwise override the new gradient.
-            Klassifizierung.RemoveExplicitColors();
-            Klassifizierung.ApplyColors(form.Farbverlauf);
-            // The gradient midpoint slider is reset to its middle because the gradient was
-            // replaced.
-            EditCtrl.TrackBarMittelpunktStuetzpunkt = 50;
+            using (DlgFarbverlauf form = new DlgFarbverlauf())
+            {
+                form.Farbverlauf = Klassifizierung.Farbverlauf;
+                form.AnzahlFarben = 50;
+                // Only Cancel aborts; any other result applies the gradient.
+                if (form.ShowDialog(EditCtrl) == DialogResult.Cancel) return;
+                // Explicit colours would otherwise override the new gradient.
+                Klassifizierung.RemoveExplicitColors();
+                Klassifizierung.ApplyColors(form.Farbverlauf);
+                // The gradient midpoint slider is reset to its middle because the gradient was
+                // replaced.
+                EditCtrl.TrackBarMittelpunktStuetzpunkt = 50;
+            }
         }
 
     }
