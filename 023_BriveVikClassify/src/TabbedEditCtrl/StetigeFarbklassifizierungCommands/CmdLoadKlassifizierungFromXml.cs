@@ -52,9 +52,9 @@ namespace BriveVik.Classify.TabbedEditCtrl.StetigeFarbklassifizierungCommands
 
                 //Bereinigen des geladenen Ergebnisses: wir stoppen den "kostümierten" Wert dort, wo er
                 //eigentlich wieder hingehört
-                if (Klassifizierung.ForcedMax == null)
-                    if (Klassifizierung.KlassenlosMax.CompareTo(EditCtrl.Klassifizierung.ForcedMax) == 0)
-                        EditCtrl.Klassifizierung.ForcedMax = null;
+                if (wrappingEditCtrl.Klassifizierung.ForcedMax != null)
+                    if (wrappingEditCtrl.Klassifizierung.KlassenlosMax == NumericSimulation.ForceToDouble(wrappingEditCtrl.Klassifizierung.ForcedMax, wrappingEditCtrl.Klassifizierung.DataType))
+                        wrappingEditCtrl.Klassifizierung.ForcedMax = null;
 
                 // Runs inside the using block, since it reads the editor's classification.
                 ApplyFromEditCtrl(wrappingEditCtrl);
