@@ -57,12 +57,20 @@ namespace BriveVik.Classify.TabbedEditCtrl.StetigeFarbklassifizierungCommands
             SolidBrush sb = new SolidBrush(c);
             bef.Pinsel = sb;
             bef.AllowedTypes = BrushTypes.SolidBrush | BrushTypes.HatchBrush;
-            if (((Form)bef).ShowDialog(EditCtrl) != DialogResult.OK) return;
+            if (((Form)bef).ShowDialog(EditCtrl) != DialogResult.OK)
+            {
+                ((Form)bef).Dispose();
+                sb.Dispose();
+                return;
+            }
 
             Brush brush = bef.Pinsel;
             // For a hatch brush the alpha comes from the representative colour that CommonBrush
             // reports.
             Color brushColor = CommonBrush.GetRepresentativeColor(brush);
+            brush.Dispose();
+            sb.Dispose();
+            ((Form)bef).Dispose();
             alpha = brushColor.A;
             //Damit wir uns nicht die Daten zerschießen, reichen wir gleich eine Kopie ein, so schallt der Event doch auch an uns:
             Verlauf<Color> oldFV = EditCtrl.Klassifizierung.Farbverlauf.CloneTyped();
