@@ -182,6 +182,7 @@ namespace BriveVik.Classify.TabbedEditCtrl
                 m_nIgnoreCbIncludeRestklasseCheckedChanged++;
                 cbIncludeRestklasse.Checked = RestklasseGleichKlasse0(tmp);
                 m_nIgnoreCbIncludeRestklasseCheckedChanged--;
+                m_klassifizierung = tmp;
             }
         }
 
