@@ -55,9 +55,8 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
             writer.Close();
             w.Close();
 
-            // GetBuffer returns the whole underlying buffer, which can be longer than the written
-            // data.
-            byte[] bytes = stream.GetBuffer();
+            // ToArray returns only the written data, not the whole underlying buffer.
+            byte[] bytes = stream.ToArray();
             stream.Close();
 
             Clipboard.SetData("LTKlassifizierung", bytes);
