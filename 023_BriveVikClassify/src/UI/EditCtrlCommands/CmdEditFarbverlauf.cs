@@ -37,21 +37,23 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
            
 
 
-            DlgFarbverlauf dlg = new DlgFarbverlauf();
-            dlg.Farbverlauf = EditCtrl.Klassifizierung.Farbverlauf;
-            dlg.AnzahlFarben = EditCtrl.Klassifizierung.Count;
-            dlg.UngueltigeStuetzpunktanzahlAusblenden();
-            if (dlg.ShowDialog(EditCtrl) == DialogResult.Cancel)
-                return;
+            using (DlgFarbverlauf dlg = new DlgFarbverlauf())
+            {
+                dlg.Farbverlauf = EditCtrl.Klassifizierung.Farbverlauf;
+                dlg.AnzahlFarben = EditCtrl.Klassifizierung.Count;
+                dlg.UngueltigeStuetzpunktanzahlAusblenden();
+                if (dlg.ShowDialog(EditCtrl) == DialogResult.Cancel)
+                    return;
 
-            // Explicit colours are cleared so the gradient reaches every class; holding Shift
-            // keeps existing colour effects.
-            EditCtrl.Klassifizierung.RemoveExplicitColors();
-            if( (Control.ModifierKeys&Keys.Shift) != Keys.Shift)
-                EditCtrl.Klassifizierung.RemoveColorEffects();
-            EditCtrl.Klassifizierung.ApplyColors(dlg.Farbverlauf);
+                // Explicit colours are cleared so the gradient reaches every class; holding Shift
+                // keeps existing colour effects.
+                EditCtrl.Klassifizierung.RemoveExplicitColors();
+                if( (Control.ModifierKeys&Keys.Shift) != Keys.Shift)
+                    EditCtrl.Klassifizierung.RemoveColorEffects();
+                EditCtrl.Klassifizierung.ApplyColors(dlg.Farbverlauf);
 
-            EditCtrl.UpdateKlassen();      
+                EditCtrl.UpdateKlassen();      
+            }
         }
     }
 }
