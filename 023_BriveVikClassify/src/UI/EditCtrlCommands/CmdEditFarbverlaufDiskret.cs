@@ -39,7 +39,8 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 
         protected override void DoCommand()
         {
-            DlgDiscreteColors dlg = new DlgDiscreteColors();
+            using (DlgDiscreteColors dlg = new DlgDiscreteColors())
+            {
             // Brightness and saturation are kept as 0 to 255 integers and shown as 0 to 1; 128
             // becomes about 0.502.
             dlg.Helligkeit = (float)Registry.ReadValue("DiscreteColors", "Helligkeit", 128) / 255;
@@ -86,6 +87,7 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
             EditCtrl.Klassifizierung.ApplyColors(neuerVerlauf);
 
             EditCtrl.UpdateKlassen();
+            }
         }
 
 
