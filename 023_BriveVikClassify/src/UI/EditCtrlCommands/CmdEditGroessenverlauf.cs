@@ -60,7 +60,8 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 
         protected override void DoCommand()
         {
-            DlgSizes dlg = new DlgSizes();
+            using (DlgSizes dlg = new DlgSizes())
+            {
             if (EditCtrl.GetSizeTypeConverter() != null)
                 dlg.Converter = EditCtrl.GetSizeTypeConverter();
 
@@ -95,6 +96,7 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
             EditCtrl.Klassifizierung.RemoveExplicitSizes();
             EditCtrl.Klassifizierung.ApplySizes(dlg.SizeVon, dlg.SizeBis);
             EditCtrl.UpdateKlassen();
+            }
         }
 
 
