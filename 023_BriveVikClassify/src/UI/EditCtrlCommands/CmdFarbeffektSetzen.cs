@@ -73,7 +73,10 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 
             Werteklasse wk0 = werte.FirstOrDefault();
             if (wk0 == null)
+            {
+                dlg.Dispose();
                 return;
+            }
 
             System.Drawing.Brush b = null;
             // The dialog starts from a copy of the first class's brush with its colour replaced by
@@ -88,9 +91,11 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 
             dlg.AllowedTypes = this.EditCtrl.AllowedBrushTypes;
 
-            if( dlg.ShowDialog(EditCtrl) != DialogResult.OK)
-                    return;
+            DialogResult ergebnis = dlg.ShowDialog(EditCtrl);
             b = dlg.Pinsel;
+            dlg.Dispose();
+            if( ergebnis != DialogResult.OK)
+                    return;
             Color transparenz = Common.Graphics.CommonBrush.GetRepresentativeColor(b);
 
             foreach (Werteklasse wk in werte)
