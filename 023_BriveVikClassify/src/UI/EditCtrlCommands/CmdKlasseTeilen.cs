@@ -108,26 +108,28 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
             if( !AskGenModeUI)
                 return true;
 
-            DlgAskGenMode dlg = new DlgAskGenMode();
-            dlg.HideGenMode(GenModes.Benutzerdefiniert);
-            dlg.HideGenMode(GenModes.Merkmal);
-
-            Type t = EditCtrl.Klassifizierung.DataType;
-            bool isNumericType = LTComponentHelper.IsNumericType(t); 
-            // Equidistant and mean-value modes are hidden for non-numeric data types.
-            if( !isNumericType)
+            using (DlgAskGenMode dlg = new DlgAskGenMode())
             {
-                dlg.HideGenMode(GenModes.Äquidistant);
-                dlg.HideGenMode(GenModes.Mittelwert);
+                dlg.HideGenMode(GenModes.Benutzerdefiniert);
+                dlg.HideGenMode(GenModes.Merkmal);
 
+                Type t = EditCtrl.Klassifizierung.DataType;
+                bool isNumericType = LTComponentHelper.IsNumericType(t); 
+                // Equidistant and mean-value modes are hidden for non-numeric data types.
+                if( !isNumericType)
+                {
+                    dlg.HideGenMode(GenModes.Äquidistant);
+                    dlg.HideGenMode(GenModes.Mittelwert);
+
+                }
+
+                dlg.GenMode = GenMode;
+                if (dlg.ShowDialog(EditCtrl) != DialogResult.OK)
+                    return false;
+
+                GenMode = dlg.GenMode;
+                return true;
             }
-
-            dlg.GenMode = GenMode;
-            if (dlg.ShowDialog(EditCtrl) != DialogResult.OK)
-                return false;
-
-            GenMode = dlg.GenMode;
-            return true;
         }
 
         protected override void DoCommand()
