@@ -65,6 +65,7 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 			{
 				strFilename = dialog.SelectedFile;
 			}
+			dialog.Dispose();
 			if( strFilename == null )
 				return;
 			// Explicit per-class colors are cleared so the loaded palette reaches every class.
