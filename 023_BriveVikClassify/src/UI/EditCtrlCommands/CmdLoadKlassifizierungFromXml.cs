@@ -96,14 +96,23 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 			{
 				StreamReader sr = new StreamReader( filename );
 				XmlTextReader txtr = new XmlTextReader( sr );
-				txtr.WhitespaceHandling = WhitespaceHandling.None;
-				txtr.XmlResolver = null;
-				LTXmlReaderHelper helper = new LTXmlReaderHelper( txtr );
-				helper.ReadElements( null );
-				object o = helper.Read( "Klassifizierung", null );
-				k = o as Klassifizierung;
-
-				txtr.Close();
+				try
+				{
+					txtr.WhitespaceHandling = WhitespaceHandling.None;
+					txtr.XmlResolver = null;
+					LTXmlReaderHelper helper = new LTXmlReaderHelper( txtr );
+					helper.ReadElements( null );
+					object o = helper.Read( "Klassifizierung", null );
+					k = o as Klassifizierung;
+				}
+				finally
+				{
+					txtr.Close();
+				}
+				if( k == null )
+				{
+					throw new Exception( GetXmlErrReadXmlTypfehler );
+				}
 				// A string-typed classification can only be loaded into a string target and the
 				// other way round. Other type pairs are converted when DataType is set, and a
 				// failed conversion throws.
