@@ -58,7 +58,7 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 			// element. Errors are logged and shown without being rethrown.
 			try
 			{
-				FileStream f = new FileStream( saveFileDialogXml.FileName, FileMode.Create );
+				using( FileStream f = new FileStream( saveFileDialogXml.FileName, FileMode.Create ) )
 				{
 					StreamWriter sw = new StreamWriter( f );
 					{
@@ -80,7 +80,7 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 			catch( Exception ex )
 			{
 				TraceHelper.TraceError( ex, true );
-				TraceHelper.DisplayError( this.EditCtrl, ex.InnerException, true );
+				TraceHelper.DisplayError( this.EditCtrl, ex.InnerException ?? ex, true );
 			}
 		}
 
