@@ -74,12 +74,14 @@ namespace BriveVik.Classify.UI.EditCtrlCommands
 		/// <summary>
 		/// The selected class index is mapped to a fraction of the class range, and the gradient
 		/// middle (0.5) is moved there. With 5 classes, class 3 gives 3/4 = 0.75. With a single
-		/// class the divisor is 0.
+		/// class the gradient is left as it is.
 		/// </summary>
 		public static void DoCommand( Klassifizierung k, int n0Klasse )
 		{
 			if( n0Klasse<0)
 				throw new ArgumentException( "n0Klasse<0" );
+			if( k.Klassen.Count < 2 )
+				return;
 			float fAnteilNeu = (float)n0Klasse / (float)( k.Klassen.Count - 1 );
 			DoCommand( k, 0.5f, fAnteilNeu );
 		}
