@@ -41,7 +41,10 @@ namespace BriveVik.Classify.UI
 
                 for (int ic = 0; ic < cs.Length; ic++)
                 {
-                    g.FillRectangle(new SolidBrush(cs[ic]), new RectangleF(ic*fWidth, 0, (ic+1)*fWidth, fImageSize));
+                    using (SolidBrush brush = new SolidBrush(cs[ic]))
+                    {
+                        g.FillRectangle(brush, new RectangleF(ic*fWidth, 0, (ic+1)*fWidth, fImageSize));
+                    }
                 }
             }
 
