@@ -373,7 +373,7 @@ namespace MapManager.Controller
       {
         // ResponseHeadersRead streams the body, so progress can be reported without buffering the
         // whole package.
-        var response = await httpHelper.GetAsync(url, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancelToken);
+        using var response = await httpHelper.GetAsync(url, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, cancelToken);
         if (!response.IsSuccessStatusCode)
           throw new Services.Web.HttpClientResponseException(response);
 
@@ -395,7 +395,7 @@ namespace MapManager.Controller
           return false;
         }
 
-        var stream = await response.Content.ReadAsStreamAsync();
+        using var stream = await response.Content.ReadAsStreamAsync();
         if (cancelToken.IsCancellationRequested)
         {
           entry.Status = Properties.Resources.StatusCanceled;
