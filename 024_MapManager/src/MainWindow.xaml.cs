@@ -514,6 +514,7 @@ namespace MapManager
             {
                 var prc = (Process)sender;
                 prc.Exited -= Prc_Exited;
+                prc.Dispose();
                 this.IsEnabled = true;
                 this.Focus();
                 // This brings the window back to the front after the external tool closes, then
