@@ -67,7 +67,7 @@ namespace MapManager.Model
 				textWriter.WhitespaceHandling = WhitespaceHandling.None;
 				textWriter.MoveToContent();
 				var o = new DemoEntries();
-				if (textWriter.NodeType == XmlNodeType.Element || textWriter.Name == "DemoEntries")
+				if (textWriter.NodeType == XmlNodeType.Element && textWriter.Name == "DemoEntries")
 				{
 					o.ReadXml(textWriter);
 				}
