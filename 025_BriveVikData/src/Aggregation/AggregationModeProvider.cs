@@ -30,6 +30,7 @@ namespace BriveVik.Data.Aggregation
 		static ObjectList s_objList = new ObjectList();
 		static CountDistinct s_countDistinct = new CountDistinct();
 		static KommaSeparatedList s_kommaSeparatedList = new KommaSeparatedList();
+		static readonly object s_cultureLock = new object();
 		/// <summary>
 		/// A mode is internal when its enum member carries Browsable(false). A value not defined in
 		/// the enum finds no member, so info[0] throws.
@@ -177,6 +178,8 @@ namespace BriveVik.Data.Aggregation
 			// own case maps to Sum), the first in enum order wins.
 			Array aggModes = Enum.GetValues(typeof(AggregationMode));
 
+			lock (s_cultureLock)
+			{
 			System.Globalization.CultureInfo ci = Aggregation_Resources.Culture;
 			// Culture is static shared state: the finally block puts back the previous value, but
 			// concurrent callers can still see the temporary culture while the search runs.
@@ -203,6 +206,7 @@ namespace BriveVik.Data.Aggregation
 			finally
 			{
 				Aggregation_Resources.Culture = ci;
+			}
 			}
 			//nichts gefunden, es wird der Wert First genommen.
 			return AggregationMode.First;
