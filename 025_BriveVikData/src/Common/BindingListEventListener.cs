@@ -2,6 +2,7 @@ using System;
 
 
 using System.ComponentModel;
+using System.Reflection;
 
 namespace BriveVik.Data.Common
 {
@@ -17,12 +18,22 @@ namespace BriveVik.Data.Common
         /// on.
         /// </summary>
         protected  WeakReference m_Reference;
+        private MethodInfo m_Method;
+        private ListChangedEventHandler m_StaticHandler;
         /// <summary>
         /// Erstellt einen Event-Listener auf einen Event-Handler. 
         /// </summary>
         public BindingListEventListener(ListChangedEventHandler handler)
         {
-            m_Reference = new WeakReference(handler);
+            if (handler != null && handler.Target != null)
+            {
+                m_Reference = new WeakReference(handler.Target);
+                m_Method = handler.Method;
+            }
+            else
+            {
+                m_StaticHandler = handler;
+            }
         }
 
         public BindingListEventListener(ListChangedEventHandler handler, IBindingList bindingList)
@@ -71,13 +82,19 @@ namespace BriveVik.Data.Common
         {
             // Once the handler's owner has been collected, the next event unhooks this listener
             // from the list.
-            if (m_Reference == null || m_Reference.IsAlive == false)
+            if (m_StaticHandler != null)
+            {
+                m_StaticHandler(sender, e);
+                return;
+            }
+            object target = m_Reference == null ? null : m_Reference.Target;
+            if (target == null)
             {
                 this.Dispose();
                 return;
             }
 
-            ListChangedEventHandler handler = (ListChangedEventHandler)m_Reference.Target;
+            ListChangedEventHandler handler = (ListChangedEventHandler)Delegate.CreateDelegate(typeof(ListChangedEventHandler), target, m_Method);
             handler(sender, e);
         }
 
