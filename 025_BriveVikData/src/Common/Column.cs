@@ -311,6 +311,7 @@ namespace BriveVik.Data.Common
         DefaultValue = column.DefaultValue;
         Visible = column.Visible;
         Hidden = column.Hidden;
+        ReadOnly = column.ReadOnly;
         // The converter instance is shared with the source column, not copied.
         TypeConverter = column.TypeConverter; // !
         TypeEditor = column.TypeEditor;
