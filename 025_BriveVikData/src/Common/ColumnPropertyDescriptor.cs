@@ -172,10 +172,10 @@ namespace BriveVik.Data.Common
             {
                 // The editor is returned when editorBaseType is its type or any base class of it.
                 // Interfaces are never matched.
-                for (var type = Column.TypeEditor.GetType(); type != null; type = type.BaseType)
+                for (var type = Column.TypeEditor; type != null; type = type.BaseType)
                 {
                     if (type == editorBaseType)
-                        return Column.TypeEditor;
+                        return Activator.CreateInstance(Column.TypeEditor);
                 }
             }
 
@@ -207,7 +207,7 @@ namespace BriveVik.Data.Common
 
 		public override bool CanResetValue(object component)
 		{
-			return true;
+			return !IsReadOnly;
 		}
 
         public override string DisplayName
