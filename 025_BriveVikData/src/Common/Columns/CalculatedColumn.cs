@@ -49,6 +49,7 @@ namespace BriveVik.Data.Common.Columns
 			protected bool m_GettingValue;
 			protected object m_LastRow;
 			protected object m_LastValue;
+			private string m_LastError;
 			private int m_nTickStart;
 			private int m_nTickKumul;
 			private bool m_bNoLog;
@@ -106,6 +107,7 @@ namespace BriveVik.Data.Common.Columns
 				// timing.
 				if (component != null && component == m_LastRow)
 				{
+					m_CurrentError = m_LastError;
 					return m_LastValue;
 				}
 				// Re-entry during a calculation means it depends on itself, so report recursion
@@ -124,6 +126,7 @@ namespace BriveVik.Data.Common.Columns
 					// The row is stored only after success, so a failed row is recalculated next
 					// time.
 					m_LastRow = component;
+					m_LastError = m_CurrentError;
 					return m_LastValue;
 				}
 				catch (Exception e)
