@@ -91,6 +91,14 @@ namespace BriveVik.Data.Common
 					return;
 
 				#region Reset
+				// Any other object is rejected here, before the old list is touched, so a failed
+				// assignment leaves the old inner data source stored and still listened to.
+				if (
+					(value != null) &&
+					(!(value is IList)) &&
+					(!(value is IListSource))
+					)
+					throw new ArgumentException("InnerDataSource does not implement IList or IListSource");
 				// The pending new row must be cancelled and the old list's events detached before
 				// the fields change, since both use the current inner list and its indices.
 				InternalCancelNew();
@@ -103,14 +111,6 @@ namespace BriveVik.Data.Common
 					OnInnerDataSourceChanged();
 					return;
 				}
-				// Any other object is rejected here, after the old list has already been detached,
-				// so a failed assignment leaves the old inner data source stored but no longer
-				// listened to.
-				if (
-					(!(value is IList)) &&
-					(!(value is IListSource))
-					)
-					throw new ArgumentException("InnerDataSource does not implement IList or IListSource");
 				m_InnerDataSource = value;
 				m_InnerList = GetListFromObject(value);
 				AttachInnerList(m_InnerList);
@@ -815,22 +815,24 @@ namespace BriveVik.Data.Common
 				return;
 			}
 			int innerIndex = GetInnerIndex(itemIndex);
-			// Unlike CancelNew, these branches leave m_AddNewIndex unchanged, so the row is still
-			// tracked as new after EndNew.
+			// As in CancelNew, each branch clears m_AddNewIndex once the row is committed.
 			if (InnerDataSource is ICancelAddNew)
 			{
 				((ICancelAddNew)InnerDataSource).EndNew(innerIndex);
+				m_AddNewIndex = -1;
 				return;
 			}
 			if (InnerList is ICancelAddNew)
 			{
 				((ICancelAddNew)InnerList).EndNew(innerIndex);
+				m_AddNewIndex = -1;
 				return;
 			}
 			object row = InternalRow(innerIndex);
 			if (row is IEditableObject)
 			{
 				((IEditableObject)row).EndEdit();
+				m_AddNewIndex = -1;
 				return;
 			}
 			TraceHelper.Assert();
