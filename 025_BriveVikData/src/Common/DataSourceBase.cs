@@ -2874,8 +2874,9 @@ namespace BriveVik.Data.Common
 				m_SortIndex.Enabled = true;
 				this.EndPerformanceAction(perf);
 			}
-			catch
+			catch (Exception ex)
 			{
+				TraceHelper.TraceAndReportError(ex);
 			}
 		}
 		#endregion
