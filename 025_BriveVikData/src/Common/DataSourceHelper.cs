@@ -68,9 +68,9 @@ namespace BriveVik.Data.Common
                     Column column = dataSource.Columns[name];
                     if (column != null)
                     {
-                        // The key column is looked up by InnerColumnName, not by Name, in the
-                        // table just built.
-                        DataColumn dataColumn = result.Columns[column.InnerColumnName];
+                        // The key column is looked up by Name, the name ToDataColumn gives it, in
+                        // the table just built.
+                        DataColumn dataColumn = result.Columns[column.Name];
                         if (dataColumn != null)
                         {
                             primaryKeyColumns.Add(dataColumn);
@@ -148,7 +148,11 @@ namespace BriveVik.Data.Common
                     else
                     {
                         // If ds is neither a DataSource nor a joined source, innerDataSource is
-                        // null here and this line throws.
+                        // null here and there is no inner source to follow.
+                        if (innerDataSource == null)
+                        {
+                            return false;
+                        }
                         return ComittingDataBatchUpdateRecursive(GetAsIDataSource(innerDataSource.InnerDataSource));
                     }
                 }
