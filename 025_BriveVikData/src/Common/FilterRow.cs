@@ -415,7 +415,7 @@ namespace BriveVik.Data.Common
         {
             if(s == null)
                 return null;
-            return s.Length < maxLen ? s : s.Substring(0, maxLen) + "...";
+            return s.Length <= maxLen ? s : s.Substring(0, maxLen - 3) + "...";
         }
 
         [LTPropertyRes("F_List", "F_List_Description")]
@@ -1678,9 +1678,9 @@ namespace BriveVik.Data.Common
         {
             if(dataType == typeof(string))
                 return "GetString";
-            else if(dataType == typeof(int) || dataType == typeof(uint) || dataType == typeof(ushort) || dataType == typeof(short) || dataType == typeof(byte))
+            else if(dataType == typeof(int) || dataType == typeof(ushort) || dataType == typeof(short) || dataType == typeof(byte))
                 return "GetInt";
-            else if(dataType == typeof(double) || dataType == typeof(float))
+            else if(dataType == typeof(double) || dataType == typeof(float) || dataType == typeof(uint))
                 return "GetDouble";
             else if(dataType == typeof(bool))
                 return "GetBoolean";
