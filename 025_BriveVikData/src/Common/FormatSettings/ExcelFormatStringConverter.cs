@@ -130,7 +130,7 @@ namespace BriveVik.Data.Common.FormatSettings
 				firstFormatCharPosition = i;
 				i++;
 			}
-			if (firstFormatCharPosition > 0)
+			if (firstFormatCharPosition >= 0)
 			{
 				pr.Prefix = RemoveControlChars(s.SubstringSafe(0, firstFormatCharPosition + 1));
 				ParsePostfix(s.SubstringSafe(firstFormatCharPosition + 1), pr);
@@ -306,7 +306,7 @@ namespace BriveVik.Data.Common.FormatSettings
 				return new Tuple<CultureInfo, string>(ci, cs);
 			}
 
-			return new Tuple<CultureInfo, string>(CultureInfo.InvariantCulture, innerSymbol);
+			return new Tuple<CultureInfo, string>(CultureInfo.InvariantCulture, cs);
 		}
 
 		private static void ReplacePrePostfix(ExcelFormatStringConverter.ParseResult pr, Func<ParseResult,string> getter, Action<ParseResult, string> setter)
