@@ -131,9 +131,10 @@ namespace BriveVik.Data.Common.Indexing {
 			PropertyDescriptor pdc=((ITypedList)this.DataSource).GetItemProperties(null)[ColumnName];
 			if (pdc==null)
 				return;
-			// Throws ArgumentNullException (from Add) when the new row's column value is null.
+			// Rows with a null column value are not indexed, because Add rejects null keys.
 			var value=pdc.GetValue(this.DataSource[e.RowIndex]);
-			this.Add(value, e.RowIndex);
+			if (value!=null)
+				this.Add(value, e.RowIndex);
 		}
 
 		protected virtual void OnBeforeItemDeleted(object sender, ExtendedListChangedEventArgs e) {
