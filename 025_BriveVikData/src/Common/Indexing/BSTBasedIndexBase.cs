@@ -101,6 +101,7 @@ namespace BriveVik.Data.Common.Indexing {
 		/// </summary>
 		/// <returns></returns>
 		public IEnumerator<GroupingElement> GetEnumerator() {
+			this.UseTree();
 			return this.m_bst.GetEnumerator();
 		}
 
@@ -109,6 +110,7 @@ namespace BriveVik.Data.Common.Indexing {
 		#region IEnumerable-Members
 
 		IEnumerator IEnumerable.GetEnumerator() {
+			this.UseTree();
 			return this.m_bst.GetEnumerator();
 		}
 
@@ -187,6 +189,7 @@ namespace BriveVik.Data.Common.Indexing {
 			if (m_bCalledCreateIndex)
 				return;
 			m_bCalledCreateIndex=true;
+			this.m_bst.Clear();
 			try {
 				if (CreateIndex!=null)
 					CreateIndex(this, EventArgs.Empty);
