@@ -76,8 +76,9 @@ namespace BriveVik.Data.Common.Indexing {
 		}
 
         public void Clear() {
-			// Throws NullReferenceException if the index was never built or was just invalidated.
-			this.m_Idx.Clear();
+			// Does nothing if the index was never built or was just invalidated.
+			if (this.m_Idx!=null)
+				this.m_Idx.Clear();
 		}
 
 		#endregion
@@ -207,10 +208,14 @@ namespace BriveVik.Data.Common.Indexing {
 				if (this.CreateIndex!=null)
 					this.CreateIndex(this, EventArgs.Empty);
 			}
+			catch {
+				// A partly filled index is dropped, so it is rebuilt on next access.
+				this.m_Idx=null;
+				throw;
+			}
 			finally {
 				this.IndexCreationInProgress=false;
-				// IsDirty is cleared even if a handler throws, leaving a partly filled index that
-				// counts as valid.
+				// IsDirty is cleared even if a handler throws; the list was dropped above.
 				this.IsDirty=false;
 			}
 		}
