@@ -61,12 +61,15 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator.Implementations {
             Interrupted = false;
 
             var sourceList = ListHelper.GetTypedList(e.SourceTable) as IList;
-            if (sourceList == null || string.IsNullOrEmpty(e.SourceKeyColumnName)) {
+            if (sourceList == null) {
                 return MatchResult.Error;
             }
             string keyPropertyName = e.SourceKeyColumnName;
-            if ((keyPropertyName == null) && (sourceList != null)) {
+            if (string.IsNullOrEmpty(keyPropertyName) && (sourceList != null)) {
                 keyPropertyName = sourceList.ToDataSource().GetKeyColumnName();
+            }
+            if (string.IsNullOrEmpty(keyPropertyName)) {
+                return MatchResult.Error;
             }
             var comparedProperty = ListHelper.GetListColumns(sourceList)[keyPropertyName];
             if (comparedProperty == null) {
@@ -195,8 +198,6 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator.Implementations {
                     int diff = Math.Abs(Environment.TickCount - t1);
                     if (diff > MaximumMillis) {
                         Interrupted = true;
-                        // Reports 100 so listeners see the work end even when interrupted.
-                        SendProgressCallback(100);
                         break;
                     }
                     if (ProgressCallback != null && i % fraction == 0) {
@@ -245,6 +246,8 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator.Implementations {
                         }
                     }
                 }
+                // Reports 100 so listeners see the work end, whether or not it was interrupted.
+                SendProgressCallback(100);
             }
             catch (Exception ex) {
                 // After a failure the partial counts are returned, not MatchResult.Error.
