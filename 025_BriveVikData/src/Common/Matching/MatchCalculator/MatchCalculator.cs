@@ -62,11 +62,17 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator
                 PerformanceMonitor.BeginAction(msg);
             }
 
-            // If the calculation throws, EndAction is never called for the begun action.
-            MatchResult mr = matchCalculation(e);
-
-            if (PerformanceMonitor != null)
-                PerformanceMonitor.EndAction(msg);
+            // EndAction is called for the begun action even if the calculation throws.
+            MatchResult mr;
+            try
+            {
+                mr = matchCalculation(e);
+            }
+            finally
+            {
+                if (PerformanceMonitor != null)
+                    PerformanceMonitor.EndAction(msg);
+            }
 
             // Invalidation counts are read after the calculation, so a change made during the
             // calculation goes undetected.
