@@ -1312,6 +1312,8 @@ namespace BriveVik.Data.Common.Scripting
 			// gives "<next year>-01".
 			if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
 				date = date.AddDays (3);
+			else if (day >= DayOfWeek.Friday || day == DayOfWeek.Sunday)
+				date = date.AddDays (day == DayOfWeek.Sunday ? -3 : DayOfWeek.Thursday - day);
 			// Uses the invariant calendar, so the result does not depend on the current culture's
 			// week rules.
 			var week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear (date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
@@ -1680,7 +1682,7 @@ namespace BriveVik.Data.Common.Scripting
 				numChars = val.Length;
 			}
 
-			return val.Substring (0, numChars);
+			return numChars <= 0 ? string.Empty : val.Substring (0, numChars);
 		}
 
 		public string Links (string val, double? length)
@@ -1770,7 +1772,7 @@ namespace BriveVik.Data.Common.Scripting
 			}
 			else
 			{
-				pos = searchIn.IndexOf (searchFor, strt);
+				pos = strt < 0 || strt > searchIn.Length ? -1 : searchIn.IndexOf (searchFor, strt);
 			}
 			return pos;
 		}
@@ -2029,9 +2031,9 @@ namespace BriveVik.Data.Common.Scripting
 
 		/// <summary>
 		/// Caches the parsed pattern in the per-expression context, so the split and trim run only
-		/// on the first call. HasValue is set before the dictionary is built. If Add throws because
-		/// the pattern repeats a word (case-insensitively), Value stays null and every later call
-		/// returns false. The pattern is read only once, so a different pattern passed later with
+		/// on the first call. HasValue is set before the dictionary is built. A word that the
+		/// pattern repeats (case-insensitively) is kept once. The pattern is read only once, so a
+		/// different pattern passed later with
 		/// the same context is ignored.
 		/// </summary>
 		public bool In_Const (ExpressionContext context, string value, string pattern)
@@ -2051,7 +2053,7 @@ namespace BriveVik.Data.Common.Scripting
 
 				foreach (string word in words)
 				{
-					dict.Add (word.Trim (), 0);
+					dict [word.Trim ()] = 0;
 				}
 				context.Value = dict;
 			}
