@@ -37,6 +37,7 @@ public class ScriptedTextSupport : IDisposable, IReadyState
     /// </summary>
     public virtual void Dispose()
     {
+        var readyStateBefore = Ready;
         IsDisposed = true;
         if (Manager != null)
         {
@@ -45,6 +46,7 @@ public class ScriptedTextSupport : IDisposable, IReadyState
         }
         Manager = null;
         ScriptingContextProviderProperty = null;
+        RaiseReadyStateChanged(readyStateBefore);
     }
 
     private IScriptingContextProvider _explicitScriptingContextProvider;
@@ -63,7 +65,9 @@ public class ScriptedTextSupport : IDisposable, IReadyState
     }
     public void SetScriptingContextProvider(IScriptingContextProvider scriptingContextProvider)
     {
+        var readyStateBefore = Ready;
         _explicitScriptingContextProvider = scriptingContextProvider;
+        RaiseReadyStateChanged(readyStateBefore);
     }
 
     public IScriptingContextProviderProperty ScriptingContextProviderProperty { get; set; }
