@@ -159,8 +159,8 @@ namespace BriveVik.Data.Common.Scripting
 
                 _ScriptingContextType = context?.GetType();
 
-                // Rejects a return type that is a strict subclass of T.
-                if ((_LambdaExpression.ReturnType != typeof(T)) && (_LambdaExpression.ReturnType.IsSubclassOf(typeof(T))))
+                // Rejects a return type that cannot be assigned to T.
+                if ((_LambdaExpression.ReturnType != typeof(T)) && (!typeof(T).IsAssignableFrom(_LambdaExpression.ReturnType)))
                 {
                     throw new Exception("Type '" + typeof(T).Name + "' expected");
                 }
