@@ -163,7 +163,12 @@ namespace BriveVik.Data.Common.Scripting
             // the first pass with that value.
             foreach (var tagValue in evalTags)
             {
-                result = result.Replace(tagValue.Key.TagText, BaseScriptingContext.StaticCStr(tagValue.Value));
+                var value = BaseScriptingContext.StaticCStr(tagValue.Value);
+                if (this.Parser.UseEscapeToken && value != null)
+                {
+                    value = EscapeBrakets(value);
+                }
+                result = result.Replace(tagValue.Key.TagText, value);
             }
 
             // Escapes are removed after substitution, so an escaped "\{" in the template cannot
@@ -181,6 +186,11 @@ namespace BriveVik.Data.Common.Scripting
         /// "{a}".
         /// </summary>
         static Regex EscapeRegex = new Regex(@"\\[\\{}]", RegexOptions.Compiled);
+
+        private static string EscapeBrakets(string text)
+        {
+            return text.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}");
+        }
 
         public static string RemoveEscapedBrakets(string text)
         {
