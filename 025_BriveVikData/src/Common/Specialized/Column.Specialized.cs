@@ -266,7 +266,7 @@ namespace BriveVik.Data.Common.Specialized {
         /// </summary>
         public override bool ReadOnly {
             get {
-                return base.ReadOnly && (m_GroupByMode == GroupByMode.Group);
+                return base.ReadOnly || (m_GroupByMode != GroupByMode.Group);
             }
             [System.Diagnostics.DebuggerStepThrough]
             set {
