@@ -435,11 +435,10 @@ namespace BriveVik.Data.Common.Specialized
         {
             get
             {
-                // This property yields the right key in Left mode and the left key in Inner and
-                // Right mode. It is not paired with NormalizedLeftInnerList in every mode, so any
-                // caller must check which column it actually receives.
+                // This property yields the right key in Right mode and the left key in Inner and
+                // Left mode, so it always belongs to NormalizedLeftInnerList.
                 return
-                    ((JoinMode == JoinMode.Left))
+                    ((JoinMode == JoinMode.Right))
                     ? RightKeyColumn
                     : LeftKeyColumn;
             }
@@ -1457,8 +1456,8 @@ namespace BriveVik.Data.Common.Specialized
             if (res != null)
             {
                 // The new inner row is committed at once, assuming it is the last item of the
-                // driving list. If the commit throws, that row is cancelled, the exception is
-                // swallowed, and res is still returned.
+                // driving list. If the commit throws, that row is cancelled and the exception is
+                // passed on to the caller.
                 try
                 {
                     ((ICancelAddNew)NormalizedLeftInnerList)
@@ -1468,7 +1467,7 @@ namespace BriveVik.Data.Common.Specialized
                 {
                     ((ICancelAddNew)NormalizedLeftInnerList)
                         .CancelNew(((ICollection)NormalizedLeftInnerList).Count - 1);
-
+                    throw;
                 }
             }
             return res;
