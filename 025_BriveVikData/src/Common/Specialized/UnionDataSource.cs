@@ -168,10 +168,12 @@ namespace BriveVik.Data.Common.Specialized
                 m_RightInnerDataSource = value;
                 m_RightInnerList = GetListFromObject(value);
 
-                // A right source that resolves to no list is kept as the data source while being
-                // neither attached nor followed by a reset or column rebuild.
+                // A right source that resolves to no list is kept as the data source without being
+                // attached, but columns are still rebuilt and the list is still reset.
                 if (m_RightInnerList == null)
                 {
+                    OnInnerDataSourceChanged();
+                    OnInnerListReset(null, null);
                     return;
                 }
 
