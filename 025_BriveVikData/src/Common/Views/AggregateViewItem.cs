@@ -263,11 +263,15 @@ namespace BriveVik.Data.Common.Views
 		{
 			LTXmlWriterHelper writeHelper = new LTXmlWriterHelper(writer);
 
-			// The data source name is written only once it has been created; on reading, a missing
+			// The data source name is written once it has been created or read; on reading, a missing
 			// name gets an automatic one.
 			if (m_dsCreated != null)
 			{
 				writeHelper.WriteAttributeString("DataSourceName", m_dsCreated.Name);
+			}
+			else if (m_dsSerializedName != null)
+			{
+				writeHelper.WriteAttributeString("DataSourceName", m_dsSerializedName);
 			}
 
 			writeHelper.WriteBaseClass(base.WriteXml);
