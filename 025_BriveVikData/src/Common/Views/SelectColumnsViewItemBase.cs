@@ -122,9 +122,9 @@ namespace BriveVik.Data.Common.Views
     {
       if (ColumnSelectionType == ColumnSelectionTypes.ListContainsDeselection)
       {
-        return !ContainsColumn(colname);
+        return !InternalContainsColumn(colname);
       }
-      return ContainsColumn(colname);
+      return InternalContainsColumn(colname);
     }
 
     /// <summary>
@@ -185,6 +185,10 @@ namespace BriveVik.Data.Common.Views
       List<Column> columns = new List<Column>();
       foreach (PropertyDescriptor pd in tl.GetItemProperties(null))
       {
+        if (!AddColumn(pd.Name))
+        {
+          continue;
+        }
         Column col = GetForInnerColumn(pd);
         if (col == null)
         {
