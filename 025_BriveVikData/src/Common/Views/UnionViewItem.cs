@@ -68,9 +68,8 @@ namespace BriveVik.Data.Common.Views
         if (m_LeftChild == value)
           return;
 
-        // A replaced child is not detached. Only setting null clears the old child's Parent and
-        // View.
-        if (m_LeftChild != null && value == null)
+        // A replaced or cleared child is detached: its Parent and View are cleared.
+        if (m_LeftChild != null)
         {
           // altes LeftChild austragen
           m_LeftChild.Parent = null;
@@ -88,6 +87,9 @@ namespace BriveVik.Data.Common.Views
 
           // Parent setzen
           this.m_LeftChild.Parent = this;
+
+          if (DataSource.LeftInnerDataSource != null)
+            DataSource.LeftInnerDataSource = value.GetDataSource();
         }
       }
     }
@@ -107,7 +109,7 @@ namespace BriveVik.Data.Common.Views
         if (m_RightChild == value)
           return;
 
-        if (m_RightChild != null && value == null)
+        if (m_RightChild != null)
         {
           // altes RightChild austragen
           m_RightChild.Parent = null;
@@ -125,6 +127,9 @@ namespace BriveVik.Data.Common.Views
 
           // Parent setzen
           this.m_RightChild.Parent = this;
+
+          if (DataSource.RightInnerDataSource != null)
+            DataSource.RightInnerDataSource = value.GetDataSource();
         }
       }
     }
