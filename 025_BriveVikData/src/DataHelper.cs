@@ -228,7 +228,14 @@ namespace BriveVik.Data
             if (currentDigits < -1)
                 return; // Not A Number
 
-            decimal asDecimal = Convert.ToDecimal(value);
+            if (double.IsNaN(value) || double.IsInfinity(value))
+            {
+                col.ExtendedProperties["calculatedDigits"] = -2; // Not A Number
+                return;
+            }
+
+            // Doubles beyond the decimal range are always whole numbers.
+            decimal asDecimal = Math.Abs(value) < (double)decimal.MaxValue ? Convert.ToDecimal(value) : 0m;
             decimal newDecimal = Math.Abs(asDecimal - Math.Truncate(asDecimal));
             // The decimal string "0.25" has length 4, giving 2 digits. A whole value gives "0",
             // length 1, which is clamped to 0.
