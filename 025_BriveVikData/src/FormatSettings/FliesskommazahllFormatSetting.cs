@@ -548,12 +548,12 @@ namespace BriveVik.Data.FormatSettings
                         _FormatString = "c";
                         return _FormatString;
                     case NumberType.Wissenschaft:
-                        // Scientific format writes false into the field directly, so the thousands
-                        // separator stays off after this call without going through the property
-                        // setter or Invalidate. ToString, Equals and WriteXml see the changed
-                        // value afterwards.
+                        // Scientific format builds the number part without the thousands
+                        // separator, and the stored setting is put back right afterwards.
+                        bool tausendertrennzeichen = m_Tausendertrennzeichen;
                         m_Tausendertrennzeichen = false;
                         _FormatString = GetDefaultNumberFormat();
+                        m_Tausendertrennzeichen = tausendertrennzeichen;
                         _FormatString += "E+00";
                         _FormatString += m_AditionalText;
                         return _FormatString;
