@@ -166,15 +166,15 @@ namespace BriveVik.Data.Matching.Tags
             for (int nRepl = 0; nRepl < repls.Count; nRepl++)
             {
                 if (nRepl == 0)
-                    sbFmt.Append(line.Substring(0, repls[nRepl].StartIndex));
+                    sbFmt.Append(line.Substring(0, repls[nRepl].StartIndex).Replace("{", "{{").Replace("}", "}}"));
                 else
-                    sbFmt.Append(line.Substring(repls[nRepl-1].EndIndex, repls[nRepl].StartIndex - repls[nRepl-1].EndIndex));
+                    sbFmt.Append(line.Substring(repls[nRepl-1].EndIndex, repls[nRepl].StartIndex - repls[nRepl-1].EndIndex).Replace("{", "{{").Replace("}", "}}"));
             
-                // Any braces in the surrounding text reach string.Format unescaped.
+                // Braces in the surrounding text are doubled so string.Format keeps them literal.
                 sbFmt.Append("{" + nRepl.ToString() + "}");
                 
                 if (nRepl == repls.Count - 1) //letzte
-                    sbFmt.Append(line.Substring(repls[nRepl].EndIndex));
+                    sbFmt.Append(line.Substring(repls[nRepl].EndIndex).Replace("{", "{{").Replace("}", "}}"));
             }
 
             String fmt = sbFmt.ToString();
