@@ -94,8 +94,8 @@ namespace BriveVik.Data.Matching.Tags
             string[] colTexts = TagExpander.ExpandTags(key, m_tags).Select(TagValuePair.ToString).Select(CnvNull).ToArray();
             string format=m_preProcessedText;
             object[] pars=colTexts;
-            // Braces in the template outside the tags are not escaped, so a literal '{' or '}'
-            // makes string.Format throw.
+            // Braces in the template outside the tags are escaped during preprocessing, so a literal
+            // '{' or '}' is kept as text.
             string ret = string.Format(format, pars);
 
             // Line expansion runs after formatting because only then do the loop markers from list
@@ -151,14 +151,14 @@ namespace BriveVik.Data.Matching.Tags
             // Tags are kept even when the same text repeats; the first Replace then changes every
             // occurrence, so later duplicates leave their index unused.
             m_tags = Tag.ParseTags(m_textTemplate, "");
-            m_preProcessedText = m_textTemplate;
+            m_preProcessedText = m_textTemplate.Replace("{", "{{").Replace("}", "}}");
             
             m_bUsesDisaggregation = false;
 
             int cnt = 0;
             foreach (Tag t in m_tags)
 			{
-                string tag = t.TagText; //Complete text with brackets
+                string tag = t.TagText.Replace("{", "{{").Replace("}", "}}"); //Complete text with brackets
                 // Example: the third tag becomes "{2}".
                 string rep = "{" + cnt.ToString() + "}";
                 m_preProcessedText = m_preProcessedText.Replace(tag, rep);
