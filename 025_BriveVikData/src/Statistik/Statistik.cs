@@ -57,9 +57,10 @@ namespace BriveVik.Data.Statistik
         private static bool CanConvertResultToDouble(IAggregationMode aggMode, Type tInput)
         {
             Type result = aggMode.ResultType(tInput);
-            // A primitive result type can be converted to double. The String check can never
-            // exclude anything, since String is not primitive.
-            return result.IsPrimitive && result != typeof(String);
+            result = Nullable.GetUnderlyingType(result) ?? result;
+            // A primitive or decimal result type, also when nullable, can be converted to double.
+            // The String check can never exclude anything, since String is not primitive.
+            return (result.IsPrimitive || result == typeof(decimal)) && result != typeof(String);
         }
 
         /// <summary>
