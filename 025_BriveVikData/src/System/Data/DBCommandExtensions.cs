@@ -11,7 +11,9 @@ namespace System.Data
         /// </summary>
         public static bool SetParamValue(this IDbCommand command, string paramName, object value)
         {
-            IDbDataParameter param = command.Parameters[paramName] as IDbDataParameter;
+            IDbDataParameter param = command.Parameters.Contains(paramName)
+                ? command.Parameters[paramName] as IDbDataParameter
+                : null;
 
             if (param != null)
             {
