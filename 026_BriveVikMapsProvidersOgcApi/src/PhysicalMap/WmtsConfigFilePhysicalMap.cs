@@ -153,7 +153,7 @@ namespace BriveVik.Maps.Providers.OgcApi.PhysicalMap
         #endregion
 
         #region [IPhysicalMap Members]
-        public bool IsOpen { get { return Document != null; } }
+        public bool IsOpen { get { return _document != null; } }
 
         /// <summary>
         /// Only a DSN parameter loads a document; without it the document stays null and the
