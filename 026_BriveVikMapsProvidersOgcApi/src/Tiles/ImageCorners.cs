@@ -19,12 +19,12 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles
 		public
 		ImageCorners(RectangleF frt)
 		{
-			// Point coordinates are built as (Top, Left), so here X holds the vertical edge and Y
-			// the horizontal edge, unlike the RectangleF conversion operator further down.
-			NorthWest = new PointF(frt.Top, frt.Left);
-			NorthEast = new PointF(frt.Top, frt.Right);
-			SouthWest = new PointF(frt.Bottom, frt.Left);
-			SouthEast = new PointF(frt.Bottom, frt.Right);
+			// Point coordinates are built as (Left, Top), so here X holds the horizontal edge and Y
+			// the vertical edge; unlike the RectangleF conversion operator further down, Top is north.
+			NorthWest = new PointF(frt.Left, frt.Top);
+			NorthEast = new PointF(frt.Right, frt.Top);
+			SouthWest = new PointF(frt.Left, frt.Bottom);
+			SouthEast = new PointF(frt.Right, frt.Bottom);
 		}
 
 		/// <summary>
@@ -186,7 +186,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles
 				if(ptCenterTransformed.IsFinite() && ptV2Trans.IsFinite())
 				{
 					//Wir haben einen guten Doppelpunkt wir müssen jetzt eigentlich nur noch den Ausgangspunkt drauflegen 
-					PointF ptRetDst = new PointF(factor * ptV2Trans.X - ptCenterTransformed.X, factor * ptV2Trans.Y - ptCenterTransformed.Y);
+					PointF ptRetDst = new PointF(factor * ptV2Trans.X - (factor - 1) * ptCenterTransformed.X, factor * ptV2Trans.Y - (factor - 1) * ptCenterTransformed.Y);
 					return ptRetDst;
 				}
 			}
