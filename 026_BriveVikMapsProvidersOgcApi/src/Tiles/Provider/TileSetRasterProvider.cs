@@ -313,13 +313,12 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
                 for (var ky = crTopLeft.Row; ky <= crBottomRight.Row; ++ky)
                 {
                     // Post-increment lets MaxImageCount + 1 tiles through before the cut-off. The
-                    // count in the message is (cols-1)*(rows-1), so it reports fewer tiles than
-                    // the area actually has.
+                    // count in the message is cols*rows, the full number of tiles in the area.
                     if (nResults++ > MaxImageCount)
                     {
                         TraceHelper.TraceAndReportError("FillRequiredImageMidpoints",
                             new Exception(
-                                $"Für einen Kartenausschnitt wurden nicht alle benötigten Kacheln ({(crBottomRight.Col - crTopLeft.Col) * (crBottomRight.Row - crTopLeft.Row)}) abgerufen, da das Limit überschritten wurde."));
+                                $"Für einen Kartenausschnitt wurden nicht alle benötigten Kacheln ({(crBottomRight.Col - crTopLeft.Col + 1) * (crBottomRight.Row - crTopLeft.Row + 1)}) abgerufen, da das Limit überschritten wurde."));
                         yield break;
                     }
 
@@ -373,10 +372,9 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
             while (true)
             {
                 ic = tileSystem.GetLatLonTileCorners(zoomLevel, crBottomRight.Col + 1, crBottomRight.Row);
-                // Right and bottom stop only once the index reaches nMaxPossibleTiles, so the
-                // result may end one past the last valid column or row.
+                // Right and bottom stop at the last valid index, nMaxPossibleTiles - 1.
                 if ((ic.NorthWest.X > latLonArea.Right && ic.SouthWest.X > latLonArea.Right) ||
-                    crBottomRight.Col >= nMaxPossibleTiles)
+                    crBottomRight.Col >= nMaxPossibleTiles - 1)
                     break;
                 crBottomRight.Col++;
             }
@@ -385,7 +383,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
             {
                 ic = tileSystem.GetLatLonTileCorners(zoomLevel, crBottomRight.Col, crBottomRight.Row + 1);
                 if ((ic.NorthEast.Y < latLonArea.Top && ic.NorthWest.Y < latLonArea.Top) ||
-                    crBottomRight.Row >= nMaxPossibleTiles)
+                    crBottomRight.Row >= nMaxPossibleTiles - 1)
                     break;
                 crBottomRight.Row++;
             }
@@ -590,7 +588,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
         protected ITileSource CheckDownload(string url)
         {
             var task = DownloadAsync(url, true);
-            return task.Task.IsCompleted && task.Task.Result.IsValid
+            return task.Task.Status == TaskStatus.RanToCompletion && task.Task.Result.IsValid
                 ? new FileTileSource(task.Task.Result.Filename)
                 : null;
         }
@@ -634,7 +632,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
             }
 
             //Wir müssen einen Download starten bzw. das Bild ist bereits im Cache aber nicht verfügbar
-            var dresNull = dres.Task.IsCompleted && (dres.Task.IsFaulted || !dres.Task.Result.IsValid);
+            var dresNull = dres.Task.IsCompleted && (dres.Task.IsFaulted || dres.Task.IsCanceled || !dres.Task.Result.IsValid);
 
             if (dresNull)
             {
@@ -762,7 +760,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
             // The snapshot is taken first, because tiles can be added by parallel output while we
             // wait. Tasks added afterwards are neither awaited nor patched.
             var allTasks = _CurrentTasks.ToArray(); //Wichtig - CurrentTasks kann sich durch parallele Ausgabe ändern!
-            var downloadTasks = _CurrentTasks.Select(i => i.Task).ToArray();
+            var downloadTasks = allTasks.Select(i => i.Task).ToArray();
 
             try
             {
@@ -783,6 +781,10 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
             {
                 //Normalerweise dürfte keine Fehler geliefert werden -> Ignorieren und unten prüfen
                 TraceHelper.TraceError(x);
+            }
+            catch (OperationCanceledException)
+            {
+                //Warten wurde abgebrochen -> unten prüfen
             }
 
             // Only successful tasks replace the placeholder. Failed, timed-out or cancelled ones
@@ -890,9 +892,9 @@ namespace BriveVik.Maps.Providers.OgcApi.Tiles.Provider
 
                     var ic = GetTileCorners(nCol, nRow, zoomLevel);
 
-                    // Unlike the coarser branch, the zoom, row and column come from the finer
-                    // child, while the corners stay those of the requested tile.
-                    return new GeographicRasterImageTile(sDbgKey, ic, TileStates.ReplacementAvailable, imt3, true, zoom, colrow.Row, colrow.Col);
+                    // As in the coarser branch, the zoom, row, column and corners are those of
+                    // the requested tile.
+                    return new GeographicRasterImageTile(sDbgKey, ic, TileStates.ReplacementAvailable, imt3, true, zoomLevel, nRow, nCol);
                 }
             }
 
