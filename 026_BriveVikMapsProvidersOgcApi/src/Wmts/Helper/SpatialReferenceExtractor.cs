@@ -59,8 +59,20 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Helper
          {
             int lastColon = urn.LastIndexOf(':');
             // Uses the text after the last colon, so "urn:ogc:def:crs:EPSG::3857" gives 3857.
-            // Non-numeric text throws rather than returning -1.
-            int epsg = XmlConvert.ToInt32(urn.Substring(lastColon + 1));
+            // Non-numeric text returns -1.
+            int epsg;
+            try
+            {
+               epsg = XmlConvert.ToInt32(urn.Substring(lastColon + 1));
+            }
+            catch (FormatException)
+            {
+               return -1;
+            }
+            catch (OverflowException)
+            {
+               return -1;
+            }
             if (epsg == 900913)
                epsg = 3857;
             return epsg;
