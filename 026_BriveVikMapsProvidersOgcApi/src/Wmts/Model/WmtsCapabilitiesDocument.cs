@@ -38,10 +38,11 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Model
       /// <param name="filename"></param>
       public void Open(string filename)
       {
-         // A fresh document per call, but the cached layer and tile matrix set lists are not
-         // reset, so reopening keeps the lists from the first document.
+         // A fresh document per call; the cached layer and tile matrix set lists are reset.
          _doc = new XmlDocument();
          _doc.Load(filename);
+         _layers = null;
+         _tileMatrixSets = null;
       }
 
       /// <summary>
@@ -52,6 +53,8 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Model
       {
          _doc = new XmlDocument();
          _doc.Load(stream);
+         _layers = null;
+         _tileMatrixSets = null;
       }
 
       #endregion
