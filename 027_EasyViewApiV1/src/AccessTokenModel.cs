@@ -34,15 +34,19 @@ namespace EasyView.Api.V1 // %VERSION%
 
         private static byte[] Encrypt(byte[] clearText, byte[] Key, byte[] IV)
         {
-            MemoryStream ms = new MemoryStream();
-            Rijndael alg = Rijndael.Create();
-            alg.Key = Key;
-            alg.IV = IV;
-            CryptoStream cs = new CryptoStream(ms, alg.CreateEncryptor(), CryptoStreamMode.Write);
-            cs.Write(clearText, 0, clearText.Length);
-            cs.Close();
-            var encryptedData = ms.ToArray();
-            return encryptedData;
+            using (MemoryStream ms = new MemoryStream())
+            using (Rijndael alg = Rijndael.Create())
+            {
+                alg.Key = Key;
+                alg.IV = IV;
+                using (CryptoStream cs = new CryptoStream(ms, alg.CreateEncryptor(), CryptoStreamMode.Write))
+                {
+                    cs.Write(clearText, 0, clearText.Length);
+                    cs.Close();
+                }
+                var encryptedData = ms.ToArray();
+                return encryptedData;
+            }
         }
 
         public static string DecryptPassword(string strEncrypted)
@@ -56,16 +60,20 @@ namespace EasyView.Api.V1 // %VERSION%
 
         private static byte[] Decrypt(byte[] cipherData, byte[] Key, byte[] IV)
         {
-            MemoryStream ms = new MemoryStream();
-            Rijndael alg = Rijndael.Create();
+            using (MemoryStream ms = new MemoryStream())
+            using (Rijndael alg = Rijndael.Create())
+            {
 
-            alg.Key = Key;
-            alg.IV = IV;
-            CryptoStream cs = new CryptoStream(ms, alg.CreateDecryptor(), CryptoStreamMode.Write);
-            cs.Write(cipherData, 0, cipherData.Length);
-            cs.Close();
-            byte[] decryptedData = ms.ToArray();
-            return decryptedData;
+                alg.Key = Key;
+                alg.IV = IV;
+                using (CryptoStream cs = new CryptoStream(ms, alg.CreateDecryptor(), CryptoStreamMode.Write))
+                {
+                    cs.Write(cipherData, 0, cipherData.Length);
+                    cs.Close();
+                }
+                byte[] decryptedData = ms.ToArray();
+                return decryptedData;
+            }
         }
 
         #endregion
