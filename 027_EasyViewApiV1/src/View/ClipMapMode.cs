@@ -7,5 +7,5 @@ namespace EasyView.Api.V1.View
     /// Implicit values are clear 0, replace 1, add 2; renaming or reordering alters them.
     /// </summary>
     [DataContract]
-    public enum ClipMapMode { clear, replace, add }
+    public enum ClipMapMode { [EnumMember] clear, [EnumMember] replace, [EnumMember] add }
 }
