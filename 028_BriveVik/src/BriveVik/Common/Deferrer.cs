@@ -409,7 +409,8 @@ namespace BriveVik.Common
 							// retried.
 							deleteActions.Add(entry);
 						}
-						// Everything after an exclusive action waits for the next tick.
+						// An exclusive action ends this round; the while loop takes the rest in its
+						// next round of the same tick (the aggregation plug-in's attach relies on it).
 						if (entry.Priority == (int)Priority.Exclusive)
 						{
 							//wir wollen keine der folgenden Aktionen mehr ausführen
