@@ -83,7 +83,7 @@ namespace BriveVik.Common.Printing
 			if (unit == MeasurementUnit.Millimeter)
 				fConvFac *= 10; //Für Millimeter
 			else if (unit == MeasurementUnit.Inches)
-				fConvFac *= 10;
+				fConvFac = .01f;
 			else if (unit == MeasurementUnit.HundrethInches)
 				fConvFac = 1.0f;
 
