@@ -35,6 +35,7 @@ namespace BriveVik.Common.Printing
 				// The cancel state of the end-print event is taken over into Cancelled.
 				m_bCancelled = e.Cancel;
 			}
+			else
 			try
 			{
 				base.OnEndPrint(document, e);
@@ -61,6 +62,9 @@ namespace BriveVik.Common.Printing
 				try
 				{
 					base.OnEndPage(document, e);
+				}
+				catch (ThreadAbortException)
+				{
 				}
 				catch (Exception ex)
 				{
