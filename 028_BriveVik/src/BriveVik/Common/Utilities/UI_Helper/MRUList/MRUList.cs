@@ -176,19 +176,20 @@ namespace BriveVik.Common.Utilities.UI_Helper.MRUList
                     }
                 }
                 // Pinned entries replace matching unpinned ones and are moved to the front;
-                // because each goes to index 0, the last pinned name ends up first.
+                // they keep their stored order, so the first pinned name ends up first.
                 using (var key = OpenPinnedKey())
                 {
                     if (key != null)
                     {
                         var names = key.GetValueNames().ToList();
                         names.Sort(SortNumeric);
+                        int pos = 0;
                         foreach (var s in names)
                         {
                             string v = Convert.ToString(key.GetValue(s));
                             var eItem = new MRUItem() { Filename = v, Pinned = true };
                             m_Files.Remove(eItem);
-                            m_Files.Insert(0, eItem);
+                            m_Files.Insert(pos++, eItem);
                         }
                     }
                 }
@@ -292,9 +293,9 @@ namespace BriveVik.Common.Utilities.UI_Helper.MRUList
                     int i = 0;
                     foreach (var v in llist)
                     {
-                        // The check runs before writing, so up to MaxItems + 1 entries are
-                        // written, e.g. six with the default of 5.
-                        if (i > MaxItems)
+                        // The check runs before writing, so at most MaxItems entries are
+                        // written, e.g. five with the default of 5.
+                        if (i >= MaxItems)
                             break;
                         key.SetValue(i.ToString(), v);
                         ++i;
