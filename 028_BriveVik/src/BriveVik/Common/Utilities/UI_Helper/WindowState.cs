@@ -183,8 +183,7 @@ namespace BriveVik.Common.Utilities.UI_Helper
 		}
 
 		/// <summary>
-		/// Only the resize and move handlers are removed; the Load and Closed handlers added for
-		/// forms stay attached.
+		/// Removes the resize and move handlers and, for forms, the Load and Closed handlers.
 		/// </summary>
 		protected void UnregisterControl()
 		{
@@ -193,6 +192,12 @@ namespace BriveVik.Common.Utilities.UI_Helper
 			var c = m_BoundControl;
 			c.SizeChanged -= Resize_Handler;
 			c.Move -= Move_Handler;
+			if ( m_BoundControl is Form )
+			{
+				var f = (Form)m_BoundControl;
+				f.Load -= Form_Load;
+				f.Closed -= Form_Close;
+			}
 		}
         #endregion Register & Unregister ------------------------------------------------------------------------------------------------------------------------
 
