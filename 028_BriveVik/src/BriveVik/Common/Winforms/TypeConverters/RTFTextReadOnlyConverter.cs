@@ -27,16 +27,16 @@ namespace BriveVik.Common.Winforms.TypeConverters
 				string s = string.Empty;
 				try
 				{
-					RichTextBox r = new RichTextBox();
-					r.Rtf = (string)value;
+					using (RichTextBox r = new RichTextBox())
+					{
+						r.Rtf = (string)value;
 
-					if ( r.Lines.Length > 0 )
-						s = r.Lines[0];
+						if ( r.Lines.Length > 0 )
+							s = r.Lines[0];
 
-					if ( r.Lines.Length > 1 )
-						s += "...";
-
-					r.Dispose();
+						if ( r.Lines.Length > 1 )
+							s += "...";
+					}
 				}
 				catch
 				{
