@@ -29,7 +29,7 @@ namespace System {
 			var offsetX = m.Elements[4];
 			var offsetY = m.Elements[5];
 			if (Math.Abs(m.OffsetX) > 1000f || Math.Abs(m.OffsetY) > 1000f) {
-				m.Elements[4] = m.Elements[5] = 0f;
+				m.Translate(-offsetX, -offsetY, MatrixOrder.Append);
 			}
 
 			var x = 1f / m.Elements[0];
@@ -38,8 +38,7 @@ namespace System {
 			// scale of 2 and f = 3 the square spans (1,1) to (7,7), giving 6.
 			var r = new RectangleF(x, y, f, f);
 			r = RectangleOps.TransformRect(r, m);
-			m.Elements[4] = offsetX;
-			m.Elements[5] = offsetY;
+			m.Translate(offsetX - m.OffsetX, offsetY - m.OffsetY, MatrixOrder.Append);
 			return r.Width;
 		}
 		#endregion
