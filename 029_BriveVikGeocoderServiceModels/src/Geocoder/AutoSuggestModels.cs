@@ -19,9 +19,10 @@ namespace BriveVik.GeocoderService.Models.Geocoder
         }
 
         /// <summary>
-        /// Carries no attributes. The data-contract serializer skips it, while XmlSerializer writes
-        /// it as a child element rather than an attribute.
+        /// Carries only DataMember. XmlSerializer writes it as a child element rather than an
+        /// attribute.
         /// </summary>
+        [DataMember()]
         public string Country
         {
             get;
@@ -98,7 +99,7 @@ namespace BriveVik.GeocoderService.Models.Geocoder
         /// </summary>
         [DataMember()]
         [XmlAttribute()]
-        [DefaultValue(1), Range(0, 20)]
+        [DefaultValue(5), Range(0, 20)]
         public int? MaxResults { get; set; } = 5;
     }
 
@@ -165,12 +166,12 @@ namespace BriveVik.GeocoderService.Models.Geocoder
 
         [DataMember()]
         [XmlAttribute()]
-        [Range(-90d, 90d)]
+        [Range(-180d, +180d)]
         public double BoundingBoxWest { get; set; }
 
         [DataMember()]
         [XmlAttribute()]
-        [Range(-180d, +180d)]
+        [Range(-90d, 90d)]
         public double BoundingBoxSouth { get; set; }
 
         [DataMember()]
