@@ -185,10 +185,12 @@ namespace BriveVik.Data.Providers.Gartavel.B2BSelect.Commands
 
 			QueryModel query = GetQueryModel(selectionPolygon);
 
-			frmBrowser frm = CreateForm(parent, pw, query);
-			DialogResult res = frm.ShowDialog(parent);
-			if (res != DialogResult.OK)
-				throw new OperationCanceledException();
+			using (frmBrowser frm = CreateForm(parent, pw, query))
+			{
+				DialogResult res = frm.ShowDialog(parent);
+				if (res != DialogResult.OK)
+					throw new OperationCanceledException();
+			}
 		}
 
 		private frmBrowser CreateForm(IWin32Window parentWindow, string licenseKey, QueryModel query)
@@ -267,8 +269,15 @@ namespace BriveVik.Data.Providers.Gartavel.B2BSelect.Commands
 			// selection.
 			wiz.AcceptButton = wiz.AbbrechenButton;
 
-			DialogResult res = wiz.ShowDialog(parentWindow);
-			return res; 
+			try
+			{
+				DialogResult res = wiz.ShowDialog(parentWindow);
+				return res;
+			}
+			finally
+			{
+				wiz.Dispose();
+			}
 		}
 		
 		public static string SolidCaption = Providers.Gartavel.Properties.Resources.CommandStartB2BSelectCaption;
