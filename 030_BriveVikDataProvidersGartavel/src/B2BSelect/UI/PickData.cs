@@ -47,10 +47,9 @@ namespace BriveVik.Data.Providers.Gartavel.B2BSelect.UI
 					ErrorText.Text = Properties.Resources.Waiting;
 					var verfuegbareDaten = await Provider.AllDataAvailable();
 
-					// Groups on the short date string of the raw CreateDate, while EntryWrapper
-					// converts from UTC to local time for display, so an entry near midnight can
-					// land under a date that differs from its local day.
-					var source = verfuegbareDaten.GroupBy(entry => entry.CreateDate.ToShortDateString()).ToList();
+					// Groups on the short date string of CreateDate converted from UTC to local
+					// time, the same conversion EntryWrapper uses for display.
+					var source = verfuegbareDaten.GroupBy(entry => TimeZoneInfo.ConvertTimeFromUtc(entry.CreateDate, TimeZoneInfo.Local).ToShortDateString()).ToList();
 					if (source.Any())
 					{
 						ErrorPanel.Visible = false;
