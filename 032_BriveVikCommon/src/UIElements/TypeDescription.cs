@@ -85,6 +85,7 @@ namespace BriveVik.Common.UIElements
         {
             IconProvider = iconProvider;
             PreferredImageSize = preferredImageSize;
+            _CachedImage = null;
         }
 
         public CustomPaintDelegate CustomPaint { get; set; }
