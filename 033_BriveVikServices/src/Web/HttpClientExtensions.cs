@@ -33,7 +33,7 @@ namespace BriveVik.Services.Web
             // The request hook runs once, before the first attempt, not on proxy retries.
             options?.RequestMessageHandler?.Invoke(client, request);
 
-            // Repeats the same request each time a proxy-authentication handler clears Cancel;
+            // Sends a copy of the request again each time a proxy-authentication handler clears Cancel;
             // otherwise returns or rethrows.
             while (true)
             {
@@ -75,6 +75,7 @@ namespace BriveVik.Services.Web
 
                             if (!eventArgs.Cancel)
                             {
+                                request = CloneRequest(request);
                                 continue;
                             }
                         }
@@ -95,6 +96,18 @@ namespace BriveVik.Services.Web
             }
 
             return new Uri(baseAddress, uri).ToString();
+        }
+
+        private static HttpRequestMessage CloneRequest(HttpRequestMessage request)
+        {
+            var clone = new HttpRequestMessage(request.Method, request.RequestUri)
+            {
+                Content = request.Content,
+                Version = request.Version
+            };
+            foreach (var header in request.Headers)
+                clone.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            return clone;
         }
     }
 }
