@@ -2,6 +2,7 @@ using System.IO;
 using System.Xml;
 using BriveVik.Common.Xml.Special;
 using BriveVik.Drawing;
+using BriveVik.Drawing.Drawing2D;
 using Xunit;
 
 namespace Easymap.Tests.Common
@@ -39,6 +40,26 @@ namespace Easymap.Tests.Common
                 var read = new RectangleFSerializer();
                 read.ReadXml(reader);
                 Assert.Equal(new RectangleF(1.5f, 2, 3, 4), read.Rect);
+            }
+        }
+
+        [Fact]
+        public void WrittenGradientBrushReadsBackWithItsWrapMode()
+        {
+            var brush = new LinearGradientBrush(new RectangleF(0, 0, 10, 20), Color.Red, Color.Blue, 0f) { WrapMode = WrapMode.TileFlipX };
+            var writerOutput = new StringWriter();
+            using (var writer = XmlWriter.Create(writerOutput))
+            {
+                writer.WriteStartElement("Brush");
+                new BrushSerializer { Brush = brush }.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            using (var reader = XmlReader.Create(new StringReader(writerOutput.ToString())))
+            {
+                reader.MoveToContent();
+                var read = new BrushSerializer();
+                read.ReadXml(reader);
+                Assert.Equal(WrapMode.TileFlipX, ((LinearGradientBrush)read.Brush).WrapMode);
             }
         }
     }
