@@ -156,6 +156,18 @@ namespace Easymap.Tests.Maps
         }
 
         /// <summary>Capabilities of one layer over lon 8..10, lat 48..50 whose tiles come from <paramref name="template"/>.</summary>
+        [Fact]
+        public void AddressWithOnlyAQueryIsDownloadedIntoTheCache()
+        {
+            string root = "http://127.0.0.1:" + FreePort() + "/";
+            byte[] body = Encoding.UTF8.GetBytes("tile");
+            using (Serve(root, new List<string>(), path => body))
+            {
+                var result = BriveVik.Common.Web.DownloadCache.Instance.DownloadAsync(root + "?tile=" + Guid.NewGuid().ToString("N"), new BriveVik.Common.Web.DownloadCacheArgs()).GetAwaiter().GetResult();
+                Assert.Equal(body, File.ReadAllBytes(result.Filename));
+            }
+        }
+
         private static string Capabilities(string template)
         {
             return @"<Capabilities xmlns=""http://www.opengis.net/wmts/1.0"" xmlns:ows=""http://www.opengis.net/ows/1.1"" version=""1.0.0"">
