@@ -981,10 +981,10 @@ namespace BriveVik.Easymap.MSOfficeInterop.DocumentFormats
                         throw;
 
                     IWin32Window iw = this.ParentWindow;
-                    // Without a parent window no prompt can be shown, so the save gives up
-                    // silently after the first failure.
+                    // Without a parent window no prompt can be shown, so the error propagates
+                    // after the first failure.
                     if (iw == null)
-                        break;
+                        throw;
                     string msg = string.Format(Resources.ErrPPTOpen, filename);
                     if (MessageBox.Show(iw,
                         msg,
