@@ -113,6 +113,39 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ExportDataQuotesATextWithALoneCarriageReturn()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "exportdata" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var data = new DataTable("Filialen");
+            data.Columns.Add("Name", typeof(string));
+            data.Columns.Add("Ort", typeof(string));
+            data.Rows.Add("Nord\rHafen", "Kiel");
+            EMDocument doc = NewDocument();
+            var plugin = new DataExportPlugin();
+            plugin.Initialize(EMApplication.Current.Plugins);
+            try
+            {
+                var table = new EMDataSource(doc.DataManager) { Caption = "Filialen" };
+                table.SetInnerDataSource((object)data);
+                table.AutoGenerateColumns();
+                doc.CreateNewDataSource(table);
+
+                Run("exportdata", Path.Combine(folder, "out.csv"), "Filialen");
+
+                // The line break of the name stays inside its quotes, so the record keeps its two columns.
+                string written = File.ReadAllText(Path.Combine(folder, "out - Filialen.csv"));
+                Assert.Contains("\"Nord\rHafen\"", written);
+            }
+            finally
+            {
+                plugin.UnInitialize(EMApplication.Current.Plugins);
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void DataExportWizardStepsFromItsTablesToItsFile()
         {
             string folder = Path.Combine(Path.GetTempPath(), "exportwizard" + Guid.NewGuid().ToString("N"));
