@@ -146,6 +146,20 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void TheTextExportKeepsItsDelimiterWhenItsSettingsAreShownAgain()
+        {
+            // The text format's settings as the export wizard shows them, once the tab has been chosen.
+            var export = new BriveVik.Easymap.MSOfficeInterop.DataExport.TextDataExport { Delimiter = '\t' };
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add(export.SettingsControl);
+                form.Show();
+                System.Windows.Forms.Application.DoEvents();
+            }
+            Assert.Equal('\t', export.Delimiter);
+        }
+
+        [Fact]
         public void DataExportWizardStepsFromItsTablesToItsFile()
         {
             string folder = Path.Combine(Path.GetTempPath(), "exportwizard" + Guid.NewGuid().ToString("N"));
