@@ -44,9 +44,9 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCo
         await cmd.ExecuteAsync( executionContext );
 
         // Die Max-Bedingungen auf dem MainEditCtrl überlagern die des dummy
-        if (Klassifizierung.ForcedMax == null)
-          if (Klassifizierung.KlassenlosMax.CompareTo( EditCtrl.Klassifizierung.ForcedMax ) == 0)
-            EditCtrl.Klassifizierung.ForcedMax = null;
+        if (dummy.Klassifizierung.ForcedMax != null)
+          if (dummy.Klassifizierung.KlassenlosMax == NumericSimulation.ForceToDouble( dummy.Klassifizierung.ForcedMax, dummy.Klassifizierung.DataType ))
+            dummy.Klassifizierung.ForcedMax = null;
 
         ApplyFromEditCtrl( dummy );
       }
