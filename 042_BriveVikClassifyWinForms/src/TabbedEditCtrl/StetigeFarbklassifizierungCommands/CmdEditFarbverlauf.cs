@@ -32,7 +32,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCo
     {
       // Only Cancel leaves the classification untouched; any other dialog result applies the
       // gradient. AnzahlFarben 50 matches the 50 classes of the wrapping control.
-      var dlg = new DlgFarbverlauf();
+      using var dlg = new DlgFarbverlauf();
       dlg.Farbverlauf = Klassifizierung.Farbverlauf;
       dlg.AnzahlFarben = 50;
       if (dlg.ShowDialog( EditCtrl ) == System.Windows.Forms.DialogResult.Cancel)
