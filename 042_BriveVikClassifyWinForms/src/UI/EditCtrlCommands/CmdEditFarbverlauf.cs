@@ -40,7 +40,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 
 		protected override System.Threading.Tasks.Task OnExecuteAsync(IExecutionContext executionContext)
 		{
-			DlgFarbverlauf dlg = new DlgFarbverlauf();
+			using DlgFarbverlauf dlg = new DlgFarbverlauf();
 			dlg.Farbverlauf = EditCtrl.Klassifizierung.Farbverlauf;
 			dlg.AnzahlFarben = EditCtrl.Klassifizierung.Count;
 			if (dlg.ShowDialog(EditCtrl) == DialogResult.Cancel)
