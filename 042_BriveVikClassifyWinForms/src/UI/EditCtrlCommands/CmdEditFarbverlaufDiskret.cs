@@ -41,7 +41,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 
 		protected override System.Threading.Tasks.Task OnExecuteAsync(IExecutionContext executionContext)
 		{
-			DlgDiscreteColors dlg = new DlgDiscreteColors();
+			using DlgDiscreteColors dlg = new DlgDiscreteColors();
 			// Stored values range 0 to 255 and are scaled to 0..1 for the dialog; 128 becomes
 			// about 0.502.
 			dlg.Helligkeit = (float)Registry.Default.ReadValue("DiscreteColors", "Helligkeit", 128) / 255.0f;
