@@ -65,7 +65,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 
 		protected override System.Threading.Tasks.Task OnExecuteAsync(IExecutionContext executionContext)
 		{
-			DlgSizes dlg = new DlgSizes();
+			using DlgSizes dlg = new DlgSizes();
 			if (EditCtrl.GetSizeTypeConverter() != null)
 				dlg.Converter = EditCtrl.GetSizeTypeConverter();
 
