@@ -60,7 +60,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 			if (EditCtrl == null)
 				return;
 
-			BriveVik.Common.Controls.TypeEditors.Forms.BrushEditForm dlg = new BriveVik.Common.Controls.TypeEditors.Forms.BrushEditForm();
+			using BriveVik.Common.Controls.TypeEditors.Forms.BrushEditForm dlg = new BriveVik.Common.Controls.TypeEditors.Forms.BrushEditForm();
 			dlg.DisableEditColor1();
 			bool restklassenEinbeziehen = false;
 			IEnumerable<Werteklasse> selektierteKlassen = SelektierteKlassen;
