@@ -97,7 +97,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 			if (AskGenModeUI == false)
 				return true;
 
-			DlgAskGenMode dlg = new DlgAskGenMode();
+			using DlgAskGenMode dlg = new DlgAskGenMode();
 
 			dlg.HideGenMode(GenModes.EqualIntervalOldGen);
 			dlg.HideGenMode(GenModes.UserDefined);
