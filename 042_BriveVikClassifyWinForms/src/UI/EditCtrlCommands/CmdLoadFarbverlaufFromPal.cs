@@ -56,7 +56,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 		{
 			String filename = null;
 
-			PalFileBrowserDialog dlg = new PalFileBrowserDialog();
+			using PalFileBrowserDialog dlg = new PalFileBrowserDialog();
 			dlg.Folder = Common.GarlaRio.CommonPaths.PalettePath;
 
 			DialogResult res = dlg.ShowDialog(EditCtrl);
