@@ -38,13 +38,13 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCo
             if (EditCtrl == null)
                 return;
 
-            var brushEditForm = new Common.Controls.TypeEditors.Forms.BrushEditForm();
+            using var brushEditForm = new Common.Controls.TypeEditors.Forms.BrushEditForm();
             // Only transparency is editable. The dark gray preview brush carries just the alpha of
             // the first gradient point, so the gradient needs at least one point.
             brushEditForm.DisableEditColor1();
             var temp = EditCtrl.Klassifizierung.Farbverlauf[0].Wert.A;
             Color c = Color.FromArgb( temp, Color.DarkGray );
-            var solidBrush = new SolidBrush( c );
+            using var solidBrush = new SolidBrush( c );
             brushEditForm.Pinsel = solidBrush;
             brushEditForm.AllowedTypes = Common.Graphics.BrushTypes.None |
                                     Common.Graphics.BrushTypes.SolidBrush |
@@ -57,7 +57,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCo
                 return;  // nothing changed
 
 
-            var brush = brushEditForm.Pinsel;
+            using var brush = brushEditForm.Pinsel;
             var representatedColor = Common.Graphics.CommonBrush.GetRepresentativeColor( brush );
             // Only the alpha of the brush's representative colour is used.
             temp = representatedColor.A;
