@@ -134,6 +134,8 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 
 				k = obj as Klassifizierung;
 				xr.Close();
+				if (k == null)
+					throw new Exception(CmdLoadKlassifizierungFromXml.GetXmlErrReadXmlTypfehler);
 
 				// String and non-string data types cannot convert into each other, so they must
 				// match exactly; other types are converted to the target type.
