@@ -51,7 +51,7 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
             try
             {
                 // FileMode.Create overwrites an existing file.
-                var fs = new FileStream(saveFileDialogXml.FileName, System.IO.FileMode.Create);
+                using var fs = new FileStream(saveFileDialogXml.FileName, System.IO.FileMode.Create);
                 var sw = new StreamWriter(fs);
                 var xw = new XmlTextWriter(sw);
                 xw.Formatting = System.Xml.Formatting.Indented;
@@ -68,8 +68,8 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
             catch (Exception exc)
             {
                 TraceHelper.TraceError(exc);
-                // Only the inner exception is shown to the user, while the outer one is traced.
-                TraceHelper.DisplayError(EditCtrl.ToIWindow(), exc.InnerException);
+                // The inner exception, if any, is shown to the user, while the outer one is traced.
+                TraceHelper.DisplayError(EditCtrl.ToIWindow(), exc.InnerException ?? exc);
             }
             return Task.CompletedTask;
         }
