@@ -48,6 +48,8 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
             // 0.5, and the old centre 0.5 moves there.
             if (n0Klasse < 0)
                 throw new ArgumentOutOfRangeException(nameof(n0Klasse), "n0Klasse<0");
+            if (k.Klassen.Count < 2)
+                return;
 
             //fOrigA anteilmässiger Anteil der Klasse vor anpassung
             float fOrigA = (float)n0Klasse / (float)(k.Klassen.Count - 1);
