@@ -40,7 +40,8 @@ namespace BriveVik.Classify.WinForms.UI
                     float w = ImageSize / (float)colors.Length;
                     for (int n = 0; n < colors.Length; ++n)
                     {
-                        g.FillRectangle(new BriveVik.Drawing.SolidBrush(colors[n]), new BriveVik.Drawing.RectangleF(n * w, 0, (n + 1) * w, ImageSize));
+                        using var brush = new BriveVik.Drawing.SolidBrush(colors[n]);
+                        g.FillRectangle(brush, new BriveVik.Drawing.RectangleF(n * w, 0, (n + 1) * w, ImageSize));
                     }
                 }
                 return bm;
