@@ -76,5 +76,23 @@ namespace Easymap.Tests.Classify
                 Assert.Equal(new[] { 0, 1, 2 }, new[] { 10.0, 55.0, 90.0 }.Select(v => edit.Klassifizierung.AnalyseIndex(v)));
             }
         }
+
+        [Fact]
+        public void CentringTheGradientOnTheOnlyClassKeepsItsColour()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            Assert.Equal(1, classification.GenAequidistant(1, 0.0, 10.0));
+            var before = BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(classification.GetKlasse(0).farbe);
+            var command = typeof(BriveVik.Classify.WinForms.UI.EditCtrl).Assembly
+                .GetType("BriveVik.Classify.WinForms.UI.EditCtrlCommands.CmdVerlaufAuf0Zentrieren");
+
+            // As the command runs when the user picks "asymmetric gradient" with the single class selected.
+            command.GetMethod("DoCommand", new[] { typeof(Klassifizierung), typeof(int) }).Invoke(null, new object[] { classification, 0 });
+
+            Assert.All(classification.Farbverlauf, stop => Assert.False(float.IsNaN(stop.Anteil)));
+            Assert.Equal(before, BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(classification.GetKlasse(0).farbe));
+        }
+
     }
 }
