@@ -94,5 +94,16 @@ namespace Easymap.Tests.Classify
             Assert.Equal(before, BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(classification.GetKlasse(0).farbe));
         }
 
+        [Fact]
+        public void LoadingAFileWithoutAClassificationGivesAReadError()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-no-classification.xml");
+            System.IO.File.WriteAllText(file, "<?xml version=\"1.0\"?><SavedKlassifizierung></SavedKlassifizierung>");
+
+            var error = Assert.ThrowsAny<System.Exception>(() =>
+                BriveVik.Classify.WinForms.UI.EditCtrlCommands.CmdLoadKlassifizierungFromXml.LoadFromXmlFile(file, typeof(double)));
+
+            Assert.IsNotType<System.NullReferenceException>(error);
+        }
     }
 }
