@@ -1705,7 +1705,7 @@ namespace BriveVik.Data.Common.Scripting
 			int numChars = ToInt (right);
 
 			// A length at or above the text length returns the whole text.
-			return val.Substring (val.Length > numChars ? val.Length - numChars : 0);
+			return numChars <= 0 ? string.Empty : val.Substring (val.Length > numChars ? val.Length - numChars : 0);
 		}
 
 		public string Rechts (string val, double? right)
