@@ -406,5 +406,22 @@ namespace Easymap.Tests.Data
             Assert.Contains("Umsatz", captions);
             Assert.DoesNotContain("Name", captions);
         }
+
+        [Fact]
+        public void FormulaColumnDatumWocheCountsTheFirstDaysOfJanuaryToTheOldYearsLastWeek()
+        {
+            var dates = new System.Data.DataTable("Termine");
+            dates.Columns.Add("Datum", typeof(DateTime));
+            foreach (int day in new[] { 1, 3, 4 })
+                dates.Rows.Add(new DateTime(2021, 1, day));
+            var table = new DataSource(dates, true) { Name = "Termine" };
+
+            // A formula column DatumWoche([Datum]): Friday 1 and Sunday 3 January 2021 lie in the
+            // last ISO week of 2020, Monday 4 January starts the first week of 2021.
+            var column = new ExpressionColumn(table) { Caption = "Woche", Expression = "DatumWoche([Datum])" };
+            table.Columns.Add(column);
+
+            Assert.Equal(new object[] { "2020-53", "2020-53", "2021-01" }, Values(table, column));
+        }
     }
 }
