@@ -82,5 +82,28 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        // The label layer's text typed in braces around its [Standardbeschriftung]: each area's label shows the braces.
+        [Fact]
+        public void ALabelTextInBracesShowsTheBracesAroundEachAreasLabel()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-label-braces-" + System.Guid.NewGuid().ToString("N"));
+            try
+            {
+                Directory.CreateDirectory(folder);
+                string json = Path.Combine(folder, "areas.geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[{""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(doc.ActivePage.MapContainer.Zeichenflaeche));
+                var labels = doc.NodeManager.FindByType<EMGeographicAreatextLayer>(false).Single();
+                labels.AreatextAnalysis.TextFormat = "{" + labels.AreatextAnalysis.TextFormat + "}";
+                Assert.Equal("{A}", labels.AreatextAnalysis.GetObjectLabel(0));
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
