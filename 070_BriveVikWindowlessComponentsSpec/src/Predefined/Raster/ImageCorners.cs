@@ -17,15 +17,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 
         #region Konstruktoren
         /// <summary>
-        /// This constructor stores Top and Bottom as X and Left and Right as Y; the implicit
-        /// conversion from RectangleF uses the other order.
+        /// This constructor stores Left and Right as X and Top and Bottom as Y; unlike the
+        /// implicit conversion from RectangleF, Top is north.
         /// </summary>
         public ImageCorners(RectangleF frt)
         {
-            this.NorthWest = new PointF(frt.Top, frt.Left);
-            this.NorthEast = new PointF(frt.Top, frt.Right);
-            this.SouthWest = new PointF(frt.Bottom, frt.Left);
-            this.SouthEast = new PointF(frt.Bottom, frt.Right);
+            this.NorthWest = new PointF(frt.Left, frt.Top);
+            this.NorthEast = new PointF(frt.Right, frt.Top);
+            this.SouthWest = new PointF(frt.Left, frt.Bottom);
+            this.SouthEast = new PointF(frt.Right, frt.Bottom);
         }
         #endregion
 
@@ -135,7 +135,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster
 
                 // Schritt 2: Es gibt einen Punkt, von der Mitte aus in der Richtung des gültigen Weges.
                 //            Genau auf dieser Geraden kann der Punkt liegen, wenn von der Mitte aus gerechnet wird
-                PointF p = new PointF((di * pCenNearp.X - pcenp.X), (di * pCenNearp.Y - pcenp.Y));
+                PointF p = new PointF((di * pCenNearp.X - (di - 1) * pcenp.X), (di * pCenNearp.Y - (di - 1) * pcenp.Y));
                 return p;
             }
             // If neither 1/2 nor 1/4 of the way gives a finite point, the non-finite value is
