@@ -171,7 +171,7 @@ namespace BriveVik.Data.Providers.Gartavel.EMPlugin.Commands
             MultiPolygon selectionServicePolygon = GeometryConversion.ToServiceMultiPolygon(selectionPolygon);
             QueryModel query = GetQueryModel(selectionServicePolygon);
 
-            var frm = CreateForm(parentWindow, query);
+            using var frm = CreateForm(parentWindow, query);
             // The import is offered only when the browser form closes with OK, which the shop's
             // Leave callback sets on success.
             DialogResult diagResult = frm.ShowDialog(parentWindow);
@@ -238,7 +238,7 @@ namespace BriveVik.Data.Providers.Gartavel.EMPlugin.Commands
 
         private DialogResult HandleNoSelectionShowUI(IWin32Window parentWindow)
         {
-            var dialog = new BriveVik.Common.Controls.Wizard.WizardDialog();
+            using var dialog = new BriveVik.Common.Controls.Wizard.WizardDialog();
             dialog.Title = SolidCaption;
             dialog.CaptionXamlImageDefinition = GetXamlImageContent();
             dialog.ApplyPageImage = false;
