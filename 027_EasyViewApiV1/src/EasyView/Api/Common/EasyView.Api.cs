@@ -34,7 +34,7 @@ namespace EasyView.Api.Common
         {
             using (MemoryStream ms = new MemoryStream())
             {
-                Rijndael RijndaelCipher = Rijndael.Create();
+                using Rijndael RijndaelCipher = Rijndael.Create();
                 // Set the key for the data.
                 RijndaelCipher.Key = Key;
                 RijndaelCipher.IV = IV;
@@ -73,7 +73,7 @@ namespace EasyView.Api.Common
         {
             using (MemoryStream ms = new MemoryStream())
             {
-                Rijndael RijndaelCipher = Rijndael.Create();
+                using Rijndael RijndaelCipher = Rijndael.Create();
                 // Set the key for the data.
                 RijndaelCipher.Key = Key;
                 RijndaelCipher.IV = IV;
