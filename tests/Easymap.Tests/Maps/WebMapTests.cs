@@ -155,6 +155,15 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void TilesForTheWholeWorldEndAtTheLastTileOfTheGrid()
+        {
+            // At zoom level 2 the web mercator grid has 4 x 4 tiles, numbered 0 to 3 in each direction.
+            var area = TileSetRasterProvider.GetTileAddressArea(BriveVik.Maps.Providers.OgcApi.Tiles.TileSystem.VirtualEarthTileSystem, 2, new RectangleF(-180, -90, 360, 180));
+
+            Assert.Equal(new[] { 0, 0, 3, 3 }, new[] { area.Item1.Col, area.Item1.Row, area.Item2.Col, area.Item2.Row });
+        }
+
         /// <summary>Capabilities of one layer over lon 8..10, lat 48..50 whose tiles come from <paramref name="template"/>.</summary>
         [Fact]
         public void AddressWithOnlyAQueryIsDownloadedIntoTheCache()
