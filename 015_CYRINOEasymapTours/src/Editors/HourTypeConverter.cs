@@ -11,7 +11,7 @@ namespace CYRINO.Easymap.Tours.Editors
     internal class HourTypeConverter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => sourceType == typeof(string);
-        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => destinationType == typeof(int) || destinationType == typeof(double);
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => destinationType == typeof(int) || destinationType == typeof(double) || destinationType == typeof(string);
 
         public override object? ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
