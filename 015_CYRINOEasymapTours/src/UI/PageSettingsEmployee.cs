@@ -257,7 +257,7 @@ namespace CYRINO.Easymap.Tours.UI
                 error = true;
             }
 
-            error |= !_Binders.All(x => x.Validate());
+            error |= _Binders.Count(x => !x.Validate()) > 0;
 
             if (cmbProfile.SelectedItem == null)
             {
