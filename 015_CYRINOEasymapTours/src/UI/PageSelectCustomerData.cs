@@ -108,13 +108,14 @@ namespace CYRINO.Easymap.Tours.UI {
                         tableKopplungSelector1.SetGeocoder(PlanSettings.CustomerGeocoder);
                     }
                 }
+                panelColumns.Visible = true;
             } else {
-                // Without a data source all column lists are emptied and the page cannot go on.
+                // Without a data source all column lists are emptied and hidden, and the page cannot go on.
                 DataSource = null;
                 cmbKeyColumn.DataSource = null;
                 cmbNameColumn.DataSource = null;
                 cmbReferenceColumn.DataSource = null;
-                panelColumns.Visible = true;
+                panelColumns.Visible = false;
             }
             ValidatePage();
         }
