@@ -681,5 +681,72 @@ namespace Easymap.Tests.Programs
                 }
             }
         }
+
+        // Tourenplanung (Ausgleich) over two weeks with opening hours: a customer closed on Mondays counts once, not once a
+        // Monday of the period, so the plan is made (it was refused as if every customer were closed on Mondays).
+        [Fact]
+        public void ABalancedTourPlanOverTwoWeeksIsMadeWhenOnlyOneCustomerIsClosedOnMondays()
+        {
+            EMDocument doc = NewDocument();
+            using (var server = new LocalXServer(FreePort()))
+            {
+                var settingsType = typeof(TourPlanSettings).Assembly.GetType("CYRINO.Easymap.Tours.Properties.Settings", true);
+                var toursSettings = (ApplicationSettingsBase)settingsType.GetProperty("Default").GetValue(null);
+                object oldUrl = toursSettings["BaseUrl"];
+                toursSettings["BaseUrl"] = server.BaseUrl;
+                try
+                {
+                    var employees = new DataTable("Mitarbeiter");
+                    employees.Columns.Add("Id", typeof(int));
+                    employees.Columns.Add("Name", typeof(string));
+                    employees.Columns.Add("Lat", typeof(double));
+                    employees.Columns.Add("Lon", typeof(double));
+                    employees.Rows.Add(1, "Berg", 49.0094, 8.4044);
+
+                    var customers = new DataTable("Kunden");
+                    customers.Columns.Add("Kd", typeof(string));
+                    customers.Columns.Add("Firma", typeof(string));
+                    customers.Columns.Add("MA", typeof(int));
+                    customers.Columns.Add("Lat", typeof(double));
+                    customers.Columns.Add("Lon", typeof(double));
+                    customers.Columns.Add("Mo", typeof(bool));
+                    customers.Rows.Add("K1", "Durlach", 1, 48.9994, 8.4714, true);
+                    customers.Rows.Add("K2", "Ettlingen", 1, 48.9414, 8.4075, false);
+
+                    var settings = new TourPlanSettings
+                    {
+                        StartDate = new DateTime(2027, 1, 4),
+                        EmployeeDataSource = AddTable(doc, employees),
+                        EmployeeKeyColumnName = "Id",
+                        EmployeeNameColumnName = "Name",
+                        EmployeeGeocoder = new LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" },
+                        CustomerDataSource = AddTable(doc, customers),
+                        CustomerKeyColumnName = "Kd",
+                        CustomerNameColumnName = "Firma",
+                        CustomerReferenceColumnName = "MA",
+                        CustomerGeocoder = new LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" },
+                        RouteProfile = "car",
+                        UseOpeningHours = true,
+                    };
+                    settings.SetMode(TourPlanMode.Balance);
+                    settings.NumberOfWeeks.Expression = "2";
+                    settings.CustomerOpeningHours[(int)DayOfWeek.Monday].Enabled.Expression = "[R.Mo]";
+
+                    var worker = new TourPlanWorker(doc, settings);
+                    var progress = new SimpleProgress(_ => { });
+                    using (IProgressOperation op = progress.BeginOperation("Tourenplanung", new CancellationTokenSource()))
+                        Assert.True(Task.Run(() => worker.RunAsync(op)).Wait(TimeSpan.FromMinutes(2)));
+
+                    Assert.Empty(worker.Warnings);
+                    Assert.Contains("POST /services/rs/XCluster/startPlanVisits", server.Requests);
+                    Assert.Equal(1, worker.EmployeeTable.Rows.Count);
+                }
+                finally
+                {
+                    toursSettings["BaseUrl"] = oldUrl;
+                    EMApplication.Current.CloseDocument(doc, false);
+                }
+            }
+        }
     }
 }
