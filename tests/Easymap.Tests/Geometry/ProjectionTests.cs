@@ -23,5 +23,15 @@ namespace Easymap.Tests.Geometry
             Assert.Equal(50.0, back.lat, 6);
             Assert.True(SpatialReference.IsEquivalent(SpatialReference.GoogleMercator, SpatialReference.FromEpsg(3857)));
         }
+
+        // A definition's bare flag, here +over (longitudes past 180° are not wrapped), is kept when the definition is read
+        // from its text, so it projects as written (the flag was dropped, and 190° E came out as 170° W).
+        [Fact]
+        public void ABareFlagOfADefinitionReadFromItsTextStillActs()
+        {
+            var mercator = new Projection(SpatialReference.LatLonWGS84, SpatialReference.FromWktString("+proj=merc +ellps=WGS84 +units=m +over"));
+            (double x, double y) m = mercator.Transform(190.0, 0.0);
+            Assert.Equal(21150703.3, m.x, 1);
+        }
     }
 }
