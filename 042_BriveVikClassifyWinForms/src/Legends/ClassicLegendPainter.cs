@@ -367,8 +367,8 @@ namespace BriveVik.Classify.WinForms.Legends
 				reFl = new RectangleF(0, 0, szw.Width, szw.Height);
 				short spva = 0;
 				float fhkv = 0;
-				Werteklasse wko = varVA == -1 ? k.Restklasse : k[varVA],
-						  wku = varVZ == -1 ? k.Restklasse : k[varVZ];
+				Werteklasse wko = varVA < 0 ? k.Restklasse : k[varVA],
+						  wku = varVZ < 0 ? k.Restklasse : k[varVZ];
 				//	Sonderregel, da in diesem Fall die Bezeichnungen dann geändert und an die Ränder geschoben werden müssen.
 
 				// Vorhandene Werte berechnen
@@ -513,7 +513,7 @@ namespace BriveVik.Classify.WinForms.Legends
 									g.DrawString(unendlichOben, f, Brushes.Black, szp, sf);
 									// An open upper bound skips X past the whole range area, so
 									// labels start where they do on bounded rows.
-									szp.X = rt.Right + huw / 2 + sze.Width + szv.Width + szf.Width + szv.Width + szs.Width + szv.Width;
+									szp.X = rt.Right + sze.Width + szv.Width + szf.Width + szv.Width + szs.Width + szv.Width;
 								}
 								else
 								{
@@ -569,12 +569,15 @@ namespace BriveVik.Classify.WinForms.Legends
 						Font cr = new Font(f.FontFamily, f.SizeInPoints * 0.8f);
 						sf.LineAlignment = StringAlignment.Center;
 						g.DrawString(copyrightText, cr, Brushes.Black, (RectangleF)rt, sf);
+						cr.Dispose();
 					}
 				}
 			}
 			finally
 			{
 				g.RestoreTransform(ixx);
+				f.Dispose();
+				sf.Dispose();
 			}
 		}
 
