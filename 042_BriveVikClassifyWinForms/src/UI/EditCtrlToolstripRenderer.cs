@@ -15,8 +15,8 @@ namespace BriveVik.Classify.WinForms.UI
             Rectangle rect = new Rectangle(borderWidth, borderWidth,
                 e.Item.Width - (2 * borderWidth), e.Item.Height - (2 * borderWidth));
 
-            Pen buttonBorderPen = new Pen(SystemColors.ControlDark, 1.0f);
-            e.Graphics.DrawRectangle(buttonBorderPen, rect);
+            using (Pen buttonBorderPen = new Pen(SystemColors.ControlDark, 1.0f))
+                e.Graphics.DrawRectangle(buttonBorderPen, rect);
 
             // The border is drawn before the base call.
             base.OnRenderButtonBackground(e);
