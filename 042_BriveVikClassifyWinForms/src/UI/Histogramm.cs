@@ -162,6 +162,10 @@ namespace BriveVik.Classify.WinForms.UI
                     int p = ((lowd - bar1) - h) / 2;
                     g.DrawLine(PenColor, i, bar1 + p, i, lowd - p);
                 }
+                if (N[i] > 0)
+                {
+                    g.DrawLine(Pens.Black, i, lowl, i, lowl - (int)((long)N[i] * (lowl - lowd) / Nmax));
+                }
             }
         }
 
