@@ -18,6 +18,10 @@ namespace BriveVik.Classify.WinForms.UI
             get { return m_klassifizierung; }
             set
             {
+                m_klassifizierung = null;
+                // Checking this button raises CheckedChanged; with no instance assigned yet,
+                // RestoreVerteilung returns early and leaves the new instance untouched.
+                btnUser.Checked = true;
                 m_klassifizierung = value;
                 if (m_klassifizierung == null)
                 {
@@ -27,9 +31,8 @@ namespace BriveVik.Classify.WinForms.UI
                 {
                     m_savedKlassifizierung = (Klassifizierung)m_klassifizierung.Clone();
                 }
-                // Selecting user mode happens before the list is rebound. The count box is synced
-                // only afterwards, and only for a non-null classification.
-                btnUser.Checked = true;
+                // The count box is synced only after the list is rebound, and only for a non-null
+                // classification.
                 klassenliste.Klassifizierung = m_klassifizierung;
                 klassenliste.UpdateKlassen();
                 if (value != null)
