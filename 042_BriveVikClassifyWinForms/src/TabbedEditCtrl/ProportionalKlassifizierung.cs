@@ -502,7 +502,10 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl {
 		private void settingsGridItemProportionalitaet_PropertyValueChanged(object sender, EventArgs e) {
 			// Switching between linear and area scaling reapplies the current average size under
 			// the new mode.
-			settingsGridItemMittelwert_PropertyValueChanged(sender, e);
+			if (m_bIgnoreValueChanged) {
+				return;
+			}
+			UpdateSizeFieldsPreserve();
 		}
 
 		private void settingsGridComboboxItemAnpassungNachDatenaenderungen_PropertyValueChanged(object sender, EventArgs e) {
