@@ -489,6 +489,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
                 {
                     components.Dispose();
                 }
+                m_tooltip.Dispose();
             }
 
             base.Dispose(disposing);
