@@ -105,5 +105,17 @@ namespace Easymap.Tests.Classify
 
             Assert.IsNotType<System.NullReferenceException>(error);
         }
+
+        [Fact]
+        public void DirectClassificationKeepsAHexColourThatFollowsANumber()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(string);
+            classification.GenKlassenlos(new[] { "255;#00FF00" }, KlassenlosModes.Direkt);
+
+            // Both entries of the cell are colours, so the class gets a brush of two colours.
+            var brush = Assert.IsType<BriveVik.Drawing.SpecialBrushes.WideHatchBrush>(classification.Analyse("255;#00FF00").farbe);
+            Assert.Equal(2, brush.Colors.Count);
+        }
     }
 }
