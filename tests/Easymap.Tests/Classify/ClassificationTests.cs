@@ -117,5 +117,19 @@ namespace Easymap.Tests.Classify
             var brush = Assert.IsType<BriveVik.Drawing.SpecialBrushes.WideHatchBrush>(classification.Analyse("255;#00FF00").farbe);
             Assert.Equal(2, brush.Colors.Count);
         }
+
+        [Fact]
+        public void LegendOfAClassificationWithoutClassesDraws()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.Clear();
+            using (var legend = new BriveVik.Classify.WinForms.Legends.Legend { Klassifizierung = classification, Caption = "Umsatz" })
+            using (var bitmap = new System.Drawing.Bitmap(300, 200))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                legend.Draw(BriveVik.Drawing.Winforms.Extensions.FromGDI(g), new BriveVik.Drawing.RectangleF(0, 0, 300, 200));
+            }
+        }
     }
 }
