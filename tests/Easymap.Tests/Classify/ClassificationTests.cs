@@ -131,5 +131,26 @@ namespace Easymap.Tests.Classify
                 legend.Draw(BriveVik.Drawing.Winforms.Extensions.FromGDI(g), new BriveVik.Drawing.RectangleF(0, 0, 300, 200));
             }
         }
+
+        [Fact]
+        public void HistogramOfAClasslessClassificationShowsTheData()
+        {
+            double[] values = { 0.0, 50.0, 50.0, 100.0 };
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.GenKlassenlos(values, KlassenlosModes.Interval);
+            using (var histogram = new BriveVik.Classify.WinForms.UI.Histogramm { Size = new System.Drawing.Size(101, 200) })
+            using (var bitmap = new System.Drawing.Bitmap(101, 200))
+            {
+                histogram.Klassifizierung = classification;
+                histogram.Daten = values;
+                histogram.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 101, 200));
+
+                // The white band under the colour strip spans rows 80 to 150; the most frequent
+                // value, 50, fills its column from the bottom up.
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), bitmap.GetPixel(50, 100).ToArgb());
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(25, 100).ToArgb());
+            }
+        }
     }
 }
