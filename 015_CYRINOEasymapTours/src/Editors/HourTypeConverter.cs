@@ -11,7 +11,7 @@ namespace CYRINO.Easymap.Tours.Editors
     internal class HourTypeConverter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => sourceType == typeof(string);
-        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => destinationType == typeof(int) || destinationType == typeof(double);
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => destinationType == typeof(int) || destinationType == typeof(double) || destinationType == typeof(string);
 
         public override object? ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
@@ -72,6 +72,9 @@ namespace CYRINO.Easymap.Tours.Editors
                 {
                     total = Convert.ToInt32(value, culture);
                 }
+
+                if (destinationType == typeof(int)) return total;
+                if (destinationType == typeof(double)) return (double)total;
 
                 // Hours come from TotalHours, so durations of a day or more are not wrapped: 90000
                 // seconds gives "25h 0m 0s".

@@ -257,7 +257,7 @@ namespace CYRINO.Easymap.Tours.UI
                 error = true;
             }
 
-            error |= !_Binders.All(x => x.Validate());
+            error |= _Binders.Count(x => !x.Validate()) > 0;
 
             if (cmbProfile.SelectedItem == null)
             {
@@ -336,6 +336,7 @@ namespace CYRINO.Easymap.Tours.UI
             dlg.Pages.Add(page);
             dlg.Title = page.Caption;
             dlg.ShowDialog(this);
+            dlg.Dispose();
 
         }
     }

@@ -76,5 +76,81 @@ namespace Easymap.Tests.Classify
                 Assert.Equal(new[] { 0, 1, 2 }, new[] { 10.0, 55.0, 90.0 }.Select(v => edit.Klassifizierung.AnalyseIndex(v)));
             }
         }
+
+        [Fact]
+        public void CentringTheGradientOnTheOnlyClassKeepsItsColour()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            Assert.Equal(1, classification.GenAequidistant(1, 0.0, 10.0));
+            var before = BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(classification.GetKlasse(0).farbe);
+            var command = typeof(BriveVik.Classify.WinForms.UI.EditCtrl).Assembly
+                .GetType("BriveVik.Classify.WinForms.UI.EditCtrlCommands.CmdVerlaufAuf0Zentrieren");
+
+            // As the command runs when the user picks "asymmetric gradient" with the single class selected.
+            command.GetMethod("DoCommand", new[] { typeof(Klassifizierung), typeof(int) }).Invoke(null, new object[] { classification, 0 });
+
+            Assert.All(classification.Farbverlauf, stop => Assert.False(float.IsNaN(stop.Anteil)));
+            Assert.Equal(before, BriveVik.Common.Graphics.CommonBrush.GetRepresentativeColor(classification.GetKlasse(0).farbe));
+        }
+
+        [Fact]
+        public void LoadingAFileWithoutAClassificationGivesAReadError()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-no-classification.xml");
+            System.IO.File.WriteAllText(file, "<?xml version=\"1.0\"?><SavedKlassifizierung></SavedKlassifizierung>");
+
+            var error = Assert.ThrowsAny<System.Exception>(() =>
+                BriveVik.Classify.WinForms.UI.EditCtrlCommands.CmdLoadKlassifizierungFromXml.LoadFromXmlFile(file, typeof(double)));
+
+            Assert.IsNotType<System.NullReferenceException>(error);
+        }
+
+        [Fact]
+        public void DirectClassificationKeepsAHexColourThatFollowsANumber()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(string);
+            classification.GenKlassenlos(new[] { "255;#00FF00" }, KlassenlosModes.Direkt);
+
+            // Both entries of the cell are colours, so the class gets a brush of two colours.
+            var brush = Assert.IsType<BriveVik.Drawing.SpecialBrushes.WideHatchBrush>(classification.Analyse("255;#00FF00").farbe);
+            Assert.Equal(2, brush.Colors.Count);
+        }
+
+        [Fact]
+        public void LegendOfAClassificationWithoutClassesDraws()
+        {
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.Clear();
+            using (var legend = new BriveVik.Classify.WinForms.Legends.Legend { Klassifizierung = classification, Caption = "Umsatz" })
+            using (var bitmap = new System.Drawing.Bitmap(300, 200))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                legend.Draw(BriveVik.Drawing.Winforms.Extensions.FromGDI(g), new BriveVik.Drawing.RectangleF(0, 0, 300, 200));
+            }
+        }
+
+        [Fact]
+        public void HistogramOfAClasslessClassificationShowsTheData()
+        {
+            double[] values = { 0.0, 50.0, 50.0, 100.0 };
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.GenKlassenlos(values, KlassenlosModes.Interval);
+            using (var histogram = new BriveVik.Classify.WinForms.UI.Histogramm { Size = new System.Drawing.Size(101, 200) })
+            using (var bitmap = new System.Drawing.Bitmap(101, 200))
+            {
+                histogram.Klassifizierung = classification;
+                histogram.Daten = values;
+                histogram.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 101, 200));
+
+                // The white band under the colour strip spans rows 80 to 150; the most frequent
+                // value, 50, fills its column from the bottom up.
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), bitmap.GetPixel(50, 100).ToArgb());
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(25, 100).ToArgb());
+            }
+        }
     }
 }

@@ -155,7 +155,28 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void TilesForTheWholeWorldEndAtTheLastTileOfTheGrid()
+        {
+            // At zoom level 2 the web mercator grid has 4 x 4 tiles, numbered 0 to 3 in each direction.
+            var area = TileSetRasterProvider.GetTileAddressArea(BriveVik.Maps.Providers.OgcApi.Tiles.TileSystem.VirtualEarthTileSystem, 2, new RectangleF(-180, -90, 360, 180));
+
+            Assert.Equal(new[] { 0, 0, 3, 3 }, new[] { area.Item1.Col, area.Item1.Row, area.Item2.Col, area.Item2.Row });
+        }
+
         /// <summary>Capabilities of one layer over lon 8..10, lat 48..50 whose tiles come from <paramref name="template"/>.</summary>
+        [Fact]
+        public void AddressWithOnlyAQueryIsDownloadedIntoTheCache()
+        {
+            string root = "http://127.0.0.1:" + FreePort() + "/";
+            byte[] body = Encoding.UTF8.GetBytes("tile");
+            using (Serve(root, new List<string>(), path => body))
+            {
+                var result = BriveVik.Common.Web.DownloadCache.Instance.DownloadAsync(root + "?tile=" + Guid.NewGuid().ToString("N"), new BriveVik.Common.Web.DownloadCacheArgs()).GetAwaiter().GetResult();
+                Assert.Equal(body, File.ReadAllBytes(result.Filename));
+            }
+        }
+
         private static string Capabilities(string template)
         {
             return @"<Capabilities xmlns=""http://www.opengis.net/wmts/1.0"" xmlns:ows=""http://www.opengis.net/ows/1.1"" version=""1.0.0"">
