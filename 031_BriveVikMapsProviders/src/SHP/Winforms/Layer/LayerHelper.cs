@@ -25,7 +25,7 @@ namespace BriveVik.Maps.Providers.Shp.Winforms.Layer
             result.AddRange(basePages);
             // The editor is looked up by the generator's runtime type. If none is registered, only
             // the base pages are returned.
-            var styleEditor = TypeDescriptor.GetEditor(layer.StyleGenerator, typeof(WinformsPropertyPageEditor)) as WinformsPropertyPageEditor;
+            var styleEditor = layer.StyleGenerator == null ? null : TypeDescriptor.GetEditor(layer.StyleGenerator, typeof(WinformsPropertyPageEditor)) as WinformsPropertyPageEditor;
             if (styleEditor != null)
             {
                 // Limits the style choices to those this layer supports, when the editor allows
