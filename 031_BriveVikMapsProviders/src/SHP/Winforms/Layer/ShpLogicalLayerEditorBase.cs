@@ -45,7 +45,7 @@ namespace BriveVik.Maps.Providers.SHP.Winforms.Layer
                 return CreatePropertyPagesResult.Empty;
             }
             // The page list starts empty, so only the style generator's pages appear.
-            return new CreatePropertyPagesResult(LayerHelper.DefGetPropertyPages(new List<Control>(), Layer_Resources.Fuellung, layer, GetServiceProviderForEditing(args, layer)), true);
+            return new CreatePropertyPagesResult(LayerHelper.DefGetPropertyPages(new List<Control>(), GetLayerLayoutName(), layer, GetServiceProviderForEditing(args, layer)), true);
         }
 
         protected abstract String GetLayerLayoutName();
