@@ -40,14 +40,12 @@ namespace BriveVik.Common.Geometry
             if (det < 0.0)
                 return new RelativePosition() { U = double.NaN, V = double.NaN };
 
-            // The cast to float reduces precision.
-            det = (float)Math.Sqrt(det);
-            // When A is 0 (a parallelogram), this divides by zero and gives an infinite or NaN
-            // result. That result fails the range checks, which leads to -1, -1 rather than the
-            // linear solution.
-            double v1 = (-B - det) / (2 * A);
+            // The square root keeps full double precision.
+            det = Math.Sqrt(det);
+            // When A is 0 (a parallelogram), the equation is linear and v = -C / B.
+            double v1 = A == 0.0 ? -C / B : (-B - det) / (2 * A);
             double u1 = (h.X - f.X * v1) / (e.X + g.X * v1);
-            double v2 = (-B + det) / (2 * A);
+            double v2 = A == 0.0 ? -C / B : (-B + det) / (2 * A);
             double u2 = (h.X - f.X * v2) / (e.X + g.X * v2);
             double u = u1;
             double v = v1;
@@ -74,7 +72,7 @@ namespace BriveVik.Common.Geometry
         public static double Interpolate(Punkt p, Viereck v, double[] values, double errorResult)
         {
             RelativePosition rp = GetRelativePosition(p, v);
-            if (double.IsNaN(rp.U) || double.IsNaN(rp.V))
+            if (double.IsNaN(rp.U) || double.IsNaN(rp.V) || rp.U < 0 || rp.V < 0)
                 return errorResult;
 
             return Interpolate(rp, values);
