@@ -70,10 +70,10 @@ namespace BriveVik.Common.Geometry
 
             double ges = di + dii;
 
-            double gewichtung_i = 1;
-            double gewichtung_ii = 1;
-            // When the point lies on both diagonals the weights stay 1 each, so the two estimates
-            // are added rather than averaged.
+            double gewichtung_i = 0.5;
+            double gewichtung_ii = 0.5;
+            // When the point lies on both diagonals the weights stay 0.5 each, so the two estimates
+            // are averaged.
             if (ges != 0)
             {
                 // An estimate counts more the closer the point is to its diagonal; the two weights
