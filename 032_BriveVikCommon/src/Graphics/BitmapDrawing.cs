@@ -212,7 +212,7 @@ namespace BriveVik.Common.Graphics
 				// Without attributes the bitmap is copied one to one at the top-left device pixel.
 				replacement.ReplacedGraphics.DrawImageUnscaled(replacement.Bitmap, pointF);
 			} else {
-				replacement.ReplacedGraphics.DrawImage(replacement.Bitmap, rectangle);
+				replacement.ReplacedGraphics.DrawImage(replacement.Bitmap, rectangle, 0, 0, rectangle.Width, rectangle.Height, GraphicsUnit.Pixel, BitmapPaintAttributes);
 			}
 			replacement.ReplacedGraphics.Transform=t;
 			replacement.ReplacedGraphics.InterpolationMode=ipMode;
