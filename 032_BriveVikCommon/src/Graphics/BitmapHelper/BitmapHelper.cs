@@ -93,14 +93,15 @@ namespace BriveVik.Common.Graphics.BitmapHelper
                         ptf[0] = new PointF(0, 0); //upper-left
                         // The three points are upper-left, upper-right and lower-left of the
                         // target parallelogram; the fourth corner is derived from them.
-                        ptf[1] = new PointF(bmpSrc.Width - 1, 0); //upper-right
-                        ptf[2] = new PointF(0, bmpSrc.Height - 1); //lower-left
+                        ptf[1] = new PointF(bmpSrc.Width, 0); //upper-right
+                        ptf[2] = new PointF(0, bmpSrc.Height); //lower-left
 
                         _GTemp.DrawImage(bmpSrc, ptf, new Rectangle(0, 0, bmpSrc.Width, bmpSrc.Height), GraphicsUnit.Pixel, ia);
                     }
                 }
                 _G.DrawImage(bmpTemp, new Rectangle(nRand, nRand, s.Width - (2 * nRand), s.Height - (2 * nRand)));
             }
+            bmpTemp.Dispose();
             return bmpImage;
         }
 
@@ -123,12 +124,15 @@ namespace BriveVik.Common.Graphics.BitmapHelper
 
         public static void DrawBorder(IBitmap bmp, float width, Color c, IDrawingFactory fact)
         {
-            // The graphics object and the pen are not disposed if DrawRectangle throws.
+            // The graphics object is not disposed if DrawRectangle throws.
             IGraphics g = fact.CreateGraphics(bmp);
             // Width and height are reduced by one so the outline's right and bottom edges stay
             // inside the bitmap.
             Rectangle rect = new Rectangle(0, 0, bmp.Width - 1, bmp.Height - 1);
-            g.DrawRectangle(new Pen(c, width), rect);
+            using (Pen pen = new Pen(c, width))
+            {
+                g.DrawRectangle(pen, rect);
+            }
             g.Dispose();
         }
 
@@ -283,7 +287,12 @@ namespace BriveVik.Common.Graphics.BitmapHelper
             g.SmoothingMode = SmoothingMode.None;
             // Smoothing is off so the hatch dots stay exactly the replacement colour; antialiased
             // edges would blend and escape MakeTransparent.
-            g.FillRectangleInt(GetPercentBrush(percent, ReplacementTransColor), 0, 0, bmpIsolated.Width, bmpIsolated.Height);
+            Brush brush = GetPercentBrush(percent, ReplacementTransColor);
+            g.FillRectangleInt(brush, 0, 0, bmpIsolated.Width, bmpIsolated.Height);
+            if (!ReferenceEquals(brush, Brushes.Transparent))
+            {
+                brush.Dispose();
+            }
             g.Dispose();
 
             bmpIsolated.MakeTransparent(ReplacementTransColor);
@@ -400,6 +409,7 @@ namespace BriveVik.Common.Graphics.BitmapHelper
             ia.SetColorMatrix(colorMatrix);
             g.DrawImage(source, new Rectangle(0, 0, source.Width, source.Height), 0, 0, source.Width, source.Height, GraphicsUnit.Pixel, ia);
             g.Dispose();
+            ia.Dispose();
             return invertedImage;
         }
 
@@ -458,9 +468,11 @@ namespace BriveVik.Common.Graphics.BitmapHelper
 			}
 
 			// The transform gets a 32bpp ARGB bitmap; other formats are converted first.
+			bool ownsBmp = false;
 			if (bmp.PixelFormat != BriveVik.Drawing.Imaging.PixelFormat.Format32bppArgb)
 			{
                 bmp = bmp.ChangePixelFormat(BriveVik.Drawing.Imaging.PixelFormat.Format32bppArgb, g.DrawingFactory);
+                ownsBmp = true;
 			}
 
 			#region Neue Methode (nachdem GDI im GDI+ Zeichenmodus hakte)
@@ -476,7 +488,11 @@ namespace BriveVik.Common.Graphics.BitmapHelper
             ff.Bitmap = bmp;
             IBitmap im = ff.Bitmap;
             if (im == null)
-            { return; }
+            {
+                if (ownsBmp)
+                { bmp.Dispose(); }
+                return;
+            }
             
             RectangleF rBigForCorners = RectangleF.EmptyGstv;
             rBigForCorners.Insert(corners);
@@ -491,6 +507,8 @@ namespace BriveVik.Common.Graphics.BitmapHelper
 
             RectangleF rBigRect = new RectangleF(0, 0, im.Width, im.Height);
             g.DrawImage(im, ptfBigRect, rBigRect, GraphicsUnit.Pixel, attribs);
+            if (ownsBmp)
+            { bmp.Dispose(); }
             #endregion
 		}
 		
