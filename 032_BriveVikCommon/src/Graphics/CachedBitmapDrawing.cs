@@ -82,9 +82,12 @@ namespace BriveVik.Common.Graphics
 				return;
 
 			// save image
-			_bitmapDrawing.GetBitmap().Save(_filename, _imageFormat);
-			_bitmapDrawing.End();
-			_bitmapDrawing=null;
+			try {
+				_bitmapDrawing.GetBitmap().Save(_filename, _imageFormat);
+			} finally {
+				_bitmapDrawing.End();
+				_bitmapDrawing=null;
+			}
 		}
 	}
 }
