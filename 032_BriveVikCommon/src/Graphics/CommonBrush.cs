@@ -248,12 +248,12 @@ namespace BriveVik.Common.Graphics
 			}
 			else if (b is WideHatchBrush)
 			{
-				WideHatchBrush whb = (WideHatchBrush)b;
+				WideHatchBrush whb = (WideHatchBrush)b.Clone();
 				var cc = GetResultColor(whb.BackgroundColor, c, preserveAlpha);
-				// Unlike the other types, a wide hatch is changed in place and the same instance
-				// is returned.
+				// A wide hatch is cloned and the copy is changed and returned, so the caller's
+				// brush keeps its colours.
 				whb.BackgroundColor = cc;
-				return b;
+				return whb;
 			}
 			else if (b is RadialGradientBrush)
 			{
@@ -472,9 +472,10 @@ namespace BriveVik.Common.Graphics
 				pbs.Modified = true;
 				pbs.DisposeBrush = true;
 				pbs.Brush = rgb.GetNewBrushForPath(gp);
+				return pbs;
 			}
-			// Even after a radial replacement, the rectangle step still runs on the state using
-			// the path's bounds.
+			// For every other type, the rectangle step runs on the state using the path's
+			// bounds.
 			return PrepareForDrawingRectInplace(bs, gp.GetBounds());
 		}
 		#endregion
@@ -493,7 +494,8 @@ namespace BriveVik.Common.Graphics
 			// The graphics transform is applied first and the device resolution is scaled on top
 			// of it, with Append order.
 			Brush b1 = PrepareForDrawing(b, g.Transform);
-			b1 = PrepareForDrawingOnDevice(b1, new SizeF(g.DpiX, g.DpiY));
+			if (b1 != b) PrepareForDrawingOnDeviceInplace(b1, new SizeF(g.DpiX, g.DpiY));
+			else b1 = PrepareForDrawingOnDevice(b1, new SizeF(g.DpiX, g.DpiY));
 
 			return b1;
 		}
