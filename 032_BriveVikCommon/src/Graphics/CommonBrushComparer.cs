@@ -362,6 +362,7 @@ namespace BriveVik.Common.Graphics
             {
                 var xb = (TextureBrushEx)x;
                 IImage xImage = xb.Image;
+                if (xImage == null) return 0;
                 int hashCode = xb.WrapMode.GetHashCode();
                 hashCode ^= xb.Transparency.GetHashCode();
                 // The cached representative color is filled in here too, so hashing can change the
