@@ -84,7 +84,7 @@ namespace BriveVik.Common.Graphics
         {
             if (other is null) return false;
 
-            return CommonBrush.Equals(br, other.br);
+            return CommonBrushComparer.Instance.Equals(br, other.br);
         }
 
         private Color GetColor()
@@ -201,7 +201,7 @@ namespace BriveVik.Common.Graphics
 
         ulong IConvertible.ToUInt64(IFormatProvider provider)
         {
-            return (ulong)GetColor().ToArgb();
+            return (ulong)(uint)GetColor().ToArgb();
         }
     }
 }
