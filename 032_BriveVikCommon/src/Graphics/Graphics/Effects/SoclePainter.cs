@@ -91,10 +91,10 @@ namespace BriveVik.Common.Graphics.Graphics.Effects {
 
 			for (int i = 0; i < gpi.SubpathCount; i++) {
 				gpi.NextSubpath(out start, out end, out isClosed);
-				if (!isClosed) { end--; }
+				int stop = isClosed ? end + 1 : end;
 
-				for (int j = start; j < end; j++) {
-					_Line l = new _Line { From = points[j], To = points[(j + 1) % points.Length] };
+				for (int j = start; j < stop; j++) {
+					_Line l = new _Line { From = points[j], To = points[j < end ? j + 1 : start] };
 					if (cb.IntersectsWith(l.Bounds)) { lines.Add(l); }
 				}
 			}
@@ -120,6 +120,10 @@ namespace BriveVik.Common.Graphics.Graphics.Effects {
 			}
 			finally {
 				g.Restore(state);
+				gpi.Dispose();
+				brushC1.Dispose();
+				brushC2.Dispose();
+				brushC3.Dispose();
 			}
 		}
 	}
