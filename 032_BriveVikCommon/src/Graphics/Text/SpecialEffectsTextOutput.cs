@@ -92,20 +92,28 @@ namespace BriveVik.Common.Graphics.Text
 
 				IGraphicsPath pth = ((IHasDrawingFactory)g).DrawingFactory.CreateGraphicsPath();
 
-				if (fitRectangle)
+				try
 				{
-					pth.AddString(s, f.FontFamily, (int)f.Style, f.Size, rtText, sf);
+					if (fitRectangle)
+					{
+						pth.AddString(s, f.FontFamily, (int)f.Style, f.Size, rtText, sf);
+					}
+					else
+					{
+						pth.AddString(s, f.FontFamily, (int)f.Style, f.Size,
+							DrawString.GetDrawLocation(rtText, sf.Alignment), sf);
+					}
+
+					pth.Widen(pen);
+
+
+					g.FillPath(b, pth);
 				}
-				else
+				finally
 				{
-					pth.AddString(s, f.FontFamily, (int)f.Style, f.Size,
-						DrawString.GetDrawLocation(rtText, sf.Alignment), sf);
+					pen.Dispose();
+					(pth as IDisposable)?.Dispose();
 				}
-
-				pth.Widen(pen);
-
-
-				g.FillPath(b, pth);
 			}
 			finally
 			{//restore transformation
