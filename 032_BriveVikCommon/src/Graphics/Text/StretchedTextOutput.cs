@@ -1,3 +1,4 @@
+using System;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 
@@ -118,6 +119,9 @@ namespace BriveVik.Common.Graphics.Text
 
 		public static void DrawTextHalo(IGraphics g, string s, Font f, Brush b, ParallelogramF par, StringFormat sf, float fHaloWidth)
 		{
+			if (string.IsNullOrEmpty(s))
+				return;
+
 			var pen = new Pen(Color.Black, fHaloWidth);
 			pen.LineJoin = LineJoin.Round;
 
@@ -154,10 +158,12 @@ namespace BriveVik.Common.Graphics.Text
 
 
 				g.FillPath(b, pth);
+				(pth as IDisposable)?.Dispose();
 			}
 			finally
 			{
 				g.RestoreTransform(save);
+				pen.Dispose();
 			}
 
 		}
@@ -165,6 +171,9 @@ namespace BriveVik.Common.Graphics.Text
 
 		public static void DrawTextHalo(IGraphics g, string s, Font f, Brush b, RectangleF rt, StringFormat sf, float fHaloWidth)
 		{
+			if (string.IsNullOrEmpty(s))
+				return;
+
 			RectangleF rtText;
 			Matrix m = GetMatrix(g, s, f, rt, out rtText);
 
@@ -204,6 +213,8 @@ namespace BriveVik.Common.Graphics.Text
 				pth.Widen(pen);
 
 				g.FillPath(b, pth);
+				(pth as IDisposable)?.Dispose();
+				pen.Dispose();
 			}
 			finally
 			{
