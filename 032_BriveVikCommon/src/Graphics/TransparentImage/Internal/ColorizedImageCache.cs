@@ -162,6 +162,11 @@ namespace BriveVik.Common.Graphics.TransparentImage.Internal
 				height = 300;
 			}
 			// DrawMetafile hat seine Tücken
+			if (bmpTemp.Width < width || bmpTemp.Height < height)
+			{
+				bmpTemp.Dispose();
+				bmpTemp = g.DrawingFactory.CreateBitmap(300, 300);
+			}
 			int newx = (int) ((bmpTemp.Width - width)/2);
 			int newy = (int) ((bmpTemp.Height - height)/2);
 			try
