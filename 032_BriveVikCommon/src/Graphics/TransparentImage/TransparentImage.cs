@@ -717,7 +717,8 @@ namespace BriveVik.Common.Graphics.TransparentImage
                     var args2 = new TransparentImageDrawArgs(g, args.OutputSize, pt, args.Color);
                     args2.AdaptOutputRatio = args.AdaptOutputRatio;
                     args2.LineStyle = args.LineStyle;
-                    frtRes = DrawImagesHardcoded(args2);
+                    RectangleF frtHc = DrawImagesHardcoded(args2);
+                    frtRes = frtRes.IsEmpty ? frtHc : (frtHc.IsEmpty ? frtRes : RectangleF.Union(frtRes, frtHc));
                 }
                 else if (ColorizeMode == ColorizeMode.NoColorize)
                 {
