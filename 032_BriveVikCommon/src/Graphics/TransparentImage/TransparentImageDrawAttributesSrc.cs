@@ -103,7 +103,7 @@ namespace BriveVik.Common.Graphics.TransparentImage
             if (aso == null)
                 return false;
 
-            if (this.color != aso.color || this.colMode != aso.colMode)
+            if (this.color != aso.color || this.colMode != aso.colMode || this.colorTransparent != aso.colorTransparent)
                 return false;
 
             if (this.lineColor != aso.lineColor)
