@@ -34,6 +34,7 @@ namespace BriveVik.Common.Graphics.TypeEditors
 			e.Graphics.DrawLine( p,
 			                    e.Bounds.Left, y,
 			                    e.Bounds.Left + e.Bounds.Width, y );
+			p.Dispose();
 		}
 	}
 }
