@@ -44,6 +44,8 @@ namespace BriveVik.Common.Graphics.TypeEditors
 			g.DrawLines( p2, lp );
 			// The caller's smoothing mode is restored for later painting.
 			g.SmoothingMode = smh;
+			p.Dispose();
+			p2.Dispose();
 		}
 	}
 }
