@@ -81,6 +81,7 @@ namespace BriveVik.Common.Graphics
 				case LineCap.Round:
 				case LineCap.Triangle:
 				case LineCap.NoAnchor:
+					gp.Dispose();
 					return false;
 				case LineCap.SquareAnchor:
 					// Square centred on the line end: with f = 2 it spans -2..2, a side of 4.
@@ -94,6 +95,7 @@ namespace BriveVik.Common.Graphics
 				case LineCap.ArrowAnchor:
 					// Arrow caps are built directly with width and height 2f instead of from a
 					// path.
+					gp.Dispose();
 					clc = new AdjustableArrowCap( 2 * f, 2 * f );
 					return true;
 
@@ -104,6 +106,7 @@ namespace BriveVik.Common.Graphics
 					break;
 
 				default:
+					gp.Dispose();
 					return false;
 			}
 
