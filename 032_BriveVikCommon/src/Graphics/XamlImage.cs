@@ -131,7 +131,10 @@ namespace BriveVik.Common.Graphics
             }
             else
             {
-                return GetInverted().GetBitmap(s, realign);
+                using (XamlImage inverted = GetInverted())
+                {
+                    return inverted.GetBitmap(s, realign);
+                }
             }
         }
 
@@ -181,6 +184,7 @@ namespace BriveVik.Common.Graphics
 
             XamlImage reval = new XamlImage();
             // The new image holds its own transformed implementation and is disposed separately.
+            reval.Dispose();
             reval.m_impl = m_impl.GetTransformed(ColorInversion);
             return reval;
         }
@@ -218,6 +222,7 @@ namespace BriveVik.Common.Graphics
 
 			XamlImage reval = new XamlImage();
 			ColorMapTransformation ct = new ColorMapTransformation(cms);
+			reval.Dispose();
 			reval.m_impl = m_impl.GetTransformed(new ColorTransformation(ct.TransformColor));
 			return reval;
 		}
@@ -250,7 +255,10 @@ namespace BriveVik.Common.Graphics
         {
             if (DefaultAutoInvert)
             {
-                return GetInverted().GetBitmap(s, true);
+                using (XamlImage inverted = GetInverted())
+                {
+                    return inverted.GetBitmap(s, true);
+                }
             }
             else
             {
@@ -262,7 +270,10 @@ namespace BriveVik.Common.Graphics
         {
             if (outputBackground.ShouldInvert())
             {
-                return GetInverted().GetBitmap(s, true);
+                using (XamlImage inverted = GetInverted())
+                {
+                    return inverted.GetBitmap(s, true);
+                }
             }
             else
             {
