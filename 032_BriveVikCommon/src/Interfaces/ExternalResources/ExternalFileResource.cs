@@ -67,6 +67,8 @@ namespace BriveVik.Common.Interfaces.ExternalResources
         {
             // Lowercased with the invariant culture so names differing only in case hash alike,
             // matching Equals.
+            if (m_filename==null)
+                return 0;
             return m_filename.ToLowerInvariant().GetHashCode();
         }
 
