@@ -46,7 +46,7 @@ namespace BriveVik.Common.Interfaces.ExternalResources
         {
             // XOR of both hashes, so swapping the two texts yields the same hash, which only
             // causes a collision since Equals still tells them apart.
-            return m_description.GetHashCode()^m_typeDescription.GetHashCode();
+            return (m_description == null ? 0 : m_description.GetHashCode())^(m_typeDescription == null ? 0 : m_typeDescription.GetHashCode());
         }
 
         /// <see cref="Object.Equals"/>
