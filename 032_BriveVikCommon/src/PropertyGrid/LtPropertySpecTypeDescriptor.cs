@@ -194,6 +194,7 @@ namespace BriveVik.Common.PropertyGrid
                         // The nested property itself is not added, only its lifted members, so a
                         // property with both attribute kinds adds nothing from a later LTProperty.
                         result.AddRange(GetNestedProperties(pd, attributes, attributeRaw as LtNestedObject));
+                        break;
                     }
                     else if(TypeHelpers.MatchType(attributeRaw.GetType(), typeof(LTProperty)))
                     {
