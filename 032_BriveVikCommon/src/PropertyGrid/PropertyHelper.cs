@@ -37,8 +37,8 @@ namespace BriveVik.Common.PropertyGrid
                 {
                     var component = this.Instance as IComponent;
                     if(component == null) return null;
-                    // A component that is not sited has a null Site, so this line throws for it.
-                    return component.Site.Container;
+                    // A component that is not sited has a null Site, so it has no container.
+                    return component.Site == null ? null : component.Site.Container;
                 }
             }
 
