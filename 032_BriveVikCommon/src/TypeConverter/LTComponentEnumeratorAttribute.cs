@@ -37,7 +37,7 @@ namespace BriveVik.Common.TypeConverter
 					object subObj = pInfo.GetValue(obj, null);
 					// Skips a nested property that returns its own owner, which would otherwise
 					// recurse without end.
-					if (subObj != obj)
+					if (subObj != null && subObj != obj)
 					{
 						propInf = GetEnumeratorProperty(ref subObj);
 						if (propInf != null)
