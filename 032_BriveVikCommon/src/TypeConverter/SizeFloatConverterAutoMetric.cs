@@ -66,9 +66,9 @@ namespace BriveVik.Common.TypeConverter
                     DisplayUnit = Graphics.Metric.MetricUnit.Mm;
 
                 }
-                // This check runs last, so its unit wins for every value below 1. Negative values
-                // count as below 1 too.
-                if (d < 1)
+                // This check applies only to values that the millimetre check did not take. Negative
+                // values count as below 0.001 too.
+                else if (d < 1)
                 {
                     DisplayUnit = Graphics.Metric.MetricUnit.Cm;
 
