@@ -258,10 +258,11 @@ namespace BriveVik.Common.TypeConverter
             }
 
             // Small values get extra decimals. For 0.05, -log10 is about 1.3, and 1.3 + 2
-            // truncates to 3 decimals. When f is 0, log10 is -infinity and the int cast sets no
-            // useful lower bound, so the Max keeps nDigits.
+            // truncates to 3 decimals. When f is 0, log10 is -infinity, so the adjustment is
+            // skipped and nDigits is kept.
             double log10 = Math.Log10(Math.Abs(f));
-            nDigits = Math.Max(nDigits, (int)(-log10 + AdditionalDigits));
+            if (f != 0.0f)
+                nDigits = Math.Max(nDigits, (int)(-log10 + AdditionalDigits));
             string res = f.ToString("F" + nDigits.ToString());
 
             return string.Format("{0} {1}", res, s_unitToString[DisplayUnit]);
