@@ -67,7 +67,7 @@ namespace BriveVik.Common.TypeConverter
         {
             CheckFill(context);
 
-            return new StandardValuesCollection(sComponents);
+            return new StandardValuesCollection(sComponents.ToArray());
         }
 
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
