@@ -57,9 +57,11 @@ namespace BriveVik.Common.UIElements
                 {
                     desc.SkipCategoriesHint = SkipCategories;
                 }
+
+                return true;
             }
 
-            // Returns false even when the base descriptor filled the description.
+            // Returns false when the base descriptor could not fill the description.
             return false;
         }
     }
