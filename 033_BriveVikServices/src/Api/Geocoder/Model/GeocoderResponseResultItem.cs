@@ -161,7 +161,8 @@ namespace BriveVik.Services.Api.Geocoder.Model
                         break;
                     default:
                         // store other properties. 
-                        Properties[reader.Name] = reader.Value;
+                        if (reader.Prefix != "xmlns" && reader.Name != "xmlns")
+                            Properties[reader.Name] = reader.Value;
                         break;
                 }
             }
