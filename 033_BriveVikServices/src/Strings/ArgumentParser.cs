@@ -12,7 +12,7 @@ namespace BriveVik.Services.Strings
         {
             if (string.IsNullOrEmpty(s))
             {
-                return new ArgumentDictionary();
+                return new ArgumentDictionary(ignoreEmptyValues, keysIgnoreCase, separator);
             }
 
             var parts = s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries);
@@ -67,7 +67,7 @@ namespace BriveVik.Services.Strings
 
             foreach (var kv in arguments)
             {
-                if (kv.Value == null)
+                if (kv.Value == null || kv.Value.Count == 0)
                 {
                     if (ignoreEmptyValues)
                     {
