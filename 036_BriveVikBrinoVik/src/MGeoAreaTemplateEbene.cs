@@ -27,10 +27,12 @@ namespace BriveVik.BrinoVik
             {
                 string msg = "";
                 // Shown as the highest valid index; with 0 areas, count - 1 wraps to 4294967295
-                // because of unchecked.
+                // because of unchecked, so no maximum is shown then.
                 ValueType v1 = unchecked((UInt32)(pEbene->GetAreaCount() - 1)),
                     v2 = dw;
-                msg = string.Format("Gebiets-Index {0} zu groß (max. Index ist {1})", v2, v1);
+                msg = pEbene->GetAreaCount() == 0
+                    ? string.Format("Gebiets-Index {0} ungültig (keine Gebiete vorhanden)", v2)
+                    : string.Format("Gebiets-Index {0} zu groß (max. Index ist {1})", v2, v1);
                 // The message starts with the layer name so that it is clear which layer the index
                 // was meant for.
                 throw new ArgumentException(
