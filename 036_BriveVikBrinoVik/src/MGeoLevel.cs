@@ -14,9 +14,8 @@ namespace BriveVik.BrinoVik
 
         public override bool Equals(object o)
         {
-            // A non-MGeoLevel argument makes this cast throw InvalidCastException, while a null
-            // argument returns false.
-            MGeoLevel gl = (MGeoLevel) o;
+            // A non-MGeoLevel argument or a null argument returns false.
+            MGeoLevel gl = o as MGeoLevel;
             if (gl == null)
             {
                 return false;
@@ -33,8 +32,13 @@ namespace BriveVik.BrinoVik
             {
                 throw new ArgumentNullException();
             }
-            // Equality covers all three fields; GetHashCode is not overridden to match it.
+            // Equality covers all three fields; GetHashCode is overridden to match it.
             return ((gl1.m_dwHierarchie == gl2.m_dwHierarchie) && ((gl1.m_wFeinsteEbene == gl2.m_wFeinsteEbene) && (gl1.m_dwKoorSystem == gl2.m_dwKoorSystem)));
+        }
+
+        public override int GetHashCode()
+        {
+            return unchecked((int)(m_dwKoorSystem ^ (m_dwHierarchie * 31u) ^ ((uint)m_wFeinsteEbene << 16)));
         }
 
         [Description("Koordinatensystem-ID (Wert aus der geolevel.ini). Obsolet, besser sollten die Proj4-Parameter verwendet werden.")]
