@@ -431,6 +431,8 @@ namespace BriveVik.BrinoVik
             // The native copy holds the values after rounding to what the engine can store; only
             // the font size is taken back from it.
             CTextdarstellung* pTd = GetAsCTextdarstellung();
+            try
+            {
             MTextdarstellung psTd = new MTextdarstellung(pTd);
             Double workingValue;
             // The comparison runs in double; when the size differs, the whole rounded font
@@ -440,12 +442,16 @@ namespace BriveVik.BrinoVik
             {
                 m_lfSchriftart = psTd.m_lfSchriftart;
             }
+            }
+            finally
+            {
             // The temporary native object is freed and deleted here, after the managed copy has
             // been built from it, so that the copy does not read freed memory.
             if (pTd != null)
             {
                 Impl.MelraniaFreeTextdarstellung(pTd);
                 Impl.Delete(pTd);
+            }
             }
             System.GC.KeepAlive(this);
         }
