@@ -843,7 +843,7 @@ internal partial class Module1
 	internal unsafe static Exception CARGIDXEXC2DN(CLtArgumentIndexOutOfRangeException* pExc)
 	{
 		// The native message is carried into the .NET exception, but no parameter name is set.
-		return new ArgumentOutOfRangeException(GetCExceptionMsg((exception*)pExc));
+		return new ArgumentOutOfRangeException(null, GetCExceptionMsg((exception*)pExc));
 	}
 
 	internal unsafe static Exception CINVOPEXC2DN(CLtInvalidOperationException* pExc)
