@@ -157,7 +157,7 @@ namespace Easymap.AppLoader
             String instanceName = string.Format("{0}_{1}_{2}_FileListener", Application.ProductName, AppVersion, Environment.Is64BitProcess ? "x64" : "x86");
             if (CommandLineParams.ContainsFlag("instance"))
                 {
-                String customInstance = CommandLineParams.Flags["instance"];
+                String customInstance = InstanceName;
                 if (!string.IsNullOrEmpty(customInstance))
                     {
                     instanceName = instanceName + "_" + customInstance;
