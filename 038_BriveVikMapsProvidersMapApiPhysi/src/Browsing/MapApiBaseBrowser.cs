@@ -120,6 +120,10 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Browsing
 						/* Ignorieren wenn die Anfrage keine Daten zurückbringt.
 						Damit findet man auch /MapService und andere Pfade */
 					}
+					catch (OperationCanceledException) when (browseContext.CancellationToken.IsCancellationRequested)
+					{
+						throw;
+					}
 					catch (Exception e)
 					{
 						// Any other failure is reported, and the loop goes on with the next
