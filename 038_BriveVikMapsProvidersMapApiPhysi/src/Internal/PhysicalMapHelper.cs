@@ -416,8 +416,8 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 		}
 
 		/// <summary>
-		/// Markiert die Ebenen mit Datenquelle, deren Nutzungsart von includeLayer
-		/// akzeptiert wird, als eindeutig (Unique=true).
+		/// Setzt bei den Ebenen mit Datenquelle, deren Nutzungsart von includeLayer
+		/// akzeptiert wird, Unique auf den Wert von bUnique.
 		/// </summary>
 		public static void MarkContainedLayersAsUnique(this List<string> connectionStrings, bool bUnique, Predicate<LayerUsage> includeLayer)
 		{
@@ -448,8 +448,8 @@ namespace BriveVik.Maps.Providers.MapApi.PhysicalMap.Internal
 					return connectionString;
 			}
 
-			// Always sets "Unique" to "True". The bUnique argument is not used here.
-			ArgumentParser.Set(parameters, "Unique", true.ToString());
+			// Sets "Unique" to the value of bUnique.
+			ArgumentParser.Set(parameters, "Unique", bUnique.ToString());
 			connectionString = ConnectionStringParser.ToString(parameters);
 			return connectionString;
 		}
