@@ -437,6 +437,7 @@ internal static class TokenProvider
 {
     static private string? _lastToken = null;
     static private DateTime _lastTokenTime = DateTime.MinValue;
+    static private readonly object _tokenLock = new object();
 
     /// <summary>
     /// The token is cached for the whole process no matter which service provider asks; a token
@@ -450,6 +451,8 @@ internal static class TokenProvider
         if (valid is null)
             valid = TimeSpan.FromHours(1);
 
+        lock (_tokenLock)
+        {
         if (_lastTokenTime > DateTime.Now - valid + TimeSpan.FromMinutes(2))
         {
             return _lastToken;
@@ -467,5 +470,6 @@ internal static class TokenProvider
         }
 
         return token;
+        }
     }
 }
