@@ -18,7 +18,6 @@ namespace BriveVik.Maps.Services.Geocoding.AdressGeocoding
       if (columnName == (settings.PlzCol.ToTagName() ?? settings.PlzCol)) return true;
       if (columnName == (settings.OrtCol.ToTagName() ?? settings.OrtCol)) return true;
       if (columnName == (settings.DistrictCol.ToTagName() ?? settings.DistrictCol)) return true;
-      if (columnName == settings.DefaultCountry) return true;
       if (columnName == (settings.CountryCol.ToTagName() ?? settings.CountryCol)) return true;
 
       return false;
