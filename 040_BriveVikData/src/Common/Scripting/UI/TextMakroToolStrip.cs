@@ -145,10 +145,11 @@ namespace BriveVik.Data.Common.Scripting.UI {
               var t1 = node.DropDown.Items.AddPreventSeparator(categoryname) as ToolStripDropDownItem;
               t1.Name = t1.Text;
               t1.Tag = item;
-              // A class with children gets only the category entry; its children are not inserted
-              // here because addeditem stays null.
+              // A class with children uses the category entry itself as the parent of its children.
               if(item.IsClass == false || item.Items.Count == 0)
                 addeditem = this.CreateToolstripItem(t1, item);
+              else
+                addeditem = t1;
               }
             else
               addeditem = this.CreateToolstripItem(node, item);
