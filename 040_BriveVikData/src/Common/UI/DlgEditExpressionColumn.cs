@@ -577,7 +577,9 @@ namespace BriveVik.Data.Common.UI
 				rect.Width = rect.Width - imgSize.Width - 2; // Abstand zwischen ICON und Text abziehen
 			}
 
-			e.Graphics.DrawString(pd.DisplayName, e.Font, new System.Drawing.SolidBrush(e.ForeColor), rect.Left, rect.Top);
+			using (var brush = new System.Drawing.SolidBrush(e.ForeColor)) {
+				e.Graphics.DrawString(pd.DisplayName, e.Font, brush, rect.Left, rect.Top);
+			}
 		}
 
 		#endregion
