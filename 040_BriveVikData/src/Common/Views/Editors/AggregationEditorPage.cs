@@ -535,6 +535,7 @@ namespace BriveVik.Data.Common.Views.Editors
             finally
             {
                 page.AddTable -= page_AddTable;
+                dlg.Dispose();
             }
         }
 
