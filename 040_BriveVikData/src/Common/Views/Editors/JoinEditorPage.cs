@@ -64,7 +64,7 @@ namespace BriveVik.Data.Common.Views.Editors
             // Only a SourceItem child preselects a source. Any other child leaves the combo empty
             // until the user picks one.
             if (Join.LeftChild is SourceItem)
-                cmbLeftDataSource.SelectedValue = ((SourceItem)Join.LeftChild).DataSourceName;
+                SelectDataSourceByName(cmbLeftDataSource, ((SourceItem)Join.LeftChild).DataSourceName);
         }
 
         private void FillRightTableCombo()
@@ -73,7 +73,31 @@ namespace BriveVik.Data.Common.Views.Editors
             foreach (ILTComponent item in View.DataSources)
                 cmbRightDataSource.Items.Add(item);
             if (Join.RightChild is SourceItem)
-                cmbRightDataSource.SelectedValue = ((SourceItem)Join.RightChild).DataSourceName;
+                SelectDataSourceByName(cmbRightDataSource, ((SourceItem)Join.RightChild).DataSourceName);
+        }
+
+        private static void SelectDataSourceByName(ComboBox combo, string name)
+        {
+            foreach (object item in combo.Items)
+            {
+                if (((ILTComponent)item).Name == name)
+                {
+                    combo.SelectedItem = item;
+                    return;
+                }
+            }
+        }
+
+        private static void SelectColumnByName(ComboBox combo, string name)
+        {
+            foreach (object item in combo.Items)
+            {
+                if (((PropertyDescriptor)item).Name == name)
+                {
+                    combo.SelectedItem = item;
+                    return;
+                }
+            }
         }
 
         private void FillLeftKeyColumns()
@@ -91,7 +115,7 @@ namespace BriveVik.Data.Common.Views.Editors
                 if (!(pd is ColumnPropertyDescriptor && ((ColumnPropertyDescriptor)pd).Hidden))
                     cmbLeftKeyColumn.Items.Add(pd);
             }
-            cmbLeftKeyColumn.SelectedValue = Join.LeftKeyColumnName;
+            SelectColumnByName(cmbLeftKeyColumn, Join.LeftKeyColumnName);
             // If the stored key column is not in the list, for example because it is hidden, the
             // first column is picked instead. An empty list leaves no selection, which keeps the
             // page invalid.
@@ -114,7 +138,7 @@ namespace BriveVik.Data.Common.Views.Editors
                 if (!(pd is ColumnPropertyDescriptor && ((ColumnPropertyDescriptor)pd).Hidden))
                     cmbRightKeyColumn.Items.Add(pd);
             }
-            cmbRightKeyColumn.SelectedValue = Join.RightKeyColumnName;
+            SelectColumnByName(cmbRightKeyColumn, Join.RightKeyColumnName);
             if (cmbRightKeyColumn.SelectedIndex < 0 && cmbRightKeyColumn.Items.Count > 0)
                 cmbRightKeyColumn.SelectedIndex = 0;
         }
