@@ -61,7 +61,10 @@ namespace BriveVik.Data.Common.Views.Editors
         if (m_Host == value) return;
         m_Host = value;
 
+        var oldControls = this.Controls.Cast<Control>().ToList();
         this.Controls.Clear();
+        foreach (var oldControl in oldControls)
+          oldControl.Dispose();
         if (Host == null || Host.View == null) return;
         // SourceItems is the host's selected list itself, so the AddRange below also grows that
         // list.
@@ -249,6 +252,7 @@ namespace BriveVik.Data.Common.Views.Editors
           DrawRelationLine(e.Graphics.FromGDI(), join, p, pts, (join == SelectedRelation));
         }
       }
+      p.Dispose();
     }
 
     private void DrawRelationLine(BriveVik.Drawing.IGraphics g, Relation rel, BriveVik.Drawing.Pen p, BriveVik.Drawing.Point[] points, bool selected)
@@ -270,6 +274,8 @@ namespace BriveVik.Data.Common.Views.Editors
           ? BriveVik.Drawing.Drawing2D.DashStyle.Dash
           : BriveVik.Drawing.Drawing2D.DashStyle.Dot;
       g.DrawLines(pen, points);
+      pen.Dispose();
+      cap.Dispose();
     }
 
     private BriveVik.Drawing.Point[] GetRelationLine(Relation rel, TableControl cleft, TableControl cright)
@@ -433,6 +439,7 @@ namespace BriveVik.Data.Common.Views.Editors
       {
         selectedRel = null;
       }
+      wiz.Dispose();
       SelectedRelation = selectedRel;
       this.Invalidate();
       return selectedRel;
@@ -528,7 +535,7 @@ namespace BriveVik.Data.Common.Views.Editors
     {
       // Delete only acts while the canvas itself has focus, so a focused child table keeps its own
       // key handling.
-      if (e.KeyCode == Keys.Delete && e.Modifiers == Keys.None && this.Focused && SelectedRelation != null)
+      if (EnableEdit && e.KeyCode == Keys.Delete && e.Modifiers == Keys.None && this.Focused && SelectedRelation != null)
       {
         // Delete a Relation from this view.
         Host.Relations.Remove(SelectedRelation);
