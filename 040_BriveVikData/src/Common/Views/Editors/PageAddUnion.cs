@@ -118,8 +118,8 @@ namespace BriveVik.Data.Common.Views.Editors
             var col = (Column)this.gridColumns.Rows[e.RowIndex].Cells[ColumnLeft.Index].Value;
             // Only right columns whose DataType equals the left column's are offered, so a row can
             // never be matched across types. The left cell is expected to hold a Column; an empty
-            // cell or no right source is not handled.
-            e.DataSource = cols.OfType<Column>().Where(c => c.DataType == col.DataType);
+            // cell is not handled, and no right source offers no columns.
+            e.DataSource = cols?.OfType<Column>().Where(c => c.DataType == col.DataType) ?? Enumerable.Empty<Column>();
         }
 
         private void cmbSrc_SelectedItemChanged(object sender, EventArgs e)
