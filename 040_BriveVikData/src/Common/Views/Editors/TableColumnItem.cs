@@ -63,11 +63,10 @@ namespace BriveVik.Data.Common.Views.Editors
 			// The all-columns entry can't be a join endpoint, so it never starts a drag.
 			if (AllColumns) return;
 
-			// Any left-button move with the mouse starts the drag once editing is enabled; the two
-			// ranges together cover every position.
+			// A left-button move past a small distance from the press point starts the drag once
+			// editing is enabled.
 			if (e.Button == MouseButtons.Left)
-				if ((m_StartPoint.X > e.X - 5 && m_StartPoint.Y > e.Y - 5) ||
-					(m_StartPoint.X < e.X + 5 && m_StartPoint.Y < e.Y + 5))
+				if (Math.Abs(e.X - m_StartPoint.X) > 5 || Math.Abs(e.Y - m_StartPoint.Y) > 5)
 					if (JoinedTableControl.EnableEdit)
 						DoDragDrop(this, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link | DragDropEffects.Scroll);
 		}
