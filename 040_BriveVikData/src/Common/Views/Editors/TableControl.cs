@@ -106,10 +106,12 @@ namespace BriveVik.Data.Common.Views.Editors
 			try
 			{
 				// alle
-				foreach (Column col in DataSource.Columns.ColumnsSorted())
-				{
-					AddColumn(col);
-				}
+				IDataSource dataSource = DataSource;
+				if (dataSource != null)
+					foreach (Column col in dataSource.Columns.ColumnsSorted())
+					{
+						AddColumn(col);
+					}
 			}
 			finally
 			{
@@ -156,7 +158,12 @@ namespace BriveVik.Data.Common.Views.Editors
 
 		public void Clear()
 		{
+			var removedControls = panelColumns.Controls.Cast<Control>().ToList();
 			panelColumns.Controls.Clear();
+			foreach (Control removed in removedControls)
+			{
+				removed.Dispose();
+			}
 		}
 
 		public JoinedTableControl JoinedTableControl
