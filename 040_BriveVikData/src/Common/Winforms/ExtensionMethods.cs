@@ -40,9 +40,9 @@ namespace BriveVik.Data.Common.Winforms
 		public static int  GetDisplayWidth(System.ComponentModel.PropertyDescriptor pd, int defaultValue = -1)
 		{
 			ColumnPropertyDescriptor cpd = pd as ColumnPropertyDescriptor;
-			// Returns -1 rather than defaultValue when the descriptor is not a column descriptor.
+			// Returns defaultValue when the descriptor is not a column descriptor.
 			if (cpd == null)
-				return -1;
+				return defaultValue;
 			return GetDisplayWidth(cpd.Column, defaultValue);
 		}
 
