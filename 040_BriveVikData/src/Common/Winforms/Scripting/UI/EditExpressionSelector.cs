@@ -129,8 +129,8 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
 		}
 
 		/// <summary>
-		/// Returns the edited expression on OK; on cancel it returns currentValue, which may be
-		/// null.
+		/// Returns the edited expression on OK unless it is empty and empty expressions are not
+		/// allowed; otherwise it returns currentValue, which may be null.
 		/// </summary>
 		private static string EditExpressionWithColumns(Func<Form, DialogResult> showDialog, IScriptingContext scriptingContext, string currentValue, bool allowEmptyExpression)
 		{
@@ -168,7 +168,10 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
 
 			if (showDialog(frm) == DialogResult.OK)
 			{
-				retVal = editPage.Expression;
+				if (!string.IsNullOrWhiteSpace(editPage.Expression) || allowEmptyExpression)
+				{
+					retVal = editPage.Expression;
+				}
 			}
 
             // Disposal is not in a finally block, so an exception from the dialog skips this
