@@ -139,13 +139,13 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
         public void AddUserdefined()
         {
             var defaultEntry = new _DefaultEntry { Caption = "(Benutzerdefiniert)", IsUserdefinedEntry = true };
-            this.listBox1.Items.Add(defaultEntry);
             // The caption depends on the option at the time of adding, so changing
             // UserDefinedOption later does not rename the entry.
             if (UserDefinedOption == UserDefinedOptions.OpenDialog)
             {
                 defaultEntry.Caption = "Erweitert...";
             }
+            this.listBox1.Items.Add(defaultEntry);
         }
 
         private string? InternalGetCurrentValueFromControls()
@@ -279,7 +279,7 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
         /// </summary>
         public DialogResult ShowDialogCore(IWin32Window? parent)
         {
-            var dlg = new DlgEditScriptedText
+            using var dlg = new DlgEditScriptedText
             {
                 Caption = this.DialogCaption,
                 Description = DialogDescription,
@@ -288,7 +288,7 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
                 Text = this.Value
             };
 
-            DialogResult result = dlg.ShowDialog(this.DialogOwner);
+            DialogResult result = dlg.ShowDialog(parent);
             if (result != DialogResult.OK)
             {
                 return result;
@@ -302,12 +302,13 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
             // Focus is restored after the dialog only if the control held it before.
             // CloseRequested is raised only when the dialog ends with OK.
             var focused = this.ContainsFocus;
+            var selected = this.listBox1.SelectedItem;
             var result = this.ShowDialogCore(DialogOwner);
             if (focused)
             {
                 this.Focus();
             }
-            if (result != DialogResult.OK)
+            if (result != DialogResult.OK || this.listBox1.SelectedItem != selected)
             {
                 return;
             }
