@@ -129,6 +129,10 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
             var ui = UITypeDescriptor.Default;
             var iconsize = contextMenuStrip1.ImageScalingSize.FromGDI();
             var colums = DataSource?.Columns?.ColumnsNotHidden();
+            if (colums == null)
+            {
+                return;
+            }
             foreach (var column in colums)
             {
                 if (!ScriptingExpression.IsCompatibleTo(column.DataType))
@@ -183,6 +187,9 @@ namespace BriveVik.Data.Common.Winforms.Scripting.UI
                 this.ScriptingExpression.Expression = Binder.Update(exp, true);
                 Binder.Validate();
             }
+            page.ScriptingContext = null;
+            dlg.Dispose();
+            page.Dispose();
         }
         #endregion
 
