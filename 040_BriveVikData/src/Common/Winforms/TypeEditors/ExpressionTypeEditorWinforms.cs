@@ -37,13 +37,19 @@ namespace BriveVik.Data.Common.Winforms.TypeEditors {
       mltf.CloseRequested += this.mltf_CloseRequested;
       mltf.ScriptingContextProvider = ScriptingContextProviderPropertyAttributeExtensions.GetScriptingContextProvider(context);
 
-      // Show the dropdown control
-      edSvc.DropDownControl(mltf);
+      try {
+        // Show the dropdown control
+        edSvc.DropDownControl(mltf);
 
-      if(!mltf.Cancelled)
-        return mltf.Text;
+        if(!mltf.Cancelled)
+          return mltf.Text;
 
-      return value;
+        return value;
+        }
+      finally {
+        mltf.CloseRequested -= this.mltf_CloseRequested;
+        mltf.Dispose();
+        }
       }
 
     // Close dropdown on request
