@@ -38,7 +38,7 @@ namespace BriveVik.Data.Common.Winforms.TypeEditors {
 
       var fsp = Data.FormatSettingsProvider.Current as IFormatSettingsProviderUI;
       if(fsp == null)
-        return null;
+        return value;
 
       // Cancel keeps the original. On OK a clone is returned, so the grid sees a new instance and
       // notices the change.
