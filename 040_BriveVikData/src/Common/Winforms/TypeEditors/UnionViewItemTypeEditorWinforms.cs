@@ -103,6 +103,7 @@ namespace BriveVik.Data.Common.Winforms.TypeEditors
                 value = currentItem;
 			}
 
+			frm.Dispose();
 			return value;
 		}
 	}
