@@ -40,7 +40,10 @@ namespace BriveVik.Data.FormatSettings.TypeConverter
 			// Cleared so a later ValueChanged from this control no longer tries to close a
 			// drop-down.
 			m_edSvc = null;
-			return dlg.Value;
+			object result = dlg.Value;
+			dlg.ValueChanged -= dlg_ValueChanged;
+			dlg.Dispose();
+			return result;
 		}
 
 		private void dlg_ValueChanged(object sender, EventArgs e)
