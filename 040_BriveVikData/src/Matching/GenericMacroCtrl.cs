@@ -710,10 +710,11 @@ namespace BriveVik.Data.Matching
             // besonderheit: wenn readonly, kann diese eigenschaft nicht per code gesetzt werden. Dann entsprechenden schutz einbauen
             bool oldUseColumnName = txtTagTextBox.UseColumnName;
             bool useColumnName = false;
+            string oldColumnName = tag.ColumnName;
             if (!string.IsNullOrEmpty(this.DecorateDataMakroNames))
             {
                 // The prefix is written into the Tag object itself, which is the one held in the
-                // tag lists.
+                // tag lists, and the original name is restored after inserting.
                 tag.ColumnName = this.DecorateDataMakroNames + tag.ColumnName;
                 useColumnName = true;
             }
@@ -729,6 +730,7 @@ namespace BriveVik.Data.Matching
             finally
             {
                 txtTagTextBox.UseColumnName = oldUseColumnName;
+                tag.ColumnName = oldColumnName;
             }
         }
 
@@ -820,6 +822,7 @@ namespace BriveVik.Data.Matching
             if (ChooseTable == null)
             {
                 TraceHelper.Assert("Tabellenauswahl ist enabled, aber kein Handler gesetzt.");
+                return;
             }
 
             var e2 = new ChooseTableEventArgs(this.TargetTable);
