@@ -209,6 +209,7 @@ namespace BriveVik.Data.Matching
 			PageChooseMatchingTable ct = CreatePageChooseMatchingTable();
 			if (ct is null)
 			{
+				dlg.Dispose();
 				e.Cancel = true;
 				return;
 			}
@@ -222,6 +223,7 @@ namespace BriveVik.Data.Matching
 			if (dlg.ShowDialog(this) == DialogResult.Cancel)
 			{
 				ct.Dispose();
+				dlg.Dispose();
 				e.Cancel = true;
 				return;
 			}
@@ -230,6 +232,7 @@ namespace BriveVik.Data.Matching
 				e.SourceTable = ct.SourceTable;
 				e.SourceKeyColumnName = ct.SourceKeyColumnName;
 				ct.Dispose();
+				dlg.Dispose();
 			}
 		}
 	}
