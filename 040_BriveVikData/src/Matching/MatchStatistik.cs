@@ -88,8 +88,8 @@ namespace BriveVik.Data.Matching
             // designer layout and kept, so OnLayout can scale the panel proportionally.
             m_fPanelAmpelVerh = (float) panelAmpel.Height / panelAmpel.Width;
             m_fPanelAmpelPaddingVerh = new SizeF(
-                (float)panelAmpel.Padding.Top / panelAmpel.Height,
-                (float)panelAmpel.Padding.Left / panelAmpel.Width);
+                (float)panelAmpel.Padding.Left / panelAmpel.Width,
+                (float)panelAmpel.Padding.Top / panelAmpel.Height);
 
             // The grid gets its two fixed rows, records and target elements, only at run time.
             // ShowStatistics and ClearStatistics write into rows 0 and 1.
@@ -395,7 +395,7 @@ namespace BriveVik.Data.Matching
         bool ShouldSerializeMaximumMillis()
         { return MaximumMillis != maxMillisDef; }
 
-        void ResetStatisticsMaximumMillis()
+        void ResetMaximumMillis()
         { MaximumMillis = maxMillisDef; }
 
 
@@ -735,8 +735,8 @@ namespace BriveVik.Data.Matching
             if (this.DesignMode)
                 return;
 
-            SolidBrush sb = new SolidBrush(Color.FromArgb(128, SystemColors.Control));
-            e.Graphics.FillRectangle(sb, new Rectangle(0, 0, this.Width, this.Height));
+            using (SolidBrush sb = new SolidBrush(Color.FromArgb(128, SystemColors.Control)))
+                e.Graphics.FillRectangle(sb, new Rectangle(0, 0, this.Width, this.Height));
         }
         #endregion
     }
