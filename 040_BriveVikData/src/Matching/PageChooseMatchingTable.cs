@@ -283,7 +283,7 @@ namespace BriveVik.Data.Matching
 
                 // The current target is added when the handler omits it, so the selection in
                 // FillTargetTables can still find it.
-                if (!args.Tables.Contains(TargetTable))
+                if (TargetTable != null && !args.Tables.Contains(TargetTable))
                     args.Tables.Add(TargetTable);
 
                 foreach (object table in args.Tables)
@@ -291,7 +291,7 @@ namespace BriveVik.Data.Matching
                     ITypedList tl = ListHelper.GetTypedList(table);
                     // Tables without a primary key are skipped, matching the rule the TargetTable
                     // setter enforces.
-                    if (!tl.ToDataSource().HasPrimaryKey())
+                    if (tl == null || !tl.ToDataSource().HasPrimaryKey())
                         continue;
 
                     yield return table;
