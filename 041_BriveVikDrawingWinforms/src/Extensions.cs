@@ -397,11 +397,17 @@ namespace BriveVik.Drawing.Winforms
 			pen.LineJoin = (LTDr2.LineJoin)p.LineJoin;
 			pen.MiterLimit = p.MiterLimit;
 			// The six Elements are the 3x2 affine matrix in order m11, m12, m21, m22, dx, dy.
-			if (p.Transform != null)
-				pen.Transform = new LTDr2.Matrix(p.Transform.Elements[0],
-				p.Transform.Elements[1], p.Transform.Elements[2],
-				p.Transform.Elements[3], p.Transform.Elements[4],
-				p.Transform.Elements[5]);
+			using (GDo.Drawing2D.Matrix tm = p.Transform)
+			{
+				if (tm != null)
+				{
+					float[] el = tm.Elements;
+					pen.Transform = new LTDr2.Matrix(el[0],
+					el[1], el[2],
+					el[3], el[4],
+					el[5]);
+				}
+			}
 			return pen;
 		}
 
