@@ -36,13 +36,13 @@ namespace BriveVik.Drawing.Winforms.GdiContext
         public void Release()
         {
             // The release has to match the way the HDC was obtained. After Release, Hdc is zero,
-            // and a second Release calls ReleaseHdc with zero.
+            // and a second Release does nothing.
             if (this.Graphics2DC != null)
             {
                 this.Graphics2DC.Dispose();
                 this.Graphics2DC = null;
             }
-            else
+            else if (this.Hdc != IntPtr.Zero)
             {
                 this.Owner.GdiplusGraphics.ReleaseHdc(this.Hdc);
             }
