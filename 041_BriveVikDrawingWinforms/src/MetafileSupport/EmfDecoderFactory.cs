@@ -54,17 +54,22 @@ namespace BriveVik.Drawing.Winforms.MetafileSupport
             var bmp = WinformsFactory.Default.CreateBitmap(10, 10);
             var gra = (WFGraphics)bmp.CreateGraphics();
 
-            var decoder = new GDI.EmfInspector.EmfDecoder(
-                sysMf,
-                a.Callback,
-                a.DrawingFactory,
-                gra.GdiplusGraphics);
-            // Start completes before the graphics and bitmap are disposed. If it throws, those two
-            // objects are not disposed.
-            decoder.Start();
-
-            gra.Dispose();
-            bmp.Dispose();
+            try
+            {
+                var decoder = new GDI.EmfInspector.EmfDecoder(
+                    sysMf,
+                    a.Callback,
+                    a.DrawingFactory,
+                    gra.GdiplusGraphics);
+                // Start completes before the graphics and bitmap are disposed. If it throws, those
+                // two objects are still disposed.
+                decoder.Start();
+            }
+            finally
+            {
+                gra.Dispose();
+                bmp.Dispose();
+            }
         }
     }
 
