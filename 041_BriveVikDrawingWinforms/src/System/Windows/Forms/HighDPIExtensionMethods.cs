@@ -337,25 +337,27 @@ namespace System.Windows.Forms
             {
                 if (angle != 0)
                 {
-                    // The rotation is about the centre of a rectangle of the bounds' size at the
-                    // origin; the bounds' X and Y offset is not included.
-                    g.TranslateTransform(bounds.Width / 2f, bounds.Height / 2f);
+                    // The rotation is about the centre of the bounds, including their X and Y
+                    // offset.
+                    g.TranslateTransform(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
                     g.RotateTransform(angle);
-                    g.TranslateTransform(-bounds.Width / 2f, -bounds.Height / 2f);
+                    g.TranslateTransform(-(bounds.X + bounds.Width / 2f), -(bounds.Y + bounds.Height / 2f));
                     g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
                 }
                 using (var font = new Font(fontName, fontSize, FontStyle.Regular, GraphicsUnit.Point))
                 {
                     // This changes the flags of the shared GenericDefault format object, not a
                     // private copy.
-                    var sf = StringFormat.GenericDefault;
-                    sf.Alignment = StringAlignment.Center;
-                    sf.LineAlignment = StringAlignment.Center;
-                    sf.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
-                    using (var br = new SolidBrush(foreColor))
+                    using (var sf = StringFormat.GenericDefault)
                     {
-                        g.DrawString(symbol, font, br, bounds, sf);
-                        
+                        sf.Alignment = StringAlignment.Center;
+                        sf.LineAlignment = StringAlignment.Center;
+                        sf.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+                        using (var br = new SolidBrush(foreColor))
+                        {
+                            g.DrawString(symbol, font, br, bounds, sf);
+                            
+                        }
                     }
                 }
             }
