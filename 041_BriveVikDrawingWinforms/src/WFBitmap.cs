@@ -48,7 +48,15 @@ namespace BriveVik.Drawing.Winforms
         public static WFBitmap FromFile(string file)
         {
             System.Drawing.Image img = System.Drawing.Image.FromFile(file);
-            return new WFBitmap((System.Drawing.Bitmap)img);
+            try
+            {
+                return new WFBitmap((System.Drawing.Bitmap)img);
+            }
+            catch (InvalidCastException)
+            {
+                img.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
