@@ -47,8 +47,8 @@ namespace BriveVik.Drawing.Winforms
 		}
 
 		/// <summary>
-		/// Duplicates are ignored. The cache is not cleared here, so families from the new
-		/// collection appear only after the next rebuild.
+		/// Duplicates are ignored. The cache is cleared when a new collection is added, so its
+		/// families appear on the next lookup.
 		/// </summary>
 		internal void AddPrivateFontCollection(PrivateFontCollection collection)
 		{
@@ -57,6 +57,7 @@ namespace BriveVik.Drawing.Winforms
                 if (!_PrivateFontCollections.Contains(collection))
                 {
                     _PrivateFontCollections.Add(collection);
+                    _InstalledFamilies = null;
                 }
             }
 		}
