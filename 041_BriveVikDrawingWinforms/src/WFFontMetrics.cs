@@ -3,7 +3,7 @@ using System;
 namespace BriveVik.Drawing.Winforms
 {
     /// <summary>
-    /// Converts design-unit metrics to the font's height in pixels at zero dpi.
+    /// Converts design-unit metrics to the font's own unit, as IFontMetrics promises.
     /// </summary>
     internal class WFFontMetrics : IFontMetrics
     {
@@ -22,9 +22,9 @@ namespace BriveVik.Drawing.Winforms
         public System.Drawing.Font Font { get; private set; }
         private float ToWorldCoords(int n)
         {
-            // Scales design units by font height over line spacing; for example 1638 units with a
-            // 20-unit height and 2048 line spacing gives about 16.
-            var wc = n * Font.GetHeight(0) / Font.FontFamily.GetLineSpacing(Font.Style);
+            // Scales design units by font size over em height; for example 1638 units with a
+            // 20-unit size and 2048 em height gives about 16.
+            var wc = n * Font.Size / Font.FontFamily.GetEmHeight(Font.Style);
             return wc;
         }
         public float Ascent { get { return ToWorldCoords(Font.FontFamily.GetCellAscent(Font.Style)); } }
