@@ -578,6 +578,7 @@ public void DrawImage(IImage image, DrawImageArgsF args) {
     // A null result means the image has no GDI+ counterpart. It is then saved to a temp file and
     // reloaded as a GDI+ bitmap.
     System.Drawing.Image gdiImage= Extensions.ToGDI(image);
+    bool disposeGdiImage= gdiImage == null;
     if (gdiImage == null) {
       string tempFile= System.IO.Path.GetTempFileName();
       try {
@@ -621,6 +622,9 @@ public void DrawImage(IImage image, DrawImageArgsF args) {
       // failures) goes to the shared error handler, which may choose to suppress it.
       if (HandleError(ex, image.ToString() ?? ""))
         throw;
+    } finally {
+      if (disposeGdiImage && gdiImage != null)
+        gdiImage.Dispose();
     }
   }
 
@@ -1811,7 +1815,8 @@ public void TranslateTransform(float dx, float dy, MatrixOrder order) {
     gdiPen.LineJoin= (System.Drawing.Drawing2D.LineJoin) p2.LineJoin;
     gdiPen.MiterLimit= p2.MiterLimit;
     if (p2.Transform != null)
-      gdiPen.Transform= new System.Drawing.Drawing2D.Matrix (p2.Transform.Elements[0], p2.Transform.Elements[1], p2.Transform.Elements[2], p2.Transform.Elements[3], p2.Transform.Elements[4], p2.Transform.Elements[5]);
+      using (System.Drawing.Drawing2D.Matrix mat= new System.Drawing.Drawing2D.Matrix (p2.Transform.Elements[0], p2.Transform.Elements[1], p2.Transform.Elements[2], p2.Transform.Elements[3], p2.Transform.Elements[4], p2.Transform.Elements[5]))
+        gdiPen.Transform= mat;
     gdiPen.Alignment= (System.Drawing.Drawing2D.PenAlignment) p2.Alignment;
     p.Owner= typeof (WFGraphics);
     return gdiPen;
@@ -1891,8 +1896,8 @@ bool InternalIsMetafileGraphics() {
       // Reads the non-public backingImage field by reflection. A metafile-backed Graphics whose
       // HDC type does not give it away is still detected here.
       var bbref= typeof (System.Drawing.Graphics).GetField ("backingImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-      var bbim= bbref.GetValue(GdiplusGraphics) as IImage;
-      return bbim != null && bbim is IMetafile;
+      var bbim= bbref.GetValue(GdiplusGraphics) as System.Drawing.Image;
+      return bbim != null && bbim is System.Drawing.Imaging.Metafile;
     } catch (Exception) {
       return false;
     }
