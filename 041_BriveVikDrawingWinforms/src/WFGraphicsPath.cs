@@ -653,9 +653,12 @@ namespace BriveVik.Drawing.Winforms
         /// <returns>A <see cref="RectangleF"/> structure that represents a bounding rectangle for this path.</returns>
         public RectangleF GetBounds(BriveVik.Drawing.Drawing2D.Matrix matrix, Pen pen)
         {
-            // Unlike the PathBoundsArgs overload, the converted matrix here is not disposed. Both
-            // arguments go straight to the extension methods.
-            return path.GetBounds(matrix.ToGDI(), pen.ToGDI(true)).FromGDI();
+            // As in the PathBoundsArgs overload, the converted matrix is disposed after the call.
+            // Both arguments go straight to the extension methods.
+            using (OTS.Matrix gdipMatrix = matrix.ToGDI())
+            {
+                return path.GetBounds(gdipMatrix, pen.ToGDI(true)).FromGDI();
+            }
         }
 
         /// <summary>
@@ -765,12 +768,12 @@ namespace BriveVik.Drawing.Winforms
         /// </summary>
         public void StartFigure(PointF mo)
         {
-            // A zero-length line at mo records the point in the path before the new figure starts.
+            // Must precede the AddLine, so the point begins the new figure rather than extending
+            // the current one.
+            path.StartFigure();
+            // A zero-length line at mo records the point as the start of the new figure.
             // Without it, the position would leave no trace in PathPoints.
             path.AddLine(mo.ToGDI(), mo.ToGDI());
-            // Must follow the AddLine. If the order were reversed, the lone point would join the
-            // next figure.
-            path.StartFigure();
         }
 
         /// <summary>
