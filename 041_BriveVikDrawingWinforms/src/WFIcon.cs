@@ -203,7 +203,7 @@ namespace BriveVik.Drawing.Winforms
 
         #region static members
         /// <summary>
-        /// An unknown id, including IDI_HAND and IDI_QUESTION, falls back to the Error icon.
+        /// An unknown id, including IDI_HAND, falls back to the Error icon.
         /// </summary>
         internal static IIcon GetSystemIcon(int id)
         {
@@ -219,6 +219,8 @@ namespace BriveVik.Drawing.Winforms
                     return GDI.SystemIcons.WinLogo.FromGDI();
                 case IDI_SHIELD:
                     return GDI.SystemIcons.Shield.FromGDI();
+                case IDI_QUESTION:
+                    return GDI.SystemIcons.Question.FromGDI();
                 default:
                     return GDI.SystemIcons.Error.FromGDI();
             }
@@ -268,8 +270,10 @@ namespace BriveVik.Drawing.Winforms
                 IntPtr handle = Shell32.IntExtractAssociatedIcon(NullHandleRef, strB, ref index);
                 if (handle != IntPtr.Zero)
                 {
-                   // icon is still null here, so a found handle also yields null and the handle is
-                   // not wrapped or released in this method.
+                   // The found handle is wrapped, and the wrapper owns and releases it on dispose.
+                   WFIcon wrapped = FromHandle(handle);
+                   wrapped.AutodisposeHandle = true;
+                   icon = wrapped;
                    return icon;
                 }
             }
