@@ -194,7 +194,10 @@ namespace BriveVik.Drawing.Winforms
                     }
                     // The Palette getter returns a copy, so the edited copy must be assigned back
                     // to take effect.
-                    img.Palette = p;
+                    if (p != null)
+                    {
+                        img.Palette = p;
+                    }
                     return;
                 }
                 throw new NotSupportedException();
