@@ -815,6 +815,7 @@ namespace BriveVik.Drawing.Winforms
             }
 
             var bmp = ico.ToBitmap();
+            (ico as IDisposable)?.Dispose();
 
             // The icon bitmap is brought to the requested size s.
             return bmp.GetLargerIcon(s, this);
@@ -904,10 +905,13 @@ namespace BriveVik.Drawing.Winforms
                         int id = int.Parse(icader[1]);
                         var hIcon = Shell32.ExtractIcon(IntPtr.Zero, icader[0].Trim('"'), id);
                         // ExtractIcon returns zero when the file holds no icon at that index, and
-                        // result then stays null.
-                        if (hIcon != IntPtr.Zero)
+                        // result then stays null. The icon owns the extracted handle and frees it
+                        // on dispose.
+                        if (hIcon != IntPtr.Zero && hIcon != (IntPtr)1)
                         {
-                            result = CreateIcon(hIcon);
+                            var extracted = WFIcon.FromHandle(hIcon);
+                            extracted.AutodisposeHandle = true;
+                            result = extracted;
                         }
                     }
                 }
