@@ -60,6 +60,7 @@ namespace BriveVik.Classify.WinForms.Controls
 
 				if (m_klassifizierung != null)
 					m_klassifizierung.Changed += m_klassifizierung_Changed;
+				SetLabelMitte();
 				this.Refresh();
 			}
 		}
@@ -164,7 +165,7 @@ namespace BriveVik.Classify.WinForms.Controls
 
 		private void DrawBorder(System.Drawing.Graphics g)
 		{
-			g.DrawRectangle(new Pen(System.Drawing.SystemColors.ControlDark), 0, 0, panel1.Width - 1, panel1.Height - 1);
+			g.DrawRectangle(System.Drawing.SystemPens.ControlDark, 0, 0, panel1.Width - 1, panel1.Height - 1);
 		}
 
 		private void panel1_Paint(object sender, PaintEventArgs e)
