@@ -220,6 +220,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
 			}
 			bmp.Dispose();
 			framepen.Dispose();
+			pen1.Dispose();
 		}
 
 		private void settingsGridItemFarbeRestklasse_PropertyValueChanged(object sender, System.EventArgs e) {
