@@ -518,12 +518,14 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             var result = dlg.ShowDialog(this);
             if (result == DialogResult.Cancel)
             {
+                dlg.Dispose();
                 return;
             }
 
             // The dialog also allows hatch brushes, but the gradient holds plain colors, so only
             // the brush's representative color is kept.
             inputValue = CommonBrush.GetRepresentativeColor(dlg.Pinsel);
+            dlg.Dispose();
             if (!replace)
             {
                 // The loop runs backwards so that each RemoveAt leaves the indices still to be
