@@ -32,14 +32,18 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCo
     protected override async Task OnExecuteAsync( IExecutionContext executionContext )
     {
       Verlauf<Color> verlauf = null;
+      Verlauf<Color> vorher = null;
       using (var dummy = GetWrappingControl())
       {
+        vorher = dummy.Klassifizierung.Farbverlauf;
         var cmd = new UI.EditCtrlCommands.CmdLoadFarbverlaufFromPal( dummy );
         await cmd.ExecuteAsync( executionContext );
         // The gradient must be read here, before the wrapping control is disposed at the end of
         // the block.
         verlauf = dummy.Klassifizierung.Farbverlauf;
       }
+      if (ReferenceEquals( verlauf, vorher ))
+        return;
       // Same order as editing the gradient: clear explicit colours, apply the loaded gradient,
       // reset the midpoint to 50, then redraw.
       Klassifizierung.RemoveExplicitColors();
