@@ -378,6 +378,22 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             m_nIgnoreCbIncludeRestklasseCheckedChanged++;
 
             UpdateKlassifizierung();
+
+            // The list copy is rebuilt so its class count matches the new setting.
+            if (m_klassifizierungFuerKlassenliste != null)
+            {
+                m_klassifizierungFuerKlassenliste.Changed -= this.m_klassifizierungFuerKlassenliste_Changed;
+                m_klassifizierungFuerKlassenliste = m_klassifizierung.CloneTyped();
+                if (this.SyncRestklasse)
+                {
+                    var oldBezeichnung = m_klassifizierung.Klassen[0].bezeichnung;
+                    m_klassifizierungFuerKlassenliste.GenAequidistant(0, 0.0, 1.0);
+                    m_klassifizierungFuerKlassenliste.Restklasse.bezeichnung = oldBezeichnung;
+                }
+                klassenliste.Klassifizierung = m_klassifizierungFuerKlassenliste;
+                m_klassifizierungFuerKlassenliste.Changed += m_klassifizierungFuerKlassenliste_Changed;
+                klassenliste.UpdateKlassen();
+            }
             
             m_nIgnoreCbIncludeRestklasseCheckedChanged--;
         }
