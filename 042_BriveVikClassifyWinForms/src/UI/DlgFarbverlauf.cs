@@ -201,7 +201,7 @@ namespace BriveVik.Classify.WinForms.UI
             {
                 m_farbverlauf = value;
                 // The point count is capped at five, the largest choice in the combo box.
-                this.AnzahlStuetzpunkte = Math.Min(5, m_farbverlauf.Count);
+                this.AnzahlStuetzpunkte = Math.Max(2, Math.Min(5, m_farbverlauf.Count));
                 groupBox1.Invalidate();
             }
         }
