@@ -38,9 +38,8 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 
 		protected override bool CalcEnabled()
 		{
-			// The command is disabled only when the base check fails and nothing is selected;
-			// either condition alone keeps it enabled.
-			if (base.CalcEnabled() == false && SelektierteKlassen.Count() < 1)
+			// The command is disabled when the base check fails or nothing is selected.
+			if (base.CalcEnabled() == false || SelektierteKlassen.Count() < 1)
 				return false;
 
 			return true;
