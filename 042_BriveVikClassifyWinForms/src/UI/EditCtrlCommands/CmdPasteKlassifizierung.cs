@@ -56,8 +56,8 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
                 return EditCtrl.CustomTagType;
 
             foreach (var wk in k.Klassen)
-                if (k.Tag != null)
-                    return k.Tag.GetType();
+                if (wk.Tag != null)
+                    return wk.Tag.GetType();
 
             return null;
         }
