@@ -113,10 +113,12 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
         {
             if (ShowPreviewDialog)
             {
-                var dlg = new BriveVik.Classify.WinForms.UI.EditCtrlCommands.UI.PreviewVerlaufAuf0Zentrieren();
-                dlg.Command = this;
-                if (dlg.ShowDialog(EditCtrl) != DialogResult.OK)
-                    return;
+                using (var dlg = new BriveVik.Classify.WinForms.UI.EditCtrlCommands.UI.PreviewVerlaufAuf0Zentrieren())
+                {
+                    dlg.Command = this;
+                    if (dlg.ShowDialog(EditCtrl) != DialogResult.OK)
+                        return;
+                }
             }
 
             // The base class runs only after the preview has been confirmed.
