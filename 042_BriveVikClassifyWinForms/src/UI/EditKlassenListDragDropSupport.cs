@@ -79,12 +79,13 @@ namespace BriveVik.Classify.WinForms.UI
         private DragDropIconSupport CreateIconSupport(DataGridViewRow dgr)
         {
             DragDropIconSupport ddiHelper = null;
+            IBitmap bm2 = null;
             try
             {
                 System.Drawing.Bitmap bm = new System.Drawing.Bitmap(GridView.Width, GridView.Height);
                 GridView.DrawToBitmap(bm, new System.Drawing.Rectangle(System.Drawing.Point.Empty, GridView.Size));
                 var cell = dgr.Cells[0];
-                IBitmap bm2 = WinformsFactory.Default.CreateBitmap(GridView.Columns[0].Width, dgr.Height);
+                bm2 = WinformsFactory.Default.CreateBitmap(GridView.Columns[0].Width, dgr.Height);
                 var gfx = WinformsFactory.Default.CreateGraphics(bm2);
                 // The source rectangle is the first visible column's cell in the full-grid
                 // snapshot, scaled into a bitmap as wide as column 0 and as high as the row.
@@ -95,6 +96,7 @@ namespace BriveVik.Classify.WinForms.UI
             }
             catch
             {
+                (bm2 as IDisposable)?.Dispose();
                 ddiHelper = new DragDropIconSupport(GridView, null, "Werteklasse");
             }
             return ddiHelper;
