@@ -104,12 +104,12 @@ namespace BriveVik.Classify.WinForms.UI
             {
                 Werteklasse klasse = m_klassifizierung.Analyse(e1.Current);
                 double val = NumericSimulation.ForceToDouble(klasse.von, m_klassifizierung.DataType);
-                if (!double.IsNaN(val))
+                if (!double.IsNaN(val) && vmax > vmin)
                 {
                     // Maps the lower bound of the value's class onto a pixel column. For example,
                     // with vmin 0, vmax 100 and width 101, a class starting at 50 lands in column
                     // 50.
-                    pos = (int)((val - vmin) * (width - 1) / (vmax - vmin));
+                    pos = (int)Math.Max(0, Math.Min(width - 1, (val - vmin) * (width - 1) / (vmax - vmin)));
                     N[pos]++;
                     if (N[pos] > Nmax)
                     {
@@ -167,6 +167,7 @@ namespace BriveVik.Classify.WinForms.UI
                     g.DrawLine(Pens.Black, i, lowl, i, lowl - (int)((long)N[i] * (lowl - lowd) / Nmax));
                 }
             }
+            PenColor.Dispose();
         }
 
         #region Vom Komponenten-Designer generierter Code
