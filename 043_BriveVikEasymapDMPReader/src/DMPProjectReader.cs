@@ -398,6 +398,8 @@ namespace BriveVik.Easymap.DMPReader
                 throw new InvalidDmpExcpetion(Properties.Resources.ErrDmpVersionZuAlt, ex); 
             }
             XmlDocument xmldoc = new XmlDocument();
+            try
+            {
             xmldoc.Load(s);
             var node = xmldoc.SelectSingleNode("Metadaten/Kundenprojekt");
             if (node == null)
@@ -454,8 +456,12 @@ namespace BriveVik.Easymap.DMPReader
                 {
                 }
             }
-            s.Close();
-            s.Dispose();
+            }
+            finally
+            {
+                s.Close();
+                s.Dispose();
+            }
             if (tmpfilename != null)
             {
                 try
