@@ -64,12 +64,11 @@ namespace BriveVik.Easymap.DMPReader
             e.Document = doc;
             doc.Caption = System.IO.Path.GetFileNameWithoutExtension(e.Filename);
 
-            m_xdoc = new XmlDocument();
-            m_xdoc.Load(e.Filename);
-
             using (PleaseWait pw = new PleaseWait(doc.Form))
                 try
                 {
+                    m_xdoc = new XmlDocument();
+                    m_xdoc.Load(e.Filename);
                     // InitPages must run before AddTables and every Insert method, because it
                     // fills m_gebietsebenenDistView, and those steps index its first entry.
                     InitPages(doc);
@@ -673,7 +672,7 @@ namespace BriveVik.Easymap.DMPReader
                     analyse.GroupByColumnName = "KEY";
 
                     n = node.SelectSingleNode("ANZAHL");
-                    if (n != null)
+                    if (n == null) return;
                     {
                         int anz = Convert.ToInt32(n.InnerText.Trim());
                         for (int i = 1; i <= anz; i++)
@@ -723,8 +722,8 @@ namespace BriveVik.Easymap.DMPReader
                         AnalysisInitializationProcess.AddAnalysisToDoc(analyse, doc);
                     }
 
-                    // The legends are created even when ANZAHL is missing, although in that case
-                    // the analysis was never added to the document.
+                    // The legends are created only when ANZAHL is present, since otherwise the
+                    // analysis is never added to the document.
                     var legendenarea = doc.NodeManager.FindFirstByType<EMPaper>();
 
                     BriveVik.WindowlessComponents.WindowlessComponent leg3, leg4;
