@@ -79,11 +79,11 @@ namespace BriveVik.WindowlessComponents
 				case MeasurementUnit.Km:
 					return 0.00001;
 				case MeasurementUnit.Point:
-					// One point is 1/72 inch, so 2.54 / 72 = 0.0352777... cm; the literal is
-					// rounded to double precision.
-					return 0.0352777777777777777777777777;
+					// One point is 1/72 inch, so a centimetre holds 72 / 2.54 = 28.3464566... points;
+					// the quotient is rounded to double precision.
+					return 72 / 2.54;
 				case MeasurementUnit.Inch:
-					return 2.54;
+					return 1 / 2.54;
 			  default:
 			  		throw new ArgumentException("Cannot Convert this MeasurementUnit");
 			}
@@ -108,8 +108,8 @@ namespace BriveVik.WindowlessComponents
 			// The returned value is how many destination units make one source unit's worth
 			// divided in reverse: Convert divides by it, so for Cm to Mm the factor is 1/10 and 5
 			// cm gives 5 / 0.1 = 50 mm.
-			double toFactor = GetUnitToCmFactor(muDst);
-			double fromFactor = 1/GetUnitToCmFactor(muSrc);
+			double toFactor = 1/GetUnitToCmFactor(muDst);
+			double fromFactor = GetUnitToCmFactor(muSrc);
 			return (float) (toFactor * fromFactor);
 		}
 
