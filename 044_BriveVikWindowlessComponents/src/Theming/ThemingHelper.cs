@@ -93,7 +93,7 @@ namespace BriveVik.WindowlessComponents.Theming {
 					float virtPerRealUnit= wc.GetOutputMeasurementComponent()?.VirtualUnitsPerRealUnit ?? 1;
 					f*= virtPerRealUnit;
 				}
-				return transformPixelToWorld.TransformSize(f);
+				return (transformPixelToWorld ?? wc.InverseCompositeTransform).TransformSize(f);
 			}
 
 			if (transformPixelToWorld == null) {
