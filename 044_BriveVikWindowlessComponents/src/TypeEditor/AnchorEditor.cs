@@ -45,7 +45,7 @@ namespace BriveVik.WindowlessComponents.TypeEditor
       if (m_edSvc == null)
         return null;
 
-      var anchorPicker = new AnchorPicker();
+      using var anchorPicker = new AnchorPicker();
 
       // Any non-Anchor value, null included, becomes VCenter, and that is also what a cancel
       // returns.
