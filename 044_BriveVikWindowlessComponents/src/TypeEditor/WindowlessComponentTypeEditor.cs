@@ -75,8 +75,10 @@ namespace BriveVik.WindowlessComponents.TypeEditor
       }
 
       // A null selection keeps the old value, so the value cannot be cleared through this editor.
-      if (treeShitList.SelectedItem != null)
-        return treeShitList.SelectedItem;
+      var selectedItem = treeShitList.SelectedItem;
+      treeShitList.Dispose();
+      if (selectedItem != null)
+        return selectedItem;
 
       return value;
     }
