@@ -1025,9 +1025,8 @@ namespace BriveVik.WindowlessComponents
                 if (loc == null)
                     return;
 
-                // The border width is stored unscaled, while the location is already signature
-                // scaled, so the width is scaled the same way before inflating.
-                borderWith *= WindowlessComponentHelper.GetSignatureScaleAdaption(this);
+                // The border width was already signature scaled in BeforeDrawBorder, matching the
+                // scaled location, so it is used as is for inflating.
 
                 var outerShRect = loc.Inflate(borderWith);
 
@@ -1973,7 +1972,10 @@ namespace BriveVik.WindowlessComponents
             PointF p = args.Point;
             var sl = SensitveLocation;
             if (sl == null)
+            {
+                args.Retransform();
                 return false;
+            }
             // wir verschieben den p soweit, dass er im Nullpunkt liegt, wenn große Koordinaten drin sind, das vermeidet signifikanzverlust.
             if (Math.Abs(p.X) > 10000 || Math.Abs(p.Y) > 10000)
             {
