@@ -535,9 +535,9 @@ namespace BriveVik.WindowlessComponents
             {
                 throw new ArgumentException("8628740976: 'child' nicht in Collection vorhanden.");
             }
-            // Clamped to 0..Count; e.g. -5 becomes 0 and 99 becomes Count.
+            // Clamped to 0..Count (0..Count - 1 in AfterInsert mode); e.g. -5 becomes 0 and 99 becomes Count.
             position = Math.Max(position, 0);
-            position = Math.Min(position, Count);
+            position = Math.Min(position, mode == InsertIndexModes.AfterInsert ? Count - 1 : Count);
 
             // In BeforeInsert mode the position is counted before the child is taken out; moving
             // index 1 to position 4 lands at index 3, right before the element that sat at 4.
