@@ -145,7 +145,7 @@ namespace BriveVik.WindowlessComponents
         {
             // A helper length is chosen by magnitude: for element 0.003 the log is about -2.5,
             // giving factor 100; for elements above 1 the factor is 1.
-            float log10 = (float)Math.Log10(Math.Abs(m.Elements[0]));
+            float log10 = (float)Math.Log10(Math.Max(Math.Abs(m.Elements[0]), Math.Abs(m.Elements[1])));
             float factor = log10 > 0 ? 1 : (float)Math.Pow(10, Math.Floor(-log10));
             return m.TransformSize(factor) / factor;
         }
