@@ -174,9 +174,8 @@ namespace BriveVik.WindowlessComponents
                 {
                     return;
                 }
-                // The check reads the current width, not the incoming value, so a negative value
-                // is stored and only the next change throws.
-                if ( m_fRasterWidth < 0f )
+                // A negative width is refused.
+                if ( value < 0f )
                 {
                     throw new ArgumentOutOfRangeException();
                 }
@@ -214,9 +213,8 @@ namespace BriveVik.WindowlessComponents
                 {
                     return;
                 }
-                // The check reads the current height, not the incoming value, so a negative value
-                // is stored and only the next change throws.
-                if ( m_fRasterHeight < 0f )
+                // A negative height is refused.
+                if ( value < 0f )
                 {
                     throw new ArgumentOutOfRangeException();
                 }
@@ -345,6 +343,7 @@ namespace BriveVik.WindowlessComponents
                 // Restored in finally so that an exception while drawing cannot leave the reset
                 // transform on the Graphics.
                 e.Graphics.RestoreTransform( gs );
+                pen.Dispose();
             }
         }
 
@@ -786,14 +785,15 @@ namespace BriveVik.WindowlessComponents
 
         protected override void internalDrawChilds(PaintArgs e)
         {
-            // BeforeDrawChilds is called before the interrupt check, but that early return skips
-            // AfterDrawChilds, so the PaintStack push is not popped on that path.
+            // BeforeDrawChilds is called before the interrupt check, so the early return calls
+            // AfterDrawChilds to pop the PaintStack push on that path.
             bool bDrawChilds = BeforeDrawChilds(e);
 
             bool bAbort = false;
 
             if (e.IsOutputInterrupted())
             {
+                AfterDrawChilds(e);
                 return;
             }
             try
@@ -1057,7 +1057,7 @@ namespace BriveVik.WindowlessComponents
             {
                 PointF pt = Location.Pivot;
                 GetAtEventArgs e = new GetAtEventArgs( EventArgs.Empty, pt, MessageTypes.Select );
-                var canSelectChilds = CanSelectChilds;
+                var canSelectChilds = m_CanSelectChilds;
                 // Temporarily forces the flag to true to find out whether the container could
                 // select children at all, regardless of the user setting; it is put back in
                 // finally.
