@@ -798,6 +798,7 @@ namespace BriveVik.WindowlessComponents
 			InvalidatePartialPaintState();
 
 			// A new Region is infinite, so it must be emptied explicitly.
+			m_dirtyRegion?.Dispose();
 			m_dirtyRegion = new Region();
 			m_dirtyRegion.MakeEmpty();
 			nDirtyPartsCount = 0;
@@ -1171,9 +1172,9 @@ namespace BriveVik.WindowlessComponents
 				{
 				// The bitmap is scaled to fit the client area with its aspect ratio kept, and
 				// centred. Example: source 800x400, bitmap 600x600 gives a width of 400*600/600 =
-				// 400 and a height of 400, placed at (200, 0). If the source is square, neither
-				// branch runs and the result has zero size at the centre.
-				if (sourceRect.Width > sourceRect.Height)
+				// 400 and a height of 400, placed at (200, 0). A square source takes the first
+				// branch.
+				if (sourceRect.Width >= sourceRect.Height)
 					{
 					destBounds.Width = (int)(sourceRect.Height * ((double)bmWidth/(double)bmHeight));
 					destBounds.Height = sourceRect.Height;
@@ -1588,7 +1589,8 @@ namespace BriveVik.WindowlessComponents
 					catch (UserAbortDrawException)
 						{
 						FillGraphicsBackground(gOriginal);
-						gOriginal.DrawString((string)localizedTextPaintCancelled, this.Font, new SolidBrush(this.ForeColor), new Rectangle(0, 0, Width, Height), StringFormatErrorText);
+						using (SolidBrush brush = new SolidBrush(this.ForeColor))
+							gOriginal.DrawString((string)localizedTextPaintCancelled, this.Font, brush, new Rectangle(0, 0, Width, Height), StringFormatErrorText);
 						}
 					catch (Exception ex)
 						{
@@ -1682,14 +1684,20 @@ namespace BriveVik.WindowlessComponents
 			if (this.ClientRectangle.Contains(this.PointToClient(Cursor.Position)))
 				{
 				Cursor.Hide();
+				_cursorHideCount++;
 				}
 			}
+
+		private int _cursorHideCount = 0;
 
 		/// <summary>
 		/// ShowCursor
 		/// </summary>
 		protected void ShowCursor()
 			{
+			if (_cursorHideCount <= 0)
+				return;
+			_cursorHideCount--;
 			Cursor.Show();
 			}
 
@@ -1715,8 +1723,8 @@ namespace BriveVik.WindowlessComponents
 
 			g.ExcludeClip(outer);
 
-			System.Drawing.Drawing2D.HatchBrush br = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.ZigZag, System.Drawing.Color.DarkGray, System.Drawing.Color.Transparent);
-			g.FillRectangle(br, new Rectangle(0, 0, Width, Height));
+			using (System.Drawing.Drawing2D.HatchBrush br = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.ZigZag, System.Drawing.Color.DarkGray, System.Drawing.Color.Transparent))
+				g.FillRectangle(br, new Rectangle(0, 0, Width, Height));
 
 			g.Clip = oldRegion;
 			}
@@ -2311,7 +2319,7 @@ namespace BriveVik.WindowlessComponents
 
 				if (capturedComponent != null)
 				    {
-				    SendMessage(capturedComponent, MessageTypes.Mouse_Move, wwe);
+				    SendMessage(capturedComponent, MessageTypes.Mouse_Up, wwe);
 				    }
 				else
 				    {
