@@ -444,7 +444,7 @@ namespace BriveVik.WindowlessComponents
 
       // A stored viewport with zero size hides the element after reporting, yet is still assigned
       // so the component keeps the loaded value.
-      if (vp.Width == 0 || vp.Height == 0 || !vp.IsValid())
+      if (vp != null && (vp.Width == 0 || vp.Height == 0 || !vp.IsValid()))
       {
         if (wc != null)
           TraceHelper.DisplayError(wc.ToIWindow(), new InvalidParallelogramFException(
@@ -454,6 +454,7 @@ namespace BriveVik.WindowlessComponents
             string.Format("Viewport-Eigenschaft von Element {0} ist ungültig.\nDas Element wird unsichtbar geschaltet.", Caption)), true);
         
         Visible = false;// stop the error at this stage, since it causes further problems later
+        m_viewport = vp;
       }
 
       Viewport = vp;
@@ -466,7 +467,7 @@ namespace BriveVik.WindowlessComponents
       }
       catch (NotSupportedException) {}
 
-      if (ivp.Width == 0 || ivp.Height == 0 || !ivp.IsValid())
+      if (ivp != null && (ivp.Width == 0 || ivp.Height == 0 || !ivp.IsValid()))
       {
         if (wc != null)
           TraceHelper.DisplayError(wc.ToIWindow(), new InvalidParallelogramFException(
