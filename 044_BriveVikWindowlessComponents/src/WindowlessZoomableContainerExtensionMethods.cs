@@ -294,7 +294,8 @@ namespace BriveVik.WindowlessComponents
         public static bool ZoomRange(this IWindowlessZoomableContainer zoomableContainer, WindowlessComponent[] wcs)
         {
             var prtltTotal = GetUnionRect(zoomableContainer, wcs);
-            zoomableContainer.ZoomRect(prtltTotal);
+            if (!prtltTotal.IsEmpty)
+                zoomableContainer.ZoomRect(prtltTotal);
             return true;
         }
         public static bool ZoomSelection(this IWindowlessZoomableContainer zoomableContainer)
