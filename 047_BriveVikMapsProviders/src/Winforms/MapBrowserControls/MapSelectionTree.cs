@@ -270,6 +270,8 @@ namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls
                 folders.Add(s);
             }
 
+            if (_CancellationTokenSource.IsCancellationRequested)
+                _CancellationTokenSource = new CancellationTokenSource();
             var args = new BrowseArgs(BrowseContextFactory);
             args.CancellationToken = _CancellationTokenSource.Token;
             args.ServiceProvider   = ServiceProvider;
@@ -299,6 +301,7 @@ namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls
             {
                 TraceHelper.TraceAndReportError(ex, true, true);
             }
+            browseResultTimer.Stop();
             _CurrentBrowseArgs = null;
             FireBrowseFinish();
         }
@@ -443,7 +446,7 @@ namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls
             TraceHelper.Assert(imageList.Images.ContainsKey(nNew.ImageKey), false);
             int pos       = 0;
             for (pos = 0; pos < tnc.Count; pos++)
-                if (CompareNode(tnc[pos], nNew) != -1) break;
+                if (CompareNode(tnc[pos], nNew) >= 0) break;
             tnc.Insert(pos, nNew);
             if (!BrowseResultPath.IsNullOrEmpty(pathRemaining))
                 return GetHierarchyNode(nNew, data, pathRemaining);
@@ -469,7 +472,7 @@ namespace BriveVik.Maps.Providers.Winforms.MapBrowserControls
                     // argument, both nodes stay.
                     var brRemove = choose(brOld, brNew);
                     if(brRemove == brNew) tnNew.Remove();
-                    else if (brRemove == brOld) tnc[i].Remove();
+                    else if (brRemove == brOld) { tnc[i].Remove(); --i; }
                 }
             }
         }
