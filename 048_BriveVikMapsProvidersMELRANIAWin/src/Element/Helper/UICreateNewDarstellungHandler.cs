@@ -63,7 +63,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.Element.Helper
             form.Style = new TextualStyle(dar);
 
             // On cancel no ID is assigned and nothing is written to the template.
-            if (form.ShowDialog(ApplicationMainWnd.MainWnd) == DialogResult.Cancel)
+            DialogResult result = form.ShowDialog(ApplicationMainWnd.MainWnd);
+            form.Dispose();
+            if (result == DialogResult.Cancel)
             {
                 e.Cancel = true;
                 return;
@@ -94,7 +96,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.Element.Helper
             dar.Legendentext = Resources.BenutzerdefinierteDarstellung;
             form.Style = new PunctiformStyle(dar);
 
-            if (form.ShowDialog(ApplicationMainWnd.MainWnd) == DialogResult.Cancel)
+            DialogResult result = form.ShowDialog(ApplicationMainWnd.MainWnd);
+            form.Dispose();
+            if (result == DialogResult.Cancel)
             {
                 e.Cancel = true;
                 return;
