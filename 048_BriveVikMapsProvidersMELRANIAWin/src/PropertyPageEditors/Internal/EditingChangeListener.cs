@@ -167,7 +167,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Internal
             ushort id = darstellung.ID;
             // ID 0 is rejected outright.
             if (id == 0)
-                throw new ArgumentOutOfRangeException(Resources.IDZerovalueNotPermitted);
+                throw new ArgumentOutOfRangeException(nameof(darstellung.ID), Resources.IDZerovalueNotPermitted);
 
             Guid guid = (sender as BaseStyle).Guid;
 
