@@ -70,9 +70,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.Surrogat
 		[System.ComponentModel.TypeConverter(typeof(DoppellinieTypeConverter))]
 		[RefreshPropertiesAttribute(RefreshProperties.All)]
 		public byte Doppellinie {
-			// For IDs up to 8000 the getter reports 0, so the plain single-colour view applies and
+			// For IDs up to 20 the getter reports 0, so the plain single-colour view applies and
 			// setting a non-zero value there still stores Highway.
-			get { return m_gd.ID > 8000 ? m_gd.Highway : Convert.ToByte(0); }
+			get { return m_gd.ID > Convert.ToUInt32(20) ? m_gd.Highway : Convert.ToByte(0); }
 			set {
 				if (Doppellinie != value) {
 					m_gd.Highway = value;
