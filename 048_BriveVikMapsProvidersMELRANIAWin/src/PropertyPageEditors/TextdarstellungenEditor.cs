@@ -382,8 +382,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors
         {
             m_layer.WantModTemplate();
             // Each pass clears the selection and selects only the new copy. The loop enumerates
-            // SelectedIndices, which this changes during the loop.
-            foreach (int idx in listBox1.SelectedIndices)
+            // a snapshot of SelectedIndices taken before the loop.
+            foreach (int idx in listBox1.SelectedIndices.Cast<int>().ToList())
             {
                 EditableTextdarstellung etd = (EditableTextdarstellung)listBox1.Items[idx];
                 MTextdarstellung newTd = (MTextdarstellung)etd.Textdarstellung.Clone(m_layer.Geographie);
