@@ -77,7 +77,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI
 
             Drawing.Rectangle r = new Drawing.Rectangle(x, e.Bounds.Top, e.Bounds.Height, e.Bounds.Height);
 
-            e.Graphics.DrawRectangle(new Pen(SystemColors.Control), e.Bounds);
+            e.Graphics.DrawRectangle(SystemPens.Control, e.Bounds);
 
             MGeoHardcodedSymbol.Draw(form,
                     g.FromGDI(),
