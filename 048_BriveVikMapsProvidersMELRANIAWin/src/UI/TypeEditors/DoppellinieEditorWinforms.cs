@@ -64,7 +64,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
             edSvc.DropDownControl(lcc);
 
             // With no selection, SelectedIndex is -1, and the unchecked cast turns that into 255.
-            return (byte)lcc.SelectedIndex;
+            byte result = (byte)lcc.SelectedIndex;
+            lcc.Dispose();
+            return result;
         }
 
         private void lcc_SelectedIndexChanged(object sender, EventArgs e)
