@@ -72,7 +72,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
             edSvc.DropDownControl(lcc);
 
             // The selected index is turned back into a form number through IndexToValue.
-            return lcc.SelectedForm;
+            ushort result = lcc.SelectedForm;
+            lcc.SelectedIndexChanged -= new EventHandler(this.lcc_SelectedIndexChanged);
+            lcc.Dispose();
+            return result;
         }
 
         private void lcc_SelectedIndexChanged(object sender, EventArgs e)
@@ -114,17 +117,17 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
         }
 
         /// <summary>
-        /// Index and form number map one to one. IndexToValue and ValueToIndex must change
-        /// together.
+        /// Index n holds form n + 1, as the list is filled from form 1. IndexToValue and
+        /// ValueToIndex must change together.
         /// </summary>
         private ushort IndexToValue(int n)
         {
-            return (ushort)n;
+            return (ushort)(n + 1);
         }
 
         private int ValueToIndex(ushort n)
         {
-            return n;
+            return n - 1;
         }
 
         public ushort SelectedForm
@@ -135,7 +138,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Winforms.UI.TypeEditors
             }
             set
             {
-                // A form number at or beyond the item count throws ArgumentOutOfRangeException.
+                // A form number beyond the item count throws ArgumentOutOfRangeException.
                 SelectedIndex = ValueToIndex(value);
             }
         }
