@@ -94,7 +94,7 @@ namespace BriveVik.
             if (origScale == double.MinValue)
                 return;
 
-            var dlg = new DlgEditMaszstab();
+            using (var dlg = new DlgEditMaszstab()) {
 
             dlg.Maßstab = origScale;
             dlg.MaxMaßstab = minMaxNonleavingScale;
@@ -112,6 +112,7 @@ namespace BriveVik.
             } finally {
                 if (this.UndoManager != null)
                     this.UndoManager.EndContainer();
+            }
             }
         }
     }
