@@ -65,7 +65,7 @@ namespace BriveVik.
             if (this.CancelExecution(commandExecuteArgs))
                 return;
 
-            var dlg = new DlgPageSetup();
+            using (var dlg = new DlgPageSetup()) {
 
             if (this.PrinterSettings != null)
                 dlg.PhysicalPrinterSettings = this.PrinterSettings;
@@ -94,6 +94,7 @@ namespace BriveVik.
             } finally {
                 if (this.UndoManager != null)
                     this.UndoManager.EndContainer();
+            }
             }
         }
     }
