@@ -65,12 +65,12 @@ namespace BriveVik.Easymap.Controls.Controls
         }
 
         /// <summary>
-        /// Reports true even though Add, Insert, Remove and Clear still change the wrapped
+        /// Reports false because Add, Insert, Remove and Clear change the wrapped
         /// collection. Only the indexer setters reject writes.
         /// </summary>
         public bool IsReadOnly
         {
-            get { return true; }
+            get { return false; }
         }
 
         /// <summary>
