@@ -11,6 +11,10 @@ namespace BriveVik.Easymap.Controls.Controls
     {
         private TabControl m_ctc;
         private CrownwoodTabCollectionWrapper m_collWrapper;
+        private TabControlSelectionChangedHandler m_selectionChanged;
+        private bool m_selectionHooked;
+        private EventHandler m_addTabRequested;
+        private bool m_addTabHooked;
 
         #region Construction and Destruction
         public CrownwoodTabControlWrapper(TabControl ctc)
@@ -100,23 +104,25 @@ namespace BriveVik.Easymap.Controls.Controls
         {
             add
             {
-                // Each add subscribes a new handler that wraps the old and new pages and passes
-                // this wrapper as sender.
-                m_ctc.SelectionChanged += delegate(TabControl s, TabPage _o, TabPage _n)
+                // A single handler on the control wraps the old and new pages and passes
+                // this wrapper as sender to every added handler.
+                if (!m_selectionHooked)
                 {
-                    value(this, new TabControlSelectionChangedArgs(
-                        new CrownwoodTabPageWrapper(_o),
-                        new CrownwoodTabPageWrapper(_n)));
-                };
+                    m_ctc.SelectionChanged += delegate(TabControl s, TabPage _o, TabPage _n)
+                    {
+                        TabControlSelectionChangedHandler handler = m_selectionChanged;
+                        if (handler != null)
+                            handler(this, new TabControlSelectionChangedArgs(
+                                new CrownwoodTabPageWrapper(_o),
+                                new CrownwoodTabPageWrapper(_n)));
+                    };
+                    m_selectionHooked = true;
+                }
+                m_selectionChanged += value;
             }
             remove
             {
-                m_ctc.SelectionChanged -= delegate(TabControl s, TabPage _o, TabPage _n)
-                {
-                    value(this, new TabControlSelectionChangedArgs(
-                        new CrownwoodTabPageWrapper(_o),
-                        new CrownwoodTabPageWrapper(_n)));
-                };
+                m_selectionChanged -= value;
             }
         }
 
@@ -125,17 +131,21 @@ namespace BriveVik.Easymap.Controls.Controls
             add
             {
                 // Raised with this wrapper as sender and empty event arguments.
-                m_ctc.AddTabPressed += delegate(object s, EventArgs a)
+                if (!m_addTabHooked)
                 {
-                    value(this, EventArgs.Empty);
-                };
+                    m_ctc.AddTabPressed += delegate(object s, EventArgs a)
+                    {
+                        EventHandler handler = m_addTabRequested;
+                        if (handler != null)
+                            handler(this, EventArgs.Empty);
+                    };
+                    m_addTabHooked = true;
+                }
+                m_addTabRequested += value;
             }
             remove
             {
-                m_ctc.AddTabPressed -= delegate(object s, EventArgs a)
-                {
-                    value(this, EventArgs.Empty);
-                };
+                m_addTabRequested -= value;
             }
         }
 
