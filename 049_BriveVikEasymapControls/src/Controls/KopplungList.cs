@@ -129,10 +129,10 @@ namespace BriveVik.Easymap.Controls.Controls
                 grid.Rows[iRow].Cells[Layer.Index].Value = rv.BoundLayer;
                 grid.Rows[iRow].Cells[Match.Index].Value = null;
                 grid.Rows[iRow].Tag = rv.Tag;
-                // CalcMatch is queued instead of run inline, and it captures the row index at the
-                // moment of adding. If rows are removed or inserted before the deferred action
-                // runs, it recalculates whichever row then sits at that index.
-                Deferrer.EnqueueDeferredAction(() => { CalcMatch(iRow); });
+                // CalcMatch is queued instead of run inline. The deferred action looks up the
+                // added row's index when it runs and skips the row if it has been removed.
+                DataGridViewRow addedRow = grid.Rows[iRow];
+                Deferrer.EnqueueDeferredAction(() => { if (addedRow.DataGridView == grid) CalcMatch(addedRow.Index); });
             }
             finally
             {
@@ -423,29 +423,30 @@ namespace BriveVik.Easymap.Controls.Controls
 
         public void ShowZuordnungsstatistik(IWin32Window owner)
         {
-            MatchViewDialog dlg = new MatchViewDialog();
-
-            // The dialog is created before these checks but is only shown when table, column and
-            // layer are all present. A preset layer takes precedence over the row's cell.
-            if (grid.CurrentRow == null) return;
-            int i = grid.CurrentRow.Index;
-            if (i < 0) return;
-
-            IDataSource table = grid.Rows[i].Cells[Table.Index].Value.ToDataSource();
-            Column column = grid.Rows[i].Cells[Column.Index].Value as Column;
-            GeographicLayer layer = grid.Rows[i].Cells[Layer.Index].Value as GeographicLayer;
-            if (PresetLayer != null)
+            using (MatchViewDialog dlg = new MatchViewDialog())
             {
-                layer = PresetLayer as GeographicLayer;
+                // The dialog is created before these checks but is only shown when table, column and
+                // layer are all present. A preset layer takes precedence over the row's cell.
+                if (grid.CurrentRow == null) return;
+                int i = grid.CurrentRow.Index;
+                if (i < 0) return;
+
+                IDataSource table = grid.Rows[i].Cells[Table.Index].Value.ToDataSource();
+                Column column = grid.Rows[i].Cells[Column.Index].Value as Column;
+                GeographicLayer layer = grid.Rows[i].Cells[Layer.Index].Value as GeographicLayer;
+                if (PresetLayer != null)
+                {
+                    layer = PresetLayer as GeographicLayer;
+                }
+
+                if (table == null || column == null || layer == null) return;
+
+                dlg.ColumnName = column.Name;
+                dlg.Layer = layer;
+                dlg.Table = table;
+
+                dlg.ShowDialog(owner);
             }
-
-            if (table == null || column == null || layer == null) return;
-
-            dlg.ColumnName = column.Name;
-            dlg.Layer = layer;
-            dlg.Table = table;
-
-            dlg.ShowDialog(owner);
         }
 
         private bool m_bCanShowZuordnungsstatistik = false;
@@ -475,11 +476,14 @@ namespace BriveVik.Easymap.Controls.Controls
                 if (i < 0) return;
 
                 GeographicLayer layer = grid.Rows[i].Cells[Layer.Index].Value as GeographicLayer;
+                if (PresetLayer != null)
+                {
+                    layer = PresetLayer as GeographicLayer;
+                }
                 object table = grid.Rows[i].Cells[Table.Index].Value;
                 object column = grid.Rows[i].Cells[Column.Index].Value;
 
-                // Unlike ShowZuordnungsstatistik, this checks only the cells and ignores
-                // PresetLayer. With a preset layer in use, the flag can therefore stay false.
+                // Like ShowZuordnungsstatistik, a preset layer takes precedence over the row's cell.
                 m_bCanShowZuordnungsstatistik = (layer != null && table != null && column != null);
 
             }
@@ -509,7 +513,7 @@ namespace BriveVik.Easymap.Controls.Controls
             }
 
             // x drücken und nicht die neue leere Zeile am Ende löschen
-            if (e.ColumnIndex == Remove.Index && grid.CurrentRow != null)
+            if (e.ColumnIndex == Remove.Index && e.RowIndex >= 0 && grid.CurrentRow != null)
             {
                 // The trailing new-row placeholder has no item to remove. ItemRemoved is raised
                 // before the row is removed, so handlers can still see the row.
