@@ -208,6 +208,13 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
             {
                 this.cbEbenen.SelectedIndex = 0;
             }
+
+            // Clearing the list raises no selection change, so an empty list drops the previous
+            // layer and its tree here.
+            if (this.cbEbenen.Items.Count == 0)
+            {
+                this.cbEbenen_SelectedIndexChanged(this.cbEbenen, EventArgs.Empty);
+            }
         }
 
         private void cbEbenen_SelectedIndexChanged(object sender, EventArgs e)
@@ -216,6 +223,9 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
             this.m_currentLayer = this.cbEbenen.SelectedItem as IVirtualChildProvidingLayer;
             if (this.m_currentLayer == null)
             {
+                this.m_hierarchySupport = null;
+                this.PendingFillAction = null;
+                this.treeView1.Nodes.Clear();
                 // Clearing the layer raises SelectedLayer only when there was one before, so
                 // repeated empty selections stay silent.
                 if (oldLayer is not null)
@@ -478,7 +488,7 @@ namespace BriveVik.Easymap.Controls.Dialogs.Hierarchical
         {
             if (this.SelectedLayer is GeographicLayer)
             {
-                var dlg = new DlgHierarchicalEditList();
+                using var dlg = new DlgHierarchicalEditList();
                 var layer = this.SelectedLayer as GeographicLayer;
                 dlg.PageHierarchicalEditList.Elements = ((IGeographicStructure)layer.LogicalLayer).Elements.Cast<ILayerElement>().Select(lel => lel.Key);
                 if (DialogResult.OK == dlg.ShowDialog())
