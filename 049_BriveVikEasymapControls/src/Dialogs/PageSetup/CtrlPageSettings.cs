@@ -123,8 +123,9 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
                 EnableTextChangedEvents = true;
 
                 // Index 0 must be Userdefined, because selecting index 0 below relies on it and
-                // the selection handler ignores that entry. Nothing clears the list first, so each
-                // new assignment of LogicalPageSettings adds the full set of entries again.
+                // the selection handler ignores that entry. The list is cleared first, so each
+                // new assignment of LogicalPageSettings builds the entries afresh.
+                comboBoxFlaechenauswahl.Items.Clear();
                 comboBoxFlaechenauswahl.Items.Add(PhysicalPageSizeF.Userdefined);
                 comboBoxFlaechenauswahl.SelectedIndex = 0;
 
@@ -367,6 +368,7 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
                 return;
 
             float flWert = ((float)textBoxHöhe.Value);
+            errorProvider1.SetError(textBoxHöhe, null);
             if (flWert >= 0)
             {
                 RectangleF rec = m_logicalPageSettings.OuterBounds;
@@ -388,6 +390,7 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
                 return;
 
             float flWert = ((float)textBoxBreite.Value);
+            errorProvider1.SetError(textBoxBreite, null);
             if (flWert >= 0)
             {
                 RectangleF rec = m_logicalPageSettings.OuterBounds;
@@ -409,9 +412,11 @@ namespace BriveVik.Easymap.Controls.Dialogs.PageSetup
                 return;
 
             // Only one value is entered, so the same overlap is used for both width and height.
-            // This handler does not raise a modification notice.
+            // This handler raises a modification notice like the other fields.
             float flWert = (float)textBoxÜberlappung.Value;
             m_überlappung = new SizeF(flWert, flWert);
+
+            RaiseHasModificationsChanged();
         }
 
         private void comboBoxFlaechenauswahl_SelectedIndexChanged(object sender, EventArgs e)
