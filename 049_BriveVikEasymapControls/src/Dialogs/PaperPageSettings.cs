@@ -107,6 +107,10 @@ namespace BriveVik.Easymap.Controls.Dialogs
         {
             if (disposing)
             {
+                if (m_dlgPrinter != null)
+                {
+                    m_dlgPrinter.Dispose();
+                }
                 if (components != null)
                 {
                     components.Dispose();
