@@ -140,7 +140,7 @@ namespace BriveVik.Easymap.Controls.Docking {
             if (ContentHiding != null) {
                 ContentHiding(this, args);
             }
-            cea.Cancel = args.Cancel;
+            cea.Cancel = cea.Cancel || args.Cancel;
         }
 
         public event EventHandler<DockingContentEventArgs> ContentHidden;
