@@ -123,9 +123,11 @@ namespace BriveVik.Easymap.Controls {
 		}
 		public override void ReadXml(XmlReader reader) {
 			var h = new LTXmlReaderHelper(reader);
+			Root.MouseUp -= Root_MouseUp;
 			h.ReadElements(base.ReadXml);
-			// Reading XML may replace Root, so the handler is attached again; if Root is unchanged
-			// it ends up subscribed twice.
+			// Reading XML may replace Root, so the handler is detached beforehand and attached
+			// again once.
+			Root.MouseUp -= Root_MouseUp;
 			Root.MouseUp += Root_MouseUp;
 		}
 		public override void WriteXml(XmlWriter writer) {
