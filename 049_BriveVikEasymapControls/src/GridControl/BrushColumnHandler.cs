@@ -139,7 +139,8 @@ namespace BriveVik.Easymap.Controls.GridControl
 		{
 			C1FlexGrid gd = m_GridCol.FlexGrid;
 
-			BrushEditForm frm = new BrushEditForm();
+			using (BrushEditForm frm = new BrushEditForm())
+			{
 			if (val.Value is BriveVik.Common.Graphics.EditableBrush)
 				frm.Pinsel = (BriveVik.Common.Graphics.EditableBrush)val.Value;
 			else
@@ -183,6 +184,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 				{
 					m_GridCol.GridControl.EndSetData();
 				}
+			}
 			}
 		}
 	}
