@@ -112,7 +112,7 @@ namespace BriveVik.Easymap.Controls.GridControl.ColumnHeaderContextMenu
 					cmbValue1.Items.Add("");
 					cmbValue2.Items.Add("");
 					// Above this count no values are offered and only free text can be typed.
-					if (DistinctWerte.Count <= 1024 * 32 - 203)
+					if (DistinctWerte != null && DistinctWerte.Count <= 1024 * 32 - 203)
 					{
 						foreach (var o in DistinctWerte)
 						{
