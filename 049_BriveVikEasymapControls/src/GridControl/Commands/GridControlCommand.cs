@@ -510,6 +510,10 @@ namespace BriveVik.Easymap.Controls.GridControl.Commands {
         /// <inheritdoc/>
         protected override bool CalcChecked() {
 
+            if(this.GridControl == null) {
+                return false;
+            }
+
             // The mode is tested as a flag set. It counts as checked only when all bits of this
             // command's mode are set in the current mode.
             GridControl.FilterMode filterMode = GetSwitchedFilterMode();
