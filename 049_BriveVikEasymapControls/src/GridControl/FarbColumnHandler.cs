@@ -131,18 +131,19 @@ namespace BriveVik.Easymap.Controls.GridControl;
 				if (HtmlAlphaRepresentation.Value == HtmlAlphaRepresentation.HtmlAlphaRepresentations.IfMissing &&
 				    (uArgb & 0xFF000000) == 0) // Wenn kein Alpha-Wert vorhanden ist, so ist der alpha-wert auf "1" zu setzen.
 					uArgb = uArgb + 0xFF000000;
-				System.Drawing.SolidBrush farbe = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb((int)uArgb));
+				using System.Drawing.SolidBrush farbe = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb((int)uArgb));
+				using System.Drawing.Pen rahmen = new System.Drawing.Pen(m_GridCol.FlexGridColumn.StyleDisplay.ForeColor);
 				// erst weiß, dann Viereck füllen und dann Rechteck
 				e.Graphics.FillRectangle(System.Drawing.Brushes.White, rc);
 				e.Graphics.FillRectangle(farbe, rc);
-				e.Graphics.DrawRectangle(new System.Drawing.Pen(m_GridCol.FlexGridColumn.StyleDisplay.ForeColor), rc);
+				e.Graphics.DrawRectangle(rahmen, rc);
 				handled = true;
 				}
 			// A value that cannot be parsed is drawn as a red box with a cross, and the text is
 			// still drawn after it.
 			if (!handled)
 				{
-				System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Red, 1f);
+				using System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Red, 1f);
 				e.Graphics.DrawRectangle(pen, rc);
 				e.Graphics.DrawLine(pen, rc.Location, new System.Drawing.Point(rc.Right, rc.Bottom));
 				e.Graphics.DrawLine(pen, new System.Drawing.Point(rc.Right, rc.Top), new System.Drawing.Point(rc.Left, rc.Bottom));
