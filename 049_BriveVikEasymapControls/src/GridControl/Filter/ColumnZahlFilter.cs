@@ -109,7 +109,7 @@ namespace BriveVik.Easymap.Controls.GridControl.Filter {
                 }
 
                 if(pd.Converter != null) {
-                    if(ZahlFilterType1 == ZahlFilterType.Equal || ZahlFilterType1 == ZahlFilterType.NotEqual) {
+                    if(ZahlFilterType2 == ZahlFilterType.Equal || ZahlFilterType2 == ZahlFilterType.NotEqual) {
                         string val = pd.Converter.ConvertToInvariantString(DoubleValue2);
                         curExpr += string.Format(CultureInfo.InvariantCulture, partialExpr2, columnname, FilterRow.EscapeStringLiteral(val));
                     } else {
