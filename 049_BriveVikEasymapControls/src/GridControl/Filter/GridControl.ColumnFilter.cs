@@ -83,9 +83,9 @@ namespace BriveVik.Easymap.Controls.GridControl.Filter
                     {
                         sb.Append(" AND ");
                     }
-                    // The formatted text is used as a format string, so any braces in a value
-                    // would be read as format items.
-                    sb.AppendFormat(FilterRow.GetFormattedExpressionText(pd, value, "!="));
+                    // The formatted text is appended as is, so any braces in a value
+                    // are kept literally.
+                    sb.Append(FilterRow.GetFormattedExpressionText(pd, value, "!="));
                 }
             }
             else
@@ -103,7 +103,7 @@ namespace BriveVik.Easymap.Controls.GridControl.Filter
                     {
                         sb.Append(" OR ");
                     }
-                    sb.AppendFormat(FilterRow.GetFormattedExpressionText(pd, value, "="));
+                    sb.Append(FilterRow.GetFormattedExpressionText(pd, value, "="));
                 }
                 // Including nothing matches no row; in Contains mode an empty list gives an empty
                 // expression, which excludes nothing.
