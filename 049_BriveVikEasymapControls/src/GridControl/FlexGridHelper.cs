@@ -71,7 +71,7 @@ namespace BriveVik.Easymap.Controls.GridControl;
 
 			for (int i=0; i<dataRowIndizies.GetLength(0); i++)
 				{
-				rowIndizies[i] = dataRowIndizies[i] + grid.Rows.Fixed + grid.Rows.Frozen;
+				rowIndizies[i] = dataRowIndizies[i] + grid.Rows.Fixed;
 				}
 
 			return rowIndizies;
