@@ -419,7 +419,7 @@ public class GridColumn : IXmlSerializable
     public void UpdateDataColumn()
     {
         var col = Column;
-        if (col == null)
+        if (col == null || m_Col == null)
             return;
 
         col.Name = m_Col.Name;
