@@ -99,6 +99,9 @@ public partial class GridColumnCollection : IXmlSerializable, IEnumerable<GridCo
         set
         {
             m_Grid.Grid.Cols.Count = value;
+            foreach (GridColumn c in m_List.ToArray())
+                if (c.FlexGridColumn != null && c.FlexGridColumn.SafeIndex < 0)
+                    m_List.Remove(c);
             Refresh();
         }
     }
@@ -110,7 +113,9 @@ public partial class GridColumnCollection : IXmlSerializable, IEnumerable<GridCo
 
     public int IndexOf(GridColumn col)
     {
-        return m_List.IndexOf(col);
+        if (!m_List.Contains(col) || col.FlexGridColumn == null)
+            return -1;
+        return col.FlexGridColumn.SafeIndex;
     }
 
     public GridColumn[] ToArray()
