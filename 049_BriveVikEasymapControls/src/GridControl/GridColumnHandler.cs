@@ -111,9 +111,9 @@ namespace BriveVik.Easymap.Controls.GridControl
             {
                 return;
             }
-            // RowColEventArgs takes row then column. Here the column is passed first, so
-            // subclasses receive swapped Row/Col in e, while value has them in the right order.
-            this.SelectionChanged(sender, new GetValueEventArgs(m_GridCol, m_GridCol.FlexGrid.CursorCell.r1, m_GridCol.FlexGrid.CursorCell.c1), new RowColEventArgs(m_GridCol.FlexGrid.CursorCell.c1, m_GridCol.FlexGrid.CursorCell.r1));
+            // RowColEventArgs takes row then column, so subclasses receive the same Row/Col in e
+            // as in value.
+            this.SelectionChanged(sender, new GetValueEventArgs(m_GridCol, m_GridCol.FlexGrid.CursorCell.r1, m_GridCol.FlexGrid.CursorCell.c1), new RowColEventArgs(m_GridCol.FlexGrid.CursorCell.r1, m_GridCol.FlexGrid.CursorCell.c1));
         }
         #region Editing
 
@@ -310,7 +310,7 @@ namespace BriveVik.Easymap.Controls.GridControl
                     var m = (int)(3 * (e.Graphics.DpiX / 96));
                     // A filled triangle in the top-left corner cell, inset by m pixels on each
                     // side. At 144 DPI, m is (int)(3 * 1.5) = 4.
-                    var gpath = new GraphicsPath(new[] { new Point(bounds.Left + m, bounds.Bottom - m), new Point(bounds.Right - m, bounds.Top + m), new Point(bounds.Right - m, bounds.Bottom - m) }, new Byte[] { 1, 1, 1 });
+                    using (var gpath = new GraphicsPath(new[] { new Point(bounds.Left + m, bounds.Bottom - m), new Point(bounds.Right - m, bounds.Top + m), new Point(bounds.Right - m, bounds.Bottom - m) }, new Byte[] { 1, 1, 1 }))
                     using (var brush = new SolidBrush(e.Style.BackColor.Dark(10)))
                     {
                         e.Graphics.FillPath(brush, gpath);
@@ -399,8 +399,14 @@ namespace BriveVik.Easymap.Controls.GridControl
                     summaryRowStyle.TextAlign = TextAlignEnum.RightCenter;
                     if (e.Col > 0)
                     {
-                        e.Graphics.FillRectangle(new SolidBrush(summaryRowStyle.BackColor), rowHeaderBounds);
-                        e.Graphics.DrawRectangle(new Pen(summaryRowStyle.Border.Color), new Rectangle(rowHeaderBounds.X - 1, rowHeaderBounds.Y - 1, rowHeaderBounds.Width + 1, rowHeaderBounds.Height + 1));
+                        using (var sumBrush = new SolidBrush(summaryRowStyle.BackColor))
+                        {
+                            e.Graphics.FillRectangle(sumBrush, rowHeaderBounds);
+                        }
+                        using (var sumPen = new Pen(summaryRowStyle.Border.Color))
+                        {
+                            e.Graphics.DrawRectangle(sumPen, new Rectangle(rowHeaderBounds.X - 1, rowHeaderBounds.Y - 1, rowHeaderBounds.Width + 1, rowHeaderBounds.Height + 1));
+                        }
                         // _SubTotal is filled by UpdateSubTotal. Until that runs it is null, and
                         // the summary cell renders empty.
                         summaryRowStyle.Render(e.Graphics, rowHeaderBounds, _SubTotal, null, DrawCellFlags.Content);
