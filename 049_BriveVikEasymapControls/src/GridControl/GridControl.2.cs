@@ -698,7 +698,7 @@ namespace BriveVik.Easymap.Controls.GridControl
                     }
                     foreach (int rowIndex in validRows)
                     {
-                        if (rowIndex < m_Grid.Rows.Count)
+                        if (rowIndex >= 0 && rowIndex < m_Grid.Rows.Count)
                         {
                             // If the cursor was not placed above, the first in-range row takes it,
                             // so the grid keeps a current row.
@@ -906,12 +906,12 @@ namespace BriveVik.Easymap.Controls.GridControl
             {
                 if (DataSource == null)
                 {
-                    return;
+                    goto bindFinished;
                 }
 
                 if (!(DataSource is ITypedList || DataSource is IListSource))
                 {
-                    return;
+                    goto bindFinished;
                 }
 
                 var dtList = (DataSource is IListSource) ? (((IListSource)DataSource).GetList()) as ITypedList : DataSource as ITypedList;
@@ -988,6 +988,7 @@ namespace BriveVik.Easymap.Controls.GridControl
                 m_Grid.EndInit();
             }
 
+            bindFinished:
             // Call ResetUpdateTimer only when a new data source is set to prevent a timer that does nothing
             if (BindingSource.DataSource != null)
             {
