@@ -111,9 +111,11 @@ namespace BriveVik.Easymap.Controls.GridControl
 			}
 
 			InitRowHeight();
-			// Reapplies the sum row only; an average row restored by ReadXml is replaced here by
-			// whatever IsSum() yields.
-			ShowSum = TopRowSpecial.IsSum();
+			// Reapplies the sum or average row restored by ReadXml.
+			if (TopRowSpecial.IsAverage())
+				ShowAverage = true;
+			else
+				ShowSum = TopRowSpecial.IsSum();
 		}
 
 		private void InitRowHeight()
@@ -261,7 +263,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 				{
 					// Every column handler is asked to recompute its subtotal; the count of
 					// handlers that did is not used afterwards.
-					if (col.ColumnHandler.UpdateSubTotal())
+					if (col.ColumnHandler != null && col.ColumnHandler.UpdateSubTotal())
 						++usedCols;
 				}
 				return;
