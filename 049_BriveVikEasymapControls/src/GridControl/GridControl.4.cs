@@ -156,7 +156,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 			// A column inside the header area is already fixed, so freezing it is skipped. Frozen
 			// counts columns after the fixed ones; e.g. with 1 fixed column, freezing column 3
 			// gives Frozen = 3.
-			if (HeaderRowCount >= col.SafeIndex + 1)
+			if (HeaderColCount >= col.SafeIndex + 1)
 			{
 				return;
 			}
@@ -233,6 +233,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 			}
 			UpdateColumns();
 			UpdateSumRow();
+			settingsDialog.Dispose();
 		}
 		#endregion
 
