@@ -684,6 +684,9 @@ namespace BriveVik.Easymap.Controls.GridControl
 
             GridColumn gridColumn = GridColumns[e.Col];
 
+            if (gridColumn == null)
+                return;
+
             BriveVik.Data.Common.Column col = this.Filter.Columns[gridColumn.Name];
 
             if (item == null || gridColumn == null || col == null)
