@@ -370,9 +370,12 @@ namespace BriveVik.Easymap.Controls.GridControl
 
                 if (m_bPaintBorder)
                 {
-                    e.Graphics.DrawRectangle(
-                        new System.Drawing.Pen(((RowCol)m_GridCol.FlexGridColumn).StyleDisplay.ForeColor),
-                        rectValue.ToGDI());
+                    using (var pen = new System.Drawing.Pen(((RowCol)m_GridCol.FlexGridColumn).StyleDisplay.ForeColor))
+                    {
+                        e.Graphics.DrawRectangle(
+                            pen,
+                            rectValue.ToGDI());
+                    }
                 }
 
                 // Handled stops FlexGrid from drawing the cell content over the painted preview.
