@@ -421,7 +421,7 @@ public class TextColumnHandlerBase : GridColumnHandler
 			var captionSize = graphics.MeasureString(column.Caption, column.StyleFixedDisplay.Font);
 			width = Math.Max(captionSize.Width, width);
 
-			var values = m_GridCol.TypeConverter.GetStandardValues(this).Cast<object>().ToArray();
+			var values = m_GridCol.TypeConverter.GetStandardValues(this)?.Cast<object>().ToArray() ?? Array.Empty<object>();
 			foreach(var value in values)
 			{
 				string str = null;
