@@ -76,6 +76,8 @@ namespace BriveVik.Easymap.Controls.Kopplung.EditController
 		public IEnumerable<Column> GetColumns(IDataSource table, ColumnUsages columnUsage)
 		{
 			var result = InnerEditingController.GetColumns(table, columnUsage);
+			if (ColumnsFilter != null)
+				result = LinqEnumerable.Where(result, _column => ColumnsFilter(_column, columnUsage));
 
 			return result;
 		}
