@@ -202,12 +202,10 @@ namespace BriveVik.Common.Graphics
             }
             else if (b is WideHatchBrush)
             {
-                WideHatchBrush whb = (WideHatchBrush)b;
+                WideHatchBrush whb = (WideHatchBrush)b.Clone();
                 Color col = GetResultColor(whb.BackgroundColor, c, preserveAlpha);
-                // This brush is changed in place and returned, unlike the other branches, which
-                // build new brushes.
                 whb.BackgroundColor = col;
-                return b;
+                return whb;
             }
             else if (b is RadialGradientBrush)
             {
