@@ -32,13 +32,13 @@ namespace BriveVik.Maps.DistanceMatrix
                 return new RelativePosition { U = double.NaN, V = double.NaN };
             }
 
-            // The root is truncated to float precision before use.
-            w = (float)Math.Sqrt(w);
+            w = Math.Sqrt(w);
 
-            var v1 = (-k1 - w) / (2.0 * k2);
+            // When k2 is 0 (a parallelogram), the equation is linear and v = -k0 / k1.
+            var v1 = k2 == 0.0 ? -k0 / k1 : (-k1 - w) / (2.0 * k2);
             var u1 = (h.Lon - f.Lon * v1) / (e.Lon + g.Lon * v1);
 
-            var v2 = (-k1 + w) / (2.0 * k2);
+            var v2 = k2 == 0.0 ? -k0 / k1 : (-k1 + w) / (2.0 * k2);
             var u2 = (h.Lon - f.Lon * v2) / (e.Lon + g.Lon * v2);
 
             // Prefer the first root; fall back to the second when the first lies outside the unit
