@@ -145,6 +145,25 @@ namespace Easymap.Tests.Drawing
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
         }
 
+        [Fact]
+        public void TheKeyColourOfABitmapDrawingIsLeftOutWhenItsPaintAttributesRemapItToTransparent()
+        {
+            // A rich text element with a see-through background fills its bitmap with a key colour and remaps that colour to transparent.
+            IBitmap target = WinformsFactory.Default.CreateBitmap(40, 40);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(target))
+            {
+                g.Clear(Color.Red);
+                var bd = new BriveVik.Common.Graphics.BitmapDrawing();
+                bd.Begin(g, new RectangleF(0, 0, 40, 40)).Clear(Color.Lime);
+                var attributes = new BriveVik.Drawing.Imaging.ImageAttributes();
+                attributes.SetRemapTable(new[] { new BriveVik.Drawing.Imaging.ColorMap { OldColor = Color.Lime, NewColor = Color.Transparent } });
+                bd.BitmapPaintAttributes = attributes;
+                bd.End();
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), target.GetPixel(20, 20).ToArgb());
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
