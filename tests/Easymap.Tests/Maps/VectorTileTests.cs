@@ -36,5 +36,16 @@ namespace Easymap.Tests.Maps
             Assert.Contains(ring, c => c.X == 100 && c.Y == 100);
             Assert.Equal(10, ring.Min(c => c.X));
         }
+
+        [Fact]
+        public void TheCentreOfATilesDestinationQuadMapsBackToTheTileCentre()
+        {
+            // A click on the centre of the drawn tile lies on both diagonals of its quad.
+            (double m, double n) = BriveVik.Common.Geometry.BilinearInterpolationF.InverseInterpolate(new BriveVik.Drawing.PointF(50, 50),
+                new BriveVik.Drawing.PointF(0, 0), new BriveVik.Drawing.PointF(100, 0), new BriveVik.Drawing.PointF(100, 100), new BriveVik.Drawing.PointF(0, 100));
+
+            Assert.Equal(0.5, m, 6);
+            Assert.Equal(0.5, n, 6);
+        }
     }
 }
