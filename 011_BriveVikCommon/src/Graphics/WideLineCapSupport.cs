@@ -44,6 +44,7 @@ namespace BriveVik.Common.Graphics {
             clc = null;
             switch(l) {
                 case LineCap.NoAnchor:
+                    gp.Dispose();
                     return false;
                 case LineCap.SquareAnchor:
                     gp.AddRectangle(new RectangleF(-f, -f, 2 * f, 2 * f));
@@ -54,6 +55,7 @@ namespace BriveVik.Common.Graphics {
                 case LineCap.ArrowAnchor:
                     // Arrow caps use the built-in adjustable arrow, so the path made above is not
                     // used for them.
+                    gp.Dispose();
                     clc = new AdjustableArrowCap(2 * f, 2 * f);
                     return true;
                 case LineCap.DiamondAnchor:
@@ -62,6 +64,7 @@ namespace BriveVik.Common.Graphics {
                     gp.AddLines(pts);
                     break;
                 default:
+                    gp.Dispose();
                     return false;
             }
 
