@@ -32,11 +32,12 @@ namespace BriveVik.Common.Interfaces.ExternalResources
             get { return m_filename; }
         }
         /// <summary>
-        /// Hashes the lower-cased name so it agrees with Equals; a null filename throws here
-        /// although Equals accepts it.
+        /// Hashes the lower-cased name so it agrees with Equals; a null filename hashes as 0.
         /// </summary>
         public override int GetHashCode()
         {
+            if (m_filename == null)
+                return 0;
             return m_filename.ToLowerInvariant().GetHashCode();
         }
         public override bool Equals(object obj)
@@ -100,12 +101,12 @@ namespace BriveVik.Common.Interfaces.ExternalResources
             get { return m_description; }
         }
         /// <summary>
-        /// Either description being null throws here, while Equals treats nulls as comparable.
+        /// A null description hashes as 0, as Equals treats nulls as comparable.
         /// </summary>
         public override int GetHashCode()
         {
-            return m_description.GetHashCode()
-                ^ m_typeDescription.GetHashCode() 
+            return (m_description == null ? 0 : m_description.GetHashCode())
+                ^ (m_typeDescription == null ? 0 : m_typeDescription.GetHashCode()) 
       ;
         }
         public override bool Equals(object obj)
