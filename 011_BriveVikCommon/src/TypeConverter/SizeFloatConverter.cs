@@ -592,10 +592,9 @@ namespace BriveVik.Common.TypeConverter
             if (AppDisplaySizeSettings.Current.GeographicUnit == SizeFloatConverterMeasurementUnit.M)
             {
                 if (dVal > 1000) DisplayUnit = SizeFloatConverterMeasurementUnit.Km;
-                // Order matters: values below 0.001 also pass the next test, so they end up in cm
-                // and never in mm.
+                // Values below 0.001 go to mm; only the rest below 1 go to cm.
                 if (dVal < 0.001) DisplayUnit = SizeFloatConverterMeasurementUnit.Mm;
-                if (dVal < 1) DisplayUnit = SizeFloatConverterMeasurementUnit.Cm;
+                else if (dVal < 1) DisplayUnit = SizeFloatConverterMeasurementUnit.Cm;
             }
             else if (AppDisplaySizeSettings.Current.GeographicUnit == SizeFloatConverterMeasurementUnit.Yard)
             {
