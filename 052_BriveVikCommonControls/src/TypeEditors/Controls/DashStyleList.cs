@@ -50,8 +50,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             DrawItemBackground(e);
 
             DS dash = (DS)Items[e.Index];
-            // The 3 px pen makes dash gaps visible at the 16 px item height. The pen is not
-            // disposed.
+            // The 3 px pen makes dash gaps visible at the 16 px item height.
             Pen pen = new Pen(ForeColor, 3);
             pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)dash;
 
@@ -59,6 +58,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             int y = e.Bounds.Top + e.Bounds.Height / 2;
             e.Graphics.DrawLine(pen, e.Bounds.Left + 2, y,
                                      e.Bounds.Left + e.Bounds.Width - 2, y);
+            pen.Dispose();
 
             return;
         }
