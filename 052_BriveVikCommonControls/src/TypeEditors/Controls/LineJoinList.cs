@@ -77,6 +77,9 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
                 BriveVik.Drawing.Winforms.Extensions.FromGDI(e.Graphics),
                 BriveVik.Drawing.Winforms.Extensions.FromGDI(c));
             e.DrawFocusRectangle();
+            pvolt.Dispose();
+            pblk.Dispose();
+            p1.Dispose();
 
             return;
         }
