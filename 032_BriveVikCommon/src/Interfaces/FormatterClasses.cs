@@ -223,8 +223,10 @@ namespace BriveVik.Common.Interfaces
                 sek = ParseDegreePart(parts[2], numberFormat, GetParseDegreePartFlags(parts.Length == 3));
             }
 
-            // For example, 47°34'08.34" gives 47 + 34/60 + 8.34/3600, about 47.5690.
-            return wert * (gradVolle + min / 60f + sek / 3600f);
+            // For example, 47°34'08.34" gives 47 + 34/60 + 8.34/3600, about 47.5690. A leading
+            // minus, as FormatAsDegree writes it, applies to the minutes and seconds too.
+            float vorzeichen = parts[0].TrimStart().StartsWith("-") ? -1f : 1f;
+            return wert * (gradVolle + vorzeichen * (min / 60f + sek / 3600f));
         }
     }
 
