@@ -56,5 +56,22 @@ namespace Easymap.Tests.Common
                 DegreeFormatter.UseDecimalDegree = decimalDegree;
             }
         }
+
+        [Fact]
+        public void DegreeConverterReadsANegativeAngleBack()
+        {
+            var converter = new DegreeFloatConverter();
+            bool decimalDegree = DegreeFormatter.UseDecimalDegree;
+            try
+            {
+                DegreeFormatter.UseDecimalDegree = false;
+                string text = (string)converter.ConvertTo(null, CultureInfo.InvariantCulture, -47.5f, typeof(string));
+                Assert.Equal(-47.5f, (float)converter.ConvertFrom(null, CultureInfo.InvariantCulture, text), 3);
+            }
+            finally
+            {
+                DegreeFormatter.UseDecimalDegree = decimalDegree;
+            }
+        }
     }
 }
