@@ -42,14 +42,20 @@ namespace BriveVik.Data.Common.Winforms.TypeEditors {
       mltf.CloseRequested += this.mltf_CloseRequested;
       mltf.ScriptingContextProvider = ScriptingContextProviderPropertyAttributeExtensions.GetScriptingContextProvider(context);
 
-      // Show the dropdown control
-      edSvc.DropDownControl(mltf);
+      try {
+        // Show the dropdown control
+        edSvc.DropDownControl(mltf);
 
-      // The edited text is stored only when the field was not cancelled.
-      if(!mltf.Cancelled)
-        return mltf.Text;
+        // The edited text is stored only when the field was not cancelled.
+        if(!mltf.Cancelled)
+          return mltf.Text;
 
-      return value;
+        return value;
+        }
+      finally {
+        mltf.CloseRequested -= this.mltf_CloseRequested;
+        mltf.Dispose();
+        }
       }
 
     // Close dropdown on request
