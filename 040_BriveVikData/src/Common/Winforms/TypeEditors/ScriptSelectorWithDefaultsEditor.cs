@@ -63,14 +63,20 @@ namespace BriveVik.Data.Common.Winforms.TypeEditors {
       mltf.CloseRequested += this.mltf_CloseRequested;
       mltf.ScriptingContextProvider = ScriptingContextProviderPropertyAttributeExtensions.GetScriptingContextProvider(context);
 
-      // Show the dropdown control
-      edSvc.DropDownControl(mltf);
+      try {
+        // Show the dropdown control
+        edSvc.DropDownControl(mltf);
 
-      // The selector's Value is stored only when not cancelled.
-      if(!mltf.Cancelled)
-        return mltf.Value;
+        // The selector's Value is stored only when not cancelled.
+        if(!mltf.Cancelled)
+          return mltf.Value;
 
-      return value;
+        return value;
+        }
+      finally {
+        mltf.CloseRequested -= this.mltf_CloseRequested;
+        mltf.Dispose();
+        }
       }
 
     // Close dropdown on request
