@@ -49,7 +49,10 @@ namespace BriveVik.Data.FormatSettings.TypeConverter
 			// Cleared so late ValueChanged events from the control do not act on a closed
 			// dropdown.
 			m_edSvc = null;
-			return dlg.Value;
+			object result = dlg.Value;
+			dlg.ValueChanged -= new EventHandler(dlg_ValueChanged);
+			dlg.Dispose();
+			return result;
 		}
 
 		/// <summary>
