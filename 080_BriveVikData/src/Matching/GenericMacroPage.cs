@@ -449,9 +449,12 @@ namespace BriveVik.Data.Matching
 			pcmt.SourceTable = this.SourceTable;
 			pcmt.SourceKeyColumnName = this.SourceKeyColumnName;
 			sd.Pages.Add(pcmt );
-			// On cancel the dialog's values are discarded and pcmt is not disposed.
+			// On cancel the dialog's values are discarded; disposing the dialog disposes pcmt too.
 			if (sd.ShowDialog(this) == DialogResult.Cancel)
+			{
+				sd.Dispose();
 				return ;
+			}
 			
 			// The key column is taken first, so it is already set when the SourceTable setter
 			// rebuilds the data macros.
@@ -459,6 +462,7 @@ namespace BriveVik.Data.Matching
 			SourceTable = pcmt.SourceTable;
 			
 			pcmt.Dispose();
+			sd.Dispose();
 		}
 
 		public string Hinweistext 
