@@ -715,10 +715,9 @@ namespace BriveVik.Easymap.DMPReader
         {
             try
             {
-                var s = DMPDataProvider.OpenStream(filename, "Flaechenfaerbung");
                 XmlDocument xmldoc = new XmlDocument();
-                xmldoc.Load(s);
-                s.Close();
+                using (var s = DMPDataProvider.OpenStream(filename, "Flaechenfaerbung"))
+                    xmldoc.Load(s);
                 XmlNode columnNode = xmldoc.SelectSingleNode("//DATASOURCE//SPALTE");
                 XmlNode levelNode = xmldoc.SelectSingleNode("//DATASOURCE//EBENE");
                 EinfacheFlaechenfarbung analyse = new EinfacheFlaechenfarbung();
