@@ -535,8 +535,6 @@ namespace BriveVik.Maps.Providers.Winforms
             // Kleinste Ebene löschen, wenn duplicates vorhanden
             if (!map.checkDuplicates)
                 return;
-            // The loop index is not adjusted after a removal, so the node that slides into the
-            // removed slot is not checked in this pass.
             for (int i = 0; i < tnc.Count; i++)
             {
                 if (tnc[i].Tag is BrowseResult)
@@ -557,7 +555,10 @@ namespace BriveVik.Maps.Providers.Winforms
                     if (tag1.ebenenCount > map.ebenenCount)
                         tnNew.Remove();
                     else
+                    {
                         tnc[i].Remove();
+                        i--;
+                    }
                 }
             }
         }
