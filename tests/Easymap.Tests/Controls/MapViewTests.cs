@@ -488,6 +488,32 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void AnElementThatTakesTheMousePressGetsTheReleaseAndLetsTheMouseGo()
+        {
+            using (var form = new Form { Width = 400, Height = 300 })
+            using (var host = new WindowlessHostControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(host);
+                form.Show();
+                Application.DoEvents();
+                // An element in the middle of the view that takes the press, as an add-in's element does by setting Handled.
+                var view = host.Root.Viewport.Bounds;
+                var element = new WindowlessComponent();
+                host.Root.AddChild(element, new ParallelogramF(new RectangleF(view.X + view.Width / 4, view.Y + view.Height / 4, view.Width / 2, view.Height / 2)));
+                element.MouseDown += (s, e) => e.Handled = true;
+                int releases = 0;
+                element.MouseUp += (s, e) => releases++;
+                PointF middle = host.Root.CompositeTransform.TransformPoint(element.Location.Pivot);
+                var click = new MouseEventArgs(MouseButtons.Left, 1, (int)middle.X, (int)middle.Y, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
+                Assert.Same(element, host.CapturedComponent);
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
+                Assert.Equal(1, releases);
+                Assert.Null(host.CapturedComponent);
+            }
+        }
+
+        [Fact]
         public void RouteToolIsOfferedWithTheProLicenceOnly()
         {
             using (var view = new MapView())
