@@ -438,6 +438,7 @@ namespace BriveVik.Classify.WinForms.Legends
 				szt = g.MeasureString(unendlichUnten, f);
 				szE = g.MeasureString(unendlichOben, f);
 				szv = g.MeasureString(" ", f);
+				szD = g.MeasureString(k.Restklasse.bezeichnung, f);
 
 
 				if (stringscount > 0)
@@ -686,6 +687,8 @@ namespace BriveVik.Classify.WinForms.Legends
 					}
 				}
 				text += "</table>\r\n";
+				if (i < spaltencount - 1)
+					text += "</td><td height=\"100%\">\n";
 			}
 
 			if (stringscount > 0)
