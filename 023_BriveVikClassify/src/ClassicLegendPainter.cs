@@ -392,6 +392,7 @@ namespace BriveVik.Classify
             szu = g.MeasureString(untenOffen, fnt);
             szo = g.MeasureString(obenOffen, fnt);
             szw = g.MeasureString(" ", fnt);
+            szRest = g.MeasureString(k.Restklasse.bezeichnung, fnt);
 
             // also jetzt ... Infotext ...
             if (infocolumns > 0)
@@ -667,6 +668,8 @@ namespace BriveVik.Classify
                     }
                 }
                 html += "</table>\r\n";
+                if (c < cols - 1)
+                    html += "</td><td height=\"100%\">\n";
             }
 
             // Legende zuende ... jetzt der Infotext ...
