@@ -40,8 +40,12 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl.StetigeFarbklassifizierungCo
 
       using (var dummy = GetWrappingControl())
       {
+        var vorher = dummy.Klassifizierung.Farbverlauf;
         var cmd = new UI.EditCtrlCommands.CmdLoadKlassifizierungFromXml( dummy );
         await cmd.ExecuteAsync( executionContext );
+        // A cancelled or failed load leaves the copy untouched, so nothing is taken over.
+        if (ReferenceEquals( dummy.Klassifizierung.Farbverlauf, vorher ))
+          return;
 
         // Die Max-Bedingungen auf dem MainEditCtrl überlagern die des dummy
         if (dummy.Klassifizierung.ForcedMax != null)
