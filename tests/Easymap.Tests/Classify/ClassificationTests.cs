@@ -152,5 +152,22 @@ namespace Easymap.Tests.Classify
                 Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(25, 100).ToArgb());
             }
         }
+
+        [Fact]
+        public void HistogramOfEqualValuesDraws()
+        {
+            double[] values = { 50.0, 50.0, 50.0 };
+            var classification = new Klassifizierung();
+            classification.DataType = typeof(double);
+            classification.GenKlassenlos(values, KlassenlosModes.Interval);
+            using (var histogram = new BriveVik.Classify.WinForms.UI.Histogramm { Size = new System.Drawing.Size(101, 200) })
+            using (var bitmap = new System.Drawing.Bitmap(101, 200))
+            {
+                histogram.Klassifizierung = classification;
+                histogram.Daten = values;
+                // All values are equal, so the range the columns spread over is empty.
+                histogram.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 101, 200));
+            }
+        }
     }
 }
