@@ -218,10 +218,11 @@ namespace BriveVik.Easymap.Controls.Kopplung
                 this.grid.Rows[iRow].Cells[this.Match.Index].Value = (object)null;
                 this.grid.Rows[iRow].Tag = rv.Tag;
                 // The match image is computed later on the UI queue, not inline, so adding many
-                // rows stays fast. The lambda captures the row index, so removing or clearing rows
-                // before it runs can make the index refer to a different row or none. CalcMatch
-                // skips the work once the control is disposed.
-                Deferrer.EnqueueDeferredAction(() => this.CalcMatch(iRow), Deferrer.Priority.Default);
+                // rows stays fast. The lambda looks up the added row's index when it runs and
+                // skips the row if it has been removed. CalcMatch skips the work once the control
+                // is disposed.
+                DataGridViewRow addedRow = this.grid.Rows[iRow];
+                Deferrer.EnqueueDeferredAction(() => { if (addedRow.DataGridView == this.grid) this.CalcMatch(addedRow.Index); }, Deferrer.Priority.Default);
             }
             finally
             {
@@ -466,7 +467,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
 
         public void ShowZuordnungsstatistik(IWin32Window owner)
         {
-            MatchViewDialog matchViewDialog = new MatchViewDialog();
+            using MatchViewDialog matchViewDialog = new MatchViewDialog();
             if (this.grid.CurrentRow == null)
                 return;
             int index = this.grid.CurrentRow.Index;
@@ -506,9 +507,9 @@ namespace BriveVik.Easymap.Controls.Kopplung
                 if (index < 0)
                     return;
                 // This is true only when the row has a table, a column and an IGeographicStructure
-                // layer. The cell value is checked, so a hidden Layer column with an empty cell
-                // gives false even when a preset layer exists.
-                this.m_bCanShowZuordnungsstatistik = !(this.grid.Rows[index].Cells[this.Layer.Index].Value is IGeographicStructure) || this.grid.Rows[index].Cells[this.Table.Index].Value == null || this.grid.Rows[index].Cells[this.Column.Index].Value == null ? false : true;
+                // layer. Like ShowZuordnungsstatistik, a preset layer takes precedence over the
+                // row's cell.
+                this.m_bCanShowZuordnungsstatistik = !((this.PresetLayer ?? this.grid.Rows[index].Cells[this.Layer.Index].Value) is IGeographicStructure) || this.grid.Rows[index].Cells[this.Table.Index].Value == null || this.grid.Rows[index].Cells[this.Column.Index].Value == null ? false : true;
             }
             finally
             {
@@ -534,7 +535,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
             {
                 // The placeholder new row cannot be removed. The action acts on the current row,
                 // and full-row selection makes that the clicked row.
-                if (e.ColumnIndex != this.Remove.Index || this.grid.CurrentRow == null || this.grid.Rows[this.grid.CurrentRow.Index].IsNewRow)
+                if (e.ColumnIndex != this.Remove.Index || e.RowIndex < 0 || this.grid.CurrentRow == null || this.grid.Rows[this.grid.CurrentRow.Index].IsNewRow)
                     return;
                 // ItemRemoved is raised only for rows that form a complete definition. The row is
                 // removed regardless.
