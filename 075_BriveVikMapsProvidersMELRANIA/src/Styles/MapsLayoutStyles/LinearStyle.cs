@@ -211,9 +211,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 		{
 			get
 			{
-				// IDs up to 8000 always report 0. Setting 0 on them is ignored, but another value
-				// is still stored in Highway.
-				if (Grenzdarstellung.ID <= 8000)
+				// IDs up to 20 always report 0, as AllowChangeHighwayStyle offers the style only
+				// above 20. Setting 0 on them is ignored, but another value is still stored in
+				// Highway.
+				if (Grenzdarstellung.ID <= 20)
 				{
 					return 0;
 				}
