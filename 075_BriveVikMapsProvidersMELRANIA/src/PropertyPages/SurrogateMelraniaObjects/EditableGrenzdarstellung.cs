@@ -84,9 +84,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
         {
             get
             {
-                // IDs up to 8000 always report 0, whatever Highway holds, so for them only the
+                // IDs up to 20 always report 0, whatever Highway holds, so for them only the
                 // single colour is shown.
-                if (m_gd.ID <= 8000) return 0;
+                if (m_gd.ID <= 20) return 0;
                 return m_gd.Highway;
             }
             set
