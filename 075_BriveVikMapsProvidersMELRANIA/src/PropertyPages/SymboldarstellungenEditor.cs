@@ -382,9 +382,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages
 
 			m_layer.WantModTemplate();
 
-			// Selection is cleared and moved to each new copy inside the loop while iterating
-			// SelectedIndices.
-			foreach( int i in listBox1.SelectedIndices )
+			// Selection is cleared and moved to each new copy inside the loop, so a snapshot of
+			// SelectedIndices taken before the loop is iterated.
+			foreach( int i in listBox1.SelectedIndices.Cast<int>().ToList() )
 			{
 				var esd = ( EditableSymboldarstellung ) listBox1.Items[ i ];
 				MSymboldarstellung sd = ( MSymboldarstellung ) esd.Symboldarstellung.Clone( m_layer.Geographie );
