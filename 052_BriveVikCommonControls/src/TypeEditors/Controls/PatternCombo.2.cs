@@ -55,6 +55,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			// Integer midpoint; an odd height rounds down.
 			int pos = e.Bounds.Top + e.Bounds.Height / 2;
 			e.Graphics.DrawLine(p, e.Bounds.Left + 2, pos, e.Bounds.Left + e.Bounds.Width - 2, pos);
+			p.Dispose();
 		}
 	}
 }
