@@ -394,6 +394,59 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void MarkierenNachListeSwitchedToAMapWithoutOfferedLayersKeepsNoLayerOrKeysOfTheMapBefore()
+        {
+            EMDocument doc = NewDocumentShown();
+            try
+            {
+                EasyMapContainerCtrl host = doc.ActivePage.MapContainer;
+                string json = Path.Combine(Path.GetDirectoryName(MakeMap("marknolayers")), "areas.geojson");
+                for (int i = 0; i < 2; i++)
+                    Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(host.Zeichenflaeche));
+                var maps = host.Zeichenflaeche.FindByType<GeographicArea>(false).ToArray();
+                Assert.Equal(2, maps.Length);
+                // The second map's layers hidden, so "Markieren nach Liste..." offers none of them.
+                foreach (var hidden in maps[1].FindByType<GeographicLayer>(false))
+                    hidden.Visible = false;
+                object layerBefore = null, layerAfter = null;
+                object[] keysBefore = null, keysAfter = null;
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        var dialog = Application.OpenForms.OfType<BriveVik.Easymap.Controls.Dialogs.Hierarchical.DlgHierarchicalSelectionMark>().SingleOrDefault(d => d.Visible);
+                        if (dialog == null)
+                            return;
+                        timer.Stop();
+                        // The first map's areas all ticked, then the second map chosen in the map list.
+                        var karten = Descendants(dialog).OfType<ComboBox>().Single(c => c.Name == "cbKarten");
+                        var tree = Descendants(dialog).OfType<BriveVik.Common.Controls.TreeViews.TriStateTreeView>().Single();
+                        karten.SelectedItem = maps[0];
+                        foreach (var node in Nodes(tree.Nodes))
+                            tree.SetChecked(node, CheckState.Checked);
+                        layerBefore = dialog.PageHierachicalSelection.SelectedLayer;
+                        keysBefore = dialog.PageHierachicalSelection.SelectedKeys.ToArray();
+                        karten.SelectedItem = maps[1];
+                        layerAfter = dialog.PageHierachicalSelection.SelectedLayer;
+                        keysAfter = dialog.PageHierachicalSelection.SelectedKeys.ToArray();
+                        dialog.Close();
+                    };
+                    timer.Start();
+                    new BriveVik.Easymap.Controls.MapViewHelper.Markierung.Commands.CommandMarkierungNachListe(host).ExecuteAsync((IWin32Window)doc.Form).Wait();
+                }
+                Assert.NotNull(layerBefore);
+                Assert.NotEmpty(keysBefore);
+                // No layer of the second map is offered: neither the first map's layer nor its ticked keys remain.
+                Assert.Null(layerAfter);
+                Assert.Empty(keysAfter);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheRasterungNachListeAndMarkierenDialogsAreTitledAsTheirCommands()
         {
             EMDocument doc = NewDocumentShown();
