@@ -168,10 +168,9 @@ namespace BriveVik.Common.Strings
         /// <param name="decode">if true, Dekodieren der Schlüssel/Wert-Paare und Schlüssel.</param>
         public static ArgumentDictionary ParseToDictionary( string s, bool ignoreEmptyValues = true, bool keysIgnoreCase = true, char separator = ';', bool decode = true )
         {
-            // Null or empty input ignores the options and returns the defaults with ';' as
-            // separator.
+            // Null or empty input gives an empty dictionary with the caller's options.
             if ( string.IsNullOrEmpty( s ) )
-                return new ArgumentDictionary( true, true, ';' );
+                return new ArgumentDictionary( ignoreEmptyValues, keysIgnoreCase, separator );
 
             var parts = s.Split( new[] { separator }, StringSplitOptions.RemoveEmptyEntries );
             var dict = new ArgumentDictionary( ignoreEmptyValues, keysIgnoreCase, separator );
@@ -211,8 +210,8 @@ namespace BriveVik.Common.Strings
         }
 
         /// <summary>
-        /// A null list is written as "key=" only when empty values are kept. Otherwise every value
-        /// becomes its own key=value pair.
+        /// A null or empty list is written as "key=" only when empty values are kept. Otherwise
+        /// every value becomes its own key=value pair.
         /// </summary>
         public static ArgumentString ToString( Dictionary<string, List<string>> arguments, bool ignoreEmptyValues = true, char separator = ';', bool encode = true )
         {
@@ -221,7 +220,7 @@ namespace BriveVik.Common.Strings
             var resultSb = new StringBuilder();
             foreach ( var kvp in arguments )
             {
-                if ( kvp.Value == null )
+                if ( kvp.Value == null || kvp.Value.Count == 0 )
                 {
                     if ( !ignoreEmptyValues )
                     {
