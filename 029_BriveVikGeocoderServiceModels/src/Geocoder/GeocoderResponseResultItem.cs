@@ -168,8 +168,9 @@ namespace BriveVik.GeocoderService.Models.Geocoder
 						break;
 					default:
 						// Unknown attributes are kept in Properties, so WriteXml writes them back
-						// out on a round trip.
-						Properties[reader.Name] = reader.Value;
+						// out on a round trip. Namespace declarations are not properties.
+						if (reader.Prefix != "xmlns" && reader.Name != "xmlns")
+							Properties[reader.Name] = reader.Value;
 						break;
 				}
 			}
