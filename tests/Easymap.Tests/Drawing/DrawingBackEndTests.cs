@@ -122,6 +122,17 @@ namespace Easymap.Tests.Drawing
             Assert.InRange(heights[300] * 96f / 300, heights[96] - 2, heights[96] + 2);
         }
 
+        [Fact]
+        public void FontMetricsOfAFontInPointsAgreeBetweenBackEnds()
+        {
+            // Metrics are in the font's own unit: a 12 pt font's line spacing is the same on either back end.
+            var font = new Font("DejaVu Sans", 12);
+            float gdi = font.GetMetrics(WinformsFactory.Default).LineSpacing;
+            float skia = font.GetMetrics(SkiaFactory.Default).LineSpacing;
+
+            Assert.InRange(gdi, skia - 0.5f, skia + 0.5f);
+        }
+
         [Theory]
         [MemberData(nameof(BackEnds))]
         public void APolygonWithAHoleFilledThroughOptimizedGraphicsKeepsTheHole(string backEnd)
