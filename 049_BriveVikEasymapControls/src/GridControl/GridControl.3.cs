@@ -797,7 +797,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 
 		private void mnuColumnHeader_Opening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			mnuFix.Enabled = (currentContextColumn > HeaderRowCount - 1);
+			mnuFix.Enabled = (currentContextColumn > HeaderColCount - 1);
 			mnuUnfix.Enabled = (m_Grid.Cols.Fixed > 0);
 
 			mnuShowSum.Checked = TopRowSpecial.IsSum();
