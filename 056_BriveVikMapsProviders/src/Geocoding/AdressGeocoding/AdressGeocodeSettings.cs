@@ -270,7 +270,7 @@ namespace BriveVik.Maps.Providers.Geocoding.AdressGeocoding
     {
         /// <summary>
         /// Compares the column name against every column setting, turning stored tags into names
-        /// first; DefaultCountry is compared as it stands. Null settings never use a column.
+        /// first. Null settings never use a column.
         /// </summary>
         public static bool UsesColumn(this AdressGeocodeSettings settings, string columnName)
         {
@@ -284,7 +284,6 @@ namespace BriveVik.Maps.Providers.Geocoding.AdressGeocoding
                 || columnName == (settings.PlzCol.ToTagName() ?? settings.PlzCol)
                 || columnName == (settings.OrtCol.ToTagName() ?? settings.OrtCol)
                 || columnName == (settings.DistrictCol.ToTagName() ?? settings.DistrictCol)
-                || columnName == settings.DefaultCountry
                 || columnName == (settings.CountryCol.ToTagName() ?? settings.CountryCol);
         }
     }
