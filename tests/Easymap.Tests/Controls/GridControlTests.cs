@@ -110,6 +110,32 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        [Fact]
+        public void AValueListFilterOnANameWithBracesKeepsJustThatRow()
+        {
+            BriveVik.Easymap.App.EMApplication.Create();
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Rows.Add("Bonn");
+            table.Rows.Add("Haus {Nord}");
+            table.Rows.Add("Koeln");
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+
+                // The column's value list with only "Haus {Nord}" ticked, then OK: the filter goes to the column and is applied.
+                grid.GridColumns["Name"].Filter = new BriveVik.Easymap.Controls.GridControl.Filter.ColumnFilterList { FilterListMode = BriveVik.Easymap.Controls.GridControl.Filter.FilterListMode.Include, StringValues = { "Haus {Nord}" } };
+                grid.ApplyColumnFilter();
+
+                var flex = grid.Grid;
+                int name = grid.GetColumnIndex("Name");
+                Assert.Equal(new[] { "Haus {Nord}" }, Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => "" + flex.GetData(r, name)).ToArray());
+            }
+        }
+
         /// <summary>
         /// "Filter bearbeiten" on the grid's toolbar; onPage gets the dialog and its Formel page (DlgEditExpressionColumn) once
         /// it is shown, and closes it.
