@@ -305,6 +305,46 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void ATableLayoutSavedWithItsAverageRowShowsTheAverageRowWhenReadAgain()
+        {
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Einwohner", typeof(int));
+            table.Rows.Add("Bonn", 300);
+            table.Rows.Add("Koeln", 1000);
+            var text = new System.Text.StringBuilder();
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                // "Mittelwertzeile" on the toolbar, then the table's layout written as the document writes it.
+                grid.ToolStrip.Items["toolShowAverage"].PerformClick();
+                Assert.True(grid.ShowAverage);
+                using (var writer = System.Xml.XmlWriter.Create(text))
+                {
+                    writer.WriteStartElement("GridControl");
+                    grid.WriteXml(writer);
+                    writer.WriteEndElement();
+                }
+            }
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(text.ToString())))
+                {
+                    reader.MoveToContent();
+                    grid.ReadXml(reader);
+                }
+                Assert.True(grid.ShowAverage);
+            }
+        }
+
+        [Fact]
         public void TheNavigatorsLastButtonShowsTheLastRecord()
         {
             var table = new DataTable("Zeilen");
