@@ -93,6 +93,8 @@ namespace C1.Win.C1FlexGrid
 			get { return _textAlign ?? (_parent != null ? _parent.TextAlign : TextAlignEnum.GeneralCenter); }
 			set
 			{
+				if (_textAlign == value)
+					return;
 				_textAlign = value;
 				Changed();
 			}

@@ -305,6 +305,33 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void ATableWindowShowingItsSumRowSettlesAndIsNotRepaintedAgainAndAgain()
+        {
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Einwohner", typeof(int));
+            table.Rows.Add("Bonn", 300);
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                // "Summenzeile" on the toolbar: each header paint sets the sum row's alignment again.
+                grid.ToolStrip.Items["toolShowSum"].PerformClick();
+                int paints = 0;
+                for (int i = 0; i < 40; i++)
+                {
+                    if (i == 20)
+                        grid.Grid.Paint += (s, e) => paints++;
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Assert.Equal(0, paints);
+            }
+        }
+
+        [Fact]
         public void ATableLayoutSavedWithItsAverageRowShowsTheAverageRowWhenReadAgain()
         {
             var table = new DataTable("Orte");
