@@ -398,6 +398,8 @@ namespace BriveVik.Easymap.DMPReader
                 throw new InvalidDmpExcpetion(Properties.Resources.ErrDmpVersionZuAlt, ex); 
             }
             XmlDocument xmldoc = new XmlDocument();
+            try
+            {
             xmldoc.Load(s);
             var node = xmldoc.SelectSingleNode("Metadaten/Kundenprojekt");
             if (node == null)
@@ -454,8 +456,12 @@ namespace BriveVik.Easymap.DMPReader
                 {
                 }
             }
-            s.Close();
-            s.Dispose();
+            }
+            finally
+            {
+                s.Close();
+                s.Dispose();
+            }
             if (tmpfilename != null)
             {
                 try
@@ -709,10 +715,9 @@ namespace BriveVik.Easymap.DMPReader
         {
             try
             {
-                var s = DMPDataProvider.OpenStream(filename, "Flaechenfaerbung");
                 XmlDocument xmldoc = new XmlDocument();
-                xmldoc.Load(s);
-                s.Close();
+                using (var s = DMPDataProvider.OpenStream(filename, "Flaechenfaerbung"))
+                    xmldoc.Load(s);
                 XmlNode columnNode = xmldoc.SelectSingleNode("//DATASOURCE//SPALTE");
                 XmlNode levelNode = xmldoc.SelectSingleNode("//DATASOURCE//EBENE");
                 EinfacheFlaechenfarbung analyse = new EinfacheFlaechenfarbung();

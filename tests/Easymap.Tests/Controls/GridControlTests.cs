@@ -110,6 +110,32 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        [Fact]
+        public void AValueListFilterOnANameWithBracesKeepsJustThatRow()
+        {
+            BriveVik.Easymap.App.EMApplication.Create();
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Rows.Add("Bonn");
+            table.Rows.Add("Haus {Nord}");
+            table.Rows.Add("Koeln");
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+
+                // The column's value list with only "Haus {Nord}" ticked, then OK: the filter goes to the column and is applied.
+                grid.GridColumns["Name"].Filter = new BriveVik.Easymap.Controls.GridControl.Filter.ColumnFilterList { FilterListMode = BriveVik.Easymap.Controls.GridControl.Filter.FilterListMode.Include, StringValues = { "Haus {Nord}" } };
+                grid.ApplyColumnFilter();
+
+                var flex = grid.Grid;
+                int name = grid.GetColumnIndex("Name");
+                Assert.Equal(new[] { "Haus {Nord}" }, Enumerable.Range(flex.Rows.Fixed, flex.Rows.Count - flex.Rows.Fixed).Select(r => "" + flex.GetData(r, name)).ToArray());
+            }
+        }
+
         /// <summary>
         /// "Filter bearbeiten" on the grid's toolbar; onPage gets the dialog and its Formel page (DlgEditExpressionColumn) once
         /// it is shown, and closes it.
@@ -275,6 +301,73 @@ namespace Easymap.Tests.Controls
                 }
                 Assert.Equal(1234.5.ToString("#,##0.000"), drawn);
                 Assert.Equal(0, paints);
+            }
+        }
+
+        [Fact]
+        public void ATableWindowShowingItsSumRowSettlesAndIsNotRepaintedAgainAndAgain()
+        {
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Einwohner", typeof(int));
+            table.Rows.Add("Bonn", 300);
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                // "Summenzeile" on the toolbar: each header paint sets the sum row's alignment again.
+                grid.ToolStrip.Items["toolShowSum"].PerformClick();
+                int paints = 0;
+                for (int i = 0; i < 40; i++)
+                {
+                    if (i == 20)
+                        grid.Grid.Paint += (s, e) => paints++;
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Assert.Equal(0, paints);
+            }
+        }
+
+        [Fact]
+        public void ATableLayoutSavedWithItsAverageRowShowsTheAverageRowWhenReadAgain()
+        {
+            var table = new DataTable("Orte");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Einwohner", typeof(int));
+            table.Rows.Add("Bonn", 300);
+            table.Rows.Add("Koeln", 1000);
+            var text = new System.Text.StringBuilder();
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                // "Mittelwertzeile" on the toolbar, then the table's layout written as the document writes it.
+                grid.ToolStrip.Items["toolShowAverage"].PerformClick();
+                Assert.True(grid.ShowAverage);
+                using (var writer = System.Xml.XmlWriter.Create(text))
+                {
+                    writer.WriteStartElement("GridControl");
+                    grid.WriteXml(writer);
+                    writer.WriteEndElement();
+                }
+            }
+            using (var form = new Form { Width = 600, Height = 400 })
+            using (var grid = new GridControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new DataSource(table, true) { Name = "Orte" };
+                using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(text.ToString())))
+                {
+                    reader.MoveToContent();
+                    grid.ReadXml(reader);
+                }
+                Assert.True(grid.ShowAverage);
             }
         }
 

@@ -122,6 +122,17 @@ namespace Easymap.Tests.Drawing
             Assert.InRange(heights[300] * 96f / 300, heights[96] - 2, heights[96] + 2);
         }
 
+        [Fact]
+        public void FontMetricsOfAFontInPointsAgreeBetweenBackEnds()
+        {
+            // Metrics are in the font's own unit: a 12 pt font's line spacing is the same on either back end.
+            var font = new Font("DejaVu Sans", 12);
+            float gdi = font.GetMetrics(WinformsFactory.Default).LineSpacing;
+            float skia = font.GetMetrics(SkiaFactory.Default).LineSpacing;
+
+            Assert.InRange(gdi, skia - 0.5f, skia + 0.5f);
+        }
+
         [Theory]
         [MemberData(nameof(BackEnds))]
         public void APolygonWithAHoleFilledThroughOptimizedGraphicsKeepsTheHole(string backEnd)
@@ -143,6 +154,25 @@ namespace Easymap.Tests.Drawing
 
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(20, 50).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
+        [Fact]
+        public void TheKeyColourOfABitmapDrawingIsLeftOutWhenItsPaintAttributesRemapItToTransparent()
+        {
+            // A rich text element with a see-through background fills its bitmap with a key colour and remaps that colour to transparent.
+            IBitmap target = WinformsFactory.Default.CreateBitmap(40, 40);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(target))
+            {
+                g.Clear(Color.Red);
+                var bd = new BriveVik.Common.Graphics.BitmapDrawing();
+                bd.Begin(g, new RectangleF(0, 0, 40, 40)).Clear(Color.Lime);
+                var attributes = new BriveVik.Drawing.Imaging.ImageAttributes();
+                attributes.SetRemapTable(new[] { new BriveVik.Drawing.Imaging.ColorMap { OldColor = Color.Lime, NewColor = Color.Transparent } });
+                bd.BitmapPaintAttributes = attributes;
+                bd.End();
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), target.GetPixel(20, 20).ToArgb());
         }
 
         private static int InkHeight(IBitmap bitmap, int left)
