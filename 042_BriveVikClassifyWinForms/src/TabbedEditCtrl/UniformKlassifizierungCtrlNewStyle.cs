@@ -219,29 +219,34 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
                 UpdateKlassifizierung();
 
 
-                // The previous list copy is unsubscribed first, so it cannot keep writing into
-                // this control.
-                if (m_klassifizierungFuerKlassenliste != null)
-                {
-                    m_klassifizierungFuerKlassenliste.Changed -= this.m_klassifizierungFuerKlassenliste_Changed;
-                }
-                // The list edits its own clone. Its changes reach m_klassifizierung only through
-                // the Changed handler.
-                m_klassifizierungFuerKlassenliste = m_klassifizierung.CloneTyped();
-                if (this.SyncRestklasse)
-                {
-                    // When synced, the list copy has no classes and only its rest class is edited.
-                    // That rest class takes the label of class 0, and the Changed handler asserts
-                    // the empty class list.
-                    var oldBezeichnung = m_klassifizierung.Klassen[0].bezeichnung;
-                    m_klassifizierungFuerKlassenliste.GenAequidistant(0, 0.0, 1.0);
-                    m_klassifizierungFuerKlassenliste.Restklasse.bezeichnung = oldBezeichnung;
-                }
-                klassenliste.Klassifizierung = m_klassifizierungFuerKlassenliste;
-                m_klassifizierungFuerKlassenliste.Changed += m_klassifizierungFuerKlassenliste_Changed;
-                klassenliste.UpdateKlassen();
+                SetKlassenlisteCopy();
                 UpdateKlassifizierung();
             }
+        }
+
+        private void SetKlassenlisteCopy()
+        {
+            // The previous list copy is unsubscribed first, so it cannot keep writing into
+            // this control.
+            if (m_klassifizierungFuerKlassenliste != null)
+            {
+                m_klassifizierungFuerKlassenliste.Changed -= this.m_klassifizierungFuerKlassenliste_Changed;
+            }
+            // The list edits its own clone. Its changes reach m_klassifizierung only through
+            // the Changed handler.
+            m_klassifizierungFuerKlassenliste = m_klassifizierung.CloneTyped();
+            if (this.SyncRestklasse)
+            {
+                // When synced, the list copy has no classes and only its rest class is edited.
+                // That rest class takes the label of class 0, and the Changed handler asserts
+                // the empty class list.
+                var oldBezeichnung = m_klassifizierung.Klassen[0].bezeichnung;
+                m_klassifizierungFuerKlassenliste.GenAequidistant(0, 0.0, 1.0);
+                m_klassifizierungFuerKlassenliste.Restklasse.bezeichnung = oldBezeichnung;
+            }
+            klassenliste.Klassifizierung = m_klassifizierungFuerKlassenliste;
+            m_klassifizierungFuerKlassenliste.Changed += m_klassifizierungFuerKlassenliste_Changed;
+            klassenliste.UpdateKlassen();
         }
 
         // BeginInit and EndInit group the edits, so listeners get one RaiseChanged afterwards.
@@ -381,19 +386,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
 
             // The list copy is rebuilt so its class count matches the new setting.
             if (m_klassifizierungFuerKlassenliste != null)
-            {
-                m_klassifizierungFuerKlassenliste.Changed -= this.m_klassifizierungFuerKlassenliste_Changed;
-                m_klassifizierungFuerKlassenliste = m_klassifizierung.CloneTyped();
-                if (this.SyncRestklasse)
-                {
-                    var oldBezeichnung = m_klassifizierung.Klassen[0].bezeichnung;
-                    m_klassifizierungFuerKlassenliste.GenAequidistant(0, 0.0, 1.0);
-                    m_klassifizierungFuerKlassenliste.Restklasse.bezeichnung = oldBezeichnung;
-                }
-                klassenliste.Klassifizierung = m_klassifizierungFuerKlassenliste;
-                m_klassifizierungFuerKlassenliste.Changed += m_klassifizierungFuerKlassenliste_Changed;
-                klassenliste.UpdateKlassen();
-            }
+                SetKlassenlisteCopy();
             
             m_nIgnoreCbIncludeRestklasseCheckedChanged--;
         }
