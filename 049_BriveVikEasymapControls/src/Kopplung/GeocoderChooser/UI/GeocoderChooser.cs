@@ -545,9 +545,9 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI {
 			i.IconProvider = iconProvider;
 			itemPanel1.Items.Add(i);
 
-			// Runs after both the tab and the item are added, so counts match and the new item
-			// gets its page as Tag.
-			RefreshItemPanelTags();
+			// The new item gets its page as Tag directly, so items already reordered keep their
+			// own pages.
+			i.Tag = page;
 
 			InitAutoScroll();
 
