@@ -73,7 +73,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
 
             // The map chooser is filled only for the Default coupling type. Otherwise no map is
             // selected, so CalcBestLatLonColumn returns early and no columns are suggested.
-            if (EditingController.KopplungController.KopplungType == KopplungTypes.Default)
+            if (EditingController != null && EditingController.KopplungController.KopplungType == KopplungTypes.Default)
             {
                 this.imageComboBoxKarten.OverrideLabelSkipCategories = 0;
                 this.imageComboBoxKarten.Descriptor = WindowlessComponents.WindowlessComponentTypeDescriptor.Default.SkipCategories(1);
@@ -81,7 +81,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
                 this.imageComboBoxKarten.SelectedItem = GetAvailableMaps().FirstOrDefault();
             }
 
-            bool vis1 = EditingController.KopplungController.KopplungType == KopplungTypes.Default;
+            bool vis1 = EditingController != null && EditingController.KopplungController.KopplungType == KopplungTypes.Default;
             this.imageComboBoxKarten.Visible = vis1;
             labelKarte.Visible = vis1;
         }
@@ -293,7 +293,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
             set
             {
                 // A null geocoder leaves the current selection unchanged.
-                if (value == null) return;
+                if (value == null || TabelAsIDataSource == null) return;
                 Column col;
 
                 // Names not found in the current table leave that selection as it was.
