@@ -197,6 +197,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
 
     private void imageComboBoxTabelle_SelectedItemChanged(object sender, EventArgs e)
     {
+      m_resultAmpeln.Clear();
       cbMatchColumn.Descriptor = m_matchDescriptor;
       cbMatchColumn.DataSource = GetAvailableColumns();
       matchStatistik1.SourceTable = Table;
@@ -413,7 +414,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
       {
         try
         {
-          if (Layer == null || MatchColumn == null)
+          if ((KopplungType == KopplungTypes.Structural ? Struktur == null : Layer == null) || MatchColumn == null)
             return false;
 
           var geocoder = Geocoder;
@@ -537,8 +538,8 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
       if (Struktur == null || Table == null)
         return;
 
-      // Ampel images are cached per column name and reused until the layer changes. This avoids
-      // recomputing a match for every drop-down paint.
+      // Ampel images are cached per column name and reused until the table or layer changes. This
+      // avoids recomputing a match for every drop-down paint.
       if (m_resultAmpeln.TryGetValue(e.ColumnName, out res))
       {
         e.Image = res;
