@@ -45,7 +45,11 @@ namespace BriveVik.Easymap.Controls.Kopplung
                 // height, e.g. 48x16 gives 10x16.
                 var r = new BriveVik.Drawing.Rectangle(0, 0, System.Math.Min(args.Size.Height, args.Size.Width / 3), args.Size.Height);
                 r.Width = System.Math.Min(r.Width, r.Height * 2 / 3);
-                gr.DrawImage(GetAmpel(RowValuesMatchQualityProvider, r.Size), r.Location);
+                var ampel = GetAmpel(RowValuesMatchQualityProvider, r.Size);
+                if (ampel != null)
+                {
+                    gr.DrawImage(ampel, r.Location);
+                }
 
                 // The type symbol is square, sized to the full height, placed right after the
                 // light.
@@ -79,7 +83,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
         }
 
         /// <summary>
-        /// Returns null for Unknown quality, which the caller then draws.
+        /// Returns null for Unknown quality, in which case the wide icon leaves the light slot blank.
         /// </summary>
         private static IImage GetAmpel(IRowValuesMatchQualitiesProvider qualityProvider, Size imageSize)
         {
