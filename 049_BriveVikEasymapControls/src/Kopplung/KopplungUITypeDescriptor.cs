@@ -60,7 +60,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
                     }
                     else
                     {
-                        desc.Caption = string.Format(Kopplung_Resources.LayerMatchColumn, skbg.SampleStructure.ToString(), skbg.BoundColumn.Caption);
+                        desc.Caption = string.Format(Kopplung_Resources.LayerMatchColumn, skbg.SampleStructure?.ToString(), skbg.BoundColumn.Caption);
                     }
 
                     // MapBoundGeocoderDefinition inherits from this class, so it keeps
