@@ -816,9 +816,12 @@ namespace BriveVik.Easymap.Controls
         public override void WriteXml(XmlWriter writer)
         {
             LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
-            // Only an existing real folder is written; the default entry or a missing folder is
-            // saved as a null Path attribute.
-            savedPath = null;
+            // Only an existing real folder is written; after initialization the default entry or a
+            // missing folder is saved as a null Path attribute, before it the read path is kept.
+            if (_isInitialized)
+            {
+                savedPath = null;
+            }
             if (this.cmbFolders.Text != Resources.StdLayerSearchPath && System.IO.Directory.Exists(this.cmbFolders.Text))
             {
                 savedPath = this.cmbFolders.Text;
