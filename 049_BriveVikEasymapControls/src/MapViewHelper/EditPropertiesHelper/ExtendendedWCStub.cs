@@ -191,7 +191,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.EditPropertiesHelper
 		{ 
 			// Listeners receive the wrapper as sender, not the wrapped component, so they can
 			// identify the object they subscribed to.
-			foreach (LTComponentChangedEventHandler handler in _ChangedListeners)
+			foreach (LTComponentChangedEventHandler handler in _ChangedListeners.ToArray())
 				handler(this, e);
 		} 
 		#endregion
