@@ -48,12 +48,16 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.EditPropertiesHelper
             // visible properties produces no empty tab.
             if (gridGeneral.GridItems.Count > 0)
                 controls.Add(gridGeneral);
+            else
+                gridGeneral.Dispose();
 
             gridDisplay.SelectedObjects = displayList.ToArray();
             gridDisplay.Name = ExtendendedWCStub_Resources.Einstellungen;
             gridDisplay.Size = new System.Drawing.Size(200, 400);
             if (gridDisplay.GridItems.Count > 0)
                 controls.Add(gridDisplay);
+            else
+                gridDisplay.Dispose();
 
             var isShared = true;
             // If the component supplies its own property pages, they take the place of the generic
@@ -62,6 +66,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.EditPropertiesHelper
             if (pagesResult != null)
             {
                 controls.AddRange(pagesResult.PropertyPages);
+                gridProperties.Dispose();
                 // Without custom pages isShared stays true, meaning the caller owns and disposes
                 // the grids created here.
                 isShared = pagesResult.CallerShouldDisposePropertyPages;
@@ -73,6 +78,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.EditPropertiesHelper
                 gridProperties.Size = new System.Drawing.Size(200, 400);
                 if (gridProperties.GridItems.Count > 0)
                     controls.Add(gridProperties);
+                else
+                    gridProperties.Dispose();
             }
             return new CreatePropertyPagesResult(controls.ToArray(), isShared);
         }
