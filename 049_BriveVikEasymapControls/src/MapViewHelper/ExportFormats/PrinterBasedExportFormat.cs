@@ -298,7 +298,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
         {
             // Checks at most timeoutMilliSecs / checkFrequencyMilliSecs times, for example 120000
             // / 500 = 240 checks.
-            for (int i = 0; i < timeoutMilliSecs; i += checkFrequencyMilliSecs)
+            for (int i = 0; i == 0 || i < timeoutMilliSecs; i += checkFrequencyMilliSecs)
             {
                 if (File.Exists(filename))
                     return true;
@@ -329,7 +329,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
             {
                 try
                 {
-                    using (FileStream f = new FileStream(filename, FileMode.Open))
+                    using (FileStream f = new FileStream(filename, FileMode.Open, FileAccess.Read))
                     {
                         int nLength = (int)f.Length;
                         byte[] buf = new byte[1];
