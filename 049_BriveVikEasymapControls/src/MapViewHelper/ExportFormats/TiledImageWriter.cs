@@ -57,7 +57,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
 
             // Rounded down, so a last partial strip still renders. With a height of 1200 and
             // 524-row strips there are 3 strips reported at 0, 50 and 100 percent.
-            int nNumStrokes = this.ImageFormat.Height / nStrokeHeight;
+            int nNumStrokes = Math.Max(1, this.ImageFormat.Height / nStrokeHeight);
             pea.Text = TiledRasterImageFormat_resources.SchreibenDerStreifen;
             try
             {
@@ -87,9 +87,9 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats
                     }
                     catch (Exception exc)
                     {
-                        // A failing strip is traced and skipped, and the export continues with the
-                        // next strip.
+                        // A failing strip is traced and the export is aborted with the error.
                         TraceHelper.TraceError(exc, true);
+                        throw;
                     }
                     finally
                     {
