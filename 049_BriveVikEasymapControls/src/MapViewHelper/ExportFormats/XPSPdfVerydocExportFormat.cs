@@ -361,7 +361,9 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
             try {
                 // darauf warten, dass der Prozess beendet wird//auf 120 Sekunden warten
                 if ( p.WaitForExit( 120000 ) ) {
-                    if ( p.ExitCode != 0 ) {
+                    // Waits until the asynchronous error stream has been read to the end.
+                    p.WaitForExit();
+                    if ( p.ExitCode == 0 ) {
                         // die Konvertierung erfolgreich
                         return ConvertXpsToPdfResults.Success;
                     } else {
@@ -369,8 +371,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
                         // das .pdf-Dokument wurde nicht erzeugt
                         return ConvertXpsToPdfResults.PdfConversionError;
                     }
-                } else // Zeitüberschreitung bei der Konvertierung
+                } else { // Zeitüberschreitung bei der Konvertierung
+                    try {
+                        p.Kill();
+                    } catch ( Exception ex ) {
+                        TraceHelper.TraceAndReportError( ex );
+                    }
                     return ConvertXpsToPdfResults.PdfCreationNotFinished;
+                }
             } finally {
                 if ( !string.IsNullOrEmpty( output ) )
                     Trace.TraceInformation( "Output from xps2pdf:\n" + output.Trim() );
@@ -382,6 +390,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
                 string errors = poGetResult.GetErrors();
                 if ( !string.IsNullOrEmpty( errors ) )
                     Trace.TraceError( "Errors from xps2pdf:\n" + errors );
+                p.Dispose();
             }
         }
 
