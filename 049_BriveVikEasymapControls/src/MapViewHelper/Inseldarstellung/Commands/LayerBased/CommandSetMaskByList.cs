@@ -100,7 +100,12 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.Laye
       }
 
       private void OnFinishSettings(object sender, System.ComponentModel.CancelEventArgs e) {
-         OnApplySettings(sender, System.EventArgs.Empty);
+         if (InternalApplySettings(sender as DlgHierarchicalSelectionInselOneLayer)) {
+            base.OnDoCommand(m_orgArgs, m_orgMultiArgs);
+            m_bResult = true;
+         }
+         else
+            e.Cancel = true;
       }
 
       private bool m_bResult;
@@ -126,6 +131,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.Laye
          m_orgArgs = commandExecuteArgs;
 
          dlg.ShowDialog(commandExecuteArgs.GetParentWindow());
+         dlg.Dispose();
 
          m_orgMultiArgs = null;
          m_orgArgs = null;
