@@ -128,7 +128,12 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapB
       }
 
       private void OnFinishSettings(object sender, System.ComponentModel.CancelEventArgs e) {
-         OnApplySettings(sender, System.EventArgs.Empty);
+         if (InternalApplySettings(m_orgArgs.GetParentWindow(), sender as DlgHierarchicalSelectionInsel)) {
+            base.OnDoCommand(m_orgArgs);
+            m_bResult = true;
+         } else {
+            e.Cancel = true;
+         }
       }
 
       private bool m_bResult;
@@ -157,6 +162,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Inseldarstellung.Commands.MapB
          m_orgArgs = commandExecuteArgs;
 
          dlg.ShowDialog(commandExecuteArgs.GetParentWindow());
+         dlg.Dispose();
 
          m_orgSender = null;
          m_orgArgs = null;
