@@ -41,7 +41,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Kartenexport {
 			ZoomTo(gl, par);
 		}
 		private static void ZoomTo(WindowlessComponents.Special.Predefined.GeographicLayer gl, Drawing.Drawing2D.ParallelogramF par) {
-			if (!(gl.Control is WindowlessComponents.IInteractiveWindowlessHost)) return;
+			if (gl == null || !(gl.Control is WindowlessComponents.IInteractiveWindowlessHost)) return;
 			WindowlessComponents.IInteractiveWindowlessHost whc = gl.Control as WindowlessComponents.IInteractiveWindowlessHost;
 			if (par == null) return;
 
@@ -73,9 +73,10 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Kartenexport {
 			li.Action = CurrentLayer == null ? null : CurrentLayer.Caption;
 			li.Description = description;
 			li.LogItemType = isError ? Common.Logging.CommandLog.LogItemTypes.Error : Common.Logging.CommandLog.LogItemTypes.Warning;
-			// The lambda reads CurrentLayer when clicked, not when reported, so a later layer
-			// change affects the zoom.
-			if (lel != null) li.FurtherProcessing = (e, a) => ZoomTo(CurrentLayer, lel);
+			// The layer is captured when reported, so a later layer change does not affect the
+			// zoom.
+			var gl = CurrentLayer;
+			if (lel != null) li.FurtherProcessing = (e, a) => ZoomTo(gl, lel);
 
 			Add(li);
 		}
@@ -88,9 +89,10 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Kartenexport {
 			if (!ptError.IsEmpty) {
 				// The box is one hundredth of the layer's larger side, e.g. 5000 wide gives 50;
 				// without a layer it is 1 by 1.
-				float bs = CurrentLayer == null ? 1 : Math.Max(CurrentLayer.LogicalLayer.ParentPlacement.Width, CurrentLayer.LogicalLayer.ParentPlacement.Height) / 100;
+				var gl = CurrentLayer;
+				float bs = gl == null ? 1 : Math.Max(gl.LogicalLayer.ParentPlacement.Width, gl.LogicalLayer.ParentPlacement.Height) / 100;
 				var bounds = ptError.GetCenteredRect(new Drawing.SizeF(bs, bs));
-				li.FurtherProcessing = (e, a) => ZoomTo(CurrentLayer, bounds);
+				li.FurtherProcessing = (e, a) => ZoomTo(gl, bounds);
 			}
 			Add(li);
 		}
