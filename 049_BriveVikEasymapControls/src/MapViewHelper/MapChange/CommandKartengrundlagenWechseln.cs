@@ -189,7 +189,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
         
         /// <summary>
         /// Returns null when there is no owner window or the user does not confirm. On OK the
-        /// dialog is left open for use and its rules are returned.
+        /// rules are returned and the dialog is disposed.
         /// </summary>
         private IEnumerable<MapChangeRule> AskSettingsByUI(MapChangeContext mapChangeContext)
         {
@@ -198,14 +198,19 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
             dialog.MapChangeItems = mapChangeContext.Layers;
             IWin32Window parent = mapChangeContext.ParentWindow;
             if (parent == null)
+            {
+                dialog.Dispose();
                 return (IEnumerable<MapChangeRule>)null;
+            }
             dialog.CurrentFolder = InitialMapPath;
             bool flag = dialog.ShowDialog(parent) == DialogResult.OK;
             if (!flag)
                 dialog.Dispose();
             if (!flag)
                 return (IEnumerable<MapChangeRule>)null;
-            return dialog.MapChangeRules;
+            IEnumerable<MapChangeRule> rules = dialog.MapChangeRules?.ToArray();
+            dialog.Dispose();
+            return rules;
         }
 
         public bool AllowChangeProjection { get; set; }
@@ -278,12 +283,18 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                 // Only Cancel without Back ends the command. Without an owner window the review is
                 // skipped and the changes go ahead directly.
                 if((mapChangeContext.ParentWindow != null) && (dlgMapChangeItems.ShowDialog(mapChangeContext.ParentWindow) == DialogResult.Cancel) && !dlgMapChangeItems.BackRequested)
+                {
+                    dlgMapChangeItems.Dispose();
                     break;
+                }
                 
                 mapChangeRules = null;
                 // Loop, Rules noch einmal anzeigen...
                 if (dlgMapChangeItems.BackRequested)
+                {
+                    dlgMapChangeItems.Dispose();
                     continue;
+                }
                 
                 // The progress dialog reopens at the spot where the user left the review dialog.
                 System.Drawing.Point windowLocation = dlgMapChangeItems.Location;
@@ -339,11 +350,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                             {
                                 // The changes start only once the list is visible. ShowDialog
                                 // blocks until the user closes the progress dialog.
+                                Task changesTask = null;
                                 dlgMapChangeItems.ListShown +=
-                                    async (s, e) =>
-                                       await DoMapChangesCoreAsync(mapChanges, onMapChange, mapChangeContext);
+                                    (s, e) =>
+                                       changesTask = DoMapChangesCoreAsync(mapChanges, onMapChange, mapChangeContext);
 
                                 dlgMapChangeItems.ShowDialog(mapChangeContext.ParentWindow);
+                                if (changesTask != null)
+                                    await changesTask;
                             }
                         }
                         finally
@@ -356,6 +370,9 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                             UndoManager undoManager2 = mapChangeContext.UndoManager;
                             if (undoManager2 != null)
                                 undoManager2.EndContainer();
+
+                            if (dlgMapChangeItems != null)
+                                dlgMapChangeItems.Dispose();
                         }
                     }
 
