@@ -73,7 +73,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal {
 
             var bs = BrowseSourceProvider.Invoke();
             var __args = new BrowseArgs(BrowseContextFactoryProvider);
-            __args.CancellationToken = _cancellationTokenSource.Token;
+            var cts = _cancellationTokenSource;
+            __args.CancellationToken = cts.Token;
             __args.ServiceProvider = ServiceProvider;
 
             // A null path scans the default folders; any other value scans only that single
@@ -90,23 +91,34 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal {
 
             try {
                 await bs.BrowseAsync(__args).ConfigureAwait(false);
+                cts.Token.ThrowIfCancellationRequested();
                 allBrowseResults.AddRange(__args.ResultQueue.Select(entry => entry.Map));
                 allBrowseResults.AddRange(__args.ResultQueue.SelectMany(entry => entry.Layers));
                 // Manually added results are merged again, so entries added before or during a
                 // scan survive a rescan.
-                allBrowseResults.AddRange(_manualAddedBrowseResults);
-                // Only entries whose type is unknown are kept; the same filter is asserted for
+                foreach (var manual in _manualAddedBrowseResults) {
+                    if (!allBrowseResults.Any(br => Matches(br, manual, true, true))) {
+                        allBrowseResults.Add(manual);
+                    }
+                }
+                // Only entries whose type is known are kept; the same filter is asserted for
                 // manual additions.
                 allBrowseResults = allBrowseResults.Where(_br => ShouldUseBrowseResult(_br)).ToList();
                 IsInitialized = true;
             } catch (System.OperationCanceledException) {
-                IsInitialized = false;
+                // A scan cancelled by a new search path leaves the state of the scan after it.
+                if (cts == _cancellationTokenSource) {
+                    IsInitialized = false;
+                }
             } catch (System.Exception ex) {
                 IsInitialized = false;
                 BriveVik.Common.Logging.TraceHelper.TraceAndReportError(ex);
             } finally {
-                // Reset on every outcome so a failed or cancelled scan never blocks a retry.
-                Initializing = false;
+                // Reset on every outcome of the current scan so a failed or cancelled scan never
+                // blocks a retry.
+                if (cts == _cancellationTokenSource) {
+                    Initializing = false;
+                }
             }
         }
 
@@ -116,7 +128,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal {
         }
 
         private static bool ShouldUseBrowseResult(BrowseResult br) {
-            return br.type == BrowseResultType.unknown;
+            return br.type != BrowseResultType.unknown;
         }
 
         /// <summary>
