@@ -143,19 +143,20 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange {
         /// Returns false and leaves the old value when the dialog is not closed with OK.
         /// </summary>
         protected bool ChooseNewMap( string oldMapConnectionString, out string newMapConnectionString ) {
-            ChooseMapDialog dlg = new ChooseMapDialog();
-            if ( dataGridView1.CurrentCellAddress.Y < dataGridView1.RowCount ) {
-                dlg.OldMap = dataGridView1.Rows[dataGridView1.CurrentCellAddress.Y].Tag as IPhysicalMap;
+            using ( ChooseMapDialog dlg = new ChooseMapDialog() ) {
+                if ( dataGridView1.CurrentCellAddress.Y < dataGridView1.RowCount ) {
+                    dlg.OldMap = dataGridView1.Rows[dataGridView1.CurrentCellAddress.Y].Tag as IPhysicalMap;
+                }
+                dlg.SelectedMapConnectionString = oldMapConnectionString;
+                dlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+                // The out parameter must be set on every path, so it starts with the old value.
+                newMapConnectionString = oldMapConnectionString;
+                if ( dlg.ShowDialog( this ) != DialogResult.OK ) {
+                    return false;
+                }
+                newMapConnectionString = dlg.SelectedMapConnectionString;
+                return true;
             }
-            dlg.SelectedMapConnectionString = oldMapConnectionString;
-            dlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            // The out parameter must be set on every path, so it starts with the old value.
-            newMapConnectionString = oldMapConnectionString;
-            if ( dlg.ShowDialog( this ) != DialogResult.OK ) {
-                return false;
-            }
-            newMapConnectionString = dlg.SelectedMapConnectionString;
-            return true;
         }
 
         /// <summary>
