@@ -63,13 +63,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                     }
                     int index = this.dataGridView1.Rows.Add();
                     DataGridViewRow row = this.dataGridView1.Rows[index];
+                    object shown = (object)wl ?? o;
                     // The icon is 2 pixels smaller than the row height, for example 20 by 20 for a
                     // row height of 22.
-                    if (o is IIconProvider)
-                        row.Cells[0].Value = ((IIconProvider)o).GetIcon(new Size(row.Height - 2, row.Height - 2));
-                    // The row shows the path of the original key, even when the duplicate check
-                    // above used its parent layer.
-                    row.Cells[1].Value = MapChangeCommands.GetObjectPath(o);
+                    if (shown is IIconProvider)
+                        row.Cells[0].Value = ((IIconProvider)shown).GetIcon(new Size(row.Height - 2, row.Height - 2));
+                    // The row shows the path of the parent layer when the key is a child of a
+                    // compound layer.
+                    row.Cells[1].Value = MapChangeCommands.GetObjectPath(shown);
                     // The comment is always looked up with the original key, not the parent layer.
                     row.Cells[2].Value = value[o];
                 }
