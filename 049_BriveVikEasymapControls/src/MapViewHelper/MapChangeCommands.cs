@@ -239,7 +239,10 @@ namespace BriveVik.Easymap.Controls.MapViewHelper
                 // or logged.
                 DialogResult dr = UndoManagerExtensions.BeginBlockingUndo(m_um, parentWindow, MapChange_Resources.KartengrundlagenWechseln);
                 if (dr != DialogResult.Yes)
+                {
+                    dlg.Dispose();
                     return;
+                }
                 // This container is closed in the finally block below. That includes the area
                 // adaptation, so the whole exchange forms one undo step.
                 m_um.BeginContainer(MapChange_Resources.KartengrundlagenWechseln, null);
