@@ -102,6 +102,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.Markierung.Commands
             m_orgArgs = commandExecuteArgs;
             dlg.ShowDialog(commandExecuteArgs.GetParentWindow());
             m_orgArgs = null;
+            dlg.Dispose();
 
             OnUpdateDescription();
 
