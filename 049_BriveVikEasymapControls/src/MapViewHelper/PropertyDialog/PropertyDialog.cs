@@ -246,6 +246,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog
         using (new PleaseWait(this))
         {
           IEnumerable<WizardPage> pages = GetPropertyPagesForMultiple(value, this);
+          Pages.Clear();
           Pages.AddRange(pages.ToArray());
         }
 
