@@ -73,10 +73,12 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Ansicht.Markieren
 			{
 				// Plain circle mode asks for a radius only, starting from 100; cancelling the
 				// dialog cancels the selection.
-				CircularSelectionDistancePrompt csdp = new CircularSelectionDistancePrompt();
-				csdp.Radius = 100;
-				e.Cancel = csdp.ShowDialog(MapView) == DialogResult.Cancel;
-				e.Radius = csdp.Radius;
+				using(CircularSelectionDistancePrompt csdp = new CircularSelectionDistancePrompt())
+				{
+					csdp.Radius = 100;
+					e.Cancel = csdp.ShowDialog(MapView) == DialogResult.Cancel;
+					e.Radius = csdp.Radius;
+				}
 				return;
 			}
 
