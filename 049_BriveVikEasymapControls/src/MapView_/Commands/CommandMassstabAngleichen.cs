@@ -48,7 +48,8 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands
 			if (ObjectNavigator == null || MapContainer == null)
 				throw new System.InvalidOperationException();
 
-			var form = new DlgAdaptMaszstab();
+			using (var form = new DlgAdaptMaszstab())
+			{
 			// All scale objects are candidates. A single selected object is removed so it is not
 			// offered as its own source. With several selected, they all stay in the list.
 			var relevantComponents = ObjectNavigator.FindTypedObject(typeof(WindowlessComponents.Special.IMapScaleObject), false);
@@ -95,6 +96,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands
 					if (UndoManager != null)
 						UndoManager.EndContainer();
 				}
+			}
 			}
 		}
 	}
