@@ -45,6 +45,8 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands
 			if (UndoManager != null)
 				UndoManager.BeginContainer(localizedTextStandardMaszstab);
 
+			try
+			{
 			foreach (WindowlessComponent wc in MapContainer.SelectedObjects)
 			{
 				var wzc = wc as WindowlessZoomableContainer;
@@ -58,8 +60,12 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands
 				}
 			}
 
-			if (UndoManager != null)
-				UndoManager.EndContainer();
+			}
+			finally
+			{
+				if (UndoManager != null)
+					UndoManager.EndContainer();
+			}
 		}
 	}
 	#endregion
