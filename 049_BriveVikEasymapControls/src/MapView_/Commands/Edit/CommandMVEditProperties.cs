@@ -29,7 +29,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.Edit
 		{
 			var sc = MapContainer?.SelectedObjects;
 			IEnumerable<object> selected = MapContainer?.SelectedObjects;
-			if (selected.FirstOrDefault() == null) selected = new[] { (object)MapContainer?.Zeichenflaeche };
+			if (selected?.FirstOrDefault() == null) selected = new[] { (object)MapContainer?.Zeichenflaeche };
 			// Materialised so the template and the construction arguments each get a fixed
 			// snapshot rather than a live view of the selection.
 			return selected.ToArray();
