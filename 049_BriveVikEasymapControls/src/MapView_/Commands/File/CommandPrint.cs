@@ -81,10 +81,10 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.File
 
 			// The preview uses the same current print document and surface as printing, so it
 			// shows the settings last applied by the print dialog.
-			Form f = new PrintPreviewDialog()
+			using (Form f = new PrintPreviewDialog()
 				{
 					Document = doc,
-				};
+				})
 			f.ShowDialog(commandExecuteArgs.GetParentWindow());
 		}
 
