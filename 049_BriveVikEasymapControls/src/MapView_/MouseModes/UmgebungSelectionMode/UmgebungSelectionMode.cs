@@ -164,9 +164,12 @@ namespace BriveVik.Easymap.Controls.MapView_.MouseModes.UmgebungSelectionMode
 			// the edits.
 			if(DialogResult.OK != wizard.ShowDialog(owner))
 			{
+				wizard.Dispose();
 				return null;
 			}
-			return new UmgebungSettings { Range = page.Range, SelectionMode = page.SelectionMode};
+			var result = new UmgebungSettings { Range = page.Range, SelectionMode = page.SelectionMode};
+			wizard.Dispose();
+			return result;
 		}
 	}
 
@@ -219,9 +222,10 @@ namespace BriveVik.Easymap.Controls.MapView_.MouseModes.UmgebungSelectionMode
 			}
 			else
 			{
-				// Cancels any isoline request still running. The cancelled source is not replaced,
-				// so its token stays cancelled for the next request.
+				// Cancels any isoline request still running. The cancelled source is replaced,
+				// so the next request gets a fresh token.
 				_TokenSource.Cancel();
+				_TokenSource = new CancellationTokenSource();
 			}
 			SelectAsync(ga, fptMitte, args);
 			return PolygonF.Empty;
@@ -246,8 +250,25 @@ namespace BriveVik.Easymap.Controls.MapView_.MouseModes.UmgebungSelectionMode
 			// goes through the inverse transform.
 			var centerPt = ga.InverseCompositeTransform.TransformPoint(fptMitte);
 			var dlgBitteWarten = new PleaseWait(Host);
-			var isoLine = await IsolineCalculation.Instance.CalcIsolineAsync(centerPt, ga.ProjectionSettings, args.Radius, type, _TokenSource.Token);
-			dlgBitteWarten.Dispose();
+			var isoLineTask = IsolineCalculation.Instance.CalcIsolineAsync(centerPt, ga.ProjectionSettings, args.Radius, type, _TokenSource.Token);
+			try
+			{
+				await isoLineTask;
+			}
+			catch (OperationCanceledException)
+			{
+				return;
+			}
+			catch (Exception ex)
+			{
+				BriveVik.Common.Logging.TraceHelper.TraceAndReportError(ex, true, true);
+				return;
+			}
+			finally
+			{
+				dlgBitteWarten.Dispose();
+			}
+			var isoLine = isoLineTask.Result;
 			// The await can finish after the host or area has gone away, so selecting then would
 			// touch dead objects.
 			if (Host.IsDisposed || ga.Deleted)
