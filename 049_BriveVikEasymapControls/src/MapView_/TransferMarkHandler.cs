@@ -379,6 +379,8 @@ namespace BriveVik.Easymap.Controls.MapView_
       public void Dispose()
       {
          this.MapContainer = null;
+         if (ToolStripItem != null)
+            ToolStripItem.DropDownOpening -= item_DropDownOpening;
          ToolStripItem = null;
       }
    }
