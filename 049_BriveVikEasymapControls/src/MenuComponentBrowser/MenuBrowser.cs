@@ -126,7 +126,7 @@ namespace BriveVik.Easymap.Controls.MenuComponentBrowser
 
             }
             //Wenn keine Einträge hinzugefügt wurden, wird der Container selbst abgefragt.
-            if (item.DropDownItems.Count == 0)
+            if (item.DropDownItems.Count == 0 && item.Tag == (object)container)
             {
                 // Passed with a null container and a null menu item so subscribers can tell this
                 // query about the empty container apart from per-item queries.
