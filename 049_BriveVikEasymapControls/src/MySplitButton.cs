@@ -10,7 +10,8 @@ namespace BriveVik.Easymap.Controls
         {
             // Subscribes to the shared ToolStripManager renderer, which outlives this button, so
             // Dispose must unsubscribe.
-            ToolStripManager.Renderer.RenderSplitButtonBackground += Renderer_RenderMenuItemBackground;
+            _SubscribedRenderer = ToolStripManager.Renderer;
+            _SubscribedRenderer.RenderSplitButtonBackground += Renderer_RenderMenuItemBackground;
         }
 
         private void Renderer_RenderMenuItemBackground(object sender, ToolStripItemRenderEventArgs e)
@@ -42,6 +43,8 @@ namespace BriveVik.Easymap.Controls
             }
         }
 
+        private readonly ToolStripRenderer _SubscribedRenderer;
+
         private bool _Checked;
 
         public bool Checked
@@ -58,7 +61,7 @@ namespace BriveVik.Easymap.Controls
         {
             if (disposing)
             {
-                ToolStripManager.Renderer.RenderSplitButtonBackground -= Renderer_RenderMenuItemBackground;
+                _SubscribedRenderer.RenderSplitButtonBackground -= Renderer_RenderMenuItemBackground;
             }
             base.Dispose(disposing);
         }
