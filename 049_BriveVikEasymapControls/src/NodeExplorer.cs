@@ -1270,7 +1270,7 @@ namespace BriveVik.Easymap.Controls
                 }
                 if (c is ILTContainer && !IsComponentChildsHidden(c))
                 {
-                    AddNodes(n, OrderedComponentEnumerator(parent == null ? n : parent, (ILTContainer)c));
+                    AddNodes(n ?? parentNode, OrderedComponentEnumerator(parent == null ? n : parent, (ILTContainer)c));
                 }
                 AddNodeElements(n);
             }
@@ -1491,6 +1491,7 @@ namespace BriveVik.Easymap.Controls
             foreach (var group in groups)
             {
                 BriveVik.Maps.Providers.SpecialSupports.ScaleDependentStyleCategories category = group.Key;
+                parent = pn;
                 if (category != 0)
                 {
                     var sgn = new StyleGroupNode(this, wcNode.WindowlessComponent, category);
@@ -1499,8 +1500,8 @@ namespace BriveVik.Easymap.Controls
                     Node addedNode = AddNode(pn, sgn, -1);
                     if (addedNode == null)
                         continue;
-                    // The parent is never reset, so category-0 styles processed after a group land
-                    // inside that group.
+                    // The styles of this group go under the group node. The parent is reset to
+                    // the component node for each group.
                     parent = sgn;
                 }
 
@@ -2174,7 +2175,7 @@ namespace BriveVik.Easymap.Controls
 
         private void grid_DragLeave(object sender, EventArgs e)
         {
-            NodeHandler nh = FindNodeHandler(0);
+            NodeHandler nh = FindNodeHandler(Grid.Cols.Fixed);
             if (nh != null)
                 nh.HandleDragLeave(e);
             _LastDragOverRow = -2;
