@@ -273,12 +273,9 @@ namespace BriveVik.Easymap.Controls.Printing
                 e.PageSettings.Landscape = (zfOrPrintAreaFP.Location.Width > zfOrPrintAreaFP.Location.Height);
             }
            
-            // Reset here as well as in BeginPrint, so each page sequence starts at page zero.
-            CurrentPage = 0;
-
             //Papierformat setzen, d.h. Breite und Länge: Infoobjekt physikalsiche Größe auf die einzelnen Seiten vorbereiten
             Zeichenflaeche.PhysicalPageSettings = 
-                new DeviceIndependentPageSettings(DefaultPageSettings);
+                new DeviceIndependentPageSettings(e.PageSettings);
 
             // Runs after PhysicalPageSettings is set, because the page count depends on the
             // printer's page size.
@@ -310,10 +307,9 @@ namespace BriveVik.Easymap.Controls.Printing
             }
 
             //Papierformat setzen, d.h. Breite und Länge: Infoobjekt physikalsiche Größe auf die einzelnen Seiten vorbereiten
-            Zeichenflaeche.PhysicalPageSettings =
-                new DeviceIndependentPageSettings(DefaultPageSettings);
-
-            CalcPageCount(Zeichenflaeche);
+            // Set as QueryPageSettings sets it, with the orientation chosen there, so a caller that
+            // runs BeginPrint again before each page keeps that page's division.
+            SingleMapViewPrintDocument_QueryPageSettings(sender, new QueryPageSettingsEventArgs((PageSettings)DefaultPageSettings.Clone()));
         }
 
 
@@ -382,9 +378,8 @@ namespace BriveVik.Easymap.Controls.Printing
         /// <param name="e"></param>
         private void PrintElementStretched(PrintPageEventArgs e)
         {
-            // Called on the result of ElementArea before the null check below, so a null element
-            // area throws here.
-            ParallelogramF eleArea = ElementArea.Normalized;
+            // The element area is checked for null before it is normalized.
+            ParallelogramF eleArea = ElementArea;
             if (eleArea == null)
             {
                 Trace.TraceError("");
@@ -392,6 +387,7 @@ namespace BriveVik.Easymap.Controls.Printing
                 e.HasMorePages = false;
                 return;
             }
+            eleArea = eleArea.Normalized;
 
             ParallelogramF srcPara = new ParallelogramF(GetPhysicalOffsetPageBounds(e));
             // Fits the element's shape into the page aspect and enlarges it, so mapping it onto
@@ -481,7 +477,7 @@ namespace BriveVik.Easymap.Controls.Printing
 
                 // Page units are hundredths of an inch, so 1/2.54*100 ≈ 39.37 scales centimetres
                 // to page units.
-                e.Graphics.Clip = new System.Drawing.Region(e.PageBounds);
+                e.Graphics.IntersectClip(e.PageBounds);
 
                 //Zentimeter Skalieren
                 e.Graphics.ScaleTransform(MuchFac, MuchFac, System.Drawing.Drawing2D.MatrixOrder.Prepend);
