@@ -521,7 +521,7 @@ namespace BriveVik.Easymap.Controls.Suche.GeocoderSearch
 					// The doubled semicolon is an empty statement with no effect.
 					var response = await this.GeocoderClient.GetAutoSuggest(this.Request, this.CancellationToken); ;
 
-					if (ContinueWith is not null && response is not null)
+					if (ContinueWith is not null && response is not null && !this.CancellationToken.IsCancellationRequested)
 					{
 						ContinueWith(response);
 					}
