@@ -96,6 +96,7 @@ namespace BriveVik.Easymap.Controls.Suche
         {
             CancelSearch = null;
             SearchResultsCollected = null;
+            SearchedRoot = null;
             if (m_dlg != null)
             {
                 m_dlg.Dispose();
