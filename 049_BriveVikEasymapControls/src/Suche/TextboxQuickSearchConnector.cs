@@ -17,9 +17,10 @@ namespace BriveVik.Easymap.Controls.Suche {
 
 		protected override void Dispose(bool disposing) {
 			DetachMapView();
+			DetachTextBox();
 			base.Dispose(disposing);
 			m_mv = null;
-			m_activeSearch = null;
+			Abbrechen();
 		}
 
 		#region Textbox
