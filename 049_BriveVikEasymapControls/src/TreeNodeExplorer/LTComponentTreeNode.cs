@@ -145,13 +145,13 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
             }
             if (TreeView != null && TreeView.IsHandleCreated)
             {
-                // Caption takes priority: if an event carries both Caption and Icon, only the text
-                // is updated.
+                // Caption and Icon are handled independently: if an event carries both, text and
+                // icon are updated.
                 if ((e.Category & LTComponentChangedEventArgs.LTComponentChanges.Caption) != 0)
                 {
                     Text = GetText();
                 }
-                else if ((e.Category & LTComponentChangedEventArgs.LTComponentChanges.Icon) != 0)
+                if ((e.Category & LTComponentChangedEventArgs.LTComponentChanges.Icon) != 0)
                 {
                     this.InitIcon();
                     // Clearing the cache makes the next GetIcon ask for the icon again.
@@ -313,7 +313,8 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
                 r.Width += 1;
                 //damit ein ganz schmaler Rand übrigbleibt
                 // Rechteck löschen
-                e.Graphics.FillRectangle(new SolidBrush(TreeView.BackColor), r);
+                using (SolidBrush backBrush = new SolidBrush(TreeView.BackColor))
+                    e.Graphics.FillRectangle(backBrush, r);
                 // Icon zeichnen
                 Image icon = GetIcon();
                 if (icon != null && TreeView.ImageList != null)
