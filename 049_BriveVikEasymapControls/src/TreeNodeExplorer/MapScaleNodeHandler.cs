@@ -458,7 +458,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
 
 			_IsActiveCell = Grid.Row == hitTest.Row && Grid.Col == ColIndex;
 
-			Rectangle boundsCell = Grid.GetCellDisplayRect(hitTest.Row, ColIndex);
+			Rectangle boundsCell = Grid.GetCellDisplayRect(capturedRow, ColIndex);
 
 			if (!_PtColResize.IsEmpty)
 			{
@@ -958,7 +958,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
 								// Zoom levels are reported only when the range spans more than one
 								// level. A limit that lies exactly on a level's upper boundary
 								// counts for that level itself, otherwise for the next one.
-								if (minRange != null && minRange != maxRange)
+								if (minRange != null && maxRange != null && minRange != maxRange)
 								{
 									minZoom = maxRange.Zoomlevel;
 									if (simpleVisibility.ScaleDenominatorMax >= minRange.ScaleDenominatorMax)
