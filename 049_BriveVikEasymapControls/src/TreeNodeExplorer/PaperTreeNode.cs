@@ -32,7 +32,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer {
 			base.Draw(e);
 
 			if (m_wc is Paper && IsActivePage) {
-				Pen pen = new Pen(SystemColors.InactiveCaptionText);
+				using (Pen pen = new Pen(SystemColors.InactiveCaptionText)) {
 				pen.DashStyle = DashStyle.Dot;
 					
 				// DrawRectangle spans Width+1 by Height+1 pixels, so subtracting one keeps the
@@ -43,6 +43,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer {
 					e.Bounds.Top,
 					e.Bounds.Width-1,
 					e.Bounds.Height-1);
+				}
 			}
 		}
 	}
