@@ -390,9 +390,8 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer
                 int top = bounds.Y + (int)Math.Floor((float)(bounds.Height - checkImage.Height) / 2);
                 g.DrawImage(checkImage.ToGDI(), bounds.X + 3, top);
 
-                // Inflate shrinks both sides, so the label area loses the check width at both the
-                // left and the right edge.
-                bounds.Inflate(-checkedImageWidth, 0);
+                // Only the left edge moves, so the label area loses the check width on the left.
+                bounds = bounds.InflateLeft(-checkedImageWidth);
             }
 
 
