@@ -72,7 +72,7 @@ namespace BriveVik.Easymap.Controls.TreeNodeExplorer {
 						_PtCheckboxMouseDown = mouse.Location();
 						CaptureCell(hitTest.Row, ColIndex);
 					} else {
-						if (ptCellMouse.X > LTComponentNode.CheckImageWidth
+						if (ptCellMouse.X > (lt_node.GetCheckedState() == CheckEnum.None ? 0 : LTComponentNode.CheckImageWidth)
 							&& ptCellMouse.X < rect.Width
 							&& ptCellMouse.Y > 0) {
 							// Row.Height is negative when the row uses the grid default. In that
