@@ -121,6 +121,22 @@ public class CommandDefineFreeShape : XamlCommand
             return;
         }
 
+        if (m_mausmodus != null && m_mv != null && m_mv.MouseModeManager.EditMode == m_mausmodus)
+        {
+            m_mausmodus.Finished -= mausmodus_Finished;
+
+            m_mv.MouseModeManager.EditMode = m_replacedMausmode;
+
+            var oldCursor = m_mausmodus.Cursor;
+
+            m_mausmodus.SetCursor(null);
+
+            if (oldCursor != null)
+            {
+                oldCursor.Dispose();
+            }
+        }
+
         m_mv = mv;
 
         m_mausmodus = new DefineFreeShapeMode(mv.MapContainer);
