@@ -87,7 +87,11 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMMapObjectWra
                     var rcPoint = new RectangleF(PointF.Empty, new SizeF(10, 10));
                     var iPointEvery = Math.Max(1, allPoints.Length / 10);
                     var seen = new HashSet<PointF>();
-                    s_fontDump = new Font("Times New Roman", 16, FontStyle.Italic, GraphicsUnit.Point);
+                    if (s_fontDump.Size != 16)
+                    {
+                        s_fontDump.Dispose();
+                        s_fontDump = new Font("Times New Roman", 16, FontStyle.Italic, GraphicsUnit.Point);
+                    }
                     var ptLastCoordinateIndex = PointF.Empty;
                     for (int i = 0; i < allPoints.Length; i++)
                     {
