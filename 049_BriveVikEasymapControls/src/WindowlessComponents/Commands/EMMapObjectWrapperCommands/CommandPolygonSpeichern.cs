@@ -58,9 +58,11 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.EMMapObjectWra
             if (dlgSave.ShowDialog(executeArgs.GetParentWindow()) != DialogResult.OK)
                 return;
             // FileMode.Create overwrites an existing file.
-            var fs = new FileStream(dlgSave.FileName, FileMode.Create);
-            polypoly.Save(fs);
-            fs.Close();
+            using (var fs = new FileStream(dlgSave.FileName, FileMode.Create))
+            {
+                polypoly.Save(fs);
+                fs.Close();
+            }
         }
     }
 }
