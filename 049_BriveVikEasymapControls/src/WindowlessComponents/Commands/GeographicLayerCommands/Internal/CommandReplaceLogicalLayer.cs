@@ -30,13 +30,15 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.Commands.GeographicLaye
         {
             // Two layers count as equal when their physical layers are equal, whatever their
             // logical wrappers are; this lets the current value be found among the standard
-            // values. Either argument being null throws.
+            // values. A null argument equals only another null.
+            if (x == null || y == null)
+                return ReferenceEquals(x, y);
             return Object.Equals(x.PhysicalLayer, y.PhysicalLayer);
         }
 
         bool IEqualityComparer.Equals(object x, object y)
         {
-            // A non-ILogicalLayer object becomes null under as, which then throws in Equals.
+            // A non-ILogicalLayer object becomes null under as, and is then compared as null in Equals.
             return Equals(x as ILogicalLayer, y as ILogicalLayer);
         }
 
