@@ -290,7 +290,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
         private class SpecialFilterTypeDescriptor : CustomTypeDescriptor
         {
             private ICustomTypeDescriptor m_prevDescriptor;
-            public SpecialFilterTypeDescriptor(ICustomTypeDescriptor prevDescriptor)
+            public SpecialFilterTypeDescriptor(ICustomTypeDescriptor prevDescriptor) : base(prevDescriptor)
             {
                 m_prevDescriptor = prevDescriptor;
 
