@@ -249,7 +249,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
    /// </summary>
    [LTHelp( "Histogramm" )]
    [Editor( typeof( BriveVik.Easymap.Controls.WindowlessComponents.PropertyPageEditors.EMAnalysisLegendEditor ), typeof( WinformsPropertyPageEditor ) )]
-   public class EMMultiFlaechenfarbungHistogramm : Maps.Analysis.LegendComponents.Special.Mapbased.MultiFlaechenfarbungHistogramm
+   public class EMMultiFlaechenfarbungHistogramm : Maps.Analysis.LegendComponents.Special.Mapbased.MultiFlaechenfarbungHistogramm, Interfaces.IVisibilityGroup
    {
       /// <summary>
       /// Hides the inherited constant with null.
