@@ -47,13 +47,13 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
          {
             // The field is stored and the old view torn down inside the Before/After event pair,
             // so listeners see the switch as one step even if building the new view throws.
-            m_DataSource = value;
-            Invalidate();
-
             BeforeDataSourceChanged?.Invoke(this, EventArgs.Empty);
 
             try
             {
+               m_DataSource = value;
+               Invalidate();
+
                // The previous filtered view is disposed before a new one is built, so only one
                // view wraps the source at a time.
                if (Filter != null)
@@ -250,6 +250,12 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 
       public override void Dispose()
       {
+         if (Filter != null)
+         {
+            Filter.ListChanged -= Filter_ListChanged;
+            ((IDisposable)Filter).Dispose();
+            Filter = null;
+         }
          base.Dispose();
          m_DataSource = null;
          BeforeDataSourceChanged = null;
