@@ -64,14 +64,16 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
         }
 
         /// <summary>
-        /// One cached icon shared by all instances; it is rebuilt when a different size is asked
-        /// for.
+        /// One cached icon shared by all instances; it is rebuilt when a different size or
+        /// background colour is asked for.
         /// </summary>
         private static  Tuple<Size, IImage>? s_Icon;
+        private static object? s_IconBackColor;
         public static IImage GetStaticIcon(IconProviderArgs args)
         {
-            if (s_Icon == null || s_Icon.Item1 != args.Size)
+            if (s_Icon == null || s_Icon.Item1 != args.Size || !Equals(s_IconBackColor, args.BackColor))
             {
+                s_IconBackColor = args.BackColor;
                 s_Icon = new Tuple<Size, IImage>(args.Size,
                     IconHelper.GeticonFromXamlDef(typeof(EMDruckbereich).FullName, BriveVik.Easymap.Controls.Properties.Resources.DruckbereichXaml,
                      args.Size,   args.BackColor
