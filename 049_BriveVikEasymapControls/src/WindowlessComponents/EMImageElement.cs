@@ -81,7 +81,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 // Captions still in the default form (the default caption, then optional non-word
                 // characters or underscores, then optional digits at the end, such as the " 1" the
                 // constructor adds) are replaced by the default caption plus the quoted file name.
-                var re = new Regex(string.Format(@"{0}[\W_]*[0-9]*$", DefaultCaption));
+                var re = new Regex(string.Format(@"^{0}[\W_]*[0-9]*$", DefaultCaption));
                 if (string.IsNullOrEmpty(Caption) || re.IsMatch(Caption))
                     Caption = string.Format("{0} \"{1}\"", DefaultCaption, fileName);
                 else if (m_oldFilenameQuoted != null)
