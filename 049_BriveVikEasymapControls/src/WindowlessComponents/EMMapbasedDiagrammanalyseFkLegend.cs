@@ -716,6 +716,16 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
       // element's start tag.
       helper.ReadElements(base.ReadXml);
     }
+
+    public override void WriteXml(XmlWriter writer)
+    {
+      LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
+
+      // Attributes must be written before the base class writes its child content.
+      helper.WriteAttributeString(nameof(GroupExclusive), _GroupExclusive, null);
+      helper.WriteAttributeString(nameof(GroupUniform), _GroupUniform, null);
+      helper.WriteBaseClass(base.WriteXml);
+    }
     #endregion
   }
 
