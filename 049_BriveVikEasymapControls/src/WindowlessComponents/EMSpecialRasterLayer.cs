@@ -143,6 +143,10 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
             //Area berücksichtigen
 
             var da = DefaultViewport;
+            if (da == null)
+            {
+                return result;
+            }
             //in geographic transformieren
             var proj = ProjectionCache.Instance.Get(this.DefaultViewportProjectionSettings,
                 SpatialReference.LatLonWGS84);
