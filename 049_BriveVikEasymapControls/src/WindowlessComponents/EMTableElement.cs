@@ -123,7 +123,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 var newcol = m_wrapperDataSource.Columns.FindByCaptionLocal(oldcol.Caption);
                 if(newcol == null || newcol.DataType != oldcol.DataType)
                 {
-                    return;
+                    continue;
                 }
 
                 if (!isNewDataSource)
@@ -195,7 +195,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 }
                 if (useFilteredView && this.UseFilteredView)
                 {
-                    value = ((IFilteredViewSource)((IFilteredViewSourceChanged)value)).GetFilteredView();
+                    value = ((IFilteredViewSource)value).GetFilteredView();
                 }
             }
 
@@ -488,6 +488,16 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 
         protected void InvalidateDiffColorCache()
         {
+            if (m_diffColorCache != null)
+            {
+                foreach (var b in m_diffColorCache.Values)
+                {
+                    if (b != null)
+                    {
+                        b.Dispose();
+                    }
+                }
+            }
             m_diffColorCache = null;
         }
 
