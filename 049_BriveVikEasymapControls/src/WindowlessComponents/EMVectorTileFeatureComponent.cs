@@ -101,6 +101,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 		public override void Dispose()
 		{
 			this.MatrixToOutput = null;
+			this.VectorTileFeatureGraphicsPathResult.Dispose();
 			base.Dispose();
 		}
 		#endregion
@@ -274,26 +275,27 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 			{
 				return;
 			}
+			var path = (IGraphicsPath)gfm.GraphicsPath.Clone();
 			var saved = e.Graphics.Save();
 			// Clips to the parent's mask when the parent is IMaskable. Save/Restore undoes both
 			// clip and transform afterwards.
 			Maps.Providers.Geometry.PolygonClippingOps.IntersectClip(e.Graphics, (base.Parent as Maps.Providers.Masks.IMaskable)?.Mask?.Mask);
 			try
 			{
-				// The path is moved into device coordinates and the transform reset, so the hatch
+				// A copy of the path is moved into device coordinates and the transform reset, so the hatch
 				// pen keeps its pixel width at any zoom.
-				gfm.GraphicsPath.Transform(e.Graphics.Transform);
+				path.Transform(e.Graphics.Transform);
 				e.Graphics.ResetTransform();
 				// Only closed paths get the light fill. Open lines are just outlined.
 				if (gfm.IsClosed)
 				{
-					e.Graphics.FillPath(SelectionFrame.LightSelectionFillBrush, gfm.GraphicsPath);
+					e.Graphics.FillPath(SelectionFrame.LightSelectionFillBrush, path);
 				}
-				e.Graphics.DrawPath(SelectionFrame.HatchSelectionPen, gfm.GraphicsPath);
+				e.Graphics.DrawPath(SelectionFrame.HatchSelectionPen, path);
 			}
 			finally
 			{
-				gfm.Dispose();
+				path.Dispose();
 				e.Graphics.Restore(saved);
 			}
 		}
