@@ -86,7 +86,7 @@ public static class PropertyPageHelper
       else if (blc is BaseDiagramComponent)
         return null;
 
-      else if (blc is BaseLegendComponent)
+      else if (blc is BaseDiagramSizeLegendComponent)
         return new LegendSurrogateDiagramSize(blc as BaseDiagramSizeLegendComponent);
 
       else if (blc is EMTableElement)
