@@ -64,8 +64,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisL
         }
 
         /// <summary>
-        /// m_description may be null when the legend has no current description; this getter then
-        /// throws, and so does the Orientation row condition.
+        /// m_description may be null when the legend has no current description; GetDataDims then
+        /// gives 1, so this getter returns false and the Orientation row is shown.
         /// </summary>
         private bool IsZweidimensional
         {
