@@ -177,7 +177,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.AnalysisL
         [LTPropertyRes("Musterfeld_Groesse", Condition = nameof(ShowUseScaledSizes), Order = 23)]
         [TypeConverter(typeof(SymbolSizeModesConverter))]
         [RefreshProperties(RefreshProperties.All)]
-        public SymbolSizeModes SymbolSizeMode { get { return MultiLineLegendBuilder.UseScaledSizes ? SymbolSizeModes.Originalgroesse : SymbolSizeModes.EinheitlicheGroesse; } set { if (MultiLineLegendBuilder != null) { MultiLineLegendBuilder.UseScaledSizes = value == SymbolSizeModes.Originalgroesse; } } }
+        public SymbolSizeModes SymbolSizeMode { get { return (MultiLineLegendBuilder?.UseScaledSizes ?? false) ? SymbolSizeModes.Originalgroesse : SymbolSizeModes.EinheitlicheGroesse; } set { if (MultiLineLegendBuilder != null) { MultiLineLegendBuilder.UseScaledSizes = value == SymbolSizeModes.Originalgroesse; } } }
 
         /// <summary>
         /// The enlargement row shows when the size row is hidden, or when uniform size is chosen.
