@@ -219,7 +219,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
       set
       {
         if (m_cl is Interfaces.IVisibilityGroup)
-          ((EMCompoundLayer)m_cl).GroupUniform = value;
+          ((Interfaces.IVisibilityGroup)m_cl).GroupUniform = value;
       }
     }
     #endregion
@@ -533,6 +533,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
     {
       // The main child's controllers are the source; every other child gets the same instances,
       // not copies, so later edits act on all of them.
+      if (m_cl.MainChild == null)
+        return true;
       var cssc = m_cl.MainChild.CustomSignatureScalingController;
       foreach (WindowlessComponent wc in m_cl.Childs)
       {
