@@ -345,8 +345,8 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 					IUniformCoordinatesPerMeterFactor cpmf = this.m_gl?.LogicalLayer?.PhysicalLayer?.PhysicalMap as IUniformCoordinatesPerMeterFactor;
 					// Unprojected coordinates become metres through the map's uniform factor if it
 					// has one, else a factor of 1; for example a 500-unit width with a factor of 2
-					// gives 1000.
-					float meters_per_unit = (cpmf == null || !cpmf.HasUniformCoordinatesPerMeterFactor()) ? 1f : (float)cpmf.GetUniformCoordinatesPerMeterFactor();
+					// gives 250.
+					float meters_per_unit = (cpmf == null || !cpmf.HasUniformCoordinatesPerMeterFactor()) ? 1f : 1f / (float)cpmf.GetUniformCoordinatesPerMeterFactor();
                     width = (right.X - left.X) * meters_per_unit;
                     height = (top.Y - bottom.Y) * meters_per_unit;
                 }
@@ -372,10 +372,11 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 		private StringConverter innerConverter;
 		
 		/// <summary>
-		/// Resolved again on every call from the grid context. A converter found earlier is never
-		/// cleared, so a later context without a provider still uses it.
+		/// Resolved again on every call from the grid context. A context without a provider
+		/// clears any converter found earlier.
 		/// </summary>
 		protected void CheckCreateInnerConverter(ITypeDescriptorContext context) {
+			innerConverter = null;
 			if(context==null)
 				return;
 			GeographicLayerSurrogateAllgemein surrogate = context.Instance as GeographicLayerSurrogateAllgemein;
