@@ -37,13 +37,15 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
             // Ignore means the user asked for the file picker; any result other than OK or Ignore
             // keeps the old value.
             var dlgRes = dlg.ShowDialog(editorService as IWin32Window);
+            var url = dlg.URL;
+            dlg.Dispose();
             if (dlgRes==DialogResult.Ignore)
             {
                 return base.EditValue(context, provider, value);
             }
             if (dlgRes==DialogResult.OK)
             {
-                return dlg.URL;
+                return url;
             }
             return value;
         }
