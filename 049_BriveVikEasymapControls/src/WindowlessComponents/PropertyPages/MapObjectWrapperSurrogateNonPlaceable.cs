@@ -108,7 +108,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 
                 var e = LayerElement;
 
-                if (e == null)
+                if (!(e is IPolygonBound))
                 {
                     if (!(e is IPolylineBound))
                     {
