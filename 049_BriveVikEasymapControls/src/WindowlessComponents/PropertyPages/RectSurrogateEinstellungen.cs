@@ -166,8 +166,9 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 					PolyPolygonF pm = pp.Transform(projFromMM);
 					RectExtensions.SetPolygon(GeometricForm, pm);
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					MessageBox.Show ((m_wc.Control as IWin32Window), ex.Message);
 				}
 			}
 		}
