@@ -150,7 +150,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages.Table
                 // passes and 201 throws.
                 if (value > TableElementSurrogates.WarnungMaxRows)
                     throw new ArgumentOutOfRangeException(
-                        string.Format(PropertyPages_Resources.WarnungMaxRows, WarnungMaxRows));
+                        nameof(value), string.Format(PropertyPages_Resources.WarnungMaxRows, WarnungMaxRows));
 
                 Tabelle.MaxRows = value;
             }
