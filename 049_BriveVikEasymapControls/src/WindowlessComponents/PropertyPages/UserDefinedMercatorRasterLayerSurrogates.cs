@@ -678,13 +678,13 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages
 
 		/// <summary>
 		/// This reports a pending change exactly when Commit would clear credentials:
-		/// authentication unticked while both a user name and a password are still stored.
+		/// authentication unticked while a user name or a password is still stored.
 		/// </summary>
 		bool ICommitablePage.HasModifications()
 		{
 			return !AuthenticationRequired &&
-				!string.IsNullOrEmpty(UserName) &&
-				!string.IsNullOrEmpty(Password);
+				(!string.IsNullOrEmpty(UserName) ||
+				!string.IsNullOrEmpty(Password));
 		}
 
 		public event EventHandler HasModificationsChanged;
