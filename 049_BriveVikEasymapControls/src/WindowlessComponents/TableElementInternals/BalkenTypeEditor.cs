@@ -160,9 +160,9 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals
         {
             foreach (var wr in m_minMaxCaches)
             {
-                if (wr.IsAlive)
+                var c = wr.Target as DataSourceMinMaxCache;
+                if (c != null)
                 {
-                    var c = (DataSourceMinMaxCache)wr.Target;
                     if (c.BindingList == bl)
                     {
                         return c;
@@ -179,9 +179,9 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals
         {
             foreach (var wr in m_minMaxCaches)
             {
-                if (wr.IsAlive)
+                var c = wr.Target as DataSourceMinMaxCache;
+                if (c != null)
                 {
-                    var c = (DataSourceMinMaxCache)wr.Target;
                     LogicalLayerDataSource li = c.BindingList as LogicalLayerDataSource;
                     if (li != null)
                     {
