@@ -34,6 +34,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals
         {
             Init(null);
 
+            m_tabColCaption = caption;
             DataType = dataType;
         }
 
