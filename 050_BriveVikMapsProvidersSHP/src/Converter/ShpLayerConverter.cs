@@ -86,7 +86,7 @@ namespace BriveVik.Maps.Providers.SHP.Converter
 
 		/// <summary>
 		/// Clears the lists before refilling; with a null layer they stay empty and
-		/// m_bUseStandardValues keeps its previous value.
+		/// m_bUseStandardValues is set to false.
 		/// </summary>
 		protected internal void Fill(ShpLogicalLayer shpLogLayer)
 		{
@@ -95,6 +95,7 @@ namespace BriveVik.Maps.Providers.SHP.Converter
 
 			if (shpLogLayer == null)
 			{
+				m_bUseStandardValues = false;
 				return;
 			}
 
