@@ -113,7 +113,6 @@ namespace BriveVik.Maps.Providers.SHP.Data {
 
         public override object this[int r, int c] {
             get {
-                ClearAbandonedPrefetchedRows();
                 try {
                     // The wait is 10000 milliseconds, so a caller blocked for ten seconds gets a
                     // TimeoutException, which the catch below logs and turns into a null cell.
@@ -121,14 +120,15 @@ namespace BriveVik.Maps.Providers.SHP.Data {
                         throw new TimeoutException(
                             "FeatureTableWrapper.Indexer: Couln't enter Data retrival block within 10000 secs");
                     try {
+                        ClearAbandonedPrefetchedRows();
                         object[] data = null;
                         bool bNeedPrefetch = true;
                         // The loop goes on past a match, so m_lastUsedCol ends up as the last live
                         // column in the list, not necessarily column c.
                         for (int i = 0; i < m_prefetchedCols.Count; i++) {
-                            if (m_prefetchedCols[i].IsAlive) {
-                                var col =
-                                    (CompleteFetchedColumn)m_prefetchedCols[i].Target;
+                            var col =
+                                (CompleteFetchedColumn)m_prefetchedCols[i].Target;
+                            if (col != null) {
                                 if (col.Index == c)
                                     data = col.Data;
                                 m_lastUsedCol = col;
@@ -151,10 +151,10 @@ namespace BriveVik.Maps.Providers.SHP.Data {
 
                         m_lastRowFetchedForColumn[c] = r;
 
-                        // When a whole column is cached, the value is returned as stored and
-                        // DBNull is not turned into null, unlike the per-row path below.
+                        // When a whole column is cached, DBNull is turned into null as on the
+                        // per-row path below.
                         if (data != null)
-                            return data[r];
+                            return (data[r] is DBNull && ConvertDBNull) ? null : data[r];
                         FeatureDataRow fdr = null;
                         // The single cached row is reused only when the same row index is asked
                         // for again; any other index reads the feature again.
