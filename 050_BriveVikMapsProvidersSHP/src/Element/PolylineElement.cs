@@ -86,26 +86,37 @@ namespace BriveVik.Maps.Providers.SHP.Element
         #region ICustomPickTest
         bool ICustomPickTest.IsPicked(CustomPickTestArgs e)
         {
-            foreach (IStyle istyl in GetCurrentStyles())
+            PolyPolylineF outline = null;
+            try
             {
-                if (istyl is ILinearStyle ls)
+                foreach (IStyle istyl in GetCurrentStyles())
                 {
-                    float width = ls.Pen.Width;
-                    width = ToLayerCoordinates(ls.Pen.Width, ls.Unit, e.StylingContext);
-                    // Half the width is the reach either side of the line; a click tolerance floor
-                    // keeps thin or zero-width pens pickable, e.g. width 0.4 and tolerance 2 give
-                    // 2.
-                    float halfwidth = Math.Max(width / 2, e.MinimumClickTolerance);  // With ineffective Width style 0, assume worst case
-                    // Any one linear style that hits is enough; styles that are not linear are
-                    // ignored.
-                    double distance = Outline.GetDistanceTo(e.Point);
-                    if (distance < halfwidth)
+                    if (istyl is ILinearStyle ls)
                     {
-                        return true;
+                        float width = ls.Pen.Width;
+                        width = ToLayerCoordinates(ls.Pen.Width, ls.Unit, e.StylingContext);
+                        // Half the width is the reach either side of the line; a click tolerance floor
+                        // keeps thin or zero-width pens pickable, e.g. width 0.4 and tolerance 2 give
+                        // 2.
+                        float halfwidth = Math.Max(width / 2, e.MinimumClickTolerance);  // With ineffective Width style 0, assume worst case
+                        // Any one linear style that hits is enough; styles that are not linear are
+                        // ignored.
+                        if (outline == null)
+                            outline = Outline;
+                        double distance = outline.GetDistanceTo(e.Point);
+                        if (distance < halfwidth)
+                        {
+                            return true;
+                        }
                     }
                 }
+                return false;
             }
-            return false;
+            finally
+            {
+                if (outline != null)
+                    outline.Dispose();
+            }
         }
         #endregion
     }
