@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Providers.SHP.HierarchieSupport
 			public int CompareTo(object obj)
 			{
 				var lle=(_LayerElement) obj;
-				return RestName.CompareTo(lle.RestName);
+				return string.CompareOrdinal(RestName, lle.RestName);
 			}
 
 		#region ICloneable Members
