@@ -74,7 +74,7 @@ namespace BriveVik.Maps.Providers.SHP.Internal
 			int nCount = 0;
 			foreach (object o in columnData)
 			{
-				if (o == null)
+				if (o == null || o is DBNull)
 					return false;
 				nCount++;
 				// Adjacent equal values end the check early; a descending step marks the data
@@ -85,13 +85,14 @@ namespace BriveVik.Maps.Providers.SHP.Internal
 					oLast = o;
 					if (nComp == 0)
 						return false; // Duplicate found!
-					if (nComp == -1)
+					if (nComp < 0)
 					{
 						// unsortiert
 						bIsSorted = false;
 						nErrorCount++;
 					}
 				}
+				oLast = o;
 			}
 			// Integer division: with fewer than 100 values the threshold is 0, so this is always
 			// false there.
