@@ -6,6 +6,17 @@ namespace BriveVik.Maps.Providers.SHP.Internal
 {
 	internal static class LayoutHelper
 	{
+		private static int StableHash(string s)
+		{
+			unchecked
+			{
+				int h = 17;
+				foreach (char c in s)
+					h = h * 31 + c;
+				return h;
+			}
+		}
+
 		/// <summary>
 		/// Derives a stable hue from the file name, e.g. a hash remainder of -45 gives hue 45, at
 		/// half lightness and full saturation.
@@ -14,7 +25,7 @@ namespace BriveVik.Maps.Providers.SHP.Internal
 		{
 			try
 			{
-				int i = Path.GetFileName(filename).GetHashCode();
+				int i = StableHash(Path.GetFileName(filename));
 				i = Math.Abs(i % 360);
 				return Color.FromHLS(i, 0.5f, 1);
 			}
