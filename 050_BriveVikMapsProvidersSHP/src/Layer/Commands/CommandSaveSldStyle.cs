@@ -70,7 +70,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Commands
 
 			if (m_lls.Count == 0)
 				return;
-			ShpLogicalLayer? ll = m_lls.FirstOrDefault() as ShpLogicalLayer;
+			ShpLogicalLayer? ll = m_lls.OfType<ShpLogicalLayer>().FirstOrDefault();
 			if (ll == null)
 				return;
 			string? filename = GetSldFilename(executeArgs.ExecutionContext);
