@@ -69,9 +69,8 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         /// <returns></returns>
         public object[] GetColumnData (int columnIndex, int maxRows = int.MaxValue )
         {
-            // With an explicit maxRows, the array has exactly that length. A value larger than the
-            // row count makes index lookups throw.
-            object[] ret = new object[maxRows == int.MaxValue ? this.Rows.Count : maxRows];
+            // With an explicit maxRows, the array has that length, capped at the row count.
+            object[] ret = new object[System.Math.Min(maxRows, this.Rows.Count)];
 
             for (int n = 0; n < ret.Length; n++)
             {
