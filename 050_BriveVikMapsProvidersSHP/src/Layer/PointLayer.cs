@@ -107,7 +107,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
         /// <returns>The found point element</returns>
         protected override FeatureIDCollection QueryFeaturesAt(PointF fpt, IStylingContext stylingContext, float tolerance)
         {
-            var a = GetMaximumWidth(stylingContext);
+            var a = stylingContext == null ? tolerance * 2 : GetMaximumWidth(stylingContext);
             var areaOfInterest = RectangleF.CreateCenteredOn(fpt, a, a);
 
             // The area of interest is a square as wide as the largest symbol at this scale.
@@ -270,7 +270,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             var me = this;
             var pointsToDraw = new List<_DrawPointSettings>();
 
-            var renderScriptingContext = new ShpLogicalLayerScriptingContext(me, stylingContext.GetMapScale());
+            var renderScriptingContext = new ShpLogicalLayerScriptingContext(me, stylingContext?.GetMapScale() ?? LastScale);
             me.OgrLayer.ForEachFeatureIn(visibleArea, RequiredFeatureInfos.All,
                                          featureInfos =>
                                          {
@@ -303,7 +303,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             // first, so sorting lets higher priority points win over nearby lower ones.
             pointsToDraw.Sort();
 
-            var pointSelector = new PointSelector(AreVisibilityChecksRequired(stylingContext));
+            var pointSelector = new PointSelector(stylingContext != null && AreVisibilityChecksRequired(stylingContext));
 
             foreach (var pointToDraw in pointsToDraw)
             {
@@ -313,7 +313,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                     // The minimum distance is given in the style's unit and is converted to layer
                     // coordinates before it is compared with centroids. A missing options object
                     // counts as 0.
-                    var minDistance = me.ToLayerCoordinates(options?.MinDistance ?? 0, pointToDraw.Style.Unit, stylingContext);
+                    var minDistance = stylingContext == null ? 0 : me.ToLayerCoordinates(options?.MinDistance ?? 0, pointToDraw.Style.Unit, stylingContext);
                     if (!pointSelector.ShowPoint(pointToDraw.Centroid, minDistance))
                     {
                         pointToDraw.IsSkippedPoint = true;
@@ -327,7 +327,10 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                 }
                 // Each point that is kept becomes an obstacle for every later, lower priority
                 // point.
-                pointSelector.AddPoint(pointToDraw.Centroid);
+                if (!pointToDraw.IsSkippedPoint)
+                {
+                    pointSelector.AddPoint(pointToDraw.Centroid);
+                }
                 yield return pointToDraw;
             }
         }
