@@ -257,8 +257,8 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             var renderScriptingContext = new ShpLogicalLayerScriptingContext(this, stylingContext.GetMapScale());
             List<_DrawGeometrySettings> geometriesToDraw = brokenPaintData.GeometriesToDraw ?? new List<_DrawGeometrySettings>();
             // When resuming, features are skipped until the stored ID is found. The stored feature
-            // itself is also skipped, because matching only sets active and returns. This is why
-            // the interrupted feature was not added before stopping.
+            // itself is then collected, because the interrupted feature was not added before
+            // stopping.
             bool active = firstFeatureId == null || firstFeatureId.IsEmpty;
 
             OgrLayer.ForEachFeatureIn(drawingBounds,
@@ -277,8 +277,9 @@ namespace BriveVik.Maps.Providers.SHP.Layer
 
                         if (!active)
                         {
-                            active = _featureInfo.FID == firstFeatureId;
-                            return FeatureOperationResult.TakeNext;
+                            active = FeatureID.Equals(_featureInfo.FID, firstFeatureId);
+                            if (!active)
+                                return FeatureOperationResult.TakeNext;
                         }
 
                         // Without an index no key can be formed, so every feature is skipped.
@@ -696,6 +697,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
             finally
             {
                 RemoveMask(e.Graphics);
+                penSelScaled.Dispose();
             }
         }
 
@@ -873,6 +875,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer
                     continue;
                 }
                 var g = fi.CreateGeometry();
+                fi.Dispose();
                 Debug.Assert(g != null);
                 if (g != null)
                     yield return g;
