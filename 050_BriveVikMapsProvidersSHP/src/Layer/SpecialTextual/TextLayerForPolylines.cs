@@ -58,7 +58,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.SpecialTextual
 
         protected override GeometricDimension InternalGetFeatureDimension()
         {
-            return GeometricDimension._2D;
+            return GeometricDimension._1D;
         }
 
         protected override LayerStylingCapabilities InternalGetLayerStylingCapabilities()
