@@ -96,7 +96,9 @@ namespace BriveVik.Maps.Providers.SHP.LegendEntries
 			}
 			catch {
 			}
-			g.Restore(gs);
+			finally {
+				g.Restore(gs);
+			}
 		}
 
 		/// <summary>
