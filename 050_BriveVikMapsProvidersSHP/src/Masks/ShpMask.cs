@@ -34,6 +34,7 @@ namespace BriveVik.Maps.Providers.SHP.Masks
             ElementFilter = new ListElementFilter2(list, typeof(string));
             Mask = mask;
             m_filename = definingLayer.OgrLayer.Dataset.Filename;
+            m_layername = definingLayer.OgrLayer.Layername;
             m_uniqueFilename = definingLayer.UniqueConnectionString;
             m_nKeyColumnIndex = definingLayer.KeyColumnIndex;
             // Projection settings are cloned so the mask keeps its own copy when the layer's
@@ -46,7 +47,7 @@ namespace BriveVik.Maps.Providers.SHP.Masks
         }
 
         /// <summary>
-        /// The unique file name and projection settings are not copied here; only filename, layer
+        /// Projection settings are not copied here; only filename, unique file name, layer
         /// name and key column index are.
         /// </summary>
         protected override void CloneMembers(SimpleMask copySrc)
@@ -55,6 +56,7 @@ namespace BriveVik.Maps.Providers.SHP.Masks
             var shpcopy = (ShpMask)copySrc;
             m_filename = shpcopy.m_filename;
             m_layername = shpcopy.m_layername;
+            m_uniqueFilename = shpcopy.m_uniqueFilename;
             m_nKeyColumnIndex = shpcopy.m_nKeyColumnIndex;
         }
 
