@@ -354,6 +354,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation {
 
       // Export eines Operats
       int progress = 0;
+      try {
       foreach (ILayerElement lel in LogicalLayer.Elements) {
         // Example: with 200 elements, element 50 reports 25 percent; returning false cancels the
         // whole export.
@@ -422,12 +423,14 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation {
           }
         }
       }
-      // The provider is disposed only when the export loop completes; a cancellation exception
-      // skips this step.
+      } finally {
+      // The provider is disposed once the export loop ends, also when a cancellation exception
+      // or an element error ends it.
       if (vcp is System.IDisposable) {
         // Abhängig vom Layertyp (einer von Vielen) ist das vielleicht vom Nutzer programmiert,
         // weil es besondere Anforderungen gibt. Wer es noch kann, darf es nach der Verwendung aufräumen.
         ((System.IDisposable)vcp).Dispose();
+      }
       }
     }
 
