@@ -26,6 +26,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 		private XmlElement m_xmlInsertGeometries;
 		private Matrix m_export;
 		private float m_fOutputScale = 1f;
+		private int? m_savedRoundDigits;
 
 		static SvgPhysicalMapCreator()
 		{
@@ -191,6 +192,8 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 
 				// Coordinates are already in pixels here, so two decimals are kept and no further
 				// output scale applies.
+				if (!m_savedRoundDigits.HasValue)
+					m_savedRoundDigits = this.RoundDigits;
 				this.RoundDigits = 2;
 				m_fOutputScale = 1;
 			}
@@ -228,6 +231,11 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 			m_doc.Save(this.Filename);
 			m_doc = null;
 			m_xmlInsertGeometries = null;
+			if (m_savedRoundDigits.HasValue)
+			{
+				this.RoundDigits = m_savedRoundDigits.Value;
+				m_savedRoundDigits = null;
+			}
 		}
 
 		private ILogicalLayer GetMasterLayer()
