@@ -311,7 +311,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 
         /// <summary>
         /// Attributes are written only in OGR-compatible mode, as child elements in the cm
-        /// namespace. Non-IConvertible values are skipped. Floating-point values are written as
+        /// namespace. Non-IConvertible values are skipped. Floating-point and decimal values are written as
         /// doubles and all other values as Int64, so a non-numeric value would make the conversion
         /// throw.
         /// </summary>
@@ -331,7 +331,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical.Creation
 
                     if (val is string)
                         attElement.InnerText = (string)val;
-                    else if (val is double || val is float)
+                    else if (val is double || val is float || val is decimal)
                         attElement.InnerText = XmlConvert.ToString(Convert.ToDouble(val));
                     else
                         attElement.InnerText = XmlConvert.ToString(Convert.ToInt64(val));
