@@ -87,6 +87,7 @@ public class TopoJsonPhysicalMapCreator : BaseFileBasedPhysicalMapCreator
         // Writes nothing when export failed or no layer contributed objects.
         if (!success || _currentModel == null || _currentModel.objects.Count == 0)
         {
+            _currentModel = null;
             return;
         }
         // Path.GetDirectoryName gives null for a bare root path, and CreateDirectory then throws.
