@@ -69,6 +69,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 				if(m_bNormalizeKeys && m_keyToIndex.ContainsKey(k))
 				{
 					m_bNormalizeKeys=false;
+					m_keyToIndex.Clear();
 					// Set to -1 because the loop's n++ brings it back to 0.
 					n = -1;
 					continue;
