@@ -260,7 +260,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
             // This can show a file dialog, or throw FileNotFoundException if the file cannot be
             // found.
-            dsn = ResolveFilename(dsn, ServiceProvider.GetService<IWindow>());
+            dsn = ResolveFilename(dsn, ServiceProvider?.GetService<IWindow>());
             ArgumentParser.Set(ht, "DSN", dsn);
         }
 
@@ -391,7 +391,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
                     continue;
                 }
 
-                Dataset ogrDataset = DatasetPool.Instance.GetMap(filename, spatialReference);
+                Dataset ogrDataset = infoMode ? null : DatasetPool.Instance.GetMap(filename, spatialReference);
 
                 bool addToDatasetPool = false;
                 SpatialReference physicalSpatialReference = null;
@@ -407,8 +407,9 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
                 }
                 else
                 {
-                    // A pooled dataset is probably still used by another map, so info mode is
-                    // dropped here. Its layers then come from the layer pool as well, and
+                    // A pooled dataset is probably still used by another map. Info mode never
+                    // gets here, because it bypasses the dataset pool. Its layers then come from
+                    // the layer pool as well, and
                     // m_bOwnsShapefiles ends up false so that Dispose leaves the shared objects
                     // alone.
                     infoMode = false;
@@ -459,7 +460,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
 
                     // The pool key joins file and layer name, so layers of one multi-layer file
                     // are pooled separately, and each layer is pooled once per spatial reference.
-                    string combinedPseudoFilename = LayerPool.GetCombinedPseudoFileName(m_filename, layerName);
+                    string combinedPseudoFilename = LayerPool.GetCombinedPseudoFileName(filename, layerName);
 
                     // In info mode the layer pool is bypassed, so a metadata-only layer never
                     // replaces or reuses a fully opened one.
@@ -510,18 +511,18 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
                     TraceHelper.Assert(infoMode == false, false);
                     DatasetPool.Instance.AddMap(ogrDataset, filename, spatialReference);
                 }
+            }
 
-                // m_shpFiles collects layers across all files. After one file has added a layer, a
-                // later file that contributes none does not throw.
-                if (selectedLayerName != null && !m_shpFiles.Any())
-                {
-                    throw new GenericMapException(string.Format(Resources.ErrLayerNotFound, m_filename, selectedLayerName));
-                }
+            // m_shpFiles collects layers across all files, and is checked once all files were
+            // processed.
+            if (selectedLayerName != null && !m_shpFiles.Any())
+            {
+                throw new GenericMapException(string.Format(Resources.ErrLayerNotFound, m_filename, selectedLayerName));
+            }
 
-                if (!m_shpFiles.Any())
-                {
-                    throw new GenericMapException(string.Format(Resources.ErrOpenShp, m_filename));
-                }
+            if (!m_shpFiles.Any())
+            {
+                throw new GenericMapException(string.Format(Resources.ErrOpenShp, m_filename));
             }
 
             m_connectionString = connection;
@@ -1208,10 +1209,7 @@ using TraceHelper = BriveVik.Common.Logging.TraceHelper;
         {
             TraceHelper.Assert(this.IsFileBased(), "Bei dienstbasierten Geodatenquellen sollte diese Funktion überschrieben werden.", false);
 
-            // The main file is reported here and again as the first entry from
-            // GetEmbeddableFileNames.
-            yield return new Common.Interfaces.ExternalResources.ExternalFileResource(Filename);
-
+            // The main file comes as the first entry from GetEmbeddableFileNames.
             foreach (string resourceName in GetEmbeddableFileNames(Filename))
             {
                 yield return new Common.Interfaces.ExternalResources.ExternalFileResource(resourceName);
