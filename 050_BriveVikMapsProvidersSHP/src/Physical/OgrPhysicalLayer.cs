@@ -74,7 +74,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 
 			int hashCode = 0;
 			if (!string.IsNullOrEmpty(m_connectionString))
-				hashCode = m_connectionString.GetHashCode();
+				hashCode = ArgumentDictionaryEqualityComparer.Instance.GetHashCode(ConnectionStringParser.Parse(m_connectionString));
 
 			return hashCode;
 		}
