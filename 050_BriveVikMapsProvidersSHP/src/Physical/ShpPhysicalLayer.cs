@@ -31,7 +31,7 @@ namespace BriveVik.Maps.Providers.SHP.Physical
     #region "Overridden methods"
     public override int GetHashCode()
     {
-      return m_shpFile.GetHashCode();
+      return m_filename.GetHashCode();
     }
 
     public override bool Equals(object obj)
@@ -90,9 +90,9 @@ namespace BriveVik.Maps.Providers.SHP.Physical
           else
             retVal.AddRange(lines);
           break;
-        // Only plain 2D points match here. A point type with Z values falls through to no case and
-        // yields an empty list.
+        // Plain 2D points and points with Z values match here.
         case BriveVik.OGRWrapper.FeatureType.wkbPoint:
+        case BriveVik.OGRWrapper.FeatureType.wkbPoint25D:
           List<ILogicalLayer> points = new List<ILogicalLayer>();
           points.Add(new PointLayer(m_shpFile, m_filename));
           points.Add(new TextLayerForPoints(m_shpFile, m_filename));
