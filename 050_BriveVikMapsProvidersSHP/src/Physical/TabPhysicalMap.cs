@@ -35,9 +35,10 @@ namespace BriveVik.Maps.Providers.SHP.Physical
 		/// </summary>
 		private static _TabQuickInfo GetFeatureTypeQuick(string path)
 		{
-			// Upper-cases the entire path before swapping the extension, so the case of the rest
-			// of the path changes too.
-			path = path.ToUpper().Replace(".TAB", ".MAP");
+			// Swaps only the extension, keeping the case of the rest of the path and following
+			// the case of the original extension.
+			string tabExtension = Path.GetExtension(path);
+			path = Path.ChangeExtension(path, tabExtension == tabExtension.ToUpperInvariant() ? ".MAP" : ".map");
 			FileStream fileStream = null;
 			_TabQuickInfo quickInfo = new _TabQuickInfo();
 
