@@ -94,6 +94,8 @@ namespace BriveVik.Common.Controls.Boxes
                 m_DropDownControl = value;
                 // The drop-down hosts at most one control; any previous host is removed first.
                 m_DropDown.Items.Clear();
+                ControlHost?.Dispose();
+                ControlHost = null;
                 if(m_DropDownControl != null)
                 {
                     ControlHost = new ToolStripControlHost((Control) this.DropDownControl);
