@@ -279,7 +279,19 @@ namespace BriveVik.Common.Controls.Boxes
 
         protected virtual void DetachDropDownControl()
         {
+            var oldHost = ControlHost;
+            Control oldControl = DropDownControl;
             DropDownControl = null;
+            ControlHost = null;
+            if (oldHost != null)
+            {
+                oldHost.Dispose();
+            }
+
+            if (oldControl != null)
+            {
+                oldControl.Dispose();
+            }
         }
 
         /// <summary>
