@@ -81,10 +81,15 @@ namespace BriveVik.Common.Controls.Boxes
 				return;
 			}
 			ButtonBorderStyle buttonBorderStyle = ButtonBorderStyle.Solid;
-			// A BorderSize above 1 gives an outset border; 0 or 1 gives a single solid line.
+			// A BorderSize above 1 gives a solid border of that width; 0 or 1 gives a single solid line.
 			if (flatAppearance.BorderSize > 1)
 			{
-				buttonBorderStyle = ButtonBorderStyle.Outset;
+				ControlPaint.DrawBorder(g, borderRect,
+					flatAppearance.BorderColor, flatAppearance.BorderSize, buttonBorderStyle,
+					flatAppearance.BorderColor, flatAppearance.BorderSize, buttonBorderStyle,
+					flatAppearance.BorderColor, flatAppearance.BorderSize, buttonBorderStyle,
+					flatAppearance.BorderColor, flatAppearance.BorderSize, buttonBorderStyle);
+				return;
 			}
 			ControlPaint.DrawBorder(g, borderRect, flatAppearance.BorderColor, buttonBorderStyle);
 		}
