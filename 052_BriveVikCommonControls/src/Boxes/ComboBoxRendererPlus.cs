@@ -191,7 +191,7 @@ namespace BriveVik.Common.Controls.Boxes
 						g.TranslateTransform(bounds.Left, bounds.Top, MatrixOrder.Append);
 						PaintEventArgs e2 = new PaintEventArgs(g, bounds);
 						DrawComboBackground(comboBoxForBkDrawing, state == UIElementItemStates.Hot, System.Drawing.ContentAlignment.MiddleCenter, e2);
-						ComboBoxFlattable.DrawBorder(g, bounds, flatStyle, flatAppearance);
+						ComboBoxFlattable.DrawBorder(g, new Rectangle(Point.Empty, bounds.Size), flatStyle, flatAppearance);
 					}
 					finally
 					{
