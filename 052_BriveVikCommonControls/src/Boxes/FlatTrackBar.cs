@@ -117,7 +117,8 @@ namespace BriveVik.Common.Controls.Boxes
             {
                 // The native call needs a created handle; the stored copy keeps the value for when
                 // the handle is created later.
-                ThumbLen = value;
+                if (IsHandleCreated)
+                    ThumbLen = value;
                 m_memTrackThumbWidth = value;
             }
         }
@@ -268,7 +269,7 @@ namespace BriveVik.Common.Controls.Boxes
             //
             // paint the tick mark
             //
-            if (TickMarkValue >= this.Minimum && TickMarkValue <= this.Maximum)
+            if (TickMarkValue >= this.Minimum && TickMarkValue <= this.Maximum && this.Maximum != this.Minimum)
             {
                 // Linear mapping of the tick value onto the channel, shifted by half the thumb so
                 // it lines up with the thumb centre. Example: Minimum 0, Maximum 100, value 50,
