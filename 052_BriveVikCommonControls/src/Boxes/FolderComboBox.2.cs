@@ -53,6 +53,7 @@ namespace BriveVik.Common.Controls.Boxes
                     ref info,
                     (uint)Marshal.SizeOf(typeof(SHFILEINFO)),
                     ShFolder.SHGFI.SHGFI_ICON | ShFolder.SHGFI.SHGFI_PIDL);
+                Marshal.FreeCoTaskMem(pidl);
             }
             else
             {
