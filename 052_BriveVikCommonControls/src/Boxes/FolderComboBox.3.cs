@@ -42,6 +42,7 @@ namespace BriveVik.Common.Controls.Boxes
 				}
 
 				SHGetFileInfo(pidl, 0, ref shinfo, (uint)Marshal.SizeOf(typeof(SHFILEINFO)), SHGFI.Icon | SHGFI.PIDL);
+				Marshal.FreeCoTaskMem(pidl);
 			} else {
 				// Plain paths, including drive roots, are passed straight to the shell, with no
 				// item ID list.
