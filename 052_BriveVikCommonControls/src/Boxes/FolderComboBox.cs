@@ -34,6 +34,7 @@ namespace BriveVik.Common.Controls.Boxes
                     return;
 
                 SHGetFileInfo(idList, 0, ref shFileInfo, (uint)Marshal.SizeOf(typeof(SHFILEINFO)), ShFolder.SHGFI.ICON | ShFolder.SHGFI.PIDL);
+                Marshal.FreeCoTaskMem(idList);
             }
             else
             {
