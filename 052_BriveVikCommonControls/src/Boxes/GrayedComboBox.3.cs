@@ -45,7 +45,11 @@ namespace BriveVik.Common.Controls.Boxes
 			set {
 				grayedColor = value;
 				// A new brush is made on every set, so repeated sets allocate repeatedly.
+				Brush oldGrayedBrush = grayedColorBrush;
 				grayedColorBrush = new SolidBrush(value);
+				if (oldGrayedBrush != System.Drawing.SystemBrushes.GrayText) {
+					oldGrayedBrush.Dispose();
+				}
 
 				// raise event
 				if (GrayedColorChanged!=null) {
@@ -142,7 +146,11 @@ namespace BriveVik.Common.Controls.Boxes
 		{
 			// Rebuilt here because OnDrawItem draws with the cached brush, not with ForeColor
 			// directly.
+			Brush oldForeBrush = foreColorBrush;
 			foreColorBrush = new SolidBrush(this.ForeColor);
+			if (oldForeBrush != System.Drawing.SystemBrushes.WindowText) {
+				oldForeBrush.Dispose();
+			}
 		}
 		#endregion
 
