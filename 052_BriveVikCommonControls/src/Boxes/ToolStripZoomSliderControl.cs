@@ -50,11 +50,11 @@ namespace BriveVik.Common.Controls.Boxes
 
                 var grad = this.GetBackgroundGradient(false);
                 this.SetBackgroundColor(grad.Item1);
-                using (var brsh = GetBackgroundBrush(this.Bounds, false))
+                using (var brsh = GetBackgroundBrush(this.ClientRectangle, false))
                 {
                     // Without a professional renderer nothing is painted here and the background
                     // is left as is.
-                    e.Graphics.FillRectangle(brsh, this.Bounds);
+                    e.Graphics.FillRectangle(brsh, this.ClientRectangle);
                 }
             }
         }
