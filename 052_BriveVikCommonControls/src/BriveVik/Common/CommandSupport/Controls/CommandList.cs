@@ -160,8 +160,8 @@ namespace BriveVik.Common.CommandSupport.Controls
                 var tabItem = Helper.InsertCommandItem( info );
                 tabItem.Update();
                 InitMenuItem( tabItem );
-                // Adding the same command again replaces its entry in the map but subscribes to
-                // its events a second time.
+                // Adding the same command again replaces its entry in the map; its events stay
+                // subscribed once.
                 m_commandItems[c] = tabItem;
             }
             finally
@@ -172,6 +172,8 @@ namespace BriveVik.Common.CommandSupport.Controls
             // Keeps the control at least as large as the toolstrip needs for all items.
             MinimumSize = toolStrip1.PreferredSize;
 
+            c.Executing -= command_Executing;
+            c.Executed -= command_Executed;
             c.Executing += command_Executing;
             c.Executed += command_Executed;
         }
