@@ -116,7 +116,10 @@ namespace BriveVik.Common.Controls.Buttons.Internal
                     {
                         rect.Height = Math.Max(rect.Height, 10);
                     }
-                    e.Graphics.FillRectangle(Brushes.Magenta, rect);
+                    if (renderer.IsBackgroundPartiallyTransparent())
+                    {
+                        renderer.DrawParentBackground(e.Graphics, rect, this);
+                    }
                     renderer.DrawBackground(e.Graphics, rect, rect);
                     return;
                 }
