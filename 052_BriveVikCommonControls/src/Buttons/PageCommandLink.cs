@@ -15,7 +15,7 @@ namespace BriveVik.Common.Controls.Buttons
         #region Member Variables 
         /// <summary>
         /// Running sum of added labels and options plus their panel padding, used by
-        /// GetPreferredSize; reset only by ClearOptions.
+        /// GetPreferredSize; reduced by the removed options in ClearOptions.
         /// </summary>
         private int m_preferredHeight;
         private CommandLink m_cmdDef;
@@ -72,7 +72,7 @@ namespace BriveVik.Common.Controls.Buttons
             l.SendToBack();
             // If the text needs more room than given, the label and the page itself are widened to
             // fit it.
-            if (l.PreferredWidth + flowLayoutPanel1.Padding.Horizontal + 20 > l.Width)
+            if (l.PreferredWidth > l.Width)
             {
                 l.Width = l.PreferredWidth;
                 Width = l.PreferredWidth + flowLayoutPanel1.Padding.Horizontal + 20;
@@ -124,10 +124,11 @@ namespace BriveVik.Common.Controls.Buttons
         {
             foreach (var c in CommandLinks.ToArray())
             {
+                m_preferredHeight -= c.Height + flowLayoutPanel1.Padding.Vertical;
                 c.Dispose();
                 Controls.Remove(c);
             }
-            m_preferredHeight = 0;
+            m_cmdDef = null;
         }
 
         /// <summary>
