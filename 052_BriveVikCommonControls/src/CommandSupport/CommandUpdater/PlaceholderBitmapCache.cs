@@ -54,7 +54,7 @@ namespace BriveVik.Common.Controls.CommandSupport.CommandUpdater
 							{
 							sf.Alignment = StringAlignment.Center;
 							sf.LineAlignment = StringAlignment.Center;
-							graph.DrawString("L", f, Brushes.Yellow, bnds);
+							graph.DrawString("L", f, Brushes.Yellow, bnds, sf);
 							}
 						}
 					}
