@@ -117,7 +117,7 @@ namespace BriveVik.Common.Controls.ComponentModel
         protected void RaisePropertyChanged(ChangeCategory category, string propertyName, object oldValue, object newValue)
             {
             LTComponentPropertyChangedEventArgs d = new LTComponentPropertyChangedEventArgs(propertyName, oldValue, newValue);
-            d.Category = d.Category & category;
+            d.Category = d.Category | category;
             RaisePropertyChanged(this, d);
             }
 
