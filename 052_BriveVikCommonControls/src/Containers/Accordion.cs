@@ -20,11 +20,14 @@ namespace BriveVik.Common.Controls.Containers
         private int _PerformingLayout;
         private int m_nAutoOpeningItems;
         private bool _enqueuedScrollControlIntoView;
-        private static string ScrollControlIntoViewActionKey;
+        // The Guid keeps this deferred-action key distinct from other keys. Each instance has its
+        // own key.
+        private readonly string ScrollControlIntoViewActionKey = "Accordeon_ScrollControlIntoView_" + Guid.NewGuid().ToString();
         private System.ComponentModel.IContainer components;
         private Color                                          m_categoryForeColor   = SystemColors.ControlText;
         private Color                                          m_categoryBackColor   = SystemColors.ControlLight;
         private Font                                           m_categoryFont        = DefaultFont;
+        private Font                                           m_themeCategoryFont;
         private AccordeonContentStack tableLayoutPanel1;
         private ScrollablePanelEx contentPanel;
 
@@ -33,10 +36,6 @@ namespace BriveVik.Common.Controls.Containers
 
         static Accordion()
         {
-            // The Guid keeps this deferred-action key distinct from other keys. It is static, so
-            // all instances share it.
-            ScrollControlIntoViewActionKey = "Accordeon_ScrollControlIntoView_" + Guid.NewGuid().ToString();
-
             AmbientColorTheming.SetCustomTheming(typeof(Accordion), (c, args) =>
                                                                     {
                                                                         ((Accordion)c).OnApplyTheme(args);
@@ -79,6 +78,12 @@ namespace BriveVik.Common.Controls.Containers
                     components.Dispose();
 
             base.Dispose(disposing);
+
+            if (disposing && m_themeCategoryFont != null)
+            {
+                m_themeCategoryFont.Dispose();
+                m_themeCategoryFont = null;
+            }
         }
 
         private void RemoveEnqueuedDeferredActions()
@@ -281,7 +286,10 @@ namespace BriveVik.Common.Controls.Containers
             }
 
             // The font is applied even when ApplyColors is false.
-            this.CategoryFont = new Font("Arial", 12, FontStyle.Regular, GraphicsUnit.Point);
+            if (m_themeCategoryFont == null)
+                m_themeCategoryFont = new Font("Arial", 12, FontStyle.Regular, GraphicsUnit.Point);
+
+            this.CategoryFont = m_themeCategoryFont;
         }
 
         /// <summary>
@@ -343,14 +351,13 @@ namespace BriveVik.Common.Controls.Containers
         }
 
         /// <summary>
-        /// The height starts from the proposed height and adds each panel's height. With a proposed
-        /// 100 and panels of 30 and 50, the result is 180. The width is the widest of the proposed
-        /// width and the panels.
+        /// The height is the sum of each panel's height. With panels of 30 and 50, the result is
+        /// 80. The width is the widest of the proposed width and the panels.
         /// </summary>
         public override Size GetPreferredSize(Size proposedSize)
         {
             int iWidth  = proposedSize.Width;
-            int iHeight = proposedSize.Height;
+            int iHeight = 0;
 
             foreach (PanelContent pc in PanelContents)
             {
