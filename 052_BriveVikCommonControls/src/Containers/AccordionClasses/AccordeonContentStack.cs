@@ -84,6 +84,7 @@ namespace BriveVik.Common.Controls.Containers.AccordionClasses
                 BeforeLayout(this, e);
                 if (e.Cancel)
                 {
+                    DebugWatch.EndPerformanceWatch(watch);
                     return;
                 }
             }
