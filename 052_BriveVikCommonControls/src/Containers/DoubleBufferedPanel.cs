@@ -21,7 +21,8 @@ namespace BriveVik.Common.Controls.Containers
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			e.Graphics.FillRectangle(new SolidBrush(BackColor), new Rectangle(Point.Empty, Size));
+			using (var brush = new SolidBrush(BackColor))
+				e.Graphics.FillRectangle(brush, new Rectangle(Point.Empty, Size));
 			base.OnPaint(e);
 		}
 	}
