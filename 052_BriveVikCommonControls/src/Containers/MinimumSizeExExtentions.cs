@@ -162,7 +162,7 @@ namespace BriveVik.Common.Controls.Containers
 				if (setSplitter)
 				{
 					int vdist = precalcsize1.Height;
-					if (vdist != sc.SplitterDistance)
+					if (vdist != sc.SplitterDistance && vdist >= sc.Panel1MinSize && vdist <= sc.Height - sc.Panel2MinSize)
 						sc.SplitterDistance = vdist;
 				}
 			}
