@@ -294,11 +294,31 @@ namespace BriveVik.Common.Controls.Containers
             var dx = ClientSize.Width - empty.X;
             var dy = ClientSize.Height - empty.Y;
 
-            // Every Fill child receives the whole delta, so two Fill children would each grow by
-            // the full amount.
+            // The delta is split among the visible Fill children; the last one takes the remainder.
+            int fillCount = 0;
             foreach (Control c in Controls)
             {
-                HandleDockFill(c, dx, dy);
+                if (c.Visible && c.Dock == DockStyle.Fill)
+                {
+                    fillCount++;
+                }
+            }
+
+            if (fillCount == 0)
+            {
+                return;
+            }
+
+            int index = 0;
+            foreach (Control c in Controls)
+            {
+                if (c.Visible && c.Dock == DockStyle.Fill)
+                {
+                    index++;
+                    int shareX = index == fillCount ? dx - (dx / fillCount) * (fillCount - 1) : dx / fillCount;
+                    int shareY = index == fillCount ? dy - (dy / fillCount) * (fillCount - 1) : dy / fillCount;
+                    HandleDockFill(c, shareX, shareY);
+                }
             }
         }
 
