@@ -128,7 +128,7 @@ namespace BriveVik.Common.Controls.Containers
 		{
 			var watch = DebugWatch.StartPerformanceWatch("PanelContent.OnLayout()");
 			//
-			if (this._PartiallyDisposing || this.IsDisposed) {
+			if (this._PartiallyDisposing || this.IsDisposed || m_contentHolder == null) {
 				// Dispose hat bereits begonnen.
 				base.OnLayout(levent);
 			} else {
@@ -559,7 +559,10 @@ namespace BriveVik.Common.Controls.Containers
 			// laid out once at the end.
 			BeginOpenClose();
 			try {
-				Close();
+				// Closing was already raised and accepted in Header_Closing.
+				BriveVik.Common.Controls.Containers.AccordionClasses.Internal.WizardPageSpecific.CloseWizardPageContent(m_content);
+				this.InternalSetClosedRaw();
+				Closed?.Invoke(this, EventArgs.Empty);
 			} finally {
 				EndOpenClose();
 			}
