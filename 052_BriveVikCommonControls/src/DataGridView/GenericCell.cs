@@ -148,7 +148,7 @@ namespace BriveVik.Common.Controls.DataGridView
                 advancedBorderStyle, paintParts);
             // Content is drawn over the base paint, then the border is drawn again so the content
             // does not cover it.
-            DrawCellContent(graphics, cellBounds);
+            DrawCellContent(graphics, cellBounds, value);
             PaintBorder(graphics, clipBounds, cellBounds, cellStyle,
                       advancedBorderStyle);
         }
@@ -157,6 +157,14 @@ namespace BriveVik.Common.Controls.DataGridView
             System.Drawing.Graphics graphics,
             System.Drawing.Rectangle cellBounds)
         {
+            DrawCellContent(graphics, cellBounds, Value);
+        }
+
+        private void DrawCellContent(
+            System.Drawing.Graphics graphics,
+            System.Drawing.Rectangle cellBounds,
+            object value)
+        {
             DataGridViewCellHelper.PaintCellBackground(this, graphics, cellBounds);
 
             var editor = GetTypeEditor();
@@ -164,7 +172,7 @@ namespace BriveVik.Common.Controls.DataGridView
             {
                 // With no editor for ValueType, an error placeholder is painted instead of the
                 // value.
-                EditorServiceHelper.PaintError(new PaintValueEventArgs(this, Value,
+                EditorServiceHelper.PaintError(new PaintValueEventArgs(this, value,
                     graphics.FromGDI(), cellBounds.FromGDI()));
                 return;
             }
@@ -183,7 +191,7 @@ namespace BriveVik.Common.Controls.DataGridView
                 cellBounds.Y + orgInset.Height + extraInset,
                 cellBounds.Width - (2 * orgInset.Width) - 1,
                 orgHeight - (2 * orgInset.Height) - 1); // One pixel for border
-            var ppeArgs = new PaintValueEventArgs(this, Value,
+            var ppeArgs = new PaintValueEventArgs(this, value,
                 graphics.FromGDI(), inset);
             editor.PaintValue(ppeArgs);
         }
