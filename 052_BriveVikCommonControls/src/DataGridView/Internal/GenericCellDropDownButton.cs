@@ -126,10 +126,12 @@ namespace BriveVik.Common.Controls.DataGridView.Internal
                 else
                 {
                     ControlPaint.DrawButton(pevent.Graphics, ClientRectangle, state2);
-                    var t = new System.Drawing.StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
-                    t.Alignment = StringAlignment.Center;
-                    t.Trimming = StringTrimming.Character;
-                    pevent.Graphics.DrawString("...", Font, SystemBrushes.ControlText, ClientRectangle, t);
+                    using (var t = new System.Drawing.StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip))
+                    {
+                        t.Alignment = StringAlignment.Center;
+                        t.Trimming = StringTrimming.Character;
+                        pevent.Graphics.DrawString("...", Font, SystemBrushes.ControlText, ClientRectangle, t);
+                    }
                 }
             }
         }
