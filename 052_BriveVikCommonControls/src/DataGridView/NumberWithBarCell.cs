@@ -98,9 +98,10 @@ internal class NumberWithBarCell : DataGridViewTextBoxCell
                 graphics.FillRectangle(brush, barBounds);
             }
             // A fully transparent border colour skips the outline.
-            if (NumberWithBarColumn.BarBorderColor.A > 0)
+            Color borderColor = dblVal >= 0 ? NumberWithBarColumn.BarBorderColor : NumberWithBarColumn.BarNegativeBorderColor;
+            if (borderColor.A > 0)
             {
-                using (var pen = new Pen(NumberWithBarColumn.BarBorderColor, 0f))
+                using (var pen = new Pen(borderColor, 0f))
                     graphics.DrawRectangle(pen, barBounds);
             }
         }
