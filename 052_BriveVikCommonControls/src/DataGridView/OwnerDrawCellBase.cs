@@ -44,10 +44,10 @@ namespace BriveVik.Common.Controls.DataGridView
             #endregion
 
             #region Paints the selection background.
-            // The selection colour is tied to the Focus paint part here, not to
-            // SelectionBackground, and is drawn over the normal background.
-            if ((paintParts & DataGridViewPaintParts.Focus) ==
-                DataGridViewPaintParts.Focus &&
+            // The selection colour is tied to the SelectionBackground paint part,
+            // and is drawn over the normal background.
+            if ((paintParts & DataGridViewPaintParts.SelectionBackground) ==
+                DataGridViewPaintParts.SelectionBackground &&
                 (cellState & DataGridViewElementStates.Selected) ==
                 DataGridViewElementStates.Selected)
             {
