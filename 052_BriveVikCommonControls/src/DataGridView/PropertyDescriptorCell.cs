@@ -44,8 +44,9 @@ namespace BriveVik.Common.Controls.DataGridView
                     // cell; a 100x20 cell frames 99x19.
                     cellBounds.Width -= 1;
                     cellBounds.Height -= 1;
-                    graphics.DrawRectangle(new Pen(DataGridView.GridColor), cellBounds);
                     graphics.FillRectangle(this.Selected ? SystemBrushes.ActiveCaption : SystemBrushes.Window, cellBounds);
+                    using (var gridPen = new Pen(DataGridView.GridColor))
+                        graphics.DrawRectangle(gridPen, cellBounds);
                     // Preview area is inset 2 pixels on each side of the frame, e.g. a 99x19 frame
                     // gives a 95x15 preview at X+2, Y+2.
                     Drawing.Rectangle r = new Drawing.Rectangle(cellBounds.X+2, cellBounds.Y+2, cellBounds.Width-4, cellBounds.Height-4);
