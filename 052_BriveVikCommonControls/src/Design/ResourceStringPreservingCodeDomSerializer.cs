@@ -99,7 +99,7 @@ namespace BriveVik.Common.Controls.Design
               // This matches a static property read of the form Type.Property. The type
               // reference's BaseType gives the type name without the global:: prefix, which is
               // added below.
-              CodeTypeOfExpression te = right?.TargetObject as CodeTypeOfExpression;
+              CodeTypeReferenceExpression te = right?.TargetObject as CodeTypeReferenceExpression;
               if (right != null && te != null)
               {
                 //the full name
