@@ -118,13 +118,15 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
 
 		public static IBitmap AskForImageCreation(IWin32Window parentWindow, ref string creationTag)
 		{
-			var dlg = new DefinePatternDialog();
-			dlg.CreationTag = creationTag;
-			if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
-			{ return null; }
-			// Read back only on OK, so a cancelled dialog leaves the caller's tag unchanged.
-			creationTag = dlg.CreationTag;
-			return dlg.Image;
+			using (var dlg = new DefinePatternDialog())
+			{
+				dlg.CreationTag = creationTag;
+				if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
+				{ return null; }
+				// Read back only on OK, so a cancelled dialog leaves the caller's tag unchanged.
+				creationTag = dlg.CreationTag;
+				return dlg.Image;
+			}
 		}
 
 	}
