@@ -198,7 +198,7 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
         if (CurrentSelectedFile == m_filename)
           return m_image;
 
-        m_filename = SelectedFile;
+        m_filename = CurrentSelectedFile;
         try
         {
           m_image = WinformsFactory.Default.CreateImage(CurrentSelectedFile);
@@ -273,11 +273,13 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
     {
       // ColorizedImage builds a new image on every read, so each paint recolours and rescales
       // again.
-      if (ColorizedImage == null)
+      var img = ColorizedImage;
+      if (img == null)
         return;
 
-
-      using (TextureBrush tb = new TextureBrush(ColorizedImage))
+      try
+      {
+      using (TextureBrush tb = new TextureBrush(img))
       using (PrepareBrushInplaceScope pbip = new PrepareBrushInplaceScope(tb))
       {
 
@@ -285,6 +287,13 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
         var grfx = new WFGraphics(e.Graphics);
         pbip.PrepareForDrawing(grfx, rc);
         grfx.FillRectangle(pbip.Brush, rc);
+      }
+      }
+      finally
+      {
+        IDisposable disp = img as IDisposable;
+        if (img != m_image && disp != null)
+          disp.Dispose();
       }
 
 
@@ -353,7 +362,11 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
             c.DrawImages(d);
           }
         }
-        return EffekteAnwenden(newImg);
+        IImage result = EffekteAnwenden(newImg);
+        IDisposable newImgDisp = newImg as IDisposable;
+        if (result != newImg && newImgDisp != null)
+          newImgDisp.Dispose();
+        return result;
       }
     }
 
