@@ -52,7 +52,7 @@ internal class LastItems : IFileEnumerator
 		// Local paths are answered from disk alone. Other paths go to each source until one
 		// returns true.
 		if (UrlPath.IsLocal(path))
-			return File.Exists(path);
+			return File.Exists(path) || Directory.Exists(path);
 
 		foreach (var pathEnum in _bases)
 		{
