@@ -415,7 +415,7 @@ public partial class GraphPicker : UserControl
 				}
 			}
 		}
-		catch (FileProviderException ex)
+		catch (FileProviderException ex) when (!_fallbackToRoot)
 		{
 			// When the provider cannot open a folder, the message is shown and the picker falls
 			// back to the root and reloads. A failure in that retry is only traced, so a broken
@@ -433,12 +433,17 @@ public partial class GraphPicker : UserControl
 			TraceHelper.DisplayError(this.ToIWindow(), ex, msg);
 			try
 			{
+				_fallbackToRoot = true;
 				CurrentFolder = _enumerateFiles.CreateFileInfo("", typenew);
 				await FillListView();
 			}
 			catch (Exception ex2)
 			{
 				ex2.TraceAndReportError();
+			}
+			finally
+			{
+				_fallbackToRoot = false;
 			}
 		}
 		catch (Exception ex)
@@ -692,6 +697,7 @@ public partial class GraphPicker : UserControl
 	public IFileInfo CurrentFolder { get; private set; }= null!;
 	
 	private string? _pathUnnormalized;
+	private bool _fallbackToRoot;
 
 	private void GraphPicker_Load(object sender, EventArgs e)
 	{
@@ -814,7 +820,7 @@ public partial class GraphPicker : UserControl
 		}
 
 		var mruEnable = this.FileDialogArgs.MRUList != null;
-		var isPinned = this.FileDialogArgs.MRUList.IsPinned((IFileInfo)item.Tag);
+		var isPinned = this.FileDialogArgs.MRUList?.IsPinned((IFileInfo)item.Tag) == true;
 
 		// Tag mirrors the intended visibility because Visible reads false while the menu itself is
 		// not yet shown. The cancel check below relies on Tag for that reason.
