@@ -188,8 +188,9 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
         private void open_PathChanged(object sender, EventArgs e)
         {
             // File modes need a file, or the named file chosen in the system's dialog (Durchsuchen).
-            // Folder modes need a folder other than the current folder itself.
-            Ok.Enabled = Mode.IsFileOperation() ? pickersGroup.ItemSelected.Type.IsFile() || pickersGroup.ItemSelected.Type == TypeFSItem.Link : pickersGroup.ItemSelected.Type.IsFolder() && (pickersGroup.CurrentFolder == null || !pickersGroup.CurrentFolder.Equals(pickersGroup.ItemSelected));
+            // Folder modes need a folder other than the current folder itself. No selection (while
+            // another picker loads, or after it failed) allows nothing.
+            Ok.Enabled = pickersGroup.ItemSelected != null && (Mode.IsFileOperation() ? pickersGroup.ItemSelected.Type.IsFile() || pickersGroup.ItemSelected.Type == TypeFSItem.Link : pickersGroup.ItemSelected.Type.IsFolder() && (pickersGroup.CurrentFolder == null || !pickersGroup.CurrentFolder.Equals(pickersGroup.ItemSelected)));
         }
 
         private async void Form1_Load(object sender, EventArgs e)

@@ -328,7 +328,8 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
                 {
                     Telemetry.LogAction($"{nameof(GraphPickersGroup)} {nameof(EnablePicker)} {graphPicker.PickerType}", null, null);
                     this._currentPicker = graphPicker;
-                    this.ItemSelected = null;
+                    this._itemSelected = null;
+                    PathChanged?.Invoke(this, EventArgs.Empty);
                     await graphPicker.Init();
                     this.ItemSelected = graphPicker.ItemSelected;
                     UpdatePathTextBoxVisible(graphPicker.IsInsideFolder);
@@ -379,7 +380,7 @@ namespace BriveVik.Common.Controls.FileDialogs.UI
             this.panel1.Visible = this.Mode.IsSave()
                                   && (
                                       isInsideFolder
-                                      || !(_currentPicker.HasFolders || string.IsNullOrWhiteSpace(this.ItemSelected.Path))
+                                      || !(_currentPicker.HasFolders || string.IsNullOrWhiteSpace(this.ItemSelected?.Path))
                                   );
         }
 
