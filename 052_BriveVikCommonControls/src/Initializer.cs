@@ -12,9 +12,8 @@ namespace BriveVik.Common.Controls
     {
         static Initializer()
         {
-            // Work runs on a pool thread; the static constructor returns before any service is
-            // added.
-            ThreadPool.QueueUserWorkItem(o =>
+            // Work runs on the calling thread; the static constructor returns after the services
+            // are added.
             {
                 try
                 {
@@ -28,13 +27,13 @@ namespace BriveVik.Common.Controls
                     // Any failure stops the remaining registrations.
                     TraceHelper.TraceAndReportError(ex, true, true);
                 }
-            });
+            }
         }
 
         /// <summary>
         /// The body is empty on purpose: calling it touches the class, which runs the static
-        /// constructor once and queues the registration. Registration is asynchronous, so services
-        /// may not be available yet when this returns.
+        /// constructor once and performs the registration. Registration is synchronous, so services
+        /// are available when this returns.
         /// </summary>
         public static void Initialize()
         {
