@@ -12,10 +12,7 @@ namespace BriveVik.Common.Controls
     {
         static ModuleInitializer()
         {            
-            // Registration is queued to the thread pool, so the static constructor returns before
-            // the services exist; code that resolves these services right after Run() may find
-            // them unregistered.
-            ThreadPool.QueueUserWorkItem(o =>
+            // Registration runs synchronously, so the services exist once Run() returns.
             {
                 try
                 {
@@ -27,11 +24,11 @@ namespace BriveVik.Common.Controls
                 }
                 catch (Exception ex)
                 {
-                    // Exceptions here are caught and reported, since an unhandled exception on a
-                    // pool thread would end the process.
+                    // Exceptions here are caught and reported, so a failed registration does not
+                    // break type initialization.
                     TraceHelper.TraceAndReportError(ex);
                 }
-            });
+            }
         }
 
         /// <summary>
