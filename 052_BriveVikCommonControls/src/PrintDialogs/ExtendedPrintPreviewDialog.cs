@@ -78,7 +78,7 @@ public class ExtendedPrintPreviewDialog : Form {
    }
 
    public bool EnablePrint {
-      get => btnPrint.Enabled;
+      get => btnPrint.Available;
       set {
          btnPrint.Visible = value;
          toolStripSeparatorPrintBtn.Visible = value;
