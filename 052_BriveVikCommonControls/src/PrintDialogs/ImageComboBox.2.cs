@@ -45,7 +45,7 @@ namespace BriveVik.Common.Controls.PrintDialogs {
                 bounds.Y = bounds.Y + 2;
             }
 
-            SolidBrush brush = new SolidBrush(e.ForeColor);
+            using (SolidBrush brush = new SolidBrush(e.ForeColor))
 
             try {
                 if(itemIndex >= m_images.Count || m_images[itemIndex] == null) {
