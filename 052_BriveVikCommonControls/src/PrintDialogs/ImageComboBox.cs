@@ -121,7 +121,7 @@ public class ImageComboBox : ComboBoxPlus {
          bounds.Y += 2;
       }
 
-      SolidBrush solidBrush = new(e.ForeColor);
+      using SolidBrush solidBrush = new(e.ForeColor);
       try {
          if (index >= m_images.Count || m_images[index] == null) {
             graphics.DrawString((Items[index] ?? "").ToString(), e.Font, solidBrush, bounds.Left, bounds.Top);
