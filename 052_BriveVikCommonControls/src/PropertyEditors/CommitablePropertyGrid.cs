@@ -139,9 +139,9 @@ namespace BriveVik.Common.Controls.PropertyEditors {
         return;
       }
       _modifiedSinceCommit = value;
-      // Only the change to modified raises HasModificationsChanged; clearing the flag through
-      // Commit or Discard raises nothing.
-      if (value && HasModificationsChanged != null) {
+      // Every change of the flag raises HasModificationsChanged, including clearing it through
+      // Commit or Discard.
+      if (HasModificationsChanged != null) {
         HasModificationsChanged(this, EventArgs.Empty);
       }
     }
