@@ -174,7 +174,12 @@ namespace BriveVik.Common.Controls.PropertyEditors
         public PropertyTableEntry this[int i]
         {
             get { return (PropertyTableEntry)this.InnerList[i]; }
-            set { this.InnerList[i] = value; }
+            set
+            {
+                this.OnRemove(i, this.InnerList[i]);
+                this.InnerList[i] = value;
+                this.OnInsert(i, value);
+            }
         }
 
         public void AddRange(PropertyTableEntry[] si)
