@@ -635,9 +635,9 @@ namespace BriveVik.Common.Controls.PropertyEditors.PropertyTableInternals
         bool bIsVisible = entry.IsEffectiveVisible();
         if (bIsVisible)
         {
-          // The test is inclusive at both ends, so a point exactly on a row boundary hits the
-          // upper row.
-          if ((pt.Y >= y) && (pt.Y <= y + RowHeight))
+          // The test excludes the bottom edge, so a point exactly on a row boundary hits the
+          // lower row.
+          if ((pt.Y >= y) && (pt.Y < y + RowHeight))
           {
             // n was incremented before the test, so n - 1 is the zero-based index of the entry.
             return n - 1;
@@ -1033,7 +1033,7 @@ namespace BriveVik.Common.Controls.PropertyEditors.PropertyTableInternals
       components = new System.ComponentModel.Container();
       toolTip1 = new System.Windows.Forms.ToolTip(components);
       splitter1 = new SimpleSplitter();
-      contextMenuStripLabel = new System.Windows.Forms.ContextMenuStrip();
+      contextMenuStripLabel = new System.Windows.Forms.ContextMenuStrip(components);
       kopierenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
       SuspendLayout();
 
