@@ -66,6 +66,7 @@ namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals {
 
       if (GlobalColorScheme.Current is SystemColorScheme) {
         RenderDropDownArrow(g, bounds, state, arrowOnly);
+        return;
       }
       // The background tint is computed even when arrowOnly skips the fill below.
       if (hover || pressed) {
