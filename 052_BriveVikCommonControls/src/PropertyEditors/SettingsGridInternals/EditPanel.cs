@@ -855,7 +855,7 @@ public class EditPanel : UserControl
          textBoxEditProperty = new EditCommit();
          spinButton = new TextBoxSpinButton();
          labelPropertyValue = new EditPanelLabel();
-         contextMenuStripLabel = new ContextMenuStrip();
+         contextMenuStripLabel = new ContextMenuStrip(components);
          kopierenToolStripMenuItem = new ToolStripMenuItem();
          imageComboBox = new EditPanelComboBox();
          buttonShowDialog = new EditPanelButton();
