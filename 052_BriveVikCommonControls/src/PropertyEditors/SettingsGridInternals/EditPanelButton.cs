@@ -86,7 +86,7 @@ namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals
 			// The text is kept in a private field and not passed to the base Button, so the base
 			// painting never draws it; OnPaint draws it instead.
 			get { return _ownerDrawText; }
-			set { _ownerDrawText = value; }
+			set { _ownerDrawText = value; OnTextChanged(EventArgs.Empty); Invalidate(); }
 		}
 
 		/// <summary>
