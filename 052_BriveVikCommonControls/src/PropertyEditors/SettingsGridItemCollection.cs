@@ -56,9 +56,12 @@ namespace BriveVik.Common.Controls.PropertyEditors {
                 return (SettingsGridItem)InnerList[i];
             }
             set {
-                // Replacing an item writes InnerList directly, so the grid is not told about the
-                // swap.
+                // Replacing an item writes InnerList directly, so the grid is told about the
+                // swap by hand.
+                var old = (SettingsGridItem)InnerList[i];
                 InnerList[i] = value;
+                OnRemove(i, old);
+                OnInsert(i, value);
             }
         }
 
