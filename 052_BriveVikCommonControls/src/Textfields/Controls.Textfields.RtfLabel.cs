@@ -235,9 +235,8 @@ namespace BriveVik.Common.Controls.Textfields
         /// </summary>
         private string RtfEnd
         {
-            // Closes the last paragraph. The leading brace of the RTF header is not closed here,
-            // so the renderer has to accept an unbalanced group.
-            get { return @"\par"; }
+            // Closes the last paragraph and the leading brace of the RTF header.
+            get { return @"\par}"; }
         }
 
         private static StringAlignment GetVerticalAlign(ContentAlignment ca)
@@ -325,7 +324,8 @@ namespace BriveVik.Common.Controls.Textfields
             var gs = e.Graphics.Save();
             // Clipping keeps the extra height added for underlines from drawing outside the
             // display area.
-            e.Graphics.Clip = new Region(new Rectangle(DisplayRectangle.Location, DisplayRectangle.Size));
+            using (var oClip = new Region(new Rectangle(DisplayRectangle.Location, DisplayRectangle.Size)))
+                e.Graphics.Clip = oClip;
 
             try
             {
@@ -342,7 +342,7 @@ namespace BriveVik.Common.Controls.Textfields
                     var tempDisplayRect = RTFRenderer.MeasureHeight(e.Graphics, sRtfText, DisplayRectangle.Width);
 
                     if (GetVerticalAlign(TextAlign) == StringAlignment.Far)
-                        oSource.Y = oSource.Height - tempDisplayRect;
+                        oSource.Y = DisplayRectangle.Top + oSource.Height - tempDisplayRect;
                     else if (GetVerticalAlign(TextAlign) == StringAlignment.Center)
                         oSource.Y = DisplayRectangle.Top + (oSource.Height - tempDisplayRect)/2;
                 }
