@@ -213,7 +213,7 @@ namespace BriveVik.Common.Controls.Textfields
                 // then kept for all later openings.
                 if (m_textbox == null)
                 {
-                    var oTextBox = this.SourceControl as TextBox;
+                    var oTextBox = this.SourceControl as TextBoxBase;
                     if (oTextBox != null)
                         m_textbox = oTextBox;
                 }
@@ -281,14 +281,9 @@ namespace BriveVik.Common.Controls.Textfields
 
             // Delete is done as Cut followed by restoring the previous clipboard, so the user's
             // clipboard is left unchanged.
-            String oldClipboard = null;
-            if (Clipboard.ContainsText())
-                oldClipboard = Clipboard.GetText();
+            var oldClipboard = CopyClipboardData();
             m_textbox.Cut();
-            if (string.IsNullOrEmpty(oldClipboard))
-                Clipboard.Clear();
-            else
-                Clipboard.SetText(oldClipboard);
+            RestoreClipboardData(oldClipboard);
         }
 
         private void itemInsert_Click(object sender, EventArgs e)
@@ -402,6 +397,7 @@ namespace BriveVik.Common.Controls.Textfields
             // A temporary instance is created only to reach the instance helpers; saving happens
             // once after all additions.
             var tbcm = new TextBoxBausteinContextMenu();
+            tbcm.ReadTextbausteine();
             foreach (string t in ss)
                 tbcm.AddTextbaustein(t, false);
             tbcm.SaveTextbausteine();
@@ -427,6 +423,8 @@ namespace BriveVik.Common.Controls.Textfields
         private void InsertTextbaustein(String s)
         {
             Telemetry.LogAction("TextBoxBausteinContextMenu.InsertTextbaustein");
+            if (m_textbox == null)
+                return;
             var oTextBox = m_textbox as TextBox;
             // TextBox can paste a string directly; other TextBoxBase types go through the
             // clipboard, which is restored afterwards.
@@ -434,7 +432,7 @@ namespace BriveVik.Common.Controls.Textfields
                 oTextBox.Paste(s);
             else
             {
-                string oldClipboard = Clipboard.GetText();
+                var oldClipboard = CopyClipboardData();
                 try
                 {
                     Clipboard.SetText(s);
@@ -442,12 +440,31 @@ namespace BriveVik.Common.Controls.Textfields
                 }
                 finally
                 {
-                    if (string.IsNullOrEmpty(oldClipboard))
-                        Clipboard.Clear();
-                    else
-                        Clipboard.SetText(oldClipboard);
+                    RestoreClipboardData(oldClipboard);
                 }
             }
+        }
+
+        private static DataObject CopyClipboardData()
+        {
+            var oCopy = new DataObject();
+            IDataObject oSource = Clipboard.GetDataObject();
+            if (oSource != null)
+                foreach (string sFormat in oSource.GetFormats(false))
+                {
+                    object oData = oSource.GetData(sFormat, false);
+                    if (oData != null)
+                        oCopy.SetData(sFormat, false, oData);
+                }
+            return oCopy;
+        }
+
+        private static void RestoreClipboardData(DataObject oData)
+        {
+            if (oData.GetFormats(false).Length == 0)
+                Clipboard.Clear();
+            else
+                Clipboard.SetDataObject(oData, true);
         }
 
         #endregion
