@@ -55,7 +55,11 @@ namespace BriveVik.Common.Controls.Textfields
 				}
 			}
 
-			// Only digits remain allowed here. For IPAddress this also rejects dots.
+			// IPAddress additionally allows the dot separating the octets.
+			if (inputFormat==EditCommitFormat.IPAddress && zeichen=='.')
+				return true;
+
+			// Only digits remain allowed here.
 			for(int i=0; i<inf.NativeDigits.Length; i++)
 			{
 				if (inf.NativeDigits[i].Contains(c))
