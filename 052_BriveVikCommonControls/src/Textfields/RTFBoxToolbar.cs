@@ -263,6 +263,10 @@ namespace BriveVik.Common.Controls.Textfields
 
 		private void BtnColor_DropDownOpening(object sender, EventArgs e)
 		{
+			if( RichTextBox == null )
+			{
+				return;
+			}
 			// The colour chooser opens with the selection's current colour preselected.
 			btnColor.Color = RichTextBox.SelectionColor.FromGDI();
 		}
@@ -310,7 +314,7 @@ namespace BriveVik.Common.Controls.Textfields
 		}
 		private void btnAlignJustify_CheckedChanged(object sender, EventArgs e)
 		{
-			if( false == btnAlignJustify.Checked )
+			if( false == btnAlignJustify.Checked || nInUpdateControls > 0 )
 			{
 				return;
 			}
