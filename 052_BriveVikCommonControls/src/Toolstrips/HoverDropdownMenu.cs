@@ -13,7 +13,7 @@ namespace BriveVik.Common.Controls.Toolstrips
 		/// Gets and sets whether the component should provide first-level behaviour of hover dropdowns.
 		/// </summary>
 		[System.ComponentModel.DefaultValue(true)]
-		public bool HoverOpenEnabled { get; set; }
+		public bool HoverOpenEnabled { get; set; } = true;
 
 		/// <summary>
 		/// Gets and sets the attached MenuStrip.
