@@ -32,6 +32,8 @@ namespace BriveVik.Common.Controls.TreeViews
             Selected = false;
         }
 
+        private static readonly SolidBrush SelectionBrush = new SolidBrush(Color.FromArgb(55, 0, 140, 255));
+
         public override bool Enabled { get; set; }
         public override bool Selected { get; set; }
 
@@ -71,9 +73,8 @@ namespace BriveVik.Common.Controls.TreeViews
                 // text still uses GrayText when disabled.
                 if (Selected && !Enabled)
                 {
-                    // A new SolidBrush is created on every read of this property in the selected
-                    // states; the system brushes are shared.
-                    return new SolidBrush(Color.FromArgb(55, 0, 140, 255));
+                    // One SolidBrush is shared for the selected states, like the system brushes.
+                    return SelectionBrush;
                 }
 
                 if (!Selected && !Enabled)
@@ -88,7 +89,7 @@ namespace BriveVik.Common.Controls.TreeViews
 
                 if (Selected && Enabled)
                 {
-                    return new SolidBrush(Color.FromArgb(55, 0, 140, 255));
+                    return SelectionBrush;
                 }
 
                 // Focus only shows when the node is not selected, because the selected branch
