@@ -63,7 +63,10 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 			// The picker's brush is returned even when the drop-down is closed without a pick;
 			// with no brush value given this may be whatever the picker holds.
-			return clrPick.Brush;
+			var result = clrPick.Brush;
+			clrPick.ColorPicked -= new EventHandler( cp_ColorPicked );
+			clrPick.Dispose();
+			return result;
 			}
 
 		void cp_ColorPicked( object sender, EventArgs e )
