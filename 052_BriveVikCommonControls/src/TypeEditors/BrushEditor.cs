@@ -50,17 +50,19 @@ namespace BriveVik.Common.Controls.TypeEditors
 				typeof( IWindowsFormsEditorService ) );
 			if( edSvc == null )
 				return null;
-			var be = new BrushEditForm();
-			// A value that is not a Brush is edited as transparent, and is also what Cancel
-			// returns.
-			if( !( value is Brush ) )
-				value = Brushes.Transparent;
-			be.Pinsel = (Brush)value;
-			be.AllowedTypes = GetAllowedBrushTypes();
-			OnCreatedEditForm( be );
-			if( edSvc.ShowDialog( be ) == DialogResult.OK )
-				return be.Pinsel;
-			return value;
+			using( var be = new BrushEditForm() )
+				{
+				// A value that is not a Brush is edited as transparent, and is also what Cancel
+				// returns.
+				if( !( value is Brush ) )
+					value = Brushes.Transparent;
+				be.Pinsel = (Brush)value;
+				be.AllowedTypes = GetAllowedBrushTypes();
+				OnCreatedEditForm( be );
+				if( edSvc.ShowDialog( be ) == DialogResult.OK )
+					return be.Pinsel;
+				return value;
+				}
 			}
 
 		public override bool GetPaintValueSupported( ITypeDescriptorContext context )
