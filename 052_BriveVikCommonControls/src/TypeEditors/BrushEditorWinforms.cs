@@ -56,12 +56,19 @@ namespace BriveVik.Common.Controls.TypeEditors
 
       // Only OK returns the edited brush; any other result keeps the value set above, which may
       // already be Transparent.
-      if (edSvc.ShowDialog(bf) == System.Windows.Forms.DialogResult.OK)
+      try
       {
-        return bf.Pinsel;
-      }
+        if (edSvc.ShowDialog(bf) == System.Windows.Forms.DialogResult.OK)
+        {
+          return bf.Pinsel;
+        }
 
-      return value;
+        return value;
+      }
+      finally
+      {
+        bf.Dispose();
+      }
     }
 
   }
