@@ -79,12 +79,15 @@ namespace BriveVik.Common.Controls.TypeEditors
 				clrPick.ForeColor = foreColor.ToGDI();
 
 			m_edSvc.DropDownControl( clrPick );
+			clrPick.ColorPicked -= new EventHandler( cp_ColorPicked );
+			BriveVik.Drawing.Color picked = clrPick.Color;
+			clrPick.Dispose();
 
 			// The result has the same colour type as the input; any other input yields a library
 			// Color.
 			if( value is System.Drawing.Color )
-				return clrPick.Color.ToGDI();
-			return clrPick.Color;
+				return picked.ToGDI();
+			return picked;
 			}
 
 		void cp_ColorPicked( object sender, EventArgs e )
