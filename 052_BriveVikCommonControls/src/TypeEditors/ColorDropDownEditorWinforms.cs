@@ -87,14 +87,18 @@ namespace BriveVik.Common.Controls.TypeEditors
      
       m_edSvc.DropDownControl(cp);
 
+      BriveVik.Drawing.Color picked = cp.Color;
+      cp.ColorPicked -= cp_ColorPicked;
+      cp.Dispose();
+
       // Returns the type that came in, so a GDI colour property gets a GDI colour back.
       if (value is System.Drawing.Color)
       {
-        return cp.Color.ToGDI();
+        return picked.ToGDI();
       }
       else
       {
-        return cp.Color;
+        return picked;
       }
     }
 
