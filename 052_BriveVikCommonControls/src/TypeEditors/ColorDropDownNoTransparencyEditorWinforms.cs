@@ -10,10 +10,15 @@ namespace BriveVik.Common.Controls.TypeEditors
   public class ColorDropDownNoTransparencyEditorWinforms : BriveVik.Common.TypeEditors.ColorDropDownNoTransparencyEditor
   {
     /// <summary>
-    /// Editing goes to a separate instance, so the ShowNoColor override here does not reach that
-    /// instance.
+    /// Editing goes to a separate instance, which also hides the no-colour entry.
     /// </summary>
-    private ColorDropDownEditorWinforms winbase = new ColorDropDownEditorWinforms();
+    private ColorDropDownEditorWinforms winbase = new NoColorHiddenEditorWinforms();
+
+    private class NoColorHiddenEditorWinforms : ColorDropDownEditorWinforms
+    {
+      protected override bool ShowNoColor
+      { get { return false; } }
+    }
 
     protected override bool ShowNoColor
     { get { return false; } }
