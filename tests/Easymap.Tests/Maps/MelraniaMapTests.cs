@@ -108,6 +108,29 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AMelraniaMapInTheChosenFolderIsOfferedForKartengrundlagenWechseln()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-mapchange");
+            SquaresMap(folder);
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                // The pool of the Kartengrundlagen wechseln dialog, its folder chosen, scanned: it offers the folder's map.
+                var poolType = typeof(BriveVik.Easymap.Controls.SqLiteBrowseContext).Assembly.GetType("BriveVik.Easymap.Controls.MapViewHelper.MapChange.Internal.GlobalMapPool");
+                object pool = Activator.CreateInstance(poolType, new System.ComponentModel.Design.ServiceContainer());
+                poolType.GetProperty("SearchPath").SetValue(pool, folder);
+                System.Threading.Tasks.Task.Run(() => (System.Threading.Tasks.Task)poolType.GetMethod("InitializeAsync").Invoke(pool, null)).Wait();
+                var offered = (System.Collections.Generic.IEnumerable<BriveVik.Maps.Providers.Browsing.BrowseResult>)poolType.GetMethod("GetAllBrowseResults").Invoke(pool, null);
+                Assert.Contains(offered, m => m.provider == "MELRANIA");
+            }
+            finally
+            {
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
         public void APageWithAMelraniaMapAndItsAreaTextsIsExportedAsPng()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-export");
