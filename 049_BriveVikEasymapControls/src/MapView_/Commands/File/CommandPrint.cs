@@ -30,7 +30,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.File
 		protected override void OnExecute(CommandExecuteArgs commandExecuteArgs)
 		{
 			if(CancelExecution(commandExecuteArgs)) return;
-			var dlg = new PrintDlg();
+			using var dlg = new PrintDlg();
 			var doc = MapView.CurrentPrintDocument;
 			doc.Zeichenflaeche = MapContainer.Zeichenflaeche;
 			dlg.Document = doc;
