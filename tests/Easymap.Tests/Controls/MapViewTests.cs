@@ -246,6 +246,64 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void ATravelTimeSurroundingIsSelectedAgainAtTheSecondClick()
+        {
+            string json = Path.Combine(Path.GetDirectoryName(MakeMap("umgebung")), "areas.geojson");
+            using (var server = new XServer.LocalXServer(new Uri(BriveVik.GeocoderService.Clients.GeocoderServiceClientBase.GetConfiguredBaseUrl()).Port))
+            using (var form = new Form { Width = 800, Height = 600 })
+            using (var view = new MapView { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(view);
+                form.Show();
+                Application.DoEvents();
+                Assert.True(new GeographicLayerFactory("Provider=GEOJSON;DSN=" + json).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                var area = view.MapContainer.Zeichenflaeche.Childs.OfType<GeographicArea>().Single();
+                var layer = area.Childs.OfType<GeographicLayer>().Single(l => l.LogicalLayer is ILogicalAreaLayer);
+                view.ZoomAll();
+                view.MapContainer.SelectionTarget = layer;
+                // The pro "Umgebung" selection with half an hour's travel time, as its settings page answers; a click without a drag
+                // on the eastern square (lon 9.2, lat 49 in the layer's web mercator metres) asks the isoline service and selects
+                // the square whose middle the isoline takes in.
+                var type = typeof(MapView).Assembly.GetType("BriveVik.Easymap.Controls.MapView_.MouseModes.UmgebungSelectionMode.UmgebungSelectionMode");
+                using (var mode = (BriveVik.WindowlessComponents.Special.Mouse.CircularSelectionMode)Activator.CreateInstance(type, view.MapContainer))
+                {
+                    mode.RadiusRequested += (s, e) =>
+                    {
+                        e.Cancel = false;
+                        e.Radius = 1800;
+                        e.GetType().GetProperty("SelectionType").SetValue(e, BriveVik.Easymap.Controls.MapView_.MouseModes.UmgebungSelectionMode.UmgebungSelectionModeTypes.Fahrzeit);
+                    };
+                    PointF east = layer.OuterCompositeTransform.TransformPoint(new PointF(1024144f, 6274861f));
+                    MethodInfo finish = typeof(BriveVik.WindowlessComponents.Special.Mouse.CircularSelectionMode).GetMethod("Finish", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Point), typeof(int) }, null);
+                    // The answers go on on the program's UI thread, played by the test's.
+                    var uiContext = new TestThreadContext();
+                    var formerContext = System.Threading.SynchronizationContext.Current;
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+                    try
+                    {
+                        // The same click twice: the second is answered as the first.
+                        for (int click = 0; click < 2; click++)
+                        {
+                            view.MapContainer.DeselectAll();
+                            finish.Invoke(mode, new object[] { new Point((int)east.X, (int)east.Y), 0 });
+                            var wait = System.Diagnostics.Stopwatch.StartNew();
+                            while (wait.ElapsedMilliseconds < 5000 && !view.MapContainer.SelectedObjects.Any())
+                            {
+                                uiContext.RunPending();
+                                Application.DoEvents();
+                            }
+                            Assert.Equal("1", view.MapContainer.SelectedObjects.OfType<MapObjectWrapper>().Single().ElementKey.ToString());
+                        }
+                    }
+                    finally
+                    {
+                        System.Threading.SynchronizationContext.SetSynchronizationContext(formerContext);
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void MassstabSetzenReachesTheScaleAskedForKeepingTheFrameOrTheExtent()
         {
             string map = MakeMap("mapscale");
