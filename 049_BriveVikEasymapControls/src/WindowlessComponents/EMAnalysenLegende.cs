@@ -114,6 +114,15 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
          // The base class reads its own content from the child elements.
          readerHelper.ReadElements( base.ReadXml );
       }
+
+      public override void WriteXml( System.Xml.XmlWriter writer )
+      {
+         LTXmlWriterHelper writerHelper = new LTXmlWriterHelper( writer );
+         // The group attributes go out before the base class writes its content.
+         writerHelper.WriteAttributeString( "GroupExclusive", _GroupExclusive, null );
+         writerHelper.WriteAttributeString( "GroupUniform", _GroupUniform, null );
+         writerHelper.WriteBaseClass( base.WriteXml );
+      }
    }
 
    /// <summary>
