@@ -94,6 +94,16 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
 			helper.ReadElements(new XmlReaderDelegate(base.ReadXml));
 		}
 
+		public override void WriteXml(XmlWriter writer)
+		{
+			LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
+
+			// The group attributes are written before the base class writes its content.
+			helper.WriteAttributeString("GroupExclusive", _GroupExclusive, null);
+			helper.WriteAttributeString("GroupUniform", _GroupUniform, null);
+			helper.WriteBaseClass(new XmlWriterDelegate(base.WriteXml));
+		}
+
 		#endregion
 
 		
