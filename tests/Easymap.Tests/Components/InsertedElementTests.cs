@@ -1213,6 +1213,31 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnImagesOwnCaptionEndingInTheDefaultCaptionIsKeptWhenItsImageIsChosen()
+        {
+            string png = Path.Combine(Path.GetTempPath(), "easymap-test-image-caption.png");
+            using (var bitmap = new System.Drawing.Bitmap(60, 40))
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Objekte > Bild, its Bezeichnung typed as "Unsere Grafik", then the PNG chosen: the Bezeichnung stays.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.ImageFactory { Document = doc, BrowseForImage = false }.CreateAndInsert(sheet));
+                var image = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ImageElement>().Single();
+                string caption = "Unsere " + BriveVik.WindowlessComponents.Special.Predefined.Decoration.ImageElement.DefaultCaption;
+                image.Caption = caption;
+                image.ImageSource = png;
+                Assert.Equal(caption, image.Caption);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(png);
+            }
+        }
+
+        [Fact]
         public void AbstandVonObenTypedIntoTheCommonRowOfARectangleAndATextIsOneStep()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
