@@ -58,7 +58,7 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents.PropertyPages {
 				// here; zero and negative values pass through to the table.
 				if (value > WarnungMaxRows) {
 					throw new ArgumentOutOfRangeException(
-						String.Format(
+						nameof(value), String.Format(
 							PropertyPages_Resources.WarnungMaxRows, WarnungMaxRows));
 				}
 				Tabelle.MaxRows = value;
