@@ -84,9 +84,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Commands
 			}
 			if (m_lls.Count == 0)
 				return;
-			// Stops when the first selected layer is not a shapefile layer, even if later ones
-			// are.
-			ShpLogicalLayer? ll = m_lls.FirstOrDefault() as ShpLogicalLayer;
+			ShpLogicalLayer? ll = m_lls.OfType<ShpLogicalLayer>().FirstOrDefault();
 			if (ll == null)
 				return;
 			string? filename = GetSldFilename(executeArgs.ExecutionContext);
