@@ -55,7 +55,7 @@ namespace BriveVik.Maps.Providers.BasicImplementations
             public int CompareTo(object obj)
             {
                 _LayerElement rhs = (_LayerElement)obj;
-                return RestName.CompareTo(rhs.RestName);
+                return string.CompareOrdinal(RestName, rhs.RestName);
             }
         }
 
