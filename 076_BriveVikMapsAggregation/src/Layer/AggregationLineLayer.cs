@@ -456,7 +456,7 @@ namespace BriveVik.Maps.Aggregation.Layer {
         public void DrawSelection(DrawSelectionArgs e) {
             if (e.BorderStyle == null) return;
 
-            var border = (Pen)e.BorderStyle.Clone();
+            using var border = (Pen)e.BorderStyle.Clone();
             // The selection line is drawn 1.4 times the border width, converted from pixels to
             // world units, so it shows around the normal border.
             border.Width = e.Graphics.Transform.Inverted().TransformSize(e.BorderStyle.Width * 1.4f) ;
