@@ -464,7 +464,7 @@ namespace BriveVik.Maps.Aggregation.Layer {
       Matrix mat = grfx.Transform;
       // The cloned pen at double width widens the union outline into a band. The band is used for
       // the halo drawn outside the symbols.
-      Pen pnWitdhTwiceForExclude = (Pen)e.BorderStyle.Clone();
+      using Pen pnWitdhTwiceForExclude = (Pen)e.BorderStyle.Clone();
       pnWitdhTwiceForExclude.Width = pnWitdhTwiceForExclude.Width * 2;
 
       grfx.ResetTransform();
