@@ -55,6 +55,23 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AColumnWithRepeatedOrMissingValuesIsNotOfferedAsKeyColumn()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-keycolumns.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""NR"":1,""KEY"":""A"",""NOTE"":""x""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""NR"":2,""KEY"":""B"",""NOTE"":null},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}},
+ {""type"":""Feature"",""properties"":{""NR"":3,""KEY"":""A"",""NOTE"":""y""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[10,48],[11,48],[11,49],[10,49],[10,48]]]}}]}");
+
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            ILogicalLayer areas = map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+
+            // "A" comes twice, though not in neighbouring rows, and NOTE has a missing value.
+            Assert.Equal(new[] { "NR" }, ((IHasSelectableKeyColumn)areas).AvalailableKeyColumnNames.ToArray());
+        }
+
+        [Fact]
         public void ALayerIsExportedByItsCommandIntoTheFileItsExtensionNames()
         {
             var doc = HierarchyTests.NewDocument();
