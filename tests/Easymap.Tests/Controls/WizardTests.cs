@@ -254,6 +254,23 @@ namespace Easymap.Tests.Controls
             System.IO.Directory.Delete(export.OutputPath);
         }
 
+        // A page's accordion asked for its preferred size with the height it has (as an auto-sized parent asks) wants
+        // the height of its items, not that height on top.
+        [Fact]
+        public void AnAccordionsPreferredHeightIsThatOfItsItems()
+        {
+            using (var form = new System.Windows.Forms.Form())
+            {
+                var accordion = new BriveVik.Common.Controls.Containers.Accordion();
+                form.Controls.Add(accordion);
+                accordion.Items.Add(new System.Windows.Forms.Panel { Text = "Eins", MinimumSize = new System.Drawing.Size(100, 60) });
+                form.Show();
+
+                Assert.Equal(accordion.GetPreferredSize(System.Drawing.Size.Empty).Height, accordion.GetPreferredSize(new System.Drawing.Size(200, 1000)).Height);
+                form.Close();
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));
