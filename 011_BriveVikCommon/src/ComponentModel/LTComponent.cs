@@ -126,8 +126,8 @@ namespace BriveVik.Common.ComponentModel
         protected void RaisePropertyChanged(ChangeCategory category, string propertyName, object oldValue, object newValue)
         {
             LTComponentPropertyChangedEventArgs args = new LTComponentPropertyChangedEventArgs(propertyName, oldValue, newValue);
-            // &= leaves only the flags the default category shares with the given one.
-            args.Category &= category;
+            // |= adds the given category to the default PropertyChanged category.
+            args.Category |= category;
             RaiseChanged(args);
         }
 
