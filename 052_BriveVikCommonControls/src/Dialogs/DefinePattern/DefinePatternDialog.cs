@@ -82,11 +82,13 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
 
 		public static IBitmap AskForImageCreation(IWin32Window parentWindow)
 		{
-			var dlg = new DefinePatternDialog();
-			if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
-			{ return null; }
+			using (var dlg = new DefinePatternDialog())
+			{
+				if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
+				{ return null; }
 
-			return dlg.Image;
+				return dlg.Image;
+			}
 		}
 
 
