@@ -663,6 +663,30 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void TextbausteineAddedAtOnceKeepTheStoredOnes()
+        {
+            var registry = BriveVik.Common.Registry.Registry.Default;
+            System.Func<string[]> stored = () => Enumerable.Range(0, registry.ReadValue("Textbausteine", "Count", 0))
+                .Select(i => registry.ReadValue("Textbausteine", "T" + i, string.Empty)).ToArray();
+            string[] before = stored();
+            try
+            {
+                // A Textbaustein saved earlier, then the ones the 8.0 settings bring along.
+                registry.WriteValue("Textbausteine", "Count", before.Length + 1);
+                registry.WriteValue("Textbausteine", "T" + before.Length, "Mit freundlichen Grüßen");
+                BriveVik.Common.Controls.Textfields.TextBoxBausteinContextMenu.AddTextbausteine(new[] { "Sehr geehrte Damen und Herren" });
+                Assert.Contains("Mit freundlichen Grüßen", stored());
+                Assert.Contains("Sehr geehrte Damen und Herren", stored());
+            }
+            finally
+            {
+                registry.WriteValue("Textbausteine", "Count", before.Length);
+                for (int i = 0; i < before.Length; i++)
+                    registry.WriteValue("Textbausteine", "T" + i, before[i]);
+            }
+        }
+
+        [Fact]
         public void AnInsertedRtfTextIsPaintedOnAPageWithAMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
