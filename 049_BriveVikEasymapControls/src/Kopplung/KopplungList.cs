@@ -219,10 +219,24 @@ namespace BriveVik.Easymap.Controls.Kopplung
                 this.grid.Rows[iRow].Tag = rv.Tag;
                 // The match image is computed later on the UI queue, not inline, so adding many
                 // rows stays fast. The lambda looks up the added row's index when it runs and
-                // skips the row if it has been removed. CalcMatch skips the work once the control
-                // is disposed.
+                // skips the row if it has been removed; it suspends the cell handler like Add, so
+                // the Match cell writes do not count as a user change. CalcMatch skips the work
+                // once the control is disposed.
                 DataGridViewRow addedRow = this.grid.Rows[iRow];
-                Deferrer.EnqueueDeferredAction(() => { if (addedRow.DataGridView == this.grid) this.CalcMatch(addedRow.Index); }, Deferrer.Priority.Default);
+                Deferrer.EnqueueDeferredAction(() =>
+                {
+                    if (addedRow.DataGridView != this.grid)
+                        return;
+                    this._SuspendCellChanged++;
+                    try
+                    {
+                        this.CalcMatch(addedRow.Index);
+                    }
+                    finally
+                    {
+                        this._SuspendCellChanged--;
+                    }
+                }, Deferrer.Priority.Default);
             }
             finally
             {
@@ -436,7 +450,9 @@ namespace BriveVik.Easymap.Controls.Kopplung
                 return;
             // The old image is cleared first, so any early return below leaves the cell empty
             // rather than showing a stale result.
+            System.Drawing.Image previousImage = dataGridViewRow.Cells[this.Match.Index].Value as System.Drawing.Image;
             dataGridViewRow.Cells[this.Match.Index].Value = (object)null;
+            previousImage?.Dispose();
             IDataSource dataSource = dataGridViewRow.Cells[this.Table.Index].Value.ToDataSource();
             if (dataSource == null)
                 return;
