@@ -130,9 +130,22 @@ namespace BriveVik.Easymap.Controls.Controls
                 grid.Rows[iRow].Cells[Match.Index].Value = null;
                 grid.Rows[iRow].Tag = rv.Tag;
                 // CalcMatch is queued instead of run inline. The deferred action looks up the
-                // added row's index when it runs and skips the row if it has been removed.
+                // added row's index when it runs and skips the row if it has been removed; it
+                // suspends the cell handler like Add, so the Match cell writes raise nothing.
                 DataGridViewRow addedRow = grid.Rows[iRow];
-                Deferrer.EnqueueDeferredAction(() => { if (addedRow.DataGridView == grid) CalcMatch(addedRow.Index); });
+                Deferrer.EnqueueDeferredAction(() =>
+                {
+                    if (addedRow.DataGridView != grid) return;
+                    _SuspendCellChanged++;
+                    try
+                    {
+                        CalcMatch(addedRow.Index);
+                    }
+                    finally
+                    {
+                        _SuspendCellChanged--;
+                    }
+                });
             }
             finally
             {
@@ -378,7 +391,9 @@ namespace BriveVik.Easymap.Controls.Controls
             var r = grid?.Rows[row];
             if (r == null) return;
 
+            Image previousImage = r.Cells[Match.Index].Value as Image;
             r.Cells[Match.Index].Value = null;
+            previousImage?.Dispose();
 
             IDataSource ds = r.Cells[Table.Index].Value.ToDataSource();
             if (ds == null) return;
