@@ -261,10 +261,10 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
         return res;
       }
       set {
-        // A null value is ignored. A field name not found in the table leaves that column
-        // unchanged. Each column that is found raises GeocoderChanged, so one assignment can raise
-        // it twice.
-        if (value == null) return;
+        // A null value, or one assigned while no table is selected, is ignored. A field name not
+        // found in the table leaves that column unchanged. Each column that is found raises
+        // GeocoderChanged, so one assignment can raise it twice.
+        if (value == null || TabelAsIDataSource == null) return;
         Column col = TabelAsIDataSource.Columns[value.m_FieldLat];
         if (col != null) {
           LatColumn = col;
