@@ -310,7 +310,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI
                 imageComboBoxKarten.SelectedItem = value.Layer.GeographicArea;
                 Layer = value.Layer;
                 // Harte FKeys werden nicht gesichert; deshalb kann man MatchColumn auch nicht zurücksetzen
-                var key = TabelAsIDataSource.Columns[value.m_FieldKey];
+                var key = TabelAsIDataSource?.Columns[value.m_FieldKey];
                 if (key != null)
                     MatchColumn = key;
             }
