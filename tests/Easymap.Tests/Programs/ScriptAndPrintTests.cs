@@ -265,6 +265,50 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ASheetWiderThanThePaperPrintsEachOfItsPagesOnceFromItsMapView()
+        {
+            EMDocument doc = NewDocument();
+            try
+            {
+                // The sheet twice as wide as the paper (A4, for a page without a printer's settings), printed by its map view's
+                // print document as its Drucken command does; its pages are asked for as the print loop asks, each with an
+                // empty clip, so nothing is drawn. A loop that never ends is stopped after 10 pages.
+                MapView view = doc.FindTypedObject(typeof(MapView), false).Cast<MapView>().First();
+                var sheet = view.MapContainer.Zeichenflaeche;
+                var wide = (BriveVik.Common.Printing.DeviceIndependentPageSettings)sheet.LogicalPageSettings.Clone();
+                wide.OuterBounds = new BriveVik.Drawing.RectangleF(0, 0, 2 * wide.OuterBounds.Width, wide.OuterBounds.Height);
+                sheet.LogicalPageSettings = wide;
+                var printDocument = view.CurrentPrintDocument;
+                printDocument.Zeichenflaeche = sheet;
+                var paper = (PageSettings)printDocument.DefaultPageSettings.Clone();
+                paper.PrinterSettings = null;
+                printDocument.DefaultPageSettings = paper;
+                int printed = 0;
+                using (var bitmap = new System.Drawing.Bitmap(10, 10))
+                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.SetClip(System.Drawing.Rectangle.Empty);
+                    printDocument.DoBeginPrint(printDocument, new PrintEventArgs());
+                    PrintPageEventArgs page;
+                    do
+                    {
+                        var query = new QueryPageSettingsEventArgs((PageSettings)printDocument.DefaultPageSettings.Clone());
+                        printDocument.DoQueryPageSettings(printDocument, query);
+                        page = new PrintPageEventArgs(graphics, new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Rectangle(0, 0, 827, 1169), query.PageSettings);
+                        printDocument.DoPrintPage(printDocument, page);
+                    }
+                    while (page.HasMorePages && ++printed < 10);
+                }
+                Assert.InRange(printDocument.PageCount, 2, 9);
+                Assert.Equal(printDocument.PageCount, printed + 1);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
+        [Fact]
         public void PrintCommandPrintsEverySheetToAFile()
         {
             string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
