@@ -663,6 +663,30 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void TextbausteineAddedAtOnceKeepTheStoredOnes()
+        {
+            var registry = BriveVik.Common.Registry.Registry.Default;
+            System.Func<string[]> stored = () => Enumerable.Range(0, registry.ReadValue("Textbausteine", "Count", 0))
+                .Select(i => registry.ReadValue("Textbausteine", "T" + i, string.Empty)).ToArray();
+            string[] before = stored();
+            try
+            {
+                // A Textbaustein saved earlier, then the ones the 8.0 settings bring along.
+                registry.WriteValue("Textbausteine", "Count", before.Length + 1);
+                registry.WriteValue("Textbausteine", "T" + before.Length, "Mit freundlichen Grüßen");
+                BriveVik.Common.Controls.Textfields.TextBoxBausteinContextMenu.AddTextbausteine(new[] { "Sehr geehrte Damen und Herren" });
+                Assert.Contains("Mit freundlichen Grüßen", stored());
+                Assert.Contains("Sehr geehrte Damen und Herren", stored());
+            }
+            finally
+            {
+                registry.WriteValue("Textbausteine", "Count", before.Length);
+                for (int i = 0; i < before.Length; i++)
+                    registry.WriteValue("Textbausteine", "T" + i, before[i]);
+            }
+        }
+
+        [Fact]
         public void AnInsertedRtfTextIsPaintedOnAPageWithAMap()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
@@ -1204,6 +1228,31 @@ namespace Easymap.Tests.Components
                     doc.UndoManager.Undo();
                     Assert.Equal(location, image.Location);
                 }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(png);
+            }
+        }
+
+        [Fact]
+        public void AnImagesOwnCaptionEndingInTheDefaultCaptionIsKeptWhenItsImageIsChosen()
+        {
+            string png = Path.Combine(Path.GetTempPath(), "easymap-test-image-caption.png");
+            using (var bitmap = new System.Drawing.Bitmap(60, 40))
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // Einfügen > Objekte > Bild, its Bezeichnung typed as "Unsere Grafik", then the PNG chosen: the Bezeichnung stays.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.ImageFactory { Document = doc, BrowseForImage = false }.CreateAndInsert(sheet));
+                var image = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.ImageElement>().Single();
+                string caption = "Unsere " + BriveVik.WindowlessComponents.Special.Predefined.Decoration.ImageElement.DefaultCaption;
+                image.Caption = caption;
+                image.ImageSource = png;
+                Assert.Equal(caption, image.Caption);
             }
             finally
             {

@@ -82,11 +82,13 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
 
 		public static IBitmap AskForImageCreation(IWin32Window parentWindow)
 		{
-			var dlg = new DefinePatternDialog();
-			if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
-			{ return null; }
+			using (var dlg = new DefinePatternDialog())
+			{
+				if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
+				{ return null; }
 
-			return dlg.Image;
+				return dlg.Image;
+			}
 		}
 
 
@@ -118,13 +120,15 @@ namespace BriveVik.Common.Controls.Dialogs.DefinePattern
 
 		public static IBitmap AskForImageCreation(IWin32Window parentWindow, ref string creationTag)
 		{
-			var dlg = new DefinePatternDialog();
-			dlg.CreationTag = creationTag;
-			if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
-			{ return null; }
-			// Read back only on OK, so a cancelled dialog leaves the caller's tag unchanged.
-			creationTag = dlg.CreationTag;
-			return dlg.Image;
+			using (var dlg = new DefinePatternDialog())
+			{
+				dlg.CreationTag = creationTag;
+				if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
+				{ return null; }
+				// Read back only on OK, so a cancelled dialog leaves the caller's tag unchanged.
+				creationTag = dlg.CreationTag;
+				return dlg.Image;
+			}
 		}
 
 	}

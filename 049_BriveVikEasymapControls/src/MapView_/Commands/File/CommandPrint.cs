@@ -30,7 +30,7 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.File
 		protected override void OnExecute(CommandExecuteArgs commandExecuteArgs)
 		{
 			if(CancelExecution(commandExecuteArgs)) return;
-			var dlg = new PrintDlg();
+			using var dlg = new PrintDlg();
 			var doc = MapView.CurrentPrintDocument;
 			doc.Zeichenflaeche = MapContainer.Zeichenflaeche;
 			dlg.Document = doc;
@@ -81,10 +81,10 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands.File
 
 			// The preview uses the same current print document and surface as printing, so it
 			// shows the settings last applied by the print dialog.
-			Form f = new PrintPreviewDialog()
+			using (Form f = new PrintPreviewDialog()
 				{
 					Document = doc,
-				};
+				})
 			f.ShowDialog(commandExecuteArgs.GetParentWindow());
 		}
 
