@@ -45,8 +45,11 @@ namespace BriveVik.Common.Controls.TypeEditors
 			form.ShowColor = true;
 			if (colorizedFont != null)
 			{
-				form.FontSize = colorizedFont.Font.Size;
-				form.Font = colorizedFont.Font;
+				if (colorizedFont.Font != null)
+				{
+					form.FontSize = colorizedFont.Font.Size;
+					form.Font = colorizedFont.Font;
+				}
 				form.Color = colorizedFont.Color;
 			}
 
@@ -69,6 +72,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 				value = colorizedFont;
 			}
+			form.Dispose();
 			// Cancel returns the unchanged input, so the property keeps its value.
 			return value;
 		}
