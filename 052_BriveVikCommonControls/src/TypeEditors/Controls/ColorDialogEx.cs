@@ -155,7 +155,8 @@ public class ColorDialogEx : System.Windows.Forms.Form
             // Each strip is one pixel taller so rounding leaves no gaps between strips.
             Rectangle rect = new Rectangle(0, index * this.panelLightness.Height / num1, this.panelLightness.Width, this.panelLightness.Height / num1 + 1);
             BriveVik.Drawing.Color c = BriveVik.Drawing.Color.FromHLS(this.m_fCurrentHue, 1f - index / (float)num1, this.m_fCurrentSat);
-            e.Graphics.FillRectangle(new SolidBrush(c.ToGDI()), rect);
+            using (SolidBrush brush = new SolidBrush(c.ToGDI()))
+                e.Graphics.FillRectangle(brush, rect);
         }
     }
 
@@ -407,9 +408,9 @@ public class ColorDialogEx : System.Windows.Forms.Form
             return;
         this.pictureBox2.Top = e.Y - deltaY;
         this.m_bDraggingPfeil = false;
-        // The cursor's Y, converted to bar coordinates, picks the brightness. A valid pick then
-        // repositions the arrow through the Color setter.
-        this.panelLightness_MouseDown((object)this, new MouseEventArgs(MouseButtons.Left, 1, 3, e.Y - this.panelLightness.Top, 0));
+        // The cursor's Y, converted to bar coordinates and kept within the bar, picks the
+        // brightness. A valid pick then repositions the arrow through the Color setter.
+        this.panelLightness_MouseDown((object)this, new MouseEventArgs(MouseButtons.Left, 1, 3, Math.Min(Math.Max(e.Y - this.panelLightness.Top, 0), this.panelLightness.Height), 0));
         this.Capture = false;
     }
 
