@@ -100,7 +100,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
         }
 
         /// <summary>
-        /// Set only by pressing Escape in OnKeyDown; once it is true, PixelColor returns
+        /// Set by pressing Escape, seen in OnKeyDown or OnPaint; once it is true, PixelColor returns
         /// Color.Empty.
         /// </summary>
         public bool Cancelled { get; private set; }
@@ -138,7 +138,11 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             if (WinApi.Win32.GetAsyncKeyState(Keys.Escape) < 0)
             {
                 // bad hack...
-                if (Form != null) Deferrer.EnqueueDeferredAction(Form.RaiseColorPicked);
+                if (Form != null && !Cancelled)
+                {
+                    Cancelled = true;
+                    Deferrer.EnqueueDeferredAction(Form.RaiseColorPicked);
+                }
             }
 
             base.OnPaint(e);
