@@ -58,8 +58,8 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             // draw the selection rectangle
             if (!selected) return;
 
-            // The fill uses SystemColors.Highlight, not the themed highlightedBackground field.
-            using (SolidBrush br = new SolidBrush(SystemColors.Highlight))
+            // The fill uses the themed highlightedBackground field.
+            using (SolidBrush br = new SolidBrush(highlightedBackground))
             {
                 e.Graphics.FillRectangle(br, e.Bounds);
             }
