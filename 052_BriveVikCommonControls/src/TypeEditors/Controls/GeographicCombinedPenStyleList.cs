@@ -46,10 +46,12 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
         {
             if (e.Index < 0) return;
 
+            e.DrawBackground();
+
             GeographicCombinedPenStyle val = (GeographicCombinedPenStyle)Items[e.Index];
             // Uses the BriveVik pen and graphics wrapper, because the adapter draws combined
-            // styles that a single GDI+ DashStyle cannot show. The row background is not cleared
-            // here.
+            // styles that a single GDI+ DashStyle cannot show. The row background is drawn
+            // first.
             Drawing.Pen pen = new Drawing.Pen(this.ForeColor.FromGDI(), 3);
 
             int y = e.Bounds.Top + e.Bounds.Height / 2;
