@@ -93,6 +93,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 				var angle = CommonBrush.GetLinearGradientBrushAngle(lgb);
 				// Der Winkel muss auf 45° gerundet werden
 				angle = 45f * (float)Math.Round(angle / 45f);
+				angle = ((angle % 360f) + 360f) % 360f;
 				SelectedItem = angle;
 			}
 			// This only selects something if the flow-direction entries were added in the
