@@ -103,8 +103,8 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             {
                 float zgAngle = CommonBrush.GetLinearGradientBrushAngle((BriveVik.Drawing.Drawing2D.LinearGradientBrush)value);
                 // Snaps to the nearest list item; 100° becomes 90. A result of 360, for example
-                // from 350°, matches no item, so the selection stays unchanged.
-                zgAngle = 45 * (float)Math.Round(zgAngle / 45f);
+                // from 350°, wraps to 0.
+                zgAngle = (45 * (float)Math.Round(zgAngle / 45f)) % 360;
                 this.SelectedItem = zgAngle;
             }
             if (value is RadialGradientBrush)
