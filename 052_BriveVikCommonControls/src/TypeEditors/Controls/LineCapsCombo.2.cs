@@ -58,6 +58,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			// Vertical middle of the inset rectangle; for Top 2 and Height 10 this is 7.
 			float pos = rt.Top + rt.Height / 2f;
 			e.Graphics.DrawLine(p, rt.Left + 2, pos, rt.Left + rt.Width - 2, pos);
+			p.Dispose();
 			e.Graphics.DrawRectangle(Pens.Black, rt);
 			e.DrawFocusRectangle();
 		}
