@@ -70,6 +70,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 
             float y = rt.Top + rt.Height / 2f;
             e.Graphics.DrawLine(p, rt.Left + 2, y, rt.Left + rt.Width - 2, y);
+            p.Dispose();
 
             e.Graphics.DrawRectangle(Pens.Black, rt);
 
