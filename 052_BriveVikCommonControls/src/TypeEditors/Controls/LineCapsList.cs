@@ -84,6 +84,10 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
             e.Graphics.DrawLine(pblk, rt.Left + (float)rt.Width / 3f, y, rt.Left + rt.Width - 2, y);
             e.Graphics.DrawLine(p1, rt.Left + (float)rt.Width / 3f, y, rt.Left + rt.Width - 2, y);
 
+            pvolt.Dispose();
+            pblk.Dispose();
+            p1.Dispose();
+
             e.DrawFocusRectangle();
 
             return;
