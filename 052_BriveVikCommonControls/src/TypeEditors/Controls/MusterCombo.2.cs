@@ -91,6 +91,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 			var rt = new Rectangle(bounds.Left + 2, bounds.Top + 2, bounds.Width - 4, bounds.Height - 4);
 			e.Graphics.FillRectangle(b, rt);
 			e.Graphics.DrawRectangle(Pens.Black, rt);
+			b.Dispose();
 		}
 	}
 }
