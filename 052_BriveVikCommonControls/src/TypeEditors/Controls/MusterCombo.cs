@@ -144,6 +144,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
 
             e.Graphics.FillRectangle(brush, swatchRect);
             e.Graphics.DrawRectangle(Pens.Black, swatchRect);
+            brush.Dispose();
             }
         }
     }
