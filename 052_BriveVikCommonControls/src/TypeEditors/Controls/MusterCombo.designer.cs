@@ -144,6 +144,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
 
 			// Muster zeichnen
 			e.Graphics.FillRectangle(hatchBrush, rect2);
+			hatchBrush.Dispose();
 
 			// Umrandung zeichnen
 			e.Graphics.DrawRectangle(Pens.Black, rect2);
