@@ -69,6 +69,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
             Int32 middle = e.Bounds.Top + (e.Bounds.Height)/2;
             // So offsetting in x direction by 2 due to dash patterns as they are anchored by their end points
             e.Graphics.DrawLine(boxsliderPen, e.Bounds.Left +2, middle, (e.Bounds.Left+ e.Bounds.Width) - 2, middle);
+            boxsliderPen.Dispose();
             }
         }
     }
