@@ -70,6 +70,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
 
 			int yPos = e.Bounds.Top + (e.Bounds.Height / 2);
 			e.Graphics.DrawLine(drawPen, e.Bounds.Left + 2, yPos, (e.Bounds.Left + e.Bounds.Width) - 2, yPos);
+			drawPen.Dispose();
 		}
 	}//class
 }
