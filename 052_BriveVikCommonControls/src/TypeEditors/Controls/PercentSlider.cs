@@ -120,6 +120,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
                 // handler does not report this programmatic set as final. The finally keeps the
                 // count balanced if a control throws on an out-of-range value.
                 _settingValue++;
+                m_nIgnoreEvents++;
                 try{
                     this.m_value = value;
                     int dspVal = ValueToDisplay(this.m_value);
@@ -127,6 +128,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
                     hScrollBar1.Value  = dspVal;
                     }
                  finally{
+                    m_nIgnoreEvents--;
                     _settingValue--;
                     }
                 
