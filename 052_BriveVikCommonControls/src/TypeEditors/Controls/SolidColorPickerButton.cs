@@ -63,6 +63,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
                     return;
                     }
                 m_bChecked = value;
+                Invalidate();
                 if (CheckedChanged != null) CheckedChanged(this, EventArgs.Empty);                
                 }
             }
