@@ -104,7 +104,8 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls {
 		private void SolidColorPickerCombo_DrawItem(object sender, DrawItemEventArgs e) {
 			// White goes first so a partly transparent colour is shown over white.
 			e.Graphics.FillRectangle(Brushes.White, e.Bounds);
-			e.Graphics.FillRectangle(new System.Drawing.SolidBrush(m_farbe.ToGDI()), e.Bounds);
+			using (var brush = new System.Drawing.SolidBrush(m_farbe.ToGDI()))
+				e.Graphics.FillRectangle(brush, e.Bounds);
 		}
 
 		/// <summary>
