@@ -76,7 +76,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 				string[] emfFiles = Directory.GetFiles(searchPath, "*.emf");
 				foreach (var emfFile in emfFiles)
 				{
-					if (transparentImages.Count > MaxCount)
+					if (transparentImages.Count >= MaxCount)
 						break;
 					TransparentImage ti = new TransparentImage();
 					ti.FileName = emfFile;
@@ -149,7 +149,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Controls
 					string[] mruListBuffer = legacyData.Split(new char[] { ';' });
 					foreach (string mruItem in mruListBuffer)
 					{
-						if (transparentImages.Count > MaxCount)
+						if (transparentImages.Count >= MaxCount)
 							break;
 						string[] filenameAndColorizeMode = mruItem.Split(new char[] { '¶' });
 						if (filenameAndColorizeMode.Length < 2)
