@@ -50,7 +50,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 				}
 			catch
 				{
-				return c;
+				return value;
 				}
 			}
 		}
