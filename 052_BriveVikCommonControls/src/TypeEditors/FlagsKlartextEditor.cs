@@ -58,9 +58,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 				// The value must be a boxed int; any other type throws on these casts.
 				if( i == (int)value )
 					clb.SelectedIndex = item;
-				// An item is checked when it shares any bit with the value, so a combined item
-				// counts as checked if only part of it is set.
-				if( ( i & (int)value ) != 0 )
+				// An item is checked when all of its bits are set in the value, so a combined item
+				// counts as checked only if it is fully set.
+				if( ( i & (int)value ) == i )
 					clb.SetItemChecked( item, true );
 				// Kept parallel to clb.Items so the result can be rebuilt by index.
 				iaf.Add( i );
