@@ -116,6 +116,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 				edSvc.DropDownControl(clb);
 
 			int result = 0;
+			int cleared = 0;
 			// The result is rebuilt from the checked items only; bits of the input that have no
 			// list entry are dropped.
 			for (int i = 0; i < clb.Items.Count; i++)
@@ -125,7 +126,12 @@ namespace BriveVik.Common.Controls.TypeEditors
 					// Example: checked values 1 and 4 give 1 | 4 = 5.
 					result |= itemToValue[i];
 				}
+				else if ((itemToValue[i] & selectedValue) == itemToValue[i])
+				{
+					cleared |= itemToValue[i];
+				}
 			}
+			result &= ~cleared;
 			return ConvertToTargetType(result);
 		}
 
@@ -158,9 +164,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 				{
 					clb1.SelectedIndex = item;
 				}
-				// An item is checked when it shares any bit with the value, so a combined standard
-				// value is checked even if only some of its bits are set.
-				if ((value & selectedValue) != 0)
+				// An item is checked when all of its bits are set in the value, so a combined standard
+				// value is not checked if only some of its bits are set.
+				if ((value & selectedValue) == value)
 				{
 					clb1.SetItemChecked(item, true);
 				}
