@@ -104,7 +104,8 @@ namespace BriveVik.Common.Controls.TypeEditors
             if (edSvc == null)
                 return null;
 
-            FontEditFormWithButtons form = new FontEditFormWithButtons();
+            using (FontEditFormWithButtons form = new FontEditFormWithButtons())
+            {
             form.AllowScriptChange = false;
             // A null or foreign value leaves the size marked invalid, so the form shows no size.
             if (value is BriveVik.Drawing.Font)
@@ -162,6 +163,7 @@ namespace BriveVik.Common.Controls.TypeEditors
             newF = new BriveVik.Drawing.Font(newF.FontFamily, form.FontSize,
                 newF.Style, newF.Unit);
             return newF;
+            }
         }
 
         public override bool GetPaintValueSupported(System.ComponentModel.ITypeDescriptorContext context)
