@@ -203,6 +203,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 						string fontSizeValueString = fontSizeValue.ToString(System.Threading.Thread.CurrentThread.CurrentUICulture);
 						IntPtr fontSize = Marshal.StringToBSTR(fontSizeValueString);
 						BriveVik.WinApi.Win32.SendMessage(hFontSizeComboBoxItemList, CB_INSERTSTRING, IntPtr.Zero, fontSize);
+						Marshal.FreeBSTR(fontSize);
 					}
 				}
 
