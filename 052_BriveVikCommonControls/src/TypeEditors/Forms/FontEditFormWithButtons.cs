@@ -149,7 +149,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 		private void UpdateIncrementDisplay()
 		{
 			// A zero total clears the display.
-			m_toolbar.IncrementDisplay = (Increment == 0) ? null : Increment.ToString("+0");
+			m_toolbar.IncrementDisplay = (Increment == 0) ? null : Increment.ToString("+0;-0");
 		}
 
 
