@@ -163,7 +163,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 			scrollTransparenz1.BackgroundImage = null;
 			scrollTransparenz1.Font = null;
 			scrollTransparenz1.LargeChange = 16;
-			scrollTransparenz1.Maximum = 255;
+			scrollTransparenz1.Maximum = 255 + 16 - 1;
 			scrollTransparenz1.Name = "scrollTransparenz1";
 			scrollTransparenz1.Scroll += new System.Windows.Forms.ScrollEventHandler(scrollTransparenz1_Scroll);
 			// 
