@@ -30,9 +30,9 @@ namespace BriveVik.Common.Controls.TypeEditors.Forms
 				pen = (Pen)value.Clone();
 				patternCombo1.SelectedItem = pen.DashStyle;
 				numericUpDown1.Value = (decimal)pen.Width;
-				// Width 0.1 gives 1 + 0.5, so 1 place; 0.01 gives 2 places; widths of 1 and up
+				// Widths 0.1 to below 1 give 1 place; 0.01 gives 2 places; widths of 1 and up
 				// give 0.
-				numericUpDown1.DecimalPlaces = Math.Max(0, (int)(-Math.Log10(pen.Width) + 0.5));
+				numericUpDown1.DecimalPlaces = Math.Max(0, (int)Math.Ceiling(-Math.Log10((double)numericUpDown1.Value)));
 				scrollTransparenz1.Value = pen.Color.A;
 			}
 		}
