@@ -70,7 +70,9 @@ namespace BriveVik.Common.Controls.TypeEditors
             // Any selection change closes the drop-down, so one click commits the value.
             lc.SelectedIndexChanged += new EventHandler(lcc_SelectedIndexChanged);
             edSvc.DropDownControl(lc);
-            return lc.SelectedItem;
+            object result = lc.SelectedItem;
+            lc.Dispose();
+            return result;
         }
 
         private void lcc_SelectedIndexChanged(object sender, EventArgs e)
