@@ -75,7 +75,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 			geographicCombinedPenStyleBox.SelectedIndexChanged += new EventHandler(lcc_SelectedIndexChanged);
 			edSvc.DropDownControl(geographicCombinedPenStyleBox);
 
-			return geographicCombinedPenStyleBox.SelectedItem;
+			object selectedStyle = geographicCombinedPenStyleBox.SelectedItem;
+			geographicCombinedPenStyleBox.Dispose();
+			return selectedStyle;
 		}
 
 		/// <summary>
