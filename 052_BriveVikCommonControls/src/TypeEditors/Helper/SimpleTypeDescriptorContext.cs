@@ -31,7 +31,7 @@ namespace BriveVik.Common.Controls.TypeEditors.Helper
 
         public bool OnComponentChanging()
         {
-            return false;
+            return true;
         }
 
         public void OnComponentChanged() {}
