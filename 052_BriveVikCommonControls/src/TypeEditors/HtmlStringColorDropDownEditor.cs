@@ -62,8 +62,17 @@ namespace BriveVik.Common.Controls.TypeEditors
 			BriveVik.Drawing.Color color = BriveVik.Drawing.Color.Empty;
 			if (value is string)
 			{
-				// Unlike PaintValue, no "#" is added here and parse errors are not caught.
-				color = BriveVik.Drawing.ColorTranslator.FromHtml(value.ToString());
+				// As in PaintValue a missing "#" is added, so "808080" is read as "#808080"; text that
+				// cannot be read so, such as a colour name, is read as given.
+				string text = value.ToString();
+				try
+				{
+					color = BriveVik.Drawing.ColorTranslator.FromHtml(text.StartsWith("#") ? text : string.Format("#{0}", text));
+				}
+				catch
+				{
+					color = BriveVik.Drawing.ColorTranslator.FromHtml(text);
+				}
 			}
 			color = (BriveVik.Drawing.Color)base.EditValue(context, provider, color);
 			// The result is always a string in HTML form, whatever format came in.
