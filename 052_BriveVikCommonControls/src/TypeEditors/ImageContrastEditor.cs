@@ -51,9 +51,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 			HScrollBar sb = new HScrollBar();
 			sb.Minimum = 0;
 			// The range 0–200 covers contrast 0.0 to 2.0 in steps of 0.01.
-			sb.Maximum = 200;
-			// Example: 1.25 becomes 125. A value outside 0–2 makes setting the scroll bar throw.
-			sb.Value = (int)(value.ToDoubleOrDefault() * 100.0);
+			sb.Maximum = 200 + sb.LargeChange - 1;
+			// Example: 1.25 becomes 125. A value outside 0–2 is clamped to that range.
+			sb.Value = Math.Max(0, Math.Min(200, (int)(value.ToDoubleOrDefault() * 100.0)));
 
 			edSvc.DropDownControl(sb);
 
