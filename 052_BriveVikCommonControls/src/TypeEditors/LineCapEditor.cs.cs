@@ -52,7 +52,10 @@ namespace BriveVik.Common.Controls.TypeEditors
             lc.SelectedIndexChanged += new EventHandler(lcc_SelectedIndexChanged);
             edSvc.DropDownControl(lc);
 
-            return lc.SelectedItem;
+            object result = lc.SelectedItem;
+            lc.SelectedIndexChanged -= new EventHandler(lcc_SelectedIndexChanged);
+            lc.Dispose();
+            return result;
         }
 
         private void lcc_SelectedIndexChanged(object sender, EventArgs e)
