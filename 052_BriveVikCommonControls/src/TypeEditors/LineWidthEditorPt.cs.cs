@@ -135,6 +135,11 @@ namespace BriveVik.Common.Controls.TypeEditors
         {
             return new PointSizeList();
         }
+
+        protected override bool Treat0AsHaarline
+        {
+            get { return true; }
+        }
     }
 
     public class LineWidthEditorCmButShowPt : LineWidthEditorPt
