@@ -47,9 +47,11 @@ namespace BriveVik.Common.Controls.TypeEditors.Services
             this.Controls.Add(borderPanel);
             this.PerformLayout();
 
-            // KeyPreview lets the form see Escape before the hosted control does.
-            KeyPreview = true;
+            // Without KeyPreview the hosted control sees a key first; the form's handler, hooked to
+            // the hosted control and its children, runs after theirs and sees what they handled.
+            KeyPreview = false;
             KeyDown += new KeyEventHandler(this.ControlWrappingForm_KeyDown);
+            HookKeyDown(hostedControl, true);
 
             _ddPreventClose = hostedControl as IDropDownPreventClose;
         }
@@ -90,6 +92,23 @@ namespace BriveVik.Common.Controls.TypeEditors.Services
                 e.Handled = true;
                 Close();
             }
+        }
+
+        private void HookKeyDown(Control control, bool hook)
+        {
+            if (hook)
+                control.KeyDown += ControlWrappingForm_KeyDown;
+            else
+                control.KeyDown -= ControlWrappingForm_KeyDown;
+            foreach (Control child in control.Controls)
+                HookKeyDown(child, hook);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The hosted control may be shown again in another form.
+            HookKeyDown(_hostedControl, false);
+            base.OnFormClosed(e);
         }
 
         protected override void OnLoad(EventArgs e)
