@@ -38,16 +38,19 @@ namespace BriveVik.Common.Controls.TypeEditors
 				typeof( IWindowsFormsEditorService ) );
 			if( edSvc == null )
 				return null;
-			var ctrl = new TextAnglePicker();
-			ctrl.BackColor = SystemColors.Window;
-			// The angle is cut to an int, so fractional angles are lost on editing.
-			if( value != null )
-				ctrl.Angle = (int)value.ToDoubleOrDefault();
+			using( var ctrl = new TextAnglePicker() )
+				{
+				ctrl.BackColor = SystemColors.Window;
+				// The angle is cut to an int, so fractional angles are lost on editing.
+				if( value != null )
+					ctrl.Angle = (int)value.ToDoubleOrDefault();
 
-			ctrl.CloseRequested += new EventHandler( ctrl_CloseRequested );
-			edSvc.DropDownControl( ctrl );
+				ctrl.CloseRequested += new EventHandler( ctrl_CloseRequested );
+				edSvc.DropDownControl( ctrl );
+				ctrl.CloseRequested -= new EventHandler( ctrl_CloseRequested );
 
-			return ctrl.Angle;
+				return ctrl.Angle;
+				}
 			}
 
 		void ctrl_CloseRequested( object sender, EventArgs e )
