@@ -45,7 +45,8 @@ namespace BriveVik.Common.Controls.TypeEditors
             if (edSvc == null)
                 return null;
 
-            TransparencSlider lbc = new TransparencSlider();
+            using (TransparencSlider lbc = new TransparencSlider())
+            {
             // Non-integer values leave the slider at its own default, whose value is then
             // returned.
             if (value is Int32)
@@ -54,6 +55,7 @@ namespace BriveVik.Common.Controls.TypeEditors
             // Always returns the slider value, even if the drop-down was dismissed without a
             // change.
             return lbc.Transparency;
+            }
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)
