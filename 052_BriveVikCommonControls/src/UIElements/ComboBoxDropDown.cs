@@ -271,7 +271,7 @@ namespace BriveVik.Common.Controls.UIElements
                 drawArgs.Brush = new SolidBrush(nBColor);
             }
             desc.Draw(drawArgs);
-            // Tooltips are set only in these states. ShowItemTooltip shows the item's ToolTipText,
+            // Caption tooltips are set only in these states. ShowItemTooltip shows the item's ToolTipText,
             // and the other settings show the full caption.
             if (e.State == UIElementItemStates.Normal || e.State == UIElementItemStates.Hover || e.State == UIElementItemStates.Highlighted)
             {
@@ -291,7 +291,7 @@ namespace BriveVik.Common.Controls.UIElements
                     return;
                 }
             }
-            else if (SelectedItem == null && !ItemsAvailable() && !string.IsNullOrEmpty(EmptySelectionTooltipText))
+            if (SelectedItem == null && !ItemsAvailable() && !string.IsNullOrEmpty(EmptySelectionTooltipText))
             {
                 if (_ToolTip == null)
                 {
