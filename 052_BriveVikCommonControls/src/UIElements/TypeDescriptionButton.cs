@@ -64,7 +64,7 @@ namespace BriveVik.Common.Controls.UIElements
 		private void TypeDescriptionButton_Resize(object sender, EventArgs e)
 		{
 			// Keeps the button width tracking the strip width after every resize.
-			dropDownButton.Width = toolStrip1.Width - 5;
+			dropDownButton.Width = toolStrip1.Width - this.GetDpiAware(5);
 		}
 
 		protected override void Dispose(bool disposing)
