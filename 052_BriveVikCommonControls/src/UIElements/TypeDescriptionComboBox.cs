@@ -111,7 +111,9 @@ namespace BriveVik.Common.Controls.UIElements
 			// the next time it opens.
 			var items = Helper.GenerateToolItemsForObjects(DataSource, Descriptor, null, select_click );
 			var menu = new ContextMenuStrip();
-			menu.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+			var menuFont = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+			menu.Font = menuFont;
+			menu.Closed += (s, ev) => BeginInvoke((MethodInvoker)(() => { menu.Dispose(); menuFont.Dispose(); }));
 			menu.Items.AddRange(items.ToArray());
 			OnMenuStripCreated(menu);
             // The menu is anchored at the combo's bottom-right corner and opens below-left, so its
