@@ -103,6 +103,8 @@ namespace BriveVik.Common.Controls.UIElements
         /// </summary>
         private void UpdateList()
         {
+            foreach (TabPage oldPage in tabControl1.TabPages.Cast<TabPage>().ToArray())
+                oldPage.Dispose();
             tabControl1.TabPages.Clear();
 
             if (DataSource == null || Descriptor == null) return;
@@ -185,9 +187,9 @@ namespace BriveVik.Common.Controls.UIElements
 
         private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // The tab page is passed as sender and never equals the list view. Switching tabs
-            // therefore clears SelectedItems and raises SelectedItemChanged.
-            listView_SelectedIndexChanged(tabControl1.SelectedTab, EventArgs.Empty);
+            // The list view of the new tab is passed as sender. Switching tabs therefore takes
+            // that list's selection into SelectedItems and raises SelectedItemChanged.
+            listView_SelectedIndexChanged(CurrentListView, EventArgs.Empty);
         }
 
         /// <summary>
