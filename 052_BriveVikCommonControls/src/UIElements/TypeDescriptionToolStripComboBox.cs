@@ -140,6 +140,8 @@ namespace BriveVik.Common.Controls.UIElements
                     ImageScaling        =   ToolStripItemImageScaling.None;
 
                 }
+                else
+                    Image               =   null;
 
                 // The caption is cut to 27 characters so a long caption does not widen the button
                 // beyond PreferredWidth.
