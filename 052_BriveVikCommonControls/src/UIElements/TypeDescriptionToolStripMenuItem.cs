@@ -62,6 +62,7 @@ namespace BriveVik.Common.Controls.UIElements
             {
                 Image               =   null;
                 Text                =   null;
+                ToolTipText         =   null;
             }
             else
             {
