@@ -161,7 +161,7 @@ namespace BriveVik.Common.Controls.UIElements
         {
           oldSelectedNode.Add(node);
         }
-        foreach (Crownwood.DotNetMagic.Controls.Node node in this.tree.SelectedNodes)
+        foreach (Crownwood.DotNetMagic.Controls.Node node in oldSelectedNode)
         {
           node.Checked = shouldBeChecked;
         }
