@@ -87,6 +87,7 @@ namespace BriveVik.Common.Controls.VistaBridge
                 }
                 SelectedPath = filename;
             }
+            cofd.Dispose();
             return dr;
         }
 
@@ -100,6 +101,7 @@ namespace BriveVik.Common.Controls.VistaBridge
             DialogResult dr = fd.ShowDialog(owner);
             // Copied back whatever the dialog result is.
             this.SelectedPath = fd.SelectedPath;
+            fd.Dispose();
             return dr;
         }
         #endregion
