@@ -276,7 +276,7 @@ namespace BriveVik.Common.Controls.WebBrowser
                 // The base runs first so its default flags are kept; only these two bits are added
                 // on top.
                 var hr = _baseIDocHostUIHandler.GetHostInfo(ref info);
-                info.dwFlags |= 0x4000 /*DOCHOSTUIFLAG.NO3DBORDER*/ | 0x40000000 /*DOCHOSTUIFLAG.DPI_AWARE*/;
+                info.dwFlags |= 0x4 /*DOCHOSTUIFLAG.NO3DBORDER*/ | 0x40000000 /*DOCHOSTUIFLAG.DPI_AWARE*/;
                 return hr;
             }
 
