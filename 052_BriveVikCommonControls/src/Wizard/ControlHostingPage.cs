@@ -49,6 +49,8 @@ namespace BriveVik.Common.Controls.Wizard
 			// it when the caller still uses the control afterwards.
 			if (disposing && (this.Control != null) && this.DisposeControl)
 				this.Control.Dispose();
+			else if (disposing && (this.Control != null))
+				RemoveControl(this.Control);
 			
 			if (disposing && (components != null))
 				this.components.Dispose();
@@ -151,10 +153,12 @@ namespace BriveVik.Common.Controls.Wizard
 				    ctrlSize.Width += Control.Margin.Horizontal;
 				    ctrlSize.Height += Control.Margin.Vertical;
 					
-					// Takes the smaller value, so with no explicit page maximum the start is 0 and
-					// the result stays 0 in both directions.
-					size.Width = Math.Min(size.Width, ctrlSize.Width);
-					size.Height = Math.Min(size.Height, ctrlSize.Height);
+					// Takes the smaller value; a value of 0 means no limit, so the other value is
+					// used then.
+					if (Control.MaximumSize.Width != 0)
+						size.Width = (size.Width == 0) ? ctrlSize.Width : Math.Min(size.Width, ctrlSize.Width);
+					if (Control.MaximumSize.Height != 0)
+						size.Height = (size.Height == 0) ? ctrlSize.Height : Math.Min(size.Height, ctrlSize.Height);
 				}
 				return size;
 			}
