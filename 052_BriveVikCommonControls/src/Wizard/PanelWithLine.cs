@@ -36,7 +36,7 @@ namespace BriveVik.Common.Controls.Wizard
 		{
 			base.OnPaint(e);
 			
-			// A new pen is made on every paint and never disposed here.
+			// A new pen is made on every paint and disposed at the end of it.
 			Pen pen = new Pen(this.ForeColor);
 			if(drawTopLine)
 			{
@@ -56,6 +56,7 @@ namespace BriveVik.Common.Controls.Wizard
 			{
 				e.Graphics.DrawLine(pen, 0, this.Height-1, this.Width, this.Height-1);
 			}
+			pen.Dispose();
 		}
 		
 		private bool drawTopLine = false;
