@@ -53,20 +53,21 @@ namespace BriveVik.Common.Controls.Wizard.Special
         /// </summary>
         public static object ChooseItem(IWin32Window owner, string title, string question, IEnumerable availableItems, string helpKeyword)
         {
-            ChooseItemDialog dlg = new ChooseItemDialog();
+            using (ChooseItemDialog dlg = new ChooseItemDialog())
+            {
+                dlg.Page.Caption  = title;
+                dlg.Title = title;
+                dlg.Page.Description = question;
+                dlg.Page.Items= availableItems;
+                // Resets the help provider before HelpKeyword is applied, because that setter only
+                // calls SetHelpProvider for a non-null keyword.
+                dlg.SetHelpProvider("");
+                dlg.HelpKeyword = helpKeyword;
+                if (dlg.ShowDialog(owner) != DialogResult.OK)
+                    return null;
 
-            dlg.Page.Caption  = title;
-            dlg.Title = title;
-            dlg.Page.Description = question;
-            dlg.Page.Items= availableItems;
-            // Resets the help provider before HelpKeyword is applied, because that setter only
-            // calls SetHelpProvider for a non-null keyword.
-            dlg.SetHelpProvider("");
-            dlg.HelpKeyword = helpKeyword;
-            if (dlg.ShowDialog(owner) != DialogResult.OK)
-                return null;
-
-            return dlg.Page.SelectedItem;
+                return dlg.Page.SelectedItem;
+            }
         }
         /// <summary>
         /// Same as ChooseItem but with multi-selection; returns the page's SelectedItems, or null
