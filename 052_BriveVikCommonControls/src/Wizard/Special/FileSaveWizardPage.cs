@@ -195,8 +195,7 @@ namespace BriveVik.Common.Controls.Wizard.Special
                 {
                     // 2. Datei existiert bereits
                     bool exists = false;
-                    // A failed existence check is reported but leaves exists false, so the save
-                    // proceeds without an overwrite prompt.
+                    // A failed existence check is reported and keeps the wizard on this page.
                     using (IProgressOperation op2 = progress?.BeginOperation(resolvedFilename))
                     {
                         try
@@ -209,6 +208,7 @@ namespace BriveVik.Common.Controls.Wizard.Special
                         catch (Exception ex)
                         {
                             ex.TraceAndReportError();
+                            return false;
                         }
                     }
 
