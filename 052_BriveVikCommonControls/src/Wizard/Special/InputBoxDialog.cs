@@ -122,10 +122,17 @@ namespace BriveVik.Common.Controls.Wizard.Special
                 dlg.SetForceNumeric();
             }
 
-            if (dlg.ShowDialog(owner) != DialogResult.OK)
-                return null;
+            try
+            {
+                if (dlg.ShowDialog(owner) != DialogResult.OK)
+                    return null;
 
-            return dlg.Value;
+                return dlg.Value;
+            }
+            finally
+            {
+                dlg.Dispose();
+            }
         }
         public static string Prompt(IWin32Window owner, string title, string question, string defValue)
         {
