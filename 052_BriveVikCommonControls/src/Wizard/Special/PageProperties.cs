@@ -89,20 +89,23 @@ namespace BriveVik.Common.Controls.Wizard.Special
 		/// </summary>
 		public static bool EditPropertiesSimple(IWin32Window owner, string caption, string description, object editedObject)
 		{
-			WizardDialog dlg = new WizardDialog();
-			
-			dlg.UsePageCaptionAsTitle = true;
-			dlg.WizardMode = WizardModes.Tabbed;
+			using (WizardDialog dlg = new WizardDialog())
+			{
+				dlg.UsePageCaptionAsTitle = true;
+				dlg.WizardMode = WizardModes.Tabbed;
 
 
-			PageProperties page = new PageProperties();
-			page.SelectedObject = editedObject;
-			page.Caption = caption;
-			page.Description = description;
+				using (PageProperties page = new PageProperties())
+				{
+					page.SelectedObject = editedObject;
+					page.Caption = caption;
+					page.Description = description;
 
-			dlg.Pages.Add(page);
+					dlg.Pages.Add(page);
 
-			return dlg.ShowDialog(owner) == DialogResult.OK;
+					return dlg.ShowDialog(owner) == DialogResult.OK;
+				}
+			}
 		}
 
         #region IMinimumSizeEx Members
