@@ -37,9 +37,9 @@ namespace BriveVik.Common.Controls.Wizard
         public WizardPage this[int index]
         {
             get { return (WizardPage) List[index]; }
-            // The setter replaces the entry without setting ParentWizard or telling the dialog, so
-            // the new page stays unattached.
-            set { List[index] = value; }
+            // The setter detaches the old page and attaches the new one, so the dialog stays in
+            // step with the collection.
+            set { RemoveAt(index); Insert(index, value); }
         }
 
         public WizardPage this[string name]
