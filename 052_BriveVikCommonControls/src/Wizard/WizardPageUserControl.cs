@@ -53,10 +53,26 @@ namespace BriveVik.Common.Controls.Wizard
                     return ((IValidatingHost) curParent).ValidatePage(messageAllowed);
             }
 
-            // Any handler can set Cancel to fail validation; with no handlers the page passes.
+            // Any handler of this control or of a child client can set Cancel to fail validation;
+            // with no handlers the page passes.
             var e = new CancelEventArgs();
             ((IValidatingClient) this).FireValidatingPage(this, e);
+            if(!e.Cancel)
+                ValidateClients(this, e);
             return !e.Cancel;
+        }
+
+        private static void ValidateClients(Control parent, CancelEventArgs e)
+        {
+            foreach(Control child in parent.Controls)
+            {
+                if(e.Cancel)
+                    return;
+                var client = child as IValidatingClient;
+                if(client != null)
+                    client.FireValidatingPage(child, e);
+                ValidateClients(child, e);
+            }
         }
 
         void IValidatingClient.FireValidatingPage(object sender, CancelEventArgs e)
