@@ -726,10 +726,16 @@ using System.Windows.Forms;using System.Xml;using System.Xml.Serialization;names
                 throw new Exception("Failed to create instance of 'ADOX.Catalog'");
 
             string jetConnStringV4 = $"Provider=Microsoft.Jet.OLEDB.4.0;Data Source={filename};Jet OLEDB:Engine Type={nEngineType}";
-            objCat.GetType().InvokeMember("Create", System.Reflection.BindingFlags.InvokeMethod, null, objCat, new object[] { jetConnStringV4 });
-            // The COM object is released even though nothing else holds it, so the file is not
-            // left locked.
-            Marshal.ReleaseComObject(objCat);
+            try
+            {
+                objCat.GetType().InvokeMember("Create", System.Reflection.BindingFlags.InvokeMethod, null, objCat, new object[] { jetConnStringV4 });
+            }
+            finally
+            {
+                // The COM object is released even though nothing else holds it, so the file is not
+                // left locked.
+                Marshal.ReleaseComObject(objCat);
+            }
         }
 
         IEnumerable<IExternalResource> IExternalResourceDependent.GetExternalResources()
