@@ -171,6 +171,8 @@ namespace BriveVik.Data.Providers.BaseTextDataProvider
       // Clone copies only the columns, so the caller's schema table stays empty.
       result = result.Clone();
 
+      try
+      {
       while (rdr.Read())
       {
         DataRow row = result.NewRow();
@@ -190,7 +192,11 @@ namespace BriveVik.Data.Providers.BaseTextDataProvider
         }
         result.Rows.Add(row);
       }
-      rdr.Close();
+      }
+      finally
+      {
+        rdr.Close();
+      }
       return result;
     }
     public DataTable Schema { get { return InternalCreateSchema(true); } }
