@@ -274,6 +274,7 @@ namespace BriveVik.Data.Providers.Common
 							, LTHelpLookupTable.LookupTopic("AccessDatabaseEngine")
 							);
 					}
+					return;
 				}
 				catch(Exception ex)
 				{
