@@ -232,11 +232,13 @@ namespace BriveVik.Data.Providers.Common
               {
                 // We must insert the pages
                 if ((Provider as IOffersExtendedDataProviderOptions).SupportsOrdering &&
-                   (Provider as SQLBasedDataProvider).PageOrder != null)
+                   (Provider as SQLBasedDataProvider).PageOrder != null &&
+                   !ParentWizard.Pages.Contains((Provider as SQLBasedDataProvider).PageOrder))
                   ParentWizard.Pages.Insert(ParentWizard.ActiveIndex + 1,
                     (Provider as SQLBasedDataProvider).PageOrder);
                 if ((Provider as IOffersExtendedDataProviderOptions).SupportsFiltering &&
-                  (Provider as SQLBasedDataProvider).PageFilter != null)
+                  (Provider as SQLBasedDataProvider).PageFilter != null &&
+                  !ParentWizard.Pages.Contains((Provider as SQLBasedDataProvider).PageFilter))
                   ParentWizard.Pages.Insert(ParentWizard.ActiveIndex + 1,
                     (Provider as SQLBasedDataProvider).PageFilter);
               }
