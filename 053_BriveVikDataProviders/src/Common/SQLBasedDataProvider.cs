@@ -294,7 +294,7 @@ namespace BriveVik.Data.Providers.Common
         public static void CleanConnectionPool()
         {
             var oldPool = _ConnectionPool;
-            _ConnectionPool = null;
+            _ConnectionPool = new Dictionary<string, IDbConnection>();
             foreach (var item in oldPool)
             {
                 item.Value.Dispose();
@@ -533,13 +533,22 @@ namespace BriveVik.Data.Providers.Common
             var cmd = GetCommand(SQL, con);
             System.Diagnostics.Trace.TraceInformation("Reader: {0}, SQL: {1}", this.GetType().Name, cmd.CommandText);
             cmd.Connection.Open();
-            PatchConnection(cmd.Connection);
+            try
+            {
+                PatchConnection(cmd.Connection);
 
-            // CloseConnection ties the connection's lifetime to the reader: the caller must
-            // dispose the reader to close it. SequentialAccess requires columns to be read in
-            // order.
-            IDataReader result = cmd.ExecuteReader(System.Data.CommandBehavior.SequentialAccess | System.Data.CommandBehavior.CloseConnection);
-            return result;
+                // CloseConnection ties the connection's lifetime to the reader: the caller must
+                // dispose the reader to close it. SequentialAccess requires columns to be read in
+                // order.
+                IDataReader result = cmd.ExecuteReader(System.Data.CommandBehavior.SequentialAccess | System.Data.CommandBehavior.CloseConnection);
+                return result;
+            }
+            catch
+            {
+                cmd.Connection.Close();
+                cmd.Dispose();
+                throw;
+            }
         }
 
         public virtual IDataReader CreatePreviewReader()
@@ -550,10 +559,19 @@ namespace BriveVik.Data.Providers.Common
             var cmd = GetCommand(localSql, con);
             System.Diagnostics.Trace.TraceInformation("PreviewReader: {0}, SQL: {1}", this.GetType().Name, cmd.CommandText);
             cmd.Connection.Open();
-            PatchConnection(cmd.Connection);
+            try
+            {
+                PatchConnection(cmd.Connection);
 
-            IDataReader result = cmd.ExecuteReader(System.Data.CommandBehavior.SequentialAccess | System.Data.CommandBehavior.CloseConnection);
-            return result;
+                IDataReader result = cmd.ExecuteReader(System.Data.CommandBehavior.SequentialAccess | System.Data.CommandBehavior.CloseConnection);
+                return result;
+            }
+            catch
+            {
+                cmd.Connection.Close();
+                cmd.Dispose();
+                throw;
+            }
         }
 
         protected virtual DataTable InternalGetTable()
