@@ -166,7 +166,7 @@ namespace BriveVik.Data.Providers.DMPDataProvider
 		/// <summary>
 		/// Matches eight hex digits, a colour that carries an alpha byte.
 		/// </summary>
-		private static Regex s_regExOpakColor = new Regex(@"#[0-9a-fA-F]{8,8}");
+		private static Regex s_regExOpakColor = new Regex(@"^#[0-9a-fA-F]{8,8}$");
 
 		private void FixDmColorValues(DataTable dt)
 		{
@@ -268,6 +268,9 @@ namespace BriveVik.Data.Providers.DMPDataProvider
 			if (hres == 0)
 			{
 				UCOMIStorage st2 = null;
+				IStream str = null;
+				try
+				{
 				try
 				{
 					st.OpenStorage("DMProjekt",null,STGM.READ | STGM.SHARE_EXCLUSIVE, IntPtr.Zero , 0, out st2);
@@ -276,7 +279,6 @@ namespace BriveVik.Data.Providers.DMPDataProvider
 				{
 					throw new InvalidOperationException("Invalid DMP file");
 				}
-				IStream str = null;
 				// Opening a missing stream returns null here, which callers must handle.
 				st2.OpenStream(streamName, IntPtr.Zero, STGM.READ | STGM.SHARE_EXCLUSIVE, 0, out str);
 				if (str != null)
@@ -288,6 +290,19 @@ namespace BriveVik.Data.Providers.DMPDataProvider
 					cs.ReadByte();
 					DeflateStream ds = new DeflateStream( cs, CompressionMode.Decompress);
 					return ds;
+				}
+				}
+				finally
+				{
+					// Releasing a storage invalidates the streams opened from it, so both are
+					// released here only when no stream was opened; the returned stream still
+					// reads through them, and they are left to the garbage collector.
+					if (str == null)
+					{
+						if (st2 != null)
+							System.Runtime.InteropServices.Marshal.ReleaseComObject(st2);
+						System.Runtime.InteropServices.Marshal.ReleaseComObject(st);
+					}
 				}
 			}
 			return null;
@@ -302,8 +317,8 @@ namespace BriveVik.Data.Providers.DMPDataProvider
 				// the old stream.
 				string oldViewName = m_StreamName;
 				m_StreamName = "Standorte";
-				// m_CurrentDataSet is cleared so that TableNames reads the "Standorte" stream, but
-				// the data set read from it stays cached after the old name is put back.
+				// m_CurrentDataSet is cleared so that TableNames reads the "Standorte" stream, and
+				// is cleared again after the old name is put back.
 				m_CurrentDataSet = null;
 				try
 				{
@@ -312,6 +327,7 @@ namespace BriveVik.Data.Providers.DMPDataProvider
 				finally
 				{
 					m_StreamName = oldViewName;
+					m_CurrentDataSet = null;
 				}
 			}
 		}
