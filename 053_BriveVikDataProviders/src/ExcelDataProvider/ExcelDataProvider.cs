@@ -218,6 +218,7 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
                     // A new file makes the old sheet or range name meaningless, so it is cleared.
                     // Refresh also drops the loaded workbook and cached schema.
                     _TableName = null;
+                    _ExcelTableName = null;
                     Refresh();
                     RaiseSettingsChanged();
                 }
@@ -870,6 +871,7 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
 
         public override void Dispose()
         {
+            Close();
             base.Dispose();
             ServiceProvider = null;
             _fileRedirection = null;
