@@ -45,7 +45,10 @@ namespace BriveVik.Data.Providers
 
             if (m_FoundFiles.ContainsKey(filename.ToLowerInvariant()))
             {
-                filename = m_FoundFiles[filename.ToLowerInvariant()];
+                string cached = m_FoundFiles[filename.ToLowerInvariant()];
+                if (cached == null)
+                    return false;
+                filename = cached;
                 return true;
             }
 
@@ -71,11 +74,10 @@ namespace BriveVik.Data.Providers
                 return FileFound;
             }
 
-            // After a failed or cancelled search, the old path is cached mapped to its lowercased
-            // self, so later calls return true with that lowercased path and the user is asked
-            // only once per session.
+            // After a failed or cancelled search, the old path is cached mapped to null, so later
+            // calls return false and the user is asked only once per session.
             if (!m_FoundFiles.ContainsKey(filename.ToLowerInvariant()))
-                m_FoundFiles.Add(filename.ToLowerInvariant(), filename.ToLowerInvariant());
+                m_FoundFiles.Add(filename.ToLowerInvariant(), null);
 
             return FileFound;
         }
