@@ -58,7 +58,8 @@ namespace BriveVik.Data.Providers.SQLServerDataProvider
 				m_IgnoreUpdate = true;
 				if (provider.ServerName != null)
 				{
-					this.cmbServers.Items.Add(provider.ServerName);
+					if (!this.cmbServers.Items.Contains(provider.ServerName))
+						this.cmbServers.Items.Add(provider.ServerName);
 					this.cmbServers.Text = provider.ServerName;
 				}
 				if (provider.DatabaseName != null)
@@ -102,6 +103,9 @@ namespace BriveVik.Data.Providers.SQLServerDataProvider
 
 		private void radioSQL_CheckedChanged(object sender, EventArgs e)
 		{
+			if (m_IgnoreUpdate)
+				return;
+
 			SQLServerDataProvider provider = (SQLServerDataProvider)Provider;
 			provider.UseWindowsAuthentication= !this.radioSQL.Checked;
 			this.radioWindows.Checked = !this.radioSQL.Checked;
@@ -113,6 +117,9 @@ namespace BriveVik.Data.Providers.SQLServerDataProvider
 
 		private void radioWindows_CheckedChanged(object sender, EventArgs e)
 		{
+			if (m_IgnoreUpdate)
+				return;
+
 			SQLServerDataProvider provider = (SQLServerDataProvider)Provider;
 			provider.UseWindowsAuthentication = this.radioWindows.Checked;
 			this.radioSQL.Checked = !this.radioWindows.Checked;
@@ -241,6 +248,9 @@ namespace BriveVik.Data.Providers.SQLServerDataProvider
 
 		private void txtUsername_TextChanged(object sender, EventArgs e)
 		{
+			if (m_IgnoreUpdate)
+				return;
+
 			SQLServerDataProvider provider = (SQLServerDataProvider)Provider;
 			provider.UserName = this.txtUsername.Text;
 			// The username and password boxes share this handler, so both values are copied on
