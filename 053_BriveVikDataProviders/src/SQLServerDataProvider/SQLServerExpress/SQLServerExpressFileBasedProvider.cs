@@ -143,11 +143,14 @@ namespace BriveVik.Data.Providers.SQLServerDataProvider.SQLServerExpress
                     ManagementObjectSearcher oSQLMO = GetSqlManagementOnject();
 
                     if (oSQLMO == null) return null;
+                    using (oSQLMO)
+                    using (ManagementObjectCollection oSQLResults = oSQLMO.Get())
+                        {
                     // An empty result means no SQL Server service was reported, and the provider
                     // is then treated as unusable.
-                    if (oSQLMO.Get().Count == 0) return null;
+                    if (oSQLResults.Count == 0) return null;
 
-                    foreach (ManagementObject mgo in oSQLMO.Get())
+                    foreach (ManagementObject mgo in oSQLResults)
                         {
                         string propName = mgo["PropertyName"].ToString();
                         // Only the SKUNAME row decides the match. The first service whose edition
@@ -166,6 +169,7 @@ namespace BriveVik.Data.Providers.SQLServerDataProvider.SQLServerExpress
 
                             return SQLServerExpressFileBasedProvider.s_SQLExpressDefaultInstanceName;
                             }
+                        }
                         }
 
                     return null;
