@@ -155,12 +155,12 @@ namespace BriveVik.Data.Providers.TextDataProvider.LtSpecialTextFormats
 	{
 		/// <summary>
 		/// Returns the index of the nMaxCnt-th occurrence of c from startAt, -1 if there are fewer,
-		/// and 0 when nMaxCnt is zero or negative. Example: "a b c d" with ' ' and 2 gives 3.
+		/// and -1 when nMaxCnt is zero or negative. Example: "a b c d" with ' ' and 2 gives 3.
 		/// </summary>
 		private static int IndexOf(string s, char c, int startAt, int nMaxCnt)
 		{
 			if (nMaxCnt <= 0)
-				return 0;
+				return -1;
 
 			int i = s.IndexOf(c, startAt);
 			if (i < 0)
@@ -188,7 +188,7 @@ namespace BriveVik.Data.Providers.TextDataProvider.LtSpecialTextFormats
 				{
 					//Problem: Pointkoordinaten enthalten Leerzeichen. Der Rest der Zeile nach dem letzten beachteten Trenner wird in Textbegrenzer eingeschlossen => Manipulierter Stream an den StreamReader
 					int i = IndexOf(line, seperatorChar, 0, maxSeparators);
-					if (i < 0) //nicht gefunden => keine Aenderung
+					if (i < 0 && maxSeparators > 0) //nicht gefunden => keine Aenderung
 						writer.WriteLine(line);
 					else
 					{
