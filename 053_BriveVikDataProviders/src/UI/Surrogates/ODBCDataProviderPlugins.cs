@@ -231,6 +231,7 @@ namespace BriveVik.Data.Providers.UI.Surrogates
                             ODBCDataProvider.ODBCDataProviderWinApi.SQL_DRIVER_PROMPT)))
                     {
                         sRet = cs.ToString();
+                        ODBCDataProvider.ODBCDataProviderWinApi.SQLDisconnect(hDbc);
                     }
                     // Freed whether the connect succeeded or not. The environment is freed
                     // afterwards only if it was allocated.
