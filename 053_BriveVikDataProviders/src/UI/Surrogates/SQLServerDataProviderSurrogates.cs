@@ -260,8 +260,9 @@ internal class SQLServerDataProviderSurrogates : ProviderBaseSurrogate
             }
             RaisePropertyChanging(nameof(OrderByString));
             m_OrderBy = value;
-            // Unlike the other setters, this one never marks the surrogate as modified, so an
-            // order change alone is not committed.
+            // Like the other setters, this one marks the surrogate as modified, so an order change
+            // alone is committed.
+            SetModifiedSinceCommit(true);
             RaisePropertyChanged(nameof(OrderByString));
         }
     }
