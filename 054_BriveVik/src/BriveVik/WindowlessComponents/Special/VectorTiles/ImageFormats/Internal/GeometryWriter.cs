@@ -68,6 +68,12 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Interna
                 commands.Add((uint)p2);
             }
 
+            // Command id 7 is close-path, ending each polygon ring.
+            if (geomType == Tile.GeomType.Polygon)
+            {
+                commands.Add(GetCommand(7, 1)); // closePath
+            }
+
             return commands;
         }
 
