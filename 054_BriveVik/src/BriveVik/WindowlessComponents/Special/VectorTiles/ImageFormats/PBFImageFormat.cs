@@ -453,7 +453,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
             yield return pts;
           else
             {
-            pts = pts.Union(new[] { pts[0] }).ToArray();
+            pts = pts.Concat(new[] { pts[0] }).ToArray();
             yield return pts;
             }
           }
