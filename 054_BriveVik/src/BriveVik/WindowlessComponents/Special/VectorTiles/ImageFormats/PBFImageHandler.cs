@@ -79,6 +79,10 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
                 // A stream that parses but holds no layers is not accepted.
                 return result.Count > 0;
             }
+            catch (Exception)
+            {
+                return false;
+            }
             finally
             {
                 stream.Position = position;
@@ -170,19 +174,21 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
             }
             // All rings go into one path so inner rings can cut holes under the path's default
             // fill mode.
-            GraphicsPath graphicsPath = new GraphicsPath();
-            for (int i = 0; i < f.Geometry.Count; i++)
+            using (GraphicsPath graphicsPath = new GraphicsPath())
             {
-                graphicsPath.AddPolygon(ToPointArray(f.Geometry[i]));
-            }
-            // Filling before outlining keeps the outline visible on top of the fill.
-            if (ra.Brush != null)
-            {
-                g.FillPath(ra.Brush, graphicsPath);
-            }
-            if (ra.Pen != null)
-            {
-                g.DrawPath(ra.Pen, graphicsPath);
+                for (int i = 0; i < f.Geometry.Count; i++)
+                {
+                    graphicsPath.AddPolygon(ToPointArray(f.Geometry[i]));
+                }
+                // Filling before outlining keeps the outline visible on top of the fill.
+                if (ra.Brush != null)
+                {
+                    g.FillPath(ra.Brush, graphicsPath);
+                }
+                if (ra.Pen != null)
+                {
+                    g.DrawPath(ra.Pen, graphicsPath);
+                }
             }
         }
 
