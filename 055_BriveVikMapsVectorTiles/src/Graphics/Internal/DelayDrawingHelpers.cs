@@ -263,10 +263,10 @@ public static class DelayDrawingHelpers
         // be about the same size.
         float largestProp = Math.Max(bb.Width, bb.Height);
         // Squared so it can be compared with the squared distance without a square root. Example:
-        // width 10, height 4, factor 2 gives minDist 200. The factor is not squared, so the
-        // distance scales with its square root.
+        // width 10, height 4, factor 2 gives minDist 400. The factor is squared too, so the
+        // distance scales linearly with it.
         largestProp *= largestProp;
-        float minDist = largestProp * numberOfWidthToRepeat;
+        float minDist = largestProp * numberOfWidthToRepeat * numberOfWidthToRepeat;
         return ips
             .FilterPairwise((i, j) => i.Item2.SquareDistanceTo(j.Item2) < minDist)
             .Select(i => i.Item1);
