@@ -73,7 +73,7 @@ internal class ImageSettingsGenerator
         var alps = new LinearPlacementOptions
         {
             Unit = u,
-            AutoPlacementLocation = Converter.ToAutoPlacementLocation(layerLayout.SymbolPlacement?.GetValue(parameters) ?? Placements.Line),
+            AutoPlacementLocation = Converter.ToAutoPlacementLocation(layerLayout.SymbolPlacement?.GetValue(parameters) ?? Placements.Point),
             Repeat = repeat,
         };
         // A zero size yields no settings at all rather than an invisible icon.
