@@ -133,6 +133,7 @@ namespace BriveVik.Maps.VectorTiles.Graphics.Internal
 			// False keeps the rings as separate figures instead of joining them to the previous
 			// figure.
 			gp.AddPath(filled, false);
+			filled.Dispose();
 		}
 
 		// Converts from a geometry that would look like this
