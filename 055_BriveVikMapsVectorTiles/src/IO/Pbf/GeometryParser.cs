@@ -26,7 +26,7 @@ namespace BriveVik.Maps.VectorTiles.IO.Pbf
             long x = 0, y = 0;
             List<Drawing.Point> ring = null;
             int len = geom.Count;
-            var pairCount = geom.Sum(_n => (int) _n);
+            var pairCount = geom.Sum(_n => (long) _n);
             var result = new List<List<Drawing.Point>>(20);
             uint cmd = 0;
             uint cmdType = 0;
