@@ -221,9 +221,8 @@ namespace BriveVik.Maps.VectorTiles.IO
                         }
                         else // end = start
                         {
-                            // Union removes duplicates, so if the first point is already in the
-                            // ring the closing point is not added and the ring stays open.
-                            newPoints = newPoints.Union(new PointF[] { newPoints[0] }).ToArray();
+                            // Appends the first point at the end so the ring is closed.
+                            newPoints = newPoints.Concat(new PointF[] { newPoints[0] }).ToArray();
                             yield return ToPoint(newPoints).ToList();
                         }
                     }
