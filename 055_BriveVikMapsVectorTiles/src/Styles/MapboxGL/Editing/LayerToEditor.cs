@@ -222,7 +222,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
             set
             {
                 RaisePropertyChanging();
-                JsonObject.SetOrDeleteIfIsNullValue(value, JsonPath.Append(FILTER));
+                JsonObject.SetOrDeleteIfIsNullValue(string.IsNullOrEmpty(value) ? null : JToken.Parse(value), JsonPath.Append(FILTER));
                 RaisePropertyChanged();
             }
         }
@@ -519,7 +519,8 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
             {
                 // This assumes text-font is an array; each entry is turned into a string before
                 // substitution.
-                var fn = JsonObject.GetValue(JsonPath.Append(LAYOUT, TEXT_FONT)).Select(s => s.ToString());
+                var fn = JsonObject.GetValue(JsonPath.Append(LAYOUT, TEXT_FONT))?.Select(s => s.ToString());
+                if (fn == null) return null;
                 var fns = ParseFontArray.FontNameSubstitution.GetSubstitutedFontName(fn);
                 return ParseFontArray.FontNameSubstitution.ToString(fns);
             }
