@@ -78,7 +78,15 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
             var jtoken = GetValue(root, array,true);
             object key = path.Last();
             if (key is ValueTuple<string, string> tuple)
-                key = jtoken.Select((value, i) => new { value, i }).Where(pair => pair.value[tuple.Item1].ToString() == tuple.Item2).Select(pair => pair.i).FirstOrDefault();
+            {
+                int? index = jtoken.Select((value, i) => new { value, i }).Where(pair => pair.value[tuple.Item1].ToString() == tuple.Item2).Select(pair => (int?)pair.i).FirstOrDefault();
+                if (index == null)
+                {
+                    ((JArray)jtoken).Add(JToken.FromObject(newValue));
+                    return;
+                }
+                key = index.Value;
+            }
             jtoken[key] = JToken.FromObject(newValue);
         }
 
@@ -86,8 +94,11 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
         {
             var jtoken = root.GetValue(path);
             // Parent of a property value is its JProperty, so the whole name/value pair is
-            // removed, not just the value.
-            jtoken?.Parent.Remove();
+            // removed, not just the value. An array element is removed on its own.
+            if (jtoken?.Parent is JArray)
+                jtoken.Remove();
+            else
+                jtoken?.Parent.Remove();
         }
 
         /// <summary>
