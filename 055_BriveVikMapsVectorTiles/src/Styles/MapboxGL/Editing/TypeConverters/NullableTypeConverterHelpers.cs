@@ -28,12 +28,15 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing.TypeConverters
                 var words = stringValue.Trim().Split(' ').ToList();
                 foreach (string getExtraName in getExtraNames)
                 {
-                    // Contains matches substrings but IndexOf needs a whole word. If only a
-                    // substring matches, IndexOf gives -1 and the word at index 0 is taken and
-                    // removed.
-                    if (stringValue.Contains(getExtraName))
+                    // Only a whole word matches a name. A name with no word after it is dropped.
+                    if (words.Contains(getExtraName))
                     {
                         int extraTextIndex = words.IndexOf(getExtraName) + 1;
+                        if (extraTextIndex >= words.Count)
+                        {
+                            words.RemoveAt(extraTextIndex - 1);
+                            continue;
+                        }
                         texts[getExtraName] = words[extraTextIndex];
                         // The extra value is removed before its name, so the name's index is still
                         // valid for the second RemoveAt.
