@@ -39,16 +39,13 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
                                      };
 
         /// <summary>
-        /// For these operators a feature that lacks the property passes the filter; only "==" fails
-        /// on a missing property. Example: ["!=", "kind", "x"] is true when "kind" is absent.
+        /// For these operators a feature that lacks the property passes the filter; "==" and the
+        /// ordering comparisons fail on a missing property. Example: ["!=", "kind", "x"] is true
+        /// when "kind" is absent.
         /// </summary>
         private static readonly string[] DefaultValueIfParameterMissingIsTrue =
         {
             NotEqualOp,
-            GreaterThanOp,
-            GreaterThanOrEqualOp,
-            LessThanOrEqualOp,
-            LessThanOp,
         };
 
         private static readonly string AndedBinaryOps = "AndedBinaryOps";
@@ -269,9 +266,9 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
 
         private static Expression AllOrAny(object[] expression, ParameterExpression parameter, bool isAny)
         {
-            // With no operands both "all" and "any" give true.
+            // With no operands "all" gives true and "any" gives false.
             if (expression.Length < 2)
-                return Expression.Constant(true);
+                return Expression.Constant(!isAny);
 
             // Every operand must itself be a JSON array. A bare value here throws
             // InvalidCastException while building.
