@@ -164,10 +164,11 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
                 if (_listParameter.Count >= 1000 * numberOfStyles)
                 {
                     string json = JsonConvert.SerializeObject(_listParameter, Formatting.Indented);
-                    // The file counter is captured when the logger is created, so every flush from
-                    // one logger writes to the same numbered file name.
+                    // The file counter starts at the value given when the logger is created and
+                    // advances with each flush, so every flush writes a new numbered file name.
                     File.WriteAllText(pathParameterLogging.Replace(".json", $"{parameterFilesWritten}.json"), json);
                     incrementFileCounter();
+                    parameterFilesWritten++;
                     _listParameter.Clear();
                 }
             };
