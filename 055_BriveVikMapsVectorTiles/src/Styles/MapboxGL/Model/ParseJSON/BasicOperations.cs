@@ -645,13 +645,14 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
         {
             var first = objs[1].ParseTree(parameters);
             var second = objs[2].ParseTree(parameters);
-            var third = objs[3].ParseTree(parameters);
+            var third = objs.Count > 3 ? objs[3].ParseTree(parameters) : null;
             // Numeric arguments arrive as float because ParseTree converts them; start 1 and end 4
             // on "abcdef" give "bcd". An end before start gives a negative length and throws.
-            if (first is string t && second is float start && third is float end)
+            if (first is string t && second is float start && (third == null || third is float))
             {
                 var output = (int)start;
-                var length = (int)(end - start);
+                var endIndex = third is float end ? Math.Min((int)end, t.Length) : t.Length;
+                var length = endIndex - output;
                 return t.Substring(output, length);
             }
 
@@ -706,12 +707,12 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
             {
                 var extractObject = objs.Last().ParseTree(parameters);
                 // Expects [step, [zoom], out0, stop1, out1, ...]. Returns the output before the
-                // first stop at or above the zoom; at zoom exactly equal to a stop the lower
-                // output is used, so zoom 5 with stop 5 picks out0.
+                // first stop above the zoom; at zoom exactly equal to a stop that stop's own
+                // output is used, so zoom 5 with stop 5 picks out1.
                 for (var i = 3; i < objs.Count; i += 2)
                 {
                     var stopAsFloat = objs[i].ParseTree(parameters).ToFloat();
-                    if (parameters.ZoomLevel <= stopAsFloat)
+                    if (parameters.ZoomLevel < stopAsFloat)
                     {
                         return objs[i - 1].ParseTree(parameters);
                     }
@@ -811,7 +812,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
             bool allValuesAreListNumbers() => stopAndValue.All(i => i.Item2.IsListOfNumbers());
 
             // Numeric, colour or number-list stops are interpolated linearly by zoom; other values
-            // pick the first stop at or above the zoom without interpolation.
+            // pick the last stop at or below the zoom without interpolation.
             if (allValuesAreNumbers() || allValuesAreColors() || allValuesAreListNumbers())
             {
                 var listToEvaluate = new List<object>() { interpolate, new List<object> { linear }, new List<object> { zoom } };
@@ -824,16 +825,16 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
                 return listToEvaluate.ParseTree(parameters);
             }
 
-            foreach (var cond in stopAndValue)
+            foreach (var cond in Enumerable.Reverse(stopAndValue))
             {
-                if (parameters.ZoomLevel <= cond.Item1)
+                if (parameters.ZoomLevel >= cond.Item1)
                 {
                     return extract(parameters, cond.Item2);
                 }
             }
 
-            // Zoom above all stops gives the last value; an empty stop list throws here.
-            return extract(parameters, stopAndValue.Last().Item2);
+            // Zoom below all stops gives the first value; an empty stop list throws here.
+            return extract(parameters, stopAndValue.First().Item2);
         }
 
         public static T ParseAsTreeToFunc<T>(this object @object, Func<object, T> convertToT, ParsingTileParameters parameters)
