@@ -78,7 +78,8 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
             match = rgbaRegex.Match(value);
             if (match.Success)
             {
-                var fa = float.Parse(match.Groups["a"].Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
+                if (!float.TryParse(match.Groups["a"].Value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out var fa))
+                    return false;
                 // Truncates rather than rounds: alpha 0.5 gives (int)127.5 = 127.
                 int a = (int)(255f * fa);
                 int r = int.Parse(match.Groups["r"].Value);
@@ -115,9 +116,10 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
             // are not handled here.
             if (value.StartsWith("#") && value.Length == 7)
             {
-                int r = int.Parse(value.Substring(1, 2), System.Globalization.NumberStyles.HexNumber);
-                int g = int.Parse(value.Substring(3, 2), System.Globalization.NumberStyles.HexNumber);
-                int b = int.Parse(value.Substring(5, 2), System.Globalization.NumberStyles.HexNumber);
+                if (!int.TryParse(value.Substring(1, 2), System.Globalization.NumberStyles.HexNumber, null, out int r)
+                    || !int.TryParse(value.Substring(3, 2), System.Globalization.NumberStyles.HexNumber, null, out int g)
+                    || !int.TryParse(value.Substring(5, 2), System.Globalization.NumberStyles.HexNumber, null, out int b))
+                    return false;
                 color = Color.FromArgb(SolidOpacity, r, g, b);
                 return true;
             }
@@ -125,9 +127,10 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
             // Each short digit is doubled, so "#f80" reads as ff, 88, 00.
             if (value.StartsWith("#") && value.Length == 4)
             {
-                int r = int.Parse(value.Substring(1, 1) + value.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);
-                int g = int.Parse(value.Substring(2, 1) + value.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                int b = int.Parse(value.Substring(3, 1) + value.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
+                if (!int.TryParse(value.Substring(1, 1) + value.Substring(1, 1), System.Globalization.NumberStyles.HexNumber, null, out int r)
+                    || !int.TryParse(value.Substring(2, 1) + value.Substring(2, 1), System.Globalization.NumberStyles.HexNumber, null, out int g)
+                    || !int.TryParse(value.Substring(3, 1) + value.Substring(3, 1), System.Globalization.NumberStyles.HexNumber, null, out int b))
+                    return false;
                 color = Color.FromArgb(SolidOpacity, r, g, b);
                 return true;
             }
