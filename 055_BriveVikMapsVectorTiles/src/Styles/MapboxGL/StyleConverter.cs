@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using BriveVik.Common.ComponentModel;
@@ -81,7 +82,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL
 					return "\"" + tvs + "\"";
 				}
 
-				return string.Format("{0}", tv.Value);
+				return string.Format(CultureInfo.InvariantCulture, "{0}", tv.Value);
 
 			}
 
