@@ -63,7 +63,7 @@ namespace BriveVik.Maps.Providers.BasicImplementations
         {
             char _char;
             List<_LayerElement> list;
-            for (int i = anfänge.Count - 1; i >= 0; i--)
+            for (int i = 0; i < anfänge.Count; i++)
             {
                 // Keys that are used up become leaves here, and so does every element once
                 // grouping has stopped (-1).
@@ -71,9 +71,9 @@ namespace BriveVik.Maps.Providers.BasicImplementations
                 {
                     // Dieses Element ist vorbei
                     HierarchicalNode htn = new HierarchicalNode(
-                        anfänge[i].LayerElement.Key, anfänge[i].LayerElement.Key.ToString());
+                        anfänge[i].LayerElement.Key, anfänge[i].LayerElement.Key?.ToString() ?? string.Empty);
                     htnParent.Childs.Add(htn);
-                    anfänge.RemoveAt(i);
+                    anfänge.RemoveAt(i--);
                 }
             }
             foreach (_LayerElement l in anfänge)
@@ -127,7 +127,7 @@ namespace BriveVik.Maps.Providers.BasicImplementations
             foreach (ILayerElement le in ((IGeographicStructure)logLayer).Elements)
             {
                 // The "*" prefix is a dummy first character that the first fill level strips off.
-                anfänge.Add(new _LayerElement(le, "*" + le.Key.ToString()));
+                anfänge.Add(new _LayerElement(le, "*" + (le.Key?.ToString() ?? string.Empty)));
             }
             internalFill(htnRoot, anfänge, 0, string.Empty);
             return htnRoot;
