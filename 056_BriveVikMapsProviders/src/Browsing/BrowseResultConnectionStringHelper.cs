@@ -102,10 +102,15 @@ namespace BriveVik.Maps.Providers.Browsing
                 args[arg.Key] = nconnections;
                 replaced = true;
             }
-            // The root is edited only when no nested connections exist; removal there stores the
-            // marker as the value instead of deleting it.
+            // The root is edited only when no nested connections exist; removal there deletes the
+            // parameter.
             if (!replaced)
             {
+                if (value == RemoveIndicator)
+                {
+                    args.Remove(parameter);
+                }
+                else
                 if (overwrite || !args.TryGetFirstValue(parameter, out var _))
                 {
                     args.Set(parameter, value);
