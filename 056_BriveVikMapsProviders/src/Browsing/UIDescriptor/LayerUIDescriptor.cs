@@ -55,9 +55,8 @@ namespace BriveVik.Maps.Providers.Browsing.UIDescriptor
                 // of any existing categories.
                 foreach (var s in Enumerable.Reverse(BrowseResugaltaTix.GetCombinedPath(brRaster).GetPathParts()))
                 {
-                    // GetPathParts already decodes, so this is a second decode; a literal "%" or
-                    // "+" in a part can be altered.
-                    desc.Categories.Insert(0, new TypeDescription(System.Web.HttpUtility.UrlDecode(s), null));
+                    // GetPathParts already decodes, so each part is used as it is.
+                    desc.Categories.Insert(0, new TypeDescription(s, null));
                 }
             }
             desc.SkipCategoriesHint = 1;
