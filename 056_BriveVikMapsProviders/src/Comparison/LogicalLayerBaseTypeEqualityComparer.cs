@@ -11,8 +11,8 @@ namespace BriveVik.Maps.Providers.Comparison
   public class LogicalLayerBaseTypeEqualityComparer : IEqualityComparer<ILogicalLayer>
   {
     /// <summary>
-    /// Order matters: GetHashCode returns the hash of the first interface that matches, so a layer
-    /// implementing several kinds hashes as the earliest one listed.
+    /// GetHashCode returns the same hash for every listed kind, because a layer implementing
+    /// several kinds is compatible with layers of each of them.
     /// </summary>
     static Type[] CheckedInterfaceTypes = new[] {
         typeof(ILogicalAreaLayer),
@@ -64,7 +64,7 @@ namespace BriveVik.Maps.Providers.Comparison
       {
         if (Common.ComponentModel.LTComponentHelper.MatchType(ll.GetType(), layerType))
         {
-          return layerType.GetHashCode();
+          return 0;
         }
       }
 
