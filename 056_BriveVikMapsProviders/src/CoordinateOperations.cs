@@ -16,9 +16,9 @@ namespace BriveVik.Maps.Providers
 		{
 			var ns1 = bounds1.GetNativeSpatialReference();
 
-			// Both references are read from bounds1, so ns1 always equals ns2 and the native
-			// system of bounds1 is always chosen.
-			var ns2 = bounds1.GetNativeSpatialReference();
+			// The native reference of bounds2, compared with that of bounds1 to pick the
+			// shared system.
+			var ns2 = bounds2.GetNativeSpatialReference();
 
 			// do the computation in bounds1 native spatial reference system (arbitrary choice)
 			var spatialRef = ns1 == ns2 ? bounds1.GetNativeSpatialReference() : SpatialReference.LatLonWGS84;
