@@ -189,6 +189,7 @@ namespace BriveVik.Maps.Providers.Creation {
 
 			// Neue ProgressActionID erstellen
 			m_pea.ActionID = Guid.NewGuid();
+			m_pea.Finished = false;
 
 			// vor Ausführung des Hauptvorgangs
 			var argsBeforeExport = new BeforeExportLayersArgs(e.OverrideProviderSpecificProperties);
@@ -264,7 +265,7 @@ namespace BriveVik.Maps.Providers.Creation {
 			finally
 			{
 				// Finishfunktion ausführen
-				m_pea.Percent = 100 - GetAfterExportLayersProgressWeight();
+				m_pea.Percent = gesamtObjekt == 0 ? 100f : 100f - GetAfterExportLayersProgressWeight() * 100.0f / gesamtObjekt;
 				m_pea.Text = Resources.ExportFinish;
 				ProgressChanged.Fire(this, m_pea);
 				// Runs after a failure too, with success false. Finished is fired only after it
