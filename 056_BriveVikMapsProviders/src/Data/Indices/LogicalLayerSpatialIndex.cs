@@ -164,13 +164,15 @@ namespace BriveVik.Maps.Providers.Data.Indices
 
             public IGeographicStructure LogicalLayer => SimpleSpatialIndex?.LogicalLayer;
 
-            public SpatialReference ProjectionSettings => LogicalLayer.ProjectionSettings;
+            public SpatialReference ProjectionSettings => LogicalLayer?.ProjectionSettings;
 
             public IEnumerable<ISpatialElement> GetObjectsIn(RectangleF bereich)
             {
                 // The search rectangle must be normalized, because the fallback path relies on
                 // IntersectsWith with normalized rectangles.
                 Debug.Assert(bereich == bereich.GetNormalized(), "Rectangle ist nicht normalisiert.");
+
+                if (LogicalLayer == null) yield break;
 
                 // ReSharper disable once SuspiciousTypeConversion.Global
                 var ls = LogicalLayer as IGetElementsInSupport;
@@ -201,6 +203,8 @@ namespace BriveVik.Maps.Providers.Data.Indices
 
             public IEnumerable<ISpatialElement> GetObjectsAt(PointF punkt)
             {
+                if (LogicalLayer == null) yield break;
+
                 var ps = LogicalLayer as IPickSupport;
                 // The layer's own pick logic is used with zero tolerance. Without it, only
                 // bounding-box containment is tested, which can report elements whose shape misses
