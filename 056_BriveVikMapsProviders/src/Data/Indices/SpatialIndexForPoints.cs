@@ -142,8 +142,8 @@ namespace BriveVik.Maps.Providers.Data.Indices
         protected void InternalCreateIndex()
         {
             int tickCountStart = Environment.TickCount;
-            // The tree is assigned before it is filled. If filling throws, the partial tree stays,
-            // and the dirty flag is still cleared.
+            // The tree is assigned before it is filled. If filling throws, the tree is dropped so the
+            // next search rebuilds it, and the dirty flag is still cleared.
             PointTree = new M2DTree();
             IndexCreationInProgress = true;
             // The capacity is preset to the row count, since at most one entry is made per row.
@@ -160,6 +160,11 @@ namespace BriveVik.Maps.Providers.Data.Indices
                 }
                 PointTree.insertRange(koordliste);
              }
+            catch
+            {
+                PointTree = null;
+                throw;
+            }
             finally
             {
                 IndexCreationInProgress = false;
@@ -196,7 +201,7 @@ namespace BriveVik.Maps.Providers.Data.Indices
         /// <param name="e"></param>
         private void ExtendedSimpleIndex_ExtendedListChanged(object sender, ExtendedListChangedEventArgs e)
         {
-            // Single additions are inserted into the existing tree. Every other relevant change
+            // Single additions at the end are inserted into the existing tree. Every other relevant change
             // marks the whole index dirty.
             if (e.ExtendedListChangedType == ExtendedListChangedType.ItemAdding)
             {
@@ -235,6 +240,13 @@ namespace BriveVik.Maps.Providers.Data.Indices
             // in full.
             if (PointTree == null || e.RowIndex < 0)
             {
+                return;
+            }
+
+            // A row inserted before the end shifts later row indices, so the tree is rebuilt.
+            if (e.RowIndex < DataSource.Count - 1)
+            {
+                PointTree = null;
                 return;
             }
 
