@@ -87,8 +87,13 @@ namespace BriveVik.Maps.Providers.Data.Indices
                 }
 
                 // The mapping may return a negative value for an inner row that is not visible.
-                // That value is passed through unchanged.
+                // In that case the other inner rows with the same key are tried.
                 int outerIndex = InnerRowIndexToOuterRowIndex(innerIndex);
+                if (outerIndex < 0)
+                {
+                    GroupingElement geOuter = GetAll(key);
+                    return geOuter != null && geOuter.Values.Any() ? geOuter.Values.First() : -1;
+                }
                 return outerIndex;
             }
         }
