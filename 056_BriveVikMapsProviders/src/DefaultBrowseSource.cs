@@ -142,7 +142,7 @@ namespace BriveVik.Maps.Providers
 
                 await pm.BrowseAsync(folderName, browseContext);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is OperationCanceledException))
             {
                 TraceHelper.TraceAndReportError(ex, true, true);
             }
