@@ -135,7 +135,7 @@ namespace BriveVik.Maps.Providers
 
 				if (_supportedFileExtensions.Length > 0)
 				{
-					AutoCreateWindowsFileFilter(null);
+					AutoCreateWindowsFileFilter(_supportedFileExtensions);
 				}
 			}
 		}
