@@ -6,9 +6,9 @@ namespace BriveVik.Maps.Providers
     public static class GeometricDimensionExtensions
     {
         /// <summary>
-        /// One cache holds results for both layer types and element types, keyed only by the type's
-        /// full name. A type asked about through both methods gets whichever result was stored
-        /// first. The cache has no locking.
+        /// One cache holds results for both layer types and element types, keyed by the type's
+        /// full name; element types get a key prefix so the two lookups are kept apart.
+        /// The cache has no locking.
         /// </summary>
         private static Dictionary<string, GeometricDimension> _typeDimensionMap = null;
 
@@ -114,7 +114,7 @@ namespace BriveVik.Maps.Providers
 
             var dim = GeometricDimension.Unknown;
 
-            if (_typeDimensionMap.TryGetValue(t.FullName, out dim))
+            if (_typeDimensionMap.TryGetValue("element:" + t.FullName, out dim))
                 return dim;
 
             if (_Implements(t, typeof(IElementArea)))
@@ -130,7 +130,7 @@ namespace BriveVik.Maps.Providers
             else
                 dim = GeometricDimension.Unknown;
 
-            _typeDimensionMap[t.FullName] = dim;
+            _typeDimensionMap["element:" + t.FullName] = dim;
 
             return dim;
         }
