@@ -88,7 +88,10 @@ namespace BriveVik.Maps.Providers.Geometry
                     break;
                 }
                 else if ((outcode0 & outcode1) != 0) // Bitwise AND is not 0. (implies both end points are in the same region outside the window). Reject and get out of loop
+                {
+                    bResult = false;
                     break;
+                }
 
                 // A zero divisor cannot happen here: a TOP or BOTTOM bit on only one endpoint
                 // means y0 and y1 differ, and the same holds for x on the RIGHT or LEFT bits.
