@@ -145,8 +145,10 @@ internal class ElleMexPolygonBinarySerializer
         var count = ltReader.GetAttribute("Count", 0);
 
         byte[]? fileData = null;
-        fileData = ltReader.Read("", fileData);
-        BriveVik.Common.Logging.TraceHelper.Assert(fileData.Length == count);
+        ltReader.ReadElements(null);
+
+        fileData = ltReader.Read("Koordinaten", fileData, false);
+        BriveVik.Common.Logging.TraceHelper.Assert(fileData.Length == count * 2 * sizeof(float));
         // Count must fit the data at 8 bytes per point; a negative value or more points than the
         // bytes hold is rejected before the array is allocated.
         if (count < 0 || count > fileData.Length / (2 * sizeof(float)))
