@@ -69,13 +69,13 @@ namespace BriveVik.Maps.Providers.Geometry
             List<PointF> newPPoints = new List<PointF>(nOrigPointCount);
             // most paths should never have more (maybe a bit more) points than before or only have small lost (clipped paths with few points are typical)
             List<byte> newPTypes = new List<byte>(nOrigPointCount);
-            PointF lastPt = PointF.Empty;
+            PointF lastPt = new PointF(float.NaN, float.NaN);
             for (int i = 0; i < nOrigPointCount; i++)
             {
                 // From i, nFirst moves past the line points that follow. The segments from i to
-                // nFirst-1 are then clipped as one run. The outer i is not moved forward, so each
-                // later index starts a run of its own again.
-                int nFirst = i;
+                // nFirst-1 are then clipped as one run. The outer i then moves to the end of the
+                // run, so the next run starts after it.
+                int nFirst = i + 1;
                 while (nFirst < nOrigPointCount && IsZwischenpunkt(gpTypes[nFirst]))
                     nFirst++;
 
@@ -99,6 +99,7 @@ namespace BriveVik.Maps.Providers.Geometry
                         }
                     }
                 }
+                i = nFirst - 1;
             }
             return fact.CreateGraphicsPath(newPPoints.ToArray(), newPTypes.ToArray(), gp.FillMode);
         }
