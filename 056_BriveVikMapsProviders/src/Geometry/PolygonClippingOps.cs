@@ -57,10 +57,10 @@ namespace BriveVik.Maps.Providers.Geometry
                 graphicsPathOutline = (IGraphicsPath)((ICloneable)graphicsPath).Clone();
 
                 Pen pen = new Pen(Color.Black, fWiden);
+                Matrix matrix = new Matrix();
                 try
                 {
-                    graphicsPathOutline.Widen(pen);
-                    graphicsPathOutline.Widen(pen, new Matrix(), 0.05f);
+                    graphicsPathOutline.Widen(pen, matrix, 0.05f);
                 }
                 catch (Exception ex)
                 {
@@ -69,12 +69,19 @@ namespace BriveVik.Maps.Providers.Geometry
 
                     graphicsPathOutline = null;
                 }
+                finally
+                {
+                    pen.Dispose();
+                    matrix.Dispose();
+                }
             }
 
             region = fact.CreateRegion(graphicsPath);
+            (graphicsPath as IDisposable)?.Dispose();
             if (graphicsPathOutline != null)
             {
                 region.Union(graphicsPathOutline);
+                // The outline stays undisposed: a region may keep the path it was combined with.
             }
 
             return region;
@@ -292,6 +299,8 @@ namespace BriveVik.Maps.Providers.Geometry
                     IRegion region = ((IHasDrawingFactory)g).DrawingFactory.CreateRegion(graphicsPath);
 
                     g.ExcludeClip(region);
+                    (region as IDisposable)?.Dispose();
+                    (graphicsPath as IDisposable)?.Dispose();
                 }
                 finally
                 {
