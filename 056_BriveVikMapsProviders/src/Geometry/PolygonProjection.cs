@@ -72,7 +72,11 @@ namespace BriveVik.Maps.Providers.Geometry
             var ret = source.Transform(new PointFTransformation(proja.Transform));
 
             if (proja.ErrorOccured)
+            {
+                if (ret != null)
+                    ret.Dispose();
                 return errorResult;
+            }
             return ret;
         }
 
@@ -89,7 +93,7 @@ namespace BriveVik.Maps.Providers.Geometry
 
             // The box runs from -179.999 to 179.9999 in longitude and from -89 to 89 in latitude,
             // just inside the edges of the world.
-            RectangleF rMapExtents = new RectangleF(-179.999f, -89f, 359.9999f, 178f); // one degree less than clip border of the world
+            RectangleF rMapExtents = new RectangleF(-179.999f, -89f, 359.9989f, 178f); // one degree less than clip border of the world
             var ppReal = pp & rMapExtents;
 
             // The intermediate polygons are disposed here. Only ppResult or errorResult is
