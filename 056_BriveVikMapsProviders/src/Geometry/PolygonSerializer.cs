@@ -70,9 +70,11 @@ namespace BriveVik.Maps.Providers.Geometry
 
         public PolygonF ReadPolygon(XmlReader reader)
         {
-            // Unlike ReadPolyPolygon, this method uses the instance mode and does not read
-            // SerMode, so it must match the mode used by the writer.
-            if (PolygonSerializerMode == PolygonSerializerModes.Legacy)
+            var xmlHelper = new LTXmlReaderHelper(reader);
+
+            // As in ReadPolyPolygon, the mode comes from the data, not from the PolygonSerializerMode property.
+            PolygonSerializerModes serMode = xmlHelper.GetEnumValue("SerMode", PolygonSerializerModes.Legacy);
+            if (serMode == PolygonSerializerModes.Legacy)
             {
                 return ElleMexPolygonBinarySerializer.Instance.ReadPolygon(reader);
             }
