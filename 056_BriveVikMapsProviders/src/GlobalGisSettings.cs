@@ -132,9 +132,8 @@ namespace BriveVik.Maps.Providers
 			if (!EnableExtendedEditing) return false;
 			if (!UseExtendedEditing) return false;
 			System.Reflection.Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
-			String entryAssemblyName = entryAssembly.FullName;
-			// Reached only with a non-null entry assembly; when GetEntryAssembly returns null, the
-			// FullName access above throws before this check.
+			String entryAssemblyName = entryAssembly == null ? null : entryAssembly.FullName;
+			// When GetEntryAssembly returns null, the name is null and this check yields false.
 			if (entryAssemblyName == null) return false;
 			if (!entryAssemblyName.Contains("Easymap")) return false;
 			return true;
