@@ -81,9 +81,9 @@ namespace BriveVik.Maps.Providers.Masks
             ElementFilterMask efm = CreateRaw(sm);
             ElementFilterMask efm2 = otherMask as ElementFilterMask;
             // CombineFilter changes its arguments in place: here the other mask's filter gains
-            // this filter's keys and becomes the result. This side reads the field, so
-            // OnRequestElementFilter is not called for it.
-            efm.ElementFilter = ListElementFilter2.CombineFilter(m_filter, efm2.ElementFilter, MaskAlterOp.AlterUnion);
+            // this filter's keys and becomes the result. This side reads the property, so
+            // OnRequestElementFilter is called for it.
+            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter, MaskAlterOp.AlterUnion);
 
             return efm;
         }
@@ -97,7 +97,7 @@ namespace BriveVik.Maps.Providers.Masks
             ElementFilterMask efm = CreateRaw(sm);
             ElementFilterMask efm2 = otherMask as ElementFilterMask;
             // This mask's own filter is cut down to the intersection and reused as the result.
-            efm.ElementFilter = ListElementFilter2.CombineFilter(m_filter, efm2.ElementFilter, MaskAlterOp.AlterIntersection);
+            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter, MaskAlterOp.AlterIntersection);
 
             return efm;
         }
@@ -111,7 +111,7 @@ namespace BriveVik.Maps.Providers.Masks
             ElementFilterMask efm = CreateRaw(sm);
             ElementFilterMask efm2 = otherMask as ElementFilterMask;
             // This mask's own filter loses the other mask's keys and is reused as the result.
-            efm.ElementFilter = ListElementFilter2.CombineFilter(m_filter, efm2.ElementFilter, MaskAlterOp.AlterWithout);
+            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter, MaskAlterOp.AlterWithout);
 
             return efm;
         }
