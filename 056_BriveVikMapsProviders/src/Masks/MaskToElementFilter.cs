@@ -74,6 +74,7 @@ namespace BriveVik.Maps.Providers.Masks
 			var calculatedMask = provider.GetMask(elementKeys);
 			if (calculatedMask.Mask == null)
 			{
+				(calculatedMask as IDisposable)?.Dispose();
 				return false;
 			}
 
@@ -81,6 +82,7 @@ namespace BriveVik.Maps.Providers.Masks
 			// been passed as input ... otherwise some elements must be excluded in any
 			// case
 			var same = IsEqual(calculatedMask.Mask, m.Mask, exact);
+			(calculatedMask as IDisposable)?.Dispose();
 
 			if (!same)
 			{
