@@ -164,10 +164,6 @@ namespace BriveVik.Maps.Providers.Masks
 			{
 				return new PolyPolygonF(builder.PolyPolygon);
 			}
-			catch
-			{
-				return new PolyPolygonF();
-			}
 			finally
 			{
 				builder.Dispose();
