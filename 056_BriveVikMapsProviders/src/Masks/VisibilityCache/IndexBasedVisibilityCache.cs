@@ -69,12 +69,12 @@ namespace BriveVik.Maps.Providers.Masks.VisibilityCache
 		public void SetVisibility(uint n, VisibilityState vs)
 		{
 			// Only warns here; an index at or past Capacity is dropped further down.
-			if (Capacity == 0 || Capacity < n)
+			if (Capacity == 0 || Capacity <= n)
 			{
 				string	strWarn=string.Format("IndexBasedVisibilityCache: Verwendung eines Index ({0}) größer Capacity ({1}). Beschreibung:{2}", n, Capacity, Description);
 				Trace.TraceWarning(strWarn);
 			}
-			if (visibilityCache == null || visibilityCache.Length < n)
+			if (visibilityCache == null)
 			{
 				if (vs == VisibilityState.Unknown)
 					return;
