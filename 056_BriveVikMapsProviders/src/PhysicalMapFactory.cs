@@ -283,8 +283,16 @@ namespace BriveVik.Maps.Providers
                 throw new System.Exception("Failed to create PhysicalMap");
             }
 
-            // Open may throw; the created map is not disposed in that case.
-            pm.Open(strConnectionString, cancellationToken);
+            // Open may throw; the created map is then disposed and the exception rethrown.
+            try
+            {
+                pm.Open(strConnectionString, cancellationToken);
+            }
+            catch
+            {
+                pm.Dispose();
+                throw;
+            }
             return pm;
         }
 
@@ -310,10 +318,11 @@ namespace BriveVik.Maps.Providers
             var cmpr = BriveVik.Projection.ProjectionComparer.Instance.Equals(pm.ProjectionSettings, spatialReference);
             if (cmpr)
                 return pm;
+            pm.Dispose();
             var spref = SpatialReferenceEncoding.FromSpatialReference(spatialReference, SpatialReferenceEncodings.SemicolonSeparated);
 
             // Otherwise reopens with the target encoded semicolon-separated as ProjectionSettings;
-            // the first map is not disposed.
+            // the first map is disposed before that.
             ArgumentParser.Set(args, "ProjectionSettings", spref);
             connectionString = (string)ConnectionStringParser.ToString(args);
             var pm2 = Open(serviceProvider, connectionString, cancellationToken);
@@ -321,7 +330,10 @@ namespace BriveVik.Maps.Providers
             TraceHelper.Assert(cmpr);
             // Null if the provider did not accept the requested coordinate system.
             if (!cmpr)
+            {
+                pm2.Dispose();
                 return null;
+            }
             return pm2;
         }
         #endregion
