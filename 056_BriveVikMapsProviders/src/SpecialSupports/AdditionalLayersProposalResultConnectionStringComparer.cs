@@ -23,11 +23,11 @@ namespace BriveVik.Maps.Providers.SpecialSupports
 
 		/// <summary>
 		/// The hash must agree with Equals, so it uses only ConnectionString. An item whose
-		/// ConnectionString is null throws here, although Equals accepts it.
+		/// ConnectionString is null hashes to zero, matching how Equals treats null.
 		/// </summary>
 		int IEqualityComparer<AdditionalLayersProposalResult>.GetHashCode(AdditionalLayersProposalResult obj)
 		{
-			return obj.ConnectionString.GetHashCode();
+			return obj.ConnectionString?.GetHashCode() ?? 0;
 		}
 	}
 }
