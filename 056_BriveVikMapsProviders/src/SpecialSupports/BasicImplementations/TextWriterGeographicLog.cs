@@ -51,7 +51,14 @@ namespace BriveVik.Maps.Providers.SpecialSupports.BasicImplementations
                 ? string.Empty
                 : System.Xml.XmlConvert.ToString(location.Y);
 
-            TextWriter.WriteLine(lit.ToString() + Separator + description + Separator + strX + Separator + strY);
+            TextWriter.WriteLine(lit.ToString() + Separator + QuoteCell(description) + Separator + strX + Separator + strY);
+        }
+
+        private string QuoteCell(string value)
+        {
+            if (value == null || (value.IndexOf(Separator, System.StringComparison.Ordinal) < 0 && value.IndexOf('"') < 0 && value.IndexOf('\n') < 0 && value.IndexOf('\r') < 0))
+                return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         #region IGeographicLog Members
