@@ -59,8 +59,7 @@ namespace BriveVik.Maps.Providers.SpecialSupports.Helper
                 return false;
             }
 
-            await dstApp.ApplyLayoutFromAsync(ala);
-            return false;
+            return await dstApp.ApplyLayoutFromAsync(ala);
         }
 
         /// <summary>
