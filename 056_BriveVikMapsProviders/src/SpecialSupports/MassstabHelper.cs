@@ -341,12 +341,12 @@ namespace BriveVik.Maps.Providers.SpecialSupports
 			// Out-of-range scales clamp to the finest or the coarsest range.
 			if (scale < scale_min)
 				return Ranges.Last();
-			if (scale > scale_max)
+			if (scale >= scale_max)
 				return Ranges.First();
 			foreach (MapScaleRange range in Ranges)
 			{
-				// Each range is half-open, [min, max). A scale equal to ScaleMax passes the clamps
-				// but matches no range, so this returns null.
+				// Each range is half-open, [min, max). A scale equal to ScaleMax is clamped above
+				// to the coarsest range.
 				if (scale >= range.ScaleDenominatorMin && scale < range.ScaleDenominatorMax)
 					return range;
 			}
