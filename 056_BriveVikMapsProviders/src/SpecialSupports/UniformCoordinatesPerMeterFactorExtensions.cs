@@ -20,9 +20,9 @@ namespace BriveVik.Maps.Providers.SpecialSupports
 			// 9e-6 degrees per meter, and any other bounds give 1 unit per meter.
 			if (physicalMap.BoundsAvailable)
 			{
-				if (physicalMap.Bounds.Top > -90)
+				if (physicalMap.Bounds.Top >= -90)
 				{
-					if (physicalMap.Bounds.Bottom < 90)
+					if (physicalMap.Bounds.Bottom <= 90)
 					{
 						if (physicalMap.Bounds.Left >= -360)
 						{
