@@ -215,10 +215,13 @@ namespace BriveVik.Maps.Layout.Styles.UI {
     #region Austausch von Styles
 
     /// <summary>
-    /// Only styles added here, by New or by Duplicate are subscribed to PropertyChanged, and
+    /// Styles added here, by New, by Duplicate or by Paste are subscribed to PropertyChanged, and
     /// Dispose unsubscribes every listed item.
     /// </summary>
     protected void Init(IEnumerable<IStyle> editedStyles) {
+      foreach (INotifyPropertyChanged oldItem in listBox1.Items) {
+        oldItem.PropertyChanged -= etd_LabelChanged;
+      }
       listBox1.Items.Clear();
       TraceHelper.Assert(EditServiceProvider != null);
 
@@ -354,7 +357,9 @@ namespace BriveVik.Maps.Layout.Styles.UI {
             // Items.Add returns the new index, which differs from i when the list is sorted, so
             // the selection is restored at that new index.
             listBox1.Items.RemoveAt(i);
-            var ni = listBox1.Items.Add(srcItem);
+            var ni = i;
+            if (listBox1.Sorted) ni = listBox1.Items.Add(srcItem);
+            else listBox1.Items.Insert(i, srcItem);
 
             if (!srcSlctd) break;
             listBox1.SetSelected(ni, true);
@@ -557,10 +562,10 @@ namespace BriveVik.Maps.Layout.Styles.UI {
     public event EventHandler<StyleDuplicatedEventArgs> StyleDuplicated;
 
     private void toolStripButtonDuplicate_Click(object sender, EventArgs e) {
-      // Each pass clears the selection and selects the new copy, which changes SelectedIndices
-      // while this loop enumerates it.
-      foreach (int i in listBox1.SelectedIndices) {
-        var strt = (IStyle)listBox1.Items[i];
+      // Each pass clears the selection and selects the new copy, so the loop runs over a copy of
+      // the selection taken beforehand.
+      foreach (var selItem in listBox1.SelectedItems.Cast<object>().ToArray()) {
+        var strt = (IStyle)selItem;
         var itm = strt.CloneTyped();
 
         // The copy is renamed with the localized format before StyleDuplicated fires, so the host
@@ -702,9 +707,10 @@ namespace BriveVik.Maps.Layout.Styles.UI {
           StyleDuplicated(this, ev);
         }
 
-        // Pasted items are not subscribed to PropertyChanged, unlike new or duplicated ones, so
-        // their edits do not mark the editor as modified.
+        // Pasted items are subscribed to PropertyChanged like new or duplicated ones, so their
+        // edits mark the editor as modified.
         listBox1.Items.Add(item);
+        item.PropertyChanged += etd_LabelChanged;
       }
 
       listBox1.ClearSelected();
