@@ -36,9 +36,9 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.UI
             m_edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             if (m_edSvc == null)
             {
-                // Without the editor service no dropdown can be shown, and the property receives
-                // null.
-                return null;
+                // Without the editor service no dropdown can be shown, and the property keeps
+                // its value.
+                return value;
             }
 
             var scaleSpec = value as IScaleDependentStyle;
