@@ -30,9 +30,9 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.UI.TreeFillLogic
                     foreach (var style in group)
                     {
                         var name = style.Name;
-                        // The inverse flag passed here is true whenever the filter is inverted or
-                        // the group key passes the filter.
-                        if (name.PassesFilter(_filters, _inverse || group.Key.PassesFilter(_filters, _inverse)))
+                        // A layer is shown when its name passes the filter, or, for a non-inverted
+                        // filter, when the group key passes it.
+                        if (name.PassesFilter(_filters, _inverse) || (!_inverse && group.Key.PassesFilter(_filters, _inverse)))
                         {
                             var node = new System.Windows.Forms.TreeNode(name);
                             var nodeRoot = _treeView.Nodes.FindOrAddNode(group.Key);
