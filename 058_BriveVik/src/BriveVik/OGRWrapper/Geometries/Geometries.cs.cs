@@ -314,11 +314,13 @@ public unsafe partial class LinearRing : LineString
         PolyPolygonF ltPolyPolygonF = ToPolyPolygonF(0f);
         if (ltPolyPolygonF.PolygonCount != 1)
         {
+            ltPolyPolygonF.Dispose();
             GC.KeepAlive(this);
             return RotationDirections.None;
         }
 
         RotationDirections rotationDirection = ltPolyPolygonF.GetPolygon(0).RotationDirection;
+        ltPolyPolygonF.Dispose();
         GC.KeepAlive(this);
         return rotationDirection;
     }
@@ -497,6 +499,7 @@ public unsafe partial class GeometryCollection : Geometry
                 if (geometry != null)
                 {
                     double distanceTo = geometry.GetDistanceTo(fpt, maxDistance);
+                    geometry.Dispose();
                     // Uses >=, so an equal distance also replaces the minimum. The result is the
                     // same.
                     if (num >= distanceTo)
