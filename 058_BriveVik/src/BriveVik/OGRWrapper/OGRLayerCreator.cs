@@ -75,7 +75,10 @@ namespace BriveVik.OGRWrapper
             if (column.DataType != typeof(string))
                 return 0;
 
-            // The column must belong to a table, because column.Table is dereferenced here.
+            // A column without a table has no rows, so it gets the minimum width of 1.
+            if (column.Table == null)
+                return 1;
+
             DataRowCollection rows = column.Table.Rows;
             int ordinal = column.Ordinal;
             // The width starts at 1, so an empty table or all-empty strings still give a width of
