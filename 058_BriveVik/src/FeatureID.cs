@@ -43,11 +43,11 @@ public partial class FeatureID : IComparable, IComparable<FeatureID>
             var ftype1 = fid1.m_ogrFidValue;
             // When a numeric FID is present, the comparison uses only the numbers and ignores the
             // keys.
-            if (ftype1 != long.MaxValue)
+            if (ftype1 != long.MaxValue || fid2.m_ogrFidValue != long.MaxValue)
             {
                 return ftype1 == fid2.m_ogrFidValue;
             }
-            // Without a numeric FID on fid1, the keys decide. Two null keys count as equal.
+            // Without a numeric FID on either, the keys decide. Two null keys count as equal.
             if (ReferenceEquals(fid1.m_keyValue, null))
             {
                 return ReferenceEquals(fid2.m_keyValue, null);
