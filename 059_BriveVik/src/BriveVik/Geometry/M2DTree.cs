@@ -113,7 +113,8 @@ namespace BriveVik.Geometry
         }
         /// <summary>
         /// Here length is the last index, inclusive, not a count. The slice is sorted on the
-        /// current axis and its middle element becomes this node. For example, with start 0 and
+        /// current axis and its middle element, moved down to the first of any points equal to it
+        /// on that axis, becomes this node. For example, with distinct values, start 0 and
         /// length 4, n is 5 and l is 2, so the left part is 0..1 and the right part is 3..4.
         /// </summary>
         private void insertBalanced(IPointF[] fpts, int start, int length, MPointTreeKnoten k, bool testX)
@@ -141,6 +142,10 @@ namespace BriveVik.Geometry
                 System.Array.Sort(fpts, start, n, cmp);
             }
             l = (((start + length) / 2));
+            while ((l > start) && (cmp.Compare(fpts[l - 1], fpts[l]) == 0))
+            {
+                l--;
+            }
             insert(fpts[l], k, testX);
             if ((l > start))
             {
@@ -255,13 +260,13 @@ namespace BriveVik.Geometry
             d = (d * d);
 
             dBestTemp = dBest;
-            // The near side is searched first. When u equals v, neither branch is chosen here, and
-            // the far-side test below handles that case.
+            // The near side is searched first. When u equals v, the right branch is taken first,
+            // since ties go right.
             if ((k.links != null) && (u < v))
             {
                 rtpTemp = getNearest(fpt, k.links, !testX, ref dBestTemp);
             }
-            else if ((k.rechts != null) && (u > v))
+            else if ((k.rechts != null) && (u >= v))
             {
                 rtpTemp = getNearest(fpt, k.rechts, !testX, ref dBestTemp);
             }
@@ -279,7 +284,7 @@ namespace BriveVik.Geometry
                 {
                     rtpTemp = getNearest(fpt, k.rechts, !testX, ref dBestTemp);
                 }
-                else if ((k.links != null) && (u > v))
+                else if ((k.links != null) && (u >= v))
                 {
                     rtpTemp = getNearest(fpt, k.links, !testX, ref dBestTemp);
                 }
