@@ -39,7 +39,7 @@ namespace BriveVik.Geometry.Workarounds
                 if (pPen.PenType != PenType.SolidColor)
                 {
                     RectangleF boundingBox = polyPolygonF1.BoundingBox;
-                    pPen.Brush = BrushWrapper.wrap(g, pPen.Brush, boundingBox);
+                    pen1.Brush = BrushWrapper.wrap(g, pen1.Brush, boundingBox);
                 }
                 if (g.Clip != null && !g.Clip.IsInfinite(g))
                 {
@@ -104,6 +104,7 @@ namespace BriveVik.Geometry.Workarounds
                 polyPolygonF3?.Dispose();
                 polyPolygonF2?.Dispose();
                 polyPolygonF1?.Dispose();
+                pen1.Dispose();
             }
             catch (Exception)
             {
