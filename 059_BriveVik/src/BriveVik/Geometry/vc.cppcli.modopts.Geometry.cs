@@ -78,21 +78,39 @@ internal class GraphicsPathConversion
 		}
 		// Flattening works on a clone, so the caller's path is never changed.
 		gp = (IGraphicsPath)gp.Clone();
-		RectangleF bounds = gp.GetBounds(new PathBoundsArgs(new Matrix(), Pens.Transparent));
+		RectangleF bounds;
+		Matrix boundsMatrix = new Matrix();
+		try
+		{
+			bounds = gp.GetBounds(new PathBoundsArgs(boundsMatrix, Pens.Transparent));
+		}
+		finally
+		{
+			((IDisposable)boundsMatrix).Dispose();
+		}
 		float num = (double)bounds.Width <= (double)bounds.Height ? bounds.Height : bounds.Width;
 		// Tolerance is 1e-5 of the longer side with a floor of 0.0005; a 1000-unit shape gets
 		// 0.01, a 10-unit one 0.0005.
 		float num2 = (0.0005000000237487257 <= (double)num * 9.999999747378752E-06) ? ((float)((double)num * 9.999999747378752E-06)) : 0.0005f;
-		FlattenArgs flat = new FlattenArgs(new Matrix(), num2);
-		Matrix matrix = new Matrix();
-		float dy = -bounds.Y;
-		// The path is flattened with its bounds' top-left moved to the origin.
-		matrix.Translate(-bounds.X, dy, MatrixOrder.Prepend);
-		gp.Transform(matrix);
-		gp.Flatten(flat);
-		if (matrix != null)
+		Matrix flatMatrix = new Matrix();
+		Matrix matrix = null;
+		try
 		{
-			((IDisposable)matrix).Dispose();
+			FlattenArgs flat = new FlattenArgs(flatMatrix, num2);
+			matrix = new Matrix();
+			float dy = -bounds.Y;
+			// The path is flattened with its bounds' top-left moved to the origin.
+			matrix.Translate(-bounds.X, dy, MatrixOrder.Prepend);
+			gp.Transform(matrix);
+			gp.Flatten(flat);
+		}
+		finally
+		{
+			((IDisposable)flatMatrix).Dispose();
+			if (matrix != null)
+			{
+				((IDisposable)matrix).Dispose();
+			}
 		}
 		matrix = new Matrix();
 		// Shifts back by the same offset so the result keeps its original position.
