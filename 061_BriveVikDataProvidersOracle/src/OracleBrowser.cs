@@ -45,26 +45,27 @@ namespace BriveVik.Data.Providers.Oracle
          {
             if ( s_list != null )
                return s_list;
-            s_list = new List<KnownOracleInstance>();
+            List<KnownOracleInstance> list = new List<KnownOracleInstance>();
             OracleClientFactory factory = null;
             factory = OracleClientFactory.Instance;
             if ( factory == null || !factory.CanCreateDataSourceEnumerator )
-               return s_list;
+               return s_list = list;
 
             System.Data.Common.DbDataSourceEnumerator enumerator=factory.CreateDataSourceEnumerator();
             System.Data.DataTable tbl = enumerator.GetDataSources();
             if ( tbl.Columns.Count!=5 )
-               return s_list;      // cannot process
+               return s_list = list;      // cannot process
 
             foreach ( DataRow row in tbl.Rows ) {
                KnownOracleInstance koi = new KnownOracleInstance();
-               koi.Port = int.Parse(row["Port"].ToString());
+               int.TryParse(row["Port"].ToString(), out koi.Port);
                koi.InstanceName = row["InstanceName"].ToString();
                koi.ServiceName = row["ServiceName"].ToString();
                koi.Protocol = row["Protocol"].ToString();
                koi.ServerName = row["ServerName"].ToString();
-               s_list.Add(koi);
+               list.Add(koi);
             }
+            s_list = list;
             return s_list;
          }
       }
