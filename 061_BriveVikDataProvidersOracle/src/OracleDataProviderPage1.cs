@@ -94,9 +94,9 @@ namespace BriveVik.Data.Providers.Oracle
       this.cbNamedInstances.Enabled = this.cbNamedInstances.Items.Count > 0;
       this.rbNamedInstance.Enabled = this.cbNamedInstances.Enabled;
 
-      // Whenever the list is not empty, this runs after the loop, so the first entry ends up
-      // selected even when a later entry matched NamedInstance.
-      if (this.cbNamedInstances.Items.Count > 0)
+      // When the list is not empty and no entry matched NamedInstance, the first entry is
+      // selected.
+      if (this.cbNamedInstances.Items.Count > 0 && this.cbNamedInstances.SelectedIndex < 0)
         this.cbNamedInstances.SelectedIndex = 0;
     }
 
@@ -127,11 +127,11 @@ namespace BriveVik.Data.Providers.Oracle
 		{
 			using(WaitCursor w = new WaitCursor())
 			{
-        // Items are added without clearing first, so each activation adds the known servers to the
-        // list again.
+        // Known servers already in the list are not added again when the page activates again.
         foreach (string s in OracleBrowser.KnownServers)
         {
-          this.cbServer.Items.Add(s);
+          if (!this.cbServer.Items.Contains(s))
+            this.cbServer.Items.Add(s);
         }
 
         comboBoxMRUList1.LoadAll();
@@ -221,9 +221,8 @@ namespace BriveVik.Data.Providers.Oracle
         dp.ServerName = this.cbServer.Text;
         ValidatePage(false);
       }
-      // This overrides whatever ValidatePage set, so Next depends only on the server text here,
-      // and an empty SID does not block it.
-      this.CanNext = !string.IsNullOrEmpty(cbServer.Text);
+      // Next is allowed only when both the server text and the SID text are non-empty.
+      this.CanNext = !string.IsNullOrEmpty(cbServer.Text) && !string.IsNullOrEmpty(cbSID.Text);
     }
 
     private void cbSID_TextChanged(object sender, System.EventArgs e)
