@@ -115,9 +115,11 @@ namespace BriveVik.Data.Providers.Oracle
 				var connStrBuilder = new global::Oracle.DataAccess.Client.OracleConnectionStringBuilder();
 				connStrBuilder.DataSource = "(DESCRIPTION=(ADDRESS_LIST=(ADDRESS=(PROTOCOL=TCP)(HOST=EASYMAP_CONNECTION_TEST)(PORT=1521)))(CONNECT_DATA=(SERVER=DEDICATED)(SERVICE_NAME=EASYMAP_CONNECTION_TEST)))";
 
-				var conn = new global::Oracle.DataAccess.Client.OracleConnection(connStrBuilder.ConnectionString);
-				conn.Open();
-				conn.Close();
+				using (var conn = new global::Oracle.DataAccess.Client.OracleConnection(connStrBuilder.ConnectionString))
+				{
+					conn.Open();
+					conn.Close();
+				}
 			}
 			catch (FileLoadException _exc)
 			{
