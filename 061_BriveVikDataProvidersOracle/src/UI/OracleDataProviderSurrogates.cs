@@ -268,13 +268,14 @@ namespace BriveVik.Data.Providers.Oracle.UI
 				m_Provider.SQL = null;
 			}
 			this.m_Provider.TableName = this._TableName;
-			RaiseHasModificationsChanged();
+			this._modifiedSinceCommit = false;
+			base.RaiseHasModificationsChanged();
 			return true;
 		}
 
 		/// <summary>
-		/// Becomes true the first time RaiseHasModificationsChanged runs, which InternalCommit
-		/// always calls.
+		/// Set by RaiseHasModificationsChanged and cleared when InternalCommit writes the values
+		/// back.
 		/// </summary>
 		private bool _modifiedSinceCommit = false;
 		protected override bool InternalHasModifications()
