@@ -33,8 +33,7 @@ namespace CYRINO.Easymap.Chat
 		public void Initialize(EMPluginManager manager)
 		{
 			_Manager = manager;
-			// The welcome-screen handlers are subscribed here but UnInitialize removes only the
-			// Documents.Added handler.
+			// The welcome-screen handlers are subscribed here and removed again in UnInitialize.
 			WelcomeScreenOpening += MainFormStatic_WelcomeScreenOpening;
 			WelcomeScreenAction += MainFormStatic_WelcomeScreenAction;
 
@@ -93,6 +92,8 @@ namespace CYRINO.Easymap.Chat
 		public void UnInitialize(EMPluginManager manager)
 		{
 			manager.Application.Documents.Added -= Documents_Added;
+			WelcomeScreenOpening -= MainFormStatic_WelcomeScreenOpening;
+			WelcomeScreenAction -= MainFormStatic_WelcomeScreenAction;
 			_Manager = null;
 		}
 
