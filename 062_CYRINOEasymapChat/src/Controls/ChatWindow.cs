@@ -88,8 +88,8 @@ namespace CYRINO.Easymap.Chat.Controls
 					return;
 				}
 
-                // Both awaits inside EnsureWebView2Async use ConfigureAwait(false), so the code
-                // below can continue on a thread other than the UI thread.
+                // Both awaits inside EnsureWebView2Async resume on the captured context, so the code
+                // below continues on the UI thread.
                 await EnsureWebView2Async();
                 // Stored before Navigate, because the navigation handlers compare every URI
                 // against this prefix.
@@ -222,8 +222,8 @@ namespace CYRINO.Easymap.Chat.Controls
 
 			var userDataFolder = WebView2CachePath;
 			// A null cache path lets WebView2 choose its default user data folder.
-			var webView2Environment = await CoreWebView2Environment.CreateAsync(null, userDataFolder, options).ConfigureAwait(false);
-			await webView.EnsureCoreWebView2Async(webView2Environment).ConfigureAwait(false);
+			var webView2Environment = await CoreWebView2Environment.CreateAsync(null, userDataFolder, options);
+			await webView.EnsureCoreWebView2Async(webView2Environment);
 		}
 
 		protected virtual string? CreateWebView2CachePath()
