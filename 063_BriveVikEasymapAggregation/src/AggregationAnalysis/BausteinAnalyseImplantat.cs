@@ -308,15 +308,15 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis
                 FliesskommazahllFormatSetting oldf = typeConv?.InnerTypeConverter as FliesskommazahllFormatSetting;
                 FliesskommazahllFormatSetting newf = c.InnerColumn?.TypeConverter as FliesskommazahllFormatSetting;
 
-                // Any of these conditions ends the whole loop, not just this column, so later VAL
-                // columns are not examined in that pass.
-                if (newf == null) return;
-                if (newf.NumberType !=  NumberType.Sonderzeichen) return;
-                if (oldf != null  && oldf.NumberType != NumberType.Sonderzeichen) return;
+                // Any of these conditions skips only this column, so later VAL columns are still
+                // examined in that pass.
+                if (newf == null) continue;
+                if (newf.NumberType !=  NumberType.Sonderzeichen) continue;
+                if (oldf != null  && oldf.NumberType != NumberType.Sonderzeichen) continue;
 
                 // A new converter is built only when the special-format type actually changed, to
                 // avoid invalidating the result table on every call.
-                if (oldf != null && newf.SonderformatType == oldf.SonderformatType) return;
+                if (oldf != null && newf.SonderformatType == oldf.SonderformatType) continue;
 
                 c.TypeConverter = new ObjectListTypeConverter(c.InnerColumn.TypeConverter.CloneIfClonable());
                 // Column i of the aggregated table maps to analysis converter i - 1 because column
