@@ -112,9 +112,8 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 
 		public string GetPreselectedColumnName(int i)
 		{
-			// Indices above 1 get no preselection; index 1 can still read a stored name here even
-			// though no columns are offered for it.
-			if (i > 1)
+			// Index 1 offers no columns, and indices above 1 get no preselection either.
+			if (i >= 1)
 			{
 				return null;
 			}
@@ -195,12 +194,12 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Editors
 		int GetSettingsInsertPos(Common.Controls.PropertyEditors.SettingsGrid sg)
 		{
 			// The loop stops above index 0, so a category at position 0 is never found. For a
-			// category at index 5, the insert position is 4; with none found, 0.
+			// category at index 5, the insert position is 5; with none found, 0.
 			for (int i = sg.GridItems.Count - 1; i > 0; i--)
 			{
 				if (sg.GridItems[i] is Common.Controls.PropertyEditors.SettingsGridCategoryItem)
 				{
-					return i - 1;
+					return i;
 				}
 			}
 			return 0;
