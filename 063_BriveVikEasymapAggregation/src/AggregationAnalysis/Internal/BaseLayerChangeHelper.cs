@@ -33,9 +33,8 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Internal
 	public class BaseLayerChangeHelper
 	{
 		/// <summary>
-		/// Bindings detached by DetachDistriktanalysen and waiting for AttachDistriktanalysen. Only
-		/// this list is cleared at the start of a detach, so a second detach adds to
-		/// m_detachedBindings2 again.
+		/// Bindings detached by DetachDistriktanalysen and waiting for AttachDistriktanalysen. Both
+		/// lists are cleared at the start of a detach.
 		/// </summary>
 		private List<BausteinAnalyseDataSourceBinding> m_detachedBindings = new List<BausteinAnalyseDataSourceBinding>();
 		private List<_DetachedAnalysisDataSourceBinding> m_detachedBindings2 = new List<_DetachedAnalysisDataSourceBinding>();
@@ -195,7 +194,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Internal
 		private bool IsBausteinAnalyseBasedOnStruktur(IAnalysis a)
 		{
 			IBausteinAggregatAnalyse baus = a as IBausteinAggregatAnalyse;
-			if (baus?.Berechnung == null)
+			if (baus?.Berechnung?.Struktur == null)
 				return false;
 			// Only an analysis whose calculation structure has this exact helper's Struktur as
 			// base layer counts; reference equality, not BaseLayerComparer.
@@ -215,6 +214,7 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Internal
 		private void DetachBausteinAnalyseDataSourceBindings()
 		{
 			m_detachedBindings.Clear();
+			m_detachedBindings2.Clear();
 			foreach (var bindung in LTComponentHelper.FindByType<BausteinAnalyseDataSourceBinding>(Document.DataBindingManager, false))
 			{
 				if (bindung.DataSource is DynamicBasisdatenView bdv && bdv.Properties != null)
@@ -299,16 +299,16 @@ namespace BriveVik.Easymap.Aggregation.AggregationAnalysis.Internal
 					bindung.DataSource = newBasisView;
 					// Undo entries follow the data source change but come before Bind, so undoing
 					// unbinds first and then restores the null source.
-					AddUndoForBind(Document.UndoManager, bindung);
 					AddPropertyChangeUndo(bindung, nameof(BausteinAnalyseDataSourceBinding.DataSource), null, newBasisView);
+					AddUndoForBind(Document.UndoManager, bindung);
 					bindung.Bind();
 				}
 				foreach (var dat in m_detachedBindings2)
 				{
 					var bindung = dat.Bindung;
 					bindung.DataSource = newBasisView;
-					AddUndoForBind(Document.UndoManager, bindung);
 					AddPropertyChangeUndo(bindung, nameof(AnalysisDataSourceBinding.DataSource), null, newBasisView);
+					AddUndoForBind(Document.UndoManager, bindung);
 					MapBasedAnalysis a = bindung.Analyse as MapBasedAnalysis;
 					// Groups the rebind and column restore into one data-settings change;
 					// EndSetDataSettings runs in finally so an exception cannot leave the analysis
