@@ -101,6 +101,10 @@ namespace BriveVik.Easymap.Aggregation
                 try { ActivateAggregationOps(null, null); }
                 catch (Exception ex) { TraceHelper.TraceAndReportError(ex); }
             }
+            else if (this.UsePlanungsmodus)
+            {
+                DeactivateAggregationOps();
+            }
             // Consumes the child elements so the reader is left after this element.
             ir.ReadElements(null);
         }
