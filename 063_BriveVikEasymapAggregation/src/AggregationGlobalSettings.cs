@@ -432,7 +432,7 @@ namespace BriveVik.Easymap.Aggregation
 			return Registry.Default.IsValueUserSet("Settings", "AggLocSymbol1");
 		}
 
-        private void ResetPointAggLocSymbol1()
+        private void ResetAggLocSymbol1()
         {
 			Registry.Default.ResetValue("Settings", "AggLocSymbol1");
 		}
@@ -463,7 +463,7 @@ namespace BriveVik.Easymap.Aggregation
 			return Registry.Default.IsValueUserSet("Settings", "AggLocSymbol2");
 		}
 
-        private void ResetPointAggLocSymbol2()
+        private void ResetAggLocSymbol2()
         {
 			Registry.Default.ResetValue("Settings", "AggLocSymbol2");
 		}
