@@ -198,10 +198,21 @@ namespace BriveVik.Easymap.Aggregation {
       m_uiStateSupervisor.Document = null;
       m_hugeEditGridViewController.Document = null;
       m_scm.Document = null;
+      m_glcr.Document = null;
+      m_gacr.Document = null;
       m_dwuh.Document = null;
       if(Document != null) {
         Document.NodeManager.Items.ItemAdded -= new ItemAddedEventHandler(Document_NodeManager_Items_ItemAdded);
         Document.DataBindingManager.AsyncDataBindFinished -= new EventHandler(DataBindingManager_AsyncDataBindFinished);
+      }
+      if(m_currentMainFormMenu != null) {
+        if(Document != null) {
+          Document.MainForm.MainMenuStrip.Items.Remove(m_currentMainFormMenu);
+          if(Document.MainForm is ICommandSupport commandSupport)
+            foreach(Command cmd in m_currentMainFormMenu.MenuCommands)
+              commandSupport.Commands.Remove(cmd);
+        }
+        m_currentMainFormMenu = null;
       }
       ZuordnungToolstrip.Document = null;
       m_doc = null;
@@ -239,7 +250,7 @@ namespace BriveVik.Easymap.Aggregation {
         LTWriter.WriteAttributeString(mv.Name + "_LastPreferredDestinationName", strLastPrefDestLayerName);
     }
     private void ReadZuordnungState(MapView mv, LTXmlReaderHelper LTReader) {
-      string strCurrentLayerName = LTReader.GetAttribute(mv.Name + "_CurrentDestination");
+      string strCurrentLayerName = LTReader.GetAttribute(mv.Name + "_LastPreferredDestinationName");
       if(!string.IsNullOrEmpty(strCurrentLayerName))
         ZuordnungToolstrip.SetLastPreferredDestinationName(mv, strCurrentLayerName);
     }
