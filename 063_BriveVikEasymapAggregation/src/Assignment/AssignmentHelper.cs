@@ -300,7 +300,8 @@ public static class AssignmentHelper
         bool oldClear = dsr.AllowQuickRemove;
         // Quick remove is enabled only when the undo step was actually registered with a document.
         dsr.AllowQuickRemove = doc != null;
-        ClearLastModified(doc);
+        if (doc != null)
+            ClearLastModified(doc);
         try
         {
             ((IWritableReference)dsr).Clear();
