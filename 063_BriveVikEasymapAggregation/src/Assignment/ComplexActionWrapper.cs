@@ -154,7 +154,7 @@ public class ComplexActionWrapper
         }
         catch (Exception)
         {
-            foreach (AggregationStructure X in L)
+            foreach (AggregationStructure X in Enumerable.Reverse(L))
             {
                 X.EndInit();
             }
