@@ -133,17 +133,22 @@ namespace BriveVik.Easymap.Aggregation.Assignment.ComplexActions
 
 			m_undoMgr.BeginContainer("$Ignorieren zwischenzeitlich erzeugter Undos", null);
 
-			foreach (_AggregationStructureState a in m_behandleteAsts.Reverse())
+			try
 			{
-				EndDisableUpdates(a);
+				foreach (_AggregationStructureState a in m_behandleteAsts.Reverse())
+				{
+					EndDisableUpdates(a);
+				}
+
+				// Key checks resume only after every structure is restored, and unresolvable errors
+				// throw.
+				BriveVik.Easymap.Aggregation.Bindings.HierarchicalKeyBinding.ResumeHierarchicalKeyChecks(Document, false, BriveVik.Easymap.Aggregation.Bindings.HierarchicalKeyBinding.ErrorResolutionModes.ThrowException);
 			}
-
-			// Key checks resume only after every structure is restored, and unresolvable errors
-			// throw.
-			BriveVik.Easymap.Aggregation.Bindings.HierarchicalKeyBinding.ResumeHierarchicalKeyChecks(Document, false, BriveVik.Easymap.Aggregation.Bindings.HierarchicalKeyBinding.ErrorResolutionModes.ThrowException);
-
-			m_undoMgr.CancelContainer();
-			m_behandleteAsts = null;
+			finally
+			{
+				m_undoMgr.CancelContainer();
+				m_behandleteAsts = null;
+			}
 		}
 
 		/// <summary>
