@@ -149,7 +149,7 @@ namespace BriveVik.Easymap.Aggregation.Assignment {
                     IMask mask = maskprov.GetMask( AggregationStructure.GetRootAreaKeysIn( Struktur, key, AggregationStructure.CheckAreaInFlags.CACHEABLE_ONLY | AggregationStructure.CheckAreaInFlags.WITHIN_ACTIVE_MASK ) );
                     entry.Shape = mask.Mask;
                 } else if( bLayerIsPolygonLayer ) {
-                    entry.Shape = (PolyPolygonF)entry.Shape.ConvexHull;
+                    entry.Shape = (PolyPolygonF)((IPolygonBound)Struktur.Elements[key]).Shape.ConvexHull;
                 }
                 savedAssignments.Add( entry );
             }
