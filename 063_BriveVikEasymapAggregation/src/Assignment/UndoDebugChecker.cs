@@ -40,17 +40,17 @@ namespace BriveVik.Easymap.Aggregation.Assignment {
             if( c != um.CurrentUndoContainer ) {
                 var tr = new StackTrace();
                 string msg = string.Format( "{2} Fehler im Undostack (Erwartet:{0}, Gefunden:{1})\nStack: {3}",
-                        c.Name,
+                        c?.Name,
                         um.CurrentUndoContainer.Name,
                         "112013122011",
                         tr.ToString()
                         );
 
-                Trace.TraceError( "112013122011 Fehler im Undostack" );
+                Trace.TraceError( msg );
                 // The error dialog appears only with debug features on; otherwise the mismatch is
                 // only traced.
                 if( GlobalConfig.DebugFeatures ) {
-                    TraceHelper.DisplayError( null, new Exception( "112013122011 Fehler im Undostack" ), /*canContinue*/ false );
+                    TraceHelper.DisplayError( null, new Exception( msg ), /*canContinue*/ false );
                 }
             }
         }
