@@ -42,7 +42,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
             : base(doc, ast)
         {
             if (ast.BaseLayer is DataSourceBasedLatLonAdapterStructure)
-                BindTo = (ast.BaseLayer as DataSourceBasedLatLonAdapterStructure).DataSource.Name;
+                BindTo = (ast.BaseLayer as DataSourceBasedLatLonAdapterStructure).DataSource == null ? null : (ast.BaseLayer as DataSourceBasedLatLonAdapterStructure).DataSource.Name;
             else
                 throw new Exception("Bindung ist für dieses Element nicht sinnvoll.");
         }
