@@ -242,6 +242,8 @@ namespace BriveVik.Easymap.Aggregation.Bindings
                 {
                     return false;
                 }
+                if (!belongers.Cast<object>().Any())
+                    continue;
                 var belonger = belongers.Cast<object>().First();
                 // The parent derived from the key must equal the stored assignment. The first
                 // mismatch records a reason and ends the check.
@@ -981,7 +983,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
             var referenceStore = AggregationStructure.Reference as IWritableReference;
             // A reference store that is not ready is left alone. The derived parent is then
             // applied later by the integrity check that runs once the store becomes ready.
-            if (!AggregationStructure.Reference.Ready)
+            if (referenceStore == null || !AggregationStructure.Reference.Ready)
                 return;
 
             // The reference write below fires this binding's reference events. The counter makes
@@ -1100,7 +1102,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
             // NonAssignedFillChar when that option is on, the same way as the candidate above.
             key = ast.GetNextFreeHierarchicalKey(zuordnung, nCutLen);
 
-            if (FillNonAssignedWithFillChar)
+            if (FillNonAssignedWithFillChar && key != null)
             {
                 if (key.ToString().Length < BaseKeyLen)
                     key = Lengthen(key.ToString(), BaseKeyLen, CutSide, NonAssignedFillChar);
@@ -1469,6 +1471,7 @@ namespace BriveVik.Easymap.Aggregation.Bindings
                         if (oBaseKey == null)
                         {
                             SetSynchronizationError(Bindings_Resources.HierKeyBind_Err11);
+                            continue;
                         }
                         BaseStructure.DistrictPropertyStore.ChangeDistrictKey(key, oBaseKey);
                     }
