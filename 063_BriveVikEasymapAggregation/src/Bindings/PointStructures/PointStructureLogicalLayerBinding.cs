@@ -44,7 +44,7 @@ public class PointStructureLogicalLayerBinding : BaseDataBinder
 
         // Only names are stored, so the binding holds no object references until Bind looks both
         // objects up in the document.
-        BindTo = punktstruktur.Name;
+        BindTo = punktstruktur?.Name ?? throw new ArgumentException();
         BindFrom = gl.Name;
     }
 
