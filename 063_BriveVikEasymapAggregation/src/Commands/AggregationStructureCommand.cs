@@ -670,9 +670,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
             if (scci.StructureCreationInfos.Count != 0)
             {
-                // Only a creation info with no structure entries passes this check, yet entry 0 is
-                // read right after it. The texts passed to the exceptions only identify which
-                // check fired.
+                // Only a creation info with no structure entries passes this check; GetStructureInfo
+                // then creates entry 0 for this structure. The texts passed to the exceptions only
+                // identify which check fired.
                 throw new InvalidOperationException("114023052011_1");
             }
             StructureCreationInfo sci = scci.GetStructureInfo(0);
