@@ -150,7 +150,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
         public IDynamicGeographicStructure AskStructure(IWin32Window parentWindow, EMDocument doc, Predicate<IDynamicGeographicStructure> filter)
         {
-            var wizard = new WizardDialog();
+            using (var wizard = new WizardDialog())
+            {
             wizard.WizardMode = WizardModes.SinglePage;
             var page = new PageChooseStruktur();
             page.Document = doc;
@@ -180,6 +181,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 return null;
             SetPreselectedStruktur(page.Struktur, doc);
             return page.Struktur;
+            }
         }
 
         protected async Task OnDoCommand(CommandExecuteArgs commandExecuteArgs)
