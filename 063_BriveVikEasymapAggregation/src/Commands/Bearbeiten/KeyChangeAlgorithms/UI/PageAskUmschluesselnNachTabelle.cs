@@ -127,9 +127,14 @@ namespace BriveVik.Easymap.Aggregation.Commands.Bearbeiten.KeyChangeAlgorithms.U
         {
             DataSource = NewHierarchyStrutureWizardPage.GetDataSource(cbTables.SelectedItem);
         	IDataSource table = GetAsDataSource();
-        	// No columns can be offered without a table, and the Next/Finish state then keeps its
-        	// previous value.
-        	if (table == null) return;
+        	// No columns can be offered without a table, and the Next/Finish state then follows
+        	// the current data source.
+        	if (table == null)
+        	{
+        		CanNext = CanNextAllowed;
+        		CanFinish = m_bDefCanFinish && CanNext;
+        		return;
+        	}
         	
         	cbColumnKeys.Descriptor = TableUIDescriptor.Default;
         	cbColumnKeys.DataSource = table.VisibleConvertibleColumns().GetOrdered();
@@ -168,6 +173,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Bearbeiten.KeyChangeAlgorithms.U
             var colsAll = GetAsDataSource().VisibleConvertibleColumns();
             	
             var sortedColsNames = colsAll.Select(col => col.Name).ToList();
+            if (sortedColsNames.Count == 0) return null;
 
             const int i = 0;
             return GetAsDataSource().Columns[sortedColsNames[i]];
