@@ -388,7 +388,10 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			// wizard does not carry over to the next execution.
 			var oldStruktur1 = Struktur;
 			if (!AskMissingProps(commandExecuteArgs.GetParentWindow()))
+			{
+				Struktur = oldStruktur1;
 				return;
+			}
 			// Table, view and analysis are created inside one undo action. The finally block
 			// closes the action even if creation throws.
 			this.BeginUndoAction(this.SolidCaption);
@@ -403,8 +406,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			finally
 			{
 				this.EndUndoAction(false);
+				Struktur = oldStruktur1;
 			}
-			Struktur = oldStruktur1;
 		}
 
 		IEnumerable<EMAggregationStructureComponent> AvailableStructures
