@@ -113,6 +113,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 // Temporary data sources created by the wizard must be removed on cancel as well,
                 // not only after success.
                 wizard.DeleteTemporaryDataSources();
+                wizard.Dispose();
                 return;
             }
 
@@ -120,6 +121,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             {
                 // The wizard must yield exactly one structure description; any other count is
                 // treated as an internal error.
+                wizard.Dispose();
                 throw new Exception("114123052011");
             }
 
@@ -175,6 +177,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 EndUndoAction(false);
 
                 wizard.DeleteTemporaryDataSources();
+                wizard.Dispose();
             }
         }
 
@@ -267,8 +270,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
             var cc = newStore as DataSourceBasedDistrictDataProvider;
             var old = oldStore as DataSourceBasedDistrictDataProvider;
-            // Both stores must be data-source based; other provider types are not supported here.
-            if (cc == null || old == null)
+            // The new store must be data-source based; other provider types are not supported here.
+            if (cc == null)
                 throw new NotSupportedException();
 
             // Vorgehen: Anstelle des Kaskadeneffekts in dieser Funktion eine automatische Aktualisierung bei der
