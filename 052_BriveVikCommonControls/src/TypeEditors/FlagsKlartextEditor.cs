@@ -75,11 +75,15 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 			//Ermitteln des ausgewählten Wertes
 			int iKnick = 0;
-			// The result is the OR of all checked items; no checks gives 0.
+			int iCleared = 0;
+			// The result is the OR of all checked items, less the bits of items that were fully
+			// set and are now unchecked; no checks gives 0.
 			for( int i = 0; i < clb.Items.Count; i++ )
 				if( clb.GetItemChecked( i ) )
 					iKnick |= iaf[ i ];
-			return iKnick;
+				else if( ( iaf[ i ] & (int)value ) == iaf[ i ] )
+					iCleared |= iaf[ i ];
+			return iKnick & ~iCleared;
 			}
 		private int m_nIgnoreItemCheck = 0;
 		void Clb_ItemCheck( object sender, ItemCheckEventArgs e )
