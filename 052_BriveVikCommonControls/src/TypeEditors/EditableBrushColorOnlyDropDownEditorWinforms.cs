@@ -55,8 +55,8 @@ namespace BriveVik.Common.Controls.TypeEditors
 			}
 			catch
 			{
-				// On any failure a Color is returned instead of an EditableBrush.
-				return editColor;
+				// On any failure the value is returned unchanged.
+				return value;
 			}
 		}
 
