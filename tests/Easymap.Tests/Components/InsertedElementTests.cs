@@ -576,6 +576,38 @@ namespace Easymap.Tests.Components
             });
         }
 
+        // Inhalt's "..." drops its text field down; a text typed in it and Escape, which the field takes as Abbrechen, leave the
+        // Inhalt as it was (the drop-down closed on the Escape before the field saw it, and the text typed was taken).
+        [Fact]
+        public void EscapeInTheInhaltRowsDropDownFieldKeepsTheInhalt()
+        {
+            TextInEigenschaften((text, tabs, row) =>
+            {
+                string before = text.Text;
+                using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                        all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                        var field = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(all).OfType<BriveVik.Data.Common.Scripting.UI.ScriptingMultilineTextfield>().FirstOrDefault();
+                        if (field == null)
+                            return;
+                        timer.Stop();
+                        var box = all(field).OfType<System.Windows.Forms.TextBox>().Single();
+                        box.Text = "Neu";
+                        // Escape as the message loop hands it on: first to PreProcessMessage, then, if not taken there, to the box.
+                        var escape = System.Windows.Forms.Message.Create(box.Handle, 0x100, (IntPtr)System.Windows.Forms.Keys.Escape, IntPtr.Zero);
+                        if (!box.PreProcessMessage(ref escape))
+                            typeof(System.Windows.Forms.Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { escape });
+                    };
+                    timer.Start();
+                    row("Inhalt").Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                }
+                Assert.Equal(before, text.Text);
+            });
+        }
+
         [Fact]
         public void MovingThroughTheOpenAusrichtungListSetsNothingUntilItIsClosedOnAnEntry()
         {
