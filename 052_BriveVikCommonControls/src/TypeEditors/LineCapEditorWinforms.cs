@@ -51,7 +51,9 @@ public class LineCapEditorWinforms : BriveVik.Common.TypeEditors.LineCapEditor
     edSvc.DropDownControl(lcc);
 
     // If the user dismisses the list without choosing, the preselected item, if any, comes back.
-    return lcc.SelectedItem;
+    object result = lcc.SelectedItem;
+    lcc.Dispose();
+    return result;
   }
 
   private void lcc_SelectedIndexChanged(object sender, EventArgs e)
