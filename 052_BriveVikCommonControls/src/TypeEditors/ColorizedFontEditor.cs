@@ -147,6 +147,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 			{
 				ColorizedFont colorizedFont = (ColorizedFont)value;
 				System.Drawing.Font font = colorizedFont.Font;
+				// A new ColorizedFont has no font yet; it shows as an empty text.
+				if (font == null)
+					return string.Empty;
 				// The text is the family name followed by the size in parentheses, e.g.
 				// "Arial(9.75)"; the size is formatted with the current culture.
 				return font.FontFamily.GetName(0) + "(" + font.Size.ToString() + ")";
