@@ -73,5 +73,22 @@ namespace Easymap.Tests.Common
                 DegreeFormatter.UseDecimalDegree = decimalDegree;
             }
         }
+
+        [Fact]
+        public void APercentOpenedInItsSliderAndClosedUntouchedKeepsItsValue()
+        {
+            // 0.333 shows as 33 in the slider; closing it without a move must not round the value to 0.33.
+            object edited = new BriveVik.Common.Controls.TypeEditors.PercentEditorWinforms().EditValue(null, new DropDownService(), 0.333f);
+            Assert.Equal(0.333f, (float)edited);
+        }
+
+        // The property grid's drop-down, closed at once as by a click outside it.
+        class DropDownService : IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+        {
+            public object GetService(Type serviceType) => this;
+            public void CloseDropDown() { }
+            public void DropDownControl(System.Windows.Forms.Control control) { }
+            public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) => System.Windows.Forms.DialogResult.Cancel;
+        }
     }
 }
