@@ -65,6 +65,9 @@ namespace BriveVik.Maps.VectorTiles.IO.Pbf.Creation
                 result.Add((uint)zigZagXx);
                 result.Add((uint)zigZagYx);
             }
+            // A polygon ring ends with ClosePath (id 7, count 1).
+            if (geomType == Tile.GeomType.Polygon)
+                result.Add(GetCommand(7, 1));
             return result;
         }
 
