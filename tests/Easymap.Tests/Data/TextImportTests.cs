@@ -2,7 +2,9 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using BriveVik.Data.Providers.TextDataProvider;
+using BriveVik.Data.Providers.TextDataProvider.LtSpecialTextFormats;
 using Xunit;
 
 namespace Easymap.Tests.Data
@@ -34,6 +36,30 @@ namespace Easymap.Tests.Data
                 Assert.Equal(typeof(string), table.Columns["c"].DataType);
                 Assert.NotEqual(typeof(string), table.Columns["a"].DataType);
                 Assert.Equal(0, provider.Schema.Rows.Count);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SingleColumnSpecialTextFileKeepsEachLineWhole()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "Orte" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "Berlin Mitte\n\nHamburg Nord\n");
+            try
+            {
+                var provider = new LtSpecialFormatTextProvider { AutoDetectColumnHeaders = false };
+                provider.Filename = file;
+                // A column count of 1: no separator splits a line.
+                provider.MaxSeparators = 0;
+
+                DataTable table = provider.Table;
+
+                Assert.Equal(1, table.Columns.Count);
+                Assert.Contains(table.Rows.Cast<DataRow>(), r => Convert.ToString(r[0]) == "Berlin Mitte");
+                Assert.Contains(table.Rows.Cast<DataRow>(), r => Convert.ToString(r[0]) == "Hamburg Nord");
             }
             finally
             {
