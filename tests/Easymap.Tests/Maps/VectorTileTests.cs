@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Internal;
 using Mapbox.Vector.Tile;
 using ProtoBuf;
 using Xunit;
@@ -35,6 +37,21 @@ namespace Easymap.Tests.Maps
             var ring = area.Geometry.Single();
             Assert.Contains(ring, c => c.X == 100 && c.Y == 100);
             Assert.Equal(10, ring.Min(c => c.X));
+        }
+
+        [Fact]
+        public void PolygonRingWrittenToATileReadsBackClosed()
+        {
+            // A square of four corners, as the vector tile export writes a polygon ring.
+            var ring = new List<Coordinate> { new Coordinate { X = 10, Y = 10 }, new Coordinate { X = 100, Y = 10 },
+                new Coordinate { X = 100, Y = 100 }, new Coordinate { X = 10, Y = 100 } };
+
+            List<uint> geometry = GeometryWriter.ConvertGeometry(ring, Tile.GeomType.Polygon);
+            List<Coordinate> read = GeometryParser.ParseGeometry(geometry, Tile.GeomType.Polygon).Single();
+
+            Assert.Equal(5, read.Count);
+            Assert.Equal(10, read[4].X);
+            Assert.Equal(10, read[4].Y);
         }
 
         [Fact]
