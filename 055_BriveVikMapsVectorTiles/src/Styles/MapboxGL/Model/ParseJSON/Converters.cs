@@ -107,7 +107,8 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
                 int h = int.Parse(match.Groups["h"].Value);
                 double s = int.Parse(match.Groups["s"].Value) / 100.0;
                 double l = int.Parse(match.Groups["l"].Value) / 100.0;
-                var fa = float.Parse(match.Groups["a"].Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
+                if (!float.TryParse(match.Groups["a"].Value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out var fa))
+                    return false;
                 color = Color.FromHLSA(h, (float)l, (float)s, (byte)(255 * fa));
                 return true;
             }
