@@ -59,6 +59,35 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void LessThanFilterHidesFeatureWithoutTheProperty()
+        {
+            const string style = @"{""version"":8,""sources"":{""t"":{""type"":""vector""}},""layers"":[
+ {""id"":""towns"",""type"":""fill"",""source"":""t"",""source-layer"":""places"",""filter"":[""<"",""rank"",5],
+  ""paint"":{""fill-color"":""#3366cc""}}]}";
+
+            var generator = MapBoxStyleGenerator.FromJSONAsText(style);
+            var filter = generator.GetFilterForLayer(generator.GetAllLayerStyles().Single());
+
+            Assert.True(filter(new FilterData { Parameters = new Dictionary<string, object> { { "rank", 3L } }, GeometryType = "Polygon" }));
+            Assert.False(filter(new FilterData { Parameters = new Dictionary<string, object> { { "class", "town" } }, GeometryType = "Polygon" }));
+        }
+
+        [Fact]
+        public void StepOpacityTakesTheStopsOwnValueAtThatZoom()
+        {
+            const string style = @"{""version"":8,""sources"":{""t"":{""type"":""vector""}},""layers"":[
+ {""id"":""water"",""type"":""fill"",""source"":""t"",""source-layer"":""areas"",
+  ""paint"":{""fill-color"":""#3366cc"",""fill-opacity"":[""step"",[""zoom""],0.2,10,0.8]}}]}";
+
+            var layer = MapBoxStyleGenerator.FromJSONAsText(style).GetAllLayerStyles().Single();
+            var context = new VectorTileRenderScriptingContext(new Zoom(10), 50000);
+            context.SetFeatureProperties(() => new Dictionary<string, object>());
+            var brush = (SolidBrush)layer.Paint.FillColor.ToBrush(layer.Paint.FillOpacity, 10, context, null);
+
+            Assert.InRange((int)brush.Color.A, 203, 205);
+        }
+
+        [Fact]
         public void WmtsCapabilitiesAreReadAndTileIsFetchedFromLocalServer()
         {
             int port = FreePort();
