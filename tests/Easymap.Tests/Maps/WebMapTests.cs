@@ -193,6 +193,17 @@ namespace Easymap.Tests.Maps
             Assert.Equal(new[] { 0, 0, 3, 3 }, new[] { area.Item1.Col, area.Item1.Row, area.Item2.Col, area.Item2.Row });
         }
 
+        [Fact]
+        public void TheCoarsestScaleOfTheTileScalesFallsInTheFirstZoomLevel()
+        {
+            // A negative percent, the far end of the scale slider, gives the largest denominator of the scales.
+            var scales = BriveVik.Maps.Providers.SpecialSupports.MapScale.MercatorTiles;
+            var range = scales.GetRangeFromScale(scales.GetScaleFromPercent(-1));
+
+            Assert.NotNull(range);
+            Assert.Equal(1, range.Zoomlevel);
+        }
+
         /// <summary>Capabilities of one layer over lon 8..10, lat 48..50 whose tiles come from <paramref name="template"/>.</summary>
         [Fact]
         public void AddressWithOnlyAQueryIsDownloadedIntoTheCache()
