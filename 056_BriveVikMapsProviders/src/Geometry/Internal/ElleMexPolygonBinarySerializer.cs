@@ -114,7 +114,7 @@ internal class ElleMexPolygonBinarySerializer
         byte[]? fileData = null;
         ltReader.ReadElements(null);
 
-        fileData = ltReader.Read("Koordinaten", fileData);
+        fileData = ltReader.Read("Koordinaten", fileData, false);
         // Each point needs 8 bytes; a file of 80 bytes holds at most 10 points, and a larger
         // declared total would read past the end.
         if (fileData != null && pointCount > fileData.Length / (2 * sizeof(float)))
