@@ -146,6 +146,7 @@ namespace BriveVik.Data.Providers.OData.UI
             m_Provider.UseWindowsAuthentication = m_UseWindowsAuthentication;
             m_Provider.Username = m_Username;
             m_Provider.Password = m_Password;
+			_Changed = false;
 			return base.InternalCommit();
 		}
 
@@ -155,8 +156,8 @@ namespace BriveVik.Data.Providers.OData.UI
 		}
 
 		/// <summary>
-		/// The flag is set here and never cleared in this class, so even a value edited back to the
-		/// original still counts as a modification.
+		/// The flag is set here and cleared only by InternalCommit, so even a value edited back to
+		/// the original still counts as a modification.
 		/// </summary>
 		protected override void RaiseHasModificationsChanged()
 		{
