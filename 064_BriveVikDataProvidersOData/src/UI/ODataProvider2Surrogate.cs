@@ -45,6 +45,7 @@ namespace BriveVik.Data.Providers.OData.OData.UI
 		{
 			if (m_Url != m_Provider.Url)
 				m_Provider.Url = m_Url;
+			_Changed = false;
 			return base.InternalCommit();
 		}
 
