@@ -3,6 +3,8 @@ using System.Xml;
 using BriveVik.Common.Xml.Special;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
+using BriveVik.Geometry;
+using BriveVik.Maps.Providers.Geometry;
 using Xunit;
 
 namespace Easymap.Tests.Common
@@ -60,6 +62,37 @@ namespace Easymap.Tests.Common
                 var read = new BrushSerializer();
                 read.ReadXml(reader);
                 Assert.Equal(WrapMode.TileFlipX, ((LinearGradientBrush)read.Brush).WrapMode);
+            }
+        }
+
+        [Fact]
+        public void PolygonWrittenInTheLegacyFormatReadsBack()
+        {
+            var serializer = new PolygonSerializer { PolygonSerializerMode = PolygonSerializerModes.Legacy };
+            var polygon = new PolygonF(new RectangleF(1, 2, 3, 4));
+            var polyOutput = new StringWriter();
+            var singleOutput = new StringWriter();
+            using (var writer = XmlWriter.Create(polyOutput))
+            {
+                writer.WriteStartElement("Shape");
+                serializer.Write((PolyPolygonF)polygon, writer);
+                writer.WriteEndElement();
+            }
+            using (var writer = XmlWriter.Create(singleOutput))
+            {
+                writer.WriteStartElement("Shape");
+                serializer.Write(polygon, writer);
+                writer.WriteEndElement();
+            }
+            using (var reader = XmlReader.Create(new StringReader(polyOutput.ToString())))
+            {
+                reader.MoveToContent();
+                Assert.Equal(12, serializer.ReadPolyPolygon(reader).Area, 3);
+            }
+            using (var reader = XmlReader.Create(new StringReader(singleOutput.ToString())))
+            {
+                reader.MoveToContent();
+                Assert.Equal(polygon.Points, serializer.ReadPolygon(reader).Points);
             }
         }
     }
