@@ -1,3 +1,4 @@
+using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using Xunit;
@@ -36,6 +37,16 @@ namespace Easymap.Tests.Geometry
             Assert.Equal(12, withHole.Area, 3);
             Assert.False(withHole.Contains(new PointF(2, 2)));
             Assert.True(withHole.Contains(new PointF(0.5f, 0.5f)));
+        }
+
+        [Fact]
+        public void RectangleSearchFindsThePointsOnItsLeftEdge()
+        {
+            var tree = new M2DTree();
+            tree.insertRange(new[] { new PointF(0, 0), new PointF(1, 0), new PointF(1, 1), new PointF(1, 2), new PointF(2, 0) }
+                .Select(p => (IPointF)new TaggedPoint(p)));
+
+            Assert.Equal(3, tree.getPointsInRect(new RectangleF(1, -1, 0.5f, 4)).Count());
         }
     }
 }
