@@ -154,8 +154,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
 
 		/// <summary>
-		/// Struktur1/Struktur2 are saved first and restored after a completed run, so values chosen
-		/// in the dialog do not stick to this command instance and the next run asks again.
+		/// Struktur1/Struktur2 are saved first and restored after the run, even one that throws, so
+		/// values chosen in the dialog do not stick to this command instance and the next run asks
+		/// again.
 		/// </summary>
 		protected override async Task OnExecuteAsync(CommandExecuteArgs commandExecuteArgs)
 		{
@@ -185,10 +186,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			finally
 			{
 				EndUndoAction(false);
+				Struktur1 = oldStruktur1;
+				Struktur2 = oldStruktur2;
 			}
-
-			Struktur1 = oldStruktur1;
-			Struktur2 = oldStruktur2;
 		}
 		
 		public EMAggregationStructureComponent Struktur1 { get; set; }
