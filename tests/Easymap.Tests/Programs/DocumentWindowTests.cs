@@ -1299,6 +1299,26 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ResetOnAChosenLocationSymbolInTheSettingsGridBringsBackTheDefaultSymbol()
+        {
+            // Gebietsorganisation settings: a symbol chosen for the finest district locations, then Zurücksetzen on
+            // it, as the settings grid resets a property.
+            var settings = BriveVik.Easymap.Aggregation.AggregationGlobalSettings.Instance;
+            var symbol = System.ComponentModel.TypeDescriptor.GetProperties(settings)["AggLocSymbol1"];
+            try
+            {
+                settings.AggLocSymbol1 = settings.AggLocSymbol2;
+                Assert.True(symbol.CanResetValue(settings));
+                symbol.ResetValue(settings);
+                Assert.False(symbol.ShouldSerializeValue(settings));
+            }
+            finally
+            {
+                BriveVik.Common.Registry.Registry.Default.ResetValue("Settings", "AggLocSymbol1");
+            }
+        }
+
+        [Fact]
         public void ASettingChangedInTheSettingsDialogAsksWhetherItAppliesToTheDocumentOrToAll()
         {
             EMDocument doc = NewDocument();
