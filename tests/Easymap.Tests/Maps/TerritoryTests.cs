@@ -385,6 +385,42 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ADocumentSavedOutsideThePlanningModeOpensOutsideItWhenTheProgramStartsInIt()
+        {
+            if (BriveVik.Easymap.App.EMApplication.Current == null)
+                BriveVik.Easymap.App.EMApplication.Create();
+            var app = BriveVik.Easymap.App.EMApplication.Current;
+            var edition = app.Edition;
+            try
+            {
+                // A document's properties saved with the planning mode off.
+                app.Edition = BriveVik.Easymap.App.EMApplication.EMEdition.District;
+                var saved = new StringWriter();
+                using (var writer = System.Xml.XmlWriter.Create(saved))
+                {
+                    writer.WriteStartElement("DocumentWideProperties");
+                    new BriveVik.Easymap.Aggregation.AggregationDocWideProperties().WriteXml(writer);
+                    writer.WriteEndElement();
+                }
+                // Extras > Einstellungen: "Im Planungsmodus starten", then the document opened.
+                BriveVik.Easymap.GlobalSettings.Current.StartWithPlanungsmodus = true;
+                var properties = new BriveVik.Easymap.Aggregation.AggregationDocWideProperties();
+                Assert.True(properties.UsePlanungsmodus);
+                using (var reader = System.Xml.XmlReader.Create(new StringReader(saved.ToString())))
+                {
+                    reader.MoveToContent();
+                    properties.ReadXml(reader);
+                }
+                Assert.False(properties.UsePlanungsmodus);
+            }
+            finally
+            {
+                BriveVik.Common.Registry.Registry.Default.ResetValue("Settings", "StartWithPlanungsmodus");
+                app.Edition = edition;
+            }
+        }
+
+        [Fact]
         public void TheDistrictMenuOffersTheTerritoryOptimisationOfANewLevel()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-menu");
