@@ -75,20 +75,21 @@ namespace BriveVik.Common.Controls.Wizard.Special
         /// </summary>
         public static object ChooseItems(IWin32Window owner, string title, string question, IEnumerable availableItems, string helpKeyword)
         {
-            ChooseItemDialog dlg = new ChooseItemDialog();
+            using (ChooseItemDialog dlg = new ChooseItemDialog())
+            {
+                dlg.Title = title;
+                dlg.Page.Caption  = title;
+                dlg.Title = title;
+                dlg.Page.Description = question;
+                dlg.Page.Items= availableItems;
+                dlg.Page.MultiSelect = true;
+                dlg.SetHelpProvider("");
+                dlg.HelpKeyword = helpKeyword;
+                if (dlg.ShowDialog(owner) != DialogResult.OK)
+                    return null;
 
-            dlg.Title = title;
-            dlg.Page.Caption  = title;
-            dlg.Title = title;
-            dlg.Page.Description = question;
-            dlg.Page.Items= availableItems;
-            dlg.Page.MultiSelect = true;
-            dlg.SetHelpProvider("");
-            dlg.HelpKeyword = helpKeyword;
-            if (dlg.ShowDialog(owner) != DialogResult.OK)
-                return null;
-
-            return dlg.Page.SelectedItems;
+                return dlg.Page.SelectedItems;
+            }
         }
     }
 }
