@@ -38,6 +38,27 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // A page put in place of another through Pages[i] is the one the wizard then shows, where it showed nothing.
+        [Fact]
+        public void APageReplacedInThePagesIsTheOneShown()
+        {
+            using (var dialog = new WizardDialog())
+            {
+                var first = new WizardPage();
+                var replacement = new WizardPage();
+                dialog.AddPage(first);
+                dialog.AddPage(new WizardPage());
+                dialog.Pages[1] = replacement;
+                dialog.Show();
+
+                dialog.NextButton.PerformClick();
+                Assert.Same(replacement, dialog.ActivePage);
+                Assert.Same(dialog, replacement.FindForm());
+                Assert.True(replacement.Visible);
+                dialog.Close();
+            }
+        }
+
         // Kartenmappe freigeben: the login page marks itself Skip once Weiter is pressed, so Zurück from "Art der
         // Veröffentlichung" passes over it as Weiter does (it went back to it, where Weiter and Zurück were off).
         [Fact]
