@@ -45,8 +45,11 @@ namespace BriveVik.Common.Controls.TypeEditors
 			form.ShowColor = true;
 			if (colorizedFont != null)
 			{
-				form.FontSize = colorizedFont.Font.Size;
-				form.Font = colorizedFont.Font;
+				if (colorizedFont.Font != null)
+				{
+					form.FontSize = colorizedFont.Font.Size;
+					form.Font = colorizedFont.Font;
+				}
 				form.Color = colorizedFont.Color;
 			}
 
@@ -69,6 +72,7 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 				value = colorizedFont;
 			}
+			form.Dispose();
 			// Cancel returns the unchanged input, so the property keeps its value.
 			return value;
 		}
@@ -143,6 +147,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 			{
 				ColorizedFont colorizedFont = (ColorizedFont)value;
 				System.Drawing.Font font = colorizedFont.Font;
+				// A new ColorizedFont has no font yet; it shows as an empty text.
+				if (font == null)
+					return string.Empty;
 				// The text is the family name followed by the size in parentheses, e.g.
 				// "Arial(9.75)"; the size is formatted with the current culture.
 				return font.FontFamily.GetName(0) + "(" + font.Size.ToString() + ")";

@@ -58,9 +58,9 @@ namespace BriveVik.Common.Controls.TypeEditors
 				// The value must be a boxed int; any other type throws on these casts.
 				if( i == (int)value )
 					clb.SelectedIndex = item;
-				// An item is checked when it shares any bit with the value, so a combined item
-				// counts as checked if only part of it is set.
-				if( ( i & (int)value ) != 0 )
+				// An item is checked when all of its bits are set in the value, so a combined item
+				// counts as checked only if it is fully set.
+				if( ( i & (int)value ) == i )
 					clb.SetItemChecked( item, true );
 				// Kept parallel to clb.Items so the result can be rebuilt by index.
 				iaf.Add( i );
@@ -75,11 +75,15 @@ namespace BriveVik.Common.Controls.TypeEditors
 
 			//Ermitteln des ausgewählten Wertes
 			int iKnick = 0;
-			// The result is the OR of all checked items; no checks gives 0.
+			int iCleared = 0;
+			// The result is the OR of all checked items, less the bits of items that were fully
+			// set and are now unchecked; no checks gives 0.
 			for( int i = 0; i < clb.Items.Count; i++ )
 				if( clb.GetItemChecked( i ) )
 					iKnick |= iaf[ i ];
-			return iKnick;
+				else if( ( iaf[ i ] & (int)value ) == iaf[ i ] )
+					iCleared |= iaf[ i ];
+			return iKnick & ~iCleared;
 			}
 		private int m_nIgnoreItemCheck = 0;
 		void Clb_ItemCheck( object sender, ItemCheckEventArgs e )

@@ -59,6 +59,35 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void LessThanFilterHidesFeatureWithoutTheProperty()
+        {
+            const string style = @"{""version"":8,""sources"":{""t"":{""type"":""vector""}},""layers"":[
+ {""id"":""towns"",""type"":""fill"",""source"":""t"",""source-layer"":""places"",""filter"":[""<"",""rank"",5],
+  ""paint"":{""fill-color"":""#3366cc""}}]}";
+
+            var generator = MapBoxStyleGenerator.FromJSONAsText(style);
+            var filter = generator.GetFilterForLayer(generator.GetAllLayerStyles().Single());
+
+            Assert.True(filter(new FilterData { Parameters = new Dictionary<string, object> { { "rank", 3L } }, GeometryType = "Polygon" }));
+            Assert.False(filter(new FilterData { Parameters = new Dictionary<string, object> { { "class", "town" } }, GeometryType = "Polygon" }));
+        }
+
+        [Fact]
+        public void StepOpacityTakesTheStopsOwnValueAtThatZoom()
+        {
+            const string style = @"{""version"":8,""sources"":{""t"":{""type"":""vector""}},""layers"":[
+ {""id"":""water"",""type"":""fill"",""source"":""t"",""source-layer"":""areas"",
+  ""paint"":{""fill-color"":""#3366cc"",""fill-opacity"":[""step"",[""zoom""],0.2,10,0.8]}}]}";
+
+            var layer = MapBoxStyleGenerator.FromJSONAsText(style).GetAllLayerStyles().Single();
+            var context = new VectorTileRenderScriptingContext(new Zoom(10), 50000);
+            context.SetFeatureProperties(() => new Dictionary<string, object>());
+            var brush = (SolidBrush)layer.Paint.FillColor.ToBrush(layer.Paint.FillOpacity, 10, context, null);
+
+            Assert.InRange((int)brush.Color.A, 203, 205);
+        }
+
+        [Fact]
         public void WmtsCapabilitiesAreReadAndTileIsFetchedFromLocalServer()
         {
             int port = FreePort();
@@ -162,6 +191,17 @@ namespace Easymap.Tests.Maps
             var area = TileSetRasterProvider.GetTileAddressArea(BriveVik.Maps.Providers.OgcApi.Tiles.TileSystem.VirtualEarthTileSystem, 2, new RectangleF(-180, -90, 360, 180));
 
             Assert.Equal(new[] { 0, 0, 3, 3 }, new[] { area.Item1.Col, area.Item1.Row, area.Item2.Col, area.Item2.Row });
+        }
+
+        [Fact]
+        public void TheCoarsestScaleOfTheTileScalesFallsInTheFirstZoomLevel()
+        {
+            // A negative percent, the far end of the scale slider, gives the largest denominator of the scales.
+            var scales = BriveVik.Maps.Providers.SpecialSupports.MapScale.MercatorTiles;
+            var range = scales.GetRangeFromScale(scales.GetScaleFromPercent(-1));
+
+            Assert.NotNull(range);
+            Assert.Equal(1, range.Zoomlevel);
         }
 
         /// <summary>Capabilities of one layer over lon 8..10, lat 48..50 whose tiles come from <paramref name="template"/>.</summary>
