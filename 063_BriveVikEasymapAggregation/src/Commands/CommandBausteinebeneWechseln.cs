@@ -183,6 +183,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
             var oldBaseLayer = Struktur.BaseLayer;
 
             var dlg = new AggUI.NewHierarchyWizard();
+            try
+            {
             dlg.StructureType = Struktur.StructureType;
             dlg.Document = Document;
             this.InitWithStructure(dlg.CreationInfo);
@@ -374,6 +376,11 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
             TryRenameReferenceFromColumn();
             NewBaseStructure = null;
+            }
+            finally
+            {
+                dlg.Dispose();
+            }
         }
 
         /// <summary>
