@@ -44,6 +44,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
             // The names passed on cover the selected structure and every structure that depends on
             // it.
             IEnumerable<string> names = layers.Select(ast => ast.Name);
+            if (CopyViews)
+                names = names.Concat(GetViews());
             ClipboardHelper.CopyComponents(Document, names);
         }
 
