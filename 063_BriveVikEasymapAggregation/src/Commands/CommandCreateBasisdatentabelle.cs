@@ -200,7 +200,12 @@ namespace BriveVik.Easymap.Aggregation.Commands
             foreach (GeographicLayer geoLayer in LayerFinder.GetLayersFor(gs, doc))
             {
                 if (layer == null)
+                {
                     layer = geoLayer;
+                    blnMapLayerFound = geoLayer.Control == doc.ActivePage.MapContainer;
+                    if (blnMapLayerFound && (geoLayer.HasFocus || geoLayer.Selected))
+                        break;
+                }
                 else if (geoLayer.Control == doc.ActivePage.MapContainer)
                 {
                     if (!blnMapLayerFound)
