@@ -228,7 +228,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
       StringBuilder sb = new StringBuilder();
       foreach (ILayerElement lel in lels.Take(20))
         sb.AppendLine(lel.ToString());
-      if (lels.Count() > 10)
+      if (lels.Count() > 20)
         sb.AppendLine("...");
       m_failedMessage = sb.ToString();
     }
