@@ -131,6 +131,7 @@ namespace BriveVik.Easymap.Aggregation.Commands {
 				}
 			} finally {
 				selectPage.NextPressed -= Page_NextPressed;
+				wizard.Dispose();
 			}
 			return true;
 		}
