@@ -611,11 +611,10 @@ namespace BriveVik.Easymap.Aggregation.Commands {
 				elemKey = key.TrimStart('0');
 			}
 
-			// The postfix is appended to the unpadded, untrimmed text in key, so any padding or
-			// trimming from the steps above is discarded whenever a postfix is set. For example,
-			// "7" with keyLen 3 and postfix "x" gives "7x", not "007x".
+			// The postfix is appended to the padded or trimmed text, so the steps above are kept
+			// when a postfix is set. For example, "7" with keyLen 3 and postfix "x" gives "007x".
 			if (!string.IsNullOrEmpty(keyPostfix) && key != null) {
-				elemKey = key + keyPostfix;
+				elemKey = elemKey.ToString() + keyPostfix;
 			}
 			return elemKey;
 		}
