@@ -62,7 +62,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
             if (CancelExecution(commandExecuteArgs)) return Task.CompletedTask;
 
-            NewHierarchyWizard dlg = new NewHierarchyWizard();
+            using NewHierarchyWizard dlg = new NewHierarchyWizard();
             dlg.StructureType = AggregationStructure.AggregationStructureTypes.Higher;
             dlg.Document = Document;
             InitWizardDialog(dlg, GetXamlImageContent(), true);
