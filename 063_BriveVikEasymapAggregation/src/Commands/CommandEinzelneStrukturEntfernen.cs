@@ -128,8 +128,10 @@ namespace BriveVik.Easymap.Aggregation.Commands
             
             if (IsGroebsteEbene)
             {
-                CommandStrukturLoeschen serieInner = new CommandStrukturLoeschen(this.Struktur, Document);
-                await serieInner.ExecuteAsync(commandExecuteArgs.ExecutionContext);
+                using (CommandStrukturLoeschen serieInner = new CommandStrukturLoeschen(this.Struktur, Document))
+                {
+                    await serieInner.ExecuteAsync(commandExecuteArgs.ExecutionContext);
+                }
                 return;
             }
 
@@ -171,8 +173,10 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 //alle Standorte, die auf diese Ebene zeigen löschen
                 foreach (AggregationStructure ast4 in this.Struktur.GetDirectDependentLayers(AlleStrukturen).NurStandorte().KeineGeloeschten())
                 {
-                    CommandStrukturLoeschen deleteStand = new CommandStrukturLoeschen(ast4 as Easymap.Aggregation.Components.EMAggregationStructureComponent, this.Document);
-                    await deleteStand.ExecuteAsync(commandExecuteArgs.ExecutionContext);
+                    using (CommandStrukturLoeschen deleteStand = new CommandStrukturLoeschen(ast4 as Easymap.Aggregation.Components.EMAggregationStructureComponent, this.Document))
+                    {
+                        await deleteStand.ExecuteAsync(commandExecuteArgs.ExecutionContext);
+                    }
                 }
 
                 //alle folgenden Distriktebenen in der Hierarchie hochziehen
