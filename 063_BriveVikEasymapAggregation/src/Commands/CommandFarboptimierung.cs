@@ -84,19 +84,21 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 var options = GetDefaultOptions(Document, Struktur);
                 if (commandExecuteArgs.GetParentWindow() != null)
                 {
-                    var dlg = new DlgFarboptimierung();
-                    dlg.PageFarboptimierung.Options = options;
-                    dlg.PageFarboptimierung.Struktur = Struktur;
-                    dlg.PageFarboptimierung.UeberStrukturen = avrg;
-                    dlg.PageFarboptimierung.UeberStruktur = ueber;
-                    InitWizardDialog(dlg, GetXamlImageContent(), true);
-                    if (dlg.ShowDialog(commandExecuteArgs.GetParentWindow()) != DialogResult.OK)
-                        return;
-                    ueber = dlg.PageFarboptimierung.UeberStruktur;
-                    options = dlg.PageFarboptimierung.Options;
-                    // Settings are stored per structure under "Farboptimierung " plus its name;
-                    // GetDefaultOptions reads them back from the same key.
-                    Document.DocumentProperties.PropertyBag["Farboptimierung " + Struktur.Name] = ObjectToStringConverter.ToXmlString(new FarboptimierungOptionenSerializable(dlg.PageFarboptimierung.Options), commandExecuteArgs.ExecutionContext);
+                    using (var dlg = new DlgFarboptimierung())
+                    {
+                        dlg.PageFarboptimierung.Options = options;
+                        dlg.PageFarboptimierung.Struktur = Struktur;
+                        dlg.PageFarboptimierung.UeberStrukturen = avrg;
+                        dlg.PageFarboptimierung.UeberStruktur = ueber;
+                        InitWizardDialog(dlg, GetXamlImageContent(), true);
+                        if (dlg.ShowDialog(commandExecuteArgs.GetParentWindow()) != DialogResult.OK)
+                            return;
+                        ueber = dlg.PageFarboptimierung.UeberStruktur;
+                        options = dlg.PageFarboptimierung.Options;
+                        // Settings are stored per structure under "Farboptimierung " plus its name;
+                        // GetDefaultOptions reads them back from the same key.
+                        Document.DocumentProperties.PropertyBag["Farboptimierung " + Struktur.Name] = ObjectToStringConverter.ToXmlString(new FarboptimierungOptionenSerializable(dlg.PageFarboptimierung.Options), commandExecuteArgs.ExecutionContext);
+                    }
                 }
                 else
                 {
