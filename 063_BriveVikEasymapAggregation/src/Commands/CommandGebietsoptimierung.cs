@@ -552,16 +552,21 @@ namespace BriveVik.Easymap.Aggregation.Commands
             if (wiz.ShowDialog(parentWindow) != DialogResult.OK)
             {
                 wiz.Dispose();
+                oo.Dispose();
                 return;
             }
             // Nothing is selected, or the wizard produced no data; the command ends without
             // changes.
             if (wiz.SelectedStructures.Count() == 0)
             {
+                wiz.Dispose();
+                oo.Dispose();
                 return;
             }
             if (wiz.Optionen.Data == null)
             {
+                wiz.Dispose();
+                oo.Dispose();
                 return;
             }
 
@@ -573,6 +578,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
                     // level. Otherwise the command ends without changes.
                     if (wiz.LocationStructures[ast] == null || wiz.LocationStructures[ast].Elements.Count == 0)
                     {
+                        wiz.Dispose();
+                        oo.Dispose();
                         return;
                     }
                 }
@@ -700,7 +707,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                                 await DoAutonamingAsync(commandExecuteArgs.GetParentWindow(), wiz.SelectedStructures, oo);
                             }
                         }
-                        abortByErrorOccured = oo.Cancelled;
+                        abortByErrorOccured = abortByErrorOccured || oo.Cancelled;
                         // Unsynchronized hierarchical keys after optimization are reported as
                         // missing free keys, and the run is rolled back.
                         if (!CheckHierarchieOk(sh))
