@@ -153,9 +153,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
         protected override void OnAfterAbfrageCreated(InsertAbfrageContext ctx)
         {
-            // Calls the base's column hook, not OnAfterAbfrageCreated; the name lookup below needs
+            // Calls the base's after-created hook first; the name lookup below needs
             // the view's list to exist.
-            base.OnAfterColumnsSelected(ctx);
+            base.OnAfterAbfrageCreated(ctx);
 
             if (ctx.ExtendedProperties.ContainsKey("LiegtInColOuterIndex"))
             {
