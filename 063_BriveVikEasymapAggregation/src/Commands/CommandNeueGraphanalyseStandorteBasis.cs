@@ -205,12 +205,11 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			// Appends successive names until the caption is unique among the document's views.
 			while (Document.ViewManager.Views.FindByCaption(vw.Caption) != null)
 				vw.Caption = LTComponentHelper.GetNextName(vw.Caption, false);
-			// Abfrage im Dokument anlegen
-			await DocumentHelper.CreateEMViewAsync(Document, vw, false);
-
 			// sets out colum in the given outerdatasource by OuterColIdxFrom
 			if (nOuterColIdxFrom < 0 || nOuterColIdxTo < 0)
 				throw new Exception("Passende Spalten nicht gefunden");
+			// Abfrage im Dokument anlegen
+			await DocumentHelper.CreateEMViewAsync(Document, vw, false);
 			// The view name is used later to look the query up again in the ViewManager.
 			ctx.AbfrageName = vw.Name;
 			ctx.FromColName = ds.Columns[nOuterColIdxFrom].Name;
@@ -334,10 +333,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 		private void InsertAnalyse(IWin32Window parentWindow,
 			InsertAbfrageContext ctx)
 		{
-			// Auswahl Standortebene + Karte
-			AskMissingInfos(parentWindow);
-			// A null context means the query was not built. In that case the dialogs have still
-			// been shown above.
+			// A null context means the query was not built.
 			if (ctx == null || ctx.AbfrageName == null)
 				return;
 			if (Destination == null)
@@ -440,8 +436,15 @@ namespace BriveVik.Easymap.Aggregation.Commands
 			GeographicLayer dstOld = DstLayer;
 			try
 			{
+				IWin32Window parentWindow = commandExecuteArgs.GetParentWindow();
+				// Auswahl Standortebene + Karte
+				AskMissingInfos(parentWindow);
+				if (Destination == null || SrcLayer == null || DstLayer == null)
+					return;
+				if (SrcLayer.GeographicArea != DstLayer.GeographicArea)
+					return;
 				InsertAbfrageContext ctx = await InsertAbfrageAsync();
-				InsertAnalyse(commandExecuteArgs.GetParentWindow(), ctx);
+				InsertAnalyse(parentWindow, ctx);
 			}
 			finally
 			{
