@@ -119,7 +119,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
       uint nStepR = (uint)Math.Max((Struktur.BaseLayer.Elements.Count / nMaxChecks), 1); // Wir wollen hier schon, dass nicht mehr Prüfungen durchgeführt werden, als bis zum Erreichen der maximalen Test-Intitialisierungsrecordzahl
       for (uint nI = 0; nI < Struktur.BaseLayer.Elements.Count; nI += nStepR)
       {
-        if (nI > nMaxChecks)
+        if (nI / nStepR > nMaxChecks)
           return true;
 
         object baseKey = Struktur.BaseLayer.Elements[nI].Key;
