@@ -198,7 +198,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 var cmd = CreateInnerCommand();
                 // The inner command takes this command's text so the undo entry shows the
                 // level-wide caption.
-                if (cmd != null) { cmd.Text = this.Text; cmd.Execute(commandExecuteArgs.ExecutionContext, Struktur, Struktur!.DistrictPropertyStore.StoredKeys.Cast<object>()); }
+                if (cmd != null) { cmd.Text = this.Text; cmd.Execute(commandExecuteArgs.ExecutionContext, Struktur, ((AggregationStructure)Struktur!).CurrentDistrictKeys.Cast<object>()); }
             }
         }
     }
