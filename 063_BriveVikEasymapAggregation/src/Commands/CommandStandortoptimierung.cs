@@ -50,9 +50,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
             if (!IsStandortebene) throw new Exception(Command_Resources.ErrDieserBefehlStehtNurFuerStandorteebenenZurVerfuegung);
             var sh = GetMStructureHierarchyUpward(false);
-            Standortoptimierungsoptionen oo = new Standortoptimierungsoptionen();
+            using Standortoptimierungsoptionen oo = new Standortoptimierungsoptionen();
 
-            Standortoptimierungswizard wiz = new Standortoptimierungswizard();
+            using Standortoptimierungswizard wiz = new Standortoptimierungswizard();
             wiz.Document = Document;
             wiz.OptimizedStructure = Struktur;
             wiz.Optionen = oo;
@@ -101,9 +101,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 }
             }
 
-            // The options are disposed only after the optimization and credit use are done with
-            // them.
-            oo.Dispose();
+            // The options are disposed at the end of the method, only after the optimization and
+            // credit use are done with them.
             if (bDoRollback) RollbackByLastUndo();
         }
     }
