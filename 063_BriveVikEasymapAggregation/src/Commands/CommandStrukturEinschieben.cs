@@ -205,7 +205,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
             nhw.Mode = NewHierarchyWizard.NewHierarchyModes.CaptionsAndInsertMapsOnly;
             InitWizardDialog(nhw, GetXamlImageContent(), true);
           
-            if (nhw.ShowDialog(commandExecuteArgs.GetParentWindow()) != DialogResult.OK)
+            DialogResult wizardResult = nhw.ShowDialog(commandExecuteArgs.GetParentWindow());
+            nhw.Dispose();
+            if (wizardResult != DialogResult.OK)
                 return;
 
             // Copied only after the wizard closes with OK, so the new level takes the
@@ -410,6 +412,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
                     // belong to the previous base layer.
                     AssignmentHelper.ClearReference(SuperStructure, Document);
                 }
+                AddUndo(
+                 "CommandInsertSandwichStructure: Ändern des Base-Layers der SuperStructure",
+                 new PropertyChangeUndo(SuperStructure, "BaseLayer", ((AggregationStructure)SuperStructure).BaseLayer, ast));
                 ((AggregationStructure)SuperStructure).BaseLayer = (IGeographicStructure)ast;
                 if (!isHierarchicalStructure)
                 {
