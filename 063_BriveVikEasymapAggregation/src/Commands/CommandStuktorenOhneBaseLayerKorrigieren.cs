@@ -108,7 +108,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 					// an ILTComponent cannot be bound.
 					ILTComponent _bestMatchingBaseLayerComponent = _candidate as ILTComponent;
 					if (_bestMatchingBaseLayerComponent == null)
-						BaseLayerHolderComponent.Find(((LTContainer) Document.AggregationStructureManager).Items, _bestMatchingBaseLayerComponent as ILogicalLayer);
+						_bestMatchingBaseLayerComponent = BaseLayerHolderComponent.Find(((LTContainer) Document.AggregationStructureManager).Items, _candidate as ILogicalLayer) as ILTComponent;
 					
 					// Still null here means no usable component, so this level is counted as not
 					// fixed.
