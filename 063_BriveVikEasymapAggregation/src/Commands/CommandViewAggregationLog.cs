@@ -87,6 +87,13 @@ namespace BriveVik.Easymap.Aggregation.Commands
             get { return @"}"; }
         }
 
+        private static string EscapeRtf(string text)
+        {
+            if (text == null)
+                return null;
+            return text.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}");
+        }
+
         private string RtfMsgs
         {
             get
@@ -107,15 +114,15 @@ namespace BriveVik.Easymap.Aggregation.Commands
                     if (!object.Equals(lastCategory, logEntry.MessageCategory))
                     {
                         sb.Append(@"\b\f0\fs28 ");
-                        sb.Append(logEntry.MessageCategory);
+                        sb.Append(EscapeRtf(logEntry.MessageCategory));
                         sb.Append(@"\par");
                         lastCategory = logEntry.MessageCategory;
                     }
 
                     sb.Append(@"\b0\fs22 ");
 
-                    // Messages are appended as they are, without escaping RTF control characters.
-                    sb.Append(logEntry.Message);
+                    // Messages are appended with backslashes and braces escaped for RTF.
+                    sb.Append(EscapeRtf(logEntry.Message));
                     sb.Append(@"\line ");
                 }
 
