@@ -81,6 +81,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             dlg.Pages.Add(page);
 
             dlg.ShowDialog(commandExecuteArgs.GetParentWindow());
+            dlg.Dispose();
 
         }
 
