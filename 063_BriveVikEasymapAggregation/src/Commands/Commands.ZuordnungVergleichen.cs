@@ -235,9 +235,9 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
 			host.AddColumnDefinition(siLeft, ds1.InvariantFromColumnName);
 			host.AddColumnDefinition(siLeft, ds1.InvariantToColumnName);
-			// The column is looked up in the right source under table 1's assignment column name,
-			// so both tables are expected to use the same column names.
-			ColumnDefinition cdZUAlt = host.AddColumnDefinition(siRight, ds1.InvariantToColumnName);
+			// The column is looked up in the right source under table 2's own assignment column
+			// name.
+			ColumnDefinition cdZUAlt = host.AddColumnDefinition(siRight, ds2.InvariantToColumnName);
 
 			string cZuordnung1 = ((LTComponent)((DataSourceBase)ds1.InvariantDataSource).Columns[ds1.InvariantToColumnName]).Caption;
 			string cZuordnung2 = ((LTComponent)((DataSourceBase)ds2.InvariantDataSource).Columns[ds2.InvariantToColumnName]).Caption;
