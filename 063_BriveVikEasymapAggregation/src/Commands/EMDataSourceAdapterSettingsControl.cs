@@ -182,7 +182,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
          {
             // Also true when no coupling definition exists yet.
             return tableKopplungSelector1.KopplungDefinition == null ||
-               tableKopplungSelector1.KopplungDefinition.GetMatchQuality() ==
+               tableKopplungSelector1.KopplungDefinition.GetMatchQuality() !=
                RowValuesMatchQualities.Ok;
          }
       }
@@ -388,7 +388,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
          cbSpalte.SelectedItem = GetBestValueToColumn();
          // The current mode is read before the column change has refilled the mode box, so it can
          // be any item left in it.
-         cbAggregation.SelectedItem = GetBestAggregationMode((Column)cbSpalte.SelectedItem, (AggregationMode)cbAggregation.SelectedItem);
+         cbAggregation.SelectedItem = GetBestAggregationMode((Column)cbSpalte.SelectedItem, (cbAggregation.SelectedItem as AggregationMode?) ?? AggregationMode.Sum);
       }
 
       private static bool IsGanzzahl(string s)
@@ -451,8 +451,8 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
          int minvalue;
          int maxvalue;
          if (everyValueImportableAsInt &&
-            int.TryParse(valuesToTest.Min().ToString(), out minvalue) &&
-            int.TryParse(valuesToTest.Max().ToString(), out maxvalue))
+            int.TryParse(valuesToTest.Min(s => s.Length == 0 ? long.MaxValue : long.Parse(s)).ToString(), out minvalue) &&
+            int.TryParse(valuesToTest.Max(s => s.Length == 0 ? long.MinValue : long.Parse(s)).ToString(), out maxvalue))
          {
             // Span per row. Example: values 1 to 150 over 100 rows give 1.49, which falls in the
             // penalised range.
