@@ -121,7 +121,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands.Begrenzu
                     boundingBox.Inflate(boundingBox.Width / 10f, boundingBox.Height / 10f );
                     RectangleF rectangleF2 = boundingBox.IsotropicFit(new RectangleF(0f, 0f, bitmap.Width, bitmap.Height));
                     // These two lines flip the y axis: map y grows upward, pixel y grows downward.
-                    rectangleF2.Y = rectangleF2.Height;
+                    rectangleF2.Y = rectangleF2.Y + rectangleF2.Height;
                     rectangleF2.Height = -rectangleF2.Height;
                     Matrix transformation = boundingBox.GetTransformation(rectangleF2);
                     graphics.Transform =transformation;
