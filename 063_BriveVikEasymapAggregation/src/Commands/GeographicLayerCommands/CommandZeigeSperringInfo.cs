@@ -127,7 +127,6 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands
 			{
 				this.Visible = true;
 			}
-			this.Visible = false;
 		}
 
 		public class InfoEntry
