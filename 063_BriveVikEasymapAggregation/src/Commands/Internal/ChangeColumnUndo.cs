@@ -64,8 +64,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
 
             m_c = column;
             m_ds = column.DataSource;
-            // The index is recorded but the insert below appends with Add, so the column may
-            // return at a different position.
+            // The index is recorded so the insert below puts the column back at its position.
             m_nIndex = column.DataSource.Columns.IndexOf(column);
             m_action = action;
         }
@@ -81,7 +80,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             // Deleted is cleared before re-adding and set after removing, so the flag is never
             // true while the column is in the collection.
             m_c.Deleted = false;
-            m_ds.Columns.Add(m_c);
+            m_ds.Columns.InsertAt(m_nIndex, m_c);
         }
 
         public void DoUndo()
