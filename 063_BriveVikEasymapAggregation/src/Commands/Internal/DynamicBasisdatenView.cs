@@ -311,7 +311,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
                     p.DataType = cc.DataType;
                     p.TypeConverter = cc.TypeConverter.CloneIfClonable();
                     p.TypeEditor = cc.TypeEditor.CloneIfClonable();
-                    p.ExtendedProperties = cc.ExtendedProperties;
+                    p.ExtendedProperties = cc.ExtendedProperties.CloneTyped();
 
                     Properties.BerechneteSpalten.Add(p);
                 }
@@ -321,6 +321,8 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
 
         private void UpdateExternalModifiedCalculatedColumns()
         {
+            if (Properties == null || ViewItem?.GetIDataSource() == null)
+                return;
             Dictionary<string, Column> cols = new();
             HashSet<ExpressionColumn> materialCalcCols = new();
             if (ViewItem?.GetIDataSource() != null)
