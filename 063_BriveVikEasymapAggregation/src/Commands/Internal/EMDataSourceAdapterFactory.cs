@@ -146,9 +146,14 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
                     bstSchluessel.Add(obj);
                 }
 
-                catch (Exception)
+                catch (System.Data.ConstraintException)
                 {
-
+                    // The table ignores case, so a key differing from an earlier one only in case
+                    // already has its row.
+                }
+                catch (Exception ex)
+                {
+                    throw new Exception("Fehler beim Einlesen der Schlüssel", ex);
                 }
             }
 
