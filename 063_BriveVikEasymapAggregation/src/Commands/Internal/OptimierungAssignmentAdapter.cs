@@ -23,6 +23,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
     {
         private EMDocument m_doc;
         private Dictionary<AggregationStructure, bool> m_bUseMultiAssignForDestination;
+        private bool m_bDoTracesVorher;
 
         /// <summary>
         /// One queued assignment, held until EndComplexAssignment applies the series in a single
@@ -105,6 +106,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
         {
             // Tracing is turned off for the whole series because hundreds of thousands of
             // assignments may follow.
+            m_bDoTracesVorher = AggregationTrace.DoTraces;
             AggregationTrace.DoTraces = false;
 
             EMAggregationStructureComponent astEM = ast as EMAggregationStructureComponent;
@@ -199,7 +201,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             if (astEM != null && astEM.SperrungManager != null)
                 astEM.SperrungManager.EndDisable();
 
-            AggregationTrace.DoTraces = false;
+            AggregationTrace.DoTraces = m_bDoTracesVorher;
 
             if (exn != null)
                 throw exn;
