@@ -305,7 +305,8 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             AskStructure(System.Windows.Forms.IWin32Window owner, 
             EMDocument doc, System.Predicate<IDynamicGeographicStructure> filter)
         {
-            var dlg = new WizardDialog();
+            using (var dlg = new WizardDialog())
+            {
             dlg.WizardMode = WizardModes.Modal;
 
             var page = new PageChooseStruktur();
@@ -319,6 +320,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
                 return null;
 
             return page.Struktur;
+            }
         }
         #endregion
 
