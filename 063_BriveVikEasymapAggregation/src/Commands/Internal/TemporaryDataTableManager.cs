@@ -19,7 +19,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
         {
             // The import wizard can be cancelled; then no data source is created and null is
             // returned.
-            var args = new DocumentHelper.ShowImportWizardArgs(doc.MainForm, doc, false);
+            var args = new DocumentHelper.ShowImportWizardArgs(wndCalling, doc, false);
             if (!DocumentHelper.ShowImportWizard(args))
                 return null;
             // The creation is wrapped in an undo container that is then cancelled, so temporary
