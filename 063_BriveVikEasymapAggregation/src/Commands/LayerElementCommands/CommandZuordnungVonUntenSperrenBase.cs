@@ -173,7 +173,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.LayerElementCommands {
 
         protected override string GetXamlImageContent()
         {
-            return Common.Resources.Lock;
+            return Common.Resources.Unlock;
         }
 
         protected override ReferenceLockStates GetFlag() {
