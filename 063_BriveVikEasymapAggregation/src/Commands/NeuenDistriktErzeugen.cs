@@ -103,7 +103,8 @@ namespace BriveVik.Easymap.Aggregation.Commands
       // OneDistrictOnly is set.
       for (; ; )
       {
-        DlgAskNewDistrictProperties dlgAbfrageNeuerDistrikt = new DlgAskNewDistrictProperties(Struktur, Document);
+        using (DlgAskNewDistrictProperties dlgAbfrageNeuerDistrikt = new DlgAskNewDistrictProperties(Struktur, Document))
+        {
         InitWizardDialog(dlgAbfrageNeuerDistrikt, GetXamlImageContent(), false);
         if (!OneDistrictOnly)
         {
@@ -135,6 +136,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
         {
           TraceHelper.TraceError(ex, true);
           MessageBox.Show(commandExecuteArgs.GetParentWindow(), ex.Message, SolidCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+        }
         }
       }
     }
