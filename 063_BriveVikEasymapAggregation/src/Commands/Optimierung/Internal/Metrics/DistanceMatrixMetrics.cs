@@ -148,8 +148,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 
 		public float ElapsedSeconds
 		{
-			// Nothing in this class starts the stopwatch, so this shows only what callers measure
-			// through it.
+			// The stopwatch runs during each distance lookup in GetRealDistance.
 			get { return (float)(_stopwatch.ElapsedMilliseconds / 1000d); }
 		}
 
@@ -225,7 +224,13 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 			Requests++;
 
 			// Coordinate takes latitude first, so Y goes before X.
-			double dist = DistanceMatrixSet.GetDistance(new Coordinate(from.Y, from.X), new Coordinate(to.Y, to.X), dmsBatchContext);
+			double dist;
+			_stopwatch.Start();
+			try {
+				dist = DistanceMatrixSet.GetDistance(new Coordinate(from.Y, from.X), new Coordinate(to.Y, to.X), dmsBatchContext);
+			} finally {
+				_stopwatch.Stop();
+			}
 			return dist;
 		}
 
@@ -234,11 +239,19 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.Metrics
 
 		public PointF CalcWeightedCentroid(IEnumerable<WeightedPoint> weightedPoints)
 		{
-			var wcs = weightedPoints.Select(_wp => new WeightedCoordinate(new Coordinate(_wp.Point.Y, _wp.Point.X), _wp.Weight));
+			bool atRequest = (this.ProjectionMode == ProjectionModes.AtRequest) && (ToWgs84 != null) && !ToWgs84.IsIdentity;
+			var wcs = weightedPoints.Select(_wp => {
+				PointF p = atRequest ? ToWgs84.Transform(_wp.Point) : _wp.Point;
+				return new WeightedCoordinate(new Coordinate(p.Y, p.X), _wp.Weight);
+			});
 			// The centroid is taken in the matrix set's coordinates and converted back with X as
 			// longitude.
 			Coordinate c = DistanceMatrixSet.GetCentroid(wcs);
-			return new PointF((float)c.Lon, (float)c.Lat);
+			PointF result = new PointF((float)c.Lon, (float)c.Lat);
+			if (atRequest) {
+				result = ToWgs84.Retransform(new PointF[] { result })[0];
+			}
+			return result;
 		}
 	}
 }
