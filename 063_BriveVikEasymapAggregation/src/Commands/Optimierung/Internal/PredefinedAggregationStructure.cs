@@ -36,9 +36,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal
 
 		public PredefinedDistrict Find(object key) 
 		{
-			// Uses reference equality on object, so boxed numbers or equal strings from different
-			// instances do not match; returns null if nothing is found.
-			return PredefinedDistricts.Where(_pd => _pd.Key == key).FirstOrDefault();
+			// Uses value equality, so boxed numbers or equal strings from different
+			// instances match; returns null if nothing is found.
+			return PredefinedDistricts.Where(_pd => object.Equals(_pd.Key, key)).FirstOrDefault();
 		}
 	}
 }
