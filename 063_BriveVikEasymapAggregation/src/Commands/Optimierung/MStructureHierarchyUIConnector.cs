@@ -48,6 +48,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Optimierung
             customMessageBox.IconType = (MessageBoxIcon)iconStyle;
             DialogResult dialogResult = DialogResult.OK;
             // Suspends any wait dialog while the question is shown so it does not cover the box.
+            using (customMessageBox)
             using (new PleaseWaitSuspend())
             {
                 dialogResult = customMessageBox.ShowDialog(ApplicationMainWnd.MainWnd);
