@@ -74,10 +74,11 @@ namespace BriveVik.Easymap.Aggregation.Commands.PointStructures {
         issi?.EndInit();
       }
 
+      var cancelled = progEvent.Cancel;
       progEvent.Finished = true;
       SomeProgressChanged(this, progEvent);
-      // The schema is stored even after a cancel or a null schema, which makes it null too.
-      if (Struktur is EMPointStructure aPS)
+      // The schema is stored unless cancelled; a null schema makes it null too.
+      if (Struktur is EMPointStructure aPS && !cancelled)
         aPS.KeySchema = NewKeySchema;
     }
   }
