@@ -137,9 +137,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.PointStructures
 		{
 			foreach (PointStructureControlUI item in Document.ControlUIManager.FindByType<PointStructureControlUI>())
 			{
-				// Compares against the command's own structure, not the ps argument, so the
-				// argument has no effect on the result.
-				if (item.PointStructure == m_psSrc)
+				// Compares against the ps argument, which may differ from the command's own
+				// structure.
+				if (item.PointStructure == ps)
 				{
 					return item;
 				}
