@@ -185,10 +185,14 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen
 				// table.
 				var to_source_value = ds_to_col_pd.GetValue( ds_from_item );
 
+				// A null pattern cell matches no key, so the row is skipped.
+				if( from_source_value == null )
+				{
+					continue;
+				}
+
 				var ze = new ZuordnungEntry();
 				ze.Nach = ToStringList( to_p, to_source_value );
-				// A null pattern cell throws here, unlike a null assignment cell, which gives no
-				// assignments.
 				ze.Von = from_p.Parse( from_source_value.ToString() );
 				res.Add( ze );
 			}
