@@ -23,7 +23,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 		/// </summary>
 		public void DoRenameColumn(Column c)
 		{
-			if (m_colNameToCaption.TryGetValue(c.Name, out var value) && !(c.Name == null) && !c.Caption.Equals(value))
+			if (!(c.Name == null) && m_colNameToCaption.TryGetValue(c.Name, out var value) && !c.Caption.Equals(value))
 			{
 				c.Caption = value;
 			}
