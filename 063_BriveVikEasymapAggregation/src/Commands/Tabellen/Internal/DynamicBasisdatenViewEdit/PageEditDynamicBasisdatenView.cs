@@ -310,7 +310,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
             columnDefPanel1.Enabled = true;
             // The saved header text holds a [TabName] placeholder that is replaced by the caption
             // of the selected table.
-            labelSpalten.Text = m_rtfLabelSpaltenOrgHeader.Replace("[TabName]", columnDefPanel1.DataSource.Caption);
+            labelSpalten.Text = m_rtfLabelSpaltenOrgHeader.Replace("[TabName]", columnDefPanel1.DataSource?.Caption);
         }
 
         private void panelTabellen_CurrentColumnDefsChanged(object sender, EventArgs e)
@@ -323,7 +323,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
             columnDefPanel1.DataSource = m_currentColProps.GetSachdatenTable(Document)
                 .GetTypedList() as DataSourceBase;
             columnDefPanel1.ColumnProperties = m_currentColProps.ColumnProperties;
-            labelSpalten.Text = m_rtfLabelSpaltenOrgHeader.Replace("[TabName]", columnDefPanel1.DataSource.Caption);
+            labelSpalten.Text = m_rtfLabelSpaltenOrgHeader.Replace("[TabName]", columnDefPanel1.DataSource?.Caption);
         }
 
 
@@ -461,7 +461,15 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
             EventArgs e)
         {
             // lösche bisher hinzugefügte Einträge
+            var alteEintraege = ddBtnAddBerechnung.DropDownItems.Cast<ToolStripItem>().ToList();
             ddBtnAddBerechnung.DropDownItems.Clear();
+            foreach (var alt in alteEintraege)
+            {
+                alt.Click -= addExpressionWithFactory_Click;
+                var bild = alt.Image;
+                alt.Dispose();
+                bild?.Dispose();
+            }
 
             // erzeuge einen View und hole die Ausdrucksfunktionen aus dem Editor
             using (var view = new BriveVik.Easymap.App.DataManager.EMView(Document))
