@@ -542,7 +542,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
                 if (e.ColumnIndex == ColumnTabelle.Index)
                 {
                     // Table changed: Call AutoGenerateColumnProperties
-                    m_properties.Sachdaten[e.RowIndex].AutoGenerateColumnProperties( Document, BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.All);
+                    ((BasisdatenViewFactoryProperties.SachdatenProperties)dataGridView1.Rows[e.RowIndex].Tag).AutoGenerateColumnProperties( Document, BasisdatenViewFactoryProperties.SachdatenProperties.AutoGenerateColumnPropertiesModes.All);
                     RaiseCurrentColumnDefsChanged();
                 }
             }
@@ -792,16 +792,19 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
             tooltipTimer.Stop();
             tooltipTimer.Enabled = false;
 
-            // The hovered grid row index is used directly as an index into Properties.Sachdaten.
-            // This holds only while every Sachdaten entry has a row in the same order. The upper
-            // bound also keeps the calculations row (always last, after all Sachdaten rows) from
-            // opening a tooltip.
-            if (m_nShowMatchForRow < 0 || m_nShowMatchForRow >= Properties.Sachdaten.Count)
+            // The Sachdaten entry is taken from the Tag of the hovered grid row. The calculations
+            // row (always last, after all Sachdaten rows) carries no such entry and so opens no
+            // tooltip.
+            if (m_nShowMatchForRow < 0 || m_nShowMatchForRow >= dataGridView1.Rows.Count)
             {
                 return;
             }
 
-            BasisdatenViewFactoryProperties.SachdatenProperties sd = Properties.Sachdaten[m_nShowMatchForRow];
+            BasisdatenViewFactoryProperties.SachdatenProperties sd = dataGridView1.Rows[m_nShowMatchForRow].Tag as BasisdatenViewFactoryProperties.SachdatenProperties;
+            if (sd == null)
+            {
+                return;
+            }
             m_openMatchTooltip = new MatchTooltip(sd, Document);
 
             Point pt = Control.MousePosition;
@@ -819,15 +822,18 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
                 return;
             }
 
-            // As with the tooltip, the grid row index is taken as a Sachdaten index. The
-            // calculations row has an index equal to Sachdaten.Count, so the bound check rejects
-            // it.
-            if (e.RowIndex < 0 || e.RowIndex >= Properties.Sachdaten.Count)
+            // As with the tooltip, the Sachdaten entry is taken from the Tag of the grid row; the
+            // calculations row carries no such entry.
+            if (e.RowIndex < 0)
             {
                 return;
             }
 
-            BasisdatenViewFactoryProperties.SachdatenProperties sd = Properties.Sachdaten[e.RowIndex];
+            BasisdatenViewFactoryProperties.SachdatenProperties sd = dataGridView1.Rows[e.RowIndex].Tag as BasisdatenViewFactoryProperties.SachdatenProperties;
+            if (sd == null)
+            {
+                return;
+            }
             IGeographicStructure structure = sd.GetSachdatenBezug( Document);
             if (structure == null)
             {
@@ -882,7 +888,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
                 BriveVik.Drawing.IGraphicsStateEx state = BriveVik.Drawing.GraphicsStateHelper.SaveClip(g);
                 // Painting is clipped to this row so the custom drawing does not run into
                 // neighbouring rows. The previous clip is restored at the end.
-                graphics.Clip = new Region(rowBounds);
+                graphics.SetClip(rowBounds);
 
                 // The text and icon start after the row header. For example, with a 16 pixel icon
                 // the text begins at left + 26.
@@ -894,7 +900,10 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
                 BriveVik.Drawing.IGraphicsExtensions.DrawImage(g, s_imgBerechnung, new BriveVik.Drawing.Point(rect.Left + 6, rect.Top + 2));
 
                 Color textColor = bSelected ? SystemColors.HighlightText : DataGridView.ForeColor;
-                graphics.DrawString(s_text, DataGridView.Font, new SolidBrush(textColor), new Point(rect.Left + 10 + s_imgBerechnung.Width, rect.Top + 4));
+                using (SolidBrush textBrush = new SolidBrush(textColor))
+                {
+                    graphics.DrawString(s_text, DataGridView.Font, textBrush, new Point(rect.Left + 10 + s_imgBerechnung.Width, rect.Top + 4));
+                }
 
                 BriveVik.Drawing.GraphicsStateHelper.RestoreClip(g, state);
             }
