@@ -205,8 +205,8 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Zuordnungslist
             // 
             this.dataGridViewAusgabe.AllowUserToAddRows = false;
             this.dataGridViewAusgabe.AllowUserToDeleteRows = false;
-            this.dataGridViewEingabe.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-            this.dataGridViewEingabe.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
+            this.dataGridViewAusgabe.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+            this.dataGridViewAusgabe.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
             resources.ApplyResources(this.dataGridViewAusgabe, "dataGridViewAusgabe");
             this.dataGridViewAusgabe.Name = "dataGridViewAusgabe";
             this.dataGridViewAusgabe.ReadOnly = true;
