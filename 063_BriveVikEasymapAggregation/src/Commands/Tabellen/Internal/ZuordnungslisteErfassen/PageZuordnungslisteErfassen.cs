@@ -39,6 +39,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Zuordnungslist
 
             Deferrer.RemoveDeferredAction(UpdatePreviewImediate);
 
+            if (disposing)
+                DisposeTempDs();
+
             if (disposing && (components != null))
             {
                 components.Dispose();
