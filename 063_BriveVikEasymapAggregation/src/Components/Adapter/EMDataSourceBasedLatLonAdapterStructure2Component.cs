@@ -261,6 +261,7 @@ namespace BriveVik.Easymap.Aggregation.Components.Adapter
         /// Ctor mit benötigter Dimensionsschicht
         /// </summary>
         public EMDataSourceBasedLatLonAdapterStructure2LayerFactory(DataSourceBasedLatLonAdapterStructure2 structuralLayer)
+            : this()
         {
             this.StructuralLayer = structuralLayer;
         }
