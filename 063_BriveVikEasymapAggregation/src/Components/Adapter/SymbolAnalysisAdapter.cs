@@ -151,6 +151,7 @@ namespace BriveVik.Easymap.Aggregation.Components.Adapter
                     ((Analysis)m_analysis).Changed -= a_Changed;
                 }
                 m_analysis = value;
+                m_keyToIndexCache = null;
                 Analysis an = value as Analysis;
                 if (an?.AnalyseLayer != null)
                 {
