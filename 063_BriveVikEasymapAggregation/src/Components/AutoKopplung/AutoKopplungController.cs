@@ -123,7 +123,7 @@ namespace BriveVik.Easymap.Aggregation.Components.AutoKopplung
 						return lyr;
 
 					candidate = lyr;
-					if (candidate is ILogicalAreaLayer)
+					if (candidate.LogicalLayer is ILogicalAreaLayer)
 						break;
 				}
 			}
