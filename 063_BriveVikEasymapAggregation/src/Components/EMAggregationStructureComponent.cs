@@ -279,9 +279,9 @@ namespace BriveVik.Easymap.Aggregation.Components
 		{
 			get
 			{
-				// The loop throws when no handler is attached to DependentStructuresRequested,
-				// because DependentStructures then returns null.
-				foreach (EMAggregationStructureComponent aggStruct in this.DependentStructures)
+				// When no handler is attached to DependentStructuresRequested, DependentStructures
+				// returns null and no dependency is reported.
+				foreach (EMAggregationStructureComponent aggStruct in this.DependentStructures ?? Enumerable.Empty<EMAggregationStructureComponent>())
 				{
 					if (aggStruct.IsKeyHierarchisch)
 					{
@@ -918,9 +918,9 @@ namespace BriveVik.Easymap.Aggregation.Components
 			{
 				nCnt++;
 
-				// The upper bound is 36^nStellen, so the enumerator yields 36^nStellen keys in
-				// all. Only the first 10^nStellen of them are decimal.
-				return nCnt < Math.Pow(MaxChar, nStellen);
+				// The enumerator yields the 10^nStellen decimal keys followed by the base-36 keys
+				// whose leading digit is 'A' to 'Z'.
+				return nCnt < Math.Pow(10, nStellen) + (MaxChar - 10) * Math.Pow(MaxChar, nStellen - 1);
 			}
 
 			public void Reset()
