@@ -230,13 +230,18 @@ namespace BriveVik.Easymap.Aggregation.Components.PropertyPages
         public string Barrierendatei => (GeographicLayerSurrogateAllgemein?.LogicalLayer as IBarrierProvider)?.GetDescription();
 
         /// <summary>
-        /// Unlike the display properties, this dereferences the surrogate without a null check, so
-        /// a structure that is neither a logical layer nor a holder throws here during
-        /// construction.
+        /// A structure that is neither a logical layer nor a holder leaves the distance matrices
+        /// without a structure.
         /// </summary>
         private void AddDistanceMatrixProperties()
         {
-            DistanceMatrices.Struktur = GeographicLayerSurrogateAllgemein.LogicalLayer;
+            var surrogate = GeographicLayerSurrogateAllgemein;
+            if (surrogate == null)
+            {
+                return;
+            }
+
+            DistanceMatrices.Struktur = surrogate.LogicalLayer;
         }
 
         #endregion Properties
