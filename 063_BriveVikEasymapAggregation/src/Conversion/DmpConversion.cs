@@ -70,8 +70,10 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
             if (e.Name != fpa.Name) e.Name = fpa.Name;
             e.Filename = fp.LocalFilename;
 
-            if (!fp.Exists.GetValueOrDefault())
+            if (!fp.Exists.GetValueOrDefault()) {
+               EMApplication.Current.CloseDocument(doc, false);
                throw new FileNotFoundException(string.Format(Conversion_Resources.FileNotFound, e.Name), e.Name, fp.Exception);
+            }
 
             e.Document = doc;
             doc.Caption = Path.GetFileNameWithoutExtension(e.Name);
@@ -216,7 +218,11 @@ namespace BriveVik.Easymap.Aggregation.Conversion {
          }
 
          XmlDocument xDoc = new XmlDocument();
-         xDoc.Load(st);
+         try {
+            xDoc.Load(st);
+         } finally {
+            st.Close();
+         }
 
          XmlNode xMetadaten = xDoc.SelectSingleNode("Metadaten/Kundenprojekt");
          if (xMetadaten == null) {
