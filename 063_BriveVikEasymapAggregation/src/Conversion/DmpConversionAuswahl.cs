@@ -54,7 +54,7 @@ namespace BriveVik.Easymap.Aggregation.Conversion
 				catch (TargetInvocationException t_ex)
 				{
 					// Throws the reader's own error and message instead of the reflection wrapper.
-					if (t_ex.InnerException != null) throw new Exception(t_ex.InnerException.Message, t_ex.InnerException);
+					if (t_ex.InnerException != null) throw t_ex.InnerException;
 					throw t_ex;
 				}
 			}
