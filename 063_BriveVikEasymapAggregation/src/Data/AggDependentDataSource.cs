@@ -314,7 +314,7 @@ namespace BriveVik.Easymap.Aggregation.Data
         {
             get
             {
-                return Struktur.GetDisplayCaption();
+                return Struktur == null ? null : Struktur.GetDisplayCaption();
             }
         }
     }
