@@ -279,7 +279,7 @@ namespace BriveVik.Easymap.Aggregation.Data
 
         /// <summary>
         /// Approximate count: pairs are compared by combined hash, so distinct pairs whose hashes
-        /// collide also count as duplicates. A null key value throws here.
+        /// collide also count as duplicates. Rows with a null key value are skipped.
         /// </summary>
         int GetDuplicateReferenceCount()
         {
@@ -298,7 +298,11 @@ namespace BriveVik.Easymap.Aggregation.Data
             {
                 // Shift binds tighter than XOR: hash(from) ^ (hash(to) << 2), so swapping from and
                 // to gives a different key.
-                int comboKey = cdvFrom.GetValue(r).GetHashCode() ^ cdvTo.GetValue(r).GetHashCode() << 2;
+                var fromValue = cdvFrom.GetValue(r);
+                var toValue = cdvTo.GetValue(r);
+                if (fromValue == null || toValue == null)
+                    continue;
+                int comboKey = fromValue.GetHashCode() ^ toValue.GetHashCode() << 2;
 
                 if (keys.Contains(comboKey))
                     ++duplicatesFound;
