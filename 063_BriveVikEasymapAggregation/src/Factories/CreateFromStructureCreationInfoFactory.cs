@@ -658,8 +658,8 @@ namespace BriveVik.Easymap.Aggregation.Factories
         }
 
         /// <summary>
-        /// The event args object is reused, so its text is only set when it is created. Later calls
-        /// change only Percent and Finished.
+        /// The event args object is reused, so its ActionID stays the same for the whole run; each
+        /// call sets Text, Percent and Finished.
         /// </summary>
         void RaiseProgressChanged(string s, float prozent, bool bFinished = false)
         {
@@ -668,6 +668,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
             {
                 this.m_pea = new ProgressEventArgs(this, s);
             }
+            this.m_pea.Text = s;
             this.m_pea.Percent = prozent;
             this.m_pea.Finished = bFinished;
             this.ProgressChanged.Fire(this, this.m_pea);
