@@ -63,12 +63,12 @@ namespace BriveVik.Easymap.Aggregation.Factories.DataDragDrop
             {
                 var pd = col.PropertyDescriptor;
 
-                // Samples 11 rows spread over the table, e.g. with 50 rows the indices 0, 5, 10 …
-                // 45 and 50.
+                // Samples 11 rows spread over the table, e.g. with 50 rows the indices 0, 4, 9 …
+                // 44 and 49.
                 for (int i = 0; i <= 10; i++)
                 {
-                    // For i = 10 this gives ds.Count, one past the last row index.
-                    int testRow = ds.Count * i / 10;
+                    // For i = 10 this gives the last row index.
+                    int testRow = (ds.Count - 1) * i / 10;
                     object val = pd.GetValue(testRow);
                     //
                     // Rausfiltern aller Tabellen, bei denen die Spalte unter den Testwerten einen nicht ganzzahligen Double-Wert hat
