@@ -204,7 +204,9 @@ namespace BriveVik.Easymap.Aggregation.Factories.DataDragDrop {
             i.Geocoder = KopplungHelper.GetGeocoder(GeocoderDefinition);
             i.DataSourceProvider = GeocoderDefinition.DataSource;
             i.DataAccessMode = EMPointStructureFactory.InitProperties.DataAccessModes.CopyTable;
-            i.InsertIntoMaps.Add(ga.Name);
+            if (ga != null) {
+                i.InsertIntoMaps.Add(ga.Name);
+            }
             i.SingularEntityName = StructureCaptionService.GetEntityName(EntityNameArgs.SingularPos, 100000);
             i.PluralEntityName = StructureCaptionService.GetEntityName(EntityNameArgs.PluralPos, 100000);
             i.KeyColumnName = KeyColumnName;
