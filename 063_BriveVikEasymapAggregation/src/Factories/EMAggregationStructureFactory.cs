@@ -266,7 +266,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
       EMDataSourceReference.InitInvariantColumn(invColFrom, DefaultInvariantFromColumnName, colFrom, true);
       invColFrom.Caption = ast.BaseLayer.GetEntityName(EntityNameArgs.Singular);
       // The "from" column stays read-only if it already was, or if the whole table is read-only.
-      invColFrom.ReadOnly = invColFrom.ReadOnly && ds.ReadOnly;
+      invColFrom.ReadOnly = invColFrom.ReadOnly || ds.ReadOnly;
       EMDataSourceReference.ApplyReferenceFromConverter(invColFrom);
 
 
@@ -1033,6 +1033,7 @@ namespace BriveVik.Easymap.Aggregation.Factories
       {
         if (IsDeletedOrInfrastructureColumn(srcDataSource.Columns[i])) continue;
         var srcCcol = srcDataSource.Columns[i] as CalculatedColumn;
+        while (IsDeletedOrInfrastructureColumn(srcDataDestination.Columns[j])) j++;
         var dstCcol = srcDataDestination.Columns[j++] as CalculatedColumn;
 
         if (srcCcol != null && dstCcol != null)
