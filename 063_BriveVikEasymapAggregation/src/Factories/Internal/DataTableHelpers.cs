@@ -208,6 +208,7 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 				if (row != null)
 				{
 					bool abort = false;
+					List<KeyValuePair<CopyColumnPair, object>> pendingUnique = new List<KeyValuePair<CopyColumnPair, object>>();
 					//dst.ColumnsPropertyDescriptorList == spalten der Aggregationstabelle
 					//src.ColumnsPropertyDescriptorList == Qullenmetadaten
 
@@ -258,12 +259,11 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 								abort = true;
 								break;
 							}
-							// The value is recorded only after both checks pass, so a rejected row
-							// leaves no trace in the uniqueness set; values recorded for earlier
-							// columns of a later rejected row remain.
+							// The value is noted here and recorded only once the whole row is
+							// accepted, so a rejected row leaves no trace in the uniqueness set.
 							if (ccp.DstColumnIsUnique)
 							{
-								forIsUnique[ccp].Add(dstNewval);
+								pendingUnique.Add(new KeyValuePair<CopyColumnPair, object>(ccp, dstNewval));
 							}
 
 							dst.Columns[ccp.DstColumn].PropertyDescriptor.SetValue(row, dstNewval);
@@ -299,7 +299,16 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 							catch (Exception)
 							{
 								cna.CancelNew(row.RowIndex);
+								abort = true;
 							}
+						}
+					}
+
+					if (!abort)
+					{
+						foreach (KeyValuePair<CopyColumnPair, object> p in pendingUnique)
+						{
+							forIsUnique[p.Key].Add(p.Value);
 						}
 					}
                 }
@@ -358,6 +367,7 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 								}
 								catch (Exception)
 								{
+									throw;
 
 								}
 							}
@@ -500,7 +510,7 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 						val = DBNull.Value;
 					}
 
-					if (IsInvalidColumnType(cSrc.DataType))
+					if (IsInvalidColumnType(cSrc.DataType) && !(val is DBNull))
 					{
 						val = ConvertToString(val, srcDataSource.Columns[cSrc.Name]?.TypeConverter);
 					}
