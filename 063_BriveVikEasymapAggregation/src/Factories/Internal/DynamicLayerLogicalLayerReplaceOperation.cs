@@ -60,16 +60,23 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 
             // Old bindings are flagged deleted before the swap so they do not stay attached to the
             // replaced logic.
-            foreach (var binding in fbi.GetBindings(e.Layer))
+            try
             {
-                binding.Deleted = true;
+                foreach (var binding in fbi.GetBindings(e.Layer))
+                {
+                    binding.Deleted = true;
+                }
+
+                _defaultReplacementOp.Value.ReplaceLogicalLayer(e);
+
+                // Bindings are recreated from the new layer's structure after the default swap has
+                // installed it.
+                fbi.CreateBindings(e.Layer);
             }
-
-            _defaultReplacementOp.Value.ReplaceLogicalLayer(e);
-
-            // Bindings are recreated from the new layer's structure after the default swap has
-            // installed it.
-            fbi.CreateBindings(e.Layer);
+            finally
+            {
+                ReleaseFactoryBindingInformation(fbi);
+            }
         }
 
         /// <summary>
