@@ -64,7 +64,8 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 
             ColumnPropertyDescriptor pdKeyLookup = tmpKeyLookup.PropertyDescriptor;
             // Redirects the geocoder to read its key from the temporary lookup column; m_FieldKey
-            // is not restored after the loop.
+            // is restored after the loop.
+            var origFieldKey = mogc.m_FieldKey;
             mogc.m_FieldKey = tmpKeyLookup.Name;
             ColumnPropertyDescriptor pdLat = dsStruktur.Columns[strukturLatColumnName].PropertyDescriptor;
             ColumnPropertyDescriptor pdLon = dsStruktur.Columns[strukturLonColumnName].PropertyDescriptor;
@@ -97,6 +98,7 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
             // If the loop throws, this line is not reached and the temporary column stays in the
             // table.
             dsStruktur.Columns.Remove(tmpKeyLookup);
+            mogc.m_FieldKey = origFieldKey;
         }
 
         public struct AppendGeocoderBasedLatLonColumnsResult
