@@ -50,9 +50,9 @@ namespace BriveVik.Easymap.Aggregation.Factories.Internal
 		{
 			foreach(Controls.GridControl.GridControl gc in doc.FindTypedObject(typeof(Easymap.Controls.GridControl.GridControl), false))
 			{
-				// Walks the grid's chain of wrapped data sources and matches by name, so a grid is
-				// returned once even if several links match.
-				for (DataSource iDS = gc.DataSource as DataSource; iDS != null; iDS = iDS.InnerDataSource as DataSource)
+				// Walks the grid's chain of wrapped data sources (only the direct one unless rekursiv)
+				// and matches by name, so a grid is returned once even if several links match.
+				for (DataSource iDS = gc.DataSource as DataSource; iDS != null; iDS = rekursiv ? iDS.InnerDataSource as DataSource : null)
 				{
 					if (iDS.Name == ds.Name)
 					{
