@@ -162,7 +162,7 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Creation
         else if (StructuralTree.IsBaseOf(ags2, ags1))
           return 1;
         else
-          return 0;
+          return ags1.GetLevel().CompareTo(ags2.GetLevel());
       }
     }
 
@@ -176,8 +176,8 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Creation
       ClipboardHelper.PasteComponent(masterDoc, copiedObjects);
 
       // Orders structures so a base structure comes before the structures that build on it, and
-      // non-structure components come first; pairs with no base relation compare equal, so their
-      // relative order is not fixed.
+      // non-structure components come first; pairs with no base relation are ordered by the number
+      // of their base layers.
       masterDoc.AggregationStructureManager.Items.Sort(new Comparison<ILTComponent>(CompareHierarchicalComponents));      
 
       foreach (AggregationStructure ags in masterDoc.AggregationStructureManager.Strukturen)
