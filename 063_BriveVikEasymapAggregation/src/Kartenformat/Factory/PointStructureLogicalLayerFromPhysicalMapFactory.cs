@@ -40,12 +40,14 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Factory
       base.AfterInsert(liste, gArea, info);
 
       // Each entry's physical map is disposed once insertion has finished, after the base
-      // handling.
+      // handling; the next call opens the map again.
       if (liste != null)
       {
         foreach (GeographicLayerFactory._WcEntry line in liste)
         {
           (line.PhysicalMap as IDisposable)?.Dispose();
+          if (ReferenceEquals(line.PhysicalMap, m_createdMap))
+            m_createdMap = null;
         }
       }
     }
