@@ -33,8 +33,9 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Logical
       // closed.
       if (m_pm != null)
         return;
-      m_pm = new Aggregation.Kartenformat.Physical.EMAggregationStructurePhysicalMap();
-      m_pm.Open(ConnectionString, System.Threading.CancellationToken.None);
+      var pm = new Aggregation.Kartenformat.Physical.EMAggregationStructurePhysicalMap();
+      pm.Open(ConnectionString, System.Threading.CancellationToken.None);
+      m_pm = pm;
     }
 
   private void InternalUsePhysicalMap(Aggregation.Kartenformat.Physical.EMAggregationStructurePhysicalMap physicalMap)
@@ -184,8 +185,8 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Logical
     }
     private LTXmlReaderHelper? m_lastLTReader = null;
     /// <summary>
-    /// Must run after ReadXml; if the stored layer is gone, the second layer of the file is used
-    /// instead and a warning names the file, the old caption and the new layer.
+    /// Must run after ReadXml; if the stored layer is gone, the first layer of the file that yields a
+    /// structure is used instead and a warning names the file, the old caption and the new layer.
     /// </summary>
     public void OnAfterRead(LayerType abl)
     {
@@ -193,8 +194,8 @@ namespace BriveVik.Easymap.Aggregation.Kartenformat.Logical
       {
         if (m_pm != null)
         {
-          // Skip(1) takes the second physical layer, leaving out the first.
-          var fl = m_pm.PhysicalLayers.Cast<IPhysicalLayer>().Skip(1).FirstOrDefault();
+          // Falls back to the first physical layer of the file that yields a structure.
+          var fl = m_pm.PhysicalLayers.Cast<IPhysicalLayer>().FirstOrDefault(l => { LayerName = l.ID; return this.PhysicalLayer != null && this.Struktur != null; });
           if (fl != null)
             LayerName = fl.ID;
           if (fl != null && m_lastLTReader != null)
