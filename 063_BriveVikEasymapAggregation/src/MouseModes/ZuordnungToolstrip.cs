@@ -182,6 +182,7 @@ namespace BriveVik.Easymap.Aggregation.MouseModes
                 if (m_mv != null)
                 {
                     m_mv.FilterShowInSelectionTargetDropDown = m_curFilterShowInSelectionTargetDropDown;
+                    m_mv.NextMouseModeRequested -= this.MapView_NextMouseModeRequested;
                 }
 
                 m_mv = value;
@@ -205,6 +206,11 @@ namespace BriveVik.Easymap.Aggregation.MouseModes
                 {
                     m_curFilterShowInSelectionTargetDropDown = m_mv.FilterShowInSelectionTargetDropDown;
                     m_mv.FilterShowInSelectionTargetDropDown = FilterShowInSelectionTargetDropDown;
+                    if (GetState(m_mv).BackgroundZuordnungsmodus != null && !(m_mv.MouseModeManager?.EditMode is DistriktzuordnungMode))
+                    {
+                        m_mv.NextMouseModeRequested -= this.MapView_NextMouseModeRequested;
+                        m_mv.NextMouseModeRequested += this.MapView_NextMouseModeRequested;
+                    }
                 }
 
                 if (!this._IsDisposing)
@@ -800,6 +806,11 @@ namespace BriveVik.Easymap.Aggregation.MouseModes
         /// </summary>
         private void SetSperranzeigen()
         {
+            if (CurrentMapView == null)
+            {
+                return;
+            }
+
             foreach (Sperrungsanzeige sa in CurrentMapView.FindByType<Sperrungsanzeige>(false))
             {
                 sa.LayerFilter = m_sperranzeigeFilter;
@@ -1075,14 +1086,14 @@ namespace BriveVik.Easymap.Aggregation.MouseModes
             // The lock state from before the assignment mode is saved only on the first switch, so
             // switching again while the mode runs does not save its own "true". EndZuordnungsmodus
             // puts the saved value back and clears it.
-            if (m_ZuornungsModusLastSelectionTargetLock == null)
+            if (!m_ZuornungsModusLastSelectionTargetLocks.ContainsKey(CurrentMapView))
             {
-                m_ZuornungsModusLastSelectionTargetLock = CurrentMapView.MapContainer.LockSelectionTarget;
+                m_ZuornungsModusLastSelectionTargetLocks[CurrentMapView] = CurrentMapView.MapContainer.LockSelectionTarget;
             }
             CurrentMapView.MapContainer.LockSelectionTarget = true;
         }
 
-        bool? m_ZuornungsModusLastSelectionTargetLock = null;
+        Dictionary<MapView, bool> m_ZuornungsModusLastSelectionTargetLocks = new Dictionary<MapView, bool>();
 
         /// <summary>
         /// Safe to call without a view. This also resets the stored state of the view, so the
@@ -1106,12 +1117,12 @@ namespace BriveVik.Easymap.Aggregation.MouseModes
 
             // Puts the lock back only if SwitchToZuordnungsmodus saved one. Otherwise the lock of
             // the selection layer is left as it is.
-            if (this.m_ZuornungsModusLastSelectionTargetLock != null)
+            if (this.m_ZuornungsModusLastSelectionTargetLocks.TryGetValue(CurrentMapView, out bool fLockPRE))
             {
-                CurrentMapView.MapContainer.LockSelectionTarget = (bool)this.m_ZuornungsModusLastSelectionTargetLock;
+                CurrentMapView.MapContainer.LockSelectionTarget = fLockPRE;
             }
 
-            this.m_ZuornungsModusLastSelectionTargetLock = null;
+            this.m_ZuornungsModusLastSelectionTargetLocks.Remove(CurrentMapView);
         }
 
         public static bool IsZuordnungsmodeAktiv(EMDocument doc)
@@ -1179,6 +1190,7 @@ namespace BriveVik.Easymap.Aggregation.MouseModes
                 {
                     // Der Zuordnungsmodus ist beendet worden und es wird zu einem anderen Maus-Modus gewechselt.
 
+                    CurrentMapView.NextMouseModeRequested -= this.MapView_NextMouseModeRequested;
                     CurrentMapView.NextMouseModeRequested += this.MapView_NextMouseModeRequested;
                 }
             }
