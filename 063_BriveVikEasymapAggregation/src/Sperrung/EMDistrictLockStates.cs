@@ -88,9 +88,8 @@ namespace BriveVik.Easymap.Aggregation.Sperrung
 		{
 			get
 			{
-				// PreventAll is read as any one of the four flags, so a single flag already counts
-				// as locked.
-				return PreventDelete | PreventGrowing | PreventShrinking | PreventKeyChange;
+				// PreventAll is read as all four flags together, matching what the setter writes.
+				return PreventDelete & PreventGrowing & PreventShrinking & PreventKeyChange;
 			}
 			set
 			{
