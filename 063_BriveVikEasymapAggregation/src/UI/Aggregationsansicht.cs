@@ -133,7 +133,7 @@ namespace BriveVik.Easymap.Aggregation.UI {
       if (splitContainer1.Height > 10) {
         int nNeueLage = (int)(splitContainer1.Height * m_fPercentualSplitterValue);
         if (nNeueLage >= splitContainer1.Panel1MinSize &&
-            nNeueLage <= this.Width - splitContainer1.Panel2MinSize) {
+            nNeueLage <= splitContainer1.Height - splitContainer1.Panel2MinSize) {
           this.splitContainer1.SplitterDistance = nNeueLage;
         }
       }
