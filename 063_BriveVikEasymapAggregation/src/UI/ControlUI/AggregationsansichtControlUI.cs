@@ -161,6 +161,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
                 m_orgAnsichtControlUI.Dispose();
                 m_orgAnsichtControlUI = null;
             }
+            m_explorerControlUI.Dispose();
             base.Dispose(disposing);
         }
 
@@ -259,8 +260,9 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
             if (m_cmdKundenebene != null)
                 m_cmdKundenebene.Update(null);
 
-			// Not guarded against a missing view, unlike DoUpdateCommands.
-			m_AggAnsicht.RefreshToolstrip();
+			// Guarded against a missing view, like DoUpdateCommands.
+			if (m_AggAnsicht != null)
+				m_AggAnsicht.RefreshToolstrip();
         }
 
         private void AggregationStructuresItemAdded(object sender, ItemAddedEventArgs e)
