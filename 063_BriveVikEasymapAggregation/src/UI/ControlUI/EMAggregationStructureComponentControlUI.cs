@@ -75,6 +75,16 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 				m_ast.AfterDeleteDistrict -= m_ast_AfterDeleteDistrict;
 				m_ast.BeforeAggregateCreated -= m_ast_BeforeAggregateCreated;
 				m_ast.HierarchieSupport = null;
+				DetachAstPropertyStore(m_ast.DistrictPropertyStore as DataSourceBasedDistrictDataProvider);
+				DetachAstReference(m_ast.Reference as DataSourceReference);
+				if (m_ast.ReferenceIntegrity != null)
+				{
+					m_ast.ReferenceIntegrity.LogMessage -= ReferenceIntegrity_LogMessage;
+				}
+				if (m_ast.PropertyStoreIntegrity != null)
+				{
+					m_ast.PropertyStoreIntegrity.LogMessage -= PropertyStoreIntegrity_LogMessage;
+				}
 			}
 			base.Bind(o);
 			m_ast = o as EMAggregationStructureComponent;
@@ -206,6 +216,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 				// finished its asynchronous data binding; see OnAfterCompleteBind.
 				if (Document != null && Document.DataBindingManager != null)
 				{
+					Document.DataBindingManager.AsyncDataBindFinished -= Document_DataBindingManager_AsyncDataBindFinished;
 					Document.DataBindingManager.AsyncDataBindFinished += Document_DataBindingManager_AsyncDataBindFinished;
 				}
 			}
@@ -343,10 +354,11 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 			{
 				e.Cancel = true;
 				e.ReasonForCancellation = MsgAendernVonDistriktenNurImPlanungsmodus;
+				return;
 			}
 
-			// The wrapper is pushed even when the deletion was just cancelled above, so the cancel
-			// path relies on AfterDeleteDistrict's checks to keep the stack balanced.
+			// The wrapper is pushed only when the deletion is allowed, so AfterDeleteDistrict
+			// pops exactly the wrapper pushed here.
 			var element = (Struktur as AggregationStructure).Elements[e.Key];
 			var wrapper = new ComplexActionWrapper(Document, string.Format(Fmt_0Geloescht, element?.ToString() ?? string.Empty));
 			m_currentAutoReferenceUpdates.Push(wrapper);
@@ -1098,7 +1110,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 				}
 				if ((Struktur != null) && (Struktur.ReadOnly))
 				{
-					return true;
+					return false;
 				}
 				if ((m_docWideProperties != null) && (m_docWideProperties.UsePlanungsmodus))
 				{
