@@ -164,10 +164,10 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI.Internal
 				if (child.Reference != null && child.Reference.Ready)
 				{
 					IWritableReference wr = child.Reference as IWritableReference;
-					// A layer whose reference cannot be written ends the whole loop, not just this
-					// layer, so later layers are left unassigned.
+					// A layer whose reference cannot be written is skipped; later layers are still
+					// assigned.
 					if (wr == null || !wr.CanModifyReference)
-						return;
+						continue;
 
 					IEnumerable<object> enumBelongsToKeys = child.Reference.BelongsTo(Key)?.Cast<object>();
 					if (enumBelongsToKeys != null)
@@ -423,6 +423,8 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI.Internal
 			}
 			// Fallback: tries a key of the child's length made of zeros ending in 1, e.g. "001"
 			// for length 3. This step assumes a child layer exists.
+			if (child == null)
+				return null;
 			EMAggregationStructureComponent ast = child;
 			string snumber = String.Format("{0}1", new String('0', ast.InformationalHierarchicalKeyLen - 1));
 
