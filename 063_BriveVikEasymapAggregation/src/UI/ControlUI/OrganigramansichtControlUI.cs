@@ -264,7 +264,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 					// The menu acts on the whole tree selection only if the clicked node is part
 					// of it; otherwise it acts on the clicked node alone.
 					anyContained |= e.Structure == gs && Equals(key, e.Key);
-					var lel = e.Structure.Elements[key];
+					var lel = gs?.Elements[key];
 					if (lel != null)
 					{
 						llc.Add(new LayerElementSurrogate(lel, Document));
@@ -473,7 +473,7 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI
 			{
 				e.Randfarbe = GridControl.DefaultSelectedTrueColor.Value.Value;
 			}
-			else if (selected == TriState.True)
+			else if (selected != TriState.False)
 			{
 				e.Randfarbe = GridControl.DefaultSelectedTriColor.Value.Value;
 			}
