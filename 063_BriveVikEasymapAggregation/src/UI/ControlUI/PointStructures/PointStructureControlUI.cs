@@ -122,13 +122,14 @@ namespace BriveVik.Easymap.Aggregation.UI.ControlUI.PointStructures
 		#endregion
 
 		/// <summary>
-		/// Only the adapter is released here; the PointAdded handler stays attached until Bind is
-		/// called again.
+		/// The adapter is released and the PointAdded handler is detached from the bound structure.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
+				if (m_ps != null)
+					m_ps.PointAdded -= m_ps_PointAdded;
 				m_psa.Dispose();
 			}
 
