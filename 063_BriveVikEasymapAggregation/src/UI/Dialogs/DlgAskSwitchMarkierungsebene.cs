@@ -71,7 +71,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
 			if(showAgain == false)
 				return DialogResult.OK;
 
-			DlgAskSwitchMarkierungsebene dlg = new DlgAskSwitchMarkierungsebene();
+			using var dlg = new DlgAskSwitchMarkierungsebene();
 			dlg.CaptionMarkierungsebene = markierungsebene;
 			dlg.CaptionPlanungsebene = planungsebene;
 			DialogResult result = dlg.ShowDialog(parent);
