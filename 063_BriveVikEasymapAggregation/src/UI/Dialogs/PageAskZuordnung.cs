@@ -167,7 +167,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
                 else
                 {
                     string elemName = ElementExtensions.GetElementName(raumEl);
-                    if (!string.IsNullOrEmpty(elemName))
+                    if (string.IsNullOrEmpty(elemName))
                         elemName = "\"" + localizedTextNeuerDistrikt.Value + "\"";
                     label2.Text = string.Format(localizedTextASollZugeordnetWerdenZu.Value + ":",
                         strRaum.GetEntityName(EntityNameArgs.Singular),
