@@ -36,6 +36,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
 		/// without any table.
 		/// </summary>
 		private bool m_bListPseudoNoTable = false;
+		private bool m_bShowNumericOnly = true;
 
 		public PanelAskAggregtatedTableSettings()
 		{
@@ -115,14 +116,13 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
             set
             {
                 m_doc = value;
+                // Assigned before FillTables, so the recalculation below uses this document's
+                // calculator.
+                matchStatistik1.MatchCalculator = Document?.MatchCalculator;
                 // Rebuilding the table list selects its first entry, which runs the table-changed
                 // handler and recalculates the match statistics.
                 FillTables();
                 RaiseSettingsChanged("Document");
-
-                // Runs after FillTables, so the calculator is assigned only after the table
-                // selection has already changed.
-                matchStatistik1.MatchCalculator = Document?.MatchCalculator;
             }
         }
 
@@ -156,8 +156,8 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
         public Predicate<object> TableFilter { get; set; }
 
         /// <summary>
-        /// A list entry with no table behind it; since it is not an ILTComponent,
-        /// SelectedDataSource returns null for it and the panel treats that as "no table chosen".
+        /// A list entry with no table behind it; SelectedDataSource returns null for it and the
+        /// panel treats that as "no table chosen".
         /// </summary>
         private class PseudoTable : LTComponent
         {
@@ -303,7 +303,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
         {
             get
             {
-                return this.cbTables.SelectedItem as ILTComponent;
+                return this.cbTables.SelectedItem is PseudoTable ? null : this.cbTables.SelectedItem as ILTComponent;
             }
             set
             {
@@ -348,7 +348,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
             get 
             {
                 // A hidden check box always counts as unchecked, whatever state it had before.
-                return checkBoxNurNumerische.Visible && checkBoxNurNumerische.Checked;
+                return m_bShowNumericOnly && checkBoxNurNumerische.Checked;
             }
             set
             {
@@ -365,6 +365,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
             }
             set
             {
+                m_bShowNumericOnly = value;
                 checkBoxNurNumerische.Visible = value;
             }
         }
@@ -388,6 +389,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs
 			EnableControls();
             if(pseudo)
             {
+                RaiseSettingsChanged("SelectedDataSource");
                 return;
             }
             // For the pseudo entry the column list and statistics keep their previous contents;
