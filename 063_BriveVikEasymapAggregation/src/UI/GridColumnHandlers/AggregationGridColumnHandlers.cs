@@ -133,9 +133,8 @@ namespace BriveVik.Easymap.Aggregation.UI.GridColumnHandlers
 
       private void SetDistrictLockMode_MouseClick(object sender, MouseEventArgs e)
       {
-         // e.X and e.Y are client coordinates while Bounds is in parent coordinates, so the test
-         // compares different spaces.
-         if (!this.Bounds.Contains(e.X,e.Y))
+         // e.X and e.Y are client coordinates, so they are tested against the client rectangle.
+         if (!this.ClientRectangle.Contains(e.X,e.Y))
          {
             //close
             this.Hide();
@@ -202,7 +201,7 @@ namespace BriveVik.Easymap.Aggregation.UI.GridColumnHandlers
 
       private void SetDistrictLockMode_MouseClick(object sender, MouseEventArgs e)
       {
-         if (!this.Bounds.Contains(e.X, e.Y))
+         if (!this.ClientRectangle.Contains(e.X, e.Y))
          {
             //close
             this.Hide();
