@@ -86,10 +86,12 @@ namespace BriveVik.Easymap.Aggregation.UI.HierachicalKeyError
             throw new Exception(string.Format(HierarchicalKeyErrorChecker_Resources.FmtErr1, hkb));
          }
 
-         MsgBoxHierarchicalKeyError msg = new MsgBoxHierarchicalKeyError();
-         msg.ErrorAction = doc.UndoManager.CurrentUndoContainer.Name;
-         msg.HierarchicalKeyBinding = hkb;
-         msg.ShowDialog(doc.MainForm);
+         using (MsgBoxHierarchicalKeyError msg = new MsgBoxHierarchicalKeyError())
+         {
+            msg.ErrorAction = doc.UndoManager.CurrentUndoContainer.Name;
+            msg.HierarchicalKeyBinding = hkb;
+            msg.ShowDialog(doc.MainForm);
+         }
 
          try
          {
