@@ -39,7 +39,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
     private CommandCollection m_menuCommands = new CommandCollection(); 
     /// <summary>
     /// Holds at most one sample component per structure type, created on first request. The samples
-    /// only supply commands and are disposed together with the menu.
+    /// only supply commands and are disposed on each Build and together with the menu.
     /// </summary>
     private readonly Dictionary<AggregationStructure.AggregationStructureTypes, Easy.Components.EMAggregationStructureComponent> _sampleCommandSources =
       new Dictionary<AggregationStructure.AggregationStructureTypes, Easy.Components.EMAggregationStructureComponent>();
@@ -101,13 +101,19 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
     }
 
     /// <summary>
-    /// Expects the command list to be empty, so the previous commands must already be disposed and
-    /// cleared when this runs again.
+    /// Disposes and clears the previous commands and samples first, so the command list is empty
+    /// when the new commands are added.
     /// </summary>
     private void Build()
     {
       if (Document == null) return;
       DropDownItems.Clear();
+
+      InternalDisposeCommands();
+      foreach (var c in _sampleCommandSources.Values.ToArray()) if (c != null) c.Dispose();
+      _sampleCommandSources.Clear();
+      if (_samplePointCommandSource != null) _samplePointCommandSource.Dispose();
+      _samplePointCommandSource = null;
 
       TraceHelper.Assert(m_menuCommands.Count == 0);
 
@@ -200,6 +206,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
         if (existing != null)
         {
           existing.StructureTypeFilter.Add(typ);
+          wrapper.Dispose();
         }
         else
         {
@@ -237,6 +244,10 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
         if (existing == null)
         {
           m_menuCommands.Add(wrapper);
+        }
+        else
+        {
+          wrapper.Dispose();
         }
       }
     }
