@@ -30,8 +30,8 @@ namespace BriveVik.Easymap.Aggregation.UI.Menu
          : base(control, doc)
       {
          ContextMenu.Items.Add(new ToolStripSeparator());
-         m_orgaMenu.OrgaTreeView = Organigramansicht.Tree;
          m_orgaMenu.Document = doc;
+         m_orgaMenu.OrgaTreeView = Organigramansicht.Tree;
          MergeOrganigramMenu();
          ContextMenu.Opening += new System.ComponentModel.CancelEventHandler(ContextMenu_Opening);
       }
