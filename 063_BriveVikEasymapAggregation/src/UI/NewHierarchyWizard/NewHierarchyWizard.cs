@@ -78,6 +78,9 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard
 		{
 			StructurePagesInserted = null;
 
+			if (disposing && components != null)
+				components.Dispose();
+
 			base.Dispose( disposing );
 		}
 
