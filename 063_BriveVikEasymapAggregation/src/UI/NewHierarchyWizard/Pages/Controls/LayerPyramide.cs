@@ -148,6 +148,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls {
 				return;
 
 			this.Controls.Remove(pp);
+			pp.Dispose();
 		}
 
 		public void Fill() {
