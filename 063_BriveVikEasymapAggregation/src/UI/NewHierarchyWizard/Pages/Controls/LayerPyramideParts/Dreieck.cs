@@ -55,7 +55,8 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Controls.Laye
                 points = new Point[3] { new Point(r.Left, r.Bottom), 
                                         new Point((r.Left + r.Right) / 2, r.Top), 
                                         new Point(r.Right, r.Bottom) };
-            e.Graphics.FillPolygon(new SolidBrush(this.ForeColor), points);
+            using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                e.Graphics.FillPolygon(brush, points);
         }
 
         public enum DreieckTypen { RechtwinkligRechtsUnten, RechtwinkligLinksUnten,   SpitzeOben  }
