@@ -62,6 +62,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocat
 			// An earlier identity choice is recognised by its stored state: external reference,
 			// district data source set, and from, to and key column all the same column.
 			if (!ThisStructureCreationInfo.UseInternalReference
+				&& rbIdentity.Enabled
 				&& (ThisStructureCreationInfo.DistrictDataDataSource != null)
 				&& ThisStructureCreationInfo.ReferenceFromColumn == ThisStructureCreationInfo.ReferenceToColumn
 				&& ThisStructureCreationInfo.ReferenceFromColumn == ThisStructureCreationInfo.DistrictDataKeyColumn) {
