@@ -160,6 +160,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.DistrictLocat
       // 
       resources.ApplyResources(this.geocoderChooser1, "geocoderChooser1");
       this.geocoderChooser1.Name = "geocoderChooser1";
+      this.geocoderChooser1.GeocoderChanged += new System.EventHandler(this.geocoderChooser1_GeocoderChanged);
       // 
       // localizedTextEinstellungenPruefen
       // 
