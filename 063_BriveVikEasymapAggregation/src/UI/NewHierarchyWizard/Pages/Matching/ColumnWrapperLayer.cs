@@ -53,10 +53,9 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Matching
                     // from that row only.
                     int n = column.DataSource.Find(m_column, m_indexToKeyMapper[i]);
                     string name = string.Empty;
-                    // A key not found gets an empty name; a null value in the name column throws
-                    // on ToString.
+                    // A key not found or a null value in the name column gets an empty name.
                     if (n >= 0)
-                        name = m_nameColumn.PropertyDescriptor.GetValue(m_nameColumn.DataSource[n]).ToString();
+                        name = Convert.ToString(m_nameColumn.PropertyDescriptor.GetValue(m_nameColumn.DataSource[n]));
                     m_names.Add(name);
                 }
             }
@@ -110,7 +109,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Matching
             {
                 // Every read returns a copy, so changing the result does not alter the stored
                 // shape.
-                get { return m_shape.CloneTyped(); }
+                get { return m_shape == null ? null : m_shape.CloneTyped(); }
                 set { m_shape = value; }
             }
         }
