@@ -41,7 +41,8 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages.Naming
                 stream = GetXmlResourceStream(null);
             
             m_namings = new XmlDocument();
-            m_namings.Load(stream);
+            using (stream)
+                m_namings.Load(stream);
         }
 
         public string FormatString 
