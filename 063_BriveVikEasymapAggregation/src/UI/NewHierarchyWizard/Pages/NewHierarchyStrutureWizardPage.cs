@@ -225,8 +225,9 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
         return true;
 
       string msg = string.Format(localizedTextMsgGebietsnummernUngueltig.Value, this.ThisStructureCreationInfo.PluralEntityName, this.ThisStructureCreationInfo.HierarchicalKeyLen, c.Caption, keylen);
-      // A message box is always shown on failure, even when showMsg is false.
-      MessageBox.Show(this, msg, localizedTextUngueltigeEinstellung.Value, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+      // A message box is shown on failure only when showMsg is true.
+      if (showMsg)
+        MessageBox.Show(this, msg, localizedTextUngueltigeEinstellung.Value, MessageBoxButtons.OK, MessageBoxIcon.Warning);
       return false;
     }
 
