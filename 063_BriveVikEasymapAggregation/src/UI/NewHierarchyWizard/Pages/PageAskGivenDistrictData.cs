@@ -414,8 +414,8 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 			if (SelectedDataSource == null)
 				return null;
 
-			// Only positive scores count. If no column scores, the first column of all Columns is
-			// used, even one that is not convertible.
+			// Only positive scores count. If no column scores, the first convertible column is
+			// used, but only when no preferred key name was selected.
 			int iBestScore = 0;
 			Column cBest = null;
 			foreach (Column col in SelectedDataSource.VisibleConvertibleColumns())
@@ -428,10 +428,10 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 				}
 			}
 
-			// Falls back to the first column so a key is preselected whenever the table has
-			// columns.
-			if (cBest == null && SelectedDataSource.Columns.Count > 0)
-				cBest = SelectedDataSource.Columns[0];
+			// Falls back to the first convertible column so a key is preselected whenever the
+			// table has such columns.
+			if (cBest == null && cbColumnKeys.SelectedItem == null)
+				cBest = SelectedDataSource.VisibleConvertibleColumns().GetOrdered().Cast<Column>().FirstOrDefault();
 
 			return cBest;
 		}
@@ -474,7 +474,7 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 				object oKeyVal = pdKey.GetValue(oRow);
 				string strNameVal = pdCandidate.GetValue(oRow) as string; // we know it to be string
 
-				if (strNameVal != null)
+				if (strNameVal != null && oKeyVal != null)
 				{
 					string strExistingName;
 					// If one key maps to different names in the sample, each conflict costs 100,
@@ -496,9 +496,9 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 			// duplicates value assignments
 			object oLastValue = null;
 			// Sorting puts equal names next to each other, so each repeat is found by comparing
-			// with the previous one. The sort ignores case, but object.Equals does not. For
+			// with the previous one. Both the sort and object.Equals respect case. For
 			// example, "Nord", "Nord", "nord" costs 50 only once.
-			foreach (var val in namesByKey.Values.OrderBy(x=>x, System.StringComparer.InvariantCultureIgnoreCase))
+			foreach (var val in namesByKey.Values.OrderBy(x=>x, System.StringComparer.Ordinal))
 			{
 				if (object.Equals(oLastValue, val))
 				{
