@@ -922,14 +922,14 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
 
     private void cbTables_SelectedIndexChanged(object sender, EventArgs e)
     {
-        matchStatistikVon.SourceTable = SelectedDataSource.GetWithLTKeyComparerIndexDefault();
-        matchStatistikNach.SourceTable = SelectedDataSource.GetWithLTKeyComparerIndexDefault();
+        matchStatistikVon.SourceTable = SelectedDataSource?.GetWithLTKeyComparerIndexDefault();
+        matchStatistikNach.SourceTable = SelectedDataSource?.GetWithLTKeyComparerIndexDefault();
         referenceMatchStatistik1.List = SelectedDataSource;
 
         cbColumnFrom.Descriptor = TableUIDescriptor.Default;
-        cbColumnFrom.DataSource = SelectedDataSource.VisibleConvertibleColumns().GetOrdered();
+        cbColumnFrom.DataSource = SelectedDataSource?.VisibleConvertibleColumns().GetOrdered();
         cbColumnTo.Descriptor = TableUIDescriptor.Default;
-        cbColumnTo.DataSource = SelectedDataSource.VisibleConvertibleColumns().GetOrdered();
+        cbColumnTo.DataSource = SelectedDataSource?.VisibleConvertibleColumns().GetOrdered();
 
         if (SelectedDataSource == null)
             return;
@@ -1503,7 +1503,7 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
 
     private void linkLabelDetailsVon_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
-        MatchViewDialog dialog = new MatchViewDialog();
+        using MatchViewDialog dialog = new MatchViewDialog();
         ILogicalLayer l = GetBaseLayerForMatching();
 
         dialog.Struktur = l;
@@ -1536,7 +1536,7 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
                 ThisStructureCreationInfo.DistrictDataNameColumn];
         }
 
-        MatchViewDialog dialog = new MatchViewDialog();
+        using MatchViewDialog dialog = new MatchViewDialog();
         dialog.Struktur = new ColumnWrapperLayer(c, nameCol);
         dialog.Table = SelectedDataSource;
         dialog.ColumnName = matchStatistikNach.SourceKeyColumnName;
@@ -1567,7 +1567,7 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
 
     private void linkLabelDetailsMehrfachzuordnung_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
-        var wd = new WizardDialog();
+        using var wd = new WizardDialog();
         wd.UsePageCaptionAsTitle = true;
         wd.CaptionImage = CaptionImage;
         wd.ApplyPageImage = false;
@@ -1591,6 +1591,15 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
 
     private void btnCreateDataSource_Load(object sender, EventArgs e)
     {
+    }
+
+    private void DeleteTemporaryResult(object ds)
+    {
+        ILTComponent ltc = ds as ILTComponent;
+        if (ltc != null)
+        {
+            ParentWizard.DeleteTemporaryDataSource(ltc.Name);
+        }
     }
 
     private async void btnListeErfassen_Click(object sender, EventArgs e)
@@ -1626,6 +1635,7 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
 
         if (!(cmd.Visible && cmd.Enabled))
         {
+            DeleteTemporaryResult(cmd.ResultDataSource);
             return;
         }
 
@@ -1633,12 +1643,7 @@ public class PageAskGivenReference : NewHierarchyStrutureWizardPage
 
         if (cmd.Result != DialogResult.OK)
         {
-            ILTComponent ltc = cmd.ResultDataSource as ILTComponent;
-            if (ltc != null)
-            {
-                ParentWizard.DeleteTemporaryDataSource(ltc.Name);
-            }
-
+            DeleteTemporaryResult(cmd.ResultDataSource);
             return;
         }
 
