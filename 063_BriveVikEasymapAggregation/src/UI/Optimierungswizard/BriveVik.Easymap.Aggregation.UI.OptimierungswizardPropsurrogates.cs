@@ -406,7 +406,7 @@ public class PropertiesSurrogates : ISettingsRootLayerProvider
     }
 
     [CategoryRes("Distriktgenerierung", 10)]
-    [LTPropertyRes("StandortgewichtungBeachten", Order = 14, Condition = nameof(ShowDistriktgewichtungBeachten))]
+    [LTPropertyRes("DistriktgewichtungBeachten", Order = 14, Condition = nameof(ShowDistriktgewichtungBeachten))]
     [TypeConverter(typeof(DistriktgewichtungBeachtenConverter))]
     public bool DistriktgewichtungBeachten
     {

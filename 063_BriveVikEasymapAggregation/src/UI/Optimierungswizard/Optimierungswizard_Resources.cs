@@ -68,6 +68,12 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
             }
         }
         
+        internal static string DistriktgewichtungBeachten {
+            get {
+                return ResourceManager.GetString("DistriktgewichtungBeachten", resourceCulture);
+            }
+        }
+        
         internal static string DistriktgewichtungJa {
             get {
                 return ResourceManager.GetString("DistriktgewichtungJa", resourceCulture);
