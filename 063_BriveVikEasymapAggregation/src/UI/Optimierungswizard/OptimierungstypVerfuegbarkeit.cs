@@ -24,6 +24,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
         private AggregationStructureManager m_aggStMgr;
         private bool m_bHasBestandsschutz;
         private bool m_bHasBestandsschutzValid;
+        private List<string> m_bestandsschutzReasons = new List<string>();
 
         public OptimierungstypVerfuegbarkeit(AggregationStructureManager aggStMgr, IEnumerable<AggregationStructure> finerStructures, IEnumerable<AggregationStructure> widerStructures)
         {
@@ -92,9 +93,15 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
         private bool CheckBestandsschutz(List<string> unavailableReasons)
         {
             if (m_bHasBestandsschutzValid)
+            {
+                unavailableReasons.AddRange(m_bestandsschutzReasons);
                 return m_bHasBestandsschutz;
+            }
 
-            m_bHasBestandsschutz = InternalCheckBestandsschutz(unavailableReasons);
+            var reasons = new List<string>();
+            m_bHasBestandsschutz = InternalCheckBestandsschutz(reasons);
+            m_bestandsschutzReasons = reasons;
+            unavailableReasons.AddRange(reasons);
 
             m_bHasBestandsschutzValid = true;
             return m_bHasBestandsschutz;
