@@ -298,9 +298,10 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
             if (e.ColumnIndex != ColVollGesperrt.Index ) {
                 var rcText = e.CellBounds;
                 rcText.Offset(20, 0);
-                using (var sf = new drawing.StringFormat()) {
+                using (var sf = new drawing.StringFormat())
+                using (var brush = new drawing.SolidBrush(e.CellStyle.ForeColor)) {
                     sf.LineAlignment = drawing.StringAlignment.Center;
-                    e.Graphics.DrawString(col.HeaderText, e.CellStyle.Font, new drawing.SolidBrush(e.CellStyle.ForeColor), rcText, sf);
+                    e.Graphics.DrawString(col.HeaderText, e.CellStyle.Font, brush, rcText, sf);
                 }
             }
             e.Handled = true;
