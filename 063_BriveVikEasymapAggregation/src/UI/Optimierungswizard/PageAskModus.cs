@@ -93,9 +93,12 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
 
         private void SetDisabledText(Control c, IEnumerable<string> reasons)
         {
-            // Enabled links get no error text set here.
+            // Enabled links have any earlier error text cleared here.
             if (c.Enabled)
+            {
+                errorProvider1.SetError(c, string.Empty);
                 return;
+            }
             // A null or empty reason list, or a first reason of null, yields only the generic text
             // with no colon.
             if (reasons == null || reasons.FirstOrDefault() == null)
