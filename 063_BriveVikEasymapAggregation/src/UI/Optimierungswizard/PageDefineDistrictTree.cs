@@ -556,7 +556,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
 				double grenze = dVerfügbar/dErwartet;
 				foreach (object key in pd.KeysIn) {
 					double? val = GetCachedFixedDistrictVal(childStrukt.Struktur, key);
-					if (val != null && val > grenze) {
+					if (val != null && val > dErwartet) {
 						dVerfügbar -= val.Value;
 					}
 				}
@@ -854,8 +854,8 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
 		}
 
 		private void RemoveTooltipDelayed() {
-			if (!this.btnDistriktLoeschen.Enabled) btnDistriktLoeschen.Text = null;
-			if (!this.btnDistriktEinfuegen.Enabled) btnDistriktEinfuegen.Text = null;
+			if (!this.btnDistriktLoeschen.Enabled) btnDistriktLoeschen.ToolTipText = null;
+			if (!this.btnDistriktEinfuegen.Enabled) btnDistriktEinfuegen.ToolTipText = null;
 		}
 
 		private string BeschreibungZiel {
@@ -897,11 +897,12 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard {
 				EbeneFuerAnzahlBausteine = null;
 			}
 			// The district values depend on the base layer only in Count mode, so the caches are
-			// reset only then. The granularity and maximum caches are not cleared.
+			// reset only then. The granularity cache is not cleared.
 			if (alt != EbeneFuerAnzahlBausteine && Optimierungswizard.Optionen.Data.ValueColumnAggregationMode == DataSourceAdapterAggregationModes.Count) {
 				// caches updaten
 				m_cache.Clear();
 				m_fixedCache.Clear();
+				m_maxValCache.Clear();
 				m_estimatedValueCalculation.Invalidate();
 				treeView1.Invalidate();
 			}
