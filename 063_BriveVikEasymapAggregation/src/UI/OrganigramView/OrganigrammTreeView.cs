@@ -408,6 +408,7 @@ namespace BriveVik.Easymap.Aggregation.UI.OrganigramView
                                 bounds.Right - PixVal(18), bounds.Bottom);
 
                             e.Graphics.DrawString(iStandorte.ToString(), TreeView.Font, brFont.ToGDI(), numberArea, sf);
+                            sf.Dispose();
                         }
                     }
                 }
@@ -625,6 +626,8 @@ namespace BriveVik.Easymap.Aggregation.UI.OrganigramView
             }
             if (disposing)
             {
+                if (m_struktur != null)
+                    m_struktur.AfterAggregatesChanged -= m_struktur_AfterAggregatesChanged;
                 this.BeginDragNode = null;
                 this.NodeHover = null;
                 this.NodeClick = null;
@@ -1062,6 +1065,7 @@ namespace BriveVik.Easymap.Aggregation.UI.OrganigramView
                     }
 
                     stkKeys.Push(newkeys);
+                    keys = newkeys;
                 }
 
                 while (stkAnzeigeStrukturen.Count > 0)
