@@ -78,7 +78,7 @@ namespace BriveVik.Easymap.Aggregation.UI.TypeEditors.Internal
 				// The master box sums up the three flags: all set gives checked, none set gives
 				// unchecked, and a mix gives indeterminate.
 				if (cbPreventAdd.Checked && cbPreventRemove.Checked && cbPreventDelete.Checked)
-					cbAllowAll.Checked = true;
+					cbAllowAll.CheckState = CheckState.Checked;
 				else if (!cbPreventAdd.Checked && !cbPreventRemove.Checked && !cbPreventDelete.Checked)
 					cbAllowAll.Checked = false;
 				else
@@ -142,7 +142,7 @@ namespace BriveVik.Easymap.Aggregation.UI.TypeEditors.Internal
 
 		private void SetDistrictLockMode_MouseClick(object sender, MouseEventArgs e)
 		{
-			if (!this.Bounds.Contains(e.X, e.Y))
+			if (!this.ClientRectangle.Contains(e.X, e.Y))
 			{
 				RaiseRequestClose();
 			}
