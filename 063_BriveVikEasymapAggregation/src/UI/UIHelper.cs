@@ -134,7 +134,7 @@ namespace BriveVik.Easymap.Aggregation.UI
         }
 
         /// <summary>
-        /// Clears the items but not the image list, so each call appends more icons to
+        /// Clears the items and the image list, so each call rebuilds the icons in
         /// SmallImageList and ImageIndex points at the newly added entry.
         /// </summary>
         public static void FillMaps(this ListView lc, EMDocument doc)
@@ -143,6 +143,7 @@ namespace BriveVik.Easymap.Aggregation.UI
             lc.Items.Clear();
             // SmallImageList is read here before the null check further down, so the list view
             // must have a small image list set.
+            lc.SmallImageList.Images.Clear();
             IconProviderArgs ipa = new IconProviderArgs(lc.SmallImageList.ImageSize.FromGDI(), lc.BackColor.FromGDI(), WinformsFactory.Default);
             foreach (GeographicArea ga in lstAreas)
             {
