@@ -633,22 +633,30 @@ namespace BriveVik.PTVConnector.Mapserver
             }
             var bmp = new Bitmap(size2.Width, size2.Height);
             Graphics gr = Graphics.FromImage(bmp);
-
-            // Gives the control the bitmap's aspect ratio at its current height before printing.
-            SetMapControlWidth(MapControl.Height * size2.Width / size2.Height);
-            var hDc = gr.GetHdc();
             try
             {
-                MapControl.PrintMap((int)hDc,
-                    0,
-                    0,
-                    size2.Width,
-                    size2.Height);
+                // Gives the control the bitmap's aspect ratio at its current height before printing.
+                SetMapControlWidth(MapControl.Height * size2.Width / size2.Height);
+                var hDc = gr.GetHdc();
+                try
+                {
+                    MapControl.PrintMap((int)hDc,
+                        0,
+                        0,
+                        size2.Width,
+                        size2.Height);
+                }
+                finally
+                {
+                    // The HDC must be released before the bitmap is used again through GDI+.
+                    gr.ReleaseHdc();
+                }
             }
-            finally
+            catch
             {
-                // The HDC must be released before the bitmap is used again through GDI+.
-                gr.ReleaseHdc();
+                gr.Dispose();
+                bmp.Dispose();
+                throw;
             }
             gr.Dispose();
 
@@ -745,12 +753,24 @@ namespace BriveVik.PTVConnector.Mapserver
 
             BriveVik.WinApi.Win32.Gdi32.GetDeviceCaps(dc, TECHNOLOGY);
 
-            MapControl.PrintMap(
-                (int)dc,
-                0,
-                0,
-                size2.Width,
-                size2.Height);
+            try
+            {
+                MapControl.PrintMap(
+                    (int)dc,
+                    0,
+                    0,
+                    size2.Width,
+                    size2.Height);
+            }
+            catch
+            {
+                IntPtr ehFailed = BriveVik.WinApi.Win32.Gdi32.CloseEnhMetaFile(dc);
+                if (ehFailed != IntPtr.Zero)
+                {
+                    new Metafile(ehFailed, true).Dispose();
+                }
+                throw;
+            }
 
             // CloseEnhMetaFile ends recording. The returned Metafile owns the handle (deleteEmf
             // true).
@@ -821,13 +841,13 @@ namespace BriveVik.PTVConnector.Mapserver
             {
                 // Uses integer arithmetic, so the derived side is truncated. For example, a height
                 // of 300 with a 1000x2000 area gives a width of 150.
-                size2 = new Size((int)preferredSize.Height * actualWidth / actualHeight,
+                size2 = new Size((int)((long)(int)preferredSize.Height * actualWidth / actualHeight),
                                   (int)preferredSize.Height);
             }
             else
             {
                 size2 = new Size((int)preferredSize.Width,
-                                  (int)preferredSize.Width * actualHeight / actualWidth);
+                                  (int)((long)(int)preferredSize.Width * actualHeight / actualWidth));
             }
             MapControl.PrintMap(
                 (int)hdc,
