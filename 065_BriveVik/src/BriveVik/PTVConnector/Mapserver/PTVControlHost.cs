@@ -523,21 +523,33 @@ namespace BriveVik.PTVConnector.Mapserver
             }
 
             Bitmap bm = new Bitmap(bmSize.Width, bmSize.Height);
-            Graphics g = Graphics.FromImage(bm);
-
-            // Gives the control the bitmap's aspect ratio. For example, with Height 206 and an
-            // 800x400 bitmap, Width becomes 412.
-            SetMapControlWidth(MapControl.Height * bmSize.Width / bmSize.Height);
-            IntPtr hdc = g.GetHdc();
+            Graphics g = null;
             try
             {
-                MapControl.PrintMap((int)hdc, 0, 0, bmSize.Width, bmSize.Height);
+                g = Graphics.FromImage(bm);
+
+                // Gives the control the bitmap's aspect ratio. For example, with Height 206 and an
+                // 800x400 bitmap, Width becomes 412.
+                SetMapControlWidth(MapControl.Height * bmSize.Width / bmSize.Height);
+                IntPtr hdc = g.GetHdc();
+                try
+                {
+                    MapControl.PrintMap((int)hdc, 0, 0, bmSize.Width, bmSize.Height);
+                }
+                finally
+                {
+                    g.ReleaseHdc();
+                }
+            }
+            catch
+            {
+                bm.Dispose();
+                throw;
             }
             finally
             {
-                g.ReleaseHdc();
+                if (g != null) g.Dispose();
             }
-            g.Dispose();
             return bm;
         }
 
@@ -635,7 +647,15 @@ namespace BriveVik.PTVConnector.Mapserver
 
             int iTech = Gdi32.GetDeviceCaps(hdc, TECHNOLOGY);
 
-            MapControl.PrintMap(hdc.ToInt32(), 0, 0, bmSize.Width, bmSize.Height);
+            try
+            {
+                MapControl.PrintMap(hdc.ToInt32(), 0, 0, bmSize.Width, bmSize.Height);
+            }
+            catch
+            {
+                new Metafile(Gdi32.CloseEnhMetaFile(hdc), true).Dispose();
+                throw;
+            }
             // The Metafile takes ownership of the enhanced metafile handle and deletes it when
             // disposed, so the caller must dispose it.
             IntPtr fullOwner = Gdi32.CloseEnhMetaFile(hdc);
@@ -710,12 +730,12 @@ namespace BriveVik.PTVConnector.Mapserver
             // height 1000 and preferred width 800 give 800 x 800*1000/2000 = 400.
             if (height > width)
             {
-                bmSize = new Size((int)preferredSize.Height * width / height,
+                bmSize = new Size((int)((long)(int)preferredSize.Height * width / height),
                     (int)preferredSize.Height);
             }
             else
             {
-                bmSize = new Size((int)preferredSize.Width, (int)preferredSize.Width * height / width);
+                bmSize = new Size((int)preferredSize.Width, (int)((long)(int)preferredSize.Width * height / width));
             }
 
             MapControl.PrintMap((int)hdc, 0, 0, bmSize.Width, bmSize.Height);
