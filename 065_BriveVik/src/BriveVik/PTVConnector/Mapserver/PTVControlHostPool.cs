@@ -70,11 +70,14 @@ namespace BriveVik.PTVConnector.Mapserver
                 return MultiUserPTVControlHost.Instance;
             }
             WeakReference wr;
-            if (m_entries.TryGetValue(s, out wr)
-                && wr.IsAlive)
+            if (m_entries.TryGetValue(s, out wr))
             {
-                // IsAlive can turn false right after this check, so this can still return null.
-                return wr.Target as MultiUserPTVControlHost;
+                // Target is read once into a local, so a live host stays reachable while it is returned.
+                var existing = wr.Target as MultiUserPTVControlHost;
+                if (existing != null)
+                {
+                    return existing;
+                }
             }
             MultiUserPTVControlHost result = new MultiUserPTVControlHost();
             result.ReinitMapCtrlProperties();
