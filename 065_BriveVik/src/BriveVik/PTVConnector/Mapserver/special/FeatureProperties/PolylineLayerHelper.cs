@@ -133,8 +133,8 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 			}
 			else if (iPolylineView != null)
 			{
-				// With this interface the hatch and alpha pointers stay zero, so asking for
-				// ASPECT_HATCHCOLOR or ASPECT_HATCHSTYLE reads from a null pointer.
+				// With this interface the hatch and alpha pointers stay zero, so those tables
+				// are reported with default entries.
 				iPolylineView.get_ColorEntries(
 					out ppTypes,
 					out ppPenColor,
@@ -160,11 +160,12 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 					retVal = MarshalColorArray(ppBrushColor, pnEntries);
 					break;
 				case ASPECT_HATCHCOLOR:
-					retVal = MarshalColorArray(ppHatchColor, pnEntries);
+					retVal = ppHatchColor != IntPtr.Zero ? MarshalColorArray(ppHatchColor, pnEntries) : new Color[pnEntries];
 					break;
 				case ASPECT_HATCHSTYLE:
 					int[] hatcs = new int[pnEntries];
-					Marshal.Copy(ppHatchStyle, hatcs, 0, pnEntries);
+					if (ppHatchStyle != IntPtr.Zero)
+						Marshal.Copy(ppHatchStyle, hatcs, 0, pnEntries);
 					retVal = hatcs;
 					break;
 				case ASPECT_ALPHABLEND:
