@@ -70,6 +70,8 @@ namespace BriveVik.PTVConnector {
 				if (value.Width <= 0 || value.Height <= 0)
 					throw new ArgumentException(PTVBaseRasterLayer_Resources.BreiteOderHoeheDerBitmapDarfNicht0Sein);
 				_bitmapSize = value;
+				if (this.m_cachedCompleteImage != null)
+					this.m_cachedCompleteImage.Dispose();
 				this.m_cachedCompleteImage = null;
 			}
 		}
@@ -83,6 +85,8 @@ namespace BriveVik.PTVConnector {
 					return;
 				this.m_rtRequestedArea = value;
 				this.m_rtRequestedArea = m_rtRequestedArea.GetNormalized();
+				if (this.m_cachedCompleteImage != null)
+					this.m_cachedCompleteImage.Dispose();
 				this.m_cachedCompleteImage = null;
 				// The tile size target is 2000 divided by KachelEnlargeFactor; a factor of 4 gives
 				// 500x500. That factor is read from BitmapSize and _realNeededBitmapSize as they
@@ -124,6 +128,8 @@ namespace BriveVik.PTVConnector {
 			// A change of draw action, such as screen versus print, discards the cache. A null
 			// context keeps it.
 			if (outputContext != null && this.m_cachedImagesDrawAction != outputContext.DrawAction) {
+				if (this.m_cachedCompleteImage != null)
+					this.m_cachedCompleteImage.Dispose();
 				this.m_cachedCompleteImage = null;
 				this.m_cachedImagesDrawAction = outputContext.DrawAction;
 			}
