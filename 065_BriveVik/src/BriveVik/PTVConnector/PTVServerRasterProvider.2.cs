@@ -101,12 +101,12 @@ namespace BriveVik.PTVConnector
 		private static ImageCorners MercRectToLatLon(RectangleF rtMerc)
 		{
 			ImageCorners ic = new ImageCorners();
-			// Each point is built with the Y value first and the X value second before being
+			// Each point is built with the X value first and the Y value second before being
 			// retransformed.
-			ic.SouthWest = new PointF(rtMerc.Bottom, rtMerc.Left);
-			ic.SouthEast = new PointF(rtMerc.Bottom, rtMerc.Right);
-			ic.NorthWest = new PointF(rtMerc.Top, rtMerc.Left);
-			ic.NorthEast = new PointF(rtMerc.Top, rtMerc.Right);
+			ic.SouthWest = new PointF(rtMerc.Left, rtMerc.Bottom);
+			ic.SouthEast = new PointF(rtMerc.Right, rtMerc.Bottom);
+			ic.NorthWest = new PointF(rtMerc.Left, rtMerc.Top);
+			ic.NorthEast = new PointF(rtMerc.Right, rtMerc.Top);
 			ic.SouthWest = proj.Retransform(ic.SouthWest);
 			ic.SouthEast = proj.Retransform(ic.SouthEast);
 			ic.NorthWest = proj.Retransform(ic.NorthWest);
