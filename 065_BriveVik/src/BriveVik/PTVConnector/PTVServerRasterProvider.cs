@@ -205,10 +205,10 @@ namespace BriveVik.PTVConnector
         private static ImageCorners MercRectToLatLon(RectangleF rtMerc)
         {
             BriveVik.WindowlessComponents.Special.Predefined.Raster.ImageCorners ic = new BriveVik.WindowlessComponents.Special.Predefined.Raster.ImageCorners();
-            ic.SouthWest = new PointF(rtMerc.Bottom, rtMerc.Left);
-            ic.SouthEast = new PointF(rtMerc.Bottom, rtMerc.Right);
-            ic.NorthWest = new PointF(rtMerc.Top, rtMerc.Left);
-            ic.NorthEast = new PointF(rtMerc.Top, rtMerc.Right);
+            ic.SouthWest = new PointF(rtMerc.Left, rtMerc.Bottom);
+            ic.SouthEast = new PointF(rtMerc.Right, rtMerc.Bottom);
+            ic.NorthWest = new PointF(rtMerc.Left, rtMerc.Top);
+            ic.NorthEast = new PointF(rtMerc.Right, rtMerc.Top);
 
             // Each corner is converted back from Mercator to degrees with the same static
             // projection used for the request.
@@ -401,7 +401,7 @@ namespace BriveVik.PTVConnector
             IGraphics g = DrawingFactory.CreateGraphics(bmpTile);
             // Tile pixels that fall beyond the source bitmap keep this clear colour. With the
             // numbers above, that is the last 4 pixels of column 9.
-            g.Clear(Color.Red);
+            g.Clear(Color.Transparent);
             g.DrawImage(bmp, new Rectangle(0, 0, bmpTileWidth, bmpTileHeight),
                                         new Rectangle(bmpTileX, bmpTileY, bmpTileWidth, bmpTileHeight), GraphicsUnit.Pixel);
             // Only the graphics is released; the tile bitmap goes to the caller.
