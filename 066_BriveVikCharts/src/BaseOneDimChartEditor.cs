@@ -216,9 +216,9 @@ public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, IContainerC
     /// SendKeys).
     /// </summary>
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {
-        bool copyDataKeys = (keyData & (Keys.Enter | Keys.Control)) ==
+        bool copyDataKeys = (keyData & (Keys.KeyCode | Keys.Control)) ==
                             (Keys.Enter | Keys.Control);
-        bool copyDownKeys = (keyData & (Keys.Enter | Keys.Alt)) ==
+        bool copyDownKeys = (keyData & (Keys.KeyCode | Keys.Alt)) ==
                             (Keys.Enter | Keys.Alt);
         if ((msg.Msg == WM_KEYDOWN) & copyDataKeys || (msg.Msg == WM_SYSKEYDOWN) & copyDownKeys) {
             SendKeys.Send("+~");
@@ -331,6 +331,7 @@ public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, IContainerC
             // their data columns are filled by the DataColumnNames setter.
             m_bSettingNewPie = true;
             m_bIgnoreRowValidated = true;
+            dataGridView1.Rows.Clear();
 
             for (int i = 0; i < m_pie.PartCount; i++) {
                 int index = dataGridView1.Rows.Add();
@@ -990,7 +991,7 @@ public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, IContainerC
             return;
         }
 
-        var dlg = new DlgFarbverlauf();
+        using var dlg = new DlgFarbverlauf();
 
         var prevVerlauf = new Verlauf<Color>(m_pie.ChartParts.Select(_cp =>
             CommonBrush.GetRepresentativeColor(_cp.Brush)));
