@@ -57,8 +57,8 @@ namespace BriveVik.Charts.Winforms
                 symbolMatrix.MaxCols * symbolMatrix.SymbolsPerColumn )
             symbolMatrix.ValuePerSymbol *= 10;
 
-         // Lower by powers of ten until at least one symbol is shown; integer division by 10 ends
-         // at 0, which stops both loops.
+         // Lower by powers of ten until at least one symbol is shown; ValuePerSymbol is a float, so
+         // dividing by 10 goes below 1 (0.1, 0.01, ...) and never reaches 0 for a positive mean sum.
          while( symbolMatrix.ValuePerSymbol != 0 &&
                 mittlereSumme / symbolMatrix.ValuePerSymbol < 1.0 )
             symbolMatrix.ValuePerSymbol /= 10;
