@@ -79,6 +79,15 @@ internal class WorkbookInfoUpgradeToV5 {
         }
     }
 
+    private static string XPathLiteral(string? value) {
+        value ??= "";
+        if (!value.Contains('\''))
+            return "'" + value + "'";
+        if (!value.Contains('"'))
+            return "\"" + value + "\"";
+        return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+    }
+
     private void UpgradeLayer(XPathNavigator nav, XPathNavigator layer) {
         // Missing switcher settings count as visible.
         bool visible = layer.GetElementValue("LayerSwitcher/Visible", "true") == "true";
@@ -132,7 +141,7 @@ internal class WorkbookInfoUpgradeToV5 {
                 // A search info without a Type is treated as Area.
                 var layerInfoType = sit.Current!.GetElementValue("Type", "Area")!;
                 sit.Current!.AppendChildElement(null, "Mode", null, layerInfoType);
-                var lit = layer.Select($"LayerInfos[Name='{name}']");
+                var lit = layer.Select($"LayerInfos/*[Name={XPathLiteral(name)}]");
                 // If a LayerInfo with the same Name exists, the search info moves under it;
                 // otherwise a new LayerInfo is built with data and filter modes set to None.
                 if (lit.MoveNext()) {
@@ -190,7 +199,10 @@ internal class WorkbookInfoUpgradeToV5 {
                 var type = layerInfo.GetElement("Type");
                 if (type != null) {
                     var ttype = layerInfo.GetElementValue("Type", "none")!;
-                    layerInfo.SetElementValue("Mode", ttype);
+                    if (layerInfo.GetElement("Mode") != null)
+                        layerInfo.SetElementValue("Mode", ttype);
+                    else
+                        layerInfo.AppendChildElement(null, "Mode", null, ttype);
                     type.DeleteSelf();
                 }
 
