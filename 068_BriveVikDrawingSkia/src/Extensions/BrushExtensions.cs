@@ -29,14 +29,14 @@ namespace BriveVik.Drawing.Skia.Extensions
             {
                 var bitmapBrush = ToBitmapShaderBrush(textureBrush.Image, textureBrush.WrapMode, textureBrush.Transform);
 
-                return new[] { bitmapBrush };
+                return new[] { bitmapBrush ?? SKColors.Transparent.ToSimpleBrush() };
             }
 
             if (brush is TextureBrushEx texBrushEx)
             {
                 var bitmapBrush = ToBitmapShaderBrush(texBrushEx.Image, texBrushEx.WrapMode, texBrushEx.Transform);
 
-                return new[] { bitmapBrush };
+                return new[] { bitmapBrush ?? SKColors.Transparent.ToSimpleBrush() };
             }
 
 
@@ -62,7 +62,8 @@ namespace BriveVik.Drawing.Skia.Extensions
                     var rect = linearGradientBrush.Rectangle;
                     // The gradient runs from the top-left corner down to the bottom-left corner,
                     // so colours change vertically only.
-                    paint.Shader = SKShader.CreateLinearGradient(rect.TopLeft.ToSkia(), rect.BottomLeft().ToSkia(), linearGradientBrush.LinearColors.Select(c => c.ToSkia()).ToArray(), linearGradientBrush.InterpolationColors?.Positions, linearGradientBrush.WrapMode.ToSkia().Item1);
+                    var positions = linearGradientBrush.InterpolationColors?.Positions;
+                    paint.Shader = SKShader.CreateLinearGradient(rect.TopLeft.ToSkia(), rect.BottomLeft().ToSkia(), linearGradientBrush.LinearColors.Select(c => c.ToSkia()).ToArray(), positions != null && positions.Length == linearGradientBrush.LinearColors.Length ? positions : null, linearGradientBrush.WrapMode.ToSkia().Item1);
                     return new[] { paint };
                 }
             }
