@@ -90,7 +90,11 @@ namespace BriveVik.Drawing.Skia.Extensions
 
         public static void RegisterFontFile(string fileToAdd)
         {
-            TypeFaces.Add(SKTypeface.FromFile(fileToAdd));
+            var typeFace = SKTypeface.FromFile(fileToAdd);
+            if (typeFace != null)
+            {
+                TypeFaces.Add(typeFace);
+            }
         }
 
 
