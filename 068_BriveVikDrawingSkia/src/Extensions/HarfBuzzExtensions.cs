@@ -18,6 +18,7 @@ namespace BriveVik.Drawing.Skia.Extensions
             var shaper = new SKShaper(skFont.Typeface);
 
             var result = shaper.Shape(text, x, y, skFont);
+            shaper.Dispose();
 
             var path = new SKPath();
             for (var i = 0; i < result.Codepoints.Length; i++)
@@ -25,6 +26,7 @@ namespace BriveVik.Drawing.Skia.Extensions
                 var glyph = skFont.GetGlyphPath((ushort)result.Codepoints[i]);
                 var point = result.Points[i];
                 path.AddPath(glyph, point.X, point.Y);
+                glyph.Dispose();
             }
 
             return path;
