@@ -29,8 +29,7 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
             {
                 if (special)
                 {
-                    var onePath = new SKPath(Path);
-                    onePath.Op(setPath.Path, CombineMode.ToSkia2());
+                    var onePath = setPath.Path.Op(Path, CombineMode.ToSkia2());
                     return new RegionStepSetPath(onePath);
                 }
 
@@ -62,8 +61,8 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
             float width = Math.Max(path1.Bounds.Right, path2.Bounds.Right);
             // The scale is 1 up to 16384; a width of 32768 gives a scale of 2, so the paths are
             // halved before region work and doubled back afterwards.
-            float xScale = width / Math.Min(width, 16384);
-            float yScale = height / Math.Min(height, 16384);
+            float xScale = width > 16384 ? width / 16384 : 1;
+            float yScale = height > 16384 ? height / 16384 : 1;
 
             // huge paths break skia region operations, so scale them down
             SKMatrix matrixSkia = SKMatrix.Identity;
@@ -74,21 +73,21 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
                 matrixWpInverted = SKMatrix.CreateScale(1 / xScale, 1 / yScale);
             }
 
-            var scaled1 = new SKPath(path1);
+            using var scaled1 = new SKPath(path1);
             if (!matrixWpInverted.IsIdentity)
             {
                 scaled1.Transform(matrixWpInverted);
             }
 
-            var rgnScaled1 = new SKRegion(scaled1);
+            using var rgnScaled1 = new SKRegion(scaled1);
 
-            var scaled2 = new SKPath(path2);
+            using var scaled2 = new SKPath(path2);
             if (!matrixWpInverted.IsIdentity)
             {
                 scaled2.Transform(matrixWpInverted);
             }
 
-            var rgnScaled2 = new SKRegion(scaled2);
+            using var rgnScaled2 = new SKRegion(scaled2);
             // Op returns false when the result is empty, so an empty path is returned.
             if (!rgnScaled1.Op(rgnScaled2, combineMode))
             {
