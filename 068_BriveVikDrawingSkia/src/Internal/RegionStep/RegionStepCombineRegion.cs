@@ -29,13 +29,13 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
                 return new RegionStepSetRegion(region);
             }
 
-            if (region.IsEmpty && !realizedRegion.IsEmpty)
+            if (region?.IsEmpty != false && realizedRegion?.IsEmpty == false)
             {
                 return new RegionStepSetRegion(realizedRegion);
             }
 
             // A copy is taken so that Op does not change the region passed in.
-            var skRegion = new SKRegion(region);
+            var skRegion = region != null ? new SKRegion(region) : new SKRegion();
             _ = skRegion.Op(realizedRegion, CombineMode.ToSkia());
             return new RegionStepSetRegion(skRegion);
         }
