@@ -38,7 +38,7 @@ namespace BriveVik.Drawing.Skia.Internal
         /// alter this recorded step.
         /// </summary>
         public RegionStep(KindOfOperation kindOfOperation, IRegion region = null, CombineMode combineMode = CombineMode.Replace, [CallerMemberName] string caller = "", [CallerLineNumber] int line = -1)
-            : this(kindOfOperation, ((ICloneable)region).Clone(), combineMode, caller, line)
+            : this(kindOfOperation, ((ICloneable)region)?.Clone(), combineMode, caller, line)
         {
         }
 
@@ -153,6 +153,7 @@ namespace BriveVik.Drawing.Skia.Internal
 
             // Only a weak reference to the source path is kept, so this list never keeps a path
             // alive.
+            _allPaths.RemoveAll(w => !w.TryGetTarget(out _));
             _allPaths.Add(new System.WeakReference<SKPath>(skPath));
 
             newSkPath.Transform(matrix.ToSkia());
@@ -162,9 +163,7 @@ namespace BriveVik.Drawing.Skia.Internal
 
         private static SKRegion TransformRegion(Matrix matrix, SKRegion region, string id)
         {
-            SKRegion newRegion = new(region);
-
-            TransformIt(newRegion, matrix, id);
+            SKRegion newRegion = new(TransformSKPath(region.GetBoundaryPath(), matrix, id));
 
             return newRegion;
         }
