@@ -36,6 +36,7 @@ namespace BriveVik.Drawing.Skia.Internal
 
             _lastPathOrRegion = original._lastPathOrRegion;
             _lastRegion = original._lastRegion;
+            _newLastPath = original._newLastPath;
         }
 
 
@@ -102,7 +103,7 @@ namespace BriveVik.Drawing.Skia.Internal
             Drawing.Drawing2D.Matrix matrix2 = lastTransform.Matrix;
 
             var newMatrix = new Drawing.Drawing2D.Matrix(matrix1);
-            newMatrix.Multiply(matrix2, MatrixOrder.Prepend);
+            newMatrix.Multiply(matrix2, MatrixOrder.Append);
 
             int pos = Steps.IndexOf(firstTransform);
             Steps.RemoveRange(pos, 2);
