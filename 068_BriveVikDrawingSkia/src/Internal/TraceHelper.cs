@@ -22,7 +22,7 @@ namespace BriveVik.Drawing.Skia.Internal
 
         public static void Assert(string message)
         {
-            if (_DoAssert)
+            if (_DoAssert && Debugger.IsAttached)
             {
                 Debugger.Break();
             }
