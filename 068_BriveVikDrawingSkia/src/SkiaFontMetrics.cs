@@ -35,7 +35,7 @@ namespace BriveVik.Drawing.Skia
         private static SKFontMetrics CreateFontMetrics(Font f)
         {
             var typeface = f.CreateTypeface();
-            var font = new SKFont(typeface, f.Size);
+            using var font = new SKFont(typeface, f.Size);
             font.GetFontMetrics(out var metrics);
             return metrics;
         }
