@@ -87,10 +87,10 @@ namespace BriveVik.Drawing.Skia {
 				// Next Move to the next verb in the path an mutate the path points accordingly.
 				// Returns: The next verb in the path
 
-				var it = path.CreateIterator(false);
 				var points = new SKPoint[4];
 				var verb = SKPathVerb.Done;
 				List<byte> types = new List<byte>(this.path.PointCount);
+				using (var it = path.CreateIterator(false))
 				// Each verb is reported once, so this loop emits one type per verb, not per point;
 				// only Move, Line and Close keep that count equal to PointCount.
 				while ((verb = it.Next(points)) != SKPathVerb.Done) {
@@ -313,9 +313,11 @@ namespace BriveVik.Drawing.Skia {
 				// uses its own factor.
 				skFont.ScaleX = SkiaGraphics.GetFactorToReferenceGraphics(text, ltFont, skFont, format);
 				(float left, float baseY) = SkiaGraphics.CalcPosAndExtension(text, p1.X, p1.Y, format, skFont);
-				var skTextPath = skFont.GetTextPathShaped(text, left, baseY);
-				path.AddPath(skTextPath);
+				using (var skTextPath = skFont.GetTextPathShaped(text, left, baseY))
+					path.AddPath(skTextPath);
 			});
+			skFont.Dispose();
+			ltFont.Dispose();
 		}
 
 		/// <summary>
