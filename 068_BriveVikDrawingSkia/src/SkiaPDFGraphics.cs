@@ -206,7 +206,7 @@ public class SkiaPDFGraphics : IGraphics
 
             _innerGraphics.RealizeClip();
 
-            var path = new SKPath();
+            using var path = new SKPath();
             BezierHelper.AddBezier(path, x1, y1, x2, y2, x3, y3, x4, y4);
 
             _canvas.DrawPath(path, penScaled.ToSkia().PenOnly());
@@ -226,7 +226,7 @@ public class SkiaPDFGraphics : IGraphics
 
             _innerGraphics.RealizeClip();
 
-            var path = new SKPath();
+            using var path = new SKPath();
             BezierHelper.AddBezier(path, points, false);
 
             _canvas.DrawPath(path, penScaled.ToSkia().PenOnly());
@@ -245,7 +245,7 @@ public class SkiaPDFGraphics : IGraphics
 
             _innerGraphics.RealizeClip();
 
-            var path = CurveHelper.GetCurveAsClosedPath(points.ToSkia(), tension);
+            using var path = CurveHelper.GetCurveAsClosedPath(points.ToSkia(), tension);
 
             _canvas.DrawPath(path, penScaled.ToSkia().PenOnly());
         });
@@ -294,7 +294,7 @@ public class SkiaPDFGraphics : IGraphics
 
             _innerGraphics.RealizeClip();
 
-            var path = CurveHelper.GetCurveAsPath(points.FromCurveParams(offset, numberOfSegments), tension);
+            using var path = CurveHelper.GetCurveAsPath(points.FromCurveParams(offset, numberOfSegments), tension);
 
             _canvas.DrawPath(path, penScaled.ToSkia().PenOnly());
 
@@ -392,7 +392,7 @@ public class SkiaPDFGraphics : IGraphics
 
         var skPoints = points.ToSkia(close);
 
-        var path = new SKPath();
+        using var path = new SKPath();
         path.AddPoly(skPoints, close);
 
         _canvas.DrawPath(path, penSkia.PenOnly());
