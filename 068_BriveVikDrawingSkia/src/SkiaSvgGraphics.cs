@@ -68,7 +68,7 @@ public class SkiaSvgGraphics : IGraphics, IHasDrawingFactory
         _stream.Flush();
         // The stream is detached, so its buffered bytes move to the returned stream and the write
         // stream is not read again.
-        var ms = _stream.DetachAsStream();
+        using var ms = _stream.DetachAsStream();
 
         var byteArray = new byte[ms.Length];
         ms.Read(byteArray, ms.Length);
@@ -111,7 +111,7 @@ public class SkiaSvgGraphics : IGraphics, IHasDrawingFactory
     public void DrawEllipse(Pen pen, float x, float y, float width, float height) => _innerGraphics.DrawEllipse(pen, x, y, width, height);
     public void DrawIcon(IIcon icon, Rectangle targetRect) =>  _innerGraphics.DrawIcon(icon, targetRect);
     public void DrawIcon(IIcon icon, int x, int y) => _innerGraphics.DrawIcon(icon, x, y);
-    public void DrawIconUnstretched(IIcon icon, Rectangle targetRect) => _innerGraphics.DrawIcon(icon, targetRect);
+    public void DrawIconUnstretched(IIcon icon, Rectangle targetRect) => _innerGraphics.DrawIconUnstretched(icon, targetRect);
     public void DrawImage(IImage image, DrawImageArgsF args) => _innerGraphics.DrawImage(image, args);
     public void DrawLine(Pen pen, float x1, float y1, float x2, float y2) => _innerGraphics.DrawLine(pen, x1, y1, x2, y2);
     public void DrawLines(Pen pen, PointF[] points) => _innerGraphics.DrawLines(pen, points);
@@ -134,7 +134,7 @@ public class SkiaSvgGraphics : IGraphics, IHasDrawingFactory
             InsetPenHelper.DrawPath(this, pen,path,InsetPenHelper.DrawPathOptions.CloseIfNoNoInsetDueToSize,(_gr, _pen, _path) =>
             {
                 //skipping "standard implementation (not only) missing in Svg (caps, ...)
-                DoIfCenterAlignedPen(pen, () => { _gr.DrawPath(_pen, _path);});
+                DoIfCenterAlignedPen(_pen, () => { _gr.DrawPath(_pen, _path);});
             });
         else
             _innerGraphics.DrawPath(pen, path);
