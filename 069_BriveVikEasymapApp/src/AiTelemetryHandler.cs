@@ -256,14 +256,14 @@ namespace BriveVik.Easymap.App {
         public void Process(ITelemetry item) {
             string value;
             // A successful operation marked to skip on success is dropped.
-            if (item is ITelemetryOperation telemetryOperation && telemetryOperation.Properties.TryGetValue("__skip", out value) && telemetryOperation.Success) {
+            if (item is RequestTelemetry telemetryOperation && telemetryOperation.Properties.TryGetValue("__skip", out value) && telemetryOperation.Success.GetValueOrDefault(true)) {
                 // operation has Succeeded, skip sending telemetry
                 return;
             }
 
-            // Any other item carrying the skip marker, including a failed operation, is also
+            // Any other item carrying the skip marker, other than a failed operation, is also
             // withheld from the next processor.
-            if (!(item is ISupportProperties supportProperties) || !supportProperties.Properties.TryGetValue("__skip", out value)) {
+            if (item is RequestTelemetry || !(item is ISupportProperties supportProperties) || !supportProperties.Properties.TryGetValue("__skip", out value)) {
                 Next.Process(item);
             }
         }
