@@ -103,6 +103,10 @@ namespace BriveVik.Easymap.App.Analysen.Bindings
             if (_Analysis != null)
                 _Analysis.AnalyseLayer = null;
 
+            var analysisLayer = _AnalysisLayer as Maps.Analysis.Layers.IAnalysisLayer;
+            if (analysisLayer != null)
+                analysisLayer.Analysis = null;
+
             _Analysis = null;
             _AnalysisLayer = null;
         }
