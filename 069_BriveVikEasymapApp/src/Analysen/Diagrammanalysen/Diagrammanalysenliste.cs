@@ -42,7 +42,10 @@ namespace BriveVik.Easymap.App.Analysen.Diagrammanalysen
                 var mi = itm as ToolStripMenuItem;
 
                 if (mi?.DropDownItems?.Count > 0)
+                {
                     mi.Tag = null;
+                    RemoveTagsForParentItems(mi);
+                }
             }
         }
 
@@ -82,7 +85,7 @@ namespace BriveVik.Easymap.App.Analysen.Diagrammanalysen
                             var last_tsmi = FindTaggedItem(l, path_items[i]);
                             if (last_tsmi == null)
                             {
-                                string disp_name = MenueStringHelper.GetMenueString(tsmi.DropDownItems, path_items[i]);
+                                string disp_name = MenueStringHelper.GetMenueString(l.DropDownItems, path_items[i]);
                                 last_tsmi = (ToolStripMenuItem)l.DropDownItems.Add(disp_name, tag, commonEventHandler);
                                 if (i == path_items.Length - 1)
                                 {
