@@ -18,7 +18,7 @@ namespace BriveVik.Easymap.App.Analysen.Internal
             {
                 // Data sources are matched by component name, not by reference; non-component
                 // sources give null names.
-                if ((rba != null) && _ToName(rba.DataSource) == _ToName(dataSource))
+                if ((rba != null) && (rba.DataSource == dataSource || (_ToName(dataSource) != null && _ToName(rba.DataSource) == _ToName(dataSource))))
                 {
                     HandlePrimaryKeyChange(rba);
                     UpdateKopplung(doc, rba);
