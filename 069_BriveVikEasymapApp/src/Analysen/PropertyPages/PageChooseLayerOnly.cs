@@ -210,9 +210,9 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages
             // is kept.
             if (typeDescriptionComboBoxTreeEbene.SelectedItem == null && AnalysisEditingController != null)
             {
-                // The combo box is fed from GetLayers, but the preselection takes the first entry
-                // of GetMaps; an empty list leaves the selection null.
-                typeDescriptionComboBoxTreeEbene.SelectedItem = AnalysisEditingController.GetMaps().FirstOrDefault();
+                // The combo box is fed from GetLayers, and the preselection takes the first layer
+                // of that list; an empty list leaves the selection null.
+                typeDescriptionComboBoxTreeEbene.SelectedItem = AnalysisEditingController.GetLayers().FirstOrDefault();
             }
         }
 
