@@ -34,6 +34,7 @@ namespace BriveVik.Easymap.App.Analysen.PropertyPages.SubDialogs
         frm.Table = ds;
         frm.ColumnName = SourceKeyColumnName;
         frm.ShowDialog(this);
+        frm.Dispose();
       }
       else
       {
