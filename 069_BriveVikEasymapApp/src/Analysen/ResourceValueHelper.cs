@@ -30,6 +30,7 @@ namespace BriveVik.Easymap.App.Analysen
 			foreach (var resn in ress)
 			{
 				var rrn = resn.Trim();
+				assy = Assembly.GetExecutingAssembly();
 				if (rrn.Contains(","))
 				{
 					string[] sa = rrn.Split(',');
@@ -54,8 +55,9 @@ namespace BriveVik.Easymap.App.Analysen
 					return null;
 				if (rrn.EndsWith(".xaml"))
 				{
-					StreamReader sr = new StreamReader(s1, System.Text.Encoding.UTF8);
-					var st = sr.ReadToEnd();
+					string st;
+					using (StreamReader sr = new StreamReader(s1, System.Text.Encoding.UTF8))
+						st = sr.ReadToEnd();
 					var wpfBmp = XamlImage.GetBitmap(st, args.Size, args.BackColor, false);
 					if (wpfBmp != null)
 						l.Add(wpfBmp);
