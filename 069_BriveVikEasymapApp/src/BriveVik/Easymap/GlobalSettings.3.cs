@@ -265,7 +265,7 @@ namespace BriveVik.Easymap
 
         private void ResetMelraniaBoundTextDrawMode()
         {
-            MGeographie.BoundTextDrawMode = BoundTextDrawModes.Flip90;
+            MelraniaBoundTextDrawMode = BoundTextDrawModes.Flip90;
         }
 
         #endregion
@@ -462,7 +462,7 @@ namespace BriveVik.Easymap
         private void ResetPaperMarginPen()
         {
             Registry.Default.ResetValue("Settings", "PageMarginDisplay");
-            Predefined.Paper.PenForMargins = (Pen)PredefinedPaperMarginPenConverter.Instance.ConvertFrom((int)VisibilenessOld.Normal);
+            Predefined.Paper.PenForMargins = (Pen)PredefinedPaperMarginPenConverter.Instance.ConvertFrom((int)VisibilenessOld.HighVis);
         }
         private void InitPaperMarginPen()
         {
