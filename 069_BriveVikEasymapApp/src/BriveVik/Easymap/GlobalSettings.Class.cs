@@ -597,10 +597,10 @@ public partial class GlobalSettings : IDisposable
 		set
 		{
 			var v = value.ToScalar(Common.Graphics.Metric.MetricUnit.Centimeter);
-			// The registry holds whole hundredths of a centimetre; the cast truncates, so 2.345 cm
-			// is stored as 234 and reads back as 2.34 cm after a restart, while this session keeps
+			// The registry holds whole hundredths of a centimetre; the value is rounded to the
+			// nearest hundredth, so finer detail is lost after a restart, while this session keeps
 			// the exact value.
-			Registry.Default.WriteValue("Settings", "DefaultElementWidth", (int) (v * 100));
+			Registry.Default.WriteValue("Settings", "DefaultElementWidth", (int) Math.Round(v * 100));
 			// The location is copied, changed and assigned back because changing Width on the
 			// property result directly would not reach the factory.
 			var r                                    = WindowlessComponents.Special.Special.ElementFactory.DefaultInitalMeasurementTgtLocation;
@@ -644,7 +644,7 @@ public partial class GlobalSettings : IDisposable
 		{
 			var v = value.ToScalar(Common.Graphics.Metric.MetricUnit.Centimeter);
 			// Same hundredths encoding as the width: 1.5 cm is stored as 150.
-			Registry.Default.WriteValue("Settings", "DefaultElementHeight", (int) (v * 100));
+			Registry.Default.WriteValue("Settings", "DefaultElementHeight", (int) Math.Round(v * 100));
 			var r                                    = WindowlessComponents.Special.Special.ElementFactory.DefaultInitalMeasurementTgtLocation;
 			r.Height = v;
 			WindowlessComponents.Special.Special.ElementFactory.DefaultInitalMeasurementTgtLocation = r;
