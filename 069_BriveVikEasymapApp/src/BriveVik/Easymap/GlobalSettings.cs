@@ -484,6 +484,7 @@ public partial class GlobalSettings : IDisposable
     public MetricFloat KlassifizierungSizeFrom
     {
         get {
+            this.Verify();
             // The value is held internally in centimetres and wrapped as a MetricFloat for the
             // grid, whose converter displays it in cm.
             return new MetricFloat((float)BriveVik.Classify.KlassifizierungDefaults.Current.SizeCmFrom, MetricUnit.cm);
@@ -557,6 +558,7 @@ public partial class GlobalSettings : IDisposable
     public MetricFloat KlassifizierungLineWidthFrom
     {
         get {
+            this.Verify();
             return new MetricFloat((float)BriveVik.Classify.KlassifizierungDefaults.Current.LineWidthCmFrom, MetricUnit.cm);
         }
         set {
