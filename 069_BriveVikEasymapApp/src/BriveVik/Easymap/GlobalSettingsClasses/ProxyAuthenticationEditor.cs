@@ -36,7 +36,7 @@ namespace BriveVik.Easymap.GlobalSettingsClasses
 				// null.
 				return null;
 			}
-			frmProxyLogin form = new frmProxyLogin();
+			using (frmProxyLogin form = new frmProxyLogin())
 			
 			if (form.ShowDialog(editorService as IWin32Window) == DialogResult.OK)
 			{
