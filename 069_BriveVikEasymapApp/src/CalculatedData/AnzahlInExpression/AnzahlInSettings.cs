@@ -76,6 +76,7 @@ namespace BriveVik.Easymap.App.CalculatedData.AnzahlInExpression
             set
             {
                 _TargetLayer = value;
+                _TargetLayerName = null;
             }
         }
 
@@ -103,6 +104,7 @@ namespace BriveVik.Easymap.App.CalculatedData.AnzahlInExpression
             set
             {
                 _SymbolAnalysisLayer = value;
+                _SymbolAnalysisLayerName = null;
             }
         }
 
