@@ -355,7 +355,7 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression.EditHelper {
 			// An empty or null column name is expected to give no descriptor, and a null
 			// descriptor rates 0.
 			float streetQuality=GetNormalizedScoreForColumn(ds.Columns[settings.StreetCol], NumericPreference.PreferNonNumeric, StreetCaptionParts, null);
-			float hnrquality=GetNormalizedScoreForColumn(ds.Columns[settings.HNrCol], NumericPreference.PreferNumeric, HNrCaptionParts, null);
+			float hnrquality=GetNormalizedScoreForColumn(ds.Columns[settings.HNrCol], NumericPreference.PreferNonNumeric, HNrCaptionParts, null);
 			// The house number quality only counts when a house number column is set, so a street
 			// with no house number column is not penalised.
 			if (!string.IsNullOrEmpty(settings.HNrCol)) {
