@@ -80,6 +80,7 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
 
                 _dataSource = value;
                 ResetErgebnisText();
+                CheckEnableButton();
             }
         }
 
@@ -96,6 +97,7 @@ namespace BriveVik.Easymap.App.CalculatedData.GeocodeExpression
                 // settings object is assigned again.
                 _geocodeSettings = value;
                 ResetErgebnisText();
+                CheckEnableButton();
             }
         }
         public string CurrentGeocodeSettingsError { get; set; }
