@@ -506,7 +506,7 @@ namespace BriveVik.Easymap.App.CalculatedData.Geocoding
                 // Each column points at the other while the dialog is open, so edits can refer to
                 // the partner before the pairing is saved.
                 gcX.SecondColumn = gcY;
-                gcY.SecondColumn = gcX;
+                if (gcY != null) gcY.SecondColumn = gcX;
 
                 BriveVik.Easymap.App.Doc.EMDocument doc = ((IDataManagerProperty)gcX.DataSource).DataManager.Document;
                 BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog pd
@@ -546,7 +546,7 @@ namespace BriveVik.Easymap.App.CalculatedData.Geocoding
                             int t1 = Environment.TickCount;
                             gcX.PropertyDescriptor.GetValue(r);
                             int t2 = Environment.TickCount;
-                            gcY.PropertyDescriptor.GetValue(r);
+                            if (gcY != null) gcY.PropertyDescriptor.GetValue(r);
                             nCount++;
                         }
                     }
