@@ -164,8 +164,8 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic
 			public EMRepresentativePointColumnEditHelper(EMRepresentativePointColumn col)
 			{
 				m_col = col;
-				m_col.PropertyChanged += col_PropertyChanged;
 				AutoSelectKeyColumn ();
+				m_col.PropertyChanged += col_PropertyChanged;
 			}
 			public void Dispose()
 			{
@@ -174,8 +174,8 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic
 			}
 			void AutoSelectKeyColumn()
 			{
-				// Setting properties inside this method raises PropertyChanged again, which
-				// re-enters it.
+				// Setting properties inside this method raises PropertyChanged again; the
+				// handler ignores changes made while it runs.
 				if (m_col.DataSource == null || m_col.Source == null)
 					return;
 				
@@ -255,9 +255,17 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic
 				return null;
 			}
 
+			bool m_inAutoSelect;
 			void col_PropertyChanged (object sender, PropertyChangedEventArgs e)
 			{
-				AutoSelectKeyColumn ();
+				if (m_inAutoSelect)
+					return;
+				m_inAutoSelect = true;
+				try {
+					AutoSelectKeyColumn ();
+				} finally {
+					m_inAutoSelect = false;
+				}
 			}
 		}
 
