@@ -152,9 +152,8 @@ namespace BriveVik.Easymap.App.CalculatedData.Geographic.Editors
                 if (this.UseUndo) doc.UndoManager.EndContainer();
             }
 
-            // Invalidate is tied to UseUndo, so with undo off a confirmed edit does not invalidate
-            // here.
-            if (this.UseUndo) Invalidate();
+            // A confirmed edit always invalidates the column, with or without undo.
+            Invalidate();
             return true;
         }
 
