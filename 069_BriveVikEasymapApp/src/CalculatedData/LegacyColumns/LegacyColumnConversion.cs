@@ -160,8 +160,14 @@ namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 			tes.TargetProjection = pc.ProjDst;
 			// Any ProjDim other than DimX becomes a Y target.
 			tes.Target = (pc.ProjDim == ProjDim.X) ? ProjectionColumnTarget.X : ProjectionColumnTarget.Y;
-			tes.XColumnTag = ds.Columns[pc.XColumn].ToTag();
-			tes.YColumnTag = ds.Columns[pc.YColumn].ToTag();
+			Column xColumn = ds.Columns[pc.XColumn];
+			Column yColumn = ds.Columns[pc.YColumn];
+			if (xColumn == null || yColumn == null)
+			{
+				return null;
+			}
+			tes.XColumnTag = xColumn.ToTag();
+			tes.YColumnTag = yColumn.ToTag();
 #pragma warning restore CS0618, CS0612 // Type or member is obsolete
 			result.Expression = TransformExpression.TransformExpression.GetExpression(tes);
 			return result;
@@ -175,7 +181,12 @@ namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 			ExpressionColumn result = factory.Create(ds).FirstOrDefault() as ExpressionColumn;
 			LookupExpression.LookupExpression function = result.ExpressionFunction as LookupExpression.LookupExpression;
 
-			function.LocalKeyColumnTag = ds.Columns[refCol.LocalKeyColumnName].ToTag();
+			Column localKeyCol = ds.Columns[refCol.LocalKeyColumnName];
+			if (localKeyCol == null)
+			{
+				return null;
+			}
+			function.LocalKeyColumnTag = localKeyCol.ToTag();
 			function.ForeignTableName = refCol.ForeignTableName;
 			// The foreign table is looked up by name in the document's data manager; if it is
 			// absent the column is not converted.
@@ -184,7 +195,12 @@ namespace BriveVik.Easymap.App.CalculatedData.LegacyColumns
 			{
 				return null;
 			}
-			function.ForeignKeyColumnTag = foreignDS.Columns[refCol.ForeignKeyColumnName].ToTag();
+			Column foreignKeyCol = foreignDS.Columns[refCol.ForeignKeyColumnName];
+			if (foreignKeyCol == null)
+			{
+				return null;
+			}
+			function.ForeignKeyColumnTag = foreignKeyCol.ToTag();
 			Column foreignCol = foreignDS.Columns[refCol.ForeignValueColumnName];
 			if (foreignCol == null)
 			{
