@@ -137,14 +137,14 @@ namespace BriveVik.Easymap.App.CalculatedData.LookupExpression {
 			if (args.EditCaption) {
 				// A caption the user left untouched, on a column without saved settings, becomes
 				// "ForeignTable.ValueColumn". Any edited caption is kept as typed.
-				if ((ec == null || !ec.IsExpressionColumnWithSettings) && args.Caption == page.EditCaption) {
+				if (fValueColumn != null && (ec == null || !ec.IsExpressionColumnWithSettings) && args.Caption == page.EditCaption) {
 					args.Caption = String.Format("{0}.{1}", ((ILTComponent)fTable2).Caption, ((BriveVik.Common.ComponentModel.LTComponent)fValueColumn).Caption);
 				} else {
 					args.Caption = page.EditCaption;
 				}
 			}
 			
-			args.Expression = GetExpression(page.SelectedForeignTable, fValueColumn.DataType);
+			args.Expression = GetExpression(page.SelectedForeignTable, fValueColumn != null ? fValueColumn.DataType : typeof(object));
 			return DlgResult.OK;
 		}
 
