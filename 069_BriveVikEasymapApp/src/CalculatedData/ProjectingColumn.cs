@@ -158,7 +158,7 @@ public class ProjectingColumnPropertyDescriptor : CalculatedColumnPropertyDescri
         if (yval is double || yval is float) {
           y = Convert.ToSingle(yval);
         }
-        if (!Single.TryParse(yval.ToString(), out y)) {
+        else if (!Single.TryParse(yval.ToString(), out y)) {
           SetCurrentError(CalculatedData_Resources.DerWertKonnteNichtUmgewandeltWerden);
           return DBNull.Value;
         }
@@ -405,7 +405,8 @@ public class ProjectingColumnPropertyDescriptor : CalculatedColumnPropertyDescri
         ProjectingColumn columnX = (ProjectingColumn) this.Column;
         ProjectingColumn columnY = m_ColumnY;
         columnX.SecondColumn = columnY;
-        columnY.SecondColumn = columnX;
+        if (columnY != null)
+          columnY.SecondColumn = columnX;
         EMDocument doc = ((IDataManagerProperty) columnX.DataSource).DataManager.Document;
         PropertyDialog dlg = new PropertyDialog();
         dlg.SelectedObject = columnX;
