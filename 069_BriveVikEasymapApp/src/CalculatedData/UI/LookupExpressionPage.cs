@@ -366,7 +366,7 @@ namespace BriveVik.Easymap.App.CalculatedData.UI
                     if (aggmode.AggregationMode == m_SavedAggregationMode)
                         this.cmbAggregation.SelectedItem = aggmode;
                 }
-                if (this.cmbAggregation.SelectedItem == null)
+                if (this.cmbAggregation.SelectedItem == null && this.cmbAggregation.Items.Count > 0)
                     this.cmbAggregation.SelectedIndex = 0;
             }
             finally
