@@ -455,6 +455,7 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
                 var bindings = DocumentHelper.FindBindings(doc, ctrl, typeof(MapViewUI));
                 foreach (MapViewUI ui in bindings)
                     ui.DetachZeichenflaeche();
+                try {
 
                 //einfügen nur von WindowlessComponents mgl - sieht im UI bescheuert aus wenn
                 //auch andere Objekte in ein MapView gepastet werden - lassen sich dann auch nicht
@@ -482,9 +483,11 @@ namespace BriveVik.Easymap.App.ClipboardFormats {
 
                 //Zoom und so in orig zurück bringen.
                 rootObject.ResetView();
-
-                foreach (MapViewUI ui in bindings)
-                    ui.AttachZeichenflaeche();
+                }
+                finally {
+                    foreach (MapViewUI ui in bindings)
+                        ui.AttachZeichenflaeche();
+                }
 
             }
             finally {
