@@ -259,9 +259,11 @@ namespace BriveVik.Easymap.App.ClipboardFormats
 			try
 			{
 				// Falls back to the system ANSI code page when the file has no byte-order mark.
-				StreamReader sr = new StreamReader(filename, System.Text.Encoding.Default, true);
-				String line = sr.ReadToEnd();
-				sr.Close();
+				String line;
+				using (StreamReader sr = new StreamReader(filename, System.Text.Encoding.Default, true))
+				{
+					line = sr.ReadToEnd();
+				}
 				TextFactory txtFactory = new TextFactory();
 				txtFactory.AddPropertySetter("Text", line);
 				return txtFactory;
