@@ -91,7 +91,7 @@ namespace BriveVik.Easymap.App.ClipboardFormats
 
 		public Image FromFile(string filename)
 		{
-            using (var stream = new FileStream(filename, FileMode.Open))
+            using (var stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
 				return FromStream(stream);
 		}
 
