@@ -82,9 +82,9 @@ namespace BriveVik.Easymap.App.ClipboardFormats
                 int nIndex = rtf.IndexOf(@"HYPERLINK """);
                 if (nIndex < 0)
                     break;
-                // Only the opening quote is found here: from the start of HYPERLINK up to and
-                // including that quote is removed.
-                int nQuoteIndex = rtf.IndexOf('"', nIndex + 1);
+                // The search starts after the opening quote, so the closing quote is found: from
+                // the start of HYPERLINK up to and including that quote is removed.
+                int nQuoteIndex = rtf.IndexOf('"', nIndex + @"HYPERLINK """.Length);
                 if (nQuoteIndex < 0)
                     break;
                 rtf = rtf.Substring(0, nIndex) + rtf.Substring(nQuoteIndex + 1);
