@@ -105,8 +105,8 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
         }
 
         /// <summary>
-        /// Only the table, filter and data-source commands are removed on Detach; the close-table,
-        /// univariate, legend and replaced reset commands stay on the component.
+        /// The table, filter, data-source, univariate and legend commands are removed on Detach; the
+        /// replaced reset commands stay on the component.
         /// </summary>
         protected virtual bool ShouldRemoveCommand(Command c)
         {
@@ -114,6 +114,10 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
             if (c is CommandRebuildResultTable) return true;
             if (c is CommandIgnoreFilter) return true;
             if (c is CommandShowDatengrundlage) return true;
+            if (c is CommandCloseResultTable) return true;
+            if (c is CommandUnivariatSetzen) return true;
+            if (c is CommandNeueAnalyselegendeInInhaltsansicht) return true;
+            if (c is CommandNeueAnalyselegendeBlatt) return true;
             return false;
         }
 
