@@ -256,8 +256,9 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
 
         bool AskPropertiesByUI(System.Windows.Forms.IWin32Window parentWindow, IEnumerable<WindowlessComponent> containersWithPlacedElements)
         {
-            WizardDialog wizard = new WizardDialog();
-            PageAttachPlacementSettings page = new PageAttachPlacementSettings();
+            using (WizardDialog wizard = new WizardDialog())
+            using (PageAttachPlacementSettings page = new PageAttachPlacementSettings())
+            {
             wizard.SetHelpProvider("TextplatzierungAusrichten");
 
             // Behalte nur noch die auszurichtenden Layer in der Liste, wo über ein anderes Objekt ausgerichtet wird
@@ -315,6 +316,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
             AnchorStyle = page.AnchorStyle;
             Buffer = page.Buffer;
             return true;
+            }
 
         }
 
@@ -360,6 +362,8 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
             bool attachToSel = AttachToLayer == AttachToLayer.Control.SelectionTarget && AttachToLayer.Control.SelectedObjects.Count > 0;
 
             m_doc.UndoManager.BeginContainer(ControlUI_CommonCommands_Resources.UndoRelativePlatzierungVonObjekten);
+            try
+            {
 
             m_doc.MainForm.StatusBar.ProgressBarEnabled = true;
 
@@ -441,9 +445,13 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
                 m_cont.Invalidate();
             }
 
+            }
+            finally
+            {
             m_doc.UndoManager.EndContainer();
 
             m_doc.MainForm.StatusBar.ProgressBarEnabled = false;
+            }
         }
     }
 }
