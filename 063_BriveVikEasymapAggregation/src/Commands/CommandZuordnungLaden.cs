@@ -70,6 +70,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
             if (wizard.ShowDialog(executeArgs.GetParentWindow()) != DialogResult.OK)
             {
                 wizard.DeleteTemporaryDataSources();
+                wizard.Dispose();
                 return;
             }
             if (wizard.CreationInfo.StructureCreationInfos.Count != 1)
@@ -91,6 +92,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
                 DisconnectProgess(this);
                 EndUndoAction(false);
                 wizard.DeleteTemporaryDataSources();
+                wizard.Dispose();
             }
         }
 
