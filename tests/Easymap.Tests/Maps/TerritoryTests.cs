@@ -624,6 +624,23 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // The dialog that asks for the district of an area names the area by its name; "Neuer Distrikt" stands only for
+        // an area without one.
+        [Fact]
+        public void TheAssignmentDialogNamesTheAreaByItsName()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-askassignment"), (doc, bezirke) =>
+            {
+                using (var dialog = new BriveVik.Easymap.Aggregation.UI.Dialogs.DlgAskZuordnung())
+                {
+                    dialog.PageAskZuordnung.Aggregat = bezirke;
+                    dialog.PageAskZuordnung.BaseKey = "A00";
+                    var label = Descendants(dialog.PageAskZuordnung).Single(c => c.Name == "label2");
+                    Assert.Equal("Quadrat A00 A00 soll zugeordnet werden zu Gebiet:", label.Text);
+                }
+            });
+        }
+
         // "Distriktstandorte hinzufügen" on the level from a shown window, its wizard gone through with Weiter and Fertig
         // stellen, then the location optimisation on the new location level; the page is drawn into folder/page.png.
         static void PlaceLocations(BriveVik.Easymap.App.Doc.EMDocument doc, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent bezirke, string folder)
