@@ -846,7 +846,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.DynamicBasisda
                 return;
             }
 
-            MatchViewDialog dlg = new MatchViewDialog();
+            using MatchViewDialog dlg = new MatchViewDialog();
             dlg.Struktur = structure;
             dlg.Table = table;
             dlg.ColumnName = sd.SachdatenAggKeyColumn;
