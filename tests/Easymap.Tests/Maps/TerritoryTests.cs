@@ -2330,5 +2330,15 @@ namespace Easymap.Tests.Maps
                 Assert.Equal("Gebietsplanung", doc.MainForm.DockingManager.Contents.Single(c => c.Control == view).Title);
             });
         }
+
+        // The option "Distriktgewichtung beachten" of the territory optimisation's further settings is shown under its
+        // own caption. Before, it read "Standortgewichtung beachten", the caption of the location weighting option.
+        [Fact]
+        public void TheDistrictWeightingOptionOfTheOptimisationSettingsIsShownUnderItsOwnCaption()
+        {
+            var type = typeof(BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PropertiesSurrogates);
+            var attribute = (BriveVik.Common.PropertyGrid.LTPropertyResAttribute)type.GetProperty("DistriktgewichtungBeachten").GetCustomAttributes(typeof(BriveVik.Common.PropertyGrid.LTPropertyResAttribute), true).Single();
+            Assert.Equal("Distriktgewichtung beachten", attribute.GetUserDisplayName(type));
+        }
     }
 }
