@@ -81,8 +81,8 @@ namespace BriveVik.PTVConnector.Mapserver
             // A null or empty key shares the singleton.
             if (string.IsNullOrEmpty(s)) return MultiUserPTVControlHost.Instance;
             WeakReference hostEntry;
-            if (m_entries.TryGetValue(s, out hostEntry) && hostEntry.IsAlive)
-                return hostEntry.Target as MultiUserPTVControlHost;
+            MultiUserPTVControlHost existing = m_entries.TryGetValue(s, out hostEntry) ? hostEntry.Target as MultiUserPTVControlHost : null;
+            if (existing != null) return existing;
 
             // Entries are weak, so callers must keep a strong reference. Otherwise the host may be
             // collected and a new one is built on the next request.
