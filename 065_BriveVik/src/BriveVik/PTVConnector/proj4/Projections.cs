@@ -47,10 +47,10 @@ namespace BriveVik.PTVConnector.proj4
         {
             // Same corner order as PTVServerRasterProvider.MercRectToLatLon.
             ImageCorners ic = new ImageCorners();
-            ic.SouthWest = new PointF(rtMerc.Bottom, rtMerc.Left);
-            ic.SouthEast = new PointF(rtMerc.Bottom, rtMerc.Right);
-            ic.NorthWest = new PointF(rtMerc.Top, rtMerc.Left);
-            ic.NorthEast = new PointF(rtMerc.Top, rtMerc.Right);
+            ic.SouthWest = new PointF(rtMerc.Left, rtMerc.Bottom);
+            ic.SouthEast = new PointF(rtMerc.Right, rtMerc.Bottom);
+            ic.NorthWest = new PointF(rtMerc.Left, rtMerc.Top);
+            ic.NorthEast = new PointF(rtMerc.Right, rtMerc.Top);
 
             ic.SouthWest = ProjMercator.Retransform(ic.SouthWest);
             ic.SouthEast = ProjMercator.Retransform(ic.SouthEast);
