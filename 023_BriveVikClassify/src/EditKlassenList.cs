@@ -331,8 +331,8 @@ namespace BriveVik.Classify
         {
             // keyData is tested for both flags at once, so Ctrl+Enter counts even when other
             // modifiers are held too. Alt combinations come in as WM_SYSKEYDOWN, not WM_KEYDOWN.
-            bool controlEnter = (keyData & (Keys.Enter | Keys.Control)) == (Keys.Enter | Keys.Control);
-            bool altEnter = (keyData & (Keys.Enter | Keys.Alt)) == (Keys.Enter | Keys.Alt);
+            bool controlEnter = (keyData & (Keys.KeyCode | Keys.Control)) == (Keys.Enter | Keys.Control);
+            bool altEnter = (keyData & (Keys.KeyCode | Keys.Alt)) == (Keys.Enter | Keys.Alt);
 
             if (((msg.Msg == WM_KEYDOWN) && (controlEnter)) |
                 ((msg.Msg == WM_SYSKEYDOWN) && (altEnter)))
