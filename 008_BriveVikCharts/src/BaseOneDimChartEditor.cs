@@ -641,7 +641,7 @@ namespace BriveVik.Charts
 		private void button3_Click(object sender, EventArgs e)
 		{
 			if (m_pie.ChartParts.Count == 0) return;
-            DlgFarbverlauf dlg = new DlgFarbverlauf();
+            using DlgFarbverlauf dlg = new DlgFarbverlauf();
             Verlauf<Color> verlauf = new Verlauf<Color>(m_pie.ChartParts.Select(_cp => CommonBrush.GetRepresentativeColor(_cp.Brush)));
 			dlg.Farbverlauf = verlauf;
 			dlg.AnzahlFarben = m_pie.ChartParts.Count;
