@@ -328,7 +328,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
 
         private void button2_Click(object sender, EventArgs e) {
             // Opens a detail view of how the current table, key column and layer match.
-            MatchViewDialog dlg = new MatchViewDialog();
+            using MatchViewDialog dlg = new MatchViewDialog();
             dlg.Struktur = MapLayer?.LogicalLayer as IGeographicStructure;
             dlg.Table = DataSource.ToDataSource();
             dlg.ColumnName = KeyColumnName;
