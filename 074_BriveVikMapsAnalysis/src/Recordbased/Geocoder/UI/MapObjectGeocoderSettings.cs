@@ -383,7 +383,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI
 
         private void btnShowMatchDetails_Click(object sender, EventArgs e)
         {
-            var dlg = new MatchViewDialog();
+            using var dlg = new MatchViewDialog();
             dlg.Struktur = Layer?.LogicalLayer as BriveVik.Maps.Providers.IGeographicStructure;
             dlg.Table = TabelAsIDataSource;
             dlg.ColumnName = MatchColumn.Name;
