@@ -484,7 +484,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
         /// </summary>
         private void farbverlaufToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            DlgFarbverlauf dlg = new DlgFarbverlauf();
+            using DlgFarbverlauf dlg = new DlgFarbverlauf();
             dlg.Farbverlauf = KlassifizierungClr.Farbverlauf;
             dlg.AnzahlFarben = KlassifizierungClr.Count;
             if (dlg.ShowDialog(this) == DialogResult.Cancel)
