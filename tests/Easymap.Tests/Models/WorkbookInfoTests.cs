@@ -42,5 +42,39 @@ namespace Easymap.Tests.Models
             // Before version 4 the stored switcher flags are ignored.
             Assert.True(layer.ShowInLayerSwitcher);
         }
+
+        [Fact]
+        public void AnOldLayerInfoKeepsItsTypeAsItsModeWhenUpgraded()
+        {
+            const string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
+                "<WorkbookInfo xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" InfoDocVersion=\"3\">" +
+                "<Views><View><Name>A</Name><ViewSwitcher /><Layers>" +
+                "<Layer><LayerInfos><LayerInfo><LayerName>Kreise</LayerName><Type>Symbol</Type><TableName>T</TableName><Columns /></LayerInfo></LayerInfos></Layer>" +
+                "</Layers></View></Views></WorkbookInfo>";
+
+            var read = WorkbookInfo.ReadFromXml(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            var layerInfo = Assert.Single(Assert.Single(Assert.Single(read.Views).Layers).LayerInfos);
+            Assert.Equal("Kreise", layerInfo.Name);
+            Assert.Equal(EasyView.WorkbookInfo.Layers.LayerInfoMode.Symbol, layerInfo.Mode);
+        }
+
+        [Fact]
+        public void ABaseLayersSearchInfoJoinsTheLayerInfoOfItsNameWhenUpgraded()
+        {
+            const string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
+                "<WorkbookInfo xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" InfoDocVersion=\"4\">" +
+                "<Views><View><Name>A</Name><ViewSwitcher /><Layers>" +
+                "<Layer><Category>Base</Category>" +
+                "<LayerInfos><LayerInfo><Name>Kreise</Name><Mode>Areal</Mode><DataInfo><Mode>Click</Mode></DataInfo></LayerInfo></LayerInfos>" +
+                "<SearchInfos><SearchInfo><Name>Kreise</Name><Caption>Kreise</Caption><Type>Area</Type><Columns /></SearchInfo></SearchInfos>" +
+                "</Layer></Layers></View></Views></WorkbookInfo>";
+
+            var read = WorkbookInfo.ReadFromXml(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            var layerInfo = Assert.Single(Assert.Single(Assert.Single(read.Views).Layers).LayerInfos);
+            Assert.Equal(EasyView.WorkbookInfo.Layers.LayerInfoMode.Areal, layerInfo.Mode);
+            Assert.Equal(EasyView.WorkbookInfo.Layers.SearchInfoMode.Area, layerInfo.SearchInfo.Mode);
+        }
     }
 }
