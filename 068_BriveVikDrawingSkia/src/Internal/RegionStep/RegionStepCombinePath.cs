@@ -38,7 +38,7 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
 
             // The input region is copied so that the Op call leaves the previous step's region
             // unchanged.
-            var skRegion = new SKRegion(other.ExtractRegion());
+            var skRegion = other.ExtractRegion() is { } region ? new SKRegion(region) : new SKRegion();
             _ = skRegion.Op(ToRegion(), CombineMode.ToSkia());
             return new RegionStepSetRegion(skRegion);
         }
