@@ -151,7 +151,7 @@ public partial class SkiaGraphics
     public void DrawBezier(Pen pen, float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4)
     {
         RealizeClip();
-        var path = new SKPath();
+        using var path = new SKPath();
         BriveVik.Drawing.Skia.Internal.BezierHelper.AddBezier(path, x1, y1, x2, y2, x3, y3, x4, y4);
         canvas.DrawPath(path, pen.ToSkia().PenOnly());
 
@@ -162,7 +162,7 @@ public partial class SkiaGraphics
     public void DrawBeziers(Pen pen, PointF[] points)
     {
         RealizeClip();
-        SKPath path = new();
+        using SKPath path = new();
 
         BezierHelper.AddBezier(path, points, false);
 
@@ -175,14 +175,14 @@ public partial class SkiaGraphics
     public void DrawClosedCurve(Pen pen, PointF[] points, float tension, FillMode fillMode)
     {
         RealizeClip();
-        var path = points.ToSkia().GetCurveAsClosedPath(tension);
+        using var path = points.ToSkia().GetCurveAsClosedPath(tension);
         canvas.DrawPath(path, pen.ToSkia().PenOnly());
     }
 
     public void DrawCurve(Pen pen, PointF[] points, int offset, int numberOfSegments, float tension)
     {
         RealizeClip();
-        var masterPath = points.FromCurveParams(offset, numberOfSegments).GetCurveAsPath(tension);
+        using var masterPath = points.FromCurveParams(offset, numberOfSegments).GetCurveAsPath(tension);
         canvas.DrawPath(masterPath, pen.ToSkia().PenOnly());
 
         if (EndCapsHelper.MustUseCustomEndCaps(pen))
