@@ -10,12 +10,12 @@ namespace BriveVik.Maps.DistanceMatrix
         private static bool _doAssert = true;
 
         /// <summary>
-        /// Breaks into the debugger only when the flag is set; never throws and has no effect on a
+        /// Breaks into an attached debugger only when the flag is set; never throws and has no effect on a
         /// false condition otherwise.
         /// </summary>
         public static void Assert(bool b)
         {
-            if (!b && _doAssert)
+            if (!b && _doAssert && Debugger.IsAttached)
             {
                 Debugger.Break();
             }
