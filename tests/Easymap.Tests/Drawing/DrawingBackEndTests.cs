@@ -175,6 +175,40 @@ namespace Easymap.Tests.Drawing
             Assert.Equal(Color.Red.ToArgb(), target.GetPixel(20, 20).ToArgb());
         }
 
+        [Fact]
+        public void AGradientWithThreeInterpolationColoursFillsOnSkia()
+        {
+            // A two-colour gradient brush given three interpolation colours, as a decoded metafile sets them.
+            IBitmap bitmap = SkiaFactory.Default.CreateBitmap(100, 100);
+            var brush = new LinearGradientBrush(new RectangleF(0, 0, 100, 100), Color.Red, Color.Blue, 90f);
+            brush.InterpolationColors = new ColorBlend(3) { Colors = new[] { Color.Red, Color.Lime, Color.Blue }, Positions = new[] { 0f, 0.5f, 1f } };
+            using (IGraphics g = SkiaFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(brush, 0, 0, 100, 100);
+            }
+
+            Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
+        [Fact]
+        public void ARegionRotatedAndThenMovedLiesWhereItWasMovedTo()
+        {
+            // A 10 by 10 square turned by 90 degrees lies left of the origin; moved 50 to the right it spans 40 to 50.
+            IRegion region = SkiaFactory.Default.CreateRegion(new RectangleF(0, 0, 10, 10));
+            var rotate = new Matrix();
+            rotate.Rotate(90f);
+            var move = new Matrix();
+            move.Translate(50f, 0f);
+            region.Transform(rotate);
+            region.Transform(move);
+
+            RectangleF bounds = region.GetBounds(null);
+
+            Assert.InRange(bounds.Left, 39f, 41f);
+            Assert.InRange(bounds.Top, -1f, 1f);
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
