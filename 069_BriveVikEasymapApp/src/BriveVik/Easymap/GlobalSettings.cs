@@ -493,13 +493,13 @@ public partial class GlobalSettings : IDisposable
             // Input may come in any metric unit; it is converted to centimetres before it is
             // stored, so 5 mm becomes 0.5 cm.
             float valueCm = value.ToScalar(MetricUnit.cm);
-            // The registry keeps hundredths of a centimetre as an integer, cut off rather than
-            // rounded. For example, 1.5 cm is stored as 150, and 0.456 cm is stored as 45, which
-            // reads back as 0.45 after a restart. The in-memory value keeps the full precision, so
+            // The registry keeps hundredths of a centimetre as an integer, rounded to the nearest
+            // one. For example, 1.5 cm is stored as 150, and 0.456 cm is stored as 46, which
+            // reads back as 0.46 after a restart. The in-memory value keeps the full precision, so
             // it can differ from the stored one within a session.
-            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungSizeFrom, (int)(valueCm * 100));
+            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungSizeFrom, (int)Math.Round(valueCm * 100));
             // The unrounded centimetre value is kept in memory while the registry holds the
-            // truncated integer.
+            // rounded integer.
             BriveVik.Classify.KlassifizierungDefaults.Current.SizeCmFrom = valueCm;
         }
     }
@@ -530,9 +530,9 @@ public partial class GlobalSettings : IDisposable
         }
         set {
             // The upper size uses the same hundredths-of-a-centimetre integer encoding as the
-            // lower size; for example, 2.349 cm is stored as 234.
+            // lower size; for example, 2.349 cm is stored as 235.
             float valueCm = value.ToScalar(MetricUnit.cm);
-            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungSizeTo, (int)(valueCm * 100));
+            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungSizeTo, (int)Math.Round(valueCm * 100));
             BriveVik.Classify.KlassifizierungDefaults.Current.SizeCmTo = valueCm;
         }
     }
@@ -563,8 +563,8 @@ public partial class GlobalSettings : IDisposable
         }
         set {
             float valueCm = value.ToScalar(MetricUnit.cm);
-            // Line widths use the same encoding, so widths below 0.01 cm are stored as 0.
-            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungLineWidthFrom, (int)(valueCm * 100));
+            // Line widths use the same encoding, so widths below 0.005 cm are stored as 0.
+            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungLineWidthFrom, (int)Math.Round(valueCm * 100));
             BriveVik.Classify.KlassifizierungDefaults.Current.LineWidthCmFrom = valueCm;
         }
     }
@@ -595,9 +595,8 @@ public partial class GlobalSettings : IDisposable
         }
         set {
             float valueCm = value.ToScalar(MetricUnit.cm);
-            // The cast to int truncates toward zero, so 0.019 cm is stored as 1 and reads back as
-            // 0.01 cm.
-            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungLineWidthTo, (int)(valueCm * 100));
+            // The value is rounded, so 0.019 cm is stored as 2 and reads back as 0.02 cm.
+            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungLineWidthTo, (int)Math.Round(valueCm * 100));
             BriveVik.Classify.KlassifizierungDefaults.Current.LineWidthCmTo = valueCm;
         }
     }
@@ -629,8 +628,8 @@ public partial class GlobalSettings : IDisposable
         set {
             float valueCm = value.ToScalar(MetricUnit.cm);
             // The rest size is stored in hundredths of a centimetre, like the other sizes, and is
-            // truncated the same way.
-            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungSizeRest, (int)(valueCm * 100));
+            // rounded the same way.
+            BriveVik.Common.Registry.Registry.Default.WriteValue(RegistryPath, KeyKlassifizierungSizeRest, (int)Math.Round(valueCm * 100));
             BriveVik.Classify.KlassifizierungDefaults.Current.SizeCmRest = valueCm;
         }
     }
