@@ -124,6 +124,7 @@ namespace BriveVik.Easymap.App.CalculatedData.LiegtInExpression
 			set
 			{
 				_TargetLayer = value;
+				_TargetLayerName = null;
 			}
 		}
 
@@ -146,6 +147,7 @@ namespace BriveVik.Easymap.App.CalculatedData.LiegtInExpression
 			set
 			{
 				_SourceGeographicLayer = value;
+				_SourceGeographicLayerName = null;
 			}
 		}
 
