@@ -44,10 +44,6 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 			this.Component.Commands.Add(resolvePlacement);
 		}
 
-		/// <summary>
-		/// ResolveClustersPlacementCommand is added above but not matched here, so this method
-		/// never reports it for removal.
-		/// </summary>
 		protected override bool ShouldRemoveCommand(Command c)
 		{
 			if (base.ShouldRemoveCommand(c))
@@ -71,6 +67,11 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.Analysen
 			}
 
 			if (c is CentralPlacementCommand)
+			{
+				return true;
+			}
+
+			if (c is ResolveClustersPlacementCommand)
 			{
 				return true;
 			}
