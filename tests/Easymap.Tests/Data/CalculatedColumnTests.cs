@@ -155,6 +155,30 @@ namespace Easymap.Tests.Data
             Assert.Equal(125.0, Convert.ToDouble(values[3], CultureInfo.InvariantCulture), 6);
         }
 
+        [Fact]
+        public void AnOldReferenceColumnWhoseKeyColumnIsGoneIsKeptByTheUpgrade()
+        {
+            EMDocument doc = m_Fixture.Document;
+            string folder = m_Fixture.Folder;
+            EMDataSource filialen = AddTable(doc, folder, "Filialen ohne Region", "Name;Bezirk\nA;N\nB;S\n");
+            EMDataSource regionen = AddTable(doc, folder, "Regionen je Bezirk", "Region;Einwohner\nN;100\nS;40\n");
+
+            // An old reference column keyed on "Region", a column the table no longer has.
+            var legacy = new EMReferenceColumn("Einwohner je Region")
+            {
+                ForeignTableName = regionen.Name,
+                LocalKeyColumnName = "Region",
+                ForeignKeyColumnName = "Region",
+                ForeignValueColumnName = "Einwohner",
+                AggregationMode = AggregationMode.Sum
+            };
+            filialen.Columns.Add(legacy);
+            new LegacyColumnConversion { Document = doc }.ConvertLegacyColumns(filialen);
+
+            Assert.Contains(legacy, filialen.Columns.Cast<Column>());
+            Assert.Empty(filialen.Columns.Cast<Column>().OfType<ExpressionColumn>());
+        }
+
         /// <summary>
         /// The table window of filialen, "Spalten hinzufügen" > "Referenzspalte...": keys Region, the table regionen, its value
         /// column Einwohner, the match type left as shown (returned), OK.
