@@ -750,6 +750,26 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void FormattedTextPastedOnAPageKeepsNoAddressOfAHyperlink()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // Bearbeiten > Einfügen of formatted text whose link is a bare HYPERLINK "address".
+                string rtf = @"{\rtf1\ansi Siehe HYPERLINK ""http://example.org/karte"" Karte\par}";
+                System.Windows.Forms.Clipboard.SetDataObject(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.Rtf, rtf), true);
+                BriveVik.Easymap.App.ClipboardFormats.ClipboardHelper.Paste(doc, sheet);
+                var text = sheet.Childs.OfType<BriveVik.WindowlessComponents.Special.Predefined.Decoration.RTFTextElement>().Single();
+                Assert.Contains("Karte", text.RTFText);
+                Assert.DoesNotContain("example.org", text.RTFText);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void TheGraphicsExportDialogWritesThePageIntoTheChosenFile()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
