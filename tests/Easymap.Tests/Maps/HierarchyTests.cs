@@ -189,5 +189,53 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void TheProgressOfANewHierarchyNamesEachStepUnderOneAction()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-hierarchy-progress");
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                ILogicalLayer squares = CreateSquares("progress", 3, 2);
+                string assignments = Path.Combine(folder, "Zuordnung.csv");
+                File.WriteAllText(assignments, "KEY;Bezirk\n" + string.Join("\n", Enumerable.Range(0, 3).SelectMany(x => new[] { Key(x, 0) + ";S", Key(x, 1) + ";N" })) + "\n");
+                var refProvider = new TextDataProvider { SeperatorChar = ';', CultureInfo = CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+                refProvider.Filename = assignments;
+                var refTable = new EMDataSource(doc.DataManager, refProvider) { Caption = "Zuordnung" };
+                refTable.AutoGenerateColumns();
+                doc.CreateNewDataSource(refTable);
+
+                object common = Activator.CreateInstance(Program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCommonCreationInfo"));
+                object level = Activator.CreateInstance(Program.GetType("BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.StructureCreationInfo"));
+                Call(level, "InitNames", 0);
+                Set(level, "StructureName", "Bezirke");
+                Set(level, "UseInternalReference", false);
+                Set(level, "ReferenceDataSource", refTable);
+                Set(level, "ReferenceFromColumn", "KEY");
+                Set(level, "ReferenceToColumn", "Bezirk");
+                Set(level, "ExternalReferenceAccessMode", Enum.Parse(Program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedRefTableCopyOps"), "DirectUse"));
+                ((IList)Get(common, "StructureCreationInfos")).Add(level);
+                Set(common, "RootStructure", (IGeographicStructure)squares);
+                Set(common, "CreateViews", false);
+                object factory = Activator.CreateInstance(Program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
+                Set(factory, "Document", doc);
+                // What the document's progress display gets: the text of each report and the action it belongs to.
+                var reports = new List<Tuple<string, Guid>>();
+                ((BriveVik.Common.Interfaces.IProgressReporter)factory).ProgressChanged += (sender, e) => reports.Add(Tuple.Create(e.Text, e.ActionID));
+                Call(factory, "Create", common);
+
+                Assert.True(reports.Select(r => r.Item1).Distinct().Count() > 1);
+                Assert.Single(reports.Select(r => r.Item2).Distinct());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
