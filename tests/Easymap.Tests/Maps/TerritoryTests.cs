@@ -894,6 +894,36 @@ namespace Easymap.Tests.Maps
             }, true);
         }
 
+        // A locked district whose key protection the lock editor left off (it shows only the other three flags) is not
+        // fully locked: "Gebiet sperren" is offered again and locks it fully.
+        [Fact]
+        public void GebietSperrenLocksADirectlyLockedDistrictFullyAgainAfterItLostOneLock()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-relock"), (doc, bezirke) =>
+            {
+                var map = doc.ActivePage.MapContainer;
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                map.SelectionTarget = layer;
+                var nord = layer.GetChild("Nord");
+                map.SelectedObjects.Add(nord);
+                var data = bezirke.DistrictPropertyStore.GetDistrictData("Nord");
+                var lockState = new BriveVik.Easymap.Aggregation.Sperrung.EMDistrictLockStates { EMPreventAll = true, EMExplicitPreventAll = true };
+                lockState.PreventKeyChange = false;
+                data.LockState = lockState;
+
+                var shown = new BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu(map, doc);
+                shown.SelectedObjects.Add(nord);
+                shown.ContextMenu.Show(map, new System.Drawing.Point(10, 10));
+                var sperren = shown.ContextMenu.Items.Cast<System.Windows.Forms.ToolStripItem>().First(i => i.Text == "Gebiet sperren");
+                Assert.True(sperren.Enabled);
+                sperren.PerformClick();
+                System.Windows.Forms.Application.DoEvents();
+                shown.ContextMenu.Hide();
+                var locked = BriveVik.Easymap.Aggregation.Sperrung.EMDistrictLockStatesExtensionMethods.ToEMLockStates(data.LockState);
+                Assert.True(locked.PreventKeyChange && locked.PreventDelete && locked.PreventGrowing && locked.PreventShrinking);
+            }, true);
+        }
+
         // The map's context menu on Nord, selected on the map, offers each item once, and so does the menu on an area of
         // an ordinary layer put into a group layer: the group layer carries its layers' items (lock items, Zuordnung,
         // Suchen, "Markierung zu Bezirke zuordnen") too.
