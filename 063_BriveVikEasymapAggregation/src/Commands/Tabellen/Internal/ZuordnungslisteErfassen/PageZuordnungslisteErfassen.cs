@@ -474,7 +474,10 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Zuordnungslist
                 var eingbeObj = eingabeDs[selRowIndex];
                 var toVal = colTo.GetValue(eingbeObj);
 
-                var sVon = colVon.GetValue(eingbeObj).ToString();
+                var sVon = colVon.GetValue(eingbeObj)?.ToString();
+                // A null pattern cell matches no output row.
+                if (sVon == null)
+                    return;
 
                 // The "from" text of the selected input row is parsed with the command's current
                 // separators and options, so the matching output rows are the ones whose "from"
