@@ -210,6 +210,28 @@ namespace Easymap.Tests.Maps
             Assert.True(System.Math.Abs(sums["D1"] - sums["D2"]) <= 0.1 * 210, "D1 " + sums["D1"] + ", D2 " + sums["D2"]);
         }
 
+        [Fact]
+        public void TheDistrictTreeOfTheOptimisationFindsTheDistrictsOfARegion()
+        {
+            // 2 x 2 squares in two districts, both in one region. The region's table holds its own
+            // copies of the district keys, as keys read from a file do.
+            ILogicalLayer squares = CreateSquares("tree", 2, 2);
+            var assignment = new Dictionary<string, string>();
+            for (int x = 0; x < 2; x++)
+                for (int y = 0; y < 2; y++)
+                    assignment[Key(x, y)] = "D" + x;
+            var districts = CreateDistricts((IGeographicStructure)squares, assignment);
+            var regions = CreateDistricts(districts, new Dictionary<string, string> { { "D" + 0, "R" }, { "D" + 1, "R" } });
+
+            // As the optimisation wizard's district tree: the hierarchy as it stands, then each
+            // district of the region looked up on the level below.
+            var psh = BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.PredefinedStructureHierarchyHelper.CreateFromCurrent(regions);
+            var region = psh.Strukturen[1].PredefinedDistricts.Single(d => Equals(d.Key, "R"));
+            Assert.Equal(2, region.KeysIn.Count);
+            foreach (object key in region.KeysIn)
+                Assert.NotNull(psh.Strukturen[0].Find(key));
+        }
+
         static void Set(object target, string name, object value)
         {
             System.Reflection.FieldInfo f = target.GetType().GetField(name);
