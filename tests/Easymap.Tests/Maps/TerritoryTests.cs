@@ -210,6 +210,28 @@ namespace Easymap.Tests.Maps
             Assert.True(System.Math.Abs(sums["D1"] - sums["D2"]) <= 0.1 * 210, "D1 " + sums["D1"] + ", D2 " + sums["D2"]);
         }
 
+        [Fact]
+        public void TheDistrictTreeOfTheOptimisationFindsTheDistrictsOfARegion()
+        {
+            // 2 x 2 squares in two districts, both in one region. The region's table holds its own
+            // copies of the district keys, as keys read from a file do.
+            ILogicalLayer squares = CreateSquares("tree", 2, 2);
+            var assignment = new Dictionary<string, string>();
+            for (int x = 0; x < 2; x++)
+                for (int y = 0; y < 2; y++)
+                    assignment[Key(x, y)] = "D" + x;
+            var districts = CreateDistricts((IGeographicStructure)squares, assignment);
+            var regions = CreateDistricts(districts, new Dictionary<string, string> { { "D" + 0, "R" }, { "D" + 1, "R" } });
+
+            // As the optimisation wizard's district tree: the hierarchy as it stands, then each
+            // district of the region looked up on the level below.
+            var psh = BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.PredefinedStructureHierarchyHelper.CreateFromCurrent(regions);
+            var region = psh.Strukturen[1].PredefinedDistricts.Single(d => Equals(d.Key, "R"));
+            Assert.Equal(2, region.KeysIn.Count);
+            foreach (object key in region.KeysIn)
+                Assert.NotNull(psh.Strukturen[0].Find(key));
+        }
+
         static void Set(object target, string name, object value)
         {
             System.Reflection.FieldInfo f = target.GetType().GetField(name);
@@ -624,6 +646,23 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        // The dialog that asks for the district of an area names the area by its name; "Neuer Distrikt" stands only for
+        // an area without one.
+        [Fact]
+        public void TheAssignmentDialogNamesTheAreaByItsName()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-askassignment"), (doc, bezirke) =>
+            {
+                using (var dialog = new BriveVik.Easymap.Aggregation.UI.Dialogs.DlgAskZuordnung())
+                {
+                    dialog.PageAskZuordnung.Aggregat = bezirke;
+                    dialog.PageAskZuordnung.BaseKey = "A00";
+                    var label = Descendants(dialog.PageAskZuordnung).Single(c => c.Name == "label2");
+                    Assert.Equal("Quadrat A00 A00 soll zugeordnet werden zu Gebiet:", label.Text);
+                }
+            });
+        }
+
         // "Distriktstandorte hinzufügen" on the level from a shown window, its wizard gone through with Weiter and Fertig
         // stellen, then the location optimisation on the new location level; the page is drawn into folder/page.png.
         static void PlaceLocations(BriveVik.Easymap.App.Doc.EMDocument doc, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent bezirke, string folder)
@@ -874,6 +913,36 @@ namespace Easymap.Tests.Maps
                 items.Values.First().Owner.Hide();
                 doc.UndoManager.Undo();
                 Assert.Equal("frei,frei", locks());
+            }, true);
+        }
+
+        // A locked district whose key protection the lock editor left off (it shows only the other three flags) is not
+        // fully locked: "Gebiet sperren" is offered again and locks it fully.
+        [Fact]
+        public void GebietSperrenLocksADirectlyLockedDistrictFullyAgainAfterItLostOneLock()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-relock"), (doc, bezirke) =>
+            {
+                var map = doc.ActivePage.MapContainer;
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(Map(doc)).Single(l => l.LogicalLayer is BriveVik.Maps.Aggregation.Layer.AggregationAreaLayer);
+                map.SelectionTarget = layer;
+                var nord = layer.GetChild("Nord");
+                map.SelectedObjects.Add(nord);
+                var data = bezirke.DistrictPropertyStore.GetDistrictData("Nord");
+                var lockState = new BriveVik.Easymap.Aggregation.Sperrung.EMDistrictLockStates { EMPreventAll = true, EMExplicitPreventAll = true };
+                lockState.PreventKeyChange = false;
+                data.LockState = lockState;
+
+                var shown = new BriveVik.Easymap.Controls.MapViewHelper.MapViewContextMenu(map, doc);
+                shown.SelectedObjects.Add(nord);
+                shown.ContextMenu.Show(map, new System.Drawing.Point(10, 10));
+                var sperren = shown.ContextMenu.Items.Cast<System.Windows.Forms.ToolStripItem>().First(i => i.Text == "Gebiet sperren");
+                Assert.True(sperren.Enabled);
+                sperren.PerformClick();
+                System.Windows.Forms.Application.DoEvents();
+                shown.ContextMenu.Hide();
+                var locked = BriveVik.Easymap.Aggregation.Sperrung.EMDistrictLockStatesExtensionMethods.ToEMLockStates(data.LockState);
+                Assert.True(locked.PreventKeyChange && locked.PreventDelete && locked.PreventGrowing && locked.PreventShrinking);
             }, true);
         }
 
@@ -2312,6 +2381,16 @@ namespace Easymap.Tests.Maps
                 var view = doc.NodeManager.Items.FindByTypeLocal(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht)).Single();
                 Assert.Equal("Gebietsplanung", doc.MainForm.DockingManager.Contents.Single(c => c.Control == view).Title);
             });
+        }
+
+        // The option "Distriktgewichtung beachten" of the territory optimisation's further settings is shown under its
+        // own caption. Before, it read "Standortgewichtung beachten", the caption of the location weighting option.
+        [Fact]
+        public void TheDistrictWeightingOptionOfTheOptimisationSettingsIsShownUnderItsOwnCaption()
+        {
+            var type = typeof(BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PropertiesSurrogates);
+            var attribute = (BriveVik.Common.PropertyGrid.LTPropertyResAttribute)type.GetProperty("DistriktgewichtungBeachten").GetCustomAttributes(typeof(BriveVik.Common.PropertyGrid.LTPropertyResAttribute), true).Single();
+            Assert.Equal("Distriktgewichtung beachten", attribute.GetUserDisplayName(type));
         }
     }
 }

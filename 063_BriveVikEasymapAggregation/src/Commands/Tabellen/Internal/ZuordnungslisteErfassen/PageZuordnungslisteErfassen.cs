@@ -39,6 +39,9 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Zuordnungslist
 
             Deferrer.RemoveDeferredAction(UpdatePreviewImediate);
 
+            if (disposing)
+                DisposeTempDs();
+
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -471,7 +474,10 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal.Zuordnungslist
                 var eingbeObj = eingabeDs[selRowIndex];
                 var toVal = colTo.GetValue(eingbeObj);
 
-                var sVon = colVon.GetValue(eingbeObj).ToString();
+                var sVon = colVon.GetValue(eingbeObj)?.ToString();
+                // A null pattern cell matches no output row.
+                if (sVon == null)
+                    return;
 
                 // The "from" text of the selected input row is parsed with the command's current
                 // separators and options, so the matching output rows are the ones whose "from"
