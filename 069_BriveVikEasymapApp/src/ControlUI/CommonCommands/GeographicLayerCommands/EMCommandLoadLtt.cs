@@ -61,7 +61,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.GeographicLayerCommands
             var ctx = executeArgs?.ExecutionContext as MultiCommandExecutionContext;
             // When several layers run as one multi-command, only the first consumer opens the undo
             // container and only the last closes it, so all layers undo as one step.
-            if (ctx != null! && ctx.IsFirstConsumer)
+            if (ctx == null! || ctx.IsFirstConsumer)
             {
                 Document.UndoManager.BeginContainer(GetProgressText(), null);
             }
