@@ -186,9 +186,9 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands.GridControlCommands
             {
 				Column copyColumn = CopyColumn(column);
 
-                // The filter expression is stored only on the first source column, as Expr0, even
-                // when that column is hidden.
-                if (filterSet)
+                // The filter expression is stored only on the first visible source column, as
+                // Expr0.
+                if (filterSet && !column.Hidden)
                 {
                     copyColumn.ExtendedProperties["Expr0"] = filterExpr;
                     filterSet = false;
