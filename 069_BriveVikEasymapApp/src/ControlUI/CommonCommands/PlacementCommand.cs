@@ -86,7 +86,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
 
                 // Only the first consumer runs the dialog and the placement, for all collected
                 // layers.
-                if (!multiCommandExecutionContext.IsFirstConsumer) return; // not first -> do nothing
+                if (!multiCommandExecutionContext.IsFirstConsumer) { dlg.Dispose(); return; } // not first -> do nothing
             }
             else
                 wcs.Add(m_wc);
@@ -124,7 +124,7 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
             dlg.CaptionXamlImageDefinition = ControlUI_CommonCommands_Resources.Elemente_ausrichten;
             // With no candidate layers the dialog is skipped and placement goes ahead. Cancelling
             // the dialog returns before anything is changed.
-            if (dlg.PageSelectWindowlessComponents.Items.Count > 0 && dlg.ShowDialog(executeArgs.GetParentWindow()) != DialogResult.OK) return;
+            if (dlg.PageSelectWindowlessComponents.Items.Count > 0 && dlg.ShowDialog(executeArgs.GetParentWindow()) != DialogResult.OK) { dlg.Dispose(); return; }
 
             AutoPlacer ap = new AutoPlacer();
             ap.RespectMapViewport = true;
@@ -146,11 +146,13 @@ namespace BriveVik.Easymap.App.ControlUI.CommonCommands
             {
                 // Cancelling while collecting returns before the undo container is opened, so
                 // there is nothing to undo.
+                m_doc.MainForm.StatusBar.ProgressBarEnabled = false;
                 return;
             }
             finally
             {
                 ap.ProgressChanged -= this.ap_ProgressChanged;
+                dlg.Dispose();
             }
 
             m_doc.UndoManager.BeginContainer(ControlUI_CommonCommands_Resources.AutomatischePlatzierung, null);
