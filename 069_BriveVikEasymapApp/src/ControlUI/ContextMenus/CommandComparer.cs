@@ -47,10 +47,9 @@ namespace BriveVik.Easymap.App.ControlUI.ContextMenus
 			if(a != 0)
 				return a;
 
-			// A null caption sorts first; when both captions are null, Compare(x, y) and
-			// Compare(y, x) both return -1.
+			// A null caption sorts first; two null captions compare as equal.
 			if(x.Text == null)
-				return -1;
+				return y.Text == null ? 0 : -1;
 			if(y.Text == null)
 				return 1;
 			return x.Text.CompareTo(y.Text);
