@@ -312,7 +312,8 @@ namespace BriveVik.Easymap.App.ControlUI.ContextMenus
         {
             if (this.NodeExplorer == null ||
                 this.ActivePage == null ||
-                this.SelectedItems == null)
+                this.SelectedItems == null ||
+                this.SelectedItem == null)
                 return;
 
             GeographicArea ga = this.SelectedItem.FindGeographicArea();
