@@ -185,6 +185,10 @@ namespace BriveVik.Easymap.App.ControlUI
                 if (m_MapView.Lineal != null)
                     m_MapView.Lineal.EnabledChanged -= Lineal_EnabledChanged;
                 m_MapView.EditControlCreated -= mapView_EditControlCreated;
+
+                Control ctrl = Control as Control;
+                if (ctrl != null)
+                    ctrl.HelpRequested -= ctrl_HelpRequested;
             }
             // The island display listeners are disposed here whether or not a map view was bound,
             // and the list is cleared so a second Dispose call does nothing.
