@@ -56,9 +56,10 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands
             }
             catch
             {
-                // An exception is swallowed here, so no undo entry is recorded and null is
-                // returned to the caller.
+                // On an exception no undo entry is recorded and the exception is passed on to the
+                // caller.
                 success = false;
+                throw;
             }
             finally
             {
