@@ -340,6 +340,10 @@ namespace BriveVik.Easymap.App.ControlUI.SpecialCommands.TableCommands
             ProgressChanged.Fire(new object[] { this, m_pea});
 
             cancel = m_pea.Cancel;
+            if (finished)
+            {
+                m_pea = null;
+            }
             return !cancel; //Progress-Rückgabe ist true zum Weitermachen, false zum Abbruch
         }
 
