@@ -299,6 +299,7 @@ namespace BriveVik.Easymap.App.ControlUI
 				if ( WinformsPropertyPageEditorHelper.GetWinformsPropertyPageEditor( ds ) == null )
 					m_ContextMenu.toolProperties.Visible = false;
 			}
+			m_ContextMenu.toolStripSeparator1.Visible = ( m_ContextMenu.toolProperties.Available || m_ContextMenu.toolPropertiesView.Available );
 
 			if ( supportsEditCommand )
 			{
@@ -737,6 +738,16 @@ namespace BriveVik.Easymap.App.ControlUI
 				m_ContextMenu.Dispose();
 			}
 			m_ContextMenu = null;
+			if ( m_ContextMenu2 != null )
+			{
+				m_ContextMenu2.Dispose();
+			}
+			m_ContextMenu2 = null;
+			if ( m_ToolPaste2 != null )
+			{
+				m_ToolPaste2.Dispose();
+			}
+			m_ToolPaste2 = null;
 			base.Dispose( disposing );
 		}
 
