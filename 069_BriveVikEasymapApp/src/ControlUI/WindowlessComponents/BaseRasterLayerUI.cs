@@ -21,6 +21,9 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
         /// ShowInseldarstellungMapCommandsAsLayerCommands is set.
         /// </summary>
         public override void Bind(ILTComponent o) {
+            if(WindowlessComponent?.Commands!=null) {
+                WindowlessComponent.Commands.UpdateCommands-=Commands_UpdateCommands;
+            }
             base.Bind(o);
             DisposeInseldarstellungManagers();
             if(WindowlessComponent != null) {
