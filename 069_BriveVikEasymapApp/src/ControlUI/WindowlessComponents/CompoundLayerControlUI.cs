@@ -62,6 +62,8 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
                 if (m_CompoundLayer != null && m_CompoundLayer.Commands != null) {
                     UnbindLayerBoundCommands();
                     m_CompoundLayer.Commands.UpdateCommands -= Commands_UpdateCommands;
+                    m_CompoundLayer.Items.ItemAdded -= Items_ItemAdded;
+                    m_CompoundLayer.Items.ItemRemoved -= Items_ItemRemoved;
                 }
                 m_CompoundLayer = null;
             }
@@ -71,6 +73,10 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
         #region CompoundLayer-Bindung
         public override void Bind(ILTComponent o) {
             base.Bind(o);
+            if (m_CompoundLayer != null) {
+                m_CompoundLayer.Items.ItemAdded -= Items_ItemAdded;
+                m_CompoundLayer.Items.ItemRemoved -= Items_ItemRemoved;
+            }
             m_CompoundLayer = o as CompoundLayer;
             // A rebind must not leave the previous group's managers attached, so they are disposed
             // before new ones are created.
@@ -119,9 +125,6 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
             m_CompoundLayer.Commands.Add(new CommandExportWktCsv(LayerForCommands));
             m_CompoundLayer.Commands.Add(new CommandCreateSqlServerImportScript(LayerForCommands));
             m_CompoundLayer.Commands.Add(new CommandLoadLtt(m_CompoundLayer.GeographicLayers.Select(_gl => _gl.LogicalLayer)));
-            // The specific load commands are added here and again by OnLayerForCommandsChanged, so
-            // that path adds them twice.
-            AddLoadLttCommands();
         }
         /// <summary>
         /// Removal is by command name, so every command with that name goes, including the click
@@ -135,6 +138,9 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
             m_CompoundLayer.Commands.Remove(CommandElementeDurchKlickHinzufuegen.CommandName);
             m_CompoundLayer.Commands.Remove(CommandExportWktCsv.CommandName);
             m_CompoundLayer.Commands.Remove(CommandCreateSqlServerImportScript.CommandName);
+            foreach (Command c in m_CompoundLayer.Commands.Where(_cmd => _cmd is CommandLoadLtt).ToArray()) {
+                m_CompoundLayer.Commands.Remove(c);
+            }
         }
         #endregion
         #region Ziellayer-Bindung
