@@ -246,6 +246,8 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
                 // way the dialog ends.
                 if (dlgExpr.ScriptingContext is IDisposable)
                     ((IDisposable)dlgExpr.ScriptingContext).Dispose();
+                dlgExpr.Dispose();
+                dlg.Dispose();
             }
         }
         
