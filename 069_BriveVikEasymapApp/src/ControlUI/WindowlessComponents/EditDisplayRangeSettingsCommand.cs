@@ -72,6 +72,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
         // Anything other than OK, including an exception, restores the saved state; only OK adds
         // the step to the document's undo list.
         if (result != DialogResult.OK) undo.RestoreUndoState(); else _Document.UndoManager.AddUndo("Anzeigebereich festlegen...", undo);
+        dialog.Dispose();
       }
       ((WindowlessComponent)_Component).Invalidate();
     }
