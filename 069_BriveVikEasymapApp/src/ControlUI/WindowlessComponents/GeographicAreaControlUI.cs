@@ -34,6 +34,11 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
         /// </summary>
         public override void Bind(ILTComponent o)
         {
+            if (m_Area != null)
+            {
+                DetachDragDrop();
+                m_Area.Commands.UpdateCommands -= new EventHandler(Commands_UpdateCommands);
+            }
             m_Area = o as GeographicArea;
             base.Bind(o);
             DisposeInseldarstellungManagers();
@@ -95,6 +100,9 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
             if (disposing && m_Area != null)
             {
                 DetachDragDrop();
+                // A copied area (a report page's) may have released its commands already.
+                if (m_Area.Commands != null)
+                    m_Area.Commands.UpdateCommands -= new EventHandler(Commands_UpdateCommands);
             }
             base.Dispose(disposing);
 
