@@ -181,13 +181,9 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents
             var mapCont = m_WindowlessComponent.Control;
             if ((value.MapContainer == mapCont) && mapCont.SelectedObjects.Contains(m_WindowlessComponent))
             {
-                // Each qualifying page change flips the state: an active UI is deactivated and an
-                // inactive one is activated.
-                if (isActive)
-                {
-                    this.Deactivate();
-                }
-                else
+                // Each qualifying page change makes sure the UI is active: an inactive one is
+                // activated and an active one stays active.
+                if (!isActive)
                 {
                     this.Activate();
                 }
