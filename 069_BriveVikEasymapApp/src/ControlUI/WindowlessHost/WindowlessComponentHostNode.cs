@@ -286,7 +286,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessHost
                         Rectangle reset = e.Bounds;
                         // With extended selection the highlight runs from the component's left
                         // edge to the right edge of the cell.
-                        bounds.Width = reset.Width - bounds.X;
+                        bounds.Width = reset.Right - bounds.X;
                     }
 
                     e.Graphics.FillRectangle(brushFill, bounds);
