@@ -123,12 +123,16 @@ namespace BriveVik.Easymap.App.Data.Providers
     {
       IDataReader reader = base.CreatePreviewReader();
       DataTable table = new DataTable(base.TableName);
-      // Read before the reader null check. It may be null if the clipboard changed, and the loop
-      // would then throw.
+      // Read before the reader null check. It may be null if the clipboard changed, and no
+      // columns are then added.
       __DmClipFormat DMDataStruct = this.DMDataStruct;
       if (reader == null)
         return table;
 
+      try
+      {
+      if (DMDataStruct == null)
+        return table;
       DataTable schemaTable = reader.GetSchemaTable();
       
       // Assumes the schema has at least ColumnCount columns, and that both the schema and the
@@ -149,8 +153,12 @@ namespace BriveVik.Easymap.App.Data.Providers
         }
       }
 
+      }
+      finally
+      {
       if (reader != null)
         reader.Close();
+      }
       return table;
     }
 
