@@ -143,8 +143,8 @@ namespace BriveVik.Easymap.App.DataBinding
         {
             {
                 GridControl grid = (GridControl)sender;
+                using (SimpleDialog dlg = new SimpleDialog())
                 {
-                    SimpleDialog dlg = new SimpleDialog();
 
                     dlg.ShowCaptionBar = true;
                     dlg.FormBorderStyle = FormBorderStyle.Sizable;
