@@ -202,14 +202,14 @@ namespace BriveVik.Easymap.App.DataManager {
                     try {
                         List<int> rowIndizies1 = new List<int>(rowIndizies);
                         // Indices are stored in ascending inner-table order, so reversing them
-                        // lines up with the saved item arrays when the rows are restored from the
-                        // highest index down.
+                        // restores the rows from the highest index down; the saved item arrays
+                        // are read in the same reversed order.
                         rowIndizies1.Reverse();
                         dataSource.InnerDataTable.BeginLoadData();
                         try {
                             for (int i = 0; i < rowIndizies1.Count; ++i) {
                                 int index = rowIndizies1[i];
-                                object[] item = items[i];
+                                object[] item = items[rowIndizies1.Count - 1 - i];
                                 DataRow row = dataSource.InnerDataTable.Rows[index];
                                 // RejectChanges on a Deleted row that was accepted beforehand
                                 // brings back its last accepted values. That is why the
