@@ -33,14 +33,16 @@ namespace BriveVik.Easymap.App.DataManager.EMRowState.UI
 
     public static DialogResult ShowDialog(IWin32Window wndParent, RowStateManager rowStateManager)
     {
-      PageEditRowState p = new PageEditRowState();
-      p.RowStateManager = rowStateManager;
-      WizardDialog d = new WizardDialog();
-      d.WizardMode = WizardModes.Flat;
-      d.UsePageCaptionAsTitle = true;
-      d.Pages.Add(p);
-      d.SetHelpProvider("Dialog_Kopplung");
-      return d.ShowDialog(wndParent);
+      using (PageEditRowState p = new PageEditRowState())
+      using (WizardDialog d = new WizardDialog())
+      {
+        p.RowStateManager = rowStateManager;
+        d.WizardMode = WizardModes.Flat;
+        d.UsePageCaptionAsTitle = true;
+        d.Pages.Add(p);
+        d.SetHelpProvider("Dialog_Kopplung");
+        return d.ShowDialog(wndParent);
+      }
     }
 
     #endregion
