@@ -139,6 +139,7 @@ namespace BriveVik.Easymap.App.DataManager
 				ctrl.ScriptingContext = null;
 				context.DisposeIfDisposable();
 				ctrl.Dispose();
+				dlg.Dispose();
 			}
 		}
 
