@@ -20,8 +20,8 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 		protected override void OnExecute(CommandExecuteArgs executeArgs)
 			{
 			// A new dialog is created on each call and shown modally over the parent window.
-			frmDecryptErrorMessage f = new frmDecryptErrorMessage();
-			f.ShowDialog(executeArgs.GetParentWindow());
+			using (frmDecryptErrorMessage f = new frmDecryptErrorMessage())
+				f.ShowDialog(executeArgs.GetParentWindow());
 			}
 		}
 	}
