@@ -145,6 +145,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 				{
 				DlgLog dlg = new DlgLog(log);
 				dlg.ShowDialog(executeArgs.GetParentWindow());
+				dlg.Dispose();
 				}
 			}
 		}
