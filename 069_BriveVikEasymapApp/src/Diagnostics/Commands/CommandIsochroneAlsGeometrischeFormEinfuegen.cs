@@ -182,6 +182,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands {
 		}
 
 		private async void RetrieveQuota() {
+			try {
 			if(Client == null) { throw new InvalidOperationException(); }
 			var resp = await Client.GetQuotaAsync(GetLicense(), CultureInfo.CurrentUICulture.Name);
 
@@ -191,6 +192,10 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands {
 				var prod = resp.Products.First();
 				string descr = $"{prod.Description}: {prod.Total}, verbleibend: {prod.Remaining}";
 				Settings.SetQuotaInfo(descr);
+			}
+			}
+			catch(Exception ex) {
+				ex.TraceAndReportError(true);
 			}
 		}
 
