@@ -35,8 +35,8 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands {
 			CommandLinkDialog dialog = new CommandLinkDialog(this.Text);
 			dialog.AddQuestion("Auf welchen Wert sollen die Pan-Gesten gesetzt werden?");
 			dialog.AddOption("Keine", "Alle Pan-Gesten abschalten", null, DialogResult.No);
-			dialog.AddOption("Keine", "Pan vertikal + horizontal", null, DialogResult.Yes);
-			dialog.AddOption("Keine", "Pan mit Gutter", null, DialogResult.OK);
+			dialog.AddOption("Vertikal + horizontal", "Pan vertikal + horizontal", null, DialogResult.Yes);
+			dialog.AddOption("Gutter", "Pan mit Gutter", null, DialogResult.OK);
 			DialogResult dr = dialog.ShowDialog(executeArgs.GetParentWindow());
 			var pg = PanGestures.None;
 			if(dr == DialogResult.Yes) {
