@@ -134,7 +134,17 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
       // Modal blocks the caller until the dialog closes; otherwise the dialog stays open next to
       // the main window.
       if (Modal)
-        wd.ShowDialog(executeArgs.GetParentWindow());
+      {
+        try
+        {
+          wd.ShowDialog(executeArgs.GetParentWindow());
+        }
+        finally
+        {
+          wd.Dispose();
+          tv.Dispose();
+        }
+      }
       else
         wd.Show(executeArgs.GetParentWindow());
     }
