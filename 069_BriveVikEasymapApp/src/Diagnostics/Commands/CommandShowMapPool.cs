@@ -60,6 +60,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
       // that already holds CRLF would get an extra CR.
       tb.Text = sb.ToString().Replace("\n", "\r\n");
       dlg.ShowDialog(parent);
+      dlg.Dispose();
     }
   }
 }
