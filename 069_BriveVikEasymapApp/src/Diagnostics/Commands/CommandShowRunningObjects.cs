@@ -95,6 +95,16 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
       // kind.
       cm.DataGridView.DataSource = null;
       cm.DataGridView.DataSource = this.GetRunningObjects();
+
+      // The rebind regenerates the columns, so read-only columns get their background and sort mode again.
+      foreach (DataGridViewColumn c in cm.DataGridView.Columns)
+      {
+        if (c.ReadOnly)
+        {
+          c.DefaultCellStyle.BackColor = System.Drawing.SystemColors.Control;
+          c.SortMode = DataGridViewColumnSortMode.Programmatic;
+        }
+      }
     }
 
     void DataGridView_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
