@@ -79,7 +79,17 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 				// GAC assemblies are skipped, so framework types are left out of the log.
 				if (!assembly.GlobalAssemblyCache)
 				{
-					foreach (Type t in assembly.GetExportedTypes())
+					Type[] exportedTypes;
+					try
+					{
+						exportedTypes = assembly.GetExportedTypes();
+					}
+					catch (Exception ex)
+					{
+						MessageBox.Show(string.Format("Beim Auswerten der Assembly {0} ist folgender Fehler aufgetreten:\n{1}", assembly, ex.Message));
+						continue;
+					}
+					foreach (Type t in exportedTypes)
 					{
 						// A type that fails is reported in a message box, and the scan goes on
 						// with the next type.
