@@ -35,7 +35,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.Minitools
 			wd.Pages.Add(fd);
 
 			PageProperties pageDescription = new PageProperties();
-			fd.Description = "Klassenname der IHardcodedGraphicsOutput-Implementation";
+			pageDescription.Description = "Klassenname der IHardcodedGraphicsOutput-Implementation";
 			pageDescription.PageActivating += new System.EventHandler(pageDescription_PageActivating);
 			wd.Pages.Add(pageDescription);
 
@@ -74,8 +74,10 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.Minitools
 				PageProperties pp = (PageProperties)sender;
 				pp.SelectedObject = gts;
 			}
-			catch (System.Exception)
+			catch (System.Exception ex)
 			{
+				((PageProperties)sender).SelectedObject = null;
+				MessageBox.Show(ex.Message);
 			}
 		}
 
