@@ -40,7 +40,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.Minitools
 			wd.Pages.Add(fd);
 
 			PageInputBox pageDescription = new PageInputBox();
-			fd.Description = "Klassenname der IHardcodedGraphicsOutput-Implementation";
+			pageDescription.Description = "Klassenname der IHardcodedGraphicsOutput-Implementation";
 			pageDescription.PageActivating += new System.EventHandler(pageDescription_PageActivating);
 			wd.Pages.Add(pageDescription);
 
@@ -108,8 +108,9 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.Minitools
 			catch (System.Exception ex)
 			{
 				parent.ToIWindow().DisplayError(ex, true);
+				return;
 			}
-			// This read-back sits outside the try, so it also runs after a failed write and
+			// This read-back sits outside the try and runs only after a successful write; it
 			// reports the description the file now holds.
 			string newDscr = null;
 			using (IMetafile mf = WinformsFactory.Default.CreateMetafile(Filename))
