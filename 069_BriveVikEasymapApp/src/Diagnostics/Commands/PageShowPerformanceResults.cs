@@ -37,6 +37,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
                 return;
             }
 
+            treeView1.Nodes.Clear();
             // A total of 0 for the roots means no rest node is added at the top level.
             FillRecursive(treeView1.Nodes, RootInfos, 0);
         }
