@@ -333,19 +333,20 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
         /// </summary>
         private void CollectRecursive(UndoContainer uc, List<NamedUndo> zerlegt, string currentPath)
         {
+            string path = string.IsNullOrEmpty(currentPath) ? uc.Name : currentPath + "/" + uc.Name;
             while (uc.UndoStack.Count > 0)
             {
                 var top = uc.UndoStack.Pop();
                 var ucTop = top as UndoContainer;
                 if (ucTop != null)
                 {
-                    // The child's path is built from the parent's name, not the child's; top-level
-                    // entries get an empty parent part.
-                    CollectRecursive(ucTop, zerlegt, currentPath + "/" + uc.Name);
+                    // The child's path is built from this container's path; the child adds its own
+                    // name.
+                    CollectRecursive(ucTop, zerlegt, path);
                 }
                 else
                 {
-                    zerlegt.Add(new NamedUndo(top, currentPath));
+                    zerlegt.Add(new NamedUndo(top, path));
                 }
             }
         }
@@ -378,11 +379,13 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 
         private void showUndoProperties_Click(object sender, EventArgs e)
         {
-            // Uses the selected node, not the right-clicked one, which may be different.
-            if (treeView1.SelectedNode == null) return;
-            var dlg = new PropertyDialog();
-            dlg.SelectedObject = treeView1.SelectedNode.Tag;
-            dlg.ShowDialog(this);
+            // Uses the right-clicked node, which may differ from the selected one.
+            if (m_tnContext == null) return;
+            using (var dlg = new PropertyDialog())
+            {
+                dlg.SelectedObject = m_tnContext.Tag;
+                dlg.ShowDialog(this);
+            }
         }
 
         private class NamedUndo
