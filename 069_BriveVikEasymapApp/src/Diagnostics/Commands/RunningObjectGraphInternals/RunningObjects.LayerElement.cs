@@ -186,8 +186,8 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands.RunningObjectGraphInternals
 
             if (this.m_layer.DetailedLabels)
             {
-                // Requires Name to have at least 8 characters when detailed labels are on.
-                sb.Append(this.m_c.Name.Substring(0, 8) + "...");
+                // Shows at most the first 8 characters of Name when detailed labels are on.
+                sb.Append(this.m_c.Name.Substring(0, Math.Min(8, this.m_c.Name.Length)) + "...");
                 sb.Append("\n");
                 sb.Append(this.m_c.GetType().Name);
             }
