@@ -180,10 +180,12 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
 
       tv.Dock = DockStyle.Fill;
       tv.ShowNodeToolTips = true;
-      Form f = new Form();
-      f.Size = new System.Drawing.Size(400, 600);
-      f.Controls.Add(tv);
-      f.ShowDialog(this);
+      using (Form f = new Form())
+      {
+        f.Size = new System.Drawing.Size(400, 600);
+        f.Controls.Add(tv);
+        f.ShowDialog(this);
+      }
     }
 
     static TreeNode AddNode(TreeNodeCollection tnc, ILTComponent comp, System.Drawing.Color c)
