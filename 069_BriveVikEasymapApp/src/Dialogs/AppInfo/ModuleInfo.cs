@@ -136,6 +136,8 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
     /// </summary>
     private void toolStrip1_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
     {
+      if (e.ClickedItem != this.toolStripButton1)
+        return;
       System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
       try
       {
