@@ -105,13 +105,25 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
 				// characters are accepted. Otherwise def is returned.
 				if (wmiClass == null || !System.Text.RegularExpressions.Regex.IsMatch(wmiClass, "^[A-Za-z0-9_]+$"))
 					return def;
-				var searcher = new ManagementObjectSearcher(string.Format("SELECT * FROM {0}", wmiClass));
-				// Reads only the first instance. With no instances First throws and def is
-				// returned, and a null property value also gives def.
-				var who =
-					(from r in searcher.Get().OfType<ManagementObject>()
-					 select r.GetPropertyValue(wmiProperty)).First();
-				return who != null ? who.ToString() : def;
+				using (var searcher = new ManagementObjectSearcher(string.Format("SELECT * FROM {0}", wmiClass)))
+				using (var results = searcher.Get())
+				{
+					var objects = results.OfType<ManagementObject>().ToList();
+					try
+					{
+						// Reads only the first instance. With no instances First throws and def is
+						// returned, and a null property value also gives def.
+						var who =
+							(from r in objects
+							 select r.GetPropertyValue(wmiProperty)).First();
+						return who != null ? who.ToString() : def;
+					}
+					finally
+					{
+						foreach (var o in objects)
+							o.Dispose();
+					}
+				}
 			}
 			catch
 			{
