@@ -41,15 +41,17 @@ namespace BriveVik.Easymap.App.Dialogs
             {
                 return ApplyMethod.Document;
             }
-            var dlg = new DlgAskModifyGlobalSetting();
-            var result = dlg.ShowDialog(wnd);
-            // Unchecking both boxes counts as a cancel even after OK.
-            if (result == DialogResult.Cancel || (!dlg.chkDocument.Checked && !dlg.chkGlobal.Checked))
+            using (var dlg = new DlgAskModifyGlobalSetting())
             {
-                return ApplyMethod.Cancel;
+                var result = dlg.ShowDialog(wnd);
+                // Unchecking both boxes counts as a cancel even after OK.
+                if (result == DialogResult.Cancel || (!dlg.chkDocument.Checked && !dlg.chkGlobal.Checked))
+                {
+                    return ApplyMethod.Cancel;
+                }
+                // Flags are combined, so both boxes checked give Document | Settings.
+                return (ApplyMethod)((dlg.chkDocument.Checked ? ((int)ApplyMethod.Document) : 0) | (dlg.chkGlobal.Checked ? ((int)ApplyMethod.Settings) : 0));
             }
-            // Flags are combined, so both boxes checked give Document | Settings.
-            return (ApplyMethod)((dlg.chkDocument.Checked ? ((int)ApplyMethod.Document) : 0) | (dlg.chkGlobal.Checked ? ((int)ApplyMethod.Settings) : 0));
         }
     }
 }

@@ -1323,7 +1323,7 @@ namespace Easymap.Tests.Programs
         {
             EMDocument doc = NewDocument();
             var timer = new Timer { Interval = 300 };
-            Form asked = null;
+            Form asked = null, owner = null;
             try
             {
                 // Extras > Einstellungen, as the command hands the settings to the dialog.
@@ -1337,6 +1337,7 @@ namespace Easymap.Tests.Programs
                         if (asked == null)
                             return;
                         timer.Stop();
+                        owner = asked.Owner;
                         ((Button)asked.CancelButton).PerformClick();
                     };
                     timer.Start();
@@ -1344,7 +1345,7 @@ namespace Easymap.Tests.Programs
                     System.ComponentModel.TypeDescriptor.GetProperties(grids[0].SelectedObject)["UseUndo"].SetValue(grids[0].SelectedObject, false);
 
                     Assert.NotNull(asked);
-                    Assert.Same(dlg, asked.Owner);
+                    Assert.Same(dlg, owner);
                     Assert.True(doc.DocumentSettings.UseUndo);
                 }
             }
