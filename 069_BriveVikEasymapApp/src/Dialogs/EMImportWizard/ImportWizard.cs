@@ -290,7 +290,7 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
 
           // Round-trips each column's format through the format settings provider so every column
           // carries explicit format settings before the data source is built.
-          foreach (DataColumn column in table.Columns)
+          foreach (DataColumn column in this.TargetSchema.Columns)
           {
             var format = fsp.FromDataColumn(column, true);
             fsp.ToDataColumn(column, format);
