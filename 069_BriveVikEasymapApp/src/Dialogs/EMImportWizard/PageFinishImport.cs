@@ -868,6 +868,7 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
 			// Namen schon vorhanden?
 			if(!FireVerifyTableName()) {
 				errorProvider1.SetError(txtTablename,Properties.Resources.ImportWizardFinishPageTablenameErrorMessage);
+				CanFinish = false;
 			} else {
 				errorProvider1.Clear();
 			}
