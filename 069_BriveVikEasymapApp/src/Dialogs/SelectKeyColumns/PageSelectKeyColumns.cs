@@ -83,11 +83,11 @@ namespace BriveVik.Easymap.App.Dialogs.SelectKeyColumns
                 foreach (var name in ctrl.AvalailableKeyColumnNames)
                 {
                     cmb.Items.Add(name);
-                    // The first name offered sets the value to the default key even before that
-                    // name is seen, so an unset cell never stays null while names exist.
+                    // The first name offered becomes the value until the default key is seen, so
+                    // an unset cell never stays null while names exist.
                     if (name == defaultKey || cmb.Value == null)
                     {
-                        cmb.Value = defaultKey;
+                        cmb.Value = name;
                     }
 
                     //entweder es gibt eine Wahlmöglichkeit, oder nicht
@@ -173,6 +173,10 @@ namespace BriveVik.Easymap.App.Dialogs.SelectKeyColumns
             {
                 var caption = ll.GetEntityName(EntityNameArgs.Plural);
                 var key = GetPhysicalLayerKey(ll.PhysicalLayer);
+                if (key == null)
+                {
+                    continue;
+                }
                 // Logical layers on the same physical layer collapse into one entry; the first
                 // one's plural name becomes its caption.
                 if (!d.TryGetValue(key, out var e))
