@@ -466,7 +466,7 @@ namespace BriveVik.Easymap.App.Dialogs
                     lvi.SubItems.Add(" ");
                     Drawing.IImage icon = td.GetIcon(new IconProviderArgs(imageList1.ImageSize.FromGDI(), BackColor.FromGDI(), Drawing.Winforms.WinformsFactory.Default));
                     // Each icon is appended to the image list, so the list grows by one image per
-                    // item on every fill; images are never reused or removed.
+                    // item; Fill clears the image list before refilling.
                     if (icon != null)
                     {
                         Drawing.IImage iimage = icon;
@@ -494,9 +494,10 @@ namespace BriveVik.Easymap.App.Dialogs
                         }
                     }
                     // A non-null element group replaces the type group; since GetElementGroup in
-                    // this class always returns a group, the type group only matters in overrides.
+                    // this class always returns a group, the type group only matters in overrides
+                    // or when UsePath is false.
                     ListViewGroup lvg1 = this.GetGroup(e.SelectionType);
-                    ListViewGroup lvg2 = this.GetElementGroup(c);
+                    ListViewGroup lvg2 = m_UsePath ? this.GetElementGroup(c) : null;
                     if (lvg2 != null)
                     {
                         lvg1 = lvg2;
@@ -532,6 +533,7 @@ namespace BriveVik.Easymap.App.Dialogs
             ILTComponent[] selectedObjects = this.SelectedObjects;
             Items.Clear();
             Groups.Clear();
+            imageList1.Images.Clear();
             // When no types are set, the list is left empty and AfterFill is not raised.
             if (m_t == null)
             {
