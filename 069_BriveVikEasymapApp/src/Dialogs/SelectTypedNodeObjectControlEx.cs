@@ -110,7 +110,7 @@ namespace BriveVik.Easymap.App.Dialogs
                 // Fills on first access when no fill has happened yet.
                 if (!m_bFilledList)
                 {
-                    listView.Fill();
+                    Fill();
                 }
                 return listView;
             }
@@ -460,7 +460,7 @@ namespace BriveVik.Easymap.App.Dialogs
 
             public ILTComponent FindNamedObject(string name)
             {
-                return m_nav.Where(ltc => ltc.Name == name).FirstOrDefault();
+                return m_nav.Where(ltc => ltc != null && ltc.Name == name).FirstOrDefault();
             }
 
             public List<ILTComponent> FindTypedObject(Type t, bool bListDeleted)
