@@ -20,6 +20,7 @@ namespace BriveVik.Easymap.App.Dialogs.TableSettings
         /// Must be set before the page loads, because the list reads it in Load.
         /// </summary>
         private EMDocument m_Doc;
+        private bool m_WidthAdjusted;
         
 
         public AnalyseErgebnisse()
@@ -44,7 +45,11 @@ namespace BriveVik.Easymap.App.Dialogs.TableSettings
             this.liste.ObjectNavigator = this.m_Doc;
             this.liste.Types = new Type[] { typeof(IAnalysisLayer) };
             this.liste.Fill();
-            this.liste.Width = this.liste.Width - 1; // Hack, damit der Rahmen um das ListView in Winforms DPI-unabhängig funktioniert. LV_Fill löscht den Rand ab einer gewissen Breite, die wird vom DPI-Scaling bestimmt.
+            if (!this.m_WidthAdjusted)
+            {
+                this.liste.Width = this.liste.Width - 1; // Hack, damit der Rahmen um das ListView in Winforms DPI-unabhängig funktioniert. LV_Fill löscht den Rand ab einer gewissen Breite, die wird vom DPI-Scaling bestimmt.
+                this.m_WidthAdjusted = true;
+            }
 
             // With nothing selected yet, this disables the panel, the delete and properties items,
             // and the open actions.
