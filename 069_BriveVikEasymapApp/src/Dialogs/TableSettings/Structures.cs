@@ -192,7 +192,7 @@ public  class Structures : WizardPage, ITabIcon
             if (comp == null)
                 return;
 
-            var dialog = new SaveItemDialog(Document, comp);
+            using var dialog = new SaveItemDialog(Document, comp);
 
             dialog.Text = toolRename.Text;
             dialog.UpdateSelectedItem = false;
