@@ -199,6 +199,8 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
 
     private IFileRedirection _fileRedirection;
 
+    private EventHandler m_EnablePerformanceLoggingChangedHandler;
+
     protected CommandCollection m_Commands = new CommandCollection();
 
     private string m_name = Guid.NewGuid().ToString();
@@ -397,10 +399,11 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         }
         AutosaveOptions = new BriveVik.Easymap.App.Autosave.AutosaveOptions();
         AutosaveOptions.LastAutosave = DateTime.Now;
-        GlobalSettings.Current.EnablePerformanceLoggingChanged += delegate
+        m_EnablePerformanceLoggingChangedHandler = delegate
         {
             EMApplication.InitPerformanceMonitor(PerformanceMonitor);
         };
+        GlobalSettings.Current.EnablePerformanceLoggingChanged += m_EnablePerformanceLoggingChangedHandler;
         m_cleanupTempFiles.AddRange(args.CleanupTempFiles);
     }
 
@@ -461,6 +464,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         IgnoreModified = true;
         m_LastUndoContainer = 0;
         Changed = null;
+        GlobalSettings.Current.EnablePerformanceLoggingChanged -= m_EnablePerformanceLoggingChangedHandler;
         SetCurrentStream(null);
         // Opens an undo container so changes made while tearing down are collected there instead
         // of each raising change events.
@@ -3026,6 +3030,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             if (Path.GetExtension(oldFilename) == ".tmp")
             {
                 m_Filename = string.IsNullOrEmpty(Title) ? null : Title + Properties.Resources.DefaultExtension;
+                SaveAs = true;
             }
         }
 
