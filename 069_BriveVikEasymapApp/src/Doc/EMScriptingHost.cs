@@ -68,8 +68,9 @@ namespace BriveVik.Easymap.App.Doc {
         }
 
         public void Dispose() {
-            // Only the scope cache is released here; the engine is left as it is.
+            // The scope cache is released and the engine's runtime is shut down here.
             _ScopeCache.Dispose();
+            _Engine.Runtime.Shutdown();
         }
     }
 }
