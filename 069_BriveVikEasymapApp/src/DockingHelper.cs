@@ -429,7 +429,7 @@ namespace BriveVik.Easymap.App
             if (z1 == null)
                 return;
 
-            foreach (IDockingContentWindow ctw in z1.Windows) {
+            foreach (IDockingContentWindow ctw in z1.Windows.ToList()) {
                 z2.AddWindow(ctw);
             }
             z1.Control.Parent = null;
