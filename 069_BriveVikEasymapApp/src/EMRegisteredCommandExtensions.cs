@@ -131,14 +131,14 @@ namespace BriveVik.Easymap.App
 			{
 				this.SetDocument(args);
 
-				await this.Implementation.ExecuteAsync(RegisteredCommandBinder.GetParentWindow(sender, args.Document?.MainForm), false);
+				await this.Implementation.ExecuteAsync(RegisteredCommandBinder.GetParentWindow(args.Sender, args.Document?.MainForm), false);
 			}
 
 			private void HandleUpdate(object sender, EMRegisteredCommandArgs args)
 			{
 				this.SetDocument(args);
 
-				this.Implementation.Update(RegisteredCommandBinder.GetParentWindow(sender, args.Document?.MainForm));
+				this.Implementation.Update(RegisteredCommandBinder.GetParentWindow(args.Sender, args.Document?.MainForm));
 
 				// Enabled and Visible are taken from the implementation only after Update, so it
 				// can compute them for the current document.
