@@ -117,6 +117,7 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
         this.m_gen.End();
         this.m_gen.Dispose();
         this.m_gen = null;
+        this.m_reportGeneratedFiles = null;
       }
     }
 
