@@ -21,7 +21,7 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 				var dma = attr as DataMemberAttribute;
 				if (dma != null)
 				{
-					return JsonWriterHelper.FormatForJson(dma.Name, serializer);
+					return JsonWriterHelper.FormatForJson(dma.Name ?? pd.Name, serializer);
 				}
 			}
 
