@@ -57,13 +57,13 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 			JToken token = JToken.FromObject(value);
 			if (token is JValue jValue)
 			{
-				// Values without a defined name, such as combined flags or undefined numbers, make
-				// this return null, and nothing is written.
+				// Values without a defined name, such as combined flags or undefined numbers, are
+				// written as their numeric value.
 				var displayStr = Enum.GetName(enumType, value);
 				if (string.IsNullOrEmpty(displayStr))
 				{
 					// Kein Name gefunden, warum auch immer.
-					return null;
+					return jValue;
 				}
 				// Only members declared on the enum itself are considered, so inherited members of
 				// the same name are skipped.
