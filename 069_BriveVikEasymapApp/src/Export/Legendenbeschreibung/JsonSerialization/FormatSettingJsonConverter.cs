@@ -59,11 +59,15 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 			if (value == null)
 				return;
 
-			// List converters are written through their inner converter; otherwise nothing is
-			// written.
+			// List converters are written through their inner converter; otherwise an empty
+			// object is written.
 			if (value.InnerTypeConverter is IFormatString ifs)
 			{
 				WriteJson(writer, ifs, serializer);
+			}
+			else
+			{
+				new JObject().WriteTo(writer);
 			}
 		}
 		
