@@ -186,7 +186,7 @@ namespace BriveVik.Easymap.App.Factories.Dialogs
 
         private IBrowseContext CreateBrowseContext()
         {
-            return new SqLiteBrowseContext();
+            return BrowseContextFactory();
         }
 
         /// <summary>
@@ -462,7 +462,6 @@ namespace BriveVik.Easymap.App.Factories.Dialogs
             this.Controls.Add(this.rtfLabelInfo);
             this.Name = "PageAskInsertDekoLayers";
             this.Load += new System.EventHandler(this.DlgAskInsertDekoLayers_Load);
-            this.Click += new System.EventHandler(this.filterButton_click);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.panelBottom.ResumeLayout(false);
