@@ -166,7 +166,8 @@ public class EMGeographicLayerFactory : GeographicLayerFactory, IEMDocumentPrope
             {
                 // Components are deleted in reverse creation order, so layers go before the
                 // compound layer or area that holds them.
-                Document.UndoManager.CancelCurrentContainer();
+                if (Document.UndoManager != null)
+                    Document.UndoManager.CancelCurrentContainer();
                 // Was man einmal angelegt hat, wieder herlöschen
                 m_createdElements.Reverse();
                 WindowlessComponent[] wcToDelete = m_createdElements.ToArray();
@@ -224,7 +225,7 @@ public class EMGeographicLayerFactory : GeographicLayerFactory, IEMDocumentPrope
             return;
         }
 
-        DlgSelectKeyColumns dlgSelectKeyCols = new DlgSelectKeyColumns();
+        using (DlgSelectKeyColumns dlgSelectKeyCols = new DlgSelectKeyColumns())
         if (dlgSelectKeyCols.PageSelectKeyColumns.SetGeographicLayers(e.CreatedLayers))
         {
             if (dlgSelectKeyCols.PageSelectKeyColumns.SomethingToSelect) 
@@ -265,18 +266,20 @@ public class EMGeographicLayerFactory : GeographicLayerFactory, IEMDocumentPrope
             return null;
         }
 
-        DlgSelectEbene dlg = new DlgSelectEbene();
-        dlg.ServiceProvider = serviceProvider;
-        dlg.BrowseContextFactory = () => new SqLiteBrowseContext();
-
-        // Only the first selected layer is used; a cancel or an empty selection yields null.
-        if (dlg.ShowDialog(parent) == DialogResult.Cancel ||
-            dlg.SelectedEbenen.Length == 0)
+        using (DlgSelectEbene dlg = new DlgSelectEbene())
         {
-            return null;
-        }
+            dlg.ServiceProvider = serviceProvider;
+            dlg.BrowseContextFactory = () => new SqLiteBrowseContext();
 
-        return dlg.SelectedEbenen[0];
+            // Only the first selected layer is used; a cancel or an empty selection yields null.
+            if (dlg.ShowDialog(parent) == DialogResult.Cancel ||
+                dlg.SelectedEbenen.Length == 0)
+            {
+                return null;
+            }
+
+            return dlg.SelectedEbenen[0];
+        }
     }
     #endregion
 
