@@ -83,9 +83,15 @@ namespace BriveVik.Easymap.App.Factories.Extended
             if (parent != null)
                 pw = new System.Windows.Forms.PleaseWait(parent);
             bool result = false;
-            if (a != null)
-                result = a();
-            pw?.Dispose();
+            try
+            {
+                if (a != null)
+                    result = a();
+            }
+            finally
+            {
+                pw?.Dispose();
+            }
             return result;
         }
         public override bool CreateAndInsert(BriveVik.WindowlessComponents.WindowlessContainer ce)
