@@ -47,11 +47,15 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
             dialog.Pages.Add(page);
 
             if (dialog.ShowDialog(Document.Form) != DialogResult.OK)
+            {
+                dialog.Dispose();
                 return null;
+            }
 
             // The selection is not checked; Finish casts it to ILTComponent, so it must be a named
             // component.
             filterElement.DataSource = page.SelectedItem;
+            dialog.Dispose();
             
             return filterElement;
         }
