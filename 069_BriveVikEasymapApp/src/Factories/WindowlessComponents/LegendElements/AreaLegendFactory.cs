@@ -54,12 +54,13 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
     {
       // Hole alle verfügbaren Karten (GeopgraphicLayer)
       var objectNavigator = new NavigateColoredLayersInDocument(this.Document);
-      SelectTreeItem ot = CreateElementSelectorDialog(
+      using(SelectTreeItem ot = CreateElementSelectorDialog(
         objectNavigator,
         new Type[] { typeof(GeographicLayer) },
         Factories_WindowlessComponents_Resources.Bezugsebene,
         Factories_WindowlessComponents_Resources.BezugsebeneDescription,
-        Factories_WindowlessComponents_Resources.InsertGebietslegende);
+        Factories_WindowlessComponents_Resources.InsertGebietslegende))
+      {
 
       // With no colored layers the user gets an error and nothing is created.
       int verfuegbar = ot.ItemsAvailable();
@@ -81,6 +82,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
       }
 
       else return null;
+      }
     }
 
     internal LegendComponent CreateCore(WindowlessComponentFactory factory, WindowlessComponent master)
