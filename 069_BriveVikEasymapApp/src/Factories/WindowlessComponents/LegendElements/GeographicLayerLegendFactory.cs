@@ -45,8 +45,8 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 
         protected override Type GetTypeForCreation()
         {
-            // Both branches return the same type. The check only mirrors the condition used in
-            // CreateControlUI.
+            // Both branches return the same type. The check only mirrors the GeographicArea case
+            // in CreateControlUI.
             if (m_PreselectedMaster is GeographicArea)
                 return typeof(EMGeographicLegendComponent);
 
@@ -56,11 +56,11 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 
         protected override BaseMapLegendUI CreateControlUI()
         {
-            if (m_PreselectedMaster is GeographicArea)
+            if (m_PreselectedMaster is GeographicArea || m_PreselectedMaster is IGeographicLegendEntriesProvider)
                 return new GeographicLayerLegendUI();
 
-            // Only a GeographicArea master has a UI. Any other master, including an
-            // IGeographicLegendEntriesProvider that is not a GeographicArea, throws here.
+            // Only a GeographicArea or IGeographicLegendEntriesProvider master has a UI. Any
+            // other master throws here.
             throw new NotSupportedException("201801231237");
         }
 
