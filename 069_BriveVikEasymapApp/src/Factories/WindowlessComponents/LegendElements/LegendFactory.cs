@@ -154,6 +154,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
                 {
                     MessageBox.Show(this.Document.Form, LegendElements_Resources.ErrorInsertLegend,
                         Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    dlg.Dispose();
                     return null;
                 }
                 page.SelectedObjectsChanged += Page_SelectedObjectsChanged;
@@ -177,6 +178,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
                 page.SelectedObjectsChanged -= Page_SelectedObjectsChanged;
 
                 builderOfWizardPage = page.SelectedLegendBuilder;
+                dlg.Dispose();
             }
 
             if (LegendProvider == null)
@@ -197,7 +199,10 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
                 // creation is abandoned.
                 bool ready = connector.Ready;
                 if (!ready)
+                {
+                    LegendProvider = null;
                     return null;
+                }
 
                 ILegendDescription description = wc.GetCurrentLegendDescription(true, LegendDescriptionRequirements.None);
                 if (description != null)
