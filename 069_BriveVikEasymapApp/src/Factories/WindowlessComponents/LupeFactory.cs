@@ -60,6 +60,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
             if (availableItems == 0)
             {
                 MessageBox.Show(Document.Form, Factories_WindowlessComponents_Resources.ErrorInsertBeikarte, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                ds.Dispose();
                 return null;
             }
 
@@ -72,9 +73,11 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
                 if (ds.SelectedObject is WindowlessZoomableContainer)
                 {
                     m_preselectedMaster = (WindowlessZoomableContainer)ds.SelectedObject;
+                    ds.Dispose();
                     return base.Create(factory);
                 }
             }
+            ds.Dispose();
             return null;
         }
 
