@@ -27,6 +27,7 @@ namespace BriveVik.Easymap.App.Geocoder
             f.ProgressDialogTitle = ProgressDialogTitle;
             // Document.Form owns the dialog, so Document must have a form here.
             f.ShowDialog(Document.Form);
+            f.Dispose();
         }
     }
 }
