@@ -399,11 +399,11 @@ namespace BriveVik.Easymap.App.Geocoder
                 // Clearing the name makes CreateDocumentDbContext register a new temporary file
                 // instead of reusing the deleted path.
                 _DocumentFilename = null; //force new filename
-                if (reopenLater)
-                    _DocumentDbContext = CreateDocumentDbContext();
             }
             finally
             {
+                if (reopenLater)
+                    _DocumentDbContext = CreateDocumentDbContext();
                 _Geocoder?.ResumeDb(); //will restart the suspended geocoding task from local db only
             }
         }
@@ -420,11 +420,11 @@ namespace BriveVik.Easymap.App.Geocoder
             {
                 _Geocoder?.CloseGlobalDbConnection(); //There still may be a task using it that is not suspendable. This task will fail, that's OK.
                 File.Delete(_GlobalDbFilename);
-                if (reopenLater)
-                    _GlobalDbContext = CreateGlobalDbContext();
             }
             finally
             {
+                if (reopenLater)
+                    _GlobalDbContext = CreateGlobalDbContext();
                 _Geocoder?.ResumeDb(); //will restart the suspended geocoding task from local db only
             }
         }
@@ -452,6 +452,7 @@ namespace BriveVik.Easymap.App.Geocoder
             _Cache = null;
             _DocumentDbContext?.Dispose();
             _Geocoder?.Dispose();
+            _MD5?.Dispose();
             _AffectedColumns = null;
             Document = null;
         }
