@@ -153,6 +153,9 @@ namespace BriveVik.Easymap.App.Geocoder
             // begin doing work
             bool bStarted = true;
 
+            // set when the run ends because the queue was found empty
+            bool bDrained = false;
+
             // the current batch
             IDictionary<string, GeocodeRequest> items = null;
             try
@@ -169,6 +172,7 @@ namespace BriveVik.Easymap.App.Geocoder
                     // clears _Running and fires RunFinished with whatever was counted.
                     if (items.Count == 0)
                     {
+                        bDrained = true;
                         return;
                     }
 
@@ -269,6 +273,12 @@ namespace BriveVik.Easymap.App.Geocoder
                 int t2 = Environment.TickCount - t1;
                 int addressDuration = _countProcessed > 0 ? t2 / _countProcessed : 0;
                 BriveVik.Services.Telemetry.LogAction("GeocodeAsync", null, new Dictionary<string, double>() { { "GeocodeDuration", t2 }, { "GeocodeAddressCount", _countProcessed }, { "GeocodeAddressDuration", addressDuration } });
+
+                // requests added while the drained run was ending start a new run
+                if (bDrained && !cancelToken.IsCancellationRequested && !_data.IsEmpty && Interlocked.CompareExchange(ref _Running, 1, 0) == 0)
+                {
+                    StartGeocoder();
+                }
             }
         }
 
@@ -517,9 +527,13 @@ namespace BriveVik.Easymap.App.Geocoder
                 {
                     break;
                 }
-                // Add throws on a duplicate Id within one batch; the exception escapes
-                // GeocodeAsync's inner try, ends the run, and the already dequeued items of this
-                // batch are lost.
+                // A duplicate Id within one batch is put back on the queue and closes this batch,
+                // so it is sent with a later batch.
+                if (ret.ContainsKey(val.Id))
+                {
+                    _data.Enqueue(val);
+                    break;
+                }
                 ret.Add(val.Id, val);
             }
 
@@ -604,9 +618,8 @@ namespace BriveVik.Easymap.App.Geocoder
             {
                 ReportProgressItem item = (ReportProgressItem)val;
                 _Manager?.Document?.SetProgressBackground(item.Percent, item.Status);
-                // percent is a 0..1 fraction, so the completion flag (percent >= 100) is never
-                // true.
-                ProgressChanged?.Invoke(this, new ProgressEventArgs(this, item.Status, percent, percent >= 100));
+                // percent is a 0..1 fraction, so completion is percent >= 1.
+                ProgressChanged?.Invoke(this, new ProgressEventArgs(this, item.Status, percent, percent >= 1));
             }, new ReportProgressItem()
             {
                 Status = string.Format(Resources.GeocodeProgress, processed, total),
