@@ -385,11 +385,16 @@ namespace BriveVik.Easymap.App.Geocoder
         }
 
         /// <summary>
-        /// Removes every entry whose status is not Ok. Unlike the other public methods this does
-        /// not check the connection state first.
+        /// Removes every entry whose status is not Ok. Like the other public methods this
+        /// returns early when the connection is closed.
         /// </summary>
         public void DeleteEmptyLocations()
         {
+            if (_Connection.State != ConnectionState.Open)
+            {
+                return;
+            }
+
             using (var command = this._Connection.CreateCommand())
             {
                 // The status value is written into the SQL text as an integer constant from the
