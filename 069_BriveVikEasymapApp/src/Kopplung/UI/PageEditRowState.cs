@@ -57,16 +57,20 @@ namespace BriveVik.Easymap.App.Kopplung.UI
         /// </summary>
         public static DialogResult ShowDialog(IWin32Window wndParent, RowStateManager rowStateManager)
         {
-            PageEditRowState page = new PageEditRowState();
-            page.RowStateManager = rowStateManager;
-            page.CaptionXamlImageDefinition = BriveVik.Common.Resources.TabelleKarteKoppeln;
+            using (PageEditRowState page = new PageEditRowState())
+            {
+                page.RowStateManager = rowStateManager;
+                page.CaptionXamlImageDefinition = BriveVik.Common.Resources.TabelleKarteKoppeln;
 
-            WizardDialog dlg = new WizardDialog();
-            dlg.WizardMode = WizardModes.SinglePage;
-            dlg.UsePageCaptionAsTitle = true;
-            dlg.Pages.Add(page);
-            dlg.SetHelpProvider("Dialog_Kopplung");
-            return dlg.ShowDialog(wndParent);
+                using (WizardDialog dlg = new WizardDialog())
+                {
+                    dlg.WizardMode = WizardModes.SinglePage;
+                    dlg.UsePageCaptionAsTitle = true;
+                    dlg.Pages.Add(page);
+                    dlg.SetHelpProvider("Dialog_Kopplung");
+                    return dlg.ShowDialog(wndParent);
+                }
+            }
         }
 
         #endregion
@@ -76,8 +80,9 @@ namespace BriveVik.Easymap.App.Kopplung.UI
         private void LinkAlleAnzeigen_Click(object sender, EventArgs e)
         {
             ShowHidden = !ShowHidden;
-            // Rebuilding the grid discards unsaved edits to rows, while entries already queued for
-            // deletion stay in the list.
+            // Rebuilding the grid discards unsaved edits to rows, and rows removed from the grid
+            // reappear, so the entries queued for deletion are discarded as well.
+            this._DeleteEntriesList.Clear();
             FillKopplungen();
 
             if (ShowHidden == true)
