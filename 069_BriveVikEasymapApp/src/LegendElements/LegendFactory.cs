@@ -290,6 +290,7 @@ namespace BriveVik.Easymap.App.LegendElements
 							if(analysisImplementation == null || analysisImplementation.GetAspectIndexByEditedFeature(classifiedLegend.EditedFeature, EditedFeatureMatchMode.EditedFeaturesMatchEvenIfNoFlagsMatch) < 0)
 							{
 								MessageBox.Show("Dieser Legendentyp kann nicht mit der gewählten Analyse verbunden werden.");
+								Analyse = null;
 								return null;
 							}
 						}
@@ -320,6 +321,9 @@ namespace BriveVik.Easymap.App.LegendElements
 				}
 			}
 
+			if (blc == null)
+				return null;
+
 			if (Analyse is Analysis)
 			{
 				m_binding = new LegendBinding();
@@ -339,7 +343,7 @@ namespace BriveVik.Easymap.App.LegendElements
 			// The binding links source and legend by name, so both names must be set at this
 			// point.
 			m_binding.BindFrom = Analyse.Name;
-			// When Create returned early above, blc may be null here.
+			// Create has already returned when blc is null, so blc is set here.
 			m_binding.BindTo = blc.Name;
 			return blc;
 		}
