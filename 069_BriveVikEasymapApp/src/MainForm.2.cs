@@ -361,7 +361,16 @@ namespace BriveVik.Easymap.App
         {
             // The menu is rebuilt from the registry-backed list on every opening, so it reflects
             // files opened elsewhere.
+            // All entries share one image, so the items are taken out before it is disposed.
+            ToolStripItem[] oldItems = new ToolStripItem[this.mnuRecentFiles.DropDownItems.Count];
+            this.mnuRecentFiles.DropDownItems.CopyTo(oldItems, 0);
             this.mnuRecentFiles.DropDownItems.Clear();
+            foreach (ToolStripItem oldItem in oldItems)
+            {
+                System.Drawing.Image oldImage = oldItem.Image;
+                oldItem.Dispose();
+                oldImage?.Dispose();
+            }
 
             ToolStripMenuItem mnu = null;
 
