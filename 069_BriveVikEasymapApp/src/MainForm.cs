@@ -398,13 +398,13 @@ namespace BriveVik.Easymap.App
 		public void Unlock()
 		{
 			// Only the call that brings the count back to 0 unlocks the application. A surplus
-			// Unlock drives the counter below zero; the assignment below changes only the local
-			// copy, so after that the next Lock no longer reaches 1 and does not lock.
+			// Unlock is undone below, so the counter does not stay below zero and the next Lock
+			// still reaches 1 and locks.
 			int cnt = Interlocked.Decrement(ref _LockRef);
 			if (cnt == 0)
 				EMApplication.Current.UnLock();
 			if (cnt < 0)
-				cnt = 0;
+				Interlocked.Increment(ref _LockRef);
 		}
 
 		protected override void Dispose(bool disposing)
