@@ -188,7 +188,7 @@ namespace BriveVik.Easymap.App.MainFormCommands
 
             if(this.MainForm == null)
                 return;
-            var mv = this.MainForm.Document.ActivePage;
+            var mv = this.MainForm.Document?.ActivePage;
             if(mv == null || WrappedMapViewCommand == null)
                 return;
             BindToActivePage();
