@@ -45,9 +45,11 @@ namespace BriveVik.Easymap.App.MainFormCommands.Data
         /// </summary>
         private void ExecuteShowManageTablesDialog(IWin32Window parentWindow)
         {
-            TableSettingsDialog frm = new TableSettingsDialog();
-            frm.Document = this.Document;
-            frm.ShowDialog(parentWindow);
+            using (TableSettingsDialog frm = new TableSettingsDialog())
+            {
+                frm.Document = this.Document;
+                frm.ShowDialog(parentWindow);
+            }
 
             // Only the first local Tabellenauswahl node is refreshed; if none exists, nothing
             // further happens.
