@@ -66,7 +66,7 @@ internal class EditPasteContentsCommand(IContainer c) : MainFormCommand(c, MainF
         {
             IDataObject dataObject = Clipboard.GetDataObject();
             string[] dataFormats = dataObject.GetFormats();
-            DlgChooseClipboardFormat dlg = new();
+            using DlgChooseClipboardFormat dlg = new();
             dlg.ServiceProvider = commandExecuteArgs.ExecutionContext!;
             dlg.DataObject = dataObject;
             // Only Cancel stops here; any other dialog result goes on with the selected format.
