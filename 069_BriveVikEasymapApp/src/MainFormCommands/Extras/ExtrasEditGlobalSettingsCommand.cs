@@ -34,6 +34,7 @@ internal class ExtrasEditGlobalSettingsCommand(IContainer c) : MainFormCommand(c
             frm.GlobalSettings.AggregationSettings = null;
             frm.GlobalSettings = null;
             Document.DocumentSettings.ParentWindow = null;
+            frm.Dispose();
         }
     }
 }
