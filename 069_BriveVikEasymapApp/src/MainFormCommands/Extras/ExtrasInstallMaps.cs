@@ -74,10 +74,12 @@ internal class ExtrasInstallMaps(IContainer c) : MainFormCommand(c, MainFormComm
     {
         try
         {
-            if (Process != null)
+            if (sender is System.Diagnostics.Process exited)
             {
-                Process.Exited -= Process_Exited;
-                Process = null;
+                exited.Exited -= Process_Exited;
+                if (ReferenceEquals(Process, exited))
+                    Process = null;
+                exited.Dispose();
             }
 
             if (ProcessExited != null)
