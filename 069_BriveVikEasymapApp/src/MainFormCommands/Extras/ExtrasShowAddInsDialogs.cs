@@ -22,7 +22,7 @@ internal class ExtrasShowAddInsDialogs(IContainer c) : MainFormCommand(c, MainFo
         // Passing true makes a missing assembly or type throw here, rather than returning null.
         Type? type = Type.GetType("Easymap.AddIn.AddInDialog, EasyMap.AddIn", true);
         // The second argument true allows a non-public constructor to be used.
-        var dlg = (Form)Activator.CreateInstance(type!, true)!;
+        using var dlg = (Form)Activator.CreateInstance(type!, true)!;
         _ = dlg.ShowDialog(commandExecuteArgs.GetParentWindow());
     }
 }
