@@ -42,6 +42,7 @@ namespace BriveVik.Easymap.App.MainFormCommands.Help
             dlg.Pages.Add(new Dialogs.AppInfo.Info(Document));
 
             dlg.ShowDialog(commandExecuteArgs.GetParentWindow());
+            dlg.Dispose();
         }
     }
 }
