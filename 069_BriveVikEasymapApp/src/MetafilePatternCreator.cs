@@ -58,7 +58,7 @@ namespace BriveVik.Easymap.App
 			float f						= fBrushSizeRound/fBrushSize;
 			fWeightX *= f;
 			fWeightXY *= f;
-			fBrushSize *= f;
+			fBrushSize = fBrushSizeRound;
 			
 
 			// Strecken und Auflagepunkte bestimmen
@@ -79,7 +79,7 @@ namespace BriveVik.Easymap.App
 			
 			// Anzahl Durchläufe
 			
-			int	nLines		 = (int)(fBrushSize/iColors)+1;
+			int	nLines		 = 2*iColors;
 
 			PointF ptInterpolatedLine;
 			// Initiale Verschiebung des Mittelpunktes nach innen (Pinselmitte -> ^Null-Region)
