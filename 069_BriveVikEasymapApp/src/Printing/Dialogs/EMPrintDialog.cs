@@ -236,10 +236,8 @@ namespace BriveVik.Easymap.App.Printing.Dialogs
             set 
             {
                 m_bStretchPage = value;
-                // Setting true checks fit-to-one-page, but setting false leaves the checkbox as it
-                // is.
-                if (m_bStretchPage)
-                    rbPagesScaleToOnePage.Checked = true;
+                // The fit-to-one-page checkbox follows the value in both directions.
+                rbPagesScaleToOnePage.Checked = m_bStretchPage;
                 this.EnableApply();
             }
         }
@@ -408,6 +406,11 @@ namespace BriveVik.Easymap.App.Printing.Dialogs
                 Exception ex = new Exception(formattedMessage, e);
                 
                 TraceHelper.DisplayError(this.ToIWindow(), ex);
+            }
+            finally
+            {
+                dlg.Dispose();
+                pd.Dispose();
             }
         }
 
