@@ -21,6 +21,7 @@ namespace BriveVik.Easymap.App.Printing
 		/// </summary>
 		private void DoThreaded<Argtype>(Action<PrintDocument, Argtype> action, PrintDocument document, Argtype e) where Argtype:EventArgs
         {
+            Exception error = null;
             var thread = new System.Threading.Thread(delegate()
                 {
                     try
@@ -29,10 +30,16 @@ namespace BriveVik.Easymap.App.Printing
                      }
                     catch (System.Threading.ThreadAbortException)
                     { }
-
-                    // The signal is also set after a ThreadAbortException, so the waiting loop
-                    // ends once an aborted worker has unwound.
-                    autoEvent.Set();
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    finally
+                    {
+                        // The signal is also set after a ThreadAbortException, so the waiting loop
+                        // ends once an aborted worker has unwound.
+                        autoEvent.Set();
+                    }
                 });
             thread.Name = Printing_Resources.ThreadNameThreadedPrintController;
             thread.Start();
@@ -49,6 +56,8 @@ namespace BriveVik.Easymap.App.Printing
                         p.Cancel = true;
                 }
             }
+            if (error != null)
+                throw error;
         }
 
         public override void OnStartPrint(PrintDocument document, PrintEventArgs e)
