@@ -340,8 +340,9 @@ namespace BriveVik.Easymap.App.Printing
         private int m_lastCurrentView = -1;
 
         /// <summary>
-        /// This is only an estimate for the progress bar. For SomePages it is ToPage minus
-        /// FromPage, for example 5 - 3 = 2, and RaiseProgressChanged raises a result of 0 to 1.
+        /// This is only an estimate for the progress bar. For SomePages it is the inclusive count
+        /// ToPage - FromPage + 1, for example 5 - 3 + 1 = 3, and RaiseProgressChanged raises a
+        /// result below 1 to 1.
         /// </summary>
         private int EstimatedPageCount
         {
@@ -349,13 +350,13 @@ namespace BriveVik.Easymap.App.Printing
             {
                 if (PrinterSettings.PrintRange == PrintRange.SomePages)
                 {
-                    return PrinterSettings.ToPage - PrinterSettings.FromPage;
+                    return PrinterSettings.ToPage - PrinterSettings.FromPage + 1;
                 }
 
                 int views = 0;
                 if (PrinterSettings.PrintRange != PrintRange.CurrentPage)
                 {
-                    views = LastView - FirstView + 1;
+                    views = Math.Max(1, LastView - FirstView);
                 }
                 else
                 {
@@ -406,6 +407,7 @@ namespace BriveVik.Easymap.App.Printing
 
                     SingleMapViewPrintDocument d = new SingleMapViewPrintDocument();
                     var savedPhysicalPageSettings = m_currentZeichenflaeche.PhysicalPageSettings;
+                    m_CurrentPageSettings = savedPhysicalPageSettings;
                     // The paper's own page settings are swapped for the printer's for the duration
                     // of the view, and they are restored once the view is complete. If no sheet of
                     // the view is printed, the restore happens only here.
@@ -544,9 +546,11 @@ namespace BriveVik.Easymap.App.Printing
                         {
                             // An empty clip region lets the inner document run its layout and
                             // paging for a sheet that is out of range, without drawing any output.
-                            Region backup = new Region();
-                            backup.MakeEmpty();
-                            e.Graphics.Clip = backup;
+                            using (Region backup = new Region())
+                            {
+                                backup.MakeEmpty();
+                                e.Graphics.Clip = backup;
+                            }
                         }
 
                         bViewComplete = bSkip;
