@@ -54,12 +54,15 @@ namespace BriveVik.Easymap.App.Printing.TypeEditors
             if (wizardDialog.ShowDialog(editorService as IWin32Window) != DialogResult.OK)
             {
                 // On cancel the original value is returned unchanged.
+                wizardDialog.Dispose();
                 return value;
             }
 
             // The edited settings are returned as a clone, so the grid receives a new object
             // rather than the one the control holds.
-            return ((DeviceIndependentPageSettings)ctrlPageSettings.LogicalPageSettings.Clone());
+            DeviceIndependentPageSettings result = (DeviceIndependentPageSettings)ctrlPageSettings.LogicalPageSettings.Clone();
+            wizardDialog.Dispose();
+            return result;
         }
 
 
