@@ -55,8 +55,8 @@ namespace BriveVik.Easymap.App.Reporting
 				equalsValue = String.Empty;
 			}
 			// Example: column "Kreis" and value 5 give WeakEquals([Kreis],"5"). Quotes inside the
-			// value are written as they are.
-			return string.Format("WeakEquals([{0}],\"{1}\")", columnName, equalsValue);
+			// value are doubled, and so are backslashes, as the filter's string literals expect.
+			return string.Format("WeakEquals([{0}],\"{1}\")", columnName, BriveVik.Data.Common.FilterRow.EscapeStringLiteral(equalsValue.ToString().Replace("\\", "\\\\")));
 		}
 	}
 }
