@@ -375,15 +375,14 @@ namespace BriveVik.Easymap.App.Reporting
             bool result = false;
 
             var inseldarstellung = ic as InseldarstellungIterationController;
-            // Only the AtFront mode is checked, so the whole-map page is reported only when it
-            // comes first. The data-filter controller is compared against the same whole-map key
-            // as the Inseldarstellung controller.
+            // The whole-map page exists only in the AtFront mode, where it comes first. The
+            // data-filter controller's whole-map page is its unfiltered first page.
             if (inseldarstellung != null && inseldarstellung.IncludeWholeMap == IncludeWholeMapModes.AtFront)
                 result = object.Equals(inseldarstellung.GetPageTag(page), InseldarstellungIterationController.ElementKeyWholeMap);
 
             var datafilter = ic as DataFilterIterationController;
             if (datafilter != null && datafilter.IncludeWholeMap == IncludeWholeMapModes.AtFront)
-                result = object.Equals(datafilter.GetPageTag(page), InseldarstellungIterationController.ElementKeyWholeMap);
+                result = page == 0;
 
             return result;
         }
