@@ -212,14 +212,15 @@ namespace BriveVik.Easymap.App.Reporting
                 }
                 l.AddRange(layers.Cast<ILTComponent>());
 
-                // The filtered virtual child layers are not added to the returned list, so only
-                // geographic layers are offered.
+                // The filtered virtual child layers are added to the returned list after the
+                // geographic layers.
                 var vcLayers = LTComponentHelper.FindByType<IVirtualChildProvidingLayer>(IterationArea, false);
                 for (int i = vcLayers.Count - 1; i >= 0; i--)
                 {
                     if (!IsAllowedVirtualChildLayer(vcLayers[i]))
                         vcLayers.RemoveAt(i);
                 }
+                l.AddRange(vcLayers.Cast<ILTComponent>());
                 return l;
             }
         }
