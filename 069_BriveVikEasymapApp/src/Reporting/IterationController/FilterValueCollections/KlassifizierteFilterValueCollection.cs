@@ -26,6 +26,7 @@ namespace BriveVik.Easymap.App.Reporting.IterationController.FilterValueCollecti
         private Klassifizierung m_klassifizierungMod;
         private bool m_bKlassifizierungModValid;
         private string m_filteredDataSourceColumnName;
+        private BriveVik.Data.Common.IDataSource m_listenedDataSource;
 
         public KlassifizierteFilterValueCollection()
         {
@@ -91,10 +92,14 @@ namespace BriveVik.Easymap.App.Reporting.IterationController.FilterValueCollecti
                 ss.Apply(m_klassifizierungMod);
             }
 
-            // Both handlers detach themselves on the first notification, so at most one
+            // Earlier subscriptions are detached before attaching again, so at most one
             // subscription each is live between rebuilds.
+            m_klassifizierung.Changed -= new KlassifizierungEventHandler(OnKlassifizierungChanged);
             m_klassifizierung.Changed += new KlassifizierungEventHandler(OnKlassifizierungChanged);
+            if (m_listenedDataSource != null)
+                m_listenedDataSource.ListChanged -= new ListChangedEventHandler(OnDataSourceForKlassifizierungChanged);
             dataSource.ListChanged += new ListChangedEventHandler(OnDataSourceForKlassifizierungChanged);
+            m_listenedDataSource = dataSource;
 
             m_bKlassifizierungModValid = true;
         }
