@@ -58,12 +58,13 @@ namespace BriveVik.Easymap.App.Reporting.Subdirectories
                         {
                             string targetFile = GetNewFilename(kv.Key, subPaths[i]);
                             EnsureDirectory(targetFile);
-                            // File.Copy without overwrite throws if the target already exists, and
-                            // this stops the whole sorting pass.
-                            File.Copy(kv.Key, targetFile);
+                            // An existing target from an earlier run is overwritten.
+                            File.Copy(kv.Key, targetFile, true);
                         }
                         string targetFileOriginal = GetNewFilename(kv.Key, subPaths[0]);
                         EnsureDirectory(targetFileOriginal);
+                        if (File.Exists(targetFileOriginal))
+                            File.Delete(targetFileOriginal);
                         File.Move(kv.Key, targetFileOriginal);
                     }
                 }
