@@ -147,6 +147,8 @@ namespace BriveVik.Easymap.App.Reporting.UI
         {
             get
             {
+                if (m_cic == null)
+                    yield break;
                 IDataSource fds = FilterableDataSource;
                 foreach (var _al in Report.Master.FindByType<IAnalysisLayer>().Select(_al => _al.Analysis))
                 {
