@@ -351,16 +351,22 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
 			int count = 0;
 
-			for (int i = 0; i < icc.Count; i++)
+			try
 			{
-				if (icc.IsPageDisplayable(i))
+				for (int i = 0; i < icc.Count; i++)
 				{
-					sb.AppendLine(icc.GetPageCaption(i));
-					count++;
+					if (icc.IsPageDisplayable(i))
+					{
+						sb.AppendLine(icc.GetPageCaption(i));
+						count++;
+					}
 				}
 			}
-			p.UnbindScriptingContext(icc.ScriptingContext);
-			icc.ScriptingContext = null;
+			finally
+			{
+				p.UnbindScriptingContext(icc.ScriptingContext);
+				icc.ScriptingContext = null;
+			}
 			this.textBox1.Text = sb.ToString();
 			if (label1DefText != null)
 			{
