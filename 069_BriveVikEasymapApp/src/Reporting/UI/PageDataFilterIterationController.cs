@@ -447,7 +447,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
             }
 
             Klassifizierung k = CurrentKlassifizierteFilterValueCollection.Klassifizierung;
-            int[] rows = editKlassenList1.DataGridView.SelectedRows.Cast<DataGridViewRow>().Select(_r => _r.Index).ToArray();
+            int[] rows = editKlassenList1.DataGridView.SelectedRows.Cast<DataGridViewRow>().Select(_r => _r.Index).OrderBy(_i => _i).ToArray();
             // Deletion runs from the highest index down, so removing a class does not shift the
             // indices still waiting. This assumes the selected rows come ordered by index, as
             // gathered above.
@@ -597,12 +597,11 @@ namespace BriveVik.Easymap.App.Reporting.UI
             {
                 var s = row.Cells[ColumnFilterDef.Index].Value?.ToString();
                 // Rows with an empty expression, including the new-row placeholder, are skipped.
-                // The description is stored under the grid row index, which can differ from the
-                // expression's index when rows are skipped.
+                // The description is stored under the expression's index, not the grid row index.
                 if (!string.IsNullOrEmpty(s))
                 {
                     CurrentListValueCollection.FilterExpressions.Add(s);
-                    CurrentListValueCollection.SetDescription(CurrentTable.ToDataSource(), row.Index, row.Cells[ColumnFiltercaption.Index].Value?.ToString());
+                    CurrentListValueCollection.SetDescription(CurrentTable.ToDataSource(), CurrentListValueCollection.FilterExpressions.Count - 1, row.Cells[ColumnFiltercaption.Index].Value?.ToString());
                 }
             }
         }
@@ -993,6 +992,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
             // unchanged and no dialog is shown.
             if (df == null)
             {
+                form.Dispose();
                 return currentFilter;
             }
             pageExp.PreviewDataSource = df;
@@ -1022,6 +1022,7 @@ namespace BriveVik.Easymap.App.Reporting.UI
             finally
             {
                 (pageExp.ScriptingContext as IDisposable)?.Dispose();
+                form.Dispose();
             }
         }
 
