@@ -282,10 +282,6 @@ namespace BriveVik.Easymap.App.Reporting.UI
             {
 				return false;
             }
-			// Modified flags are cleared before the values are written, so a failed apply below
-			// still leaves the page marked unmodified.
-			base.Modified = false;
-			HierachicalSelectionControl.ResetModified();
 			// Raised while writing to the controller so that m_report_Changed ignores the change
 			// events caused by this page's own writes; the finally block lowers it again on every
 			// path, including the early return.
@@ -305,7 +301,14 @@ namespace BriveVik.Easymap.App.Reporting.UI
 				m_iic.IncludeWholeMap = this.checkBoxIncludeGesamtansicht.Checked
 					? IncludeWholeMapModes.allways
 					: IncludeWholeMapModes.never;
-				return ApplySelection();
+				// Modified flags are cleared only after the values were applied successfully.
+				bool bApplied = ApplySelection();
+				if (bApplied)
+				{
+					base.Modified = false;
+					HierachicalSelectionControl.ResetModified();
+				}
+				return bApplied;
 			}
 			finally
 			{
