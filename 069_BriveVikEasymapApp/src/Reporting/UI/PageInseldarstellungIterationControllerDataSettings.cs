@@ -236,6 +236,8 @@ namespace BriveVik.Easymap.App.Reporting.UI
 				{
 					 ParentWizard.PanelBottom.Controls.Remove(btnWieKopplungen);
 					 ParentWizard.PanelBottom.Controls.Remove(btnZuordnungsstatistik);
+					 panelButtons.Controls.Add(btnWieKopplungen);
+					 panelButtons.Controls.Add(btnZuordnungsstatistik);
 				}
 
 				base.OnPageDeactivating();
@@ -414,12 +416,12 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
 		  void btnWieKopplungen_Click(object sender, EventArgs e)
 		  {
-				// Replaces, not merges, the current rows with the registered couplings.
-				kopplungList1.Clear();
-
 				IEnumerable<ILTComponent> availableDataSources = this.AvailableDataSources.ToArray();
 				GeographicLayer gl = m_iic.IteratedLayer as GeographicLayer;
 				if (gl == null) { return; }
+
+				// Replaces, not merges, the current rows with the registered couplings.
+				kopplungList1.Clear();
 				foreach (RegistrationEntry entry in this.Kopplungen)
 				{
 					 StructuralKopplungDefinition kopplung = new StructuralKopplungDefinition();
