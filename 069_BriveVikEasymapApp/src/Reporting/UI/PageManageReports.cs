@@ -49,9 +49,9 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
 		  void Fill()
 		  {
-				// Clearing the list view does not clear the image list, so images from earlier
-				// fills stay in it.
+				// Clearing the list view does not clear the image list, so it is cleared as well.
 				listView1.Clear();
+				imageList1.Images.Clear();
 				if (Document == null)
 				{ return; }
 				foreach (IReport r in Document.ReportsManager.Items)
