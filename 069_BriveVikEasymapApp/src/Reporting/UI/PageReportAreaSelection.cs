@@ -161,9 +161,9 @@ namespace BriveVik.Easymap.App.Reporting.UI
 		/// </summary>
 		private bool ApplySelection()
 		{
-			Report.Gebietsfilter = new BST<string>();
-			Report.Gebietsfilter.AddRange(SelectedKeys.Select(k => k.ToString()));
-			if (Report.Gebietsfilter.Count == this.Report.IterationController.Count)
+			BST<string> filter = new BST<string>();
+			filter.AddRange(SelectedKeys.Select(k => k.ToString()));
+			if (filter.Count == this.Report.IterationController.Count)
             {
                 Report.Gebietsfilter = null;
                 return true;
@@ -171,11 +171,12 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
             // An empty selection is refused and the page stays open, because the report would have
             // no pages.
-            if (Report.Gebietsfilter.Count == 0)
+            if (filter.Count == 0)
             {
                 MessageBox.Show("Ihr Report wäre leer. Wählen Sie mindestens ein Gebiet aus.");
                 return false;
             }
+            Report.Gebietsfilter = filter;
             return true;
 
 		}
