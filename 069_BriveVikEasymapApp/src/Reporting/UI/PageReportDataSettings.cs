@@ -62,6 +62,8 @@ namespace BriveVik.Easymap.App.Reporting.UI	{
 		private System.ComponentModel.IContainer components = null;
 
 		protected override void Dispose(bool disposing) {
+			if (disposing && m_report != null)
+				m_report.Changed -= m_report_Changed;
 			if (disposing && (components != null)) {
 				components.Dispose();
 			}
@@ -314,6 +316,7 @@ namespace BriveVik.Easymap.App.Reporting.UI	{
 			matchViewDialog.ColumnName = this.matchStatistik1.SourceKeyColumnName;
 			matchViewDialog.VisibleAreasOnly = false;
 			matchViewDialog.ShowDialog(this);
+			matchViewDialog.Dispose();
 		}
 
 		#region Windows Form Designer generated code
