@@ -253,8 +253,6 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents
                 return;
             }
 
-            IGraphicsPath gpath = e.Graphics.DrawingFactory.CreateGraphicsPath();
-
             GraphicsState oldState = e.Graphics.Save();
 
             e.Graphics.ResetClip();
