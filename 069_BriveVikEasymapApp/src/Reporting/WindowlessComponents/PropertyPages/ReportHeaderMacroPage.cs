@@ -52,13 +52,16 @@ namespace BriveVik.Easymap.App.Reporting.WindowlessComponents.PropertyPages
         {
             base.Activate();
             TargetTable = ReportHeaderComponent;
-            // Activate reads ReportHeaderComponent.MacroText before the null check below, so a
-            // page built with a null header throws here; the check only guards the toolbar wiring.
-            MakroText = ReportHeaderComponent.MacroText;
+            // The macro text is loaded only when a header is present; without one the page is not
+            // marked activated, so Apply or Finish leave the header untouched.
+            if (ReportHeaderComponent != null)
+            {
+                MakroText = ReportHeaderComponent.MacroText;
 
-            // Set only after the text was loaded, so Apply or Finish before any activation never
-            // overwrite the header's macro text with the page's initial value.
-            m_bActivated = true;
+                // Set only after the text was loaded, so Apply or Finish before any activation never
+                // overwrite the header's macro text with the page's initial value.
+                m_bActivated = true;
+            }
 
             // Repeated on every activation so a provider assigned to the header after construction
             // still reaches the toolbar.
