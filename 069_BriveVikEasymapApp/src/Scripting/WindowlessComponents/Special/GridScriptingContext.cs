@@ -113,8 +113,7 @@ namespace BriveVik.Easymap.App.Scripting.WindowlessComponents.Special
     {
         static DiagramLegendScriptingContext()
         {
-            // This registers LegendKlassifizierungScriptingContext, not this type.
-            LtPropertySpecTypeDescriptionProvider.Register(typeof(LegendKlassifizierungScriptingContext));
+            LtPropertySpecTypeDescriptionProvider.Register(typeof(DiagramLegendScriptingContext));
         }
 
 
