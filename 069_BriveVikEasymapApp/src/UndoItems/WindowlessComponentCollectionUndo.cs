@@ -66,9 +66,10 @@ namespace BriveVik.Easymap.App.UndoItems {
                         // MoveToBegin, MoveToEnd and MoveChildTo are all undone by moving back to
                         // indexBefore. When the child had moved toward the start, the target grows
                         // by one: before 5 and after 2 gives 6. With indexAfter left at -1, every
-                        // non-negative indexBefore gets the +1.
+                        // non-negative indexBefore gets the +1, except for MoveToEnd, whose undo
+                        // always moves toward the start.
                         int ind = m_nIndexBefore;
-                        if (m_nIndexBefore > m_nIndexAfter) {
+                        if (m_nIndexBefore > m_nIndexAfter && _operation != WindowlessComponentCollectionOp.MoveToEnd) {
                             ind++;
                         }
                         _wcc.MoveChildTo(_child, ind);
