@@ -49,6 +49,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.Commands.Controls
             // always persists.
             CommandAnZoomautomatikAnpassen.ErneutNachfragen = !p.checkBoxNichtErneutFragen.Checked;
 
+            wd.Dispose();
+            p.Dispose();
+
             // Closing the dialog without clicking either link leaves DoIt false, which also yields
             // Cancel.
             if (result != DialogResult.OK || !p.DoIt)
