@@ -146,13 +146,13 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM104
         {
             // When the provider is both a map area and a layer, both replacements run in this
             // order.
-            if (gl.LegendProvider is GeographicArea gea)
+            if (gl.LegendProvider is GeographicArea gea && gl.Header != null && !string.IsNullOrEmpty(gea.Caption))
             {
                 // Ersetze Karten-Bezeichnung durch Platzhalter in der Überschrift
                 gl.Header = gl.Header.Replace(gea.Caption, "{Map.Caption}");
             }
 
-            if (gl.LegendProvider is GeographicLayer gla)
+            if (gl.LegendProvider is GeographicLayer gla && gl.Header != null && !string.IsNullOrEmpty(gla.Caption))
             {
                 // Ersetze Ebenen-Bezeichnung durch Platzhalter in der Überschrift
                 gl.Header = gl.Header.Replace(gla.Caption, "{Layer.Caption}");
@@ -162,7 +162,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM104
         private void LegendenHeaderInMakroUmwandeln(TableElement te)
         {
             // Ersetze Tabellendaten-Bezeichnung durch Platzhalter in der Überschrift
-            if (te.DataSource is ILTComponent ltc)
+            if (te.DataSource is ILTComponent ltc && te.Header != null && !string.IsNullOrEmpty(ltc.Caption))
             {
                 // Replaces every occurrence of the data source caption, wherever it appears in the
                 // header.
