@@ -39,8 +39,8 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM105
                 if (gel?.LogicalLayer is AggregationTextLayer atl)
                 {
                     // Layers of both text layer types are handled, and a layer could match both
-                    // checks. The scale value is passed along but the font conversion below never
-                    // reads it.
+                    // checks. The scale value is passed along and used to convert the font size
+                    // to world units.
                     this.AggregatSchriftgrößePatchen(atl, gel.GetCmPerCoord());
                 }
 
@@ -66,9 +66,10 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM105
                 return;
             }
 
-            // Only the unit changes; the numeric size is kept. A 10 pt font becomes 10 world
-            // units, which is not the same visual size.
-            Font f = new Font(font.FontFamily, font.Size, font.Style, GraphicsUnit.World);
+            // The point size is converted to world units with the measurement scale, so the
+            // visual size is kept.
+            float worldSize = RountPointValue(font.Size.ChangeUnit(MetricUnit.PointUnits, MetricUnit.Centimeters) / fMeasurementScale, fMeasurementScale);
+            Font f = new Font(font.FontFamily, worldSize, font.Style, GraphicsUnit.World);
             textStyle.Font = f;
         }
         private void AggregatSchriftgrößePatchen(PointStructureLogicalTextLayer atl, float fMeasurementScale)
@@ -84,7 +85,8 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems.EM105
                 return;
             }
 
-            Font f = new Font(font.FontFamily, font.Size, font.Style, GraphicsUnit.World);
+            float worldSize = RountPointValue(font.Size.ChangeUnit(MetricUnit.PointUnits, MetricUnit.Centimeters) / fMeasurementScale, fMeasurementScale);
+            Font f = new Font(font.FontFamily, worldSize, font.Style, GraphicsUnit.World);
             textStyle.Font = f;
         }
 
