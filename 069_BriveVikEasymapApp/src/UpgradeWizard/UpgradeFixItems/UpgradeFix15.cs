@@ -55,8 +55,8 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems {
         }
 
         /// <summary>
-        /// Only the unit is changed; the size number is kept as it is, so a 12-unit font becomes 12
-        /// world units. fMeasurementScale is passed in but not used here.
+        /// The size is converted from points to world units using fMeasurementScale and rounded to
+        /// the nearest half point.
         /// </summary>
         void AggregatSchriftgrößePatchen(AggregationTextLayer atl, float fMeasurementScale) {
             IMutualTextualStyle StyleDerZuändernSeinSoll = atl.DefaultStyle as IMutualTextualStyle;
@@ -69,7 +69,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems {
             if (f == null || f.Unit == GraphicsUnit.Document || f.Unit == GraphicsUnit.World) {
                 return;
             }
-            BriveVik.Drawing.Font f2 = new BriveVik.Drawing.Font(f.FontFamily, f.Size, f.Style, GraphicsUnit.World);
+            float fSize = SizeFloatConverter.ChangeUnit(f.Size, SizeFloatConverterMeasurementUnit.Point, SizeFloatConverterMeasurementUnit.Device) / fMeasurementScale;
+            fSize = RountPointValue(fSize, fMeasurementScale);
+            BriveVik.Drawing.Font f2 = new BriveVik.Drawing.Font(f.FontFamily, fSize, f.Style, GraphicsUnit.World);
             StyleDerZuändernSeinSoll.Font = f2;
         }
 
@@ -82,7 +84,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems {
             if (f == null || f.Unit == GraphicsUnit.Document || f.Unit == GraphicsUnit.World) {
                 return;
             }
-            BriveVik.Drawing.Font f2 = new BriveVik.Drawing.Font(f.FontFamily, f.Size, f.Style, GraphicsUnit.World);
+            float fSize = SizeFloatConverter.ChangeUnit(f.Size, SizeFloatConverterMeasurementUnit.Point, SizeFloatConverterMeasurementUnit.Device) / fMeasurementScale;
+            fSize = RountPointValue(fSize, fMeasurementScale);
+            BriveVik.Drawing.Font f2 = new BriveVik.Drawing.Font(f.FontFamily, fSize, f.Style, GraphicsUnit.World);
             StyleDerZuändernSeinSoll.Font = f2;
         }
 
