@@ -238,7 +238,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeFixItems {
             if (k.Klassen[0].Symbolsize != k.Restklasse.Symbolsize) {
                 return;
             }
-            mff.DataColumnNames[1] = null;
+            if (mff.DataColumnNames.Count > 1) {
+                mff.DataColumnNames[1] = null;
+            }
             SetKlassifizierungNotDataBound(k);
         }
 
