@@ -153,17 +153,19 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM102
 				iter.Current.MoveToAttribute("Type", "");
 				iter.Current.SetValue(XmlConvertDataType.ToString(typeof(EMUserDefinedMercatorRasterLayer)));
 				iter.Current.MoveToParent();
-				// Assumes FormatString exists; if absent the navigator stays on the element and
-				// the element's value is processed instead.
-				iter.Current.MoveToAttribute("FormatString", "");
-				string value = iter.Current.Value;
-				// Positional placeholders map in order: {0} to [Z], {1} to [Y], {2} to [X], e.g.
-				// a/{0}/{2}/{1}.png becomes a/[Z]/[X]/[Y].png.
-				value = value.Replace("{0}", "[Z]");
-				value = value.Replace("{1}", "[Y]");
-				value = value.Replace("{2}", "[X]");
-				iter.Current.SetValue(value);
-				iter.Current.MoveToParent();
+				// If FormatString is absent the navigator stays on the element and nothing more
+				// is changed.
+				if (iter.Current.MoveToAttribute("FormatString", ""))
+				{
+					string value = iter.Current.Value;
+					// Positional placeholders map in order: {0} to [Z], {1} to [Y], {2} to [X], e.g.
+					// a/{0}/{2}/{1}.png becomes a/[Z]/[X]/[Y].png.
+					value = value.Replace("{0}", "[Z]");
+					value = value.Replace("{1}", "[Y]");
+					value = value.Replace("{2}", "[X]");
+					iter.Current.SetValue(value);
+					iter.Current.MoveToParent();
+				}
 			}
 		}
 
@@ -174,10 +176,16 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM102
 			while(iter.MoveNext())
 			{
 				// Every FixedSizeText gets the fixed appearance value Sampletext; if the attribute
-				// is missing, the move fails and the element's own value is set instead.
-				iter.Current.MoveToAttribute("RectElementAppearance", "");
-				iter.Current.SetValue("Sampletext");
-				iter.Current.MoveToParent();
+				// is missing, it is created with that value.
+				if (iter.Current.MoveToAttribute("RectElementAppearance", ""))
+				{
+					iter.Current.SetValue("Sampletext");
+					iter.Current.MoveToParent();
+				}
+				else
+				{
+					iter.Current.CreateAttribute("", "RectElementAppearance", "", "Sampletext");
+				}
 			}
 		}
 	}
