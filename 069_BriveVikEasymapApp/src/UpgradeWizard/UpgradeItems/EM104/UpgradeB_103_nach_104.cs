@@ -56,9 +56,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM104
 			while(iter.MoveNext())
 			{
 				string cmpName = iter.Current.GetAttribute("HdrCmpName", "");
-				// The name is inserted into the XPath literal unescaped, so a name containing an
-				// apostrophe makes the expression invalid.
-				string subXp = string.Format("Items//*[@Name='{0}' and @Type='{1}']", cmpName, "BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement, BriveVik.WindowlessComponents.Special");
+				// The name is inserted into the XPath expression as a quoted literal that may
+				// contain apostrophes and quotation marks.
+				string subXp = string.Format("Items//*[@Name={0} and @Type='{1}']", XPathLiteral(cmpName), "BriveVik.WindowlessComponents.Special.Predefined.Decoration.TextElement, BriveVik.WindowlessComponents.Special");
 				XPathNodeIterator subIter = iter.Current.Select(subXp);
 				while(subIter.MoveNext())
 				{
@@ -69,6 +69,18 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM104
 					subIter.Current.MoveToParent();
 				}
 			}
+		}
+
+		/// <summary>
+		/// Erzeugt ein XPath-Stringliteral für den übergebenen Wert
+		/// </summary>
+		private static string XPathLiteral(string value)
+		{
+			if(value.IndexOf('\'') < 0)
+				return "'" + value + "'";
+			if(value.IndexOf('"') < 0)
+				return "\"" + value + "\"";
+			return "concat('" + value.Replace("'", "',\"'\",'") + "')";
 		}
 
 		/// <summary>
