@@ -87,10 +87,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM104
 						iter.Current.SetValue(ns);
 						iter.Current.MoveToParent();
 
-						// An existing non-empty PredefinedService is overwritten; a missing or
-						// empty one goes through CreateAttribute, which would fail if an empty
-						// attribute already exists.
-						if (!string.IsNullOrEmpty(iter.Current.GetAttribute("PredefinedService", "")))
+						// An existing PredefinedService, empty or not, is overwritten; a missing
+						// one goes through CreateAttribute.
+						if (iter.Current.Clone().MoveToAttribute("PredefinedService", ""))
 						{
 							iter.Current.MoveToAttribute("PredefinedService", "");
 							iter.Current.SetValue(ns);
