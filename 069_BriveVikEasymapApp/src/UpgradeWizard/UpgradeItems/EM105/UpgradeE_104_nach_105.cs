@@ -115,8 +115,8 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM105
 					macroText = ReplaceMacro(macroText, "Key", "CurrentKey");
 					macroText = ReplaceMacro(macroText, "Name", "CurrentName");
 
-					// The rewritten text is read from MacroText but stored in the Text attribute.
-					iter.Current.MoveToAttribute("Text", "");
+					// The rewritten text is read from MacroText and stored back in MacroText.
+					iter.Current.MoveToAttribute("MacroText", "");
 					iter.Current.SetValue(macroText);
 					iter.Current.MoveToParent();
 				}
