@@ -233,6 +233,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 			List<string> layerNames = new List<string>();
 			string queryPTVNodes = @"/EMDocument/NodeManager/Items//*[@Type='BriveVik.PTVConnector.EM.WindowlessComponents.EMPTVMapserverRasterLayer, BriveVik.PTVConnector.EM']";
 			XPathNodeIterator ptvNodesIterator = nav.Select(queryPTVNodes);
+			List<XPathNavigator> ptvNodes = new List<XPathNavigator>();
 			while (ptvNodesIterator.MoveNext())
 			{
 				string Name = ptvNodesIterator.Current.GetAttribute("Name", "");
@@ -245,7 +246,11 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 
 				string Caption = ptvNodesIterator.Current.GetAttribute("Caption", "");
 				UpgradeHelper.AddXmlStatusInfo(this, XmlStatusInfoType.Warning, UpgradeWizard_Resources.HdrPtvStrassenkarteEntfernt, string.Format(UpgradeWizard_Resources.MsgFmtPtvStrassenkarteEntfernt, Caption), null);
-				ptvNodesIterator.Current.DeleteSelf();
+				ptvNodes.Add(ptvNodesIterator.Current.Clone());
+			}
+			foreach (XPathNavigator ptvNode in ptvNodes)
+			{
+				ptvNode.DeleteSelf();
 			}
 
 
