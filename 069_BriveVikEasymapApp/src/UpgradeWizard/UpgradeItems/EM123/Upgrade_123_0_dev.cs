@@ -121,8 +121,8 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
             XPathNodeIterator emNodesIterator = nav.Select(queryEMNodes);
             while (emNodesIterator.MoveNext())
             {
-                bool isJoinItem = (emNodesIterator.Current.GetAttribute("LeftChild", "") != null);
-                // The type is chosen by the LeftChild attribute check: JoinViewItem in one case,
+                bool isJoinItem = emNodesIterator.Current.SelectSingleNode("LeftChild") != null;
+                // The type is chosen by the LeftChild element check: JoinViewItem in one case,
                 // SourceItem in the other.
                 string type = (isJoinItem ? "BriveVik.Data.Common.Views.JoinViewItem, BriveVik.Data.Common" : "BriveVik.Data.Common.Views.SourceItem, BriveVik.Data.Common");
                 emNodesIterator.Current.CreateAttribute("", "Type", "", type);
