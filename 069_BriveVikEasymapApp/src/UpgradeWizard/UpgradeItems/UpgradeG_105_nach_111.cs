@@ -38,6 +38,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems
 			UpgradeHelper.ChangeType(nav, "/EMDocument/NodeManager", "BriveVik.Common.Collections.NotifyingCollection`1[[System.Drawing.Color, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Common", "BriveVik.Common.Collections.NotifyingCollection`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Common");
 
 			UpgradeHelper.ChangeType(nav, "/EMDocument/AnalysisManager", "BriveVik.Classify.Stuetzpunkt`1[[System.Drawing.Color, System.Drawing, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Classify", "BriveVik.Classify.Stuetzpunkt`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Classify");
+			UpgradeHelper.ChangeType(nav, "/EMDocument/AnalysisManager", "BriveVik.Classify.Stuetzpunkt`1[[System.Drawing.Color, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Classify", "BriveVik.Classify.Stuetzpunkt`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Classify");
 		}
 	}
 }
