@@ -159,8 +159,8 @@ namespace BriveVik.ImportExport.Export
             InitializeComponent();
             UseWaitDialog = false;
             ProgressChanged = new WeakEvent<ProgressEventHandler>();
-            // Only this constructor creates a scripting manager; an instance built through the
-            // container overload has none, and Export then fails when it sets the expression.
+            // Both constructors create a scripting manager, which Export uses to evaluate the
+            // file name.
             _ScriptingManager = new BriveVik.Data.Common.Scripting.ScriptingManager();
             _ScriptingManager.Parser.UseEscapeToken = false; // ScriptingContext kümmert sich darum, sonst bleibt nachher "und" stehen, statt "+und%".
         }
@@ -172,6 +172,8 @@ namespace BriveVik.ImportExport.Export
             UseWaitDialog = true;
             ProgressChanged = new WeakEvent<ProgressEventHandler>();
             IgnoreFilename = false;
+            _ScriptingManager = new BriveVik.Data.Common.Scripting.ScriptingManager();
+            _ScriptingManager.Parser.UseEscapeToken = false; // ScriptingContext kümmert sich darum, sonst bleibt nachher "und" stehen, statt "+und%".
         }
 
         #endregion
@@ -476,17 +478,32 @@ namespace BriveVik.ImportExport.Export
             
 
             BeginExportEventArgs beea = new BeginExportEventArgs();
+            GraphicsExportEventArgs geea;
+            BriveVik.Common.Interfaces.ProgressEventArgs pea;
+            BriveVik.Common.UIElements.IWindow w;
+            try
+            {
             OnBeginExport(beea);
 
-            GraphicsExportEventArgs geea = new GraphicsExportEventArgs();
+            geea = new GraphicsExportEventArgs();
 
-            BriveVik.Common.Interfaces.ProgressEventArgs pea = new BriveVik.Common.Interfaces.ProgressEventArgs(this, ResourcesWF.txtGrafikwirdexportiert);
+            pea = new BriveVik.Common.Interfaces.ProgressEventArgs(this, ResourcesWF.txtGrafikwirdexportiert);
             RaiseProgressChanged(pea);
 
             // The window is looked up only in interactive mode; the default ServiceProvider
-            // returns null, so a derived class must override it there or this call has nothing to
-            // call on.
-            BriveVik.Common.UIElements.IWindow w = GlobalConfig.UserInteractive ? ServiceProvider.GetService<BriveVik.Common.UIElements.IWindow>() : null;
+            // returns null, in which case no window is used.
+            w = GlobalConfig.UserInteractive ? ServiceProvider?.GetService<BriveVik.Common.UIElements.IWindow>() : null;
+            }
+            catch
+            {
+                IScriptingContext boundContext = ScriptingContext;
+                if (boundContext != null)
+                {
+                    ScriptingContext = null;
+                    ScriptingContextProvider.UnbindScriptingContext(boundContext);
+                }
+                throw;
+            }
             // Formats that report progress themselves get no wait dialog, so two progress displays
             // never run at the same time.
             bool showDlg = UseWaitDialog && !(ImageFormat is IProgressReporter) && w != null;
