@@ -20,9 +20,11 @@ namespace BriveVik.WindowlessComponents.Special.ImportExport.Export.ImageFormat.
             SIO.Stream s = asm.GetManifestResourceStream(typeof (SvgEmbeddedNavigationHelper), resName);
             if (s == null)
                 return null;
-            var stmr = new SIO.StreamReader(s);
-            string strgnv = stmr.ReadToEnd();
-            return strgnv;
+            using (var stmr = new SIO.StreamReader(s))
+            {
+                string strgnv = stmr.ReadToEnd();
+                return strgnv;
+            }
         }
 
         /// <summary>
