@@ -71,7 +71,7 @@ namespace BriveVik.WindowlessComponents.Special.ImportExport.Export.ImageFormat
 						}
 					}
 
-					if (n == CurrentPoints.Count - 1)
+					if (n == CurrentPoints.Count)
 					{
 						yield return pt;
 					}
