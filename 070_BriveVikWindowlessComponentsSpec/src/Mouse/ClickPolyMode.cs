@@ -205,6 +205,9 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
 
         protected void CmdFinish(object sender, EventArgs ea)
         {
+            if (!this.Active)
+                return;
+
             EndSelection();
         }
 
@@ -251,6 +254,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
             var cm = new ContextMenuStrip();
 
             this.AddContextCommands(cm.Items);
+            cm.Closed += (s, a) => ((Control)Host).BeginInvoke(new Action(cm.Dispose));
 
             cm.Show((Control)Host, e.Point.Ceiling().ToGDI());
         }
