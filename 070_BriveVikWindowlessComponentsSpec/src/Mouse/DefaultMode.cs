@@ -242,7 +242,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse {
 				WindowlessComponent wc = wcs[i];
 				// Types marked with NoMouseOverStatusReport, including through inheritance, are
 				// left out of the label.
-				if (wc.GetType().IsDefined(typeof(NoMouseOverStatusReport), true)) {
+				if (i != 3 && wc.GetType().IsDefined(typeof(NoMouseOverStatusReport), true)) {
 					continue;
 				}
 
