@@ -60,7 +60,10 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Internal
                 rInset.Y = (rBase.Height - rInset.Height) / 2;
                 // An invisible rectangle over the whole canvas fixes the metafile bounds to the
                 // padded area rather than to the path alone.
-                g.DrawRectangle(new Pen(Color.Transparent, 0), rBase);
+                using (Pen transparentPen = new Pen(Color.Transparent, 0))
+                {
+                    g.DrawRectangle(transparentPen, rBase);
+                }
                 Matrix matrix = RectangleFExtensions.GetTransformation(b, rInset);
                 g.Transform = matrix;
                 // The pen is specified before the transform and scaled with it, so it is divided
