@@ -339,6 +339,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
 
                         SizeF tm1 = g.MeasureString(markValue, markFont);
                         g.DrawString(markValue, markFont, brush, new PointF(lineEnd - markFontSize / 2, (float)(d - (tm1.Width / 2))), sf);
+                        sf.Dispose();
 
                     }
                     if (!(curPosition < 0 && curPosition + markCount > 0))
@@ -359,6 +360,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
                         StringFormat sf = new StringFormat(StringFormatFlags.DirectionVertical) { };
                         SizeF tm1 = g.MeasureString(markValue, markFont);
                         g.DrawString(markValue, markFont, brush, new PointF(lineEnd - markFontSize / 2, (float)(d - (tm1.Width / 2))), sf);
+                        sf.Dispose();
                     }
 
                     g.DrawLine(pen, (float)(innerTop + innerMarks-1 ), (float)d, (float)(innerTop + innerMarks), (float)d);
@@ -384,6 +386,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
                 pen3.Dispose();
                 brush.Dispose();
                 pen.Dispose();
+                markFont.Dispose();
 
             }
 
@@ -666,6 +669,11 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
                 StopDisplayAuxiliaries();
             }
             EnabledChanged = null;
+            if (_gpCurrentMouse != null)
+            {
+                _gpCurrentMouse.Dispose();
+                _gpCurrentMouse = null;
+            }
             base.Dispose();
         }
     }
