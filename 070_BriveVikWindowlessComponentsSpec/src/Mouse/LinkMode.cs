@@ -74,7 +74,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
                     UseShellExecute = true,
                 };
                 
-				Process.Start(info);
+				using (Process.Start(info)) { }
 			}
 			e.Handled = links.Any();
 		}
