@@ -120,6 +120,9 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
             {
                 var currentMode = m_currentMode;
 
+                if (value != null && ReferenceEquals(value, currentMode))
+                    return;
+
                 if (m_control != null)
                     m_control.Cursor = Cursors.Default;
 
