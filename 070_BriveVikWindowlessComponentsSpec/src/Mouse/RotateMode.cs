@@ -31,8 +31,10 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
 
                 double diff = d - a;
 
-                if (diff > 180)
-                    diff -= 360;
+                if (diff > Math.PI)
+                    diff -= 2 * Math.PI;
+                else if (diff < -Math.PI)
+                    diff += 2 * Math.PI;
 
                 diff *= 180f / Math.PI;
                 return (float)diff;
