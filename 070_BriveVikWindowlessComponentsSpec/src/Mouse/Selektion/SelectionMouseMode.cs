@@ -588,10 +588,14 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                     EditControlCreated.Invoke(this, new EditControlCreatedArgs(this.m_WindowlessComponentEditingControl));
 
                 if (!m_WindowlessComponentEditingControl.InitializeEditingControl(wlc, activationPoint))
+                {
+                    m_WindowlessComponentEditingControl = null;
                     return false;
+                }
             }
             catch (Exception)
             {
+                m_WindowlessComponentEditingControl = null;
                 return false;
             }
 
@@ -750,7 +754,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                     this.m_MouseDownHandled = false;
                 }
 
-                if (e.Button != MouseButtons.Left || Control.ModifierKeys == Keys.Control)
+                if (e.Button != MouseButtons.Left || (Control.ModifierKeys == Keys.Control && this.overControl == null))
                     return;
 
                 if (this.overControl == null)
@@ -1131,6 +1135,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
 
         public override void Dispose()
         {
+            this.DeinitializeEditingControl(false);
             this.DetachHost();
             this.m_src = null;
 
