@@ -526,7 +526,7 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Selektion
                 //Komponente bewegen und neuzeichnen
                 if (wc.Parent != null && wc.IsMoveable() && !wc.Parent.LockChilds)
                 {
-                    Point end = new Point(e.MouseEventArgs.X, e.MouseEventArgs.Y);
+                    Point end = CheckMousePos(e.Point.Ceiling());
                     if (!isClick)
                     {
                         if (CurrentMode == SizeMode.Rotate)
