@@ -172,8 +172,9 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
                 {
                     Host.ZoomTarget.ZoomIn(pt);
                     Host.Refresh(true);
-                    // The click path returns early, so FireFinished is not raised for a
+                    // The click path returns early, so FireFinished is raised here for a
                     // single-step zoom.
+                    FireFinished();
                     return;
                 }
                 target.ZoomRect(new RectangleF(rt).TransformRect(invMat));
@@ -188,6 +189,8 @@ namespace BriveVik.WindowlessComponents.Special.Mouse
 
         public override void Dispose()
         {
+            m_Cursor?.Dispose();
+            m_Cursor = null;
         }
     }
 }
