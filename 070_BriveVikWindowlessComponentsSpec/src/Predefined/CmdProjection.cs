@@ -182,7 +182,7 @@ public class CmdProjectGeo : Command
                 MessageBox.Show(executeArgs.GetParentWindow(), Properties.Resources.KeineGemeinsameProjektionGefunden);
                 return;
             }
-            DlgSelectProjection dlg = new(m_supportedProjections, m_ga.ProjectionSettings);
+            using DlgSelectProjection dlg = new(m_supportedProjections, m_ga.ProjectionSettings);
             if (dlg.ShowDialog() == DialogResult.Cancel) return;
             Reproject(dlg.Selected);
         }
