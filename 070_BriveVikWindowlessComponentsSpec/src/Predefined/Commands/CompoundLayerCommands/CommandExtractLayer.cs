@@ -57,6 +57,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.CompoundLaye
 				{
 
 					var nl = CommandGroupLayer.CreateGroupLayerCore( sp, CompoundLayer.Parent );
+					if( nl == null )
+						return;
 					nl.Caption = CompoundLayer.Caption;
 					nl.Comment = CompoundLayer.Comment;
 					// The position is taken before deletion so the group can be moved into the
