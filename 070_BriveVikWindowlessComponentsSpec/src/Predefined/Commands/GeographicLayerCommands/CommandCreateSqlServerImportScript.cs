@@ -130,13 +130,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
         }
 
         /// <summary>
-        /// Doubles become [real], ints [int], everything else [nvarchar](255).
+        /// Doubles become [float], ints [int], everything else [nvarchar](255).
         /// </summary>
         private static string ToDbTypeString(Type t)
         {
             if (t == typeof(double))
             {
-                return "[real]";
+                return "[float]";
             }
             if (t == typeof(int))
             {
@@ -342,10 +342,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
                         {
                             object value = ds[c, (int)lel.Index];
 
-                            if (c.DataType == typeof(int))
+                            if (!value.IsNotNullOrDBNull())
                             {
-                                // Casts assume non-null values; a null int or double cell throws
-                                // here.
+                                values.Append("NULL");
+                            }
+                            else if (c.DataType == typeof(int))
+                            {
+                                // Casts assume non-null values; null and DBNull cells are written
+                                // as NULL above.
                                 values.Append(XmlConvert.ToString((int)value));
                             }
                             else if (c.DataType == typeof(double))
