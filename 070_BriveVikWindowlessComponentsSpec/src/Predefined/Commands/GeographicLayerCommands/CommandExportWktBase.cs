@@ -232,6 +232,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
                         // Lines that double back on themselves are split before writing; the
                         // result may be the same instance as the input.
                         PolyPolylineF polyLTCorr = UrkarteGeometryCorrections.CheckRückläufer(polyLineTrans);
+                        using (ReferenceEquals(polyLTCorr, polyLineTrans) ? null : polyLTCorr)
                         if (splitCollections)
                         {
                             foreach (PolylineF pl in polyLTCorr.Polylines)
