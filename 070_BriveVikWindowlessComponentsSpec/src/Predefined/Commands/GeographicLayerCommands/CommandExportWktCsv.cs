@@ -19,15 +19,17 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
         /// </summary>
         protected override bool AskFilename(IWin32Window parentWindow)
         {
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "CSV-Dateien|*.csv";
-            sfd.FileName = Layer.Caption + ".csv";
-            if (sfd.ShowDialog(parentWindow) != DialogResult.OK)
+            using (SaveFileDialog sfd = new SaveFileDialog())
             {
-                return false;
+                sfd.Filter = "CSV-Dateien|*.csv";
+                sfd.FileName = Layer.Caption + ".csv";
+                if (sfd.ShowDialog(parentWindow) != DialogResult.OK)
+                {
+                    return false;
+                }
+                Filename = sfd.FileName;
+                return true;
             }
-            Filename = sfd.FileName;
-            return true;
         }
 
         /// <summary>
@@ -44,9 +46,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
                 {
                     foreach (string icf in ToWkt(lel, trans, flaechig, NormalizeOrientation, !UseMultiLineStrings()))
                     {
-                        // The name is quoted but inner quotes are not doubled, and the key and WKT
+                        // The name is quoted with inner quotes doubled; the key and WKT
                         // are not quoted.
-                        sw.Write($"{lel.Key};\"{GetText(lel)}\";{icf}");
+                        sw.Write($"{lel.Key};\"{GetText(lel)?.Replace("\"", "\"\"")}\";{icf}");
                     }
                     // The line break is written even when ToWkt yields nothing, so every element
                     // gets a line.
