@@ -80,7 +80,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
 			{
 				var img = bild.Img as IBitmap;
 				if( img == null )
-					return;
+					continue;
 
 				// This array is indexed by element Index, so every Index must lie in
 				// 0..Elements.Count-1. It is rebuilt for each image, so a later image overwrites
@@ -158,9 +158,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Commands.GeographicLa
 				{
 							//raufrechnen
 							PointF zielnativ_p = zielnativ_world.TransformPoint( le.RepresentativePoint );
-							// Ceiling rounds the element's point up to a whole pixel. The bounds
+							// Floor takes the pixel that contains the element's point. The bounds
 							// check below keeps GetPixel inside the image.
-							Point bild_p = ( new PointF( ( zielnativ_p.X - world_origin.X ) / bild.Location.Width * img.Width, ( zielnativ_p.Y - world_origin.Y ) / bild.Location.Height * img.Height ) ).Ceiling();
+							PointF bild_pf = new PointF( ( zielnativ_p.X - world_origin.X ) / bild.Location.Width * img.Width, ( zielnativ_p.Y - world_origin.Y ) / bild.Location.Height * img.Height );
+							Point bild_p = new Point( (int)Math.Floor( bild_pf.X ), (int)Math.Floor( bild_pf.Y ) );
 							if( bild_p.X >= 0 && bild_p.Y >= 0 && bild_p.X < img.Width && bild_p.Y < img.Height )
 							{
 								bildfarbe = img.GetPixel( bild_p.X, bild_p.Y );
