@@ -26,7 +26,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Comparer
             BriveVik.Maps.Providers.IPhysicalLayer x1 = GetPhysicalLayer(x);
             BriveVik.Maps.Providers.IPhysicalLayer y1 = GetPhysicalLayer(y);
 
-            // A layer without a physical layer or map is never equal to anything, not even to
+            if (ReferenceEquals(x, y))
+                return true;
+
+            // A layer without a physical layer or map is never equal to anything except
             // itself.
             if (x1 == null || y1 == null)
                 return false;
@@ -55,10 +58,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Comparer
             if (map == null)
                 return 0;
 
-            // The hash is built from the physical layer and map objects, not from the ID used in
-            // Equals. Equal layers with different physical instances can therefore hash
-            // differently.
-            return ell.GetHashCode() ^ map.GetHashCode();
+            // The hash is built from the physical layer ID used in Equals, so equal layers with
+            // different physical instances hash alike.
+            object id = ell.ID;
+            return id == null ? 0 : id.GetHashCode();
         }
 
         private BriveVik.Maps.Providers.IPhysicalLayer GetPhysicalLayer(GeographicLayer gl)
