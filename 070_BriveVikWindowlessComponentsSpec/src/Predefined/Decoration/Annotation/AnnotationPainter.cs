@@ -169,9 +169,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Annotation
                 RectangleF R = BriveVik.Drawing.RectangleFExtensions.Scale(r, 0.99f);
 
                 IGraphicsPath gp1 = g.DrawingFactory.CreateGraphicsPath();
+                FontFamily ff = new FontFamily("Segoe UI");
                 gp1.AddString(
                     text,
-                    new FontFamily("Seqoe UI"),
+                    ff,
                     (int)FontStyle.Regular,
                     copyrightEmSize,
                     R,
@@ -189,6 +190,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Annotation
                 g.FillPath(Brushes.Black, gp2);
 
                 resultBounds = gp1.GetBounds();
+
+                (gp1 as IDisposable)?.Dispose();
+                (gp2 as IDisposable)?.Dispose();
+                p.Dispose();
             }
             catch
             {
@@ -198,6 +203,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Annotation
             {
                 // Restores the transform, clip and smoothing mode even if drawing failed.
                 g.Restore(state);
+                sf.Dispose();
             }
 
             
