@@ -457,10 +457,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
 		public override void WriteXml(XmlWriter writer) {
 			var helper = new LTXmlWriterHelper(writer);
 			helper.WriteAttributeString("EllipsisText", Ellipsis);
-			// A null MaxRows writes no attribute, and reading it back gives 50, so "no cap" is not
-			// kept across save and load.
+			// A null MaxRows writes an empty attribute, which reads back as "no cap".
 			if (m_maxRows.HasValue) {
 				helper.WriteAttributeString("MaxRows", m_maxRows.Value);
+			} else {
+				helper.WriteAttributeString("MaxRows", string.Empty);
 			}
 			helper.WriteAttributeString("UseNewLines", UseNewLines);
 			helper.WriteAttributeString("MacroText", MacroText);
@@ -483,7 +484,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
 			var helper = new LTXmlReaderHelper(reader);
 			PreventRebuild = true;
 			Ellipsis = helper.GetAttribute("EllipsisText", Ellipsis);
-			m_maxRows = helper.GetAttribute<int?>("MaxRows", 50);
+			m_maxRows = reader.GetAttribute("MaxRows") == string.Empty ? (int?)null : helper.GetAttribute<int?>("MaxRows", 50);
 			m_bUseNewLines = helper.GetAttribute("UseNewLines", UseNewLines);
 			m_bShowEmptyAreas = helper.GetAttribute("ShowEmptyAreas", ShowEmptyAreas);
 			m_bShowOnlyMaskedAreas = helper.GetAttribute("ShowOnlyMaskedAreas", false);
