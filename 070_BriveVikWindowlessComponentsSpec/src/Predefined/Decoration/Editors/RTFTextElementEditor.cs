@@ -128,10 +128,16 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
                 try
                 {
                     var g = BriveVik.Drawing.Winforms.Extensions.FromGDI(this.CreateGraphics());
-                    g.Transform = m_Wc.CompositeTransform;
-                    var scale = m_Wc.GetRTFToOutputScale(g);
-                    zf = (scale.ScaleX + scale.ScaleY) / 2;
-                    g.Dispose();
+                    try
+                    {
+                        g.Transform = m_Wc.CompositeTransform;
+                        var scale = m_Wc.GetRTFToOutputScale(g);
+                        zf = (scale.ScaleX + scale.ScaleY) / 2;
+                    }
+                    finally
+                    {
+                        g.Dispose();
+                    }
                 }
                 catch
                 {
@@ -268,6 +274,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
             if (disposing && (components != null))
             {
                 components.Dispose();
+                m_toolbar.Dispose();
                 // Handlers are dropped on disposal, so the editor no longer refers to host
                 // listeners.
                 EditingCanceled = null;
