@@ -485,10 +485,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         {
             if (m_img == null)
                 return GetStaticIcon(args);
+            IBitmap bmp = null;
+            IGraphics gr = null;
             try
             {
-                IBitmap bmp = Control.DrawingFactory.CreateBitmap(args.Size.Width, args.Size.Height);
-                IGraphics gr = Control.DrawingFactory.CreateGraphics(bmp);
+                bmp = Control.DrawingFactory.CreateBitmap(args.Size.Width, args.Size.Height);
+                gr = Control.DrawingFactory.CreateGraphics(bmp);
                 var unit = GraphicsUnit.Pixel;
                 var srcBounds = m_img.GetBounds(ref unit);
                 gr.DrawImage(m_img, new RectangleF(0, 0, args.Size.Width, args.Size.Height), srcBounds, GraphicsUnit.Pixel);
@@ -498,6 +500,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
             }
             catch
             {
+                gr?.Dispose();
+                (bmp as IDisposable)?.Dispose();
                 return null;
             }
         }
