@@ -50,16 +50,19 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Internal
 			var ri = g.GetResolutionInformation();
 			// Clipping is removed so the text is drawn even outside the current clip.
 			g.ResetClip();
+			Pen debugPen = null;
+			IGraphicsPath gp = null;
+			IGraphicsPath gp1 = null;
 			try
 			{
-				var debugPen = new Pen(Color.Black, em * 0.4f);
+				debugPen = new Pen(Color.Black, em * 0.4f);
 				debugPen.LineJoin = LineJoin.Round;
 				var copyrightStringPhysical = ExtractCopyrightMacros(copyrightString);
 				var copRect = paraBounds.Scale(0.99f);
-				var gp = g.DrawingFactory.CreateGraphicsPath();
+				gp = g.DrawingFactory.CreateGraphicsPath();
 				gp.AddString(copyrightStringPhysical, new FontFamily("Arial"), (int)FontStyle.Regular, em, copRect, sf);
 				// The unwidened copy is taken before Widen, which changes gp in place.
-				var gp1 = (IGraphicsPath)((ICloneable)gp).Clone();
+				gp1 = (IGraphicsPath)((ICloneable)gp).Clone();
 				gp.Widen(debugPen);
 				g.FillPath(Brushes.White, gp);
 				g.FillPath(Brushes.Black, gp1);
@@ -71,6 +74,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Internal
 			finally
 			{
 				g.Restore(gs);
+				(gp1 as IDisposable)?.Dispose();
+				(gp as IDisposable)?.Dispose();
+				debugPen?.Dispose();
+				sf.Dispose();
 			}
 		}
 
