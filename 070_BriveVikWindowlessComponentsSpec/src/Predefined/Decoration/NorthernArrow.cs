@@ -118,8 +118,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
 
         public override void ReadXml( XmlReader reader ) {
             var x = new LTXmlReaderHelper( reader );
-            // The stored index is clamped from above. A missing attribute gives style 0.
-            m_nCurrentNordpfeil = Math.Min( NorthernArrowTypes.Count, x.GetAttribute( "NorthernArrowType", 0 ) );
+            // The stored index is clamped to the valid range. A missing attribute gives style 0.
+            m_nCurrentNordpfeil = Math.Max( 0, Math.Min( NorthernArrowTypes.Count - 1, x.GetAttribute( "NorthernArrowType", 0 ) ) );
             x.ReadElements( new XmlReaderDelegate( base.ReadXml ) );
         }
 
@@ -140,6 +140,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
             gr.InterpolationMode = InterpolationMode.HighQualityBicubic;
             gr.DrawImage( bm, vrt );
             gr.Dispose();
+            bm.Dispose();
             return bm2;
         }
 
