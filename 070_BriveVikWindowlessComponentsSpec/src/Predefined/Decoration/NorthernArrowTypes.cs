@@ -229,6 +229,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
              } finally {
                  gr.InterpolationMode = im;
                  gr.SmoothingMode = sm;
+                 bm.Dispose();
              }
         }
     }
