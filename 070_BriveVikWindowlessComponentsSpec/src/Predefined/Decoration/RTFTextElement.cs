@@ -189,7 +189,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
                     try
                     {
                         //calc scale for measurement - RTF is always output at WYSIWYG scale
-                        ParallelogramF measure_par = this.Location.Scale(this.GetCmPerCoord());
+                        ParallelogramF measure_par = par.Scale(this.GetCmPerCoord());
                         // Converts centimetres to device pixels at the screen DPI, because the
                         // text is laid out at WYSIWYG scale. The width sets the line wrapping that
                         // the height is measured against.
@@ -442,6 +442,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
                     }
 
                     e.Graphics.DrawImage(mf, rect.Location);
+                    IDisposable mf_disposable = mf as IDisposable;
+                    if (mf_disposable != null) mf_disposable.Dispose();
                 }
 
                 // Errors are traced and not rethrown, so one bad RTF text does not stop the rest
