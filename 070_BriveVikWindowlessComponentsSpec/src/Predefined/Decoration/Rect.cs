@@ -202,6 +202,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			{
 				if (UserDefinedShape != null)
 				{
+					path.Dispose();
 					path = UserDefinedShape.GetPath(fact);
 					// The stored polygon is mapped from its own bounding box onto the target
 					// rectangle, so it follows moves and resizes of the location.
@@ -317,10 +318,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 			var clipState = GraphicsStateHelper.SaveClip(e.Graphics);
 			// The form itself is excluded from the clip so the shadow shows only where it sticks
 			// out from under the shape; the clip is restored afterwards.
-			e.Graphics.ExcludeClip(e.Graphics.DrawingFactory.CreateRegion(GetPath(GetScaledFormBounds(e.Graphics), e.Graphics.DrawingFactory)));
-			var pen = (Pen)m_shadowPen.Clone();
+			using (IGraphicsPath clipPath = GetPath(GetScaledFormBounds(e.Graphics), e.Graphics.DrawingFactory))
+			using (IRegion clipRegion = e.Graphics.DrawingFactory.CreateRegion(clipPath))
+				e.Graphics.ExcludeClip(clipRegion);
+			using var pen = (Pen)m_shadowPen.Clone();
 			pen.Width = Border.Width;
-			InternalFillForm(e.Graphics, bounds, new SolidBrush(m_shadowPen.Color));
+			using var shadowBrush = new SolidBrush(m_shadowPen.Color);
+			InternalFillForm(e.Graphics, bounds, shadowBrush);
 			InternalDrawForm(e.Graphics, bounds, pen);
 			GraphicsStateHelper.RestoreClip(e.Graphics, clipState);
 		}
@@ -449,7 +453,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 
 		private static PolyPolygonF GetPolyPolygonF(Rect rect)
 		{
-			PolyPolygonF poly = new PolyPolygonF(rect.GetPath(rect.Control.DrawingFactory));
+			using IGraphicsPath path = rect.GetPath(rect.Control.DrawingFactory);
+			PolyPolygonF poly = new PolyPolygonF(path);
 			return poly;
 		}
 
