@@ -58,6 +58,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
       if (m_ga != null)
         m_ga.MeasurementScaleChanged -= m_ga_MeasurementScaleChanged;
       LocationAdapted = null;
+      if (m_BlockBrush != Brushes.Black)
+        m_BlockBrush.Dispose ();
+      m_BlockBrush = Brushes.Black;
       base.Dispose ();
       }
 
@@ -151,6 +154,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
 
         RaisePropertyChanged ("BlockColor", BlockColor, value);
         m_BlockColor = value;
+        if (m_BlockBrush != Brushes.Black)
+          m_BlockBrush.Dispose ();
         m_BlockBrush = new SolidBrush (value);
         Invalidate ();
         }
@@ -350,6 +355,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
         e.Graphics.Fill(Location, SystemBrushes.ControlLight);
         Font f = new Font ("MicrosoftSansSerif", Location.Bounds.Height/30, GraphicsUnit.Pixel);
         e.Graphics.DrawString (Properties.Resources.WaehlenSieEineKarte_Geklammert, f, SystemBrushes.WindowText, new PointF (Location.Bounds.Left, Location.Bounds.Top));
+        f.Dispose ();
         return;
         }
 
