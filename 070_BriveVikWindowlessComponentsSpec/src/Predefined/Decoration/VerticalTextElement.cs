@@ -27,7 +27,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
             par.Width = sizeInCm.Width;
             if (m_hAlign == StringAlignment.Far)
             {
-                par = par.Translate(dX, 0);
+                par = par.Translate(-dX, 0);
             }
             else if (m_hAlign == StringAlignment.Center)
             {
@@ -37,7 +37,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration
             par.Height = sizeInCm.Height;
             if (m_vAlign == StringAlignment.Far)
             {
-                par = par.Translate(0, dY);
+                par = par.Translate(0, -dY);
             }
             else if (m_vAlign == StringAlignment.Center)
             {
