@@ -844,7 +844,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
                 return;
 
             this.m_childGrid.Remove(new MatrixEntry(z, s));
-            this.DeleteComponent(zell.Content);
+            if (zell.Content != null)
+                this.DeleteComponent(zell.Content);
         }
 
         protected virtual TRequested CreateSubItem<TRequested>(int s, int z)
