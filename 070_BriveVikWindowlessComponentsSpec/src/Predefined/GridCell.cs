@@ -102,7 +102,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 					// when ReadXml runs; once found, the name is dropped so the lookup happens
 					// only once.
 					m_content = Grid.Childs[ m_tmpContentName ] as WindowlessComponent;
-					m_tmpContentName = null;
+					if ( m_content != null )
+						m_tmpContentName = null;
 				}
 
 				return m_content;
@@ -184,14 +185,16 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
 				for ( int i = 0; i < ColSpan; i++ )
 				{
-					// Indexes ColumnIndex + i without a bounds check, so a ColSpan reaching past
-					// the last column throws; Height stops at the last row instead.
+					// A ColSpan past the last column is clipped here, as in Height.
+					if ( (ColumnIndex + i) >= Grid.Columns.Count )
+						break;
+
 					width += Grid.Columns[ ColumnIndex + i ].Width;
 
 					// Padding is added only between spanned columns, not after the last one.
 					// Example: two columns of width 10 and 20 with PaddingRight 2 give 10 + 2 + 20
 					// = 32.
-					if ( i < (ColSpan - 1) )
+					if ( i < (ColSpan - 1) && (ColumnIndex + i + 1) < Grid.Columns.Count )
 						width += Grid.Columns[ ColumnIndex + i ].PaddingRight;
 				}
 
@@ -217,7 +220,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
 					// As with Width, PaddingBelow counts only between spanned rows. Example: rows
 					// 5 and 7 with padding 1 give 13.
-					if ( i < (RowSpan - 1) )
+					if ( i < (RowSpan - 1) && (RowIndex + i + 1) < Grid.Rows.Count )
 						height += Grid.Rows[ RowIndex + i ].PaddingBelow;
 				}
 
@@ -338,7 +341,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			wtr.WriteAttributeString( "ColSpan", m_nColSpan, DefaultColSpan );
 			// The content is saved by name only, so it has to be present and named among the
 			// grid's children for the read to restore it.
-			wtr.WriteAttributeString( "CmpName", m_content.Name );
+			string cmpName = Content != null ? Content.Name : m_tmpContentName;
+			if ( cmpName != null )
+				wtr.WriteAttributeString( "CmpName", cmpName );
 			wtr.WriteEnumValue<GridCellAlignment>( "HAlign", m_hAlign, DefaultHorizontalAlign );
 			wtr.WriteEnumValue<GridCellAlignment>( "VAlign", m_vAlign, DefaultVerticalAlign );
 			
