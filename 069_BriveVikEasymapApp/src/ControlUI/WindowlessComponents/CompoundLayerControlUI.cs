@@ -74,6 +74,7 @@ namespace BriveVik.Easymap.App.ControlUI.WindowlessComponents {
         public override void Bind(ILTComponent o) {
             base.Bind(o);
             if (m_CompoundLayer != null) {
+                m_CompoundLayer.Commands.UpdateCommands -= Commands_UpdateCommands;
                 m_CompoundLayer.Items.ItemAdded -= Items_ItemAdded;
                 m_CompoundLayer.Items.ItemRemoved -= Items_ItemRemoved;
             }
