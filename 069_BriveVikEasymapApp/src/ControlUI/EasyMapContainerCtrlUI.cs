@@ -222,6 +222,7 @@ namespace BriveVik.Easymap.App.ControlUI
                     m_ec.AfterZeichenflaecheChanged -= m_ec_AfterZeichenflaecheChanged;
                 }
                 m_ec.StartDragDropRequested -= m_ec_StartDragDropRequested;
+                m_ec.HelpRequested -= ctrl_HelpRequested;
             }
             // Cleared so that handlers still queued after disposal see no control.
             m_ec = null;
