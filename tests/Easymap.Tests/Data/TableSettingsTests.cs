@@ -259,6 +259,41 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // Zeilen löschen in the table window: two rows deleted in one step (highest first, as the grid does), then Rückgängig.
+        [Fact]
+        public void TwoRowsDeletedInOneStepComeBackWithTheirOwnValuesOnUndo()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-rows-delete-undo");
+            Directory.CreateDirectory(folder);
+            string csv = Path.Combine(folder, "Filialen.csv");
+            File.WriteAllText(csv, "Name;Umsatz\nNord;150\nSued;80\nWest;7\n");
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+                var table = new EMDataSource(doc.DataManager, provider) { Caption = "Filialen", PersistData = true };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                System.Func<string[]> values = () => Enumerable.Range(0, table.Count).Select(i => "" + table[table.Columns["Name"], i] + table[table.Columns["Umsatz"], i]).ToArray();
+
+                doc.UndoManager.BeginContainer("Zeilen löschen", null);
+                table.BeginDataBatchUpdate();
+                table.RemoveAt(1);
+                table.RemoveAt(0);
+                table.EndDataBatchUpdate();
+                doc.UndoManager.EndContainer();
+                Assert.Equal(new[] { "West7" }, values());
+
+                doc.UndoManager.Undo();
+                Assert.Equal(new[] { "Nord150", "Sued80", "West7" }, values());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The dialog's Tabellen page: the table selected in its list, Kopieren, Einfügen.
         internal static void CopyAndPasteOnTheTablesPage(EMDocument doc, string caption)
         {
