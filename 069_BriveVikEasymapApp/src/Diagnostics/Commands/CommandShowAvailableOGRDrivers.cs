@@ -48,6 +48,7 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
       dlg.UsePageCaptionAsTitle = true;
       dlg.Pages.Add(wpList);
       dlg.ShowDialog(parent);
+      dlg.Dispose();
     }
   }
 }
