@@ -195,9 +195,8 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
       {
         s = comp.GetType().Name;
       }
-      // Takes the first two characters of Name as a prefix, so a Name shorter than two characters
-      // throws here.
-      s = String.Format("{0} {1}", comp.Name.Substring(0, 2).ToUpper(), s);
+      // Takes at most the first two characters of Name as a prefix.
+      s = String.Format("{0} {1}", comp.Name.Substring(0, Math.Min(2, comp.Name.Length)).ToUpper(), s);
       TreeNode tn = tnc.Add(s);
       string sTooltip = String.Format("{0}\n{1}", comp.Name, comp.GetType().Name);
       var bind = (comp as BriveVik.Easymap.App.DataBinding.IDataBinding);
