@@ -247,6 +247,44 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // Daten importieren: on the last page the table's name is that of a table the document has; Fertig stellen stays
+        // off (it showed only the error mark and imported a second table of that name), and a new name turns it on again.
+        [Fact]
+        public void TheImportWizardsLastPageRefusesTheNameOfATableTheDocumentHas()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-import-name");
+            System.IO.Directory.CreateDirectory(folder);
+            string csv = System.IO.Path.Combine(folder, "Umsatz.csv");
+            System.IO.File.WriteAllText(csv, "Gebiet;Umsatz\nA;10\nB;90\nC;50\n");
+            System.Func<BriveVik.Data.Providers.TextDataProvider.TextDataProvider> provider = () => new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            try
+            {
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider()) { Caption = "Umsatz" };
+                table.AutoGenerateColumns();
+                BriveVik.Easymap.App.Doc.DocumentHelper.CreateNewDataSource(doc, table);
+                using (var wizard = new BriveVik.Easymap.App.Dialogs.EMImportWizard.EMStdImportWizard { Document = doc })
+                {
+                    wizard.Show();
+                    wizard.DataProvider = provider();
+                    var last = (BriveVik.Easymap.App.Dialogs.EMImportWizard.PageFinishImport)wizard.LastPage;
+                    wizard.ActivePage = last;
+                    var name = (System.Windows.Forms.TextBox)last.Controls.Find("txtTablename", true).Single();
+
+                    name.Text = "Umsatz";
+                    Assert.False(last.CanFinish);
+                    name.Text = "Umsatz neu";
+                    Assert.True(last.CanFinish);
+                    wizard.Close();
+                }
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         // Webseite exportieren: a double click on a design goes on with that design, as Weiter does (it went on with none, and
         // the next page threw on its activation).
         [Fact]
