@@ -75,7 +75,8 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 
         public override object Create (WindowlessComponentFactory factory)
 		{
-			SelectTreeItem sti = CreateElementSelectorDialog (typeof (GeographicArea), Factories_WindowlessComponents_Resources.Bezugskarte, Factories_WindowlessComponents_Resources.BezugskarteDescription, Factories_WindowlessComponents_Resources.InsertKmSkala);
+			using (SelectTreeItem sti = CreateElementSelectorDialog (typeof (GeographicArea), Factories_WindowlessComponents_Resources.Bezugskarte, Factories_WindowlessComponents_Resources.BezugskarteDescription, Factories_WindowlessComponents_Resources.InsertKmSkala))
+			{
 			int cnt = sti.ItemsAvailable();
 			if (cnt == 0)
 			{
@@ -94,6 +95,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents
 				}
 			}
 			return null;
+			}
 		}
 		/// <summary>
 		/// Initializes the specified windowless component with gui respectively application default values.
