@@ -66,10 +66,11 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
 
         public override object Create(WindowlessComponentFactory factory)
         {
-            SelectTreeItem dlg = CreateElementSelectorDialog(this.Document, new Type[] { typeof(GeographicArea), typeof(IGeographicLegendEntriesProvider) },
+            using (SelectTreeItem dlg = CreateElementSelectorDialog(this.Document, new Type[] { typeof(GeographicArea), typeof(IGeographicLegendEntriesProvider) },
                 Factories_WindowlessComponents_Resources.Bezugskarte,
                 Factories_WindowlessComponents_Resources.BezugskarteDescription,
-                Factories_WindowlessComponents_Resources.InsertGrenzlegende);
+                Factories_WindowlessComponents_Resources.InsertGrenzlegende))
+            {
 
             // If no candidate exists, the user gets an error and nothing is inserted.
             int countDatatables = dlg.ItemsAvailable();
@@ -100,6 +101,7 @@ namespace BriveVik.Easymap.App.Factories.WindowlessComponents.LegendElements
             }
 
             return null;
+            }
         }
 
         /// <summary>
