@@ -262,6 +262,28 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void StandardanordnungZweiMovesTheTableWindowIntoTheZoneOfTheExplorers()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
+            EMDocument doc = NewDocument();
+            try
+            {
+                GridControl grid = ShowImportedTable(doc, xml, out _);
+                var frm = (IEMMainForm)doc.Form;
+                // Fenster > Standardanordnung 2: the table's windows join the zone of the explorers and toolboxes.
+                DockingHelper.ArrangeStandard(frm, doc, BriveVik.Easymap.GlobalSettingsClasses.EMStandardAnordnung.Std2);
+                IDockingZone explorers = DockingHelper.GetZone(frm, new[] { typeof(LayerAuswahl), typeof(InhaltExplorer), typeof(MapObjectToolbox), typeof(BriveVik.Easymap.Controls.Tabellenauswahl.Tabellenauswahl), typeof(AnalysenExplorer) }, new Crownwood.DotNetMagic.Docking.State[0]);
+                Assert.NotNull(explorers);
+                Assert.Equal(explorers, DockingHelper.GetZone(frm, new[] { typeof(GridControl) }, new Crownwood.DotNetMagic.Docking.State[0]));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                File.Delete(xml);
+            }
+        }
+
+        [Fact]
         public void ARowAddedWithNeuerDatensatzInATableWindowIsOneStepAndTheTablesLaterEditsAreRecorded()
         {
             string xml = Path.Combine(Path.GetTempPath(), "filialen" + Guid.NewGuid().ToString("N") + ".xml");
