@@ -277,6 +277,7 @@ namespace BriveVik.Easymap.App.Printing
 
 			// Auch Abbruchs-Einstellungen speichern!
             ApplyPrinterSettingsToMapViews(Document, pd.PrinterSettings);
+            pd.Dispose();
 			
             // If the document had no stored settings, settingsSaved is null, and SaveSettings then
             // creates a new object and stores it.
