@@ -309,6 +309,36 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void PrintingASheetKeepsItsOwnPhysicalPageSettings()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
+            EMDocument doc = NewDocument();
+            try
+            {
+                // The sheet's own physical page settings, then all sheets printed to a file by the main window's print
+                // document: the print swaps the printer's settings in for a sheet and puts the sheet's own back.
+                MapView view = doc.FindTypedObject(typeof(MapView), false).Cast<MapView>().First();
+                var sheet = view.MapContainer.Zeichenflaeche;
+                var own = (BriveVik.Common.Printing.DeviceIndependentPageSettings)sheet.LogicalPageSettings.Clone();
+                sheet.PhysicalPageSettings = own;
+                var printDocument = (BriveVik.Easymap.App.Printing.MultiMapViewPrintDocument)doc.Form.GetType().GetProperty("PrintDocument", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.Form);
+                printDocument.Document = doc;
+                printDocument.EMPrintRange = BriveVik.Easymap.App.Printing.EMPrintRange.AllViews;
+                printDocument.PrinterSettings.PrintToFile = true;
+                printDocument.PrinterSettings.PrintFileName = target;
+                using (CloseDialogs())
+                    printDocument.Print();
+                Assert.True(File.Exists(target));
+                Assert.Same(own, sheet.PhysicalPageSettings);
+            }
+            finally
+            {
+                Close(doc);
+                File.Delete(target);
+            }
+        }
+
+        [Fact]
         public void PrintCommandPrintsEverySheetToAFile()
         {
             string target = Path.Combine(Path.GetTempPath(), "print" + Guid.NewGuid().ToString("N") + ".ps");
