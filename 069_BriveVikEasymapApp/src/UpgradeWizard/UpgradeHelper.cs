@@ -18,7 +18,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard
         /// <summary>
         /// A string as XPath literal; a text with both quote kinds is built with concat().
         /// </summary>
-        private static string Literal(string s)
+        internal static string Literal(string s)
         {
             if (s == null)
             {

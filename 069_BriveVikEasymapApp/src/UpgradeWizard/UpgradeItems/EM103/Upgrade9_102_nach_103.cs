@@ -62,7 +62,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM103
 				string name = iter.Current.GetAttribute("Name", "");
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.NodeGenericForceToBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.DataBinding.WindowlessComponents.LupeBinding, BriveVik.Easymap.App",
-					string.Format("@BindTo='{0}' and @BindToProp='Master'", name), null);
+					string.Format("@BindTo={0} and @BindToProp='Master'", UpgradeHelper.Literal(name)), null);
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM103
 				string name = iter.Current.GetAttribute("Name", "");
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.NodeGenericForceToBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.DataBinding.WindowlessComponents.ScaleBinding, BriveVik.Easymap.App",
-					string.Format("@BindTo='{0}' and @BindToProp='Master'", name), null);
+					string.Format("@BindTo={0} and @BindToProp='Master'", UpgradeHelper.Literal(name)), null);
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM103
 				string name = iter.Current.GetAttribute("Name", "");
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.NodeGenericForceToBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.DataBinding.WindowlessComponents.TableElementDataSourceBinding, BriveVik.Easymap.App",
-					string.Format("@BindTo='{0}' and @BindToProp='OriginalDataSource'", name), null);
+					string.Format("@BindTo={0} and @BindToProp='OriginalDataSource'", UpgradeHelper.Literal(name)), null);
 			}
 		}
 
@@ -136,20 +136,20 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM103
 
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.ObjectReferencePropertyBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.Reporting.DataBindings.ReportMasterBinding, BriveVik.Easymap.App",
-					string.Format("@BindFrom='{0}' and @BindFromProp='Master'", name), null);
+					string.Format("@BindFrom={0} and @BindFromProp='Master'", UpgradeHelper.Literal(name)), null);
 
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.ObjectReferencePropertyBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.Reporting.DataBindings.ReportIterationAreaBinding, BriveVik.Easymap.App",
-					string.Format("@BindFrom='{0}' and @BindFromProp='IterationArea'", name), null);
+					string.Format("@BindFrom={0} and @BindFromProp='IterationArea'", UpgradeHelper.Literal(name)), null);
 
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.ObjectReferencePropertyBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.Reporting.DataBindings.ReportControllingLayerBinding, BriveVik.Easymap.App",
-					string.Format("@BindFrom='{0}' and @BindFromProp='ControllingLayer'", name), null);
+					string.Format("@BindFrom={0} and @BindFromProp='ControllingLayer'", UpgradeHelper.Literal(name)), null);
 
 				// hier ist ReportDataSourceBinding eine Free- man beachte das "Free-", die Klasse ReportDataSourceFreeBinding gibt es nicht
 				UpgradeHelper.ReplaceBinding(nav, "BriveVik.Easymap.App.DataBinding.GenericBinding.ObjectReferencePropertyFreeBinding, BriveVik.Easymap.App",
 					"BriveVik.Easymap.App.Reporting.DataBindings.ReportDataSourceBinding, BriveVik.Easymap.App",
-					string.Format("@BindFrom='{0}' and @BindFromProp='DataSource'", name), null);
+					string.Format("@BindFrom={0} and @BindFromProp='DataSource'", UpgradeHelper.Literal(name)), null);
 
 			}
 		}
@@ -172,7 +172,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM103
 			// Selecting on a clone keeps the caller's navigator on the binding element for the
 			// later writes.
 			XPathNavigator sub = current.Clone();
-			XPathNodeIterator subIter = sub.Select(string.Format("/EMDocument/AnalysisManager/Items//*[@Name='{0}']", name));
+			XPathNodeIterator subIter = sub.Select(string.Format("/EMDocument/AnalysisManager/Items//*[@Name={0}]", UpgradeHelper.Literal(name)));
 			if (subIter.MoveNext())
 			{
 				XPathNavigator itm = subIter.Current;
