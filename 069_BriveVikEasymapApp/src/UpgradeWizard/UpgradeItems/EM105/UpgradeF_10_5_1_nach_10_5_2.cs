@@ -57,25 +57,25 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM105
 					{
 						// Wir brauchen den Datenbaum, wo der Reportname als binding von einer Dataquelle enthalten ist.
 						// Hierzu suchen wir das Binding
-						XPathNavigator dataBindingNav = nav.SelectSingleNode("/EMDocument/DataBindingManager/Items//*[@Type='BriveVik.Easymap.App.Reporting.DataBindings.ReportDataSourceBinding, BriveVik.Easymap.App'][@BindFrom='" + reportName + "']");
+						XPathNavigator dataBindingNav = nav.SelectSingleNode("/EMDocument/DataBindingManager/Items//*[@Type='BriveVik.Easymap.App.Reporting.DataBindings.ReportDataSourceBinding, BriveVik.Easymap.App'][@BindFrom=" + UpgradeHelper.Literal(reportName) + "]");
 						if (dataBindingNav != null)
 						{
 							string dataBindingTo = dataBindingNav.GetAttribute("BindTo", "");
 							if (!string.IsNullOrEmpty(dataBindingTo))
 							{
 								// Nun nehmen wir das Binding als Name der DataSource und holen die Spalte
-								XPathNavigator dataSourceNav = nav.SelectSingleNode("/EMDocument/DataManager/Items/*[@Name='" + dataBindingTo + "']");
+								XPathNavigator dataSourceNav = nav.SelectSingleNode("/EMDocument/DataManager/Items/*[@Name=" + UpgradeHelper.Literal(dataBindingTo) + "]");
 								if (dataSourceNav == null)
 								{
 									// Wir versuchen es vielleicht auch erstmal mit den Views
-									dataSourceNav = nav.SelectSingleNode("/EMDocument/ViewManager/Items/*[@Name='" + dataBindingTo + "']/ViewItem/DataSource");
+									dataSourceNav = nav.SelectSingleNode("/EMDocument/ViewManager/Items/*[@Name=" + UpgradeHelper.Literal(dataBindingTo) + "]/ViewItem/DataSource");
 									if (dataSourceNav == null)
 									{
 										continue;
 									}
 								}
 
-								XPathNavigator columnNav = dataSourceNav.SelectSingleNode("./Columns/*[@Type='BriveVik.Easymap.App.Reporting.Factories.CalculatedColumns.EMIterationColumn, BriveVik.Easymap.App'][@Name='" + iterColumnName + "']");
+								XPathNavigator columnNav = dataSourceNav.SelectSingleNode("./Columns/*[@Type='BriveVik.Easymap.App.Reporting.Factories.CalculatedColumns.EMIterationColumn, BriveVik.Easymap.App'][@Name=" + UpgradeHelper.Literal(iterColumnName) + "]");
 								if (columnNav != null)
 								{
 									// Jetzt sollten wir an der Spalte oder dessen Child angekommen sein
