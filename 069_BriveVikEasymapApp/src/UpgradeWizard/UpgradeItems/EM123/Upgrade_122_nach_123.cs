@@ -262,9 +262,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 			{
 				// Bindings are dropped when the layer is either their target or their source
 				// property.
-				queryPTVNodes = @"/EMDocument/DataBindingManager/Items//*[@BindTo='" + layer + @"' or @BindFromProp='" + layer + @"']";
+				queryPTVNodes = @"/EMDocument/DataBindingManager/Items//*[@BindTo=" + UpgradeHelper.Literal(layer) + @" or @BindFromProp=" + UpgradeHelper.Literal(layer) + @"]";
 				UpgradeHelper.RemoveMatched(nav, queryPTVNodes);
-				UpgradeHelper.RemoveMatched(nav, @"/EMDocument/ControlUIManager/Items//*[@Type='BriveVik.Easymap.App.ControlUI.WindowlessComponents.BaseRasterLayerUI, BriveVik.Easymap.App' and @ControlName='" + layer + @"']");
+				UpgradeHelper.RemoveMatched(nav, @"/EMDocument/ControlUIManager/Items//*[@Type='BriveVik.Easymap.App.ControlUI.WindowlessComponents.BaseRasterLayerUI, BriveVik.Easymap.App' and @ControlName=" + UpgradeHelper.Literal(layer) + @"]");
 			}
 		}
 		#endregion
