@@ -223,5 +223,36 @@ namespace Easymap.Tests.Programs
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AReportHeaderOfAnOlderDocumentHasItsMacrosRewrittenInItsMacroTextWhenOpened()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-report-header-upgrade");
+            Directory.CreateDirectory(folder);
+            var args = new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, Path.Combine(folder, "Bericht.xml")), false);
+            try
+            {
+                // A document of version 10.4 with a report header whose macros name the area and its number the old way.
+                string type = BriveVik.Common.Xml.XmlConvertDataType.ToString(typeof(BriveVik.Easymap.App.Reporting.WindowlessComponents.EMReportHeader));
+                var old = new System.Xml.XmlDocument();
+                old.LoadXml("<EMDocument DocVersion=\"10.4.0\"><NodeManager><Items><Item Name=\"Kopf\" MacroText=\"[Name] ([Key])\"><base Caption=\"Kopf\" /></Item></Items></NodeManager></EMDocument>");
+                old.SelectSingleNode("//Item").Attributes.Prepend(old.CreateAttribute("Type")).Value = type;
+                old.Save(args.FileMoniker.Filename);
+
+                // Opened as the program opens a file: the upgrade steps run on its XML first.
+                BriveVik.Easymap.App.UpgradeWizard.UpgradeWizard.Run(null, null, args);
+
+                var upgraded = new System.Xml.XmlDocument();
+                upgraded.Load(args.FileMoniker.Filename);
+                var header = (System.Xml.XmlElement)upgraded.SelectSingleNode("//Item[@Name='Kopf']");
+                Assert.Equal("{Report.CurrentName} ({Report.CurrentKey})", header.GetAttribute("MacroText"));
+                Assert.NotNull(header.SelectSingleNode("base"));
+            }
+            finally
+            {
+                args.CleanupTempFiles.ForEach(File.Delete);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
