@@ -254,5 +254,34 @@ namespace Easymap.Tests.Programs
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AnOlderDocumentWithTwoPtvRoadMapsHasBothRemovedWhenOpened()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-ptv-upgrade");
+            Directory.CreateDirectory(folder);
+            var args = new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, Path.Combine(folder, "Karten.xml")), false);
+            try
+            {
+                // A document of version 12.2 with two PTV road maps, a service no longer offered, beside a text.
+                string ptv = "BriveVik.PTVConnector.EM.WindowlessComponents.EMPTVMapserverRasterLayer, BriveVik.PTVConnector.EM";
+                File.WriteAllText(args.FileMoniker.Filename, "<EMDocument DocVersion=\"12.2.0\"><NodeManager><Items>"
+                    + "<Item Type=\"" + ptv + "\" Name=\"PTV1\" Caption=\"Strassen\" />"
+                    + "<Item Type=\"" + ptv + "\" Name=\"PTV2\" Caption=\"Strassen grau\" />"
+                    + "<Item Type=\"Text\" Name=\"Titel\" /></Items></NodeManager></EMDocument>");
+
+                // Opened as the program opens a file: the upgrade steps run on its XML first.
+                BriveVik.Easymap.App.UpgradeWizard.UpgradeWizard.Run(null, null, args);
+
+                var upgraded = new System.Xml.XmlDocument();
+                upgraded.Load(args.FileMoniker.Filename);
+                Assert.Equal(new[] { "Titel" }, upgraded.SelectNodes("//Item").Cast<System.Xml.XmlElement>().Select(e => e.GetAttribute("Name")).ToArray());
+            }
+            finally
+            {
+                args.CleanupTempFiles.ForEach(File.Delete);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
