@@ -99,6 +99,33 @@ namespace Easymap.Tests.Controls
         }
 
         [Fact]
+        public void AClickWithTheZoomToolZoomsInOneStepAndTellsTheViewTheToolIsDone()
+        {
+            string map = MakeMap("zoomclick");
+            using (var form = new Form { Width = 800, Height = 600 })
+            using (var view = new MapView { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(view);
+                form.Show();
+                Application.DoEvents();
+                Assert.True(new GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(view.MapContainer.Zeichenflaeche));
+                view.ZoomAll();
+
+                // The zoom tool, then a click without dragging: one zoom step around the click, and the tool reports itself
+                // finished (which sends the view back to its default mode unless zoom mode is set to stay).
+                view.SetZoomMode();
+                bool finished = false;
+                view.MouseModeManager.CurrentModeFinished += (s, e) => finished = true;
+                float before = view.MapContainer.ZoomTarget.Viewport.Width;
+                var click = new MouseEventArgs(MouseButtons.Left, 1, view.MapContainer.Width / 2, view.MapContainer.Height / 2, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { click });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.MapContainer, new object[] { click });
+                Assert.True(view.MapContainer.ZoomTarget.Viewport.Width < before);
+                Assert.True(finished);
+            }
+        }
+
+        [Fact]
         public void AGeoJsonLayerIsZoomedInAndOutAndItsSquareSelectedByAClick()
         {
             string json = Path.Combine(Path.GetDirectoryName(MakeMap("geojsonview")), "areas.geojson");
