@@ -42,5 +42,26 @@ namespace Easymap.Tests.Components
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AnAreaLegendWithoutARowLimitHasNoRowLimitWhenReadAgain()
+        {
+            // MaxRows switched off (no cap, no ellipsis row), the legend written and read as the document does.
+            var legend = new BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend { MaxRows = null, Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(2, 2, 6, 4)) };
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("AreaLegend");
+                legend.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            var read = new BriveVik.WindowlessComponents.Special.Predefined.Decoration.AreaLegend();
+            using (var reader = System.Xml.XmlReader.Create(new StringReader(text.ToString())))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader);
+            }
+            Assert.Null(read.MaxRows);
+        }
     }
 }

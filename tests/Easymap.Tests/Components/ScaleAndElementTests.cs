@@ -200,5 +200,22 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void ATableCellWhoseContentWasClearedIsSavedWithoutAContentName()
+        {
+            // A grid cell without content, as ClearChild leaves it, written as the grid writes its cells when saved.
+            var grid = new Grid();
+            grid.SetChild(0, 0, (WindowlessComponent)null);
+            GridCell cell = grid.GetChild(0, 0);
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("Cell");
+                cell.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            Assert.DoesNotContain("CmpName", text.ToString());
+        }
     }
 }
