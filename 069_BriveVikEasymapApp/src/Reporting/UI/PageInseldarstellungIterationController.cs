@@ -326,11 +326,10 @@ namespace BriveVik.Easymap.App.Reporting.UI
 				HierachicalSelectionControl.SelectedKeys.Select(k => k.ToString())
 				);
 
-			m_iic.Gebietsfilter = i;
 			// When every child of the layer is selected, the filter is cleared to null, which
 			// ShouldSelectChild reads as "all areas"; a stored full set would be the same in
 			// effect but would not follow later added areas.
-			if (m_iic.Gebietsfilter.Count == m_iic.IteratedLayer.VChildCount)
+			if (i.Count == m_iic.IteratedLayer.VChildCount)
 			{
 				m_iic.Gebietsfilter = null;
 				return true;
@@ -338,11 +337,12 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
 			// An empty filter would leave the report with no area, so the user is warned and the
 			// apply fails instead of saving it.
-			if (m_iic.Gebietsfilter.Count == 0)
+			if (i.Count == 0)
 			{
 				MessageBox.Show(this, localizedTextReportWaereLeer.Value, Application.ProductName);
 				return false;
 			}
+			m_iic.Gebietsfilter = i;
 			return true;
 		}
 		#endregion
