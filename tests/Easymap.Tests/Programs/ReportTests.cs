@@ -838,5 +838,23 @@ namespace Easymap.Tests.Programs
                 Close(doc);
             }
         }
+
+        // A region report's data export filters the report's table by each page's area key; a key with a quote in it
+        // ("Bad \"Alt\"") keeps its page's rows.
+        [Fact]
+        public void TheDataOfAReportPageWhoseKeyHoldsAQuoteKeepsItsRows()
+        {
+            var table = new System.Data.DataTable("Filialen");
+            table.Columns.Add("Ort", typeof(string));
+            table.Rows.Add("Bad \"Alt\"");
+            table.Rows.Add("Neustadt");
+            table.Rows.Add("Bad \"Alt\"");
+            MethodInfo equals = typeof(EMDataReportGenerator).GetMethod("GetEqualsFilterExpression", BindingFlags.NonPublic | BindingFlags.Instance);
+            string expression = (string)equals.Invoke(new EMDataReportGenerator(), new object[] { "Ort", "Bad \"Alt\"" });
+            var rows = new DataSource(table, true) { FilterExpression = expression };
+            Assert.Equal(2, rows.Count);
+            Assert.All(Enumerable.Range(0, rows.Count), i => Assert.Equal("Bad \"Alt\"", rows["Ort", i]));
+        }
+
     }
 }
