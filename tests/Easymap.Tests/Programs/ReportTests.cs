@@ -856,5 +856,35 @@ namespace Easymap.Tests.Programs
             Assert.All(Enumerable.Range(0, rows.Count), i => Assert.Equal("Bad \"Alt\"", rows["Ort", i]));
         }
 
+        // "Report produzieren" into folders by area: produced twice into the same folder, each page file goes into its
+        // area's folder again, replacing the one of the first production.
+        [Fact]
+        public void AReportProducedAgainIntoItsAreaFoldersReplacesTheFilesThere()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                GeographicLayer areas = InsertMap(doc.ActivePage.MapContainer.Zeichenflaeche, folder);
+                var report = new EMSimpleReport { IterationController = new BriveVik.WindowlessComponents.Special.Predefined.Reporting.GeographicLayerIterationController { Layer = areas } };
+                string page = Path.Combine(folder, "Gebiete - A.png");
+                foreach (string content in new[] { "erste", "zweite" })
+                {
+                    File.WriteAllText(page, content);
+                    var sorter = new BriveVik.Easymap.App.Reporting.Subdirectories.SubdirectorySorter(report, doc);
+                    sorter.AddCreatedFile(page, 0);
+                    sorter.FileProductionComplete();
+                }
+                Assert.False(File.Exists(page));
+                string sorted = Assert.Single(Directory.GetFiles(folder, "Gebiete - A.png", SearchOption.AllDirectories));
+                Assert.Equal("zweite", File.ReadAllText(sorted));
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
