@@ -838,5 +838,53 @@ namespace Easymap.Tests.Programs
                 Close(doc);
             }
         }
+
+        // A region report's data export filters the report's table by each page's area key; a key with a quote in it
+        // ("Bad \"Alt\"") keeps its page's rows.
+        [Fact]
+        public void TheDataOfAReportPageWhoseKeyHoldsAQuoteKeepsItsRows()
+        {
+            var table = new System.Data.DataTable("Filialen");
+            table.Columns.Add("Ort", typeof(string));
+            table.Rows.Add("Bad \"Alt\"");
+            table.Rows.Add("Neustadt");
+            table.Rows.Add("Bad \"Alt\"");
+            MethodInfo equals = typeof(EMDataReportGenerator).GetMethod("GetEqualsFilterExpression", BindingFlags.NonPublic | BindingFlags.Instance);
+            string expression = (string)equals.Invoke(new EMDataReportGenerator(), new object[] { "Ort", "Bad \"Alt\"" });
+            var rows = new DataSource(table, true) { FilterExpression = expression };
+            Assert.Equal(2, rows.Count);
+            Assert.All(Enumerable.Range(0, rows.Count), i => Assert.Equal("Bad \"Alt\"", rows["Ort", i]));
+        }
+
+        // "Report produzieren" into folders by area: produced twice into the same folder, each page file goes into its
+        // area's folder again, replacing the one of the first production.
+        [Fact]
+        public void AReportProducedAgainIntoItsAreaFoldersReplacesTheFilesThere()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                GeographicLayer areas = InsertMap(doc.ActivePage.MapContainer.Zeichenflaeche, folder);
+                var report = new EMSimpleReport { IterationController = new BriveVik.WindowlessComponents.Special.Predefined.Reporting.GeographicLayerIterationController { Layer = areas } };
+                string page = Path.Combine(folder, "Gebiete - A.png");
+                foreach (string content in new[] { "erste", "zweite" })
+                {
+                    File.WriteAllText(page, content);
+                    var sorter = new BriveVik.Easymap.App.Reporting.Subdirectories.SubdirectorySorter(report, doc);
+                    sorter.AddCreatedFile(page, 0);
+                    sorter.FileProductionComplete();
+                }
+                Assert.False(File.Exists(page));
+                string sorted = Assert.Single(Directory.GetFiles(folder, "Gebiete - A.png", SearchOption.AllDirectories));
+                Assert.Equal("zweite", File.ReadAllText(sorted));
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

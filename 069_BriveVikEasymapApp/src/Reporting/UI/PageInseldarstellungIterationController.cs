@@ -282,10 +282,6 @@ namespace BriveVik.Easymap.App.Reporting.UI
             {
 				return false;
             }
-			// Modified flags are cleared before the values are written, so a failed apply below
-			// still leaves the page marked unmodified.
-			base.Modified = false;
-			HierachicalSelectionControl.ResetModified();
 			// Raised while writing to the controller so that m_report_Changed ignores the change
 			// events caused by this page's own writes; the finally block lowers it again on every
 			// path, including the early return.
@@ -305,7 +301,14 @@ namespace BriveVik.Easymap.App.Reporting.UI
 				m_iic.IncludeWholeMap = this.checkBoxIncludeGesamtansicht.Checked
 					? IncludeWholeMapModes.allways
 					: IncludeWholeMapModes.never;
-				return ApplySelection();
+				// Modified flags are cleared only after the values were applied successfully.
+				bool bApplied = ApplySelection();
+				if (bApplied)
+				{
+					base.Modified = false;
+					HierachicalSelectionControl.ResetModified();
+				}
+				return bApplied;
 			}
 			finally
 			{
@@ -323,11 +326,10 @@ namespace BriveVik.Easymap.App.Reporting.UI
 				HierachicalSelectionControl.SelectedKeys.Select(k => k.ToString())
 				);
 
-			m_iic.Gebietsfilter = i;
 			// When every child of the layer is selected, the filter is cleared to null, which
 			// ShouldSelectChild reads as "all areas"; a stored full set would be the same in
 			// effect but would not follow later added areas.
-			if (m_iic.Gebietsfilter.Count == m_iic.IteratedLayer.VChildCount)
+			if (i.Count == m_iic.IteratedLayer.VChildCount)
 			{
 				m_iic.Gebietsfilter = null;
 				return true;
@@ -335,11 +337,12 @@ namespace BriveVik.Easymap.App.Reporting.UI
 
 			// An empty filter would leave the report with no area, so the user is warned and the
 			// apply fails instead of saving it.
-			if (m_iic.Gebietsfilter.Count == 0)
+			if (i.Count == 0)
 			{
 				MessageBox.Show(this, localizedTextReportWaereLeer.Value, Application.ProductName);
 				return false;
 			}
+			m_iic.Gebietsfilter = i;
 			return true;
 		}
 		#endregion

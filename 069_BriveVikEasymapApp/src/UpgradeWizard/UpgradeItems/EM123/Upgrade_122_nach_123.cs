@@ -233,6 +233,7 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 			List<string> layerNames = new List<string>();
 			string queryPTVNodes = @"/EMDocument/NodeManager/Items//*[@Type='BriveVik.PTVConnector.EM.WindowlessComponents.EMPTVMapserverRasterLayer, BriveVik.PTVConnector.EM']";
 			XPathNodeIterator ptvNodesIterator = nav.Select(queryPTVNodes);
+			List<XPathNavigator> ptvNodes = new List<XPathNavigator>();
 			while (ptvNodesIterator.MoveNext())
 			{
 				string Name = ptvNodesIterator.Current.GetAttribute("Name", "");
@@ -245,7 +246,11 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 
 				string Caption = ptvNodesIterator.Current.GetAttribute("Caption", "");
 				UpgradeHelper.AddXmlStatusInfo(this, XmlStatusInfoType.Warning, UpgradeWizard_Resources.HdrPtvStrassenkarteEntfernt, string.Format(UpgradeWizard_Resources.MsgFmtPtvStrassenkarteEntfernt, Caption), null);
-				ptvNodesIterator.Current.DeleteSelf();
+				ptvNodes.Add(ptvNodesIterator.Current.Clone());
+			}
+			foreach (XPathNavigator ptvNode in ptvNodes)
+			{
+				ptvNode.DeleteSelf();
 			}
 
 
@@ -257,9 +262,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM123
 			{
 				// Bindings are dropped when the layer is either their target or their source
 				// property.
-				queryPTVNodes = @"/EMDocument/DataBindingManager/Items//*[@BindTo='" + layer + @"' or @BindFromProp='" + layer + @"']";
+				queryPTVNodes = @"/EMDocument/DataBindingManager/Items//*[@BindTo=" + UpgradeHelper.Literal(layer) + @" or @BindFromProp=" + UpgradeHelper.Literal(layer) + @"]";
 				UpgradeHelper.RemoveMatched(nav, queryPTVNodes);
-				UpgradeHelper.RemoveMatched(nav, @"/EMDocument/ControlUIManager/Items//*[@Type='BriveVik.Easymap.App.ControlUI.WindowlessComponents.BaseRasterLayerUI, BriveVik.Easymap.App' and @ControlName='" + layer + @"']");
+				UpgradeHelper.RemoveMatched(nav, @"/EMDocument/ControlUIManager/Items//*[@Type='BriveVik.Easymap.App.ControlUI.WindowlessComponents.BaseRasterLayerUI, BriveVik.Easymap.App' and @ControlName=" + UpgradeHelper.Literal(layer) + @"]");
 			}
 		}
 		#endregion
