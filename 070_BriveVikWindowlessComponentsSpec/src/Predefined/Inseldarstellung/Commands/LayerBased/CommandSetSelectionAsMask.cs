@@ -39,7 +39,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Comm
         {
             get
             {
-                bool result = true;
+                bool result = base.CalcEnabled;
 
                 // Compares area objects by reference below, so both sides must come from the same
                 // lookup.
