@@ -58,7 +58,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 				if (alterOp == MaskAlterOp.Intersect && alt != null)
 				{
 					// Intersect in three steps: lef starts as a copy of alt, Subtract(neu) cuts it
-					// down, then alt.Subtract(lef) leaves alt holding only keys also found in lef.
+					// down, then alt.Subtract(lef) leaves alt holding only keys also found in neu.
 					ListElementFilter lef = new ListElementFilter(new ArrayList(), alt.Typ);
 					lef.Add(alt);
 					lef.Subtract(neu);
@@ -84,7 +84,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 		}
 
 		/// <summary>
-		/// Keeps only the keys that also occur in lef, so it behaves as an intersection. Going
+		/// Removes the keys that also occur in lef. Going
 		/// backwards means RemoveAt does not shift items that are still to be checked.
 		/// </summary>
 		public void Subtract(ListElementFilter lef)
@@ -92,7 +92,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung
 			var otherList = lef.m_list;
 
 			for(var i = this.m_list.Count - 1 ; i >= 0 ; i--) {
-				if (otherList.BinarySearch(this.m_list[i]) < 0)
+				if (otherList.BinarySearch(this.m_list[i]) >= 0)
 				{
 					this.m_list.RemoveAt(i);
 				}
