@@ -201,8 +201,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.Controls
             Drawing.SizeF displaySize = this.m_extent;
 
             Drawing.SizeF displaySizeTransformed = Drawing.SizeFExtensions.TransformSize(displaySize, e.Graphics.Transform);
-            // Width is tested after the graphics transform, height in untransformed units.
-            if (displaySizeTransformed.Width < s_minDrawPixSize || displaySize.Height < s_minDrawPixSize)
+            // Width and height are both tested after the graphics transform.
+            if (displaySizeTransformed.Width < s_minDrawPixSize || displaySizeTransformed.Height < s_minDrawPixSize)
                 return;
 
             Drawing.Drawing2D.ParallelogramF pr = (Drawing.Drawing2D.ParallelogramF)this.Location.Clone();
