@@ -217,10 +217,10 @@ public class LegendEntryListBuilder
         }
 
         // An empty extent at factor 1 leaves the sample sized by the grid; otherwise at 10pt and
-        // factor 2 the extent is 20 by 30.
+        // factor 2 the extent is 30 by 20.
         if (SymbolEnlargement != 1)
         {
-            elza.Extent = new SizeF(Legende.Font.Size * SymbolEnlargement, Legende.Font.Size * SymbolEnlargement * m_cgSampleWidthFactor);
+            elza.Extent = new SizeF(Legende.Font.Size * SymbolEnlargement * m_cgSampleWidthFactor, Legende.Font.Size * SymbolEnlargement);
         }
         else
         {
