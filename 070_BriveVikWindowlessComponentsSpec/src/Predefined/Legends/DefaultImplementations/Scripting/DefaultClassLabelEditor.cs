@@ -20,7 +20,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplem
 			edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 
 			if (edSvc == null)
-				return null;
+				return value;
 
 			PageLegendColumnDefinition _pageLegCD = new PageLegendColumnDefinition
 			{
@@ -41,9 +41,16 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplem
 
 			// This call blocks until the drop-down closes, so the value read afterwards is the
 			// edited one.
-			edSvc.DropDownControl(_pageLegCD);
+			try
+			{
+				edSvc.DropDownControl(_pageLegCD);
 
-			return _pageLegCD.Value;
+				return _pageLegCD.Value;
+			}
+			finally
+			{
+				_pageLegCD.Dispose();
+			}
 		}
 
 		void mltf_CloseRequested(object sender, EventArgs e)
