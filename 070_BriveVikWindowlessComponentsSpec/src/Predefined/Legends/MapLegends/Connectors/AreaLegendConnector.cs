@@ -112,7 +112,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Co
 		{
 			base.AfterSetNewRoot();
 			// Runs after Provider is assigned, so the new layer and its notifier are hooked.
-			this.m_visElemList.Layer = this.Provider as GeographicLayer;
+			this.m_visElemList.Layer = this.Layer;
 			_currentColorChangeNotifier = GetColoredElementChangedNotifier();
 			if(_currentColorChangeNotifier != null)
 				_currentColorChangeNotifier.ColoredElementChanged += m_currentChangeNotifier_ColoredElementChanged;
