@@ -128,7 +128,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
 				// splitting so each stays one row, then restored in each part. With '|', standard
 				// value "a|b" and input "a|b|c" the rows are "a|b" and "c".
 				var conv = new System.Collections.Generic.Dictionary<string, string>();
-				foreach (var v in TypeConverter.GetStandardValues(TypeDescriptorContext))
+				foreach (var v in TypeConverter.GetStandardValues(TypeDescriptorContext)
+						?? new System.ComponentModel.TypeConverter.StandardValuesCollection(new object[0]))
 				{
 					if (v is string text && 
 							text.Contains(ColumnDelimiter))
@@ -260,7 +261,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
 
 		private void dataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
 		{
-			if (e.ColumnIndex == ColumnEdit.Index)
+			if (e.ColumnIndex == ColumnEdit.Index && e.RowIndex >= 0)
 			{
 				EditWithDialog(e.RowIndex);
 				// Close is requested whether the dialog was confirmed or cancelled.
@@ -272,22 +273,24 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
 		{
 			var t = GetRowValue(row);
 
-			var dlg = new DlgEditScriptedText();
-			dlg.Caption = DialogCaption;
-			dlg.Description = DialogDescription;
-			dlg.Title = dlg.Caption;
-			dlg.ScriptingContextProvider = ScriptingContextProvider;
-
-			dlg.Text = t;
-			// On cancel the row and Value stay unchanged.
-			if (dlg.ShowDialog(this) != DialogResult.OK)
+			using (var dlg = new DlgEditScriptedText())
 			{
-				return;
-			}
+				dlg.Caption = DialogCaption;
+				dlg.Description = DialogDescription;
+				dlg.Title = dlg.Caption;
+				dlg.ScriptingContextProvider = ScriptingContextProvider;
 
-			var v = dlg.Text;
-			SetRowValue(row, v);
-			UpdateCurrentValue();
+				dlg.Text = t;
+				// On cancel the row and Value stay unchanged.
+				if (dlg.ShowDialog(this) != DialogResult.OK)
+				{
+					return;
+				}
+
+				var v = dlg.Text;
+				SetRowValue(row, v);
+				UpdateCurrentValue();
+			}
 		}
 
 		public event EventHandler CloseRequested;
@@ -333,7 +336,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
 			// values the row gets empty text.
 			for(int pass=0; pass<2; pass++)
 			{ 
-				foreach (var v in TypeConverter.GetStandardValues(TypeDescriptorContext))
+				foreach (var v in TypeConverter.GetStandardValues(TypeDescriptorContext)
+						?? new System.ComponentModel.TypeConverter.StandardValuesCollection(new object[0]))
 				{
 					var d = v as string;
 					if (pass==1 || !existingValues.Contains(d))
