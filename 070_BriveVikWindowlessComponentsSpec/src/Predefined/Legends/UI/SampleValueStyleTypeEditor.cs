@@ -57,9 +57,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.UI
             // Shape-only styles are previewed with the context's foreground colour as the pen and
             // its form fill colour as the fill.
             var rectTypeEditor = new RectElementAppearanceTypeEditor();
-            rectTypeEditor.Pen = new BriveVik.Drawing.Pen(e.Context.ForeColor(), 0f);
-            rectTypeEditor.Fill = new SolidBrush(e.Context.FormFillColor());
-            rectTypeEditor.PaintValue(new PaintValueEventArgs(e.Context, svs.RectElementAppearance, e.Graphics, e.Bounds));
+            using (var pen = new BriveVik.Drawing.Pen(e.Context.ForeColor(), 0f))
+            using (var fill = new SolidBrush(e.Context.FormFillColor()))
+            {
+                rectTypeEditor.Pen = pen;
+                rectTypeEditor.Fill = fill;
+                rectTypeEditor.PaintValue(new PaintValueEventArgs(e.Context, svs.RectElementAppearance, e.Graphics, e.Bounds));
+            }
         }
 
         /// <summary>
