@@ -64,9 +64,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
             base.OnParentChanged(oldParent, newParent);
 
-            // The layer always takes the new parent's viewport as its location, so it covers the
-            // whole visible area.
-            Location = newParent.Viewport;
+            // The layer takes the new parent's viewport as its location, if there is a new parent,
+            // so it covers the whole visible area.
+            if (newParent != null)
+                Location = newParent.Viewport;
 
             AttachParent(newParent);
             }
