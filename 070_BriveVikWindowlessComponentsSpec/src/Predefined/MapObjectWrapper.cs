@@ -83,6 +83,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 		/// <param name="layer"></param>
 		/// <param name="key"></param>
 		public MapObjectWrapper(ILogicalLayer layer, object key)
+				: this()
 		{
 			m_element = null;
 			m_layer = layer;
@@ -932,10 +933,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 				return 1;
 			}
 
-			// Layer and key are compared by reference, not with Equals. Any mismatch, as well as a
+			// The layer is compared by reference and the key with Equals. Any mismatch, as well as a
 			// non-wrapper, returns 1, so this only tells equal apart from unequal and does not
 			// give an order.
-			if (m_layer != mapObject.m_layer || m_key != mapObject.m_key)
+			if (m_layer != mapObject.m_layer || !object.Equals(m_key, mapObject.m_key))
 			{
 				return 1;
 			}
