@@ -25,8 +25,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 		/// </summary>
 		public override bool Equals( object obj )
 		{
-			// Casting without a type check throws for null or for any object that is not a
-			// MatrixEntry.
+			// Null or any object that is not a MatrixEntry is never equal.
+			if ( !( obj is MatrixEntry ) )
+				return false;
+
 			MatrixEntry me = (MatrixEntry) obj;
 
 			return Row == me.Row && Column == me.Column;
