@@ -66,6 +66,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined {
 					}
 				}
 			}
+			sf.Dispose();
+			font.Dispose();
 		}
 
 		/// <summary>
