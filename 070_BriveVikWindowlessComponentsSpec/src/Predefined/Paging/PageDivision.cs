@@ -59,8 +59,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Paging
 		}
 
 		/// <summary>
-		/// Without physical page settings a single column is assumed; GetPageRows has no such
-		/// guard.
+		/// Without physical page settings a single column is assumed; GetPageRows likewise
+		/// assumes a single row.
 		/// </summary>
 		public int GetPageCols()
 		{
@@ -97,6 +97,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Paging
 
 		public int GetPageRows()
 		{
+			if(PhysicalPageSettings == null)
+			{
+				return 1;
+			}
 			float spanTop = LogicalPageSettings.OuterBounds.Top;
 			float spanBottomNet = PhysicalPageSettings.Margins[DeviceIndependentPageSettings.Sides.Bottom]
 				                      +
