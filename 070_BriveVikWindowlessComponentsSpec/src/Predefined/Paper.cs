@@ -429,7 +429,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 		// p in %
 		public void ZoomPercent(float p)
 		{
-			if (p < 0)
+			if (p <= 0)
 			{
 				throw new ArgumentOutOfRangeException("p");
 			}
@@ -444,7 +444,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 
 			// The parent viewport is scaled by currentScale / targetScale. At 96 dpi, to go to 200
 			// % from a scale of 37.8 the factor is 37.8 / 75.6 = 0.5, so half as much area is
-			// shown. A p of 0 makes the divisor zero.
+			// shown; a p of 0 or less is refused above.
 			float np = p / 100;
 			parent.Viewport = parent.Viewport.Scale(
 				val / (ResolutionPixPerCm * np));
@@ -536,6 +536,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 				g.DrawLine(p, rect.Left, i, rect.Left + 0.25f, i);
 				g.DrawLine(p, rect.Right, i, rect.Right - 0.25f, i);
 			}
+			p.Dispose();
+			f.Dispose();
+			sf.Dispose();
 		}
 		#endregion Guidelines
 
@@ -626,6 +629,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			finally
 			{
 				p.Width = fz;
+				p.Dispose();
 			}
 		}
 
@@ -704,7 +708,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			// This check runs after the pens are created, and the getter creates settings on first
 			// use, so it returns only if the default printer lookup gives null.
 			if (PhysicalPageSettings == null)
+			{
+				p1.Dispose();
+				p2.Dispose();
 				return;
+			}
 			this.m_pageDivision.PhysicalPageSettings = this.m_physicalPageSettings;
 			Font f = new Font("Arial", Math.Min(PhysicalPageSettings.OuterBounds.Height, PhysicalPageSettings.OuterBounds.Width) * 0.5f, FontStyle.Italic, GraphicsUnit.Pixel);
 
@@ -750,6 +758,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 																												s_sfCenter);
 
 					nPageNum++;
+					b.Dispose();
 				}
 			}
 
@@ -763,13 +772,17 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 					for (int x = 0; x < nCols; x++)
 					{
 						RectangleF rectPageNetto = lstPageNettoRects[i++];
+						using (Pen pPage = new Pen(Color.FromArgb(255, GetPageFillColor(x, y)), 0))
 						g.DrawRectangle(
-								new Pen(Color.FromArgb(255, GetPageFillColor(x, y)), 0),
+								pPage,
 																																rectPageNetto.Left, rectPageNetto.Top,
 																																rectPageNetto.Width, rectPageNetto.Height);
 					}
 				}
 			}
+			p1.Dispose();
+			p2.Dispose();
+			f.Dispose();
 		}
 
 		public bool ShowPaperFill
@@ -1011,16 +1024,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined
 			float fOverlapW = xrh.GetAttribute<float>("OverlapW", this.m_overlap.Width);
 			float fOverlapH = xrh.GetAttribute<float>("OverlapH", this.m_overlap.Height);
 
-			// The overlap is clamped against the logical settings current at this point, which are
-			// only replaced from the file after the base elements are read.
-			this.Overlap = new SizeF(fOverlapW, fOverlapH);
-
 			xrh.ReadElements(base.ReadXml);
 
 			// The logical page settings are read last, matching WriteXml, which writes them after
 			// the base class.
 			this.LogicalPageSettings = (DeviceIndependentPageSettings)xrh.Read("LogicalPageSettings",
 																																				 this.m_logicalPageSettings);
+			// The overlap is clamped against the logical settings, so it is set after they are read.
+			this.Overlap = new SizeF(fOverlapW, fOverlapH);
 		}
 
 		public override void WriteXml(XmlWriter writer)
