@@ -382,7 +382,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands
                     tile.Bounds = tile.ProjectionToWgs86.RetransformBounds(llb);
                     // A whole-world box in EPSG:3395 is replaced with fixed projected bounds
                     // instead of the retransformed ones.
-                    if (availSrs.ToUpper() == "EPSG:3395" && llb.Width == 360 && llb.Height == 180)
+                    if (availSrs.ToUpper() == "EPSG:3395" && layer.LatLonBounds.Width == 360 && layer.LatLonBounds.Height == 180)
                     {
                         tile.Bounds =
                             RectangleF.FromLTRB(-20037508.0f, -15496571.0f, 20037508.0f, 18764656.0f);
@@ -455,7 +455,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands
                 int centerRow = predefLayer.TileSystem.TilesPerRow(zl) >> 1;
                 var corners = predefLayer.TileSystem.GetLatLonTileCorners(zl, centerRow, centerRow);
                 var realSize = DistanceCalculation.CalcDistanceWGS84(corners.NorthWest, corners.SouthWest);
-                var scale = realSize / diagPixelSize;
+                // A scale hint is the ground length of a pixel's diagonal: the side per pixel
+                // times the square root of 2, i.e. twice the side over the diagonal pixel count.
+                var scale = realSize * 2 / diagPixelSize;
                 // Zoom levels outside the widened hint range are skipped. If none fit, the
                 // defaults stay in place.
                 if (scale < scaleHintMin || scale > scaleHintMax)
