@@ -85,12 +85,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands
 			var cap = new WmtsCapabilitiesDocument();
 			try
 			{
-				var client = Common.Web.RequestHelper.CreateDefaultWebClient();
-				byte[] data = client.DownloadData(capabilitiesRequest);
-
-				using(var stream = new MemoryStream(data))
+				using(var client = Common.Web.RequestHelper.CreateDefaultWebClient())
 				{
-					cap.Open(stream);
+					byte[] data = client.DownloadData(capabilitiesRequest);
+
+					using(var stream = new MemoryStream(data))
+					{
+						cap.Open(stream);
+					}
 				}
 			}
 			catch
@@ -122,10 +124,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands
 
 		private static RectangleF GetBoundingBoxForTileMatrix(WmtsCapabilitiesDocumentTileMatrix tileMatrix, double metersPerUnit, int zoomlevel)
 		{
-			// Only a matrix whose TileWidth and MatrixHeight both equal 2^zoomlevel yields bounds;
+			// Only a matrix whose MatrixWidth and MatrixHeight both equal 2^zoomlevel yields bounds;
 			// at zoomlevel 0 both must be 1, otherwise the result is empty.
 			int zoomlevelPow = 1 << zoomlevel;
-			if(tileMatrix.TileWidth != zoomlevelPow || tileMatrix.MatrixHeight != zoomlevelPow)
+			if(tileMatrix.MatrixWidth != zoomlevelPow || tileMatrix.MatrixHeight != zoomlevelPow)
 			{
 				return RectangleF.Empty;
 			}
@@ -135,7 +137,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands
 				// gives about 156543 m per pixel before dividing by metersPerUnit.
 				double metersPer1PxAt1To1OnScreen = (tileMatrix.ScaleDenominator * 0.00028 /* meter per pixel */) / metersPerUnit;
 				double widthInMapUnits = tileMatrix.TileWidth * metersPer1PxAt1To1OnScreen;
-				double heightInMapUnits = tileMatrix.MatrixHeight * metersPer1PxAt1To1OnScreen;
+				double heightInMapUnits = tileMatrix.TileHeight * metersPer1PxAt1To1OnScreen;
 				int expo = 1 << zoomlevel;
 				double maxX = tileMatrix.TopLeftCorner.X + expo * widthInMapUnits;
 				double minY = tileMatrix.TopLeftCorner.Y - expo * heightInMapUnits;
