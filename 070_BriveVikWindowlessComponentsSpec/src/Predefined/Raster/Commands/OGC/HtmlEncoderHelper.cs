@@ -8,12 +8,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.OGC
 	public static class HtmlEncoderHelper
 	{
 		/// <summary>
-		/// HTML-encodes, then percent-escapes ':', '.', '/' and '?', so that a value such as
+		/// Percent-escapes the value, including ':', '.', '/' and '?', so that a value such as
 		/// "a:b.c" becomes "a%3Ab%2Ec".
 		/// </summary>
 		public static string HtmlEncodeParam (string s)
 		{
-			string r = System.Web.HttpUtility.HtmlEncode (s);
+			string r = Uri.EscapeDataString (s);
 			r = r.Replace (":", "%3A");
 			r = r.Replace (".", "%2E");
 			r = r.Replace ("/", "%2F");
