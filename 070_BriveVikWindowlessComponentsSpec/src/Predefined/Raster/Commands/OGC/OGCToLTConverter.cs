@@ -33,6 +33,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.OGC
 		public static string GetLtFormattedUrl(WmtsCapabilitiesDocumentLayer wmtsLayer, string tileMatrixSetID)
 		{
 			var resUrl = wmtsLayer.TileUrl;
+			if (resUrl == null)
+				return null;
 
 
 			if (!string.IsNullOrEmpty(resUrl))
