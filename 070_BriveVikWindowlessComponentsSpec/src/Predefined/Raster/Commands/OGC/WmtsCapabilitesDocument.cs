@@ -275,7 +275,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.OGC
 		}
 
 		/// <summary>
-		/// Expects "x y" separated by one space. A missing or bad second value keeps the
+		/// Expects "x y" separated by whitespace. A missing or bad second value keeps the
 		/// coordinates parsed so far, so Y may stay 0.
 		/// </summary>
 		protected PointF GetPoint (string query)
@@ -286,7 +286,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.OGC
 			PointF result = PointF.Empty;
 			try
 			{
-				string[] parts = val.Split (' ');
+				string[] parts = val.Split ((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				result.X = XmlConvert.ToSingle (parts[0]);
 				result.Y = XmlConvert.ToSingle (parts[1]);
 			}
