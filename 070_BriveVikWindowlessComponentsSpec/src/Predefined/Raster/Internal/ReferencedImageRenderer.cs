@@ -44,9 +44,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Internal
       if (args.Image == null)
         return;
 
-      // Transparent images must not have their drawn area excluded from the clip, so the clip
-      // changes made while drawing are kept past the state restore below.
-      bool bResetClip = args.ImageHasTransparency;
+      // Only opaque images have their drawn area excluded from the clip; that clip is kept past
+      // the state restore below, so later images do not paint over them.
+      bool bResetClip = !args.ImageHasTransparency;
 
       IGraphics g = args.Graphics;
       Drawing.Drawing2D.GraphicsState gs = g.Save();
@@ -322,7 +322,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.Internal
         if (bExcludeOutputFromClip)
         {
           Drawing.Drawing2D.ParallelogramF pm = new Drawing.Drawing2D.ParallelogramF(ptDest);
-          g.ExcludeClip(pm.ToRgn(g.DrawingFactory));
+          using (var rgn = pm.ToRgn(g.DrawingFactory))
+            g.ExcludeClip(rgn);
         }
       }
       finally
