@@ -50,7 +50,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRast
 			}
 
 			XmlDocument _doc = new XmlDocument();
-			_doc.Load(stream);
+			using(stream) {
+				_doc.Load(stream);
+			}
 
 			// User file path is
 			// LocalApplicationData\CompanyName\ProductName\ProductVersion\WMTSList.xml, so each
@@ -189,7 +191,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRast
 
 			#region Einlesen der Services
 
-			m_services = new List<PredefinedWmtsService>();
+			List<PredefinedWmtsService> _serviceList = new List<PredefinedWmtsService>();
 
             // Dienst einlesen
             foreach (XmlNode _node in _doc.SelectNodes("//wmts_config/wmts_services/wmts_service"))
@@ -215,11 +217,14 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRast
                         || (string.IsNullOrEmpty(_service.Caption)))
                     {
                         _captionNode = _node.SelectSingleNode("@caption_de");
-                        if (_captionNode == null)
+                        if (_captionNode == null && string.IsNullOrEmpty(_service.Caption))
                         {// wenn auch nichts auf Deutsch verfügbar ist, dann abbrechen
                             continue;
                         }
-                        _service.Caption = _captionNode.Value;
+                        if (_captionNode != null)
+                        {
+                            _service.Caption = _captionNode.Value;
+                        }
                     }
 
 
@@ -325,12 +330,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRast
 						_service.TileSystem = GetTileSystem(_tilesystemNode.Value);
 					}
 
-					m_services.Add(_service);
+					_serviceList.Add(_service);
 				}
 			}
 
 			#endregion
 
+			m_services = _serviceList;
 			return m_services;
 		}
 
