@@ -41,8 +41,10 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster.PredefinedRast
 			imageryServiceUrl = imageryServiceUrl + "&include=ImageryProviders";
 			XmlDocument _xmldoc = new XmlDocument();
 			try {
-				WebClient _wc = RequestHelper.CreateDefaultWebClient();
-				byte[] _response = _wc.DownloadData(imageryServiceUrl);
+				byte[] _response;
+				using(WebClient _wc = RequestHelper.CreateDefaultWebClient()) {
+					_response = _wc.DownloadData(imageryServiceUrl);
+				}
 				using(MemoryStream _ms = new MemoryStream(_response)) {
 					_xmldoc.Load(_ms);
 				}
