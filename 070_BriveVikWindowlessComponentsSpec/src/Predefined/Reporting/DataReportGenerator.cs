@@ -49,7 +49,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting
 				return string.Format("([{0}]) is null", columnName);
 
 			// Compares the column as text against the key's text form.
-			return string.Format("CStr([{0}])=\"{1}\"", columnName, equalsValue);
+			return string.Format("CStr([{0}])=\"{1}\"", columnName, equalsValue.ToString().Replace("\"", "\"\""));
 		}
 
 		#region IDataReportGenerator Members
