@@ -30,7 +30,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.Helper {
         private static bool Copy( string srcFileName, string destFileName ) {
             try {
                 var destinationFolder = Path.GetDirectoryName(destFileName);
-                if( !Directory.Exists(destinationFolder) ) {
+                if( !string.IsNullOrEmpty(destinationFolder) && !Directory.Exists(destinationFolder) ) {
                     Directory.CreateDirectory(destinationFolder);
                 }
                 File.Copy(srcFileName, destFileName);
