@@ -166,6 +166,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 			{
 				RaisePropertyChanging("DataSource");
 				m_dataSource = value;
+				_CurrentColumn = null;
 				RaisePropertyChanged("DataSource");
 			}
 		}
