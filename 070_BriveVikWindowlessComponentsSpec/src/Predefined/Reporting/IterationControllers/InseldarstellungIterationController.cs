@@ -525,7 +525,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
         /// <summary>
         /// Builds a filter from the keys of all elements except the one given. If no element has
         /// that key, the filter becomes null, which means no filter. Calls k.ToString, so every
-        /// element must have a key. The cached mapping is not invalidated here.
+        /// element must have a key. The cached mapping is invalidated afterwards.
         /// </summary>
         public void FilterAllExcept(object key)
         {
@@ -548,6 +548,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
             {
                 this.m_filter = null;
             }
+
+            this.InvalidateElementSelection();
         }
 
         protected void InvalidateElementSelection()
@@ -868,11 +870,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
             }
 
             this.m_maxElementExtent = new SizeF(0, 0);
-            // The loop runs over Count, which includes the whole-map page, and passes the loop
-            // value directly as an element index.
+            // The loop runs over Count, which includes the whole-map page, and maps each page
+            // to its element index.
             for (int n = 0; n < this.Count; n++)
             {
-                RectangleF bounds = this.InternalGetElementBounds((uint)n);
+                RectangleF bounds = this.InternalGetElementBounds(this.PageIndexToElementIndex(n));
                 // Inflate adds a twentieth on each side. Example: a 200x100 element counts as
                 // 220x110.
                 bounds.Inflate(bounds.Width / 20, bounds.Height / 20);
@@ -1366,7 +1368,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
 
         /// <summary>
         /// Returns -1 for out-of-range indexes without a mapping list. With a list, an index that
-        /// is not found gives IndexOf -1 plus the whole-map offset.
+        /// is not found also gives -1.
         /// </summary>
         protected int ElementIndexToPage(uint nElementIndex)
         {
@@ -1380,6 +1382,11 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
             }
 
             int nResult = this.PageIndexToElementIndexMapping.IndexOf(nElementIndex);
+            if (nResult < 0)
+            {
+                return -1;
+            }
+
             nResult += (int)this.FirstElementPageIndex;
             return nResult;
         }
