@@ -99,7 +99,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table.Internal
 					// Without a hosting control the glyph is sized to the cell height, so the
 					// cached font is recreated whenever the height changes.
 					if (s_windings == null || s_windings.Size != rc.Height)
+					{
+						var oldFont = (object)s_windings as IDisposable;
 						s_windings = new Font("Wingdings 2", rc.Height);
+						if (oldFont != null)
+							oldFont.Dispose();
+					}
 					e.Graphics.DrawString(s, s_windings, Brushes.Black, rc, s_sfCenter);
 				}
 				else
@@ -109,7 +114,12 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table.Internal
 						// With a control, the cached font follows the control's size and style so
 						// the glyph matches the surrounding text.
 						if (s_windings == null || s_windings.Size != ctl.Font.Size || s_windings.Style != ctl.Font.FromGDI().Style)
+						{
+							var oldFont = (object)s_windings as IDisposable;
 							s_windings = new Font("Wingdings 2", ctl.Font.Size, ctl.Font.FromGDI().Style);
+							if (oldFont != null)
+								oldFont.Dispose();
+						}
 						e.Graphics.DrawString(s, s_windings, br, rc, s_sfCenter);
 					}
 				}
