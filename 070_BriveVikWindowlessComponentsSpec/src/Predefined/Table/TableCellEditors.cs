@@ -48,6 +48,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 			if (e.Value==null) return;
 
 			CellFrameStyles theFrameStyle=(CellFrameStyles)e.Value;
+			Pen penLine=new Pen(Color.Brown, 1.6f);
 			var gs=e.Graphics.Save();
 			try
 				{
@@ -66,7 +67,6 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 				float fX=nWidth/6;
 				float fY=nHeight/4;
 
-				Pen penLine=new Pen(Color.Brown, 1.6f);
 				Pen penCell=Pens.Black;
 
 				e.Graphics.DrawLine(penCell, 1*fX, fY, 2*fX, fY);
@@ -112,6 +112,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 			finally
 				{
 				e.Graphics.Restore(gs);
+				penLine.Dispose();
 				}
 			}
 		}
@@ -701,8 +702,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 					e.Graphics.RestoreTransform(gsOld);
 					}
 
-				// Outside painting, mxCurrentPaint is null, so the display-style font and the
-				// Control service must not be requested then.
+				// Outside painting, mxCurrentPaint is null, so the display-style font must not be
+				// requested then, and the Control service keeps its default font.
 				mxCurrentPaint=null;
 
 				// Soll zus?tzlich als Text dargestellt werden?
@@ -871,7 +872,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
 					c.ForeColor=Tabelle.TextBrush.GetRepresentativeColor().ToGDI();
 					}
 
-				if (Tabelle.Font!=null)
+				if (Tabelle.Font!=null && mxCurrentPaint!=null)
 					{
 					float fSizePixels=mxCurrentPaint.TransformSize(Tabelle.Font.Size);
 					c.Font=new System.Drawing.Font(Tabelle.Font.FontFamily.Name, fSizePixels, (System.Drawing.FontStyle)Tabelle.Font.Style, System.Drawing.GraphicsUnit.Pixel);
