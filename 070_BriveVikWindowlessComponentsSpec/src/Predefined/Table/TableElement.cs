@@ -277,6 +277,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
                 if ((m_currentTextBrush == null) ||
                     (m_currentTextBrush.Color != TextColor))
                 {
+                    m_currentTextBrush?.Dispose();
                     m_currentTextBrush = new SolidBrush(TextColor);
                 }
 
@@ -1263,6 +1264,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
                 // The pixel font is derived from the current drawing transform on every paint, so
                 // zoom changes apply at once.
                 float size = e.Graphics.Transform.TransformSize(this.Font.Size);
+                m_pixFont?.Dispose();
                 m_pixFont = new Font(this.Font.FontFamily, size, this.Font.Style, GraphicsUnit.Pixel);
             }
 
@@ -1530,9 +1532,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Table
         /// </summary>
         public float GetCellPixelMargins(Matrix m)
         {
-            // The cache only looks at the matrix's X scale element. A different matrix with the
-            // same X scale returns the cached margin.
-            if (m_fLastScale == m.Elements[0])
+            // The cache looks at the matrix's X scale element and the margin validity. A different
+            // matrix with the same X scale returns the cached margin.
+            if (m_fLastScale == m.Elements[0] && m_bCellCoordMarginsValid)
             {
                 return m_lastCellPixelMargins;
             }
