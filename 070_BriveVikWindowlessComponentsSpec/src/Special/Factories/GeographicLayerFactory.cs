@@ -447,6 +447,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 
 			TraceHelper.Assert(!_tocken.IsCancellationRequested);
 			var pMaps = new _PhysicalMaps();
+			IPhysicalMap pending = null;
 			try
 			{
 				List<(ArgumentString, ArgumentDictionary)> liste = m_Connect.ExtractConnectionStrings();
@@ -461,6 +462,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 						continue;
 					}
 
+					pending = pmap;
 					args.Text = string.Format(Resources.FmtOeffneKartengrundlage, this.GetLayerDisplayName(_args.Item1));
 					// Integer percentage before the item is opened, e.g. the third of four sources
 					// reports 2 * 100 / 4 = 50.
@@ -488,6 +490,7 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 					// The last successfully opened source determines the default provider name.
 					pMaps.DefaultProviderName = providerName;
 					pMaps.Maps.Add(pmap);
+					pending = null;
 				}
 
 				// Maps are cached only after every source opened; a failure or cancellation leaves
@@ -502,6 +505,14 @@ namespace BriveVik.WindowlessComponents.Special.Special.Factories
 				args.Finished = true;
 				args.CancellationTokenSource?.Dispose();
 				args.CancellationTokenSource = null;
+				if (m_PhysicalMaps != pMaps)
+				{
+					pending?.Dispose();
+					foreach (IPhysicalMap map in pMaps.Maps)
+					{
+						map.Dispose();
+					}
+				}
 				fs?.RaiseProgressChanged(args);
 			}
 			this.DoTelemtryLogs();
