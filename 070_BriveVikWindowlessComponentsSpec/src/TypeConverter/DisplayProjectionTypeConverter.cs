@@ -202,12 +202,12 @@ namespace BriveVik.WindowlessComponents.Special.TypeConverter
         /// <summary>
         /// Builds an entry captioned with the "current" prefix and the base converter's name for
         /// the projection. Using the name of an equivalent base standard value gives a familiar
-        /// label. The new list replaces the cache and holds base standard values, not the display
-        /// list.
+        /// label. The new list replaces the cache and holds the display list below the new
+        /// entry.
         /// </summary>
         private string AddToStandardValues(BriveVik.Projection.SpatialReference ht)
         {
-            var projs = new List<BriveVik.Projection.SpatialReference>(base.GetStandardValues().Cast<BriveVik.Projection.SpatialReference>());
+            var projs = new List<BriveVik.Projection.SpatialReference>(GetStandardDisplayProjections());
 
             var settings = ht.SettingsCopy;
 
@@ -456,9 +456,8 @@ namespace BriveVik.WindowlessComponents.Special.TypeConverter
 
 		/// <summary>
 		/// Returns -1 unless the projection is transverse Mercator with a readable lon_0. An "E"
-		/// suffix is dropped before parsing. The rounding formula assumes nothing about zone
-		/// centers. Example: lon_0 9 gives (189/360)*60 = 31.5, which rounds to 32 with banker's
-		/// rounding.
+		/// suffix is dropped before parsing. The zone whose center lies nearest to lon_0 is
+		/// returned. Example: lon_0 9 gives (9+183)/6 = 32.
 		/// </summary>
 		public static int GetNearestUtmZone(BriveVik.Projection.SpatialReference ht)
 		{
@@ -485,7 +484,7 @@ namespace BriveVik.WindowlessComponents.Special.TypeConverter
 				return -1;
 			}
 
-			return (int)Math.Round((des + 180) / 360 * 60);
+			return (int)Math.Round((des + 183) / 6);
         }
 
 		private BriveVik.Projection.SpatialReference TransformToStandardProjection(BriveVik.Projection.SpatialReference ht, IEqualityComparer<BriveVik.Projection.SpatialReference> comparer)
