@@ -28,7 +28,7 @@ namespace BriveVik.WindowlessComponents.Special.TypeConverter
 			// Values that are not a Projection are handed to the base converter.
 			if (false == value is Projection.Projection)
 			{
-				return base.ConvertFrom(context, culture, value);
+				return base.ConvertTo(context, culture, value, destinationType);
 			}
             
 			Projection.Projection p = value as Projection.Projection;
@@ -62,7 +62,7 @@ namespace BriveVik.WindowlessComponents.Special.TypeConverter
 				// wins.
 				foreach (string item in projectionItems.Keys)
 				{
-					if (Projection.Projection.CheckEquivalent(projectionItems[item], srcLayerProj))
+					if (Projection.Projection.CheckEquivalent(projectionItems[item], srcLayerProjWithoutDefinitions))
 					{
 						keyOfPre = item;
 					}
