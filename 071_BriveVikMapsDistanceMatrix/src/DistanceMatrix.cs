@@ -101,7 +101,7 @@ namespace BriveVik.Maps.DistanceMatrix
 				windowLat = this.Informations.RasterLat * 2;
 			}
 
-			LookupByRasterizer r = new LookupByRasterizer(this.Range, rasterLon, rasterLon, windowLon, windowLat);
+			LookupByRasterizer r = new LookupByRasterizer(this.Range, rasterLon, rasterLat, windowLon, windowLat);
 			r.Populate(this.Coordinates);
 
 			return r;
