@@ -145,9 +145,14 @@ namespace BriveVik.Maps.DistanceMatrix
 
 			var beschreibungJson = JsonConvert.SerializeObject(distanceMatrix.Informations);
 
-			// CreateNew throws if the file exists, and output is never compressed, whatever the
-			// extension.
-			using (var bw = new BinaryWriter(File.Open(fileName, FileMode.CreateNew)))
+			// CreateNew throws if the file exists; output is compressed only for the .dmxz
+			// extension, matching the loader.
+			Stream writeStream = File.Open(fileName, FileMode.CreateNew);
+			if (Path.GetExtension(fileName) == ".dmxz")
+			{
+				writeStream = new GZipStream(writeStream, CompressionMode.Compress);
+			}
+			using (var bw = new BinaryWriter(writeStream))
 			{
 				bw.Write(CurrentVersion);
 				bw.Write(beschreibungJson);
