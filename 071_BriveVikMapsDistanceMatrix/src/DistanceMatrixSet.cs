@@ -71,7 +71,7 @@ namespace BriveVik.Maps.DistanceMatrix
             string json = File.ReadAllText(filename);
             var output = JsonConvert.DeserializeObject<OutputDescription>(json);
             AvailableMatrices = output.DistanceMatrices.Where(_dm => _dm.Content == contentFilter)
-                                .Select(_dm => new DistanceMatrixSet._Entry(_dm)).ToList();
+                                .Select(_dm => new DistanceMatrixSet._Entry(_dm) { CoordinateTransformation = this.CoordinateTransformation }).ToList();
 
             foreach (var am in this.AvailableMatrices)
             {
@@ -298,7 +298,21 @@ namespace BriveVik.Maps.DistanceMatrix
             }
         }
 
-        public CoordinateTransformation CoordinateTransformation { get => _coordinateTransformation; set => _coordinateTransformation = value; }
+        /// <summary>
+        /// Also passed on to every entry, so a set loaded before it is assigned transforms its matrices.
+        /// </summary>
+        public CoordinateTransformation CoordinateTransformation
+        {
+            get => _coordinateTransformation;
+            set
+            {
+                _coordinateTransformation = value;
+                foreach (var am in this.AvailableMatrices.Where(_am => _am.CoordinateTransformation != value))
+                {
+                    am.CoordinateTransformation = value;
+                }
+            }
+        }
 
         /// <summary>
         /// Only matrices already loaded are counted, so these totals do not trigger loading.
@@ -320,7 +334,7 @@ namespace BriveVik.Maps.DistanceMatrix
             if (this.AvailableMatrices.Count() == 1)
             {
                 this.AvailableMatrices.FirstOrDefault().EnsureLoad();
-                return AvailableMatrices.FirstOrDefault().Matrix.GetCentroid(coordinates);
+                return AvailableMatrices.FirstOrDefault().Matrix?.GetCentroid(coordinates);
             }
             CoordinateRange cr = new CoordinateRange();
             cr.Calculate((coordinates.Select(_wc => _wc.Coordinate)));
