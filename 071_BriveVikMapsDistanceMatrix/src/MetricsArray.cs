@@ -357,15 +357,15 @@ namespace BriveVik.Maps.DistanceMatrix
                     }
                 case MetricsStorageTypes.Integer:
                     {
-                        // Negative or too large values are not checked here; the cast truncates
-                        // toward zero.
-                        this._intArray[index] = (uint)(d / this.PreMultiplier);
+                        // Negative or too large values are not checked here; the value is rounded
+                        // to the nearest whole number.
+                        this._intArray[index] = (uint)Math.Round(d / this.PreMultiplier);
                         break;
                     }
                 case MetricsStorageTypes.Short:
                     {
                         // Only the Short format checks for overflow, after the uint cast.
-                        var val = (uint)(d / this.PreMultiplier);
+                        var val = (uint)Math.Round(d / this.PreMultiplier);
                         if (val > UInt16.MaxValue)
                         {
                             throw new OverflowException(String.Format("Dieser Wert kann im gewählten Storage-Typ {0} nicht gespeichert werden.", this.MetricsStorageType));
