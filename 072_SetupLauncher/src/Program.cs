@@ -71,23 +71,25 @@ namespace SetupLauncher
         /// Warn: Путь может содержать спец.символы.
         private static int Execute(string path, string[] arguments)
         {
-            Process process = new Process();
-            // The installer runs in the caller's current directory, not in the temporary folder,
-            // so relative paths in arguments keep their meaning.
-            process.StartInfo.WorkingDirectory = System.Environment.CurrentDirectory;
-            process.StartInfo.FileName = Path.Combine(path, Config.Program);
-            process.StartInfo.Arguments = GetArguments(arguments);
-
-            // Start blocks until the installer exits, so the folder is not deleted while it runs.
-            if (process.Start())
+            using (Process process = new Process())
             {
-                process.WaitForExit();
+                // The installer runs in the caller's current directory, not in the temporary folder,
+                // so relative paths in arguments keep their meaning.
+                process.StartInfo.WorkingDirectory = System.Environment.CurrentDirectory;
+                process.StartInfo.FileName = Path.Combine(path, Config.Program);
+                process.StartInfo.Arguments = GetArguments(arguments);
 
-                return process.ExitCode;
-            }
-            else
-            {
-                return process.ExitCode;
+                // Start blocks until the installer exits, so the folder is not deleted while it runs.
+                if (process.Start())
+                {
+                    process.WaitForExit();
+
+                    return process.ExitCode;
+                }
+                else
+                {
+                    return process.ExitCode;
+                }
             }
         }
 
@@ -112,7 +114,7 @@ namespace SetupLauncher
                 // An argument with spaces is quoted only if it has no quotes already; for example,
                 // C:\My Dir becomes "C:\My Dir".
                 if (arg.Contains(" ") && !arg.Contains("\""))
-                    sb.Append("\"" + arg + "\" "); // Если есть пробелы
+                    sb.Append("\"" + arg + new string('\\', arg.Length - arg.TrimEnd('\\').Length) + "\" "); // Если есть пробелы
                 else
                     sb.Append(arg + " ");
             }
