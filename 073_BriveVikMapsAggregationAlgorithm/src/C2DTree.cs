@@ -65,7 +65,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         public void insert(_CDmStdoDistTagedPoint p)
         {
             insert(p, proot, true);
-            // The count only ever grows; removeAll does not reset it.
+            // The count grows with each insert; removeAll resets it.
             count++;
         }
 
@@ -174,6 +174,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         public void removeAll()
         {
             removeAll(proot);
+            proot.fpt = null;
+            count = 0;
         }
 
         /// <summary>
@@ -272,7 +274,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
     }
 
     /// <summary>
-    /// A tree node. fpt is null only in the empty root or after removeAll in auto-delete mode.
+    /// A tree node. fpt is null only in the empty root, for example after removeAll.
     /// </summary>
     public class PointTreeKnoten
     {
