@@ -71,8 +71,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         }
 
         /// <summary>
-        /// The hash comes from the default string hash, while equality uses the replaceable
-        /// comparer; the two stay consistent only while that comparer is ordinal-like.
+        /// The hash comes from the replaceable comparer when it can hash, otherwise from the
+        /// default string hash; the latter stays consistent only while that comparer is ordinal-like.
         /// </summary>
         public override int GetHashCode()
         {
@@ -82,7 +82,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return 0;
             }
 
-            int iRet = s.GetHashCode();
+            IEqualityComparer eq = GetDefaultComparer() as IEqualityComparer;
+            int iRet = (eq != null) ? eq.GetHashCode(s) : s.GetHashCode();
             return iRet;
         }
 
@@ -148,9 +149,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 throw new InvalidOperationException("Kein DefaultComparer gesetzt");
             }
-            // Only a result of exactly -1 counts as less. Comparers that return other negative
-            // values make this false.
-            return GetDefaultComparer().Compare(aid1.m_str, aid2.m_str) == -1;
+            // Any negative result counts as less.
+            return GetDefaultComparer().Compare(aid1.m_str, aid2.m_str) < 0;
         }
 
         public static bool operator >(CAlphanumericAreaID aid1, CAlphanumericAreaID aid2)
@@ -159,12 +159,11 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 throw new InvalidOperationException("Kein DefaultComparer gesetzt 1");
             }
-            return GetDefaultComparer().Compare(aid1.m_str, aid2.m_str) == 1;
+            return GetDefaultComparer().Compare(aid1.m_str, aid2.m_str) > 0;
         }
 
         /// <summary>
-        /// Both operands are dereferenced, so comparing against a null reference throws instead of
-        /// returning false.
+        /// A null reference equals only another null reference.
         /// </summary>
         public static bool operator ==(CAlphanumericAreaID aid1, CAlphanumericAreaID aid2)
         {
@@ -172,6 +171,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 throw new InvalidOperationException("Kein DefaultComparer gesetzt 2");
             }
+            if (ReferenceEquals(aid1, aid2))
+                return true;
+            if (ReferenceEquals(aid1, null) || ReferenceEquals(aid2, null))
+                return false;
             return GetDefaultComparer().Compare(aid1.m_str, aid2.m_str) == 0;
         }
 
@@ -181,7 +184,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 throw new InvalidOperationException("Kein DefaultComparer gesetzt 3");
             }
-            return GetDefaultComparer().Compare(aid1.m_str, aid2.m_str) != 0;
+            return !(aid1 == aid2);
         }
 
         // -------------------------------------
