@@ -332,6 +332,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 		}
         public bool FindByKey(CGeoEbene ebene, UInt32 area, StandortArray result)
         {
+			if (ToStrukturIndex(ebene) < 0)
+				return false;
+
 			CAreaID aid = GetAreaID(ebene, area);
 
             return FindByKey(ebene, aid, result);
@@ -527,9 +530,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 		/// </summary>
 		public void DeleteLocationObjects()
 		{
-		    // Drops the cache entirely rather than emptying it. Any later lookup or Add on this
-		    // instance fails on the null dictionary.
-		    m_locationGarbageCollector = null;
+		    // Empties the cache. Later lookups or Adds on this instance rebuild it.
+		    m_locationGarbageCollector.Clear();
 		}
 
 		public void Dispose()
