@@ -38,6 +38,11 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 	    public void Initialize(string strKeyColumn, CDistManDoc pDoc, ITypedList dataTable, IGeographicStructure ebeneDerDaten)
 	    {
 		    m_pDoc = pDoc;
+            // Columns bound to an earlier, different table are dropped. With the same table the
+            // columns are appended again; FindSpalte keeps finding the first ones, whose
+            // aggregation modes and indices callers already hold.
+            if (m_dataTable != dataTable)
+                this.m_Spalten.Clear();
 		    m_dataTable = dataTable;
             m_strKeyColumn = strKeyColumn;
 
@@ -67,7 +72,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
             // add all columns to db
             PropertyDescriptorCollection properties = m_dataTable.GetItemProperties(null);
-            // Columns are appended, so calling Initialize twice duplicates them.
+            m_pKeyColumn = null;
             foreach (PropertyDescriptor p in properties)
             {
                 string col = p.Name;
