@@ -48,7 +48,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 		    switch (m_aggMode)
 		    {
 			    case AGGMODES.AGGMODE_COUNT:
-				    return CanGetAsDouble(value) ? 1.0 : 0.0;
+				    // Any value counts here, text included, even when it is not a number.
+				    return (value is IConvertible) ? 1.0 : 0.0;
 			    case AGGMODES.AGGMODE_ANZAHLBAUSTEINE:
 				    return 1.0;
 			    case AGGMODES.AGGMODE_NUMBERWITHSPECIFICATTRIBUTE:
@@ -290,10 +291,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 		    if(wert.GetType() == typeof(Double))
 			    return true;
 
-		    // Any IConvertible, including strings, counts as usable even when its conversion later
-		    // fails.
+		    // Any IConvertible, including strings, counts as usable only when its conversion
+		    // succeeds.
 		    IConvertible con = wert as IConvertible;
-		    return (con != null);
+		    if (con == null)
+			    return false;
+		    try
+		    {
+			    con.ToDouble(null);
+			    return true;
+		    }
+		    catch (System.Exception)
+		    {
+			    return false;
+		    }
 	    }
 
 	    private double GetAsDouble(Object wert)
@@ -312,8 +323,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 }
                 catch (System.Exception)
                 {
-                    // A failed conversion, such as non-numeric text, yields 0, which is then
-                    // summed or cached as a valid value.
+                    // A failed conversion, such as non-numeric text, yields 0. Callers check
+                    // CanGetAsDouble first, so such values are marked absent instead.
                     return 0;
                 }
             }
