@@ -210,6 +210,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
 			m_sh.Assignment.BeginComplexAssignment( pEbeneTo.GetStruktur() );
 			bool bRet = true;
+			bool bLoopCompleted = false;
 			try
 			{
 				for( int i = 0; i < idxsFrom.Count; ++i )
@@ -218,6 +219,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 					uint dwAreaOnEbene = idxsFrom[i];
 					bRet &= InternalDoZuordnung( dwAreaOnAssignEbene, pEbeneTo, dwAreaOnEbene, pEbeneFrom, true );
 				}
+				bLoopCompleted = true;
 			}
 			finally
 			{
@@ -228,6 +230,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 				catch( Exception )
 				{
 					bRet = false;
+					if( bLoopCompleted )
+						throw;
 				}
 			}
 
