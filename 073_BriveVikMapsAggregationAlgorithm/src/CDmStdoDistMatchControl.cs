@@ -32,8 +32,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         List<uint> m_gebMapping = new List<uint>();
         /// <summary>
-        /// Caches point-to-customer lookups, including misses stored as uint.MaxValue; writes are
-        /// locked, reads are not.
+        /// Caches point-to-customer lookups, including misses stored as uint.MaxValue; reads and
+        /// writes are locked.
         /// </summary>
         private Dictionary<PointF, uint> m_areaFromPoint = new Dictionary<PointF, uint>();
         C2DTree m_2dtree = new C2DTree();
@@ -52,9 +52,12 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         private uint GetAreaFromPoint(PointF fpt)
         {
             uint gebIdx;
-            if (m_areaFromPoint.TryGetValue(fpt, out gebIdx))
+            lock (m_areaFromPoint)
             {
-                return gebIdx;
+                if (m_areaFromPoint.TryGetValue(fpt, out gebIdx))
+                {
+                    return gebIdx;
+                }
             }
 
             gebIdx = m_pEbene.AreaFromPoint(fpt);
@@ -171,8 +174,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // 15. Each loop triples the box size around the same centre.
             while (pts.GetCount() < Math.Min(m_gebietsmittelpunkte.GetSize() / HEURIST_PROZNACHBARN, HEURIST_MINNACHBARN))
             {
-                // Called again on every pass with the same list, so points found earlier may
-                // appear more than once.
+                // The list is emptied before each pass, so every point appears only once.
+                pts.Clear();
                 m_2dtree.getPointsInRect(rect, pts);
                 rect.Inflate(rect.Width, rect.Height);
             }
@@ -222,8 +225,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         {
             double dist = SimpleDistanz(fpt1, fpt2);
             // Two points in the same customer area count as 100 times closer; points outside any
-            // customer area both map to uint.MaxValue and also match.
-            if (GetAreaFromPoint(fpt1) == GetAreaFromPoint(fpt2))
+            // customer area map to uint.MaxValue and never match.
+            uint area1 = GetAreaFromPoint(fpt1);
+            if (area1 != uint.MaxValue && area1 == GetAreaFromPoint(fpt2))
             {
                 dist /= 100.0;
             }
