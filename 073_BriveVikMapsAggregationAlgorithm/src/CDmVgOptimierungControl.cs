@@ -346,7 +346,7 @@ internal class CDmVgOptimierungControl : IVGOptimierung
 
     public virtual void SetStandortPos(uint dw, PointF fpt)
     {
-        standorte[(int)dw] = new CFPointWithWeight(fpt);
+        standorte[(int)dw] = new CFPointWithWeight(fpt) { gewicht = standorte[(int)dw].gewicht };
         if (pHierarchieEbene != null)
         {
             // Hierarchy Cache aktualisieren
@@ -1133,7 +1133,7 @@ internal class CDmVgOptimierungControl : IVGOptimierung
             else
                 sorter[(int)dw].sort1 = currStreifenNr;
 
-            if (currStreifenNr % 2 == 1)
+            if (currStreifenNr % 2 != 0)
                 sorter[(int)dw].sort2 = bndRect.Right - GetStandortPos(dw).X;
             else
                 sorter[(int)dw].sort2 = GetStandortPos(dw).X;
@@ -1501,7 +1501,7 @@ internal class CDmVgOptimierungControl : IVGOptimierung
             // candidate set.
             List<uint> zuordnungMitArbeiterInt = new List<uint>();
 
-            zuordnungMitArbeiterInt.SetSize(GetKundeCount(), 1);
+            zuordnungMitArbeiterInt.SetSize(0, GetKundeCount());
             for (uint kundeInt = 0; kundeInt < GetKundeCount(); kundeInt++)
                 zuordnungMitArbeiterInt.Add(kundeInt);
 
@@ -1551,7 +1551,7 @@ internal class CDmVgOptimierungControl : IVGOptimierung
 
             double kapaVergeben = 0;
             int i;
-            double kapa = dMaxPotenzial * GetStandortWeight(dwMitarbeiterID);
+            double kapa = dMaxPotenzial * GetStandortWeight(dwMitarbeiterID) * dAdditionalAllowedFactor;
             double maxDist = 0.0;
 
             uint nOverLimitem = 0;
