@@ -198,7 +198,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
         private static float RndOr0(bool x)
         {
-            return x ? (float) (new Random().NextDouble() % 360d) : 0f;
+            return x ? (float) (new Random().NextDouble() * 360d) : 0f;
         }
 
         private static float GetLumenOffset(int n)
@@ -342,6 +342,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         public void ResetSubcolors()
         {
             m_subColorCounts.Clear();
+            m_subColorCountsClr.Clear();
         }
 
         public float GetSaturation()
@@ -407,7 +408,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
                 if (fixedColor != Color.Empty)
                 {
-                    fHueNextPhase[i] = fixedColor.GetSaturation();
+                    fHueNextPhase[i] = fixedColor.GetHue();
                     _fLum[i] = fixedColor.GetBrightness();
                 }
             }
@@ -504,7 +505,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 if (bBreakAll)
                     break;
                 uint h = fhs[i].dw;
-                fSat = m_fSaturation;
+                _fSat[h] = m_fSaturation;
                 Color fixedColor = ne.GetFixedColor(h);
                 if (fixedColor != Color.Empty)
                     continue;
@@ -536,15 +537,18 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     if (nLighter >= nDarker)
                     {
                         _fLum[h] += 0.05f;
-                        fSat += 0.05f;
+                        _fSat[h] += 0.05f;
                     }
                     else if (nLighter < nDarker)
                     {
                         _fLum[h] -= 0.05f;
-                        fSat -= 0.05f;
+                        _fSat[h] -= 0.05f;
                     }
                 }
             }
+
+            if (bBreakAll)
+                return;
 
             farben = new Color[dwAnzGebiete];
 
@@ -562,7 +566,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 if (fHueNextPhase[i] < 0)
                     fHueNextPhase[i] += 360f;
 
-                farben[i] = Color.FromHLS(fHueNextPhase[i], Force(_fLum[i], 0f, 1f), Force(fSat, 0f, 1f));
+                farben[i] = Color.FromHLS(fHueNextPhase[i], Force(_fLum[i], 0f, 1f), Force(_fSat[i], 0f, 1f));
             }
 
             fHueNextPhase = null;
