@@ -897,7 +897,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         public void InvalidateNeighbours()
         {
             if (m_pNachbarschaftscache!=null)
-                m_pNachbarschaftscache.Clear();
+                m_pNachbarschaftscache = null;
 
             CGeoEbeneExt eOut = GetGroebereEbene();
 
