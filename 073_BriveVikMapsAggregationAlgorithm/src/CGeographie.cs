@@ -87,7 +87,7 @@ public class CGeographie : IDisposable
     /// </summary>
     public int GeoIDToStructureIndex(int dw)
     {
-        return this.m_sh.Structures.Length - dw;
+        return this.m_ebenen.Count - dw;
     }
 
     public int StructureIndexToGeoID(int dw)
