@@ -111,7 +111,7 @@ public class CProgress
     {
         m_bFinished = false;
         m_dwMaxProgressValue = dwNewValue;
-        m_dwProgressValue = Math.Min(dwNewValue, m_dwMaxProgressValue);
+        m_dwProgressValue = Math.Min(m_dwProgressValue, m_dwMaxProgressValue);
         this.UpdateProgress();
     }
 
