@@ -504,13 +504,13 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             double num14 = num10 * this.poptcontrol.GetGeomArithFaktor() + num11 * (1.0 - this.poptcontrol.GetGeomArithFaktor());
             // The acceptance tolerance halves with each iteration. It is 20 at iteration 0 and
             // 0.625 at iteration 5, so later iterations accept only small losses.
-            double num15 = Math.Max(20.0 / (double)(1 << nLoop), 0.0);
+            double num15 = Math.Max(20.0 / Math.Pow(2.0, nLoop), 0.0);
             bool flag4 = num11 > -num15 && num10 > -num15;
             flag4 |= (num12 > 1.5 && (num6 - num7) / this.m_dSumme > -0.01);
             flag4 |= (num13 > 1.5 && (num6 - num7) / this.m_dSumme > -0.5);
             // Besides staying within the tolerance, at least one measure must show a gain.
             // Otherwise the split is reverted.
-            bool flag5 = num10 > 0.0 || num11 > 0.0 || num12 > 0.0;
+            bool flag5 = num10 > 0.0 || num11 > 0.0 || num12 > 1.0;
             this.LOG("Toleranz=" + num15.ToString() + "\n");
             this.LOG("prozDist=" + num11.ToString() + "\n");
             this.LOG("prozValue=" + num10.ToString() + "\n");
@@ -616,7 +616,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     }
                     // When no reference site was found the distance is still MaxValue. Using 1
                     // then makes the score the customer weight alone.
-                    if (num4 == 3.4028234663852886E+38)
+                    if (num4 == double.MaxValue)
                     {
                         num4 = 1.0;
                     }
@@ -755,7 +755,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
 
                 // Each thread keeps its own best candidate. The final delegate merges these under
-                // the Parallel.For lock, so dDistMin and dwGewinner are written by one thread at a
+                // a lock, so dDistMin and dwGewinner are written by one thread at a
                 // time.
                 Parallel.For(0, this.poptcontrol.GetKundeCount(), parallelOptions, () => new ThreadWinner(), (i1, loop, data) =>
                 {
@@ -775,6 +775,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 },
                 (x) =>
                 {
+                    lock (this.sync)
                     if (dDistMin > x.Min)
                     {
                         dDistMin = x.Min;
@@ -809,6 +810,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     },
                     (x) =>
                     {
+                        lock (this.sync)
                         if (dDistMin > x.Min)
                         {
                             dDistMin = x.Min;
@@ -1160,6 +1162,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 num3 = vCusDist[i];
                 CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                if (cVGOptKunde.tmpZugeteilt) continue;
                 TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
                 bool flag = i <= num4;
                 flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
