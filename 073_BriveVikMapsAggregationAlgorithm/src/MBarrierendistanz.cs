@@ -156,11 +156,12 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 }
             }
             // The last layer with projection settings sets the target system for all barriers.
-            // Changing it does not reset the cached projection, which may still map into the
-            // earlier target.
+            // Changing it resets the cached projection, so it is built again for the new target.
             if (layer.ProjectionSettings != null)
             {
                 m_lastDstProjectionSettings = layer.ProjectionSettings;
+                m_lastSrcProjectionSettings = null;
+                m_lastProjection = null;
             }
         }
         /// <summary>
