@@ -62,7 +62,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         public void Dispose()
         {
             // Clears the site copies first, since that step still needs the wizard.
-            DeleteTmpLocations();
+            if (m_optWizard != null)
+                DeleteTmpLocations();
 
             m_optWizard = null;
         }
