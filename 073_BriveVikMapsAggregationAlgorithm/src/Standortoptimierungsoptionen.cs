@@ -65,8 +65,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             }
 
             // This loop includes the layer count itself as an index, while matching stops one
-            // below it. Layer indices are appended on every call, so repeated calls add
-            // duplicates.
+            // below it. The layer list is rebuilt on every call.
+            m_pEbenen.Clear();
             for (int i = 1; i <= DistManDoc.GetGeo().GetAreaEbenenCount(); i++)
             {
                 CGeoEbene pEbene = DistManDoc.GetGeo().GetEbene(i);
