@@ -74,6 +74,6 @@ public class BindingDescriptor {
     }
 
     public override int GetHashCode() {
-        return base.GetHashCode();
+        return (FromName, ToName, FromProp, ToProp).GetHashCode();
     }
 }
