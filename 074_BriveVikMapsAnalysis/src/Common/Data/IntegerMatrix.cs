@@ -273,9 +273,9 @@ public class IntegerMatrix {
 
             // Rows whose two mirrored positions are both off the grid are skipped.
             if (isValidY0 || isValidY1) {
-                // The vertical offset is put on the horizontal scale. Example: g 10, width 200,
-                // height 100 gives 20.
-                int xForG = (int)(g * circleWidth / (circleHeight));
+                // The vertical offset stays on the vertical scale of the half height a; the
+                // column offset is scaled by height/width below.
+                int xForG = g;
 
                 // Half-width of the ellipse in row g: b * sqrt(1 - g²/a²). Example: a 50, b 100, g
                 // 30 gives 100 * 80 / 100 = 80. The a == 0 check avoids dividing by zero for
@@ -311,8 +311,9 @@ public class IntegerMatrix {
                             if (hDivisor > 1 && x % hDivisor > 0 && lastUsedValue != int.MaxValue) {
                                 lvalue = lastUsedValue;
                             } else if (WeightingMode == WeightingMode.WeightLinearDegressive || WeightingMode == WeightingMode.WeightQuadraticDegressive) {
-                                int xyMal100Squared = x * x + xForG * xForG;
-                                int xyMal100SquaredSqrtMal100 = GetSqrtMal100(xyMal100Squared * 100);
+                                long xScaled = (long)x * circleHeight / circleWidth;
+                                long xyMal100Squared = xScaled * xScaled + (long)xForG * xForG;
+                                int xyMal100SquaredSqrtMal100 = (int)GetSqrtMal100(xyMal100Squared * 100);
 
                                 int valueToUse = aTimes100 - xyMal100SquaredSqrtMal100;
                                 if (valueToUse < 0) {
