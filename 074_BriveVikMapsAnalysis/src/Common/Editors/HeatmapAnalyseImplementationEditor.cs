@@ -53,6 +53,7 @@ namespace BriveVik.Maps.Analysis.Common.Editors
 				m_perfAmpel.Dock = DockStyle.Bottom;
 				m_perfAmpel.BackColor = System.Drawing.SystemColors.Window;
 				m_perfAmpel.BorderStyle = BorderStyle.FixedSingle;
+				_currentExecutionTime = -1;
 				CurrentExecutionTime = 0;
 
 				pkl.Controls.Add(m_perfAmpel);
