@@ -66,10 +66,12 @@ namespace BriveVik.Maps.Analysis.Common
       protected override bool InternalContains(PointF pt)
       {
 
-         var sqDist = pt.SquareDistanceTo(GetCenter());
-         // Compares against lat radius times lon radius, which is the exact squared radius only
-         // when both axes are equal.
-         var contains = sqDist < RadiusCoord.latitude * RadiusCoord.longitude;
+         var center = GetCenter();
+         // Normalises each axis by its own radius, so the test matches the drawn ellipse.
+         var rc = RadiusCoord;
+         var dx = (pt.X - center.X) / rc.longitude;
+         var dy = (pt.Y - center.Y) / rc.latitude;
+         var contains = dx * dx + dy * dy < 1;
 
          return contains;
       }
