@@ -43,7 +43,7 @@ namespace BriveVik.Maps.Analysis.Common.HeatmapAnalyseImplementation
         private float MaxDistance
         {
             get; set;
-        }
+        } = (float)Math.Sqrt(1f * 1f + 1f * 1f);
 
         public SpatialReference ProjectionSettings
         {
