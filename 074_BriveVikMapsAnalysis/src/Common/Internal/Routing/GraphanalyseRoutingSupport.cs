@@ -62,6 +62,7 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
             if (Properties != null)
                 Properties.PropertyChanged -= GraphanalyseImplementation_PropertyChanged;
             CancelAllPendingIsolines(clearCache: true);
+            Unuse();
         }
 
         public GraphanalyseImplementation GraphanalyseImplementation { get; private set; }
@@ -262,16 +263,16 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
         /// <summary>
         /// With clearCache, every result is dropped. Without it, Finished and Error entries are
         /// kept, so failed requests are not queued again on the next lookup. If no worker exists,
-        /// this returns without touching the cache.
+        /// only the cache is handled.
         /// </summary>
         public void CancelAllPendingIsolines(bool clearCache)
         {
-            if (_isoPrv == null)
-                return;
-
-            _isoPrv.RemoveAllRequests();
-            if (clearCache)
-                _isoPrv.Cancelled = false;
+            if (_isoPrv != null)
+            {
+                _isoPrv.RemoveAllRequests();
+                if (clearCache)
+                    _isoPrv.Cancelled = false;
+            }
 
             if (_polygons != null)
             {
@@ -363,8 +364,8 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
         }
 
         /// <summary>
-        /// PolygonData is written only when the cache is non-empty, a last reference is known and
-        /// the mode is not NoSave.
+        /// PolygonData is written only when the cache or the loaded replacements are non-empty, a
+        /// last reference is known and the mode is not NoSave.
         /// </summary>
         public void WriteXml(XmlWriter writer)
         {
@@ -377,18 +378,27 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
 
             w.WriteBaseClass();
 
-            if (_polygons != null && !_polygons.IsEmpty() && _lastSpatialReference != null && ResultPersistance != ResultPersistanceModes.NoSave)
+            if (((_polygons != null && !_polygons.IsEmpty()) || (_polygonReplacements != null && !_polygonReplacements.IsEmpty())) && _lastSpatialReference != null && ResultPersistance != ResultPersistanceModes.NoSave)
             {
                 var pieces = new SerializableList<SerializedItem>();
 
                 // Only one reference is stored and ReadXml assigns it to every item, so each route
                 // is first brought into _lastSpatialReference.
-                foreach (var kv in _polygons.Where(_e => _e.Value.Route != null).ToArray())
+                foreach (var kv in (_polygons?.Where(_e => _e.Value.Route != null) ?? Enumerable.Empty<KeyValuePair<BriveVik.GeocoderService.Models.Routing.RouteRequest, RouteSettings>>()).ToArray())
                 {
                     // Just to make sure we're saving the correct reference.
                     EnsureProjection(kv.Value, _lastSpatialReference);
                     var serializedItem = new SerializedItem(kv.Key, kv.Value);
                     pieces.Add(serializedItem);
+                }
+
+                if (_polygonReplacements != null)
+                {
+                    foreach (var kv in _polygonReplacements.Where(_e => _e.Value.Route != null && (_polygons == null || !_polygons.ContainsKey(_e.Key) || _polygons[_e.Key].Route == null)).ToArray())
+                    {
+                        EnsureProjection(kv.Value, _lastSpatialReference);
+                        pieces.Add(new SerializedItem(kv.Key, kv.Value));
+                    }
                 }
 
                 var serializer = new XmlSerializableSerializer<SerializableList<SerializedItem>>();
