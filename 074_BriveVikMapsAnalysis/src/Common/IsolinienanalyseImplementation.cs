@@ -345,7 +345,7 @@ namespace BriveVik.Maps.Analysis.Common
                     }
                 }
 
-                if (_polygonReplacements != null)
+                if (_polygonReplacements != null && settings.State != CalculationState.Finished)
                 {
                     // For a new key the returned value is taken from the replacements, not from
                     // the freshly queued entry. The queued entry stays in _polygons and takes over
@@ -566,15 +566,12 @@ namespace BriveVik.Maps.Analysis.Common
         /// <param name="clearCache">Gibt an, ob der eingangsseitige Cache geleert werden soll oder nicht.</param>
         public void CancelAllPendingIsolines(bool clearCache)
         {
-            if (_isoPrv == null)
-                return;
-
             // Cancel all pending requests.
-            _isoPrv.RemoveAllRequests();
+            _isoPrv?.RemoveAllRequests();
 
             // Resetting Cancelled only on a full clear lets the worker accept new requests after a
             // settings change. A partial cancel from RunFinished leaves the flag as it is.
-            if (clearCache)
+            if (clearCache && _isoPrv != null)
             {
                 _isoPrv.Cancelled = false;
             }
@@ -884,7 +881,7 @@ namespace BriveVik.Maps.Analysis.Common
             {
                 var trackpoints = new List<PointF>();
 
-                var center = new PointF(bounds.Width / 2, bounds.Height / 2);
+                var center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
                 var osize = Math.Min(bounds.Width / 2, bounds.Height / 2);
 
                 double[] variance = new double[] { 1, 0.6, 1, 0.4, 0.9, 0.4, 0.9, 0.5, 1 };
