@@ -55,6 +55,7 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel.Internal
 				_quadtree.Dispose();
 				_quadtree = null;
 			}
+			_bounds = null;
 		}
 
 		/// <summary>
