@@ -244,6 +244,9 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
                 return geoElem.GetBounds();
             }
             RectangleF r = hb.GetHeuristicMaxBounds();
+            if ( r.IsEmpty ) {
+                return geoElem.GetBounds();
+            }
             return r;
         }
         
@@ -353,11 +356,10 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
 
                 VirtualGeoElementPaintArgs args = new VirtualGeoElementPaintArgs( i, g, DrawObjectAspects.DrawAll );
                 IShapeOutputDisplaySettings displaySettings = GetDisplaySettings( args );
-                // A null display-settings result ends the whole draw, not just this element, so
-                // later elements are not painted. The mask saved by ApplyMask is then not restored
-                // here.
+                // A null display-settings result skips only this element; later elements are still
+                // painted and the mask saved by ApplyMask is restored at the end.
                 if ( displaySettings == null ) {
-                    return;
+                    continue;
                 }
 
                 GraphicsState gsMaskScope = null;
