@@ -113,18 +113,18 @@ namespace BriveVik.Maps.Analysis.Common
             var graphic = args.DrawingFactory.CreateGraphics(bmp);
             var panner = new Drawing.Pen(this.ColorGrid, 0);
             var iBrush = 0;
-            // ix and iy run from 0 to 3 inclusive, so 16 cells of a third of the square each are
-            // drawn. The last row and column start at the square's right and bottom edge.
+            // ix and iy run from 0 to 3 inclusive, so 16 cells of a quarter of the square each are
+            // drawn. The last row and column end at the square's right and bottom edge.
             for (var ix = 0; ix <= 3; ++ix)
             {
-                var x = squareSize.Left + ((squareSize.Width * ix) / 3);
+                var x = squareSize.Left + ((squareSize.Width * ix) / 4);
                 for (var iy = 0; iy <= 3; ++iy)
                 {
-                    var y = squareSize.Top + ((squareSize.Height * iy) / 3);
+                    var y = squareSize.Top + ((squareSize.Height * iy) / 4);
                     // The modulo repeats the colours once the classes run out. Example: with 7
                     // classes, the 8th cell uses class 0 again.
-                    graphic.FillRectangle(myKlf[iBrush++ % myKlf.Count].farbe, x, y, squareSize.Width / 3, squareSize.Height / 3);
-                    graphic.DrawRectangle(panner, x, y, squareSize.Width / 3, squareSize.Height / 3);
+                    graphic.FillRectangle(myKlf[iBrush++ % myKlf.Count].farbe, x, y, squareSize.Width / 4, squareSize.Height / 4);
+                    graphic.DrawRectangle(panner, x, y, squareSize.Width / 4, squareSize.Height / 4);
                 }
             }
 
@@ -266,7 +266,7 @@ namespace BriveVik.Maps.Analysis.Common
         {
             get
             {
-                // With no geographic area yet, the getter reports 0. The setter has no such guard.
+                // With no geographic area yet, the getter reports 0 and the setter does nothing.
                 if (this.m_lastGeographicArea == null)
                 {
                     return 0;
@@ -277,6 +277,11 @@ namespace BriveVik.Maps.Analysis.Common
 
             set
             {
+                if (this.m_lastGeographicArea == null)
+                {
+                    return;
+                }
+
                 this.GridWidth = this.m_lastGeographicArea.Viewport.Width / value;
             }
         }
@@ -297,6 +302,11 @@ namespace BriveVik.Maps.Analysis.Common
 
             set
             {
+                if (this.m_lastGeographicArea == null)
+                {
+                    return;
+                }
+
                 this.GridHeight = this.m_lastGeographicArea.Viewport.Height / value;
             }
         }
