@@ -81,14 +81,13 @@ namespace BriveVik.Maps.Analysis.Common
                 throw new Exception("Called FindCell without setting RasterWidth before");
             }
 
-            // Subtracting half a cell before rounding turns rounding into a floor, apart from
-            // exact cell edges, where banker's rounding picks the even neighbour. Example: pivot
-            // 0, width 10: x = 17 gives 1.2, which rounds to 1; x = 15 gives 1.0, which is 1; x =
-            // 25 gives 2.0, which is 2.
+            // Flooring the offset divided by the cell size gives the cell index; exact cell edges
+            // belong to the cell that starts there. Example: pivot 0, width 10: x = 17 gives 1.7,
+            // which floors to 1; x = 10 gives 1.0, which is 1; x = 25 gives 2.5, which is 2.
             return new RasterLocation
                         {
-                            X = (int)Math.Round((fpt.X - this.Pivot.X - (this.RasterWidth.Width / 2)) / this.RasterWidth.Width),
-                            Y = (int)Math.Round((fpt.Y - this.Pivot.Y - (this.RasterWidth.Height / 2)) / this.RasterWidth.Height)
+                            X = (int)Math.Floor((fpt.X - this.Pivot.X) / this.RasterWidth.Width),
+                            Y = (int)Math.Floor((fpt.Y - this.Pivot.Y) / this.RasterWidth.Height)
                         };
         }
 
