@@ -166,7 +166,23 @@ namespace BriveVik.Maps.Analysis.Common.Services
 			// Backdate the last error tick by the full interval, so the first error of a run is
 			// reported at once.
 			_ExceptionTick = Environment.TickCount - _ExceptionDuration;
-			_CurrentTask = Task.Run(CalcAsync);
+			// A new run waits until a cancelled previous run has finished, so runs never overlap.
+			var previousTask = _CurrentTask;
+			_CurrentTask = Task.Run(async () =>
+			{
+				if (previousTask != null)
+				{
+					try
+					{
+						await previousTask;
+					}
+					catch (Exception)
+					{
+						// The outcome of the previous run is not of interest here.
+					}
+				}
+				await CalcAsync();
+			});
 		}
 
 		/// <summary>
@@ -194,8 +210,9 @@ namespace BriveVik.Maps.Analysis.Common.Services
 			var _tokenSource1 = _TokenSource;
 			_tokenSource1?.Cancel();
 
-			_TokenSource = new CancellationTokenSource();
-			CancellationToken cancelToken = _TokenSource.Token;
+			var tokenSource = new CancellationTokenSource();
+			_TokenSource = tokenSource;
+			CancellationToken cancelToken = tokenSource.Token;
 
 			int _countProcessed = 0;
 			int _runCount = 0;
@@ -270,10 +287,6 @@ namespace BriveVik.Maps.Analysis.Common.Services
 						return;
 					}
 
-					// Clearing the source means a later RemoveAllRequests does not cancel this
-					// finished batch.
-					_TokenSource = null;
-
 					_countProcessed += items.Count;
 
 					FireResultsAvailable(items, cancelToken);
@@ -296,8 +309,15 @@ namespace BriveVik.Maps.Analysis.Common.Services
 				// Items still held here were taken but not delivered because of cancel, disable or
 				// error; they go back to the end of the queue.
 				ReaddRequests(items);
+				// Only this loop's own source is cleared, so a later run does not cancel results
+				// already posted.
+				Interlocked.CompareExchange(ref _TokenSource, null, tokenSource);
 				// Cleared before RunFinished, so a handler that adds requests can start a new run.
-				Interlocked.Exchange(ref _Running, 0);
+				// A cancelled loop leaves it alone, since a newer run may already hold it.
+				if (!cancelToken.IsCancellationRequested)
+				{
+					Interlocked.Exchange(ref _Running, 0);
+				}
 
 				if (bFiredRunStarted)
 				{
@@ -464,8 +484,17 @@ namespace BriveVik.Maps.Analysis.Common.Services
         
     	void FireRunStarted()
     	{
-    		RunStarted?.Invoke(this, EventArgs.Empty);
-    		_Context?.Post(val => StartProgress(ActionText), null);
+    		var context = _Context;
+    		if (context == null)
+    		{
+    			RunStarted?.Invoke(this, EventArgs.Empty);
+    			return;
+    		}
+    		context.Post(val =>
+    		{
+    			RunStarted?.Invoke(this, EventArgs.Empty);
+    			StartProgress(ActionText);
+    		}, null);
     	}
 
 	    void ReportProgress(int processed, int total)
