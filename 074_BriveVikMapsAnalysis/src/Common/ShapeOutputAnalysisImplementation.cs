@@ -169,13 +169,13 @@ namespace BriveVik.Maps.Analysis.Common
 
 		/// <summary>
 		/// Converts the screen line width to world units for g: the width is read in inches,
-		/// changed from points to pixels at g.DpiX, then divided by the x scale of g.Transform. For
+		/// changed from inches to pixels at g.DpiX, then divided by the x scale of g.Transform. For
 		/// example, with a world-per-pixel factor of 2 in Elements[0], a 10 pixel width becomes 5.
 		/// </summary>
 		public float GetWorldLineWidth(LTDrawing.IGraphics g)
 		{
 			float f = UniformLineWidthScreen.ToScalar(MetricUnit.Zoll);
-			float f2 = LTDrawing.Extensions.ChangeUnit(GraphicsUnit.Point, GraphicsUnit.Pixel, g.DpiX, f);
+			float f2 = LTDrawing.Extensions.ChangeUnit(GraphicsUnit.Inch, GraphicsUnit.Pixel, g.DpiX, f);
 			// Elements[0] is taken as the only scale factor, so a rotated or skewed transform is
 			// not accounted for, and a zero factor divides by zero.
 			f2 /= g.Transform.Elements[0]; // MeterPerPixel
