@@ -222,11 +222,12 @@ namespace BriveVik.Maps.Analysis.Common
 			// dialog, since AllowEditSize is false.
 			SizelessFont sizelessFont = value as SizelessFont ?? SizelessFont.DefaultInstance;
 
-			Font font = sizelessFont.CreateFont(12, GraphicsUnit.World);
-
-			Font result = base.EditValue(context, provider, font) as Font;
-			if (result != null)
-				return new SizelessFont(result);
+			using (Font font = sizelessFont.CreateFont(12, GraphicsUnit.World))
+			{
+				Font result = base.EditValue(context, provider, font) as Font;
+				if (result != null)
+					return new SizelessFont(result);
+			}
 			// A cancelled or non-font result yields null rather than the original value.
 			return null;
 		}
@@ -262,6 +263,7 @@ namespace BriveVik.Maps.Analysis.Common
 			finally
 			{
 				e.Graphics.Restore(state);
+				font.Dispose();
 			}
 		}
 
