@@ -212,6 +212,7 @@ namespace BriveVik.Maps.Analysis.Common.SymbolSets
           if (nAnzSymbols != nAnzKlassen)
           {
             string msg = string.Format(localizedTextKlassifizierungKannNichtUmgestelltWerdenAufFmt.Value, nAnzSymbols);
+            MessageBox.Show(EditCtrl, msg, SolidCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
             symMapping = SymbolMapping.Spreizen;
           }
         }
