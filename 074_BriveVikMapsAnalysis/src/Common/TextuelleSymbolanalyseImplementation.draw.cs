@@ -75,6 +75,7 @@ namespace BriveVik.Maps.Analysis.Common
 			}
 			if (paintArgs.Graphics == null)
 			{
+				drawingFont.Dispose();
 				return ret;
 			}
 			Brush br = GetSymbolBrush(dodp);
@@ -125,6 +126,7 @@ namespace BriveVik.Maps.Analysis.Common
 				dsArgs.BackgroundBoxArgs = db;
 			}
 			DrawString.Draw(paintArgs.Graphics, text, dsArgs);
+			drawingFont.Dispose();
 
 			if (tf != null)
 			{
