@@ -12,6 +12,7 @@ namespace BriveVik.Maps.Analysis.Common
         public override IImage GetIcon(IconProviderArgs args)
         {
             IBitmap retval = null;
+            IGraphics graphics = null;
             try
             {
                 Klassifizierung klsColor = this.GetKlassifizierungByEditedFeature(EditedFeature.Color, EditedFeatureMatchMode.Contained);
@@ -21,7 +22,7 @@ namespace BriveVik.Maps.Analysis.Common
                 // If any step throws, for example a missing font or colour classification, the
                 // icon is null rather than an exception.
                 retval = args.DrawingFactory.CreateBitmap(args.Size.Width, args.Size.Height);
-                IGraphics graphics = args.DrawingFactory.CreateGraphics(retval);
+                graphics = args.DrawingFactory.CreateGraphics(retval);
 
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
@@ -53,16 +54,22 @@ namespace BriveVik.Maps.Analysis.Common
                 fmt.LineAlignment = StringAlignment.Center;
 
                 graphics.DrawString("A", font, klsColor.GetKlasse(cls - 1).farbe, pos[0], fmt);
+                font.Dispose();
                 font = new Font("Times new Roman", ausd[1].Height);
                 graphics.DrawString("B", font, klsColor.GetKlasse(cls / 2).farbe, pos[1], fmt);
+                font.Dispose();
                 font = new Font("Times new Roman", ausd[2].Height);
                 graphics.DrawString("C", font, klsColor.GetKlasse(0).farbe, pos[2], fmt);
+                font.Dispose();
+                fmt.Dispose();
 
                 graphics.Dispose();
                 graphics = null;
             }
             catch
             {
+                graphics?.Dispose();
+                retval?.Dispose();
                 retval = null;
             }
             return retval;
