@@ -44,6 +44,8 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
         /// alive after disposal.
         /// </summary>
         public override void Dispose() {
+            DetachLayer();
+            DetachAnalyse();
             LayerChanged = null;
             AnalyseChanged = null;
             KeyColumnNameChanged = null;
@@ -180,12 +182,12 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
         public string KeyColumnName {
             get { return m_keyColName; }
             set {
-                // Changing the key column only raises the event and does not invalidate the cache,
-                // so cached counts stay keyed by the old column's values until something else
-                // invalidates.
+                // Changing the key column raises the event and invalidates the cache, so counts are
+                // rebuilt for the new column's values.
                 if(m_keyColName == value) return;
                 m_keyColName = value;
                 KeyColumnNameChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(KeyColumnName)));
+                ResetList();
             }
         }
         /// <summary>
@@ -292,8 +294,8 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns {
             // The cache is built only once and stays valid until ResetList clears it.
             if(m_datencache != null) return;
             var verticesWerte = Analyse.AnalyseLayer as IVirtualChildProvidingLayer;
-            // Without a virtual-child layer, no cache is built and every row reads as DBNull, even
-            // for symbol layers that PointInfos could handle.
+            // Without a virtual-child layer (every symbol layer is one), no cache is built and every
+            // row reads as DBNull.
             if(verticesWerte == null) return;
             var punktecache = new M2DTree();
             foreach(var pi in PointInfos) {
