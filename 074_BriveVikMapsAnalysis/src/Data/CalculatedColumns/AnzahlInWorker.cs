@@ -165,7 +165,9 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
             Int32 _val = -1;
             // A missing count is computed from the point tree and stored, so each key is computed
             // once per cache lifetime.
-            if (!Datencache.TryGetValue(key, out _val))
+            var _cache = Datencache;
+            if (_cache == null) return System.DBNull.Value;
+            if (!_cache.TryGetValue(key, out _val))
             {
                 _val = Layer.GetContainedPointCount(key, InternalGetPointsInRect, PointInfosSpatialReference);
                 m_datencache[key] = _val;
