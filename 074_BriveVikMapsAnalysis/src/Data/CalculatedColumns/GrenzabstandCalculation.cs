@@ -76,7 +76,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
             // factor at the center of the layer's placement, so points far from that center are
             // scaled only approximately.
             if (m_lastSt == sr && m_fCachedMeterPerCoord != null) return m_fCachedMeterPerCoord.Value;
-            m_fCachedMeterPerCoord = Projection.DistanceCalculation.GetCenterpointCoordinatesPerMeter(Layer.LogicalLayer.ParentPlacement, Layer.LogicalLayer.ProjectionSettings).Average;
+            m_fCachedMeterPerCoord = 1.0 / Projection.DistanceCalculation.GetCenterpointCoordinatesPerMeter(Layer.LogicalLayer.ParentPlacement, Layer.LogicalLayer.ProjectionSettings).Average;
             m_lastSt = Layer.LogicalLayer.ProjectionSettings;
             return m_fCachedMeterPerCoord.Value;
         }
