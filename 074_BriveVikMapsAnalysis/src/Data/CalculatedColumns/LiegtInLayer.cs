@@ -138,7 +138,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
         {
             get
             {
-                if (Layer == null || Layer.Deleted == true)
+                if (Layer == null || Layer.Deleted == true || Layer.GeographicArea?.ProjectionObject == null)
                     return false;
 
                 IReadyState rs = Layer as IReadyState;
