@@ -63,7 +63,7 @@ namespace BriveVik.Maps.Analysis.Data.CalculatedColumns
 			PointF centerProjected = ProjectionCache.Instance.Get(srTarget, srSource).Transform(center);
 
 			// Umgebung:
-			var coordVsMeter = DistanceCalculation.GetCoordinatesPerMeter(center, srSource);
+			var coordVsMeter = DistanceCalculation.GetCoordinatesPerMeter(centerProjected, srSource);
 			// The search box is the diameter widened by Zuschlag and converted to coordinates at
 			// the centre; a 1000 m symbol gives a box 1200 m across. Points in the box are then
 			// filtered by exact distance.
