@@ -491,9 +491,8 @@ namespace BriveVik.Maps.Analysis.Data.Common
                     m_geocoder.Changed -= m_geocoder_Changed;
                 }
 
-                // CanFilter is sampled before the assignment. The table resets only when the
-                // ability to filter flips; a new geocoder that leaves CanFilter unchanged waits
-                // for its own events.
+                // CanFilter is sampled before the assignment. The table resets when the new
+                // geocoder can filter, or when the ability to filter was lost.
                 bool couldFilter = CanFilter;
 
                 m_geocoder = value;
@@ -501,7 +500,7 @@ namespace BriveVik.Maps.Analysis.Data.Common
                 // inner-list change handling depends on them.
                 UpdateSourceFieldNames();
 
-                if (CanFilter != couldFilter)
+                if (CanFilter || couldFilter)
                     Reset();
 
                 if (m_geocoder != null)
@@ -605,13 +604,13 @@ namespace BriveVik.Maps.Analysis.Data.Common
                     m_ga.Changed -= m_ga_Changed;
                 }
 
-                // The same flip rule as for Geocoder applies here: a map swap resets only when
-                // CanFilter changes.
+                // A map swap resets when CanFilter changes, or in VisibleMatched mode when
+                // filtering is possible, because the mask comes from the map.
                 bool couldFilter = CanFilter;
 
                 m_ga = value;
 
-                if (CanFilter != couldFilter)
+                if (CanFilter != couldFilter || (CanFilter && DataInspectionOptions == DataInspectionOps.VisibleMatched))
                     Reset();
 
                 if (m_ga != null)
