@@ -79,6 +79,8 @@ namespace BriveVik.Maps.Analysis.Data
 
 				m_baseTable = value;
 
+				InvalidateIndexverschiebung();
+
 				if (m_baseTable != null)
 				{
 					m_baseTable.Changed += new AbstractDataTableChangedEventHandler(m_baseTable_Changed);
