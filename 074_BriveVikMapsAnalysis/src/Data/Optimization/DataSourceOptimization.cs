@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using BriveVik.Data.Common;
 
 namespace BriveVik.Maps.Analysis.Data.Optimization
@@ -14,18 +15,20 @@ namespace BriveVik.Maps.Analysis.Data.Optimization
         private static WeakReference wrLastRow = null;
 
         [Obsolete]
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private static object GetRow(IDataSource ds, int z)
         {
             // The cached row is used only for the same index, the same live source and a
             // still-live row; any other case reads again.
+            object lastRow = wrLastRow != null ? wrLastRow.Target : null;
             if (z == nLastRowIndex
                 && wrLastDataSource != null && wrLastDataSource.IsAlive && wrLastDataSource.Target == ds
-                && wrLastRow != null && wrLastRow.IsAlive)
+                && lastRow != null)
             {
-                return wrLastRow.Target;
+                return lastRow;
             }
 
-            // Static unsynchronized state: each miss replaces the single cached entry.
+            // Static state guarded by the method lock: each miss replaces the single cached entry.
             var row = ds[z];
             wrLastDataSource = new WeakReference(ds);
             wrLastRow = new WeakReference(row);
