@@ -138,7 +138,7 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
 			// carries "not available".
 			SetCurrentError(ResultTables_Resources.ValueNotAvailable);
 			Graphanalyse analyseObject = GraphanalyseDistanzColumn.Analyse;
-			if (analyseObject == null)
+			if (analyseObject == null || analyseObject.GraphanalyseImplementation == null)
 				return DBNull.Value;
 		    var lmd = analyseObject.GraphanalyseImplementation?.Properties?.LineDisplayMode ?? LineDisplayModes.None;
             // Without displayed lines only the beeline is available; road distance and travel time
