@@ -51,8 +51,9 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables
         {
             get
             {
-                // Without a primary key this returns an array with one null element, not an empty
-                // array.
+                // Without a primary key this returns an empty array.
+                if (m_primaryKey == null)
+                    return new string[0];
                 return new string[] { m_primaryKey };
             }
             set
