@@ -195,9 +195,8 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.TypeConverters
 		{
 			if (string.IsNullOrEmpty(val))
 			{
-				// An empty state drops the inner converter, which makes ConvertFrom throw until
-				// one is set again.
-				InnerTypeConverter = null;
+				// An empty state keeps the inner converter and only resets its settings.
+				InnerFormatSetting?.Clear();
 				return;
 			}
 			InnerFormatSetting?.LoadState(val);
