@@ -76,6 +76,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
         public override void Dispose()
         {
+            DetachAnalyse();
             m_sync.Dispose();
             m_cecer.Dispose();
             base.Dispose();
