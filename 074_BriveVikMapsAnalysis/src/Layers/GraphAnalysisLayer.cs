@@ -439,9 +439,9 @@ namespace BriveVik.Maps.Analysis.Layers
 				PointF[] pts = new PointF[2];
 				if (!GetLine(nRealIndex, out pts[0], out pts[1])) continue;
 				
-				// Unlike the point hit test, this buffer uses half the raw size in graph units
-				// without the scale or adaption conversion, and zero-width lines are not skipped.
-				PolygonF polyLine=new PolygonF(pts, positions[xi].Size/2);
+				// As in the point hit test and the drawing, this buffer uses half the width converted
+				// by the scale and adaption into layer coordinates, but zero-width lines are not skipped.
+				PolygonF polyLine=new PolygonF(pts, positions[xi].Size / 2 / MeasurementScale * this.GetSignatureScaleAdaption());
 				
 				if (poly.Touches(polyLine) && ShowLine(Mask, pts[0], pts[1]))
 				{
