@@ -88,6 +88,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
         public override void Dispose()
         {
+            DetachAnalysis();
             m_sync.Dispose();
             base.Dispose();
         }
@@ -137,9 +138,9 @@ namespace BriveVik.Maps.Analysis.Layers
                 }
             }
 
-            // The result uses the projection of GeographicArea even when it was null above, so
-            // this path needs a GeographicArea.
-            return new GeoBoundsWithCache(coveredRect, GeographicArea.ProjectionSettings);
+            // The result uses the projection of GeographicArea, or no projection when there is no
+            // GeographicArea.
+            return new GeoBoundsWithCache(coveredRect, GeographicArea?.ProjectionSettings);
         }
 
         protected override Projection.Projection GetImageCornersToOutputProjection()
@@ -233,9 +234,12 @@ namespace BriveVik.Maps.Analysis.Layers
                         if (clipRegion == null)
                         {
                             clipRegion = e.Graphics.DrawingFactory.CreateRegion(p);
+                            (p as IDisposable)?.Dispose();
                         }
                         else
                         {
+                            // The path stays undisposed: a region may keep the path it was
+                            // combined with.
                             clipRegion.Union(p);
                         }
                     }
