@@ -35,6 +35,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
         private HeatmapanalyseLayer m_rasterLayer;
         private Dictionary<string, ITileSource> m_currentImages;
+        private readonly object m_lockImages = new object();
         private bool m_bAsync;
         /// <summary>
         /// Hash of the grid that m_currentImages belongs to; -1 means no cache has been built yet.
@@ -226,6 +227,8 @@ namespace BriveVik.Maps.Analysis.Layers
                 string key = GetKey(n, kachelung);
 
                 int hash = kachelung.GetHashKey2();
+                lock (m_lockImages)
+                {
                 // A changed grid hash discards every cached cell image, because the cell bounds no
                 // longer match.
                 if (m_currentImagesKachelungHash != hash)
@@ -245,6 +248,7 @@ namespace BriveVik.Maps.Analysis.Layers
                 if (m_currentImages.TryGetValue(key, out ITileSource src))
                 {
                     var rasterImageTile = new GeographicRasterImageTile(key, geoImage, src, false, 0, 0, 0);
+                    tileResult.Tile = rasterImageTile;
                     return rasterImageTile;
                 }
                 else
@@ -262,6 +266,7 @@ namespace BriveVik.Maps.Analysis.Layers
                     };
                     var ta = Task.Factory.StartNew(GetImageAsync, argsGetImageAsync);
                     return null;
+                }
                 }
             }
         }
@@ -390,10 +395,13 @@ namespace BriveVik.Maps.Analysis.Layers
 
             // Runs on a worker thread. Errors are reported through Invoker.BeginInvoke rather than
             // here, and the cell keeps the placeholder.
+            ITileSource tileSource = s_bmpDummy;
             try
             {
                 IGeographicRasterImageTile objTile = InternalGetImage(argsGetImageAsync.N, argsGetImageAsync.Kachelung);
-                m_currentImages[key] = objTile.TileSource;
+                tileSource = objTile.TileSource;
+                lock (m_lockImages)
+                    m_currentImages[key] = tileSource;
             }
             catch (Exception ex)
             {
@@ -403,10 +411,12 @@ namespace BriveVik.Maps.Analysis.Layers
                     }));
                 // Keeping the placeholder prevents the failed cell from being recomputed on every
                 // request while the grid stays the same.
-                m_currentImages[key] = s_bmpDummy;
+                tileSource = s_bmpDummy;
+                lock (m_lockImages)
+                    m_currentImages[key] = s_bmpDummy;
             }
             GeoImageCorners geoImage = GeoImageCorners.FromGeoBounds(argsGetImageAsync.Kachelung.GetCellBounds(argsGetImageAsync.N));
-            GeographicRasterImageTile rasterImageTile = new GeographicRasterImageTile(key, geoImage, m_currentImages[key], false, 0, 0, 0);
+            GeographicRasterImageTile rasterImageTile = new GeographicRasterImageTile(key, geoImage, tileSource, false, 0, 0, 0);
             argsGetImageAsync.TileResult.Tile = rasterImageTile;
             TileAvailableEventArgs objEventArgs = new TileAvailableEventArgs(argsGetImageAsync.TileResult);
             // The tile is raised even after a failure, so the listener always receives a result
