@@ -128,9 +128,12 @@ namespace BriveVik.Maps.Analysis.Layers.Internal
 					}
 					finally
 					{
-						WindowlessContainer.EndInit();
-						res.EndInit();
-						res.ResumeChangedEvent();
+						if (SupressAddChildEvents)
+						{
+							WindowlessContainer.EndInit();
+							res.EndInit();
+							res.ResumeChangedEvent();
+						}
 					}
 				}
 			return res ;
@@ -154,7 +157,7 @@ namespace BriveVik.Maps.Analysis.Layers.Internal
 			if (!Ready)
 				return false;
 
-			return (Punktanalyse.ObjectIndex(key) > 0);
+			return (Punktanalyse.ObjectIndex(key) >= 0);
 		}
 
 		/// <summary>
