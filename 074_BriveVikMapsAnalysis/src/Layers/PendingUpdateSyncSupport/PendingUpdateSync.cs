@@ -35,9 +35,10 @@ namespace BriveVik.Maps.Analysis.Layers.PendingUpdateSyncSupport
         public void Dispose()
         {
             LayoutPendingDelegate = null;
-            // Setting Analyse to null unsubscribes from the pending event; the layer subscription
-            // stays in place.
+            // Setting Analyse and AnalyseLayer to null unsubscribes from the pending event and
+            // from the layer's layout event.
             Analyse = null;
+            AnalyseLayer = null;
         }
 
         /// <summary>
