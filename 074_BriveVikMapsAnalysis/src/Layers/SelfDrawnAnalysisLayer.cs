@@ -805,7 +805,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
             this.InvalidateVChilds();
 
-            Analyse.ReleaseTemporaryObjectsCheckRecursion();
+            Analyse?.ReleaseTemporaryObjectsCheckRecursion();
         }
 
         public override void SelectAllChilds(bool bVisiblesOnly)
