@@ -106,9 +106,9 @@ public class ShapeOutputLayer
         ShapeOutputLogicalLayer ll = siLayer ?? CreateLogicalLayer(siAnalysis);
 
         ll.PreferredZOrderBlock = 2100;
-        // This runs before SetLogicalLayer. LogicalLayer still holds the previous layer, or none,
-        // so the new layer's projection is not derived from the parent here.
-        EnsureProjectionSettings();
+        // This runs before SetLogicalLayer, so the new layer's projection is derived from the
+        // parent directly.
+        ll.ProjectionSettings = GeographicArea?.ProjectionSettings;
         // With no projection, fall back to WGS84 latitude/longitude so that the layer always has a
         // projection.
         if (ll.ProjectionSettings is null)
