@@ -448,10 +448,9 @@ namespace BriveVik.Maps.Analysis.Layers
             if (sr == null)
                 return sos.Bezugspunkt != fptOriginalCenter;
             const float fError = 0.00001f;
-            // For negative coordinates Math.Max can produce a negative tolerance; in that case any
-            // difference counts as a change.
-            float fdX = Math.Max(fptOriginalCenter.X, sos.Bezugspunkt.X) * fError;
-            float fdY = Math.Max(fptOriginalCenter.Y, sos.Bezugspunkt.Y) * fError;
+            // The tolerance is taken from the larger absolute coordinate, so it is never negative.
+            float fdX = Math.Max(Math.Abs(fptOriginalCenter.X), Math.Abs(sos.Bezugspunkt.X)) * fError;
+            float fdY = Math.Max(Math.Abs(fptOriginalCenter.Y), Math.Abs(sos.Bezugspunkt.Y)) * fError;
             if (Math.Abs(sos.Bezugspunkt.X - fptOriginalCenter.X) > fdX || Math.Abs(sos.Bezugspunkt.Y - fptOriginalCenter.Y) > fdY)
                 return true;
             return false;
@@ -572,7 +571,11 @@ namespace BriveVik.Maps.Analysis.Layers
                         break;
                     }
                 }
-                catch { }
+                catch
+                {
+                    if (m_sizeSortedIndex.Count <= i)
+                        m_sizeSortedIndex.Add(new SizeIndexPair(0f, i));
+                }
             }
             TraceHelper.Assert(m_sizeSortedIndex.Count == lCount);
             if (!bAllObjectsEqualSize)
@@ -981,6 +984,8 @@ namespace BriveVik.Maps.Analysis.Layers
                     vs = null;
                 }
             }
+            if (vs == null)
+                return;
             ParallelogramF bounds = new ParallelogramF(frtUnscaledBounds);
 
 
@@ -1213,7 +1218,8 @@ namespace BriveVik.Maps.Analysis.Layers
             mLabel.Multiply(m0, MatrixOrder.Prepend);
             IStylingContext sc = StylingContextHelper.GetStylingContext(this).CreateForScaledOutput(m0);
             RectangleF rectText = PunktAnalyse.DrawLabel(new DrawAnalysisLabelArgs(i,sc,mLabel,
-                    new DrawObjectMatrixHelper(this, m0).GetTransform, ret, MaxLabelPadding, GetLabellingAnchor(i), fScale));
+                    new DrawObjectMatrixHelper(this, m0).GetTransform, ret, MaxLabelPadding, GetLabellingAnchor(i),
+                    (bez == SymbolRectBezug.Skaliert) ? WindowlessComponentHelper.GetSignatureScaleAdaption(this) : 1f));
 
             if (rectText.IsEmpty)
                 return RectangleF.Empty;
