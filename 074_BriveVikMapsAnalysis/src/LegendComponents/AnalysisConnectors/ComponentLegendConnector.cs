@@ -371,6 +371,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors
             if (Provider == null || Provider.Deleted)
                 return;
 
+            OnAnalyseChanged(e);
+
             // Derived classes can suppress forwarding; when they do, neither the automatic feature
             // choice nor the change-track id is updated.
             if (!OnFilterAnalyseChanged(e))
