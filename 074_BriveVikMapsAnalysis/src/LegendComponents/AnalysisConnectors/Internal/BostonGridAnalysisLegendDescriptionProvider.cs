@@ -308,8 +308,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
             if (BostonGrid.AggregatedTable == null)
                 yield break;
 
-            // If the hit entry is neither an interval nor a discrete class, min stays null, and
-            // the loop below needs it to be set.
+            // If the hit entry is neither an interval nor a discrete class, no object matches.
             VectorValue min = null;
             VectorValue max = null;
             var ice = hitInfo?.LegendListEntry as IntervalClassEntry;
@@ -325,6 +324,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
                 min = dce.Value as VectorValue;
                 max = min;
             }
+
+            if (ice == null && dce == null)
+                yield break;
 
             // Objects with no ID, or with a null value in either column 1 or 2, never match.
             for (var objectIndex = 0; objectIndex < layer.VChildCount; objectIndex++)
