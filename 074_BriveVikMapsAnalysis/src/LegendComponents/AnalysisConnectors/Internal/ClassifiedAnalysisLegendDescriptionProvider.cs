@@ -514,9 +514,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.AnalysisConnectors.Internal
 					else if (cl is DiscreteClassEntry dce)
 					{
 						wk.von = (IComparable)dce.Value;
-						// A discrete entry's class ends at the lower bound of the original first
-						// class.
-						wk.bis = k.Klassen[0].von;
+						// A discrete entry's class starts and ends at its own value.
+						wk.bis = (IComparable)dce.Value;
 					}
 					else
 					{
