@@ -52,7 +52,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
 		private bool m_bShowAxisCaptions=true;
 		private UniformAspectDisplayModes m_uniformAspectDisplayMode;
 		private Brush m_matrixBackgroundBrush=DiagramLegendDefaults.DefaultBostonGridMatrixFillNeutralBrush;
-		private Brush m_neutralBrush=DiagramLegendDefaults.DefaultBostonGridMatrixFillNeutralBrush;
+		private Brush m_neutralBrush=DiagramLegendDefaults.DefaultNeutralBrush;
 
 		public BostonGridBuilder()
 		{
@@ -530,6 +530,9 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
 				RaisePropertyChanging("MatrixBackgroundBrush");
 				m_matrixBackgroundBrush = value;
 				RaisePropertyChanged("MatrixBackgroundBrush");
+				if(BostonGridMatrixElement!=null)
+					BostonGridMatrixElement.MatrixBackgroundBrush=m_matrixBackgroundBrush;
+				InvalidateChildElements();
 			}
 		}
 		
@@ -688,6 +691,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
 			bgm.NeutralBrush=NeutralBrush;
 			bgm.CellSizeScaleX=CellSizeScaleX;
 			bgm.CellSizeScaleY=CellSizeScaleY;
+			bgm.Orientation=Orientation;
+			bgm.UseScaledFields=UseScaledFields;
 
 			Legende.SetChild(spalte, zeile, bgm);
 		}
