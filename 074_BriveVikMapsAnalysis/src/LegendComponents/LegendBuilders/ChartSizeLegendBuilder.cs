@@ -250,11 +250,11 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
                 switch (entry)
                 {
                     // Entries are tested in order and the first match wins. The maximum case
-                    // matches any interval entry, not only the open one. The comparison is exact,
+                    // matches only the open interval entry. The comparison is exact,
                     // so it relies on the same ForceToDouble conversion used when the values were
                     // built. A NaN value never matches and gives null.
                     case IntervalClassEntry intervalEntry when intervalEntry.To != null && value == intervalEntry.To.ForceToDouble(cd.DataType):
-                    case IntervalClassEntry maxEntry when cd.Statistics?.Maximum != null && value == (cd.Statistics?.Maximum).ForceToDouble(cd.DataType):
+                    case IntervalClassEntry maxEntry when maxEntry.To == null && cd.Statistics?.Maximum != null && value == (cd.Statistics?.Maximum).ForceToDouble(cd.DataType):
                         return entry;
                     case DiscreteClassEntry discrEntry when value == discrEntry.Value.ForceToDouble(cd.DataType):
                         return entry;
@@ -723,6 +723,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
             // An existing DiagramSizes child is reused. componentCreated is true only for a new
             // one.
             var chartsizes = Legende.GetSubItem<DiagramSizes>(spalte, zeile, out var componentCreated);
+            if (ReferenceEquals(chart, _ersatzChart))
+            {
+                // The shared fallback chart is copied so that per-legend settings stay local.
+                chart = chart.CloneBySerialization();
+            }
+
             if (formatter is IFormatSetting setter)
             {
                 // The formatter's settings are written onto the chart object itself.
