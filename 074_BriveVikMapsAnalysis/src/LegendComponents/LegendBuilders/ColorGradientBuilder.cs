@@ -93,7 +93,7 @@ public class ColorGradientBuilder : BaseAnalysisLegendBuilder, IHighlightableReg
 		
 		// The null-conditional is redundant after the early return, and 0 is never reached here.
 		var editedFeature = description?.GetEditedFeature() ?? 0;
-		if (editedFeature == Classify.EditedFeature.Values)
+		if ((editedFeature & Classify.EditedFeature.Values) == Classify.EditedFeature.Values)
 		{
 			// Editing values switches to automatic samples with minimum, average and maximum.
 			LegendSampleValueMode = LegendSampleValueModes.Auto | LegendSampleValueModes.MinAvgMax;
