@@ -311,10 +311,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
             ShowRestklasse = helper.GetEnumValue("ShowRestklasseMode", ShowRestklasse);
             Orientation = helper.GetEnumValue<Orientation>("Orientation");
 
-            // A missing attribute yields -1. Only positive values are applied, so 0 or absence
-            // keeps the current ForcedMaxBelegung, even though the setter itself accepts 0.
+            // A missing attribute yields -1. Only non-negative values are applied, so absence
+            // keeps the current ForcedMaxBelegung.
             int maxBelegung = helper.GetAttribute("ForcedMaxBelegung", -1);
-            if (maxBelegung > 0)
+            if (maxBelegung >= 0)
                 ForcedMaxBelegung = maxBelegung;
 
             LabelsAbove = helper.GetAttribute("LabelsAbove", LabelsAbove);
@@ -484,7 +484,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders
                 if (relation < 1)
                     invRelation = (float)System.Math.Round(invRelation);
 
-                Intervall = (uint)(Intervall * invRelation);
+                Intervall = System.Math.Max(1u, (uint)(Intervall * invRelation));
 
             }
         }
