@@ -84,6 +84,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues
             // Blocks until the drop-down closes, either by the grid or through CloseRequested.
             m_edSvc.DropDownControl(svcCtrl);
             SampleValueCollection svc2 = svcCtrl.SampleValueCollection;
+            svcCtrl.CloseRequested -= new EventHandler(Cvl_CloseRequested);
+            svcCtrl.Dispose();
             // Entries left empty in the control are dropped before the value is returned.
             svc2?.ClearEmptyValues();
             return svc2;
