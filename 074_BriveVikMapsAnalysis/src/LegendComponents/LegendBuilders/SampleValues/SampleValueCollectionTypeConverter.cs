@@ -82,8 +82,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues
             return sourceType == typeof(string) && ((this.DisplayMode & DisplayModes.Values) == DisplayModes.Values);
             }
         /// <summary>
-        /// Parses the text into a collection, but the result returned comes from the base
-        /// converter.
+        /// Parses the text into a collection and returns it.
         /// </summary>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
             {
@@ -92,6 +91,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues
                 return new SampleValueCollection();
 
             SampleValueCollection svc = new SampleValueCollection();
+            svc.ValuesConverter = _lastTypeConverter;
             string[] _sa = s.Split(this.EntriesDelimiter);
             foreach (string _s in _sa)
                 {
@@ -101,7 +101,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues
                     svc.Add(_sampleValueDefinition);
                     }
                 }
-            return base.ConvertFrom(context, culture, value);// hoffentlich nutzt es nicht ConvertFrom(string)
+            return svc;
             }
         IConvertible ToValue(string s, TypeConverter valuesConverter)
             {
@@ -123,14 +123,14 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.SampleValues
             SampleValueDefinition svd = new SampleValueDefinition();
             // A label is taken only when the text ends with a quote and a space-quote pair lies
             // after the first character; otherwise the whole text is the value.
-            int lastIndexOfSpaceQuote = s.LastIndexOf(" \"", 0, s.Length - 1);
+            int lastIndexOfSpaceQuote = s.Length > 1 ? s.LastIndexOf(" \"", s.Length - 2) : -1;
             if (!s.EndsWith("\"") || lastIndexOfSpaceQuote < 1)
                 {
                 svd.Value = valuesConverter.ConvertFromString(s) as IConvertible;
                 return svd;
                 }
-            string firstPart = s.Substring(0, lastIndexOfSpaceQuote - 1);
-            string secondPart = s.Substring(lastIndexOfSpaceQuote + 2);
+            string firstPart = s.Substring(0, lastIndexOfSpaceQuote);
+            string secondPart = s.Substring(lastIndexOfSpaceQuote + 2, s.Length - lastIndexOfSpaceQuote - 3);
             svd.Value = valuesConverter.ConvertFromString(firstPart) as IConvertible;
             svd.Label = secondPart;
             return svd;
