@@ -149,8 +149,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
                     return GetMacroCore("ZwischenText"); // "{ZwischenText}"
                 case WellKnownMacroParts.Bis:
                     return GetMacroCore("BisText"); // "{BisText}"
-                // Unknown or combined values give null, which callers pass on to Replace and
-                // Contains.
+                // Unknown or combined values give null, which ReplacePart and ContainsMacro skip.
                 default:
                     return null;
                 }
@@ -254,8 +253,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
             if (s == null)
                 return s;
 
-            s = s.Replace(SinglePartToMacroEn(wpSearch), SinglePartToMacro(wpReplace));
-            s = s.Replace(SinglePartToMacroDe(wpSearch), SinglePartToMacro(wpReplace));
+            string searchEn = SinglePartToMacroEn(wpSearch);
+            if (!string.IsNullOrEmpty(searchEn))
+                s = s.Replace(searchEn, SinglePartToMacro(wpReplace));
+            string searchDe = SinglePartToMacroDe(wpSearch);
+            if (!string.IsNullOrEmpty(searchDe))
+                s = s.Replace(searchDe, SinglePartToMacro(wpReplace));
 
             return s;
             }
@@ -268,11 +271,13 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting.Edito
             if (string.IsNullOrEmpty(s))
                 return false;
 
-            if (s.Contains(SinglePartToMacroEn(wpSearch)))
+            string searchEn = SinglePartToMacroEn(wpSearch);
+            if (!string.IsNullOrEmpty(searchEn) && s.Contains(searchEn))
                 {
                 return true;
                 }
-            if (s.Contains(SinglePartToMacroDe(wpSearch)))
+            string searchDe = SinglePartToMacroDe(wpSearch);
+            if (!string.IsNullOrEmpty(searchDe) && s.Contains(searchDe))
                 {
                 return true;
                 }
