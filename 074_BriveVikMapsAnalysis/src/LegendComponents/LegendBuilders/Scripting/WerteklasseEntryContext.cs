@@ -140,8 +140,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendBuilders.Scripting
         //#eprop
         [CategoryResAttribute("Cat_Werteklasse")]
         [LTPropertyResAttribute("P_Label", "P_Label_Description")]
-        [Syntax(@"Label")]
-        [SyntaxEn(@"Bezeichnung")]
+        [Syntax(@"Bezeichnung")]
+        [SyntaxEn(@"Label")]
         public string Label => Entry?.Label;
 
         //#eprop
