@@ -65,6 +65,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions {
             // Display to be non-null.
             if (le.Display == null && useDisplayDefaults)
                 le.Display = new DisplayProperties();
+            if (le.Display == null)
+                return;
 
             DisplayProperties ddef = useDisplayDefaults ?
                 (description as IDefaultDisplaySettings)?.DisplayDefaults :
