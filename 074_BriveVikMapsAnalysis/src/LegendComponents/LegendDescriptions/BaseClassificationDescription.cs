@@ -60,6 +60,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions {
             dest.DataDescription = src.DataDescription;
             dest.ComparisonMode = src.ComparisonMode;
             dest.Statistics = src.Statistics;
+            dest.StatisticsAvailability = src.StatisticsAvailability;
             dest.Formatter = src.Formatter;
             dest.DisplayDefaults = src.DisplayDefaults;
         }
