@@ -193,8 +193,11 @@ namespace BriveVik.Maps.Analysis.LegendComponents.LegendDescriptions {
         /// </summary>
         private ClassificationDescription ConvertToClassificationDescription (ColorGradientDescription colorGradientDescription, int steps) {
 
-            // Unlike the entry-list path, Statistics and both bounds must not be null here,
-            // because GetType() is called on them.
+            // Like the entry-list path, returns null when Statistics or either bound is missing,
+            // because GetType() is called on the bounds.
+            if (colorGradientDescription.Statistics?.Minimum == null || colorGradientDescription.Statistics.Maximum == null)
+                return null;
+
             double dMin = NumericSimulation.ForceToDouble(colorGradientDescription.Statistics.Minimum, colorGradientDescription.Statistics.Minimum.GetType());
             double dMax = NumericSimulation.ForceToDouble(colorGradientDescription.Statistics.Maximum, colorGradientDescription.Statistics.Maximum.GetType());
 
