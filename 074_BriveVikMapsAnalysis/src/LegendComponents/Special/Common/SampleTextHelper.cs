@@ -65,7 +65,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
             var s = string.Empty;
             for (var i = 0; i < dsb.Rows.Count; ++i)
             {
-                if (wk.Analyse(dsb[nCmpCol, i]))
+                if (wk?.Analyse(dsb[nCmpCol, i]) == true)
                 {
                     try
                     {
@@ -75,7 +75,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
                         var x = GetFirstNonemptyLine(ma.GetObjectLabel(nI));
                         // Keeps the shortest non-empty label seen; an empty result never replaces
                         // a candidate, because when s is empty it is simply overwritten.
-                        if (x.Length < s.Length || s.Length == 0)
+                        if (x.Length != 0 && (x.Length < s.Length || s.Length == 0))
                         {
                             s = x;
                         }
@@ -114,14 +114,14 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Common
             var stride = Math.Max(1, dat.Rows.Count / maxDataInspected);
             for (var i = 0; i < dat.Rows.Count; i += stride)
             {
-                if (wk.Analyse(dat[nCmpCol, i]))
+                if (wk?.Analyse(dat[nCmpCol, i]) == true)
                 {
                     try
                     {
                         var x = ra.GetObjectLabel(i);
                         x = GetFirstNonemptyLine(x);
 
-                        if (x.Length < s.Length || s.Length == 0)
+                        if (x.Length != 0 && (x.Length < s.Length || s.Length == 0))
                         {
                             s = x;
                         }
