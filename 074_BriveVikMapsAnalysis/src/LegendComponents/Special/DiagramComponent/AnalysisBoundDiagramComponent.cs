@@ -194,7 +194,12 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
                 // The old analysis is unsubscribed before it is replaced, so it no longer calls
                 // back into this component.
                 if (m_analyse != null)
+                {
                     m_analyse.Changed -= new BriveVik.Common.ComponentModel.LTComponentChangedEventHandler(m_analyse_Changed);
+                    BaseOneDimChart oldVorlage = (DiagrammAnalyse?.Chart) as BaseOneDimChart;
+                    if (oldVorlage != null)
+                        oldVorlage.Changed -= new EventHandler(Vorlage_Changed);
+                }
 
                 m_analyse = value;
 
@@ -484,6 +489,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
             m_nIgnoreMultiChartChanged--;
             // Any later change to the template invalidates the cache; the handler unsubscribes
             // itself on its first call.
+            vorlage.Changed -= new EventHandler(Vorlage_Changed);
             vorlage.Changed += new EventHandler(Vorlage_Changed);
 
             m_bModifiedChartValid = true;
