@@ -83,6 +83,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
 			if (!m_bPendingChange)
 				return bResult;
 
+			m_bPendingChange = false;
+
 			ShowKlassengrenzen = false;
 			ShowBezeichnung = true;
 
@@ -93,7 +95,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.DiagramComponent
 
 		private Klassifizierung GetPseudoKlassifizierung()
 		{
-			IMultiChart multiChart = Diagram.MultiChart;
+			IMultiChart multiChart = Diagram?.MultiChart;
 			if (multiChart == null)
 				return null;
 
