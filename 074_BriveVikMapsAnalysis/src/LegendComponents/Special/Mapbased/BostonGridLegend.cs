@@ -490,6 +490,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
         public override void Dispose()
         {
             Analyse = null;
+            m_e2g.Dispose();
             base.Dispose();
         }
 
