@@ -96,7 +96,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
         {
             // The result is null when the computed column lies past the end. For example, index 2
             // with offset 1 needs at least 4 columns.
-            if(m_analyse.GeoSelectedTable.Columns.Count<=DataColumnIndex+FirstDataColumn)
+            if(DataColumnIndex<0 || m_analyse.GeoSelectedTable.Columns.Count<=DataColumnIndex+FirstDataColumn)
                 return null;
             return m_analyse.GeoSelectedTable.Columns[DataColumnIndex+FirstDataColumn];
         }
