@@ -141,9 +141,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
             {
                 if(m_bShowNonemptyOnly==value)
                     return;
-                // Raised before the field changes, under the name "ShowNonemptyOnly", which is not
-                // the property name.
-                RaisePropertyChanged("ShowNonemptyOnly",m_bShowNonemptyOnly,value);
+                // Raised before the field changes, under the property name.
+                RaisePropertyChanged("ShowNonemptySegmentsOnly",m_bShowNonemptyOnly,value);
                 m_bShowNonemptyOnly=value;
                 // Klassifizierung is recomputed immediately, so the legend reflects the new filter
                 // without waiting for an analysis change.
