@@ -265,7 +265,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 		public override void WriteXml(XmlWriter writer)
 		{
 			LTXmlWriterHelper helper = new LTXmlWriterHelper(writer);
-			helper.WriteAttributeString("UseSampleTexts", ShowNonemptyOnly);
+			helper.WriteAttributeString("UseSampleTexts", DefRectElementAppearance == RectElementAppearance.ScaledDependingOnFontsize);
 			helper.WriteBaseClass(base.WriteXml);
 		}
 		// ------------------------------------------------------------------------
