@@ -492,7 +492,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 		{
 			var helper = new LTXmlWriterHelper(writer);
 
-			helper.WriteAttributeString("UseSampleTexts", ShowNonemptyOnly);
+			helper.WriteAttributeString("UseSampleTexts", DefRectElementAppearance == RectElementAppearance.TextAndColor);
 			helper.WriteBaseClass(base.WriteXml);
 		}
 	}
