@@ -94,7 +94,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 			SizelessFont sizelessFont = (kla.Tag ?? SizelessFont.DefaultInstance) as SizelessFont;
 			float fSize = (float)kla.Symbolsize;
 
-			frect.Font = sizelessFont.CreateFont(Font.Size, GraphicsUnit.World);
+			if (Font != null)
+				frect.Font = sizelessFont.CreateFont(Font.Size, GraphicsUnit.World);
 			frect.TextBrush = kla.farbe;
 			frect.Text = kla.bezeichnung;
 
