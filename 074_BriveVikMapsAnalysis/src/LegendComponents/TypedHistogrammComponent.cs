@@ -49,11 +49,13 @@ namespace BriveVik.Maps.Analysis.LegendComponents
                     m_analyse.Changed += m_analyse_Changed;
                 }
 
-                // Unlike the size legend, the deferred path here sets only the flag without
-                // invalidating, so the refresh waits for a layout triggered elsewhere.
+                // Like the size legend, the deferred path sets the flag and invalidates, so the
+                // refresh runs at the next layout.
                 if (AllowPendingLayout)
                 {
                     m_onAnalyseChangedPending = true;
+                    InvalidateLayout();
+                    Invalidate();
                 }
                 else
                 {
