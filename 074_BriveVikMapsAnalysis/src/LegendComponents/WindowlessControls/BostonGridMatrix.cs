@@ -204,6 +204,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             foreach (ClassEntry entry in KlassifizierungDescription.Entries)
             {
                 Intervall intervall = ToIntervall(entry, valueSelector);
+                if (intervall == null) continue;
 
                 min = GetMinMax(min, intervall.Von, -1);
                 min = GetMinMax(min, intervall.Bis, -1);
@@ -230,6 +231,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             foreach (ClassEntry entry in KlassifizierungDescription.Entries)
             {
                 Intervall intervall = ToIntervall(entry, valueSelector);
+                if (intervall == null) continue;
 
                 // An interval with both bounds null comes from an entry that has no value on this
                 // axis; the assert expects that to happen only when the axis has at most one
@@ -241,7 +243,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
                 this.m_bZweidimensional |= IsZweidimensional(entry);
 
                 // ToIntervall returns null for entry types other than interval or discrete; those
-                // entries get no interval. ApplyMinMax above is still called with that null.
+                // entries get no interval and are skipped above.
                 if (intervall != null)
                 {
                     im.AddIntervall(intervall);
@@ -1054,6 +1056,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
                     {
                         TraceHelper.TraceError(ex, true);
                     }
+                    texttransf.Dispose();
                 }
                 finally
                 {
@@ -1076,6 +1079,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             foreach (ClassEntry entry in KlassifizierungDescription.Entries)
             {
                 Intervall itvCurr = ToIntervall(entry, valueSelector);
+                if (itvCurr == null) continue;
 
                 ApplyMinMax(itvCurr, compartors.min, compartors.max);
 
@@ -1121,6 +1125,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
                 RaisePropertyChanged("Orientation", Orientation, value);
 
                 m_orientation = value;
+
+                UpdateAxisLabels();
+
+                UpdateIntervalle();
 
                 CalcRects();
             }
