@@ -28,6 +28,10 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
             {
                 // InitSizes runs before the Changed handler is attached, so its sizing does not
                 // trigger the handler; a null value throws when subscribing.
+                if (m_multiChart != null)
+                {
+                    m_multiChart.Changed -= m_multiChart_Changed;
+                }
                 m_multiChart = value;
                 InitSizes();
                 m_multiChart.Changed += m_multiChart_Changed;
