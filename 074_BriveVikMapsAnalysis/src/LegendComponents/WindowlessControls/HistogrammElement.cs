@@ -468,6 +468,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
         protected List<int> Belegungen {
             get {
                 List<int> arr = new List<int>();
+                if (this.KlassifizierungDescription == null)
+                    return arr;
 
                 // Statistics that are not available are recorded as -1 rather than skipped, so
                 // positions stay aligned with the class indices.
@@ -580,11 +582,14 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls {
             // A desktop graphics with the component's transform is used only for measuring, so
             // text sizes match the drawn ones.
             var g = BriveVik.Drawing.Winforms.Desktop.GetGraphics();
-            g.Transform = this.CompositeTransform;
+            Sizes size;
+            try {
+                g.Transform = this.CompositeTransform;
 
-            Sizes size = this.GetSizes(g);
-
-            g.Dispose();
+                size = this.GetSizes(g);
+            } finally {
+                g.Dispose();
+            }
 
             ParallelogramF par2 = (ParallelogramF)parCurr.Clone();
             // For a vertical orientation, width and height are swapped to match the 90 degree
