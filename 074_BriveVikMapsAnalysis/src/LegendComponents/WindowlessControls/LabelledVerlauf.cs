@@ -456,6 +456,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.WindowlessControls
                     // right-aligned label.
                     e.Graphics.DrawLine(pen, rtVerlauf.Left, pt.Y, pt.X - size.Width, pt.Y);
                 }
+                pen.Dispose();
+                stringFormat.Dispose();
             } finally
             {
                 // Mirroring is undone before the transform is restored, the reverse of how they
