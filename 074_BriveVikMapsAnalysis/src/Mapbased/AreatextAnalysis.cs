@@ -154,14 +154,18 @@ namespace BriveVik.Maps.Analysis.Mapbased {
             // Without a data source, the result table is built with no columns, so labels fall
             // back to the standard and default text.
             m_bBuildingResultTable = true;
+            try {
             
-            if(m_resultTable == null) {
-                m_resultTable = CreateResultTable();
-            }
+                if(m_resultTable == null) {
+                    m_resultTable = CreateResultTable();
+                }
 
-            InitializeResultTable(m_resultTable);
-            m_resultTable.Columns.Clear();
-            return m_resultTable;
+                InitializeResultTable(m_resultTable);
+                m_resultTable.Columns.Clear();
+                return m_resultTable;
+            } finally {
+                m_bBuildingResultTable = false;
+            }
         }
 
         protected override void OnLayerChanged(GeographicLayer previousLayer) {
