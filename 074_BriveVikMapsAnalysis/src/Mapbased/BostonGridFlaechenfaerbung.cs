@@ -375,10 +375,11 @@ namespace BriveVik.Maps.Analysis.Mapbased {
 			// failure yields a null icon.
 			BeginIgnoreKlassifizierungUpToDate();
 
+			IGraphics graphics = null;
 			try {
 				Size iconSize = args.Size;
 				IBitmap bitmap = args.DrawingFactory.CreateBitmap(iconSize.Width, iconSize.Height);
-				IGraphics graphics = args.DrawingFactory.CreateGraphics(bitmap);
+				graphics = args.DrawingFactory.CreateGraphics(bitmap);
 				Brush brush = new SolidBrush(Color.Wheat);
 
 				// Cells are drawn at n1*W/nX, n2*H/nY and extend to the icon edge, so later cells
@@ -398,6 +399,8 @@ namespace BriveVik.Maps.Analysis.Mapbased {
 			} catch { 
 				return null;
 			} finally {
+				if (graphics != null)
+					graphics.Dispose();
 				EndIgnoreKlassifizierungUpToDate();
 			}
 		}
