@@ -127,7 +127,7 @@ namespace BriveVik.Maps.Analysis.Mapbased {
 			// The smoothing column is inserted only for a key column plus one value column, taking
 			// its key from index 0 and its value from index 1. With more than two columns it is
 			// left out.
-			if (m_aggTable.Columns.Count <= 2) {
+			if (m_aggTable.Columns.Count == 2) {
 				m_colDatengebirge.AreaKeyColumnName = m_aggTable.Columns[0].Name;
 				m_colDatengebirge.DataColumnName = m_aggTable.Columns[1].Name;
 				m_colDatengebirge.TypeConverter = m_aggTable.Columns[1].TypeConverter;
