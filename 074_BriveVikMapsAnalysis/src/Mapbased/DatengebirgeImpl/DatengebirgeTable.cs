@@ -65,6 +65,8 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 		/// </summary>
 		private static double GlockeLinAbnahme(double dEntf, double dEntfMax, double dWert)
 		{
+			if (dEntfMax == 0)
+				return dWert;
 			return ((dEntfMax - dEntf) / dEntfMax) * dWert;
 		}
 		/// <summary>
@@ -72,6 +74,8 @@ namespace BriveVik.Maps.Analysis.Mapbased.DatengebirgeImpl
 		/// </summary>
 		private static double GlockeQuadAbnahme(double dEntf, double dEntfMax, double dWert)
 		{
+			if (dEntfMax == 0)
+				return dWert;
 			return (Math.Pow((dEntfMax - dEntf) / dEntfMax, 2)) * dWert;
 		}
 
