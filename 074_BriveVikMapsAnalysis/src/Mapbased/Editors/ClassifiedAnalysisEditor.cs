@@ -284,12 +284,12 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 			m_ppsKlass = new List<PageKlassifizierung>();
 			object o;
 
-			// Every implementation page is added, even ones that are not PageKlassifizierung.
-			// Those become null entries, and the loop below would then fail on them. The page
+			// Only implementation pages that are PageKlassifizierung are added. The page
 			// index matches the classification index.
 			for (int i = 0; i < props.Count; i++)
 			{
-				m_ppsKlass.Add(props[i] as PageKlassifizierung);
+				if (props[i] is PageKlassifizierung pageKlass)
+					m_ppsKlass.Add(pageKlass);
 			}
 
 			for (int i = 0; i < m_ppsKlass.Count; i++)
@@ -328,7 +328,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 
 			if (AllowEditLabels())
 			{
-				InsertLabellingPage(result, MapbasedAnalysisEditors_Resources.Symboltext, GetLabellingErlaeuterung());
+				InsertLabellingPage(result, GetLabellingHeader(), GetLabellingErlaeuterung());
 			}
 			InsertTooltipPage(result, MapbasedAnalysisEditors_Resources.Tooltipps, null);
 			InsertCustomClassifyCommands(result);
@@ -350,7 +350,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 				foreach (PageKlassifizierung pkl in m_ppsKlass)
 				{
 					if (pkl != null)
-						pkl.AvailableColumns = m_analysis.BaseTable.Columns;
+						pkl.AvailableColumns = GetAvailableColumns(m_ppsKlass.IndexOf(pkl));
 				}
 			}
 		}
