@@ -70,9 +70,9 @@ namespace BriveVik.Maps.Analysis.Mapbased.Editors
 		}
 		protected override void InternalApplyConverterFromKlassifizierungConverter(int i, System.ComponentModel.TypeConverter tc)
 		{
-			// Index 0 keeps the converter unchanged. Other indices are wrapped in
+			// Every data column index is wrapped in
 			// ObjectListTypeConverter, the reverse of the unwrapping above.
-			if(i > 0)
+			if(i >= 0)
 				m_analysis.SetTypeConverter(i, new ObjectListTypeConverter(tc));
 			else
 				base.InternalApplyConverterFromKlassifizierungConverter(i, tc);
