@@ -336,7 +336,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
     protected override void OnFinalTableChanged()
     {
       // muss jedesmal neu gebaut werden
-      m_brushCache = null;
+      DisposeBrushCache();
 
       base.OnFinalTableChanged();
     }
