@@ -497,8 +497,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
       else
       {
         // Splitting gives each aspect its own clone of the colour classification.
-        // SetKlassifizierung attaches handlers to each clone, and the old shared instance loses
-        // only the handlers of the slots being replaced.
+        // SetKlassifizierung attaches handlers to each clone, and the colour classification keeps
+        // exactly one handler for its own slot.
         var fk2 = m_klassifizierungen[0];
 
         // 2. Klassifizierung
@@ -508,6 +508,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
         // 3. Klassifizierung
         var sk2 = (Klassifizierung)fk2.Clone();
         SetKlassifizierung(Aspect.Strichlierung, sk2);
+        fk2.Changed -= m_klassifizierung_Changed;
+        fk2.Changed += m_klassifizierung_Changed;
 
         //DataSettings
         BeginSetDataSettings();
