@@ -55,6 +55,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
       {
         lay.AreaPaint -= OnAreaPaint;
       }
+      StopListenToBaseLayerInvalidation();
       base.Dispose();
     }
 
