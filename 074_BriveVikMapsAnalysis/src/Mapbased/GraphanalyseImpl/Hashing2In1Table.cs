@@ -31,6 +31,7 @@ namespace BriveVik.Maps.Analysis.Mapbased.GraphanalyseImpl
 				}
 
 				m_dt = value;
+				m_dcc = null;
 
 				if (m_dt != null)
 				{
