@@ -112,6 +112,10 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 m_aggTable.Dispose();
             }
             m_aggTable = null;
+            if (m_layer != null) {
+                m_layer.LogicalLayerChanged -= m_layer_AreaSetChanged;
+                DetachLogicalLayer(m_layer.LogicalLayer);
+            }
             m_layer = null;
             m_cachedTextLayer = null;
             m_analyseLayer = null;
@@ -278,10 +282,9 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
                     Type oldType = aggCol.DataType;
                     aggCol.DetectDataType(() => smartInit.Activate());
-                    // This assignment replaces any flag set by the property update above, so only
-                    // the area column's type change counts at this point; later columns OR into
-                    // it.
-                    bChangedAggTable = oldType != aggCol.DataType;
+                    // The area column's type change is ORed into any flag set by the property
+                    // update above; later columns OR into it as well.
+                    bChangedAggTable |= oldType != aggCol.DataType;
 
                     foreach (var info in GetDataColumnInfos()) {
                         aggCol = m_aggTable.Columns[info.AggregationColumnName] as AggregatedColumn;
