@@ -752,7 +752,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 			if(m_nFilterToIndex < 0)
 				return a;
 
-			if (m_nFilterToIndex > a.Length)
+			if (m_nFilterToIndex >= a.Length)
 				return new int[]{};
 
 			return new int[]{a[m_nFilterToIndex]};
@@ -781,6 +781,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
 				m_nFilterToIndex++;
 			}
 
+			m_nFilterToIndex = -1;
 			return sb.ToString();
 		}
 
