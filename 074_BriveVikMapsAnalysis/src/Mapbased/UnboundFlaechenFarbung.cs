@@ -117,7 +117,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
             // The intervals are used only once. Clearing them keeps a later layer change from
             // applying stale brushes again.
             m_bRawBrushDataRead = false; 
-            m_brushIntervals = null;
+            m_brushIntervals.Clear();
         }
        
         List<_RawBrushIntervalData> m_brushIntervals = new List<_RawBrushIntervalData>();
@@ -154,19 +154,22 @@ namespace BriveVik.Maps.Analysis.Mapbased
             LTXmlReaderHelper ltreader = new LTXmlReaderHelper(reader);
 
             // Pinsel-Pool einlesen.
+            bool bPoolEmpty = reader.IsEmptyElement;
             reader.ReadStartElement();
             List<Brush> brushPool = new List<Brush>();
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (!bPoolEmpty && reader.NodeType != XmlNodeType.EndElement)
             {
                 Brush br=CommonBrush.ReadXml(ltreader);
                 brushPool.Add(br);
             }
-            reader.ReadEndElement();
+            if (!bPoolEmpty)
+                reader.ReadEndElement();
 
             // Pinselintervalle lesen.
             m_brushIntervals.Clear();
+            bool bAreasEmpty = reader.IsEmptyElement;
             reader.ReadStartElement();
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (!bAreasEmpty && reader.NodeType != XmlNodeType.EndElement)
             {
                 var von=reader.GetAttribute("Von"); 
                 var bis=reader.GetAttribute("Bis"); 
@@ -178,7 +181,8 @@ namespace BriveVik.Maps.Analysis.Mapbased
 
                 m_brushIntervals.Add(new _RawBrushIntervalData(von, bis, br));
             }
-            reader.ReadEndElement();
+            if (!bAreasEmpty)
+                reader.ReadEndElement();
 
             reader.ReadEndElement();
 
@@ -363,13 +367,15 @@ namespace BriveVik.Maps.Analysis.Mapbased
                 return;
 
             m_layer.AreaPaint += this.OnAreaPaint;
+            if (m_logLayer != null && m_logLayer != m_layer.LogicalLayer)
+                m_areaBrushes.Clear();
             m_logLayer = m_layer.LogicalLayer as ILogicalAreaLayer;
 
             // Brush-Pool initialisieren und dabei die Sortierung der neuen Einträge prüfen.
             m_areaBrushes.Capacity = (int)m_logLayer.Elements.Count;
             bool bSortedCorrectly = true;
             // Adds a transparent entry only for elements past the current count. A list already
-            // filled from an earlier layer keeps its entries and brushes.
+            // filled for the same logical layer keeps its entries and brushes.
             for (uint i = (uint)m_areaBrushes.Count; i < m_logLayer.Elements.Count; i++)
             {
                 m_areaBrushes.Add(new AreaBrush((IComparable)m_logLayer.Elements[i].Key, Brushes.Transparent));
