@@ -524,6 +524,10 @@ namespace BriveVik.Maps.Analysis.PropertyPages
             m_analyse.KlassifizierungX.ExtendedProperties["ColorMode"] = "CLR";
             m_analyse.KlassifizierungY.ExtendedProperties["ColorMode"] = "BW";
             m_analyse.EnableColorMerge = true;
+            // The switch to compose mode is what the user asked for here, so it is not warned of.
+            m_bWarnIfSwitchToMerge = false;
+            InitCombos();
+            EnableControls();
 
             edit2dGrid2.EndInit();
             edit2dGrid2.SetDirty();
@@ -536,7 +540,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages
         /// </summary>
         private void sättigungsverlaufToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Common.UI.SaettigungsverlaufDlg.SaettigungsverlaufDlg dlg = new Common.UI.SaettigungsverlaufDlg.SaettigungsverlaufDlg();
+            using Common.UI.SaettigungsverlaufDlg.SaettigungsverlaufDlg dlg = new Common.UI.SaettigungsverlaufDlg.SaettigungsverlaufDlg();
             Color von = CommonBrush.GetRepresentativeColor(KlassifizierungHell[0].farbe);
             // KlassifizierungHell must hold at least one class, or the last index is -1.
             Color nach = CommonBrush.GetRepresentativeColor(KlassifizierungHell[KlassifizierungHell.Count - 1].farbe);
