@@ -827,13 +827,17 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
 
         private void ShowStatistikDialog()
         {
+            if (this.Daten == null)
+                return;
             ColumnStatistik cs = new ColumnStatistik();
             cs.UnaggregierteDaten = this.Daten.Data;
-            SimpleDialog dlg = new SimpleDialog(cs);
-            dlg.Size = new Size(400, 400);
-            dlg.Text = (string)this.localizedTextStatistik;
-            dlg.ActivePage.ShowCancel = false;
-            dlg.ShowDialog(this);
+            using (SimpleDialog dlg = new SimpleDialog(cs))
+            {
+                dlg.Size = new Size(400, 400);
+                dlg.Text = (string)this.localizedTextStatistik;
+                dlg.ActivePage.ShowCancel = false;
+                dlg.ShowDialog(this);
+            }
         }
 
         public bool ShowFormatierung
@@ -920,7 +924,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             if(this._pendingCheckShowUniformControl) {
                 this.CheckShowUniformControl();
                 if(this.settingsGridComboboxItemSpalte.PropertyValue == null && !this.AllowChooseNoData) {
-                    this.settingsGridComboboxItemSpalte.PropertyValue = this.AvailableColumns.Select(_c => _c.Name).FirstOrDefault();
+                    this.settingsGridComboboxItemSpalte.PropertyValue = this.AvailableColumns.FirstOrDefault();
                 }
             }
         }
