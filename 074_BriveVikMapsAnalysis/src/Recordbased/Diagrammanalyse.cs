@@ -384,6 +384,12 @@ namespace BriveVik.Maps.Analysis.Recordbased
             // divides by an empty width or height.
             if (bounds.IsEmpty)
             {
+                g.Dispose();
+                var disposableBmp = bmp as IDisposable;
+                if (disposableBmp != null)
+                {
+                    disposableBmp.Dispose();
+                }
                 return null;
             }
 
