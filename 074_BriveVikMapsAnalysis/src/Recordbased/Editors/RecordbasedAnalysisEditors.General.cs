@@ -229,9 +229,9 @@ namespace BriveVik.Maps.Analysis.Recordbased.Editors
 
             List<UserControl> implpps = new List<UserControl>();
             m_implEditor = m_sa?.AnalysisImplementation?.GetEditor();
-            // With no implementation editor, the method returns without calling EndInit, so the
-            // editor stays in initializing state and handlers keep returning early.
-            if (m_implEditor == null) return pps;
+            // With no implementation editor, initialization is ended and only the base pages are
+            // returned.
+            if (m_implEditor == null) { EndInit(); return pps; }
 
             OnImplementationEditorCreated(m_implEditor);
             implpps = m_implEditor.GetPropertyPages(oNav);
