@@ -42,7 +42,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 
                 if (oldValue != m_fieldLat)
                 {
-                    RaisePropertyChanged(nameof(m_fieldLat), oldValue, m_FieldLat);
+                    RaisePropertyChanged(nameof(m_FieldLat), oldValue, m_FieldLat);
                 }
             }
         }
@@ -61,7 +61,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 
                 if (oldValue != m_fieldLon)
                 {
-                    RaisePropertyChanged(nameof(m_fieldLon), oldValue, m_fieldLon);
+                    RaisePropertyChanged(nameof(m_FieldLon), oldValue, m_fieldLon);
                 }
             }
         }
