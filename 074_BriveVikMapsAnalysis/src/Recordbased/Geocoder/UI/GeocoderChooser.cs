@@ -72,7 +72,7 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool AllowChangeTable {
-            get { return panelMapObjectGeocoder.Enabled; }
+            get { return panelMapObjectGeocoder.AllowChangeTable; }
             set {
                 panelMapObjectGeocoder.AllowChangeTable = value;
                 panelLatLonGeocoder.AllowChangeTable = value;
@@ -114,21 +114,27 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI {
         }
 
         /// <summary>
-        /// CheckedChanged also fires when this button is unchecked, so this handler runs on every
-        /// switch in either direction. It brings the table and map over from the lat/lon page so
+        /// CheckedChanged also fires when this button is unchecked, so this handler returns early
+        /// unless the button is checked. It brings the table and map over from the lat/lon page so
         /// the choice carries across.
         /// </summary>
         private void rbMapObjectGeocoder_CheckedChanged(object sender, EventArgs e) {
+            if (!rbMapObjectGeocoder.Checked) {
+                return;
+            }
             SwitchToMapObjectGeocoder();
             panelMapObjectGeocoder.Table = panelLatLonGeocoder.Table;
             panelMapObjectGeocoder.Map = panelLatLonGeocoder.Map;
         }
 
         /// <summary>
-        /// Like the handler above, this runs on both check and uncheck. It copies the table and map
-        /// from the map object page.
+        /// Like the handler above, this returns early on uncheck. It copies the table and map from
+        /// the map object page.
         /// </summary>
         private void rbLatLonGeocoder_CheckedChanged(object sender, EventArgs e) {
+            if (!rbLatLonGeocoder.Checked) {
+                return;
+            }
             SwitchToLatLonObjectGeocoder();
             panelLatLonGeocoder.Table = panelMapObjectGeocoder.Table;
             panelLatLonGeocoder.Map = panelMapObjectGeocoder.Map;
