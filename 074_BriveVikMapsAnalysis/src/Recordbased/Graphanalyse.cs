@@ -373,9 +373,9 @@ namespace BriveVik.Maps.Analysis.Recordbased
                 {
                     GraphanalyseDistanzColumn c = null;
                     var defName = GetDistanzColumnName(spokeInfo);
-                    // A column restored from XML is reused only for the Entfernung slot, and its
+                    // A column restored from XML is reused only for the Luftlinie slot, and its
                     // name must match the default name; any other type gets a fresh column.
-                    if (this.InitialGraphanalyseDistanzColumn != null && spokeInfo == GraphanalyseImplementation.SpokeInfoTypes.Entfernung)
+                    if (this.InitialGraphanalyseDistanzColumn != null && spokeInfo == GraphanalyseImplementation.SpokeInfoTypes.Luftlinie)
                     {
                         TraceHelper.Assert(this.InitialGraphanalyseDistanzColumn.Name == defName);
                         c = this.InitialGraphanalyseDistanzColumn;
@@ -389,9 +389,9 @@ namespace BriveVik.Maps.Analysis.Recordbased
                     c.Analyse = this;
                     this.GeoReferencableSelectedTable.Columns.Add(c);
 
-                    // The Entfernung column is remembered so that it can be reused when the table
+                    // The Luftlinie column is remembered so that it can be reused when the table
                     // is initialised again.
-                    if (spokeInfo == GraphanalyseImplementation.SpokeInfoTypes.Entfernung)
+                    if (spokeInfo == GraphanalyseImplementation.SpokeInfoTypes.Luftlinie)
                     {
                         InitialGraphanalyseDistanzColumn = c;
                     }
@@ -438,8 +438,8 @@ namespace BriveVik.Maps.Analysis.Recordbased
             object container = null;
             data1 = data2 = data3 = container;
 
-            // nID == LinesCount passes this check, unlike in GetLine.
-            if (nID < 0 || nID > LinesCount)
+            // nID == LinesCount fails this check, as in GetLine.
+            if (nID < 0 || nID >= LinesCount)
                 return false;
 
             int[] columns = new[] { 0, 1, 2 };
@@ -515,7 +515,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         private bool MakeColumnVisible(GraphanalyseImplementation.SpokeInfoTypes colType)
         {
             LineDisplayModes displayMode = GraphanalyseImplementation?.Properties?.LineDisplayMode ?? default(LineDisplayModes);
-            bool result = colType == GraphanalyseImplementation.SpokeInfoTypes.Entfernung || displayMode == LineDisplayModes.Route;
+            bool result = colType == GraphanalyseImplementation.SpokeInfoTypes.Luftlinie || colType == GraphanalyseImplementation.SpokeInfoTypes.Entfernung || displayMode == LineDisplayModes.Route;
             return result;
         }
 
@@ -566,7 +566,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         /// <summary>
         /// Order matters: Luftlinie, then Entfernung, then Fahrzeit.
         /// CurrentGraphanalyseDistanzColumn takes the first GraphanalyseDistanzColumn it finds, and
-        /// InitialGraphanalyseDistanzColumn is only taken over for the Entfernung type, so
+        /// InitialGraphanalyseDistanzColumn is only taken over for the Luftlinie type, so
         /// reordering changes which column is saved and restored.
         /// </summary>
         private static IEnumerable<GraphanalyseImplementation.SpokeInfoTypes> GetDistanzColumnTypes()
@@ -699,12 +699,12 @@ namespace BriveVik.Maps.Analysis.Recordbased
         }
 
         /// <summary>
-        /// A held cancellation error is cleared only while the attached worker is not cancelled.
+        /// A held cancellation error is cleared while the attached worker is not cancelled or plain lines are shown.
         /// This is checked again after property changes and when a new worker is attached.
         /// </summary>
         private void CheckExistingCancellationError()
         {
-            if (_isCancellationError && !string.IsNullOrEmpty(_currentError) && _attachedRoutingWorker?.Cancelled == false)
+            if (_isCancellationError && !string.IsNullOrEmpty(_currentError))
             {
                 if (_attachedRoutingWorker?.Cancelled == false
                     || GraphanalyseImplementation?.Properties?.LineDisplayMode == LineDisplayModes.Line)
