@@ -221,7 +221,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         m_haImpl.KlassifizierungChanged -= SomeKlassifizierung_Changed;
         m_haImpl.PropertiesChanged -= Impl_PropertiesChanged;
         m_haImpl.PendingKlassifizierungAccessChecker = null;
-        m_haImpl.SetServiceProvider(this);
+        m_haImpl.SetServiceProvider(null);
       }
       m_haImpl = haImpl;
       if (m_haImpl != null)
@@ -229,6 +229,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
         m_haImpl.KlassifizierungChanged += SomeKlassifizierung_Changed;
         m_haImpl.PropertiesChanged += Impl_PropertiesChanged;
         m_haImpl.PendingKlassifizierungAccessChecker = new PendingKlassifizierungAccessChecker(this);
+        m_haImpl.SetServiceProvider(this);
       }
     }
 
@@ -638,7 +639,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
         // The snapshot is stored as an array so the next comparison does not re-enumerate a lazy
         // sequence.
-        _LastPseudoAggregatedData = newData.ToArray();
+        _LastPseudoAggregatedData = newData?.ToArray();
       }
     }
 
