@@ -66,7 +66,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
                 IsolinienanalyseImplementation.AsynchronInvalidationRequired -= Impl_AsynchronInvalidationRequired;
                 IsolinienanalyseImplementation.IsolineProviderWorkerCreated -= Impl_IsolineProviderWorkerCreated;
                 IsolinienanalyseImplementation.PropertyChanged -= IsolinienanalyseImplementation_PropertyChanged;
-                IsolinienanalyseImplementation.SetServiceProvider(this);
+                IsolinienanalyseImplementation.SetServiceProvider(null);
             }
 
             base.Dispose();
@@ -305,19 +305,17 @@ namespace BriveVik.Maps.Analysis.Recordbased
         /// </remarks>
         private void CheckExistingCancellationError()
         {
-            // Only a stored, non-empty cancellation error is considered, and only while an
-            // attached worker reports that it is not cancelled.
+            // Only a stored, non-empty cancellation error is considered. It is cleared once the
+            // attached worker reports that it is not cancelled or the mode is Luftlinie.
             if (!_isCancellationError)
                 return;
             if (string.IsNullOrEmpty(_currentError))
                 return;
-            if (_attachedIsolineProviderWorker?.Cancelled != false)
-                return;
 
-            bool cancelErrorIsPossible = _attachedIsolineProviderWorker?.Cancelled == false;
-            cancelErrorIsPossible |= (IsolinienanalyseImplementation?.CalculationMode ?? CalculationModes.Luftlinie) ==
+            bool cancelErrorIsPossible = _attachedIsolineProviderWorker?.Cancelled != false;
+            cancelErrorIsPossible &= (IsolinienanalyseImplementation?.CalculationMode ?? CalculationModes.Luftlinie) !=
                                      CalculationModes.Luftlinie;
-            if (cancelErrorIsPossible)
+            if (!cancelErrorIsPossible)
             {
                 ResetCurrentImplementationError();
             }
