@@ -111,7 +111,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
                 m_raImpl.PropertyChanged -= Impl_PropertiesChanged;
                 m_raImpl.PendingKlassifizierungAccessChecker = null;
 
-                m_raImpl.SetServiceProvider(this);
+                m_raImpl.SetServiceProvider(null);
             }
 
             m_raImpl = raImpl;
@@ -121,6 +121,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
                 m_raImpl.KlassifizierungChanged += SomeKlassifizierung_Changed;
                 m_raImpl.PropertyChanged += Impl_PropertiesChanged;
                 m_raImpl.m_lastGeographicArea = Map;
+                m_raImpl.SetServiceProvider(this);
                 m_raImpl.PendingKlassifizierungAccessChecker = new BriveVik.Maps.Analysis.Layers.PendingUpdateSyncSupport.PendingKlassifizierungAccessChecker(this);
             }
         }
