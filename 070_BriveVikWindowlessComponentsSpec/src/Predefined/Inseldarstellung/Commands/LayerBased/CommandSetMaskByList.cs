@@ -36,8 +36,8 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Inseldarstellung.Comm
             return false;
 
          IEnumerable<object> keys = GetMaskDefiningKeys();
-         // A null key list cancels, while an empty list still goes on to AlterMask.
-         if( keys == null )
+         // A null or empty key list cancels the command.
+         if( keys == null || !keys.Any() )
             return false;
 
          using (new PleaseWait(commandExecuteArgs.GetParentWindow()))
