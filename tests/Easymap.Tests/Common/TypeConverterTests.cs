@@ -82,6 +82,14 @@ namespace Easymap.Tests.Common
             Assert.Equal(0.333f, (float)edited);
         }
 
+        [Fact]
+        public void AMapInTransverseMercatorAtThreeDegreesEastShowsAsUtmZone31()
+        {
+            // The map's projection in the property grid: zone 31's own parameters name that zone, not a new "Aktuell" entry.
+            var zone31 = BriveVik.Projection.SpatialReference.FromStringAutodetectFormat("+proj=tmerc +lat_0=0 +lon_0=3 +k=0.9996 +x_0=500000 +y_0=0 +datum=WGS84 +units=m +no_defs");
+            Assert.Equal("UTM Zone 31", new BriveVik.WindowlessComponents.Special.TypeConverter.DisplayProjectionTypeConverter().ConvertToString(zone31));
+        }
+
         // The property grid's drop-down, closed at once as by a click outside it.
         class DropDownService : IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
         {
