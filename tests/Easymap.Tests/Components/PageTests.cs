@@ -65,6 +65,28 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnA3SheetsOverlapWiderThanHalfAnA4SheetIsKeptWhenReadAgain()
+        {
+            // A sheet set up as A3 landscape with a 15 cm overlap, written and read as the document does.
+            var paper = new Paper { LogicalPageSettings = new BriveVik.Common.Printing.DeviceIndependentPageSettings(42f, 29.7f, new float[] { 1, 1, 1, 1 }, BriveVik.Common.Printing.DeviceIndependentPageSettings.MeasurementUnit.Centimeter) };
+            paper.Overlap = new SizeF(15, 5);
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("Paper");
+                paper.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            var read = new Paper();
+            using (var reader = System.Xml.XmlReader.Create(new StringReader(text.ToString())))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader);
+            }
+            Assert.Equal(15f, read.Overlap.Width);
+        }
+
+        [Fact]
         public void APagePastedAsANewPageIsTakenBackByUndoAndComesBackByRedo()
         {
             var doc = Easymap.Tests.Controls.MapViewTests.NewDocumentShown();
