@@ -44,6 +44,35 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void TheGebietslegendesSamplesEnlargedTwiceStandTwiceTheLegendFontTall()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-area-legend-enlarged");
+            Directory.CreateDirectory(folder);
+            string json = Path.Combine(folder, "kreise.geojson");
+            File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" +
+                @"{""type"":""Feature"",""properties"":{""KEY"":""Nordkreis""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+            var doc = Easymap.Tests.Maps.HierarchyTests.NewDocument();
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=GEOJSON;DSN=" + json }.CreateAndInsert(sheet));
+                sheet.FindByType<WindowlessComponent>(false).SelectMany(c => c.Commands.Cast<Command>()).First(m => m.GetType().Name == "CommandNeueGebietslegendeBlatt").ExecuteAsync().AssertCompleted();
+                var legend = sheet.FindByType<LegendComponent>(false).Single();
+                // Symbol enlargement 2, as the legend's settings page sets it: the sample's height is twice the font, its width wider by the sample column's factor.
+                ((BriveVik.WindowlessComponents.Special.Predefined.Legends.DefaultImplementations.LegendEntryListBuilder)legend.LegendBuilder).SymbolEnlargement = 2;
+                legend.RebuildLegend();
+                doc.ActivePage.MapContainer.DoPerformLayout();
+                var sample = legend.FindByType<WindowlessComponent>(true).Single(c => c.GetType().Name == "LegendEntrySampleBox");
+                Assert.Equal(legend.Font.Size * 2, sample.Location.Bounds.Height, 2);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AnAreaLegendWithoutARowLimitHasNoRowLimitWhenReadAgain()
         {
             // MaxRows switched off (no cap, no ellipsis row), the legend written and read as the document does.
