@@ -2,6 +2,7 @@ using BriveVik.Common.Graphics;
 using BriveVik.Drawing;
 using BriveVik.WindowlessComponents.Special.Predefined.Decoration;
 using BriveVik.WindowlessComponents.Special.Predefined.Legends.UI;
+using BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends.Connectors;
 
 namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends
 {
@@ -16,7 +17,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Legends.MapLegends
 
         public System.Collections.IEnumerable MasterEnumerator { get; set; }
 
-        public GeographicLayer GeographicLayer => LegendProvider as GeographicLayer;
+        public GeographicLayer GeographicLayer => LegendProvider.ToGeographicLayer();
 
         #region IIconProvider Members
 
