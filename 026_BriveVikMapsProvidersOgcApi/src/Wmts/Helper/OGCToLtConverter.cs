@@ -38,7 +38,9 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Helper
             {
                 return resUrl;
             }
-            resUrl = resUrl.Replace(srch, HtmlEncoderHelper.HtmlEncodeParam(macroValue));
+            // Percent-escaped, so an ampersand, quote or space in an identifier cannot break the
+            // request; '.' is escaped as well, as before.
+            resUrl = resUrl.Replace(srch, Uri.EscapeDataString(macroValue).Replace(".", "%2E"));
             return resUrl;
         }
 
@@ -51,6 +53,10 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Helper
         public static string GetLtFormattedUrl(WmtsCapabilitiesDocumentLayer wmtsLayer, string tileMatrixSetID)
         {
             var url = wmtsLayer.TileUrl;
+            if (url == null)
+            {
+                return null;
+            }
             if (!string.IsNullOrEmpty(url))
             {
                 // Capitalises the first letter after every '{', so "{tileRow}" matches the
@@ -63,8 +69,8 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Helper
                     }
                 }
             }
-            // Throws if TileUrl is null. Row, column and level map to the engine placeholders [Y],
-            // [X] and [Z].
+            // A null TileUrl gives null above. Row, column and level map to the engine placeholders
+            // [Y], [X] and [Z].
             url = url.Replace("{TileRow}", "[Y]");
             url = url.Replace("{TileCol}", "[X]");
             url = url.Replace("{TileMatrix}", "[Z]");
