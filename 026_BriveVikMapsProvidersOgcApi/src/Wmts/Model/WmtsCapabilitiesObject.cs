@@ -138,8 +138,8 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Model
          }
       }
       /// <summary>
-      /// Expects "x y" separated by a single space. Extra spaces or one token leave the unparsed
-      /// coordinates at zero instead of failing.
+      /// Expects "x y" separated by whitespace. A single token leaves the unparsed coordinate at
+      /// zero instead of failing.
       /// </summary>
       protected PointF GetPoint(string query)
       {
@@ -151,7 +151,7 @@ namespace BriveVik.Maps.Providers.OgcApi.Wmts.Model
          var ret = PointF.Empty;
          try
          {
-            var pt = text.Split(' ');
+            var pt = text.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
             ret.X = XmlConvert.ToSingle(pt[0]);
             ret.Y = XmlConvert.ToSingle(pt[1]);
          }
