@@ -132,6 +132,52 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void WmtsServicesAddedFromCapabilitiesCoverTheSquareGridOfTheFirstMatrix()
+        {
+            // Einfügen > WMTS-Dienste on a server whose first tile matrix is one 256 pixel tile, as in most documents.
+            int port = FreePort();
+            string root = "http://127.0.0.1:" + port + "/" + Guid.NewGuid().ToString("N") + "/";
+            string capabilities = Capabilities(root + "tiles/{Style}/{TileMatrixSet}/{TileMatrix}/{TileRow}/{TileCol}.png");
+            using (Serve(root, new List<string>(), path => path.EndsWith("WMTSCapabilities.xml") ? Encoding.UTF8.GetBytes(capabilities) : null))
+            {
+                var services = BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.CommandAppendWMTSLayers.GetServices(root + "WMTSCapabilities.xml");
+
+                var bounds = Assert.Single(services).TileSystem.Bounds;
+                Assert.True(bounds.Width > 0);
+                Assert.Equal(1.0, bounds.Height / bounds.Width, 3);
+            }
+        }
+
+        [Fact]
+        public void WmtsTileAddressEscapesALayerNameWithASpace()
+        {
+            string capabilities = Capabilities("http://127.0.0.1/tiles/{Layer}/{TileMatrix}/{TileRow}/{TileCol}.png")
+                .Replace("<ows:Identifier>base</ows:Identifier>", "<ows:Identifier>base map</ows:Identifier>");
+            var doc = new WmtsCapabilitiesDocument();
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(capabilities)))
+                doc.Open(stream);
+
+            string url = OGCToLtConverter.GetLtFormattedUrl(doc.Layers.Single(), doc.TileMatrixSets.Single().ID);
+
+            Assert.Equal("http://127.0.0.1/tiles/base%20map/[Z]/[Y]/[X].png", url);
+        }
+
+        [Fact]
+        public void WmtsGridCornerWrittenWithTwoSpacesKeepsItsNorthing()
+        {
+            string capabilities = Capabilities("http://127.0.0.1/tiles/{TileMatrix}/{TileRow}/{TileCol}.png")
+                .Replace("-20037508.3427892 20037508.3427892", "-20037508.3427892  20037508.3427892");
+            var doc = new WmtsCapabilitiesDocument();
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(capabilities)))
+                doc.Open(stream);
+
+            var tileSystem = OGCToLtConverter.GetLtTileSystem(doc.TileMatrixSets.Single());
+
+            // The grid reaches from the north edge 20037508 down to -20037508.
+            Assert.InRange(tileSystem.Bounds.Top, -20037600f, -20037400f);
+        }
+
+        [Fact]
         public void WmtsFileInsertedAsMapPaintsTheServersTile()
         {
             int port = FreePort();
