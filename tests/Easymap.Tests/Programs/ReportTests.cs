@@ -231,6 +231,32 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void RegionReportLeavingOutARegionHasOnePageLess()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                // A region report over the two squares, its pages counted; then square A is left out, as the add-in's
+                // report areas do when a key is removed.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                GeographicLayer areas = InsertMap(sheet, folder);
+                var regions = new EMInseldarstellungIterationController { IteratedLayer = areas, IterationArea = (GeographicArea)areas.Parent };
+                Assert.Equal(2, regions.Count);
+
+                regions.FilterAllExcept("A");
+
+                Assert.Equal(1, regions.Count);
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void RegionReportPagesAtTheCommandsResolutionKeepTheirClips()
         {
             string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
