@@ -149,6 +149,43 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void WmsLayerOfTheWholeWorldInWorldMercatorGetsTheWorldBounds()
+        {
+            // Einfügen > WMS-Dienste on a server with one world-wide layer offered in EPSG:3395.
+            string root = "http://127.0.0.1:" + FreePort() + "/" + Guid.NewGuid().ToString("N") + "/";
+            using (Serve(root, new List<string>(), path => Encoding.UTF8.GetBytes(WmsCapabilities(root, "EPSG:3395", ""))))
+            {
+                var services = GetWmsServices(new BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.CommandAppendWMSLayers { ProgressChanged = null }, root + "wms");
+
+                var bounds = Assert.Single(services).TileSystem.Bounds;
+                Assert.Equal(new[] { -20037508f, -15496571f, 20037508f, 18764656f }, new[] { bounds.Left, bounds.Top, bounds.Right, bounds.Bottom });
+            }
+        }
+
+        [Fact]
+        public void WmsLayerWhoseScaleHintIsThePixelDiagonalOfAZoomLevelIsOfferedAtThatLevel()
+        {
+            // A scale hint gives the ground length of a pixel's diagonal; here that of a square pixel as long as the middle
+            // tile's side at zoom level 5 over its pixels.
+            string root = "http://127.0.0.1:" + FreePort() + "/" + Guid.NewGuid().ToString("N") + "/";
+            string capabilities = WmsCapabilities(root, "EPSG:4326", "");
+            using (Serve(root, new List<string>(), path => Encoding.UTF8.GetBytes(capabilities)))
+            {
+                var command = new BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.CommandAppendWMSLayers { ProgressChanged = null };
+                var tiles = Assert.Single(GetWmsServices(command, root + "wms")).TileSystem;
+                int middle = tiles.TilesPerRow(5) >> 1;
+                var corners = tiles.GetLatLonTileCorners(5, middle, middle);
+                double diagonal = DistanceCalculation.CalcDistanceWGS84(corners.NorthWest, corners.SouthWest) / tiles.TilePixelSize * Math.Sqrt(2);
+                string hint = System.Xml.XmlConvert.ToString((float)diagonal);
+                capabilities = WmsCapabilities(root + "hint/", "EPSG:4326", "<ScaleHint min=\"" + hint + "\" max=\"" + hint + "\"/>");
+
+                var service = Assert.Single(GetWmsServices(command, root + "hint/wms"));
+
+                Assert.Equal(new[] { 5, 5 }, new[] { service.MinZoomlevel, service.MaxZoomlevel });
+            }
+        }
+
+        [Fact]
         public void WmtsTileAddressEscapesALayerNameWithASpace()
         {
             string capabilities = Capabilities("http://127.0.0.1/tiles/{Layer}/{TileMatrix}/{TileRow}/{TileCol}.png")
@@ -281,6 +318,40 @@ namespace Easymap.Tests.Maps
   </TileMatrixSet>
  </Contents>
 </Capabilities>";
+        }
+
+        /// <summary>
+        /// The command's services of a WMS; the configuration system that Mono's System.Web (HttpUtility in the service's
+        /// address) puts in place is replaced by the former one afterwards (see InsertedElementTests.InsertMapListsTheFolderMapsAfterAnOgrMapWasOpenedAndInsertsTheChosenOne).
+        /// </summary>
+        private static List<BriveVik.Maps.Providers.OgcApi.Tiles.PredefinedRasterSystems.PredefinedWmtsService> GetWmsServices(BriveVik.WindowlessComponents.Special.Predefined.Raster.Commands.CommandAppendWMSLayers command, string uri)
+        {
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                return command.GetServices(uri, null, null);
+            }
+            finally
+            {
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        /// <summary>WMS 1.1.1 capabilities of one world-wide layer in <paramref name="srs"/>, with <paramref name="extra"/> in the layer.</summary>
+        private static string WmsCapabilities(string root, string srs, string extra)
+        {
+            return @"<WMT_MS_Capabilities version=""1.1.1"" xmlns:xlink=""http://www.w3.org/1999/xlink"">
+ <Service><Name>OGC:WMS</Name><Title>Test</Title><OnlineResource xlink:href=""" + root + @"wms""/></Service>
+ <Capability>
+  <Request><GetMap><Format>image/png</Format><DCPType><HTTP><Get><OnlineResource xlink:href=""" + root + @"wms""/></Get></HTTP></DCPType></GetMap></Request>
+  <Layer><Title>Root</Title>
+   <Layer><Name>world</Name><Title>World</Title><SRS>" + srs + @"</SRS>
+    <LatLonBoundingBox minx=""-180"" miny=""-90"" maxx=""180"" maxy=""90""/>" + extra + @"
+   </Layer>
+  </Layer>
+ </Capability>
+</WMT_MS_Capabilities>";
         }
 
         /// <summary>A 256 pixel PNG tile in one colour.</summary>
