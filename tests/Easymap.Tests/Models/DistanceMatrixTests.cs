@@ -56,5 +56,84 @@ namespace Easymap.Tests.Models
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void CompressedMatrixFileLoadsBack()
+        {
+            var matrix = CreateGridMatrix();
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dmxz");
+            try
+            {
+                DistanceMatrixSerializer.SaveToFile(matrix, file);
+                var loaded = DistanceMatrixSerializer.LoadFromFile(file);
+
+                Assert.Equal(121, loaded.Coordinates.Length);
+                Assert.Equal(matrix.GetDistance(new Coordinate(0.1, 0.3), new Coordinate(0.8, 0.2)),
+                    loaded.GetDistance(new Coordinate(0.1, 0.3), new Coordinate(0.8, 0.2)), 6);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void WholeNumberStorageKeepsTenthsOfAUnit()
+        {
+            var metrics = new MetricsArray(MetricsStorageTypes.Integer, 2, 0.1);
+            metrics[0, 1] = 0.3;
+            var shorts = new MetricsArray(MetricsStorageTypes.Short, 2, 0.1);
+            shorts[0, 1] = 0.3;
+
+            Assert.Equal(0.3, metrics[0, 1], 6);
+            Assert.Equal(0.3, shorts[0, 1], 6);
+        }
+
+        // A description file listing one matrix file, as the matrix generator writes it.
+        private static string WriteDescription(string matrixFile)
+        {
+            string description = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            File.WriteAllText(description, "{\"DistanceMatrices\":[{\"Filename\":" + Newtonsoft.Json.JsonConvert.ToString(matrixFile)
+                + ",\"Content\":1,\"Range\":{\"LatMin\":0,\"LatMax\":1,\"LonMin\":0,\"LonMax\":1}}]}");
+            return description;
+        }
+
+        [Fact]
+        public void TransformationSetAfterLoadingADescriptionMovesTheMatrixPoints()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dmx");
+            string description = WriteDescription(file);
+            try
+            {
+                DistanceMatrixSerializer.SaveToFile(CreateGridMatrix(), file);
+                var set = new DistanceMatrixSet();
+                set.Load(description, Content.Duration);
+                set.CoordinateTransformation = cs => Array.ConvertAll(cs, c => new Coordinate(c.Lat + 10, c.Lon));
+
+                Assert.Equal(10.1, set.GetUsedCoordinate(new Coordinate(10.1, 0.3)).Lat, 6);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(description);
+            }
+        }
+
+        [Fact]
+        public void CentroidOfASetWhoseOnlyMatrixIsMissingIsNone()
+        {
+            string description = WriteDescription(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dmx"));
+            try
+            {
+                var set = new DistanceMatrixSet();
+                set.Load(description, Content.Duration);
+
+                Assert.Null(set.GetCentroid(new[] { new Coordinate(0.5, 0.5) }));
+            }
+            finally
+            {
+                File.Delete(description);
+            }
+        }
     }
 }
