@@ -35,5 +35,14 @@ namespace Easymap.Tests.Programs
 
             Assert.Equal("/quiet \"C:\\My Dir\" \"x y\" ", args);
         }
+
+        [Fact]
+        public void AFolderArgumentEndingInABackslashStaysOneArgument()
+        {
+            string args = (string)CallPrivate("SetupLauncher.Program", "GetArguments",
+                (object)new[] { "launcher.exe", "C:\\My Dir\\", "/quiet" });
+
+            Assert.Equal("\"C:\\My Dir\\\\\" /quiet ", args);
+        }
     }
 }
