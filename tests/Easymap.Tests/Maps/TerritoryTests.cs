@@ -142,6 +142,54 @@ namespace Easymap.Tests.Maps
             Assert.True(closest >= 20, "neighbouring hues " + closest + " degrees apart");
         }
 
+        // Two neighbouring regions; the first keeps a preset yellow.
+        class YellowAndFree : INachbarEnumerator
+        {
+            public override void GetNachbarn(uint dw, List<uint> nachbarn)
+            {
+                nachbarn.Add(1 - dw);
+            }
+
+            public override PointF GetMittelpunkt(uint dw)
+            {
+                return new PointF(dw, 0);
+            }
+
+            public override Color GetFixedColor(uint dw)
+            {
+                return dw == 0 ? Color.FromArgb(255, 255, 0) : Color.Empty;
+            }
+        }
+
+        [Fact]
+        public void ColourOptimisationMovesAwayFromTheHueOfAPresetNeighbour()
+        {
+            var colours = new Color[0];
+            new CFarboptimierung(2).CalcBaseColors(2, new YellowAndFree(), ref colours);
+
+            // Yellow lies at 60 degrees; the free region goes 120 degrees away from it.
+            Assert.InRange(colours[1].GetHue(), 170f, 190f);
+        }
+
+        [Fact]
+        public void NeighboursAreFoundAgainAfterTheyWereInvalidated()
+        {
+            ILogicalLayer squares = CreateSquares("neighbours", 3, 1);
+            var hier = new MStructureHierarchy();
+            hier.Structures = new IGeographicStructure[] { (IGeographicStructure)squares };
+            CGeoEbene level = new CGeographie(hier).GetFeinsteEbene();
+            var before = new List<uint>();
+            level.GetAreaNeighbours(1, before);
+
+            // As after an assignment: the neighbour table is dropped and read again.
+            level.InvalidateNeighbours();
+            var after = new List<uint>();
+            level.GetAreaNeighbours(1, after);
+
+            Assert.NotEmpty(before);
+            Assert.Equal(before, after);
+        }
+
         // Writes the optimisation's assignments into the structure's reference, as the plugin's
         // OptimierungAssignmentAdapter does (batched between Begin and End).
         class ReferenceAssignment : ISimpleAssignment
