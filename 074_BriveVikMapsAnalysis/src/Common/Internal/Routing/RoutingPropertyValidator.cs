@@ -88,7 +88,7 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
     }
 
     /// <summary>
-    /// Two requests are equal when their formatted key strings hash alike. Coordinates are rounded
+    /// Two requests are equal when their formatted key strings are equal. Coordinates are rounded
     /// to five decimals: X values 7.123456 and 7.123459 both give 7.12346 and so share a key. A
     /// null on either side is never equal, even if both are null.
     /// </summary>
@@ -99,18 +99,22 @@ namespace BriveVik.Maps.Analysis.Common.Internal.Routing
             if (x == null || y == null)
                 return false;
 
-            return GetHashCode(x) == GetHashCode(y);
+            return string.Equals(Describe(x), Describe(y), StringComparison.Ordinal);
         }
 
         public int GetHashCode(BriveVik.GeocoderService.Models.Routing.RouteRequest obj)
+        {
+            return Describe(obj).GetHashCode();
+        }
+
+        private static string Describe(BriveVik.GeocoderService.Models.Routing.RouteRequest obj)
         {
             // InvariantCulture keeps the decimal point independent of locale, so keys rebuilt from
             // a project match the keys built at runtime. A null Profile or coordinate formats as
             // empty text.
             return
                 string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4:F5};{5:F5};{6:F5};{7:F5}",
-                    obj.Provider, obj.Details, obj.Profile?.RangeType, obj.Profile?.TransportMode, obj.Start?.X, obj.Start?.Y, obj.End?.X, obj.End?.Y)
-                .GetHashCode();
+                    obj.Provider, obj.Details, obj.Profile?.RangeType, obj.Profile?.TransportMode, obj.Start?.X, obj.Start?.Y, obj.End?.X, obj.End?.Y);
         }
     }
 }
