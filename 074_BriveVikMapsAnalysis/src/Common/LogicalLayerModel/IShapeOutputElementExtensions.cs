@@ -21,6 +21,11 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
       else
       {
         RectangleF ret = geoElemAlt.GetHeuristicMaxBounds();
+        // Empty heuristic bounds mean no estimate, so the exact bounds are used.
+        if (ret.IsEmpty)
+        {
+          return geoElem.GetBounds();
+        }
         return ret;
       }
     }
