@@ -675,12 +675,12 @@ namespace BriveVik.Maps.Analysis.Common
 
             // Results are written only if at least one outline was returned through GetShape,
             // because only then is _lastSpatialReference set. Without it the saved coordinates
-            // could not be interpreted on load.
-            if (_polygons != null && !_polygons.IsEmpty() && _lastSpatialReference != null && this.ResultPersistance != ResultPersistanceModes.NoSave)
+            // could not be interpreted on load. Loaded replacements count as results too.
+            if (((_polygons != null && !_polygons.IsEmpty()) || (_polygonReplacements != null && !_polygonReplacements.IsEmpty())) && _lastSpatialReference != null && this.ResultPersistance != ResultPersistanceModes.NoSave)
             {
                 var serializedPolygons = new SerializableList<SerializedItem>();
 
-                foreach (var vals in _polygons.Where(_e => _e.Value.Outline != null).ToArray())
+                foreach (var vals in (_polygons?.Where(_e => _e.Value.Outline != null) ?? Enumerable.Empty<KeyValuePair<IsolineRequest, IsolineSettings>>()).ToArray())
                 {
                     // This reprojects the cached outline in place to _lastSpatialReference, so all
                     // written outlines match the single LastSpatialReference attribute written
@@ -690,6 +690,17 @@ namespace BriveVik.Maps.Analysis.Common
                     var item = new SerializedItem(vals.Key, vals.Value);
 
                     serializedPolygons.Add(item);
+                }
+
+                // A loaded outline whose fresh result is not there yet is written as well, so a
+                // save before the recalculation keeps it.
+                if (_polygonReplacements != null)
+                {
+                    foreach (var vals in _polygonReplacements.Where(_e => _e.Value.Outline != null && (_polygons == null || !_polygons.ContainsKey(_e.Key) || _polygons[_e.Key].Outline == null)).ToArray())
+                    {
+                        EnsureProjection(vals.Value, _lastSpatialReference);
+                        serializedPolygons.Add(new SerializedItem(vals.Key, vals.Value));
+                    }
                 }
 
                 var serializer = new XmlSerializableSerializer<SerializableList<SerializedItem>>();
