@@ -66,6 +66,16 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void APlaceOnTheEdgeWhereARasterCellStartsFallsIntoThatCell()
+        {
+            // Cells 10 wide from 0: a place at (10, 30) lies where the cell [1,3] starts, as its bounds say.
+            var raster = new BriveVik.Maps.Analysis.Common.Rasterizer { Pivot = new BriveVik.Drawing.PointF(0, 0), RasterWidth = new BriveVik.Drawing.SizeF(10, 10) };
+            var cell = raster.FindCell(new BriveVik.Drawing.PointF(10, 30));
+            Assert.Equal("[1,3]", cell.ToString());
+            Assert.Equal(new BriveVik.Drawing.PointF(10, 30), raster.GetCellBounds(cell).Location);
+        }
+
+        [Fact]
         public void HeatmapPagesNameTheirRowsAndTheCountingColumn()
         {
             var doc = HierarchyTests.NewDocument();
