@@ -140,6 +140,19 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AnUmkreisOutlineOneMillimetreWideIsDrawnOneMillimetreWide()
+        {
+            // Linienbreite 1 mm on the Umkreis tab, drawn at two pixels a map unit: dpi / 25.4 pixels, half as many map units.
+            var implementation = new BriveVik.Maps.Analysis.Common.UmkreisanalyseImplementation { UniformLineWidthScreen = new BriveVik.Common.Graphics.Metric.MetricFloat(1, BriveVik.Common.Graphics.Metric.MetricUnit.Mm) };
+            var bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(10, 10);
+            using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Transform = new BriveVik.Drawing.Drawing2D.Matrix(2f, 0f, 0f, 2f, 0f, 0f);
+                Assert.Equal(g.DpiX / 25.4 / 2, implementation.GetWorldLineWidth(g), 2);
+            }
+        }
+
         private static int Orange(System.Drawing.Bitmap image)
         {
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
