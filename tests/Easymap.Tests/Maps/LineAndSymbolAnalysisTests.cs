@@ -571,6 +571,51 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        // Graphanalyse (standortbezogen) of one horizontal line, its lines chosen within a polygon (as Markieren > Mit Polygon
+        // does): a polygon over the drawn line's edge takes it, one three half widths beside it takes nothing (the line's
+        // band was its width in map units, unscaled).
+        [Fact]
+        public void APolygonOverAGraphanalyseLinesEdgeTakesItAndOneBesideItDoesNot()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-spoke-polygon-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                string csv = Path.Combine(folder, "Beziehungen.csv");
+                File.WriteAllText(csv, "Nr;Lon;Lat;Lon2;Lat2;Menge\n1;9.1;48.5;9.9;48.5;10\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = csv };
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Beziehungen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                var settings = new RecordBasedAnalysisEditSettings { DataSource = table, Map = layer.GeographicArea };
+                settings.GeocoderSettings.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" }, table, layer.GeographicArea, null);
+                settings.GeocoderSettings2.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat2", m_FieldLon = "Lon2" }, table, layer.GeographicArea, null);
+                var derivat = Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "standortbezogen");
+                var factory = new AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = (BriveVik.Maps.Analysis.Recordbased.Graphanalyse)factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+
+                // The line's half width in the map's units, as it is drawn (its width in cm over the layer's cm per unit).
+                var lines = (BriveVik.Maps.Analysis.Layers.GraphAnalysisLayer)analysis.AnalyseLayer;
+                Assert.True(analysis.GetData(0, out _, out object size, out _));
+                float half = analysis.GraphanalyseImplementation.GetObjectWidth(size) / 2 / lines.MeasurementScale * BriveVik.WindowlessComponents.WindowlessComponentHelper.GetSignatureScaleAdaption(lines);
+                Assert.True(analysis.GetLine(0, out var from, out var to));
+                var start = from.ToPoint(lines.ProjectionSettings);
+                var end = to.ToPoint(lines.ProjectionSettings);
+                System.Func<float, BriveVik.Geometry.PolyPolygonF> beside = off => new BriveVik.Geometry.PolyPolygonF(
+                    new BriveVik.Drawing.RectangleF((start.X + end.X) / 2 - half, start.Y + off * half, 2 * half, half / 4));
+                Assert.Same(lines.GetVChild(0), Assert.Single(BriveVik.WindowlessComponents.WindowlessContainerExtensionMethods.GetChildsIn(lines, beside(0.5f), BriveVik.WindowlessComponents.HitTestAccuracy.Selection)));
+                Assert.Empty(BriveVik.WindowlessComponents.WindowlessContainerExtensionMethods.GetChildsIn(lines, beside(3f), BriveVik.WindowlessComponents.HitTestAccuracy.Selection));
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // Graphanalyse (gebietsbezogen) of one line from area A to area B, its layer as the held Markierungsebene: a click
         // on the line selects it (the line's key was looked up among the areas' keys, so no line element was made).
         [Fact]
