@@ -418,7 +418,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 
             var wk = m_analyse.KlassifizierungCommon[idx];
 
-            var pdlg = new BrushEditForm();
+            using var pdlg = new BrushEditForm();
             pdlg.Pinsel = wk.farbe;
 
             // Only Cancel discards the edit; any other dialog result applies the brush.
