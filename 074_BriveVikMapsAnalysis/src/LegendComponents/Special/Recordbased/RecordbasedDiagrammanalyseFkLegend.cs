@@ -128,7 +128,7 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 
                 // The event is raised before the field changes; the classification is then rebuilt
                 // with the new setting.
-                RaisePropertyChanged("ShowNonemptyOnly", m_bShowNonemptyOnly, value);
+                RaisePropertyChanged("ShowNonemptySegmentsOnly", m_bShowNonemptyOnly, value);
 
                 m_bShowNonemptyOnly = value;
 
