@@ -335,7 +335,8 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
 			SizelessFont f = wert.Tag != null ? wert.Tag as SizelessFont : SizelessFont.DefaultInstance;
 			float size = (float)wert.Symbolsize;
 
-			wc.Font = f.CreateFont(this.Font.Size, this.Font.Unit);
+			if (Font != null)
+				wc.Font = f.CreateFont(this.Font.Size, this.Font.Unit);
 			wc.Text = wert.bezeichnung;
 
 			// With scaleBox the extent is the class symbol size; a Symbolsize of 12 gives 12 x 12.
