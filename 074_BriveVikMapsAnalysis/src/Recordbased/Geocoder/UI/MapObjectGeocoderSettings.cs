@@ -383,6 +383,8 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder.UI
 
         private void btnShowMatchDetails_Click(object sender, EventArgs e)
         {
+            if (MatchColumn == null)
+                return;
             using var dlg = new MatchViewDialog();
             dlg.Struktur = Layer?.LogicalLayer as BriveVik.Maps.Providers.IGeographicStructure;
             dlg.Table = TabelAsIDataSource;
