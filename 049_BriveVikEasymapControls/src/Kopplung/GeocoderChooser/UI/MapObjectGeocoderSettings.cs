@@ -522,7 +522,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.GeocoderChooser.UI
     
     private void btnShowMatchDetails_Click(object sender, EventArgs e)
     {
-      var dialog = new Maps.Analysis.Common.UI.MatchViewDialog();
+      using var dialog = new Maps.Analysis.Common.UI.MatchViewDialog();
       dialog.MatchCalculator = EditingController?.MatchCalculator;
       dialog.Struktur = Struktur;
       dialog.Table = TabelAsIDataSource;
