@@ -661,5 +661,19 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ALineColouringCoupledAndUncoupledAgainStillRedrawsWhenItsColoursChange()
+        {
+            // Gestaltungsmerkmale koppeln, then uncoupled again; then a colour gradient red to blue on the Farbe page.
+            var analysis = new EinfacheLinienfaerbung();
+            var univariat = (BriveVik.Maps.Analysis.Common.IUnivariatProperty)((BriveVik.Maps.Analysis.IKlassifizierteAnalyseImplementationProvider)analysis).AnalysisImplementation;
+            univariat.Univariat = true;
+            univariat.Univariat = false;
+            int changes = 0;
+            analysis.Changed += (s, e) => changes++;
+            analysis.GetKlassifizierung(EinfacheLinienfaerbung.Aspect.Farbe).ApplyColors(BriveVik.Drawing.Color.Red, BriveVik.Drawing.Color.Blue);
+            Assert.True(changes > 0);
+        }
     }
 }
