@@ -70,6 +70,33 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void MehrfacheFlaechenfaerbungsLabelsShowTheirValuesAfterTheTooltipOfAnAreaWithTwoRows()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-mehrfache-flaechenfaerbung-tooltip");
+            try
+            {
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                var table = Table(doc, folder, "Zeilen", "Gebiet;Umsatz\nA;9\nA;100\nB;55\nC;100\n");
+                var settings = new MapBasedAnalysisEditSettings { DataSource = table };
+                settings.AnalyseGeocoderDefinition = new MapBoundGeocoderDefinition { DataSource = table, Layer = layer, BoundColumn = table.Columns["Gebiet"] };
+                var analysis = (BriveVik.Maps.Analysis.Mapbased.MultiFlaechenfarbung)Insert(doc, "MultiFlaechenfaerbung", null, settings);
+                // Labels and tooltips of Umsatz; the mouse rests on area A (two rows) first.
+                analysis.TextFormat = "[Umsatz]";
+                analysis.TooltipTextFormat = "[Umsatz]";
+                Assert.Contains("100", analysis.GetTooltipText("A"));
+                var elements = layer.LogicalLayer.Elements;
+                Assert.Contains("55", analysis.GetObjectLabel((int)elements["B"].Index));
+                Assert.Contains("109", analysis.GetObjectLabel((int)elements["A"].Index));
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void GraphanalyseStandortbezogenFromItsWizardDrawsItsLinesInTheColoursAndWidthsOfTheirClasses()
         {
             var doc = HierarchyTests.NewDocument();
