@@ -225,6 +225,44 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AGraphanalyseStandortbezogenSavedAndOpenedAgainKeepsOneDistanceColumnOfEachKind()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graph-distances-reload");
+            var doc = HierarchyTests.NewDocument();
+            EMDocument loaded = null;
+            try
+            {
+                // Two lines from Lat/Lon to Lat2/Lon2, through the wizard's factory.
+                var layer = KopplungTests.SquaresAndTable(doc, folder, out var _);
+                File.WriteAllText(Path.Combine(folder, "Beziehungen.csv"), "Nr;Lon;Lat;Lon2;Lat2;Menge\n1;8.2;48.3;10.8;48.3;10\n2;8.2;48.7;10.8;48.7;90\n");
+                var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = Path.Combine(folder, "Beziehungen.csv") }) { Caption = "Beziehungen" };
+                table.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, table);
+                var settings = new BriveVik.Easymap.App.Analysen.RecordBasedAnalysisEditSettings { DataSource = table, Map = layer.GeographicArea };
+                settings.GeocoderSettings.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat", m_FieldLon = "Lon" }, table, layer.GeographicArea, null);
+                settings.GeocoderSettings2.AnalyseGeocoderDefinition = BriveVik.Easymap.App.Kopplung.KopplungHelper.FromGeocoder(new BriveVik.Maps.Analysis.Recordbased.Geocoder.LatLonGeocoder { m_FieldLat = "Lat2", m_FieldLon = "Lon2" }, table, layer.GeographicArea, null);
+                var derivat = BriveVik.Easymap.App.Analysen.Analyseninformation.Default["Graphanalyse"].Derivate.Single(d => d.Dimension.Name == "standortbezogen");
+                var factory = new BriveVik.Easymap.App.Analysen.Factory.AnalyseFactory(doc) { AnalysisType = derivat.ImplementingType, ImmediateAnalysisInitialize = derivat.InitAnalysis };
+                var analysis = factory.Create();
+                factory.InitializeAnalysis(analysis, settings);
+                factory.Insert(analysis);
+                // The distance columns (Luftlinie, Entfernung, Fahrzeit) of the analysis's table.
+                Func<EMDocument, string[]> distances = d => d.AnalysisManager.FindByType<BriveVik.Maps.Analysis.Recordbased.Graphanalyse>(false).Single()
+                    .GeoReferencableSelectedTable.Columns.Cast<BriveVik.Data.Common.Column>().Where(c => c.GetType().Name == "GraphanalyseDistanzColumn").Select(c => c.Name).ToArray();
+                string[] before = distances(doc);
+                Assert.Equal(3, before.Distinct().Count());
+
+                loaded = SaveAndReload(ref doc, Path.Combine(folder, "Graph.empxs"));
+                Assert.Equal(before, distances(loaded));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(loaded ?? doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AReportHeaderOfAnOlderDocumentHasItsMacrosRewrittenInItsMacroTextWhenOpened()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-report-header-upgrade");
