@@ -345,7 +345,7 @@ namespace BriveVik.Maps.Analysis.Common
                     }
                 }
 
-                if (_polygonReplacements != null)
+                if (_polygonReplacements != null && settings.State != CalculationState.Finished)
                 {
                     // For a new key the returned value is taken from the replacements, not from
                     // the freshly queued entry. The queued entry stays in _polygons and takes over
@@ -566,15 +566,12 @@ namespace BriveVik.Maps.Analysis.Common
         /// <param name="clearCache">Gibt an, ob der eingangsseitige Cache geleert werden soll oder nicht.</param>
         public void CancelAllPendingIsolines(bool clearCache)
         {
-            if (_isoPrv == null)
-                return;
-
             // Cancel all pending requests.
-            _isoPrv.RemoveAllRequests();
+            _isoPrv?.RemoveAllRequests();
 
             // Resetting Cancelled only on a full clear lets the worker accept new requests after a
             // settings change. A partial cancel from RunFinished leaves the flag as it is.
-            if (clearCache)
+            if (clearCache && _isoPrv != null)
             {
                 _isoPrv.Cancelled = false;
             }
@@ -678,12 +675,12 @@ namespace BriveVik.Maps.Analysis.Common
 
             // Results are written only if at least one outline was returned through GetShape,
             // because only then is _lastSpatialReference set. Without it the saved coordinates
-            // could not be interpreted on load.
-            if (_polygons != null && !_polygons.IsEmpty() && _lastSpatialReference != null && this.ResultPersistance != ResultPersistanceModes.NoSave)
+            // could not be interpreted on load. Loaded replacements count as results too.
+            if (((_polygons != null && !_polygons.IsEmpty()) || (_polygonReplacements != null && !_polygonReplacements.IsEmpty())) && _lastSpatialReference != null && this.ResultPersistance != ResultPersistanceModes.NoSave)
             {
                 var serializedPolygons = new SerializableList<SerializedItem>();
 
-                foreach (var vals in _polygons.Where(_e => _e.Value.Outline != null).ToArray())
+                foreach (var vals in (_polygons?.Where(_e => _e.Value.Outline != null) ?? Enumerable.Empty<KeyValuePair<IsolineRequest, IsolineSettings>>()).ToArray())
                 {
                     // This reprojects the cached outline in place to _lastSpatialReference, so all
                     // written outlines match the single LastSpatialReference attribute written
@@ -693,6 +690,17 @@ namespace BriveVik.Maps.Analysis.Common
                     var item = new SerializedItem(vals.Key, vals.Value);
 
                     serializedPolygons.Add(item);
+                }
+
+                // A loaded outline whose fresh result is not there yet is written as well, so a
+                // save before the recalculation keeps it.
+                if (_polygonReplacements != null)
+                {
+                    foreach (var vals in _polygonReplacements.Where(_e => _e.Value.Outline != null && (_polygons == null || !_polygons.ContainsKey(_e.Key) || _polygons[_e.Key].Outline == null)).ToArray())
+                    {
+                        EnsureProjection(vals.Value, _lastSpatialReference);
+                        serializedPolygons.Add(new SerializedItem(vals.Key, vals.Value));
+                    }
                 }
 
                 var serializer = new XmlSerializableSerializer<SerializableList<SerializedItem>>();
@@ -884,7 +892,7 @@ namespace BriveVik.Maps.Analysis.Common
             {
                 var trackpoints = new List<PointF>();
 
-                var center = new PointF(bounds.Width / 2, bounds.Height / 2);
+                var center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
                 var osize = Math.Min(bounds.Width / 2, bounds.Height / 2);
 
                 double[] variance = new double[] { 1, 0.6, 1, 0.4, 0.9, 0.4, 0.9, 0.5, 1 };

@@ -66,6 +66,16 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void APlaceOnTheEdgeWhereARasterCellStartsFallsIntoThatCell()
+        {
+            // Cells 10 wide from 0: a place at (10, 30) lies where the cell [1,3] starts, as its bounds say.
+            var raster = new BriveVik.Maps.Analysis.Common.Rasterizer { Pivot = new BriveVik.Drawing.PointF(0, 0), RasterWidth = new BriveVik.Drawing.SizeF(10, 10) };
+            var cell = raster.FindCell(new BriveVik.Drawing.PointF(10, 30));
+            Assert.Equal("[1,3]", cell.ToString());
+            Assert.Equal(new BriveVik.Drawing.PointF(10, 30), raster.GetCellBounds(cell).Location);
+        }
+
+        [Fact]
         public void HeatmapPagesNameTheirRowsAndTheCountingColumn()
         {
             var doc = HierarchyTests.NewDocument();
@@ -127,6 +137,19 @@ namespace Easymap.Tests.Maps
             {
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
                 System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AnUmkreisOutlineOneMillimetreWideIsDrawnOneMillimetreWide()
+        {
+            // Linienbreite 1 mm on the Umkreis tab, drawn at two pixels a map unit: dpi / 25.4 pixels, half as many map units.
+            var implementation = new BriveVik.Maps.Analysis.Common.UmkreisanalyseImplementation { UniformLineWidthScreen = new BriveVik.Common.Graphics.Metric.MetricFloat(1, BriveVik.Common.Graphics.Metric.MetricUnit.Mm) };
+            var bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(10, 10);
+            using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Transform = new BriveVik.Drawing.Drawing2D.Matrix(2f, 0f, 0f, 2f, 0f, 0f);
+                Assert.Equal(g.DpiX / 25.4 / 2, implementation.GetWorldLineWidth(g), 2);
             }
         }
 
