@@ -290,6 +290,11 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
                 InitGeocodableTable();
 
+                // The primary key must be detected after rebinding, because it is read from the
+                // new geocodable table, and before the change below is raised, because listeners
+                // read object IDs through it.
+                DetectPrimaryKeyColumn();
+
                 ReadyStateWatcher.InformInnerPropertyChanged();
 
                 if (GeoReferencableSelectedTable != null)
@@ -301,10 +306,6 @@ namespace BriveVik.Maps.Analysis.Recordbased
                     // invalidates the layer and raises DataChanged.
                     m_Table_Changed(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
                 }
-
-                // The primary key must be detected after rebinding, because it is read from the
-                // new geocodable table.
-                DetectPrimaryKeyColumn();
 
                 // An existing result table that lost its inner list is rebuilt at once, because
                 // the search index depends on it.
@@ -1231,10 +1232,10 @@ namespace BriveVik.Maps.Analysis.Recordbased
             bindings.Add(new AnalysisDataSourceBindingDescriptor(this, (ILTComponent)DataSource));
             bindings.Add(new AnalysisLayerBindingDescriptor(this, AnalyseLayer));
             bindings.Add(new BindingDescriptor(this, "Map", Map, BriveVik.Maps.Analysis.Bindings.BindingDescriptorType.Uses));
-            // A geocoder is required to describe bindings.
+            // Without a geocoder only the bindings collected so far are described.
             if (m_geocoder == null)
             {
-                throw new InvalidOperationException();
+                return bindings;
             }
             bindings.Add(new AnalysisGeocoderBindingDescriptor(this, "Geocoder", m_geocoder));
 
@@ -1344,6 +1345,11 @@ namespace BriveVik.Maps.Analysis.Recordbased
             MarkDisposed();
 
             this.Changed -= RecordbasedAnalysis_Changed;
+
+            if (m_map != null)
+            {
+                m_map.Changed -= m_map_Changed;
+            }
 
             IAnalysisLayer al = AnalyseLayer as IAnalysisLayer;
             if (al != null)
