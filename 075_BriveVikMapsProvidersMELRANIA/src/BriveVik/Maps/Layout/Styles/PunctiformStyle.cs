@@ -128,7 +128,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
             this.Label = r.GetAttribute("Label", this.Label);
             this.InternalID = (ushort)r.GetAttribute("InternalID", (int)this.InternalID);
             this.Visible = r.GetAttribute("Visible", this.Visible);
-            this.Form = (byte)r.GetAttribute("Form", (int)this.Form);
+            this.Form = (ushort)r.GetAttribute("Form", (int)this.Form);
             this.Symbolsize = r.GetAttribute("Symbolsize", this.Symbolsize);
             this.Schattenbreite = r.GetAttribute("Schattenbreite", this.Schattenbreite);
             this.DisplayTextInsideSymbol = r.GetAttribute("DisplayTextInsideSymbol", this.DisplayTextInsideSymbol);
