@@ -872,7 +872,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element {
         #region IDrawTextWithOwnStyle
         RectangleF IDrawTextWithOwnStyle.DrawWithStyle(DrawWithStyleArgs e) {
             IGraphics g = e.Graphics;
-            PointF ptLoc = g.Transform.TransformPoint(e.Location);
+            PointF ptLoc = (g != null) ? g.Transform.TransformPoint(e.Location) : e.Location;
             ushort dstIndex = Darstellung;
             RectangleF rectToUse = RectangleF.Empty;
 
@@ -897,33 +897,34 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element {
                 s_drawWithStyleDirectBrush.Color = td.Vg;
                 // The font is rebuilt in World units so that its size follows the graphics
                 // transform.
-                f = new Font(f.FontFamily.Name, f.Size, f.Style, GraphicsUnit.World);
-                if (e.NoDraw) {
-                    // Without a graphics object, the text is measured without one.
-                    if (g == null) {
-                        return LabellingHelper.GetTextRect(e.Location, e.Text, f, e.StringFormat, true);
+                using (f = new Font(f.FontFamily.Name, f.Size, f.Style, GraphicsUnit.World)) {
+                    if (e.NoDraw) {
+                        // Without a graphics object, the text is measured without one.
+                        if (g == null) {
+                            return LabellingHelper.GetTextRect(e.Location, e.Text, f, e.StringFormat, true);
+                        }
+                        // hinterher register ich den markierten Ausschnitt im echten Medium - von daher ist mir die Meßgenauigkeit ist jetzt recht wurscht
+                        // Bissel mehr Druck baut mehr Genauigkeit auf - Also eine einheitlich große Bildmeßfläche bitte...
+                        GraphicsUnit org = g.PageUnit;
+                        // Measurement is done in pixel units, and the original unit is restored in the
+                        // finally block.
+                        g.PageUnit = GraphicsUnit.Pixel;
+                        try {
+                            return LabellingHelper.GetTextRect(g, e.Location, e.Text, f, e.StringFormat, true);
+                        }
+                        finally {
+                            g.PageUnit = org;
+                        }
                     }
-                    // hinterher register ich den markierten Ausschnitt im echten Medium - von daher ist mir die Meßgenauigkeit ist jetzt recht wurscht
-                    // Bissel mehr Druck baut mehr Genauigkeit auf - Also eine einheitlich große Bildmeßfläche bitte...
-                    GraphicsUnit org = g.PageUnit;
-                    // Measurement is done in pixel units, and the original unit is restored in the
-                    // finally block.
-                    g.PageUnit = GraphicsUnit.Pixel;
-                    try {
-                        return LabellingHelper.GetTextRect(g, e.Location, e.Text, f, e.StringFormat, true);
+                    else {
+                        SmoothingMode smo = g.SmoothingMode;
+                        g.SmoothingMode = SmoothingMode.AntiAlias;
+                        TextPaint.Draw(g, e.Text, f, s_drawWithStyleDirectBrush, e.Location, e.StringFormat);
+                        g.SmoothingMode = smo;
+                        // This is a fixed 10 by 10 rectangle ending at the location, not the measured
+                        // text. For example, a location of (100,50) gives (90,40,10,10).
+                        return new RectangleF(e.Location.X - 10, e.Location.Y - 10, 10, 10);
                     }
-                    finally {
-                        g.PageUnit = org;
-                    }
-                }
-                else {
-                    SmoothingMode smo = g.SmoothingMode;
-                    g.SmoothingMode = SmoothingMode.AntiAlias;
-                    TextPaint.Draw(g, e.Text, f, s_drawWithStyleDirectBrush, e.Location, e.StringFormat);
-                    g.SmoothingMode = smo;
-                    // This is a fixed 10 by 10 rectangle ending at the location, not the measured
-                    // text. For example, a location of (100,50) gives (90,40,10,10).
-                    return new RectangleF(e.Location.X - 10, e.Location.Y - 10, 10, 10);
                 }
             }
 
