@@ -143,7 +143,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Element
                 // no change.
                 value = MelraniaMultilineTextConverter.NewlinesToHash(value);
                 string oldVal = Name;
-                if (Equals(value, oldVal)) return;
+                if (Equals(value, MelraniaMultilineTextConverter.NewlinesToHash(oldVal))) return;
                 // The template is marked for modification before it is read and changed; after
                 // that, a missing template or border text only ends the setter quietly.
                 m_layer.WantModTemplate();
