@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using BriveVik.Common.Logging;
 using BriveVik.Common.TypeEditors;
 using System.Diagnostics;
@@ -8,18 +7,15 @@ namespace BriveVik.Maps.Providers.MELRANIA
 	public static class Initializer
 	{
 		/// <summary>
-		/// The registration runs on a thread pool thread, so the static constructor returns before
-		/// the types are registered; a failing type name throws there, not in the caller.
+		/// The registration runs in the static constructor, so the types are registered before
+		/// it returns; a failing type name throws to the caller.
 		/// </summary>
 		static Initializer()
 		{
-			ThreadPool.QueueUserWorkItem(o =>
-			{
-				Trace.TraceInformation("BriveVik.Maps.Providers.MELRANIA.AssemblyTypeRegistration: " + BriveVik.Maps.Providers.MELRANIA.Properties.Settings.Default.Initializer);
-				TypeEditorImplementations.RegisterAssembly(System.Reflection.Assembly.GetExecutingAssembly(), true);
-				if (!String.IsNullOrEmpty(BriveVik.Maps.Providers.MELRANIA.Properties.Settings.Default.Initializer))
-					Activator.CreateInstance(Type.GetType(BriveVik.Maps.Providers.MELRANIA.Properties.Settings.Default.Initializer, true), true);
-			});
+			Trace.TraceInformation("BriveVik.Maps.Providers.MELRANIA.AssemblyTypeRegistration: " + BriveVik.Maps.Providers.MELRANIA.Properties.Settings.Default.Initializer);
+			TypeEditorImplementations.RegisterAssembly(System.Reflection.Assembly.GetExecutingAssembly(), true);
+			if (!String.IsNullOrEmpty(BriveVik.Maps.Providers.MELRANIA.Properties.Settings.Default.Initializer))
+				Activator.CreateInstance(Type.GetType(BriveVik.Maps.Providers.MELRANIA.Properties.Settings.Default.Initializer, true), true);
 		}
 		/// <summary>
 		/// Empty on purpose: calling it only forces the static constructor to run once.
