@@ -97,7 +97,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 
             for (uint u = 0; u < Ebene.GetEbenenID (); u++)
             {
-                MGrenzdarstellung d = this.Template.GetGrenzdarstellung (Ebene.GetEbenenID ());
+                MGrenzdarstellung d = this.Template.GetGrenzdarstellung ((ushort) u);
                 if (d != null)
                 {
                     maxPenwidth = Math.Max (maxPenwidth, d.LineStyle.Width);
@@ -278,7 +278,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
             float worldMeasureRadius = this.Ebene.GetMyGeo().GetGstv().Width / 1000;
             uint r = MGeographie.NullIndex;
             
-            if (this.Ebene.GetEbenentyp() == MGeoEbene.EEbenentyp.Linien)
+            if (this.Ebene.GetEbenentyp() == MGeoEbene.EEbenentyp.Grenzen)
             {
                 r = this.Ebene.BorderFromPoint(pickArgs.Point, worldMeasureRadius);
             }
