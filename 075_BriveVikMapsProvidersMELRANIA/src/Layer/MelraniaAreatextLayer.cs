@@ -200,7 +200,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer {
 			MGeoDrawTextStyle style = CreateGeoStyle();
 			// When visibility is ignored, zoom-level filtering is switched off too, so labels
 			// hidden at the current scale can still be hit.
-			style.IgnoreZoomLevel = pickArgs.IgnoreVisibility;
+			style.IgnoreZoomLevel |= pickArgs.IgnoreVisibility;
 			MHitResult hr;
 			MGeoTextHitArgs cargs = new MGeoTextHitArgs(pickArgs.Point, measureGraphics, style, Template,
 				_lastUsedVisibility);
