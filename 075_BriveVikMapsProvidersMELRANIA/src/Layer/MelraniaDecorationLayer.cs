@@ -54,6 +54,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 		/// </summary>
 		private void InvalidateKeyToIndex() {
 			m_idToKey = null;
+			m_btUsesSymbols = 2;
 		}
 		private List<MAreaID> m_idToKey;
 
@@ -111,7 +112,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 				// restore graphics state:
 				RestoreGraphics(dh);
 			}
-			DrawOrgPosArrows(dh, true);
+			if (bDrawOrgPosArrows)
+				DrawOrgPosArrows(dh, true);
 		}
 
 		protected override bool ShouldShowEntityNameProps() {
@@ -347,10 +349,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 							_bResult = true;
 							break;
 						}
-						if (_fo as MGeoFreesymbol != null) {
-							_bResult = true;
-							break;
-						}
+					}
+					if (_fo as MGeoFreesymbol != null) {
+						_bResult = true;
+						break;
 					}
 				}
 				m_btUsesSymbols = _bResult ? (byte)1 : (byte)0;
