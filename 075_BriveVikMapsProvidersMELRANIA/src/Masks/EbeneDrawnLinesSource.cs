@@ -22,32 +22,34 @@ namespace BriveVik.Maps.Providers.MELRANIA.Masks {
 		}
 
 		/// <summary>
-		/// As an iterator, Begin runs on the first MoveNext, and End runs only when enumeration
-		/// reaches the end.
+		/// As an iterator, Begin runs on the first MoveNext, and End runs when enumeration
+		/// finishes, fails or the enumerator is disposed.
 		/// </summary>
 		public IEnumerable<DrawnLine> GetDrawnLines(RectangleF filter) {
 			if (m_style != null)
 				m_style.Begin(m_ebene, m_template);
 
-			Pen pen = null;
-			Brush brush = null;
-			for (UInt32 i = 0; i < m_ebene.GetAnzahlGrenzen(); ++i) {
-				RectangleF boundRect = m_ebene.GetGrenzGstv(i);
-				if (boundRect.IntersectsWith(filter)) {
-					PointF[] points;
-					if (m_style == null || m_style.PrepareFor(i, out pen, out brush)) {
-						if (m_ebene.GetBorderKoord(i, out points)) {
-							// Uses the pen's width when the style supplied a pen, otherwise the
-							// default inflate.
-							float width = pen == null ? m_defInflate : pen.Width;
-							yield return new DrawnLine(points, boundRect, width);
+			try {
+				Pen pen = null;
+				Brush brush = null;
+				for (UInt32 i = 0; i < m_ebene.GetAnzahlGrenzen(); ++i) {
+					RectangleF boundRect = m_ebene.GetGrenzGstv(i);
+					if (boundRect.IntersectsWith(filter)) {
+						PointF[] points;
+						if (m_style == null || m_style.PrepareFor(i, out pen, out brush)) {
+							if (m_ebene.GetBorderKoord(i, out points)) {
+								// Uses the pen's width when the style supplied a pen, otherwise the
+								// default inflate.
+								float width = pen == null ? m_defInflate : pen.Width;
+								yield return new DrawnLine(points, boundRect, width);
+							}
 						}
 					}
 				}
+			} finally {
+				if (m_style != null)
+					m_style.End();
 			}
-
-			if (m_style != null)
-				m_style.End();
 		}
 	}
 }
