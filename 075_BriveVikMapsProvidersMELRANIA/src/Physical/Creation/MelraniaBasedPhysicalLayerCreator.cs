@@ -661,9 +661,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 
                 MGrenzdarstellung gdOut;
                 MelraniaLogicalLayer lll = BorderLayer as MelraniaLogicalLayer;
-                if (lll != null)
+                if (lll != null && (gdOut = lll.Template.GetGrenzdarstellung((ushort)0)) != null)
                 {
-                    gdOut = lll.Template.GetGrenzdarstellung((ushort)0);
                     gdOut.LineStyle.Width *= m_mapCreator.ProjectionScaleTransform;
                     gdOut.LineStyleDesel.Width *= m_mapCreator.ProjectionScaleTransform;
                 }
@@ -1070,7 +1069,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
                     ushort ausrichtung = 6;
                     if (this.AreatextLayer != null)
                     {
-                        ILayerElement textel = AreatextLayer.Elements[tel.Item2];
+                        ILayerElement textel = AreatextLayer.Elements[lel.Key];
                         IHasStyle ihsTxt = textel as IHasStyle;
                         if (ihsTxt == null)
                         {
@@ -2043,7 +2042,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
                 gd.LineStyleDesel.Width *= m_mapCreator.ProjectionScaleTransform;
                 ebene.GetMyGeo().GetStandardTemplate().SetGrenzdarstellung(gd);
 
-                bool hasAreaBorder = this.BorderLayer != null && srcEbene.GetEbenentyp() == (ushort)Ebenentyp.Gebietsebene;
+                bool hasAreaBorder = this.BorderLayer is MelraniaAreaBorderLayer && srcEbene.GetEbenentyp() == (ushort)Ebenentyp.Gebietsebene;
 
                 // "gesperrte" Grenztypen nicht übernehmen
                 List<ushort> lockedGrenztypes=hasAreaBorder?CreationHelper.GetUnsichtbareGrenzdarstellungen(((MelraniaAreaBorderLayer)this.BorderLayer).Template):null;
@@ -2579,7 +2578,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
                         {
                             ihs = layTx;
                         }
-                        ITextualStyle style = ihs.GetStyle() as ITextualStyle;
+                        ITextualStyle style = ihs == null ? null : ihs.GetStyle() as ITextualStyle;
                         style = style.CloneTyped();
                         if (style != null)
                         {
