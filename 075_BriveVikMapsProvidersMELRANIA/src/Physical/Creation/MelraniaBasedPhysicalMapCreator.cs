@@ -153,9 +153,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 		public float? SnappingInMetern { get; set; }
 
 		/// <summary>
-		/// The metre value is converted once to target units at the centre of the first layer's
-		/// placement and cached. Without a first layer or projection settings, the raw metre value
-		/// is returned uncached, so it is tried again on the next call.
+		/// The metre value is converted once per export to target units at the centre of the first
+		/// layer's placement and cached. Without a first layer or projection settings, the raw metre
+		/// value is returned uncached, so it is tried again on the next call.
 		/// </summary>
 		public float? GeneralisierungInDestCoords {
 			get {
@@ -361,6 +361,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 				}
 			}
 
+			m_bGeneralisierungInDestCoordsValid = false;
 			base.BeforeExportLayers(e);
 			CreateGeo();
 			m_tdBag.Clear();
@@ -390,15 +391,20 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 		/// </summary>
 		protected override void AfterExportLayers(bool success) {
 			base.AfterExportLayers(success);
-			if (success) {
-				RecalcGrenztypen();
-				SaveGeo();
-			}
-			CloseGeo();
-			if (!success && File.Exists(Filename) && m_bCreatedMelraniaFile) {
-				try {
-					File.Delete(Filename);
-				} catch (Exception) {
+			bool saved = false;
+			try {
+				if (success) {
+					RecalcGrenztypen();
+					SaveGeo();
+				}
+				saved = success;
+			} finally {
+				CloseGeo();
+				if (!saved && File.Exists(Filename) && m_bCreatedMelraniaFile) {
+					try {
+						File.Delete(Filename);
+					} catch (Exception) {
+					}
 				}
 			}
 		}
@@ -1004,19 +1010,22 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 					if (lc.Zieltyp != EbenentypEx.Gebietsebene) {
 						return false;
 					}
+					if (srcEbene == 0) {
+						return false;
+					}
 					MGeoEbene ebeneToCheck = geoSrc.GetEbene(srcEbene, true);
 					if (!ll0.Ebene.Equals(ebeneToCheck)) {
 						return false;
 					}
 					srcEbene--;
-					if (srcEbene == 0) {
-						srcGeo = geoSrc;
-						srcGeoMeta = ll0.MetadataSource;
-						if (srcGeoMeta == null) {
-							srcGeoMeta = srcGeo;
-						}
-						return true;
+				}
+				if (srcEbene == 0) {
+					srcGeo = geoSrc;
+					srcGeoMeta = ll0.MetadataSource;
+					if (srcGeoMeta == null) {
+						srcGeoMeta = srcGeo;
 					}
+					return true;
 				}
 				return false;
 			}
