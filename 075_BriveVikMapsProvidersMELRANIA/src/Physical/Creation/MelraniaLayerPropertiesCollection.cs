@@ -113,11 +113,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 
       void GrenztypVorschlagen()
       {
-         // Area layers always use border type 0; the duplicate check in the setter still runs, so
-         // a second area layer holding 0 makes this throw.
+         // Area layers always use border type 0; it is stored directly, bypassing the duplicate
+         // check in the setter, so several area layers can share it.
          if (Ebenentyp == EbenentypEx.Gebietsebene)
          {
-            Grenztyp = 0;
+            m_grenztyp = 0;
             return;
          }
 
@@ -449,7 +449,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 
             // Entries built from MGeoEbene have no layer and are skipped here.
             foreach (MelraniaLayerProperties llp in this)
-               if (llp.Layer != null && Object.Equals(llp.Layer.PhysicalLayer, ll.PhysicalLayer))
+               if (llp.Layer != null && ll.PhysicalLayer != null && Object.Equals(llp.Layer.PhysicalLayer, ll.PhysicalLayer))
                   return llp;
 
             return null;
