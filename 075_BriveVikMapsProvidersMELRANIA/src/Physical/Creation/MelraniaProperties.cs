@@ -429,6 +429,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 				 m_dvInkompatibleUebernehmen.PhysicalMapCreator.LayerCreators
 					  .Select(_lc => _lc.LogicalLayer)
 					  .Where(_ll => _ll is MelraniaAreaLayer).Cast<MelraniaAreaLayer>().FirstOrDefault();
+			if (areaLayer == null)
+				return;
 
 			var metaSource = areaLayer.MetadataSource ?? areaLayer.Geographie;
 
@@ -438,7 +440,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation
 			var htTemplate = GetGeoTemplate(m_dvInkompatibleUebernehmen.PhysicalMapCreator);
 			// The current coordinate system is passed as the target, so compatibility is judged
 			// against what the user sees.
-			Init(areaLayer.Geographie, metaSource, htTemplate, SpatialReference.FromSemicolonSeparatedString(Koordinatensystem));
+			Init(areaLayer.Geographie, metaSource, htTemplate, SpatialReferenceEncoding.GetSpatialReference(Koordinatensystem, SpatialReferenceEncodings.Proj4Str));
 
 			HinweisKompatibilität = htInitialHierarchieHinweis;
 			KompatibleMelrania = htInitialInknompatibleMELRANIA;
