@@ -136,11 +136,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 
     #region SaveBrowseResultCache
     /// <summary>
-    /// Throws NullReferenceException inside the try (and only logs it) if the cache was never
-    /// loaded or was cleared.
+    /// Does nothing if the cache was never loaded or was cleared, so the stored file is kept.
     /// </summary>
     public static void SaveBrowseResultCache()
     {
+      if (m_BrowseResultCache == null) return;
       String sMelraniaInfo = Application.LocalUserAppDataPath + @"\MelraniaHeaderInfos.xml";
 
       try
