@@ -328,17 +328,19 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			do
 			{
 				// Repeated points give a zero-length segment with no direction to probe sideways,
-				// so they are skipped; if only repeats remain, both neighbours are empty.
+				// so they are skipped; if only repeats remain, the areas collected so far are
+				// returned, or both neighbours are empty.
 				while (offs < linie.PointCount && linie.Points[offs] == linie.Points[offs - 1])
 					offs++;
 				if (offs == linie.PointCount)
-					return new MAreaID[2] { MAreaID.Empty, MAreaID.Empty };
+					return hs.Count > 0 ? ToAreaIDArray(hs, feinsteGebietsebene) : new MAreaID[2] { MAreaID.Empty, MAreaID.Empty };
 				LineF l = new LineF(linie.Points[offs - 1], linie.Points[offs]);
 				// The test points sit 1/50 of the segment length to each side of its midpoint, so
 				// a segment of length 100 is probed 2 units left and 2 units right.
 				float len = (float)l.Length / 50;
 				PointF pt1 = l.GetPointBesideLine(0.5f, len);
 				PointF pt2 = l.GetPointBesideLine(0.5f, -len);
+				l.Dispose();
 				newIdx = feinsteGebietsebene.AreaFromPoint(pt1);
 				oldIdx = feinsteGebietsebene.AreaFromPoint(pt2);
 				if (mode == GetNachbarnModes.Alle)
