@@ -115,7 +115,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			{
 				cmd.CommandText = CommandBuilder.GetCreateTableStatement(BrowseResultsTableName, true, new ColumnDefinition[] {
 					new ColumnDefinition(BrowseResults_MelraniaInfosColumnName, DbType.String, false, false),
-					new ColumnDefinition(BrowseResults_ContentColumnName, DbType.UInt64, false, false),
+					new ColumnDefinition(BrowseResults_ContentColumnName, DbType.String, false, false),
 				});
 				cmd.ExecuteNonQuery();
 			}
@@ -225,6 +225,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			var fi = new FileInfo(path);
 			if (fi == null)
 				return;
+			EnsureOpen();
 			var shortPath = this.ConvertPath(path);
 			var bContains = this.Contains(shortPath);
 
