@@ -33,7 +33,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
         }
 
         /// <summary>
-        /// Moves the first area border layer down to just before the first layer at or after it
+        /// Moves the first area border layer down to just before the first layer after it
         /// whose type is 9200 or more. The list is changed in place.
         /// </summary>
         public static void MoveGrenzlayerUeberGewaesser(List<ILogicalLayer> logLayers)
@@ -49,7 +49,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
                     }
                 if (llGrenzlayer == null)
                     return;
-                int i = logLayers.IndexOf(llGrenzlayer);
+                int i = logLayers.IndexOf(llGrenzlayer) + 1;
                 // If no such layer follows, i ends at Count, and after the removal the border
                 // layer goes back to the end of the list.
                 while (i < logLayers.Count)
