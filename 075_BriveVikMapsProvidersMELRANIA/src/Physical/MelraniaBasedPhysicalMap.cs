@@ -457,9 +457,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
                 return false;
             }
 
-            // The extension is inserted into the regex unescaped. Its leading dot is escaped by
-            // the trailing backslash of the previous fragment.
-            string pattern = @"\b\w{8}\." + @"\w{3}\" + Path.GetExtension(filename);
+            // The extension is escaped before it is inserted into the regex, including its
+            // leading dot.
+            string pattern = @"\b\w{8}\." + @"\w{3}" + Regex.Escape(Path.GetExtension(filename));
             Regex regx = new Regex(pattern);
             return regx.IsMatch(filename);
         }
@@ -626,7 +626,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
             ThrowIfNotConnected();
             var br = new BrowseResult();
             br.provider = "MELRANIA";
-            br.checkDuplicates = false;
+            br.checkDuplicates = CheckDuplicatesInBrowseResult;
             // Base-Layer is overwritten with the current finest tier, so the catalogue entry
             // reopens at the same tier.
             br.connectionString = ConnectionStringBuilder.ReplaceSetting(GetConnectionString(OriginalFileName), "Base-Layer", m_finestTier.ToString());
@@ -992,7 +992,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
                 {
                     // A partial layer id replaces the tier, but only within the map's area-layer
                     // count.
-                    if (partialLayer > geo.GetAreaEbenenCount())
+                    if (geo != null && partialLayer > geo.GetAreaEbenenCount())
                     {
                         throw new ArgumentException("202410114: Ungültiger partieller Ebenenname: " + layer);
                     }
@@ -1028,7 +1028,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical
         private void Reopen()
         {
             OpenWithCurrentConnectionString();
-            if (Geographie == null)
+            if (m_geo == null || !m_geo.TryGetTarget(out var geo) || geo == null)
             {
                 throw new InvalidOperationException("128758972: WakeUp fehlgeschlagen.");
             }
