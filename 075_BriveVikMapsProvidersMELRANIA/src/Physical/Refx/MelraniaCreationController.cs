@@ -284,7 +284,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Refx
 
         private bool AssignNodeMatchesKey(XmlNode nd, string saidFein)
         {
-            if (nd == null)
+            if (nd == null || nd.Attributes == null)
             {
                 return false;
             }
@@ -446,12 +446,12 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Refx
                 string labelHeight = GetAttrVal(lb, "yheight", "10000m");
                 float lh = (float)cnvMeasure.ConvertFromInvariantString(labelHeight);
 
-                // The mapped height flh is computed, but the font below is created with the
-                // unmapped lh.
+                // The height is given in metres and mapped to a float distance (flh) for the
+                // font below.
                 float flh = m_geo.MapKmToFloatDistance(lh / 1000f);
 
                 string lf = GetAttrVal(lb, "font", "Arial");
-                td.Schriftart = new BriveVik.Drawing.Font(lf, lh, FontStyle.Regular, GraphicsUnit.World);
+                td.Schriftart = new BriveVik.Drawing.Font(lf, flh, FontStyle.Regular, GraphicsUnit.World);
                 td.Transparent = true;
 
                 string lc = GetAttrVal(lb, "color", "#000000");
