@@ -204,7 +204,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
         {
             get
             {
-                return (int)VisibilityConversion.MelraniaVisibilityToMassstabszahl(Darstellung.VisibleTo);
+                double to = VisibilityConversion.MelraniaVisibilityToMassstabszahl(Darstellung.VisibleTo);
+                return to == Double.MaxValue ? Int32.MaxValue : (int)to;
             }
             set
             {
@@ -249,8 +250,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
             }
             set
             {
-                // Throws NullReferenceException when Legendentext is null.
-                if (Darstellung.Legendentext.Equals(value))
+                if (string.Equals(Darstellung.Legendentext, value))
                     return;
                 RaisePropertyChanging(nameof(Label));
                 Darstellung.Legendentext = value;
@@ -323,16 +323,13 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
                     return;
                 double minScaleDenominator = value.ScaleDenominatorMin;
                 float melraniaVisibleFrom = VisibilityConversion.MassstabszahlToMelraniaVisibility(minScaleDenominator, true);
-                // Changing is raised only if the lower bound moved and Changed only if the upper
-                // bound moved, so a change to one bound alone yields an unpaired event.
-                bool changed = Darstellung.VisibleFrom != melraniaVisibleFrom;
+                double maxScaleDenominator = value.ScaleDenominatorMax == Int32.MaxValue ? (double)Double.MaxValue : value.ScaleDenominatorMax;
+                float melraniaVisibleTo = VisibilityConversion.MassstabszahlToMelraniaVisibility(maxScaleDenominator, true);
+                // Changing and Changed are raised as a pair if either bound moved.
+                bool changed = Darstellung.VisibleFrom != melraniaVisibleFrom || Darstellung.VisibleTo != melraniaVisibleTo;
                 if (changed)
                     RaisePropertyChanging(nameof(ScaleDependentStyle));
                 Darstellung.VisibleFrom = melraniaVisibleFrom;
-
-                double maxScaleDenominator = value.ScaleDenominatorMax == Int32.MaxValue ? (double)Double.MaxValue : value.ScaleDenominatorMax;
-                float melraniaVisibleTo = VisibilityConversion.MassstabszahlToMelraniaVisibility(maxScaleDenominator, true);
-                changed = Darstellung.VisibleTo != melraniaVisibleTo;
                 Darstellung.VisibleTo = melraniaVisibleTo;
                 if (changed)
                     RaisePropertyChanged(nameof(ScaleDependentStyle));
