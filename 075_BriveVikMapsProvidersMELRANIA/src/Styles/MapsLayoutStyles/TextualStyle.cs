@@ -101,6 +101,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 		{
 			TextualStyle dest = new TextualStyle(Textdarstellung);
 			dest.AllowEditAusrichtung = this.AllowEditAusrichtung;
+			dest.m_hAlign = this.m_hAlign;
 			dest.EditableTextShadow = this.EditableTextShadow;
 			return dest;
 		}
@@ -142,6 +143,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 
 			// Delayed reads take effect only when the element is reached during ReadElements,
 			// after all attributes have been applied.
+			TextColor = rh.GetAttribute("TextColor", TextColor);
+			TextEffectColor = rh.GetAttribute("TextEffectColor", TextEffectColor);
 			rh.ReadDelayed("TextEffectColor", (c) => {this.TextEffectColor = c;});
 			TextEffectBreite = rh.GetAttribute("TextEffectBreite", TextEffectBreite);
 			
