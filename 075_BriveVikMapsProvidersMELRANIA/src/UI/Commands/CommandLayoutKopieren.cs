@@ -342,8 +342,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 			List<MTextdarstellung> tdSrc = Source.Textdarstellungen;
 			List<MTextdarstellung> tdDst = new List<MTextdarstellung>(Destination.Textdarstellungen);
 			// Max() throws on an empty sequence, so the destination must already hold at least one
-			// text style. New IDs are handed out upward from this maximum.
-			ushort maxID = Destination.Textdarstellungen.Select(_td => _td.ID).Max();
+			// text style. New IDs are handed out upward from the highest destination or source ID.
+			ushort maxID = Math.Max(Destination.Textdarstellungen.Select(_td => _td.ID).Max(), tdSrc.Select(_td => _td.ID).DefaultIfEmpty().Max());
 
 			foreach (MTextdarstellung td in tdSrc)
 			{
@@ -676,7 +676,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 				return null;
 
 			MGeoTemplateEbene tpSrc = melraniaSource.Ebene.GetMyTemplateEbene(melraniaSource.Template);
-			MGeoTemplateEbene tpDst = melraniaSource.Ebene.GetMyTemplateEbene(melraniaDest.Template);
+			MGeoTemplateEbene tpDst = melraniaDest.Ebene.GetMyTemplateEbene(melraniaDest.Template);
 			MGrenztext gtSrc = tpSrc.GetGrenztext((ushort)bk.m_index);
 			if (gtSrc == null)
 				return null;
@@ -746,8 +746,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 			List<MSymboldarstellung> sdsSource = Source.Symboldarstellungen;
 			List<MSymboldarstellung> sdsDest = new List<MSymboldarstellung>(Destination.Symboldarstellungen);
 			// Same rules as for text styles: the destination needs at least one symbol style, ID 0
-			// is kept, and new IDs count up from the maximum.
-			ushort maxID = Destination.Symboldarstellungen.Select(_td => _td.ID).Max();
+			// is kept, and new IDs count up from the highest destination or source ID.
+			ushort maxID = Math.Max(Destination.Symboldarstellungen.Select(_td => _td.ID).Max(), sdsSource.Select(_td => _td.ID).DefaultIfEmpty().Max());
 
 			foreach (MSymboldarstellung sd in sdsSource)
 			{
@@ -851,10 +851,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 			ILayerElements elemsSrc = melraniaSource.BordertextElements;
 			ILayerElements elemsDst = melraniaDest.BordertextElements;
 
-			// The error index passed here is 0, the default style. The prefill therefore sends
-			// unmatched elements to the default style, and LogSrcMissing marks them as errors
-			// because 0 equals the passed index.
-			DarstellungenKopierenGeneric(elemsSrc, elemsDst, tdMappingSrcToCopy, 0, benutzteTds,
+			// The error index passed here is the error style. The prefill therefore sends
+			// unmatched elements to the error style, and LogSrcMissing marks them as errors
+			// because their style equals the passed index.
+			DarstellungenKopierenGeneric(elemsSrc, elemsDst, tdMappingSrcToCopy, tdFehler, benutzteTds,
 				getDarstellungFunc, setDarstellungFunc, keyMapping, traceErrorFunc);
 		}
 
@@ -1002,7 +1002,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 			// for all textpoints attached to the border...
 			foreach (MGrenztextLocation loc in gtSrc.m_locations)
 			{
-				uint matchingGrenze = Destination.Ebene.BorderFromPoint(loc.Point, GrenztextMatchToleranz);
+				PointF pt = loc.Point;
+				if (Reprojection != null)
+					pt = Reprojection.Transform(pt);
+				uint matchingGrenze = Destination.Ebene.BorderFromPoint(pt, GrenztextMatchToleranz);
 				if (matchingGrenze == MGeographie.NullIndex)
 					continue;
 				ushort iGrenztxt = Destination.Ebene.GetGrenzInfoText(matchingGrenze);
@@ -1027,8 +1030,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 
 				for (int i = 1; i < koords.Length - 1; i++) // not on a node.
 				{
+					PointF pk = koords[i];
+					if (Reprojection != null)
+						pk = Reprojection.Transform(pk);
 					// get the border...
-					uint matchingGrenze = Destination.Ebene.BorderFromPoint(koords[i], fToleranz);
+					uint matchingGrenze = Destination.Ebene.BorderFromPoint(pk, fToleranz);
 					if (matchingGrenze == MGeographie.NullIndex)
 						continue;
 
@@ -1167,7 +1173,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 				if (gtMatch == null)
 				{
 					PointF pt = GetSomeGrenztextPunkt(Source.Ebene, gtSrc);
-					if (Reprojection != null)
+					if (Reprojection != null && !pt.IsEmpty)
 						pt = Reprojection.Transform(pt);
 					if (!pt.IsEmpty)
 						DoLog( $"Zu Grenztext \"{gtSrc.Name}\" konnte kein Grenztext in der Zielebene gefunden werden", false, new DummyElementForErrorLog(pt, Destination.ParentPlacement.Height / 10000.0f) );
