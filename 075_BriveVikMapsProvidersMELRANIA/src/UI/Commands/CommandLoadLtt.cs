@@ -24,6 +24,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
 
     private List<ILogicalLayer> m_lls = new List<ILogicalLayer>();
     private ProgressEventArgs _pea;
+    private Guid _progressActionID;
 
     public CommandLoadLtt(IEnumerable<ILogicalLayer> lls)
       : base(@"Layout\Darstellungsvorlage laden...")
@@ -171,6 +172,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
     protected override void OnExecute(CommandExecuteArgs executeArgs)
     {
       base.OnExecute(executeArgs);
+      _progressActionID = GetProgressActionID(executeArgs.ExecutionContext);
       InternalExecute(executeArgs);
       RaiseProgressFinished(executeArgs);
     }
@@ -193,13 +195,13 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
         return;
       }
 
-      var firstLayer = m_lls.FirstOrDefault() as MelraniaLogicalLayer;
+      var firstLayer = m_lls.FirstOrDefault(CanExecFor) as MelraniaLogicalLayer;
       if (firstLayer == null)
       {
         return;
       }
 
-      // The first layer's map folder is the chooser's start folder.
+      // The first qualifying layer's map folder is the chooser's start folder.
       var directory = Path.GetDirectoryName(firstLayer.OriginalMapName);
       string ltt_filename = null;
       // The built-in template needs no file, so no dialog is shown.
@@ -215,7 +217,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
       _pea = new ProgressEventArgs(this, GetProgressText(),
         percent: 0,
         finished: false,
-        actionID: GetProgressActionID(executeArgs.ExecutionContext)
+        actionID: _progressActionID
       );
 
       int cnt = 0;
@@ -319,7 +321,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
       _pea = new ProgressEventArgs(this, GetProgressText(),
         percent: 0,
         finished: false,
-        actionID: GetProgressActionID(executeArgs.ExecutionContext)
+        actionID: _progressActionID
       );
       _pea.Percent = 100;
       _pea.Finished = true;
