@@ -132,7 +132,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.Commands
       // Templates named after the map file are offered in the default mode.
       foreach (var cl in InternalGetAvailableCommands(directory, melraniaFilename, lls, ApplyLttModes.Default, false))
       {
-        includedStandardtemplate = cl.ApplyLttMode == ApplyLttModes.UseInternalTemplate;
+        includedStandardtemplate |= cl.ApplyLttMode == ApplyLttModes.UseInternalTemplate;
         yield return cl;
       }
 
