@@ -47,9 +47,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI
                     m_sd.m_strLegendentext = (string)newValue;
                     break;
                 case propBreite:
-                    // The cell is built with AddDoubleProperty, but the new value is unboxed as
-                    // ushort; the boxed value must really be a ushort or the cast throws.
-                    m_sd.m_fSize = (ushort)newValue;
+                    // The cell is built with AddDoubleProperty, so the new value is converted
+                    // from the boxed numeric value.
+                    m_sd.m_fSize = Convert.ToSingle(newValue);
                     break;
                 case propForm:
                     // The symbol number comes from the SymbolFormCombo preselection.
