@@ -23,7 +23,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.TypeEditors.Internal
       rt3.Inflate(-2, -2);
       // Bounds too small to hold the symbol after the 1- and 2-pixel insets draw nothing.
       if (rt3.Width < 0 || rt3.Height < 0)
+      {
+        gBmp.Dispose();
+        bmp.Dispose();
         return;
+      }
 
       // den Shadow etwas weniger in Rot reinziehen, optisch besser
       Color shadowColor = backColor.Mix(foreColor, 50);
@@ -38,6 +42,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.UI.TypeEditors.Internal
       g.DrawImage(bmp, targetRect, rt2, GraphicsUnit.Pixel);
       g.InterpolationMode = interpolationMode;
       gBmp.Dispose();
+      bmp.Dispose();
     }
   }
 
