@@ -240,7 +240,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData.Integrity
 			{
                 this.RaiseProgressAction(_pea.Text);
 
-                DataSourceBasedDistrictDataProvider pp = Struktur.DistrictPropertyStore as DataSourceBasedDistrictDataProvider;
+                DataSourceBasedDistrictDataProvider pp = Struktur == null ? null : Struktur.DistrictPropertyStore as DataSourceBasedDistrictDataProvider;
                 if (pp != null && pp.DataSource != null)
                 {
                     // Pending removals are committed first, so the row loop sees only rows that
@@ -344,11 +344,9 @@ namespace BriveVik.Maps.Aggregation.AggregateData.Integrity
 						}
 					}
 				}
-				// Indexes are gathered in ascending order and removed front to back, so each
-				// removal shifts the later rows. For example, with invalid rows 2 and 5, removing
-				// row 2 turns the old row 5 into index 4, yet index 5 is still the one removed
-				// next.
-				foreach (int ix in invalidRows)
+				// Indexes are gathered in ascending order and removed back to front, so no
+				// removal shifts a row that is still to be removed.
+				foreach (int ix in Enumerable.Reverse(invalidRows))
 				{
 					this.PropertyStore.DataSource.RemoveAt(ix);
 				}
