@@ -87,7 +87,7 @@ namespace BriveVik.Maps.Aggregation.AggregateData
 		/// </summary>
 		public object GetDeletedKey()
 		{
-			var missingKeys = new List<object>(FindObsoleteLivingKeys());
+			var missingKeys = new List<object>(FindObsoleteLivingKeys() ?? Enumerable.Empty<object>());
 			if (missingKeys.Count == 0)
 			{
 				return null;
