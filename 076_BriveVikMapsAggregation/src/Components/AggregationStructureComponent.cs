@@ -74,6 +74,8 @@ namespace BriveVik.Maps.Aggregation.Components
 		{
             IsDisposed = true;
             Changed = null;
+		    if (Disposed != null)
+		        Disposed(this, EventArgs.Empty);
 		    Disposed = null;
 		    base.Dispose();
 		}
