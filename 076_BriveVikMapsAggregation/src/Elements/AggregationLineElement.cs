@@ -114,9 +114,8 @@ namespace BriveVik.Maps.Aggregation.Elements
                 minimumClickTolerance = Math.Max(minimumClickTolerance, linearStyle.Pen.Width / 2f);
             }
 
-            // This check dereferences linearStyle even when the earlier null test failed, so a
-            // non-linear default style throws NullReferenceException here.
-            if (linearStyle.Unit != Units.Coordinates)
+            // The unit is only checked when the default style is a linear style.
+            if (linearStyle != null && linearStyle.Unit != Units.Coordinates)
             {
                 // Only coordinate units are supported because the tolerance is compared with
                 // distances in map coordinates.
