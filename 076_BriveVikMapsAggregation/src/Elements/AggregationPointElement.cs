@@ -56,9 +56,8 @@ namespace BriveVik.Maps.Aggregation.Elements
                 AggregationPointLayer thisLayer = (AggregationPointLayer)AggregationLayer;
 
                 IEnumerable<PointF> points = thisLayer.GetPunktwolke(Key);
-                // An empty first point is taken as "no points"; an empty enumeration also returns
-                // the default, which equals PointF.Empty, so both cases give PointF.Empty.
-                if (points.FirstOrDefault() == PointF.Empty)
+                // An empty enumeration has no central point, so it gives PointF.Empty.
+                if (!points.Any())
                 {
                     return PointF.Empty;
                 }
