@@ -531,11 +531,10 @@ namespace BriveVik.Maps.Aggregation.Layer
         protected IEnumerable<RectangleF> GetKernelInvalidationArea(AggregatesChangedEventArgs e)
         {
             IGeographicStructure glRoot = GetProjectedRootLayer();
-            // If glRoot is null this line dereferences it, so callers can only use this with a
-            // structure that has a root layer.
+            // Without a root layer the extent of this layer is invalidated instead.
             if (e.ChangedRoots == null || glRoot == null)
             {
-                yield return glRoot.ParentPlacement;
+                yield return glRoot != null ? glRoot.ParentPlacement : ParentPlacement;
             }
             else
             {
@@ -1033,7 +1032,7 @@ namespace BriveVik.Maps.Aggregation.Layer
                 AggregationStructure stk = stcStruktur.Pop();
                 foreach (object key2 in keys)
                 {
-                    keysExt = keysExt.Union(stk.Reference.BelongsTo(key2).Cast<object>());
+                    keysExt = keysExt.Union((stk.Reference.BelongsTo(key2) ?? new object[0]).Cast<object>());
                 }
 
                 keys = keysExt;
@@ -1208,7 +1207,8 @@ namespace BriveVik.Maps.Aggregation.Layer
             else
             {
                 // Feststellen, ob die Maske im Bereich der Fläche einen gemeinsamen Punkt hat. (Optimales Verfahren kann nicht angegeben werden.)
-                return GetAreaShape(key).Touches(Mask.Mask);
+                PolyPolygonF areaShape = GetAreaShape(key);
+                return areaShape != null && areaShape.Touches(Mask.Mask);
             }
 
             return false;
@@ -1525,10 +1525,9 @@ namespace BriveVik.Maps.Aggregation.Layer
             if (BaseLayerComparer.Instance.Equals(gs, this))
                 return ElementFilter;
             
-            if (gs as ILogicalLayer != null)
+            if (gs as ILogicalLayer != null && Mask != null)
             {
-                // If Mask is null this dereferences it, so callers must only ask for other layers
-                // while a mask is set.
+                // Other layers only get a filter while a mask is set.
                 AggregationLayerDefinedMask alg = Mask.GetAlternativeMask(gs as ILogicalLayer) as AggregationLayerDefinedMask;
                 if (alg != null)
                     return alg.ElementFilter;
@@ -2089,12 +2088,6 @@ namespace BriveVik.Maps.Aggregation.Layer
 
             foreach (IExternalResource res in erd.GetExternalResources())
                 l.Add(res);
-
-            // The default style's resources are added on each call, so with both structure and
-            // persistence support present they appear twice.
-            IExternalResourceDependent styleErd = GetDefaultStyle() as IExternalResourceDependent;
-            if (styleErd != null)
-                l.AddRange(styleErd.GetExternalResources());
         }
 
         IEnumerable<IExternalResource> IExternalResourceDependent.GetExternalResources()
@@ -2102,6 +2095,11 @@ namespace BriveVik.Maps.Aggregation.Layer
             List<IExternalResource> ret = new List<IExternalResource>();
             AddExternalResources(ret, Structure as IExternalResourceDependent);
             AddExternalResources(ret, PersistanceSupport as IExternalResourceDependent);
+            // The default style's resources are added once, after those of structure and
+            // persistence support.
+            IExternalResourceDependent styleErd = GetDefaultStyle() as IExternalResourceDependent;
+            if (styleErd != null)
+                ret.AddRange(styleErd.GetExternalResources());
             return ret;
         }
 
@@ -2550,6 +2548,7 @@ namespace BriveVik.Maps.Aggregation.Layer
         protected void InvalidateProjectionStructureToLayer()
         {
             m_projStructureToLayer = null;
+            _coordinatesPerMeter = null;
         }
 
         /// <summary>
@@ -2751,8 +2750,7 @@ namespace BriveVik.Maps.Aggregation.Layer
             {
                 if (_coordinatesPerMeter != null)
                     return (double)_coordinatesPerMeter;
-                // Cached after the first read and never reset here, even when the projection
-                // changes later.
+                // Cached after the first read and reset when the projection is invalidated.
                 if (ProjectionSettings == null) // PhysicalMap?
                     _coordinatesPerMeter = this.PhysicalMap.GetUniformCoordinatesPerMeterFactor();
                 else
