@@ -240,21 +240,21 @@ namespace BriveVik.Maps.Aggregation.Layer
             {
                 List<object> l2 = AggregationStructure.GetAggregationKeys(astTestOn, rootBorderKeys[k]).ToList();
                 l2.Sort();
-                // Returns true as soon as one key list differs in length or in any element, and
-                // false only when all lists match.
+                // Returns false as soon as one key list differs in length or in any element, and
+                // true only when all lists match.
                 if (l1.Count != l2.Count)
                 {
-                    return true;
+                    return false;
                 }
                 for (int i = 0; i < l1.Count; i++)
                 {
                     if(!Equals(l1[i], l2[i]))
                     {
-                        return true;
+                        return false;
                     }
                 }
             }
-            return false;
+            return true;
         }
 
         private static IGraphicsPath GetOutlinePath(PolyPolygonF p,IDrawingFactory fact)
