@@ -297,13 +297,16 @@ namespace BriveVik.Maps.Aggregation.Layer {
         return;
       }
 
-      IGraphicsPath gpFinalPath = grfx.DrawingFactory.CreateGraphicsPath(FillMode.Winding);
+      // A new region is infinite, so it is emptied before the district areas are united into it.
+      // The paths stay alive: a back end may keep them in the clip it sets.
       IRegion rgn = grfx.DrawingFactory.CreateRegion();
+      rgn.MakeEmpty();
       foreach (object key in akeys) {
         PolyPolygonF ppol = PolygonClippingOps.ClipPolygon(grfx, GetAreaShape(key), 0f, true);
-        rgn.Union(gpFinalPath);
+        rgn.Union(ppol.GetPath(grfx.DrawingFactory));
       }
       grfx.SetClip(rgn, CombineMode.Intersect);
+      rgn.Dispose();
     }
     /// <summary>
     /// Off by default. Derived layers can override it to clip every symbol to its own district.
@@ -490,7 +493,10 @@ namespace BriveVik.Maps.Aggregation.Layer {
             }
           }
           // Aggregates with no drawable point are skipped.
-          if (rctBound == RectangleF.EmptyGstv) continue;
+          if (rctBound == RectangleF.EmptyGstv) {
+            gpMain.Dispose();
+            continue;
+          }
           gpMain.Transform(mat);
           rctBound = rctBound.TransformRect(mat);
           rctBound.Inflate(e.BorderStyle.Width, e.BorderStyle.Width);
