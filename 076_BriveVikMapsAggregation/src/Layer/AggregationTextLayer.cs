@@ -144,6 +144,10 @@ namespace BriveVik.Maps.Aggregation.Layer
             // DefaultStyleChanged subscribers, so the adapter and the listeners no longer keep
             // this layer alive.
             m_psaStylePosArrows.PropertyChanged -= new PropertyChangeAdapter.LTPropertyChangedEventHandler(StylePosArrows_PropertyChanged);
+            if (m_defStyle != null)
+            {
+                m_defStyle.PropertyChanged -= new PropertyChangedEventHandler(m_defStyle_Changed);
+            }
             this.DefaultStyleChanged = null;
             base.Dispose();
         }
@@ -766,6 +770,7 @@ namespace BriveVik.Maps.Aggregation.Layer
             // Drawing uses a clone of the style, so the font resized below never changes the
             // stored default style.
             BasicTextualStyle2 basty = (m_defStyle as ICloneable).Clone() as BasicTextualStyle2;
+            var fontBase = basty?.Font;
 
             if (sfff == null)
             {
@@ -848,9 +853,9 @@ namespace BriveVik.Maps.Aggregation.Layer
                         else
                         {
                             // Without draw support, the font is converted to world units at output
-                            // size. This happens again on each label, using the clone that the
-                            // previous label already changed.
-                            basty.Font = basty.Font.GetWithNewSize(drawArgs.StylingContext.ToOutputSize(basty.Font.Size, basty.Unit), GraphicsUnit.World);
+                            // size. Each label converts from the original font of the clone, so
+                            // the size does not build up from label to label.
+                            basty.Font = fontBase.GetWithNewSize(drawArgs.StylingContext.ToOutputSize(fontBase.Size, basty.Unit), GraphicsUnit.World);
                             basty.Brush = br;
                             basty.DrawString(g, str, fpt, strf, 1.0F, true);
                         }
@@ -865,6 +870,7 @@ namespace BriveVik.Maps.Aggregation.Layer
                     mirroring.EndMirror(g);
                 }
             }
+            pen.Dispose();
         }
 
         /// <summary>
@@ -1139,6 +1145,7 @@ namespace BriveVik.Maps.Aggregation.Layer
             finally
             {
                 gr.RestoreClip(clipOld);
+                (region as IDisposable)?.Dispose();
             }
         }
         #endregion
