@@ -23,7 +23,7 @@ namespace BriveVik.Maps.Aggregation.Layer
         /// Hit percentage from integer math, truncated before the float conversion: 3 hits and 1
         /// miss give 300 / 4 = 75.
         /// </summary>
-        public float Effizienz => m_positivs * 100 / (m_positivs + m_negativs);
+        public float Effizienz => (m_positivs + m_negativs) == 0 ? 0 : m_positivs * 100 / (m_positivs + m_negativs);
 
         public void Clear()
         {
