@@ -101,6 +101,7 @@ namespace BriveVik.Maps.Aggregation.Layer.DistrictLocations
 			// A fresh clone is made before every early return, so callers always get a format even
 			// when placement falls back to the base.
 			m_sfLast = (StringFormat) StringFormat.GenericTypographic.Clone();
+			m_keyLast = null;
 			PointF fpt = base.GetDefaultPlacement(key, stylingContext);
 			if(fpt.IsEmpty)
 				return fpt;
