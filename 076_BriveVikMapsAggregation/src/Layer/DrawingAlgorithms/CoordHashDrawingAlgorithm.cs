@@ -459,6 +459,11 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
             string sMsg = string.Format("CoordHashDrawingAlgorithm.Draw ptsAussen.Count: {0}, ptsInnen.Count: {1}", ptsAussen.Count, ptsInnen.Count);
             TraceHelper.TraceAndReportError(sMsg, exc, true, true);
          }
+         finally
+         {
+            penOuter.Dispose();
+            penDef.Dispose();
+         }
       }
 
 
@@ -477,10 +482,13 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
             catch (Exception exc)
             {
                // Only out-of-memory and external errors fall through to chunked drawing, even when
-               // bAvoidHugePaths is false. Any other error leaves the path undrawn.
+               // bAvoidHugePaths is false. Any other error is reported and leaves the path undrawn.
                if (!(exc is OutOfMemoryException) &&
                    !(exc is System.Runtime.InteropServices.ExternalException))
+               {
+                  TraceHelper.TraceAndReportError(exc, true, true);
                   return;
+               }
             }
          }
 
