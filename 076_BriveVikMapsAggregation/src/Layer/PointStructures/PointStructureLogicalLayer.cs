@@ -356,7 +356,11 @@ public abstract class PointStructureLogicalLayer : ILogicalLayer, IGeographicStr
         get { return m_uniqueID; }
     }
 
-    public Guid FamilyID { get; set; }
+    public Guid FamilyID
+    {
+        get { return m_familyID; }
+        set { m_familyID = value; }
+    }
 
     /// <summary>
     /// Gets the preferred Z ordering block.
@@ -821,11 +825,6 @@ public abstract class PointStructureLogicalLayer : ILogicalLayer, IGeographicStr
         {
             l.Add(res);
         }
-
-        if (GetDefaultStyle() is IExternalResourceDependent style)
-        {
-            l.AddRange(style.GetExternalResources());
-        }
     }
 
     IEnumerable<IExternalResource> IExternalResourceDependent.GetExternalResources()
@@ -833,6 +832,11 @@ public abstract class PointStructureLogicalLayer : ILogicalLayer, IGeographicStr
         List<IExternalResource> l = new List<IExternalResource>();
         AddExternalResources(l, PointStructure as IExternalResourceDependent);
         AddExternalResources(l, PersistanceSupport as IExternalResourceDependent);
+        if (GetDefaultStyle() is IExternalResourceDependent style)
+        {
+            l.AddRange(style.GetExternalResources());
+        }
+
         return l;
     }
 
@@ -1002,6 +1006,10 @@ public abstract class PointStructureLogicalLayer : ILogicalLayer, IGeographicStr
             _new = ProjectionObject.TransformBounds(original);
             deltaScaleX = _new.Width / original.Width;
             deltaScaleY = _new.Height / original.Height;
+        }
+        else
+        {
+            ProjectionSettings = e.Destination;
         }
 
         OnProjectionChanged(htFrom, this.ProjectionSettings, deltaScaleX * scaleX, deltaScaleY * scaleY);
