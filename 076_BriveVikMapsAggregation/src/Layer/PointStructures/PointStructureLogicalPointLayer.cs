@@ -79,7 +79,7 @@ namespace BriveVik.Maps.Aggregation.Layer.PointStructures
 			if (!IsProjectionIdentity)
 				point = ProjectionObject.Retransform(point);
 
-			BasicPunctiformStyle bpoints = (BasicPunctiformStyle)m_defStyle;
+			BasicPunctiformStyle bpoints = m_defStyle as BasicPunctiformStyle;
 
 			// Eine etwas größere Mindestfläche verwenden
 			RectangleF rect = new RectangleF(point, GetRealSymbolSize(pickArgs.StylingContext));
