@@ -54,6 +54,9 @@ namespace BriveVik.Maps.Aggregation.Layer.PointStructures
 		public PointStructureLogicalTextLayer()
 		{
 			MakeStyleScaleDependent();
+
+			if (m_defStyle != null)
+				m_defStyle.PropertyChanged += new PropertyChangedEventHandler(m_defStyle_Changed);
 		}
 
 		#region ILogicalLayer Member
@@ -308,8 +311,10 @@ namespace BriveVik.Maps.Aggregation.Layer.PointStructures
 
 			Matrix matrixInverted = graphics.Transform.Inverted();
 			float m_widthSelect = matrixInverted.TransformSize(1f);
+			(matrixInverted as IDisposable)?.Dispose();
 
 			Pen linePen = new Pen(Color.Gray, 0f);
+			(linePen as IDisposable)?.Dispose();
 
 			foreach (ILayerElement elem in Elements)
 			{
