@@ -293,6 +293,7 @@ namespace BriveVik.Maps.Aggregation.References
                 // The cached descriptor belongs to the old column name and is looked up again on
                 // next access. The same holds for the To and Lock setters.
                 m_pdFromColumn = null;
+                InvalidateFromValuesAreUnique();
 
                 RaisePropertyChanged("FromColumnName");
                 BuildCaption();
@@ -635,6 +636,8 @@ namespace BriveVik.Maps.Aggregation.References
                 if (LTGeneralKeyComparer.Instance.Equals(realTargetKey, targetKey))
                 {
                     // The lock column holds a ushort that is cast directly to ReferenceLockStates.
+                    if (LockColumnDescriptor == null)
+                        return ReferenceLockStates.NewUnlocked();
                     ushort lockState = (ushort)Convert.ChangeType(LockColumnDescriptor.GetValue(row), typeof(ushort));
                     return (ReferenceLockStates)lockState;
                 }
@@ -650,7 +653,12 @@ namespace BriveVik.Maps.Aggregation.References
                 return ;
 
             baseKey = ChangeTypeEx(baseKey, FromColumnDescriptor.PropertyType);
-            targetKey = ChangeTypeEx(targetKey, ToColumnDescriptor.PropertyType);
+            if (targetKey != null)
+            {
+                targetKey = ChangeTypeEx(targetKey, ToColumnDescriptor.PropertyType);
+                if (targetKey == null)
+                    return;
+            }
 
             GroupingElement ge = DataSource.FindAny(FromColumnDescriptor, typeof(LTKeyComparerIndex), baseKey) as GroupingElement;
             if (ge == null)
@@ -1236,7 +1244,7 @@ namespace BriveVik.Maps.Aggregation.References
 
                 // An external edit of the To column must be approved by BeforeSetReference. A veto
                 // throws so that the edit is rejected.
-                if (sPd == ToColumnName && e.NewIndex > 0
+                if (sPd == ToColumnName && e.NewIndex >= 0
                     && !RequestChangeReference(e.NewIndex))
                 {
                     throw new Exception(References_Resources.AenderungNichtMoeglichDaDieSperrungenDiesVerhindern);
@@ -1778,7 +1786,7 @@ namespace BriveVik.Maps.Aggregation.References
                 throw new ArgumentNullException("aggregateKeys");
             }
 
-            List<object> aggregateKeyList = new List<object>((IEnumerable<object>)aggregateKeys);
+            List<object> aggregateKeyList = new List<object>(aggregateKeys.Cast<object>());
             // Single assignment accepts at most one target. An empty list or a single DBNull
             // clears the reference.
             if (aggregateKeyList.Count > 1)
