@@ -488,7 +488,7 @@ namespace BriveVik.Maps.Aggregation.References
 							bool _noRef = refs != null && refs.Cast<object>().Count() == 1 && refs.Cast<object>().First() is DBNull;
 							if (refs == null || (refs.Cast<object>().Count() <= 0) || _noRef)
 							{
-								if (!(baseElement.Key is DBNull) || (refs.Cast<object>().Count() <= 0))
+								if (!(baseElement.Key is DBNull) || refs == null || (refs.Cast<object>().Count() <= 0))
 								{
 									// In a Locations structure a DBNull base key is never given an
 									// empty assignment.
@@ -735,6 +735,10 @@ namespace BriveVik.Maps.Aggregation.References
 		public void Dispose()
 		{
 			_Disposing = true;
+			if (m_ast != null)
+			{
+				m_ast.PropertyChanged -= new PropertyChangedEventHandler(m_ast_PropertyChanged);
+			}
 			DataSourceReferenz = null;
 			BaseStructure = null;
 		}
