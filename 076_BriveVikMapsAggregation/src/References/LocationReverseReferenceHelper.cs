@@ -172,7 +172,7 @@ namespace BriveVik.Maps.Aggregation.References
                         }
                         else
                         {
-                            Assign( wr, newReferencingKey, alt.Union( new object[] { referencedKey } ), rollbackItems, ReferenceUpdateMode.AlwaysAddReference );
+                            Assign( wr, newReferencingKey, alt.Union( new object[] { referencedKey } ), rollbackItems, ReferenceUpdateMode.ReplaceExisting );
                         }
                     }
 
@@ -188,6 +188,7 @@ namespace BriveVik.Maps.Aggregation.References
                 // targets from step 2.
                 foreach ( Action act in rollbackItems.Reverse<Action>() )
                     act();
+                throw;
             }
             finally
             {
