@@ -28,6 +28,7 @@ namespace BriveVik.Maps.Aggregation.UI
     bool m_bDisposed;
     int m_nNoFill = 0;
     TreeNode m_lastNode;
+    int m_nBaseImageCount = -1;
     BriveVik.Common.UIElements.UITypeDescriptor m_descriptor = BriveVik.Common.UIElements.UITypeDescriptor.Default;
     IContainer components;
     ImageList imageList1;
@@ -220,6 +221,14 @@ namespace BriveVik.Maps.Aggregation.UI
       // selected again after the rebuild.
       var selected = SelectedNode?.Tag;
       Nodes.Clear();
+      // Icons added by an earlier Fill are removed; the images present before the first Fill stay.
+      if(ImageList != null)
+      {
+        if(m_nBaseImageCount < 0)
+          m_nBaseImageCount = ImageList.Images.Count;
+        while(ImageList.Images.Count > m_nBaseImageCount)
+          ImageList.Images.RemoveAt(ImageList.Images.Count - 1);
+      }
       if(structures == null)
         return;
 
@@ -254,8 +263,6 @@ namespace BriveVik.Maps.Aggregation.UI
             tn.Tag = gs;
             tn.ForeColor = InactiveForeColor;
             tn.ToolTipText = GetTooltip(gs);
-            if (tn.Tag == selected)
-              SelectedNode = tn;
             TypeDescription desc = Descriptor.GetTypeDescription(gs, this);
             if(desc != null)
               tn.Text = ToNodeCaption(desc.Caption,Font);
@@ -267,6 +274,8 @@ namespace BriveVik.Maps.Aggregation.UI
               tn.SelectedImageIndex = tn.ImageIndex;
             }
             Nodes.Add(tn);
+            if (tn.Tag == selected)
+              SelectedNode = tn;
             nodes[gs] = tn;
             add = true;
           }
@@ -276,8 +285,6 @@ namespace BriveVik.Maps.Aggregation.UI
             tnp = new TreeNode(GetNodeCaption(agst));
             tnp.Tag = agst;
             tnp.ToolTipText = GetTooltip(agst);
-            if(tnp.Tag == selected)
-              SelectedNode = tnp;
             TypeDescription desc = Descriptor.GetTypeDescription(agst, this);
             if(desc != null)
               tnp.Text = ToNodeCaption(desc.Caption,Font);
@@ -293,6 +300,8 @@ namespace BriveVik.Maps.Aggregation.UI
               tn.Nodes.Insert(0, tnp);
             else
               tn.Nodes.Add(tnp);
+            if(tnp.Tag == selected)
+              SelectedNode = tnp;
             nodes[(IGeographicStructure)tnp.Tag] = tnp;
             add = true;
           }
