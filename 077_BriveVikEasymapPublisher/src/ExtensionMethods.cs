@@ -277,7 +277,7 @@ namespace BriveVik.Easymap.Publisher
         /// </summary>
         public static void MoveChild<T>(this IList<T> list, int oldIndex, int newIndex)
         {
-            if (newIndex > list.Count || newIndex < 0)
+            if (newIndex >= list.Count || newIndex < 0)
                 return;
             T movingUp = list.ElementAt(oldIndex);
             list.RemoveAt(oldIndex);
@@ -404,8 +404,17 @@ namespace BriveVik.Easymap.Publisher
             {
                 var bitmap = xaml.ToXamlBitmap(key, imageSize, backColor);
                 IntPtr hBitmap = bitmap.GetHicon();
-                Icon ico = Icon.FromHandle(hBitmap);
-                return ico;
+                try
+                {
+                    using (Icon ico = Icon.FromHandle(hBitmap))
+                    {
+                        return (Icon)ico.Clone();
+                    }
+                }
+                finally
+                {
+                    BriveVik.WinApi.Win32.User32.DestroyIcon(hBitmap);
+                }
             }
             catch (Exception ex)
             {
