@@ -3,6 +3,7 @@ namespace BriveVik.Easymap.Publisher.Html
   using System;
   using System.ComponentModel;
   using System.Drawing;
+  using System.Globalization;
   using System.Windows.Forms;
 
   using BriveVik.Easymap.Publisher.Properties;
@@ -10,6 +11,7 @@ namespace BriveVik.Easymap.Publisher.Html
   public class frmHtmlImage : Form
   {
     private bool hasError;
+    private static readonly NumberFormatInfo SizeFormat = new NumberFormatInfo { NumberDecimalSeparator = "," };
     private IContainer components;
     private Panel panel2;
     private TextBox txtImgAlt;
@@ -60,14 +62,32 @@ namespace BriveVik.Easymap.Publisher.Html
       imgHeight = null;
       imgWidth = null;
 
+      float parsedSize;
+
       if (!string.IsNullOrEmpty(txtImgHeight.Text))
       {
-        imgHeight = float.Parse(txtImgHeight.Text);
+        if (!float.TryParse(txtImgHeight.Text, NumberStyles.Float, SizeFormat, out parsedSize))
+        {
+          hasError = true;
+          MessageBox.Show(this, label4.Text, Resources.Fehler, MessageBoxButtons.OK, MessageBoxIcon.Error);
+          txtImgHeight.Focus();
+          return;
+        }
+
+        imgHeight = parsedSize;
       }
 
       if (!string.IsNullOrEmpty(txtImgWidth.Text))
       {
-        imgWidth = float.Parse(txtImgWidth.Text);
+        if (!float.TryParse(txtImgWidth.Text, NumberStyles.Float, SizeFormat, out parsedSize))
+        {
+          hasError = true;
+          MessageBox.Show(this, label5.Text, Resources.Fehler, MessageBoxButtons.OK, MessageBoxIcon.Error);
+          txtImgWidth.Focus();
+          return;
+        }
+
+        imgWidth = parsedSize;
       }
 
       string htmlSnippet = Management.GenerateHTMLImage(txtImgSrc.Text, txtImgAlt.Text, imgHeight, imgWidth);
@@ -87,6 +107,12 @@ namespace BriveVik.Easymap.Publisher.Html
 
     private void txtImgSrc_Leave(object sender, EventArgs e)
     {
+      int schemeEnd = this.txtImgSrc.Text.IndexOf(@"://", StringComparison.Ordinal);
+      if (schemeEnd > 0 && Uri.CheckSchemeName(this.txtImgSrc.Text.Substring(0, schemeEnd)))
+      {
+        return;
+      }
+
       if (this.txtImgSrc.Text.IndexOf(@"http://") == 0)
       {
         return;
@@ -119,9 +145,10 @@ namespace BriveVik.Easymap.Publisher.Html
 
     private void frmHtmlImage_FormClosing(object sender, FormClosingEventArgs e)
     {
-      // hasError is set in the add and cancel handlers; its value decides whether the close goes
-      // through.
+      // hasError is set in the add and cancel handlers; its value decides whether the next close
+      // goes through.
       e.Cancel = hasError;
+      hasError = false;
     }
 
     private void frmHtmlImage_Load(object sender, EventArgs e)
