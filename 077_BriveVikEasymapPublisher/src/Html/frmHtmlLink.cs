@@ -91,10 +91,13 @@ namespace BriveVik.Easymap.Publisher.Html
             // Cancelling here keeps the dialog open after a failed validation even though the
             // button's DialogResult is OK.
             e.Cancel = hasError;
+            hasError = false;
         }
 
         private void txtLinkHref_Leave(object sender, EventArgs e)
         {
+            if (string.IsNullOrEmpty(txtLinkHref.Text))
+                return;
             if (txtLinkHref.Text.IndexOf("http://") == 0)
                 return;
             if (txtLinkHref.Text.IndexOf("https://") == 0)
