@@ -112,7 +112,7 @@ using BriveVik.Common.CommandSupport.Controls;
             try
             {
                 Process.Start("https://www.mapportal.example/catalog/public");
-                Telemetry.LogAction("XplorerMenu.Produktinfos");
+                Telemetry.LogAction("XplorerMenu.Samples");
             }
             catch (Exception ex)
             {
