@@ -316,9 +316,8 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.Layer
 
     /// <summary>
     /// Dims the other layers under a street map. The target is 0.7 when a provider is chosen and 1
-    /// for "noneStreetMap". Only the 0.7 case changes anything: every layer with opacity &lt;= 1 is
-    /// set to 0.7. The second test in each branch compares against 0, which the target never equals
-    /// here.
+    /// for "noneStreetMap". With 0.7, every layer with opacity &lt;= 1 is set to 0.7. With 1, every
+    /// layer at exactly 0.7 is set back to 1.
     /// </summary>
     private void DefineOpacity()
     {
@@ -337,14 +336,14 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.Layer
         {
           var opacity = (child as LayerModel).Opacity;
           if (opacity <= 1 && newStreetMapOpacity == 0.7f) ((LayerModel)child).Opacity = newStreetMapOpacity;
-          if (opacity == 0.7f && newStreetMapOpacity == 0) ((LayerModel)child).Opacity = newStreetMapOpacity;
+          if (opacity == 0.7f && newStreetMapOpacity == 1) ((LayerModel)child).Opacity = newStreetMapOpacity;
         }
 
         if (child is BaseLayerModel)
         {
           var opacity = (child as BaseLayerModel).Opacity;
           if (opacity <= 1 && newStreetMapOpacity == 0.7f) ((BaseLayerModel)child).Opacity = newStreetMapOpacity;
-          if (opacity == 0.7f && newStreetMapOpacity == 0) ((BaseLayerModel)child).Opacity = newStreetMapOpacity;
+          if (opacity == 0.7f && newStreetMapOpacity == 1) ((BaseLayerModel)child).Opacity = newStreetMapOpacity;
         }
       }
     }
@@ -561,7 +560,7 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.Layer
       if (_CurrentStreetMap != null && _CurrentStreetMap.Key != "noneStreetMap") {
         float maxZoomFromSelectedStyle = StreetMapLayer?.MaxZoom ?? 20;
         if (visibleTo > maxZoomFromSelectedStyle) {
-          var error = String.Format(Resources.ZoomeRangeMaxInvalid, StreetMapLayer.MinZoom, StreetMapLayer.MaxZoom);
+          var error = String.Format(Resources.ZoomeRangeMaxInvalid, StreetMapLayer?.MinZoom, maxZoomFromSelectedStyle);
           return false;
         }
       }
