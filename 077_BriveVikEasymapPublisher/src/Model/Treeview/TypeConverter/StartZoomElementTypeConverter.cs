@@ -50,8 +50,8 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.TypeConverter
     }
 
     /// <summary>
-    /// Turns a shown caption back into a stored name. A match on the view caption returns the view
-    /// Name without the prefix, while a print area match returns "__N" plus its name.
+    /// Turns a shown caption back into a stored name. A match on the view caption returns "__N" plus
+    /// the view Name, while a print area match returns "__N" plus its name.
     /// </summary>
     public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
     {
@@ -62,14 +62,13 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.TypeConverter
       string caption = (string)value;
       ViewModel viewm = (ViewModel)context.Instance;
 
-      if (caption == "__N" + viewm.Caption)
+      if (caption == viewm.Caption)
       {
-        return viewm.Name;
+        return "__N" + viewm.Name;
       }
 
-      // This lookup does not filter on IsPrintArea, so any NotSupportedLayerModel with a matching
-      // caption is accepted; null if none matches.
-      string resultname = SurrogateWorker.FindByType<NotSupportedLayerModel>(viewm).Where(p => p.Caption == caption).Select(p => "__N" + p.Name).FirstOrDefault();
+      // This lookup only accepts print areas with a matching caption; null if none matches.
+      string resultname = SurrogateWorker.FindByType<NotSupportedLayerModel>(viewm).Where(p => p.Caption == caption && p.IsPrintArea).Select(p => "__N" + p.Name).FirstOrDefault();
 
       return resultname;
     }
