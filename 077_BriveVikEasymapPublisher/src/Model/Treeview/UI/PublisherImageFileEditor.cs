@@ -31,25 +31,27 @@ namespace BriveVik.Easymap.Publisher.Model.Treeview.UI
 			if(svc == null)
 				return null;
 
-			OpenFileDialog dialog = new OpenFileDialog();
-			dialog.Filter = this.m_Filter;
-
-			if(value is string)
-				dialog.FileName = (string)value;
-
-			// Puts the process's current directory back after the dialog closes, so browsing does
-			// not change relative path resolution.
-			dialog.RestoreDirectory = true;
-
-			// The as-cast yields a null owner when the service does not implement IWin32Window.
-			var owner = svc as IWin32Window;
-			if ((FileOpenHelper.ShowFileOpenWithAppearance.ShowDialog(dialog, owner, FileDialogExtender.DialogViewTypes.ListView | FileDialogExtender.DialogViewTypes.Preview | FileDialogExtender.DialogViewTypes.ViewMask)) == DialogResult.OK)
+			using (OpenFileDialog dialog = new OpenFileDialog())
 			{
-				return dialog.FileName;
-			}
+				dialog.Filter = this.m_Filter;
 
-			// On cancel the old value is returned unchanged.
-			return value;
+				if(value is string)
+					dialog.FileName = (string)value;
+
+				// Puts the process's current directory back after the dialog closes, so browsing does
+				// not change relative path resolution.
+				dialog.RestoreDirectory = true;
+
+				// The as-cast yields a null owner when the service does not implement IWin32Window.
+				var owner = svc as IWin32Window;
+				if ((FileOpenHelper.ShowFileOpenWithAppearance.ShowDialog(dialog, owner, FileDialogExtender.DialogViewTypes.ListView | FileDialogExtender.DialogViewTypes.Preview | FileDialogExtender.DialogViewTypes.ViewMask)) == DialogResult.OK)
+				{
+					return dialog.FileName;
+				}
+
+				// On cancel the old value is returned unchanged.
+				return value;
+			}
 		}
 		public override bool GetPaintValueSupported(ITypeDescriptorContext context)
 		{
