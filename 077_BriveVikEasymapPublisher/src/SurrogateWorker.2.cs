@@ -84,9 +84,9 @@ namespace BriveVik.Easymap.Publisher
                 }
                 else
                 {
-                    // In the normal pass, Flaechenfaerbung layers and raster layers are skipped
-                    // because the area-shading pass handles them.
-                    if (cmp.Analysis is Flaechenfaerbung)
+                    // In the normal pass, layers without analysis, Flaechenfaerbung layers and
+                    // raster layers are skipped because the area-shading pass handles them.
+                    if (cmp.Analysis == null || cmp.Analysis is Flaechenfaerbung)
                     {
                         return null;
                     }
