@@ -69,13 +69,17 @@ namespace BriveVik.Easymap.Publisher
             for (int zoom = 1; zoom <= 20; zoom++)
             {
                 var metricScale = MercatorTileExportDocument.MetricScaleForZoomlevel(geoArea, zoom);
-                // Without a DefaultScaleController, the symbol factor is the raw metric scale for
+                // Without a DefaultScaleController, the symbol factor is 1 (unscaled symbols) for
                 // this zoom level.
                 var signatureScale = metricScale;
 
                 if (scale != null)
                 {
                     signatureScale = scale.CalcScaleAdaption(metricScale);
+                }
+                else
+                {
+                    signatureScale = 1;
                 }
                 // A scale adaption that yields NaN or infinity would not give a usable factor, so
                 // it falls back to 1 (unscaled symbols).
@@ -301,9 +305,9 @@ namespace BriveVik.Easymap.Publisher
             target.Visible = source.Visible;
             target.ZoomArea = source.ZoomArea;
 
-            // Legends are merged only when the source layer has more than one child. Every child
+            // Legends are merged only when the source layer has at least one child. Every child
             // is cast to LegendsModel, so all children of such a layer must be legend groups.
-            if (source.Childs.Count()> 1)
+            if (source.Childs.Count()> 0)
             {
                 foreach (var legends in source.Childs.Cast<LegendsModel>())
                 {
@@ -311,9 +315,10 @@ namespace BriveVik.Easymap.Publisher
 
                     foreach (var legendSource in legends.Childs.Cast<LegendModel>())
                     {
-                        // Legends are looked up by name under the target layer, not under the
-                        // legends group found just above.
-                        var legendTarget = (LegendModel)FindComponentByName(target, legendSource.Name);
+                        // Legends are looked up by name in the target layer's view, not under the
+                        // target layer: the layer found by name may be its copy under the base
+                        // layer, which has no legends.
+                        var legendTarget = (LegendModel)FindComponentByName(target.View, legendSource.Name);
                         legendTarget.Caption = legendSource.Caption;
                         legendTarget.DisplayMode = legendSource.DisplayMode;
                         legendTarget.Order = legendSource.Order;
@@ -337,7 +342,7 @@ namespace BriveVik.Easymap.Publisher
             target.Visible = source.Visible;
             if (source.Childs.Count() > 0)
             {
-                foreach (var layerChild in source.Childs.Cast<LayerModel>())
+                foreach (var layerChild in source.Childs.OfType<LayerModel>())
                 {
                     var child = (LayerModel)FindComponentByName(targetView, layerChild.Name);
                     MergeLayerSurrogates(layerChild, child);
