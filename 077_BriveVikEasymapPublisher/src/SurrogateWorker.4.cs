@@ -105,12 +105,13 @@ namespace BriveVik.Easymap.Publisher
                 {
                     // The image is loaded from a memory copy of the file so that the temporary
                     // file can be deleted before the method returns.
-                    using (MemoryStream ms = new MemoryStream())
+                    MemoryStream ms = new MemoryStream();
                     {
                         using (FileStream file = File.OpenRead(filepath))
                         {
                             file.CopyTo(ms);
                         }
+                        ms.Position = 0;
                         System.Drawing.Image img = System.Drawing.Image.FromStream(ms);
                         return img;
                     }
