@@ -122,7 +122,8 @@ namespace BriveVik.Easymap.Publisher
       nvc["fromApi"] = "true";
       loginUrlTemplate.Query = nvc.ToString();
 
-      frmOAuthLogin dlg = new frmOAuthLogin();
+      using (frmOAuthLogin dlg = new frmOAuthLogin())
+      {
       dlg.Text = Resources.titleLogin;
       dlg.Url = loginUrlTemplate.ToString();
       var result = dlg.ShowDialog(wndParent);
@@ -149,6 +150,7 @@ namespace BriveVik.Easymap.Publisher
         return DialogResult.Abort;
       }
       return result;
+      }
     }
 
     internal static DialogResult ShowOAuthLogoutDialog(IWin32Window wndParent, Credentials credentials)
@@ -242,6 +244,7 @@ namespace BriveVik.Easymap.Publisher
         {
           loginDialog.DoRegister -= handleRegisterLink;
         }
+        loginDialog.Dispose();
       }
     }
 
