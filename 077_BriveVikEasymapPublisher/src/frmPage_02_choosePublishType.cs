@@ -188,18 +188,21 @@ namespace BriveVik.Easymap.Publisher
 				if (action.ToLowerInvariant() == "new")
 				{
 					text = Resources.ActionType_Neu;
+					Wizard.Text += " - " + text;
 					return;
 				}
 
 				if (action.ToLowerInvariant() == "replace")
 				{
 					text = Resources.ActionType_Ersetzen;
+					Wizard.Text += " - " + text;
 					return;
 				}
 
 				if (action.ToLowerInvariant() == "copy")
 				{
 					text = Resources.ActionType_Kopieren;
+					Wizard.Text += " - " + text;
 				}
 			}
 		}
