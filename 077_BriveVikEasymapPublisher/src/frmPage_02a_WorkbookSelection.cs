@@ -369,7 +369,7 @@ namespace BriveVik.Easymap.Publisher
 
                 //404 not found
 
-                if (ex is WebException)
+                if (ex is WebException && ((WebException)ex).Response != null)
                 {
                     // Any HTTP status other than 404, 500 or 503 sets neither flag, so the final
                     // check shows the select-a-workbook prompt and cancels.
