@@ -263,9 +263,8 @@ namespace BriveVik.Easymap.Publisher
         }
 
         /// <summary>
-        /// oldIndex and newIndex are positions in the Nodes collection of the parent that holds the
-        /// matching node. They must equal the positions in the model's Childs list, because the
-        /// model list is moved by the same indices.
+        /// oldIndex and newIndex are the positions in the model's Childs list. The tree position
+        /// is taken from the model order after the model move, since the tree may skip children.
         /// </summary>
         public void MoveNode(string itemId, TreeNode rootNode, int oldIndex, int newIndex)
         {
@@ -289,11 +288,13 @@ namespace BriveVik.Easymap.Publisher
 
             if (rootMoveNode != null)
             {
-                // The node is removed first and then inserted. newIndex therefore refers to the
-                // list without the moved node; for example, moving index 2 down gives RemoveAt(2)
-                // then Insert(3).
-                rootNode.Nodes.RemoveAt(oldIndex);
-                rootNode.Nodes.Insert(newIndex, rootMoveNode);
+                // The node is removed first and then inserted after every sibling that comes
+                // before it in the already moved model list.
+                var modelChilds = ((IParentModel) rootMoveNode.Tag).Parent.Childs;
+                int modelIndex = modelChilds.IndexOf(rootMoveNode.Tag);
+                rootNode.Nodes.Remove(rootMoveNode);
+                int treeIndex = rootNode.Nodes.Cast<TreeNode>().Count(n => modelChilds.IndexOf(n.Tag) < modelIndex);
+                rootNode.Nodes.Insert(treeIndex, rootMoveNode);
             }
         }
 
@@ -945,7 +946,7 @@ namespace BriveVik.Easymap.Publisher
                 var gridItem = propertyGrid.GetGridItemFromPoint(e.Location);
                 if (gridItem != null)
                 {
-                    ctxMenuPropertyGrid.Show(e.Location);
+                    ctxMenuPropertyGrid.Show(propertyGrid, e.Location);
                 }
             }
         }
