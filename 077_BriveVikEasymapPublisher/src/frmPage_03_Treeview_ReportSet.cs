@@ -62,6 +62,7 @@ namespace BriveVik.Easymap.Publisher
         private void frmPage_03_Treeview_ReportSet_FormClosing(object sender, FormClosingEventArgs e)
         {
             e.Cancel = !CanClose;
+            CanClose = true;
         }
 
         /// <summary>
