@@ -409,7 +409,9 @@ namespace BriveVik.Easymap.Publisher {
                     .FindByType<Model.Treeview.ViewModel>()
                     .Where(m => m.Upload).ToList();
                 this.lblMapsAndThemes.Text = Management.CurrentWbInfoModel.Caption;
+                var oldMapControls = this.gpMaps.Controls.Cast<Control>().ToList();
                 this.gpMaps.Controls.Clear();
+                oldMapControls.ForEach(c => c.Dispose());
                 if(mapViews.Count > 0) {
                     // Top-docked controls stack so that the one added last sits highest. Walking
                     // the maps from the end means the first uploaded map ends up at the top of the
@@ -607,7 +609,9 @@ namespace BriveVik.Easymap.Publisher {
         /// layer filters, a single "no layers" label is shown instead.
         /// </summary>
         private void CreateAnalyisControl(Control container, Model.Treeview.ContentAndAnalysisModel model) {
+            var oldLayerControls = this.gpContentAndAnalysis.Controls.Cast<Control>().ToList();
             this.gpContentAndAnalysis.Controls.Clear();
+            oldLayerControls.ForEach(c => c.Dispose());
             if(model == null) {
                 this.CreateErrorLabel(this.gpContentAndAnalysis, Model.Resources.PreviewLegendNoLayers);
                 return;
@@ -734,10 +738,15 @@ namespace BriveVik.Easymap.Publisher {
             Size size = new Size(panel.Width - 2, panel.Height - 2);
             Point point = new Point(0, 1);
             e.Graphics.FillRectangle(Brushes.White, new Rectangle(point, size));
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(255, 207, 209, 210)), new Rectangle(point, new Size(fillWidth, size.Height)));
-            e.Graphics.DrawRectangle(new Pen(new SolidBrush(Color.FromArgb(255, 170, 170, 170)), 1), new Rectangle(point, size));
-            Rectangle centerRect = new Rectangle(centerPos, 0, panel.Height, panel.Height);
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(255, 230, 230, 230)), centerRect);
+            using(SolidBrush fillBrush = new SolidBrush(Color.FromArgb(255, 207, 209, 210)))
+            using(SolidBrush borderBrush = new SolidBrush(Color.FromArgb(255, 170, 170, 170)))
+            using(Pen borderPen = new Pen(borderBrush, 1))
+            using(SolidBrush centerBrush = new SolidBrush(Color.FromArgb(255, 230, 230, 230))) {
+                e.Graphics.FillRectangle(fillBrush, new Rectangle(point, new Size(fillWidth, size.Height)));
+                e.Graphics.DrawRectangle(borderPen, new Rectangle(point, size));
+                Rectangle centerRect = new Rectangle(centerPos, 0, panel.Height, panel.Height);
+                e.Graphics.FillRectangle(centerBrush, centerRect);
+            }
         }
 
         private void optionalLayer_CheckedChanged(object sender, EventArgs e) {
@@ -749,10 +758,11 @@ namespace BriveVik.Easymap.Publisher {
             if(btn == null) {
                 return;
             }
-            frmPage_04_Preview_TabFilter frm = new frmPage_04_Preview_TabFilter();
-            frm.Layer = btn.Tag as Model.Treeview.Layer.LayerModel;
-            frm.Management = this.Management;
-            frm.ShowDialog(this);
+            using(frmPage_04_Preview_TabFilter frm = new frmPage_04_Preview_TabFilter()) {
+                frm.Layer = btn.Tag as Model.Treeview.Layer.LayerModel;
+                frm.Management = this.Management;
+                frm.ShowDialog(this);
+            }
         }
 
         /// <summary>
@@ -822,7 +832,9 @@ namespace BriveVik.Easymap.Publisher {
             this.Cursor = Cursors.WaitCursor;
             this.panelLegends.SuspendLayout();
             try {
+                var oldLegendControls = this.panelLegends.Controls.Cast<Control>().ToList();
                 this.panelLegends.Controls.Clear();
+                oldLegendControls.ForEach(c => c.Dispose());
                 var legends = this.CurrentMap
                     .FindByType<Model.Treeview.LegendModel>()
                     .OrderBy(l => l.Order).ToList();
@@ -926,10 +938,12 @@ namespace BriveVik.Easymap.Publisher {
             // legend is cached, later calls return the stored image whatever size is passed.
             pictureBox.Image = this.GenerateLegendImage(wc, new SizeF(gbPictureLegend.Width, this.ScaleFactor.Height));
 
-            // The picture box and group box are resized to the image height, so the block height
-            // follows the image.
-            pictureBox.Height = pictureBox.Image.Height;
-            gbPictureLegend.Height = pictureBox.Image.Height;
+            // When there is an image, the picture box and group box are resized to its height, so
+            // the block height follows the image.
+            if(pictureBox.Image != null) {
+                pictureBox.Height = pictureBox.Image.Height;
+                gbPictureLegend.Height = pictureBox.Image.Height;
+            }
 
             Label lblLegend = new Label();
             lblLegend.Text = legend.Caption;
