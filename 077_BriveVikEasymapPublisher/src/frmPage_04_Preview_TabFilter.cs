@@ -111,7 +111,9 @@ namespace BriveVik.Easymap.Publisher
             height += lblTabelCaption.Height + lblTabelCaption.Margin.Bottom + lblTabelCaption.Margin.Top;
             height += panel1.Height + panel1.Margin.Top + panel1.Margin.Bottom;
                       
-            // The form height is only the sum of the rows, the caption and the button panel.
+            // The client height is the sum of the rows, the caption and the button panel; the
+            // title bar and borders are added on top for the form height.
+            height += this.Height - this.ClientSize.Height;
             this.Height = height;
             // The width minimum is kept; the height minimum stops the form from shrinking below
             // its content.
