@@ -56,7 +56,12 @@ namespace BriveVik.Easymap.Publisher
 			this.panelLegends.SuspendLayout();
 			try
 			{
+				var oldControls = this.panelLegends.Controls.Cast<System.Windows.Forms.Control>().ToList();
 				this.panelLegends.Controls.Clear();
+				// The old controls may hold the clicked move button, so they are disposed once the click
+				// has returned. Their images come from caches and are not disposed.
+				if (oldControls.Count > 0)
+					this.BeginInvoke((MethodInvoker)(() => oldControls.ForEach(c => c.Dispose())));
 
 				// Legends are visited in stored Order. Because a Dock Top control added later sits
 				// above earlier ones, the highest Order ends up at the top, which is why moving up
@@ -218,11 +223,13 @@ namespace BriveVik.Easymap.Publisher
 			else newOrder -= 1;
 
 			var legends = legend.View.FindByType<LegendModel>().OrderBy(l => l.Order).ToList();
+			int currentIndex = legends.IndexOf(legend);
+			newOrder = currentIndex + (newOrder - legend.Order);
 			// Only a target position inside the list is accepted.
-			if (newOrder < legends.Count)
+			if (currentIndex >= 0 && newOrder >= 0 && newOrder < legends.Count)
 			{
-				var otherLegend = legends[legend.Order];
-				// The move is made only when the entry at the legend's current Order has the same
+				var otherLegend = legends[currentIndex];
+				// The move is made only when the entry at the legend's current position has the same
 				// name, ignoring case. Otherwise nothing changes.
 				if (String.Equals(otherLegend.Name, legend.Name, StringComparison.InvariantCultureIgnoreCase))
 				{
