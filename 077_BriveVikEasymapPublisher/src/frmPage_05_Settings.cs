@@ -124,6 +124,7 @@ namespace BriveVik.Easymap.Publisher
     {
       Wizard.SetBottomControlVisibleState("buttonTreeview", true);
 
+      ((Control)Wizard).PreviewKeyDown -= FrmPage_05_Settings_PreviewKeyDown;
       ((Control)Wizard).PreviewKeyDown += FrmPage_05_Settings_PreviewKeyDown;
       this.btnLoginControl.Text = Wizard.CurrentEVAccess.Credentials.UserProfile.DisplayNameEmail;
       loginControl.Wizard = this.Wizard;
@@ -336,10 +337,11 @@ namespace BriveVik.Easymap.Publisher
         bool valid = ValidateWorkbookPackageValues();
         if (!valid)
         {
-          CanBack = false;
-          CanFinish = false;
-          CanNext = false;
-          CanCancel = false;
+          e.Cancel = true;
+          CanBack = true;
+          CanFinish = true;
+          CanNext = Management.IsDebugMode;
+          CanCancel = true;
           return;
         }
 
@@ -674,10 +676,12 @@ namespace BriveVik.Easymap.Publisher
         bool valid = ValidateWorkbookPackageValues();
         if (!valid)
         {
-          CanBack = false;
-          CanFinish = false;
-          CanNext = false;
-          CanCancel = false;
+          e.Cancel = true;
+          CanBack = true;
+          CanFinish = true;
+          CanNext = Management.IsDebugMode;
+          CanCancel = true;
+          Enabled = true;
           return;
         }
 
@@ -802,7 +806,7 @@ namespace BriveVik.Easymap.Publisher
         var ltWebClient = (LTWebClient)sender;
         ltWebClient.CancelAsync();
       }
-      else
+      else if (!Progress.CancelRequested)
       {
         cancelled = false;
       }
@@ -971,6 +975,7 @@ namespace BriveVik.Easymap.Publisher
           Wizard.CurrentEVAccess.UploadWorkbook.EditPermissionGroupName = String.Empty;
         }
         Wizard.CurrentEVAccess.UploadSettings.LaunchAfterUpload = chkLauchAfterUpload.Checked;
+        Wizard.CurrentEVAccess.UploadSettings.UploadFileStatusChanged -= CurrentEVAccess_UploadFileStatusChanged;
         Wizard.CurrentEVAccess.UploadSettings.UploadFileStatusChanged += CurrentEVAccess_UploadFileStatusChanged;
 
         return true;
@@ -1219,7 +1224,7 @@ namespace BriveVik.Easymap.Publisher
       {
         // A missing group is recognised only by the text in the server's response body. Any other
         // failure is silently ignored, and the finally block still resets the cursor.
-        if (ex.InnerException != null && ex.InnerException is System.Net.WebException)
+        if (ex.InnerException != null && ex.InnerException is System.Net.WebException && ((WebException)ex.InnerException).Response != null)
         {
           System.Net.WebException webEx = (WebException)ex.InnerException;
           System.IO.Stream respStream = ((HttpWebResponse)webEx.Response).GetResponseStream();
