@@ -76,6 +76,11 @@ namespace BriveVik.Easymap.Publisher
             // before the save starts.
             System.Windows.Forms.Application.DoEvents();
             var valid = frmPage_05_Settings.DoSaveDocumentCopy(Wizard.CurrentEVAccess, onComplete);
+            if (!valid)
+            {
+                waitDlg.Dispose();
+                return;
+            }
             // EMPXS copies skip the separate package step.
             if (!Wizard.CurrentEVAccess.IsDocumentCopyEMPXS)
             {
