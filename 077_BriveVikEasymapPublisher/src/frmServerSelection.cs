@@ -63,6 +63,10 @@ namespace BriveVik.Easymap.Publisher
 
         private void cmbServers_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (!cmbServers.Enabled)
+            {
+                return;
+            }
             SelectedCredential = (Credentials)cmbServers.SelectedItem;
             SelectCredentials(SelectedCredential);
         }
@@ -397,6 +401,7 @@ namespace BriveVik.Easymap.Publisher
             this.Name = "frmServerSelection";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmServerSelection_FormClosing);
             this.Load += new System.EventHandler(this.frmServerSelection_Load);
+            this.KeyPreview = true;
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmServerSelection_KeyDown);
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).EndInit();
             this.panel1.ResumeLayout(false);
