@@ -114,7 +114,17 @@ namespace BriveVik.Easymap.Publisher
             }
 
             wizard.Pages.Add(this.PageTreeview);
-            wizard.ShowDialog(this);
+            try
+            {
+                wizard.ShowDialog(this);
+            }
+            finally
+            {
+                // The treeview page is shared across clicks, so it is detached before the dialog is disposed.
+                wizard.Pages.Remove(this.PageTreeview);
+                this.PageTreeview.Parent = null;
+                wizard.Dispose();
+            }
 
 
         }
