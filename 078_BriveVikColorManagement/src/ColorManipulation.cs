@@ -131,7 +131,7 @@ namespace BriveVik.ColorManagement
             //Change lightness
             float fBrightness = 1 - color.GetBrightness();
             // Gamma correction after inversion.
-            fBrightness = GammaCorrection.CalcInv(fBrightness, fGamma);
+            fBrightness = GammaCorrection.Calc(fBrightness, fGamma);
             // Hue and saturation are kept; only lightness changes.
             Color newColor = HLSConvert.FromHLS(color.GetHue(), fBrightness, color.GetSaturation());
 
