@@ -78,7 +78,7 @@ namespace BriveVik.Common.Telemetry {
 
         /// <summary>
         /// Adds the in-memory counts to today's entry of the file data and writes nothing. A
-        /// missing or unreadable file gives empty data.
+        /// missing or unparsable file gives empty data; a file that cannot be opened throws.
         /// </summary>
         private static TelemetryData AggregateTelemetry() {
             Dictionary<string, int> telemetry = Logging.Telemetry.Current.Entries;
@@ -129,7 +129,7 @@ namespace BriveVik.Common.Telemetry {
                     return null;
 
                 // With FileShare.None, opening fails while another instance holds the file; the
-                // error is logged and null returned.
+                // error is passed to the caller so the file is not overwritten.
                 using (FileStream fs = File.Open(statpath, FileMode.Open, FileAccess.Read, FileShare.None)) {
                     var result = new TelemetryData();
                     var reader = new XmlTextReader(fs);
@@ -146,6 +146,12 @@ namespace BriveVik.Common.Telemetry {
             }
             catch (FileNotFoundException) {
                 //Kommt öfter vor, wenn mehrere Instanzen die Datei bearbeiten
+            }
+            catch (IOException) {
+                throw;
+            }
+            catch (UnauthorizedAccessException) {
+                throw;
             }
             catch (Exception ex) {
                 TraceHelper.TraceError("TelemetryService: " + ex.ToString(), ex, true);
