@@ -27,9 +27,9 @@ namespace BriveVik.Data.Aggregation
                 {
                     try
                     {
-                        // CompareTo is only required to return a sign, so types that return other
-                        // magnitudes never replace the current value.
-                        if ((objRes == null) || (valueO.CompareTo(objRes) == nCmpRes))
+                        // CompareTo is only required to return a sign, so only the sign of its
+                        // result is compared.
+                        if ((objRes == null) || (Math.Sign(valueO.CompareTo(objRes)) == nCmpRes))
                         {
                             objRes = valueO;
                         }
