@@ -47,8 +47,8 @@ namespace BriveVik.Data.Aggregation
 
         public AggregationMode AggregationMode
         {
-            // Reports ObjectList, the same mode as ObjectList itself.
-            get { return AggregationMode.ObjectList; }
+            // Reports NonNullObjectList, distinct from ObjectList.
+            get { return AggregationMode.NonNullObjectList; }
         }
 
         public bool SingleValueIdentity
