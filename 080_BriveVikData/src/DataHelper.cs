@@ -55,8 +55,10 @@ namespace BriveVik.Data
 						}
 						// Text read into a value-type column is parsed as a double with the given
 						// format, then the column converts it to its own type on assignment, e.g.
-						// "1,5" with a German culture becomes 1.5.
-						if (dc.DataType.IsValueType && !v.GetType().IsValueType)
+						// "1,5" with a German culture becomes 1.5. Date text, and Boolean text that is
+						// no number such as "true", are converted to the column type below instead.
+						if (dc.DataType.IsValueType && !v.GetType().IsValueType && dc.DataType != typeof(DateTime)
+							&& (dc.DataType != typeof(bool) || double.TryParse(v.ToString(), NumberStyles.Any, format, out dbl)))
 						{
                             if (double.TryParse(v.ToString(), NumberStyles.Any, format, out dbl))
                             {
