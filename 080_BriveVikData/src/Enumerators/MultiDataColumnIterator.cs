@@ -86,7 +86,7 @@ namespace BriveVik.Data.Enumerators {
 		#region IDisposable Member
 
 		public void Dispose() {
-			m_dt = null;
+			m_nCurrentRow = -1;
 		}
 
 		#endregion
