@@ -17,8 +17,7 @@ namespace BriveVik.Data.Enumerators {
 			m_nColumns = nColumns;
 
 			m_nCurrentRow = -1;
-			// The row count is fixed at construction, and the single cursor is shared by all
-			// loops.
+			// The row count is fixed at construction, and each loop gets its own cursor.
 			m_nMaxRow = dt.RowCount;
 		}
 
@@ -46,7 +45,9 @@ namespace BriveVik.Data.Enumerators {
 
 		public IEnumerator GetEnumerator() {
 			m_nCurrentRow = -1;
-			return this;
+			SumMultiDataColumnIterator it = new SumMultiDataColumnIterator(m_dt, m_nColumns);
+			it.m_nMaxRow = m_nMaxRow;
+			return it;
 		}
 
 		public object Current {
