@@ -57,9 +57,8 @@ namespace BriveVik.Data.FormatSettings.TypeConverter
 			}
 			
 			string sDetail = FormatSettings_Resources.Standardeinstellung;
-			// Checks the passed value rather than the remembered one, so a non-setting value
-			// always gets the default detail text.
-			FliesskommazahllFormatSetting fskfs = value as FliesskommazahllFormatSetting;
+			// Checks the remembered setting, so the detail text always matches the shown name.
+			FliesskommazahllFormatSetting fskfs = _formatSetting as FliesskommazahllFormatSetting;
 			if(fskfs != null)
 			{
 				sDetail = string.Format("{0} {1}", fskfs.Dezimalstellen, FormatSettings_Resources.Dezimalstellen);
