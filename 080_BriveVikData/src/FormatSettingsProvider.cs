@@ -197,7 +197,7 @@ namespace BriveVik.Data
 		}
 
 		public virtual DialogResult DisplaySettingsDialog(IWin32Window wnd, WizardPage settingsPage) {
-			WizardDialog wd = new WizardDialog();
+			using(WizardDialog wd = new WizardDialog()) {
 			
 			wd.Text = BriveVik.Data.FormatSettingsProvider_Resources.Formateinstellungen;
 			wd.Caption = "";
@@ -217,6 +217,7 @@ namespace BriveVik.Data
 			
 			wd.Pages.Add(settingsPage);
 			return wd.ShowDialog(wnd);
+			}
 		}
 
 		public virtual DialogResult DisplaySettingsDialog(IWin32Window wnd, IFormatSetting setting) {
