@@ -96,13 +96,13 @@ namespace BriveVik.Data
 			}
 			set
 			{
-				// The value is stored before the check, so a failed check still leaves the new
-				// provider assigned; null throws when Verknuepfen is set.
-				dataProvider = value;
-				if (Verknuepfen && !dataProvider.CanSerialize)
+				// The value is stored only after the check, so a failed check keeps the previous
+				// provider; null throws when Verknuepfen is set.
+				if (Verknuepfen && !value.CanSerialize)
 				{
 					throw new Exception("Dieser Provider kann sich nicht serializieren!");
 				}
+				dataProvider = value;
 			}
 		}
 
