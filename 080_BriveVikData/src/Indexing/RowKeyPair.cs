@@ -90,7 +90,7 @@ namespace BriveVik.Data.Indexing
 
 		public override int GetHashCode()
 		{
-			return Key.GetHashCode() ^ Row.GetHashCode(); 
+			return Key.GetHashCode(); 
 		}
 
 		#region IComparable Members
