@@ -72,7 +72,7 @@ namespace BriveVik.Data.Indexing
 					// um "(0..9)" zu vermeiden gehen wir extra;
 					// das Sortieren mit dem WirbelComparer ist sehr langsam,
 					// also machen wir es nur, wenn es auch gebraucht wird:
-					bSorted &= (m_keys.Count < 2) || (((IComparable)m_keys[m_keys.Count - 1]).CompareTo(m_keys[m_keys.Count - 2]) > 0);
+					bSorted &= (m_keys.Count < 2) || !(m_keys[m_keys.Count - 1] is IComparable) || (((IComparable)m_keys[m_keys.Count - 1]).CompareTo(m_keys[m_keys.Count - 2]) > 0);
 				}
 				if (!bSorted)
 				{
