@@ -147,12 +147,11 @@ namespace BriveVik.Data.List
         }
 
         /// <summary>
-        /// Always returns true, even when the item was not in the list.
+        /// Returns false when the item was not in the list.
         /// </summary>
         bool ICollection<T>.Remove(T item)
         {
-            Remove(item);
-            return true;
+            return m_rows.Remove(item);
         }
         #endregion
 
