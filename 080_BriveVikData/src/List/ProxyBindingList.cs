@@ -35,9 +35,10 @@ namespace BriveVik.Data.List
         /// </summary>
         private void m_src_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (m_listChangedEvent != null)
+            ListChangedEventHandler handler = m_listChangedEvent;
+            if (handler != null)
             { 
-                m_listChangedEvent(this, e);                
+                handler(this, e);                
             }
         }
 
