@@ -103,10 +103,18 @@ namespace BriveVik.Data.List
 
                 // An IListSource is unwrapped to its list. The result, or a plain ITypedList, must
                 // also be an IBindingList or the cast throws.
+                IBindingList list;
                 if (value is IListSource)
-                    m_BindingList = (IBindingList)((IListSource)value).GetList();
+                    list = (IBindingList)((IListSource)value).GetList();
                 else
-                    m_BindingList = (IBindingList)value;
+                    list = (IBindingList)value;
+
+                if (m_BindingList != null && m_BindingList.SupportsChangeNotification)
+                    m_BindingList.ListChanged -= new ListChangedEventHandler(m_BindingList_ListChanged);
+                m_BindingList = list;
+                if (m_BindingList.SupportsChangeNotification)
+                    m_BindingList.ListChanged += new ListChangedEventHandler(m_BindingList_ListChanged);
+                ResetFilter();
             }
 
         }
@@ -253,7 +261,7 @@ namespace BriveVik.Data.List
 
         public bool SupportsFiltering
         {
-            get { return true; }
+            get { return false; }
         }
 
         #endregion
