@@ -85,8 +85,7 @@ namespace BriveVik.Data.Matching
         }
 
         /// <summary>
-        /// Only the "[X]" form is reversed, so "[X;X;]" from ResolveMacrosToKlartexts stays
-        /// translated.
+        /// Reverses the "[X]" and "[X;X;]" forms produced by ResolveMacrosToKlartexts.
         /// </summary>
         public string ResolveKlartextsToMacros(string longText)
         {
@@ -99,6 +98,10 @@ namespace BriveVik.Data.Matching
 
                 var translateLabel = string.Format("[{0}]", translateTo);
                 var translation = string.Format("[{0}]", GetMacro(i));
+                longText = longText.Replace(translateLabel, translation);
+
+                translateLabel = string.Format("[{0};{0};]", translateTo);
+                translation = string.Format("[{0};{0};]", GetMacro(i));
                 longText = longText.Replace(translateLabel, translation);
             }
 
