@@ -316,7 +316,9 @@ namespace BriveVik.Data.Matching {
                     if (keyList != null) {
                         o = ((IKeyInformation)keyList).GetValue(val);
                     } else if (bindingList != null) {
-                        int nIndex = bindingList.Find(pdTargetKey, val);
+                        bool bConverted;
+                        object valTarget = LTConvert.TryChangeType(val, pdTargetKey.PropertyType, out bConverted);
+                        int nIndex = bConverted ? bindingList.Find(pdTargetKey, valTarget) : -1;
                         o = nIndex >= 0 ? bindingList[nIndex] : null;
                     }
                     // A target row rejected by the filter counts the source record as unmatched.
@@ -608,7 +610,11 @@ namespace BriveVik.Data.Matching {
         private void timerCalcMatch_Tick(object sender, EventArgs e) {
             // Stopping first makes each start produce a single tick.
             timerCalcMatch.Stop();
-            InternalCalcMatch(false);
+            try {
+                InternalCalcMatch(false);
+            } catch (ArgumentException ex) {
+                TraceHelper.TraceError(ex);
+            }
         }
 
         public bool CalcMatch() {
@@ -663,8 +669,9 @@ namespace BriveVik.Data.Matching {
             if (Enabled || DesignMode)
                 return;
 
-            SolidBrush br = new SolidBrush(Color.FromArgb(128, SystemColors.Control));
-            e.Graphics.FillRectangle(br, new Rectangle(0, 0, Width, Height));
+            using (SolidBrush br = new SolidBrush(Color.FromArgb(128, SystemColors.Control))) {
+                e.Graphics.FillRectangle(br, new Rectangle(0, 0, Width, Height));
+            }
         }
     }
 }
