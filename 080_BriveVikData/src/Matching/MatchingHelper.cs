@@ -94,6 +94,9 @@ namespace BriveVik.Data.Matching
 			// Visual mode is switched off for the column scan and restored afterwards. If
 			// CalcMatch throws, the instance keeps QuickTest set and visual mode off.
 			Boolean tempVisualMode = matchStatistikInstance.VisualMode;
+			Boolean tempQuickTest = matchStatistikInstance.QuickTest;
+			Int32 tempMaximumMillis = matchStatistikInstance.MaximumMillis;
+			String tempSourceKeyColumnName = matchStatistikInstance.SourceKeyColumnName;
 			float tempMatchedMapElementsPercent = -1;
 			matchStatistikInstance.QuickTest = true;
 			matchStatistikInstance.VisualMode = false;
@@ -121,6 +124,10 @@ namespace BriveVik.Data.Matching
 				}
 			}
 			matchStatistikInstance.VisualMode = tempVisualMode;
+			matchStatistikInstance.QuickTest = tempQuickTest;
+			// Turning QuickTest on lowered the time limit; turning it off does not raise it again.
+			matchStatistikInstance.MaximumMillis = tempMaximumMillis;
+			matchStatistikInstance.SourceKeyColumnName = tempSourceKeyColumnName;
 			return result;
 		}
 
