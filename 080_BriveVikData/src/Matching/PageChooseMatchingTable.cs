@@ -401,14 +401,14 @@ namespace BriveVik.Data.Matching
 
                 var list = ListHelper.GetTypedList(value);
 
-                // Only tables whose typed list is an IKeyList are accepted, because the target key
-                // column name is taken from that list.
-                if (!(list is IKeyList))
+                // Only tables whose typed list is an IKeyList, or that provide a key column name
+                // themselves, are accepted, because the target key column name is taken from them.
+                if (!(list is IKeyList) && !(value is IKeyColumnNameProvider))
                     throw new ArgumentException();
 
                 m_TargetTable = value;
 
-                TargetKeyColumnName = ((IKeyList)list).KeyColumnName;
+                TargetKeyColumnName = list is IKeyList ? ((IKeyList)list).KeyColumnName : ((IKeyColumnNameProvider)value).KeyColumnName;
                 cbTargetTables.SelectedItem = value;
                 matchStatistik1.TargetTable = value;
 
