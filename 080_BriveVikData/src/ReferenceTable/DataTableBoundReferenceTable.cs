@@ -153,6 +153,9 @@ namespace BriveVik.Data.ReferenceTable
             s = hlp.GetAttribute("ForeignKeyColumns", String.Empty);
             this.ForeignKeyColumns = s.Split(new char[] { ';' });
 
+            s = hlp.GetAttribute("ForeignValueColumns", String.Empty);
+            this.ForeignValueColumns = s.Split(new char[] { ';' });
+
             hlp.ReadElements(new XmlReaderDelegate(base.ReadXml));
 
         }
@@ -179,6 +182,15 @@ namespace BriveVik.Data.ReferenceTable
                 s += str;
             }
             hlp.WriteAttributeString("ForeignKeyColumns", s);
+
+            s = "";
+            foreach (string str in this.ForeignValueColumns)
+            {
+                if (s.Length > 0)
+                    s += ";";
+                s += str;
+            }
+            hlp.WriteAttributeString("ForeignValueColumns", s);
 
             hlp.WriteBaseClass(new XmlWriterDelegate(base.WriteXml));
         }
