@@ -91,7 +91,10 @@ namespace BriveVik.Data.ReferenceTable
                 // colIndex must lie in 0 .. Cols-1.
                 if (colIndex > m_Cols - 1 || colIndex < 0)
                     throw new ArgumentOutOfRangeException("ColIndex");
-                return this[key].GetValue(colIndex);
+                object[] row = this[key];
+                if (row == null)
+                    return null;
+                return row.GetValue(colIndex);
             }
         }
 
