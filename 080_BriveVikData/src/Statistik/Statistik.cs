@@ -63,7 +63,7 @@ namespace BriveVik.Data.Statistik
 
         /// <summary>
         /// Prüft, ob das Aggregationsmode Result in ein double umgewandelt werden
-        /// kann. Dies ist gegeben, wenn Rückgabe primitiv ist, aber nicht vom Typ
+        /// kann. Dies ist gegeben, wenn Rückgabe primitiv oder decimal ist, aber nicht vom Typ
         /// string.
         /// </summary>
         /// <param name="aggMode">AggregationMode, von dem die Rückgabe geprüft werden soll</param>
@@ -72,9 +72,8 @@ namespace BriveVik.Data.Statistik
         private static bool CanConvertResultToDouble(IAggregationMode aggMode, Type tInput)
         {
             Type t = aggMode.ResultType(tInput);
-            // Only primitive result types are converted. A decimal result is not primitive, so its
-            // figure keeps its start value.
-            return t.IsPrimitive && t != typeof(string);
+            // Primitive result types and decimal are converted.
+            return (t.IsPrimitive || t == typeof(decimal)) && t != typeof(string);
         }
 
         public static Statistik Create(ITypedList liste, string ColumnName, int[] selectedRows)
