@@ -166,12 +166,12 @@ namespace BriveVik.Data.AbstractTables
 			}
 
 			if (val is string) {
-				// When trimming is on, the trimmed string is returned at once, so neither the
-				// empty-to-DBNull rule nor the type conversion below runs for it.
+				// When trimming is on, the trimmed string goes on to the empty-to-DBNull rule
+				// and the type conversion below.
 				if (m_nDeleteWhiteSpacesFromStrings != 0) {
 					string str = (string)val;
 					str = str.Trim();
-					return str;
+					val = str;
 				}
 				if (m_nConvertEmptyStringsToDBNull != 0) {
 					string str = (string)val;
