@@ -241,8 +241,10 @@ namespace BriveVik.Data.AbstractTables
 		{
 			get
 			{
-				// Throws NullReferenceException when no data source is set, unlike the other
-				// members that return null or 0.
+				// Returns 0 when no data source is set, like the other members that return null or 0.
+				if (m_DataSource == null) {
+					return 0;
+				}
 				return m_DataSource.Count;
 			}
 		}
@@ -262,9 +264,12 @@ namespace BriveVik.Data.AbstractTables
 
 			int hash = 0;
 			for (int i = 0; i < pkc.Length; i++) {
-				// Reads columns 0 to n-1 by position, not the key columns by name; XOR means
+				// Reads the key columns by name; XOR means
 				// swapping two key values gives the same hash.
-				hash ^= this[r, i].ToString().GetHashCode();
+				object v = this[r, m_DataSource.Columns.IndexOf(m_DataSource.Columns[pkc[i]])];
+				if (v != null) {
+					hash ^= v.ToString().GetHashCode();
+				}
 			}
 			return hash;
 		}
@@ -285,8 +290,8 @@ namespace BriveVik.Data.AbstractTables
 					// Keeps the last fetched row object so reading many columns of one row fetches
 					// it from the data source only once.
 					if (m_LastRowIndex != r || m_LastRow == null) {
+						m_LastRow = m_DataSource[r];
 						m_LastRowIndex = r;
-						m_LastRow = m_DataSource[m_LastRowIndex];
 					}
 					// Raised for the duration of the column read and lowered in finally so the
 					// count stays balanced if the read throws.
