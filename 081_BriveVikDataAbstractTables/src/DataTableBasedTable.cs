@@ -259,7 +259,7 @@ namespace BriveVik.Data.AbstractTables
 
 			int hash = 0;
 			for (int i = 0; i < pkc.Length; i++) {
-				hash ^= this[r, i].ToString().GetHashCode();
+				hash ^= this[r, pkc[i].Ordinal].ToString().GetHashCode();
 			}
 			return hash;
 		}
