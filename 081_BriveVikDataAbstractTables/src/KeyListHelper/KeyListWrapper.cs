@@ -132,14 +132,15 @@ namespace BriveVik.Data.AbstractTables.KeyListHelper
 			//if the list is a table-bound list, use the fast-
 			//search-feature:
 			DataTableBoundList dbt=m_innerList as DataTableBoundList;
-			// Once the list is a DataTableBoundList its result is returned as is; the linear
-			// search below is never tried, even when the fast lookup returned null.
+			// When the list is a DataTableBoundList a row found by the fast lookup is returned;
+			// when the fast lookup returns null, the linear search below is tried.
 			if (dbt!=null)
 			{
 				// Passing KeyColumnName rather than the descriptor means the DataSource matches on
 				// the column name alone.
 				object o=GetValue(key, dbt, KeyColumnName);
-				return o;
+				if (o!=null)
+					return o;
 			}
 
 
