@@ -52,9 +52,25 @@ namespace BriveVik.Data.AbstractTables
 		public IDataTable Table
 		{
 			get{return m_baseTable;}
-			// Swapping the table does not raise Changed and does not move handlers, so listeners
-			// of this proxy hear nothing about the new table.
-			set{m_baseTable=value;}
+			// Swapping the table moves the handlers but does not raise Changed, so listeners
+			// of this proxy hear nothing about the swap itself.
+			set{MoveHandlers(m_baseTable,value);m_baseTable=value;}
+		}
+
+		//var:
+		private AbstractDataTableChangedEventHandler m_changed;
+
+		private void MoveHandlers(IDataTable from, IDataTable to)
+		{
+			if (m_changed==null)
+				return;
+			foreach (AbstractDataTableChangedEventHandler h in m_changed.GetInvocationList())
+			{
+				if (from!=null)
+					from.Changed-=h;
+				if (to!=null)
+					to.Changed+=h;
+			}
 		}
 
 		/// <summary>
@@ -204,7 +220,21 @@ namespace BriveVik.Data.AbstractTables
 		/// <summary>
 		/// Will occur whenever the whole table or rows / columns are changed.
 		/// </summary>
-		public event AbstractDataTableChangedEventHandler Changed;
+		public event AbstractDataTableChangedEventHandler Changed
+		{
+			add
+			{
+				m_changed+=value;
+				if (m_baseTable!=null)
+					m_baseTable.Changed+=value;
+			}
+			remove
+			{
+				m_changed-=value;
+				if (m_baseTable!=null)
+					m_baseTable.Changed-=value;
+			}
+		}
 
 
 
@@ -235,7 +265,8 @@ namespace BriveVik.Data.AbstractTables
 			}
 
 			//delete event-entries:
-			Changed=null;
+			MoveHandlers(m_baseTable,null);
+			m_changed=null;
 		}
 		#endregion
 
