@@ -351,7 +351,7 @@ namespace BriveVik.Data.AbstractTables
 					// result is cached until names, renames or the base table change.
 					for (int i=0;i<m_columnNames.Count;i++)
 					{
-						if (m_columnNames[i]!=null)
+						//every position gets a column, so unnamed entries stay aligned with ColumnIteration:
 						{
 							//gain name:
 							string strName=m_columnNames[i];
@@ -385,7 +385,7 @@ namespace BriveVik.Data.AbstractTables
 							//copy properties:
 							if (!bNull)
 								PropertyCollectionCopier.CopyProperties(dc.ExtendedProperties, m_dt.Columns[m_columnNames[i]].ExtendedProperties);
-						}//if column not empty
+						}//for each position
 
 					}//for all columns
 				}//if table connected
@@ -621,9 +621,10 @@ namespace BriveVik.Data.AbstractTables
 		public void BeginInit()
 		{
 			nEditMode++;
-			// Resets the pending flag at every BeginInit, so changes noted in an outer edit before
-			// a nested BeginInit are not reported by its EndInit.
-			bChangeOccured=false;
+			// Resets the pending flag only when the outermost edit begins, so changes noted in an
+			// outer edit before a nested BeginInit are still reported by the outer EndInit.
+			if (nEditMode==1)
+				bChangeOccured=false;
 		}
 
 
@@ -634,11 +635,10 @@ namespace BriveVik.Data.AbstractTables
 		/// <param name="bThrowPendingChanges">True if no edit-mode is active after calling this function, the Changed-event will be fired causes by changes in edit-mode.</param>
 		public void EndInit(bool bThrowPendingChanges)
 		{
-			// Pending changes are raised or discarded at the first EndInit that finds them, even
-			// if an outer edit is still open; with nEditMode still above zero, RaiseChanged only
-			// stores them again.
+			// Pending changes are raised or discarded only when the outermost EndInit closes the
+			// edit mode.
 			nEditMode--;
-			if (bChangeOccured)
+			if ((nEditMode==0) && bChangeOccured)
 			{
 
 				if (bThrowPendingChanges)
@@ -762,6 +762,9 @@ namespace BriveVik.Data.AbstractTables
 
 		private void m_columnCaptionRenaming_ItemChanged(object sender, int key)
 		{
+			//captions are part of the buffered column collection:
+			m_dcc=null;
+
 			//raise:
 			RaiseChanged(AbstractDataTableChangedEventArgs.AllChanged);
 		}
