@@ -16,7 +16,7 @@ namespace BriveVik
       {
         /// <summary>
         /// Set once the first non-design paint starts the dialog threads, so later paints do not
-        /// start them again.
+        /// start them again; cleared when the handle is destroyed.
         /// </summary>
         private bool m_bThreadStarted;
 
@@ -32,6 +32,8 @@ namespace BriveVik
         private unsafe HWND__* m_hWnd;
 
         private System.Threading.Thread m_adaptLocationThread;
+
+        private Control m_trackedTopLevel;
 
         private EventHandler m_innerDialogClosed;
 
@@ -106,11 +108,12 @@ namespace BriveVik
 
         private void DisposeManagedResources()
         {
-          // Undoes the Move handler added in CtrlOpenFile_ParentChanged, so the top-level form no
-          // longer calls into a disposed control.
-          if (this.TopLevelControl != null)
+          // Undoes the Move handler added in CtrlOpenFile_ParentChanged on the form it was added to,
+          // so that form no longer calls into a disposed control.
+          if (this.m_trackedTopLevel != null)
           {
-            this.TopLevelControl.Move -= new EventHandler(this.CtrlOpenFile_Resize);
+            this.m_trackedTopLevel.Move -= new EventHandler(this.CtrlOpenFile_Resize);
+            this.m_trackedTopLevel = null;
           }
           this.CloseFileDialog();
           if (this.components != null)
@@ -216,6 +219,11 @@ namespace BriveVik
 
         private void CtrlOpenFile_ParentChanged(object sender, EventArgs e)
         {
+          if (this.m_trackedTopLevel != null)
+          {
+            this.m_trackedTopLevel.Move -= new EventHandler(this.CtrlOpenFile_Resize);
+          }
+          this.m_trackedTopLevel = this.TopLevelControl;
           if (this.TopLevelControl != null)
           {
             // Tracks moves of the whole form, because the control's own Move does not fire when
@@ -224,9 +232,12 @@ namespace BriveVik
           }
         }
 
-        protected void OnHandleDestroyed(EventArgs e)
+        protected override void OnHandleDestroyed(EventArgs e)
         {
           this.CloseFileDialog();
+          // A new handle gets the dialog again at its first paint.
+          this.m_bThreadStarted = false;
+          base.OnHandleDestroyed(e);
         }
 
         [HandleProcessCorruptedStateExceptions]
