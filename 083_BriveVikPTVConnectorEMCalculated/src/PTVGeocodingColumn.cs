@@ -99,9 +99,9 @@ namespace BriveVik.PTVConnector.EM.CalculatedData
 
 			var ombColumn = src as PTVGeocodingColumn;
 			Country = ombColumn.Country;
-			// Assigned to the field so the flag does not trigger an invalidation; the data source
-			// setter below still does when the path differs.
-			m_bExactPLZ = ombColumn.m_bExactPLZ;
+			// Assigned through the property so a differing flag invalidates the geocoder; the data
+			// source setter below does the same when the path differs.
+			ExactPLZ = ombColumn.m_bExactPLZ;
 			GeocodingDataSource = ombColumn.GeocodingDataSource;
 		}
 
