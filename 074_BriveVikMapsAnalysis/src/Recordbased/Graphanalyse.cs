@@ -351,7 +351,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
             // Evaluations-Koordinate des 2. Punktes
             if (m_geocoder2 == null)
-                throw new InvalidOperationException();
+                return result;
 
             result.Add(new AnalysisGeocoderBindingDescriptor(this, nameof(Geocoder2), m_geocoder2));
 
