@@ -284,9 +284,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 				MGeoFreeTemplateEbene ebene = (MGeoFreeTemplateEbene)Ebene.GetMyTemplateEbene(Template);
 
 				MAreaID aidAlt = null;
-				// This overrides the zoom setting from GetRectangularMaskedStyle. Picks that
-				// ignore visibility must also find objects hidden at the current zoom.
-				_style.IgnoreZoomLevel = pickArgs.IgnoreVisibility; // ignore visibility
+				// Picks that ignore visibility must also find objects hidden at the current zoom;
+				// otherwise the zoom setting from GetRectangularMaskedStyle stays, as in drawing.
+				_style.IgnoreZoomLevel |= pickArgs.IgnoreVisibility; // ignore visibility
 				MGeoFreeobjectHitArgs _mghiargs = new MGeoFreeobjectHitArgs(
 					pickArgs.Point, _gr, _style, Template, _lastUsedVisibility);
 				// Each FreeObjectHit call resumes after the id of the previous hit. The loop
