@@ -198,9 +198,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer {
       // test throws.
       var gr = pickArgs.MeasurementGraphicsSource?.CreateGraphics ();
       var ST = GeoStyle;
-      // This overrides the zoom setting from GeoStyle. That is safe because GeoStyle returns a new
-      // object.
-      ST.IgnoreZoomLevel = pickArgs.IgnoreVisibility;
+      // Picks that ignore visibility also ignore the zoom level; otherwise the zoom setting from
+      // GeoStyle stays, as in drawing. Changing it is safe because GeoStyle returns a new object.
+      ST.IgnoreZoomLevel |= pickArgs.IgnoreVisibility;
       MHitResult hr;
       var hitArgs = new MGeoSymbolHitArgs (
         pickArgs.Point, gr, ST, Template, _lastUsedVisibility);
