@@ -179,8 +179,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 		}
 
 		/// <summary>
-		/// Built once and cached. Null while snapping is unset or 0, or while no layer with
-		/// projection settings exists; in those cases it is tried again on the next call.
+		/// Built once per export and cached. Null while snapping is unset or 0, or while no layer
+		/// with projection settings exists; in those cases it is tried again on the next call.
 		/// </summary>
 		public IPointSnapper PointSnapper {
 			get {
@@ -362,6 +362,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Creation {
 			}
 
 			m_bGeneralisierungInDestCoordsValid = false;
+			m_pointSnapper = null;
 			base.BeforeExportLayers(e);
 			CreateGeo();
 			m_tdBag.Clear();
