@@ -154,10 +154,12 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 
 		/// <summary>
 		/// Rewrites the whole file from memory. It needs the cache loaded first, which
-		/// BeginStoreResults does.
+		/// BeginStoreResults does; without it the stored file is kept.
 		/// </summary>
 		public void EndStoreResults()
 		{
+			if (m_BrowseResultCache == null)
+				return;
 			var file = GlobalConfig.Application.LocalUserAppDataPath + "\\" + "MelraniaHeaderInfos.xml";
 			try
 			{
