@@ -478,5 +478,16 @@ namespace Easymap.Tests.Maps
                 MelraniaLogicalLayer.UseScaleBasedVisibilities = scaleBased;
             }
         }
+
+        [Fact]
+        public void APickOnTheBorderBetweenTwoAreasFindsThatBorder()
+        {
+            var borders = BuildMap("melrania-border-pick").OfType<MelraniaAreaBorderLayer>().Single();
+
+            // The border between KEY 1 and KEY 2 runs along 9° E; a pick there gives it, one in an area's middle gives none.
+            var hit = borders.Pick(new PickArgs(new PointF(9f, 49f), new DefaultStylingContext(() => 100000, () => 1)));
+            Assert.IsType<BriveVik.Maps.Providers.MELRANIA.Element.MelraniaAreaBorderElement>(Assert.Single(hit.Cast<object>()));
+            Assert.Empty(borders.Pick(new PickArgs(new PointF(8.5f, 49f), new DefaultStylingContext(() => 100000, () => 1))).Cast<object>());
+        }
     }
 }
