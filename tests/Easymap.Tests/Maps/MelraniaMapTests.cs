@@ -4,6 +4,7 @@ using System.Linq;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.MELRANIA.Physical;
+using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;
 using BriveVik.Maps.Providers.SHP.Physical;
 using BriveVik.Maps.Providers.SpecialSupports;
 using Xunit;
@@ -372,6 +373,45 @@ namespace Easymap.Tests.Maps
             finally
             {
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ASecondLayerSetBackToAnAreaLevelInTheExportSettingsTakesBorderType0()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-levels");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            Func<string, string, ILogicalLayer> areas = (name, features) =>
+            {
+                string json = Path.Combine(folder, name + ".geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" + features + "]}");
+                var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+                source.Open("Provider=GEOJSON;DSN=" + json);
+                ILogicalLayer layer = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+                ((IHasSelectableKeyColumn)layer).KeyColumnName = "KEY";
+                return layer;
+            };
+            ILogicalLayer coarse = areas("coarse", @"{""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[10,48],[10,49],[8,49],[8,48]]]}}");
+            ILogicalLayer fine = areas("fine", @"{""type"":""Feature"",""properties"":{""KEY"":11},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":12},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}");
+            using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+            {
+                creator.Filename = Path.Combine(folder, "levels.melrania");
+                creator.AddLayer(coarse);
+                creator.AddLayer(fine);
+                creator.AddLayersComplete();
+                // The export settings' level list, as MelraniaProperties.Init builds it: both layers are area levels with border type 0.
+                var levels = new MelraniaLayerPropertiesCollection(creator.LayerCreators);
+                Assert.All(levels, l => Assert.Equal(EbenentypEx.Gebietsebene, l.Ebenentyp));
+
+                // The second one made a topo level and then an area level again shares border type 0 and its insert block.
+                levels[1].Ebenentyp = EbenentypEx.Topoebene;
+                Assert.NotEqual(0, levels[1].Grenztyp);
+                levels[1].Ebenentyp = EbenentypEx.Gebietsebene;
+                Assert.Equal(0, levels[1].Grenztyp);
+                Assert.Equal(levels[0].InsertBlock, levels[1].InsertBlock);
             }
         }
     }
