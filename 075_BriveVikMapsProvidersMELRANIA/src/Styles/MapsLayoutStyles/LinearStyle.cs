@@ -284,9 +284,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 			get
 			{
 				if (ZweitfarbeMode == ZweitfarbeModes.Fill)
-					return "Fuellfarbe";
+					return MapsLayoutStyles_Resources.Fuellfarbe;
 				else
-					return "FarbeDerInnenlinie";
+					return MapsLayoutStyles_Resources.FarbeDerInnenlinie;
 			}
 		}
 
@@ -376,6 +376,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 			}
 			set
 			{
+				if (UseMelraniaCompatibleScaling == value)
+					return;
+
 				RaisePropertyChanging("UseMelraniaCompatibleScaling");
 				if (Grenzdarstellung.StyleUnit == MStyleUnits.fatType_min)
 					Grenzdarstellung.StyleUnit = MStyleUnits.fatType_mm;
