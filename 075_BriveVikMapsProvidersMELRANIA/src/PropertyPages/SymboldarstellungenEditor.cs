@@ -111,7 +111,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages
 		protected void Init()
 
 		{
-			
+			if( m_layer == null )
+				return;
 			m_layer.WantModTemplate();				// we want to delete, duplicate, create, reorder
 
 			// A shadow passed in by the caller is kept and shared; one is created here only when
