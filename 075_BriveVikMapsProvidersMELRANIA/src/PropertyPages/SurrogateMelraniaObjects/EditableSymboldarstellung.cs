@@ -88,7 +88,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
             get { return m_sd.Legendentext; }
             set
             {
-                if (m_sd.Legendentext.Equals(value)) return;
+                if (string.Equals(m_sd.Legendentext, value)) return;
                 if (!RaisePropertyChanging(nameof(Label), value)) return;
 
                 string sOld = ToString();
