@@ -89,7 +89,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
             get { return m_td.Legendentext; }
             set
             {
-                if (m_td.Legendentext.Equals(value)) return;
+                if (string.Equals(m_td.Legendentext, value)) return;
                 if (!RaisePropertyChanging(nameof(Label), value)) return;
 
                 // The old text is taken before the change, so listeners get both texts. ToString
