@@ -414,5 +414,52 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(levels[0].InsertBlock, levels[1].InsertBlock);
             }
         }
+
+        [Fact]
+        public void ATextStyleCopiedAndPastedOnAMelraniaTextLayersTextsPageKeepsItsTextColour()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-copy-style"), true);
+            var doc = HierarchyTests.NewDocument();
+            var properties = typeof(AssemblyGlobalProperties);
+            var allow = properties.GetField("s_allowExtendedEditing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            // A style is copied with its scale range, which is kept with scale-based visibilities only.
+            bool scaleBased = BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer.UseScaleBasedVisibilities;
+            BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer.UseScaleBasedVisibilities = true;
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                // With extended editing the Texte page offers Kopieren and Einfügen instead of Duplizieren.
+                allow.SetValue(null, true);
+                properties.GetField("s_allowExtendedEditingValid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(layer, null, null).ToArray();
+                try
+                {
+                    var editor = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>()).Single();
+                    var style = editor.EditedStyles.Last();
+                    System.ComponentModel.TypeDescriptor.GetProperties(style)["TextColor"].SetValue(style, BriveVik.Drawing.Color.Red);
+                    var list = editor.Controls.Find("listBox1", true).OfType<System.Windows.Forms.ListBox>().Single();
+                    list.ClearSelected();
+                    list.SelectedItem = style;
+                    var tools = editor.Controls.Find("toolStrip1", true).OfType<System.Windows.Forms.ToolStrip>().Single();
+                    tools.Items["toolStripButtonCopy"].PerformClick();
+                    tools.Items["toolStripButtonPaste"].PerformClick();
+                    var pasted = editor.EditedStyles.Last();
+                    Assert.NotSame(style, pasted);
+                    Assert.Equal(BriveVik.Drawing.Color.Red.ToArgb(), ((BriveVik.Drawing.Color)System.ComponentModel.TypeDescriptor.GetProperties(pasted)["TextColor"].GetValue(pasted)).ToArgb());
+                }
+                finally
+                {
+                    BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                }
+            }
+            finally
+            {
+                allow.SetValue(null, false);
+                BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer.UseScaleBasedVisibilities = scaleBased;
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }
