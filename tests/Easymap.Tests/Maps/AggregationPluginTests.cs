@@ -169,6 +169,24 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void IntegrityCheckRemovesOnlyTheDistrictRowsWithoutAKey()
+        {
+            // District rows D1, a blank key, D2, an empty key, D3: only the two rows without a key go.
+            ILogicalLayer squares = CreateSquares("integrity2", 2, 2);
+            var level = CreateDistrictLevel((IGeographicStructure)squares, new[] { new[] { "A00", "D1" } }, "D1");
+            var districts = (DataTable)((DataSourceBasedDistrictDataProvider)level.DistrictPropertyStore).DataSource.InnerDataSource;
+            districts.Rows.Add("  ", "blank", "#808080", 1.0);
+            districts.Rows.Add("D2", "D2", "#808080", 1.0);
+            districts.Rows.Add("", "empty", "#808080", 1.0);
+            districts.Rows.Add("D3", "D3", "#808080", 1.0);
+
+            level.PropertyStoreIntegrity.Run();
+
+            var districtRows = districts.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
+            Assert.Equal(new[] { "D1", "D2", "D3" }, districtRows.Select(r => (string)r["_Key"]));
+        }
+
+        [Fact]
         public void ThePluginTakenDownNoLongerTakesUpNewDocuments()
         {
             // Taken down as the program ends (EMPluginManager.UnInitialize), the plugin no longer hears of new documents.
