@@ -158,7 +158,8 @@ namespace BriveVik.Easymap.Publisher
       UriBuilder loginUrlTemplate = new UriBuilder(credentials.Server);
       loginUrlTemplate.Path += (loginUrlTemplate.Path.EndsWith("/") ? "" : "/") + "account/logoffapi";
 
-      frmOAuthLogin dlg = new frmOAuthLogin();
+      using (frmOAuthLogin dlg = new frmOAuthLogin())
+      {
       dlg.Text = Resources.titleLogout;
       dlg.Url = loginUrlTemplate.ToString();
       var result = dlg.ShowDialog(wndParent);
@@ -168,6 +169,7 @@ namespace BriveVik.Easymap.Publisher
       credentials.Username = null;
       credentials.OAuth = true;
       return result;
+      }
     }
 
 
@@ -189,7 +191,8 @@ namespace BriveVik.Easymap.Publisher
       }
       loginUrlTemplate.Query = query;
 
-      frmOAuthLogin dlg = new frmOAuthLogin();
+      using (frmOAuthLogin dlg = new frmOAuthLogin())
+      {
       dlg.Text = Resources.titleZugangeinrichten;
       dlg.Url = loginUrlTemplate.ToString();
       var result = dlg.ShowDialog(wndParent);
@@ -202,6 +205,7 @@ namespace BriveVik.Easymap.Publisher
         return DialogResult.OK;
       }
       return result;
+      }
     }
 
     internal static DialogResult ShowLoginDialog(IWin32Window wndParent, Credentials credentials, EventHandler handleRegisterLink = null)
