@@ -562,6 +562,28 @@ namespace Easymap.Tests.Programs
             });
         }
 
+        // Kartenmappe freigeben, Erweiterte Einstellungen, "Reihenfolge zurücksetzen" (the backup cloned and the current
+        // settings merged into it) on a map with an area colouring: the captions given to its legends stay (the legends of a
+        // layer with a single legend group were never carried over).
+        [Fact]
+        public void ResettingTheOrderKeepsTheCaptionsGivenToTheLegendsOfAnAreaColouring()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                var layer = Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out EMDataSource table);
+                Maps.AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
+                var current = management.SurrogateSettings.GenerateSurrogates(doc, management, "");
+                var backup = management.SurrogateSettings.CloneSurrogates(current);
+                var legends = BriveVik.Easymap.Publisher.SurrogateWorker.FindByType<BriveVik.Easymap.Publisher.Model.Treeview.LegendModel>(current);
+                legends.ForEach(l => l.Caption = "Umsatz je Gebiet");
+                var reset = management.SurrogateSettings.CloneSurrogates(backup);
+                management.SurrogateSettings.MergeSurrogates(current, reset);
+                var kept = BriveVik.Easymap.Publisher.SurrogateWorker.FindByType<BriveVik.Easymap.Publisher.Model.Treeview.LegendModel>(reset);
+                Assert.NotEmpty(legends);
+                Assert.Equal(legends.Select(l => l.Caption), kept.Select(l => l.Caption));
+            });
+        }
+
         [System.Runtime.InteropServices.DllImport("libXtst.so.6")]
         private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, ulong delay);
 
