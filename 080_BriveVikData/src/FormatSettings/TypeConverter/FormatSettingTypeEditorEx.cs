@@ -39,8 +39,12 @@ namespace BriveVik.Data.FormatSettings.TypeConverter
 			}
 
 			FormatSettingsChooserControl dlg = new FormatSettingsChooserControl();
-			// A null or non-setting value makes the Value setter throw ArgumentNullException.
-			dlg.Value = value as IFormatSetting;
+			// Only a setting is handed over, as the Value setter throws on null; otherwise the
+			// control starts on its first entry.
+			if(value is IFormatSetting)
+			{
+				dlg.Value = (IFormatSetting)value;
+			}
 			dlg.ValueChanged += new EventHandler(dlg_ValueChanged);
 			dlg.Width = EditorServiceHelper.GetLabelWidth(m_edSvc, 100);
 			// Blocks until the dropdown closes; a selection or an edit closes it through
