@@ -30,7 +30,9 @@ namespace BriveVik.Data.FormatSettings.TypeConverter
 				return null;
 
 			FormatSettingsChooserControl dlg = new FormatSettingsChooserControl();
-			dlg.Value = value as IFormatSetting;
+			// The Value setter throws on null, so only a setting is handed over.
+			if (value is IFormatSetting)
+				dlg.Value = (IFormatSetting)value;
 			dlg.ValueChanged += dlg_ValueChanged;
 			// The drop-down width comes from the editor service's label width, with 100 as the
 			// fallback.
