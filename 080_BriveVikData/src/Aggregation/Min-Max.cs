@@ -66,7 +66,7 @@ namespace BriveVik.Data.Aggregation
                 {
                     try
                     {
-                        if ((objRes == null) || (valueO.CompareTo(objRes) == nCmpRes))
+                        if ((objRes == null) || (Math.Sign(valueO.CompareTo(objRes)) == nCmpRes))
                         {
                             objRes = valueO;
                         }
