@@ -37,8 +37,8 @@ namespace BriveVik.Data.Aggregation
     /// <summary>
     /// Starts from the first element even when it is null or not comparable. Later non-comparable
     /// entries are skipped, and a throwing CompareTo keeps the current result. The result is
-    /// replaced only when CompareTo returns exactly nCmpRes, so the direction relies on CompareTo
-    /// returning -1, 0 or 1.
+    /// replaced when the sign of CompareTo is nCmpRes, as CompareTo is only required to return a
+    /// sign.
     /// </summary>
     protected object Calc(object[] objs, int nCmpRes)
     {
@@ -52,7 +52,7 @@ namespace BriveVik.Data.Aggregation
           continue;
         try
         {
-          if (uResult == null || val.CompareTo(uResult) == nCmpRes)
+          if (uResult == null || Math.Sign(val.CompareTo(uResult)) == nCmpRes)
             uResult = val;
         }
         catch
