@@ -48,7 +48,7 @@ namespace BriveVik.Data.Aggregation
     {
       get
       {
-        return AggregationMode.ObjectList;
+        return AggregationMode.NonNullObjectList;
       }
     }
 
