@@ -241,6 +241,46 @@ namespace Easymap.Tests.Programs
             });
         }
 
+        // Kartenmappe freigeben, Einstellungen, Fertigstellen with the Ordner box empty: the box asks for a folder and the
+        // page stays usable with Zurück, Fertigstellen and Abbrechen (every button and the page were left off: stuck).
+        [Fact]
+        public void FinishingWithoutAFolderLeavesTheSettingsPageUsable()
+        {
+            InThePublishingWizard(DialogResult.OK, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                // The copy as CreateDocumentCopy saves and reopens it (its reopening, past the licence check, as
+                // CreateInNewForm loads a file).
+                management.CurrentPath = Directory.CreateDirectory(Path.Combine(folder, "package")).FullName;
+                management.CurrentTempPath = Path.Combine(management.CurrentPath, Path.GetRandomFileName());
+                string file = doc.Filename;
+                doc.Filename = management.CurrentTempPath;
+                Assert.True(doc.Save(false));
+                doc.Filename = file;
+                management.DocumentCopy = Open(management.CurrentTempPath);
+                management.IsDocumentCopyCreated = true;
+                try
+                {
+                    wizard.InitialPage = wizard.PageSettings;
+                    wizard.Show();
+                    Application.DoEvents();
+                    wizard.PageSettings.Controls.Find("txtTitle", true)[0].Text = "Filialen";
+                    var folders = (ComboBox)wizard.PageSettings.Controls.Find("cbCategories", true)[0];
+                    folders.SelectedIndex = -1;
+                    folders.Text = "";
+                    wizard.FinishButton.PerformClick();
+                    Assert.Contains("Fehler", asked);
+                    Assert.Same(wizard.PageSettings, wizard.ActivePage);
+                    Assert.True(wizard.PageSettings.Enabled);
+                    Assert.True(wizard.PageSettings.CanBack && wizard.PageSettings.CanFinish && wizard.PageSettings.CanCancel);
+                }
+                finally
+                {
+                    management.CloseDocumentCopy();
+                }
+            });
+        }
+
         // Kartenmappe freigeben, "Neu" on a workbook without a map: the link goes on as Weiter does, so the page's check
         // tells that a map is needed and the wizard stays on its page, its header naming it (the link skipped the check, and
         // the Einstellungen page, shown when its activation failed on it, kept the previous page's header).
