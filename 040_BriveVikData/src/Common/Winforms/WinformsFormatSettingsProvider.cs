@@ -23,7 +23,7 @@ namespace BriveVik.Data.Common.Winforms
 		}
 
 		public virtual DlgResult DisplaySettingsDialog(IWindow wnd, WizardPage settingsPage) {
-			WizardDialog wd = new WizardDialog();
+			using(WizardDialog wd = new WizardDialog()) {
 
 			wd.Title = BriveVik.Easymap.App.FormatSettingsProvider_Resources.Formateinstellungen;
 			wd.Caption = "";
@@ -44,6 +44,7 @@ namespace BriveVik.Data.Common.Winforms
 
 			wd.Pages.Add(settingsPage);
 			return (DlgResult)wd.ShowDialog(wnd.ToWin32());
+			}
 		}
 
 		public virtual DlgResult DisplaySettingsDialog(IWindow wnd, IFormatSetting setting) {
