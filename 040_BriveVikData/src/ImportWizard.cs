@@ -93,13 +93,12 @@ namespace BriveVik.Data
             get { return dataProvider; }
             set
             {
-                // The value is stored before the check. If the check throws, the provider that
-                // cannot serialize is still set.
-                this.dataProvider = value;
                 // Linking (Verknuepfen) requires a provider that can serialize. If Verknuepfen is
-                // set after the provider, this check does not run.
-                if (Verknuepfen && dataProvider != null && !dataProvider.CanSerialize)
+                // set after the provider, this check does not run. A rejected provider is not
+                // stored, so the previous one stays set.
+                if (Verknuepfen && value != null && !value.CanSerialize)
                     throw new Exception("20150101: Dieser Provider kann sich nicht serialisieren!");
+                this.dataProvider = value;
             }
         }
 
