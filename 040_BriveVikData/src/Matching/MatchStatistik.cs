@@ -688,7 +688,16 @@ namespace BriveVik.Data.Matching
             // The timer is stopped first so the calculation runs once per request rather than on
             // every interval.
             timerCalcMatch.Stop();
-            InternalCalcMatch(false);
+            // No caller is there to catch on the timer path, so a key column that the table
+            // lacks is traced rather than thrown on the UI thread.
+            try
+            {
+                InternalCalcMatch(false);
+            }
+            catch (ArgumentException ex)
+            {
+                BriveVik.Common.Logging.TraceHelper.TraceError(ex);
+            }
         }
 
         public bool CalcMatch()
