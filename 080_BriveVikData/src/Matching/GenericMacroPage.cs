@@ -111,6 +111,7 @@ namespace BriveVik.Data.Matching
 			// Clearing the target tags first means a null target leaves only the source tags' old
 			// list in the text box until the next refresh.
 			this.m_CurrentTargetTags.Clear();
+			this.cbMapMakros.DataSource = null;
 			this.cbMapMakros.Items.Clear();
 			this.cbMapMakros.DisplayMember = null;
 			if (this.m_TargetTable == null)
