@@ -28,5 +28,28 @@ namespace Easymap.Tests.Data
             Assert.Equal(1, best);
             Assert.False(MatchingHelper.IsMatchableType(typeof(bool)));
         }
+
+        // A label text of a map layer edited under an English UI: the macros are shown translated and converted back
+        // when stored, also in the "[X;X;]" form that an inserted map macro has (that one stayed "[Key;Key;]").
+        [Fact]
+        public void AMacroTextShownUnderAnEnglishUiIsStoredWithItsMacrosAgain()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                IMacroTranslation translation = BriveVik.Maps.Providers.SHP.MacroSupport.MacroSupport.GetMacroTranslation();
+                string stored = "Kreis [Schlüssel;Schlüssel;]: [Standardbeschriftung]";
+
+                string shown = translation.ResolveMacrosToKlartexts(stored);
+
+                Assert.Equal("Kreis [Key;Key;]: [DefaultLabeling]", shown);
+                Assert.Equal(stored, translation.ResolveKlartextsToMacros(shown));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
+            }
+        }
     }
 }
