@@ -249,6 +249,35 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AGraphanalyseWithOnlyItsSizeChosenSizesItsLinesByTheirValues()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-graphanalyse-nur-groesse");
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            try
+            {
+                var analysis = GraphanalyseGebietsbezogen(doc, folder, out _);
+                // Eigenschaften: Menge chosen on the page Größe only, the page Farbe left empty.
+                var pages = PropertyDialog.GetPropertyPagesForSingle(analysis, null, null).ToArray();
+                pages.SelectMany(All).OfType<PageKlassifizierung>().Single(p => p.Text == "Größe").DataColumnName = "Menge";
+                BriveVik.Common.Deferrer.RunPendingActions();
+                PropertyDialog.ReleasePropertyPages(pages);
+
+                // The lines' sizes read Menge: 10 from A to B, 90 from B to C.
+                var sizes = Enumerable.Range(0, analysis.LinesCount).Select(i => analysis.GetData(i, out _, out var size, out _) ? System.Convert.ToDouble(size) : -1).OrderBy(v => v);
+                Assert.Equal(new[] { 10.0, 90.0 }, sizes);
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void TheGraphanalysesTabListsItsSettingsByTheirGermanNames()
         {
             var doc = HierarchyTests.NewDocument();
