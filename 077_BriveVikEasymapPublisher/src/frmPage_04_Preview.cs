@@ -1019,12 +1019,12 @@ namespace BriveVik.Easymap.Publisher {
             var displayMode = this.GetCurrentDisplayMode();
             var legends = legend.View.FindByType<Model.Treeview.LegendModel>().OrderBy(l => l.Order).ToList();
             legends = legends.Where(lg => lg.DisplayMode == displayMode).ToList();
-            // The upper bound is checked here. The lower bound relies on the down button being
-            // disabled at Order 0.
-            if(newIndex < legends.Count) {
-                var oldLegend = legends[legend.Order];
-                // The move happens only if the legend at its own Order index is the same legend by
-                // name. If the stored orders do not match the list positions, nothing changes.
+            // Hidden legends keep their old orders, so the legend's position in the list is used.
+            int currentIndex = legends.IndexOf(legend);
+            newIndex = currentIndex + (newIndex - legend.Order);
+            if(currentIndex >= 0 && newIndex >= 0 && newIndex < legends.Count) {
+                var oldLegend = legends[currentIndex];
+                // The move happens only if the legend at its position is the same legend by name.
                 if(string.Equals(oldLegend.Name, legend.Name, StringComparison.InvariantCultureIgnoreCase)) {
                     legends.Remove(oldLegend);
                     legends.Insert(newIndex, oldLegend);
