@@ -52,20 +52,28 @@ namespace BriveVik.Maps.Aggregation.Layer.DrawingAlgorithms
          if (painter == null)
             return;
 
-         var rootEx = root as IAggregatedBorderPainterEx;
-         if (rootEx != null)
+         try
          {
-            rootEx.DrawBorders(args.DrawArgs, painter.GetPen);
-            return;
-         }
-
-         var rootSimple = root as IAggregatedBorderPainter;
-         if (rootSimple != null)
-         {
-            Pen p = painter.InnerPen ?? painter.OuterPen;
-            if (p == null)
+            var rootEx = root as IAggregatedBorderPainterEx;
+            if (rootEx != null)
+            {
+               rootEx.DrawBorders(args.DrawArgs, painter.GetPen);
                return;
-            rootSimple.DrawBorders(args.DrawArgs, p, p, painter.GetDistrict);
+            }
+
+            var rootSimple = root as IAggregatedBorderPainter;
+            if (rootSimple != null)
+            {
+               Pen p = painter.InnerPen ?? painter.OuterPen;
+               if (p == null)
+                  return;
+               rootSimple.DrawBorders(args.DrawArgs, p, p, painter.GetDistrict);
+            }
+         }
+         finally
+         {
+            painter.InnerPen?.Dispose();
+            painter.OuterPen?.Dispose();
          }
       }
 
