@@ -107,6 +107,11 @@ namespace BriveVik.Easymap.Publisher.Html
 
     private void txtImgSrc_Leave(object sender, EventArgs e)
     {
+      if (string.IsNullOrEmpty(this.txtImgSrc.Text))
+      {
+        return;
+      }
+
       int schemeEnd = this.txtImgSrc.Text.IndexOf(@"://", StringComparison.Ordinal);
       if (schemeEnd > 0 && Uri.CheckSchemeName(this.txtImgSrc.Text.Substring(0, schemeEnd)))
       {
