@@ -98,6 +98,9 @@ namespace BriveVik.Easymap.Publisher.Html
         {
             if (string.IsNullOrEmpty(txtLinkHref.Text))
                 return;
+            int schemeEnd = txtLinkHref.Text.IndexOf("://", StringComparison.Ordinal);
+            if (schemeEnd > 0 && Uri.CheckSchemeName(txtLinkHref.Text.Substring(0, schemeEnd)))
+                return;
             if (txtLinkHref.Text.IndexOf("http://") == 0)
                 return;
             if (txtLinkHref.Text.IndexOf("https://") == 0)
