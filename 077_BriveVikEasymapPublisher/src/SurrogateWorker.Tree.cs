@@ -298,7 +298,7 @@ namespace BriveVik.Easymap.Publisher
                 {
                     wbInfo.Plugins = plugin.Key;
                 }
-                else if (wbInfo.Plugins.IndexOf(plugin.Key) < 0)
+                else if (!wbInfo.Plugins.Split(';').Contains(plugin.Key))
                 {
                     wbInfo.Plugins = wbInfo.Plugins + ";" + plugin.Key;
                 }
@@ -371,7 +371,7 @@ namespace BriveVik.Easymap.Publisher
                 {
                     wbInfo.Plugins = plugin.Key;
                 }
-                else if (wbInfo.Plugins.IndexOf(plugin.Key) < 0)
+                else if (!wbInfo.Plugins.Split(';').Contains(plugin.Key))
                 {
                     wbInfo.Plugins = wbInfo.Plugins + ";" + plugin.Key;
                 }
