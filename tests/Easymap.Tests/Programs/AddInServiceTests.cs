@@ -188,6 +188,30 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Bild einfügen of the publishing settings page: a height typed with the decimal comma that the size boxes take gives
+        // that height also under a culture whose group separator is the comma (it was read as 125).
+        [Fact]
+        public void TheImageDialogTakesAHeightTypedWithADecimalComma()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                using (var dialog = new BriveVik.Easymap.Publisher.Html.frmHtmlImage())
+                {
+                    dialog.Show();
+                    dialog.Controls.Find("txtImgSrc", true)[0].Text = "https://example.org/logo.png";
+                    dialog.Controls.Find("txtImgHeight", true)[0].Text = "12,5";
+                    ((Button)dialog.Controls.Find("btnAddImage", true)[0]).PerformClick();
+                    Assert.Equal("<img src=\"https://example.org/logo.png\" height=\"12.5px\"/>", dialog.HTMLSnippet);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         // Kartenmappe freigeben on a new workbook, logged in at a local portal: the test gets the document, its folder, the
         // wizard's management and the wizard, and the titles of the message boxes that come, each answered with `answer`.
         private static void InThePublishingWizard(DialogResult answer, Action<EMDocument, string, Management, frmWizard, List<string>> test)
