@@ -150,6 +150,7 @@ namespace BriveVik.Maps.Aggregation.Layer.PointStructures
 		{
 			// Reset first, so even an early empty return leaves a fresh default format behind.
 			m_sfLast = new StringFormat();
+			m_keyLast = null;
 
 			if (m_pointLayer == null)
 				return PointF.Empty;
