@@ -122,7 +122,8 @@ namespace BriveVik.Easymap.Publisher
       nvc["fromApi"] = "true";
       loginUrlTemplate.Query = nvc.ToString();
 
-      frmOAuthLogin dlg = new frmOAuthLogin();
+      using (frmOAuthLogin dlg = new frmOAuthLogin())
+      {
       dlg.Text = Resources.titleLogin;
       dlg.Url = loginUrlTemplate.ToString();
       var result = dlg.ShowDialog(wndParent);
@@ -149,6 +150,7 @@ namespace BriveVik.Easymap.Publisher
         return DialogResult.Abort;
       }
       return result;
+      }
     }
 
     internal static DialogResult ShowOAuthLogoutDialog(IWin32Window wndParent, Credentials credentials)
@@ -156,7 +158,8 @@ namespace BriveVik.Easymap.Publisher
       UriBuilder loginUrlTemplate = new UriBuilder(credentials.Server);
       loginUrlTemplate.Path += (loginUrlTemplate.Path.EndsWith("/") ? "" : "/") + "account/logoffapi";
 
-      frmOAuthLogin dlg = new frmOAuthLogin();
+      using (frmOAuthLogin dlg = new frmOAuthLogin())
+      {
       dlg.Text = Resources.titleLogout;
       dlg.Url = loginUrlTemplate.ToString();
       var result = dlg.ShowDialog(wndParent);
@@ -166,6 +169,7 @@ namespace BriveVik.Easymap.Publisher
       credentials.Username = null;
       credentials.OAuth = true;
       return result;
+      }
     }
 
 
@@ -187,7 +191,8 @@ namespace BriveVik.Easymap.Publisher
       }
       loginUrlTemplate.Query = query;
 
-      frmOAuthLogin dlg = new frmOAuthLogin();
+      using (frmOAuthLogin dlg = new frmOAuthLogin())
+      {
       dlg.Text = Resources.titleZugangeinrichten;
       dlg.Url = loginUrlTemplate.ToString();
       var result = dlg.ShowDialog(wndParent);
@@ -200,6 +205,7 @@ namespace BriveVik.Easymap.Publisher
         return DialogResult.OK;
       }
       return result;
+      }
     }
 
     internal static DialogResult ShowLoginDialog(IWin32Window wndParent, Credentials credentials, EventHandler handleRegisterLink = null)
@@ -242,6 +248,7 @@ namespace BriveVik.Easymap.Publisher
         {
           loginDialog.DoRegister -= handleRegisterLink;
         }
+        loginDialog.Dispose();
       }
     }
 

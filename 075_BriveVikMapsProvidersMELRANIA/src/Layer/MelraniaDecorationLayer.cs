@@ -54,6 +54,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 		/// </summary>
 		private void InvalidateKeyToIndex() {
 			m_idToKey = null;
+			m_btUsesSymbols = 2;
 		}
 		private List<MAreaID> m_idToKey;
 
@@ -111,7 +112,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 				// restore graphics state:
 				RestoreGraphics(dh);
 			}
-			DrawOrgPosArrows(dh, true);
+			if (bDrawOrgPosArrows)
+				DrawOrgPosArrows(dh, true);
 		}
 
 		protected override bool ShouldShowEntityNameProps() {
@@ -282,9 +284,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 				MGeoFreeTemplateEbene ebene = (MGeoFreeTemplateEbene)Ebene.GetMyTemplateEbene(Template);
 
 				MAreaID aidAlt = null;
-				// This overrides the zoom setting from GetRectangularMaskedStyle. Picks that
-				// ignore visibility must also find objects hidden at the current zoom.
-				_style.IgnoreZoomLevel = pickArgs.IgnoreVisibility; // ignore visibility
+				// Picks that ignore visibility must also find objects hidden at the current zoom;
+				// otherwise the zoom setting from GetRectangularMaskedStyle stays, as in drawing.
+				_style.IgnoreZoomLevel |= pickArgs.IgnoreVisibility; // ignore visibility
 				MGeoFreeobjectHitArgs _mghiargs = new MGeoFreeobjectHitArgs(
 					pickArgs.Point, _gr, _style, Template, _lastUsedVisibility);
 				// Each FreeObjectHit call resumes after the id of the previous hit. The loop
@@ -347,10 +349,10 @@ namespace BriveVik.Maps.Providers.MELRANIA.Layer
 							_bResult = true;
 							break;
 						}
-						if (_fo as MGeoFreesymbol != null) {
-							_bResult = true;
-							break;
-						}
+					}
+					if (_fo as MGeoFreesymbol != null) {
+						_bResult = true;
+						break;
 					}
 				}
 				m_btUsesSymbols = _bResult ? (byte)1 : (byte)0;

@@ -91,10 +91,16 @@ namespace BriveVik.Easymap.Publisher.Html
             // Cancelling here keeps the dialog open after a failed validation even though the
             // button's DialogResult is OK.
             e.Cancel = hasError;
+            hasError = false;
         }
 
         private void txtLinkHref_Leave(object sender, EventArgs e)
         {
+            if (string.IsNullOrEmpty(txtLinkHref.Text))
+                return;
+            int schemeEnd = txtLinkHref.Text.IndexOf("://", StringComparison.Ordinal);
+            if (schemeEnd > 0 && Uri.CheckSchemeName(txtLinkHref.Text.Substring(0, schemeEnd)))
+                return;
             if (txtLinkHref.Text.IndexOf("http://") == 0)
                 return;
             if (txtLinkHref.Text.IndexOf("https://") == 0)

@@ -4,6 +4,7 @@ using System.Linq;
 using BriveVik.Maps.Providers;
 using BriveVik.Maps.Providers.Creation;
 using BriveVik.Maps.Providers.MELRANIA.Physical;
+using BriveVik.Maps.Providers.MELRANIA.Physical.Creation;
 using BriveVik.Maps.Providers.SHP.Physical;
 using BriveVik.Maps.Providers.SpecialSupports;
 using Xunit;
@@ -371,6 +372,92 @@ namespace Easymap.Tests.Maps
             }
             finally
             {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void ASecondLayerSetBackToAnAreaLevelInTheExportSettingsTakesBorderType0()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-levels");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            Func<string, string, ILogicalLayer> areas = (name, features) =>
+            {
+                string json = Path.Combine(folder, name + ".geojson");
+                File.WriteAllText(json, @"{""type"":""FeatureCollection"",""features"":[" + features + "]}");
+                var source = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+                source.Open("Provider=GEOJSON;DSN=" + json);
+                ILogicalLayer layer = source.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+                ((IHasSelectableKeyColumn)layer).KeyColumnName = "KEY";
+                return layer;
+            };
+            ILogicalLayer coarse = areas("coarse", @"{""type"":""Feature"",""properties"":{""KEY"":1},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[10,48],[10,49],[8,49],[8,48]]]}}");
+            ILogicalLayer fine = areas("fine", @"{""type"":""Feature"",""properties"":{""KEY"":11},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":12},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,49],[9,49],[9,48]]]}}");
+            using (var creator = (BaseFileBasedPhysicalMapCreator)MelraniaFileFormat.Instance.CreateMapCreator(new MapCreatorCreationArgs(new System.ComponentModel.Design.ServiceContainer())))
+            {
+                creator.Filename = Path.Combine(folder, "levels.melrania");
+                creator.AddLayer(coarse);
+                creator.AddLayer(fine);
+                creator.AddLayersComplete();
+                // The export settings' level list, as MelraniaProperties.Init builds it: both layers are area levels with border type 0.
+                var levels = new MelraniaLayerPropertiesCollection(creator.LayerCreators);
+                Assert.All(levels, l => Assert.Equal(EbenentypEx.Gebietsebene, l.Ebenentyp));
+
+                // The second one made a topo level and then an area level again shares border type 0 and its insert block.
+                levels[1].Ebenentyp = EbenentypEx.Topoebene;
+                Assert.NotEqual(0, levels[1].Grenztyp);
+                levels[1].Ebenentyp = EbenentypEx.Gebietsebene;
+                Assert.Equal(0, levels[1].Grenztyp);
+                Assert.Equal(levels[0].InsertBlock, levels[1].InsertBlock);
+            }
+        }
+
+        [Fact]
+        public void ATextStyleCopiedAndPastedOnAMelraniaTextLayersTextsPageKeepsItsTextColour()
+        {
+            string map = SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-copy-style"), true);
+            var doc = HierarchyTests.NewDocument();
+            var properties = typeof(AssemblyGlobalProperties);
+            var allow = properties.GetField("s_allowExtendedEditing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            // A style is copied with its scale range, which is kept with scale-based visibilities only.
+            bool scaleBased = BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer.UseScaleBasedVisibilities;
+            BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer.UseScaleBasedVisibilities = true;
+            try
+            {
+                var sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.EMGeographicLayerFactory(false) { Document = doc, ConnectionString = "Provider=MELRANIA;DSN=" + map }.CreateAndInsert(sheet));
+                var layer = BriveVik.Common.ComponentModel.LTComponentHelper.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(sheet).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.MELRANIA.Layer.MelraniaAreatextLayer);
+                // With extended editing the Texte page offers Kopieren and Einfügen instead of Duplizieren.
+                allow.SetValue(null, true);
+                properties.GetField("s_allowExtendedEditingValid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+                var pages = BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.GetPropertyPagesForSingle(layer, null, null).ToArray();
+                try
+                {
+                    var editor = pages.SelectMany(p => p.Controls.OfType<BriveVik.Maps.Layout.Styles.UI.StylesEditor>()).Single();
+                    var style = editor.EditedStyles.Last();
+                    System.ComponentModel.TypeDescriptor.GetProperties(style)["TextColor"].SetValue(style, BriveVik.Drawing.Color.Red);
+                    var list = editor.Controls.Find("listBox1", true).OfType<System.Windows.Forms.ListBox>().Single();
+                    list.ClearSelected();
+                    list.SelectedItem = style;
+                    var tools = editor.Controls.Find("toolStrip1", true).OfType<System.Windows.Forms.ToolStrip>().Single();
+                    tools.Items["toolStripButtonCopy"].PerformClick();
+                    tools.Items["toolStripButtonPaste"].PerformClick();
+                    var pasted = editor.EditedStyles.Last();
+                    Assert.NotSame(style, pasted);
+                    Assert.Equal(BriveVik.Drawing.Color.Red.ToArgb(), ((BriveVik.Drawing.Color)System.ComponentModel.TypeDescriptor.GetProperties(pasted)["TextColor"].GetValue(pasted)).ToArgb());
+                }
+                finally
+                {
+                    BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog.PropertyDialog.ReleasePropertyPages(pages);
+                }
+            }
+            finally
+            {
+                allow.SetValue(null, false);
+                BriveVik.Maps.Providers.MELRANIA.MelraniaLogicalLayer.UseScaleBasedVisibilities = scaleBased;
                 BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
             }
         }

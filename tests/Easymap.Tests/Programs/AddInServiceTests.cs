@@ -188,6 +188,30 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Bild einfügen of the publishing settings page: a height typed with the decimal comma that the size boxes take gives
+        // that height also under a culture whose group separator is the comma (it was read as 125).
+        [Fact]
+        public void TheImageDialogTakesAHeightTypedWithADecimalComma()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                using (var dialog = new BriveVik.Easymap.Publisher.Html.frmHtmlImage())
+                {
+                    dialog.Show();
+                    dialog.Controls.Find("txtImgSrc", true)[0].Text = "https://example.org/logo.png";
+                    dialog.Controls.Find("txtImgHeight", true)[0].Text = "12,5";
+                    ((Button)dialog.Controls.Find("btnAddImage", true)[0]).PerformClick();
+                    Assert.Equal("<img src=\"https://example.org/logo.png\" height=\"12.5px\"/>", dialog.HTMLSnippet);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         // Kartenmappe freigeben on a new workbook, logged in at a local portal: the test gets the document, its folder, the
         // wizard's management and the wizard, and the titles of the message boxes that come, each answered with `answer`.
         private static void InThePublishingWizard(DialogResult answer, Action<EMDocument, string, Management, frmWizard, List<string>> test)
@@ -238,6 +262,46 @@ namespace Easymap.Tests.Programs
                     Assert.True(shown[i - 1].Bottom <= shown[i].Top, shown[i - 1].Name + " " + shown[i - 1].Bounds + " over " + shown[i].Name + " " + shown[i].Bounds);
                 Assert.True(shown.Last().Bottom <= rows.ClientSize.Height);
                 Assert.True(wizard.PageSettings.DisplayRectangle.Contains(rows.Bounds), rows.Bounds + " in " + wizard.PageSettings.DisplayRectangle);
+            });
+        }
+
+        // Kartenmappe freigeben, Einstellungen, Fertigstellen with the Ordner box empty: the box asks for a folder and the
+        // page stays usable with Zurück, Fertigstellen and Abbrechen (every button and the page were left off: stuck).
+        [Fact]
+        public void FinishingWithoutAFolderLeavesTheSettingsPageUsable()
+        {
+            InThePublishingWizard(DialogResult.OK, (doc, folder, management, wizard, asked) =>
+            {
+                Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                // The copy as CreateDocumentCopy saves and reopens it (its reopening, past the licence check, as
+                // CreateInNewForm loads a file).
+                management.CurrentPath = Directory.CreateDirectory(Path.Combine(folder, "package")).FullName;
+                management.CurrentTempPath = Path.Combine(management.CurrentPath, Path.GetRandomFileName());
+                string file = doc.Filename;
+                doc.Filename = management.CurrentTempPath;
+                Assert.True(doc.Save(false));
+                doc.Filename = file;
+                management.DocumentCopy = Open(management.CurrentTempPath);
+                management.IsDocumentCopyCreated = true;
+                try
+                {
+                    wizard.InitialPage = wizard.PageSettings;
+                    wizard.Show();
+                    Application.DoEvents();
+                    wizard.PageSettings.Controls.Find("txtTitle", true)[0].Text = "Filialen";
+                    var folders = (ComboBox)wizard.PageSettings.Controls.Find("cbCategories", true)[0];
+                    folders.SelectedIndex = -1;
+                    folders.Text = "";
+                    wizard.FinishButton.PerformClick();
+                    Assert.Contains("Fehler", asked);
+                    Assert.Same(wizard.PageSettings, wizard.ActivePage);
+                    Assert.True(wizard.PageSettings.Enabled);
+                    Assert.True(wizard.PageSettings.CanBack && wizard.PageSettings.CanFinish && wizard.PageSettings.CanCancel);
+                }
+                finally
+                {
+                    management.CloseDocumentCopy();
+                }
             });
         }
 
@@ -559,6 +623,28 @@ namespace Easymap.Tests.Programs
                 Assert.Equal(new[] { "White", "Red", "Black" }, shown);
                 management.SurrogateSettings.ApplySurrogateSettings(doc, view.WorkbookInfo);
                 Assert.Equal("Red", management.SurrogateSettings.GenerateWorkbookInfo(view.WorkbookInfo, doc).Views.Single().TitleBackgroundColor);
+            });
+        }
+
+        // Kartenmappe freigeben, Erweiterte Einstellungen, "Reihenfolge zurücksetzen" (the backup cloned and the current
+        // settings merged into it) on a map with an area colouring: the captions given to its legends stay (the legends of a
+        // layer with a single legend group were never carried over).
+        [Fact]
+        public void ResettingTheOrderKeepsTheCaptionsGivenToTheLegendsOfAnAreaColouring()
+        {
+            InThePublishingWizard(DialogResult.No, (doc, folder, management, wizard, asked) =>
+            {
+                var layer = Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out EMDataSource table);
+                Maps.AnalysisTests.InsertAreaColouring(doc, layer, table, "Umsatz");
+                var current = management.SurrogateSettings.GenerateSurrogates(doc, management, "");
+                var backup = management.SurrogateSettings.CloneSurrogates(current);
+                var legends = BriveVik.Easymap.Publisher.SurrogateWorker.FindByType<BriveVik.Easymap.Publisher.Model.Treeview.LegendModel>(current);
+                legends.ForEach(l => l.Caption = "Umsatz je Gebiet");
+                var reset = management.SurrogateSettings.CloneSurrogates(backup);
+                management.SurrogateSettings.MergeSurrogates(current, reset);
+                var kept = BriveVik.Easymap.Publisher.SurrogateWorker.FindByType<BriveVik.Easymap.Publisher.Model.Treeview.LegendModel>(reset);
+                Assert.NotEmpty(legends);
+                Assert.Equal(legends.Select(l => l.Caption), kept.Select(l => l.Caption));
             });
         }
 
