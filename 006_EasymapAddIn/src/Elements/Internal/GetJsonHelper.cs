@@ -60,7 +60,7 @@ namespace Easymap.AddIn.Elements.Internal
                 LegendComponent = legendComponent,
                 LegendDescriptionSerializationSettings = jsonSerializationSettings,
                 // All by default.
-                ExportRange = (ExportRanges)16777215
+                ExportRange = ExportRanges.Default
             };
 
             if (properties != null && properties.ContainsKey("ExportRange"))
