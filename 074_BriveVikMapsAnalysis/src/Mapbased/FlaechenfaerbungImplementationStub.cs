@@ -55,7 +55,7 @@ namespace BriveVik.Maps.Analysis.Mapbased
     public EditedFeature GetEditedFeature(int n)
     {
       // There is only one object, so a fixed feature value stands in for every n.
-      return (EditedFeature)1;
+      return EditedFeature.Color;
     }
 
     /// <summary>
