@@ -122,15 +122,15 @@ namespace BriveVik.Easymap.Publisher
                     // the document's own object rather than the analysis copy. An EMDataSource is
                     // converted to its data source form. Any other object, or null if the name is
                     // not found, is stored as it is.
-                    ILTComponent cmp2 = document.FindNamedObject(ds.Name);
+                    ILTComponent tableComponent = document.FindNamedObject(ds.Name);
 
-                    if (cmp2 is EMDataSource)
+                    if (tableComponent is EMDataSource)
                     {
-                        layer.TableMaster = cmp2.ToDataSource();
+                        layer.TableMaster = tableComponent.ToDataSource();
                     }
                     else
                     {
-                        layer.TableMaster = cmp2;
+                        layer.TableMaster = tableComponent;
                     }
                 }
 
@@ -182,33 +182,33 @@ namespace BriveVik.Easymap.Publisher
                     layer.ColumnsOrder.AddRange(bez);
                 }
 
-                var colsView2 = CreateColumnsToSurrogates(ds, v, management);
+                var colsFilter = CreateColumnsToSurrogates(ds, v, management);
                 layer.ColumnsFilter.Clear();
-                layer.ColumnsFilter.AddRange(colsView2);
+                layer.ColumnsFilter.AddRange(colsFilter);
 
-                if (layer.ColumnsOrder.Count == 0 && colsView2.Count > 0)
+                if (layer.ColumnsOrder.Count == 0 && colsFilter.Count > 0)
                 {
-                    var bez = from cdv in colsView2 select cdv.Name;
+                    var bez = from cdv in colsFilter select cdv.Name;
                     layer.ColumnsOrder.AddRange(bez);
                 }
 
-                var colsView3 = CreateColumnsToSurrogates(ds, v, management);
+                var colsSearch = CreateColumnsToSurrogates(ds, v, management);
                 layer.ColumnsSearch.Clear();
-                layer.ColumnsSearch.AddRange(colsView3);
+                layer.ColumnsSearch.AddRange(colsSearch);
 
-                if (layer.ColumnsOrder.Count == 0 && colsView3.Count > 0)
+                if (layer.ColumnsOrder.Count == 0 && colsSearch.Count > 0)
                 {
-                    var bez = from cdv in colsView3 select cdv.Name;
+                    var bez = from cdv in colsSearch select cdv.Name;
                     layer.ColumnsOrder.AddRange(bez);
                 }
 
-                var colsView4 = CreateColumnsToSurrogates(ds, v, management);
+                var colsAddress = CreateColumnsToSurrogates(ds, v, management);
                 layer.ColumnsAddress.Clear();
-                layer.ColumnsAddress.AddRange(colsView4);
+                layer.ColumnsAddress.AddRange(colsAddress);
 
-                if (layer.ColumnsOrder.Count == 0 && colsView4.Count > 0)
+                if (layer.ColumnsOrder.Count == 0 && colsAddress.Count > 0)
                 {
-                    var bez = from cdv in colsView4 select cdv.Name;
+                    var bez = from cdv in colsAddress select cdv.Name;
                     layer.ColumnsOrder.AddRange(bez);
                 }
 
@@ -285,13 +285,13 @@ namespace BriveVik.Easymap.Publisher
 
                 // Map layers get only search columns. They have no view, filter or address
                 // columns.
-                var colsView3 = CreateColumnsToSurrogates(cmp.ToDataSource(), v, management);
+                var colsSearch = CreateColumnsToSurrogates(cmp.ToDataSource(), v, management);
                 layer.ColumnsSearch.Clear();
-                layer.ColumnsSearch.AddRange(colsView3);
+                layer.ColumnsSearch.AddRange(colsSearch);
 
-                if (layer.ColumnsOrder.Count == 0 && colsView3.Count > 0)
+                if (layer.ColumnsOrder.Count == 0 && colsSearch.Count > 0)
                 {
-                    var bez = from cdv in colsView3 select cdv.Name;
+                    var bez = from cdv in colsSearch select cdv.Name;
                     layer.ColumnsOrder.AddRange(bez);
                 }
                 return layer;
@@ -443,10 +443,10 @@ namespace BriveVik.Easymap.Publisher
                 // normale, erstelle Legenden
                 if (grid is GeographicLegendComponent)
                 {
-                    GeographicLegendComponent grid2 = (GeographicLegendComponent)grid;
-                    if (grid2.LegendProvider != null)
+                    GeographicLegendComponent geographicLegend = (GeographicLegendComponent)grid;
+                    if (geographicLegend.LegendProvider != null)
                     {
-                        if (grid2.Deleted)
+                        if (geographicLegend.Deleted)
                         {
                             continue;
                         }
@@ -456,7 +456,7 @@ namespace BriveVik.Easymap.Publisher
                         bool addLegend = false;
                         // Created legends belong to the layer whose name equals the legend
                         // provider's name.
-                        if (grid2.LegendProvider.Name == itm.Name)
+                        if (geographicLegend.LegendProvider.Name == itm.Name)
                         {
                             addLegend = true;
                         }
@@ -465,10 +465,10 @@ namespace BriveVik.Easymap.Publisher
                             LegendModel lg = new LegendModel
                             {
                                 View = v,
-                                Enabled = grid2.Parent is EMPaper || contentInLayerOnly,
-                                Master = grid2,
+                                Enabled = geographicLegend.Parent is EMPaper || contentInLayerOnly,
+                                Master = geographicLegend,
                                 Management = management,
-                                Upload = (grid2.Parent is EMPaper || contentInLayerOnly) ? grid2.Visible : false,
+                                Upload = (geographicLegend.Parent is EMPaper || contentInLayerOnly) ? geographicLegend.Visible : false,
                                 Layer = layer,
                                 DisplayMode = (contentInLayerOnly) ? LegendDisplayMode.ContentView : LegendDisplayMode.LegendBased,
                             };
