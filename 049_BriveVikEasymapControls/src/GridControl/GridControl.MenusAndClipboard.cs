@@ -205,7 +205,7 @@ namespace BriveVik.Easymap.Controls.GridControl
 		}
 
 		private string GenerateFilterExpression(Column col, SimpleFilterExpressionType type, List<object> values) {
-			string text = "";
+			string expression = "";
 
 			string separator = " or ";
 			string comparator = "=";
@@ -235,14 +235,14 @@ namespace BriveVik.Easymap.Controls.GridControl
 			foreach (object value in values) {
 				// The separator goes only between terms. A leading run of empty terms adds no
 				// separator.
-				if (!string.IsNullOrEmpty(text)) {
-					text += separator;
+				if (!string.IsNullOrEmpty(expression)) {
+					expression += separator;
 				}
 
-				text += FilterRow.GetFormattedExpressionText(col, value, comparator);
+				expression += FilterRow.GetFormattedExpressionText(col, value, comparator);
 			}
 
-			return text;
+			return expression;
 		}
 
 		private void mnuFilterAuswahl_Click(object sender, EventArgs e) {
