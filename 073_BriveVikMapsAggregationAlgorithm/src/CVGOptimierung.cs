@@ -73,7 +73,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // because every method indexes them directly.
             Extensions.SetSize<CVGOptStandort>(this.standorte, this.poptcontrol.GetStandortCount(), 1);
             Extensions.SetSize<CVGOptKunde>(this.kunden, this.poptcontrol.GetKundeCount(), 1);
-            bool flag = false;
+            bool aborted = false;
             this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_STARTPOSITIONS);
             double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(0u), this.poptcontrol.GetStandortPos(0u), null);
             if (this.poptcontrol.RecalcStandorte())
@@ -84,20 +84,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 // Reports progress about every 1% of sites. The Max keeps the divisor at 1 when
                 // there are fewer than 100 sites; for example, 250 sites report every 2nd site.
-                int num = Math.Max(1, this.poptcontrol.GetStandortCount() / 100);
-                for (uint num2 = 0u; num2 < this.poptcontrol.GetStandortCount(); num2 += 1u)
+                int reportInterval = Math.Max(1, this.poptcontrol.GetStandortCount() / 100);
+                for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
                 {
-                    if ((ulong)num2 % (ulong)((long)num) == 0uL)
+                    if ((ulong)dwStandort % (ulong)((long)reportInterval) == 0uL)
                     {
-                        this.poptcontrol.ProgressCallback(string.Format(Resources.IDS_OPTLOG_STARTPOSITIONS_FUER_S, this.poptcontrol.GetStandortBez(num2)));
+                        this.poptcontrol.ProgressCallback(string.Format(Resources.IDS_OPTLOG_STARTPOSITIONS_FUER_S, this.poptcontrol.GetStandortBez(dwStandort)));
                     }
                     // Only sites without a position get a generated one, so positions supplied by
                     // the caller stay as they are.
-                    if (this.poptcontrol.GetStandortPos(num2).IsEmpty)
+                    if (this.poptcontrol.GetStandortPos(dwStandort).IsEmpty)
                     {
-                        this.poptcontrol.SetStandortPos(num2, this.GenerateStandortPos(num2));
+                        this.poptcontrol.SetStandortPos(dwStandort, this.GenerateStandortPos(dwStandort));
                     }
-                    if (flag = this.poptcontrol.AskAbort())
+                    if (aborted = this.poptcontrol.AskAbort())
                     {
                         return false;
                     }
@@ -109,24 +109,24 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             this.CreateVoronoiLikeSit();
             TraceHelper.Assert(this.IsCurrentSitAllowed(), false);
             this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_INITIALIZATIONS);
-            double num3 = double.MaxValue;
-            double num4 = double.MinValue;
+            double minKundeWeight = double.MaxValue;
+            double maxKundeWeight = double.MinValue;
             for (int i = 0; i < this.poptcontrol.GetKundeCount(); i++)
             {
                 this.kunden[i].tmpVal = this.poptcontrol.GetKundeWeight((uint)i);
-                num3 = Math.Min(num3, this.kunden[i].tmpVal);
-                num4 = Math.Max(num4, this.kunden[i].tmpVal);
+                minKundeWeight = Math.Min(minKundeWeight, this.kunden[i].tmpVal);
+                maxKundeWeight = Math.Max(maxKundeWeight, this.kunden[i].tmpVal);
             }
             // When every weight is zero there is nothing to balance. A weighted nearest-site
             // assignment is the final result, and the iteration is skipped.
-            if (num3 == 0.0 && num4 == 0.0)
+            if (minKundeWeight == 0.0 && maxKundeWeight == 0.0)
             {
                 this.CreateVoronoiSit();
                 this.poptcontrol.AfterLastIteration(0, this);
                 this.OnCheckDynamicConstraints(null, false);
                 return true;
             }
-            int num5 = 0;
+            int iteration = 0;
             // Holds the sites that changed in the previous iteration. It starts all true so that
             // every pair is tried once in the first iteration.
             List<bool> vGeanderteGebiete = new List<bool>();
@@ -139,21 +139,21 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             TraceHelper.Assert(this.IsCurrentSitAllowed(), false);
             this.TraceIndexMapping();
             this.TraceCurrentAusgleich();
-            bool flag2;
+            bool changed;
             do
             {
-                flag2 = false;
-                string dwMsg = string.Format(Resources.IDS_OPTGEB_STATUSMSG, num5 + 1);
+                changed = false;
+                string dwMsg = string.Format(Resources.IDS_OPTGEB_STATUSMSG, iteration + 1);
                 this.poptcontrol.ProgressCallback(dwMsg);
-                this.poptcontrol.BeforeIteration(num5, this);
+                this.poptcontrol.BeforeIteration(iteration, this);
                 // Customers that are no longer allowed at their site are moved to another allowed
                 // site, and both sites are marked changed, before the pairs are chosen.
                 this.OnCheckDynamicConstraints(vGeanderteGebiete, true);
-                uint[] array;
+                uint[] standortPermutation;
                 // A random permutation of site indices. The sequencer hands out index pairs, and
                 // these are mapped through the permutation, so the pairing order differs on each
                 // iteration.
-                CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out array);
+                CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out standortPermutation);
                 CQuadTransBoolMatrix cQuadTransBoolMatrix = new CQuadTransBoolMatrix(this.poptcontrol.GetStandortCount());
                 if (this.poptcontrol.UseNachbarschaftsmatrix())
                 {
@@ -170,17 +170,17 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 {
                     List<CIntPair> nextArray = new List<CIntPair>();
                     int i = 0;
-                    string dwMsg2 = string.Format("Iteration {0}\n", num5);
+                    string dwMsg2 = string.Format("Iteration {0}\n", iteration);
                     this.poptcontrol.DebugCallback(dwMsg2);
                     cOptimierungsSequencer.GetNextArray(nextArray);
                     while (i < Extensions.GetSize<CIntPair>(nextArray))
                     {
-                        uint num6 = array[nextArray[i].a];
-                        uint num7 = array[nextArray[i].b];
+                        uint dwMa1 = standortPermutation[nextArray[i].a];
+                        uint dwMa2 = standortPermutation[nextArray[i].b];
                         // Drops a pair when the sites are not neighbours, when neither site
                         // changed in the previous iteration (an unchanged pair would give the same
                         // split again), or when the controller forbids an exchange between them.
-                        if ((this.poptcontrol.UseNachbarschaftsmatrix() && !cQuadTransBoolMatrix.Get(num6, num7)) || ((!vGeanderteGebiete[(int)num6] && !vGeanderteGebiete[(int)num7]) || !this.poptcontrol.DuerfenAustauschen(num6, num7)))
+                        if ((this.poptcontrol.UseNachbarschaftsmatrix() && !cQuadTransBoolMatrix.Get(dwMa1, dwMa2)) || ((!vGeanderteGebiete[(int)dwMa1] && !vGeanderteGebiete[(int)dwMa2]) || !this.poptcontrol.DuerfenAustauschen(dwMa1, dwMa2)))
                         {
                             nextArray.RemoveAt(i);
                         }
@@ -191,78 +191,78 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     }
                     Parallel.For(0, Extensions.GetSize<CIntPair>(nextArray), pOptions, delegate (int jj)
                     {
-                        uint num10 = array[nextArray[jj].a];
-                        uint num11 = array[nextArray[jj].b];
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num10), false);
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num11), false);
-                        string dwMsg3 = "Ausgleich zwischen " + this.poptcontrol.GetStandortBez(num10) + " und " + this.poptcontrol.GetStandortBez(num11) + "\n";
+                        uint dwMa1 = standortPermutation[nextArray[jj].a];
+                        uint dwMa2 = standortPermutation[nextArray[jj].b];
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
+                        string dwMsg3 = "Ausgleich zwischen " + this.poptcontrol.GetStandortBez(dwMa1) + " und " + this.poptcontrol.GetStandortBez(dwMa2) + "\n";
                         this.poptcontrol.DebugCallback(dwMsg3);
                         // Repartitions the customers of the two sites. Returns true only when the
                         // new split was kept and differs from the old one.
-                        bool flag3 = this.DoAufteilung(num10, num11, num5);
-                        if (flag3)
+                        bool pairChanged = this.DoAufteilung(dwMa1, dwMa2, iteration);
+                        if (pairChanged)
                         {
-                            flag2 = true;
+                            changed = true;
                         }
-                        geanderteGebiete[(int)num10] |= flag3;
+                        geanderteGebiete[(int)dwMa1] |= pairChanged;
                         // An emptied site is marked changed even if this exchange was reverted, so
                         // it gets paired again in the next iteration.
-                        geanderteGebiete[(int)num10] |= (Extensions.GetSize<uint>(this.standorte[(int)num10].seineKunden) == 0);
-                        geanderteGebiete[(int)num11] |= flag3;
-                        geanderteGebiete[(int)num11] |= (Extensions.GetSize<uint>(this.standorte[(int)num11].seineKunden) == 0);
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num10), false);
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num11), false);
+                        geanderteGebiete[(int)dwMa1] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMa1].seineKunden) == 0);
+                        geanderteGebiete[(int)dwMa2] |= pairChanged;
+                        geanderteGebiete[(int)dwMa2] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMa2].seineKunden) == 0);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
                     });
                     // Abort is checked only between batches, so the batch that is running always
                     // finishes.
-                    if (flag = this.poptcontrol.AskAbort())
+                    if (aborted = this.poptcontrol.AskAbort())
                     {
                         break;
                     }
                 }
-                uint num8;
-                uint num9;
+                uint dwMinStandort;
+                uint dwMaxStandort;
                 double dDiff;
                 // After the pairwise round, the lightest and heaviest sites are exchanged
                 // directly. This lets weight move between sites that are not neighbours and did
                 // not meet in a pair.
-                this.GetMinMaxStandort(out num8, out num9, out dDiff);
+                this.GetMinMaxStandort(out dwMinStandort, out dwMaxStandort, out dDiff);
                 // dDiff > 0 also rules out the case where every site holds the same sum (including
                 // a single site). In that case min and max are the same index.
-                if (!flag && dDiff > 0.0 && this.poptcontrol.DuerfenAustauschen(num8, num9))
+                if (!aborted && dDiff > 0.0 && this.poptcontrol.DuerfenAustauschen(dwMinStandort, dwMaxStandort))
                 {
-                    bool flag3 = this.DoAufteilung(num8, num9, num5);
-                    flag2 = (flag2 || flag3);
-                    geanderteGebiete[(int)num8] |= flag3;
-                    geanderteGebiete[(int)num8] |= (Extensions.GetSize<uint>(this.standorte[(int)num8].seineKunden) == 0);
-                    geanderteGebiete[(int)num9] |= flag3;
-                    geanderteGebiete[(int)num9] |= (Extensions.GetSize<uint>(this.standorte[(int)num9].seineKunden) == 0);
+                    bool pairChanged = this.DoAufteilung(dwMinStandort, dwMaxStandort, iteration);
+                    changed = (changed || pairChanged);
+                    geanderteGebiete[(int)dwMinStandort] |= pairChanged;
+                    geanderteGebiete[(int)dwMinStandort] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMinStandort].seineKunden) == 0);
+                    geanderteGebiete[(int)dwMaxStandort] |= pairChanged;
+                    geanderteGebiete[(int)dwMaxStandort] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMaxStandort].seineKunden) == 0);
                 }
                 // The changes of this iteration become the filter for the next one.
                 Extensions.RemoveAll<bool>(vGeanderteGebiete);
                 Extensions.Append<bool>(vGeanderteGebiete, geanderteGebiete);
-                this.poptcontrol.AfterIteration(num5, this);
+                this.poptcontrol.AfterIteration(iteration, this);
                 this.TraceIndexMapping();
                 this.TraceCurrentAusgleich();
-                num5++;
-                if (flag)
+                iteration++;
+                if (aborted)
                 {
                     break;
                 }
                 // Exceeding the maximum counts as not converged, so the method returns false
                 // without calling AfterLastIteration.
-                if (num5 > this.poptcontrol.GetMaxIterationen())
+                if (iteration > this.poptcontrol.GetMaxIterationen())
                 {
                     return false;
                 }
                 // Below the minimum iteration count the loop continues even if nothing changed.
-                if (num5 < this.poptcontrol.GetMinIterationen())
+                if (iteration < this.poptcontrol.GetMinIterationen())
                 {
-                    flag2 = true;
+                    changed = true;
                 }
             }
-            while (flag2);
-            this.poptcontrol.AfterLastIteration(num5, this);
+            while (changed);
+            this.poptcontrol.AfterLastIteration(iteration, this);
             this.OnCheckDynamicConstraints(null, false);
             return true;
         }
