@@ -279,22 +279,22 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         public static void GetRndIteration(int n, out uint[] iter)
         {
-            CPaar[] array = new CPaar[n];
-            uint num = 0u;
-            while ((ulong)num < (ulong)((long)n))
+            CPaar[] paare = new CPaar[n];
+            uint idx = 0u;
+            while ((ulong)idx < (ulong)((long)n))
             {
-                array[(int)num] = new CPaar();
-                array[(int)num].n = num;
-                array[(int)num].d = CVGOptimierung.rand.NextDouble();
-                num += 1u;
+                paare[(int)idx] = new CPaar();
+                paare[(int)idx].n = idx;
+                paare[(int)idx].d = CVGOptimierung.rand.NextDouble();
+                idx += 1u;
             }
-            Array.Sort(array, new CPaar());
+            Array.Sort(paare, new CPaar());
             iter = new uint[n];
-            num = 0u;
-            while ((ulong)num < (ulong)((long)n))
+            idx = 0u;
+            while ((ulong)idx < (ulong)((long)n))
             {
-                iter[(int)num] = array[(int)num].n;
-                num += 1u;
+                iter[(int)idx] = paare[(int)idx].n;
+                idx += 1u;
             }
         }
         /// <summary>
@@ -308,12 +308,12 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 PointF standortPos = this.poptcontrol.GetStandortPos((uint)dwStandort);
                 IDistanceCalculationBatchContext distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
-                double num = 0.0;
+                double summeDist = 0.0;
                 foreach (uint current in this.standorte[dwStandort].seineKunden)
                 {
-                    num += this.poptcontrol.GetPseudoDistanz(standortPos, this.poptcontrol.GetKundePos(current), distanceCalculationBatchContext);
+                    summeDist += this.poptcontrol.GetPseudoDistanz(standortPos, this.poptcontrol.GetKundePos(current), distanceCalculationBatchContext);
                 }
-                this.standorte[dwStandort].dSummeDist = num;
+                this.standorte[dwStandort].dSummeDist = summeDist;
             });
         }
         /// <summary>
@@ -331,27 +331,27 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 {
                     if (cVGOptKunde.nMA != 2147483647u)
                     {
-                        CVGOptStandort cVGOptStandort = this.standorte[(int)cVGOptKunde.nMA];
-                        cVGOptStandort.dSumme -= this.poptcontrol.GetKundeWeight(dwKunde);
+                        CVGOptStandort alterStandort = this.standorte[(int)cVGOptKunde.nMA];
+                        alterStandort.dSumme -= this.poptcontrol.GetKundeWeight(dwKunde);
                         if (this.UpdateSummeDistSuspended == 0)
                         {
                             // The old distance is taken at the site's current position. If the
                             // site has moved since the customer was added, the sum drifts until
                             // UpdateStandortDistanzen recomputes it.
-                            cVGOptStandort.dSummeDist -= this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
+                            alterStandort.dSummeDist -= this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
                         }
-                        cVGOptStandort.seineKunden.Remove(dwKunde);
+                        alterStandort.seineKunden.Remove(dwKunde);
                     }
                     cVGOptKunde.nMA = dwMA;
                     if (cVGOptKunde.nMA != 2147483647u)
                     {
-                        CVGOptStandort cVGOptStandort2 = this.standorte[(int)cVGOptKunde.nMA];
-                        cVGOptStandort2.dSumme += this.poptcontrol.GetKundeWeight(dwKunde);
+                        CVGOptStandort neuerStandort = this.standorte[(int)cVGOptKunde.nMA];
+                        neuerStandort.dSumme += this.poptcontrol.GetKundeWeight(dwKunde);
                         if (this.UpdateSummeDistSuspended == 0)
                         {
-                            cVGOptStandort2.dSummeDist += this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
+                            neuerStandort.dSummeDist += this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
                         }
-                        cVGOptStandort2.seineKunden.Add(dwKunde);
+                        neuerStandort.seineKunden.Add(dwKunde);
                     }
                 }
             }
