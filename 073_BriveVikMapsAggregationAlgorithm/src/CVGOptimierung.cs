@@ -363,52 +363,52 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected bool DoAufteilung(uint dwMa1, uint dwMa2, int nLoop)
         {
-            List<uint> list = new List<uint>();
-            List<uint> list2 = new List<uint>();
-            bool flag = false;
-            bool flag2 = false;
+            List<uint> vCusDist = new List<uint>();
+            List<uint> vCusValue = new List<uint>();
+            bool hasNegativeWeight = false;
+            bool allWeightsZero = false;
             // Fixed customer weight counts toward each site's load in the balance test but is
-            // never moved. num and num2 are the running loads that the split methods fill.
-            double num = this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
-            double num2 = this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
-            double num3 = 0.0;
-            double num4 = this.standorte[(int)dwMa1].dSumme + num;
-            double num5 = this.standorte[(int)dwMa2].dSumme + num2;
-            double dSummeDist = this.standorte[(int)dwMa1].dSummeDist;
-            double dSummeDist2 = this.standorte[(int)dwMa2].dSummeDist;
+            // never moved. dSumMA1 and dSumMA2 are the running loads that the split methods fill.
+            double dSumMA1 = this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
+            double dSumMA2 = this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
+            double sumCValue = 0.0;
+            double oldSumMA1 = this.standorte[(int)dwMa1].dSumme + dSumMA1;
+            double oldSumMA2 = this.standorte[(int)dwMa2].dSumme + dSumMA2;
+            double oldSummeDist1 = this.standorte[(int)dwMa1].dSummeDist;
+            double oldSummeDist2 = this.standorte[(int)dwMa2].dSummeDist;
             double standortWeight = this.poptcontrol.GetStandortWeight(dwMa1);
             double standortWeight2 = this.poptcontrol.GetStandortWeight(dwMa2);
-            double convexArea = this.GetConvexArea(dwMa1);
-            double convexArea2 = this.GetConvexArea(dwMa2);
-            Extensions.Append<uint>(list, this.standorte[(int)dwMa1].seineKunden);
-            Extensions.Append<uint>(list, this.standorte[(int)dwMa2].seineKunden);
-            // list is later sorted by distance difference and list2 by value. Both hold the same
+            double oldConvexArea1 = this.GetConvexArea(dwMa1);
+            double oldConvexArea2 = this.GetConvexArea(dwMa2);
+            Extensions.Append<uint>(vCusDist, this.standorte[(int)dwMa1].seineKunden);
+            Extensions.Append<uint>(vCusDist, this.standorte[(int)dwMa2].seineKunden);
+            // vCusDist is later sorted by distance difference and vCusValue by value. Both hold the same
             // customers.
-            Extensions.Append<uint>(list2, list);
-            if (Extensions.GetSize<uint>(list) == 0)
+            Extensions.Append<uint>(vCusValue, vCusDist);
+            if (Extensions.GetSize<uint>(vCusDist) == 0)
             {
                 return false;
             }
             IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.None);
             this.LOG("-----------------------------\nAufteilung " + this.poptcontrol.GetStandortBez(dwMa1) + "<." + this.poptcontrol.GetStandortBez(dwMa2) + "\n");
-            flag2 = true;
-            for (int i = 0; i < Extensions.GetSize<uint>(list2); i++)
+            allWeightsZero = true;
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
             {
-                PointF kundePos = this.poptcontrol.GetKundePos(list2[i]);
+                PointF kundePos = this.poptcontrol.GetKundePos(vCusValue[i]);
                 PointF standortPos = this.poptcontrol.GetStandortPos(dwMa1);
                 PointF standortPos2 = this.poptcontrol.GetStandortPos(dwMa2);
-                this.kunden[(int)list2[i]].tmpDist1 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, pseudoDistanceBatchContext);
-                this.kunden[(int)list2[i]].tmpDist2 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos2, pseudoDistanceBatchContext);
-                this.kunden[(int)list2[i]].tmpZugeteilt = false;
-                double kundeWeight = this.poptcontrol.GetKundeWeight(list2[i]);
-                num3 += kundeWeight;
+                this.kunden[(int)vCusValue[i]].tmpDist1 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, pseudoDistanceBatchContext);
+                this.kunden[(int)vCusValue[i]].tmpDist2 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos2, pseudoDistanceBatchContext);
+                this.kunden[(int)vCusValue[i]].tmpZugeteilt = false;
+                double kundeWeight = this.poptcontrol.GetKundeWeight(vCusValue[i]);
+                sumCValue += kundeWeight;
                 // Negative weights, or a pool where every weight is zero, make the threshold walk
                 // unusable, so these cases go to the nearest-target split instead.
-                flag |= (kundeWeight < 0.0);
-                flag2 &= (kundeWeight == 0.0);
+                hasNegativeWeight |= (kundeWeight < 0.0);
+                allWeightsZero &= (kundeWeight == 0.0);
             }
-            num3 += this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
-            num3 += this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
+            sumCValue += this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
+            sumCValue += this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
             for (int i = 0; i < Extensions.GetSize<uint>(this.standorte[(int)dwMa1].seineKunden); i++)
             {
                 // Stores each customer's current site so that change detection and the revert can
@@ -419,35 +419,35 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 this.kunden[(int)this.standorte[(int)dwMa2].seineKunden[i]].tmpDwOldMA = dwMa2;
             }
-            list.Sort(new vglKundeDistDiffDesc(this.kunden));
-            list2.Sort(new vglKundeValDesc(this.kunden));
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            vCusDist.Sort(new vglKundeDistDiffDesc(this.kunden));
+            vCusValue.Sort(new vglKundeValDesc(this.kunden));
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                this.kunden[(int)list[i]].tmpDwDistIndex = (uint)i;
+                this.kunden[(int)vCusDist[i]].tmpDwDistIndex = (uint)i;
             }
             bool change = false;
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
             // Customers allowed at only one of the two sites are fixed first. Their weight counts
             // toward that site before the free customers are split.
-            this.DoAufteilungSichere(list, dwMa1, dwMa2, ref num, ref num2, ref change);
+            this.DoAufteilungSichere(vCusDist, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change);
             // The value-ordered arithmetic pass runs from the second iteration on, or from the
             // start when there are at most two sites. It is skipped for negative or all-zero
             // weights.
-            bool flag3 = (nLoop > 0 || this.poptcontrol.GetStandortCount() <= 2) && !flag && !flag2;
-            if (flag3)
+            bool doArithmetisch = (nLoop > 0 || this.poptcontrol.GetStandortCount() <= 2) && !hasNegativeWeight && !allWeightsZero;
+            if (doArithmetisch)
             {
-                this.DoAufteilungArithmetisch(list2, list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+                this.DoAufteilungArithmetisch(vCusValue, vCusDist, sumCValue, standortWeight, standortWeight2, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change, pseudoDistanceBatchContext);
             }
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
-            if (flag || flag2)
+            if (hasNegativeWeight || allWeightsZero)
             {
-                this.DoAufteilungGeometrischMitNegativen(list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+                this.DoAufteilungGeometrischMitNegativen(vCusDist, sumCValue, standortWeight, standortWeight2, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change, pseudoDistanceBatchContext);
             }
             else
             {
-                this.DoAufteilungGeometrisch(list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+                this.DoAufteilungGeometrisch(vCusDist, sumCValue, standortWeight, standortWeight2, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change, pseudoDistanceBatchContext);
             }
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
@@ -455,8 +455,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 return false;
             }
-            PointF standortPos3 = this.poptcontrol.GetStandortPos(dwMa1);
-            PointF standortPos4 = this.poptcontrol.GetStandortPos(dwMa2);
+            PointF oldStandortPos1 = this.poptcontrol.GetStandortPos(dwMa1);
+            PointF oldStandortPos2 = this.poptcontrol.GetStandortPos(dwMa2);
             if (this.poptcontrol.UseFloatingStandorte())
             {
                 this.poptcontrol.SetStandortPos(dwMa1, this.CalcStandort(dwMa1, pseudoDistanceBatchContext));
@@ -467,70 +467,70 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // The imbalance is measured with cross weights, so |load1*w2 - load2*w1| is zero when
             // the loads are in the ratio of the site weights. For example, w1 = 1 and w2 = 2 are
             // balanced at loads 30 and 60.
-            double num6 = Math.Abs(num4 * standortWeight2 - num5 * standortWeight);
-            double num7 = Math.Abs(num * standortWeight2 - num2 * standortWeight);
-            double num8 = dSummeDist + dSummeDist2;
-            double num9 = this.standorte[(int)dwMa1].dSummeDist + this.standorte[(int)dwMa2].dSummeDist;
-            double convexArea3 = this.GetConvexArea(dwMa1);
-            double convexArea4 = this.GetConvexArea(dwMa2);
-            double num10;
+            double oldImbalance = Math.Abs(oldSumMA1 * standortWeight2 - oldSumMA2 * standortWeight);
+            double newImbalance = Math.Abs(dSumMA1 * standortWeight2 - dSumMA2 * standortWeight);
+            double oldDistSum = oldSummeDist1 + oldSummeDist2;
+            double newDistSum = this.standorte[(int)dwMa1].dSummeDist + this.standorte[(int)dwMa2].dSummeDist;
+            double newConvexArea1 = this.GetConvexArea(dwMa1);
+            double newConvexArea2 = this.GetConvexArea(dwMa2);
+            double prozValue;
             // The balance gain is scaled by total weight times the site count. For example, with
             // total 1000 and 10 sites, an imbalance that falls from 200 to 0 gives 200/1000*10 =
             // 2.
             if (Math.Abs(this.m_dSumme) > 2.220446049250313E-16)
             {
-                num10 = (num6 - num7) / Math.Abs(this.m_dSumme) * (double)this.poptcontrol.GetStandortCount();
+                prozValue = (oldImbalance - newImbalance) / Math.Abs(this.m_dSumme) * (double)this.poptcontrol.GetStandortCount();
             }
             else
             {
-                if (Math.Abs(num6) < 2.220446049250313E-16 && Math.Abs(num7) < 2.220446049250313E-16)
+                if (Math.Abs(oldImbalance) < 2.220446049250313E-16 && Math.Abs(newImbalance) < 2.220446049250313E-16)
                 {
-                    num10 = 0.0;
+                    prozValue = 0.0;
                 }
                 else
                 {
                     // Without a usable total, the gain is taken relative to the larger of the two
                     // imbalances, which keeps it between -2 and 2.
-                    num10 = (num6 - num7) / Math.Max(Math.Abs(num6), Math.Abs(num7));
+                    prozValue = (oldImbalance - newImbalance) / Math.Max(Math.Abs(oldImbalance), Math.Abs(newImbalance));
                 }
             }
             // Relative saving in total distance. A value of 0.1 means the pair's distances fell by
             // 10%.
-            double num11 = (num8 - num9) / num8;
+            double prozDist = (oldDistSum - newDistSum) / oldDistSum;
             // Above 1 when the combined bounding boxes shrank. Above 1.5, the change is kept
             // despite a slight loss of balance (less than 1% of total weight).
-            double num12 = (convexArea3 + convexArea4 != 0.0) ? ((convexArea + convexArea2) / (convexArea3 + convexArea4)) : 1.0;
-            double num13 = convexArea * convexArea2 / (convexArea3 * convexArea4);
-            double num14 = num10 * this.poptcontrol.GetGeomArithFaktor() + num11 * (1.0 - this.poptcontrol.GetGeomArithFaktor());
+            double prozConvArea = (newConvexArea1 + newConvexArea2 != 0.0) ? ((oldConvexArea1 + oldConvexArea2) / (newConvexArea1 + newConvexArea2)) : 1.0;
+            double prozConvArea2 = oldConvexArea1 * oldConvexArea2 / (newConvexArea1 * newConvexArea2);
+            double prozGesamt = prozValue * this.poptcontrol.GetGeomArithFaktor() + prozDist * (1.0 - this.poptcontrol.GetGeomArithFaktor());
             // The acceptance tolerance halves with each iteration. It is 20 at iteration 0 and
             // 0.625 at iteration 5, so later iterations accept only small losses.
-            double num15 = Math.Max(20.0 / Math.Pow(2.0, nLoop), 0.0);
-            bool flag4 = num11 > -num15 && num10 > -num15;
-            flag4 |= (num12 > 1.5 && (num6 - num7) / this.m_dSumme > -0.01);
-            flag4 |= (num13 > 1.5 && (num6 - num7) / this.m_dSumme > -0.5);
+            double toleranz = Math.Max(20.0 / Math.Pow(2.0, nLoop), 0.0);
+            bool tolerable = prozDist > -toleranz && prozValue > -toleranz;
+            tolerable |= (prozConvArea > 1.5 && (oldImbalance - newImbalance) / this.m_dSumme > -0.01);
+            tolerable |= (prozConvArea2 > 1.5 && (oldImbalance - newImbalance) / this.m_dSumme > -0.5);
             // Besides staying within the tolerance, at least one measure must show a gain.
             // Otherwise the split is reverted.
-            bool flag5 = num10 > 0.0 || num11 > 0.0 || num12 > 1.0;
-            this.LOG("Toleranz=" + num15.ToString() + "\n");
-            this.LOG("prozDist=" + num11.ToString() + "\n");
-            this.LOG("prozValue=" + num10.ToString() + "\n");
-            this.LOG("prozConvArea=" + num12.ToString() + "\n");
-            this.LOG("prozConvArea2=" + num13.ToString() + "\n");
-            if (!flag4 || !flag5)
+            bool hasGain = prozValue > 0.0 || prozDist > 0.0 || prozConvArea > 1.0;
+            this.LOG("Toleranz=" + toleranz.ToString() + "\n");
+            this.LOG("prozDist=" + prozDist.ToString() + "\n");
+            this.LOG("prozValue=" + prozValue.ToString() + "\n");
+            this.LOG("prozConvArea=" + prozConvArea.ToString() + "\n");
+            this.LOG("prozConvArea2=" + prozConvArea2.ToString() + "\n");
+            if (!tolerable || !hasGain)
             {
                 this.LOG("  Rückgängig gemacht\n");
-                for (int i = 0; i < Extensions.GetSize<uint>(list2); i++)
+                for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
                 {
-                    uint num16 = list2[i];
-                    TraceHelper.Assert(this.kunden[(int)num16].nMA == dwMa1 || this.kunden[(int)num16].nMA == dwMa2, false);
-                    // Every customer in list2 must still be on one of the two sites here.
+                    uint dwKunde = vCusValue[i];
+                    TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                    // Every customer in vCusValue must still be on one of the two sites here.
                     // Reassigning to tmpDwOldMA restores the assignment from before the split.
-                    this.Zuordnen(num16, this.kunden[(int)num16].tmpDwOldMA, pseudoDistanceBatchContext);
+                    this.Zuordnen(dwKunde, this.kunden[(int)dwKunde].tmpDwOldMA, pseudoDistanceBatchContext);
                 }
                 if (this.poptcontrol.UseFloatingStandorte())
                 {
-                    this.poptcontrol.SetStandortPos(dwMa1, standortPos3);
-                    this.poptcontrol.SetStandortPos(dwMa2, standortPos4);
+                    this.poptcontrol.SetStandortPos(dwMa1, oldStandortPos1);
+                    this.poptcontrol.SetStandortPos(dwMa2, oldStandortPos2);
                     this.UpdateStandortDistanzen(dwMa1, pseudoDistanceBatchContext);
                     this.UpdateStandortDistanzen(dwMa2, pseudoDistanceBatchContext);
                 }
