@@ -546,41 +546,41 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected void GenerateStandortPos()
         {
-            uint[] array = new uint[this.poptcontrol.GetKundeCount()];
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            uint[] kundenNachX = new uint[this.poptcontrol.GetKundeCount()];
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                array[(int)num] = num;
+                kundenNachX[(int)dwKunde] = dwKunde;
             }
-            Array.Sort<uint>(array, new vglKundeXPos(this.poptcontrol));
-            double num2 = 0.0;
-            uint num3 = 0u;
-            double num4 = 0.0;
-            double num5;
+            Array.Sort<uint>(kundenNachX, new vglKundeXPos(this.poptcontrol));
+            double kumWeight = 0.0;
+            uint dwStandort = 0u;
+            double weightOffset = 0.0;
+            double weightStep;
             if (this.m_dSumme == 0.0)
             {
-                num5 = (double)Extensions.GetSize(array) / (double)this.poptcontrol.GetStandortCount();
+                weightStep = (double)Extensions.GetSize(kundenNachX) / (double)this.poptcontrol.GetStandortCount();
                 // With zero total weight, every customer counts as 1, so the sites are spread by
                 // customer count.
-                num4 = 1.0;
+                weightOffset = 1.0;
             }
             else
             {
-                num5 = this.m_dSumme / (double)this.poptcontrol.GetStandortCount();
+                weightStep = this.m_dSumme / (double)this.poptcontrol.GetStandortCount();
             }
-            for (int i = 0; i < Extensions.GetSize(array); i++)
+            for (int i = 0; i < Extensions.GetSize(kundenNachX); i++)
             {
-                uint kundeIndex = array[i];
-                num2 += this.poptcontrol.GetKundeWeight(kundeIndex) + num4;
-                float num6 = 0f;
-                while (num5 * (double)num3 < num2 && (ulong)num3 < (ulong)this.poptcontrol.GetStandortCount())
+                uint kundeIndex = kundenNachX[i];
+                kumWeight += this.poptcontrol.GetKundeWeight(kundeIndex) + weightOffset;
+                float yOffset = 0f;
+                while (weightStep * (double)dwStandort < kumWeight && (ulong)dwStandort < (ulong)this.poptcontrol.GetStandortCount())
                 {
                     PointF kundePos = this.poptcontrol.GetKundePos(kundeIndex);
                     // Sites placed on the same customer are offset by 1 in Y so that no two share
                     // a position.
-                    kundePos.Y += num6;
-                    this.poptcontrol.SetStandortPos(num3, kundePos);
-                    num6 += 1f;
-                    num3 += 1u;
+                    kundePos.Y += yOffset;
+                    this.poptcontrol.SetStandortPos(dwStandort, kundePos);
+                    yOffset += 1f;
+                    dwStandort += 1u;
                 }
             }
         }
@@ -591,70 +591,70 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected PointF GenerateStandortPos(uint dwStandortIndex)
         {
-            double num = double.MinValue;
-            uint num2 = uint.MaxValue;
-            double[] array = new double[this.poptcontrol.GetKundeCount()];
-            for (uint num3 = 0u; num3 < this.poptcontrol.GetKundeCount(); num3 += 1u)
+            double bestScore = double.MinValue;
+            uint dwBestKunde = uint.MaxValue;
+            double[] scores = new double[this.poptcontrol.GetKundeCount()];
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                if (this.poptcontrol.DarfZuordnenZu(num3, dwStandortIndex))
+                if (this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandortIndex))
                 {
-                    double num4 = double.MaxValue;
-                    PointF kundePos = this.poptcontrol.GetKundePos(num3);
+                    double minDistanz = double.MaxValue;
+                    PointF kundePos = this.poptcontrol.GetKundePos(dwKunde);
                     IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.InfiniteAndWithDefaults);
-                    for (uint num5 = 0u; num5 < this.poptcontrol.GetStandortCount(); num5 += 1u)
+                    for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
                     {
-                        if (this.poptcontrol.DarfZuordnenZu(num3, num5))
+                        if (this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandort))
                         {
-                            PointF standortPos = this.poptcontrol.GetStandortPos(num5);
+                            PointF standortPos = this.poptcontrol.GetStandortPos(dwStandort);
                             // A coordinate of float.MaxValue marks a site without a usable
                             // position, and that site is skipped as a reference.
                             if (standortPos.X != 3.40282347E+38f && standortPos.Y != 3.40282347E+38f)
                             {
-                                num4 = Math.Min(num4, this.poptcontrol.GetPseudoDistanz(standortPos, kundePos, pseudoDistanceBatchContext));
+                                minDistanz = Math.Min(minDistanz, this.poptcontrol.GetPseudoDistanz(standortPos, kundePos, pseudoDistanceBatchContext));
                             }
                         }
                     }
                     // When no reference site was found the distance is still MaxValue. Using 1
                     // then makes the score the customer weight alone.
-                    if (num4 == double.MaxValue)
+                    if (minDistanz == double.MaxValue)
                     {
-                        num4 = 1.0;
+                        minDistanz = 1.0;
                     }
-                    array[(int)num3] = num4 * this.poptcontrol.GetKundeWeight(num3);
+                    scores[(int)dwKunde] = minDistanz * this.poptcontrol.GetKundeWeight(dwKunde);
                 }
             }
-            for (uint num6 = 0u; num6 < this.poptcontrol.GetKundeCount(); num6 += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                if (this.poptcontrol.DarfZuordnenZu(num6, dwStandortIndex))
+                if (this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandortIndex))
                 {
-                    double num7 = array[(int)num6];
-                    List<uint> list = new List<uint>();
-                    this.poptcontrol.GetNachbarn(num6, list);
-                    double num8 = 0.0;
-                    for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                    double score = scores[(int)dwKunde];
+                    List<uint> nachbarn = new List<uint>();
+                    this.poptcontrol.GetNachbarn(dwKunde, nachbarn);
+                    double nachbarScore = 0.0;
+                    for (int i = 0; i < Extensions.GetSize<uint>(nachbarn); i++)
                     {
-                        uint index = list[i];
-                        num8 += array[(int)index];
+                        uint index = nachbarn[i];
+                        nachbarScore += scores[(int)index];
                     }
-                    if (Extensions.GetSize<uint>(list) > 0)
+                    if (Extensions.GetSize<uint>(nachbarn) > 0)
                     {
-                        num8 /= (double)Extensions.GetSize<uint>(list);
-                        num7 += num8;
+                        nachbarScore /= (double)Extensions.GetSize<uint>(nachbarn);
+                        score += nachbarScore;
                     }
-                    if (num7 > num)
+                    if (score > bestScore)
                     {
-                        num = num7;
-                        num2 = num6;
+                        bestScore = score;
+                        dwBestKunde = dwKunde;
                     }
                 }
             }
-            array = null;
-            TraceHelper.Assert(num2 != uint.MaxValue, false);
-            if (num2 == 4294967295u)
+            scores = null;
+            TraceHelper.Assert(dwBestKunde != uint.MaxValue, false);
+            if (dwBestKunde == 4294967295u)
             {
                 return CVGOptimierung.GetKundenschwerpunkt(this.poptcontrol);
             }
-            return this.poptcontrol.GetKundePos(num2);
+            return this.poptcontrol.GetKundePos(dwBestKunde);
         }
         protected void UpdateStandortDistanzen(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
