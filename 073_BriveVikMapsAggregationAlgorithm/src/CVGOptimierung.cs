@@ -665,20 +665,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected double CalcStandortDistanzen(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            List<uint> list = this.standorte[(int)dwStandortIndex].seineKunden;
+            List<uint> standortKunden = this.standorte[(int)dwStandortIndex].seineKunden;
             PointF standortPos = this.poptcontrol.GetStandortPos(dwStandortIndex);
             if (distanceCalculationBatchContext == null)
             {
                 distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.InfiniteAndWithDefaults);
             }
-            double num = 0.0;
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            double summeDist = 0.0;
+            for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
             {
-                uint index = list[i];
+                uint index = standortKunden[i];
                 PointF kundePos = this.poptcontrol.GetKundePos(index);
-                num += this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, distanceCalculationBatchContext);
+                summeDist += this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, distanceCalculationBatchContext);
             }
-            return num;
+            return summeDist;
         }
         /// <summary>
         /// Customers no longer allowed at their site are unassigned. With bBausteineRecyclen, they
@@ -691,36 +691,36 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 return;
             }
-            uint[] array;
-            CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out array);
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            uint[] standortPermutation;
+            CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out standortPermutation);
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                if (this.GetZuordnung(num) != 2147483647u)
+                if (this.GetZuordnung(dwKunde) != 2147483647u)
                 {
-                    uint nMA = this.kunden[(int)num].nMA;
-                    if (!this.poptcontrol.DarfZuordnenZu(num, nMA))
+                    uint nMA = this.kunden[(int)dwKunde].nMA;
+                    if (!this.poptcontrol.DarfZuordnenZu(dwKunde, nMA))
                     {
                         if (pGeanderteGebiete != null)
                         {
                             pGeanderteGebiete[(int)nMA] = true;
                         }
-                        uint num2 = 2147483647u;
+                        uint dwNeuerStandort = 2147483647u;
                         if (bBausteineRecyclen)
                         {
                             for (int i = 0; i < this.poptcontrol.GetStandortCount(); i++)
                             {
-                                uint num3 = array[i];
-                                if (num3 != nMA && this.poptcontrol.DarfZuordnenZu(num, num3))
+                                uint dwStandort = standortPermutation[i];
+                                if (dwStandort != nMA && this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandort))
                                 {
-                                    num2 = num3;
+                                    dwNeuerStandort = dwStandort;
                                     break;
                                 }
                             }
                         }
-                        this.Zuordnen(num, num2, null);
-                        if (pGeanderteGebiete != null && num2 != 2147483647u)
+                        this.Zuordnen(dwKunde, dwNeuerStandort, null);
+                        if (pGeanderteGebiete != null && dwNeuerStandort != 2147483647u)
                         {
-                            pGeanderteGebiete[(int)num2] = true;
+                            pGeanderteGebiete[(int)dwNeuerStandort] = true;
                         }
                     }
                 }
@@ -728,12 +728,12 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         }
         private double CalcSum()
         {
-            double num = 0.0;
-            for (uint num2 = 0u; num2 < this.poptcontrol.GetKundeCount(); num2 += 1u)
+            double summe = 0.0;
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                num += this.poptcontrol.GetKundeWeight(num2);
+                summe += this.poptcontrol.GetKundeWeight(dwKunde);
             }
-            return num;
+            return summe;
         }
         /// <summary>
         /// First gives each site its nearest unassigned allowed customer, so that no site starts
@@ -743,16 +743,16 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void CreateVoronoiLikeSit()
         {
-            int num = 0;
-            int num2 = (int)(this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount());
+            int progressCount = 0;
+            int progressTotal = (int)(this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount());
             ParallelOptions parallelOptions = new ParallelOptions();
             this.UpdateSummeDistSuspended++;
-            for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
                 double dDistMin = double.MaxValue;
                 uint dwGewinner = uint.MaxValue;
-                PointF fpt3 = this.poptcontrol.GetStandortPos(num3);
-                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
+                PointF fpt3 = this.poptcontrol.GetStandortPos(dwStandort);
+                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref progressCount, progressTotal);
 
                 // Each thread keeps its own best candidate. The final delegate merges these under
                 // a lock, so dDistMin and dwGewinner are written by one thread at a
@@ -764,11 +764,11 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
                     // Squared Euclidean distance. This is enough for choosing a nearest point, but
                     // it is not the pseudo distance.
-                    double num4 = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetKundePos((uint)i1));
+                    double distanz = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetKundePos((uint)i1));
 
-                    if (num4 < data.Min && this.poptcontrol.DarfZuordnenZu((uint)i1, num3))
+                    if (distanz < data.Min && this.poptcontrol.DarfZuordnenZu((uint)i1, dwStandort))
                     {
-                        data.Min = num4;
+                        data.Min = distanz;
                         data.Gewinner = (uint)i1;
                     }
                     return data;
@@ -787,23 +787,23 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 TraceHelper.Assert(dwGewinner != 4294967295u || this.poptcontrol.GetStandortCount() > this.poptcontrol.GetKundeCount(), false);
                 if (dwGewinner != 4294967295u)
                 {
-                    this.Zuordnen(dwGewinner, num3, null);
+                    this.Zuordnen(dwGewinner, dwStandort, null);
                 }
             }
-            for (uint num5 = 0u; num5 < this.poptcontrol.GetKundeCount(); num5 += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
                 double dDistMin = double.MaxValue;
                 uint dwGewinner = uint.MaxValue;
-                PointF fpt3 = this.poptcontrol.GetKundePos(num5);
-                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
-                if (this.kunden[(int)num5].nMA == 2147483647u)
+                PointF fpt3 = this.poptcontrol.GetKundePos(dwKunde);
+                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref progressCount, progressTotal);
+                if (this.kunden[(int)dwKunde].nMA == 2147483647u)
                 {
                     Parallel.For(0, this.poptcontrol.GetStandortCount(), parallelOptions, () => new ThreadWinner(), (ii1, loop, data) =>
                     {
-                        double num6 = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetStandortPos((uint)ii1));
-                        if (num6 < data.Min && this.poptcontrol.DarfZuordnenZu(num5, (uint)ii1))
+                        double distanz = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetStandortPos((uint)ii1));
+                        if (distanz < data.Min && this.poptcontrol.DarfZuordnenZu(dwKunde, (uint)ii1))
                         {
-                            data.Min = num6;
+                            data.Min = distanz;
                             data.Gewinner = (uint)ii1;
                         }
                         return data;
@@ -819,7 +819,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     });
                     if (dwGewinner != 4294967295u)
                     {
-                        this.Zuordnen(num5, dwGewinner, null);
+                        this.Zuordnen(dwKunde, dwGewinner, null);
                     }
                 }
             }
@@ -833,30 +833,30 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void CreateVoronoiSit()
         {
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                double num2 = double.MaxValue;
+                double minDistanz = double.MaxValue;
                 uint dwStandort = uint.MaxValue;
-                PointF kundePos = this.poptcontrol.GetKundePos(num);
+                PointF kundePos = this.poptcontrol.GetKundePos(dwKunde);
                 IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
-                if (this.kunden[(int)num].nMA != 2147483647u && this.poptcontrol.DarfZuordnenZu(num, this.kunden[(int)num].nMA))
+                if (this.kunden[(int)dwKunde].nMA != 2147483647u && this.poptcontrol.DarfZuordnenZu(dwKunde, this.kunden[(int)dwKunde].nMA))
                 {
-                    num2 = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(this.kunden[(int)num].nMA), pseudoDistanceBatchContext);
-                    num2 /= this.poptcontrol.GetStandortWeight(this.kunden[(int)num].nMA);
-                    dwStandort = this.kunden[(int)num].nMA;
+                    minDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(this.kunden[(int)dwKunde].nMA), pseudoDistanceBatchContext);
+                    minDistanz /= this.poptcontrol.GetStandortWeight(this.kunden[(int)dwKunde].nMA);
+                    dwStandort = this.kunden[(int)dwKunde].nMA;
                 }
-                for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+                for (uint dwKandidat = 0u; dwKandidat < this.poptcontrol.GetStandortCount(); dwKandidat += 1u)
                 {
-                    double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(num3), pseudoDistanceBatchContext);
-                    pseudoDistanz /= this.poptcontrol.GetStandortWeight(num3);
-                    if (pseudoDistanz < num2 && this.poptcontrol.DarfZuordnenZu(num, num3))
+                    double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(dwKandidat), pseudoDistanceBatchContext);
+                    pseudoDistanz /= this.poptcontrol.GetStandortWeight(dwKandidat);
+                    if (pseudoDistanz < minDistanz && this.poptcontrol.DarfZuordnenZu(dwKunde, dwKandidat))
                     {
-                        num2 = pseudoDistanz;
-                        dwStandort = num3;
+                        minDistanz = pseudoDistanz;
+                        dwStandort = dwKandidat;
                     }
                 }
                 TraceHelper.Assert(dwStandort != 4294967295u, false);
-                this.Zuordnen(num, dwStandort, pseudoDistanceBatchContext);
+                this.Zuordnen(dwKunde, dwStandort, pseudoDistanceBatchContext);
             }
         }
         /// <summary>
