@@ -866,16 +866,16 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void UpdMaVglMatrix(CQuadTransBoolMatrix matrix)
         {
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                List<uint> list = new List<uint>();
-                this.poptcontrol.GetNachbarn(num, list);
-                uint nMA = this.kunden[(int)num].nMA;
+                List<uint> nachbarn = new List<uint>();
+                this.poptcontrol.GetNachbarn(dwKunde, nachbarn);
+                uint nMA = this.kunden[(int)dwKunde].nMA;
                 if (nMA != 2147483647u)
                 {
-                    for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                    for (int i = 0; i < Extensions.GetSize<uint>(nachbarn); i++)
                     {
-                        uint nMA2 = this.kunden[(int)list[i]].nMA;
+                        uint nMA2 = this.kunden[(int)nachbarn[i]].nMA;
                         if (nMA2 != 2147483647u)
                         {
                             matrix.Set(nMA, nMA2, true);
@@ -883,47 +883,47 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     }
                 }
             }
-            HashSet<uint> hashSet = new HashSet<uint>();
-            for (uint num2 = 0u; num2 < this.poptcontrol.GetStandortCount(); num2 += 1u)
+            HashSet<uint> reachable = new HashSet<uint>();
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                if (!hashSet.Contains(num2))
+                if (!reachable.Contains(dwStandort))
                 {
-                    if (num2 == 0u)
+                    if (dwStandort == 0u)
                     {
-                        CVGOptimierung.MarkRek(hashSet, matrix, 0u);
+                        CVGOptimierung.MarkRek(reachable, matrix, 0u);
                     }
                     else
                     {
-                        PointF standortPos = this.poptcontrol.GetStandortPos(num2);
-                        OptimierungTrace.TraceInformation(string.Format("Unverlinkter Mitarbeiter gefunden : {0}", num2));
-                        uint num3 = uint.MaxValue;
-                        double num4 = double.MaxValue;
+                        PointF standortPos = this.poptcontrol.GetStandortPos(dwStandort);
+                        OptimierungTrace.TraceInformation(string.Format("Unverlinkter Mitarbeiter gefunden : {0}", dwStandort));
+                        uint dwNearest = uint.MaxValue;
+                        double minDistanz = double.MaxValue;
                         IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
-                        for (uint num5 = 0u; num5 < this.poptcontrol.GetStandortCount(); num5 += 1u)
+                        for (uint dwKandidat = 0u; dwKandidat < this.poptcontrol.GetStandortCount(); dwKandidat += 1u)
                         {
-                            if (hashSet.Contains(num5))
+                            if (reachable.Contains(dwKandidat))
                             {
-                                PointF standortPos2 = this.poptcontrol.GetStandortPos(num5);
+                                PointF standortPos2 = this.poptcontrol.GetStandortPos(dwKandidat);
                                 double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(standortPos, standortPos2, pseudoDistanceBatchContext);
-                                if (pseudoDistanz < num4)
+                                if (pseudoDistanz < minDistanz)
                                 {
-                                    num4 = pseudoDistanz;
-                                    num3 = num5;
+                                    minDistanz = pseudoDistanz;
+                                    dwNearest = dwKandidat;
                                 }
                             }
                         }
-                        TraceHelper.Assert(num3 != uint.MaxValue, false);
-                        matrix.Set(num2, num3, true);
+                        TraceHelper.Assert(dwNearest != uint.MaxValue, false);
+                        matrix.Set(dwStandort, dwNearest, true);
                         // The new site also inherits all links of the site it was attached to.
-                        for (uint num6 = 0u; num6 < this.poptcontrol.GetStandortCount(); num6 += 1u)
+                        for (uint dwOther = 0u; dwOther < this.poptcontrol.GetStandortCount(); dwOther += 1u)
                         {
-                            if (matrix.Get(num3, num6))
+                            if (matrix.Get(dwNearest, dwOther))
                             {
-                                matrix.Set(num2, num6, true);
+                                matrix.Set(dwStandort, dwOther, true);
                             }
                         }
-                        OptimierungTrace.TraceInformation(string.Format("Verlinke Mitarbeiter {0} mit Mitarbeiter {1}.", num2, num3));
-                        CVGOptimierung.MarkRek(hashSet, matrix, num2);
+                        OptimierungTrace.TraceInformation(string.Format("Verlinke Mitarbeiter {0} mit Mitarbeiter {1}.", dwStandort, dwNearest));
+                        CVGOptimierung.MarkRek(reachable, matrix, dwStandort);
                     }
                 }
             }
@@ -934,25 +934,25 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void GetMinMaxStandort(out uint dwMin, out uint dwMax, out double dDiff)
         {
-            double num = double.MaxValue;
-            double num2 = double.MinValue;
+            double minSumme = double.MaxValue;
+            double maxSumme = double.MinValue;
             dwMin = uint.MaxValue;
             dwMax = uint.MaxValue;
-            for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                double dSumme = this.standorte[(int)num3].dSumme;
-                if (dSumme < num)
+                double dSumme = this.standorte[(int)dwStandort].dSumme;
+                if (dSumme < minSumme)
                 {
-                    num = dSumme;
-                    dwMin = num3;
+                    minSumme = dSumme;
+                    dwMin = dwStandort;
                 }
-                if (dSumme > num2)
+                if (dSumme > maxSumme)
                 {
-                    num2 = dSumme;
-                    dwMax = num3;
+                    maxSumme = dSumme;
+                    dwMax = dwStandort;
                 }
             }
-            dDiff = num2 - num;
+            dDiff = maxSumme - minSumme;
         }
         /// <summary>
         /// Returns the current position for a site without customers. With no fixed weight, it
@@ -962,43 +962,43 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private PointF CalcStandort(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            double num = 0.0;
-            List<uint> list = this.standorte[(int)dwStandortIndex].seineKunden;
-            if (Extensions.GetSize<uint>(list) == 0)
+            double sumKundeWeight = 0.0;
+            List<uint> standortKunden = this.standorte[(int)dwStandortIndex].seineKunden;
+            if (Extensions.GetSize<uint>(standortKunden) == 0)
             {
                 return this.poptcontrol.GetStandortPos(dwStandortIndex);
             }
-            PointF result = this.poptcontrol.CalcWeightedCentroid(list);
+            PointF result = this.poptcontrol.CalcWeightedCentroid(standortKunden);
             double standortFixKundenWeight = this.poptcontrol.GetStandortFixKundenWeight(dwStandortIndex);
             if (standortFixKundenWeight == 0.0)
             {
-                double num2 = double.MaxValue;
-                PointF result2 = PointF.Empty;
-                for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                double minDistanz = double.MaxValue;
+                PointF nearestKundePos = PointF.Empty;
+                for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
                 {
-                    PointF kundePos = this.poptcontrol.GetKundePos(list[i]);
+                    PointF kundePos = this.poptcontrol.GetKundePos(standortKunden[i]);
                     double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, result, distanceCalculationBatchContext);
-                    if (pseudoDistanz < num2)
+                    if (pseudoDistanz < minDistanz)
                     {
-                        num2 = pseudoDistanz;
-                        result2 = kundePos;
+                        minDistanz = pseudoDistanz;
+                        nearestKundePos = kundePos;
                     }
                 }
-                TraceHelper.Assert(num2 != double.MaxValue, false);
-                return result2;
+                TraceHelper.Assert(minDistanz != double.MaxValue, false);
+                return nearestKundePos;
             }
-            foreach (uint current in list)
+            foreach (uint current in standortKunden)
             {
                 // Absolute weights are used so that negative customers still pull the blend toward
                 // the centroid.
-                num += Math.Abs(this.poptcontrol.GetKundeWeight(current));
+                sumKundeWeight += Math.Abs(this.poptcontrol.GetKundeWeight(current));
             }
             PointF standortPos = this.poptcontrol.GetStandortPos(dwStandortIndex);
-            double num3 = num + standortFixKundenWeight;
-            if (num3 != 0.0)
+            double totalWeight = sumKundeWeight + standortFixKundenWeight;
+            if (totalWeight != 0.0)
             {
-                result.X = (float)(((double)result.X * num + (double)standortPos.X * standortFixKundenWeight) / num3);
-                result.Y = (float)(((double)result.Y * num + (double)standortPos.Y * standortFixKundenWeight) / num3);
+                result.X = (float)(((double)result.X * sumKundeWeight + (double)standortPos.X * standortFixKundenWeight) / totalWeight);
+                result.Y = (float)(((double)result.Y * sumKundeWeight + (double)standortPos.Y * standortFixKundenWeight) / totalWeight);
             }
             else
             {
@@ -1012,19 +1012,19 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private double GetConvexArea(uint dwStandort)
         {
-            List<uint> list = this.standorte[(int)dwStandort].seineKunden;
-            RectangleF empty = RectangleF.EmptyGstv;
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            List<uint> standortKunden = this.standorte[(int)dwStandort].seineKunden;
+            RectangleF bounds = RectangleF.EmptyGstv;
+            for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
             {
-                PointF kundePos = this.poptcontrol.GetKundePos(list[i]);
-                empty.Insert(kundePos);
+                PointF kundePos = this.poptcontrol.GetKundePos(standortKunden[i]);
+                bounds.Insert(kundePos);
             }
-            if (Extensions.GetSize<uint>(list) == 0)
+            if (Extensions.GetSize<uint>(standortKunden) == 0)
             {
                 return 0.0;
             }
-            TraceHelper.Assert(empty.Height >= 0f && empty.Width >= 0f, false);
-            return (double)empty.Height * (double)empty.Width;
+            TraceHelper.Assert(bounds.Height >= 0f && bounds.Width >= 0f, false);
+            return (double)bounds.Height * (double)bounds.Width;
         }
         /// <summary>
         /// Goes through customers by descending value and gives each one to whichever site would be
