@@ -1034,57 +1034,57 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void DoAufteilungArithmetisch(List<uint> vCusValue, List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            List<double> list = new List<double>();
-            Extensions.SetSize<double>(list, Extensions.GetSize<uint>(vCusDist), 1);
+            List<double> kundeWeights = new List<double>();
+            Extensions.SetSize<double>(kundeWeights, Extensions.GetSize<uint>(vCusDist), 1);
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                list[i] = this.poptcontrol.GetKundeWeight(vCusDist[i]);
+                kundeWeights[i] = this.poptcontrol.GetKundeWeight(vCusDist[i]);
             }
             // Holds customer weights in distance order. Each assigned customer is zeroed, so the
             // left and right sums count only unassigned customers.
-            SumTree sumTree = new SumTree(list);
-            int num = -1;
+            SumTree sumTree = new SumTree(kundeWeights);
+            int distIndex = -1;
             for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
             {
-                uint num2 = vCusValue[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num2];
-                num = (int)cVGOptKunde.tmpDwDistIndex;
+                uint dwKunde = vCusValue[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
+                distIndex = (int)cVGOptKunde.tmpDwDistIndex;
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
                     if (cVGOptKunde.tmpVal < 0.0)
                     {
                         break;
                     }
-                    double num3 = dSumMA1;
-                    num3 += sumTree.getSumLeft(num);
-                    double num4 = dSumMA2;
-                    num4 += sumTree.getSumRight(num);
+                    double loadMA1 = dSumMA1;
+                    loadMA1 += sumTree.getSumLeft(distIndex);
+                    double loadMA2 = dSumMA2;
+                    loadMA2 += sumTree.getSumRight(distIndex);
                     if (dSumMA1 + dSumMA2 >= sumCValue * this.poptcontrol.GetGeomArithFaktor())
                     {
                         break;
                     }
-                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num2, dwMa1) || this.poptcontrol.DarfZuordnenZu(num2, dwMa2), false);
-                    bool flag = num3 / dMAWichte1 <= num4 / dMAWichte2;
-                    flag &= this.poptcontrol.DarfZuordnenZu(num2, dwMa1);
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                    bool toMa1 = loadMA1 / dMAWichte1 <= loadMA2 / dMAWichte2;
+                    toMa1 &= this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1);
                     // A customer forbidden at site 2 always goes to site 1, whatever the balance
                     // test says.
-                    flag |= !this.poptcontrol.DarfZuordnenZu(num2, dwMa2);
-                    if (!flag)
+                    toMa1 |= !this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2);
+                    if (!toMa1)
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
-                        TraceHelper.Assert(this.kunden[(int)num2].nMA == dwMa1 || this.kunden[(int)num2].nMA == dwMa2, false);
-                        this.Zuordnen(num2, dwMa2, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa2, distanceCalculationBatchContext);
                         dSumMA2 += cVGOptKunde.tmpVal;
                     }
                     else
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
-                        TraceHelper.Assert(this.kunden[(int)num2].nMA == dwMa1 || this.kunden[(int)num2].nMA == dwMa2, false);
-                        this.Zuordnen(num2, dwMa1, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa1, distanceCalculationBatchContext);
                         dSumMA1 += cVGOptKunde.tmpVal;
                     }
                     cVGOptKunde.tmpZugeteilt = true;
-                    sumTree.nullValue(num);
+                    sumTree.nullValue(distIndex);
                 }
             }
         }
@@ -1095,37 +1095,37 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void DoAufteilungGeometrisch(List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            double num = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
-            double num2 = dSumMA1;
-            uint num3 = uint.MaxValue;
+            double targetSumMA1 = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
+            double runningSum = dSumMA1;
+            uint dwKunde = uint.MaxValue;
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                num3 = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
-                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
-                    double num4 = num2;
-                    num2 += cVGOptKunde.tmpVal;
-                    bool flag = num2 < num;
-                    flag |= (num4 < num && Math.Abs(num4 - num) > Math.Abs(num2 - num));
-                    flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
-                    flag |= !this.poptcontrol.DarfZuordnenZu(num3, dwMa2);
-                    if (flag)
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                    double prevRunningSum = runningSum;
+                    runningSum += cVGOptKunde.tmpVal;
+                    bool toMa1 = runningSum < targetSumMA1;
+                    toMa1 |= (prevRunningSum < targetSumMA1 && Math.Abs(prevRunningSum - targetSumMA1) > Math.Abs(runningSum - targetSumMA1));
+                    toMa1 &= this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1);
+                    toMa1 |= !this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2);
+                    if (toMa1)
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
-                        TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                        this.Zuordnen(num3, dwMa1, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa1, distanceCalculationBatchContext);
                         dSumMA1 += cVGOptKunde.tmpVal;
-                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1), false);
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1), false);
                     }
                     else
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
-                        TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                        this.Zuordnen(num3, dwMa2, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa2, distanceCalculationBatchContext);
                         dSumMA2 += cVGOptKunde.tmpVal;
-                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
                     }
                     cVGOptKunde.tmpZugeteilt = true;
                 }
@@ -1138,47 +1138,47 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void DoAufteilungGeometrischMitNegativen(List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            double num = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
-            double num2 = dSumMA1;
-            uint num3 = uint.MaxValue;
-            int num4 = -1;
-            double num5 = double.MaxValue;
+            double targetSumMA1 = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
+            double runningSum = dSumMA1;
+            uint dwKunde = uint.MaxValue;
+            int lastMa1Index = -1;
+            double minDeviation = double.MaxValue;
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                num3 = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
-                    num2 += cVGOptKunde.tmpVal;
-                    double num7;
-                    if ((num7 = Math.Abs(num2 - num)) < num5)
+                    runningSum += cVGOptKunde.tmpVal;
+                    double deviation;
+                    if ((deviation = Math.Abs(runningSum - targetSumMA1)) < minDeviation)
                     {
-                        num5 = num7;
-                        num4 = i;
+                        minDeviation = deviation;
+                        lastMa1Index = i;
                     }
                 }
             }
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                num3 = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (cVGOptKunde.tmpZugeteilt) continue;
-                TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
-                bool flag = i <= num4;
-                flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
-                flag |= !this.poptcontrol.DarfZuordnenZu(num3, dwMa2);
-                if (flag)
+                TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                bool toMa1 = i <= lastMa1Index;
+                toMa1 &= this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1);
+                toMa1 |= !this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2);
+                if (toMa1)
                 {
                     change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
-                    TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                    this.Zuordnen(num3, dwMa1, distanceCalculationBatchContext);
+                    TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                    this.Zuordnen(dwKunde, dwMa1, distanceCalculationBatchContext);
                     dSumMA1 += cVGOptKunde.tmpVal;
                 }
                 else
                 {
                     change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
-                    TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                    this.Zuordnen(num3, dwMa2, distanceCalculationBatchContext);
+                    TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                    this.Zuordnen(dwKunde, dwMa2, distanceCalculationBatchContext);
                     dSumMA2 += cVGOptKunde.tmpVal;
                 }
                 cVGOptKunde.tmpZugeteilt = true;
@@ -1192,28 +1192,28 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         {
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                uint num = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num];
+                uint dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
-                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa1) || this.poptcontrol.DarfZuordnenZu(num, dwMa2), false);
-                    if (!this.poptcontrol.DarfZuordnenZu(num, dwMa2))
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                    if (!this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2))
                     {
                         TraceHelper.Assert(cVGOptKunde.tmpDwOldMA == dwMa1, false);
-                        TraceHelper.Assert(this.kunden[(int)num].nMA == dwMa1 || this.kunden[(int)num].nMA == dwMa2, false);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
                         cVGOptKunde.tmpZugeteilt = true;
                         dSumMA1 += cVGOptKunde.tmpVal;
-                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa1), false);
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1), false);
                     }
                     else
                     {
-                        if (!this.poptcontrol.DarfZuordnenZu(num, dwMa1))
+                        if (!this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1))
                         {
                             TraceHelper.Assert(cVGOptKunde.tmpDwOldMA == dwMa2, false);
-                            TraceHelper.Assert(this.kunden[(int)num].nMA == dwMa1 || this.kunden[(int)num].nMA == dwMa2, false);
+                            TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
                             cVGOptKunde.tmpZugeteilt = true;
                             dSumMA2 += cVGOptKunde.tmpVal;
-                            TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa2), false);
+                            TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
                         }
                     }
                 }
