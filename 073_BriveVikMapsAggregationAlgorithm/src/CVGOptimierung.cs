@@ -1226,20 +1226,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         private void DoDebugPercCallback(string strText, ref int nTeil, int nGanz)
         {
             nTeil++;
-            int num = nTeil * 100 / nGanz;
-            if (num == CVGOptimierung.nLastCallback)
+            int percent = nTeil * 100 / nGanz;
+            if (percent == CVGOptimierung.nLastCallback)
             {
                 return;
             }
-            string dwMsg = string.Format(strText, num);
+            string dwMsg = string.Format(strText, percent);
             this.poptcontrol.ProgressCallback(dwMsg);
-            CVGOptimierung.nLastCallback = num;
+            CVGOptimierung.nLastCallback = percent;
         }
         private bool IsCurrentSitAllowed()
         {
-            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                if (!this.IsCurrentSitAllowed(num))
+                if (!this.IsCurrentSitAllowed(dwStandort))
                 {
                     return false;
                 }
@@ -1252,10 +1252,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private bool IsCurrentSitAllowed(uint dwStandort)
         {
-            List<uint> list = this.standorte[(int)dwStandort].seineKunden;
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            List<uint> standortKunden = this.standorte[(int)dwStandort].seineKunden;
+            for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
             {
-                uint index = list[i];
+                uint index = standortKunden[i];
                 TraceHelper.Assert(dwStandort == this.GetZuordnung(index), false);
                 if (!this.poptcontrol.DarfZuordnenZu(index, dwStandort))
                 {
@@ -1271,9 +1271,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return;
             }
             OptimierungTrace.TraceInformation("Standortindizes:");
-            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                OptimierungTrace.TraceInformation(string.Format("{0} = {1}", num, this.poptcontrol.GetStandortBez(num)));
+                OptimierungTrace.TraceInformation(string.Format("{0} = {1}", dwStandort, this.poptcontrol.GetStandortBez(dwStandort)));
             }
         }
         private void TraceCurrentAusgleich()
@@ -1283,9 +1283,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return;
             }
             OptimierungTrace.TraceInformation("Aktueller Ausgleich:");
-            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                OptimierungTrace.TraceInformation(string.Format("{0}: {1} (fest: {2})", this.poptcontrol.GetStandortBez(num), this.standorte[(int)num].dSumme + this.poptcontrol.GetStandortFixKundenWeight(num), this.poptcontrol.GetStandortFixKundenWeight(num)));
+                OptimierungTrace.TraceInformation(string.Format("{0}: {1} (fest: {2})", this.poptcontrol.GetStandortBez(dwStandort), this.standorte[(int)dwStandort].dSumme + this.poptcontrol.GetStandortFixKundenWeight(dwStandort), this.poptcontrol.GetStandortFixKundenWeight(dwStandort)));
             }
         }
         /// <summary>
@@ -1301,17 +1301,17 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private static PointF GetKundenschwerpunkt(IVGOptimierung poptcontrol)
         {
-            float num = 0f;
-            float num2 = 0f;
-            for (uint num3 = 0u; num3 < poptcontrol.GetKundeCount(); num3 += 1u)
+            float sumX = 0f;
+            float sumY = 0f;
+            for (uint dwKunde = 0u; dwKunde < poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                PointF kundePos = poptcontrol.GetKundePos(num3);
-                num += kundePos.X;
-                num2 += kundePos.Y;
+                PointF kundePos = poptcontrol.GetKundePos(dwKunde);
+                sumX += kundePos.X;
+                sumY += kundePos.Y;
             }
-            num /= (float)poptcontrol.GetKundeCount();
-            num2 /= (float)poptcontrol.GetKundeCount();
-            return new PointF(num, num2);
+            sumX /= (float)poptcontrol.GetKundeCount();
+            sumY /= (float)poptcontrol.GetKundeCount();
+            return new PointF(sumX, sumY);
         }
         /// <summary>
         /// Marks every site reachable from dw through the matrix. Already marked sites stop the
@@ -1324,11 +1324,11 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return;
             }
             trans.Add(dw);
-            for (uint num = 0u; num < matrix.GetBaseLength(); num += 1u)
+            for (uint dwNachbar = 0u; dwNachbar < matrix.GetBaseLength(); dwNachbar += 1u)
             {
-                if (matrix.Get(num, dw) && dw != num)
+                if (matrix.Get(dwNachbar, dw) && dw != dwNachbar)
                 {
-                    CVGOptimierung.MarkRek(trans, matrix, num);
+                    CVGOptimierung.MarkRek(trans, matrix, dwNachbar);
                 }
             }
         }
