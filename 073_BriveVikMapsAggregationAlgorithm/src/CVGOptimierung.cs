@@ -304,7 +304,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         private void UpdateAllSummeDist()
         {
             ParallelOptions parallelOptions = new ParallelOptions();
-            Parallel.For(0, (int)this.poptcontrol.GetStandortCount(), parallelOptions, delegate (int dwStandort)
+            Parallel.For(0, this.poptcontrol.GetStandortCount(), parallelOptions, delegate (int dwStandort)
             {
                 PointF standortPos = this.poptcontrol.GetStandortPos((uint)dwStandort);
                 IDistanceCalculationBatchContext distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
@@ -744,7 +744,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         private void CreateVoronoiLikeSit()
         {
             int progressCount = 0;
-            int progressTotal = (int)(this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount());
+            int progressTotal = this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount();
             ParallelOptions parallelOptions = new ParallelOptions();
             this.UpdateSummeDistSuspended++;
             for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
