@@ -477,13 +477,13 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // The balance gain is scaled by total weight times the site count. For example, with
             // total 1000 and 10 sites, an imbalance that falls from 200 to 0 gives 200/1000*10 =
             // 2.
-            if (Math.Abs(this.m_dSumme) > 2.220446049250313E-16)
+            if (Math.Abs(this.m_dSumme) > DBL_EPSILON)
             {
                 prozValue = (oldImbalance - newImbalance) / Math.Abs(this.m_dSumme) * (double)this.poptcontrol.GetStandortCount();
             }
             else
             {
-                if (Math.Abs(oldImbalance) < 2.220446049250313E-16 && Math.Abs(newImbalance) < 2.220446049250313E-16)
+                if (Math.Abs(oldImbalance) < DBL_EPSILON && Math.Abs(newImbalance) < DBL_EPSILON)
                 {
                     prozValue = 0.0;
                 }
@@ -608,7 +608,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                             PointF standortPos = this.poptcontrol.GetStandortPos(dwStandort);
                             // A coordinate of float.MaxValue marks a site without a usable
                             // position, and that site is skipped as a reference.
-                            if (standortPos.X != 3.40282347E+38f && standortPos.Y != 3.40282347E+38f)
+                            if (standortPos.X != float.MaxValue && standortPos.Y != float.MaxValue)
                             {
                                 minDistanz = Math.Min(minDistanz, this.poptcontrol.GetPseudoDistanz(standortPos, kundePos, pseudoDistanceBatchContext));
                             }
@@ -650,7 +650,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             }
             scores = null;
             TraceHelper.Assert(dwBestKunde != uint.MaxValue, false);
-            if (dwBestKunde == 4294967295u)
+            if (dwBestKunde == uint.MaxValue)
             {
                 return CVGOptimierung.GetKundenschwerpunkt(this.poptcontrol);
             }
@@ -784,8 +784,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 });
                 // A site can end up with no customer only when there are more sites than
                 // customers.
-                TraceHelper.Assert(dwGewinner != 4294967295u || this.poptcontrol.GetStandortCount() > this.poptcontrol.GetKundeCount(), false);
-                if (dwGewinner != 4294967295u)
+                TraceHelper.Assert(dwGewinner != uint.MaxValue || this.poptcontrol.GetStandortCount() > this.poptcontrol.GetKundeCount(), false);
+                if (dwGewinner != uint.MaxValue)
                 {
                     this.Zuordnen(dwGewinner, dwStandort, null);
                 }
@@ -817,7 +817,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                             dwGewinner = x.Gewinner;
                         }
                     });
-                    if (dwGewinner != 4294967295u)
+                    if (dwGewinner != uint.MaxValue)
                     {
                         this.Zuordnen(dwKunde, dwGewinner, null);
                     }
@@ -855,7 +855,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                         dwStandort = dwKandidat;
                     }
                 }
-                TraceHelper.Assert(dwStandort != 4294967295u, false);
+                TraceHelper.Assert(dwStandort != uint.MaxValue, false);
                 this.Zuordnen(dwKunde, dwStandort, pseudoDistanceBatchContext);
             }
         }
