@@ -603,8 +603,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                                     }
                                     else
                                     {
-                                        string bNewTUEncountered = AttachStandort(aid, pEbene, doc, freieStandorte);
-                                        if (bNewTUEncountered == null)
+                                        string attachedStandortID = AttachStandort(aid, pEbene, doc, freieStandorte);
+                                        if (attachedStandortID == null)
                                         {
                                             return false;
                                         }
@@ -813,20 +813,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 // Bereits vorhanden Gemeinden werden aggregiert
                 for (int i = 0; i < pVerwendeteGroeber.GetSize(); i++)
                 {
-                    var j2 = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
-                    gebarr[(int)j2] = pColDaten != null ? pColDaten.GetValueForceDouble(j2, pGroeber) : 1;
-                    gebarrAnzahl[(int)j2] = pGroeber.GetAnzahlAreasIn(j2, pEbene);
-                    totVal += gebarr[(int)j2];
+                    var idxGroeber = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
+                    gebarr[(int)idxGroeber] = pColDaten != null ? pColDaten.GetValueForceDouble(idxGroeber, pGroeber) : 1;
+                    gebarrAnzahl[(int)idxGroeber] = pGroeber.GetAnzahlAreasIn(idxGroeber, pEbene);
+                    totVal += gebarr[(int)idxGroeber];
 
                     // A growable coarser area that has no finer area yet gets the first new
                     // district before any balancing is done.
-                    if (pGroeber.CanGrowArea(j2) && gebarrAnzahl[(int)j2] == 0)
+                    if (pGroeber.CanGrowArea(idxGroeber) && gebarrAnzahl[(int)idxGroeber] == 0)
                     {
                         TraceHelper.Assert(dwDiff != 0);
                         if (dwDiff <= 0)
                             break;
-                        newFStead.Add(j2);
-                        gebarrAnzahl[(int)j2]++;
+                        newFStead.Add(idxGroeber);
+                        gebarrAnzahl[(int)idxGroeber]++;
                         dwDiff--;
                     }
                 }
@@ -847,36 +847,36 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 for (; dwDiff != 0; dwDiff--)
                 {
                     double MaxAbweichung = double.MinValue;
-                    uint i3 = uint.MaxValue;
+                    uint idxBestGroeber = uint.MaxValue;
                     for (int i = 0; i < pVerwendeteGroeber.GetSize(); i++)
                     {
-                        uint i2 = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
-                        if (pGroeber.CanGrowArea(i2))
+                        uint idxGroeber = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
+                        if (pGroeber.CanGrowArea(idxGroeber))
                         {
                             // Picks the area whose split brings its per-district value closest to
                             // avg. Example with avg 40: value 100 over one district gives a
                             // deviation of 60. Over two it gives 50, a deviation of 10, so the
                             // gain is 50.
-                            var vorher = gebarr[(int)i2] / gebarrAnzahl[(int)i2];
-                            var nachher = gebarr[(int)i2] / (gebarrAnzahl[(int)i2] + 1);
+                            var vorher = gebarr[(int)idxGroeber] / gebarrAnzahl[(int)idxGroeber];
+                            var nachher = gebarr[(int)idxGroeber] / (gebarrAnzahl[(int)idxGroeber] + 1);
                             var posAend = Math.Abs(vorher - avg) - Math.Abs(nachher - avg);
 
                             if (posAend > MaxAbweichung)
                             {
                                 MaxAbweichung = posAend;
-                                i3 = i2;
+                                idxBestGroeber = idxGroeber;
                             }
                         }
                     }
-                    TraceHelper.Assert(i3 != uint.MaxValue);
+                    TraceHelper.Assert(idxBestGroeber != uint.MaxValue);
                     // No growable area is left, so fewer districts are created than requested.
-                    if (i3 == uint.MaxValue)
+                    if (idxBestGroeber == uint.MaxValue)
                     {
                         break;
                     }
 
-                    newFStead.Add(i3);
-                    gebarrAnzahl[(int)i3]++;
+                    newFStead.Add(idxBestGroeber);
+                    gebarrAnzahl[(int)idxBestGroeber]++;
                 }
 
                 // Zuordnungen generieren
