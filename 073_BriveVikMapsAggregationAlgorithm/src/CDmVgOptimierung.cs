@@ -510,10 +510,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 int n = Int32.MaxValue;
                 for (int i = 0; i < freieStandorte.Count; i++)
                 {
-                    CDMLocation pLoc = (CDMLocation)freieStandorte[i];
+                    CDMLocation pLoc = freieStandorte[i];
                     if (pLoc != null)
                     {
-                        PointF standPt = (PointF)pLoc.GetPosition();
+                        PointF standPt = pLoc.GetPosition();
                         var sq = standPt.SquareDistanceTo(fSPos);
                         if (sq < minSq)
                         {
@@ -526,7 +526,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 // loop below also finds nothing.
                 if (n != Int32.MaxValue)
                 {
-                    CDMLocation pLoc = (CDMLocation)freieStandorte[n];
+                    CDMLocation pLoc = freieStandorte[n];
                     doc.m_AlleStandorte.AssignToDistrict(pLoc, aid, pEbene);
                     freieStandorte.RemoveAt(n);
                     return pLoc.GetID();
@@ -534,7 +534,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             }
             for (int i = 0; i < freieStandorte.Count; i++)
             {
-                CDMLocation pLoc = (CDMLocation)freieStandorte[i];
+                CDMLocation pLoc = freieStandorte[i];
                 if (pLoc != null)
                 {
                     doc.m_AlleStandorte.AssignToDistrict(pLoc, aid, pEbene);
@@ -656,7 +656,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                             TraceHelper.Assert(pLoc != null);
                             if (pLoc != null)
                             {
-                                PointF standPt = (PointF)pLoc.GetPosition();
+                                PointF standPt = pLoc.GetPosition();
                                 uint newT = pGoeber.AreaFromPoint(standPt);
                                 // uint.MaxValue means the point lies in no coarser area, so the
                                 // district keeps its parent.
@@ -804,8 +804,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
                 // Coarser areas not in pVerwendeteGroeber keep the default 1 for value and count.
                 // This also keeps the divisions below from dividing by zero for them.
-                gebarr.SetSize((int)pGroeber.GetAnzahlGebiete(), 1);
-                gebarrAnzahl.SetSize((int)pGroeber.GetAnzahlGebiete(), 1);
+                gebarr.SetSize(pGroeber.GetAnzahlGebiete(), 1);
+                gebarrAnzahl.SetSize(pGroeber.GetAnzahlGebiete(), 1);
 
                 var newFStead = new List<uint>();
 
