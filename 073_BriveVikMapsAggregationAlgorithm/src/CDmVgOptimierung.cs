@@ -1073,8 +1073,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // The seed is static and advances by 2 on each call, so consecutive new districts get
             // different fills.
             var fard = Physical.AggregationStructure.GetDefaultAggregateFill(_repColorSeed += 2);
-            var col = CommonBrush.GetRepresentativeColor(fard);
-            return col;
+            return CommonBrush.GetRepresentativeColor(fard);
         }
     }
 }
