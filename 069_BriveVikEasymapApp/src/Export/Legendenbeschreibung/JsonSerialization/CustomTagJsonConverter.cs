@@ -46,12 +46,12 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 
 			// Any other value is converted only through its XML serialization; otherwise nothing
 			// at all is written for it.
-			if (!(value is IXmlSerializable value2))
+			if (!(value is IXmlSerializable xmlSerializable))
 			{
 				return;
 			}
 
-			JObject jObject = JsonByXmlSerialization.ToJsonObject(value2, serializer, ServiceProvider);
+			JObject jObject = JsonByXmlSerialization.ToJsonObject(xmlSerializable, serializer, ServiceProvider);
 			if (jObject != null)
 			{
 				jObject.WriteTo(writer);
@@ -60,88 +60,88 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 
 		private bool WriteRectElementAppearance(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			RectElementAppearance value2;
+			RectElementAppearance appearance;
 			if (value is RectElementAppearance rea)
 			{
-				value2 = rea;
+				appearance = rea;
 			}
 			else
 			{
 				return false;
 			}
 
-			JObject obj = new JObject();
-			obj.Add(new JProperty("type", GetCustomTagType(typeof(RectElementAppearance))));
+			JObject json = new JObject();
+			json.Add(new JProperty("type", GetCustomTagType(typeof(RectElementAppearance))));
 			// The appearance object itself is passed and resolved as an enum value against the
 			// RectElementAppearance type.
-			obj.Add(new JProperty("geometricFormType", EnumJsonConverter<RectElementAppearance>.ToJValue((object)value2, serializer)));
-			obj.WriteTo(writer);
+			json.Add(new JProperty("geometricFormType", EnumJsonConverter<RectElementAppearance>.ToJValue((object)appearance, serializer)));
+			json.WriteTo(writer);
 			return true;
 		}
 
 		private bool WriteLineStyle(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			EditableLineStyle value2;
-			if (value is EditableLineStyle rea)
+			EditableLineStyle lineStyle;
+			if (value is EditableLineStyle els)
 			{
-				value2 = rea;
+				lineStyle = els;
 			}
 			else
 			{
 				return false;
 			}
 
-			JObject obj = new JObject();
-			obj.Add(new JProperty("type", GetCustomTagType(typeof(EditableLineStyle))));
-			obj.Add(new JProperty("style", EnumJsonConverter<Common.Graphics.GeographicCombinedPenStyle>.ToJValue((object)value2.CombinedPenStyle, serializer)));
-			obj.WriteTo(writer);
+			JObject json = new JObject();
+			json.Add(new JProperty("type", GetCustomTagType(typeof(EditableLineStyle))));
+			json.Add(new JProperty("style", EnumJsonConverter<Common.Graphics.GeographicCombinedPenStyle>.ToJValue((object)lineStyle.CombinedPenStyle, serializer)));
+			json.WriteTo(writer);
 			return true;
 		}
 
 		private bool WriteFontStyle(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			SizelessFont value2;
-			if (value is SizelessFont rea)
+			SizelessFont font;
+			if (value is SizelessFont sf)
 			{
-				value2 = rea;
+				font = sf;
 			}
 			else
 			{
 				return false;
 			}
 
-			JObject obj = new JObject();
-			obj.Add(new JProperty("type", GetCustomTagType(typeof(SizelessFont))));
+			JObject json = new JObject();
+			json.Add(new JProperty("type", GetCustomTagType(typeof(SizelessFont))));
 			// AddFirst puts fontStyle, then fontName, ahead of type in the written order.
-			obj.AddFirst(new JProperty("fontName", new JValue(value2.FontName)));
-			obj.AddFirst(new JProperty("fontStyle", new JValue(JsonWriterHelper.FormatForJson(value2.FontStyle.ToString(), serializer))));
-			obj.WriteTo(writer);
+			json.AddFirst(new JProperty("fontName", new JValue(font.FontName)));
+			json.AddFirst(new JProperty("fontStyle", new JValue(JsonWriterHelper.FormatForJson(font.FontStyle.ToString(), serializer))));
+			json.WriteTo(writer);
 			return true;
 		}
 
 		private bool WriteTransparentImage(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			TransparentImage value2;
-			if (value is TransparentImage rea)
+			TransparentImage image;
+			if (value is TransparentImage ti)
 			{
-				value2 = rea;
+				image = ti;
 			}
 			else
 			{
 				return false;
 			}
 
-			JObject obj = new JObject();
-			obj.Add(new JProperty("type", GetCustomTagType(typeof(TransparentImage))));
-			obj.Add(new JProperty("filename", new JValue(value2.FileName)));
-			obj.Add(new JProperty("colorizeMode", EnumJsonConverter<ColorizeMode>.ToJValue(value2.ColorizeMode, serializer)));
+			JObject json = new JObject();
+			json.Add(new JProperty("type", GetCustomTagType(typeof(TransparentImage))));
+			json.Add(new JProperty("filename", new JValue(image.FileName)));
+			json.Add(new JProperty("colorizeMode", EnumJsonConverter<ColorizeMode>.ToJValue(image.ColorizeMode, serializer)));
 			// The image is embedded as a data URI only when an image source is present.
-			if (value2.GetImage != null)
+			if (image.GetImage != null)
 			{
-				obj.Add("image", ImageSerialization.GetImagePropertyContent(value2.GetImage));
+				json.Add("image", ImageSerialization.GetImagePropertyContent(image.GetImage));
 			}
 
-			obj.WriteTo(writer);
+			json.WriteTo(writer);
 			return true;
 		}
 
