@@ -74,7 +74,7 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 			json.Add(new JProperty("type", GetCustomTagType(typeof(RectElementAppearance))));
 			// The appearance object itself is passed and resolved as an enum value against the
 			// RectElementAppearance type.
-			json.Add(new JProperty("geometricFormType", EnumJsonConverter<RectElementAppearance>.ToJValue((object)appearance, serializer)));
+			json.Add(new JProperty("geometricFormType", EnumJsonConverter<RectElementAppearance>.ToJValue(appearance, serializer)));
 			json.WriteTo(writer);
 			return true;
 		}
@@ -93,7 +93,7 @@ namespace BriveVik.Easymap.App.Export.Legendenbeschreibung.JsonSerialization
 
 			JObject json = new JObject();
 			json.Add(new JProperty("type", GetCustomTagType(typeof(EditableLineStyle))));
-			json.Add(new JProperty("style", EnumJsonConverter<Common.Graphics.GeographicCombinedPenStyle>.ToJValue((object)lineStyle.CombinedPenStyle, serializer)));
+			json.Add(new JProperty("style", EnumJsonConverter<Common.Graphics.GeographicCombinedPenStyle>.ToJValue(lineStyle.CombinedPenStyle, serializer)));
 			json.WriteTo(writer);
 			return true;
 		}
