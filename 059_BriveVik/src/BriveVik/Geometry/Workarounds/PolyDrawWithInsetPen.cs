@@ -15,31 +15,31 @@ namespace BriveVik.Geometry.Workarounds
         {
             // The result is true exactly when the target is not a metafile, and it is passed as
             // the inset-pen support flag.
-            bool bMetaFile = !g.IsMetafileGraphics();
-            PolyDrawWithInsetPen.DrawPolygon(g, pPen, pp, bMetaFile);
+            bool bDeviceSupportsInsetPens = !g.IsMetafileGraphics();
+            PolyDrawWithInsetPen.DrawPolygon(g, pPen, pp, bDeviceSupportsInsetPens);
         }
 
         [System.ComponentModel.Description("Zeichnet das Polygon pp mit dem Pen pPen in das Grafikobjekt g. Alle GDI-Fehler im Zusammenhang damit werden in dieser Routine umgangen")]
         public static void DrawPolygon(IGraphics g, Pen pPen, PolyPolygonF pp, [MarshalAs(UnmanagedType.U1)] bool bDeviceSupportsInsetPens)
         {
-            Matrix matrix = g.Transform;
+            Matrix savedTransform = g.Transform;
             // Drawing happens in device coordinates under an identity transform. The saved
             // transform is restored after the try block, even when an exception is caught.
             g.Transform = new Matrix();
             try
             {
-                Pen pen1 = (Pen)pPen.Clone();
+                Pen devicePen = (Pen)pPen.Clone();
                 // The pen width is scaled only by the absolute x scale factor of the saved
                 // transform. For example, a scale of 2 turns a width of 3 into 6.
-                float num = (float)Math.Abs((double)matrix.Elements[0]);
-                pen1.Width = (float)((double)pen1.Width * (double)num);
-                PolyPolygonF polyPolygonF1 = PolyPolygonF.Transform(pp, matrix);
-                PolyPolygonF polyPolygonF2 = polyPolygonF1;
-                PolyPolygonF polyPolygonF3 = null;
+                float scaleX = (float)Math.Abs((double)savedTransform.Elements[0]);
+                devicePen.Width = (float)((double)devicePen.Width * (double)scaleX);
+                PolyPolygonF devicePolygon = PolyPolygonF.Transform(pp, savedTransform);
+                PolyPolygonF devicePolygonAlias = devicePolygon;
+                PolyPolygonF clippedPolygon = null;
                 if (pPen.PenType != PenType.SolidColor)
                 {
-                    RectangleF boundingBox = polyPolygonF1.BoundingBox;
-                    pen1.Brush = BrushWrapper.wrap(g, pen1.Brush, boundingBox);
+                    RectangleF boundingBox = devicePolygon.BoundingBox;
+                    devicePen.Brush = BrushWrapper.wrap(g, devicePen.Brush, boundingBox);
                 }
                 if (g.Clip != null && !g.Clip.IsInfinite(g))
                 {
@@ -48,68 +48,68 @@ namespace BriveVik.Geometry.Workarounds
                     // of 10,10 with size 100x50 and width 2 become 8,8 with size 104x54.
                     RectangleF bounds = g.Clip.GetBounds(g);
                     double x = (double)bounds.X;
-                    bounds.X = (float)(x - (double)pen1.Width);
-                    double y1 = (double)bounds.Y;
-                    bounds.Y = (float)(y1 - (double)pen1.Width);
-                    double num2 = (double)pen1.Width * 2.0;
-                    bounds.Width = (float)((double)bounds.Width + num2);
-                    double y2 = (double)pen1.Width * 2.0;
-                    bounds.Height = (float)((double)bounds.Height + y2);
-                    polyPolygonF3 = PolyPolygonF.Intersection(polyPolygonF1, bounds);
+                    bounds.X = (float)(x - (double)devicePen.Width);
+                    double y = (double)bounds.Y;
+                    bounds.Y = (float)(y - (double)devicePen.Width);
+                    double widthGrowth = (double)devicePen.Width * 2.0;
+                    bounds.Width = (float)((double)bounds.Width + widthGrowth);
+                    double heightGrowth = (double)devicePen.Width * 2.0;
+                    bounds.Height = (float)((double)bounds.Height + heightGrowth);
+                    clippedPolygon = PolyPolygonF.Intersection(devicePolygon, bounds);
                 }
                 else
-                    polyPolygonF3 = polyPolygonF1;
-                int shellCount = polyPolygonF3.ShellCount;
+                    clippedPolygon = devicePolygon;
+                int shellCount = clippedPolygon.ShellCount;
                 for (int index = 0; index < shellCount; ++index)
                 {
-                    PolyPolygonF polyPolygonF4 = polyPolygonF3[index];
+                    PolyPolygonF shell = clippedPolygon[index];
                     // Null or empty shells are skipped.
-                    if (polyPolygonF4 != null && !polyPolygonF4.IsEmpty)
+                    if (shell != null && !shell.IsEmpty)
                     {
                         // If a shell is narrower or lower than twice the pen width, the inset
                         // stroke would overlap itself, so the shell is filled with the pen brush
                         // instead.
-                        bool flag = pen1.Brush != null
-                            && ((double)polyPolygonF4.BoundingBox.Width < (double)pen1.Width * 2.0
-                                || (double)polyPolygonF4.BoundingBox.Height < (double)pen1.Width * 2.0);
-                        IGraphicsPath igraphicsPath = null;
+                        bool fillShell = devicePen.Brush != null
+                            && ((double)shell.BoundingBox.Width < (double)devicePen.Width * 2.0
+                                || (double)shell.BoundingBox.Height < (double)devicePen.Width * 2.0);
+                        IGraphicsPath shellPath = null;
                         // A direct inset-pen draw is used only for single-polygon shells on
                         // devices that support it. Other shells go through a path.
-                        if (polyPolygonF4.PolygonCount == 1 && bDeviceSupportsInsetPens)
+                        if (shell.PolygonCount == 1 && bDeviceSupportsInsetPens)
                         {
-                            if (flag)
-                                IGraphicsExtensions.FillPolygon(g, pen1.Brush, polyPolygonF4.BiggestPolygon.Points);
+                            if (fillShell)
+                                IGraphicsExtensions.FillPolygon(g, devicePen.Brush, shell.BiggestPolygon.Points);
                             else
-                                g.DrawPolygon(pen1, polyPolygonF4.BiggestPolygon.Points);
+                                g.DrawPolygon(devicePen, shell.BiggestPolygon.Points);
                         }
                         else
                         {
-                            igraphicsPath = polyPolygonF4.GetPath(((IHasDrawingFactory)g).DrawingFactory);
+                            shellPath = shell.GetPath(((IHasDrawingFactory)g).DrawingFactory);
                             if (!bDeviceSupportsInsetPens)
                             {
                                 // Without inset pen support, the path is replaced by the outline
                                 // of the stroke, and that outline is filled.
-                                igraphicsPath.Widen(new WidenArgs(pen1, null, 0.666666686f));
-                                flag = true;
+                                shellPath.Widen(new WidenArgs(devicePen, null, 0.666666686f));
+                                fillShell = true;
                             }
-                            if (flag)
-                                g.FillPath(pen1.Brush, igraphicsPath);
+                            if (fillShell)
+                                g.FillPath(devicePen.Brush, shellPath);
                             else
-                                g.DrawPath(pen1, igraphicsPath);
-                            igraphicsPath?.Dispose();
-                            igraphicsPath = null;
+                                g.DrawPath(devicePen, shellPath);
+                            shellPath?.Dispose();
+                            shellPath = null;
                         }
                     }
                 }
-                polyPolygonF3?.Dispose();
-                polyPolygonF2?.Dispose();
-                polyPolygonF1?.Dispose();
-                pen1.Dispose();
+                clippedPolygon?.Dispose();
+                devicePolygonAlias?.Dispose();
+                devicePolygon?.Dispose();
+                devicePen.Dispose();
             }
             catch (Exception)
             {
             }
-            g.Transform = matrix;
+            g.Transform = savedTransform;
         }
     }
 }
