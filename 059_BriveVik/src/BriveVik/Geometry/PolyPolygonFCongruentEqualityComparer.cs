@@ -29,13 +29,13 @@ namespace BriveVik.Geometry
         /// </summary>
         public virtual bool Equals(PolyPolygonF p1, PolyPolygonF p2)
         {
-            bool flag0;
+            bool areEqual;
             if ((p1 == null))
             {
                 if ((p2 != null))
-                    flag0 = false;
+                    areEqual = false;
                 else
-                    flag0 = true;
+                    areEqual = true;
             }
             else
             {
@@ -66,9 +66,9 @@ namespace BriveVik.Geometry
                     }
                     return true;
                 }
-                flag0 = false;
+                areEqual = false;
             }
-            return flag0;
+            return areEqual;
         }
         /// <summary>
         /// XOR of the point hashes does not depend on order, so it matches the sorted comparison in
