@@ -81,28 +81,28 @@ namespace BriveVik.ColorManagement
         {
             // fPercentColor1 is on a 0 to 100 scale; 25 becomes 0.25, so color1 weighs 25% and
             // color2 75%.
-            float fPercentColor2 = fPercentColor1 / 100;   //convert to [0, 1]
-            float fInversePercentColor2 = 1 - fPercentColor2;
+            float fFractionColor1 = fPercentColor1 / 100;   //convert to [0, 1]
+            float fFractionColor2 = 1 - fFractionColor1;
 
             // Values outside 0 to 100 throw, and the check comes before any channel is computed.
-            if (fPercentColor2 < 0 || fPercentColor2 > 1)
+            if (fFractionColor1 < 0 || fFractionColor1 > 1)
             {
                 throw new ArgumentOutOfRangeException("fPercentColor1");
             }
-            double c1R = (uint)color1.R * (double)fPercentColor2;
-            double c2R = (uint)color2.R * (double)fInversePercentColor2;
+            double c1R = (uint)color1.R * (double)fFractionColor1;
+            double c2R = (uint)color2.R * (double)fFractionColor2;
             float r = (float)(c1R + c2R);
 
-            double c1G = (uint)color1.G * (double)fPercentColor2;
-            double c2G = (uint)color2.G * (double)fInversePercentColor2;
+            double c1G = (uint)color1.G * (double)fFractionColor1;
+            double c2G = (uint)color2.G * (double)fFractionColor2;
             float g = (float)(c1G + c2G);
 
-            double c1B = (uint)color1.B * (double)fPercentColor2;
-            double c2B = (uint)color2.B * (double)fInversePercentColor2;
+            double c1B = (uint)color1.B * (double)fFractionColor1;
+            double c2B = (uint)color2.B * (double)fFractionColor2;
             float b = (float)(c1B + c2B);
 
-            double c1A = (uint)color1.A * (double)fPercentColor2;
-            double c2A = (uint)color2.A * (double)fInversePercentColor2;
+            double c1A = (uint)color1.A * (double)fFractionColor1;
+            double c2A = (uint)color2.A * (double)fFractionColor2;
             float a = (float)(c1A + c2A);
 
             // Casting truncates toward zero, so mixing 255 and 0 at 50% gives 127.
@@ -171,7 +171,7 @@ namespace BriveVik.ColorManagement
         {
             float b = c.GetBrightness();
 
-            Color temp;
+            Color extremized;
 
             // A negative amount reverses direction: colors move toward the 50% center instead of
             // away from it.
@@ -180,26 +180,26 @@ namespace BriveVik.ColorManagement
                 if (b > 0.5f) //if the brightness is greater than 50%
                 {
                     // The amount is negated so Light and Dark always receive a non-negative value.
-                    temp = Light(c, -percentDecimal);
+                    extremized = Light(c, -percentDecimal);
                 }
                 else
                 {
-                    temp = Dark(c, -percentDecimal);
+                    extremized = Dark(c, -percentDecimal);
                 }
             }
             else
             {
                 if (b > 0.5f) //if the brightness is greater than 50%
                 {
-                    temp = Dark(c, percentDecimal);
+                    extremized = Dark(c, percentDecimal);
                 }
                 else
                 {
-                    temp = Light(c, percentDecimal);
+                    extremized = Light(c, percentDecimal);
                 }
             }
 
-            return temp;
+            return extremized;
 
         }
 
@@ -210,19 +210,19 @@ namespace BriveVik.ColorManagement
         /// <returns>A color either lighter or darker as conditions specify.</returns>
         public static Color Extremize(Color c)
         {
-            Color temp;
+            Color extremized;
 
             // Brightness exactly 0.5 counts as dark and is lightened.
             if (c.GetBrightness() > 0.5f) //if the brightness is greater than 50%
             {
-                temp = Dark(c, 20);
+                extremized = Dark(c, 20);
             }
             else
             {
-                temp = Light(c, 20);
+                extremized = Light(c, 20);
             }
 
-            return temp;
+            return extremized;
         }
     }
 }
