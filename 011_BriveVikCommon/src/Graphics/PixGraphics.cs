@@ -29,12 +29,12 @@ namespace BriveVik.Common.Graphics {
                 float prevWidth = p.Width;
 
                 pts = prev.TransformPointsCopy(pts);
-                Point[] pts1;
+                Point[] pixelPoints;
 
-                pts1 = RemoveDuplicatesAndMakeInts(pts);
+                pixelPoints = RemoveDuplicatesAndMakeInts(pts);
                 // After duplicates are removed, one point or none is not a line, so nothing is
                 // drawn.
-                if(pts1.Length <= 1)
+                if(pixelPoints.Length <= 1)
                     return;
                 IGraphicsStateEx gse = GraphicsStateHelper.SaveTransform(g);
                 try {
@@ -45,7 +45,7 @@ namespace BriveVik.Common.Graphics {
                     // Points are already in device space, so the transform must be identity while
                     // drawing or it would be applied twice.
                     g.ResetTransform();
-                    g.DrawLines(p, pts1);
+                    g.DrawLines(p, pixelPoints);
                 }
                 finally {
                     GraphicsStateHelper.RestoreTransform(g, gse);
@@ -144,30 +144,30 @@ namespace BriveVik.Common.Graphics {
             // A null pen still gets a placeholder width, so the restore in the finally block has a
             // value to use.
             float penWidth = p == null ? 1 : p.Width;
-            PointF[] pts0 = prev.TransformPointsCopy(pts);
+            PointF[] devicePoints = prev.TransformPointsCopy(pts);
 
             // The bounds go into device space as well, because the brush is prepared against
             // device coordinates.
             bounds = bounds.TransformRect(prev);
 
 
-            Point[] pts1;
-            pts1 = RemoveDuplicatesAndMakeInts(pts0);
+            Point[] pixelPoints;
+            pixelPoints = RemoveDuplicatesAndMakeInts(devicePoints);
 
             IGraphicsStateEx gse = GraphicsStateHelper.SaveTransform(g);
             try {
                 g.ResetTransform();
                 // At least two distinct pixel points are needed before anything is filled or
                 // outlined.
-                if(b != null && pts1.Length >= 2) {
+                if(b != null && pixelPoints.Length >= 2) {
                     using(var pib = new PrepareBrushInplaceScope(b)) {
                         pib.PrepareForDrawing(g, bounds);
-                        g.FillPolygon(pib.Brush, pts1);
+                        g.FillPolygon(pib.Brush, pixelPoints);
                     }
                 }
-                if(p != null && p != Pens.Transparent && pts1.Length >= 2) {
+                if(p != null && p != Pens.Transparent && pixelPoints.Length >= 2) {
                     p.Width = prev.TransformSize(p.Width);
-                    g.DrawPolygon(p, pts1);
+                    g.DrawPolygon(p, pixelPoints);
                 }
                 return;
             }
@@ -209,10 +209,10 @@ namespace BriveVik.Common.Graphics {
         public static void PaintRectangular(IGraphics g, Brush b, Pen p, RectangleF frt, Action<Pen, Rectangle> drawingFunc, Action<Brush, Rectangle> fillFunc) {
             Matrix prev = g.Transform;
             SizeF size = frt.Size.TransformSize(prev);
-            PointF pf = prev.TransformPoint(frt.GetCenter());
+            PointF deviceCenter = prev.TransformPoint(frt.GetCenter());
             // Example: centre (10,10) and size 4x2 give the float rectangle (8,9,4,2) before it is
             // turned into a pixel rectangle.
-            Rectangle rect = new RectangleF(pf.X - size.Width / 2, pf.Y - size.Height / 2, size.Width, size.Height).ToRectangle();
+            Rectangle rect = new RectangleF(deviceCenter.X - size.Width / 2, deviceCenter.Y - size.Height / 2, size.Width, size.Height).ToRectangle();
             float penWidth = p == null ? 1 : p.Width;
             IGraphicsStateEx gse = GraphicsStateHelper.SaveTransform(g);
             try {
@@ -220,20 +220,20 @@ namespace BriveVik.Common.Graphics {
 
                 // The rectangle is copied before clipping, so the brush is prepared for the full
                 // shape and gradients do not shift when the shape is cut.
-                var rr = rect;
-                Rectangle rr2 = g.ClipBounds.ToRectangle();
+                var fullRect = rect;
+                Rectangle grownClip = g.ClipBounds.ToRectangle();
                 // Margin per side: the clip is grown by 50 pixels plus twice the pen width, so the
                 // cut edges stay outside the visible area.
                 int penPerSide = p == null ? 1 : 2 * (int)p.Width;
                 // man beachte, hierdurch wird verhindert, dass sehr große Formen gezeichnet werden.
-                rr2 = Rectangle.Inflate(rr2, 50 + penPerSide, 50 + penPerSide);
+                grownClip = Rectangle.Inflate(grownClip, 50 + penPerSide, 50 + penPerSide);
                 // For rectangles, rect can become empty here when the shape lies fully outside the grown clip;
                 // ellipses keep their full rectangle, since cutting it would change the curve.
                 if(!drawingFunc.Equals((Action<Pen, Rectangle>)g.DrawEllipse))
-                    rect.Intersect(rr2);
+                    rect.Intersect(grownClip);
                 if(b != null) {
                     using(var pib = new PrepareBrushInplaceScope(b)) {
-                        pib.PrepareForDrawing(g, rr);
+                        pib.PrepareForDrawing(g, fullRect);
                         fillFunc(pib.Brush, rect);
                     }
                 }
@@ -278,13 +278,13 @@ namespace BriveVik.Common.Graphics {
             IGraphicsPath gp = g.DrawingFactory.CreateGraphicsPath();
 
             foreach(PointF[] pts in ptsSet) {
-                PointF[] pts0 = prev.TransformPointsCopy(pts);
-                Point[] pts1;
-                pts1 = RemoveDuplicatesAndMakeInts(pts0);
+                PointF[] devicePoints = prev.TransformPointsCopy(pts);
+                Point[] pixelPoints;
+                pixelPoints = RemoveDuplicatesAndMakeInts(devicePoints);
                 // Polygons that have fewer than three distinct pixel points after snapping are
                 // left out.
-                if(pts1.Length >= 3)
-                    gp.AddPolygon(Array.ConvertAll(pts1, pt => (PointF)pt));
+                if(pixelPoints.Length >= 3)
+                    gp.AddPolygon(Array.ConvertAll(pixelPoints, pt => (PointF)pt));
             }
 
             bounds = bounds.TransformRect(prev);
@@ -344,8 +344,8 @@ namespace BriveVik.Common.Graphics {
             Matrix prev = g.Transform;
 
             // The path is cloned so the caller's path keeps its own coordinates.
-            IGraphicsPath gp2 = (IGraphicsPath)gp.Clone();
-            gp2.Transform(prev);
+            IGraphicsPath devicePath = (IGraphicsPath)gp.Clone();
+            devicePath.Transform(prev);
 
 
             float penWidth = p == null ? 1 : p.Width;
@@ -358,16 +358,16 @@ namespace BriveVik.Common.Graphics {
                         // The brush is prepared for the graphics first and then for the
                         // transformed path.
                         pib.PrepareForDrawing(g);
-                        pib.PrepareForDrawing(gp2);
-                        g.FillPath(pib.Brush, gp2);
+                        pib.PrepareForDrawing(devicePath);
+                        g.FillPath(pib.Brush, devicePath);
                     }
                 }
                 if(p != null && p != Pens.Transparent) {
                     p.Width = prev.TransformSize(p.Width);
-                    g.DrawPath(p, gp2);
+                    g.DrawPath(p, devicePath);
                 } else if(PaintSaum(b)) {
-                    using(Pen p3 = new Pen(b, 0)) {
-                        g.DrawPath(p3, gp2);
+                    using(Pen edgePen = new Pen(b, 0)) {
+                        g.DrawPath(edgePen, devicePath);
                     }
                 }
                 return;
@@ -387,7 +387,7 @@ namespace BriveVik.Common.Graphics {
                 if(p != null && p != Pens.Transparent) {
                     p.Width = penWidth;
                 }
-                gp2.Dispose();
+                devicePath.Dispose();
             }
         }
         /// <summary>
@@ -399,13 +399,13 @@ namespace BriveVik.Common.Graphics {
             int iRet = 0;
             for(int i = 0; i < pts.Length; i++) {
                 // so werden die Punkte übertragen:
-                Point pt1 = Point.Ceiling(pts[i]);
+                Point pixelPoint = Point.Ceiling(pts[i]);
                 if(iRet > 0) {
-                    if(pt1.X == retVal[iRet - 1].X)
-                        if(pt1.Y == retVal[iRet - 1].Y)
+                    if(pixelPoint.X == retVal[iRet - 1].X)
+                        if(pixelPoint.Y == retVal[iRet - 1].Y)
                             continue;
                 }
-                retVal.Add(pt1);
+                retVal.Add(pixelPoint);
                 iRet++;
             }
 
