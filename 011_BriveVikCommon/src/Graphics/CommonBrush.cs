@@ -439,18 +439,18 @@ namespace BriveVik.Common.Graphics
 
         public static Brush PrepareForDrawing(Brush b, IGraphics g)
         {
-            Brush b2 = PrepareForDrawing(b, g.Transform);
-            Brush b3 = PrepareForDrawingOnDevice(b2, new SizeF(g.DpiX, g.DpiY));
-            if (b3 != b2 && b2 != b)
-                b2.Dispose();
-            return b3;
+            Brush transformedBrush = PrepareForDrawing(b, g.Transform);
+            Brush deviceBrush = PrepareForDrawingOnDevice(transformedBrush, new SizeF(g.DpiX, g.DpiY));
+            if (deviceBrush != transformedBrush && transformedBrush != b)
+                transformedBrush.Dispose();
+            return deviceBrush;
         }
 
         public static IBrushState PrepareForDrawingInplace(Brush b, IGraphics g)
         {
-            IBrushState b2 = PrepareForDrawingInplace(b, g.Transform);
-            b2 = PrepareForDrawingOnDeviceInplace(b2, new SizeF(g.DpiX, g.DpiY));
-            return b2;
+            IBrushState brushState = PrepareForDrawingInplace(b, g.Transform);
+            brushState = PrepareForDrawingOnDeviceInplace(brushState, new SizeF(g.DpiX, g.DpiY));
+            return brushState;
         }
 
         internal static void CorrectTextureBrushOffset(TextureBrush b, Matrix m)
