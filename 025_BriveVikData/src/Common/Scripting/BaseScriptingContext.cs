@@ -1213,9 +1213,9 @@ namespace BriveVik.Data.Common.Scripting
 
 		public DateTime? DateAdd (double? value, string sDate, int? type)
 		{
-			DateTime? dt1 = CDateTime (sDate);
+			DateTime? parsedDate = CDateTime (sDate);
 
-			return DateAdd (value, dt1, type);
+			return DateAdd (value, parsedDate, type);
 		}
 
 		[CategoryRes ("Cat_Date")]
@@ -1901,10 +1901,10 @@ namespace BriveVik.Data.Common.Scripting
 		[SyntaxParamEn ("PadLeft({0}, «count»)")]
 		public string PadLeft (string val, double? num)
 		{
-			int num_ = ToInt (num);
+			int width = ToInt (num);
 			// Builds an alignment item such as "{0,5}". A positive width pads on the left, and the
 			// sign of the argument is ignored.
-			return string.Format (string.Format ("{{0,{0}}}", Math.Abs (num_)), val);
+			return string.Format (string.Format ("{{0,{0}}}", Math.Abs (width)), val);
 		}
 
 		public string LinksAuffüllen (string val, double? num)
@@ -1920,10 +1920,10 @@ namespace BriveVik.Data.Common.Scripting
 		[SyntaxParamEn ("PadRight({0}, «count»)")]
 		public string PadRight (string val, double? num)
 		{
-			int num_ = ToInt (num);
+			int width = ToInt (num);
 			// A negative alignment such as "{0,-5}" pads on the right. Text already longer than
 			// the width is not cut.
-			return string.Format (string.Format ("{{0,{0}}}", Math.Abs (num_) * -1), val);
+			return string.Format (string.Format ("{{0,{0}}}", Math.Abs (width) * -1), val);
 		}
 
 		public string RechtsAuffüllen (string val, double? num)
@@ -1934,11 +1934,11 @@ namespace BriveVik.Data.Common.Scripting
 		public string Split (string val, char delimiter, double? index)
 		{
 			if (string.IsNullOrEmpty (val)) return string.Empty;
-			int num = ToInt (index);
+			int partIndex = ToInt (index);
 			// The index is zero-based. An index past the last part gives an empty text.
 			string[] values = val.Split (delimiter);
-			if (values.Length > num)
-				return values [num];
+			if (values.Length > partIndex)
+				return values [partIndex];
 
 			return string.Empty;
 		}
