@@ -215,14 +215,14 @@ namespace BriveVik.Data.Common
 		protected virtual void AttachInnerList(IList list)
 		{
 			{
-				IBindingList list2 = list as IBindingList;
-				if (list2 != null)
-					list2.ListChanged += OnInnerListChanged;
+				IBindingList bindingList = list as IBindingList;
+				if (bindingList != null)
+					bindingList.ListChanged += OnInnerListChanged;
 			}
 			{
-				IExtendedBindingList list2 = list as IExtendedBindingList;
-				if (list2 != null)
-					list2.ExtendedListChanged += OnInnerListExtendedChanged;
+				IExtendedBindingList extendedBindingList = list as IExtendedBindingList;
+				if (extendedBindingList != null)
+					extendedBindingList.ExtendedListChanged += OnInnerListExtendedChanged;
 			}
 		}
 
@@ -232,14 +232,14 @@ namespace BriveVik.Data.Common
 		protected virtual void DetachInnerList(IList list)
 		{
 			{
-				IBindingList list2 = list as IBindingList;
-				if (list2 != null)
-					list2.ListChanged -= OnInnerListChanged;
+				IBindingList bindingList = list as IBindingList;
+				if (bindingList != null)
+					bindingList.ListChanged -= OnInnerListChanged;
 			}
 			{
-				IExtendedBindingList list2 = list as IExtendedBindingList;
-				if (list2 != null)
-					list2.ExtendedListChanged -= OnInnerListExtendedChanged;
+				IExtendedBindingList extendedBindingList = list as IExtendedBindingList;
+				if (extendedBindingList != null)
+					extendedBindingList.ExtendedListChanged -= OnInnerListExtendedChanged;
 			}
 		}
 		#endregion
@@ -277,20 +277,20 @@ namespace BriveVik.Data.Common
 			// When the inner list handles batch updates itself, the begin event is expected to
 			// come back through OnInnerListExtendedChanged, so it is not raised here a second
 			// time.
-			IExtendedBindingListHandler i = InnerList as IExtendedBindingListHandler;
-			if (i != null)
+			IExtendedBindingListHandler batchUpdateHandler = InnerList as IExtendedBindingListHandler;
+			if (batchUpdateHandler != null)
 			{
-				i.HandleBeginBatchUpdate();
+				batchUpdateHandler.HandleBeginBatchUpdate();
 				return;
 			}
 			OnBeginDataBatchUpdate(this, new ExtendedListChangedEventArgs(ExtendedListChangedType.BeginBatchUpdate));
 		}
 		protected override void InternalEndDataBatchUpdate()
 		{
-			IExtendedBindingListHandler i = InnerList as IExtendedBindingListHandler;
-			if (i != null)
+			IExtendedBindingListHandler batchUpdateHandler = InnerList as IExtendedBindingListHandler;
+			if (batchUpdateHandler != null)
 			{
-				i.HandleEndBatchUpdate();
+				batchUpdateHandler.HandleEndBatchUpdate();
 				return;
 			}
 			OnEndDataBatchUpdate(this, new ExtendedListChangedEventArgs(ExtendedListChangedType.EndBatchUpdate));
