@@ -70,9 +70,9 @@ namespace BriveVik.Easymap.Controls.GridControl
 				{
 					// Throws when the filter text cannot be converted to the cell's type; the
 					// catch then falls back to comparing strings.
-					object	temp = Convert.ChangeType(m_sValue, obj1.GetType());
+					object	convertedValue = Convert.ChangeType(m_sValue, obj1.GetType());
 
-					comp = ((IComparable)obj1).CompareTo(temp);
+					comp = ((IComparable)obj1).CompareTo(convertedValue);
 				}
 				else
 					fComp = true;
