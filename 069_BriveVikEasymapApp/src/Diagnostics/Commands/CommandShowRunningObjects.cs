@@ -321,11 +321,11 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
       /// </summary>
       static string _SafeGetObjCaption(EMDocument doc, string name)
       {
-        var x = doc.FindNamedObject(name);
-        if (x == null)
+        var namedObject = doc.FindNamedObject(name);
+        if (namedObject == null)
           return "[null]";
         else
-          return string.Format("{0} (Name={1})", x.Caption, x.Name);
+          return string.Format("{0} (Name={1})", namedObject.Caption, namedObject.Name);
       }
 
       [LTProperty("Anmerkungen", Order = 7)]
@@ -432,15 +432,15 @@ namespace BriveVik.Easymap.App.Diagnostics.Commands
           var binding = m_object as DataBinding.BaseDataBinder;
           if (binding != null)
           {
-            var obj1 = m_doc.FindNamedObject(binding.BindFrom);
-            var obj2 = m_doc.FindNamedObject(binding.BindTo);
+            var bindFromObject = m_doc.FindNamedObject(binding.BindFrom);
+            var bindToObject = m_doc.FindNamedObject(binding.BindTo);
 
             // The BindFrom end is checked first, so when both ends are gone only the BindFrom
             // problem is shown. Bindings that are not a BaseDataBinder show no problem text.
-            if (binding.BindFrom != null && obj1.IsNullOrDeleted())
+            if (binding.BindFrom != null && bindFromObject.IsNullOrDeleted())
               return "Objekt im BindFrom existiert nicht mehr";
 
-            if (binding.BindTo != null && obj2.IsNullOrDeleted())
+            if (binding.BindTo != null && bindToObject.IsNullOrDeleted())
               return "Objekt im BindTo existiert nicht mehr";
           }
 
