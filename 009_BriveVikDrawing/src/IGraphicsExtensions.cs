@@ -851,11 +851,11 @@ public static class IGraphicsExtensions
 
         private static void InternalEnumerateMetafile(this IGraphics graphics, IMetafile metafile, Point[] destPoints, Rectangle srcRect, GraphicsUnit unit, EnumerateMetafileProc callback, IntPtr callbackData, ImageAttributes imageAttr)
         {
-            var g2 = graphics as IIntegerGraphics;
+            var intGraphics = graphics as IIntegerGraphics;
             // Renderers without integer support get float copies of the points and rectangle. The
             // call then goes through the public float overload, which leads to the
             // nullable-argument helper.
-            if (g2 == null)
+            if (intGraphics == null)
             {
                 EnumerateMetafile(graphics, metafile, F(destPoints), F(srcRect), unit, callback, callbackData, imageAttr);
                 return;
@@ -872,7 +872,7 @@ public static class IGraphicsExtensions
             emArgs.CallbackData = callbackData;
             emArgs.ImageAttributes = imageAttr;
 
-            g2.EnumerateMetafile(metafile, emArgs);
+            intGraphics.EnumerateMetafile(metafile, emArgs);
         }
 
         public static void FillClosedCurve(this IGraphics graphics, Brush brush, Point[] points)
