@@ -513,8 +513,6 @@ public static class IGraphicsExtensions
             {
                 // Every image option is packed into a single argument object so the integer
                 // renderer receives them in one call.
-                IIntegerGraphics  g2 = intGraphics;
-
                 var dwargs = new DrawImageArgs();
                 dwargs.DestinationPoints = destPoints;
                 dwargs.SourceRect = srcRect;
@@ -522,7 +520,7 @@ public static class IGraphicsExtensions
                 dwargs.ImageAttributes = imageAttr;
                 dwargs.Callback = callback;
                 dwargs.CallbackData = callbackData;
-                g2.DrawImage(image, dwargs);
+                intGraphics.DrawImage(image, dwargs);
             }
             else
             {
