@@ -492,15 +492,15 @@ namespace BriveVik.Maps.Aggregation.References
                     null;
                 foreach (int n in ge.Values)
                 {
-                    object obj = FromColumnDescriptor.GetValue(DataSource[n]);
+                    object baseKey = FromColumnDescriptor.GetValue(DataSource[n]);
                     if (bMustCheckForDuplicates)
                     {
-                        if (checkForDuplicates.ContainsKey(obj))
+                        if (checkForDuplicates.ContainsKey(baseKey))
                             continue;
-                        checkForDuplicates.Add(obj, 1);
+                        checkForDuplicates.Add(baseKey, 1);
                     }
 
-                    yield return obj;
+                    yield return baseKey;
                 }
             }
         }
@@ -515,14 +515,14 @@ namespace BriveVik.Maps.Aggregation.References
             // Prüf- und Aussortierung, wenn nicht sicher geprüft werden kann, daß alle Wert von FromColumn eindeutig sind (aber ToColumn ist eindeutig).
             bool bRecheckContainedValues = !GetFromValuesAreUnique();
 
-            var enum0 = InternalGetContainedSegments(aggregateKey);
+            var baseKeys = InternalGetContainedSegments(aggregateKey);
 
             // Guards against base keys that reach this group more than once, as happens after a
             // double import.
-            AggregationStructure.CheckDistinct(enum0); // wg. 'Doppelimporte'
+            AggregationStructure.CheckDistinct(baseKeys); // wg. 'Doppelimporte'
 
             // Zurückgehenden Werte prüfen (teurer).
-            foreach (var v in enum0)
+            foreach (var v in baseKeys)
             {
                 // With single assignment but non-unique From values, a base key can sit in several
                 // groups. It is only reported for the group that BelongsTo names first, so each
@@ -1725,9 +1725,9 @@ namespace BriveVik.Maps.Aggregation.References
             m_nInternalDataChange++;
             try
             {
-                foreach (object o in aggregateKeys)
+                foreach (object aggregateKey in aggregateKeys)
                 {
-                    object convertedTargetKey = ChangeTypeEx(o, targetKeyType);
+                    object convertedTargetKey = ChangeTypeEx(aggregateKey, targetKeyType);
 
                     // A vetoed key is skipped and the result becomes false, while the remaining
                     // keys are still added.
@@ -1956,15 +1956,15 @@ namespace BriveVik.Maps.Aggregation.References
                 if (i >= 0)
                 {
                     object oldTargetKey = DataSource[ToColumnName, i];
-                    int i1 = FindIndex(aggregateKeys, oldTargetKey);
+                    int keyIndex = FindIndex(aggregateKeys, oldTargetKey);
 
-                    if (i1 >= 0)
+                    if (keyIndex >= 0)
                     {
                         // das aktuelle ist unverändert. also/Zeile n=i kann ganz ausgelassen werden.
                         putNullDbLaterList[n] = -1;
 
                         // aber es darf dieser Wert in der Liste nicht mehr vorkommen.
-                        aggregateKeys[i1] = null;
+                        aggregateKeys[keyIndex] = null;
                     }
                 }
             }
@@ -1979,17 +1979,17 @@ namespace BriveVik.Maps.Aggregation.References
                     if (i >= 0)
                     {
                         object oldTargetKey = DataSource[ToColumnName, i];
-                        int i1 = aggregateKeys.FindIndex(IsNotNull);
+                        int keyIndex = aggregateKeys.FindIndex(IsNotNull);
                         // Each remaining row takes the next unused new key. When none is left, its
                         // target becomes DBNull, which in replace mode leads to its deletion.
-                        object newTargetKey = i1 >= 0 ? aggregateKeys[i1] : DBNull.Value;
+                        object newTargetKey = keyIndex >= 0 ? aggregateKeys[keyIndex] : DBNull.Value;
 
                         object row = DataSource[i];
                         if (!RaiseBeforeSetReference(baseKey, baseKey, newTargetKey, oldTargetKey, SafeGetLocked(row), false))
                         {
-                            if (i1 >= 0 && (newTargetKey is DBNull))
+                            if (keyIndex >= 0 && (newTargetKey is DBNull))
                             {
-                                aggregateKeys[i1] = null;
+                                aggregateKeys[keyIndex] = null;
                             }
 
                             // do nothing and return with false
@@ -1997,7 +1997,7 @@ namespace BriveVik.Maps.Aggregation.References
                         }
                         else
                         {
-                            if (i1 >= 0)
+                            if (keyIndex >= 0)
                             {
                                 // Without replace mode, only rows whose target is DBNull are
                                 // overwritten, and other rows keep their target.
@@ -2022,7 +2022,7 @@ namespace BriveVik.Maps.Aggregation.References
 
                                     // The key is used up, so it is neither assigned again nor
                                     // added as a new row.
-                                    aggregateKeys[i1] = null;
+                                    aggregateKeys[keyIndex] = null;
 
                                     continue;
                                 }
@@ -2102,9 +2102,9 @@ namespace BriveVik.Maps.Aggregation.References
             // first veto ends the check with false.
             foreach (object oldKey in BelongsTo(baseKey).Cast<object>().Distinct())
             {
-                foreach (object bAll in aggregateKeys.Cast<object>().Distinct())
+                foreach (object newKey in aggregateKeys.Cast<object>().Distinct())
                 {
-                    ChangeReferenceEventArgs args = new ChangeReferenceEventArgs(baseKey, baseKey, oldKey, bAll, false, true, isInvokedByKeyChange);
+                    ChangeReferenceEventArgs args = new ChangeReferenceEventArgs(baseKey, baseKey, oldKey, newKey, false, true, isInvokedByKeyChange);
                     BeforeSetReference(this, args);
                     if (args.Cancel)
                         return false;
