@@ -925,7 +925,7 @@ namespace BriveVik.Classify
 
 		public bool GetMinMaxForced(IEnumerable daten, out IComparable cMin, out IComparable cMax)
 		{
-			bool b = GetMinMax(daten, DataType, out cMin, out cMax);
+			bool bHasValues = GetMinMax(daten, DataType, out cMin, out cMax);
 			if (ForceMin != null)
 				cMin = ForceMin;
 			if (ForcedMax != null)
@@ -936,7 +936,7 @@ namespace BriveVik.Classify
 				cMin = cMax;
 				cMax = l;
 			}
-			return b;
+			return bHasValues;
 		}
 
 		internal bool CalcAndSetKlassenlosBounds(System.Collections.IEnumerable daten)
