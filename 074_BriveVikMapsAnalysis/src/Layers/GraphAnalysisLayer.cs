@@ -298,14 +298,12 @@ namespace BriveVik.Maps.Analysis.Layers
 
 		protected sealed override object InternalIndexToKey(int index)
 		{
-			object res = Graphanalyse?.ObjectID(index);
-			return res;
+			return Graphanalyse?.ObjectID(index);
 		}
 		protected sealed override int InternalKeyToIndex(object key)
 		{
 			// -1 stands for an unknown key or a missing analysis.
-			int res = Graphanalyse?.ObjectIndex(key) ?? -1;
-			return res;
+			return Graphanalyse?.ObjectIndex(key) ?? -1;
 		}
 		protected sealed override IVirtualChild InternalCreateVirtualChild(object key)
 		{
@@ -317,8 +315,7 @@ namespace BriveVik.Maps.Analysis.Layers
 		}
 		protected sealed override int InternalGetVChildCount()
 		{
-			int res = Graphanalyse?.LinesCount ?? 0;
-			return res;
+			return Graphanalyse?.LinesCount ?? 0;
 		}
 		protected override bool InternalIsElementVisble(IElementInfo elementInfo)
 		{
