@@ -212,15 +212,13 @@ namespace BriveVik.Maps.Analysis.Layers
         #endregion
         protected sealed override object InternalIndexToKey(int index)
         {
-            object id = PunktAnalyse?.ObjectID(index);
-            return id;            
+            return PunktAnalyse?.ObjectID(index);
         }
 
 
         protected sealed override int InternalKeyToIndex(object key)
         {
-            int idx = PunktAnalyse?.ObjectIndex(key)??-1;
-            return idx;
+            return PunktAnalyse?.ObjectIndex(key)??-1;
         }
 
         protected sealed override IVirtualChild InternalCreateVirtualChild(object key)
@@ -236,8 +234,7 @@ namespace BriveVik.Maps.Analysis.Layers
 
         protected sealed override int InternalGetVChildCount()
         {
-            int ret = PunktAnalyse?.ObjectCount ?? 0;
-            return ret;
+            return PunktAnalyse?.ObjectCount ?? 0;
         }
 
         protected override bool InternalIsElementVisble(IElementInfo elementInfo)
@@ -361,14 +358,12 @@ namespace BriveVik.Maps.Analysis.Layers
         public PointF GetOriginalCenter(int idx)
         {
             IGeoCoordinate co = PunktAnalyse.ObjectPosition(idx);
-            PointF ret = co.ToPoint(ProjectionSettings);
-            return ret;
+            return co.ToPoint(ProjectionSettings);
         }
 
         public IGeoCoordinate GetOriginalCenterCoordinate(int idx)
         {
-            IGeoCoordinate icb = PunktAnalyse.ObjectPosition(idx);
-            return icb;
+            return PunktAnalyse.ObjectPosition(idx);
         }
 
         public PointF GetCenter(int idx)
