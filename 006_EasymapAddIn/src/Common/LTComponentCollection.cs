@@ -1,3 +1,0 @@
-namespace Easymap.AddIn.Common
-{
-}
