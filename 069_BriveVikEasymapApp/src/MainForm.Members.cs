@@ -52,8 +52,8 @@ using BriveVik.Easymap.App.Printing;
 namespace BriveVik.Easymap.App
 {
     /// <summary>
-    /// Third part of the main window: the designer fields, the window state and the members the
-    /// other two parts and the designer use.
+    /// The main window's members: the designer fields, the window state and the members the
+    /// other parts and the designer use.
     /// </summary>
     internal sealed partial class MainForm
     {

@@ -1,5 +1,5 @@
 // Designer part of GridControl, rewritten from the fields declared in GridControl.cs and the
-// handlers in GridControl.2.cs to GridControl.8.cs (the original designer file is lost).
+// handlers in the other GridControl.*.cs parts (the original designer file is lost).
 // Texts are set directly (German, the program's base language), so no .resx is needed.
 namespace BriveVik.Easymap.Controls.GridControl
 {
