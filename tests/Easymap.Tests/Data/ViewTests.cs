@@ -92,7 +92,7 @@ namespace Easymap.Tests.Data
             Assert.Equal("A", list["Gebiet", 0]);
         }
 
-        // The tables, both added to a new view's editor as its page adds them.
+        // A Filialen and a Regionen table, both added to a new view's editor as its page adds them.
         static DefaultViewEditorHost FilialenAndRegionenInTheViewEditor(out SourceItem left, out SourceItem right)
         {
             var filialen = new DataTable("Filialen");
