@@ -126,10 +126,10 @@ namespace BriveVik.Easymap.Publisher
 			{
 				if (model is ContentAndAnalysisModel)
 				{
-					var model2 = model as ContentAndAnalysisModel;
-					if (model2 != null)
+					var contentAndAnalysisModel = model as ContentAndAnalysisModel;
+					if (contentAndAnalysisModel != null)
 					{
-						view.ViewSwitcher.LayersTitle = model2.Caption;
+						view.ViewSwitcher.LayersTitle = contentAndAnalysisModel.Caption;
 						foreach (var layerModelCand in model.Childs)
 						{
 							if (layerModelCand is LayerModel)
@@ -297,28 +297,28 @@ namespace BriveVik.Easymap.Publisher
 				return null;
 			}
 
-			var layer2 = new EasyView.WorkbookInfo.Layers.TileProviderLayer();
-			layer2.Key = layer.StreetMap.Key;
-			layer2.VisibleZoomFrom = layer.VisibleFrom;
-			layer2.VisibleZoomTo = layer.VisibleTo;
-			layer2.MapType = layer.StreetMapLayer.Key;
+			var tileProviderLayer = new EasyView.WorkbookInfo.Layers.TileProviderLayer();
+			tileProviderLayer.Key = layer.StreetMap.Key;
+			tileProviderLayer.VisibleZoomFrom = layer.VisibleFrom;
+			tileProviderLayer.VisibleZoomTo = layer.VisibleTo;
+			tileProviderLayer.MapType = layer.StreetMapLayer.Key;
 			// A fresh GUID is used as the name, so the layer name changes on every publish and
 			// cannot be used as a stable reference.
-			layer2.Name = Guid.NewGuid().ToString(); 
-			layer2.Caption = "Straßen";
-			layer2.Category = LayerCategory.StreetMap;
-			layer2.Visible = true;
-			layer2.ShowInLayerSwitcher = layer.ShowInLayerSwitcher;
-			layer2.ShowOpacitySlider = false;
-			layer2.SearchEnabled = layer.SearchEnabled;
-			layer2.SearchAction = layer.SearchAction;
-			return layer2;
+			tileProviderLayer.Name = Guid.NewGuid().ToString(); 
+			tileProviderLayer.Caption = "Straßen";
+			tileProviderLayer.Category = LayerCategory.StreetMap;
+			tileProviderLayer.Visible = true;
+			tileProviderLayer.ShowInLayerSwitcher = layer.ShowInLayerSwitcher;
+			tileProviderLayer.ShowOpacitySlider = false;
+			tileProviderLayer.SearchEnabled = layer.SearchEnabled;
+			tileProviderLayer.SearchAction = layer.SearchAction;
+			return tileProviderLayer;
 		}
 
 		private Layer AddBaseLayerToXml(WorkbookInfo wbInfo, BaseLayerModel layer, EMDocument document, GeographicArea map)
 		{
   
-			var layer2 = new EasyView.WorkbookInfo.Layers.TileLayer()
+			var tileLayer = new EasyView.WorkbookInfo.Layers.TileLayer()
 			{
 				Caption = layer.Caption,
 				Name = $"__N{(layer.Master as GeographicArea).Name}",
@@ -331,7 +331,7 @@ namespace BriveVik.Easymap.Publisher
 
 			if (layer.Upload)
 			{
-				layer2.ShowOpacitySlider = layer.ShowOpacitySlider;
+				tileLayer.ShowOpacitySlider = layer.ShowOpacitySlider;
 			}
 
 			foreach (var layerChildCand in layer.Childs)
@@ -362,7 +362,7 @@ namespace BriveVik.Easymap.Publisher
 						info.Caption = model.Caption;
 						info.Visible = model.Upload;
 
-						layer2.LayerInfos.Add(info);
+						tileLayer.LayerInfos.Add(info);
 					}
 				}
 				else if (layerChildCand is LegendsModel)
@@ -376,7 +376,7 @@ namespace BriveVik.Easymap.Publisher
 
 					if (info.Legends.Count > 0)
 					{
-						layer2.LayerInfos.Add(info);
+						tileLayer.LayerInfos.Add(info);
 					}
 				}
 
@@ -464,22 +464,22 @@ namespace BriveVik.Easymap.Publisher
 								}
 							}
 
-							layer2.LayerInfos.Add(info);
+							tileLayer.LayerInfos.Add(info);
 						}
 					}
 				}
 			}
 
-			var visibleLayers = layer2.LayerInfos.Where(li => li.Visible);
+			var visibleLayers = tileLayer.LayerInfos.Where(li => li.Visible);
 
 			// If no info is visible, the layer is hidden from the switcher whatever the model's
 			// ShowInLayerSwitcher says. An empty LayerInfos list counts as no visible infos.
 			if (visibleLayers.Count() == 0)
 			{
-				layer2.ShowInLayerSwitcher = false;
+				tileLayer.ShowInLayerSwitcher = false;
 			}
 
-			return layer2;
+			return tileLayer;
 		}
 	}
 }
