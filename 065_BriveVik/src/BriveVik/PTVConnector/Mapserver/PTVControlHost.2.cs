@@ -92,8 +92,8 @@ namespace BriveVik.PTVConnector.Mapserver
                 try
                 {
                     // The probe host is thrown away; only whether construction succeeded matters.
-                    PTVControlHost h = new PTVControlHost();
-                    h.Dispose();
+                    PTVControlHost probeHost = new PTVControlHost();
+                    probeHost.Dispose();
                     s_mapserverInstalled = true;
                 }
                 catch
@@ -140,12 +140,12 @@ namespace BriveVik.PTVConnector.Mapserver
                 {
                     throw new System.IO.FileNotFoundException(path);
                 }
-                FileVersionInfo v = FileVersionInfo.GetVersionInfo(path);
-                if (v == null || string.IsNullOrEmpty(v.FileVersion))
+                FileVersionInfo fileVersionInfo = FileVersionInfo.GetVersionInfo(path);
+                if (fileVersionInfo == null || string.IsNullOrEmpty(fileVersionInfo.FileVersion))
                 {
                     throw new Exception("Error getting fileversion");
                 }
-                if (new Version(v.FileVersion) < new Version(5, 7, 0, 13))
+                if (new Version(fileVersionInfo.FileVersion) < new Version(5, 7, 0, 13))
                 {
                     throw new MissingResourceException(PTVBaseRasterLayer_Resources.ErrMapserverVersion);
                 }
@@ -253,11 +253,11 @@ namespace BriveVik.PTVConnector.Mapserver
                 if (m_origDataSupplier == null
                     || m_origSoftwareSupplier == null)
                 {
-                    IScaleInteractor3 s3 = GetScaleInteractor3();
-                    if (s3 != null)
+                    IScaleInteractor3 scaleInteractor = GetScaleInteractor3();
+                    if (scaleInteractor != null)
                     {
-                        s3.get_DataSupplier(out m_origDataSupplier);
-                        s3.get_SoftwareSupplier(out m_origSoftwareSupplier);
+                        scaleInteractor.get_DataSupplier(out m_origDataSupplier);
+                        scaleInteractor.get_SoftwareSupplier(out m_origSoftwareSupplier);
                     }
                 }
                 // The year shown is the current year, but never earlier than 2007.
@@ -275,20 +275,20 @@ namespace BriveVik.PTVConnector.Mapserver
         private IScaleInteractor3 GetScaleInteractor3()
         {
             KERNELLib.IMapViewManager mgr = axmapControl1.GetOcx() as KERNELLib.IMapViewManager;
-            KERNELLib.EnumUnknown enum1;
-            mgr.EnumMapInteractors(out enum1);
-            object obj;
+            KERNELLib.EnumUnknown interactorEnumerator;
+            mgr.EnumMapInteractors(out interactorEnumerator);
+            object fetchedInteractor;
             uint pceltFetched;
             do
             {
-                enum1.RemoteNext(1, out obj, out pceltFetched);
+                interactorEnumerator.RemoteNext(1, out fetchedInteractor, out pceltFetched);
                 // The enumerator fetches one object per call, and zero fetched means it is
                 // exhausted.
                 if (pceltFetched == 0) break;
-                IScaleInteractor3 si = obj as IScaleInteractor3;
-                if (si != null)
+                IScaleInteractor3 scaleInteractor = fetchedInteractor as IScaleInteractor3;
+                if (scaleInteractor != null)
                 {
-                    return si;
+                    return scaleInteractor;
                 }
             } while (true);
 
@@ -298,12 +298,12 @@ namespace BriveVik.PTVConnector.Mapserver
         [Obfuscation]
         private void ChangeCopyright()
         {
-            IScaleInteractor3 s3 = GetScaleInteractor3();
-            if (s3 == null) return;
-            s3.get_DataSupplier(out m_origDataSupplier);
-            s3.get_SoftwareSupplier(out m_origSoftwareSupplier);
-            s3.put_DataSupplier(HideCp, "");
-            s3.put_SoftwareSupplier(HideCp, "");
+            IScaleInteractor3 scaleInteractor = GetScaleInteractor3();
+            if (scaleInteractor == null) return;
+            scaleInteractor.get_DataSupplier(out m_origDataSupplier);
+            scaleInteractor.get_SoftwareSupplier(out m_origSoftwareSupplier);
+            scaleInteractor.put_DataSupplier(HideCp, "");
+            scaleInteractor.put_SoftwareSupplier(HideCp, "");
 
         }
 
@@ -345,14 +345,14 @@ namespace BriveVik.PTVConnector.Mapserver
             {
                 animation.put_Mode(EAnimationMode.amNONE);
             }
-            IMapView5 v5 = MapControl.GetOcx() as IMapView5;
-            if (v5 != null)
+            IMapView5 mapView5 = MapControl.GetOcx() as IMapView5;
+            if (mapView5 != null)
             {
                 // This runs as part of the setup that turns off the scale display and animation
                 // for an off-screen host.
-                v5.put_RefreshRate(10000);
+                mapView5.put_RefreshRate(10000);
             }
-            IMapPresenter3 mp3 = MapControl.GetOcx() as IMapPresenter3;
+            IMapPresenter3 mapPresenter3 = MapControl.GetOcx() as IMapPresenter3;
 
             // Set language for the mapserver
             if (!CultureInfo.CurrentUICulture.IsNeutralCulture)
@@ -362,13 +362,13 @@ namespace BriveVik.PTVConnector.Mapserver
                     // The LCID is cast to ushort for the call. If the control rejects it, language
                     // ID 9 is tried instead, and a second failure is ignored.
                     int lcid = CultureInfo.CurrentUICulture.LCID;
-                    mp3.put_ActualLanguageID((ushort)lcid);
+                    mapPresenter3.put_ActualLanguageID((ushort)lcid);
                 }
                 catch
                 {
                     try
                     {
-                        mp3.put_ActualLanguageID(9);
+                        mapPresenter3.put_ActualLanguageID(9);
                     }
                     catch
                     {
@@ -442,17 +442,17 @@ namespace BriveVik.PTVConnector.Mapserver
         /// </summary>
         private void PutStripeTransparent()
         {
-            IMapView5 v5 = MapControl.GetOcx() as IMapView5;
-            if (v5 == null)
+            IMapView5 mapView5 = MapControl.GetOcx() as IMapView5;
+            if (mapView5 == null)
             {
                 return;
             }
             sbyte stripeTransparent;
-            v5.get_StripeTransparent(out stripeTransparent);
+            mapView5.get_StripeTransparent(out stripeTransparent);
             if (stripeTransparent != 0)
             {
                 stripeTransparent = 0;
-                v5.put_StripeTransparent(stripeTransparent);
+                mapView5.put_StripeTransparent(stripeTransparent);
             }
         }
         string m_lastDataDirctionary = string.Empty;
@@ -511,27 +511,27 @@ namespace BriveVik.PTVConnector.Mapserver
                 targetSize.Width * this.VergrößerungFürBesserenScreenOutput * targetSize.Height * this.VergrößerungFürBesserenScreenOutput)
                      /
                         pixelsInTwips));
-            Size sizeB1 = new Size(
+            Size scaledSize = new Size(
                 (int)(imageBoundsInTwips.Size.Width * faktor),
                 (int)(imageBoundsInTwips.Size.Height * faktor));
-            Bitmap bmp2 = new Bitmap(sizeB1.Width, sizeB1.Height);
+            Bitmap scaledBitmap = new Bitmap(scaledSize.Width, scaledSize.Height);
 
             using (
-            Graphics gr2 = Graphics.FromImage(bmp2))
+            Graphics scaledGraphics = Graphics.FromImage(scaledBitmap))
             {
-                gr2.SmoothingMode = SmoothingMode.HighQuality;
-                gr2.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                gr2.CompositingQuality = CompositingQuality.HighQuality;
+                scaledGraphics.SmoothingMode = SmoothingMode.HighQuality;
+                scaledGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                scaledGraphics.CompositingQuality = CompositingQuality.HighQuality;
 
-                gr2.DrawImage(im,
-                    new Rectangle(0, 0, bmp2.Width, bmp2.Height),
+                scaledGraphics.DrawImage(im,
+                    new Rectangle(0, 0, scaledBitmap.Width, scaledBitmap.Height),
                     imageBoundsInTwips,
                     GraphicsUnit.Pixel);
             }
             // The source image is disposed here, and only the rescaled copy is returned.
             im.Dispose();
 
-            return bmp2;
+            return scaledBitmap;
         }
         /// <summary>
         /// Resets the view to the full extent before a new logical rectangle is set; errors from
@@ -612,7 +612,7 @@ namespace BriveVik.PTVConnector.Mapserver
                 return null;
             }
 
-            var size2 = Size.Empty;
+            var printSize = Size.Empty;
             // The longer side of the area gets the preferred length and the other side follows the
             // aspect ratio. For example, a 2000x1000 area with a preferred size of 400x300 gives
             // 400x200.
@@ -621,30 +621,30 @@ namespace BriveVik.PTVConnector.Mapserver
             // cause a ArgumentOutOfRangeException by creating bmp in constructer just some lines below
             if (actualHeight > actualWidth)
             {
-                size2 = new Size(
+                printSize = new Size(
                     (int)(preferredSize.Height * verhältnisOriginal),
                     (int)((double)preferredSize.Height));
             }
             else
             {
-                size2 = new Size(
+                printSize = new Size(
                     (int)((double)(preferredSize.Width)),
                     (int)(preferredSize.Width / verhältnisOriginal));
             }
-            var bmp = new Bitmap(size2.Width, size2.Height);
+            var bmp = new Bitmap(printSize.Width, printSize.Height);
             Graphics gr = Graphics.FromImage(bmp);
             try
             {
                 // Gives the control the bitmap's aspect ratio at its current height before printing.
-                SetMapControlWidth(MapControl.Height * size2.Width / size2.Height);
+                SetMapControlWidth(MapControl.Height * printSize.Width / printSize.Height);
                 var hDc = gr.GetHdc();
                 try
                 {
                     MapControl.PrintMap((int)hDc,
                         0,
                         0,
-                        size2.Width,
-                        size2.Height);
+                        printSize.Width,
+                        printSize.Height);
                 }
                 finally
                 {
@@ -668,7 +668,7 @@ namespace BriveVik.PTVConnector.Mapserver
             if (frtBoundsMerc.Bottom <= frtBoundsMerc.Top)
                 throw new Exception("Top muss kleiner Bottom sein!");
 
-            RectangleF frtBoundsPainted1;
+            RectangleF probeBoundsPainted;
             // Runs a GetImage pass at a width of 100 first, which also runs BeforeGetImage. For
             // example, 800x600 scales by 0.125 to 100x75, and the bounds shrink by the same
             // factor. The bitmap from that pass is discarded.
@@ -677,12 +677,12 @@ namespace BriveVik.PTVConnector.Mapserver
             RectangleF bndsMercNeu = frtBoundsMerc;
             bndsMercNeu.Width *= skalierung;
             bndsMercNeu.Height *= skalierung;
-            var img1 = this.GetImage(bndsMercNeu, sizeModifiziert, out frtBoundsPainted1);
-            if (img1 != null)
+            var probeImage = this.GetImage(bndsMercNeu, sizeModifiziert, out probeBoundsPainted);
+            if (probeImage != null)
             {
-                img1.Dispose();
+                probeImage.Dispose();
             }
-            img1 = null;
+            probeImage = null;
 
 
             int left, right, top, bottom;
@@ -710,41 +710,41 @@ namespace BriveVik.PTVConnector.Mapserver
                 return null;
             }
 
-            var size2 = Size.Empty;
+            var printSize = Size.Empty;
             double verhältnisOriginal = (double)actualWidth / ((double)actualHeight);
             // if preferredSize.Width or preferredSize.Height is equal 0 then the result is NaN
             // cause a ArgumentOutOfRangeException by creating bmp in constructer just some lines below
             if (actualHeight > actualWidth)
             {
-                size2 = new Size(
+                printSize = new Size(
                     (int)(preferredSize.Height * verhältnisOriginal),
                     (int)((double)preferredSize.Height));
             }
             else
             {
-                size2 = new Size(
+                printSize = new Size(
                     (int)((double)(preferredSize.Width)),
                     (int)(preferredSize.Width / verhältnisOriginal));
             }
 
-            SetMapControlWidth(MapControl.Height * size2.Width / size2.Height);
+            SetMapControlWidth(MapControl.Height * printSize.Width / printSize.Height);
 
             IntPtr dc = new IntPtr();
 
 #pragma warning disable CS0618 // 'BriveVik.Drawing.Winforms.Desktop' ist veraltet: 'Use Xamarin.Forms.DependencyService instead'
             // The reference DC for the metafile comes from the desktop graphics, and its device
             // context must stay valid during CreateEnhMetaFile.
-            using (BriveVik.Drawing.IGraphics graphics3 = BriveVik.Drawing.Winforms.Desktop.GetGraphics())
+            using (BriveVik.Drawing.IGraphics desktopGraphics = BriveVik.Drawing.Winforms.Desktop.GetGraphics())
 #pragma warning restore CS0618 // 'BriveVik.Drawing.Winforms.Desktop' ist veraltet: 'Use Xamarin.Forms.DependencyService instead'
             {
-                if (!(graphics3 is BriveVik.Drawing.IGdiDeviceContextProvider))
+                if (!(desktopGraphics is BriveVik.Drawing.IGdiDeviceContextProvider))
                 {
                     throw new NotSupportedException();
                 }
-                using (BriveVik.Drawing.IGdiDeviceContext gr = ((BriveVik.Drawing.IGdiDeviceContextProvider)graphics3).CreateGdiDeviceContext(false))
+                using (BriveVik.Drawing.IGdiDeviceContext referenceDeviceContext = ((BriveVik.Drawing.IGdiDeviceContextProvider)desktopGraphics).CreateGdiDeviceContext(false))
                 {
                     dc = BriveVik.WinApi.Win32.Gdi32.CreateEnhMetaFile(
-                        gr != null ? gr.Hdc : IntPtr.Zero,
+                        referenceDeviceContext != null ? referenceDeviceContext.Hdc : IntPtr.Zero,
                         null,
                         new IntPtr(),
                         "ptv-output");
@@ -759,24 +759,24 @@ namespace BriveVik.PTVConnector.Mapserver
                     (int)dc,
                     0,
                     0,
-                    size2.Width,
-                    size2.Height);
+                    printSize.Width,
+                    printSize.Height);
             }
             catch
             {
-                IntPtr ehFailed = BriveVik.WinApi.Win32.Gdi32.CloseEnhMetaFile(dc);
-                if (ehFailed != IntPtr.Zero)
+                IntPtr failedMetafileHandle = BriveVik.WinApi.Win32.Gdi32.CloseEnhMetaFile(dc);
+                if (failedMetafileHandle != IntPtr.Zero)
                 {
-                    new Metafile(ehFailed, true).Dispose();
+                    new Metafile(failedMetafileHandle, true).Dispose();
                 }
                 throw;
             }
 
             // CloseEnhMetaFile ends recording. The returned Metafile owns the handle (deleteEmf
             // true).
-            IntPtr eh = BriveVik.WinApi.Win32.Gdi32.CloseEnhMetaFile(dc);
+            IntPtr metafileHandle = BriveVik.WinApi.Win32.Gdi32.CloseEnhMetaFile(dc);
 
-            return new Metafile(eh, true);
+            return new Metafile(metafileHandle, true);
         }
 
         const int TECHNOLOGY = 2;
@@ -836,25 +836,25 @@ namespace BriveVik.PTVConnector.Mapserver
                 return;
             }
 
-            var size2 = Size.Empty;
+            var printSize = Size.Empty;
             if (actualHeight > actualWidth)
             {
                 // Uses integer arithmetic, so the derived side is truncated. For example, a height
                 // of 300 with a 1000x2000 area gives a width of 150.
-                size2 = new Size((int)((long)(int)preferredSize.Height * actualWidth / actualHeight),
+                printSize = new Size((int)((long)(int)preferredSize.Height * actualWidth / actualHeight),
                                   (int)preferredSize.Height);
             }
             else
             {
-                size2 = new Size((int)preferredSize.Width,
+                printSize = new Size((int)preferredSize.Width,
                                   (int)((long)(int)preferredSize.Width * actualHeight / actualWidth));
             }
             MapControl.PrintMap(
                 (int)hdc,
                 0,
                 0,
-                size2.Width,
-                size2.Height);
+                printSize.Width,
+                printSize.Height);
         }
 
     } // Klasse Form
