@@ -214,7 +214,7 @@ namespace BriveVik.Easymap.App.DataBinding.GenericBinding {
                 if (pif1 != null) {
                     // Reads Count before assigning the data source; the value is discarded.
                     if (m_To is EMDataSource) {
-                        int z = ((EMDataSource)m_To).Count;
+                        int unusedCount = ((EMDataSource)m_To).Count;
                     }
                     // Sets From.Property = To, then To.Property = From; a failure in the first
                     // leaves the second unset.
@@ -373,16 +373,16 @@ namespace BriveVik.Easymap.App.DataBinding.GenericBinding {
             // error is recorded instead of throwing.
             if (!bindingRemainsValid) {
                 TraceHelper.Assert(!Deleted);
-                var ex1 = new Exception(
+                var missingObjectsException = new Exception(
                     "Fehler beim Schreiben einer Bindung:\nDie Objekte existieren nicht oder wurden gelöscht.\n\nAufgabe der Bindung:\n"
                     + Description);
-                var ex2 = new Exception(DataBinding_Resources.FehlerBeimSpeichern772, ex1);
+                var saveException = new Exception(DataBinding_Resources.FehlerBeimSpeichern772, missingObjectsException);
                 InError = true;
                 m_deleted = true;
 
 #pragma warning disable
                 lxwh.AddStatusInfo(XmlStatusInfoType.Error, Resources.StatusTextDataBind,
-                    ex2.Message, ex2);
+                    saveException.Message, saveException);
 #pragma warning restore
             }
 
