@@ -190,7 +190,7 @@ namespace BriveVik.Data.Matching
                 }
                 else
                 {
-                    Size my = this.CalcMinimumSizeFromChilds();
+                    Size computedMinimumSize = this.CalcMinimumSizeFromChilds();
 
 
                     Size tagMinSize = TagTextBox.MinimumSize;
@@ -198,19 +198,19 @@ namespace BriveVik.Data.Matching
 
                     // This swaps the text box's own minimum size for ten font heights wide and two
                     // lines high. With Font.Height 13 that is 130 pixels wide and 35 high.
-                    my -= tagMinSize;
-                    my += tagMinSize2;
+                    computedMinimumSize -= tagMinSize;
+                    computedMinimumSize += tagMinSize2;
 
                     foreach (Control c in this.panelSteuerungTextBox.Controls)
                     {
                         // This widens the control so each button in the command panel fits: its
                         // right edge in panel coordinates, plus the panel offset, plus its right
                         // margin.
-                        my.Width = Math.Max(my.Width, c.Right + this.panelSteuerungTextBox.Left + c.Margin.Right);
+                        computedMinimumSize.Width = Math.Max(computedMinimumSize.Width, c.Right + this.panelSteuerungTextBox.Left + c.Margin.Right);
                     }
 
-                    _cachedMinimumSize = my;
-                    return my;
+                    _cachedMinimumSize = computedMinimumSize;
+                    return computedMinimumSize;
                 }
             }
             // The minimum size is always computed, so assignments, including ones from the
@@ -288,7 +288,7 @@ namespace BriveVik.Data.Matching
         /// </summary>
         public void AdaptPanelSize()
         {
-            var p1 =this.MinimumSize;
+            var unusedMinimumSize =this.MinimumSize;
             // Height is taken from the children of panelUnten. The cached minimum size is cleared
             // only when that height really changes.
             int oldHeight = this.panelUnten.Height;
@@ -825,11 +825,11 @@ namespace BriveVik.Data.Matching
                 return;
             }
 
-            var e2 = new ChooseTableEventArgs(this.TargetTable);
-            e2.SourceTable = this.SourceTable;
-            e2.SourceKeyColumnName = this.SourceKeyColumnName;
-            this.ChooseTable.Invoke(this, e2);
-            if (e2.Cancel)
+            var chooseTableArgs = new ChooseTableEventArgs(this.TargetTable);
+            chooseTableArgs.SourceTable = this.SourceTable;
+            chooseTableArgs.SourceKeyColumnName = this.SourceKeyColumnName;
+            this.ChooseTable.Invoke(this, chooseTableArgs);
+            if (chooseTableArgs.Cancel)
             {
                 return;
             }
@@ -837,24 +837,24 @@ namespace BriveVik.Data.Matching
             // The previous table is kept so that a change can be warned about. Choosing a table
             // for the first time, from null, shows no warning.
             object oldTable = this.SourceTable;
-            this.SourceKeyColumnName = e2.SourceKeyColumnName;
+            this.SourceKeyColumnName = chooseTableArgs.SourceKeyColumnName;
             // For sources that offer a filtered view, that view becomes the source table when
             // UseFilteredView is set, otherwise the table itself.
-            IFilteredViewSourceChanged cs = e2.SourceTable as IFilteredViewSourceChanged;
-            if (cs != null)
+            IFilteredViewSourceChanged filteredViewSource = chooseTableArgs.SourceTable as IFilteredViewSourceChanged;
+            if (filteredViewSource != null)
             {
-                if (cs.UseFilteredView)
+                if (filteredViewSource.UseFilteredView)
                 {
-                    this.SourceTable = ((IFilteredViewSource)cs).GetFilteredView();
+                    this.SourceTable = ((IFilteredViewSource)filteredViewSource).GetFilteredView();
                 }
                 else
                 {
-                    this.SourceTable = e2.SourceTable;
+                    this.SourceTable = chooseTableArgs.SourceTable;
                 }
             }
             else
             {
-                this.SourceTable = e2.SourceTable;
+                this.SourceTable = chooseTableArgs.SourceTable;
             }
 
             if (oldTable != null && oldTable != this.SourceTable)
