@@ -798,7 +798,7 @@ namespace BriveVik.Common.Controls.Forms
         /// </summary>
         private IntPtr HitTestNCA(IntPtr hwnd, IntPtr wparam, IntPtr lparam)
         {
-            var p = PointToClient(new Point(Win32.GetXParam(lparam), Win32.GetYParam(lparam)));
+            var clientPoint = PointToClient(new Point(Win32.GetXParam(lparam), Win32.GetYParam(lparam)));
             
             // The grab width is the largest of right padding, bottom padding and the measured
             // frame. Example: padding 1 and frame 8 give 8.
@@ -811,7 +811,7 @@ namespace BriveVik.Common.Controls.Forms
                     ClientRectangle.Height - frameBorderWidth,
                     frameBorderWidth,
                     frameBorderWidth);
-                if (bottomRightRectangle.Contains(p))
+                if (bottomRightRectangle.Contains(clientPoint))
                     return new IntPtr((int)Win32.HitTest.HTBOTTOMRIGHT);
 
                 var bottomLeftRectangle = new Rectangle(
@@ -819,7 +819,7 @@ namespace BriveVik.Common.Controls.Forms
                     ClientRectangle.Height - frameBorderWidth,
                     frameBorderWidth,
                     frameBorderWidth);
-                if (bottomLeftRectangle.Contains(p))
+                if (bottomLeftRectangle.Contains(clientPoint))
                     return new IntPtr((int)Win32.HitTest.HTBOTTOMLEFT);
 
                 var topRightCornerRectangle = new Rectangle(
@@ -827,7 +827,7 @@ namespace BriveVik.Common.Controls.Forms
                     frameBorderWidth,
                     frameBorderWidth,
                     frameBorderWidth);
-                if (topRightCornerRectangle.Contains(p))
+                if (topRightCornerRectangle.Contains(clientPoint))
                     return new IntPtr((int)Win32.HitTest.HTTOPRIGHT);
 
                 var topLeftCornerRectangle = new Rectangle(
@@ -835,23 +835,23 @@ namespace BriveVik.Common.Controls.Forms
                     frameBorderWidth,
                     frameBorderWidth,
                     frameBorderWidth);
-                if (topLeftCornerRectangle.Contains(p))
+                if (topLeftCornerRectangle.Contains(clientPoint))
                     return new IntPtr((int)Win32.HitTest.HTTOPLEFT);
 
                 //Resize handle right
-                if (p.X >= ClientRectangle.Width - frameBorderWidth)
+                if (clientPoint.X >= ClientRectangle.Width - frameBorderWidth)
                     return new IntPtr((int)Win32.HitTest.HTRIGHT);
 
                 //Resize handle left
-                if (p.X <= frameBorderWidth)
+                if (clientPoint.X <= frameBorderWidth)
                     return new IntPtr((int)Win32.HitTest.HTLEFT);
 
                 //Resize handle top
-                if (p.Y <= frameBorderWidth)
+                if (clientPoint.Y <= frameBorderWidth)
                     return new IntPtr((int)Win32.HitTest.HTTOP);
 
                 //Resize handle bottom
-                if (p.Y >= ClientRectangle.Height - frameBorderWidth)
+                if (clientPoint.Y >= ClientRectangle.Height - frameBorderWidth)
                     return new IntPtr((int)Win32.HitTest.HTBOTTOM);
             }
 
@@ -861,10 +861,10 @@ namespace BriveVik.Common.Controls.Forms
             // whatever CaptionBarHeight is. It is reached only when the point is outside every
             // resize zone.
             int captionSpacingTop = 5;
-            var clientRect = new Rectangle(captionSpacingLeft, captionSpacingTop,
+            var captionRectangle = new Rectangle(captionSpacingLeft, captionSpacingTop,
                 ClientRectangle.Width - (2 * captionSpacingLeft),
                 50);
-            if (clientRect.Contains(p))
+            if (captionRectangle.Contains(clientPoint))
                 return new IntPtr((int)Win32.HitTest.HTCAPTION);
 
             // Default
@@ -1004,10 +1004,10 @@ namespace BriveVik.Common.Controls.Forms
             MetroFormButton firstButton = null;
             if (windowButtonList.Count == 1)
             {
-                foreach (var buttons in windowButtonList)
+                foreach (var singleButton in windowButtonList)
                 {
-                    buttons.Value.Size = calculatedSize;
-                    buttons.Value.Location = location;
+                    singleButton.Value.Size = calculatedSize;
+                    singleButton.Value.Location = location;
                 }
             } else
             {
@@ -1079,12 +1079,12 @@ namespace BriveVik.Common.Controls.Forms
             if (hMenu == IntPtr.Zero)
                 return;
 
-            int n = Win32.GetMenuItemCount(hMenu);
-            if (n <= 0)
+            int menuItemCount = Win32.GetMenuItemCount(hMenu);
+            if (menuItemCount <= 0)
                 return;
 
-            Win32.RemoveMenu(hMenu, (uint)n - 1, Win32.MF_BYPOSITION | Win32.MF_REMOVE);
-            Win32.RemoveMenu(hMenu, (uint)n -2, Win32.MF_BYPOSITION | Win32.MF_REMOVE);
+            Win32.RemoveMenu(hMenu, (uint)menuItemCount - 1, Win32.MF_BYPOSITION | Win32.MF_REMOVE);
+            Win32.RemoveMenu(hMenu, (uint)menuItemCount -2, Win32.MF_BYPOSITION | Win32.MF_REMOVE);
 
             Win32.DrawMenuBar(this.Handle);
         }
