@@ -226,16 +226,16 @@ namespace BriveVik.Data.Common.Indexing {
 			if (key==null)
 				throw new ArgumentNullException("key");
 			this.UseTree();
-			BSTGroupingElement key2=new BSTGroupingElement(key);
-			Node<BSTGroupingElement> br=this.m_bst.Search(key2);
-			if (br!=null) {
+			BSTGroupingElement keyElement=new BSTGroupingElement(key);
+			Node<BSTGroupingElement> keyNode=this.m_bst.Search(keyElement);
+			if (keyNode!=null) {
 				// A position is stored only once per key. Adding the same row again has no effect.
-				if (!br.Value.ListValues.Contains(n))
-					br.Value.ListValues.Add(n);
+				if (!keyNode.Value.ListValues.Contains(n))
+					keyNode.Value.ListValues.Add(n);
 			}
 			else {
-				key2.ListValues.Add(n);
-				this.m_bst.Add(key2);
+				keyElement.ListValues.Add(n);
+				this.m_bst.Add(keyElement);
 			}
 		}
 
@@ -249,13 +249,13 @@ namespace BriveVik.Data.Common.Indexing {
 		public bool Remove(object key, int n) {
 			key=this.ToInternalValue(key);
 			this.UseTree();
-			BSTGroupingElement key2=new BSTGroupingElement(key);
-			Node<BSTGroupingElement> br=this.m_bst.Search(key2);
+			BSTGroupingElement keyElement=new BSTGroupingElement(key);
+			Node<BSTGroupingElement> keyNode=this.m_bst.Search(keyElement);
 			// Removing the last row leaves the key node in the tree with an empty list. GetAll
 			// treats such a node as absent.
-			if (br==null || br.Value.Values==null || br.Value.ListValues.Count==0)
+			if (keyNode==null || keyNode.Value.Values==null || keyNode.Value.ListValues.Count==0)
 				return false;
-			return br.Value.ListValues.Remove(n);
+			return keyNode.Value.ListValues.Remove(n);
 		}
 
 		/// <summary>
@@ -268,12 +268,12 @@ namespace BriveVik.Data.Common.Indexing {
 			// Scans every key, so it costs time proportional to the whole tree. It returns true if
 			// any key held the row.
 			this.UseTree();
-			bool ret=false;
-			foreach (var x in this.m_bst) {
-				if (x.Values!=null && x.ListValues.Count>0)
-					ret|=x.ListValues.Remove(n);
+			bool anyRemoved=false;
+			foreach (var element in this.m_bst) {
+				if (element.Values!=null && element.ListValues.Count>0)
+					anyRemoved|=element.ListValues.Remove(n);
 			}
-			return ret;
+			return anyRemoved;
 		}
 
 		/// <summary>
@@ -284,11 +284,11 @@ namespace BriveVik.Data.Common.Indexing {
 		public GroupingElement GetAll(object key) {
 			key=this.ToInternalValue(key);
 			this.UseTree();
-			BSTGroupingElement key2=new BSTGroupingElement(key);
-			Node<BSTGroupingElement> br=this.m_bst.Search(key2);
-			if (br==null || br.Value.Values==null || br.Value.ListValues.Count==0)
+			BSTGroupingElement keyElement=new BSTGroupingElement(key);
+			Node<BSTGroupingElement> keyNode=this.m_bst.Search(keyElement);
+			if (keyNode==null || keyNode.Value.Values==null || keyNode.Value.ListValues.Count==0)
 				return null;
-			return br.Value;
+			return keyNode.Value;
 		}
 
 		public int GetFirst(object key) {
