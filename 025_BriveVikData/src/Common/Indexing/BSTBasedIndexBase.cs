@@ -306,8 +306,7 @@ namespace BriveVik.Data.Common.Indexing {
 		IEnumerator<KeyValuePair<object, List<int>>> IEnumerable<KeyValuePair<object, List<int>>>.GetEnumerator() {
 			this.UseTree();
 			foreach (var ke in this.m_bst) {
-				var x=new KeyValuePair<object, List<int>>(ke.Key, ke.ListValues);
-				yield return x;
+				yield return new KeyValuePair<object, List<int>>(ke.Key, ke.ListValues);
 			}
 		}
 
