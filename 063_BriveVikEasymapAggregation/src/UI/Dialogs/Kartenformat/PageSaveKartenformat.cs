@@ -83,26 +83,26 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Kartenformat
             string[] tempSource = Registry.Default
                 .ReadValue("DistrictManager", "RecentMapNames", "")
                 .Split(new [] { ';' });
-            foreach (string s in tempSource)
+            foreach (string recentMapName in tempSource)
             {
-                if (!cbBezeichnung.Items.Contains(s))
-                    cbBezeichnung.Items.Add(s);
+                if (!cbBezeichnung.Items.Contains(recentMapName))
+                    cbBezeichnung.Items.Add(recentMapName);
             }
             tempSource = Registry.Default
                 .ReadValue("DistrictManager", "RecentCategories", "")
                 .Split(new [] { ';' });
-            foreach (string s2 in tempSource)
+            foreach (string recentCategory in tempSource)
             {
-                if (!cbThema.Items.Contains(s2))
-                    cbThema.Items.Add(s2);
+                if (!cbThema.Items.Contains(recentCategory))
+                    cbThema.Items.Add(recentCategory);
             }
             tempSource = Registry.Default
                 .ReadValue("DistrictManager", "RecentSubCategories", "")
                 .Split(new [] { ';' });
-            foreach (string s3 in tempSource)
+            foreach (string recentSubCategory in tempSource)
             {
-                if (!cbZeitstand.Items.Contains(s3))
-                    cbZeitstand.Items.Add(s3);
+                if (!cbZeitstand.Items.Contains(recentSubCategory))
+                    cbZeitstand.Items.Add(recentSubCategory);
             }
         }
 
@@ -115,13 +115,13 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Kartenformat
         private void SaveCustomSources()
         {
             SeparatedList separatedList = new SeparatedList();
-            List<string> list = Registry.Default.ReadValue("DistrictManager", "RecentMapNames", "").Split(new[] { ';' }).Distinct().ToList();
-            if (!string.IsNullOrEmpty(cbBezeichnung.Text) && !list.Contains(cbBezeichnung.Text))
+            List<string> recentMapNames = Registry.Default.ReadValue("DistrictManager", "RecentMapNames", "").Split(new[] { ';' }).Distinct().ToList();
+            if (!string.IsNullOrEmpty(cbBezeichnung.Text) && !recentMapNames.Contains(cbBezeichnung.Text))
             {
-                list.Add(cbBezeichnung.Text);
+                recentMapNames.Add(cbBezeichnung.Text);
             }
-            Registry.Default.WriteValue("DistrictManager", "RecentMapNames", separatedList.Calc(list).ToString());
-            List<string> list2 =
+            Registry.Default.WriteValue("DistrictManager", "RecentMapNames", separatedList.Calc(recentMapNames).ToString());
+            List<string> recentCategories =
                 Registry.Default.ReadValue("DistrictManager", "RecentCategories", "")
                     .Split(new char[]
                     {
@@ -129,12 +129,12 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Kartenformat
                     })
                     .Distinct()
                     .ToList();
-            if (!string.IsNullOrEmpty(cbThema.Text) && !list2.Contains(cbThema.Text))
+            if (!string.IsNullOrEmpty(cbThema.Text) && !recentCategories.Contains(cbThema.Text))
             {
-                list2.Add(cbThema.Text);
+                recentCategories.Add(cbThema.Text);
             }
-            Registry.Default.WriteValue("DistrictManager", "RecentCategories", separatedList.Calc(list2).ToString());
-            List<string> list3 =
+            Registry.Default.WriteValue("DistrictManager", "RecentCategories", separatedList.Calc(recentCategories).ToString());
+            List<string> recentSubCategories =
                 Registry.Default.ReadValue("DistrictManager", "RecentSubCategories", "")
                     .Split(new char[]
                     {
@@ -142,11 +142,11 @@ namespace BriveVik.Easymap.Aggregation.UI.Dialogs.Kartenformat
                     })
                     .Distinct()
                     .ToList();
-            if (!string.IsNullOrEmpty(cbZeitstand.Text) && !list3.Contains(cbZeitstand.Text))
+            if (!string.IsNullOrEmpty(cbZeitstand.Text) && !recentSubCategories.Contains(cbZeitstand.Text))
             {
-                list3.Add(cbZeitstand.Text);
+                recentSubCategories.Add(cbZeitstand.Text);
             }
-            Registry.Default.WriteValue("DistrictManager", "RecentSubCategories", separatedList.Calc(list3).ToString());
+            Registry.Default.WriteValue("DistrictManager", "RecentSubCategories", separatedList.Calc(recentSubCategories).ToString());
         }
 
         private void OnApply()
