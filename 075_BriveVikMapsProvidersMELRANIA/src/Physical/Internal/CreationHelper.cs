@@ -32,27 +32,27 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			if (lel is IElementArea)
 				return 0;
 
-			IHasStyle sb = lel as IHasStyle;
-			if (sb == null && lel != null)
-				sb = lel.Layer as IHasStyle;
+			IHasStyle styleOwner = lel as IHasStyle;
+			if (styleOwner == null && lel != null)
+				styleOwner = lel.Layer as IHasStyle;
 
 			// Without a style on the element or its layer the element must implement IRectBound,
 			// or the cast throws.
-			if (sb == null)
+			if (styleOwner == null)
 				return ((IRectBound)lel).ParentPlacement.Height / 1000f;
 
 			if (lel is IElementPoint || lel is IElementDecoration)
 			{
-				IPunctiformStyle ps = sb.GetStyle() as IPunctiformStyle;
-				if (ps != null)
-					return ps.Size;
+				IPunctiformStyle punctiformStyle = styleOwner.GetStyle() as IPunctiformStyle;
+				if (punctiformStyle != null)
+					return punctiformStyle.Size;
 			}
 
 			if (lel is IElementBorder)
 			{
-				ILinearStyle sd = sb.GetStyle() as ILinearStyle;
-				if (sd?.Pen != null)
-					return sd.Pen.Width;
+				ILinearStyle linearStyle = styleOwner.GetStyle() as ILinearStyle;
+				if (linearStyle?.Pen != null)
+					return linearStyle.Pen.Width;
 			}
 
 			return ((IRectBound)lel).ParentPlacement.Height / 1000f;
@@ -68,8 +68,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			if (lel is IPolylineBound)
 			{
 				PolyPolygonF pp = new PolyPolygonF();
-				foreach (var l in ((IPolylineBound)lel).Outline.Polylines)
-					pp.Add(new PolygonF(l.Points, buff));
+				foreach (var polyline in ((IPolylineBound)lel).Outline.Polylines)
+					pp.Add(new PolygonF(polyline.Points, buff));
 				return pp;
 			}
 
@@ -132,8 +132,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			if (obj == null)
 				return 1;
 
-			string s = ToAreaIDString(obj.ToString());
-			return s.Length;
+			string areaIDString = ToAreaIDString(obj.ToString());
+			return areaIDString.Length;
 		}
 
 		/// <summary>
@@ -144,16 +144,16 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			if (obj == null)
 				return 1;
 
-			string st = obj.ToString();
+			string keyText = obj.ToString();
 			// Keys that do not parse as int count as length 1; parsing drops leading zeros, so
 			// "007" gives 1.
-			if (!int.TryParse(st, out int i))
+			if (!int.TryParse(keyText, out int parsedKey))
 				return 1;
 
-			st = i.ToString();
-			string s = ToAreaIDString(st);
+			keyText = parsedKey.ToString();
+			string areaIDString = ToAreaIDString(keyText);
 
-			return s.Length;
+			return areaIDString.Length;
 		}
 
 		public static MAreaID SplitTagToAreaID(object tag)
@@ -199,9 +199,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			if (elem == null)
 				throw new ArgumentNullException(nameof(elem));
 
-			INameProperty n = elem as INameProperty;
+			INameProperty nameProperty = elem as INameProperty;
 
-			string basis = n == null ? elem.ToString() : n.Name;
+			string basis = nameProperty == null ? elem.ToString() : nameProperty.Name;
 			basis = ToMelraniaText(basis);
 			return basis;
 		}
@@ -211,12 +211,12 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			if (elem == null)
 				throw new ArgumentNullException(nameof(elem));
 
-			string t = GetTabletextRaw(elem);
+			string tabletext = GetTabletextRaw(elem);
 			// The raw text is already converted, so newlines are removed special-wise and the
 			// result converted again.
-			t = t.RemoveNewlinesSpecial();
-			t = ToMelraniaText(t);
-			return t;
+			tabletext = tabletext.RemoveNewlinesSpecial();
+			tabletext = ToMelraniaText(tabletext);
+			return tabletext;
 		}
 
 		public static string GetAreatext(ILayerElement elem)
@@ -227,39 +227,39 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			// -----------------------
 			// GetAreatext: MelraniaAreatextElement
 			// -----------------------
-			if (elem is MelraniaAreatextElement att)
-				return ToMelraniaText(att.EffectiveText);
+			if (elem is MelraniaAreatextElement areatextElement)
+				return ToMelraniaText(areatextElement.EffectiveText);
 
 			// -----------------------
 			// GetAreatext: MelraniaAreaElement
 			// -----------------------
-			if (elem is MelraniaAreaElement ae)
+			if (elem is MelraniaAreaElement areaElement)
 			{
-				MelraniaLogicalLayer lel = (MelraniaLogicalLayer)ae.Layer;
-				if (((MGeoAreaTemplateEbene)lel.Ebene.GetMyStandardTemplateEbene()).GetAreatext(elem.Index, out string s))
-					return ToMelraniaText(s);
+				MelraniaLogicalLayer logicalLayer = (MelraniaLogicalLayer)areaElement.Layer;
+				if (((MGeoAreaTemplateEbene)logicalLayer.Ebene.GetMyStandardTemplateEbene()).GetAreatext(elem.Index, out string storedAreatext))
+					return ToMelraniaText(storedAreatext);
 			}
 
 			// -----------------------
 			// GetAreatext: [ILogicalAreatextLayer]
 			// -----------------------
-			if (!(elem.Layer is ILogicalAreatextLayer l2) || l2.AreaTextPaint == null)
+			if (!(elem.Layer is ILogicalAreatextLayer areatextLayer) || areatextLayer.AreaTextPaint == null)
 				return GetTabletextRaw(elem);
 
-			AreaTextPaintEventArgs ap = new AreaTextPaintEventArgs(elem.Key.ToString(), elem.Index);
-			ap.Text = GetTabletextRaw(elem);
-			l2.AreaTextPaint(l2, ap);
-			return ToMelraniaText(ap.Text);
+			AreaTextPaintEventArgs paintArgs = new AreaTextPaintEventArgs(elem.Key.ToString(), elem.Index);
+			paintArgs.Text = GetTabletextRaw(elem);
+			areatextLayer.AreaTextPaint(areatextLayer, paintArgs);
+			return ToMelraniaText(paintArgs.Text);
 		}
 
 		public static ushort GetAreatextAusrichtung(ILayerElement elem)
 		{
 			// Alignment code 6 is the default for Near and for everything that is not an area text
 			// element; Far gives 2.
-			if (!(elem is MelraniaAreatextElement att))
+			if (!(elem is MelraniaAreatextElement areatextElement))
 				return 6;
 
-			switch (att.Alignment)
+			switch (areatextElement.Alignment)
 			{
 				case StringAlignment.Near: return 6;
 				case StringAlignment.Far: return 2;
@@ -322,8 +322,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 
 			int offs = 1;
 			uint newIdx = MGeographie.NullIndex, oldIdx = MGeographie.NullIndex;
-			HashSet<uint> hs = new HashSet<uint>();
-			bool makeska = false;
+			HashSet<uint> areaIndices = new HashSet<uint>();
+			bool stopSearch = false;
 
 			do
 			{
@@ -333,35 +333,35 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 				while (offs < linie.PointCount && linie.Points[offs] == linie.Points[offs - 1])
 					offs++;
 				if (offs == linie.PointCount)
-					return hs.Count > 0 ? ToAreaIDArray(hs, feinsteGebietsebene) : new MAreaID[2] { MAreaID.Empty, MAreaID.Empty };
-				LineF l = new LineF(linie.Points[offs - 1], linie.Points[offs]);
+					return areaIndices.Count > 0 ? ToAreaIDArray(areaIndices, feinsteGebietsebene) : new MAreaID[2] { MAreaID.Empty, MAreaID.Empty };
+				LineF segment = new LineF(linie.Points[offs - 1], linie.Points[offs]);
 				// The test points sit 1/50 of the segment length to each side of its midpoint, so
 				// a segment of length 100 is probed 2 units left and 2 units right.
-				float len = (float)l.Length / 50;
-				PointF pt1 = l.GetPointBesideLine(0.5f, len);
-				PointF pt2 = l.GetPointBesideLine(0.5f, -len);
-				l.Dispose();
+				float sideOffset = (float)segment.Length / 50;
+				PointF pt1 = segment.GetPointBesideLine(0.5f, sideOffset);
+				PointF pt2 = segment.GetPointBesideLine(0.5f, -sideOffset);
+				segment.Dispose();
 				newIdx = feinsteGebietsebene.AreaFromPoint(pt1);
 				oldIdx = feinsteGebietsebene.AreaFromPoint(pt2);
 				if (mode == GetNachbarnModes.Alle)
 				{
-					hs.Add(newIdx);
-					hs.Add(oldIdx);
+					areaIndices.Add(newIdx);
+					areaIndices.Add(oldIdx);
 				}
 
 				// In RechtsLinks mode the search stops at the first segment where either side hits
-				// an area; in Alle mode makeska stays false, so every segment is sampled and its
+				// an area; in Alle mode stopSearch stays false, so every segment is sampled and its
 				// areas collected.
-				makeska = !(newIdx == MGeographie.NullIndex && oldIdx == MGeographie.NullIndex);
-				makeska &= mode == GetNachbarnModes.RechtsLinks;
+				stopSearch = !(newIdx == MGeographie.NullIndex && oldIdx == MGeographie.NullIndex);
+				stopSearch &= mode == GetNachbarnModes.RechtsLinks;
 				offs++;
-			} while (!makeska && offs < linie.PointCount);
+			} while (!stopSearch && offs < linie.PointCount);
 
 
 			// In Alle mode the result holds every distinct area found on any segment, or a single
 			// empty ID if none was found.
 			if (mode == GetNachbarnModes.Alle)
-				return ToAreaIDArray(hs, feinsteGebietsebene);
+				return ToAreaIDArray(areaIndices, feinsteGebietsebene);
 
 
 			MAreaID aid1 = newIdx == MGeographie.NullIndex ?
@@ -372,11 +372,11 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			return new MAreaID[] { aid1, aid2 };
 		}
 
-		private static MAreaID[] ToAreaIDArray(HashSet<uint> hs, MGeoEbene ebene)
+		private static MAreaID[] ToAreaIDArray(HashSet<uint> areaIndices, MGeoEbene ebene)
 		{
-			var aids = hs.Where(_e => _e != MGeographie.NullIndex)
+			var aids = areaIndices.Where(areaIndex => areaIndex != MGeographie.NullIndex)
 						 .Distinct()
-						 .Select(_e2 => ebene.IndexToAreaID(_e2))
+						 .Select(areaIndex => ebene.IndexToAreaID(areaIndex))
 						 .ToArray();
 
 			if (aids.Length == 0)
@@ -428,25 +428,25 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 		{
 			double distMin = double.MaxValue;
 			// Returns NullIndex when no border index has coordinates.
-			uint tmpIdxMin = MGeographie.NullIndex;
+			uint nearestBorderIndex = MGeographie.NullIndex;
 
 			foreach (uint i in grenzIndizes)
 			{
 				if (ebene.GetBorderKoord(i, out PointF[] ptFarray))
 				{
-					using (PolylineF l = new PolylineF(ptFarray))
+					using (PolylineF borderLine = new PolylineF(ptFarray))
 					{
-						double dist = l.GetDistanceTo(pt);
+						double dist = borderLine.GetDistanceTo(pt);
 						if (dist < distMin)
 						{
-							tmpIdxMin = i;
+							nearestBorderIndex = i;
 							distMin = dist;
 						}
 					}
 				}
 			}
 
-			return tmpIdxMin;
+			return nearestBorderIndex;
 		}
 
 		public static float GetWinkelForBorderOnLine(MGeoEbene ebene, uint grenzIndex, PointF pt)
@@ -459,13 +459,13 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 			float winkelMin = 0;
 			for (int j = 1; j < ptFarray.Length; j++)
 			{
-				using (LineF l = new LineF(ptFarray[j - 1], ptFarray[j]))
+				using (LineF segment = new LineF(ptFarray[j - 1], ptFarray[j]))
 				{
-					double dist = l.Distance(pt);
+					double dist = segment.Distance(pt);
 					// Zero-length segments have no angle and are ignored.
-					if (l.Length > 0 && dist < distMin)
+					if (segment.Length > 0 && dist < distMin)
 					{
-						winkelMin = (float)(l.Angle * 180 / Math.PI);
+						winkelMin = (float)(segment.Angle * 180 / Math.PI);
 						distMin = dist;
 					}
 				}
@@ -519,50 +519,50 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 		{
 			PointF pt = templEbene.GetGrenztextpunktGstv(gt.ID, grenztextPunktIdx).GetCenter();
 
-			MGrenztextLocation gtl = gt.m_locations[grenztextPunktIdx];
+			MGrenztextLocation location = gt.m_locations[grenztextPunktIdx];
 
-			ushort w = gtl.Winkel;
-			if (w == 0) // schon neutral?
+			ushort winkel = location.Winkel;
+			if (winkel == 0) // schon neutral?
 				return;
 
 			// The offset that angle 0 would give is measured by storing the text at angle 0,
 			// reading the new centre, restoring the angle and moving the point by the difference;
 			// SetGrenztext must run both times for both centres to be read back.
-			gtl.Winkel = 0;
+			location.Winkel = 0;
 			templEbene.SetGrenztext(gt);
 			PointF ptNull = templEbene.GetGrenztextpunktGstv(gt.ID, grenztextPunktIdx).GetCenter();
 
 			// zurück drehen
-			gtl.Winkel = w;
+			location.Winkel = winkel;
 
 			// Delta verschieben
 			float dx = ptNull.X - pt.X;
 			float dy = ptNull.Y - pt.Y;
 
-			PointF old = gtl.Point;
-			old.X += dx;
-			old.Y += dy;
-			gtl.Point = old;
+			PointF movedPoint = location.Point;
+			movedPoint.X += dx;
+			movedPoint.Y += dy;
+			location.Point = movedPoint;
 
 			templEbene.SetGrenztext(gt);
 		}
 
 		public static List<ushort> GetUnsichtbareGrenzdarstellungen(MGeoTemplate t)
 		{
-			List<ushort> rc = new List<ushort>();
-			MGeoEnumerator en = new MGeoEnumerator();
+			List<ushort> result = new List<ushort>();
+			MGeoEnumerator enumerator = new MGeoEnumerator();
 
-			MGrenzdarstellung gd = t.GetFirstGrenzdarstellung(en);
-			while (gd != null)
+			MGrenzdarstellung grenzdarstellung = t.GetFirstGrenzdarstellung(enumerator);
+			while (grenzdarstellung != null)
 			{
 				// ID 0 is always listed, whether or not it is marked invisible.
-				if (gd.Invisible || gd.ID == 0)
-					rc.Add(gd.ID);
+				if (grenzdarstellung.Invisible || grenzdarstellung.ID == 0)
+					result.Add(grenzdarstellung.ID);
 
-				gd = t.GetNextGrenzdarstellung(en);
+				grenzdarstellung = t.GetNextGrenzdarstellung(enumerator);
 			}
 
-			return rc;
+			return result;
 		}
 	}
 }
