@@ -119,8 +119,7 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 		{
 			// Removes non-word characters, underscores and whitespace, so "12-345 6" becomes
 			// "123456".
-			string s2 = s_rx_nichtAlphaZeichen.Replace(s, m => string.Empty);
-			return s2;
+			return s_rx_nichtAlphaZeichen.Replace(s, m => string.Empty);
 		}
 
 		/// <summary>
