@@ -17,23 +17,23 @@ internal class Helper
         }
 
         Hashtable hashtable = new Hashtable();
-        string[] array = s.Split(['+']);
-        for (int i = 0; i < array.Length; i++)
+        string[] tokens = s.Split(['+']);
+        for (int i = 0; i < tokens.Length; i++)
         {
             // Only trailing spaces are trimmed. A token with no '=' maps to an empty string, and a
             // token with two '=' (3 pieces) is ignored. Later duplicates overwrite earlier ones.
-            string[] array2 = array[i].TrimEnd(' ').Split(['=']);
+            string[] keyValue = tokens[i].TrimEnd(' ').Split(['=']);
             // Skips tokens whose key is empty, such as the empty piece before a leading '+'.
-            if (array2.Length <= 0 || array2[0].Length != 0)
+            if (keyValue.Length <= 0 || keyValue[0].Length != 0)
             {
-                switch (array2.Length)
+                switch (keyValue.Length)
                 {
                     case 2:
-                        hashtable[array2[0]] = array2[1];
+                        hashtable[keyValue[0]] = keyValue[1];
                         break;
                     case 1:
                     {
-                        string key = array2[0];
+                        string key = keyValue[0];
                         hashtable[key] = string.Empty;
                         break;
                     }
@@ -44,9 +44,9 @@ internal class Helper
         // An explicit datum is never overridden; only ellps=bessel alone adds a datum.
         if (hashtable.ContainsKey("ellps") && !hashtable.ContainsKey("datum"))
         {
-            object obj = hashtable["ellps"];
+            object ellipsoid = hashtable["ellps"];
             string text = "bessel";
-            if (obj.Equals(text))
+            if (ellipsoid.Equals(text))
             {
                 hashtable["datum"] = "potsdam";
             }
