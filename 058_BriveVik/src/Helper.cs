@@ -32,11 +32,8 @@ internal class Helper
                         hashtable[keyValue[0]] = keyValue[1];
                         break;
                     case 1:
-                    {
-                        string key = keyValue[0];
-                        hashtable[key] = string.Empty;
+                        hashtable[keyValue[0]] = string.Empty;
                         break;
-                    }
                 }
             }
         }
@@ -45,8 +42,7 @@ internal class Helper
         if (hashtable.ContainsKey("ellps") && !hashtable.ContainsKey("datum"))
         {
             object ellipsoid = hashtable["ellps"];
-            string text = "bessel";
-            if (ellipsoid.Equals(text))
+            if (ellipsoid.Equals("bessel"))
             {
                 hashtable["datum"] = "potsdam";
             }
