@@ -13,18 +13,18 @@ namespace System
             if (s == null)
                 throw new ArgumentNullException(nameof(s));
             // Even and odd positions go into two separate accumulators.
-            int num1 = 5381;
-            int num2 = num1;
+            int evenHash = 5381;
+            int oddHash = evenHash;
             for (int i = 0; i < s.Length; i++)
             {
                 int ch = s[i];
                 if (i % 2 == 0)
-                    num1 = (num1 << 5) + num1 ^ ch;
+                    evenHash = (evenHash << 5) + evenHash ^ ch;
                 else
-                    num2 = (num2 << 5) + num2 ^ ch;
+                    oddHash = (oddHash << 5) + oddHash ^ ch;
             }
             // Result must not change, or stored hashes stop matching.
-            return num1 + num2 * 1566083941;
+            return evenHash + oddHash * 1566083941;
         }
     }
 }
