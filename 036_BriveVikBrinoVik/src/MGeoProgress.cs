@@ -105,16 +105,16 @@ namespace BriveVik.BrinoVik
             float percent = this.Percent;
             // The uint sum wraps on overflow, and a wrapped sum below the maximum is stored as it
             // is.
-            uint num2 = this.m_dwCurrentProgressVal + dwInc;
-            this.m_dwCurrentProgressVal = num2;
+            uint newProgressVal = this.m_dwCurrentProgressVal + dwInc;
+            this.m_dwCurrentProgressVal = newProgressVal;
             uint dwMaxProgressVal = this.m_dwMaxProgressVal;
-            if (num2 >= dwMaxProgressVal)
+            if (newProgressVal >= dwMaxProgressVal)
             {
                 this.m_dwCurrentProgressVal = dwMaxProgressVal;
             }
             else
             {
-                this.m_dwCurrentProgressVal = num2;
+                this.m_dwCurrentProgressVal = newProgressVal;
             }
             if (Module1.floorf(this.Percent) != Module1.floorf(percent))
             {
