@@ -87,12 +87,12 @@ namespace BriveVik.OGRWrapper
 
             for (int i = 0; i < rows.Count; i++)
             {
-                object obj2 = rows[i][ordinal];
+                object cellValue = rows[i][ordinal];
                 // DBNull is not null, so its ToString text (length 0) is measured and cannot push
                 // the width below 1.
-                if (obj2 != null)
+                if (cellValue != null)
                 {
-                    string text = obj2.ToString();
+                    string text = cellValue.ToString();
                     nLen = Math.Max(nLen, text.Length);
                 }
             }
