@@ -89,21 +89,21 @@ namespace BriveVik.Maps.Aggregation.Layer.Internal
             if (aggrKeys == null)
                 return false;
 
-            var aggrKeys2 = new ArrayList();
+            var keysInFilter = new ArrayList();
 
             foreach (var aggrKey in aggrKeys)
             {
                 if (IsInElementFilter(aggrKey))
-                    aggrKeys2.Add(aggrKey);
+                    keysInFilter.Add(aggrKey);
             }
 
-            if (aggrKeys2.Count == 0)
+            if (keysInFilter.Count == 0)
                 return false;
 
-            if (aggrKeys2.Count == 1)
+            if (keysInFilter.Count == 1)
             {
                 _PenBrush pb = null;
-                if (brushes.TryGetValue(aggrKeys2[0], out pb) && pb != null)
+                if (brushes.TryGetValue(keysInFilter[0], out pb) && pb != null)
                 {
                     if (IsAggregatableBrush(pb))
                         args.Brush = pb.Brush;
@@ -117,13 +117,13 @@ namespace BriveVik.Maps.Aggregation.Layer.Internal
             {
                 // Keys of unlike types may fail to compare; the unsorted order is then kept, which
                 // can defeat hatch reuse.
-                aggrKeys2.Sort(s_defKeyComparer);
+                keysInFilter.Sort(s_defKeyComparer);
             }
             catch
             {
             }
 
-            args.Brush = GetMultiBrush(args.AreaKey, aggrKeys2);
+            args.Brush = GetMultiBrush(args.AreaKey, keysInFilter);
             // The multi brush is always a fresh clone, so the caller disposes it.
             args.ShouldDisposeObjects = true;
             return args.Brush != null;
