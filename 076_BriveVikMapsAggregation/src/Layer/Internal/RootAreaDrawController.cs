@@ -199,7 +199,7 @@ namespace BriveVik.Maps.Aggregation.Layer.Internal
             // The cache holds its own clone, since the returned brush is disposed by the caller.
             letzterMultiBrush = (Brush)retval.Clone();
 
-            return (Brush)retval;
+            return retval;
         }
     }
 }
