@@ -216,10 +216,10 @@ namespace BriveVik.Maps.Analysis.Mapbased.GraphanalyseImpl
 			#region Overrides von Object
 			public override bool Equals(object obj)
 			{
-				HashVal obj1 = obj as HashVal;
-				if (obj1 == null)
+				HashVal other = obj as HashVal;
+				if (other == null)
 					return false;
-				return Object.Equals(v1, obj1.v1) && Object.Equals(v2, obj1.v2);
+				return Object.Equals(v1, other.v1) && Object.Equals(v2, other.v2);
 			}
 
 			public override int GetHashCode()
