@@ -59,9 +59,9 @@ namespace BriveVik.Classify
             if (!wk.FarbeExplizit && (CommonBrush.GetRepresentativeColor(wk.farbe) != c))
                 return false;
 
-            double dbl = SpecialVerlaufInterpolation.GetSizeInVerlauf(k.Groessenverlauf, f);
+            double sizeInVerlauf = SpecialVerlaufInterpolation.GetSizeInVerlauf(k.Groessenverlauf, f);
             // This is an exact double comparison, so any deviation at all counts as inconsistent.
-            if (!wk.SymbolsizeExplizit && (wk.Symbolsize != dbl))
+            if (!wk.SymbolsizeExplizit && (wk.Symbolsize != sizeInVerlauf))
                 return false;
 
             return true;
@@ -309,15 +309,15 @@ namespace BriveVik.Classify
             // matches when the saved class contains it.
             for (int i = 0; i < m_wks.Count; i++)
             {
-                IComparable obj1 = m_wks[i].von;
-                IComparable obj2 = m_wks[i].bis;
+                IComparable savedVon = m_wks[i].von;
+                IComparable savedBis = m_wks[i].bis;
 
-                if (obj1 != null && object.Equals(obj1, obj2)) // die alten sind immer von-bis
+                if (savedVon != null && object.Equals(savedVon, savedBis)) // die alten sind immer von-bis
                 {
                     // alte
                     // Dann auf Einfügung des neuen-> muss nur eine Ab-Wert, 1zu1 Übertragung immer
                     // ist robuster
-                    if (wkNew.Analyse(obj1))
+                    if (wkNew.Analyse(savedVon))
                         return i;
                 }
                 else if (wkNew.von != null && object.Equals(wkNew.von, wkNew.bis)) // neue vonbis?
