@@ -181,8 +181,7 @@ namespace BriveVik.Classify
             {
                 double d1 = Convert.ToDouble(von);
                 double d2 = Convert.ToDouble(bis);
-                double d = (d1 + d2) / 2;
-                return d;
+                return (d1 + d2) / 2;
             }
             catch
             {
