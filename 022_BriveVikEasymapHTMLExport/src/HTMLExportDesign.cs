@@ -45,9 +45,9 @@ public abstract class HTMLExportDesign : IXmlSerializable
 	{
 		m_Initialized = false;
 		InitSettings();
-		foreach (LayerDefinition m_LayerDefinition in m_LayerDefinitions)
+		foreach (LayerDefinition layerDefinition in m_LayerDefinitions)
 		{
-			m_LayerDefinition.Init(reset);
+			layerDefinition.Init(reset);
 		}
 		m_Initialized = true;
 	}
@@ -360,10 +360,10 @@ public abstract class HTMLExportDesign : IXmlSerializable
 			try
 			{
 				Type type = Type.GetType(text);
-				IHTMLExportDesignProperty obj = (IHTMLExportDesignProperty)Activator.CreateInstance(type);
-				obj.HTMLExportDesign = this;
-				m_SettingsControl = (WizardPage)obj;
-				return (WizardPage)obj;
+				IHTMLExportDesignProperty designProperty = (IHTMLExportDesignProperty)Activator.CreateInstance(type);
+				designProperty.HTMLExportDesign = this;
+				m_SettingsControl = (WizardPage)designProperty;
+				return (WizardPage)designProperty;
 			}
 			catch (Exception ex)
 			{
@@ -385,12 +385,12 @@ public abstract class HTMLExportDesign : IXmlSerializable
 	{
 		SavedOutputPathRoot = m_Export.OutputPathRoot;
 		SavedOutputPathName = m_Export.Title;
-		int num = 0;
-		foreach (LayerDefinition m_LayerDefinition in m_LayerDefinitions)
+		int layerIndex = 0;
+		foreach (LayerDefinition layerDefinition in m_LayerDefinitions)
 		{
-			m_LayerDefinition.Count = num;
-			m_LayerDefinition.PrepareData();
-			num++;
+			layerDefinition.Count = layerIndex;
+			layerDefinition.PrepareData();
+			layerIndex++;
 		}
 		BuildImageMap();
 		BuildOutput();
@@ -399,11 +399,11 @@ public abstract class HTMLExportDesign : IXmlSerializable
 	protected virtual void BuildImageMap()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		foreach (LayerDefinition m_LayerDefinition in m_LayerDefinitions)
+		foreach (LayerDefinition layerDefinition in m_LayerDefinitions)
 		{
-			foreach (KeyValuePair<string, PointF[]> coord in m_LayerDefinition.Coords)
+			foreach (KeyValuePair<string, PointF[]> coord in layerDefinition.Coords)
 			{
-				stringBuilder.AppendLine(BuildAreaTag(m_LayerDefinition, coord.Key, coord.Value));
+				stringBuilder.AppendLine(BuildAreaTag(layerDefinition, coord.Key, coord.Value));
 			}
 		}
 		m_ImageMap = stringBuilder.ToString();
@@ -426,16 +426,16 @@ public abstract class HTMLExportDesign : IXmlSerializable
 	/// </summary>
 	protected virtual string BuildAreaTag(LayerDefinition ldef, object key, PointF[] coords)
 	{
-		string text = Properties["AreaTagTemplate"];
-		text = text.Replace("[shapetype]", "poly");
-		text = text.Replace("[alt]", "");
-		text = text.Replace("[areatitle]", "");
-		text = text.Replace("[href]", BuildHref(ldef, key, coords));
-		text = text.Replace("[target]", BuildTarget(ldef, key, coords));
-		text = text.Replace("[onclick]", BuildOnClick(ldef, key, coords));
-		text = text.Replace("[onmouseover]", BuildMouseEnter(ldef, key, coords));
-		text = text.Replace("[onmouseout]", BuildMouseLeave(ldef, key, coords));
-		return text.Replace("[coords]", BuildCoordsString(coords));
+		string areaTag = Properties["AreaTagTemplate"];
+		areaTag = areaTag.Replace("[shapetype]", "poly");
+		areaTag = areaTag.Replace("[alt]", "");
+		areaTag = areaTag.Replace("[areatitle]", "");
+		areaTag = areaTag.Replace("[href]", BuildHref(ldef, key, coords));
+		areaTag = areaTag.Replace("[target]", BuildTarget(ldef, key, coords));
+		areaTag = areaTag.Replace("[onclick]", BuildOnClick(ldef, key, coords));
+		areaTag = areaTag.Replace("[onmouseover]", BuildMouseEnter(ldef, key, coords));
+		areaTag = areaTag.Replace("[onmouseout]", BuildMouseLeave(ldef, key, coords));
+		return areaTag.Replace("[coords]", BuildCoordsString(coords));
 	}
 
 	/// <summary>
@@ -481,8 +481,8 @@ public abstract class HTMLExportDesign : IXmlSerializable
 
 	protected virtual bool BuildIndexHtm()
 	{
-		string text = File.ReadAllText(Path.Combine(DesignPath, Properties["PageTemplate"]));
-		text = BuildHtml(text);
+		string pageHtml = File.ReadAllText(Path.Combine(DesignPath, Properties["PageTemplate"]));
+		pageHtml = BuildHtml(pageHtml);
 		DialogResult dialogResult = DialogResult.Retry;
 		// Repeats the write until it succeeds or the user picks Cancel; only success returns true.
 		// IndexHtmPath is set only after a successful write.
@@ -490,7 +490,7 @@ public abstract class HTMLExportDesign : IXmlSerializable
 		{
 			try
 			{
-				File.WriteAllText(Path.Combine(m_Export.OutputPath, "index.htm"), text, Encoding.UTF8);
+				File.WriteAllText(Path.Combine(m_Export.OutputPath, "index.htm"), pageHtml, Encoding.UTF8);
 				m_Export.IndexHtmPath = Path.Combine(m_Export.OutputPath, "index.htm");
 				dialogResult = DialogResult.OK;
 			}
@@ -517,28 +517,28 @@ public abstract class HTMLExportDesign : IXmlSerializable
 
 	protected virtual void CopySupportFiles()
 	{
-		string directoryName = Path.GetDirectoryName(m_Export.IndexHtmPath);
+		string outputDirectory = Path.GetDirectoryName(m_Export.IndexHtmPath);
 		// Support files are resolved relative to the page template's folder and copied to the same
 		// relative path beside index.htm.
-		string directoryName2 = Path.GetDirectoryName(Path.Combine(DesignPath, Properties["PageTemplate"]));
+		string templateDirectory = Path.GetDirectoryName(Path.Combine(DesignPath, Properties["PageTemplate"]));
 		string[] copyFiles = CopyFiles;
 		foreach (string path in copyFiles)
 		{
 			try
 			{
-				string text = Path.Combine(directoryName2, path);
-				if (File.Exists(text))
+				string sourceFile = Path.Combine(templateDirectory, path);
+				if (File.Exists(sourceFile))
 				{
-					string text2 = Path.Combine(directoryName, path);
-					if (!Directory.Exists(Path.GetDirectoryName(text2)))
+					string targetFile = Path.Combine(outputDirectory, path);
+					if (!Directory.Exists(Path.GetDirectoryName(targetFile)))
 					{
-						Directory.CreateDirectory(Path.GetDirectoryName(text2));
+						Directory.CreateDirectory(Path.GetDirectoryName(targetFile));
 					}
 					// Existing target files are never overwritten. Missing source files are
 					// skipped without any error.
-					if (!File.Exists(text2))
+					if (!File.Exists(targetFile))
 					{
-						File.Copy(text, text2);
+						File.Copy(sourceFile, targetFile);
 					}
 				}
 			}
@@ -580,9 +580,9 @@ public abstract class HTMLExportDesign : IXmlSerializable
 		// Replaces the previous layer definitions and points each one back at this design.
 		m_LayerDefinitions.Clear();
 		m_LayerDefinitions.AddRange(serializableList);
-		foreach (LayerDefinition m_LayerDefinition in m_LayerDefinitions)
+		foreach (LayerDefinition layerDefinition in m_LayerDefinitions)
 		{
-			m_LayerDefinition.Design = this;
+			layerDefinition.Design = this;
 		}
 	}
 
