@@ -444,8 +444,7 @@ public abstract class HTMLExportDesign : IXmlSerializable
 	protected virtual string BuildCoordsString(PointF[] coords)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		PointF[] array = coords;
-		foreach (PointF point in array)
+		foreach (PointF point in coords)
 		{
 			if (stringBuilder.Length > 0)
 			{
