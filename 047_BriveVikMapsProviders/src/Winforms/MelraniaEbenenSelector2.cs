@@ -300,7 +300,7 @@ namespace BriveVik.Maps.Providers.Winforms
 
         #region BrowseResultsThread
 
-        private void BrowseResultsThread(object obj)
+        private void BrowseResultsThread(object folderNameArg)
         {
             try
             {
@@ -310,7 +310,7 @@ namespace BriveVik.Maps.Providers.Winforms
                     m_WaitASecond = false;
                     Thread.Sleep(1000); // auf alte anmeldung warten
                 }
-                string folderName = (string)obj;
+                string folderName = (string)folderNameArg;
                 var folderNames = new List<string>();
 
                 // MapSearch > "" -> search every path
@@ -539,20 +539,20 @@ namespace BriveVik.Maps.Providers.Winforms
             {
                 if (tnc[i].Tag is BrowseResult)
                 {
-                    BrowseResult tag1 = (BrowseResult)tnc[i].Tag;
-                    if (tnc[i] == tnNew || tag1.contentId != map.contentId || !object.Equals(tag1.contentIdDescription, map.contentIdDescription))
+                    BrowseResult siblingMap = (BrowseResult)tnc[i].Tag;
+                    if (tnc[i] == tnNew || siblingMap.contentId != map.contentId || !object.Equals(siblingMap.contentIdDescription, map.contentIdDescription))
                         continue;
-                    if (CompleteMapsOnly == false && tag1.ebene != map.ebene)
+                    if (CompleteMapsOnly == false && siblingMap.ebene != map.ebene)
                         continue;
-                    if (CompleteMapsOnly == false && tag1.ebeneEntityCount != map.ebeneEntityCount)
+                    if (CompleteMapsOnly == false && siblingMap.ebeneEntityCount != map.ebeneEntityCount)
                         continue;
-                    if (CompleteMapsOnly == true && tag1.filename != map.filename)
+                    if (CompleteMapsOnly == true && siblingMap.filename != map.filename)
                         continue;
                     // Of two entries with the same content id and description, and either the same
                     // layer and entity count or the same file when only complete maps are shown,
                     // the one with the larger ebenenCount stays. On a tie the older node is
                     // removed and the new node stays.
-                    if (tag1.ebenenCount > map.ebenenCount)
+                    if (siblingMap.ebenenCount > map.ebenenCount)
                         tnNew.Remove();
                     else
                     {
@@ -580,27 +580,27 @@ namespace BriveVik.Maps.Providers.Winforms
                 {
                     if (nParent.Nodes[i].Tag is BrowseResult)
                     {
-                        BrowseResult t = (BrowseResult)nParent.Nodes[i].Tag;
+                        BrowseResult siblingMap = (BrowseResult)nParent.Nodes[i].Tag;
                         if (sm == NodeSortModes.SortByEbenenID)
                         {
-                            if (t.ebene > newMap.ebene)
+                            if (siblingMap.ebene > newMap.ebene)
                                 break; // zuerst die kleine Ebene, danach die Große
                             // Within the same layer or a larger one, a larger entity count still
                             // comes first, so ties on the layer id are ordered by entity count.
-                            if (t.ebene >= newMap.ebene && t.ebeneEntityCount > newMap.ebeneEntityCount)
+                            if (siblingMap.ebene >= newMap.ebene && siblingMap.ebeneEntityCount > newMap.ebeneEntityCount)
                                 break;
                         }
                         else if (sm == NodeSortModes.SortByEntityCount)
                         {
-                            if (t.ebeneEntityCount > newMap.ebeneEntityCount)
+                            if (siblingMap.ebeneEntityCount > newMap.ebeneEntityCount)
                                 break; // zuerst die Kleine Ebene, danach die Grosse
-                            if (t.ebeneEntityCount >= newMap.ebeneEntityCount && t.ebene > newMap.ebene)
+                            if (siblingMap.ebeneEntityCount >= newMap.ebeneEntityCount && siblingMap.ebene > newMap.ebene)
                                 break;
 
                         }
                         else if (sm == NodeSortModes.SortByDescription)
                         {
-                            if (String.Compare(t.description, newMap.description) > 0)
+                            if (String.Compare(siblingMap.description, newMap.description) > 0)
                                 break;  // zuerst die kleine Ebene, danach die Grosse
                         }
                     }
@@ -651,25 +651,25 @@ namespace BriveVik.Maps.Providers.Winforms
 
         System.Drawing.Image SearchImageInProviders(string imageKey, System.Drawing.Size imageSize)
         {
-            string rv = null;
+            string xamlImageDef = null;
             foreach (var item in PhysicalMapFactory.GetInstalledProviders())
             {
                 using (IPhysicalMap pm = PhysicalMapFactory.Create(null, item.Name))
                 {
                     if (!(pm is IBrowseResultImageProvider))
                         continue;
-                    rv = (pm as IBrowseResultImageProvider).GetBrowseResultXamlImageDef(imageKey, imageSize.FromGDI());
-                    if (rv != null)
+                    xamlImageDef = (pm as IBrowseResultImageProvider).GetBrowseResultXamlImageDef(imageKey, imageSize.FromGDI());
+                    if (xamlImageDef != null)
                         break;
                 }
             }
             // Providers are asked in install order, and the first non-null image definition is
             // registered under the key and rendered.
-            if (rv == null)
+            if (xamlImageDef == null)
                 return null;
-            BrowseResultImageList.AddImage(imageKey, rv);
-            var xxx = BrowseResultImageList.GetImage(imageKey, imageSize.FromGDI(), this.BackColor.FromGDI());
-            return xxx.ToGDI();
+            BrowseResultImageList.AddImage(imageKey, xamlImageDef);
+            var renderedImage = BrowseResultImageList.GetImage(imageKey, imageSize.FromGDI(), this.BackColor.FromGDI());
+            return renderedImage.ToGDI();
         }
 
         System.Drawing.Image GetImageFromKey(string imageKey, System.Drawing.Size imageSize)
