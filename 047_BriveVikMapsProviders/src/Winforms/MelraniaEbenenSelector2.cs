@@ -683,8 +683,7 @@ namespace BriveVik.Maps.Providers.Winforms
                     return gdi;
                 // An image whose size differs from the list size is enlarged into a centred,
                 // aspect-preserving icon. If that fails, the unscaled image is used.
-                var rv1 = gdi.FromGDI().GetLargerIcon(imageList.ImageSize.FromGDI(), LargerIconFlags.MaintainAspectRatio | LargerIconFlags.CenterInRectangle, WinformsFactory.Default).ToGDI();
-                return rv1;
+                return gdi.FromGDI().GetLargerIcon(imageList.ImageSize.FromGDI(), LargerIconFlags.MaintainAspectRatio | LargerIconFlags.CenterInRectangle, WinformsFactory.Default).ToGDI();
             }
             catch
             {
