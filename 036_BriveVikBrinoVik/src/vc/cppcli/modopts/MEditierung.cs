@@ -420,26 +420,26 @@ namespace BriveVik.BrinoVik
 
   public string ToString(int nDigits)
   {
-   string text = m_sAid;
-   string text2;
-   if (text != null)
+   string sAid = m_sAid;
+   string unpaddedText;
+   if (sAid != null)
    {
-    text2 = text;
+    unpaddedText = sAid;
    }
    else
    {
     long lAid = m_lAid;
-    text2 = lAid.ToString();
+    unpaddedText = lAid.ToString();
    }
-   string text3 = text2;
+   string paddedText = unpaddedText;
    // Negative ids such as Empty (-1) are never padded. Text ids pass the check because their
    // m_lAid holds the long.MaxValue marker. Example: 42 with 5 digits gives "00042".
-   if (text3.Length < nDigits && m_lAid >= 0)
+   if (paddedText.Length < nDigits && m_lAid >= 0)
    {
-    text3 = text3.PadLeft(nDigits, '0');
+    paddedText = paddedText.PadLeft(nDigits, '0');
    }
    GC.KeepAlive(this);
-   return text3;
+   return paddedText;
   }
 
   public override string ToString()
@@ -518,8 +518,8 @@ namespace BriveVik.BrinoVik
    if (lAid == long.MaxValue)
    {
     // Parses on every call and caches nothing, unlike CompareTo.
-    long num2 = long.Parse(m_sAid);
-    int hashCode = num2.GetHashCode();
+    long parsedAid = long.Parse(m_sAid);
+    int hashCode = parsedAid.GetHashCode();
     GC.KeepAlive(this);
     return hashCode;
    }
