@@ -329,8 +329,7 @@ namespace BriveVik.BrinoVik
   [Conditional("_DEBUG")]
   public static void DebugWriteLine(string information)
   {
-   bool writeDebugOutput = _writeDebugOutput;
-   if (writeDebugOutput)
+   if (_writeDebugOutput)
    {
     System.Diagnostics.Debug.WriteLine(information);
    }
