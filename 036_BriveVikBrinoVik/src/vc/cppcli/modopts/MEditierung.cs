@@ -464,10 +464,9 @@ namespace BriveVik.BrinoVik
   {
    if (o != null)
    {
-    Type type = typeof(MAreaID);
     // This is an exact type test. A subclass instance, null or any other type compares as greater,
     // so Equals is false for all of them.
-    if (o.GetType() == type)
+    if (o.GetType() == typeof(MAreaID))
     {
      MAreaID mAreaID = (MAreaID)o;
      // Parses the text form on the first comparison and caches the result in m_lAid, so comparing
@@ -513,7 +512,6 @@ namespace BriveVik.BrinoVik
   public override int GetHashCode()
   {
    long lAid = m_lAid;
-   long num;
    if (lAid == long.MaxValue)
    {
     // Parses on every call and caches nothing, unlike CompareTo.
@@ -522,8 +520,7 @@ namespace BriveVik.BrinoVik
     GC.KeepAlive(this);
     return hashCode;
    }
-   num = lAid;
-   int hashCode2 = num.GetHashCode();
+   int hashCode2 = lAid.GetHashCode();
    GC.KeepAlive(this);
    return hashCode2;
   }
