@@ -892,8 +892,7 @@ namespace BriveVik.BrinoVik.GeoStyles
   public MGeoDrawAreaStyle()
   {
    // The default resolution is 96 dpi in both directions.
-   SizeF deviceResolution = new SizeF(96f, 96f);
-   m_deviceResolution = deviceResolution;
+   m_deviceResolution = new SizeF(96f, 96f);
    GC.KeepAlive(this);
   }
 
