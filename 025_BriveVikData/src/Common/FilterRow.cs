@@ -226,10 +226,10 @@ namespace BriveVik.Data.Common
         private bool TryGetCache<T>(string columnName, string key, out T val)
         {
             Dictionary<string, object> cache;
-            object obj;
-            if(m_Cache.TryGetValue(columnName, out cache) && cache.TryGetValue(key, out obj))
+            object cachedValue;
+            if(m_Cache.TryGetValue(columnName, out cache) && cache.TryGetValue(key, out cachedValue))
             {
-                val = (T)obj;
+                val = (T)cachedValue;
                 return true;
             }
             val = default(T);
@@ -256,11 +256,11 @@ namespace BriveVik.Data.Common
         /// dates, DBNull and null give null. For example, a Min over a DateTime column returns null
         /// here rather than a number.
         /// </summary>
-        private static Nullable<T> ConvertResult<T>(object obj) where T : struct
+        private static Nullable<T> ConvertResult<T>(object aggregateResult) where T : struct
         {
-            if(obj != null && obj != System.DBNull.Value && (obj.GetType().IsPrimitive || obj.GetType().IsGenericType))
+            if(aggregateResult != null && aggregateResult != System.DBNull.Value && (aggregateResult.GetType().IsPrimitive || aggregateResult.GetType().IsGenericType))
             {
-                return new Nullable<T>((T)Convert.ChangeType(obj, typeof(T)));
+                return new Nullable<T>((T)Convert.ChangeType(aggregateResult, typeof(T)));
             }
             return null;
         }
@@ -1273,9 +1273,9 @@ namespace BriveVik.Data.Common
                 regex = new Regex(expression);
                 context.Value = regex;
             }
-            var m = regex.Match(input);
-            if(m != null && m.Success)
-                return m.Value;
+            var match = regex.Match(input);
+            if(match != null && match.Success)
+                return match.Value;
             return null;
         }
 
@@ -1332,66 +1332,66 @@ namespace BriveVik.Data.Common
 
         public int? GetInt(string ColumnName)
         {
-            object obj = GetObject(ColumnName);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(ColumnName);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToInt32(obj);
+            return Convert.ToInt32(cellValue);
         }
 
         public int? GetInt(Column column)
         {
-            object obj = GetObject(column);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(column);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToInt32(obj);
+            return Convert.ToInt32(cellValue);
         }
 
         public double? GetDouble(string ColumnName)
         {
-            object obj = GetObject(ColumnName);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(ColumnName);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToDouble(obj);
+            return Convert.ToDouble(cellValue);
         }
 
         public double? GetDouble(Column column)
         {
-            object obj = GetObject(column);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(column);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToDouble(obj);
+            return Convert.ToDouble(cellValue);
         }
 
         public bool? GetBoolean(string ColumnName)
         {
-            object obj = GetObject(ColumnName);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(ColumnName);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToBoolean(obj);
+            return Convert.ToBoolean(cellValue);
         }
 
         public bool? GetBoolean(Column column)
         {
-            object obj = GetObject(column);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(column);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToBoolean(obj);
+            return Convert.ToBoolean(cellValue);
         }
 
         public DateTime? GetDateTime(Column column)
         {
-            object obj = GetObject(column);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(column);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToDateTime(obj);
+            return Convert.ToDateTime(cellValue);
         }
 
         public DateTime? GetDateTime(string column)
         {
-            object obj = GetObject(column);
-            if(obj == DBNull.Value || obj == null)
+            object cellValue = GetObject(column);
+            if(cellValue == DBNull.Value || cellValue == null)
                 return null;
-            return Convert.ToDateTime(obj);
+            return Convert.ToDateTime(cellValue);
         }
 
         public Column GetColumn(string columnName)
@@ -1405,15 +1405,15 @@ namespace BriveVik.Data.Common
         /// </summary>
         public string GetColor(Column column)
         {
-            object obj = GetObject(column);
-            if(obj == null || obj == DBNull.Value)
+            object cellValue = GetObject(column);
+            if(cellValue == null || cellValue == DBNull.Value)
                 return null;
-            if(obj is Color)
-                return ColorRGBTypeConverter.ColorToString((Color)obj);
-            if(obj is EditableBrush)
-                return m_BrushConverter.ConvertToString((Brush)(EditableBrush)obj);
-            if(obj is Brush)
-                return m_BrushConverter.ConvertToString((Brush)obj);
+            if(cellValue is Color)
+                return ColorRGBTypeConverter.ColorToString((Color)cellValue);
+            if(cellValue is EditableBrush)
+                return m_BrushConverter.ConvertToString((Brush)(EditableBrush)cellValue);
+            if(cellValue is Brush)
+                return m_BrushConverter.ConvertToString((Brush)cellValue);
 
             return null;
         }
@@ -1507,22 +1507,22 @@ namespace BriveVik.Data.Common
         {
             if(string.IsNullOrEmpty(expression))
                 return null;
-            var ex = expression;
+            var patchedExpression = expression;
             // The symbol form is rewritten before tags are parsed, so tag text containing "∑(" is
             // rewritten as well. For example, "∑([Umsatz])" becomes "Sum([Umsatz])".
-            ex = ex.Replace("∑(", "Sum(");
+            patchedExpression = patchedExpression.Replace("∑(", "Sum(");
             List<Tag> tags = null;
             // Variablen-Tags parsen
-            tags = BriveVik.Data.Common.Linq.Tag.ParseTags(ex);
+            tags = BriveVik.Data.Common.Linq.Tag.ParseTags(patchedExpression);
 
             foreach(var tag in tags)
             {
                 PatchTagInternal(tag, true);
                 // Each tag's original text is replaced by its rewritten form. String.Replace
                 // changes every occurrence, so a column referenced twice is patched in one pass.
-                ex = ex.Replace(tag.TagText, tag.ToString());
+                patchedExpression = patchedExpression.Replace(tag.TagText, tag.ToString());
             }
-            return ex;
+            return patchedExpression;
         }
 
         public virtual string PatchExpressionForExternalRepresentation(string expression)
@@ -1537,16 +1537,16 @@ namespace BriveVik.Data.Common
         /// </summary>
         public static string PatchExpressionForExternalRepresentationStatic(string expression, Func<Tag, bool> tagHandler = null)
         {
-            string ex = expression;
-            List<Tag> tags = BriveVik.Data.Common.Linq.Tag.ParseTags(ex);
+            string patchedExpression = expression;
+            List<Tag> tags = BriveVik.Data.Common.Linq.Tag.ParseTags(patchedExpression);
             foreach(var tag in tags)
             {
                 if(tagHandler != null)
                     tagHandler(tag);
-                ex = ex.Replace(tag.TagText, tag.ToStringCaptionOnly());
+                patchedExpression = patchedExpression.Replace(tag.TagText, tag.ToStringCaptionOnly());
             }
 
-            return ex;
+            return patchedExpression;
         }
 
         /// <summary>
