@@ -427,9 +427,7 @@ namespace BriveVik.Data.Common
         {
             const int maxLen = 1024;
             // 1K Zeichen maximal
-            string s = CalcAggregateVt<string>(column, "List", enm => CutString(Convert.ToString(SeparatedList.CalcSeparatedList(enm)), maxLen));
-
-            return s;
+            return CalcAggregateVt<string>(column, "List", enm => CutString(Convert.ToString(SeparatedList.CalcSeparatedList(enm)), maxLen));
         }
 
         public string Liste(Column column)
