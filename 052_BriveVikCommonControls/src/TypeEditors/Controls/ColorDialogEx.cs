@@ -125,11 +125,11 @@ public class ColorDialogEx : System.Windows.Forms.Form
     {
         // Top of the bar is 1 and bottom is 0. With a height of 200, Y = 50 gives 0.75. Positions
         // outside the bar are ignored.
-        float num1 = 1.0f - (float)e.Y / (float)this.panelLightness.Height;
-        if ((double)num1 < 0.0 || (double)num1 > 1.0)
+        float brightness = 1.0f - (float)e.Y / (float)this.panelLightness.Height;
+        if ((double)brightness < 0.0 || (double)brightness > 1.0)
             return;
-        this.m_fCurrentBright = num1;
-        this.Color = BriveVik.Drawing.Color.FromHLS(this.m_fCurrentHue, num1, this.m_fCurrentSat).ToGDI();
+        this.m_fCurrentBright = brightness;
+        this.Color = BriveVik.Drawing.Color.FromHLS(this.m_fCurrentHue, brightness, this.m_fCurrentSat).ToGDI();
         this.InitBoxes();
     }
 
@@ -137,11 +137,11 @@ public class ColorDialogEx : System.Windows.Forms.Form
     {
         // X maps to hue and Y to saturation, with the top at 1. With a width of 180, X = 90 gives
         // a hue of 180.
-        float num1 = (float)e.X / (float)this.pictureBox1.Width * 360f;
-        float num2 = (1f - (float)e.Y / (float)this.pictureBox1.Height);
-        this.m_fCurrentHue = num1;
-        this.m_fCurrentSat = num2;
-        this.Color = BriveVik.Drawing.Color.FromHLS(num1, this.m_fCurrentBright, num2).ToGDI();
+        float hue = (float)e.X / (float)this.pictureBox1.Width * 360f;
+        float saturation = (1f - (float)e.Y / (float)this.pictureBox1.Height);
+        this.m_fCurrentHue = hue;
+        this.m_fCurrentSat = saturation;
+        this.Color = BriveVik.Drawing.Color.FromHLS(hue, this.m_fCurrentBright, saturation).ToGDI();
         this.InitBoxes();
     }
 
@@ -149,12 +149,12 @@ public class ColorDialogEx : System.Windows.Forms.Form
     {
         // One strip per 10 pixels of height. Below 10 pixels the loop never runs, so nothing is
         // drawn and nothing is divided by zero.
-        int num1 = this.panelLightness.Height / 10;
-        for (int index = 0; index < num1; ++index)
+        int stripCount = this.panelLightness.Height / 10;
+        for (int index = 0; index < stripCount; ++index)
         {
             // Each strip is one pixel taller so rounding leaves no gaps between strips.
-            Rectangle rect = new Rectangle(0, index * this.panelLightness.Height / num1, this.panelLightness.Width, this.panelLightness.Height / num1 + 1);
-            BriveVik.Drawing.Color c = BriveVik.Drawing.Color.FromHLS(this.m_fCurrentHue, 1f - index / (float)num1, this.m_fCurrentSat);
+            Rectangle rect = new Rectangle(0, index * this.panelLightness.Height / stripCount, this.panelLightness.Width, this.panelLightness.Height / stripCount + 1);
+            BriveVik.Drawing.Color c = BriveVik.Drawing.Color.FromHLS(this.m_fCurrentHue, 1f - index / (float)stripCount, this.m_fCurrentSat);
             using (SolidBrush brush = new SolidBrush(c.ToGDI()))
                 e.Graphics.FillRectangle(brush, rect);
         }
@@ -196,29 +196,29 @@ public class ColorDialogEx : System.Windows.Forms.Form
 
     private void EnableModellDependent()
     {
-        bool flag = Farbmodell == Farbmodelle.HTML || Farbmodell == Farbmodelle.Win32;
+        bool isTextModel = Farbmodell == Farbmodelle.HTML || Farbmodell == Farbmodelle.Win32;
         // Changing Maximum can clamp Value and raise ValueChanged, so the change is guarded.
         ++m_nInitializing;
-        bool flag1 = !flag;
-        this.textBoxWert1.Visible = flag1;
+        bool showWert1 = !isTextModel;
+        this.textBoxWert1.Visible = showWert1;
         this.textBoxWert1.Minimum = 0M;
         // HSV uses 0..360 and 0..100. Every other model uses 0..255.
         this.textBoxWert1.Maximum = Farbmodell == Farbmodelle.HSV ? 360 : 255;
-        bool flag2 = !flag;
-        this.textBoxWert2.Visible = flag2;
+        bool showWert2 = !isTextModel;
+        this.textBoxWert2.Visible = showWert2;
         this.textBoxWert2.Minimum = 0M;
         this.textBoxWert2.Maximum = Farbmodell == Farbmodelle.HSV ? 100 : 255;
-        bool flag3 = !flag;
-        this.textBoxWert3.Visible = flag3;
+        bool showWert3 = !isTextModel;
+        this.textBoxWert3.Visible = showWert3;
         this.textBoxWert3.Minimum = 0M;
         this.textBoxWert3.Maximum = Farbmodell == Farbmodelle.HSV ? 100 : 255;
-        bool flag4 = flag;
-        this.freeEdit1.Visible = flag4;
+        bool showFreeEdit = isTextModel;
+        this.freeEdit1.Visible = showFreeEdit;
         this.freeEdit1.InputFormat = Farbmodell == Farbmodelle.Win32 ? EditCommitFormat.Int32 : EditCommitFormat.String;
         // labelWert1 labels either the first box or the text field, so it shows in both layouts.
-        this.labelWert1.Visible = flag1 | flag4;
-        this.labelWert2.Visible = flag2;
-        this.labelWert3.Visible = flag3;
+        this.labelWert1.Visible = showWert1 | showFreeEdit;
+        this.labelWert2.Visible = showWert2;
+        this.labelWert3.Visible = showWert3;
         --m_nInitializing;
     }
 
@@ -398,8 +398,8 @@ public class ColorDialogEx : System.Windows.Forms.Form
         this.m_bDraggingPfeil = true;
         int y = e.Y - this.deltaY;
         // Keeps the arrow's middle within the bar's top and bottom.
-        int val1 = Math.Max(y, this.panelLightness.Top - this.pictureBox2.Height / 2);
-        this.pictureBox2.Top = Math.Min(val1, this.panelLightness.Bottom - this.pictureBox2.Height / 2);
+        int topClampedY = Math.Max(y, this.panelLightness.Top - this.pictureBox2.Height / 2);
+        this.pictureBox2.Top = Math.Min(topClampedY, this.panelLightness.Bottom - this.pictureBox2.Height / 2);
     }
 
     private void ColorDialogEx_MouseUp(object sender, MouseEventArgs e)
