@@ -170,15 +170,15 @@ namespace BriveVik.Projection
                     return false;
                 }
 
-                foreach (string text in h1.Keys)
+                foreach (string key in h1.Keys)
                 {
-                    if (keysIgnored != null && keysIgnored.Contains(text))
+                    if (keysIgnored != null && keysIgnored.Contains(key))
                     {
                         continue;
                     }
 
-                    string text2 = h1[text];
-                    if (!h2.ContainsKey(text) || !object.Equals(text2, h2[text]))
+                    string h1Value = h1[key];
+                    if (!h2.ContainsKey(key) || !object.Equals(h1Value, h2[key]))
                     {
                         return false;
                     }
@@ -215,8 +215,8 @@ namespace BriveVik.Projection
             // source Y moved. Example: src.Y=50.0 and a retransformed Y of 50.003 give 0.003.
             dst.Y = dst.Y + 0.01f;
             PointF dst2 = prj.Retransform(dst);
-            float num = (float)(dst2.Y - src.Y);
-            return Math.Abs(num);
+            float deltaY = (float)(dst2.Y - src.Y);
+            return Math.Abs(deltaY);
         }
         internal static float fabsf(float _X) => (float)Math.Abs(_X);
 
@@ -427,8 +427,8 @@ namespace BriveVik.Projection
             // the call.
             if (errno_ref != null)
             {
-                IntPtr ptr = new IntPtr(pj_strerrno(*errno_ref));
-                throw new ProjectionException(System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr));
+                IntPtr errorTextPtr = new IntPtr(pj_strerrno(*errno_ref));
+                throw new ProjectionException(System.Runtime.InteropServices.Marshal.PtrToStringAnsi(errorTextPtr));
             }
         }
 
@@ -437,10 +437,10 @@ namespace BriveVik.Projection
             int* errno_ref = pj_get_errno_ref();
             if (errno_ref != null)
             {
-                IntPtr ptr2 = new IntPtr(pj_strerrno(*errno_ref));
-                string @string = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr2);
+                IntPtr errorTextPtr = new IntPtr(pj_strerrno(*errno_ref));
+                string errorText = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(errorTextPtr);
                 // The caller's text comes first, followed by the PROJ error text on its own line.
-                throw new ProjectionException(s1 + "\n" + @string);
+                throw new ProjectionException(s1 + "\n" + errorText);
             }
         }
 
