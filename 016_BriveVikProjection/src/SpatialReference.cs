@@ -390,14 +390,14 @@ namespace BriveVik.Projection
                 // A native PROJ object is built and disposed only to test construction. Any
                 // exception counts as invalid.
                 try {
-                    Internal.CRS temp = ToProjStruct();
-                    result = temp != null;
+                    Internal.CRS crs = ToProjStruct();
+                    result = crs != null;
 
-                    if (temp != null) {
-                        temp.Dispose();
+                    if (crs != null) {
+                        crs.Dispose();
                     }
 
-                    temp = null;
+                    crs = null;
                 } catch (Exception) { }
 
                 return result;
@@ -410,14 +410,14 @@ namespace BriveVik.Projection
         [Description("Falls ungültig, die Fehlerbeschreibung. Ansonsten null.")]
         public string CurrentError {
             get {
-                string str = null;
+                string errorText = null;
                 try {
-                    str = Internal.Globals.GetLastError();
+                    errorText = Internal.Globals.GetLastError();
                 } catch (Exception ex) {
-                    str = string.Format("Exception: {0}", ex.Message);
+                    errorText = string.Format("Exception: {0}", ex.Message);
                 }
 
-                return str;
+                return errorText;
             }
         }
 
@@ -658,15 +658,15 @@ namespace BriveVik.Projection
         [Description("Liefert den EPSG-Code, falls die Definition einen solchen enthält. Ansonsten 0.")]
         public uint EPSGParameter {
             get {
-                string temp = this["init"];
+                string initParameter = this["init"];
 
-                if (temp == null) {
+                if (initParameter == null) {
                     return 0;
                 }
 
                 // The prefix match is case-insensitive: "EPSG:25832" gives 25832. Anything else,
                 // including a negative or non-numeric code, gives 0, the same as having no code.
-                string epsgKey = temp.ToString().ToLowerInvariant();
+                string epsgKey = initParameter.ToString().ToLowerInvariant();
                 if (!epsgKey.StartsWith("epsg:")) {
                     return 0;
                 }
