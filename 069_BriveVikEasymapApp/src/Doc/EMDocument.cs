@@ -419,14 +419,14 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         m_UndoManager.Enabled = DocumentSettings.UseUndo;
         if (!m_UndoManager.Enabled)
         {
-            BriveVik.Easymap.App.Diagnostics.Commands.CommandUndoLeeren obj = new BriveVik.Easymap.App.Diagnostics.Commands.CommandUndoLeeren
+            BriveVik.Easymap.App.Diagnostics.Commands.CommandUndoLeeren clearUndoCommand = new BriveVik.Easymap.App.Diagnostics.Commands.CommandUndoLeeren
             {
                 Document = this,
                 ShowMessages = false
             };
-            if (obj.Enabled)
+            if (clearUndoCommand.Enabled)
             {
-                obj.ExecuteAsync(Form, false).AssertCompleted();
+                clearUndoCommand.ExecuteAsync(Form, false).AssertCompleted();
             }
         }
     }
@@ -496,11 +496,11 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             }
             try
             {
-                foreach (LTComponent item2 in FindTypedObject(typeof(LTComponent), false))
+                foreach (LTComponent component in FindTypedObject(typeof(LTComponent), false))
                 {
-                    if (item2 != null)
+                    if (component != null)
                     {
-                        item2.SuspendChangedEvent();
+                        component.SuspendChangedEvent();
                     }
                 }
             }
@@ -1275,15 +1275,15 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         {
             return BriveVik.Maps.Providers.SHP.Services.PolygonToWktTranslation.Instance;
         }
-        object service = WinformsServiceImplementations.Instance.ServiceRegistry.GetService(serviceType);
-        if (service != null)
+        object winformsService = WinformsServiceImplementations.Instance.ServiceRegistry.GetService(serviceType);
+        if (winformsService != null)
         {
-            return service;
+            return winformsService;
         }
-        object service2 = Services.GetService(serviceType);
-        if (service2 != null)
+        object documentService = Services.GetService(serviceType);
+        if (documentService != null)
         {
-            return service2;
+            return documentService;
         }
         return null;
     }
@@ -1352,15 +1352,15 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             {
                 return;
             }
-            bool flag = m_runningProgressActions.Contains(e.ActionID);
+            bool actionAlreadyRunning = m_runningProgressActions.Contains(e.ActionID);
             // The progress dialog is shown only after the initial load finished, so loading
             // reports only in the status bar.
-            bool flag2 = EnableProgressDlg && IsDocumentInitializationFinished;
-            if (!flag)
+            bool showProgressDialog = EnableProgressDlg && IsDocumentInitializationFinished;
+            if (!actionAlreadyRunning)
             {
                 if (m_runningProgressActions.Count == 0)
                 {
-                    if (flag2)
+                    if (showProgressDialog)
                     {
                         System.Windows.Forms.Progress.ShowCancel = e.CancelSupported;
                         _Progress = new System.Windows.Forms.Progress(Form, e.Text);
@@ -1372,7 +1372,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                 }
                 m_runningProgressActions.Add(e.ActionID);
             }
-            if (flag2 && e.CancelSupported != System.Windows.Forms.Progress.ShowCancel)
+            if (showProgressDialog && e.CancelSupported != System.Windows.Forms.Progress.ShowCancel)
             {
                 System.Windows.Forms.Progress.ShowCancel = e.CancelSupported;
             }
@@ -1388,7 +1388,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                     mainForm.StatusBar.ProgressBarEnabled = m_bReplacedProgressEnabled;
                     m_nReplacedProgressValue = 0;
                     m_bReplacedProgressEnabled = false;
-                    if (flag2)
+                    if (showProgressDialog)
                     {
                         _Progress?.Dispose();
                         _Progress = null;
@@ -1397,12 +1397,12 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                 m_runningProgressActions.Remove(e.ActionID);
                 return;
             }
-            bool flag3 = m_runningProgressActions.Count > 1;
-            if (!flag3)
+            bool isNestedAction = m_runningProgressActions.Count > 1;
+            if (!isNestedAction)
             {
                 e.Cancel |= UserAbortDrawException.ShouldCancelDraw(() => MainForm as Control);
             }
-            if (flag2)
+            if (showProgressDialog)
             {
                 e.Cancel |= System.Windows.Forms.Progress.CancelRequested;
             }
@@ -1411,7 +1411,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                 e.CancellationTokenSource.Cancel();
             }
             mainForm.StatusBar.SetText(e.Text.RemoveNewlinesSpecial());
-            if (flag2)
+            if (showProgressDialog)
             {
                 if (m_runningProgressActions.IndexOf(e.ActionID) == 0)
                 {
@@ -1423,11 +1423,11 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                     System.Windows.Forms.Progress.SetAction2(e.Text);
                 }
             }
-            if (!flag3 && !IsDocumentInitializationFinished && (e.Percent.HasValue || e.ProgressMarquee == true))
+            if (!isNestedAction && !IsDocumentInitializationFinished && (e.Percent.HasValue || e.ProgressMarquee == true))
             {
                 mainForm.StatusBar.ProgressBarEnabled = true;
             }
-            if (!flag3)
+            if (!isNestedAction)
             {
                 if (e.Percent.HasValue)
                 {
@@ -1446,7 +1446,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             if (e.Percent.HasValue)
             {
                 mainForm.StatusBar.SetProgress((int)e.Percent.Value);
-                if (flag2)
+                if (showProgressDialog)
                 {
                     System.Windows.Forms.Progress.SetPercentReady(e.Percent.Value);
                 }
@@ -2052,58 +2052,58 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
     private void ReadPersistentProperties(LTXmlReaderHelper LTReader)
     {
         m_Title = LTReader.GetAttribute("Title");
-        string attribute = LTReader.GetAttribute("Name", m_name);
+        string storedName = LTReader.GetAttribute("Name", m_name);
         m_DocVersion = new Version(LTReader.GetAttribute("DocVersion", "9.0.0"));
         m_LastCompatibleDocVersion = new Version(LTReader.GetAttribute("LastCompatibleDocVersion", m_DocVersion.ToString()));
-        string attribute2 = LTReader.GetAttribute("AppFileVersion", null);
-        if (!string.IsNullOrEmpty(attribute2))
+        string appFileVersion = LTReader.GetAttribute("AppFileVersion", null);
+        if (!string.IsNullOrEmpty(appFileVersion))
         {
-            LastSavedAppVersion = new Version(attribute2);
+            LastSavedAppVersion = new Version(appFileVersion);
         }
         // A file from a newer version that still declares compatibility with this one is opened
         // read-only with a warning, so saving cannot drop unknown content. E.g. DocVersion 13.0.0
         // with LastCompatibleDocVersion 12.0.0 opens read-only here at 12.3.0.
         if (m_DocVersion > EMDocumentVersion && m_LastCompatibleDocVersion <= EMDocumentVersion)
         {
-            string text = "";
+            string lastSavedVersionText = "";
             if (LastSavedAppVersion != null)
             {
-                text = LastSavedAppVersion.ToString(3);
+                lastSavedVersionText = LastSavedAppVersion.ToString(3);
             }
-            string text2 = string.Format(Properties.Resources.InfoCompatibleDocVersionTitle, text);
-            Trace.TraceWarning(text2);
-            LTReader.AddStatusInfo(XmlStatusInfoType.Warning, text2, Properties.Resources.InfoCompatibleDocVersionDescription);
+            string warningTitle = string.Format(Properties.Resources.InfoCompatibleDocVersionTitle, lastSavedVersionText);
+            Trace.TraceWarning(warningTitle);
+            LTReader.AddStatusInfo(XmlStatusInfoType.Warning, warningTitle, Properties.Resources.InfoCompatibleDocVersionDescription);
             ReadOnly = true;
         }
         // The stored filename and the current filename yield the old and new directories;
         // RelativePath uses both to resolve paths when the workbook was moved. Bad paths are
         // ignored and leave an empty directory.
-        string attribute3 = LTReader.GetAttribute("Filename");
+        string oldDocumentPath = LTReader.GetAttribute("Filename");
         try
         {
-            attribute3 = (string.IsNullOrEmpty(attribute3) ? "" : UrlPath.GetDirectoryName(attribute3));
+            oldDocumentPath = (string.IsNullOrEmpty(oldDocumentPath) ? "" : UrlPath.GetDirectoryName(oldDocumentPath));
         }
         catch
         {
         }
-        string path = null;
+        string newDocumentPath = null;
         try
         {
-            path = (string.IsNullOrEmpty(Filename) ? "" : UrlPath.GetDirectoryName(Filename));
+            newDocumentPath = (string.IsNullOrEmpty(Filename) ? "" : UrlPath.GetDirectoryName(Filename));
         }
         catch
         {
         }
-        string attribute4 = LTReader.GetAttribute("SymbolPath");
-        string attribute5 = LTReader.GetAttribute("GeoPath");
-        m_RelativePath = new RelativePath(this, path, attribute3);
-        if (!string.IsNullOrEmpty(attribute4))
+        string symbolPath = LTReader.GetAttribute("SymbolPath");
+        string geoPath = LTReader.GetAttribute("GeoPath");
+        m_RelativePath = new RelativePath(this, newDocumentPath, oldDocumentPath);
+        if (!string.IsNullOrEmpty(symbolPath))
         {
-            m_RelativePath.AddPath(GlobalSettings.Current.SymbolPath, attribute4);
+            m_RelativePath.AddPath(GlobalSettings.Current.SymbolPath, symbolPath);
         }
-        if (!string.IsNullOrEmpty(attribute5))
+        if (!string.IsNullOrEmpty(geoPath))
         {
-            m_RelativePath.AddPath(GlobalSettings.Current.MelraniaGeoPath, attribute5);
+            m_RelativePath.AddPath(GlobalSettings.Current.MelraniaGeoPath, geoPath);
         }
         IsInStandardAnordnung = LTReader.GetAttribute("IsInStandardAnordnung", IsInStandardAnordnung);
         m_StandardAnordnung = (EMStandardAnordnung)LTReader.GetAttribute("StandardAnordnung", (Enum)GlobalSettings.Current.StandardAnordnung);
@@ -2393,26 +2393,26 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         DocumentProperties["ZoomautomatikWurdeAngepasst", false] = true;
         if (fullInitialize)
         {
-            List<ILTComponent> list = FindTypedObject(typeof(BriveVik.WindowlessComponents.Special.Predefined.Paper), false);
-            foreach (BriveVik.WindowlessComponents.Special.Predefined.Paper item in list)
+            List<ILTComponent> foundObjects = FindTypedObject(typeof(BriveVik.WindowlessComponents.Special.Predefined.Paper), false);
+            foreach (BriveVik.WindowlessComponents.Special.Predefined.Paper item in foundObjects)
             {
                 item.InitDefault(GlobalSettings.Current.DefaultPage);
                 item.ScaleCalculationMode = DocumentSettings.ScaleCalculationMode;
             }
-            list = FindTypedObject(typeof(WindowlessRoot), false);
-            foreach (WindowlessRoot item2 in list)
+            foundObjects = FindTypedObject(typeof(WindowlessRoot), false);
+            foreach (WindowlessRoot windowlessRoot in foundObjects)
             {
-                item2.ResetView();
+                windowlessRoot.ResetView();
             }
-            list = FindTypedObject(typeof(BriveVik.Easymap.Controls.MapView), false);
-            foreach (BriveVik.Easymap.Controls.MapView item3 in list)
+            foundObjects = FindTypedObject(typeof(BriveVik.Easymap.Controls.MapView), false);
+            foreach (BriveVik.Easymap.Controls.MapView mapView in foundObjects)
             {
-                item3.Lineal.Enabled = GlobalSettings.Current.ShowLineal;
+                mapView.Lineal.Enabled = GlobalSettings.Current.ShowLineal;
             }
-            list = FindTypedObject(typeof(BriveVik.Easymap.Controls.LayerAuswahl), false);
-            foreach (BriveVik.Easymap.Controls.LayerAuswahl item4 in list)
+            foundObjects = FindTypedObject(typeof(BriveVik.Easymap.Controls.LayerAuswahl), false);
+            foreach (BriveVik.Easymap.Controls.LayerAuswahl layerAuswahl in foundObjects)
             {
-                item4.InitDefaults();
+                layerAuswahl.InitDefaults();
             }
             if (Form is IEMMainForm)
             {
@@ -2721,7 +2721,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             }
             // Stays true until ReadXml succeeds, so the progress bar is switched off on failure
             // but kept on for the deferred initialization after success.
-            bool flag = true;
+            bool readFailed = true;
             try
             {
                 try
@@ -2747,11 +2747,11 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                 }
                 eMDocument.m_XmlStatusInfoList.AddRange(eMXmlTextReader.XmlStatusInfoList);
                 eMDocument.m_currentAction = string.Empty;
-                flag = false;
+                readFailed = false;
             }
             finally
             {
-                if (flag)
+                if (readFailed)
                 {
                     EnableProgressBar(frm as IEMMainForm, bEnable: false);
                 }
@@ -2800,15 +2800,15 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         {
             throw new DocumentNotValidException(ex.Message, ex);
         }
-        catch (FileNotFoundException ex2)
+        catch (FileNotFoundException ex)
         {
-            throw new FileNotFoundException(ex2.Message, ex2);
+            throw new FileNotFoundException(ex.Message, ex);
         }
-        catch (Exception ex3)
+        catch (Exception ex)
         {
-            Exception ex4 = new Exception(string.Format(Properties.Resources.UpgradeErrorMsg, ex3.Message), ex3);
-            TraceHelper.TraceError(ex4);
-            throw ex4;
+            Exception upgradeError = new Exception(string.Format(Properties.Resources.UpgradeErrorMsg, ex.Message), ex);
+            TraceHelper.TraceError(upgradeError);
+            throw upgradeError;
         }
         using (EMDocumentStreamReader eMDocumentStreamReader = args.CreateDocumentStreamReader())
         {
@@ -3234,23 +3234,23 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
     private void InternalSaveCreateBakFile(string filename)
     {
         BriveVik.Easymap.GlobalSettingsClasses.CreateBackupsEnum createBackups = EMApplication.Current.GlobalSettings.CreateBackups;
-        string text = string.Format("{0}.{1}", filename, "bak");
-        if (File.Exists(text))
+        string backupFilename = string.Format("{0}.{1}", filename, "bak");
+        if (File.Exists(backupFilename))
         {
             if (createBackups == BriveVik.Easymap.GlobalSettingsClasses.CreateBackupsEnum.One && !m_BackupCreated)
             {
-                MakeFileDeleteable(text);
-                File.Delete(text);
+                MakeFileDeleteable(backupFilename);
+                File.Delete(backupFilename);
             }
             if (createBackups == BriveVik.Easymap.GlobalSettingsClasses.CreateBackupsEnum.All)
             {
-                int num = 1;
-                // num starts at 1 and counts up until an unused name is found, so existing backups
-                // are never overwritten.
-                while (File.Exists(text))
+                int backupNumber = 1;
+                // backupNumber starts at 1 and counts up until an unused name is found, so existing
+                // backups are never overwritten.
+                while (File.Exists(backupFilename))
                 {
-                    text = string.Format("{0}.{1}.bak", filename, num);
-                    num++;
+                    backupFilename = string.Format("{0}.{1}.bak", filename, backupNumber);
+                    backupNumber++;
                 }
             }
         }
@@ -3258,7 +3258,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         {
             if (!m_BackupCreated)
             {
-                File.Move(filename, text);
+                File.Move(filename, backupFilename);
             }
             else
             {
@@ -3268,7 +3268,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         }
         else
         {
-            File.Move(filename, text);
+            File.Move(filename, backupFilename);
         }
         m_BackupCreated = true;
     }
@@ -3319,16 +3319,16 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         LTWriter.Write("RowStateManager", m_RowStateManager, LTWriteOptions);
         LTWriter.Write("DocumentProperties", m_DocumentProperties, LTWriteOptions);
         LTWriter.Write("GeocodeManager", m_GeocodeManager, LTWriteOptions);
-        bool flag = false;
+        bool hadWaitCursor = false;
         if (Form != null)
         {
-            flag = Form.UseWaitCursor;
+            hadWaitCursor = Form.UseWaitCursor;
             // The wait cursor is removed while saving the docking configuration and put back
             // afterwards.
             WaitCursor.Set((Control)(Form as Form), false);
         }
         SaveDockingConfig(LTWriter);
-        if (flag)
+        if (hadWaitCursor)
         {
             WaitCursor.Set((Control)(Form as Form), true);
         }
@@ -3356,26 +3356,26 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             {
                 if (!IsTemplate)
                 {
-                    using Stream stream = ((IArchiveWriter)LTWriter.Writer).GetStream("thumb.img", FolderType.Media());
-                    if (stream != null)
+                    using Stream thumbnailStream = ((IArchiveWriter)LTWriter.Writer).GetStream("thumb.img", FolderType.Media());
+                    if (thumbnailStream != null)
                     {
                         using (Image thumbnailImage = ActivePage.MapContainer.GetThumbnailImage(256))
                         {
                             if (thumbnailImage != null)
                             {
-                                thumbnailImage.Save(stream, ImageFormat.Png);
+                                thumbnailImage.Save(thumbnailStream, ImageFormat.Png);
                             }
                             return;
                         }
                     }
                     return;
                 }
-                using Stream stream2 = ((IArchiveWriter)LTWriter.Writer).GetStream("thumb.img", FolderType.Media());
-                if (stream2 == null)
+                using Stream previewStream = ((IArchiveWriter)LTWriter.Writer).GetStream("thumb.img", FolderType.Media());
+                if (previewStream == null)
                 {
                     return;
                 }
-                string text = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
+                string tempPngFilename = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
                 PNGImageFormat pNGImageFormat = new PNGImageFormat
                 {
                     AntiAlias = true
@@ -3384,17 +3384,17 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
                 ActivePage.MappingPane.Zeichenflaeche.ExportBackground = true;
                 try
                 {
-                    EMDocumentFunctionsHelper.Export(this, text, pNGImageFormat, ActivePage.MappingPane.Zeichenflaeche, 200, 72);
+                    EMDocumentFunctionsHelper.Export(this, tempPngFilename, pNGImageFormat, ActivePage.MappingPane.Zeichenflaeche, 200, 72);
                 }
                 finally
                 {
                     ActivePage.MappingPane.Zeichenflaeche.ExportBackground = exportBackground;
                 }
-                using (FileStream fileStream = File.OpenRead(text))
+                using (FileStream fileStream = File.OpenRead(tempPngFilename))
                 {
-                    fileStream.CopyTo(stream2);
+                    fileStream.CopyTo(previewStream);
                 }
-                File.Delete(text);
+                File.Delete(tempPngFilename);
                 return;
             }
         }
@@ -4035,35 +4035,35 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
             ILTComponent iLTComponent = FindObjectByName(path.Substring(3));
             return iLTComponent;
         }
-        string[] array = path.Split(new char[1] { '\\' });
-        if (array.Length <= 1)
+        string[] pathParts = path.Split(new char[1] { '\\' });
+        if (pathParts.Length <= 1)
         {
             ILTComponent iLTComponent2 = FindObjectByCaption(path, nodeManagerFirst: true);
             return iLTComponent2;
         }
-        if (array.Length == 2)
+        if (pathParts.Length == 2)
         {
-            string text = array[0];
-            string text2 = array[1];
-            if (string.Equals(text, "Datasources", StringComparison.InvariantCultureIgnoreCase))
+            string managerName = pathParts[0];
+            string caption = pathParts[1];
+            if (string.Equals(managerName, "Datasources", StringComparison.InvariantCultureIgnoreCase))
             {
-                return DataManager.Items.FindByCaptionLocal(text2);
+                return DataManager.Items.FindByCaptionLocal(caption);
             }
-            if (string.Equals(text, "Views", StringComparison.InvariantCultureIgnoreCase))
+            if (string.Equals(managerName, "Views", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ViewManager.Items.FindByCaptionLocal(text2);
+                return ViewManager.Items.FindByCaptionLocal(caption);
             }
-            if (string.Equals(text, "Structures", StringComparison.InvariantCultureIgnoreCase))
+            if (string.Equals(managerName, "Structures", StringComparison.InvariantCultureIgnoreCase))
             {
-                return AggregationStructureManager.Items.FindByCaptionLocal(text2);
+                return AggregationStructureManager.Items.FindByCaptionLocal(caption);
             }
-            if (string.Equals(text, "Analysis", StringComparison.InvariantCultureIgnoreCase))
+            if (string.Equals(managerName, "Analysis", StringComparison.InvariantCultureIgnoreCase))
             {
-                return AnalysisManager.Items.FindByCaptionLocal(text2);
+                return AnalysisManager.Items.FindByCaptionLocal(caption);
             }
-            if (string.Equals(text, "Reports", StringComparison.InvariantCultureIgnoreCase))
+            if (string.Equals(managerName, "Reports", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ReportsManager.Items.FindByCaptionLocal(text2);
+                return ReportsManager.Items.FindByCaptionLocal(caption);
             }
         }
         IEnumerable<BriveVik.WindowlessComponents.Special.Predefined.Paper> paths = 
@@ -4087,15 +4087,15 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         {
             TraceHelper.Assert(false, false);
         }
-        List<ILTComponent> list = new List<ILTComponent>();
+        List<ILTComponent> foundObjects = new List<ILTComponent>();
         foreach (ILTComponent item in RunningObjectTable)
         {
             if (item != null && (item.GetType().MatchType(t) && (bEnumDeletedOnes || !item.Deleted)))
             {
-                list.Add(item);
+                foundObjects.Add(item);
             }
         }
-        return list;
+        return foundObjects;
     }
 
     public List<T> FindTypedObject<T>(bool bEnumDeletedOnes) where T : ILTComponent
