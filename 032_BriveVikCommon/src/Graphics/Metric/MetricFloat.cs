@@ -44,8 +44,7 @@ namespace BriveVik.Common.Graphics.Metric
             // Formats in the stored unit, not in DefaultUnit.
             SizeFloatConverter sfc = new SizeFloatConverter(Unit.ToSizeFloatConverterMeasurementUnit());
             object objValue = Value;
-            string val = sfc.ConvertToInvariantString(objValue);
-            return val;
+            return sfc.ConvertToInvariantString(objValue);
         }
 
         public override int GetHashCode()
