@@ -3502,8 +3502,7 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         {
             _ExecutedBeginInitialDeferrer = true;
             SetSerializationProgress(100);
-            string text = Properties.Resources.StatusTextRunDeferrerAfterRead;
-            SetStatus(text);
+            SetStatus(Properties.Resources.StatusTextRunDeferrerAfterRead);
             PerformanceMonitor?.BeginAction(_PeformanceAction);
         }
     }
@@ -4032,14 +4031,12 @@ public partial class EMDocument : IXmlSerializable, IWrapperObject, IServiceProv
         }
         if (path.StartsWith("_N#") || path.StartsWith("__N"))
         {
-            ILTComponent iLTComponent = FindObjectByName(path.Substring(3));
-            return iLTComponent;
+            return FindObjectByName(path.Substring(3));
         }
         string[] pathParts = path.Split(new char[1] { '\\' });
         if (pathParts.Length <= 1)
         {
-            ILTComponent iLTComponent2 = FindObjectByCaption(path, nodeManagerFirst: true);
-            return iLTComponent2;
+            return FindObjectByCaption(path, nodeManagerFirst: true);
         }
         if (pathParts.Length == 2)
         {
