@@ -199,7 +199,7 @@ namespace BriveVik.Projection
         internal static double pow(double _Xx, int _Yx) =>
             _Yx == 2 ? _Xx * _Xx : Math.Pow(_Xx, System.Convert.ToDouble(_Yx));
 
-        internal static float fabs(float _Xx) => (float)Math.Abs(_Xx);
+        internal static float fabs(float _Xx) => Math.Abs(_Xx);
 
         internal static double GetRetransformDeltaY(PointF pt1, Projection prj)
         {
@@ -218,7 +218,7 @@ namespace BriveVik.Projection
             float deltaY = (float)(dst2.Y - src.Y);
             return Math.Abs(deltaY);
         }
-        internal static float fabsf(float _X) => (float)Math.Abs(_X);
+        internal static float fabsf(float _X) => Math.Abs(_X);
 
         internal static unsafe string PtrToString(sbyte* s) => System.Runtime.InteropServices.Marshal.PtrToStringAnsi((IntPtr)s);
 
