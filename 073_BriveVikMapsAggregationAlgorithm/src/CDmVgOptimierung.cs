@@ -846,7 +846,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 double avg = totVal / dwAnzahl;
                 for (; dwDiff != 0; dwDiff--)
                 {
-                    double MaxAbweichung = double.MinValue;
+                    double maxVerbesserung = double.MinValue;
                     uint idxBestGroeber = uint.MaxValue;
                     for (int i = 0; i < pVerwendeteGroeber.GetSize(); i++)
                     {
@@ -861,9 +861,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                             var nachher = gebarr[(int)idxGroeber] / (gebarrAnzahl[(int)idxGroeber] + 1);
                             var posAend = Math.Abs(vorher - avg) - Math.Abs(nachher - avg);
 
-                            if (posAend > MaxAbweichung)
+                            if (posAend > maxVerbesserung)
                             {
-                                MaxAbweichung = posAend;
+                                maxVerbesserung = posAend;
                                 idxBestGroeber = idxGroeber;
                             }
                         }
