@@ -129,21 +129,21 @@ public class IntegerMatrix {
         // first digit is the x side, the second the y side.
         for (int yMinOrMax = 0; yMinOrMax <= 1; yMinOrMax++) {
             long yToPut = (yMinOrMax == 0) ? minY : maxY;
-            long xDeltaSquared = Math.Abs(yToPut - midY);
+            long cornerOffsetY = Math.Abs(yToPut - midY);
 
             for (int xMinOrMax = 0; xMinOrMax <= 1; xMinOrMax++) {
                 long xToPut = (xMinOrMax == 0) ? minX : maxX;
-                long yDeltaSquared = Math.Abs(xToPut - midX);
+                long cornerOffsetX = Math.Abs(xToPut - midX);
 
                 int v = value;
 
                 if (WeightingMode == WeightingMode.WeightLinearDegressive ||
                     WeightingMode == WeightingMode.WeightQuadraticDegressive) {
                     // scale to ellipse
-                    long xd = (int)(yDeltaSquared * circleHeight / circleWidth);
+                    long xd = (int)(cornerOffsetX * circleHeight / circleWidth);
                     // The horizontal offset is scaled by height/width so the ellipse becomes a
                     // circle of radius a. Example: width 200, height 100, offset 40 gives 20.
-                    long xyd = xd * xd + xDeltaSquared * xDeltaSquared;
+                    long xyd = xd * xd + cornerOffsetY * cornerOffsetY;
                     // About 100 times the distance, so yToUse is the remaining radius in
                     // hundredths, floored at 0.
                     long xydSqrt0To100 = GetSqrtMal100(xyd * 100);
