@@ -114,11 +114,11 @@ namespace BriveVik.Easymap.Controls.WindowlessComponents
                 if (loc.Width > 50f && loc.Height > 50f)
                 {
                     Size iconSize = icn.Size;
-                    int num = (int)(loc.Top + loc.Height - 3f - iconSize.Height);
-                    int num2 = (int)(loc.Left + loc.Width - 3f - iconSize.Width);
-                    e.Graphics.DrawImageUnscaled( icn, new Point(((int)loc.Left) + 3, num));
-                    e.Graphics.DrawImageUnscaled( icn, new Point(num2, num));
-                    e.Graphics.DrawImageUnscaled( icn, new Point(num2, ((int)loc.Top) + 3));
+                    int bottomIconTop = (int)(loc.Top + loc.Height - 3f - iconSize.Height);
+                    int rightIconLeft = (int)(loc.Left + loc.Width - 3f - iconSize.Width);
+                    e.Graphics.DrawImageUnscaled( icn, new Point(((int)loc.Left) + 3, bottomIconTop));
+                    e.Graphics.DrawImageUnscaled( icn, new Point(rightIconLeft, bottomIconTop));
+                    e.Graphics.DrawImageUnscaled( icn, new Point(rightIconLeft, ((int)loc.Top) + 3));
                 }
             }
             finally
