@@ -150,17 +150,17 @@ namespace BriveVik.Classify
 			// enumeration.
 			foreach (var wk in k.GetKlassenUndRestklasse().ToArray())
 			{
-				var obj2 = obj;
+				var tagFuerKlasse = obj;
 				if (bClone)
 				{
 					// Each class gets its own copy so that later edits of one Tag do not show up
 					// in the others.
-					obj2 = ((ICloneable) obj).Clone();
+					tagFuerKlasse = ((ICloneable) obj).Clone();
 				}
 
 				// Only empty Tags are filled; existing Tags are kept.
 				if (wk.Tag == null)
-					wk.Tag = obj2;
+					wk.Tag = tagFuerKlasse;
 			}
 		}
 		//func
