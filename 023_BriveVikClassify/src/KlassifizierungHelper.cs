@@ -334,8 +334,7 @@ namespace BriveVik.Classify
 		{
 			// Data binding is the default state; only the presence of the marker key means
 			// unbound.
-			var b = !k.ExtendedProperties.ContainsKey(DataUnboundMarker);
-			return b;
+			return !k.ExtendedProperties.ContainsKey(DataUnboundMarker);
 		}
 
 		public static string DataUnboundMarker = "NotDataBound";
