@@ -45,11 +45,11 @@ namespace BriveVik.Common.Serialization
             Clear();
             LTReader.AddCustomHandler("*", (rdr) =>
             {
-                IXmlSerializable obj = LTReader.ReadSerializableObject();
+                IXmlSerializable readObject = LTReader.ReadSerializableObject();
                 // Objects not of type T are dropped, and so are null results.
-                if (obj is T && obj != null)
+                if (readObject is T && readObject != null)
                 {
-                    Add((T)(object)obj);
+                    Add((T)(object)readObject);
                 }
             });
 
@@ -63,13 +63,13 @@ namespace BriveVik.Common.Serialization
             // Index advances only for written items, so element names have no gaps when deleted
             // items are skipped.
             int Index = 0;
-            foreach (var o in this)
+            foreach (var item in this)
             {
                 // ILTComponent items marked Deleted are skipped unless SerializeDeleted is set.
                 // Other items are always written.
-                if (SerializeDeleted || !(o is ILTComponent) || !((ILTComponent) o).Deleted)
+                if (SerializeDeleted || !(item is ILTComponent) || !((ILTComponent) item).Deleted)
                 {
-                    LTWriter.Write("Item_" + Index, o);
+                    LTWriter.Write("Item_" + Index, item);
                     ++Index;
                 }
             }
@@ -85,13 +85,13 @@ namespace BriveVik.Common.Serialization
         public void Dispose()
         {
             TraceHelper.TraceVerbose("SerializableList.Dispose()");
-            foreach (T obj in this)
+            foreach (T item in this)
             {
-                object obj2 = obj;
+                object itemAsObject = item;
 
-                if (obj2 is IDisposable)
+                if (itemAsObject is IDisposable)
                 {
-                    ((IDisposable)obj2).Dispose();
+                    ((IDisposable)itemAsObject).Dispose();
                 }
             }
             Clear();
