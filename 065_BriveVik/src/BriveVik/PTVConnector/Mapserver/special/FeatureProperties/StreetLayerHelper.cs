@@ -41,12 +41,12 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 			if (streetView == null)
 				throw new InvalidOperationException("m_pStreetView implementiert IStreetViewInterop nicht");
 			IntPtr pInnerColors = IntPtr.Zero, pOuterColors = IntPtr.Zero, pInnerColors2 = IntPtr.Zero;
-			int num = 0;
-			streetView.get_SegmentColors(out pInnerColors, out pOuterColors, out pInnerColors2, ref num);
+			int colorCount = 0;
+			streetView.get_SegmentColors(out pInnerColors, out pOuterColors, out pInnerColors2, ref colorCount);
 			Marshal.FreeCoTaskMem(pInnerColors);
 			Marshal.FreeCoTaskMem(pOuterColors);
 			Marshal.FreeCoTaskMem(pInnerColors2);
-			return num;
+			return colorCount;
 		}
 
 		public Color GetInnerColor(int n)
@@ -109,11 +109,11 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 			if (streetView == null)
 				throw new InvalidOperationException("m_pStreetView implementiert IStreetViewInterop nicht");
 			IntPtr pInnerColors = IntPtr.Zero, pOuterColors = IntPtr.Zero, pInnerColors2 = IntPtr.Zero;
-			int num = 0;
-			streetView.get_SegmentColors(out pInnerColors, out pOuterColors, out pInnerColors2, ref num);
+			int colorCount = 0;
+			streetView.get_SegmentColors(out pInnerColors, out pOuterColors, out pInnerColors2, ref colorCount);
 
-			Color[] retVal = new Color[num];
-			for (int i = 0; i < num; i++)
+			Color[] retVal = new Color[colorCount];
+			for (int i = 0; i < colorCount; i++)
 			{
 				int nOleColor = Marshal.ReadInt32((bInner ? pInnerColors : pOuterColors), i * Marshal.SizeOf(typeof(uint)));
 				retVal[i] = ColorTranslator.FromOle(nOleColor);
@@ -132,12 +132,12 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 			if (streetView == null)
 				throw new InvalidOperationException("m_pStreetView implementiert IStreetViewInterop nicht");
 			IntPtr pInnerColors = IntPtr.Zero, pOuterColors = IntPtr.Zero, pInnerColors2 = IntPtr.Zero;
-			int num = 0;
-			streetView.get_SegmentColors(out pInnerColors, out pOuterColors, out pInnerColors2, ref num);
+			int colorCount = 0;
+			streetView.get_SegmentColors(out pInnerColors, out pOuterColors, out pInnerColors2, ref colorCount);
 
-			// Writes at most num entries; extra colours are dropped, and if cs is short the
+			// Writes at most colorCount entries; extra colours are dropped, and if cs is short the
 			// remaining entries keep their current colours.
-			for (int i = 0; i < Math.Min(num, cs.Length); i++)
+			for (int i = 0; i < Math.Min(colorCount, cs.Length); i++)
 			{
 				int oleColor = ColorTranslator.ToOle(cs[i]);
 				Marshal.WriteInt32((bInner ? pInnerColors : pOuterColors), i * Marshal.SizeOf(typeof(uint)), oleColor);
@@ -145,7 +145,7 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 
 			// All three tables are written back, so the second inner table keeps the value that
 			// was just read.
-			streetView.put_SegmentColors(pInnerColors, pOuterColors, pInnerColors2, num);
+			streetView.put_SegmentColors(pInnerColors, pOuterColors, pInnerColors2, colorCount);
 			Marshal.FreeCoTaskMem(pInnerColors);
 			Marshal.FreeCoTaskMem(pOuterColors);
 			Marshal.FreeCoTaskMem(pInnerColors2);
