@@ -51,7 +51,7 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 
 		public Color GetInnerColor(int n)
 		{
-			return (Color)(this.GetInnerColors()[n]);
+			return this.GetInnerColors()[n];
 		}
 
 		public void SetInnerColor(int n, Color c)
@@ -79,7 +79,7 @@ namespace BriveVik.PTVConnector.mapserver.special.FeatureProperties
 
 		public Color GetOuterColor(int n)
 		{
-			return (Color)(this.GetOuterColors()[n]);
+			return this.GetOuterColors()[n];
 		}
 
 		public void SetOuterColor(int n, Color c)
