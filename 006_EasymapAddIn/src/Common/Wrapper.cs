@@ -71,9 +71,9 @@ namespace Easymap.AddIn.Common
 
 				// ObjectDisposedException is swallowed so that setting the back reference on a
 				// collected object is not an error.
-				object obj=InternalGetObject;
-				if (obj is IWrapperObject)
-					((IWrapperObject)obj).Wrapper=wrapper;
+				object wrappedObject=InternalGetObject;
+				if (wrappedObject is IWrapperObject)
+					((IWrapperObject)wrappedObject).Wrapper=wrapper;
 			}
 			catch (ObjectDisposedException)
 			{
@@ -113,8 +113,8 @@ namespace Easymap.AddIn.Common
 			{
 				try
 				{
-					object obj=InternalGetObject;
-					return obj!=null;
+					object wrappedObject=InternalGetObject;
+					return wrappedObject!=null;
 				}
 				catch
 				{
@@ -213,10 +213,10 @@ namespace Easymap.AddIn.Common
 		{
 			get
 			{
-				object obj=InternalGetObject;
-				if (obj==null)
+				object wrappedObject=InternalGetObject;
+				if (wrappedObject==null)
 					throw new ObjectDisposedException(this.GetType().Name);
-				return obj;
+				return wrappedObject;
 			}
 			set
 			{
