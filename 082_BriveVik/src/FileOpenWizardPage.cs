@@ -39,7 +39,7 @@ namespace BriveVik
         {
           // Becomes true only after the container add and setup succeed; otherwise the finally
           // block disposes the half-built component.
-          bool flag = false;
+          bool constructionSucceeded = false;
           try
           {
             // Added to the container first, so the container disposes this component along with
@@ -47,11 +47,11 @@ namespace BriveVik
             container.Add(this);
             this.InitializeComponent();
             this.Init();
-            flag = true;
+            constructionSucceeded = true;
           }
           finally
           {
-            if (!flag)
+            if (!constructionSucceeded)
             {
               base.Dispose(true);
             }
@@ -60,16 +60,16 @@ namespace BriveVik
 
         public FileOpenWizardPage()
         {
-          bool flag = false;
+          bool constructionSucceeded = false;
           try
           {
             this.InitializeComponent();
             this.Init();
-            flag = true;
+            constructionSucceeded = true;
           }
           finally
           {
-            if (!flag)
+            if (!constructionSucceeded)
             {
               base.Dispose(true);
             }
