@@ -43,7 +43,7 @@ namespace BriveVik
         {
           // Becomes true only when construction finishes; if any step throws, the finally block
           // disposes the partly built control.
-          bool flag = false;
+          bool constructionSucceeded = false;
           try
           {
             InitializeComponent();
@@ -52,11 +52,11 @@ namespace BriveVik
             this.BackColor = backColor;
             this.m_pFileDialog = (COpenFilePanel*)((void*)IntPtr.Zero);
             this.m_adaptLocationThread = null;
-            flag = true;
+            constructionSucceeded = true;
           }
           finally
           {
-            if (!flag)
+            if (!constructionSucceeded)
             {
               base.Dispose(true);
             }
@@ -196,11 +196,11 @@ namespace BriveVik
         {
           // Polls every 100 ms for up to 20 tries, about 2 seconds, for the dialog window to
           // exist, then positions it anyway.
-          int num = 0;
-          while (num < 20)
+          int pollCount = 0;
+          while (pollCount < 20)
           {
             System.Threading.Thread.Sleep(100);
-            num++;
+            pollCount++;
             if (this.m_pFileDialog != null && Module1.IsWindow(*(int*)((byte*)this.m_pFileDialog + 32)) != 0)
             {
               break;
