@@ -48,8 +48,7 @@ namespace BriveVik
           {
             InitializeComponent();
             this.m_bThreadStarted = false;
-            Color backColor = Color.Green;
-            this.BackColor = backColor;
+            this.BackColor = Color.Green;
             this.m_pFileDialog = (COpenFilePanel*)((void*)IntPtr.Zero);
             this.m_adaptLocationThread = null;
             constructionSucceeded = true;
