@@ -64,15 +64,15 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog
         // one-element array.
         m_SelectedObjects = new object[] { value };
 
-        var obj = value;
+        var editedObject = value;
 
         Pages.Clear();
-        SetLTHelpObject(this, obj, false, HelpProvider);
+        SetLTHelpObject(this, editedObject, false, HelpProvider);
 
-        if (obj is IEditingMetaDescription)
+        if (editedObject is IEditingMetaDescription)
         {
-          // Caption und Description für obj holen
-          var metaDesc = (IEditingMetaDescription)obj;
+          // Caption und Description für editedObject holen
+          var metaDesc = (IEditingMetaDescription)editedObject;
           Caption = metaDesc.ObjectDescription;
           Description = metaDesc.EditHints;
           // An identical description adds nothing under the caption, so it is cleared.
@@ -84,18 +84,18 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog
 
         // CaptionImage holen
         var autoScaleFactor = this.GetAutoScaleFactor();
-        if (obj is IIconProvider)
+        if (editedObject is IIconProvider)
         {
           // The 85×60 base size is scaled by the form's auto-scale factor. At a factor of 1.5 the
           // icon is 128×90.
           Size imageSize = new Size(85, 60).Scale(autoScaleFactor);
-          this.CaptionImage = ((IIconProvider)obj)
+          this.CaptionImage = ((IIconProvider)editedObject)
             .GetIcon(new IconProviderArgs(imageSize.FromGDI(), PanelTitle.BackColor.FromGDI(), WinformsFactory.Default))
             .ToGDI();
         }
 
         // Seiten holen
-        IEnumerable<WizardPage> pages = GetPropertyPagesForSingle(obj, this.HelpProvider, this);
+        IEnumerable<WizardPage> pages = GetPropertyPagesForSingle(editedObject, this.HelpProvider, this);
         this.Pages.Clear();
         this.Pages.AddRange(pages.ToArray());
 
