@@ -445,11 +445,11 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.PropertyDialog
 
     static PropertyGridInfo GetPropertyGrid(Control c)
     {
-      var obj = c.GetPropertyGridSelectedObject();
-      if (obj != null)
+      var gridSelectedObject = c.GetPropertyGridSelectedObject();
+      if (gridSelectedObject != null)
       {
         var info = new PropertyGridInfo();
-        info.SelectedObject = obj;
+        info.SelectedObject = gridSelectedObject;
         return info;
       }
       return null;
