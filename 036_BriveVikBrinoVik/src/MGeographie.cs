@@ -69,7 +69,7 @@ namespace BriveVik.BrinoVik
 
         protected virtual unsafe CGeographie* CreateCGeography()
         {
-            bool flag = false;
+            bool constructionSucceeded = false;
             // Same pattern as the enumerator: the raw block is freed only if the native
             // constructor throws.
             CGeographie* geographiePtr = (CGeographie*) Module1.@new(0x49c);
@@ -77,17 +77,17 @@ namespace BriveVik.BrinoVik
             {
                 if (geographiePtr != null)
                 {
-                    CGeographie* geographiePtr2 = Module1.arx(geographiePtr);
-                    flag = true;
-                    return geographiePtr2;
+                    CGeographie* constructedGeographiePtr = Module1.arx(geographiePtr);
+                    constructionSucceeded = true;
+                    return constructedGeographiePtr;
                 }
                 CGeographie* geographiePtr3 = null;
-                flag = true;
+                constructionSucceeded = true;
                 return geographiePtr3;
             }
             finally
             {
-                if (!flag)
+                if (!constructionSucceeded)
                 {
                     Module1.delete(geographiePtr, 0x49c);
                 }
@@ -176,23 +176,23 @@ namespace BriveVik.BrinoVik
             }
             set
             {
-                GeoDrawingTex tex2;
+                GeoDrawingTex requestedTex;
                 switch (value)
                 {
                     case WindowsDrawingTechnologies.Native:
-                        tex2 = GeoDrawingTex.GeoDrawingTex_Native;
+                        requestedTex = GeoDrawingTex.GeoDrawingTex_Native;
                         break;
 
                     case WindowsDrawingTechnologies.GdiPlus:
-                        tex2 = GeoDrawingTex.GeoDrawingTex_GdiPlus;
+                        requestedTex = GeoDrawingTex.GeoDrawingTex_GdiPlus;
                         break;
 
                     case WindowsDrawingTechnologies.Gdi:
-                        tex2 = GeoDrawingTex.GeoDrawingTex_Gdi;
+                        requestedTex = GeoDrawingTex.GeoDrawingTex_Gdi;
                         break;
 
                     case WindowsDrawingTechnologies.Direct2D:
-                        tex2 = GeoDrawingTex.GeoDrawingTex_Direct2D;
+                        requestedTex = GeoDrawingTex.GeoDrawingTex_Direct2D;
                         break;
 
                     default:
@@ -200,13 +200,13 @@ namespace BriveVik.BrinoVik
                         throw new ArgumentException();
                 }
                 // The comparison happens before the set, so the event fires only on a real change.
-                bool flag = Module1._GetGeoDrawingImplTex() != tex2;
-                Module1._SetGeoDrawingImplTex(tex2);
+                bool technologyChanged = Module1._GetGeoDrawingImplTex() != requestedTex;
+                Module1._SetGeoDrawingImplTex(requestedTex);
                 try
                 {
                     // Exceptions from handlers are swallowed, so a failing subscriber cannot undo
                     // or block the technology switch.
-                    if (flag)
+                    if (technologyChanged)
                     {
                         raise_WindowsDrawingTechnologyChanged(null, EventArgs.Empty);
                     }
