@@ -81,9 +81,8 @@ namespace BriveVik.BrinoVik
                     constructionSucceeded = true;
                     return constructedGeographiePtr;
                 }
-                CGeographie* geographiePtr3 = null;
                 constructionSucceeded = true;
-                return geographiePtr3;
+                return null;
             }
             finally
             {
