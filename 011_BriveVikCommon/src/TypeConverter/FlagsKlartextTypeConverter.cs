@@ -91,34 +91,34 @@ namespace BriveVik.Common.TypeConverter
         case null:
           return base.ConvertFrom(context, culture, value);
         default:
-          string str = (string)value;
+          string valueText = (string)value;
           // An exclusive description must match the whole trimmed text and is returned without
           // combining.
           if (this.m_ExclusiveDescriptions != null)
           {
             for (int index = 0; index < this.m_ExclusiveDescriptions.Length; ++index)
             {
-              if (this.m_ExclusiveDescriptions[index] == str.Trim())
+              if (this.m_ExclusiveDescriptions[index] == valueText.Trim())
                 return (object) this.m_ExclusiveValues[index];
             }
           }
           // Each part between '+' signs is trimmed and ORed in. Unknown parts are ignored, and
           // empty text gives 0. Example: A=1 and B=4 turns "A + B" into 5.
-          string[] strArray1 = (str).Split(new char[1]
+          string[] descriptionParts = (valueText).Split(new char[1]
           {
             this.Separator
           });
-          int num = 0;
-          for (int index1 = 0; index1 < strArray1.Length; ++index1)
+          int combinedValue = 0;
+          for (int index1 = 0; index1 < descriptionParts.Length; ++index1)
           {
-            string a = strArray1[index1].Trim();
+            string partText = descriptionParts[index1].Trim();
             for (int index2 = 0; index2 < this.m_Descriptions.Length; ++index2)
             {
-              if (this.m_Descriptions[index2] == a)
-                num |= this.m_Values[index2];
+              if (this.m_Descriptions[index2] == partText)
+                combinedValue |= this.m_Values[index2];
             }
           }
-          return (object) num;
+          return (object) combinedValue;
       }
     }
 
@@ -133,10 +133,10 @@ namespace BriveVik.Common.TypeConverter
         return base.ConvertTo(context, culture, value, destinationType);
       StringBuilder stringBuilder = new StringBuilder();
       // A null value converts to 0.
-      int num = Convert.ToInt32(value);
+      int flagsValue = Convert.ToInt32(value);
       // Zero shows the description of a zero-valued entry if there is one. Otherwise the output is
       // empty, because no flag shares a bit with 0.
-      if (num == 0)
+      if (flagsValue == 0)
       {
         for (int index = 0; index < this.m_Values.Length; ++index)
         {
@@ -148,15 +148,15 @@ namespace BriveVik.Common.TypeConverter
       {
         for (int index = 0; index < this.m_ExclusiveValues.Length; ++index)
         {
-          if (this.m_ExclusiveValues[index] == num)
+          if (this.m_ExclusiveValues[index] == flagsValue)
             return (object) this.m_ExclusiveDescriptions[index];
         }
       }
-      // Lists every value that shares any bit with num. A multi-bit value is listed as soon as one
+      // Lists every value that shares any bit with flagsValue. A multi-bit value is listed as soon as one
       // of its bits is set.
       for (int index = 0; index < this.m_Values.Length; ++index)
       {
-        if ((this.m_Values[index] & num) != 0)
+        if ((this.m_Values[index] & flagsValue) != 0)
         {
           if (stringBuilder.Length > 0)
             stringBuilder.AppendFormat(" {0} ", (object) this.Separator);
