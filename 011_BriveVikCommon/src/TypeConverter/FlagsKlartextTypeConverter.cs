@@ -99,7 +99,7 @@ namespace BriveVik.Common.TypeConverter
             for (int index = 0; index < this.m_ExclusiveDescriptions.Length; ++index)
             {
               if (this.m_ExclusiveDescriptions[index] == valueText.Trim())
-                return (object) this.m_ExclusiveValues[index];
+                return this.m_ExclusiveValues[index];
             }
           }
           // Each part between '+' signs is trimmed and ORed in. Unknown parts are ignored, and
@@ -118,7 +118,7 @@ namespace BriveVik.Common.TypeConverter
                 combinedValue |= this.m_Values[index2];
             }
           }
-          return (object) combinedValue;
+          return combinedValue;
       }
     }
 
@@ -141,7 +141,7 @@ namespace BriveVik.Common.TypeConverter
         for (int index = 0; index < this.m_Values.Length; ++index)
         {
           if (this.m_Values[index] == 0)
-            return (object) this.m_Descriptions[index];
+            return this.m_Descriptions[index];
         }
       }
       if (this.m_ExclusiveValues != null)
@@ -149,7 +149,7 @@ namespace BriveVik.Common.TypeConverter
         for (int index = 0; index < this.m_ExclusiveValues.Length; ++index)
         {
           if (this.m_ExclusiveValues[index] == flagsValue)
-            return (object) this.m_ExclusiveDescriptions[index];
+            return this.m_ExclusiveDescriptions[index];
         }
       }
       // Lists every value that shares any bit with flagsValue. A multi-bit value is listed as soon as one
@@ -164,7 +164,7 @@ namespace BriveVik.Common.TypeConverter
           stringBuilder.AppendFormat(this.m_Descriptions[index], Array.Empty<object>());
         }
       }
-      return (object) stringBuilder.ToString();
+      return stringBuilder.ToString();
     }
   }
 }
