@@ -40,20 +40,20 @@ namespace BriveVik.Easymap.Controls.GridControl
     {
       // Equal returns true once any value matches. Unequal returns false once any value matches,
       // so it is true only if all values differ.
-      bool flag = true;
+      bool resultOnMatch = true;
       if (m_Type == SimpleFilterExpressionType.unequal)
-        flag = false;
+        resultOnMatch = false;
 
 			foreach (string value in Values)
 			{
 				// The base comparison reads Value, which keeps the last tested entry afterwards.
 				Value = value;
-				if (base.Evaluate(obj1) == flag)
-					return flag;
+				if (base.Evaluate(obj1) == resultOnMatch)
+					return resultOnMatch;
 			}
 
       // Empty Values gives false for equal and true for unequal.
-      return !flag;
+      return !resultOnMatch;
     }
 
     public override void ReadXml(XmlReader reader)
