@@ -44,9 +44,9 @@ namespace BriveVik.Data.Aggregation
 			{
 				return false;
 			}
-			foreach (object obj2 in customAttributes)
+			foreach (object customAttribute in customAttributes)
 			{
-				BrowsableAttribute attribute = obj2 as BrowsableAttribute;
+				BrowsableAttribute attribute = customAttribute as BrowsableAttribute;
 				if ((attribute != null) && !attribute.Browsable)
 				{
 					return true;
@@ -189,8 +189,8 @@ namespace BriveVik.Data.Aggregation
 				Aggregation_Resources.Culture = new System.Globalization.CultureInfo("de-DE");
 				foreach (AggregationMode aggMode in aggModes)
 				{
-					IAggregationMode o = AggregationModeProvider.GetAggregationModeObject(aggMode);
-					if (o.Description == sAggMode)
+					IAggregationMode modeObject = AggregationModeProvider.GetAggregationModeObject(aggMode);
+					if (modeObject.Description == sAggMode)
 						return aggMode;
 				}
 
@@ -198,8 +198,8 @@ namespace BriveVik.Data.Aggregation
 				Aggregation_Resources.Culture = new System.Globalization.CultureInfo("en-US");
 				foreach (AggregationMode aggMode in aggModes)
 				{
-					IAggregationMode o = AggregationModeProvider.GetAggregationModeObject(aggMode);
-					if (o.Description == sAggMode)
+					IAggregationMode modeObject = AggregationModeProvider.GetAggregationModeObject(aggMode);
+					if (modeObject.Description == sAggMode)
 						return aggMode;
 				}
 			}
