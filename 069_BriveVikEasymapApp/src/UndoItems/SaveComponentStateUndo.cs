@@ -45,9 +45,9 @@ namespace BriveVik.Easymap.App.UndoItems {
             if (actionAfterRestore == null) throw new ArgumentNullException("actionAfterRestore");
             _ServiceProvider = serviceProvider;
             _funcGetCurrentObject = funcGetCurrentObject;
-            IXmlSerializable obj = _funcGetCurrentObject();
-            if (obj != null) {
-                this._objState = ObjectToStringConverter.ToXmlString(obj, serviceProvider);
+            IXmlSerializable currentObject = _funcGetCurrentObject();
+            if (currentObject != null) {
+                this._objState = ObjectToStringConverter.ToXmlString(currentObject, serviceProvider);
             }
             _actionAfterRestore = actionAfterRestore;
         }
@@ -56,19 +56,19 @@ namespace BriveVik.Easymap.App.UndoItems {
             // The current state is captured before restoring, because it is what redo must bring
             // back.
             if (_funcGetCurrentObject != null) {
-                IXmlSerializable obj1 = _funcGetCurrentObject();
-                _objStateForRedo = ObjectToStringConverter.ToXmlString(obj1, this._ServiceProvider);
+                IXmlSerializable currentObject = _funcGetCurrentObject();
+                _objStateForRedo = ObjectToStringConverter.ToXmlString(currentObject, this._ServiceProvider);
             }
             // If no state was saved, the callback receives null.
-            IXmlSerializable obj = (_objState == null)? null : (IXmlSerializable)(ObjectToStringConverter.FromXmlString(_objState, _ServiceProvider));
-            _actionAfterRestore(obj);
+            IXmlSerializable restoredObject = (_objState == null)? null : (IXmlSerializable)(ObjectToStringConverter.FromXmlString(_objState, _ServiceProvider));
+            _actionAfterRestore(restoredObject);
         }
 
         public void DoRedo() {
             // Only instances built with a getter can redo.
             if (_funcGetCurrentObject == null) return;
-            IXmlSerializable obj = (_objStateForRedo == null)? null : (IXmlSerializable)(ObjectToStringConverter.FromXmlString(_objStateForRedo, _ServiceProvider));
-            _actionAfterRestore(obj);
+            IXmlSerializable restoredObject = (_objStateForRedo == null)? null : (IXmlSerializable)(ObjectToStringConverter.FromXmlString(_objStateForRedo, _ServiceProvider));
+            _actionAfterRestore(restoredObject);
         }
 
         public void Dispose() {
