@@ -60,14 +60,14 @@ namespace BriveVik.Easymap.App.UndoItems {
                 _objStateForRedo = ObjectToStringConverter.ToXmlString(currentObject, this._ServiceProvider);
             }
             // If no state was saved, the callback receives null.
-            IXmlSerializable restoredObject = (_objState == null)? null : (IXmlSerializable)(ObjectToStringConverter.FromXmlString(_objState, _ServiceProvider));
+            IXmlSerializable restoredObject = (_objState == null)? null : ObjectToStringConverter.FromXmlString(_objState, _ServiceProvider);
             _actionAfterRestore(restoredObject);
         }
 
         public void DoRedo() {
             // Only instances built with a getter can redo.
             if (_funcGetCurrentObject == null) return;
-            IXmlSerializable restoredObject = (_objStateForRedo == null)? null : (IXmlSerializable)(ObjectToStringConverter.FromXmlString(_objStateForRedo, _ServiceProvider));
+            IXmlSerializable restoredObject = (_objStateForRedo == null)? null : ObjectToStringConverter.FromXmlString(_objStateForRedo, _ServiceProvider);
             _actionAfterRestore(restoredObject);
         }
 
