@@ -485,23 +485,23 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 			KoppelnMitName = a.GetNewComponentName(KoppelnMitName);
 			// Iterates backwards so that RemoveAt does not shift the entries still to be visited.
 			// An entry whose table or reference did not survive the copy is dropped.
-			for (int num = Sachdaten.Count - 1; num >= 0; num--)
+			for (int sachdatenIndex = Sachdaten.Count - 1; sachdatenIndex >= 0; sachdatenIndex--)
 			{
-				SachdatenProperties sachdatenProperties = Sachdaten[num];
+				SachdatenProperties sachdatenProperties = Sachdaten[sachdatenIndex];
 				sachdatenProperties.SachdatenTableName = a.GetNewComponentName(sachdatenProperties.SachdatenTableName);
 				sachdatenProperties.SachdatenBezugName = a.GetNewComponentName(sachdatenProperties.SachdatenBezugName);
 				if (sachdatenProperties.SachdatenTableName == null || sachdatenProperties.SachdatenBezugName == null)
 				{
-					Sachdaten.RemoveAt(num);
+					Sachdaten.RemoveAt(sachdatenIndex);
 				}
 			}
 			if (InsertZuordnungenZuNames != null)
 			{
 				// Works on a snapshot because the collection is cleared and refilled. Names that
 				// map to null are dropped.
-				string[] array = InsertZuordnungenZuNames.ToArray();
+				string[] namesBeforeCopy = InsertZuordnungenZuNames.ToArray();
 				InsertZuordnungenZuNames.Clear();
-				string[] array2 = array;
+				string[] array2 = namesBeforeCopy;
 				foreach (string name in array2)
 				{
 					string newComponentName = a.GetNewComponentName(name);
