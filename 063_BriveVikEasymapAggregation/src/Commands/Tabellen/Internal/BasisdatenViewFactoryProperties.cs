@@ -501,8 +501,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 				// map to null are dropped.
 				string[] namesBeforeCopy = InsertZuordnungenZuNames.ToArray();
 				InsertZuordnungenZuNames.Clear();
-				string[] array2 = namesBeforeCopy;
-				foreach (string name in array2)
+				foreach (string name in namesBeforeCopy)
 				{
 					string newComponentName = a.GetNewComponentName(name);
 					if (newComponentName != null)
