@@ -343,11 +343,11 @@ namespace BriveVik.Easymap.Aggregation.Commands.Tabellen.Internal
 			/// </summary>
 			private void ReadTypeConverter(LTXmlReaderHelper LTReader)
 			{
-				string attribute = LTReader.GetAttribute<string>("TypeConverterName", null);
-				if (!string.IsNullOrEmpty(attribute))
+				string converterTypeName = LTReader.GetAttribute<string>("TypeConverterName", null);
+				if (!string.IsNullOrEmpty(converterTypeName))
 				{
 					// A type name that cannot be resolved yields null here instead of throwing.
-					Type type = Type.GetType(attribute, throwOnError: false);
+					Type type = Type.GetType(converterTypeName, throwOnError: false);
 					if (!(type == null) && typeof(TypeConverter).IsAssignableFrom(type) && !type.IsAbstract)
 					{
 						TypeConverter = (TypeConverter)Activator.CreateInstance(type);
