@@ -122,8 +122,7 @@ namespace BriveVik.Classify
 				// untouched.
 				if (!tCustomTagType.MatchType(typeof(ICloneable)))
 				{
-					var ep = new Exception("InitKlassifizierungTags: tCustomTagType muss ICloneable sein, wenn bClone=true.");
-					throw ep;
+					throw new Exception("InitKlassifizierungTags: tCustomTagType muss ICloneable sein, wenn bClone=true.");
 				}
 			}
 
