@@ -108,7 +108,7 @@ namespace BriveVik.Drawing.Drawing2D
             int i;
             if (pathTypePosition + 1 < subpathPosition)
             {
-                byte pathData3;
+                byte pointType;
                 // The run type is read from the point after the cursor, because the cursor point
                 // is either the figure's start or the last point of the previous run. The `& 7`
                 // keeps only the type bits, so marker and close flags are dropped.
@@ -116,9 +116,9 @@ namespace BriveVik.Drawing.Drawing2D
                 st &= 7;
                 for (i = pathTypePosition + 2; i < subpathPosition; i++)
                 {
-                    pathData3 = m_pd.Types[i];
-                    pathData3 &= 7;
-                    if (pathData3 != st)
+                    pointType = m_pd.Types[i];
+                    pointType &= 7;
+                    if (pointType != st)
                     {
                         break;
                     }
@@ -126,7 +126,7 @@ namespace BriveVik.Drawing.Drawing2D
 
                 startIndex = pathTypePosition;
                 endIndex = i - 1;
-                int num = endIndex - startIndex + 1;
+                int pointCount = endIndex - startIndex + 1;
                 pathType = st;
                 // A run that stops before the figure ends leaves its last point as the start
                 // of the next run. For types 0,1,1,3,3,3 this gives 0–2 (3 points), then 2–5 (4
@@ -141,7 +141,7 @@ namespace BriveVik.Drawing.Drawing2D
 
                     pathTypePosition = i;
                 }
-                return num;
+                return pointCount;
             }
 
             return 0;
