@@ -88,7 +88,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 
 			// Values are parsed with XmlConvert, which uses the invariant culture. A non-numeric
 			// entry throws instead of being skipped.
-			float[] array =
+			float[] sortedDashLengths =
 				(
 					(from _s in sldDashStyle.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
 						select XmlConvert.ToSingle(_s) into _x
@@ -96,7 +96,7 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 						select _x).ToArray());
 
 			// A single value, or none at all, cannot form a dash-and-gap pair.
-			if (array.Length <= 1)
+			if (sortedDashLengths.Length <= 1)
 				return DashStyle.Solid;
 
 			// 20% Toleranz für Strichgröße
@@ -105,13 +105,13 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 			// up to 6 exclusive. Anything 6 or longer matches neither.
 			Predicate<float> _isSpace = _f => _f >= lineWidth * 1.2 && _f < lineWidth * 3;
 
-			if (array.Length == 2)
+			if (sortedDashLengths.Length == 2)
 			{
-				if (_isShort(array[0]) && _isShort(array[1]))
+				if (_isShort(sortedDashLengths[0]) && _isShort(sortedDashLengths[1]))
 					return DashStyle.Dot;
-				if (_isShort(array[0]) && _isSpace(array[1]))
+				if (_isShort(sortedDashLengths[0]) && _isSpace(sortedDashLengths[1]))
 					return DashStyle.DashDot;
-				if (_isSpace(array[0]) && _isSpace(array[1]))
+				if (_isSpace(sortedDashLengths[0]) && _isSpace(sortedDashLengths[1]))
 					return DashStyle.Dash;
 
 				// Without custom styles, a two-value pattern that matches nothing still becomes
@@ -120,9 +120,9 @@ namespace BriveVik.Maps.Layout.Styles.SLD.Scripting
 					return DashStyle.Dash;
 				return DashStyle.Custom;
 			}
-			if (array.Length == 3)
+			if (sortedDashLengths.Length == 3)
 			{
-				if (_isShort(array[0]) && _isSpace(array[1]) && _isSpace(array[2]))
+				if (_isShort(sortedDashLengths[0]) && _isSpace(sortedDashLengths[1]) && _isSpace(sortedDashLengths[2]))
 					return DashStyle.DashDotDot;
 
 				// Without custom styles, any three-value pattern is treated as DashDotDot.
