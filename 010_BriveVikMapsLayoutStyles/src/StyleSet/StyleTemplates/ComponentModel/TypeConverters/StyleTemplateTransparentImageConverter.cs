@@ -27,8 +27,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
 		{
 			if (value is string fileName)
 			{
-				var obj = new WellKnownSymbolsConverter().ConvertFromString(fileName);
-				if (obj is WellKnownSymbols _wkt)
+				var parsedSymbol = new WellKnownSymbolsConverter().ConvertFromString(fileName);
+				if (parsedSymbol is WellKnownSymbols _wkt)
 					if (_wkt != WellKnownSymbols.None)
 						fileName = _wkt.ToImageCacheEntryName(false);
 
