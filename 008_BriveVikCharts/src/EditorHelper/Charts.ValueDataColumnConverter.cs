@@ -15,8 +15,8 @@ namespace BriveVik.Charts.EditorHelper
 	{
 		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			var array = GetColumns(context).Select(_c => _c.Name).ToArray();
-			return new StandardValuesCollection(array);
+			var columnNames = GetColumns(context).Select(_c => _c.Name).ToArray();
+			return new StandardValuesCollection(columnNames);
 		}
 
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
