@@ -275,17 +275,17 @@ namespace BriveVik.Common.Logging
             {
                 string directoryName = Path.GetDirectoryName(FilenamePattern);
                 string fileName = Path.GetFileName(FilenamePattern);
-                List<string> list = new List<string>((IEnumerable<string>)Directory.GetFiles(directoryName, fileName));
-                if (list.Count <= MaxLogfileCount)
+                List<string> logFiles = new List<string>((IEnumerable<string>)Directory.GetFiles(directoryName, fileName));
+                if (logFiles.Count <= MaxLogfileCount)
                     return;
                 // The date is written year first, so an ordinal sort is also chronological, and
                 // the oldest files are removed first. The pattern holds the fixed instance number,
                 // so only files with that instance are matched.
-                list.Sort();
-                while (list.Count > 0 && list.Count > MaxLogfileCount)
+                logFiles.Sort();
+                while (logFiles.Count > 0 && logFiles.Count > MaxLogfileCount)
                 {
-                    string path = list[0];
-                    list.RemoveAt(0);
+                    string path = logFiles[0];
+                    logFiles.RemoveAt(0);
                     try
                     {
                         File.Delete(path);
@@ -310,18 +310,18 @@ namespace BriveVik.Common.Logging
         public string GenerateTempLog()
         {
             Flush();
-            string[] array = Directory.GetFiles(Path.GetDirectoryName(FilenamePattern), Path.GetFileName(FilenamePattern), SearchOption.TopDirectoryOnly).ToList().ToArray();
-            Array.Sort(array);
-            string str = Path.Combine(Path.GetTempPath(), LogName + ".log");
-            using (FileStream fileStream1 = File.Create(str))
+            string[] logFiles = Directory.GetFiles(Path.GetDirectoryName(FilenamePattern), Path.GetFileName(FilenamePattern), SearchOption.TopDirectoryOnly).ToList().ToArray();
+            Array.Sort(logFiles);
+            string tempLogPath = Path.Combine(Path.GetTempPath(), LogName + ".log");
+            using (FileStream tempLogStream = File.Create(tempLogPath))
             {
-                foreach (string str2 in array)
+                foreach (string logFile in logFiles)
                 {
-                    using (FileStream fileStream2 = File.Open(str2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                        fileStream2.CopyTo(fileStream1);
+                    using (FileStream logFileStream = File.Open(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        logFileStream.CopyTo(tempLogStream);
                 }
             }
-            return str;
+            return tempLogPath;
         }
 
         /// <summary>
