@@ -411,21 +411,21 @@ namespace BriveVik.Common.Logging
             }
             // Step two dereferences the exception directly, so a null argument throws here.
             exception = exc;
-            bool flag = true;
+            bool unwrapped = true;
 
             // The loop restarts after every unwrap, so nested skip wrappers such as a skip type
             // inside another skip type are all removed. It stops at the last exception because
             // that one has no inner exception.
-            while (flag)
+            while (unwrapped)
             {
-                flag = false;
+                unwrapped = false;
 
                 foreach (Type type in m_SkipExceptionTypes)
                 {
                     if (exception.InnerException != null && TypeHelpers.MatchType(exception.GetType(), type))
                     {
                         exception = exception.InnerException;
-                        flag = true;
+                        unwrapped = true;
                         break;
                     }
                 }
