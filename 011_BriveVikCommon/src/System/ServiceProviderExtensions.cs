@@ -21,15 +21,15 @@ namespace System
             if (serviceProvider == null)
                 return result;
             // A provider returning null leaves defaultValue in place.
-            var obj = serviceProvider.GetService(typeof(T));
+            var service = serviceProvider.GetService(typeof(T));
             try
             {
-                if (obj != null)
-                    result = (T)obj;
+                if (service != null)
+                    result = (T)service;
             }
             catch (InvalidCastException ice)
             {
-                var message = $"20220302: Ein ServiceProvider vom Typ {serviceProvider.GetType().Name} lieferte für eine Anfrage nach Servicetyp {typeof(T).Name} eine inkompatible Serviceimplementierung ({obj.GetType().Name})";
+                var message = $"20220302: Ein ServiceProvider vom Typ {serviceProvider.GetType().Name} lieferte für eine Anfrage nach Servicetyp {typeof(T).Name} eine inkompatible Serviceimplementierung ({service.GetType().Name})";
                 TraceHelper.TraceAndReportError(message, ice, true, true);
                 // On an incompatible service the result is default (null), not defaultValue, after
                 // the error is reported.
