@@ -88,21 +88,21 @@ namespace System
 			// Nesting depth; a find char counts only at depth zero. Open is checked before find
 			// and close after, so a find char equal to open or close is treated as inside the
 			// context.
-			int num = 0;
+			int depth = 0;
 			for (int i = startindex; i < val.Length; i++)
 			{
 				char c = val[i];
 				if (c == open)
 				{
-					++num;
+					++depth;
 				}
-				if (c == find && num == 0)
+				if (c == find && depth == 0)
 				{
 					return i;
 				}
 				if (c == close)
 				{
-					--num;
+					--depth;
 				}
 			}
 			return -1;
