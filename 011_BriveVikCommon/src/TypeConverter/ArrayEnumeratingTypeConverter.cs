@@ -26,7 +26,7 @@ namespace BriveVik.Common.TypeConverter
       if (value is object[] && destinationType == typeof (string))
       {
         StringBuilder stringBuilder = new StringBuilder();
-        int num = 0;
+        int listedCount = 0;
         // The sort runs on a copy so the caller's array keeps its order. If the elements cannot be
         // compared, the exception is ignored and the copy is listed in whatever order it then
         // holds.
@@ -38,14 +38,14 @@ namespace BriveVik.Common.TypeConverter
         catch
         {
         }
-        foreach (object obj in inst)
+        foreach (object element in inst)
         {
           // Null elements are skipped and do not produce an empty separator slot.
-          if (obj != null)
+          if (element != null)
           {
-            if (num++ > 0)
+            if (listedCount++ > 0)
               stringBuilder.Append((culture ?? CultureInfo.CurrentCulture).TextInfo.ListSeparator + " ");
-            stringBuilder.Append(obj.ToString());
+            stringBuilder.Append(element.ToString());
           }
         }
         return (object) stringBuilder.ToString();
