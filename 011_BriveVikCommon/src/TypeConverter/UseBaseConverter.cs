@@ -66,8 +66,8 @@ namespace BriveVik.Common.TypeConverter
         /// </summary>
         private System.ComponentModel.TypeConverter GetBaseTypeConverter( ITypeDescriptorContext context )
         {
-            object obj = GetBaseObject( context );
-            if ( obj == null )
+            object wrappedObject = GetBaseObject( context );
+            if ( wrappedObject == null )
                 return null;
             // The property name to mirror comes from the context, so a context without a
             // PropertyDescriptor gives no delegation.
@@ -75,7 +75,7 @@ namespace BriveVik.Common.TypeConverter
                 return null;
             // The lookup goes through TypeDescriptor, so the custom descriptors and converters of
             // the wrapped object apply.
-            PropertyDescriptor pd = TypeDescriptor.GetProperties( obj )[context.PropertyDescriptor.Name];
+            PropertyDescriptor pd = TypeDescriptor.GetProperties( wrappedObject )[context.PropertyDescriptor.Name];
             if ( pd == null )
                 return null;
             System.ComponentModel.TypeConverter tc = pd.Converter;
