@@ -56,8 +56,7 @@ namespace BriveVik.Common.TypeConverter
             var pi = type.GetProperty( att.WrappedObjectPropertyName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance );
             if ( pi == null )
                 throw new Exception( String.Format( "565681858: BaseObjectAttribute der Klasse {0} liefert nicht vorhandene Eigenschaft {1}.", type.FullName, att.WrappedObjectPropertyName ) );
-            object drop = pi.GetValue( instance, null );
-            return drop;
+            return pi.GetValue( instance, null );
         }
 
         /// <summary>
@@ -78,8 +77,7 @@ namespace BriveVik.Common.TypeConverter
             PropertyDescriptor pd = TypeDescriptor.GetProperties( wrappedObject )[context.PropertyDescriptor.Name];
             if ( pd == null )
                 return null;
-            System.ComponentModel.TypeConverter tc = pd.Converter;
-            return tc;
+            return pd.Converter;
         }
 
         /// <summary>
