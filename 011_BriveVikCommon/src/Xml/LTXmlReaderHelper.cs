@@ -720,9 +720,9 @@ namespace BriveVik.Common.Xml
         /// </summary>
         public T AddCustomHandler<T>(string name) where T : IXmlSerializable, new()
         {
-            T obj = new T();
-            AddCustomHandler(name, obj.ReadXml);
-            return obj;
+            T instance = new T();
+            AddCustomHandler(name, instance.ReadXml);
+            return instance;
         }
 
         public bool ContainsCustomHandler(string name)
@@ -923,10 +923,10 @@ namespace BriveVik.Common.Xml
                 }
             }
 
-            object obj;
+            object instance;
             try
             {
-                obj = CreateInstance(t);
+                instance = CreateInstance(t);
             }
             catch (Exception exc) when (!ThrowObjectCreationErrors && (exc is MissingMethodException || exc is MemberAccessException || exc is System.Reflection.TargetInvocationException || exc is NotSupportedException))
             {
@@ -935,23 +935,23 @@ namespace BriveVik.Common.Xml
                 return;
             }
 
-            IXmlSerializable ser = obj as IXmlSerializable;
+            IXmlSerializable ser = instance as IXmlSerializable;
             if (ser == null)
             {
                 reader.Skip();
                 return;
             }
             InvokeOnElement(ser.ReadXml);
-            scope.Objects[name] = obj;
+            scope.Objects[name] = instance;
 
             if (delayed != null)
             {
                 scope.Delayed.Remove(name);
                 foreach (DelayedRead d in delayed)
                 {
-                    if (d.Type == null || d.Type.IsInstanceOfType(obj))
+                    if (d.Type == null || d.Type.IsInstanceOfType(instance))
                     {
-                        d.Setter(obj);
+                        d.Setter(instance);
                     }
                 }
             }
@@ -977,8 +977,8 @@ namespace BriveVik.Common.Xml
             using (XmlReader r = OpenRaw(raw))
             {
                 LTXmlReaderHelper h = new LTXmlReaderHelper(r);
-                IXmlSerializable obj = target;
-                if (obj == null)
+                IXmlSerializable instance = target;
+                if (instance == null)
                 {
                     string typeName = r.GetAttribute(_TypeAttributeName);
                     Type tt = string.IsNullOrEmpty(typeName) ? null : h.ResolveType(typeName);
@@ -987,14 +987,14 @@ namespace BriveVik.Common.Xml
                     {
                         return null;
                     }
-                    obj = CreateInstance(tt) as IXmlSerializable;
-                    if (obj == null)
+                    instance = CreateInstance(tt) as IXmlSerializable;
+                    if (instance == null)
                     {
                         return null;
                     }
                 }
-                obj.ReadXml(r);
-                return obj;
+                instance.ReadXml(r);
+                return instance;
             }
         }
 
@@ -1225,13 +1225,13 @@ namespace BriveVik.Common.Xml
 
         private void AddDelayed(string name, DelayedRead d)
         {
-            List<DelayedRead> list;
-            if (!scope.Delayed.TryGetValue(name, out list))
+            List<DelayedRead> delayedReads;
+            if (!scope.Delayed.TryGetValue(name, out delayedReads))
             {
-                list = new List<DelayedRead>();
-                scope.Delayed[name] = list;
+                delayedReads = new List<DelayedRead>();
+                scope.Delayed[name] = delayedReads;
             }
-            list.Add(d);
+            delayedReads.Add(d);
         }
 
         /// <summary>
@@ -1291,8 +1291,8 @@ namespace BriveVik.Common.Xml
                 return target;
             }
             string name = XmlConvert.DecodeName(reader.Name);
-            IXmlSerializable obj = target;
-            if (obj == null)
+            IXmlSerializable instance = target;
+            if (instance == null)
             {
                 bool skip;
                 Type t = GetElementType(name, null, out skip);
@@ -1303,21 +1303,21 @@ namespace BriveVik.Common.Xml
                 }
                 try
                 {
-                    obj = CreateInstance(t) as IXmlSerializable;
+                    instance = CreateInstance(t) as IXmlSerializable;
                 }
                 catch (Exception exc) when (!ThrowObjectCreationErrors && (exc is MissingMethodException || exc is MemberAccessException || exc is System.Reflection.TargetInvocationException))
                 {
                     AddStatusInfo(XmlStatusInfoType.Error, name, exc.Message, exc);
-                    obj = null;
+                    instance = null;
                 }
-                if (obj == null)
+                if (instance == null)
                 {
                     reader.Skip();
                     return null;
                 }
             }
-            InvokeOnElement(obj.ReadXml);
-            return obj;
+            InvokeOnElement(instance.ReadXml);
+            return instance;
         }
 
         /// <summary>
@@ -1482,9 +1482,9 @@ namespace BriveVik.Common.Xml
                 h.AddStatusInfo(XmlStatusInfoType.Error, typeName, String.Format("Type not found: {0}", typeName));
                 return null;
             }
-            IXmlSerializable obj = (IXmlSerializable)h.CreateInstance(t);
-            obj.ReadXml(reader);
-            return obj;
+            IXmlSerializable instance = (IXmlSerializable)h.CreateInstance(t);
+            instance.ReadXml(reader);
+            return instance;
         }
 
         /// <summary>
