@@ -272,15 +272,15 @@ namespace BriveVik.Classify
       var isRestklasse = m_klassifizierung.Restklasse.Equals(this);
       while (enumerator.MoveNext())
       {
-        var obj = enumerator.Current;
+        var wert = enumerator.Current;
         if (isRestklasse)
         {
-          if (m_klassifizierung.AnalyseIndex(obj, cm) == -1)
+          if (m_klassifizierung.AnalyseIndex(wert, cm) == -1)
             lFire++;
         }
         else
         {
-          if (Analyse(obj, cm))
+          if (Analyse(wert, cm))
             lFire++;
         }
       }
