@@ -10,14 +10,14 @@ namespace BriveVik.Common.Winforms.ComponentModel
     {
       // Only a single selection is wrapped; zero or several instances yield null, so
       // multi-selection never supports property pages.
-      var obj = args.Instances.Count() == 1 ? args.Instances.FirstOrDefault() : null;
-      if (obj == null)
+      var selectedInstance = args.Instances.Count() == 1 ? args.Instances.FirstOrDefault() : null;
+      if (selectedInstance == null)
       {
         return null;
       }
 
-      obj = GetInnerObjectFor(obj);
-      return obj;
+      selectedInstance = GetInnerObjectFor(selectedInstance);
+      return selectedInstance;
     }
 
     protected override bool InternalSupportsPropertyPages(PropertyPageEditorArgs args)
