@@ -16,8 +16,7 @@ namespace BriveVik.Common.Winforms.ComponentModel
         return null;
       }
 
-      selectedInstance = GetInnerObjectFor(selectedInstance);
-      return selectedInstance;
+      return GetInnerObjectFor(selectedInstance);
     }
 
     protected override bool InternalSupportsPropertyPages(PropertyPageEditorArgs args)
