@@ -12,26 +12,26 @@ public static class GeometryHelper
     public static LineString Create(IEnumerable<double> points, Services.Api.Common.Geometry.GeometryHelper.CoordinateArrayLayouts coordinateArrayLayouts)
     {
         var i = 0;
-        var num = 0.0;
+        var firstValue = 0.0;
         List<Coordinate> coordinateList = [];
         foreach (var point in points)
         {
             if (i++ % 2 == 0)
             {
-                num = point;
+                firstValue = point;
             }
             else
             {
                 var coordinate = new Coordinate();
                 if (coordinateArrayLayouts == Services.Api.Common.Geometry.GeometryHelper.CoordinateArrayLayouts.LonLat)
                 {
-                    coordinate.X = num;
+                    coordinate.X = firstValue;
                     coordinate.Y = point;
                 }
                 else
                 {
                     coordinate.X = point;
-                    coordinate.Y = num;
+                    coordinate.Y = firstValue;
                 }
 
                 coordinateList.Add(coordinate);
