@@ -88,9 +88,9 @@ namespace BriveVik.BrinoVik
             {
                 throw new InvalidOperationException();
             }
-            bool flag = Module1.asa(pCacheFlags, dwGebiet);
+            bool marked = Module1.asa(pCacheFlags, dwGebiet);
             GC.KeepAlive(this);
-            return flag;
+            return marked;
         }
 
         public override unsafe string ToString()
@@ -113,9 +113,9 @@ namespace BriveVik.BrinoVik
                 }
                 result.Append("0");
             }
-            string str = result.ToString();
+            string flagText = result.ToString();
             GC.KeepAlive(this);
-            return str;
+            return flagText;
         }
 
         [HandleProcessCorruptedStateExceptions]
