@@ -20,24 +20,24 @@ namespace BriveVik.BrinoVik
         /// </summary>
         public unsafe MGeoEnumerator()
         {
-            bool flag = false;
+            bool constructed = false;
             CGeoEnumerator* enumeratorPtr = (CGeoEnumerator*) Module1.@new(0x48);
             try
             {
                 if (enumeratorPtr != null)
                 {
                     this.m_pGenum = Module1.asd(enumeratorPtr);
-                    flag = true;
+                    constructed = true;
                     return;
                 }
                 this.m_pGenum = null;
-                flag = true;
+                constructed = true;
             }
             finally
             {
                 // Frees the raw block only if construction threw, so a half-built native object
                 // does not leak.
-                if (!flag)
+                if (!constructed)
                 {
                     Module1.delete(enumeratorPtr, 0x48);
                 }
