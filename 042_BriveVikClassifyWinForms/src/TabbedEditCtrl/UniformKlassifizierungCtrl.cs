@@ -323,8 +323,7 @@ namespace BriveVik.Classify.WinForms.TabbedEditCtrl
             }
             if ((EditedFeature & EditedFeature.OTHER) != 0)
             {
-                var obj = settingsGridItemOther.PropertyValue;
-                wPlainList.Tag = obj;
+                wPlainList.Tag = settingsGridItemOther.PropertyValue;
             }
 
             // Runs last, so a synced rest class copies the finished class 0.
