@@ -130,9 +130,9 @@ namespace BriveVik.Classify.WinForms.UI.EditCtrlCommands
 				LTXmlReaderHelper helper = new LTXmlReaderHelper(xr);
 
 				helper.ReadElements(null);
-				object obj = helper.Read("Klassifizierung", null);
+				object readObject = helper.Read("Klassifizierung", null);
 
-				k = obj as Klassifizierung;
+				k = readObject as Klassifizierung;
 				xr.Close();
 				if (k == null)
 					throw new Exception(CmdLoadKlassifizierungFromXml.GetXmlErrReadXmlTypfehler);
