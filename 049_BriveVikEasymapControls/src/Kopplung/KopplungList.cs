@@ -73,14 +73,14 @@ namespace BriveVik.Easymap.Controls.Kopplung
         {
             public override bool GetTypeDescription(TypeDescription desc, object obj, object context, BriveVik.Drawing.Size imageSize, bool noImage)
             {
-                bool flag = false;
+                bool described = false;
                 // Logical layers get the layer-specific description first. Anything it does not
                 // describe falls back to the default descriptor.
                 if (obj is ILogicalLayer)
-                    flag = LayerUIDescriptor.Default.GetTypeDescription(desc, (ILogicalLayer)obj, context, imageSize, noImage);
-                if (!flag)
-                    flag = UITypeDescriptor.Default.GetTypeDescription(desc, obj, context, imageSize, noImage);
-                if (flag)
+                    described = LayerUIDescriptor.Default.GetTypeDescription(desc, (ILogicalLayer)obj, context, imageSize, noImage);
+                if (!described)
+                    described = UITypeDescriptor.Default.GetTypeDescription(desc, obj, context, imageSize, noImage);
+                if (described)
                 {
                     if (obj is ILogicalLayer)
                     {
@@ -98,7 +98,7 @@ namespace BriveVik.Easymap.Controls.Kopplung
                         desc.Categories.Insert(0, new TypeDescription("Sonstige", (BriveVik.Drawing.IImage)null));
                     }
                 }
-                return flag;
+                return described;
             }
         }
 
