@@ -75,14 +75,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
         public override void SaveToFile(
             SaveImageToFileEventArgs argsPdfFilename ) {
             ExportFilenames ef = new ExportFilenames();
-            object obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Creator );
-            ef.Creator = ( obj == null ) ? String.Empty : obj.ToString();
-            obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Title );
-            ef.Title = ( obj == null ) ? String.Empty : obj.ToString();
-            obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Subject );
-            ef.Subject = ( obj == null ) ? String.Empty : obj.ToString();
-            obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Author );
-            ef.Author = ( obj == null ) ? String.Empty : obj.ToString();
+            object metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Creator );
+            ef.Creator = ( metaValue == null ) ? String.Empty : metaValue.ToString();
+            metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Title );
+            ef.Title = ( metaValue == null ) ? String.Empty : metaValue.ToString();
+            metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Subject );
+            ef.Subject = ( metaValue == null ) ? String.Empty : metaValue.ToString();
+            metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Author );
+            ef.Author = ( metaValue == null ) ? String.Empty : metaValue.ToString();
 
             ef.PdfFilename = FileCopyManager.GenerateAndRegisterTempFile( "tmp.pdf", false );
             ef.XpsFilename = FileCopyManager.GenerateAndRegisterTempFile( "tmp.xps", false );
