@@ -203,10 +203,10 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                 return (IEnumerable<MapChangeRule>)null;
             }
             dialog.CurrentFolder = InitialMapPath;
-            bool flag = dialog.ShowDialog(parent) == DialogResult.OK;
-            if (!flag)
+            bool dialogConfirmed = dialog.ShowDialog(parent) == DialogResult.OK;
+            if (!dialogConfirmed)
                 dialog.Dispose();
-            if (!flag)
+            if (!dialogConfirmed)
                 return (IEnumerable<MapChangeRule>)null;
             IEnumerable<MapChangeRule> rules = dialog.MapChangeRules?.ToArray();
             dialog.Dispose();
@@ -447,19 +447,19 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
 
             if (mapChangeItem.Replacement == null)
             {
-                string str = string.Format(
+                string reportMessage = string.Format(
                     "{0} ({1})",
                     MapChange_Resources.GrundlageNichtGewechseltDaEinFehlerAufgetretenIst,
                     mapChangeItem.ErrorMessage);
                 if (onMapChange != null)
-                    onMapChange(mapChangeItem, false, str);
+                    onMapChange(mapChangeItem, false, reportMessage);
             }
             else if (mapChangeItem.Replacement.DeleteDestination())
             {
                 Helper.DeleteLayer(srcLayerToChange, mapChangeContext.ServiceProvider);
-                string str = MapChange_Resources.DeletedLayer;
+                string reportMessage = MapChange_Resources.DeletedLayer;
                 if (onMapChange != null)
-                    onMapChange(mapChangeItem, true, str);
+                    onMapChange(mapChangeItem, true, reportMessage);
             }
             else
             {
@@ -543,7 +543,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
 
                     isMatch = true;
 
-                    string str1 = string.Format(MapChange_Resources.Fmt_GrundlageGewechselt_0_1_, mapChangeItem.Source, physLayerToAllocate);
+                    string changedMessage = string.Format(MapChange_Resources.Fmt_GrundlageGewechselt_0_1_, mapChangeItem.Source, physLayerToAllocate);
 
                     // A masked layer gets a hint to check its island display, since the mask stays
                     // tied to the old geography.
@@ -551,7 +551,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                     {
                         if (null != srcMaskable.Mask)
                         {
-                            str1 += " " + MapChange_Resources.BitteInseldarstellungUeberpruefen;
+                            changedMessage += " " + MapChange_Resources.BitteInseldarstellungUeberpruefen;
                         }
                     }
 
@@ -583,9 +583,9 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
 
                 if (!isMatch)
                 {
-                    string str = string.Format("{0} ({1})", MapChange_Resources.GrundlageNichtGewechseltDaEinFehlerAufgetretenIst, "Keine passende Ebene im Ziel gefunden.");
+                    string reportMessage = string.Format("{0} ({1})", MapChange_Resources.GrundlageNichtGewechseltDaEinFehlerAufgetretenIst, "Keine passende Ebene im Ziel gefunden.");
                     if (onMapChange != null)
-                        onMapChange(mapChangeItem, false, str);                    
+                        onMapChange(mapChangeItem, false, reportMessage);                    
                 }
                 else
                 {
