@@ -200,14 +200,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
             if (parent == null)
             {
                 dialog.Dispose();
-                return (IEnumerable<MapChangeRule>)null;
+                return null;
             }
             dialog.CurrentFolder = InitialMapPath;
             bool dialogConfirmed = dialog.ShowDialog(parent) == DialogResult.OK;
             if (!dialogConfirmed)
                 dialog.Dispose();
             if (!dialogConfirmed)
-                return (IEnumerable<MapChangeRule>)null;
+                return null;
             IEnumerable<MapChangeRule> rules = dialog.MapChangeRules?.ToArray();
             dialog.Dispose();
             return rules;
@@ -578,7 +578,7 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.MapChange
                     // produces three reports.
                     if (onMapChange != null)
                         onMapChange(mapChangeItem, errorwarnings.Count == 0, errorwarnings.FirstOrDefault<string>());
-                    srcLayer = (IGeographicStructureBased)null;
+                    srcLayer = null;
                 }
 
                 if (!isMatch)
