@@ -96,10 +96,10 @@ namespace BriveVik.Easymap.Controls.MapView_.Commands
 					metaFormat.Draw -= mnuAusschnittKopieren_Draw;
 					var metafile = (Drawing.Imaging.IMetafile)mfl.Clone();
 
-					var obj = new GenericRasterImageDataObject(image.ToGDI(), metafile);
+					var clipboardData = new GenericRasterImageDataObject(image.ToGDI(), metafile);
 					// Clearing first removes formats left by earlier clipboard content.
 					System.Windows.Forms.Clipboard.Clear();
-					System.Windows.Forms.Clipboard.SetDataObject(obj);
+					System.Windows.Forms.Clipboard.SetDataObject(clipboardData);
 
 					// also put the enhanced metafile on the clipboard
 					if (parent != null)
