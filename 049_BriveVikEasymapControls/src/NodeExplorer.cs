@@ -989,9 +989,9 @@ namespace BriveVik.Easymap.Controls
         protected void RestoreExpandedNodes()
         {
             Dictionary<String, Boolean> l = new Dictionary<String, Boolean>();
-            foreach (string str in _ExpandedNodes)
+            foreach (string expandedName in _ExpandedNodes)
             {
-                l[str] = true;
+                l[expandedName] = true;
             }
             foreach (Node n in Grid.Nodes)
             {
@@ -1554,21 +1554,21 @@ namespace BriveVik.Easymap.Controls
             if (wcContainer == null)
                 return -1;
             int foundPos = -1;
-            int num = 0;
+            int siblingCount = 0;
             int cur = -1;
             foreach (ILTComponent wc in wcContainer.Items.Cast<ILTComponent>())
             {
                 if (wc.Deleted)
                     continue;
                 cur++;
-                num++;
+                siblingCount++;
                 if (wc == wcNode)
                     foundPos = cur;
             }
             if (foundPos < 0)
                 return foundPos;
             bool useReverseOrderedChilds = parent.UseReverseOrderedChilds;
-            return useReverseOrderedChilds ? num - 1 - foundPos : foundPos;
+            return useReverseOrderedChilds ? siblingCount - 1 - foundPos : foundPos;
         }
 
         protected List<NodeHandler> NodeHandlers { get; private set; }
