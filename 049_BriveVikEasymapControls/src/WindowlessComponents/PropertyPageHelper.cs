@@ -125,58 +125,58 @@ public static class PropertyPageHelper
       {
       bool allowSpecific = AllowSpecific(cmps);
 
-      List<Control> list = new List<Control>();
+      List<Control> pages = new List<Control>();
 
       SurrogateHolderPropertyGrid genpg = new SurrogateHolderPropertyGrid(cmps);
       SurrogateHolderPropertyGrid settingspg = new SurrogateHolderPropertyGrid(cmps);
       SurrogateHolderPropertyGrid contpg = new SurrogateHolderPropertyGrid(cmps);
 
-      ArrayList al1 = new ArrayList();
-      ArrayList al2 = new ArrayList();
-      ArrayList al3 = new ArrayList();
+      ArrayList generalObjects = new ArrayList();
+      ArrayList settingsObjects = new ArrayList();
+      ArrayList contentObjects = new ArrayList();
 
       for (int i = 0; i < cmps.Count; i++)
         {
-        al1.Add(CreateSpecificAllgemeinPage(cmps[i]));
-        al2.Add(CreateSpecificEinstellungenPage(cmps[i]));
+        generalObjects.Add(CreateSpecificAllgemeinPage(cmps[i]));
+        settingsObjects.Add(CreateSpecificEinstellungenPage(cmps[i]));
 
         // Content pages are built only when every selected item has the same type. Null results
-        // are skipped, so al3 may be shorter than cmps.
+        // are skipped, so contentObjects may be shorter than cmps.
         if (allowSpecific)
           {
-          object obj = CreateSpecificPage(cmps[i]);
+          object specificPage = CreateSpecificPage(cmps[i]);
 
-          if (obj != null)
-            al3.Add(obj);
+          if (specificPage != null)
+            contentObjects.Add(specificPage);
           }
         }
 
-      genpg.SelectedObjects = al1.ToArray();
+      genpg.SelectedObjects = generalObjects.ToArray();
       genpg.Name = Resources.WindowlessComponents_Resources.Allgemein;
       genpg.Size = new System.Drawing.Size(200, 400);
       // Tab order is settings (0), content (1), general (2), while the list order is general,
       // settings, content.
       genpg.TabIndex = 2;
-      list.Add(genpg);
+      pages.Add(genpg);
 
-      settingspg.SelectedObjects = al2.ToArray();
+      settingspg.SelectedObjects = settingsObjects.ToArray();
       settingspg.Name = Resources.WindowlessComponents_Resources.Einstellungen;
       settingspg.Size = new System.Drawing.Size(200, 400);
       settingspg.TabIndex = 0;
-      list.Add(settingspg);
+      pages.Add(settingspg);
 
       // Mixed selections, empty selections and types without a content page produce no content
       // tab.
-      if (al3.Count > 0)
+      if (contentObjects.Count > 0)
         {
-        contpg.SelectedObjects = al3.ToArray();
+        contpg.SelectedObjects = contentObjects.ToArray();
         contpg.Name = Resources.WindowlessComponents_Resources.Inhalt;
         contpg.Size = new System.Drawing.Size(200, 400);
         contpg.TabIndex = 1;
-        list.Add(contpg);
+        pages.Add(contpg);
         }
 
-      return list.ToArray();
+      return pages.ToArray();
       }
 
 
