@@ -313,8 +313,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         public object IndexToKey(System.UInt32 /*uint*/ nIndex)
         {
             FeatureID fid = this.IndexToFID(nIndex);
-            object obj = FIDToKey(fid);
-            return obj;
+            return FIDToKey(fid);
         }
         #endregion object IndexToKey(long nIndex)
 
