@@ -25,8 +25,8 @@ namespace CYRINO.OgcApi.Models.Serialization
             {
                 // ParseValue consumes up to the matching end token, which leaves the reader where
                 // System.Text.Json requires it after a converter read.
-                var obj = JsonElement.ParseValue(ref reader);
-                foreach (var prop in obj.EnumerateObject())
+                var jsonObject = JsonElement.ParseValue(ref reader);
+                foreach (var prop in jsonObject.EnumerateObject())
                 {
                     // Non-string values are skipped, as in the Newtonsoft converter.
                     if (prop.Value.ValueKind == JsonValueKind.String)
