@@ -25,15 +25,15 @@ internal class NumberWithBarCell : DataGridViewTextBoxCell
         object? formattedValue = base.GetFormattedValue(value, rowIndex, ref cellStyle, typeConverter, typeConverter, context);
         if (formattedValue is string && NumberWithBarColumn != null && NumberWithBarColumn.AppendPercentValue && NumberWithBarColumn.AppendPercentValue)
         {
-            string value2 = (string)formattedValue;
+            string formattedText = (string)formattedValue;
             // The percentage is relative to Maximum and is added only when Maximum is positive.
             // For example, 25 with Maximum 200 appends " (12.5%)".
             if (NumberWithBarColumn.Maximum > 0.0 && BriveVik.Common.Conversion.LTConvert.TryToDouble(value, out double valVal))
             {
-                double num = (double)valVal * 100.0 / NumberWithBarColumn.Maximum;
-                string text = string.Format(" ({0:0.0}%)", num);
-                value2 += text;
-                formattedValue = value2;
+                double percent = (double)valVal * 100.0 / NumberWithBarColumn.Maximum;
+                string percentText = string.Format(" ({0:0.0}%)", percent);
+                formattedText += percentText;
+                formattedValue = formattedText;
             }
         }
         return formattedValue;
