@@ -30,7 +30,7 @@ internal class NumberWithBarCell : DataGridViewTextBoxCell
             // For example, 25 with Maximum 200 appends " (12.5%)".
             if (NumberWithBarColumn.Maximum > 0.0 && BriveVik.Common.Conversion.LTConvert.TryToDouble(value, out double valVal))
             {
-                double percent = (double)valVal * 100.0 / NumberWithBarColumn.Maximum;
+                double percent = valVal * 100.0 / NumberWithBarColumn.Maximum;
                 string percentText = string.Format(" ({0:0.0}%)", percent);
                 formattedText += percentText;
                 formattedValue = formattedText;
