@@ -110,12 +110,12 @@ namespace BriveVik.Common.Controls.DragDrop
                     isp.EffectTextRequested += isp_EffectTextRequested;
 
                 // The drag is given this wrapping object, not the caller's dataObject.
-                var obj = isp.CreateShellStyleDataObject(dataObject);
+                var shellStyleDataObject = isp.CreateShellStyleDataObject(dataObject);
                 try
                 {
                     using (Telemetry.StartOperation("DragDropOperation.DoDragDropShellStyle"))
                     {
-                        effect = control.DoDragDrop(obj, allowedEffects);
+                        effect = control.DoDragDrop(shellStyleDataObject, allowedEffects);
                     }
                 }
                 finally
