@@ -154,10 +154,10 @@ namespace BriveVik.Maps.VectorTiles.Graphics
             // color.
             var color = Color.FromArgb(alpha, _style.Paint.LineColor.GetValue(parameters));
             var width = GetWidth(_transformToConsider, parameters);
-            float[] array = null;
+            float[] dashPattern = null;
             if (_style.Paint?.LineDash != null)
             {
-                array = _style.Paint.LineDash.GetValue(parameters);
+                dashPattern = _style.Paint.LineDash.GetValue(parameters);
             }
 
 
@@ -165,23 +165,23 @@ namespace BriveVik.Maps.VectorTiles.Graphics
             var zoomSizeForLine = Renderer.CSSPixelToWorldSize(width, Units.Display, g);
             var pen = new Pen(color.Apply(_colorTranslation), zoomSizeForLine);
 
-            if (array != null && width != 0f)
+            if (dashPattern != null && width != 0f)
             {
                 // Zero-length entries are dropped; a one-entry pattern becomes a tiny dash plus
                 // that gap so a pattern still has two values.
-                array = array.Where(w => w != 0).ToArray();
-                if (array.Length == 1)
+                dashPattern = dashPattern.Where(w => w != 0).ToArray();
+                if (dashPattern.Length == 1)
                 {
-                    array = new[] { 0.001f, array[0] };
+                    dashPattern = new[] { 0.001f, dashPattern[0] };
                 }
                 // Dash lengths in the style are multiples of the line width, e.g. [2,1] at width 3
                 // gives [6,3].
-                array = array.Select(w => w * width).ToArray();
+                dashPattern = dashPattern.Select(w => w * width).ToArray();
 
                 // An all-zero pattern is left empty here, and the pen stays solid.
-                if (array.Length > 1)
+                if (dashPattern.Length > 1)
                 {
-                    pen.DashPattern = array;
+                    pen.DashPattern = dashPattern;
                     pen.DashStyle = DashStyle.Custom;
                     pen.EndCap = LineCap.Round;
                     pen.StartCap = LineCap.Round;
