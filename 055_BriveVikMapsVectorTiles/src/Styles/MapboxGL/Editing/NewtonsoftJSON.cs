@@ -41,18 +41,18 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
                 {
                     // With createIfMissing, a missing property is added as an empty object so
                     // later steps and SetValue have a parent to write into.
-                    case string str when createIfMissing:
-                        JToken jtoken = current;
-                        current = current[str];
+                    case string propertyName when createIfMissing:
+                        JToken parentToken = current;
+                        current = current[propertyName];
                         if (current == null)
                         {
                             current = new JObject();
-                            jtoken[str] = current;
+                            parentToken[propertyName] = current;
                             continue;
                         }
                         continue;
-                    case string str:
-                        current = current[str];
+                    case string propertyName:
+                        current = current[propertyName];
                         continue;
                     case ValueTuple<string, string> tuple:
                         // Calls ToString on the named property of every element, so an element
@@ -74,20 +74,20 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
         /// </summary>
         private static void SetValue(this JObject root, object newValue, object[] path)
         {
-            object[] array = ((IEnumerable<object>)path).Take(path.Length - 1).ToArray();
-            var jtoken = GetValue(root, array,true);
+            object[] parentPath = ((IEnumerable<object>)path).Take(path.Length - 1).ToArray();
+            var parentToken = GetValue(root, parentPath,true);
             object key = path.Last();
             if (key is ValueTuple<string, string> tuple)
             {
-                int? index = jtoken.Select((value, i) => new { value, i }).Where(pair => pair.value[tuple.Item1].ToString() == tuple.Item2).Select(pair => (int?)pair.i).FirstOrDefault();
+                int? index = parentToken.Select((value, i) => new { value, i }).Where(pair => pair.value[tuple.Item1].ToString() == tuple.Item2).Select(pair => (int?)pair.i).FirstOrDefault();
                 if (index == null)
                 {
-                    ((JArray)jtoken).Add(JToken.FromObject(newValue));
+                    ((JArray)parentToken).Add(JToken.FromObject(newValue));
                     return;
                 }
                 key = index.Value;
             }
-            jtoken[key] = JToken.FromObject(newValue);
+            parentToken[key] = JToken.FromObject(newValue);
         }
 
         private static void RemoveIfExits(this JObject root, params object[] path)
