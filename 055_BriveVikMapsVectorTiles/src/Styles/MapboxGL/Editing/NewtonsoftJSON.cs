@@ -74,7 +74,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Editing
         /// </summary>
         private static void SetValue(this JObject root, object newValue, object[] path)
         {
-            object[] parentPath = ((IEnumerable<object>)path).Take(path.Length - 1).ToArray();
+            object[] parentPath = path.Take(path.Length - 1).ToArray();
             var parentToken = GetValue(root, parentPath,true);
             object key = path.Last();
             if (key is ValueTuple<string, string> tuple)
