@@ -63,8 +63,8 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.Typ
 			try
 			{
 				// Path errors are ignored and the base result is returned unchanged.
-				if (filename is string str)
-					filename = Path.GetFileNameWithoutExtension(str); // only without image extension
+				if (filename is string filenameString)
+					filename = Path.GetFileNameWithoutExtension(filenameString); // only without image extension
 			}
 			catch (Exception)
 			{
