@@ -313,10 +313,10 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
         }
 
         [System.STAThread]
-        private static ConvertXpsToPdfResults ConvertXpsToPdf( object obj ) {
+        private static ConvertXpsToPdfResults ConvertXpsToPdf( object exportFilenames ) {
             // Takes object so it can also serve as the thread start through
             // ConvertXpsToPdfIgnoreResult.
-            ExportFilenames ef = (ExportFilenames)obj;         
+            ExportFilenames ef = (ExportFilenames)exportFilenames;         
 
             if ( !PrinterBasedExportFormat.WaitUntilFileProduced( ef.XpsFilename, 120000, 500 ) )
                 return ConvertXpsToPdfResults.XpsNotProduced;
@@ -395,8 +395,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
         }
 
         [STAThread]
-        private static void ConvertXpsToPdfIgnoreResult( object obj ) {
-            ConvertXpsToPdf( obj );
+        private static void ConvertXpsToPdfIgnoreResult( object exportFilenames ) {
+            ConvertXpsToPdf( exportFilenames );
         }
     }
 }
