@@ -121,15 +121,15 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
         /// </summary>
         private static Expression Match(object[] expression, ParameterExpression parameter)
         {
-            if (expression[1] is JArray array && (string)array[0].Unwrap() == GetVerb)
+            if (expression[1] is JArray getExpression && (string)getExpression[0].Unwrap() == GetVerb)
             {
                 try
                 {
-                    var param = array[1];
+                    var param = getExpression[1];
                     JToken[] values = null;
-                    if (expression[2] is JArray values1)
+                    if (expression[2] is JArray labelArray)
                     {
-                        values = values1.Select(f => f).ToArray();
+                        values = labelArray.Select(f => f).ToArray();
                     }
                     else
                     {
@@ -220,9 +220,9 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
         private static Expression EvaluateInner(object input, ParameterExpression parameter)
         {
             // A JArray is flattened to object[] so all operation handlers receive the same shape.
-            if (input is JArray array)
+            if (input is JArray inputArray)
             {
-                input = array.Select(e => e).ToArray();
+                input = inputArray.Select(e => e).ToArray();
             }
 
             if (input is object[] expressions)
@@ -235,8 +235,8 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
 
             if (input is JValue jValue)
             {
-                var obj = jValue.Unwrap();
-                if (obj is string stringValue)
+                var unwrappedValue = jValue.Unwrap();
+                if (unwrappedValue is string stringValue)
                 {
                     if (string.Compare(stringValue, "true", StringComparison.OrdinalIgnoreCase) == 0)
                         return TrueExp;
@@ -245,7 +245,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
                         return FalseExp;
                 }
 
-                if (obj is bool val)
+                if (unwrappedValue is bool val)
                 {
                     if (!val)
                         return FalseExp;
@@ -505,7 +505,7 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
         /// a stored "7" with divisor 2 gives 7 % 2 = 1, so "== 1" holds. The parse uses the
         /// invariant culture, so "7.5" is read with a dot.
         /// </summary>
-        private static Expression ModuloExpression(ParameterExpression parameter, JArray array,
+        private static Expression ModuloExpression(ParameterExpression parameter, JArray moduloArray,
             JArray innerArray, object op, object value)
         {
             var propertyAccess = Expression.Property(parameter, "Parameters");
@@ -513,11 +513,11 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
             var refExp = Expression.Variable(typeof(object), "refParam");
             // The divisor is taken from the outer array's third element and unwraps to double,
             // matching the parsed left side.
-            var value1 = Expression.Constant(array[2].Unwrap());
+            var divisorExp = Expression.Constant(moduloArray[2].Unwrap());
             var inner1 = NameToBinaryOp[(string)op.Unwrap()].Invoke(
                 Expression.Modulo(
                     refExp.ConvertToString().ParseToDouble(),
-                    value1
+                    divisorExp
                 ),
                 Expression.Constant(value)
             );
@@ -659,12 +659,12 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle
             {
                 if (expression[1] is JArray get
                     && get[0].IsStringOfValue(GetVerb)
-                    && expression[2] is JArray array
-                    && array[0].IsStringOfValue(Literal))
+                    && expression[2] is JArray literalArray
+                    && literalArray[0].IsStringOfValue(Literal))
                 {
 
                     var values = new List<object>() { InConst, get[1].Unwrap() };
-                    values.AddRange(((JArray)array.Last()).Select(item => item.Unwrap()));
+                    values.AddRange(((JArray)literalArray.Last()).Select(item => item.Unwrap()));
                     expression = values.ToArray();
                 }
                 else
