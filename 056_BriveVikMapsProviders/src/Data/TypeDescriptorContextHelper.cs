@@ -84,10 +84,10 @@ namespace BriveVik.Maps.Providers.Data
         {
             foreach (var result in ExtractBaseObjects(instance))
             {
-                var obj = result as T;
-                if (obj != null)
+                var typedResult = result as T;
+                if (typedResult != null)
                 {
-                    return obj;
+                    return typedResult;
                 }
             }
 
