@@ -37,11 +37,11 @@ internal class ElleMexPolygonBinarySerializer
         var points = fPoly.TotalPoints;
         MemoryStream ms;
         BinaryWriter bw;
-        var num = fPoly.TotalPointCount;
+        var totalPointCount = fPoly.TotalPointCount;
         ms = new MemoryStream();
         bw = new BinaryWriter(ms);
         // Each point takes 8 bytes, X then Y as 4-byte floats, so 10 points give an 80-byte file.
-        for (var i = 0; i < num; i++)
+        for (var i = 0; i < totalPointCount; i++)
         {
             bw.Write(points[i].X);
             bw.Write(points[i].Y);
