@@ -33,12 +33,12 @@ namespace BriveVik.Maps.Providers.Geometry.Internal;
             var points = fPoly.TotalPoints;
             MemoryStream ms;
             BinaryWriter bw;
-            var num = fPoly.TotalPointCount;
+            var totalPointCount = fPoly.TotalPointCount;
             ms = new MemoryStream();
             bw = new BinaryWriter(ms);
             // Points of all lines are written flat in line order; the PointCount attributes split
             // them again on reading.
-            for (var i = 0; i < num; i++)
+            for (var i = 0; i < totalPointCount; i++)
             {
                 bw.Write(points[i].X);
                 bw.Write(points[i].Y);
