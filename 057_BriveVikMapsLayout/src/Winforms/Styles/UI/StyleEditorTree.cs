@@ -269,9 +269,9 @@ namespace BriveVik.Maps.Layout.Winforms.Styles.UI
 
 			public object GetService(Type serviceType)
 			{
-				var obj = this.ServiceProvider?.GetService(serviceType);
-				if (obj != null)
-					return obj;
+				var treeService = this.ServiceProvider?.GetService(serviceType);
+				if (treeService != null)
+					return treeService;
 				return this.InnerSite?.GetService(serviceType);
 			}
 		}
