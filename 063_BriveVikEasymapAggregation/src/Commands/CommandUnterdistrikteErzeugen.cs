@@ -93,7 +93,7 @@ namespace BriveVik.Easymap.Aggregation.Commands
 				return 1;
 			using (var dlg = new Form())
 			using (var label = new Label())
-			using (var num = new NumericUpDown())
+			using (var countUpDown = new NumericUpDown())
 			using (var ok = new Button())
 			using (var cancel = new Button())
 			{
@@ -107,23 +107,23 @@ namespace BriveVik.Easymap.Aggregation.Commands
 
 				label.Text = string.IsNullOrEmpty(description) ? Command_Resources.AnzahlNeueDistrikte : description;
 				label.SetBounds(10, 10, 300, 34);
-				num.Minimum = 1;
-				num.Maximum = 10000;
-				num.Value = 1;
-				num.SetBounds(10, 46, 100, 23);
+				countUpDown.Minimum = 1;
+				countUpDown.Maximum = 10000;
+				countUpDown.Value = 1;
+				countUpDown.SetBounds(10, 46, 100, 23);
 				ok.Text = "OK";
 				ok.DialogResult = DialogResult.OK;
 				ok.SetBounds(150, 78, 75, 23);
 				cancel.Text = "Abbrechen";
 				cancel.DialogResult = DialogResult.Cancel;
 				cancel.SetBounds(235, 78, 75, 23);
-				dlg.Controls.AddRange(new Control[] { label, num, ok, cancel });
+				dlg.Controls.AddRange(new Control[] { label, countUpDown, ok, cancel });
 				dlg.AcceptButton = ok;
 				dlg.CancelButton = cancel;
 
 				if (dlg.ShowDialog(parentWindow) != DialogResult.OK)
 					return -1;
-				return (int)num.Value;
+				return (int)countUpDown.Value;
 			}
 		}
 	}
