@@ -162,11 +162,11 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeographicLayerCommands
 				{
 					// Selected objects that are not MapObjectWrapper instances are skipped
 					// silently.
-					var obj = selected as MapObjectWrapper;
-					if (obj == null)
+					var mapObjectWrapper = selected as MapObjectWrapper;
+					if (mapObjectWrapper == null)
 						continue;
 
-					yield return obj.ElementKey;
+					yield return mapObjectWrapper.ElementKey;
 				}
 			}
 		}
