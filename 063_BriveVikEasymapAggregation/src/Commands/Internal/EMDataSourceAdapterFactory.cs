@@ -127,23 +127,23 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
             {
                 try
                 {
-                    object obj = pdSchluessel.GetValue(row);
+                    object schluessel = pdSchluessel.GetValue(row);
                     // Null and DBNull keys are skipped and get no row.
-                    if (obj == null || obj is DBNull)
+                    if (schluessel == null || schluessel is DBNull)
                     {
                         continue;
                     }
 
-                    obj = Convert.ChangeType(obj, typeof(string));
+                    schluessel = Convert.ChangeType(schluessel, typeof(string));
 
                     // Einzigartigkeit herstellen
-                    if (bstSchluessel.Contains(obj))
+                    if (bstSchluessel.Contains(schluessel))
                     {
                         continue;
                     }
 
-                    dt.Rows.Add(new object[] { obj });
-                    bstSchluessel.Add(obj);
+                    dt.Rows.Add(new object[] { schluessel });
+                    bstSchluessel.Add(schluessel);
                 }
 
                 catch (System.Data.ConstraintException)
@@ -293,11 +293,11 @@ namespace BriveVik.Easymap.Aggregation.Commands.Internal
 
             var pd = c.PropertyDescriptor;
 
-            foreach (object obj in c.DataSource.Rows)
+            foreach (object row in c.DataSource.Rows)
             {
                 // Sums absolute values so negative entries do not cancel positive ones in the
                 // magnitude estimate.
-                dblSum += System.Math.Abs(pd.GetValue(obj).ToDoubleOrDefault());
+                dblSum += System.Math.Abs(pd.GetValue(row).ToDoubleOrDefault());
             }
 
             return dblSum;
