@@ -100,16 +100,16 @@ namespace BriveVik.Easymap.Aggregation.Commands.PointStructures
 		{
 			get
 			{
-				string text = base.Text;
-				int num = text.LastIndexOf('\\');
-				if (num >= 0)
+				string caption = base.Text;
+				int backslashIndex = caption.LastIndexOf('\\');
+				if (backslashIndex >= 0)
 				{
-					text = text.Substring(num + 1);
+					caption = caption.Substring(backslashIndex + 1);
 				}
 				// Drops every "...", not just a trailing one, so the caption reads as a plain
 				// label.
-				text = text.Replace("...", "");
-				return text;
+				caption = caption.Replace("...", "");
+				return caption;
 			}
 		}
 
