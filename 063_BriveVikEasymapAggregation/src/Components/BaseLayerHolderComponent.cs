@@ -109,16 +109,16 @@ public class BaseLayerHolderComponent : LogicalLayerComponentWrapper, IDynamicGe
     /// </summary>
     public static BaseLayerHolderComponent[] GetUnused(EMDocument doc)
     {
-        var list1 = doc.AggregationStructureManager.FindByType<BaseLayerHolderComponent>();
+        var allHolders = doc.AggregationStructureManager.FindByType<BaseLayerHolderComponent>();
         // Bindings whose BindTo names no object, or an object that is not a holder, are dropped by
         // the null filter.
-        var list2 = doc.DataBindingManager.FindByType<BaseMapBinding>()
+        var boundHolders = doc.DataBindingManager.FindByType<BaseMapBinding>()
                        .Select(bdg => GetBaseLayerHolder(bdg))
                        .Where(x => x != null)
                        .Cast<BaseLayerHolderComponent>();
         // Holders minus those that some binding refers to; Except also removes duplicates.
         // Example: holders A, B, C and bindings to A, A give B, C.
-        var list3 = list1.Except(list2).ToArray();
+        var list3 = allHolders.Except(boundHolders).ToArray();
         return list3;
     }
 
