@@ -118,8 +118,7 @@ public class BaseLayerHolderComponent : LogicalLayerComponentWrapper, IDynamicGe
                        .Cast<BaseLayerHolderComponent>();
         // Holders minus those that some binding refers to; Except also removes duplicates.
         // Example: holders A, B, C and bindings to A, A give B, C.
-        var list3 = allHolders.Except(boundHolders).ToArray();
-        return list3;
+        return allHolders.Except(boundHolders).ToArray();
     }
 
     /// <summary>
