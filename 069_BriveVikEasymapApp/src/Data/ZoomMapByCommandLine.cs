@@ -158,13 +158,13 @@ namespace BriveVik.Easymap.App.Data
 						bitArray[(int) layerElement.Index] = true;
 				}
 
-				bool flag = true;
+				bool allSelected = true;
 				// The selection is complete only when every element of the layer is hit; an empty
 				// layer counts as complete.
 				for (int index = 0; index < bitArray.Length; ++index)
 				{
-					flag &= bitArray[index];
-					if (!flag)
+					allSelected &= bitArray[index];
+					if (!allSelected)
 						return false;
 				}
 
