@@ -143,11 +143,11 @@ namespace BriveVik.Easymap.App.Dialogs.AppInfo
       {
         foreach (ListViewItem listViewItem in this.listView1.Items)
         {
-          int num = 0;
+          int subItemIndex = 0;
           foreach (ListViewItem.ListViewSubItem subItem in listViewItem.SubItems)
           {
             stringBuilder.Append(subItem.Text);
-            if (num++ == listViewItem.SubItems.Count - 1)
+            if (subItemIndex++ == listViewItem.SubItems.Count - 1)
               stringBuilder.Append("\n");
             else
               stringBuilder.Append("\t");
