@@ -230,7 +230,7 @@ namespace BriveVik.Easymap.App.Dialogs.EMImportWizard
       ds.Caption = this.TargetTableCaption;
       // Reads InnerDataSource only for its side effect of creating the inner source before the
       // instance is cached; the value itself is never used.
-      object obj2 = ds.InnerDataSource;
+      object innerDataSource = ds.InnerDataSource;
 
       m_CachedDataSource = ds;
 
