@@ -193,7 +193,7 @@ namespace BriveVik.Easymap.App.Reporting.Internal
             {
                 // The read is done only for its side effect of refreshing the table's entry for
                 // the removed component.
-                object obj = doc.RunningObjectTable[c.Name];
+                object runningObject = doc.RunningObjectTable[c.Name];
 
             }
         }
