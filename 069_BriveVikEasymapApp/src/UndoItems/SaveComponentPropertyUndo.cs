@@ -15,17 +15,17 @@ namespace BriveVik.Easymap.App.UndoItems {
         string _property;
         PropertyInfo _pi;
 
-        private void ActionAfterRestore(object obj) {
+        private void ActionAfterRestore(object restoredValue) {
             if (_pi == null) InitPropertyInfo();
-            _pi.SetValue(_component, obj, null);
+            _pi.SetValue(_component, restoredValue, null);
         }
 
         private IXmlSerializable FuncGetCurrentObject() {
             if (_pi == null) InitPropertyInfo();
-            object obj = _pi.GetValue(_component, null);
+            object currentValue = _pi.GetValue(_component, null);
             // A value that is not IXmlSerializable yields null. No state is saved then, and undo
             // writes null to the property.
-            return obj as IXmlSerializable;
+            return currentValue as IXmlSerializable;
         }
 
         private void InitPropertyInfo() {
