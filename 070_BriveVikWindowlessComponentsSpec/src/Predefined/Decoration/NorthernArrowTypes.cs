@@ -131,7 +131,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
             if( e.Index < 0 )
                 return;
             e.DrawBackground();
-            int num = Convert.ToInt32( Items[e.Index] );
+            int arrowType = Convert.ToInt32( Items[e.Index] );
             // This reuses the editor's preview so the list and the property grid show the same
             // picture.
             NorthernArrowTypesTypeEditor typeedit = new NorthernArrowTypesTypeEditor();
@@ -140,7 +140,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration {
             // The inset is 3 px at 96 dpi and scales with DPI, e.g. 4 px at 144 dpi. It is applied
             // at the top and bottom, with one more pixel kept for the separator line.
             Rectangle b = new Rectangle( e.Bounds.Left, e.Bounds.Top + offset, e.Bounds.Width, e.Bounds.Height - offset * 2 - 1 );
-            typeedit.PaintValue( num, e.Graphics.FromGDI(), b );
+            typeedit.PaintValue( arrowType, e.Graphics.FromGDI(), b );
             
             // Trennlinie
             ControlPaint.DrawBorder3D( e.Graphics, e.Bounds, Border3DStyle.Flat, Border3DSide.Bottom );
