@@ -54,9 +54,9 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Raster {
       if (value is string) {
         // Takes only the number in front of the tab written by ConvertTo, so the display text
         // "5\t(...)" can be parsed back.
-        var str2 = ((string) value).Split(' ', '\t');
-        if (str2.Length > 1)
-          return base.ConvertFrom(context, culture, str2[0]);
+        var parts = ((string) value).Split(' ', '\t');
+        if (parts.Length > 1)
+          return base.ConvertFrom(context, culture, parts[0]);
       }
 
       return base.ConvertFrom(context, culture, value);
