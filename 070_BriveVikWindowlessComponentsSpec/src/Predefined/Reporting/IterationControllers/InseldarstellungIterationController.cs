@@ -1453,13 +1453,13 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
             var path = BriveVik.Maps.Providers.HierarchySupport.HierarchySupportHelper.GetPathFromRootToKey(elementKey, coll);
             List<string> fns = new List<string>();
 
-            int num = path.Count - 1;
+            int lastNodeIndex = path.Count - 1;
             if (!this.IncludeIteratedLayerInPageHierarchy)
             {
-                num--;
+                lastNodeIndex--;
             }
 
-            for (int n = 1; n <= num; n++)
+            for (int n = 1; n <= lastNodeIndex; n++)
             {
                 var node = path[n];
                 if (node.DisplayKey)
