@@ -1008,15 +1008,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
         /// Saves the current mask for restore. Objects that are not maskable are ignored, and so
         /// are objects in Underys mode, whose mask is never changed here.
         /// </summary>
-        private void InsertMaskRollback(object obj, Veränderungen v)
+        private void InsertMaskRollback(object maskTarget, Veränderungen v)
         {
-            IMaskable msk = obj as IMaskable;
+            IMaskable msk = maskTarget as IMaskable;
             if (msk == null)
             {
                 return;
             }
 
-            if (obj is IMaskableEx mskEx && mskEx.MaskMode == MaskMode.Underys)
+            if (maskTarget is IMaskableEx mskEx && mskEx.MaskMode == MaskMode.Underys)
             {
                 return;
             }
@@ -1028,15 +1028,15 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Reporting.IterationCo
         /// <summary>
         /// Saves the mask mode and the mask. RemoveInseldarstellung may change both.
         /// </summary>
-        private void InsertMaskAndMaskModeRollback(object obj, Veränderungen v)
+        private void InsertMaskAndMaskModeRollback(object maskTarget, Veränderungen v)
         {
-            if (obj is IMaskableEx mskEx)
+            if (maskTarget is IMaskableEx mskEx)
             {
                 MaskMode currentMaskMode = mskEx.MaskMode;
                 v.Aktionen.Add(() => { mskEx.MaskMode = currentMaskMode; });
             }
 
-            if (obj is IMaskable msk)
+            if (maskTarget is IMaskable msk)
             {
                 var currentMask = msk.Mask;
                 v.Aktionen.Add(() => { msk.Mask = currentMask; });
