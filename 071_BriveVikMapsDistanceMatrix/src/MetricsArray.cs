@@ -173,35 +173,35 @@ namespace BriveVik.Maps.DistanceMatrix
             {
                 case MetricsStorageTypes.Double:
                     {
-                        double[] array = new double[length];
+                        double[] metrics = new double[length];
                         int bufferLength = length * 8;
                         var buffer = reader.ReadBytes(bufferLength);
-                        Buffer.BlockCopy(buffer, 0, array, 0, length * 8);
-                        return new MetricsArray(array, preMultiplier, matrixStorage);
+                        Buffer.BlockCopy(buffer, 0, metrics, 0, length * 8);
+                        return new MetricsArray(metrics, preMultiplier, matrixStorage);
                     }
                 case MetricsStorageTypes.Single:
                     {
-                        float[] array = new float[length];
+                        float[] metrics = new float[length];
                         int bufferLength = length * 4;
                         var buffer = reader.ReadBytes(bufferLength);
-                        Buffer.BlockCopy(buffer, 0, array, 0, length * 4);
-                        return new MetricsArray(array, preMultiplier, matrixStorage);
+                        Buffer.BlockCopy(buffer, 0, metrics, 0, length * 4);
+                        return new MetricsArray(metrics, preMultiplier, matrixStorage);
                     }
                 case MetricsStorageTypes.Integer:
                     {
-                        uint[] array = new uint[length];
+                        uint[] metrics = new uint[length];
                         int bufferLength = length * 4;
                         var buffer = reader.ReadBytes(bufferLength);
-                        Buffer.BlockCopy(buffer, 0, array, 0, length * 4);
-                        return new MetricsArray(array, preMultiplier, matrixStorage);
+                        Buffer.BlockCopy(buffer, 0, metrics, 0, length * 4);
+                        return new MetricsArray(metrics, preMultiplier, matrixStorage);
                     }
                 case MetricsStorageTypes.Short:
                     {
-                        ushort[] array = new ushort[length];
+                        ushort[] metrics = new ushort[length];
                         int bufferLength = length * 2;
                         var buffer = reader.ReadBytes(bufferLength);
-                        Buffer.BlockCopy(buffer, 0, array, 0, length * 2);
-                        return new MetricsArray(array, preMultiplier, matrixStorage);
+                        Buffer.BlockCopy(buffer, 0, metrics, 0, length * 2);
+                        return new MetricsArray(metrics, preMultiplier, matrixStorage);
                     }
                 default:
                     throw new ArgumentException();
