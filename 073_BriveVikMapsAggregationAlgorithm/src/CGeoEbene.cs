@@ -1110,14 +1110,14 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
             // Only the first hit of the pick is used; if no area lies under the point, the result
             // is uint.MaxValue.
-            System.Collections.ArrayList list = AggregationBaseLayer.Pick(m_structure, p);
+            System.Collections.ArrayList hits = AggregationBaseLayer.Pick(m_structure, p);
 
-            if (list == null || list.Count == 0)
+            if (hits == null || hits.Count == 0)
                 return uint.MaxValue;
 
-            object obj = list[0];
+            object firstHit = hits[0];
 
-            CAreaID a = new CAreaID(obj);
+            CAreaID a = new CAreaID(firstHit);
 
             uint ux = this.AreaIDToIndex(a);
             return ux;
