@@ -665,8 +665,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 else
                     x = y = 0;
 
-                PointF ptr2 = new PointF((float)x, (float)y);
-                return ptr2;
+                return new PointF((float)x, (float)y);
             }
 
             return pp.Centroid;
@@ -1119,8 +1118,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
             CAreaID a = new CAreaID(firstHit);
 
-            uint ux = this.AreaIDToIndex(a);
-            return ux;
+            return this.AreaIDToIndex(a);
         }
 
         // erstellt neue Baustein-Nr.
