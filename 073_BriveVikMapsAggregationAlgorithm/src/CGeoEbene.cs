@@ -1103,7 +1103,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
         public uint AreaFromPoint(PointF fpt)
         {
-            PickArgs p = new PickArgs((PointF)fpt, StylingContextExtensions.CreateDummyContext(),
+            PickArgs p = new PickArgs(fpt, StylingContextExtensions.CreateDummyContext(),
                 Factories.Instance.GetMeasurementGraphicsSource(),
                 0.0f);
 
