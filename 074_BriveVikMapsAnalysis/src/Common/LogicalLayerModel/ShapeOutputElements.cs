@@ -30,8 +30,7 @@ namespace BriveVik.Maps.Analysis.Common.LogicalLayerModel
 
         public object IndexToKey(uint n)
         {
-            var obj = VirtualGeoElementAnalysis?.ObjectID((int)n);
-            return obj;
+            return VirtualGeoElementAnalysis?.ObjectID((int)n);
         }
         public ILayerElement this[uint n]
         {
