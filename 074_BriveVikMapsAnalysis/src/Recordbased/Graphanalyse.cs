@@ -426,9 +426,9 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
             var projectionSettings = this.Map?.ProjectionSettings;
 
-            object obj = GeoReferencableSelectedTable[nID];
-            cStart = Geocoder.GetPosition(GeoReferencableSelectedTable, obj);
-            cEnde = Geocoder2.GetPosition(GeoReferencableSelectedTable, obj);
+            object lineRecord = GeoReferencableSelectedTable[nID];
+            cStart = Geocoder.GetPosition(GeoReferencableSelectedTable, lineRecord);
+            cEnde = Geocoder2.GetPosition(GeoReferencableSelectedTable, lineRecord);
 
             return (cStart.IsValid() && cEnde.IsValid());
         }
