@@ -1834,12 +1834,12 @@ namespace BriveVik.Maps.Analysis.Recordbased
             if (DataSource == null)
                 return string.Empty;
 
-            object obj = ObjectID(nObjIdx);
+            object objectKey = ObjectID(nObjIdx);
 
-            if (obj == null)
+            if (objectKey == null)
                 return string.Empty;
 
-            string text = m_tsbBeschriftung.GetText(obj);
+            string text = m_tsbBeschriftung.GetText(objectKey);
             return text;
         }
 
