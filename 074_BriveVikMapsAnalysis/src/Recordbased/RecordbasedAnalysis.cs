@@ -1839,8 +1839,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
             if (objectKey == null)
                 return string.Empty;
 
-            string text = m_tsbBeschriftung.GetText(objectKey);
-            return text;
+            return m_tsbBeschriftung.GetText(objectKey);
         }
 
         public string TextFormat
@@ -1924,8 +1923,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
         public string GetTooltipText(object key)
         {
-            string text = m_tsbTooltip.GetText(key);
-            return text;
+            return m_tsbTooltip.GetText(key);
         }
 
         public virtual char GetTooltipSeparator()
