@@ -418,8 +418,8 @@ namespace BriveVik.Maps.Providers.MELRANIA.Physical.Internal
 
 		static Providers.Browsing.BrowseResult StringToBrowseResult(string s)
 		{
-			var obj = Common.Xml.ObjectToStringConverter.FromXmlString(s, (IServiceProvider)null);
-			return obj as Providers.Browsing.BrowseResult;
+			var deserialized = Common.Xml.ObjectToStringConverter.FromXmlString(s, (IServiceProvider)null);
+			return deserialized as Providers.Browsing.BrowseResult;
 		}
 
 	}
