@@ -513,8 +513,6 @@ public static class IGraphicsExtensions
             {
                 // Every image option is packed into a single argument object so the integer
                 // renderer receives them in one call.
-                IIntegerGraphics  g2 = intGraphics;
-
                 var dwargs = new DrawImageArgs();
                 dwargs.DestinationPoints = destPoints;
                 dwargs.SourceRect = srcRect;
@@ -522,7 +520,7 @@ public static class IGraphicsExtensions
                 dwargs.ImageAttributes = imageAttr;
                 dwargs.Callback = callback;
                 dwargs.CallbackData = callbackData;
-                g2.DrawImage(image, dwargs);
+                intGraphics.DrawImage(image, dwargs);
             }
             else
             {
@@ -851,11 +849,11 @@ public static class IGraphicsExtensions
 
         private static void InternalEnumerateMetafile(this IGraphics graphics, IMetafile metafile, Point[] destPoints, Rectangle srcRect, GraphicsUnit unit, EnumerateMetafileProc callback, IntPtr callbackData, ImageAttributes imageAttr)
         {
-            var g2 = graphics as IIntegerGraphics;
+            var intGraphics = graphics as IIntegerGraphics;
             // Renderers without integer support get float copies of the points and rectangle. The
             // call then goes through the public float overload, which leads to the
             // nullable-argument helper.
-            if (g2 == null)
+            if (intGraphics == null)
             {
                 EnumerateMetafile(graphics, metafile, F(destPoints), F(srcRect), unit, callback, callbackData, imageAttr);
                 return;
@@ -872,7 +870,7 @@ public static class IGraphicsExtensions
             emArgs.CallbackData = callbackData;
             emArgs.ImageAttributes = imageAttr;
 
-            g2.EnumerateMetafile(metafile, emArgs);
+            intGraphics.EnumerateMetafile(metafile, emArgs);
         }
 
         public static void FillClosedCurve(this IGraphics graphics, Brush brush, Point[] points)

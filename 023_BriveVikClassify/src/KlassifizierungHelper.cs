@@ -122,8 +122,7 @@ namespace BriveVik.Classify
 				// untouched.
 				if (!tCustomTagType.MatchType(typeof(ICloneable)))
 				{
-					var ep = new Exception("InitKlassifizierungTags: tCustomTagType muss ICloneable sein, wenn bClone=true.");
-					throw ep;
+					throw new Exception("InitKlassifizierungTags: tCustomTagType muss ICloneable sein, wenn bClone=true.");
 				}
 			}
 
@@ -150,17 +149,17 @@ namespace BriveVik.Classify
 			// enumeration.
 			foreach (var wk in k.GetKlassenUndRestklasse().ToArray())
 			{
-				var obj2 = obj;
+				var tagFuerKlasse = obj;
 				if (bClone)
 				{
 					// Each class gets its own copy so that later edits of one Tag do not show up
 					// in the others.
-					obj2 = ((ICloneable) obj).Clone();
+					tagFuerKlasse = ((ICloneable) obj).Clone();
 				}
 
 				// Only empty Tags are filled; existing Tags are kept.
 				if (wk.Tag == null)
-					wk.Tag = obj2;
+					wk.Tag = tagFuerKlasse;
 			}
 		}
 		//func
@@ -334,8 +333,7 @@ namespace BriveVik.Classify
 		{
 			// Data binding is the default state; only the presence of the marker key means
 			// unbound.
-			var b = !k.ExtendedProperties.ContainsKey(DataUnboundMarker);
-			return b;
+			return !k.ExtendedProperties.ContainsKey(DataUnboundMarker);
 		}
 
 		public static string DataUnboundMarker = "NotDataBound";

@@ -510,10 +510,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 int n = Int32.MaxValue;
                 for (int i = 0; i < freieStandorte.Count; i++)
                 {
-                    CDMLocation pLoc = (CDMLocation)freieStandorte[i];
+                    CDMLocation pLoc = freieStandorte[i];
                     if (pLoc != null)
                     {
-                        PointF standPt = (PointF)pLoc.GetPosition();
+                        PointF standPt = pLoc.GetPosition();
                         var sq = standPt.SquareDistanceTo(fSPos);
                         if (sq < minSq)
                         {
@@ -526,7 +526,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 // loop below also finds nothing.
                 if (n != Int32.MaxValue)
                 {
-                    CDMLocation pLoc = (CDMLocation)freieStandorte[n];
+                    CDMLocation pLoc = freieStandorte[n];
                     doc.m_AlleStandorte.AssignToDistrict(pLoc, aid, pEbene);
                     freieStandorte.RemoveAt(n);
                     return pLoc.GetID();
@@ -534,7 +534,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             }
             for (int i = 0; i < freieStandorte.Count; i++)
             {
-                CDMLocation pLoc = (CDMLocation)freieStandorte[i];
+                CDMLocation pLoc = freieStandorte[i];
                 if (pLoc != null)
                 {
                     doc.m_AlleStandorte.AssignToDistrict(pLoc, aid, pEbene);
@@ -603,8 +603,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                                     }
                                     else
                                     {
-                                        string bNewTUEncountered = AttachStandort(aid, pEbene, doc, freieStandorte);
-                                        if (bNewTUEncountered == null)
+                                        string attachedStandortID = AttachStandort(aid, pEbene, doc, freieStandorte);
+                                        if (attachedStandortID == null)
                                         {
                                             return false;
                                         }
@@ -656,7 +656,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                             TraceHelper.Assert(pLoc != null);
                             if (pLoc != null)
                             {
-                                PointF standPt = (PointF)pLoc.GetPosition();
+                                PointF standPt = pLoc.GetPosition();
                                 uint newT = pGoeber.AreaFromPoint(standPt);
                                 // uint.MaxValue means the point lies in no coarser area, so the
                                 // district keeps its parent.
@@ -804,8 +804,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
                 // Coarser areas not in pVerwendeteGroeber keep the default 1 for value and count.
                 // This also keeps the divisions below from dividing by zero for them.
-                gebarr.SetSize((int)pGroeber.GetAnzahlGebiete(), 1);
-                gebarrAnzahl.SetSize((int)pGroeber.GetAnzahlGebiete(), 1);
+                gebarr.SetSize(pGroeber.GetAnzahlGebiete(), 1);
+                gebarrAnzahl.SetSize(pGroeber.GetAnzahlGebiete(), 1);
 
                 var newFStead = new List<uint>();
 
@@ -813,20 +813,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 // Bereits vorhanden Gemeinden werden aggregiert
                 for (int i = 0; i < pVerwendeteGroeber.GetSize(); i++)
                 {
-                    var j2 = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
-                    gebarr[(int)j2] = pColDaten != null ? pColDaten.GetValueForceDouble(j2, pGroeber) : 1;
-                    gebarrAnzahl[(int)j2] = pGroeber.GetAnzahlAreasIn(j2, pEbene);
-                    totVal += gebarr[(int)j2];
+                    var idxGroeber = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
+                    gebarr[(int)idxGroeber] = pColDaten != null ? pColDaten.GetValueForceDouble(idxGroeber, pGroeber) : 1;
+                    gebarrAnzahl[(int)idxGroeber] = pGroeber.GetAnzahlAreasIn(idxGroeber, pEbene);
+                    totVal += gebarr[(int)idxGroeber];
 
                     // A growable coarser area that has no finer area yet gets the first new
                     // district before any balancing is done.
-                    if (pGroeber.CanGrowArea(j2) && gebarrAnzahl[(int)j2] == 0)
+                    if (pGroeber.CanGrowArea(idxGroeber) && gebarrAnzahl[(int)idxGroeber] == 0)
                     {
                         TraceHelper.Assert(dwDiff != 0);
                         if (dwDiff <= 0)
                             break;
-                        newFStead.Add(j2);
-                        gebarrAnzahl[(int)j2]++;
+                        newFStead.Add(idxGroeber);
+                        gebarrAnzahl[(int)idxGroeber]++;
                         dwDiff--;
                     }
                 }
@@ -846,37 +846,37 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 double avg = totVal / dwAnzahl;
                 for (; dwDiff != 0; dwDiff--)
                 {
-                    double MaxAbweichung = double.MinValue;
-                    uint i3 = uint.MaxValue;
+                    double maxVerbesserung = double.MinValue;
+                    uint idxBestGroeber = uint.MaxValue;
                     for (int i = 0; i < pVerwendeteGroeber.GetSize(); i++)
                     {
-                        uint i2 = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
-                        if (pGroeber.CanGrowArea(i2))
+                        uint idxGroeber = pGroeber.AreaIDToIndex(pVerwendeteGroeber[i]);
+                        if (pGroeber.CanGrowArea(idxGroeber))
                         {
                             // Picks the area whose split brings its per-district value closest to
                             // avg. Example with avg 40: value 100 over one district gives a
                             // deviation of 60. Over two it gives 50, a deviation of 10, so the
                             // gain is 50.
-                            var vorher = gebarr[(int)i2] / gebarrAnzahl[(int)i2];
-                            var nachher = gebarr[(int)i2] / (gebarrAnzahl[(int)i2] + 1);
+                            var vorher = gebarr[(int)idxGroeber] / gebarrAnzahl[(int)idxGroeber];
+                            var nachher = gebarr[(int)idxGroeber] / (gebarrAnzahl[(int)idxGroeber] + 1);
                             var posAend = Math.Abs(vorher - avg) - Math.Abs(nachher - avg);
 
-                            if (posAend > MaxAbweichung)
+                            if (posAend > maxVerbesserung)
                             {
-                                MaxAbweichung = posAend;
-                                i3 = i2;
+                                maxVerbesserung = posAend;
+                                idxBestGroeber = idxGroeber;
                             }
                         }
                     }
-                    TraceHelper.Assert(i3 != uint.MaxValue);
+                    TraceHelper.Assert(idxBestGroeber != uint.MaxValue);
                     // No growable area is left, so fewer districts are created than requested.
-                    if (i3 == uint.MaxValue)
+                    if (idxBestGroeber == uint.MaxValue)
                     {
                         break;
                     }
 
-                    newFStead.Add(i3);
-                    gebarrAnzahl[(int)i3]++;
+                    newFStead.Add(idxBestGroeber);
+                    gebarrAnzahl[(int)idxBestGroeber]++;
                 }
 
                 // Zuordnungen generieren
@@ -1073,8 +1073,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // The seed is static and advances by 2 on each call, so consecutive new districts get
             // different fills.
             var fard = Physical.AggregationStructure.GetDefaultAggregateFill(_repColorSeed += 2);
-            var col = CommonBrush.GetRepresentativeColor(fard);
-            return col;
+            return CommonBrush.GetRepresentativeColor(fard);
         }
     }
 }

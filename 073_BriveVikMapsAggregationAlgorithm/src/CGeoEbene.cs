@@ -665,8 +665,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 else
                     x = y = 0;
 
-                PointF ptr2 = new PointF((float)x, (float)y);
-                return ptr2;
+                return new PointF((float)x, (float)y);
             }
 
             return pp.Centroid;
@@ -1104,23 +1103,22 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
         public uint AreaFromPoint(PointF fpt)
         {
-            PickArgs p = new PickArgs((PointF)fpt, StylingContextExtensions.CreateDummyContext(),
+            PickArgs p = new PickArgs(fpt, StylingContextExtensions.CreateDummyContext(),
                 Factories.Instance.GetMeasurementGraphicsSource(),
                 0.0f);
 
             // Only the first hit of the pick is used; if no area lies under the point, the result
             // is uint.MaxValue.
-            System.Collections.ArrayList list = AggregationBaseLayer.Pick(m_structure, p);
+            System.Collections.ArrayList hits = AggregationBaseLayer.Pick(m_structure, p);
 
-            if (list == null || list.Count == 0)
+            if (hits == null || hits.Count == 0)
                 return uint.MaxValue;
 
-            object obj = list[0];
+            object firstHit = hits[0];
 
-            CAreaID a = new CAreaID(obj);
+            CAreaID a = new CAreaID(firstHit);
 
-            uint ux = this.AreaIDToIndex(a);
-            return ux;
+            return this.AreaIDToIndex(a);
         }
 
         // erstellt neue Baustein-Nr.

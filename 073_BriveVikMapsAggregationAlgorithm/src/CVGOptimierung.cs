@@ -73,7 +73,7 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // because every method indexes them directly.
             Extensions.SetSize<CVGOptStandort>(this.standorte, this.poptcontrol.GetStandortCount(), 1);
             Extensions.SetSize<CVGOptKunde>(this.kunden, this.poptcontrol.GetKundeCount(), 1);
-            bool flag = false;
+            bool aborted = false;
             this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_STARTPOSITIONS);
             double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(0u), this.poptcontrol.GetStandortPos(0u), null);
             if (this.poptcontrol.RecalcStandorte())
@@ -84,20 +84,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 // Reports progress about every 1% of sites. The Max keeps the divisor at 1 when
                 // there are fewer than 100 sites; for example, 250 sites report every 2nd site.
-                int num = Math.Max(1, this.poptcontrol.GetStandortCount() / 100);
-                for (uint num2 = 0u; num2 < this.poptcontrol.GetStandortCount(); num2 += 1u)
+                int reportInterval = Math.Max(1, this.poptcontrol.GetStandortCount() / 100);
+                for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
                 {
-                    if ((ulong)num2 % (ulong)((long)num) == 0uL)
+                    if ((ulong)dwStandort % (ulong)((long)reportInterval) == 0uL)
                     {
-                        this.poptcontrol.ProgressCallback(string.Format(Resources.IDS_OPTLOG_STARTPOSITIONS_FUER_S, this.poptcontrol.GetStandortBez(num2)));
+                        this.poptcontrol.ProgressCallback(string.Format(Resources.IDS_OPTLOG_STARTPOSITIONS_FUER_S, this.poptcontrol.GetStandortBez(dwStandort)));
                     }
                     // Only sites without a position get a generated one, so positions supplied by
                     // the caller stay as they are.
-                    if (this.poptcontrol.GetStandortPos(num2).IsEmpty)
+                    if (this.poptcontrol.GetStandortPos(dwStandort).IsEmpty)
                     {
-                        this.poptcontrol.SetStandortPos(num2, this.GenerateStandortPos(num2));
+                        this.poptcontrol.SetStandortPos(dwStandort, this.GenerateStandortPos(dwStandort));
                     }
-                    if (flag = this.poptcontrol.AskAbort())
+                    if (aborted = this.poptcontrol.AskAbort())
                     {
                         return false;
                     }
@@ -109,24 +109,24 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             this.CreateVoronoiLikeSit();
             TraceHelper.Assert(this.IsCurrentSitAllowed(), false);
             this.poptcontrol.ProgressCallback(Resources.IDS_OPTLOG_INITIALIZATIONS);
-            double num3 = double.MaxValue;
-            double num4 = double.MinValue;
+            double minKundeWeight = double.MaxValue;
+            double maxKundeWeight = double.MinValue;
             for (int i = 0; i < this.poptcontrol.GetKundeCount(); i++)
             {
                 this.kunden[i].tmpVal = this.poptcontrol.GetKundeWeight((uint)i);
-                num3 = Math.Min(num3, this.kunden[i].tmpVal);
-                num4 = Math.Max(num4, this.kunden[i].tmpVal);
+                minKundeWeight = Math.Min(minKundeWeight, this.kunden[i].tmpVal);
+                maxKundeWeight = Math.Max(maxKundeWeight, this.kunden[i].tmpVal);
             }
             // When every weight is zero there is nothing to balance. A weighted nearest-site
             // assignment is the final result, and the iteration is skipped.
-            if (num3 == 0.0 && num4 == 0.0)
+            if (minKundeWeight == 0.0 && maxKundeWeight == 0.0)
             {
                 this.CreateVoronoiSit();
                 this.poptcontrol.AfterLastIteration(0, this);
                 this.OnCheckDynamicConstraints(null, false);
                 return true;
             }
-            int num5 = 0;
+            int iteration = 0;
             // Holds the sites that changed in the previous iteration. It starts all true so that
             // every pair is tried once in the first iteration.
             List<bool> vGeanderteGebiete = new List<bool>();
@@ -139,21 +139,21 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             TraceHelper.Assert(this.IsCurrentSitAllowed(), false);
             this.TraceIndexMapping();
             this.TraceCurrentAusgleich();
-            bool flag2;
+            bool changed;
             do
             {
-                flag2 = false;
-                string dwMsg = string.Format(Resources.IDS_OPTGEB_STATUSMSG, num5 + 1);
+                changed = false;
+                string dwMsg = string.Format(Resources.IDS_OPTGEB_STATUSMSG, iteration + 1);
                 this.poptcontrol.ProgressCallback(dwMsg);
-                this.poptcontrol.BeforeIteration(num5, this);
+                this.poptcontrol.BeforeIteration(iteration, this);
                 // Customers that are no longer allowed at their site are moved to another allowed
                 // site, and both sites are marked changed, before the pairs are chosen.
                 this.OnCheckDynamicConstraints(vGeanderteGebiete, true);
-                uint[] array;
+                uint[] standortPermutation;
                 // A random permutation of site indices. The sequencer hands out index pairs, and
                 // these are mapped through the permutation, so the pairing order differs on each
                 // iteration.
-                CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out array);
+                CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out standortPermutation);
                 CQuadTransBoolMatrix cQuadTransBoolMatrix = new CQuadTransBoolMatrix(this.poptcontrol.GetStandortCount());
                 if (this.poptcontrol.UseNachbarschaftsmatrix())
                 {
@@ -170,17 +170,17 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 {
                     List<CIntPair> nextArray = new List<CIntPair>();
                     int i = 0;
-                    string dwMsg2 = string.Format("Iteration {0}\n", num5);
+                    string dwMsg2 = string.Format("Iteration {0}\n", iteration);
                     this.poptcontrol.DebugCallback(dwMsg2);
                     cOptimierungsSequencer.GetNextArray(nextArray);
                     while (i < Extensions.GetSize<CIntPair>(nextArray))
                     {
-                        uint num6 = array[nextArray[i].a];
-                        uint num7 = array[nextArray[i].b];
+                        uint dwMa1 = standortPermutation[nextArray[i].a];
+                        uint dwMa2 = standortPermutation[nextArray[i].b];
                         // Drops a pair when the sites are not neighbours, when neither site
                         // changed in the previous iteration (an unchanged pair would give the same
                         // split again), or when the controller forbids an exchange between them.
-                        if ((this.poptcontrol.UseNachbarschaftsmatrix() && !cQuadTransBoolMatrix.Get(num6, num7)) || ((!vGeanderteGebiete[(int)num6] && !vGeanderteGebiete[(int)num7]) || !this.poptcontrol.DuerfenAustauschen(num6, num7)))
+                        if ((this.poptcontrol.UseNachbarschaftsmatrix() && !cQuadTransBoolMatrix.Get(dwMa1, dwMa2)) || ((!vGeanderteGebiete[(int)dwMa1] && !vGeanderteGebiete[(int)dwMa2]) || !this.poptcontrol.DuerfenAustauschen(dwMa1, dwMa2)))
                         {
                             nextArray.RemoveAt(i);
                         }
@@ -191,78 +191,78 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     }
                     Parallel.For(0, Extensions.GetSize<CIntPair>(nextArray), pOptions, delegate (int jj)
                     {
-                        uint num10 = array[nextArray[jj].a];
-                        uint num11 = array[nextArray[jj].b];
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num10), false);
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num11), false);
-                        string dwMsg3 = "Ausgleich zwischen " + this.poptcontrol.GetStandortBez(num10) + " und " + this.poptcontrol.GetStandortBez(num11) + "\n";
+                        uint dwMa1 = standortPermutation[nextArray[jj].a];
+                        uint dwMa2 = standortPermutation[nextArray[jj].b];
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
+                        string dwMsg3 = "Ausgleich zwischen " + this.poptcontrol.GetStandortBez(dwMa1) + " und " + this.poptcontrol.GetStandortBez(dwMa2) + "\n";
                         this.poptcontrol.DebugCallback(dwMsg3);
                         // Repartitions the customers of the two sites. Returns true only when the
                         // new split was kept and differs from the old one.
-                        bool flag3 = this.DoAufteilung(num10, num11, num5);
-                        if (flag3)
+                        bool pairChanged = this.DoAufteilung(dwMa1, dwMa2, iteration);
+                        if (pairChanged)
                         {
-                            flag2 = true;
+                            changed = true;
                         }
-                        geanderteGebiete[(int)num10] |= flag3;
+                        geanderteGebiete[(int)dwMa1] |= pairChanged;
                         // An emptied site is marked changed even if this exchange was reverted, so
                         // it gets paired again in the next iteration.
-                        geanderteGebiete[(int)num10] |= (Extensions.GetSize<uint>(this.standorte[(int)num10].seineKunden) == 0);
-                        geanderteGebiete[(int)num11] |= flag3;
-                        geanderteGebiete[(int)num11] |= (Extensions.GetSize<uint>(this.standorte[(int)num11].seineKunden) == 0);
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num10), false);
-                        TraceHelper.Assert(this.IsCurrentSitAllowed(num11), false);
+                        geanderteGebiete[(int)dwMa1] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMa1].seineKunden) == 0);
+                        geanderteGebiete[(int)dwMa2] |= pairChanged;
+                        geanderteGebiete[(int)dwMa2] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMa2].seineKunden) == 0);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
+                        TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
                     });
                     // Abort is checked only between batches, so the batch that is running always
                     // finishes.
-                    if (flag = this.poptcontrol.AskAbort())
+                    if (aborted = this.poptcontrol.AskAbort())
                     {
                         break;
                     }
                 }
-                uint num8;
-                uint num9;
+                uint dwMinStandort;
+                uint dwMaxStandort;
                 double dDiff;
                 // After the pairwise round, the lightest and heaviest sites are exchanged
                 // directly. This lets weight move between sites that are not neighbours and did
                 // not meet in a pair.
-                this.GetMinMaxStandort(out num8, out num9, out dDiff);
+                this.GetMinMaxStandort(out dwMinStandort, out dwMaxStandort, out dDiff);
                 // dDiff > 0 also rules out the case where every site holds the same sum (including
                 // a single site). In that case min and max are the same index.
-                if (!flag && dDiff > 0.0 && this.poptcontrol.DuerfenAustauschen(num8, num9))
+                if (!aborted && dDiff > 0.0 && this.poptcontrol.DuerfenAustauschen(dwMinStandort, dwMaxStandort))
                 {
-                    bool flag3 = this.DoAufteilung(num8, num9, num5);
-                    flag2 = (flag2 || flag3);
-                    geanderteGebiete[(int)num8] |= flag3;
-                    geanderteGebiete[(int)num8] |= (Extensions.GetSize<uint>(this.standorte[(int)num8].seineKunden) == 0);
-                    geanderteGebiete[(int)num9] |= flag3;
-                    geanderteGebiete[(int)num9] |= (Extensions.GetSize<uint>(this.standorte[(int)num9].seineKunden) == 0);
+                    bool pairChanged = this.DoAufteilung(dwMinStandort, dwMaxStandort, iteration);
+                    changed = (changed || pairChanged);
+                    geanderteGebiete[(int)dwMinStandort] |= pairChanged;
+                    geanderteGebiete[(int)dwMinStandort] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMinStandort].seineKunden) == 0);
+                    geanderteGebiete[(int)dwMaxStandort] |= pairChanged;
+                    geanderteGebiete[(int)dwMaxStandort] |= (Extensions.GetSize<uint>(this.standorte[(int)dwMaxStandort].seineKunden) == 0);
                 }
                 // The changes of this iteration become the filter for the next one.
                 Extensions.RemoveAll<bool>(vGeanderteGebiete);
                 Extensions.Append<bool>(vGeanderteGebiete, geanderteGebiete);
-                this.poptcontrol.AfterIteration(num5, this);
+                this.poptcontrol.AfterIteration(iteration, this);
                 this.TraceIndexMapping();
                 this.TraceCurrentAusgleich();
-                num5++;
-                if (flag)
+                iteration++;
+                if (aborted)
                 {
                     break;
                 }
                 // Exceeding the maximum counts as not converged, so the method returns false
                 // without calling AfterLastIteration.
-                if (num5 > this.poptcontrol.GetMaxIterationen())
+                if (iteration > this.poptcontrol.GetMaxIterationen())
                 {
                     return false;
                 }
                 // Below the minimum iteration count the loop continues even if nothing changed.
-                if (num5 < this.poptcontrol.GetMinIterationen())
+                if (iteration < this.poptcontrol.GetMinIterationen())
                 {
-                    flag2 = true;
+                    changed = true;
                 }
             }
-            while (flag2);
-            this.poptcontrol.AfterLastIteration(num5, this);
+            while (changed);
+            this.poptcontrol.AfterLastIteration(iteration, this);
             this.OnCheckDynamicConstraints(null, false);
             return true;
         }
@@ -279,22 +279,22 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         public static void GetRndIteration(int n, out uint[] iter)
         {
-            CPaar[] array = new CPaar[n];
-            uint num = 0u;
-            while ((ulong)num < (ulong)((long)n))
+            CPaar[] paare = new CPaar[n];
+            uint idx = 0u;
+            while ((ulong)idx < (ulong)((long)n))
             {
-                array[(int)num] = new CPaar();
-                array[(int)num].n = num;
-                array[(int)num].d = CVGOptimierung.rand.NextDouble();
-                num += 1u;
+                paare[(int)idx] = new CPaar();
+                paare[(int)idx].n = idx;
+                paare[(int)idx].d = CVGOptimierung.rand.NextDouble();
+                idx += 1u;
             }
-            Array.Sort(array, new CPaar());
+            Array.Sort(paare, new CPaar());
             iter = new uint[n];
-            num = 0u;
-            while ((ulong)num < (ulong)((long)n))
+            idx = 0u;
+            while ((ulong)idx < (ulong)((long)n))
             {
-                iter[(int)num] = array[(int)num].n;
-                num += 1u;
+                iter[(int)idx] = paare[(int)idx].n;
+                idx += 1u;
             }
         }
         /// <summary>
@@ -304,16 +304,16 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         private void UpdateAllSummeDist()
         {
             ParallelOptions parallelOptions = new ParallelOptions();
-            Parallel.For(0, (int)this.poptcontrol.GetStandortCount(), parallelOptions, delegate (int dwStandort)
+            Parallel.For(0, this.poptcontrol.GetStandortCount(), parallelOptions, delegate (int dwStandort)
             {
                 PointF standortPos = this.poptcontrol.GetStandortPos((uint)dwStandort);
                 IDistanceCalculationBatchContext distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
-                double num = 0.0;
+                double summeDist = 0.0;
                 foreach (uint current in this.standorte[dwStandort].seineKunden)
                 {
-                    num += this.poptcontrol.GetPseudoDistanz(standortPos, this.poptcontrol.GetKundePos(current), distanceCalculationBatchContext);
+                    summeDist += this.poptcontrol.GetPseudoDistanz(standortPos, this.poptcontrol.GetKundePos(current), distanceCalculationBatchContext);
                 }
-                this.standorte[dwStandort].dSummeDist = num;
+                this.standorte[dwStandort].dSummeDist = summeDist;
             });
         }
         /// <summary>
@@ -331,27 +331,27 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 {
                     if (cVGOptKunde.nMA != 2147483647u)
                     {
-                        CVGOptStandort cVGOptStandort = this.standorte[(int)cVGOptKunde.nMA];
-                        cVGOptStandort.dSumme -= this.poptcontrol.GetKundeWeight(dwKunde);
+                        CVGOptStandort alterStandort = this.standorte[(int)cVGOptKunde.nMA];
+                        alterStandort.dSumme -= this.poptcontrol.GetKundeWeight(dwKunde);
                         if (this.UpdateSummeDistSuspended == 0)
                         {
                             // The old distance is taken at the site's current position. If the
                             // site has moved since the customer was added, the sum drifts until
                             // UpdateStandortDistanzen recomputes it.
-                            cVGOptStandort.dSummeDist -= this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
+                            alterStandort.dSummeDist -= this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
                         }
-                        cVGOptStandort.seineKunden.Remove(dwKunde);
+                        alterStandort.seineKunden.Remove(dwKunde);
                     }
                     cVGOptKunde.nMA = dwMA;
                     if (cVGOptKunde.nMA != 2147483647u)
                     {
-                        CVGOptStandort cVGOptStandort2 = this.standorte[(int)cVGOptKunde.nMA];
-                        cVGOptStandort2.dSumme += this.poptcontrol.GetKundeWeight(dwKunde);
+                        CVGOptStandort neuerStandort = this.standorte[(int)cVGOptKunde.nMA];
+                        neuerStandort.dSumme += this.poptcontrol.GetKundeWeight(dwKunde);
                         if (this.UpdateSummeDistSuspended == 0)
                         {
-                            cVGOptStandort2.dSummeDist += this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
+                            neuerStandort.dSummeDist += this.poptcontrol.GetPseudoDistanz(this.poptcontrol.GetKundePos(dwKunde), this.poptcontrol.GetStandortPos(cVGOptKunde.nMA), distanzBatchContext);
                         }
-                        cVGOptStandort2.seineKunden.Add(dwKunde);
+                        neuerStandort.seineKunden.Add(dwKunde);
                     }
                 }
             }
@@ -363,52 +363,52 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected bool DoAufteilung(uint dwMa1, uint dwMa2, int nLoop)
         {
-            List<uint> list = new List<uint>();
-            List<uint> list2 = new List<uint>();
-            bool flag = false;
-            bool flag2 = false;
+            List<uint> vCusDist = new List<uint>();
+            List<uint> vCusValue = new List<uint>();
+            bool hasNegativeWeight = false;
+            bool allWeightsZero = false;
             // Fixed customer weight counts toward each site's load in the balance test but is
-            // never moved. num and num2 are the running loads that the split methods fill.
-            double num = this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
-            double num2 = this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
-            double num3 = 0.0;
-            double num4 = this.standorte[(int)dwMa1].dSumme + num;
-            double num5 = this.standorte[(int)dwMa2].dSumme + num2;
-            double dSummeDist = this.standorte[(int)dwMa1].dSummeDist;
-            double dSummeDist2 = this.standorte[(int)dwMa2].dSummeDist;
+            // never moved. dSumMA1 and dSumMA2 are the running loads that the split methods fill.
+            double dSumMA1 = this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
+            double dSumMA2 = this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
+            double sumCValue = 0.0;
+            double oldSumMA1 = this.standorte[(int)dwMa1].dSumme + dSumMA1;
+            double oldSumMA2 = this.standorte[(int)dwMa2].dSumme + dSumMA2;
+            double oldSummeDist1 = this.standorte[(int)dwMa1].dSummeDist;
+            double oldSummeDist2 = this.standorte[(int)dwMa2].dSummeDist;
             double standortWeight = this.poptcontrol.GetStandortWeight(dwMa1);
             double standortWeight2 = this.poptcontrol.GetStandortWeight(dwMa2);
-            double convexArea = this.GetConvexArea(dwMa1);
-            double convexArea2 = this.GetConvexArea(dwMa2);
-            Extensions.Append<uint>(list, this.standorte[(int)dwMa1].seineKunden);
-            Extensions.Append<uint>(list, this.standorte[(int)dwMa2].seineKunden);
-            // list is later sorted by distance difference and list2 by value. Both hold the same
+            double oldConvexArea1 = this.GetConvexArea(dwMa1);
+            double oldConvexArea2 = this.GetConvexArea(dwMa2);
+            Extensions.Append<uint>(vCusDist, this.standorte[(int)dwMa1].seineKunden);
+            Extensions.Append<uint>(vCusDist, this.standorte[(int)dwMa2].seineKunden);
+            // vCusDist is later sorted by distance difference and vCusValue by value. Both hold the same
             // customers.
-            Extensions.Append<uint>(list2, list);
-            if (Extensions.GetSize<uint>(list) == 0)
+            Extensions.Append<uint>(vCusValue, vCusDist);
+            if (Extensions.GetSize<uint>(vCusDist) == 0)
             {
                 return false;
             }
             IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.None);
             this.LOG("-----------------------------\nAufteilung " + this.poptcontrol.GetStandortBez(dwMa1) + "<." + this.poptcontrol.GetStandortBez(dwMa2) + "\n");
-            flag2 = true;
-            for (int i = 0; i < Extensions.GetSize<uint>(list2); i++)
+            allWeightsZero = true;
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
             {
-                PointF kundePos = this.poptcontrol.GetKundePos(list2[i]);
+                PointF kundePos = this.poptcontrol.GetKundePos(vCusValue[i]);
                 PointF standortPos = this.poptcontrol.GetStandortPos(dwMa1);
                 PointF standortPos2 = this.poptcontrol.GetStandortPos(dwMa2);
-                this.kunden[(int)list2[i]].tmpDist1 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, pseudoDistanceBatchContext);
-                this.kunden[(int)list2[i]].tmpDist2 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos2, pseudoDistanceBatchContext);
-                this.kunden[(int)list2[i]].tmpZugeteilt = false;
-                double kundeWeight = this.poptcontrol.GetKundeWeight(list2[i]);
-                num3 += kundeWeight;
+                this.kunden[(int)vCusValue[i]].tmpDist1 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, pseudoDistanceBatchContext);
+                this.kunden[(int)vCusValue[i]].tmpDist2 = this.poptcontrol.GetPseudoDistanz(kundePos, standortPos2, pseudoDistanceBatchContext);
+                this.kunden[(int)vCusValue[i]].tmpZugeteilt = false;
+                double kundeWeight = this.poptcontrol.GetKundeWeight(vCusValue[i]);
+                sumCValue += kundeWeight;
                 // Negative weights, or a pool where every weight is zero, make the threshold walk
                 // unusable, so these cases go to the nearest-target split instead.
-                flag |= (kundeWeight < 0.0);
-                flag2 &= (kundeWeight == 0.0);
+                hasNegativeWeight |= (kundeWeight < 0.0);
+                allWeightsZero &= (kundeWeight == 0.0);
             }
-            num3 += this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
-            num3 += this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
+            sumCValue += this.poptcontrol.GetStandortFixKundenWeight(dwMa1);
+            sumCValue += this.poptcontrol.GetStandortFixKundenWeight(dwMa2);
             for (int i = 0; i < Extensions.GetSize<uint>(this.standorte[(int)dwMa1].seineKunden); i++)
             {
                 // Stores each customer's current site so that change detection and the revert can
@@ -419,35 +419,35 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 this.kunden[(int)this.standorte[(int)dwMa2].seineKunden[i]].tmpDwOldMA = dwMa2;
             }
-            list.Sort(new vglKundeDistDiffDesc(this.kunden));
-            list2.Sort(new vglKundeValDesc(this.kunden));
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            vCusDist.Sort(new vglKundeDistDiffDesc(this.kunden));
+            vCusValue.Sort(new vglKundeValDesc(this.kunden));
+            for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                this.kunden[(int)list[i]].tmpDwDistIndex = (uint)i;
+                this.kunden[(int)vCusDist[i]].tmpDwDistIndex = (uint)i;
             }
             bool change = false;
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
             // Customers allowed at only one of the two sites are fixed first. Their weight counts
             // toward that site before the free customers are split.
-            this.DoAufteilungSichere(list, dwMa1, dwMa2, ref num, ref num2, ref change);
+            this.DoAufteilungSichere(vCusDist, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change);
             // The value-ordered arithmetic pass runs from the second iteration on, or from the
             // start when there are at most two sites. It is skipped for negative or all-zero
             // weights.
-            bool flag3 = (nLoop > 0 || this.poptcontrol.GetStandortCount() <= 2) && !flag && !flag2;
-            if (flag3)
+            bool doArithmetisch = (nLoop > 0 || this.poptcontrol.GetStandortCount() <= 2) && !hasNegativeWeight && !allWeightsZero;
+            if (doArithmetisch)
             {
-                this.DoAufteilungArithmetisch(list2, list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+                this.DoAufteilungArithmetisch(vCusValue, vCusDist, sumCValue, standortWeight, standortWeight2, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change, pseudoDistanceBatchContext);
             }
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
-            if (flag || flag2)
+            if (hasNegativeWeight || allWeightsZero)
             {
-                this.DoAufteilungGeometrischMitNegativen(list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+                this.DoAufteilungGeometrischMitNegativen(vCusDist, sumCValue, standortWeight, standortWeight2, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change, pseudoDistanceBatchContext);
             }
             else
             {
-                this.DoAufteilungGeometrisch(list, num3, standortWeight, standortWeight2, dwMa1, dwMa2, ref num, ref num2, ref change, pseudoDistanceBatchContext);
+                this.DoAufteilungGeometrisch(vCusDist, sumCValue, standortWeight, standortWeight2, dwMa1, dwMa2, ref dSumMA1, ref dSumMA2, ref change, pseudoDistanceBatchContext);
             }
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa1), false);
             TraceHelper.Assert(this.IsCurrentSitAllowed(dwMa2), false);
@@ -455,8 +455,8 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 return false;
             }
-            PointF standortPos3 = this.poptcontrol.GetStandortPos(dwMa1);
-            PointF standortPos4 = this.poptcontrol.GetStandortPos(dwMa2);
+            PointF oldStandortPos1 = this.poptcontrol.GetStandortPos(dwMa1);
+            PointF oldStandortPos2 = this.poptcontrol.GetStandortPos(dwMa2);
             if (this.poptcontrol.UseFloatingStandorte())
             {
                 this.poptcontrol.SetStandortPos(dwMa1, this.CalcStandort(dwMa1, pseudoDistanceBatchContext));
@@ -467,70 +467,70 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             // The imbalance is measured with cross weights, so |load1*w2 - load2*w1| is zero when
             // the loads are in the ratio of the site weights. For example, w1 = 1 and w2 = 2 are
             // balanced at loads 30 and 60.
-            double num6 = Math.Abs(num4 * standortWeight2 - num5 * standortWeight);
-            double num7 = Math.Abs(num * standortWeight2 - num2 * standortWeight);
-            double num8 = dSummeDist + dSummeDist2;
-            double num9 = this.standorte[(int)dwMa1].dSummeDist + this.standorte[(int)dwMa2].dSummeDist;
-            double convexArea3 = this.GetConvexArea(dwMa1);
-            double convexArea4 = this.GetConvexArea(dwMa2);
-            double num10;
+            double oldImbalance = Math.Abs(oldSumMA1 * standortWeight2 - oldSumMA2 * standortWeight);
+            double newImbalance = Math.Abs(dSumMA1 * standortWeight2 - dSumMA2 * standortWeight);
+            double oldDistSum = oldSummeDist1 + oldSummeDist2;
+            double newDistSum = this.standorte[(int)dwMa1].dSummeDist + this.standorte[(int)dwMa2].dSummeDist;
+            double newConvexArea1 = this.GetConvexArea(dwMa1);
+            double newConvexArea2 = this.GetConvexArea(dwMa2);
+            double prozValue;
             // The balance gain is scaled by total weight times the site count. For example, with
             // total 1000 and 10 sites, an imbalance that falls from 200 to 0 gives 200/1000*10 =
             // 2.
-            if (Math.Abs(this.m_dSumme) > 2.220446049250313E-16)
+            if (Math.Abs(this.m_dSumme) > DBL_EPSILON)
             {
-                num10 = (num6 - num7) / Math.Abs(this.m_dSumme) * (double)this.poptcontrol.GetStandortCount();
+                prozValue = (oldImbalance - newImbalance) / Math.Abs(this.m_dSumme) * (double)this.poptcontrol.GetStandortCount();
             }
             else
             {
-                if (Math.Abs(num6) < 2.220446049250313E-16 && Math.Abs(num7) < 2.220446049250313E-16)
+                if (Math.Abs(oldImbalance) < DBL_EPSILON && Math.Abs(newImbalance) < DBL_EPSILON)
                 {
-                    num10 = 0.0;
+                    prozValue = 0.0;
                 }
                 else
                 {
                     // Without a usable total, the gain is taken relative to the larger of the two
                     // imbalances, which keeps it between -2 and 2.
-                    num10 = (num6 - num7) / Math.Max(Math.Abs(num6), Math.Abs(num7));
+                    prozValue = (oldImbalance - newImbalance) / Math.Max(Math.Abs(oldImbalance), Math.Abs(newImbalance));
                 }
             }
             // Relative saving in total distance. A value of 0.1 means the pair's distances fell by
             // 10%.
-            double num11 = (num8 - num9) / num8;
+            double prozDist = (oldDistSum - newDistSum) / oldDistSum;
             // Above 1 when the combined bounding boxes shrank. Above 1.5, the change is kept
             // despite a slight loss of balance (less than 1% of total weight).
-            double num12 = (convexArea3 + convexArea4 != 0.0) ? ((convexArea + convexArea2) / (convexArea3 + convexArea4)) : 1.0;
-            double num13 = convexArea * convexArea2 / (convexArea3 * convexArea4);
-            double num14 = num10 * this.poptcontrol.GetGeomArithFaktor() + num11 * (1.0 - this.poptcontrol.GetGeomArithFaktor());
+            double prozConvArea = (newConvexArea1 + newConvexArea2 != 0.0) ? ((oldConvexArea1 + oldConvexArea2) / (newConvexArea1 + newConvexArea2)) : 1.0;
+            double prozConvArea2 = oldConvexArea1 * oldConvexArea2 / (newConvexArea1 * newConvexArea2);
+            double prozGesamt = prozValue * this.poptcontrol.GetGeomArithFaktor() + prozDist * (1.0 - this.poptcontrol.GetGeomArithFaktor());
             // The acceptance tolerance halves with each iteration. It is 20 at iteration 0 and
             // 0.625 at iteration 5, so later iterations accept only small losses.
-            double num15 = Math.Max(20.0 / Math.Pow(2.0, nLoop), 0.0);
-            bool flag4 = num11 > -num15 && num10 > -num15;
-            flag4 |= (num12 > 1.5 && (num6 - num7) / this.m_dSumme > -0.01);
-            flag4 |= (num13 > 1.5 && (num6 - num7) / this.m_dSumme > -0.5);
+            double toleranz = Math.Max(20.0 / Math.Pow(2.0, nLoop), 0.0);
+            bool tolerable = prozDist > -toleranz && prozValue > -toleranz;
+            tolerable |= (prozConvArea > 1.5 && (oldImbalance - newImbalance) / this.m_dSumme > -0.01);
+            tolerable |= (prozConvArea2 > 1.5 && (oldImbalance - newImbalance) / this.m_dSumme > -0.5);
             // Besides staying within the tolerance, at least one measure must show a gain.
             // Otherwise the split is reverted.
-            bool flag5 = num10 > 0.0 || num11 > 0.0 || num12 > 1.0;
-            this.LOG("Toleranz=" + num15.ToString() + "\n");
-            this.LOG("prozDist=" + num11.ToString() + "\n");
-            this.LOG("prozValue=" + num10.ToString() + "\n");
-            this.LOG("prozConvArea=" + num12.ToString() + "\n");
-            this.LOG("prozConvArea2=" + num13.ToString() + "\n");
-            if (!flag4 || !flag5)
+            bool hasGain = prozValue > 0.0 || prozDist > 0.0 || prozConvArea > 1.0;
+            this.LOG("Toleranz=" + toleranz.ToString() + "\n");
+            this.LOG("prozDist=" + prozDist.ToString() + "\n");
+            this.LOG("prozValue=" + prozValue.ToString() + "\n");
+            this.LOG("prozConvArea=" + prozConvArea.ToString() + "\n");
+            this.LOG("prozConvArea2=" + prozConvArea2.ToString() + "\n");
+            if (!tolerable || !hasGain)
             {
                 this.LOG("  Rückgängig gemacht\n");
-                for (int i = 0; i < Extensions.GetSize<uint>(list2); i++)
+                for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
                 {
-                    uint num16 = list2[i];
-                    TraceHelper.Assert(this.kunden[(int)num16].nMA == dwMa1 || this.kunden[(int)num16].nMA == dwMa2, false);
-                    // Every customer in list2 must still be on one of the two sites here.
+                    uint dwKunde = vCusValue[i];
+                    TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                    // Every customer in vCusValue must still be on one of the two sites here.
                     // Reassigning to tmpDwOldMA restores the assignment from before the split.
-                    this.Zuordnen(num16, this.kunden[(int)num16].tmpDwOldMA, pseudoDistanceBatchContext);
+                    this.Zuordnen(dwKunde, this.kunden[(int)dwKunde].tmpDwOldMA, pseudoDistanceBatchContext);
                 }
                 if (this.poptcontrol.UseFloatingStandorte())
                 {
-                    this.poptcontrol.SetStandortPos(dwMa1, standortPos3);
-                    this.poptcontrol.SetStandortPos(dwMa2, standortPos4);
+                    this.poptcontrol.SetStandortPos(dwMa1, oldStandortPos1);
+                    this.poptcontrol.SetStandortPos(dwMa2, oldStandortPos2);
                     this.UpdateStandortDistanzen(dwMa1, pseudoDistanceBatchContext);
                     this.UpdateStandortDistanzen(dwMa2, pseudoDistanceBatchContext);
                 }
@@ -546,41 +546,41 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected void GenerateStandortPos()
         {
-            uint[] array = new uint[this.poptcontrol.GetKundeCount()];
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            uint[] kundenNachX = new uint[this.poptcontrol.GetKundeCount()];
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                array[(int)num] = num;
+                kundenNachX[(int)dwKunde] = dwKunde;
             }
-            Array.Sort<uint>(array, new vglKundeXPos(this.poptcontrol));
-            double num2 = 0.0;
-            uint num3 = 0u;
-            double num4 = 0.0;
-            double num5;
+            Array.Sort<uint>(kundenNachX, new vglKundeXPos(this.poptcontrol));
+            double kumWeight = 0.0;
+            uint dwStandort = 0u;
+            double weightOffset = 0.0;
+            double weightStep;
             if (this.m_dSumme == 0.0)
             {
-                num5 = (double)Extensions.GetSize(array) / (double)this.poptcontrol.GetStandortCount();
+                weightStep = (double)Extensions.GetSize(kundenNachX) / (double)this.poptcontrol.GetStandortCount();
                 // With zero total weight, every customer counts as 1, so the sites are spread by
                 // customer count.
-                num4 = 1.0;
+                weightOffset = 1.0;
             }
             else
             {
-                num5 = this.m_dSumme / (double)this.poptcontrol.GetStandortCount();
+                weightStep = this.m_dSumme / (double)this.poptcontrol.GetStandortCount();
             }
-            for (int i = 0; i < Extensions.GetSize(array); i++)
+            for (int i = 0; i < Extensions.GetSize(kundenNachX); i++)
             {
-                uint kundeIndex = array[i];
-                num2 += this.poptcontrol.GetKundeWeight(kundeIndex) + num4;
-                float num6 = 0f;
-                while (num5 * (double)num3 < num2 && (ulong)num3 < (ulong)this.poptcontrol.GetStandortCount())
+                uint kundeIndex = kundenNachX[i];
+                kumWeight += this.poptcontrol.GetKundeWeight(kundeIndex) + weightOffset;
+                float yOffset = 0f;
+                while (weightStep * (double)dwStandort < kumWeight && (ulong)dwStandort < (ulong)this.poptcontrol.GetStandortCount())
                 {
                     PointF kundePos = this.poptcontrol.GetKundePos(kundeIndex);
                     // Sites placed on the same customer are offset by 1 in Y so that no two share
                     // a position.
-                    kundePos.Y += num6;
-                    this.poptcontrol.SetStandortPos(num3, kundePos);
-                    num6 += 1f;
-                    num3 += 1u;
+                    kundePos.Y += yOffset;
+                    this.poptcontrol.SetStandortPos(dwStandort, kundePos);
+                    yOffset += 1f;
+                    dwStandort += 1u;
                 }
             }
         }
@@ -591,70 +591,70 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected PointF GenerateStandortPos(uint dwStandortIndex)
         {
-            double num = double.MinValue;
-            uint num2 = uint.MaxValue;
-            double[] array = new double[this.poptcontrol.GetKundeCount()];
-            for (uint num3 = 0u; num3 < this.poptcontrol.GetKundeCount(); num3 += 1u)
+            double bestScore = double.MinValue;
+            uint dwBestKunde = uint.MaxValue;
+            double[] scores = new double[this.poptcontrol.GetKundeCount()];
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                if (this.poptcontrol.DarfZuordnenZu(num3, dwStandortIndex))
+                if (this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandortIndex))
                 {
-                    double num4 = double.MaxValue;
-                    PointF kundePos = this.poptcontrol.GetKundePos(num3);
+                    double minDistanz = double.MaxValue;
+                    PointF kundePos = this.poptcontrol.GetKundePos(dwKunde);
                     IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.InfiniteAndWithDefaults);
-                    for (uint num5 = 0u; num5 < this.poptcontrol.GetStandortCount(); num5 += 1u)
+                    for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
                     {
-                        if (this.poptcontrol.DarfZuordnenZu(num3, num5))
+                        if (this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandort))
                         {
-                            PointF standortPos = this.poptcontrol.GetStandortPos(num5);
+                            PointF standortPos = this.poptcontrol.GetStandortPos(dwStandort);
                             // A coordinate of float.MaxValue marks a site without a usable
                             // position, and that site is skipped as a reference.
-                            if (standortPos.X != 3.40282347E+38f && standortPos.Y != 3.40282347E+38f)
+                            if (standortPos.X != float.MaxValue && standortPos.Y != float.MaxValue)
                             {
-                                num4 = Math.Min(num4, this.poptcontrol.GetPseudoDistanz(standortPos, kundePos, pseudoDistanceBatchContext));
+                                minDistanz = Math.Min(minDistanz, this.poptcontrol.GetPseudoDistanz(standortPos, kundePos, pseudoDistanceBatchContext));
                             }
                         }
                     }
                     // When no reference site was found the distance is still MaxValue. Using 1
                     // then makes the score the customer weight alone.
-                    if (num4 == double.MaxValue)
+                    if (minDistanz == double.MaxValue)
                     {
-                        num4 = 1.0;
+                        minDistanz = 1.0;
                     }
-                    array[(int)num3] = num4 * this.poptcontrol.GetKundeWeight(num3);
+                    scores[(int)dwKunde] = minDistanz * this.poptcontrol.GetKundeWeight(dwKunde);
                 }
             }
-            for (uint num6 = 0u; num6 < this.poptcontrol.GetKundeCount(); num6 += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                if (this.poptcontrol.DarfZuordnenZu(num6, dwStandortIndex))
+                if (this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandortIndex))
                 {
-                    double num7 = array[(int)num6];
-                    List<uint> list = new List<uint>();
-                    this.poptcontrol.GetNachbarn(num6, list);
-                    double num8 = 0.0;
-                    for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                    double score = scores[(int)dwKunde];
+                    List<uint> nachbarn = new List<uint>();
+                    this.poptcontrol.GetNachbarn(dwKunde, nachbarn);
+                    double nachbarScore = 0.0;
+                    for (int i = 0; i < Extensions.GetSize<uint>(nachbarn); i++)
                     {
-                        uint index = list[i];
-                        num8 += array[(int)index];
+                        uint index = nachbarn[i];
+                        nachbarScore += scores[(int)index];
                     }
-                    if (Extensions.GetSize<uint>(list) > 0)
+                    if (Extensions.GetSize<uint>(nachbarn) > 0)
                     {
-                        num8 /= (double)Extensions.GetSize<uint>(list);
-                        num7 += num8;
+                        nachbarScore /= (double)Extensions.GetSize<uint>(nachbarn);
+                        score += nachbarScore;
                     }
-                    if (num7 > num)
+                    if (score > bestScore)
                     {
-                        num = num7;
-                        num2 = num6;
+                        bestScore = score;
+                        dwBestKunde = dwKunde;
                     }
                 }
             }
-            array = null;
-            TraceHelper.Assert(num2 != uint.MaxValue, false);
-            if (num2 == 4294967295u)
+            scores = null;
+            TraceHelper.Assert(dwBestKunde != uint.MaxValue, false);
+            if (dwBestKunde == uint.MaxValue)
             {
                 return CVGOptimierung.GetKundenschwerpunkt(this.poptcontrol);
             }
-            return this.poptcontrol.GetKundePos(num2);
+            return this.poptcontrol.GetKundePos(dwBestKunde);
         }
         protected void UpdateStandortDistanzen(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
@@ -665,20 +665,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         protected double CalcStandortDistanzen(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            List<uint> list = this.standorte[(int)dwStandortIndex].seineKunden;
+            List<uint> standortKunden = this.standorte[(int)dwStandortIndex].seineKunden;
             PointF standortPos = this.poptcontrol.GetStandortPos(dwStandortIndex);
             if (distanceCalculationBatchContext == null)
             {
                 distanceCalculationBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.InfiniteAndWithDefaults);
             }
-            double num = 0.0;
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            double summeDist = 0.0;
+            for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
             {
-                uint index = list[i];
+                uint index = standortKunden[i];
                 PointF kundePos = this.poptcontrol.GetKundePos(index);
-                num += this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, distanceCalculationBatchContext);
+                summeDist += this.poptcontrol.GetPseudoDistanz(kundePos, standortPos, distanceCalculationBatchContext);
             }
-            return num;
+            return summeDist;
         }
         /// <summary>
         /// Customers no longer allowed at their site are unassigned. With bBausteineRecyclen, they
@@ -691,36 +691,36 @@ namespace BriveVik.Maps.Aggregation.Algorithms
             {
                 return;
             }
-            uint[] array;
-            CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out array);
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            uint[] standortPermutation;
+            CVGOptimierung.GetRndIteration(this.poptcontrol.GetStandortCount(), out standortPermutation);
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                if (this.GetZuordnung(num) != 2147483647u)
+                if (this.GetZuordnung(dwKunde) != 2147483647u)
                 {
-                    uint nMA = this.kunden[(int)num].nMA;
-                    if (!this.poptcontrol.DarfZuordnenZu(num, nMA))
+                    uint nMA = this.kunden[(int)dwKunde].nMA;
+                    if (!this.poptcontrol.DarfZuordnenZu(dwKunde, nMA))
                     {
                         if (pGeanderteGebiete != null)
                         {
                             pGeanderteGebiete[(int)nMA] = true;
                         }
-                        uint num2 = 2147483647u;
+                        uint dwNeuerStandort = 2147483647u;
                         if (bBausteineRecyclen)
                         {
                             for (int i = 0; i < this.poptcontrol.GetStandortCount(); i++)
                             {
-                                uint num3 = array[i];
-                                if (num3 != nMA && this.poptcontrol.DarfZuordnenZu(num, num3))
+                                uint dwStandort = standortPermutation[i];
+                                if (dwStandort != nMA && this.poptcontrol.DarfZuordnenZu(dwKunde, dwStandort))
                                 {
-                                    num2 = num3;
+                                    dwNeuerStandort = dwStandort;
                                     break;
                                 }
                             }
                         }
-                        this.Zuordnen(num, num2, null);
-                        if (pGeanderteGebiete != null && num2 != 2147483647u)
+                        this.Zuordnen(dwKunde, dwNeuerStandort, null);
+                        if (pGeanderteGebiete != null && dwNeuerStandort != 2147483647u)
                         {
-                            pGeanderteGebiete[(int)num2] = true;
+                            pGeanderteGebiete[(int)dwNeuerStandort] = true;
                         }
                     }
                 }
@@ -728,12 +728,12 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         }
         private double CalcSum()
         {
-            double num = 0.0;
-            for (uint num2 = 0u; num2 < this.poptcontrol.GetKundeCount(); num2 += 1u)
+            double summe = 0.0;
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                num += this.poptcontrol.GetKundeWeight(num2);
+                summe += this.poptcontrol.GetKundeWeight(dwKunde);
             }
-            return num;
+            return summe;
         }
         /// <summary>
         /// First gives each site its nearest unassigned allowed customer, so that no site starts
@@ -743,16 +743,16 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void CreateVoronoiLikeSit()
         {
-            int num = 0;
-            int num2 = (int)(this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount());
+            int progressCount = 0;
+            int progressTotal = this.poptcontrol.GetStandortCount() + this.poptcontrol.GetKundeCount();
             ParallelOptions parallelOptions = new ParallelOptions();
             this.UpdateSummeDistSuspended++;
-            for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
                 double dDistMin = double.MaxValue;
                 uint dwGewinner = uint.MaxValue;
-                PointF fpt3 = this.poptcontrol.GetStandortPos(num3);
-                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
+                PointF fpt3 = this.poptcontrol.GetStandortPos(dwStandort);
+                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref progressCount, progressTotal);
 
                 // Each thread keeps its own best candidate. The final delegate merges these under
                 // a lock, so dDistMin and dwGewinner are written by one thread at a
@@ -764,11 +764,11 @@ namespace BriveVik.Maps.Aggregation.Algorithms
 
                     // Squared Euclidean distance. This is enough for choosing a nearest point, but
                     // it is not the pseudo distance.
-                    double num4 = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetKundePos((uint)i1));
+                    double distanz = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetKundePos((uint)i1));
 
-                    if (num4 < data.Min && this.poptcontrol.DarfZuordnenZu((uint)i1, num3))
+                    if (distanz < data.Min && this.poptcontrol.DarfZuordnenZu((uint)i1, dwStandort))
                     {
-                        data.Min = num4;
+                        data.Min = distanz;
                         data.Gewinner = (uint)i1;
                     }
                     return data;
@@ -784,26 +784,26 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 });
                 // A site can end up with no customer only when there are more sites than
                 // customers.
-                TraceHelper.Assert(dwGewinner != 4294967295u || this.poptcontrol.GetStandortCount() > this.poptcontrol.GetKundeCount(), false);
-                if (dwGewinner != 4294967295u)
+                TraceHelper.Assert(dwGewinner != uint.MaxValue || this.poptcontrol.GetStandortCount() > this.poptcontrol.GetKundeCount(), false);
+                if (dwGewinner != uint.MaxValue)
                 {
-                    this.Zuordnen(dwGewinner, num3, null);
+                    this.Zuordnen(dwGewinner, dwStandort, null);
                 }
             }
-            for (uint num5 = 0u; num5 < this.poptcontrol.GetKundeCount(); num5 += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
                 double dDistMin = double.MaxValue;
                 uint dwGewinner = uint.MaxValue;
-                PointF fpt3 = this.poptcontrol.GetKundePos(num5);
-                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref num, num2);
-                if (this.kunden[(int)num5].nMA == 2147483647u)
+                PointF fpt3 = this.poptcontrol.GetKundePos(dwKunde);
+                this.DoDebugPercCallback(Resources.IDS_OPT_CALCSTART, ref progressCount, progressTotal);
+                if (this.kunden[(int)dwKunde].nMA == 2147483647u)
                 {
                     Parallel.For(0, this.poptcontrol.GetStandortCount(), parallelOptions, () => new ThreadWinner(), (ii1, loop, data) =>
                     {
-                        double num6 = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetStandortPos((uint)ii1));
-                        if (num6 < data.Min && this.poptcontrol.DarfZuordnenZu(num5, (uint)ii1))
+                        double distanz = CVGOptimierung.SimpleDistanz(fpt3, this.poptcontrol.GetStandortPos((uint)ii1));
+                        if (distanz < data.Min && this.poptcontrol.DarfZuordnenZu(dwKunde, (uint)ii1))
                         {
-                            data.Min = num6;
+                            data.Min = distanz;
                             data.Gewinner = (uint)ii1;
                         }
                         return data;
@@ -817,9 +817,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                             dwGewinner = x.Gewinner;
                         }
                     });
-                    if (dwGewinner != 4294967295u)
+                    if (dwGewinner != uint.MaxValue)
                     {
-                        this.Zuordnen(num5, dwGewinner, null);
+                        this.Zuordnen(dwKunde, dwGewinner, null);
                     }
                 }
             }
@@ -833,30 +833,30 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void CreateVoronoiSit()
         {
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                double num2 = double.MaxValue;
+                double minDistanz = double.MaxValue;
                 uint dwStandort = uint.MaxValue;
-                PointF kundePos = this.poptcontrol.GetKundePos(num);
+                PointF kundePos = this.poptcontrol.GetKundePos(dwKunde);
                 IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
-                if (this.kunden[(int)num].nMA != 2147483647u && this.poptcontrol.DarfZuordnenZu(num, this.kunden[(int)num].nMA))
+                if (this.kunden[(int)dwKunde].nMA != 2147483647u && this.poptcontrol.DarfZuordnenZu(dwKunde, this.kunden[(int)dwKunde].nMA))
                 {
-                    num2 = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(this.kunden[(int)num].nMA), pseudoDistanceBatchContext);
-                    num2 /= this.poptcontrol.GetStandortWeight(this.kunden[(int)num].nMA);
-                    dwStandort = this.kunden[(int)num].nMA;
+                    minDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(this.kunden[(int)dwKunde].nMA), pseudoDistanceBatchContext);
+                    minDistanz /= this.poptcontrol.GetStandortWeight(this.kunden[(int)dwKunde].nMA);
+                    dwStandort = this.kunden[(int)dwKunde].nMA;
                 }
-                for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+                for (uint dwKandidat = 0u; dwKandidat < this.poptcontrol.GetStandortCount(); dwKandidat += 1u)
                 {
-                    double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(num3), pseudoDistanceBatchContext);
-                    pseudoDistanz /= this.poptcontrol.GetStandortWeight(num3);
-                    if (pseudoDistanz < num2 && this.poptcontrol.DarfZuordnenZu(num, num3))
+                    double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, this.poptcontrol.GetStandortPos(dwKandidat), pseudoDistanceBatchContext);
+                    pseudoDistanz /= this.poptcontrol.GetStandortWeight(dwKandidat);
+                    if (pseudoDistanz < minDistanz && this.poptcontrol.DarfZuordnenZu(dwKunde, dwKandidat))
                     {
-                        num2 = pseudoDistanz;
-                        dwStandort = num3;
+                        minDistanz = pseudoDistanz;
+                        dwStandort = dwKandidat;
                     }
                 }
-                TraceHelper.Assert(dwStandort != 4294967295u, false);
-                this.Zuordnen(num, dwStandort, pseudoDistanceBatchContext);
+                TraceHelper.Assert(dwStandort != uint.MaxValue, false);
+                this.Zuordnen(dwKunde, dwStandort, pseudoDistanceBatchContext);
             }
         }
         /// <summary>
@@ -866,16 +866,16 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void UpdMaVglMatrix(CQuadTransBoolMatrix matrix)
         {
-            for (uint num = 0u; num < this.poptcontrol.GetKundeCount(); num += 1u)
+            for (uint dwKunde = 0u; dwKunde < this.poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                List<uint> list = new List<uint>();
-                this.poptcontrol.GetNachbarn(num, list);
-                uint nMA = this.kunden[(int)num].nMA;
+                List<uint> nachbarn = new List<uint>();
+                this.poptcontrol.GetNachbarn(dwKunde, nachbarn);
+                uint nMA = this.kunden[(int)dwKunde].nMA;
                 if (nMA != 2147483647u)
                 {
-                    for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                    for (int i = 0; i < Extensions.GetSize<uint>(nachbarn); i++)
                     {
-                        uint nMA2 = this.kunden[(int)list[i]].nMA;
+                        uint nMA2 = this.kunden[(int)nachbarn[i]].nMA;
                         if (nMA2 != 2147483647u)
                         {
                             matrix.Set(nMA, nMA2, true);
@@ -883,47 +883,47 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                     }
                 }
             }
-            HashSet<uint> hashSet = new HashSet<uint>();
-            for (uint num2 = 0u; num2 < this.poptcontrol.GetStandortCount(); num2 += 1u)
+            HashSet<uint> reachable = new HashSet<uint>();
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                if (!hashSet.Contains(num2))
+                if (!reachable.Contains(dwStandort))
                 {
-                    if (num2 == 0u)
+                    if (dwStandort == 0u)
                     {
-                        CVGOptimierung.MarkRek(hashSet, matrix, 0u);
+                        CVGOptimierung.MarkRek(reachable, matrix, 0u);
                     }
                     else
                     {
-                        PointF standortPos = this.poptcontrol.GetStandortPos(num2);
-                        OptimierungTrace.TraceInformation(string.Format("Unverlinkter Mitarbeiter gefunden : {0}", num2));
-                        uint num3 = uint.MaxValue;
-                        double num4 = double.MaxValue;
+                        PointF standortPos = this.poptcontrol.GetStandortPos(dwStandort);
+                        OptimierungTrace.TraceInformation(string.Format("Unverlinkter Mitarbeiter gefunden : {0}", dwStandort));
+                        uint dwNearest = uint.MaxValue;
+                        double minDistanz = double.MaxValue;
                         IDistanceCalculationBatchContext pseudoDistanceBatchContext = this.poptcontrol.GetPseudoDistanceBatchContext(CacheOptions.FiniteOnly);
-                        for (uint num5 = 0u; num5 < this.poptcontrol.GetStandortCount(); num5 += 1u)
+                        for (uint dwKandidat = 0u; dwKandidat < this.poptcontrol.GetStandortCount(); dwKandidat += 1u)
                         {
-                            if (hashSet.Contains(num5))
+                            if (reachable.Contains(dwKandidat))
                             {
-                                PointF standortPos2 = this.poptcontrol.GetStandortPos(num5);
+                                PointF standortPos2 = this.poptcontrol.GetStandortPos(dwKandidat);
                                 double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(standortPos, standortPos2, pseudoDistanceBatchContext);
-                                if (pseudoDistanz < num4)
+                                if (pseudoDistanz < minDistanz)
                                 {
-                                    num4 = pseudoDistanz;
-                                    num3 = num5;
+                                    minDistanz = pseudoDistanz;
+                                    dwNearest = dwKandidat;
                                 }
                             }
                         }
-                        TraceHelper.Assert(num3 != uint.MaxValue, false);
-                        matrix.Set(num2, num3, true);
+                        TraceHelper.Assert(dwNearest != uint.MaxValue, false);
+                        matrix.Set(dwStandort, dwNearest, true);
                         // The new site also inherits all links of the site it was attached to.
-                        for (uint num6 = 0u; num6 < this.poptcontrol.GetStandortCount(); num6 += 1u)
+                        for (uint dwOther = 0u; dwOther < this.poptcontrol.GetStandortCount(); dwOther += 1u)
                         {
-                            if (matrix.Get(num3, num6))
+                            if (matrix.Get(dwNearest, dwOther))
                             {
-                                matrix.Set(num2, num6, true);
+                                matrix.Set(dwStandort, dwOther, true);
                             }
                         }
-                        OptimierungTrace.TraceInformation(string.Format("Verlinke Mitarbeiter {0} mit Mitarbeiter {1}.", num2, num3));
-                        CVGOptimierung.MarkRek(hashSet, matrix, num2);
+                        OptimierungTrace.TraceInformation(string.Format("Verlinke Mitarbeiter {0} mit Mitarbeiter {1}.", dwStandort, dwNearest));
+                        CVGOptimierung.MarkRek(reachable, matrix, dwStandort);
                     }
                 }
             }
@@ -934,25 +934,25 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void GetMinMaxStandort(out uint dwMin, out uint dwMax, out double dDiff)
         {
-            double num = double.MaxValue;
-            double num2 = double.MinValue;
+            double minSumme = double.MaxValue;
+            double maxSumme = double.MinValue;
             dwMin = uint.MaxValue;
             dwMax = uint.MaxValue;
-            for (uint num3 = 0u; num3 < this.poptcontrol.GetStandortCount(); num3 += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                double dSumme = this.standorte[(int)num3].dSumme;
-                if (dSumme < num)
+                double dSumme = this.standorte[(int)dwStandort].dSumme;
+                if (dSumme < minSumme)
                 {
-                    num = dSumme;
-                    dwMin = num3;
+                    minSumme = dSumme;
+                    dwMin = dwStandort;
                 }
-                if (dSumme > num2)
+                if (dSumme > maxSumme)
                 {
-                    num2 = dSumme;
-                    dwMax = num3;
+                    maxSumme = dSumme;
+                    dwMax = dwStandort;
                 }
             }
-            dDiff = num2 - num;
+            dDiff = maxSumme - minSumme;
         }
         /// <summary>
         /// Returns the current position for a site without customers. With no fixed weight, it
@@ -962,43 +962,43 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private PointF CalcStandort(uint dwStandortIndex, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            double num = 0.0;
-            List<uint> list = this.standorte[(int)dwStandortIndex].seineKunden;
-            if (Extensions.GetSize<uint>(list) == 0)
+            double sumKundeWeight = 0.0;
+            List<uint> standortKunden = this.standorte[(int)dwStandortIndex].seineKunden;
+            if (Extensions.GetSize<uint>(standortKunden) == 0)
             {
                 return this.poptcontrol.GetStandortPos(dwStandortIndex);
             }
-            PointF result = this.poptcontrol.CalcWeightedCentroid(list);
+            PointF result = this.poptcontrol.CalcWeightedCentroid(standortKunden);
             double standortFixKundenWeight = this.poptcontrol.GetStandortFixKundenWeight(dwStandortIndex);
             if (standortFixKundenWeight == 0.0)
             {
-                double num2 = double.MaxValue;
-                PointF result2 = PointF.Empty;
-                for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+                double minDistanz = double.MaxValue;
+                PointF nearestKundePos = PointF.Empty;
+                for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
                 {
-                    PointF kundePos = this.poptcontrol.GetKundePos(list[i]);
+                    PointF kundePos = this.poptcontrol.GetKundePos(standortKunden[i]);
                     double pseudoDistanz = this.poptcontrol.GetPseudoDistanz(kundePos, result, distanceCalculationBatchContext);
-                    if (pseudoDistanz < num2)
+                    if (pseudoDistanz < minDistanz)
                     {
-                        num2 = pseudoDistanz;
-                        result2 = kundePos;
+                        minDistanz = pseudoDistanz;
+                        nearestKundePos = kundePos;
                     }
                 }
-                TraceHelper.Assert(num2 != double.MaxValue, false);
-                return result2;
+                TraceHelper.Assert(minDistanz != double.MaxValue, false);
+                return nearestKundePos;
             }
-            foreach (uint current in list)
+            foreach (uint current in standortKunden)
             {
                 // Absolute weights are used so that negative customers still pull the blend toward
                 // the centroid.
-                num += Math.Abs(this.poptcontrol.GetKundeWeight(current));
+                sumKundeWeight += Math.Abs(this.poptcontrol.GetKundeWeight(current));
             }
             PointF standortPos = this.poptcontrol.GetStandortPos(dwStandortIndex);
-            double num3 = num + standortFixKundenWeight;
-            if (num3 != 0.0)
+            double totalWeight = sumKundeWeight + standortFixKundenWeight;
+            if (totalWeight != 0.0)
             {
-                result.X = (float)(((double)result.X * num + (double)standortPos.X * standortFixKundenWeight) / num3);
-                result.Y = (float)(((double)result.Y * num + (double)standortPos.Y * standortFixKundenWeight) / num3);
+                result.X = (float)(((double)result.X * sumKundeWeight + (double)standortPos.X * standortFixKundenWeight) / totalWeight);
+                result.Y = (float)(((double)result.Y * sumKundeWeight + (double)standortPos.Y * standortFixKundenWeight) / totalWeight);
             }
             else
             {
@@ -1012,19 +1012,19 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private double GetConvexArea(uint dwStandort)
         {
-            List<uint> list = this.standorte[(int)dwStandort].seineKunden;
-            RectangleF empty = RectangleF.EmptyGstv;
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            List<uint> standortKunden = this.standorte[(int)dwStandort].seineKunden;
+            RectangleF bounds = RectangleF.EmptyGstv;
+            for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
             {
-                PointF kundePos = this.poptcontrol.GetKundePos(list[i]);
-                empty.Insert(kundePos);
+                PointF kundePos = this.poptcontrol.GetKundePos(standortKunden[i]);
+                bounds.Insert(kundePos);
             }
-            if (Extensions.GetSize<uint>(list) == 0)
+            if (Extensions.GetSize<uint>(standortKunden) == 0)
             {
                 return 0.0;
             }
-            TraceHelper.Assert(empty.Height >= 0f && empty.Width >= 0f, false);
-            return (double)empty.Height * (double)empty.Width;
+            TraceHelper.Assert(bounds.Height >= 0f && bounds.Width >= 0f, false);
+            return (double)bounds.Height * (double)bounds.Width;
         }
         /// <summary>
         /// Goes through customers by descending value and gives each one to whichever site would be
@@ -1034,57 +1034,57 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void DoAufteilungArithmetisch(List<uint> vCusValue, List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            List<double> list = new List<double>();
-            Extensions.SetSize<double>(list, Extensions.GetSize<uint>(vCusDist), 1);
+            List<double> kundeWeights = new List<double>();
+            Extensions.SetSize<double>(kundeWeights, Extensions.GetSize<uint>(vCusDist), 1);
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                list[i] = this.poptcontrol.GetKundeWeight(vCusDist[i]);
+                kundeWeights[i] = this.poptcontrol.GetKundeWeight(vCusDist[i]);
             }
             // Holds customer weights in distance order. Each assigned customer is zeroed, so the
             // left and right sums count only unassigned customers.
-            SumTree sumTree = new SumTree(list);
-            int num = -1;
+            SumTree sumTree = new SumTree(kundeWeights);
+            int distIndex = -1;
             for (int i = 0; i < Extensions.GetSize<uint>(vCusValue); i++)
             {
-                uint num2 = vCusValue[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num2];
-                num = (int)cVGOptKunde.tmpDwDistIndex;
+                uint dwKunde = vCusValue[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
+                distIndex = (int)cVGOptKunde.tmpDwDistIndex;
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
                     if (cVGOptKunde.tmpVal < 0.0)
                     {
                         break;
                     }
-                    double num3 = dSumMA1;
-                    num3 += sumTree.getSumLeft(num);
-                    double num4 = dSumMA2;
-                    num4 += sumTree.getSumRight(num);
+                    double loadMA1 = dSumMA1;
+                    loadMA1 += sumTree.getSumLeft(distIndex);
+                    double loadMA2 = dSumMA2;
+                    loadMA2 += sumTree.getSumRight(distIndex);
                     if (dSumMA1 + dSumMA2 >= sumCValue * this.poptcontrol.GetGeomArithFaktor())
                     {
                         break;
                     }
-                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num2, dwMa1) || this.poptcontrol.DarfZuordnenZu(num2, dwMa2), false);
-                    bool flag = num3 / dMAWichte1 <= num4 / dMAWichte2;
-                    flag &= this.poptcontrol.DarfZuordnenZu(num2, dwMa1);
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                    bool toMa1 = loadMA1 / dMAWichte1 <= loadMA2 / dMAWichte2;
+                    toMa1 &= this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1);
                     // A customer forbidden at site 2 always goes to site 1, whatever the balance
                     // test says.
-                    flag |= !this.poptcontrol.DarfZuordnenZu(num2, dwMa2);
-                    if (!flag)
+                    toMa1 |= !this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2);
+                    if (!toMa1)
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
-                        TraceHelper.Assert(this.kunden[(int)num2].nMA == dwMa1 || this.kunden[(int)num2].nMA == dwMa2, false);
-                        this.Zuordnen(num2, dwMa2, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa2, distanceCalculationBatchContext);
                         dSumMA2 += cVGOptKunde.tmpVal;
                     }
                     else
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
-                        TraceHelper.Assert(this.kunden[(int)num2].nMA == dwMa1 || this.kunden[(int)num2].nMA == dwMa2, false);
-                        this.Zuordnen(num2, dwMa1, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa1, distanceCalculationBatchContext);
                         dSumMA1 += cVGOptKunde.tmpVal;
                     }
                     cVGOptKunde.tmpZugeteilt = true;
-                    sumTree.nullValue(num);
+                    sumTree.nullValue(distIndex);
                 }
             }
         }
@@ -1095,37 +1095,37 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void DoAufteilungGeometrisch(List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            double num = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
-            double num2 = dSumMA1;
-            uint num3 = uint.MaxValue;
+            double targetSumMA1 = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
+            double runningSum = dSumMA1;
+            uint dwKunde = uint.MaxValue;
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                num3 = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
-                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
-                    double num4 = num2;
-                    num2 += cVGOptKunde.tmpVal;
-                    bool flag = num2 < num;
-                    flag |= (num4 < num && Math.Abs(num4 - num) > Math.Abs(num2 - num));
-                    flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
-                    flag |= !this.poptcontrol.DarfZuordnenZu(num3, dwMa2);
-                    if (flag)
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                    double prevRunningSum = runningSum;
+                    runningSum += cVGOptKunde.tmpVal;
+                    bool toMa1 = runningSum < targetSumMA1;
+                    toMa1 |= (prevRunningSum < targetSumMA1 && Math.Abs(prevRunningSum - targetSumMA1) > Math.Abs(runningSum - targetSumMA1));
+                    toMa1 &= this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1);
+                    toMa1 |= !this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2);
+                    if (toMa1)
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
-                        TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                        this.Zuordnen(num3, dwMa1, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa1, distanceCalculationBatchContext);
                         dSumMA1 += cVGOptKunde.tmpVal;
-                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1), false);
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1), false);
                     }
                     else
                     {
                         change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
-                        TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                        this.Zuordnen(num3, dwMa2, distanceCalculationBatchContext);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                        this.Zuordnen(dwKunde, dwMa2, distanceCalculationBatchContext);
                         dSumMA2 += cVGOptKunde.tmpVal;
-                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
                     }
                     cVGOptKunde.tmpZugeteilt = true;
                 }
@@ -1138,47 +1138,47 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private void DoAufteilungGeometrischMitNegativen(List<uint> vCusDist, double sumCValue, double dMAWichte1, double dMAWichte2, uint dwMa1, uint dwMa2, ref double dSumMA1, ref double dSumMA2, ref bool change, IDistanceCalculationBatchContext distanceCalculationBatchContext)
         {
-            double num = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
-            double num2 = dSumMA1;
-            uint num3 = uint.MaxValue;
-            int num4 = -1;
-            double num5 = double.MaxValue;
+            double targetSumMA1 = sumCValue * dMAWichte1 / (dMAWichte1 + dMAWichte2);
+            double runningSum = dSumMA1;
+            uint dwKunde = uint.MaxValue;
+            int lastMa1Index = -1;
+            double minDeviation = double.MaxValue;
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                num3 = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
-                    num2 += cVGOptKunde.tmpVal;
-                    double num7;
-                    if ((num7 = Math.Abs(num2 - num)) < num5)
+                    runningSum += cVGOptKunde.tmpVal;
+                    double deviation;
+                    if ((deviation = Math.Abs(runningSum - targetSumMA1)) < minDeviation)
                     {
-                        num5 = num7;
-                        num4 = i;
+                        minDeviation = deviation;
+                        lastMa1Index = i;
                     }
                 }
             }
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                num3 = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num3];
+                dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (cVGOptKunde.tmpZugeteilt) continue;
-                TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num3, dwMa1) || this.poptcontrol.DarfZuordnenZu(num3, dwMa2), false);
-                bool flag = i <= num4;
-                flag &= this.poptcontrol.DarfZuordnenZu(num3, dwMa1);
-                flag |= !this.poptcontrol.DarfZuordnenZu(num3, dwMa2);
-                if (flag)
+                TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                bool toMa1 = i <= lastMa1Index;
+                toMa1 &= this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1);
+                toMa1 |= !this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2);
+                if (toMa1)
                 {
                     change |= (cVGOptKunde.tmpDwOldMA != dwMa1);
-                    TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                    this.Zuordnen(num3, dwMa1, distanceCalculationBatchContext);
+                    TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                    this.Zuordnen(dwKunde, dwMa1, distanceCalculationBatchContext);
                     dSumMA1 += cVGOptKunde.tmpVal;
                 }
                 else
                 {
                     change |= (cVGOptKunde.tmpDwOldMA != dwMa2);
-                    TraceHelper.Assert(this.kunden[(int)num3].nMA == dwMa1 || this.kunden[(int)num3].nMA == dwMa2, false);
-                    this.Zuordnen(num3, dwMa2, distanceCalculationBatchContext);
+                    TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
+                    this.Zuordnen(dwKunde, dwMa2, distanceCalculationBatchContext);
                     dSumMA2 += cVGOptKunde.tmpVal;
                 }
                 cVGOptKunde.tmpZugeteilt = true;
@@ -1192,28 +1192,28 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         {
             for (int i = 0; i < Extensions.GetSize<uint>(vCusDist); i++)
             {
-                uint num = vCusDist[i];
-                CVGOptKunde cVGOptKunde = this.kunden[(int)num];
+                uint dwKunde = vCusDist[i];
+                CVGOptKunde cVGOptKunde = this.kunden[(int)dwKunde];
                 if (!cVGOptKunde.tmpZugeteilt)
                 {
-                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa1) || this.poptcontrol.DarfZuordnenZu(num, dwMa2), false);
-                    if (!this.poptcontrol.DarfZuordnenZu(num, dwMa2))
+                    TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1) || this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
+                    if (!this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2))
                     {
                         TraceHelper.Assert(cVGOptKunde.tmpDwOldMA == dwMa1, false);
-                        TraceHelper.Assert(this.kunden[(int)num].nMA == dwMa1 || this.kunden[(int)num].nMA == dwMa2, false);
+                        TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
                         cVGOptKunde.tmpZugeteilt = true;
                         dSumMA1 += cVGOptKunde.tmpVal;
-                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa1), false);
+                        TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1), false);
                     }
                     else
                     {
-                        if (!this.poptcontrol.DarfZuordnenZu(num, dwMa1))
+                        if (!this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa1))
                         {
                             TraceHelper.Assert(cVGOptKunde.tmpDwOldMA == dwMa2, false);
-                            TraceHelper.Assert(this.kunden[(int)num].nMA == dwMa1 || this.kunden[(int)num].nMA == dwMa2, false);
+                            TraceHelper.Assert(this.kunden[(int)dwKunde].nMA == dwMa1 || this.kunden[(int)dwKunde].nMA == dwMa2, false);
                             cVGOptKunde.tmpZugeteilt = true;
                             dSumMA2 += cVGOptKunde.tmpVal;
-                            TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(num, dwMa2), false);
+                            TraceHelper.Assert(this.poptcontrol.DarfZuordnenZu(dwKunde, dwMa2), false);
                         }
                     }
                 }
@@ -1226,20 +1226,20 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         private void DoDebugPercCallback(string strText, ref int nTeil, int nGanz)
         {
             nTeil++;
-            int num = nTeil * 100 / nGanz;
-            if (num == CVGOptimierung.nLastCallback)
+            int percent = nTeil * 100 / nGanz;
+            if (percent == CVGOptimierung.nLastCallback)
             {
                 return;
             }
-            string dwMsg = string.Format(strText, num);
+            string dwMsg = string.Format(strText, percent);
             this.poptcontrol.ProgressCallback(dwMsg);
-            CVGOptimierung.nLastCallback = num;
+            CVGOptimierung.nLastCallback = percent;
         }
         private bool IsCurrentSitAllowed()
         {
-            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                if (!this.IsCurrentSitAllowed(num))
+                if (!this.IsCurrentSitAllowed(dwStandort))
                 {
                     return false;
                 }
@@ -1252,10 +1252,10 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private bool IsCurrentSitAllowed(uint dwStandort)
         {
-            List<uint> list = this.standorte[(int)dwStandort].seineKunden;
-            for (int i = 0; i < Extensions.GetSize<uint>(list); i++)
+            List<uint> standortKunden = this.standorte[(int)dwStandort].seineKunden;
+            for (int i = 0; i < Extensions.GetSize<uint>(standortKunden); i++)
             {
-                uint index = list[i];
+                uint index = standortKunden[i];
                 TraceHelper.Assert(dwStandort == this.GetZuordnung(index), false);
                 if (!this.poptcontrol.DarfZuordnenZu(index, dwStandort))
                 {
@@ -1271,9 +1271,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return;
             }
             OptimierungTrace.TraceInformation("Standortindizes:");
-            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                OptimierungTrace.TraceInformation(string.Format("{0} = {1}", num, this.poptcontrol.GetStandortBez(num)));
+                OptimierungTrace.TraceInformation(string.Format("{0} = {1}", dwStandort, this.poptcontrol.GetStandortBez(dwStandort)));
             }
         }
         private void TraceCurrentAusgleich()
@@ -1283,9 +1283,9 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return;
             }
             OptimierungTrace.TraceInformation("Aktueller Ausgleich:");
-            for (uint num = 0u; num < this.poptcontrol.GetStandortCount(); num += 1u)
+            for (uint dwStandort = 0u; dwStandort < this.poptcontrol.GetStandortCount(); dwStandort += 1u)
             {
-                OptimierungTrace.TraceInformation(string.Format("{0}: {1} (fest: {2})", this.poptcontrol.GetStandortBez(num), this.standorte[(int)num].dSumme + this.poptcontrol.GetStandortFixKundenWeight(num), this.poptcontrol.GetStandortFixKundenWeight(num)));
+                OptimierungTrace.TraceInformation(string.Format("{0}: {1} (fest: {2})", this.poptcontrol.GetStandortBez(dwStandort), this.standorte[(int)dwStandort].dSumme + this.poptcontrol.GetStandortFixKundenWeight(dwStandort), this.poptcontrol.GetStandortFixKundenWeight(dwStandort)));
             }
         }
         /// <summary>
@@ -1301,17 +1301,17 @@ namespace BriveVik.Maps.Aggregation.Algorithms
         /// </summary>
         private static PointF GetKundenschwerpunkt(IVGOptimierung poptcontrol)
         {
-            float num = 0f;
-            float num2 = 0f;
-            for (uint num3 = 0u; num3 < poptcontrol.GetKundeCount(); num3 += 1u)
+            float sumX = 0f;
+            float sumY = 0f;
+            for (uint dwKunde = 0u; dwKunde < poptcontrol.GetKundeCount(); dwKunde += 1u)
             {
-                PointF kundePos = poptcontrol.GetKundePos(num3);
-                num += kundePos.X;
-                num2 += kundePos.Y;
+                PointF kundePos = poptcontrol.GetKundePos(dwKunde);
+                sumX += kundePos.X;
+                sumY += kundePos.Y;
             }
-            num /= (float)poptcontrol.GetKundeCount();
-            num2 /= (float)poptcontrol.GetKundeCount();
-            return new PointF(num, num2);
+            sumX /= (float)poptcontrol.GetKundeCount();
+            sumY /= (float)poptcontrol.GetKundeCount();
+            return new PointF(sumX, sumY);
         }
         /// <summary>
         /// Marks every site reachable from dw through the matrix. Already marked sites stop the
@@ -1324,11 +1324,11 @@ namespace BriveVik.Maps.Aggregation.Algorithms
                 return;
             }
             trans.Add(dw);
-            for (uint num = 0u; num < matrix.GetBaseLength(); num += 1u)
+            for (uint dwNachbar = 0u; dwNachbar < matrix.GetBaseLength(); dwNachbar += 1u)
             {
-                if (matrix.Get(num, dw) && dw != num)
+                if (matrix.Get(dwNachbar, dw) && dw != dwNachbar)
                 {
-                    CVGOptimierung.MarkRek(trans, matrix, num);
+                    CVGOptimierung.MarkRek(trans, matrix, dwNachbar);
                 }
             }
         }

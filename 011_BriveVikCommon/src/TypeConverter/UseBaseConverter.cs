@@ -56,8 +56,7 @@ namespace BriveVik.Common.TypeConverter
             var pi = type.GetProperty( att.WrappedObjectPropertyName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance );
             if ( pi == null )
                 throw new Exception( String.Format( "565681858: BaseObjectAttribute der Klasse {0} liefert nicht vorhandene Eigenschaft {1}.", type.FullName, att.WrappedObjectPropertyName ) );
-            object drop = pi.GetValue( instance, null );
-            return drop;
+            return pi.GetValue( instance, null );
         }
 
         /// <summary>
@@ -66,8 +65,8 @@ namespace BriveVik.Common.TypeConverter
         /// </summary>
         private System.ComponentModel.TypeConverter GetBaseTypeConverter( ITypeDescriptorContext context )
         {
-            object obj = GetBaseObject( context );
-            if ( obj == null )
+            object wrappedObject = GetBaseObject( context );
+            if ( wrappedObject == null )
                 return null;
             // The property name to mirror comes from the context, so a context without a
             // PropertyDescriptor gives no delegation.
@@ -75,11 +74,10 @@ namespace BriveVik.Common.TypeConverter
                 return null;
             // The lookup goes through TypeDescriptor, so the custom descriptors and converters of
             // the wrapped object apply.
-            PropertyDescriptor pd = TypeDescriptor.GetProperties( obj )[context.PropertyDescriptor.Name];
+            PropertyDescriptor pd = TypeDescriptor.GetProperties( wrappedObject )[context.PropertyDescriptor.Name];
             if ( pd == null )
                 return null;
-            System.ComponentModel.TypeConverter tc = pd.Converter;
-            return tc;
+            return pd.Converter;
         }
 
         /// <summary>

@@ -1834,13 +1834,12 @@ namespace BriveVik.Maps.Analysis.Recordbased
             if (DataSource == null)
                 return string.Empty;
 
-            object obj = ObjectID(nObjIdx);
+            object objectKey = ObjectID(nObjIdx);
 
-            if (obj == null)
+            if (objectKey == null)
                 return string.Empty;
 
-            string text = m_tsbBeschriftung.GetText(obj);
-            return text;
+            return m_tsbBeschriftung.GetText(objectKey);
         }
 
         public string TextFormat
@@ -1924,8 +1923,7 @@ namespace BriveVik.Maps.Analysis.Recordbased
 
         public string GetTooltipText(object key)
         {
-            string text = m_tsbTooltip.GetText(key);
-            return text;
+            return m_tsbTooltip.GetText(key);
         }
 
         public virtual char GetTooltipSeparator()

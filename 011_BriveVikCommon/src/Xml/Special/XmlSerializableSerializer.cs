@@ -1,162 +1,158 @@
-using System;
-using System.IO;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using BriveVik.Common.Logging;
 using BriveVik.Common.Xml;
-
+using BriveVik.Common.Logging;
 
 namespace BriveVik.Common.Xml.Special
 {
 	/// <summary>
-	/// Wraps an IXmlSerializable. In an archive, it is written as its own XML part under a
-	/// "Document" root and linked by a relationship id; otherwise it is nested inline as "Object".
+	/// Wraps one IXmlSerializable so it can be written inline as an "obj" element or, inside an
+	/// archive, as a separate document referenced by a rel ID.
 	/// </summary>
-	public class XmlSerializableSerializer<T> : IXmlSerializable
-		where T : IXmlSerializable, new()
+	public class XmlSerializableSerializer : IXmlSerializable
 	{
-		public FolderType FolderType { get; set; } = Xml.FolderType.Unknown();
+		public FolderType								FolderType { get; set; } = FolderType.Unknown();
 
-		public XmlSerializableSerializer() {}
+		public	XmlSerializableSerializer()
+		{
+		}
 
-		public T Object { get; set; }
-
-		public string FilenameHint { get; set; }
-
-		public XmlSchema GetSchema()
+		public	IXmlSerializable 	Object { get; set; }
+		public	string				FilenameHint { get; set; }
+		public	XmlSchema GetSchema()
 		{
 			return null;
 		}
-
-		public virtual void ReadXml(XmlReader reader)
+		public virtual	void ReadXml(XmlReader reader)
 		{
-			LTXmlReaderHelper h = new LTXmlReaderHelper(reader);
-
-			if (h.IsArchive)
+			// Archive mode expects a rel ID on the current element; without one the wrapped object
+			// is read back as null.
+			LTXmlReaderHelper	hr			= new LTXmlReaderHelper(reader);
+			if (hr.IsArchive)
 			{
-				var relID = h.GetRelID();
-
-				if (!String.IsNullOrEmpty(relID))
+				string rel = hr.GetRelID();
+				if (string.IsNullOrEmpty(rel) == false)
 				{
-					Stream s = ((IArchiveReader)h.Reader).GetStream(relID);
-
-					// A missing part leaves Object unchanged instead of throwing, unlike
-					// ByteArraySerializer.
-					if (s != null)
+					System.IO.Stream streamDocument = ((IArchiveReader)hr.Reader).GetStream(rel);
+					if (streamDocument != null)
 					{
 						try
 						{
-							using (EvtaRix rinner = new EvtaRix(s))
+							using(EvtaRix xtr = new EvtaRix(streamDocument))
 							{
-								rinner.WhitespaceHandling = WhitespaceHandling.None;
-								// Passes the outer reader's services to the inner reader, so that
-								// nested handlers can reach the archive.
-								rinner.ServiceProvider = reader as IServiceProvider;
-								LTXmlReaderHelper hinner = new LTXmlReaderHelper(rinner);
+								// Passes the outer reader's services on so nested objects can resolve
+								// them.
+								xtr.ServiceProvider = reader as System.IServiceProvider;
+								xtr.WhitespaceHandling = System.Xml.WhitespaceHandling.None;
+								LTXmlReaderHelper hrDocument = new LTXmlReaderHelper(xtr);
+								hrDocument.ReadElements(null);
 
-								Object = hinner.AddCustomHandler<T>(OBJECT);
-#pragma warning disable RCS1031 // Unhandled error return value
-								hinner.ReadElements();
-#pragma warning restore RCS1031 // Unhandled error return value
+								// The element name "Object" must match what WriteXml puts inside
+								// the "Document" root.
+								this.Object		= hrDocument.Read<IXmlSerializable>("Object", null);
 							}
 						}
 						finally
 						{
-							s.Close();
+							streamDocument.Close();
 						}
 					}
 				}
 				else
 				{
-					Object = default(T);
+					this.Object	= null;
 				}
 
-				// Moves past the reference element, whose content is in the separate part.
-				h.Reader.Read();
+				// Advances past the referencing element, since its content lives in the separate
+				// document and was not consumed here.
+				hr.Reader.Read();
 			}
 			else
 			{
-				Object = h.AddCustomHandler<T>(OBJECT);
-#pragma warning disable RCS1031 // Unhandled error return value
-				h.ReadElements();
-#pragma warning restore RCS1031 // Unhandled error return value
+				hr.ReadElements(null);
+				// Inline mode uses the element name "obj", not "Object"; the two modes are not
+				// interchangeable.
+				this.Object	= hr.Read<IXmlSerializable>("obj", null);
 			}
 		}
-
-		public virtual void WriteXml(XmlWriter writer)
+		public virtual	void WriteXml(XmlWriter writer)
 		{
-			LTXmlWriterHelper h = new LTXmlWriterHelper(writer);
+			LTXmlWriterHelper		hw	= new LTXmlWriterHelper(writer);
 
-			if (string.IsNullOrEmpty(FilenameHint))
+			// A missing FilenameHint is only asserted here; it throws only when writing to an
+			// archive.
+			if (string.IsNullOrEmpty(this.FilenameHint))
 			{
 				TraceHelper.Assert();
 			}
 
-			if (h.IsArchive)
+			if (hw.IsArchive)
 			{
-				if (String.IsNullOrEmpty(FilenameHint))
+				if (string.IsNullOrEmpty(this.FilenameHint))
 				{
-					throw new ArgumentNullException("FilenameHint");
+					throw new System.ArgumentNullException("FilenameHint");
 				}
 
-				// A part that is already written is only referenced and not written again. This
-				// lets objects shared by several owners be stored once.
-				if (((IArchiveWriter)h.Writer).StreamExists(FilenameHint))
+				//if the document already exists, a quick exit
+				if (((IArchiveWriter)hw.Writer).StreamExists(this.FilenameHint))
 				{
-					var relID1 = ((IArchiveWriter)h.Writer).GetRelID(FilenameHint);
-
-					h.WriteRelIDAttribute(relID1);
-					h.WriteAttributeString("FilenameHint", FilenameHint);
+					// An existing document is shared rather than rewritten, so two wrappers with
+					// the same FilenameHint both point at the first one written.
+					string rel = ((IArchiveWriter)hw.Writer).GetRelID(this.FilenameHint);
+					hw.WriteRelIDAttribute(rel);
+					hw.WriteAttributeString("FilenameHint", this.FilenameHint);
 					return;
 				}
 
-				// A null Object writes no reference, and reads back as default.
-				if (Object == null)
+				//no document and no object
+				if (this.Object == null)
 				{
+					// With no object nothing is written, and ReadXml will then find no rel ID and
+					// yield null.
 					return;
 				}
 
-				Stream target = ((IArchiveWriter)h.Writer).
-					GetStream(FilenameHint, FolderType);
+				//otherwise make up the object XML and store the document into the archive
+				System.IO.Stream streamDocument = ((IArchiveWriter)hw.Writer).GetStream(this.FilenameHint, FolderType);
 
-				var relID = ((IArchiveWriter)h.Writer).GetRelID(FilenameHint);
-				h.WriteRelIDAttribute(relID);
-				// The reference is written before the null check on target, as in
-				// ByteArraySerializer.
-				if (target == null)
+				//create a rel item in the object
+				string relID = ((IArchiveWriter)hw.Writer).GetRelID(this.FilenameHint);
+
+				// The rel ID is written before the stream check, so the reference exists even when
+				// no stream was returned.
+				hw.WriteRelIDAttribute(relID);
+
+				if (streamDocument == null)
 				{
 					return;
 				}
 
 				try
 				{
-					using (LTXmlTextWriter w = new LTXmlTextWriter(target))
+					using(LTXmlTextWriter xtw = new LTXmlTextWriter(streamDocument))
 					{
-						w.ServiceProvider = writer as IServiceProvider;
-						w.Formatting = Formatting.Indented;
-						w.WriteStartDocument();
-
-						LTXmlWriterHelper hinner = new LTXmlWriterHelper(w);
-						w.WriteStartElement("Document");
-						// The type attribute is left out, because the reader creates T from the
-						// generic argument.
-						hinner.Write(OBJECT, Object, new LTXmlWriterHelper.WriteOptions { OmitTypeAttribute = true });
-						w.WriteEndElement();
-						w.WriteEndDocument();
+						// Passes the outer writer's services on so nested objects can resolve
+						// them.
+						xtw.ServiceProvider		= writer as System.IServiceProvider;
+						xtw.Formatting			= System.Xml.Formatting.Indented;
+						xtw.WriteStartDocument();
+						LTXmlWriterHelper hwDocument	= new LTXmlWriterHelper(xtw);
+						xtw.WriteStartElement("Document");
+						hwDocument.Write("Object", this.Object);
+						xtw.WriteEndElement();
+						xtw.WriteEndDocument();
 					}
 				}
 				finally
 				{
-					target.Close();
+					streamDocument.Close();
 				}
 			}
 			else
 			{
-				h.Write(OBJECT, Object, new LTXmlWriterHelper.WriteOptions { OmitTypeAttribute = true });
+				hw.Write("obj", this.Object);
 			}
 		}
-
-		const string OBJECT = "Object";
 	}
 }

@@ -75,14 +75,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
         public override void SaveToFile(
             SaveImageToFileEventArgs argsPdfFilename ) {
             ExportFilenames ef = new ExportFilenames();
-            object obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Creator );
-            ef.Creator = ( obj == null ) ? String.Empty : obj.ToString();
-            obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Title );
-            ef.Title = ( obj == null ) ? String.Empty : obj.ToString();
-            obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Subject );
-            ef.Subject = ( obj == null ) ? String.Empty : obj.ToString();
-            obj = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Author );
-            ef.Author = ( obj == null ) ? String.Empty : obj.ToString();
+            object metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Creator );
+            ef.Creator = ( metaValue == null ) ? String.Empty : metaValue.ToString();
+            metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Title );
+            ef.Title = ( metaValue == null ) ? String.Empty : metaValue.ToString();
+            metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Subject );
+            ef.Subject = ( metaValue == null ) ? String.Empty : metaValue.ToString();
+            metaValue = RequestMetaInformation( ImageMetaInformationEventArgs.ImageMetaInformationTypes.Author );
+            ef.Author = ( metaValue == null ) ? String.Empty : metaValue.ToString();
 
             ef.PdfFilename = FileCopyManager.GenerateAndRegisterTempFile( "tmp.pdf", false );
             ef.XpsFilename = FileCopyManager.GenerateAndRegisterTempFile( "tmp.xps", false );
@@ -313,10 +313,10 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
         }
 
         [System.STAThread]
-        private static ConvertXpsToPdfResults ConvertXpsToPdf( object obj ) {
+        private static ConvertXpsToPdfResults ConvertXpsToPdf( object exportFilenames ) {
             // Takes object so it can also serve as the thread start through
             // ConvertXpsToPdfIgnoreResult.
-            ExportFilenames ef = (ExportFilenames)obj;         
+            ExportFilenames ef = (ExportFilenames)exportFilenames;         
 
             if ( !PrinterBasedExportFormat.WaitUntilFileProduced( ef.XpsFilename, 120000, 500 ) )
                 return ConvertXpsToPdfResults.XpsNotProduced;
@@ -395,8 +395,8 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.ExportFormats {
         }
 
         [STAThread]
-        private static void ConvertXpsToPdfIgnoreResult( object obj ) {
-            ConvertXpsToPdf( obj );
+        private static void ConvertXpsToPdfIgnoreResult( object exportFilenames ) {
+            ConvertXpsToPdf( exportFilenames );
         }
     }
 }

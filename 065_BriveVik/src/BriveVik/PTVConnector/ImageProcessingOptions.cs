@@ -1,60 +1,19 @@
-using System.ComponentModel;
-using BriveVik.PTVConnector.Structs;
-using BriveVik.Common.TypeConverter;
-using System.Drawing.Design;
-using BriveVik.Common.TypeEditors;
-using BriveVik.PTVConnector;
-
-
 namespace BriveVik.PTVConnector
 {
-    /// <summary>
-    /// Typkonverter mit Klartextnamen für <see cref="ImageProcessingOptions"/>.
-    /// </summary>
-    public class ImageProcessingOptionsTypeConverter : KlartextTypeConverter
+    /// <summary>Specifies which image types ("layers") must be rendered by the MapServer.</summary>
+    public enum ImageProcessingOptions
     {
         /// <summary>
-        /// Values and display names are paired by index, so both lists must keep the same order and
-        /// length.
+        /// The map server sends the whole map as one bitmap.
         /// </summary>
-        public ImageProcessingOptionsTypeConverter()
-            : base(
-            new object[] 
-            { 
-                ImageProcessingOptions.Automatic,
-                ImageProcessingOptions.Mixed,
-                ImageProcessingOptions.PureMetafile },
-              new string[] 
-              {
-                  Structs.ImageProcessingOptions_Resources.Automatisch,
-                  Structs.ImageProcessingOptions_Resources.Normal,
-                  Structs.ImageProcessingOptions_Resources.SehrHochLangsam }
-              )
-        {
-        }
-    }
-
-
-    /// <summary>
-    /// Typkonverter mit Klartextnamen für die Bildqualität auf dem Bildschirm.
-    /// </summary>
-    public class ScreenImageProcessingOptionsTypeConverter : KlartextTypeConverter
-    {
+        PureBitmap,
+        /// <summary>The map server decides whether an image layer or vector	information is transferred, e.g. standard images are transferred via an image layer, thematic	layers via vector information.</summary>
+        Mixed,
+        /// <summary>A simplified image format (simple vector information) is used for all layers.</summary>
+        PureMetafile,
         /// <summary>
-        /// Same pairing by index as for ImageProcessingOptions.
+        /// Set to 10 so it stays apart from the sequential modes 0 to 2.
         /// </summary>
-        public ScreenImageProcessingOptionsTypeConverter()
-            : base(
-            new object[] 
-            { 
-                ScreenImageProcessingOptions.Low,
-                ScreenImageProcessingOptions.High },
-              new string[] 
-              {
-                  Structs.ImageProcessingOptions_Resources.Niedrig,
-                  Structs.ImageProcessingOptions_Resources.Hoch }
-              )
-        {
-        }
+        Automatic = 10,
     }
 }

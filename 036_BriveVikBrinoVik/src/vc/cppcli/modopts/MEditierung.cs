@@ -329,8 +329,7 @@ namespace BriveVik.BrinoVik
   [Conditional("_DEBUG")]
   public static void DebugWriteLine(string information)
   {
-   bool writeDebugOutput = _writeDebugOutput;
-   if (writeDebugOutput)
+   if (_writeDebugOutput)
    {
     System.Diagnostics.Debug.WriteLine(information);
    }
@@ -420,26 +419,26 @@ namespace BriveVik.BrinoVik
 
   public string ToString(int nDigits)
   {
-   string text = m_sAid;
-   string text2;
-   if (text != null)
+   string sAid = m_sAid;
+   string unpaddedText;
+   if (sAid != null)
    {
-    text2 = text;
+    unpaddedText = sAid;
    }
    else
    {
     long lAid = m_lAid;
-    text2 = lAid.ToString();
+    unpaddedText = lAid.ToString();
    }
-   string text3 = text2;
+   string paddedText = unpaddedText;
    // Negative ids such as Empty (-1) are never padded. Text ids pass the check because their
    // m_lAid holds the long.MaxValue marker. Example: 42 with 5 digits gives "00042".
-   if (text3.Length < nDigits && m_lAid >= 0)
+   if (paddedText.Length < nDigits && m_lAid >= 0)
    {
-    text3 = text3.PadLeft(nDigits, '0');
+    paddedText = paddedText.PadLeft(nDigits, '0');
    }
    GC.KeepAlive(this);
-   return text3;
+   return paddedText;
   }
 
   public override string ToString()
@@ -465,10 +464,9 @@ namespace BriveVik.BrinoVik
   {
    if (o != null)
    {
-    Type type = typeof(MAreaID);
     // This is an exact type test. A subclass instance, null or any other type compares as greater,
     // so Equals is false for all of them.
-    if (o.GetType() == type)
+    if (o.GetType() == typeof(MAreaID))
     {
      MAreaID mAreaID = (MAreaID)o;
      // Parses the text form on the first comparison and caches the result in m_lAid, so comparing
@@ -514,17 +512,15 @@ namespace BriveVik.BrinoVik
   public override int GetHashCode()
   {
    long lAid = m_lAid;
-   long num;
    if (lAid == long.MaxValue)
    {
     // Parses on every call and caches nothing, unlike CompareTo.
-    long num2 = long.Parse(m_sAid);
-    int hashCode = num2.GetHashCode();
+    long parsedAid = long.Parse(m_sAid);
+    int hashCode = parsedAid.GetHashCode();
     GC.KeepAlive(this);
     return hashCode;
    }
-   num = lAid;
-   int hashCode2 = num.GetHashCode();
+   int hashCode2 = lAid.GetHashCode();
    GC.KeepAlive(this);
    return hashCode2;
   }
@@ -896,8 +892,7 @@ namespace BriveVik.BrinoVik.GeoStyles
   public MGeoDrawAreaStyle()
   {
    // The default resolution is 96 dpi in both directions.
-   SizeF deviceResolution = new SizeF(96f, 96f);
-   m_deviceResolution = deviceResolution;
+   m_deviceResolution = new SizeF(96f, 96f);
    GC.KeepAlive(this);
   }
 
