@@ -519,12 +519,10 @@ namespace BriveVik.Charts
         {
             switch (sa)
             {
-                // The default case returns the plural resource and the Plural case the singular
-                // one.
                 default:
-                    return Charts.BalkenPlur;
-                case SegmentNameArgs.Plural:
                     return Charts.BalkenSing;
+                case SegmentNameArgs.Plural:
+                    return Charts.BalkenPlur;
             }
         }
         #endregion
