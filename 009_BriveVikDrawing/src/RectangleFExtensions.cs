@@ -98,10 +98,8 @@ namespace BriveVik.Drawing
         /// Grows/shrinks the rect by adding f to its height and width. For 
         /// examples f = 0.1 -> 10% larger, f = -0.1 -> 10% smaller
         /// </summary>
-        public static void InflateFactor(this RectangleF src, float f)
+        public static void InflateFactor(ref this RectangleF src, float f)
         {
-            // RectangleF is a struct passed by value, so this inflates a local copy and the
-            // caller's rectangle is left unchanged.
             src.Inflate(src.Width*f, src.Height*f);
         }
 

@@ -209,6 +209,17 @@ namespace Easymap.Tests.Drawing
             Assert.InRange(bounds.Top, -1f, 1f);
         }
 
+        [Fact]
+        public void ARectangleInflatedByAFactorGrowsAroundItsCentre()
+        {
+            var rect = new RectangleF(0, 0, 10, 20);
+
+            rect.InflateFactor(0.1f);
+
+            Assert.True(rect.Width > 10f && rect.Height > 20f);
+            Assert.Equal(new PointF(5, 10), new PointF(rect.X + rect.Width / 2, rect.Y + rect.Height / 2));
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
