@@ -220,6 +220,20 @@ namespace Easymap.Tests.Drawing
             Assert.Equal(new PointF(5, 10), new PointF(rect.X + rect.Width / 2, rect.Y + rect.Height / 2));
         }
 
+        [Fact]
+        public void ARoundedRectangleGivenFromItsRightEdgeIsFilledToItsLeftEdge()
+        {
+            IBitmap bitmap = WinformsFactory.Default.CreateBitmap(120, 70);
+            using (IGraphics g = WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                g.Clear(Color.White);
+                BriveVik.Common.Graphics.SpecialForms.RoundedRect.Fill(g, new SolidBrush(Color.Red), 110, 10, 10, 60, 10);
+            }
+
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(15, 35).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(60, 35).ToArgb());
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;

@@ -83,13 +83,14 @@ namespace BriveVik.Common.Graphics.SpecialForms
                     Swap(ref x2, ref x1);
                 }
 
-                float A1 = 270, A2 = 180;
-                float A3 = 90, A4 = 0;
+                // x2 is the left and x1 the right edge here; the arcs go clockwise as above.
+                float A1 = 180, A2 = 270;
+                float A3 = 0, A4 = 90;
 
-                path.AddArc(x1 - 2 * v, y1, v * 2, 2 * v, A1, 90);
-                path.AddArc(x2, y1, v * 2, 2 * v, A2, 90);
-                path.AddArc(x2, y2 - 2 * v, v * 2, 2 * v, A3, 90);
-                path.AddArc(x1 - 2 * v, y2 - 2 * v, v * 2, 2 * v, A4, 90);
+                path.AddArc(x2, y1, v * 2, 2 * v, A1, 90);
+                path.AddArc(x1 - 2 * v, y1, v * 2, 2 * v, A2, 90);
+                path.AddArc(x1 - 2 * v, y2 - 2 * v, v * 2, 2 * v, A3, 90);
+                path.AddArc(x2, y2 - 2 * v, v * 2, 2 * v, A4, 90);
             }
             else
                 path.AddEllipse((float) x1, (float) y1, (float) (x2 - x1), (float) (y2 - y1));
