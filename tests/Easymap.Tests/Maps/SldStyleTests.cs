@@ -126,5 +126,18 @@ namespace Easymap.Tests.Maps
             Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), centre(100000));
             Assert.Equal(Color.White.ToArgb(), centre(10000));
         }
+
+        [Fact]
+        public void TheTextStylesVerticalAlignmentInRawModeHasItsOwnCaption()
+        {
+            var provider = (BriveVik.Maps.Layout.Styles.UI.IEditSurrogateProvider)System.Activator.CreateInstance(typeof(BriveVik.Maps.Layout.Styles.UI.IEditSurrogateProvider).Assembly
+                .GetType("BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.TextStyleTemplate"), true);
+            object surrogate = provider.GetEditSurrogate(new BriveVik.Maps.Layout.Styles.UI.EditSurrogateArgs(null));
+            surrogate.GetType().GetProperty("ShowFriendly").SetValue(surrogate, false);
+
+            var properties = System.ComponentModel.TypeDescriptor.GetProperties(surrogate);
+
+            Assert.Equal("Vertikale Ausrichtung", properties["VerticalAlignmentExpression"].DisplayName);
+        }
     }
 }

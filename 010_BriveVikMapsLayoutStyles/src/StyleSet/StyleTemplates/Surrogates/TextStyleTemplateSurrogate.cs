@@ -611,7 +611,7 @@ namespace BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.Surrogates
         }
 
         [BriveVik.Maps.Layout.Styles.UI.CommonProperties.CategoryDarstellung]
-        [BriveVik.Maps.Layout.Styles.UI.CommonProperties.PropertyHorizontalAlign(Condition = "ShowVerticalAlignmentExpression")]
+        [BriveVik.Maps.Layout.Styles.UI.CommonProperties.PropertyVerticalAlign(Condition = "ShowVerticalAlignmentExpression")]
         [System.ComponentModel.TypeConverter(typeof(BriveVik.Maps.Layout.Styles.StyleSet.StyleTemplates.ComponentModel.TypeConverters.StyleTemplateVerticalExpressionConverter))]
         public string VerticalAlignmentExpression
         {
