@@ -131,9 +131,8 @@ namespace BriveVik.Common.Graphics
 				b is BriveVik.Drawing.Drawing2D.PathGradientBrush ||
 				b is BriveVik.Common.Graphics.Brushes.RadialGradientBrush)
 			{
-				// Path gradient brushes are checked against GradientBrush, not the
-				// PathGradientBrush flag.
-				return (bt & BrushTypes.GradientBrush) == BrushTypes.GradientBrush;
+				BrushTypes flag = b is BriveVik.Drawing.Drawing2D.PathGradientBrush ? BrushTypes.PathGradientBrush : BrushTypes.GradientBrush;
+				return (bt & flag) == flag;
 			}
 			if (b is BriveVik.Drawing.SolidBrush)
 			{

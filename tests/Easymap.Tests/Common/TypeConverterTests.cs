@@ -42,6 +42,14 @@ namespace Easymap.Tests.Common
         }
 
         [Fact]
+        public void APathGradientBrushIsMatchedByThePathGradientFlag()
+        {
+            var brush = new BriveVik.Drawing.Drawing2D.PathGradientBrush(new[] { new BriveVik.Drawing.PointF(0, 0), new BriveVik.Drawing.PointF(10, 0), new BriveVik.Drawing.PointF(0, 10) });
+            Assert.True(BriveVik.Common.Graphics.BrushTypesHelper.Matches(brush, BriveVik.Common.Graphics.BrushTypes.PathGradientBrush));
+            Assert.False(BriveVik.Common.Graphics.BrushTypesHelper.Matches(brush, BriveVik.Common.Graphics.BrushTypes.GradientBrush));
+        }
+
+        [Fact]
         public void DegreeConverterCarriesSecondsThatRoundToSixty()
         {
             var converter = new DegreeFloatConverter();
