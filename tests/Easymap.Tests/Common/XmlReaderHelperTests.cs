@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Xml;
 using BriveVik.Common.Xml.Special;
 using BriveVik.Drawing;
@@ -63,6 +64,17 @@ namespace Easymap.Tests.Common
                 read.ReadXml(reader);
                 Assert.Equal(WrapMode.TileFlipX, ((LinearGradientBrush)read.Brush).WrapMode);
             }
+        }
+
+        [Fact]
+        public void AWrittenColourCollectionReadsBackWithItsAlpha()
+        {
+            var colours = new BriveVik.Common.Graphics.Collections.NotifyingColorCollection();
+            colours.Add(Color.FromArgb(128, 255, 0, 0));
+
+            var read = (BriveVik.Common.Graphics.Collections.NotifyingColorCollection)BriveVik.Common.Xml.LTXmlReaderHelper.CloneSerializableObject(colours);
+
+            Assert.Equal(new[] { Color.FromArgb(128, 255, 0, 0).ToArgb() }, read.ToArray().Select(c => c.ToArgb()));
         }
 
         [Fact]

@@ -36,8 +36,9 @@ namespace BriveVik.Common.Graphics.Collections
         {
             var c = (Color)this[i];
 
-            // Colors are stored as HTML color strings and read back with FromHtml.
-            string cstring = ColorTranslator.ToHtml(c);
+            // Named colors are stored by their HTML name, others as "#RRGGBB" or, when not opaque,
+            // "#AARRGGBB"; FromHtml reads either back.
+            string cstring = c.IsNamedColor || c.IsEmpty ? ColorTranslator.ToHtml(c) : ColorHelper.ConvertColorToString(c);
             StringElementSerializer ses = new StringElementSerializer();
             ses.String = cstring;
             LTWriter.Write(tag, ses, new LTXmlWriterHelper.WriteOptions { OmitTypeAttribute = true });
