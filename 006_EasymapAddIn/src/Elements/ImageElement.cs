@@ -58,7 +58,9 @@ namespace Easymap.AddIn.Elements
             {
                return;
             }
+            // Clearing the source also clears the image, so the new image is stored after it.
             Component.ImageSource = null;
+            Component.Img = value.FromGDI();
             Component.EmbedImage = true;
          }
       }
