@@ -149,10 +149,10 @@ namespace Easymap.AddIn.Common.Graphics
 				if (value == BrushTypeEnum.Hatch)
 					this.InternalBrush = this.CreateHatchBrush (solDrawing.Drawing2D.HatchStyle.BackwardDiagonal, this.Color1.FromGDI(), this.Color2.FromGDI());
 
-				// Here HatchWidth is read while the type is not yet WideHatchBrush, so that getter
-				// throws InvalidOperationException.
+				// A new wide hatch brush always starts with the backward diagonal style and the
+				// WideHatchBrush class's default width of 100.
 				if (value == BrushTypeEnum.WideHatchBrush)
-					this.InternalBrush = this.CreateWideHatchBrush (solDrawing.Drawing2D.HatchStyle.BackwardDiagonal, this.Color1.FromGDI(), this.Color2.FromGDI(), this.HatchWidth);
+					this.InternalBrush = this.CreateWideHatchBrush (solDrawing.Drawing2D.HatchStyle.BackwardDiagonal, this.Color1.FromGDI(), this.Color2.FromGDI(), 100);
 
 				// LinearGradientRectangle and LinearGradientMode throw unless the brush already
 				// has the linear gradient type.
