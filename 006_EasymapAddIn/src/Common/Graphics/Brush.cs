@@ -154,11 +154,11 @@ namespace Easymap.AddIn.Common.Graphics
 				if (value == BrushTypeEnum.WideHatchBrush)
 					this.InternalBrush = this.CreateWideHatchBrush (solDrawing.Drawing2D.HatchStyle.BackwardDiagonal, this.Color1.FromGDI(), this.Color2.FromGDI(), 100);
 
-				// LinearGradientRectangle and LinearGradientMode throw unless the brush already
-				// has the linear gradient type.
+				// A new linear gradient starts on the unit rectangle, as in the brush editor, with
+				// the mode last set on this brush.
 				if (value == BrushTypeEnum.LinearGradient)
-					this.InternalBrush = this.CreateLinearGradientBrush (((System.Drawing.RectangleF)this.LinearGradientRectangle).FromGDI(), this.Color1.FromGDI(), 
-						this.Color2.FromGDI(), this.LinearGradientMode);
+					this.InternalBrush = this.CreateLinearGradientBrush (new solDrawing.RectangleF (0, 0, 1, 1), this.Color1.FromGDI(), 
+						this.Color2.FromGDI(), this.m_LinearGradientMode);
 
 				// The event is raised even when the value is Unknown and the brush was not
 				// replaced.
@@ -364,7 +364,7 @@ namespace Easymap.AddIn.Common.Graphics
 			set
 			{
 				// The value is stored even when the brush is not a gradient, so a later change to
-				// LinearGradient could use it, but that path calls the getter first, which throws.
+				// LinearGradient uses it.
 				this.m_LinearGradientMode=value;
 				if (this.BrushType==BrushTypeEnum.LinearGradient) 
 				{
