@@ -54,21 +54,21 @@ namespace Easymap.AddIn.Common.Graphics
         #region IPen Members
 
         /// <summary>
-        /// These members act on m_Pen directly, not on InternalPen.
+        /// These members act on InternalPen, so they serve both the owned and the bound pen.
         /// </summary>
         public PenAlignment Alignment {
-            get { return (PenAlignment)m_Pen.Alignment; }
-            set { m_Pen.Alignment = (BriveVik.Drawing.Drawing2D.PenAlignment)value; }
+            get { return (PenAlignment)InternalPen.Alignment; }
+            set { InternalPen.Alignment = (BriveVik.Drawing.Drawing2D.PenAlignment)value; }
         }
 
         public string HTMLColor {
-            get { return BriveVik.Common.Graphics.ColorHelper.ConvertColorToString(m_Pen.Color); }
-            set { m_Pen.Color = BriveVik.Common.Graphics.ColorHelper.ConvertStringToColor(value); }
+            get { return BriveVik.Common.Graphics.ColorHelper.ConvertColorToString(InternalPen.Color); }
+            set { InternalPen.Color = BriveVik.Common.Graphics.ColorHelper.ConvertStringToColor(value); }
         }
 
         public int ARGBColor {
-            get { return m_Pen.Color.ToArgb(); }
-            set { m_Pen.Color = BriveVik.Drawing.Color.FromArgb(value); }
+            get { return InternalPen.Color.ToArgb(); }
+            set { InternalPen.Color = BriveVik.Drawing.Color.FromArgb(value); }
         }
 
         /// <summary>
@@ -76,65 +76,65 @@ namespace Easymap.AddIn.Common.Graphics
         /// touch the pen.
         /// </summary>
         public System.Drawing.Color Color {
-            get { return m_Pen.Color.ToGDI(); }
-            set { m_Pen.Color = value.FromGDI(); }
+            get { return InternalPen.Color.ToGDI(); }
+            set { InternalPen.Color = value.FromGDI(); }
         }
 
         public float[] CompoundArray {
-            get { return m_Pen.CompoundArray; }
-            set { m_Pen.CompoundArray = value; }
+            get { return InternalPen.CompoundArray; }
+            set { InternalPen.CompoundArray = value; }
         }
 
         public System.Drawing.Drawing2D.CustomLineCap CustomEndCap {
-            get { return m_Pen.CustomEndCap.ToGDI(); }
-            set { m_Pen.CustomEndCap = value.FromGDI(); }
+            get { return InternalPen.CustomEndCap.ToGDI(); }
+            set { InternalPen.CustomEndCap = value.FromGDI(); }
         }
 
         public System.Drawing.Drawing2D.CustomLineCap CustomStartCap {
-            get { return m_Pen.CustomStartCap.ToGDI(); }
-            set { m_Pen.CustomStartCap = value.FromGDI(); }
+            get { return InternalPen.CustomStartCap.ToGDI(); }
+            set { InternalPen.CustomStartCap = value.FromGDI(); }
         }
 
         public DashCap DashCap {
-            get { return (DashCap)m_Pen.DashCap; }
-            set { m_Pen.DashCap = (BriveVik.Drawing.Drawing2D.DashCap)value; }
+            get { return (DashCap)InternalPen.DashCap; }
+            set { InternalPen.DashCap = (BriveVik.Drawing.Drawing2D.DashCap)value; }
         }
 
         public float DashOffset {
-            get { return m_Pen.DashOffset; }
-            set { m_Pen.DashOffset = value; }
+            get { return InternalPen.DashOffset; }
+            set { InternalPen.DashOffset = value; }
         }
 
         public float[] DashPattern {
-            get { return m_Pen.DashPattern; }
-            set { m_Pen.DashPattern = value; }
+            get { return InternalPen.DashPattern; }
+            set { InternalPen.DashPattern = value; }
         }
 
         public DashStyle DashStyle {
-            get { return (DashStyle)m_Pen.DashStyle; }
-            set { m_Pen.DashStyle = (BriveVik.Drawing.Drawing2D.DashStyle)value; }
+            get { return (DashStyle)InternalPen.DashStyle; }
+            set { InternalPen.DashStyle = (BriveVik.Drawing.Drawing2D.DashStyle)value; }
         }
 
         public LineCap EndCap {
-            get { return (LineCap)m_Pen.EndCap; }
-            set { m_Pen.EndCap = (BriveVik.Drawing.Drawing2D.LineCap)value; }
+            get { return (LineCap)InternalPen.EndCap; }
+            set { InternalPen.EndCap = (BriveVik.Drawing.Drawing2D.LineCap)value; }
         }
 
         public LineJoin LineJoin {
-            get { return (LineJoin)m_Pen.LineJoin; }
-            set { m_Pen.LineJoin = (BriveVik.Drawing.Drawing2D.LineJoin)value; }
+            get { return (LineJoin)InternalPen.LineJoin; }
+            set { InternalPen.LineJoin = (BriveVik.Drawing.Drawing2D.LineJoin)value; }
         }
 
         public float MiterLimit {
-            get { return m_Pen.MiterLimit; }
-            set { m_Pen.MiterLimit = value; }
+            get { return InternalPen.MiterLimit; }
+            set { InternalPen.MiterLimit = value; }
         }
 
-        public PenType PenType { get { return (PenType)m_Pen.PenType; } }
+        public PenType PenType { get { return (PenType)InternalPen.PenType; } }
 
         public LineCap StartCap {
-            get { return (LineCap)m_Pen.StartCap; }
-            set { m_Pen.StartCap = (BriveVik.Drawing.Drawing2D.LineCap)value; }
+            get { return (LineCap)InternalPen.StartCap; }
+            set { InternalPen.StartCap = (BriveVik.Drawing.Drawing2D.LineCap)value; }
         }
 
         /// <summary>
@@ -142,13 +142,13 @@ namespace Easymap.AddIn.Common.Graphics
         /// matrix with the wrapper.
         /// </summary>
         public Matrix Transform {
-            get { return (Matrix)m_Pen.Transform; }
-            set { m_Pen.Transform = value; }
+            get { return (Matrix)InternalPen.Transform; }
+            set { InternalPen.Transform = value; }
         }
 
         public float Width {
-            get { return m_Pen.Width; }
-            set { m_Pen.Width = value; }
+            get { return InternalPen.Width; }
+            set { InternalPen.Width = value; }
         }
 
         #endregion IPen Members
