@@ -36,6 +36,17 @@ namespace Easymap.Tests.Common
         }
 
         [Fact]
+        public void AChangeWithUndoSetsTheNewValueAndAnUndoPutsTheOldOneBack()
+        {
+            int value = 1;
+            var undoManager = new BriveVik.Undo.UndoManager();
+            BriveVik.Undo.GenericUndoHelper.ChangePropertyWithUndo(v => value = v, value, 2, undoManager);
+            Assert.Equal(2, value);
+            undoManager.Undo();
+            Assert.Equal(1, value);
+        }
+
+        [Fact]
         public void AClickThatChangesNothingLeavesASavedDocumentUnmarked()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-undo-click");

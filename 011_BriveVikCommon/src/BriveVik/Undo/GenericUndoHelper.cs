@@ -10,8 +10,8 @@ namespace BriveVik.Undo
 			var undo = new Action(() => changeAction(oldValue));
 			var redo = new Action(() => changeAction(newValue));
 
-			// The undo is only recorded; changeAction is not run here, so the caller must already
-			// have set newValue.
+			// Set newValue, then record the undo.
+			changeAction(newValue);
 			undoManager?.AddUndoDirect(new GenericUndo(undo, redo));
 		}
 	}
