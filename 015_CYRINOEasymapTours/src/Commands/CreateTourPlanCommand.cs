@@ -70,7 +70,7 @@ namespace CYRINO.Easymap.Tours.Commands
 			if (result == System.Windows.Forms.DialogResult.OK)
 			{
 				planWorker.Settings = wizard.PlanSettings;
-				// Reset so tables are written only if the progress dialog itself ends with OK.
+				// Reset so tables are written only if the plan runs to completion (OK).
 				result = System.Windows.Forms.DialogResult.None;
 				if (executeArgs.AllowUI())
 				{
@@ -80,12 +80,13 @@ namespace CYRINO.Easymap.Tours.Commands
 				}
 				else
 				{
-					// Without UI there is no dialog result, so result stays None and no tables are
-					// written on this path.
+					// Without UI there is no dialog; a run that ends without error or cancellation
+					// counts as OK.
 					var simpleProgress = new SimpleProgress( args=>{} );
 					using( SimpleProgressOperation op = (SimpleProgressOperation) simpleProgress.BeginOperation( Properties.Resources.prg, new CancellationTokenSource() ))
 					{
 						await this.RunTourPlan( null, op, planWorker );
+						result = System.Windows.Forms.DialogResult.OK;
 					}
 				}
 
