@@ -111,6 +111,8 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 					}
 					m_filename = value;
 					m_tmpFilename = m_filename;
+					// A new file is read even if the previous one failed to load.
+					m_bImageNotFound = false;
 					// Runs before the TIFF is opened; if it throws, m_filename already holds the
 					// new name but the old Image is kept.
 					this.InitGeoref(m_filename);
@@ -190,7 +192,7 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 
 		private void InitGeoref(string filename)
 		{
-			// Once a load has failed, the file is not read again.
+			// Filename clears this flag before each new file, so a failed load does not block the next.
 			if (m_bImageNotFound)
 				return;
 			SearchPaths.ResourcePath = System.IO.Path.Combine(Application.StartupPath, @"resources\gdal");

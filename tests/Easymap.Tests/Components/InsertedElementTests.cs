@@ -339,6 +339,21 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AGeoTiffChosenAfterAFileThatFailedToLoadGetsItsOwnSystem()
+        {
+            Directory.CreateDirectory(Folder);
+            string tif = RedGeoTiff(Path.Combine(Folder, "red-after.tif"));
+            // A raster that GDAL reads (an ASCII grid, placed in Gauss-Krüger zone 3) but that is no image: it fails to load.
+            string grid = Path.Combine(Folder, "grid.asc");
+            File.WriteAllText(grid, "ncols 2\nnrows 2\nxllcorner 3500000\nyllcorner 5400000\ncellsize 100\n1 2\n3 4\n");
+            var image = new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff();
+            Assert.ThrowsAny<Exception>(() => image.Filename = grid);
+
+            image.Filename = tif;
+            Assert.Equal(new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff { Filename = tif }.CoordSystem, image.CoordSystem);
+        }
+
+        [Fact]
         public void AClickIntoASquareOfAnInsertedMapSelectsTheSquare()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
