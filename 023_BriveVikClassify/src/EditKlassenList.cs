@@ -268,10 +268,9 @@ namespace BriveVik.Classify
                     return value as IComparable;
 
                 double result = 0;
-                // The sum cell reads like "12,5 (30,0%)". The parse starts at " (", so the sort
-                // goes by the percentage part, not by the sum. A cell without " (" makes Substring
-                // throw.
-                LTConvert.TryToDouble(value.ToString().Substring(value.ToString().IndexOf(" (")), out result);
+                // The sum cell reads like "12,5 (30,0%)"; the sort goes by the sum before " (". A
+                // cell without " (" (total 0, placeholder) is parsed whole.
+                LTConvert.TryToDouble(value.ToString().Split(new[] { " (" }, StringSplitOptions.None)[0], out result);
                 return result;
             }
             else

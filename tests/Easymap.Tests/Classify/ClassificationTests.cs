@@ -78,6 +78,28 @@ namespace Easymap.Tests.Classify
         }
 
         [Fact]
+        public void SortingTheSumColumnGoesByTheSum()
+        {
+            using (var list = new EditKlassenList())
+            {
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var sumColumn = (System.Windows.Forms.DataGridViewColumn)typeof(EditKlassenList).GetField("ColumnSumme", flags).GetValue(list);
+                var sortCompare = typeof(EditKlassenList).GetMethod("dataGridView1_SortCompare", flags);
+                System.Func<object, object, int> compare = (a, b) =>
+                {
+                    var e = new System.Windows.Forms.DataGridViewSortCompareEventArgs(sumColumn, a, b, 1, 2);
+                    sortCompare.Invoke(list, new object[] { null, e });
+                    return e.SortResult;
+                };
+
+                // The cells as the list fills them: the sum with its share of the total, the sum alone when the total is 0,
+                // and the placeholder before that.
+                Assert.True(compare("20 (20,0%)", "80 (80,0%)") < 0);
+                Assert.Equal(0, compare("0", 0.0));
+            }
+        }
+
+        [Fact]
         public void CentringTheGradientOnTheOnlyClassKeepsItsColour()
         {
             var classification = new Klassifizierung();
