@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
+using BriveVik.Data.Common.Matching.MatchCalculator;
 using BriveVik.Data.Matching;
 using Size = System.Drawing.Size;
 using Xunit;
@@ -27,6 +29,26 @@ namespace Easymap.Tests.Data
 
             Assert.Equal(1, best);
             Assert.False(MatchingHelper.IsMatchableType(typeof(bool)));
+        }
+
+        // A target table without a primary key, matched without naming its key column, cannot be matched: the
+        // calculator hands on the error (shown as an invalid light), not a valid match of zero records (a red one),
+        // and a source row without a key value stays counted as empty.
+        [Fact]
+        public void AMatchThatCannotBeCalculatedIsReportedAsInvalid()
+        {
+            var source = new DataTable("Kunden");
+            source.Columns.Add("Plz", typeof(string));
+            source.Rows.Add("10115");
+            source.Rows.Add(DBNull.Value);
+            var target = new DataTable("Gebiete");
+            target.Columns.Add("ID", typeof(string));
+            target.Rows.Add("10115");
+
+            Assert.Equal(AmpelValues.Invalid, MatchCalculatorHelper.CalcAmpelValue(source, "Plz", target));
+            MatchResult mr = new MatchCalculator().GetMatchResult(new MatchCalculationArgs
+                { SourceTable = source, SourceKeyColumnName = "Plz", TargetTable = target, TargetKeyColumnName = "ID", QuickCalculation = true });
+            Assert.Equal(1, mr.EmptySourceRecordCount);
         }
 
         // A label text of a map layer edited under an English UI: the macros are shown translated and converted back

@@ -119,8 +119,7 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator
         }
 
         /// <summary>
-        /// Only the four matched and unmatched counts are copied; the Empty counts and the error
-        /// flag are not carried into the cached result.
+        /// All six counts and the error flag are carried into the cached result.
         /// </summary>
         private static MatchResultEx ToMatchResultEx(MatchResult mr, MatchCalculationArgs e)
         {
@@ -133,6 +132,9 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator
                 MatchedTargetRecordCount = mr.MatchedTargetRecordCount,
                 UnmatchedSourceRecordCount = mr.UnmatchedSourceRecordCount,
                 UnmatchedTargetRecordCount = mr.UnmatchedTargetRecordCount,
+                EmptySourceRecordCount = mr.EmptySourceRecordCount,
+                EmptyTargetRecordCount = mr.EmptyTargetRecordCount,
+                InError = mr.InError,
 
                 SourceDataSourceInvCnt = DataSourceChangedChecker.GetInvalidationCount(e.SourceTable),
                 TargetDataSourceInvCnt = DataSourceChangedChecker.GetInvalidationCount(e.TargetTable),

@@ -24,7 +24,7 @@ namespace BriveVik.Data.Common.Matching.MatchCalculator
         /// </summary>
         public AmpelValues Ampel => this.CalcAmpelValues();
 
-        public bool InError { get; private set; } = false;
+        public bool InError { get; internal set; } = false;
 
         /// <summary>
         /// The shared error instance has all counts at zero and InError set to true.
