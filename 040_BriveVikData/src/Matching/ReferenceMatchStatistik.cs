@@ -102,9 +102,9 @@ namespace BriveVik.Data.Matching
             var result = CalMatchResult();
             if (result != null)
             {
-                // The label gets the ambiguous key count and the total row count, not the count of
-                // distinct keys: 3 rows A→1, A→2, B→1 give 1 and 3.
-                labelErgebnis.Text = String.Format(localizedTextXVonYNichtEindeutig.Value, result.doppelzuordnungen.Count, result.zuordnungenZeilen);
+                // The label gets the ambiguous key count and the count of distinct keys: 3 rows
+                // A→1, A→2, B→1 give 1 and 2.
+                labelErgebnis.Text = String.Format(localizedTextXVonYNichtEindeutig.Value, result.doppelzuordnungen.Count, result.fromValues.Count);
             }
         }
 

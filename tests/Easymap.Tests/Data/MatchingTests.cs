@@ -51,6 +51,21 @@ namespace Easymap.Tests.Data
             Assert.Equal(1, mr.EmptySourceRecordCount);
         }
 
+        // A key on several rows counts once: rows A→1, A→2, B→1 have one ambiguous key of the two keys A and B.
+        [Fact]
+        public void TheAmbiguousKeysAreShownOutOfTheDistinctKeys()
+        {
+            var table = new DataTable("Bausteine");
+            table.Columns.Add("Nr", typeof(string));
+            table.Columns.Add("Gebiet", typeof(string));
+            table.Rows.Add("A", "1");
+            table.Rows.Add("A", "2");
+            table.Rows.Add("B", "1");
+
+            using (var statistik = new ReferenceMatchStatistik { List = table.DefaultView, FromColumn = "Nr", ToColumn = "Gebiet" })
+                Assert.Equal("1 von 2 nicht eindeutig", statistik.Controls[0].Text);
+        }
+
         // A label text of a map layer edited under an English UI: the macros are shown translated and converted back
         // when stored, also in the "[X;X;]" form that an inserted map macro has (that one stayed "[Key;Key;]").
         [Fact]
