@@ -245,10 +245,10 @@ namespace BriveVik.Maps.Providers.Winforms
                 FireBrowseStart();
                 try
                 {
-                    // In synchronous mode the results are still only queued. They appear on later
-                    // timer ticks, because the finally block stops the timer right after this
-                    // call.
+                    // In synchronous mode the results are queued as well. They are drained here,
+                    // because the finally block stops the timer right after this call.
                     BrowseResultsThread(s);
+                    PollResultQueue();
                 }
                 finally
                 {

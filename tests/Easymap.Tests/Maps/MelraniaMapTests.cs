@@ -109,6 +109,30 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ASynchronousFillListsTheMelraniaMapOfTheFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-fill");
+            SquaresMap(folder);
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerConfigSystem = configSystem.GetValue(null);
+            try
+            {
+                using (var selector = new BriveVik.Maps.Providers.Winforms.MelraniaEbenenSelector2 { BrowseContextFactory = () => new BriveVik.Easymap.Controls.SqLiteBrowseContext() })
+                {
+                    // Fill without Async: the folder's map is in the tree when Fill returns.
+                    selector.Fill(folder, false);
+                    Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    Assert.Contains(all(selector.Nodes), n => (n.Tag as BriveVik.Maps.Providers.Browsing.BrowseResult)?.provider == "MELRANIA");
+                }
+            }
+            finally
+            {
+                configSystem.SetValue(null, formerConfigSystem);
+            }
+        }
+
+        [Fact]
         public void AMelraniaMapInTheChosenFolderIsOfferedForKartengrundlagenWechseln()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-melrania-mapchange");
