@@ -381,6 +381,31 @@ namespace Easymap.Tests.Components
             }
         }
 
+        // An insert-by-click mode on the document's view (as the layer command "Elemente durch Klick hinzufügen" starts it).
+        class ViewMouseModeManager : BriveVik.Easymap.Controls.MapViewHelper.InsertElementMouseMode.InsertElementMouseModeManager
+        {
+            public MapView View;
+            protected override MapView GetCurrentMapView() => View;
+        }
+
+        [Fact]
+        public void AnInsertByClickModeFindsTheMapUnderThePointer()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The view pixel of the map's centre.
+                var map = sheet.Childs.OfType<GeographicArea>().Single();
+                var bounds = map.ScaledLocation.Bounds;
+                var pixel = map.OuterCompositeTransform.TransformPoint(new BriveVik.Drawing.PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                Assert.Same(map, new ViewMouseModeManager { View = doc.ActivePage }.GetMapFromPoint(pixel));
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
         [Fact]
         public void AnInsertedBorderLegendListsTheBordersOfItsMap()
         {

@@ -37,12 +37,14 @@ namespace BriveVik.Easymap.Controls.MapViewHelper.InsertElementMouseMode {
 				// A map is not searched further; nested maps inside it are never returned.
 				yield break;
 			}
+			// The children are hit-tested in this container's coordinates; the arguments are then
+			// moved once into its child space for descending, and finally restores them even if
+			// enumeration stops early.
+			var childs = wcon.GetChildsAt(args);
+			args.Transform(wcon, WindowlessComponents.TransformMethod.ToChilds);
 			try {
-				foreach (var child in wcon.GetChildsAt(args)) {
+				foreach (var child in childs) {
 					if (child is WindowlessComponents.WindowlessContainer) {
-						// Arguments are moved into the container's space before descending;
-						// finally restores them even if enumeration stops early.
-						args.Transform(wcon, WindowlessComponents.TransformMethod.Direct);
 						foreach (var gaChild in EnumMapsAt(child as WindowlessComponents.WindowlessContainer, args)) {
 							yield return gaChild;
 						}
