@@ -55,6 +55,23 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ALayerSwitchedToItsFirstElementsCountsEachAreaOnce()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-first-elements.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}},
+ {""type"":""Feature"",""properties"":{""KEY"":""B""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[9,48],[10,48],[10,50],[9,50],[9,48]]]}}]}");
+
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            var areas = (BriveVik.Maps.Providers.SHP.Layer.ShpLogicalLayer)map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            Assert.Equal(2u, areas.Elements.Count);
+            // The areas already indexed (and read) are not indexed again when only the first elements are to be listed.
+            areas.LayerElementsRange = LayerElementsRanges.FirstLayerElements;
+            Assert.Equal(2u, areas.Elements.Count);
+        }
+
+        [Fact]
         public void AColumnWithRepeatedOrMissingValuesIsNotOfferedAsKeyColumn()
         {
             string path = Path.Combine(Path.GetTempPath(), "easymap-test-keycolumns.geojson");

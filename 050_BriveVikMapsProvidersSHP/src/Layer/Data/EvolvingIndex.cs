@@ -370,9 +370,9 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
             {
                 OgrLayer.ForEachCachedFeature( _featureInfo =>
                 {
-                    // Appends without a duplicate check. A cached FID that is already indexed gets
-                    // a second index slot.
-                    this.InternalAppendEntry(_featureInfo.FID);
+                    // A FID that is already indexed keeps its index and is not appended again,
+                    // here and in the scan below.
+                    this.InternalAppendEntry(_featureInfo.FID, true);
                     return FeatureOperationResult.Success;
                 } );
 
@@ -381,7 +381,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
 
                 OgrLayer.ForEachFeature( RequiredFeatureInfos.Basic, _featureInfo =>
                 {
-                    this.InternalAppendEntry(_featureInfo.FID);
+                    this.InternalAppendEntry(_featureInfo.FID, true);
                     return _indexToFID.Count >= requiredFeatureCount
                         ? FeatureOperationResult.Cancel
                         : FeatureOperationResult.Success;
