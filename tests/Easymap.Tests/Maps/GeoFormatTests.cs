@@ -72,6 +72,21 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAreaOfALayerSwitchedToItsFirstElementsIsFoundByItsKey()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-first-elements-key.geojson");
+            File.WriteAllText(path, @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}");
+
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            var areas = (BriveVik.Maps.Providers.SHP.Layer.ShpLogicalLayer)map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            areas.LayerElementsRange = LayerElementsRanges.FirstLayerElements;
+            // Without a key column the FID is the key.
+            Assert.Equal(0u, areas.Elements[(object)0u].Index);
+        }
+
+        [Fact]
         public void AColumnWithRepeatedOrMissingValuesIsNotOfferedAsKeyColumn()
         {
             string path = Path.Combine(Path.GetTempPath(), "easymap-test-keycolumns.geojson");

@@ -181,8 +181,9 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         /// <returns></returns>
         public bool IsKeyStored(object key)
         {
-            // Throws if the key map has not been built yet, or if it has been released.
-            bool bFound = _keyToFid.TryGetValue(key, out var _);
+            // Looks the key up as KeyToFID does, without reading the layer; without a key column
+            // the FID is the key.
+            bool bFound = !FeatureID.IsNullOrEmpty(KeyToFID(key, false));
             return bFound;
         }
 
