@@ -339,6 +339,21 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AGeoTiffChosenAfterAFileThatFailedToLoadGetsItsOwnSystem()
+        {
+            Directory.CreateDirectory(Folder);
+            string tif = RedGeoTiff(Path.Combine(Folder, "red-after.tif"));
+            // A raster that GDAL reads (an ASCII grid, placed in Gauss-Krüger zone 3) but that is no image: it fails to load.
+            string grid = Path.Combine(Folder, "grid.asc");
+            File.WriteAllText(grid, "ncols 2\nnrows 2\nxllcorner 3500000\nyllcorner 5400000\ncellsize 100\n1 2\n3 4\n");
+            var image = new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff();
+            Assert.ThrowsAny<Exception>(() => image.Filename = grid);
+
+            image.Filename = tif;
+            Assert.Equal(new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff { Filename = tif }.CoordSystem, image.CoordSystem);
+        }
+
+        [Fact]
         public void AClickIntoASquareOfAnInsertedMapSelectsTheSquare()
         {
             EMDocument doc = DocumentWithMap(out Paper sheet);
@@ -359,6 +374,31 @@ namespace Easymap.Tests.Components
                 typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(host, new object[] { click });
                 var square = ((IWindowlessHost)host).SelectedObjects.OfType<MapObjectWrapper>().Single();
                 Assert.Same(squareB, square);
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        // An insert-by-click mode on the document's view (as the layer command "Elemente durch Klick hinzufügen" starts it).
+        class ViewMouseModeManager : BriveVik.Easymap.Controls.MapViewHelper.InsertElementMouseMode.InsertElementMouseModeManager
+        {
+            public MapView View;
+            protected override MapView GetCurrentMapView() => View;
+        }
+
+        [Fact]
+        public void AnInsertByClickModeFindsTheMapUnderThePointer()
+        {
+            EMDocument doc = DocumentWithMap(out Paper sheet);
+            try
+            {
+                // The view pixel of the map's centre.
+                var map = sheet.Childs.OfType<GeographicArea>().Single();
+                var bounds = map.ScaledLocation.Bounds;
+                var pixel = map.OuterCompositeTransform.TransformPoint(new BriveVik.Drawing.PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                Assert.Same(map, new ViewMouseModeManager { View = doc.ActivePage }.GetMapFromPoint(pixel));
             }
             finally
             {

@@ -181,8 +181,9 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
         /// <returns></returns>
         public bool IsKeyStored(object key)
         {
-            // Throws if the key map has not been built yet, or if it has been released.
-            bool bFound = _keyToFid.TryGetValue(key, out var _);
+            // Looks the key up as KeyToFID does, without reading the layer; without a key column
+            // the FID is the key.
+            bool bFound = !FeatureID.IsNullOrEmpty(KeyToFID(key, false));
             return bFound;
         }
 
@@ -370,9 +371,9 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
             {
                 OgrLayer.ForEachCachedFeature( _featureInfo =>
                 {
-                    // Appends without a duplicate check. A cached FID that is already indexed gets
-                    // a second index slot.
-                    this.InternalAppendEntry(_featureInfo.FID);
+                    // A FID that is already indexed keeps its index and is not appended again,
+                    // here and in the scan below.
+                    this.InternalAppendEntry(_featureInfo.FID, true);
                     return FeatureOperationResult.Success;
                 } );
 
@@ -381,7 +382,7 @@ namespace BriveVik.Maps.Providers.SHP.Layer.Data
 
                 OgrLayer.ForEachFeature( RequiredFeatureInfos.Basic, _featureInfo =>
                 {
-                    this.InternalAppendEntry(_featureInfo.FID);
+                    this.InternalAppendEntry(_featureInfo.FID, true);
                     return _indexToFID.Count >= requiredFeatureCount
                         ? FeatureOperationResult.Cancel
                         : FeatureOperationResult.Success;
