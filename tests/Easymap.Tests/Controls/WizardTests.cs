@@ -330,6 +330,27 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // In the settings grid, a character typed while a value's combo box has the focus picks the first entry whose
+        // text starts with it.
+        [Fact]
+        public void ACharacterTypedIntoTheSettingsGridsComboBoxPicksTheEntryStartingWithIt()
+        {
+            using (var panel = new BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals.EditPanel())
+            {
+                var red = new BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals.DropDownEntry { Text = "Rot" };
+                var blue = new BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals.DropDownEntry { Text = "Blau" };
+                panel.DropDownEntries.Add(red);
+                panel.DropDownEntries.Add(blue);
+                panel.SelectedEntry = red;
+                var combo = panel.Controls.Find("imageComboBox", true).Single();
+
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(combo, new object[] { new System.Windows.Forms.KeyPressEventArgs('B') });
+
+                Assert.Same(blue, panel.SelectedEntry);
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));

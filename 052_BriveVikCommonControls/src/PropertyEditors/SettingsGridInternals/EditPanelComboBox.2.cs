@@ -179,18 +179,17 @@ internal partial class EditPanelComboBox : TypeDescriptionComboBoxFlat2
     {
         base.OnKeyPress(e);
 
-        if (DropDownControl is not ListBox lb)
+        if (DataSource is not System.Collections.IEnumerable lb)
         {
             return;
         }
 
         // Matches the first item whose caption starts with the typed character, compared with the
-        // current culture and case-sensitively; only works when the drop-down is a ListBox.
+        // current culture and case-sensitively.
         var k = e.KeyChar.ToString() ?? "";
 
-        for (var i = 0; i < lb.Items.Count; i++)
+        foreach (var item in lb)
         {
-            var item = lb.Items[i];
             var td = Descriptor.GetTypeDescription(item);
             if (td is not null && td.Caption.StartsWith(k))
             {

@@ -160,13 +160,12 @@ namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals
             base.OnKeyPress(e);
             // Jumps to the first item whose caption starts with the typed character. The
             // comparison is case-sensitive, and only the last key counts.
-            if (!(DropDownControl is ListBox box)) return;
+            if (!(DataSource is System.Collections.IEnumerable box)) return;
 
             string s = e.KeyChar.ToString() ?? "";
 
-            for (int i = 0; i < box.Items.Count; i++)
+            foreach (object o in box)
             {
-                object o = box.Items[i];
                 TypeDescription td = Descriptor.GetTypeDescription(o, null, default, false);
                 if (td != null && td.Caption.StartsWith(s))
                 {

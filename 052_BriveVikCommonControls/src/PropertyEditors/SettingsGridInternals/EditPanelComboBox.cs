@@ -278,7 +278,7 @@ namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals
 		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
 			base.OnKeyPress(e);
-			ListBox list = DropDownControl as ListBox;
+			System.Collections.IEnumerable list = DataSource as System.Collections.IEnumerable;
 			if (list == null)
 			{
 				return;
@@ -286,9 +286,8 @@ namespace BriveVik.Common.Controls.PropertyEditors.SettingsGridInternals
 			// Typing a character selects the first item whose caption starts with it, using the
 			// current culture and case.
 			string keyChar = "" + e.KeyChar;
-			for (int i = 0; i < list.Items.Count; i++)
+			foreach (object item in list)
 			{
-				object item = list.Items[i];
 				TypeDescription typeDescription = this.Descriptor.GetTypeDescription(item, null, default(Drawing.Size), false);
 				if (typeDescription != null)
 				{
