@@ -138,12 +138,12 @@ namespace BriveVik.Common.Controls.Toolstrips
             }
             else
             {
-                // Each call halves the current left and right padding, so with a width other than
-                // 1 repeated calls keep shrinking them; for example, a left padding of 8 becomes
-                // 4, then 2. The vertical values split the border width, so a width of 6 gives 3
-                // above and 3 below.
-                padding = new Padding(item.Padding.Left / 2, borderWidth / 2, item.Padding.Right / 2, borderWidth / 2);
-                margin = new Padding(item.Padding.Left / 2, borderWidth / 2, item.Padding.Right / 2, borderWidth / 2);
+                // The item's left and right spacing (padding plus margin) is split evenly between
+                // padding and margin, so repeated calls keep it; for example, a left padding of 8
+                // and margin of 0 become 4 and 4, and stay so. The vertical values split the border
+                // width, so a width of 6 gives 3 above and 3 below.
+                padding = new Padding((item.Padding.Left + item.Margin.Left) / 2, borderWidth / 2, (item.Padding.Right + item.Margin.Right) / 2, borderWidth / 2);
+                margin = new Padding((item.Padding.Left + item.Margin.Left) / 2, borderWidth / 2, (item.Padding.Right + item.Margin.Right) / 2, borderWidth / 2);
             }
             // Margin is only rewritten when padding differs, so a margin changed elsewhere stays
             // as it is while padding matches.

@@ -351,6 +351,36 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // In finger mode a context menu sets its items' spacing each time it opens; opened again, the items keep the
+        // spacing they had the first time.
+        [Fact]
+        public void AContextMenuOpenedAgainInFingerModeKeepsItsItemsSpacing()
+        {
+            var input = BriveVik.Common.Controls.HighDPI.UIInputSettings.Instance;
+            input.CurrentUIInputMode = BriveVik.Common.Controls.HighDPI.UIInputModes.Finger;
+            try
+            {
+                using (var menu = new BriveVik.Common.Controls.Toolstrips.DefaultSizeContextMenuStrip())
+                {
+                    var item = new System.Windows.Forms.ToolStripMenuItem("Kopieren");
+                    menu.Items.Add(item);
+                    var opening = typeof(System.Windows.Forms.ToolStripDropDown).GetMethod("OnOpening", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                    opening.Invoke(menu, new object[] { new System.ComponentModel.CancelEventArgs() });
+                    var padding = item.Padding;
+                    var margin = item.Margin;
+
+                    opening.Invoke(menu, new object[] { new System.ComponentModel.CancelEventArgs() });
+
+                    Assert.Equal(padding, item.Padding);
+                    Assert.Equal(margin, item.Margin);
+                }
+            }
+            finally
+            {
+                input.CurrentUIInputMode = BriveVik.Common.Controls.HighDPI.UIInputModes.Mouse;
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));
