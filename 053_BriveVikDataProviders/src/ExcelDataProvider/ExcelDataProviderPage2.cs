@@ -233,8 +233,8 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
 			if (ParentWizard is ImportWizard)
 			{
 				((ImportWizard) ParentWizard).TargetCultureInfo = this.cmbCultures.SelectedItem as CultureInfo;
-				((ExcelDataProvider)Provider).CultureInfo = this.cmbCultures.SelectedItem as CultureInfo;
 			}
+			((ExcelDataProvider)Provider).CultureInfo = this.cmbCultures.SelectedItem as CultureInfo;
 		}
 		#endregion Control-Handling
 
