@@ -243,11 +243,11 @@ public class ExcelDataProviderPage2 : PageChooseTable
 	{
 		if (this.ParentWizard is ImportWizard importWizard)
 		{
-			// Without an import wizard as parent, a choice in the combo reaches neither the wizard
-			// nor the provider.
+			// Only an import wizard as parent takes the choice as its target culture; the provider
+			// takes it in any wizard.
 			importWizard.TargetCultureInfo = this.cmbCultures.SelectedItem as System.Globalization.CultureInfo;
-			((ExcelDataProvider)this.Provider).CultureInfo = this.cmbCultures.SelectedItem as System.Globalization.CultureInfo;
 		}
+		((ExcelDataProvider)this.Provider).CultureInfo = this.cmbCultures.SelectedItem as System.Globalization.CultureInfo;
 	}
 
 	private void cntSkipRows_ValueChanged(object sender, EventArgs? e)

@@ -84,5 +84,23 @@ namespace Easymap.Tests.Data
                 File.Delete(file);
             }
         }
+
+        // The table page of the older (OLE DB) Excel provider gives it the picked culture outside the import wizard too.
+        [Fact]
+        public void TheCulturePickedOnTheOlderExcelTablePageOutsideTheImportWizardIsTheProviders()
+        {
+            var provider = new BriveVik.Data.Providers.ExcelDataProvider_old.ExcelDataProvider();
+            using (var dialog = new BriveVik.Common.Controls.Wizard.WizardDialog())
+            {
+                var page = provider.PropertyPages[1];
+                dialog.AddPage(page);
+                var cultures = (System.Windows.Forms.ComboBox)page.Controls.Find("cmbCultures", true).Single();
+                var swiss = cultures.Items.Cast<System.Globalization.CultureInfo>().First(c => c.Name == "fr-CH");
+
+                cultures.SelectedItem = swiss;
+
+                Assert.Same(swiss, provider.CultureInfo);
+            }
+        }
     }
 }
