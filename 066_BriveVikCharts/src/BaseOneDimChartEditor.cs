@@ -287,7 +287,7 @@ public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, IContainerC
                 default:
                     m_editOption = value;
                     switch (Options & EditorOptions.NoDataTable) {
-                        case not EditorOptions.NoDataTable:
+                        case EditorOptions.NoDataTable:
                             panelRechteSeite.Visible = false;
                             AdaptPanelSizes();
 
@@ -296,7 +296,7 @@ public class BaseOneDimChartEditor : UserControl, IMultiChartEditor, IContainerC
                     }
 
                     switch (Options & EditorOptions.NoSettings) {
-                        case not EditorOptions.NoSettings:
+                        case EditorOptions.NoSettings:
                             panelOben.Visible = false;
                             panelSegmentdefinition.Visible = false;
                             AdaptPanelSizes();
