@@ -1183,6 +1183,7 @@ namespace BriveVik.Maps.VectorTiles.Graphics
                     IEnumerable<IVectorTileFeature> features = GetFilterPassed(filterForLayer, layer.VectorTileFeatures, filterArea, useParallelComputing);
                     foreach (IVectorTileFeature feature in features)
                     {
+                        context.SetFeature(feature);
                         PickResult possibleResult = new PickResult { Feature = feature, Layer = layer, MatchedStyle = layerStyle.ID, TileToOutputTransform = warpTransformation };
                         PolyPolygonF area = GetSensitiveArea(feature, warpTransformation, layerStyle, context, StyleGenerator?.SpritesManager, args.RenderContext.OutputScale);
                         if (area == null)

@@ -1,6 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BriveVik.Maps.Providers.OgcApi.Tiles;
+using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
+using BriveVik.Maps.VectorTiles.Graphics;
+using BriveVik.Maps.VectorTiles.IO;
+using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
 using BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Internal;
 using Mapbox.Vector.Tile;
 using ProtoBuf;
@@ -63,6 +68,34 @@ namespace Easymap.Tests.Maps
 
             Assert.Equal(0.5, m, 6);
             Assert.Equal(0.5, n, 6);
+        }
+
+        [Fact]
+        public void AClickBesideALineWhoseWidthComesFromItsPropertiesHitsTheLine()
+        {
+            // A road across the middle of the tile, 20 wide by its property "w"; the tile is drawn 256 by 256 and clicked 5 below the road.
+            var layer = new Tile.Layer { Name = "roads", Extent = 4096 };
+            layer.Keys.Add("w");
+            layer.Values.Add(new Tile.Value { IntValue = 20 });
+            var feature = new Tile.Feature { Id = 1, Type = Tile.GeomType.LineString };
+            feature.Tags.AddRange(new uint[] { 0, 0 });
+            feature.Geometry.AddRange(new uint[] { 9, 0, 4096, 10, 8192, 0 });
+            layer.Features.Add(feature);
+            var tile = new Tile();
+            tile.Layers.Add(layer);
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, tile);
+            var renderer = new Renderer
+            {
+                StyleGenerator = MapBoxStyleGenerator.FromJSONAsText("{\"version\":8,\"layers\":[{\"id\":\"roads\",\"type\":\"line\",\"source-layer\":\"roads\",\"paint\":{\"line-width\":[\"get\",\"w\"]}}]}"),
+                StyleTypeFilter = BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes.Line
+            };
+            var context = new RenderContext { ZoomLevel = new Zoom(10), Maßstab = 1, OutputScale = new BriveVik.Drawing.SizeF(1, 1) };
+            var args = new PickArgs(VectorTileReader.Read(stream), new BriveVik.Drawing.PointF(128, 133), new ImageCorners(new BriveVik.Drawing.RectangleF(0, 0, 256, 256)), context);
+
+            renderer.GetFeaturesAt(args);
+
+            Assert.Single(args.PickResults);
         }
     }
 }
