@@ -6,6 +6,7 @@ using BriveVik.Maps.Providers.OgcApi.Tiles.Provider;
 using BriveVik.Maps.VectorTiles.Graphics;
 using BriveVik.Maps.VectorTiles.IO;
 using BriveVik.Maps.VectorTiles.Styles.MapboxGL.JSONStyle;
+using BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON;
 using BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.Internal;
 using Mapbox.Vector.Tile;
 using ProtoBuf;
@@ -96,6 +97,17 @@ namespace Easymap.Tests.Maps
             renderer.GetFeaturesAt(args);
 
             Assert.Single(args.PickResults);
+        }
+
+        [Fact]
+        public void ALabelThatFallsBackFromTheLocalNameToTheNameShowsTheName()
+        {
+            IMapBoxStyleGenerator style = MapBoxStyleGenerator.FromJSONAsText("{\"version\":8,\"layers\":[{\"id\":\"places\",\"type\":\"symbol\",\"source-layer\":\"places\",\"layout\":{\"text-field\":[\"coalesce\",[\"get\",\"name:de\"],[\"get\",\"name\"]]}}]}");
+            var properties = new Dictionary<string, object> { { "name", "Roma" } };
+
+            string label = style.GetAllLayerStyles().Single().Layout.TextField.GetValue(new ParsingTileParameters(10, properties));
+
+            Assert.Equal("Roma", label);
         }
     }
 }

@@ -660,16 +660,18 @@ namespace BriveVik.Maps.VectorTiles.Styles.MapboxGL.Model.ParseJSON
         }
 
         /// <summary>
-        /// Returns the first operand that is a nonzero number; zero counts as missing, so
-        /// [coalesce, 0, 5] gives 5. Non-numeric text gives NaN and is skipped.
+        /// Returns the first operand that is a nonzero number or non-numeric text; zero counts as
+        /// missing, so [coalesce, 0, 5] gives 5, and so does empty text, which is what an absent
+        /// property gives, so [coalesce, [get, name:de], [get, name]] falls back to the name.
         /// </summary>
-        private static float Coalesce(List<object> objs, ParsingTileParameters parameters)
+        private static object Coalesce(List<object> objs, ParsingTileParameters parameters)
         {
             foreach (var item in objs.Skip(1))
             {
                 var i = item.ParseAsFloat(parameters);
-                // Zero and NaN both mean "keep looking".
+                // Zero and empty text (an absent property) mean "keep looking"; other text is the result.
                 if (i != 0 && !float.IsNaN(i)) return i;
+                if (float.IsNaN(i) && item.ParseTree(parameters) is string text && text.Length > 0) return text;
             }
 
             return 0;
