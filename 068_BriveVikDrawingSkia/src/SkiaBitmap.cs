@@ -63,25 +63,24 @@ namespace BriveVik.Drawing.Skia
         /// </summary>
         internal static SkiaBitmap FromStream(Stream stream, IMetafileExport metafileOutput)
         {
-            var bmp = SKBitmap.Decode(stream);
-            var skr = new SkiaBitmap(bmp, metafileOutput);
-            try
+            // The codec takes over the stream and closes it, so the bitmap is decoded through
+            // the same codec that then gives the encoded format.
+            using (var codec = SKCodec.Create(stream))
             {
-                // Any failure while detecting the format is swallowed. RawFormat then stays null,
-                // and Save(string) falls back to PNG.
-                if (stream.CanRead == true)
+                var bmp = SKBitmap.Decode(codec);
+                var skr = new SkiaBitmap(bmp, metafileOutput);
+                try
                 {
-                    using (var codec = SKCodec.Create(stream))
-                    {
-                        skr.RawFormat = codec.EncodedFormat.FromSkia();
-                    }
+                    // Any failure while detecting the format is swallowed. RawFormat then stays
+                    // null, and Save(string) falls back to PNG.
+                    skr.RawFormat = codec.EncodedFormat.FromSkia();
                 }
+                catch (Exception)
+                {
+                    // no-op
+                }
+                return skr;
             }
-            catch (Exception)
-            {
-                // no-op
-            }
-            return skr;
         }
 
         /// <summary>

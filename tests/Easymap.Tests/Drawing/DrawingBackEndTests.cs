@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using BriveVik.Drawing;
 using BriveVik.Drawing.Drawing2D;
 using BriveVik.Drawing.Optimization;
@@ -232,6 +233,22 @@ namespace Easymap.Tests.Drawing
 
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(15, 35).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(60, 35).ToArgb());
+        }
+
+        [Fact]
+        public void AJpegReadFromAStreamOnSkiaIsSavedAsJpegAgain()
+        {
+            IBitmap source = SkiaFactory.Default.CreateBitmap(20, 20);
+            var jpeg = new MemoryStream();
+            source.Save(jpeg, BriveVik.Drawing.Imaging.ImageFormat.Jpeg);
+            IBitmap bitmap = SkiaFactory.Default.CreateBitmap(new MemoryStream(jpeg.ToArray()));
+            string file = Path.Combine(Path.GetTempPath(), "skia-stream.jpg");
+
+            bitmap.Save(file);
+
+            byte[] saved = File.ReadAllBytes(file);
+            File.Delete(file);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { saved[0], saved[1] });
         }
 
         private static int InkHeight(IBitmap bitmap, int left)
