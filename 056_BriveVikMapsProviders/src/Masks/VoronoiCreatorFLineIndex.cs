@@ -136,11 +136,17 @@ namespace BriveVik.Maps.Providers.Masks
 					}
 				}
 			}
-			creator.Generate(clipBounds);
+			VoronoiCreatorFLine[] lines = creator.Generate(clipBounds);
 			creator.Dispose();
 			PolyPolygonF result = new PolyPolygonF();
 			PolylineFBuilder builder = new PolylineFBuilder(50);
 			builder.ForcePolygons = true;
+			// Only the Voronoi edges between an included and an excluded point bound the area.
+			foreach (VoronoiCreatorFLine line in lines)
+			{
+				if (!object.Equals(((TaggedPoint)line.StartPoint).Tag, ((TaggedPoint)line.EndPoint).Tag))
+					builder.Add(line.VoronoiLine);
+			}
 			builder.Concatenate();
 			foreach (PolylineF polyline in builder.Polylines)
 			{

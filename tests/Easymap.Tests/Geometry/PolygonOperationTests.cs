@@ -1,6 +1,7 @@
 using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using BriveVik.Maps.Providers.Masks;
 using Xunit;
 
 namespace Easymap.Tests.Geometry
@@ -47,6 +48,17 @@ namespace Easymap.Tests.Geometry
                 .Select(p => (IPointF)new TaggedPoint(p)));
 
             Assert.Equal(3, tree.getPointsInRect(new RectangleF(1, -1, 0.5f, 4)).Count());
+        }
+
+        // The Voronoi edges between the cells of the included points and that of the excluded one make the area's
+        // border, so it lies between them (the edges were never handed to the builder and the area was always empty).
+        [Fact]
+        public void AVoronoiLikeAreaSeparatesTheExcludedPointFromTheIncludedOnes()
+        {
+            PolyPolygonF area = VoronoiCreatorFLineIndex.GetVoronoiLikeArea(
+                new[] { new PointF(0, 0), new PointF(10, 0), new PointF(0, 10), new PointF(10, 10) }, new[] { new PointF(5, 5) });
+
+            Assert.NotEqual(area.Contains(new PointF(0, 0)), area.Contains(new PointF(5, 5)));
         }
     }
 }
