@@ -40,8 +40,8 @@ namespace BriveVik.Maps.Providers.Masks
 		}
 
 		/// <summary>
-		/// Copies only metadata when no reprojection is needed; Mask then stays null, which marks
-		/// it infinite.
+		/// Reprojects the other mask's polygons when both references are set and differ; otherwise
+		/// copies them as they are.
 		/// </summary>
 		public SimpleMask(IMask other, SpatialReference htNewProj)
 		{
@@ -56,6 +56,8 @@ namespace BriveVik.Maps.Providers.Masks
 				BriveVik.Projection.Projection projection = ProjectionCache.Instance.Get(other.ProjectionSettings, m_htProj);
 				m_mask = BriveVik.Maps.Providers.Geometry.GeometricFuncs.Project(other.Mask, projection);
 			}
+			else if (other.Mask != null)
+				m_mask = (PolyPolygonF)other.Mask.Clone();
 		}
 
 		/// <summary>

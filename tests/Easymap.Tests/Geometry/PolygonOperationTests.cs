@@ -2,6 +2,7 @@ using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
 using BriveVik.Maps.Providers.Masks;
+using BriveVik.Projection;
 using Xunit;
 
 namespace Easymap.Tests.Geometry
@@ -59,6 +60,18 @@ namespace Easymap.Tests.Geometry
                 new[] { new PointF(0, 0), new PointF(10, 0), new PointF(0, 10), new PointF(10, 10) }, new[] { new PointF(5, 5) });
 
             Assert.NotEqual(area.Contains(new PointF(0, 0)), area.Contains(new PointF(5, 5)));
+        }
+
+        // A mask copied into its own system keeps its polygons (they were not copied, and the copy was an infinite mask).
+        [Fact]
+        public void AMaskCopiedIntoTheSameSystemKeepsItsArea()
+        {
+            var mask = new SimpleMask(Square(8, 48, 1), SpatialReference.LatLonWGS84);
+
+            var copy = new SimpleMask(mask, SpatialReference.LatLonWGS84);
+
+            Assert.False(copy.IsInfinite);
+            Assert.Equal(1, copy.Mask.Area, 3);
         }
     }
 }
