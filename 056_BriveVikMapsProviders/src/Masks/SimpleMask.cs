@@ -41,7 +41,7 @@ namespace BriveVik.Maps.Providers.Masks
 
 		/// <summary>
 		/// Reprojects the other mask's polygons when both references are set and differ; otherwise
-		/// copies them as they are.
+		/// copies them as they are. An infinite mask stays infinite.
 		/// </summary>
 		public SimpleMask(IMask other, SpatialReference htNewProj)
 		{
@@ -51,7 +51,7 @@ namespace BriveVik.Maps.Providers.Masks
 			// Adds the suffix only once, however often a mask is reprojected.
 			if (m_description != null && !m_description.EndsWith(" umprojiziert"))
 				m_description += " umprojiziert";
-			if (other.ProjectionSettings != null && htNewProj != null && !ProjectionComparer.Instance.Equals(other.ProjectionSettings, htNewProj))
+			if (other.Mask != null && other.ProjectionSettings != null && htNewProj != null && !ProjectionComparer.Instance.Equals(other.ProjectionSettings, htNewProj))
 			{
 				BriveVik.Projection.Projection projection = ProjectionCache.Instance.Get(other.ProjectionSettings, m_htProj);
 				m_mask = BriveVik.Maps.Providers.Geometry.GeometricFuncs.Project(other.Mask, projection);

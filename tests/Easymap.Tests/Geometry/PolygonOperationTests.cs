@@ -73,5 +73,14 @@ namespace Easymap.Tests.Geometry
             Assert.False(copy.IsInfinite);
             Assert.Equal(1, copy.Mask.Area, 3);
         }
+
+        // An infinite mask (no polygons) copied into another system stays infinite (projecting its missing polygons threw).
+        [Fact]
+        public void AnInfiniteMaskCopiedIntoAnotherSystemStaysInfinite()
+        {
+            var mask = new SimpleMask { ProjectionSettings = SpatialReference.LatLonWGS84 };
+
+            Assert.True(new SimpleMask(mask, SpatialReference.GoogleMercator).IsInfinite);
+        }
     }
 }
