@@ -386,9 +386,9 @@ namespace BriveVik.Maps.Providers.Components
         {
             get
             {
-                // A layer without projection support counts as supporting projection; ProjectTo
-                // then does nothing.
-                return InnerProjectionSupport?.SupportsProjecting ?? true;
+                // A missing layer, or one without projection support, cannot be projected;
+                // ProjectTo would do nothing for it.
+                return InnerProjectionSupport?.SupportsProjecting ?? false;
             }
         }
 

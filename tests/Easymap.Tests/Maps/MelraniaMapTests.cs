@@ -79,6 +79,18 @@ namespace Easymap.Tests.Maps
             return map;
         }
 
+        // A MELRANIA layer cannot be reprojected, so the component that holds it in the document does not claim it can
+        // (it did, and a projection asked of it did nothing).
+        [Fact]
+        public void AComponentHoldingAMelraniaLayerDoesNotClaimToProjectIt()
+        {
+            IPhysicalMap map = MelraniaFileFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=MELRANIA;DSN=" + SquaresMap(Path.Combine(Path.GetTempPath(), "easymap-test-melrania-wrapper")));
+            var holder = new BriveVik.Maps.Providers.Components.LogicalLayerComponentWrapper(map.PhysicalLayers.SelectMany(p => p.GetLogicalLayers(EnumerateLogicalLayerArgs.Default)).First());
+
+            Assert.False(((IGeoProjectionSupport)holder).SupportsProjecting);
+        }
+
         [Fact]
         public void AMelraniaMapIsListedAgainWhenItsFolderIsBrowsedASecondTime()
         {
