@@ -98,9 +98,9 @@ public partial class FeatureID : IComparable, IComparable<FeatureID>
     public static bool HasValidContent(FeatureID fid)
     {
         if (fid == null) throw new ArgumentNullException("fid");
-        // An empty ID counts as valid content.
+        // An empty ID has neither a numeric FID nor a key, so it has no valid content.
         if (fid.IsEmpty)
-            return true;
+            return false;
         return fid.m_ogrFidValue != long.MaxValue || !string.IsNullOrEmpty(fid.m_keyValue);
     }
 

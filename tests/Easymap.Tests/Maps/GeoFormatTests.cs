@@ -86,6 +86,13 @@ namespace Easymap.Tests.Maps
             Assert.Equal(0u, areas.Elements[(object)0u].Index);
         }
 
+        // The empty feature ID has neither a FID nor a key, so it is not taken for one with valid content (it was).
+        [Fact]
+        public void AnEmptyFeatureIdHasNoValidContent()
+        {
+            Assert.False(FeatureID.HasValidContent(FeatureID.Empty));
+        }
+
         [Fact]
         public void AColumnWithRepeatedOrMissingValuesIsNotOfferedAsKeyColumn()
         {
