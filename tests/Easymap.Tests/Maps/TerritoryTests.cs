@@ -2440,5 +2440,42 @@ namespace Easymap.Tests.Maps
             var attribute = (BriveVik.Common.PropertyGrid.LTPropertyResAttribute)type.GetProperty("DistriktgewichtungBeachten").GetCustomAttributes(typeof(BriveVik.Common.PropertyGrid.LTPropertyResAttribute), true).Single();
             Assert.Equal("Distriktgewichtung beachten", attribute.GetUserDisplayName(type));
         }
+
+        // Markierte Gebiete zuordnen with the symbols of a symbol analysis as the marking layer: the square under the marked
+        // symbol goes to the chosen district, with no error shown.
+        [Fact]
+        public void AssigningTheMarkedSymbolsOfASymbolAnalysisAssignsTheAreasUnderThem()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-assign-symbols");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var layer = doc.NodeManager.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(false).First(l => BriveVik.Maps.Aggregation.Common.BaseLayerComparer.Instance.Equals(l.LogicalLayer, bezirke.BaseLayer));
+                var table = Table(doc, folder, "Werte", "Gebiet;Umsatz\nA00;10\nA10;20");
+                var symbols = (BriveVik.Maps.Analysis.Layers.SymbolAnalysisLayer)AnalysisTests.InsertAnalysis<BriveVik.Maps.Analysis.Mapbased.Symbolanalyse>(doc, layer, table).AnalyseLayer;
+                var map = doc.ActivePage.MapContainer;
+                map.SelectionTarget = symbols;
+                map.SelectRange(new[] { (BriveVik.WindowlessComponents.WindowlessComponent)symbols.GetVChild("A00") });
+                Assert.Equal("Sued", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
+
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.GeneralCommands.CommandAssignSelectedAreas"), doc);
+                Set(command, "Destination", bezirke);
+                Set(command, "WindowlessHostControl", map);
+                Set(command, "DestinationKey", "Nord");
+                int errors = 0;
+                System.EventHandler count = (s, e) => errors++;
+                BriveVik.Common.Logging.TraceHelper.TracingError += count;
+                try
+                {
+                    System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, doc.Form).Wait();
+                }
+                finally
+                {
+                    BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+                }
+                Assert.Equal(0, errors);
+                Assert.Equal("Nord", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
+                Assert.Equal("Sued", bezirke.Reference.BelongsTo("A10").Cast<object>().Single());
+            }, onMap: true);
+        }
     }
 }

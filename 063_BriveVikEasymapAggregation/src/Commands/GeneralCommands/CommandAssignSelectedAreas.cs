@@ -168,7 +168,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 				// selected keys are matched directly. If it sits on the destination structure
 				// itself, the selected keys are first mapped to their base keys. Otherwise the
 				// match is spatial, through the selection's mask.
-				if (BaseLayerComparer.Instance.Equals(gl.LogicalLayer, this.Destination.BaseLayer))
+				if (BaseLayerComparer.Instance.Equals(logLayerSrc, this.Destination.BaseLayer))
 				{
 					// In diesem Fall gehen wir einfach davon aus, dass die (Basis-)Keysmenge als DestinationKey gesetzt werden soll...
 					// unabhängig davon ob dies jetzt bereits auch schon vorher dort enthalten ist.
@@ -181,7 +181,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.GeneralCommands
 						AddZuordnung, 
 						Document);
 				}
-				else if (BaseLayerComparer.Instance.Equals(gl.LogicalLayer, this.Destination))
+				else if (BaseLayerComparer.Instance.Equals(logLayerSrc, this.Destination))
 				{
 					IEnumerable<Object> basekeys = AssignmentHelper.GetBaseKeysFor(this.Destination.DualReference, this.SourceKeys);
 					// In diesem Fall gehen wir einfach davon aus, dass die (Basis-)Keys als DestinationKey gesetzt werden soll...
