@@ -2477,5 +2477,21 @@ namespace Easymap.Tests.Maps
                 Assert.Equal("Sued", bezirke.Reference.BelongsTo("A10").Cast<object>().Single());
             }, onMap: true);
         }
+
+        // A district of a level with a level above it shows in Eigenschaften the district above it holds it, under the
+        // upper level's name.
+        [Fact]
+        public void ADistrictsPropertiesShowTheDistrictOfTheLevelAboveThatHoldsIt()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-member"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard => { wizard.FinishButton.PerformClick(); return true; });
+                var above = (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Über Bezirke");
+                object nord = bezirke.Elements["Nord"];
+                var membership = System.ComponentModel.TypeDescriptor.GetProperties(nord).Cast<System.ComponentModel.PropertyDescriptor>().Single(p => p.Name == above.Name);
+                Assert.Equal(above.Reference.BelongsTo("Nord").Cast<object>().Single(), membership.GetValue(nord));
+            });
+        }
     }
 }

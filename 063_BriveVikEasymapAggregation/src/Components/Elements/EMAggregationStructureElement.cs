@@ -20,8 +20,10 @@ namespace BriveVik.Easymap.Aggregation.Components.Elements
 		static EMAggregationStructureElement()
 		{
 			// The base element type is registered with the property spec provider once per type,
-			// before any instance is described.
+			// before any instance is described; this type adds the membership in each dependent
+			// structure.
 			LtPropertySpecTypeDescriptionProvider.Register(typeof(AggregationStructureElement));
+			EMAggregationStructureElementPropertyDescriptionProvider.Register(typeof(EMAggregationStructureElement));
 		}
 		public EMAggregationStructureElement():base()
 		{
