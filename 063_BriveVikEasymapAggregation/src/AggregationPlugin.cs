@@ -204,14 +204,15 @@ namespace BriveVik.Easymap.Aggregation
                 return;
             }
 
-            // Without a document or its state the toggle is hidden; Visible is never set back to
-            // true here, so a hidden command stays hidden.
+            // Without a document or its state the toggle is hidden; a document with state shows it
+            // again.
             if (docData == null || e.Document == null)
 			{
 				command.Visible = false;
 				return;
 			}
 
+			command.Visible = true;
 			command.Checked = docData.IsDistriktansichtOpen(); ;
 		}
 

@@ -2493,5 +2493,45 @@ namespace Easymap.Tests.Maps
                 Assert.Equal(above.Reference.BelongsTo("Nord").Cast<object>().Single(), membership.GetValue(nord));
             });
         }
+
+        // The Window menu of a document opened before the district plug-in (so without its state) leaves out the
+        // Gebietsplanung item; the Window menu of a document opened after it offers the item again.
+        [Fact]
+        public void TheWindowMenusGebietsplanungItemReturnsForADocumentWithThePluginsState()
+        {
+            var plugin = (BriveVik.Easymap.App.IEMPlugin)System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
+            var plugins = (BriveVik.Easymap.App.EMApplication.Current ?? BriveVik.Easymap.App.EMApplication.Create()).Plugins;
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            BriveVik.Easymap.App.Doc.EMDocument without = null, with = null;
+            try
+            {
+                without = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+                plugin.Initialize(plugins);
+                with = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+                BriveVik.Common.Deferrer.RunPendingActions();
+                string text = plugins.RegisteredCommands.Cast<BriveVik.Easymap.App.EMRegisteredCommand>().Single(c => c.Type == BriveVik.Easymap.App.EMRegisteredCommandType.CheckBox).Text;
+                System.Func<BriveVik.Easymap.App.Doc.EMDocument, bool> offered = d =>
+                {
+                    ((System.Windows.Forms.Form)d.Form).Show();
+                    var window = (System.Windows.Forms.ToolStripMenuItem)d.MainForm.MainMenuStrip.Items["mnuWindow"];
+                    window.ShowDropDown();
+                    bool any = window.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Any(i => i.Text == text && i.Available);
+                    window.HideDropDown();
+                    return any;
+                };
+                Assert.False(offered(without));
+                Assert.True(offered(with));
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                foreach (var d in new[] { without, with })
+                    if (d != null)
+                        BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
+                plugin.UnInitialize(plugins);
+            }
+        }
     }
 }
