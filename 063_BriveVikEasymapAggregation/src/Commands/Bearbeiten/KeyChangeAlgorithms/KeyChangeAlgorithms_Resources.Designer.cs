@@ -67,7 +67,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Bearbeiten.KeyChangeAlgorithms {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to West-East.
+        ///   Looks up a localized string similar to East-West.
         /// </summary>
         internal static string Directions_DirOstNachWest {
             get {
@@ -76,7 +76,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Bearbeiten.KeyChangeAlgorithms {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to East-West.
+        ///   Looks up a localized string similar to South-North.
         /// </summary>
         internal static string Directions_DirSuedNachNord {
             get {
@@ -85,7 +85,7 @@ namespace BriveVik.Easymap.Aggregation.Commands.Bearbeiten.KeyChangeAlgorithms {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to South-North.
+        ///   Looks up a localized string similar to West-East.
         /// </summary>
         internal static string Directions_DirWestNachOst {
             get {
