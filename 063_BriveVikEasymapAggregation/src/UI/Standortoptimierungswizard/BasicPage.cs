@@ -40,7 +40,7 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
         }
 
         /// <summary>
-        /// After a successful Next, keeps advancing through the wizard's next pages, calling Next
+        /// After a successful Finish, keeps advancing through the wizard's next pages, calling Next
         /// on each, until no next page remains.
         /// </summary>
         protected override bool OnPageApply(WizardPage.ApplyReasons r)
@@ -57,9 +57,9 @@ namespace BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard
 
             OnExitPage();
 
-            // The next pages only: this page is the active one while its own Next runs (calling Next on it
-            // again came back here without end).
-            if (r == WizardPage.ApplyReasons.Next)
+            // The next pages only: this page is the active one while its own Finish runs (calling Next on it
+            // again would check and leave it twice). A plain Next goes on to one page, as the wizard moves.
+            if (r == WizardPage.ApplyReasons.PreferredNext)
                 while (ParentWizard.NextPage != null)
                 {
                     ParentWizard.ActivePage = ParentWizard.NextPage;
