@@ -2143,6 +2143,22 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void FertigStellenOnTheCountPageChecksAndLeavesItOnce()
+        {
+            OnCountPage("easymap-test-territory-finish", (wiz, grid) =>
+            {
+                // Fertig stellen with the proposed count, the Weitere Eigenschaften page still to come: the count page
+                // is asked to be left once, by Fertig stellen, not by a Weiter on it as well.
+                var countPage = wiz.ActivePage;
+                int asked = 0;
+                countPage.NextPressed += (s, e) => asked++;
+                countPage.FinishPressed += (s, e) => asked++;
+                wiz.FinishButton.PerformClick();
+                Assert.Equal(1, asked);
+            });
+        }
+
+        [Fact]
         public void ThePageThatAsksWhichToDropCountsTheMarkedDistricts()
         {
             OnCountPage("easymap-test-territory-marked", (wiz, grid) =>

@@ -81,16 +81,16 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
                     ((BasicPage)base.ParentWizard.Pages[i]).OnSkippedPage();
                 }
             }
-            // Stops when the wizard reports no next page; moving to the next page stays with the
-            // wizard, as this loop only calls Next and sets the active page.
+            // Stops when the wizard reports no next page; this page was checked and left above, so
+            // Next runs only on the pages after it.
             for (; ; )
             {
-                base.ParentWizard.ActivePage.Next();
                 if (base.ParentWizard.NextPage == null)
                 {
                     break;
                 }
                 base.ParentWizard.ActivePage = base.ParentWizard.NextPage;
+                base.ParentWizard.ActivePage.Next();
             }
         }
 
