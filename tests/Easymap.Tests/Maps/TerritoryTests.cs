@@ -1548,10 +1548,10 @@ namespace Easymap.Tests.Maps
             });
         }
 
-        // Gebietsplanung > Punkte ebene einfügen in a shown window: the level "Kunden" named on the first page, the Zuordnung
+        // Gebietsplanung > Punkte ebene einfügen in a shown window: the level named on the first page ("Kunden"), the Zuordnung
         // table chosen on Basisdaten, its KEY coupled to the squares with Koppeln... and OK, each page left with Weiter, the
         // page's map kept. Gives the Basisdaten page's key label.
-        static string PunkteEbeneEinfuegen(BriveVik.Easymap.App.Doc.EMDocument doc)
+        static string PunkteEbeneEinfuegen(BriveVik.Easymap.App.Doc.EMDocument doc, string caption = "Kunden")
         {
             using (var window = new System.Windows.Forms.Form())
             {
@@ -1572,7 +1572,7 @@ namespace Easymap.Tests.Maps
                     wizard.BeginInvoke((System.Action)(() =>
                     {
                         if (page == "PagePointStructureSettings")
-                            Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden";
+                            Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = caption;
                         else if (page == "PagePointStructureBasisdaten")
                         {
                             ((BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard).Single(c => c.Name == "cbTables")).SelectedItem = table;
@@ -1609,6 +1609,19 @@ namespace Easymap.Tests.Maps
                 // Its context menu offers Punkte ebene kopieren and Punktebenen basisdaten laden.
                 Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren);
                 Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneBasisdatenLaden);
+            });
+        }
+
+        [Fact]
+        public void APointLevelNamedWithANumberKeepsTheNameAsItsCaptionAndItsPluralWithoutTheNumber()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-caption"), (doc, bezirke) =>
+            {
+                // The plural the first page derives from the name, "Kunden", is the one the next page and the level use.
+                Assert.Equal("Schlüssel der Kunden:", PunkteEbeneEinfuegen(doc, "Kunden 2024"));
+                var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                Assert.Equal("Kunden 2024", kunden.Caption);
+                Assert.Equal("Kunden", kunden.GetEntityName(EntityNameArgs.Plural));
             });
         }
 

@@ -63,6 +63,10 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 			public string NameColumnName { get; set; }
 			public string SingularEntityName { get; set; }
 			public string PluralEntityName { get; set; }
+			/// <summary>
+			/// Bezeichnung der Punktebene, oder null für <see cref="PluralEntityName"/>
+			/// </summary>
+			public string Caption { get; set; }
 			public IGeocoderComponent Geocoder { get; set; }
 			public GeographicArea CompatibleMap { get; set; }
 			internal BegrenzungDefinition BegrenzungDefinition { get; set; }
@@ -164,7 +168,7 @@ namespace BriveVik.Easymap.Aggregation.Factories.PointStructures
 			EMPointStructure st = new EMPointStructure();
 			st.Document = Document;
 			st.Name = Properties.PluralEntityName;
-			st.Caption = Properties.PluralEntityName;
+			st.Caption = Properties.Caption ?? Properties.PluralEntityName;
 			st.SetEntityName(EntityNameArgs.Singular, Properties.SingularEntityName);
 			st.SetEntityName(EntityNameArgs.Plural, Properties.PluralEntityName);
 			st.KeyColumnName = Properties.KeyColumnName;

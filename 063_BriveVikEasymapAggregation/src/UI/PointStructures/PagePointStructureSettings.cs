@@ -79,7 +79,7 @@ namespace BriveVik.Easymap.Aggregation.UI.PointStructures
 
       this.Properties.SingularEntityName = this.textBoxSingular.Text;
       this.Properties.PluralEntityName = this.textBoxPlural.Text;
-      this.Properties.PluralEntityName = this.textBoxCaption.Text;
+      this.Properties.Caption = this.textBoxCaption.Text;
     }
     
 		private void btnEditSingPlur_Click(object sender, EventArgs e)
