@@ -1626,6 +1626,28 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void FertigStellenOnThePointLevelWizardsLastPageChecksAndLeavesItOnce()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-finish"), (doc, bezirke) =>
+            {
+                // The point level's wizard as Punkte ebene einfügen shows it, Fertig stellen on its last page (the maps
+                // to insert into): the page is asked to be left once, by Fertig stellen, not by a Weiter on it as well.
+                var factory = new BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory { Document = doc };
+                int asked = 0;
+                factory.WizardDialogDisplayed += (s, e) => e.WizardDialog.Shown += (s2, e2) =>
+                {
+                    var last = e.WizardDialog.Pages[e.WizardDialog.PageCount - 1];
+                    e.WizardDialog.ActivePage = last;
+                    last.NextPressed += (s3, e3) => asked++;
+                    last.FinishPressed += (s3, e3) => asked++;
+                    e.WizardDialog.FinishButton.PerformClick();
+                };
+                Assert.True(factory.ShowAskPropertiesUI(null, BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory.ShowAskPropertiesUIModes.FullWizard));
+                Assert.Equal(1, asked);
+            });
+        }
+
+        [Fact]
         public void ADocumentWithAPointLevelIsSavedAndOpensWithTheLevelAndItsPoints()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-save");

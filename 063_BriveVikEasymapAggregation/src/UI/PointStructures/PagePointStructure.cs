@@ -95,16 +95,16 @@ namespace BriveVik.Easymap.Aggregation.UI.PointStructures
 
 			this.OnExitPage();
 
-			// Finish from an earlier page steps ActivePage through every remaining page. The loop
-			// stops only when NextPage becomes null.
+			// Finish from an earlier page steps ActivePage through every remaining page; this page was
+			// checked and left above. The loop stops only when NextPage becomes null.
 			while (true)
 			{
-				this.ParentWizard.ActivePage.Next();
-
 				if (this.ParentWizard.NextPage == null)
 					break;
 
 				this.ParentWizard.ActivePage = this.ParentWizard.NextPage;
+
+				this.ParentWizard.ActivePage.Next();
 			}
 		}
 
