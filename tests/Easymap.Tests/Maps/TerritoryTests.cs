@@ -749,6 +749,42 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void FertigStellenOnTheFirstPageOfDistriktstandorteHinzufuegenChecksAndLeavesItOnce()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-locations-finish"), (doc, bezirke) =>
+            {
+                // "Distriktstandorte hinzufügen" on the level from a shown window, Fertig stellen on its wizard's first
+                // page: the page is asked to be left once, by Fertig stellen, not by a Weiter on it as well.
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                int asked = -1;
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                        if (wizard == null)
+                            return;
+                        timer.Stop();
+                        var first = wizard.ActivePage;
+                        asked = 0;
+                        first.NextPressed += (s2, e2) => asked++;
+                        first.FinishPressed += (s2, e2) => asked++;
+                        wizard.FinishButton.PerformClick();
+                    };
+                    timer.Start();
+                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(add, window);
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                        System.Windows.Forms.Application.DoEvents();
+                    timer.Stop();
+                }
+                Assert.Equal(1, asked);
+            });
+        }
+
+        [Fact]
         public void DistrictLabelsAndLocationSymbolsAreDrawnAtTheirSizeOnPaper()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-drawn");

@@ -131,14 +131,15 @@ namespace BriveVik.Easymap.Aggregation.UI.NewHierarchyWizard.Pages
 
       if (r == WizardPage.ApplyReasons.PreferredNext)
       {
-        // Steps through every remaining page by calling Next on each one until none is left.
+        // Steps through every remaining page by calling Next on each one until none is left; this
+        // page was checked and left above.
         while (true)
         {
-          ParentWizard.ActivePage.Next();
           if (ParentWizard.NextPage == null)
             break;
 
           ParentWizard.ActivePage = ParentWizard.NextPage;
+          ParentWizard.ActivePage.Next();
         }
       }
 
