@@ -405,8 +405,9 @@ namespace Easymap.Tests.Maps
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
         // With internalReference the level keeps its assignment in a table of its own, which the program may change; it
         // starts empty (the factory reads the assignment table only for an external one): tests assign what they need.
-        // With createViews the wizard's views come with it (the Basisdaten table of Quadrate in the main window).
-        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false, bool createViews = false)
+        // With createViews the wizard's views come with it (the Basisdaten table of Quadrate in the main window). With
+        // districtDataAccess "DirectUse" the level looks its districts' names up in the table Bezirke instead of copying them.
+        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false, bool createViews = false, string districtDataAccess = "CreateCopy")
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
@@ -438,7 +439,7 @@ namespace Easymap.Tests.Maps
             Set(level, "DistrictDataDataSource", districts);
             Set(level, "DistrictDataKeyColumn", "Bezirk");
             Set(level, "DistrictDataNameColumn", "Name");
-            Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), "CreateCopy"));
+            Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), districtDataAccess));
             Set(common, "CreateViews", createViews);
             object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
             Set(factory, "Document", doc);
@@ -595,7 +596,7 @@ namespace Easymap.Tests.Maps
         // A new hierarchy in a document with the plug-in's state, as AggregationPlugin gives it to every new document (the
         // test configuration loads no plug-ins), attached when the program is idle. The Deferrer's UI thread is played by
         // the test's thread; an earlier test may have touched it first on another.
-        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false, bool createViews = false)
+        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false, bool createViews = false, string districtDataAccess = "CreateCopy")
         {
             Directory.CreateDirectory(folder);
             BriveVik.Easymap.App.Doc.EMDocument doc = null;
@@ -611,7 +612,7 @@ namespace Easymap.Tests.Maps
                     BriveVik.Easymap.App.EMApplication.Current.Plugins.SetDocumentState("BriveVik.Easymap.Aggregation.AggregationPlugin", newDocument, (System.Xml.Serialization.IXmlSerializable)state);
                     Call(state, "Attach", newDocument);
                     BriveVik.Common.Deferrer.RunPendingActions();
-                }, internalReference, createViews);
+                }, internalReference, createViews, districtDataAccess);
                 test(doc, bezirke);
             }
             finally
@@ -782,6 +783,24 @@ namespace Easymap.Tests.Maps
                 }
                 Assert.Equal(1, asked);
             });
+        }
+
+        // The table Bezirke of a level that uses it directly for its districts' names.
+        static BriveVik.Easymap.App.DataManager.EMDataSource DirectlyUsedDistrictTable(BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            return doc.DataSources.OfType<BriveVik.Easymap.App.DataManager.EMDataSource>().Single(t => t.Caption == "Bezirke" && t.DataProvider is BriveVik.Data.Providers.TextDataProvider.TextDataProvider);
+        }
+
+        [Fact]
+        public void ADistrictRenamedOnALevelUsingItsDistrictTableDirectlyReadsItsNewName()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-direct-rename"), (doc, bezirke) =>
+            {
+                // Bezirke kept in the document, so it can be edited; Nord renamed, as its name in the property panel does.
+                DirectlyUsedDistrictTable(doc).PersistData = true;
+                bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name = "Nordost";
+                Assert.Equal("Nordost", bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name);
+            }, districtDataAccess: "DirectUse");
         }
 
         [Fact]

@@ -77,7 +77,7 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 			}
 			protected override void SetCalculatedValue(object row, object value)
 			{
-				object dbId = GetValue(row);
+				object dbId = GetCalculatedValue(row);
 				base.SetCalculatedValue(row, value);
 			}
 			protected override object  GetCalculatedValue(object component)
