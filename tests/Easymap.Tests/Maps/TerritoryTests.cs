@@ -804,6 +804,21 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ANewDistrictOfALevelUsingItsDistrictTableDirectlyGetsItsRowAndNameInThatTable()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-direct-new"), (doc, bezirke) =>
+            {
+                // Bezirke kept in the document, so it can be edited; a new district Ost, as Neuer Bezirk adds it.
+                var table = DirectlyUsedDistrictTable(doc);
+                table.PersistData = true;
+                Assert.True(((IDistrictDataProvider)bezirke.DistrictPropertyStore).AddDistrictData(new AutoDistrictProperties("Ost")));
+                string name = bezirke.DistrictPropertyStore.GetDistrictData("Ost").Name;
+                Assert.False(string.IsNullOrEmpty(name));
+                Assert.Contains("Ost:" + name, Enumerable.Range(0, table.Count).Select(i => table["Bezirk", i] + ":" + table["Name", i]));
+            }, districtDataAccess: "DirectUse");
+        }
+
+        [Fact]
         public void DistrictLabelsAndLocationSymbolsAreDrawnAtTheirSizeOnPaper()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-drawn");

@@ -88,7 +88,8 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 			private object GetValueByBaseLogic(object component)
 			{
 				// The base logic is forced to record mismatches in m_CurrentError, and the
-				// previous setting is restored even if it throws.
+				// previous setting is restored even if it throws. Restoring it resets this
+				// descriptor, which clears m_CurrentError, so the error is kept across it.
 				bool previousMismatchSetting = Column.SetErrorIfMismatch;
 				try
 				{
@@ -97,7 +98,9 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				}
 				finally
 				{
+					string error = m_CurrentError;
 					Column.SetErrorIfMismatch = previousMismatchSetting;
+					m_CurrentError = error;
 				}
 			}
 			private object GetValue(object component, bool bAllowAppend)
