@@ -819,6 +819,21 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ADistrictMissingFromTheLinkedDistrictTableItsLevelUsesDirectlyAddsNoRowsToItWhenRead()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-direct-linked"), (doc, bezirke) =>
+            {
+                // Bezirke linked to its file, so its key column cannot be written; Nord's key changed to West, which
+                // Bezirke does not have, then its name read again and again.
+                var table = DirectlyUsedDistrictTable(doc);
+                ((BriveVik.Maps.Aggregation.Elements.AggregationStructureElement)bezirke.Elements["Nord"]).Key = "West";
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal("? West", bezirke.DistrictPropertyStore.GetDistrictData("West").Name);
+                Assert.Equal(2, table.Count);
+            }, districtDataAccess: "DirectUse");
+        }
+
+        [Fact]
         public void DistrictLabelsAndLocationSymbolsAreDrawnAtTheirSizeOnPaper()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-drawn");

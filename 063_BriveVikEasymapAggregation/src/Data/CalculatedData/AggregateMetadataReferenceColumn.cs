@@ -157,12 +157,6 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				return false;
 			}
 			
-			// Neuen Datenbank-Eintrag erstellen
-			var newRow = ForeignDataSource.AddNew() as DataSourceRowBase;
-			if(newRow == null)
-			{
-				return false;
-			}
 			// Setzen der Werte
 			System.ComponentModel.ITypedList typedList = (System.ComponentModel.ITypedList)ForeignDataSource;
 			System.ComponentModel.PropertyDescriptorCollection pdc = typedList.GetItemProperties(null);
@@ -178,6 +172,12 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				return false;
 			}
 			
+			// Neuen Datenbank-Eintrag erstellen
+			var newRow = ForeignDataSource.AddNew() as DataSourceRowBase;
+			if(newRow == null)
+			{
+				return false;
+			}
 			ICancelAddNew ifCancel = ForeignDataSource as ICancelAddNew;
 			
 			try
