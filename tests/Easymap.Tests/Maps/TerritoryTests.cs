@@ -1733,6 +1733,29 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void APointLevelsNameEnteredOnTheFirstPageIsThereAgainAfterZurueck()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-back"), (doc, bezirke) =>
+            {
+                // The point level's wizard as Punkte ebene einfügen shows it: a name typed on the first page, Weiter,
+                // then Zurück to the first page.
+                var factory = new BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory { Document = doc };
+                string shown = null;
+                factory.WizardDialogDisplayed += (s, e) => e.WizardDialog.Shown += (s2, e2) =>
+                {
+                    var wizard = e.WizardDialog;
+                    Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden 2024";
+                    wizard.NextButton.PerformClick();
+                    ((System.Windows.Forms.Button)Descendants(wizard).Single(c => c.Name == "btnBack")).PerformClick();
+                    shown = Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text;
+                    wizard.AbbrechenButton.PerformClick();
+                };
+                factory.ShowAskPropertiesUI(null, BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory.ShowAskPropertiesUIModes.FullWizard);
+                Assert.Equal("Kunden 2024", shown);
+            });
+        }
+
+        [Fact]
         public void ADocumentWithAPointLevelIsSavedAndOpensWithTheLevelAndItsPoints()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-save");

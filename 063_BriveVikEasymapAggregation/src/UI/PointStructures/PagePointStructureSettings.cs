@@ -61,8 +61,8 @@ namespace BriveVik.Easymap.Aggregation.UI.PointStructures
 
       this.textBoxSingular.Text = this.Properties.SingularEntityName;
       this.textBoxPlural.Text = this.Properties.PluralEntityName;
-      // The caption starts out equal to the plural name.
-      this.textBoxCaption.Text = this.Properties.PluralEntityName;
+      // The caption starts out equal to the plural name, unless one was entered before.
+      this.textBoxCaption.Text = this.Properties.Caption ?? this.Properties.PluralEntityName;
 
       // Setting the text boxes above fires their TextChanged handlers, which mark the fields as
       // manual, so the flags are cleared afterwards.
