@@ -1442,31 +1442,6 @@ namespace Easymap.Tests.Maps
                     wiz.Show();
                     wiz.NextButton.PerformClick();
                     Assert.IsType<BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard.PageAskDatenKriterium>(wiz.ActivePage);
-                    wiz.Close();
-                }
-            }
-            finally
-            {
-                Close(folder, doc);
-            }
-        }
-
-        [Fact]
-        public void WeiterOnTheLocationOptimisationsFirstPageLeavesItsDataPageOpenWithItsFurtherOptions()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-locwizard-options");
-            Directory.CreateDirectory(folder);
-            BriveVik.Easymap.App.Doc.EMDocument doc = null;
-            try
-            {
-                var bezirke = NewHierarchy(folder, out doc);
-                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
-                add.ExecuteAsync().GetAwaiter().GetResult();
-                var standorte = doc.AggregationStructureManager.Strukturen.Single(st => st.BaseLayer == bezirke);
-                using (var wiz = new BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard.Standortoptimierungswizard { Document = doc, OptimizedStructure = (AggregationStructure)standorte, Optionen = new Standortoptimierungsoptionen() })
-                {
-                    wiz.Show();
-                    wiz.NextButton.PerformClick();
                     // Weiter only goes on to the data page: it is not left at once, its grid still shows the further options.
                     var grid = (BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid)Descendants(wiz.ActivePage).Single(c => c.Name == "commitablePropertyGridWeitereOptionen");
                     Assert.NotNull(grid.SelectedObject);
