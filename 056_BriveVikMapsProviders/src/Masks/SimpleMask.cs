@@ -40,8 +40,8 @@ namespace BriveVik.Maps.Providers.Masks
 		}
 
 		/// <summary>
-		/// Copies only metadata when no reprojection is needed; Mask then stays null, which marks
-		/// it infinite.
+		/// Reprojects the other mask's polygons when both references are set and differ; otherwise
+		/// copies them as they are. An infinite mask stays infinite.
 		/// </summary>
 		public SimpleMask(IMask other, SpatialReference htNewProj)
 		{
@@ -51,11 +51,13 @@ namespace BriveVik.Maps.Providers.Masks
 			// Adds the suffix only once, however often a mask is reprojected.
 			if (m_description != null && !m_description.EndsWith(" umprojiziert"))
 				m_description += " umprojiziert";
-			if (other.ProjectionSettings != null && htNewProj != null && !ProjectionComparer.Instance.Equals(other.ProjectionSettings, htNewProj))
+			if (other.Mask != null && other.ProjectionSettings != null && htNewProj != null && !ProjectionComparer.Instance.Equals(other.ProjectionSettings, htNewProj))
 			{
 				BriveVik.Projection.Projection projection = ProjectionCache.Instance.Get(other.ProjectionSettings, m_htProj);
 				m_mask = BriveVik.Maps.Providers.Geometry.GeometricFuncs.Project(other.Mask, projection);
 			}
+			else if (other.Mask != null)
+				m_mask = (PolyPolygonF)other.Mask.Clone();
 		}
 
 		/// <summary>

@@ -1,6 +1,8 @@
 using System.Linq;
 using BriveVik.Drawing;
 using BriveVik.Geometry;
+using BriveVik.Maps.Providers.Masks;
+using BriveVik.Projection;
 using Xunit;
 
 namespace Easymap.Tests.Geometry
@@ -47,6 +49,38 @@ namespace Easymap.Tests.Geometry
                 .Select(p => (IPointF)new TaggedPoint(p)));
 
             Assert.Equal(3, tree.getPointsInRect(new RectangleF(1, -1, 0.5f, 4)).Count());
+        }
+
+        // The Voronoi edges between the cells of the included points and that of the excluded one make the area's
+        // border, so it lies between them (the edges were never handed to the builder and the area was always empty).
+        [Fact]
+        public void AVoronoiLikeAreaSeparatesTheExcludedPointFromTheIncludedOnes()
+        {
+            PolyPolygonF area = VoronoiCreatorFLineIndex.GetVoronoiLikeArea(
+                new[] { new PointF(0, 0), new PointF(10, 0), new PointF(0, 10), new PointF(10, 10) }, new[] { new PointF(5, 5) });
+
+            Assert.NotEqual(area.Contains(new PointF(0, 0)), area.Contains(new PointF(5, 5)));
+        }
+
+        // A mask copied into its own system keeps its polygons (they were not copied, and the copy was an infinite mask).
+        [Fact]
+        public void AMaskCopiedIntoTheSameSystemKeepsItsArea()
+        {
+            var mask = new SimpleMask(Square(8, 48, 1), SpatialReference.LatLonWGS84);
+
+            var copy = new SimpleMask(mask, SpatialReference.LatLonWGS84);
+
+            Assert.False(copy.IsInfinite);
+            Assert.Equal(1, copy.Mask.Area, 3);
+        }
+
+        // An infinite mask (no polygons) copied into another system stays infinite (projecting its missing polygons threw).
+        [Fact]
+        public void AnInfiniteMaskCopiedIntoAnotherSystemStaysInfinite()
+        {
+            var mask = new SimpleMask { ProjectionSettings = SpatialReference.LatLonWGS84 };
+
+            Assert.True(new SimpleMask(mask, SpatialReference.GoogleMercator).IsInfinite);
         }
     }
 }

@@ -405,8 +405,9 @@ namespace Easymap.Tests.Maps
         // most areas as root) and its existing-assignment-table page: the lower row to "Sued", the others to "Nord".
         // With internalReference the level keeps its assignment in a table of its own, which the program may change; it
         // starts empty (the factory reads the assignment table only for an external one): tests assign what they need.
-        // With createViews the wizard's views come with it (the Basisdaten table of Quadrate in the main window).
-        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false, bool createViews = false)
+        // With createViews the wizard's views come with it (the Basisdaten table of Quadrate in the main window). With
+        // districtDataAccess "DirectUse" the level looks its districts' names up in the table Bezirke instead of copying them.
+        internal static BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent NewHierarchy(string folder, out BriveVik.Easymap.App.Doc.EMDocument doc, bool onMap = false, System.Action<BriveVik.Easymap.App.Doc.EMDocument> onNewDocument = null, bool internalReference = false, bool createViews = false, string districtDataAccess = "CreateCopy")
         {
             var program = typeof(BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent).Assembly;
             CreateSquares("Quadrate", 3, 3);
@@ -438,7 +439,7 @@ namespace Easymap.Tests.Maps
             Set(level, "DistrictDataDataSource", districts);
             Set(level, "DistrictDataKeyColumn", "Bezirk");
             Set(level, "DistrictDataNameColumn", "Name");
-            Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), "CreateCopy"));
+            Set(level, "ExternalPropertyStoreAccessMode", System.Enum.Parse(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateSelectedPropertyStoreCopyOps"), districtDataAccess));
             Set(common, "CreateViews", createViews);
             object factory = System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Factories.CreateFromStructureCreationInfoFactory"));
             Set(factory, "Document", doc);
@@ -595,7 +596,7 @@ namespace Easymap.Tests.Maps
         // A new hierarchy in a document with the plug-in's state, as AggregationPlugin gives it to every new document (the
         // test configuration loads no plug-ins), attached when the program is idle. The Deferrer's UI thread is played by
         // the test's thread; an earlier test may have touched it first on another.
-        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false, bool createViews = false)
+        static void WithPlugin(string folder, System.Action<BriveVik.Easymap.App.Doc.EMDocument, BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent> test, bool onMap = false, bool internalReference = false, bool createViews = false, string districtDataAccess = "CreateCopy")
         {
             Directory.CreateDirectory(folder);
             BriveVik.Easymap.App.Doc.EMDocument doc = null;
@@ -611,7 +612,7 @@ namespace Easymap.Tests.Maps
                     BriveVik.Easymap.App.EMApplication.Current.Plugins.SetDocumentState("BriveVik.Easymap.Aggregation.AggregationPlugin", newDocument, (System.Xml.Serialization.IXmlSerializable)state);
                     Call(state, "Attach", newDocument);
                     BriveVik.Common.Deferrer.RunPendingActions();
-                }, internalReference, createViews);
+                }, internalReference, createViews, districtDataAccess);
                 test(doc, bezirke);
             }
             finally
@@ -746,6 +747,90 @@ namespace Easymap.Tests.Maps
             var optimise = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(program.GetType("BriveVik.Easymap.Aggregation.Commands.CommandStandortoptimierung"), standorte, doc);
             Assert.True(optimise.ExecuteAsyncWithResult(null).GetAwaiter().GetResult());
             doc.Export(Path.Combine(folder, "page.png"), doc.ActivePage.MapContainer.Zeichenflaeche, 0, 96);
+        }
+
+        [Fact]
+        public void FertigStellenOnTheFirstPageOfDistriktstandorteHinzufuegenChecksAndLeavesItOnce()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-locations-finish"), (doc, bezirke) =>
+            {
+                // "Distriktstandorte hinzufügen" on the level from a shown window, Fertig stellen on its wizard's first
+                // page: the page is asked to be left once, by Fertig stellen, not by a Weiter on it as well.
+                var add = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.CommandDistriktstandorteHinzufuegen"), bezirke, doc);
+                int asked = -1;
+                using (var window = new System.Windows.Forms.Form())
+                {
+                    window.Show();
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var wizard = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal && f.Visible) as BriveVik.Common.Controls.Wizard.WizardDialog;
+                        if (wizard == null)
+                            return;
+                        timer.Stop();
+                        var first = wizard.ActivePage;
+                        asked = 0;
+                        first.NextPressed += (s2, e2) => asked++;
+                        first.FinishPressed += (s2, e2) => asked++;
+                        wizard.FinishButton.PerformClick();
+                    };
+                    timer.Start();
+                    System.Windows.Forms.WinformsCommandExtensions.BeginExecute(add, window);
+                    var wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (timer.Enabled && wait.ElapsedMilliseconds < 20000)
+                        System.Windows.Forms.Application.DoEvents();
+                    timer.Stop();
+                }
+                Assert.Equal(1, asked);
+            });
+        }
+
+        // The table Bezirke of a level that uses it directly for its districts' names.
+        static BriveVik.Easymap.App.DataManager.EMDataSource DirectlyUsedDistrictTable(BriveVik.Easymap.App.Doc.EMDocument doc)
+        {
+            return doc.DataSources.OfType<BriveVik.Easymap.App.DataManager.EMDataSource>().Single(t => t.Caption == "Bezirke" && t.DataProvider is BriveVik.Data.Providers.TextDataProvider.TextDataProvider);
+        }
+
+        [Fact]
+        public void ADistrictRenamedOnALevelUsingItsDistrictTableDirectlyReadsItsNewName()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-direct-rename"), (doc, bezirke) =>
+            {
+                // Bezirke kept in the document, so it can be edited; Nord renamed, as its name in the property panel does.
+                DirectlyUsedDistrictTable(doc).PersistData = true;
+                bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name = "Nordost";
+                Assert.Equal("Nordost", bezirke.DistrictPropertyStore.GetDistrictData("Nord").Name);
+            }, districtDataAccess: "DirectUse");
+        }
+
+        [Fact]
+        public void ANewDistrictOfALevelUsingItsDistrictTableDirectlyGetsItsRowAndNameInThatTable()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-direct-new"), (doc, bezirke) =>
+            {
+                // Bezirke kept in the document, so it can be edited; a new district Ost, as Neuer Bezirk adds it.
+                var table = DirectlyUsedDistrictTable(doc);
+                table.PersistData = true;
+                Assert.True(((IDistrictDataProvider)bezirke.DistrictPropertyStore).AddDistrictData(new AutoDistrictProperties("Ost")));
+                string name = bezirke.DistrictPropertyStore.GetDistrictData("Ost").Name;
+                Assert.False(string.IsNullOrEmpty(name));
+                Assert.Contains("Ost:" + name, Enumerable.Range(0, table.Count).Select(i => table["Bezirk", i] + ":" + table["Name", i]));
+            }, districtDataAccess: "DirectUse");
+        }
+
+        [Fact]
+        public void ADistrictMissingFromTheLinkedDistrictTableItsLevelUsesDirectlyAddsNoRowsToItWhenRead()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-direct-linked"), (doc, bezirke) =>
+            {
+                // Bezirke linked to its file, so its key column cannot be written; Nord's key changed to West, which
+                // Bezirke does not have, then its name read again and again.
+                var table = DirectlyUsedDistrictTable(doc);
+                ((BriveVik.Maps.Aggregation.Elements.AggregationStructureElement)bezirke.Elements["Nord"]).Key = "West";
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal("? West", bezirke.DistrictPropertyStore.GetDistrictData("West").Name);
+                Assert.Equal(2, table.Count);
+            }, districtDataAccess: "DirectUse");
         }
 
         [Fact]
@@ -1357,6 +1442,9 @@ namespace Easymap.Tests.Maps
                     wiz.Show();
                     wiz.NextButton.PerformClick();
                     Assert.IsType<BriveVik.Easymap.Aggregation.UI.Standortoptimierungswizard.PageAskDatenKriterium>(wiz.ActivePage);
+                    // Weiter only goes on to the data page: it is not left at once, its grid still shows the further options.
+                    var grid = (BriveVik.Common.Controls.PropertyEditors.CommitablePropertyGrid)Descendants(wiz.ActivePage).Single(c => c.Name == "commitablePropertyGridWeitereOptionen");
+                    Assert.NotNull(grid.SelectedObject);
                     wiz.Close();
                 }
             }
@@ -1520,10 +1608,10 @@ namespace Easymap.Tests.Maps
             });
         }
 
-        // Gebietsplanung > Punkte ebene einfügen in a shown window: the level "Kunden" named on the first page, the Zuordnung
+        // Gebietsplanung > Punkte ebene einfügen in a shown window: the level named on the first page ("Kunden"), the Zuordnung
         // table chosen on Basisdaten, its KEY coupled to the squares with Koppeln... and OK, each page left with Weiter, the
         // page's map kept. Gives the Basisdaten page's key label.
-        static string PunkteEbeneEinfuegen(BriveVik.Easymap.App.Doc.EMDocument doc)
+        static string PunkteEbeneEinfuegen(BriveVik.Easymap.App.Doc.EMDocument doc, string caption = "Kunden")
         {
             using (var window = new System.Windows.Forms.Form())
             {
@@ -1544,7 +1632,7 @@ namespace Easymap.Tests.Maps
                     wizard.BeginInvoke((System.Action)(() =>
                     {
                         if (page == "PagePointStructureSettings")
-                            Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden";
+                            Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = caption;
                         else if (page == "PagePointStructureBasisdaten")
                         {
                             ((BriveVik.Common.Controls.UIElements.TypeDescriptionComboBoxFlat)Descendants(wizard).Single(c => c.Name == "cbTables")).SelectedItem = table;
@@ -1581,6 +1669,64 @@ namespace Easymap.Tests.Maps
                 // Its context menu offers Punkte ebene kopieren and Punktebenen basisdaten laden.
                 Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneKopieren);
                 Assert.Contains(kunden.Commands.Cast<object>(), c => c is BriveVik.Easymap.Aggregation.Commands.PointStructures.CommandKundenebeneBasisdatenLaden);
+            });
+        }
+
+        [Fact]
+        public void APointLevelNamedWithANumberKeepsTheNameAsItsCaptionAndItsPluralWithoutTheNumber()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-caption"), (doc, bezirke) =>
+            {
+                // The plural the first page derives from the name, "Kunden", is the one the next page and the level use.
+                Assert.Equal("Schlüssel der Kunden:", PunkteEbeneEinfuegen(doc, "Kunden 2024"));
+                var kunden = doc.AggregationStructureManager.Items.Cast<object>().OfType<BriveVik.Easymap.Aggregation.Components.PointStructures.EMPointStructure>().Single();
+                Assert.Equal("Kunden 2024", kunden.Caption);
+                Assert.Equal("Kunden", kunden.GetEntityName(EntityNameArgs.Plural));
+            });
+        }
+
+        [Fact]
+        public void FertigStellenOnThePointLevelWizardsLastPageChecksAndLeavesItOnce()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-finish"), (doc, bezirke) =>
+            {
+                // The point level's wizard as Punkte ebene einfügen shows it, Fertig stellen on its last page (the maps
+                // to insert into): the page is asked to be left once, by Fertig stellen, not by a Weiter on it as well.
+                var factory = new BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory { Document = doc };
+                int asked = 0;
+                factory.WizardDialogDisplayed += (s, e) => e.WizardDialog.Shown += (s2, e2) =>
+                {
+                    var last = e.WizardDialog.Pages[e.WizardDialog.PageCount - 1];
+                    e.WizardDialog.ActivePage = last;
+                    last.NextPressed += (s3, e3) => asked++;
+                    last.FinishPressed += (s3, e3) => asked++;
+                    e.WizardDialog.FinishButton.PerformClick();
+                };
+                Assert.True(factory.ShowAskPropertiesUI(null, BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory.ShowAskPropertiesUIModes.FullWizard));
+                Assert.Equal(1, asked);
+            });
+        }
+
+        [Fact]
+        public void APointLevelsNameEnteredOnTheFirstPageIsThereAgainAfterZurueck()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-points-back"), (doc, bezirke) =>
+            {
+                // The point level's wizard as Punkte ebene einfügen shows it: a name typed on the first page, Weiter,
+                // then Zurück to the first page.
+                var factory = new BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory { Document = doc };
+                string shown = null;
+                factory.WizardDialogDisplayed += (s, e) => e.WizardDialog.Shown += (s2, e2) =>
+                {
+                    var wizard = e.WizardDialog;
+                    Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text = "Kunden 2024";
+                    wizard.NextButton.PerformClick();
+                    ((System.Windows.Forms.Button)Descendants(wizard).Single(c => c.Name == "btnBack")).PerformClick();
+                    shown = Descendants(wizard).Single(c => c.Name == "textBoxCaption").Text;
+                    wizard.AbbrechenButton.PerformClick();
+                };
+                factory.ShowAskPropertiesUI(null, BriveVik.Easymap.Aggregation.Factories.PointStructures.EMPointStructureFactory.ShowAskPropertiesUIModes.FullWizard);
+                Assert.Equal("Kunden 2024", shown);
             });
         }
 
@@ -2115,6 +2261,22 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void FertigStellenOnTheCountPageChecksAndLeavesItOnce()
+        {
+            OnCountPage("easymap-test-territory-finish", (wiz, grid) =>
+            {
+                // Fertig stellen with the proposed count, the Weitere Eigenschaften page still to come: the count page
+                // is asked to be left once, by Fertig stellen, not by a Weiter on it as well.
+                var countPage = wiz.ActivePage;
+                int asked = 0;
+                countPage.NextPressed += (s, e) => asked++;
+                countPage.FinishPressed += (s, e) => asked++;
+                wiz.FinishButton.PerformClick();
+                Assert.Equal(1, asked);
+            });
+        }
+
+        [Fact]
         public void ThePageThatAsksWhichToDropCountsTheMarkedDistricts()
         {
             OnCountPage("easymap-test-territory-marked", (wiz, grid) =>
@@ -2439,6 +2601,99 @@ namespace Easymap.Tests.Maps
             var type = typeof(BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PropertiesSurrogates);
             var attribute = (BriveVik.Common.PropertyGrid.LTPropertyResAttribute)type.GetProperty("DistriktgewichtungBeachten").GetCustomAttributes(typeof(BriveVik.Common.PropertyGrid.LTPropertyResAttribute), true).Single();
             Assert.Equal("Distriktgewichtung beachten", attribute.GetUserDisplayName(type));
+        }
+
+        // Markierte Gebiete zuordnen with the symbols of a symbol analysis as the marking layer: the square under the marked
+        // symbol goes to the chosen district, with no error shown.
+        [Fact]
+        public void AssigningTheMarkedSymbolsOfASymbolAnalysisAssignsTheAreasUnderThem()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-territory-assign-symbols");
+            WithPlugin(folder, (doc, bezirke) =>
+            {
+                var layer = doc.NodeManager.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(false).First(l => BriveVik.Maps.Aggregation.Common.BaseLayerComparer.Instance.Equals(l.LogicalLayer, bezirke.BaseLayer));
+                var table = Table(doc, folder, "Werte", "Gebiet;Umsatz\nA00;10\nA10;20");
+                var symbols = (BriveVik.Maps.Analysis.Layers.SymbolAnalysisLayer)AnalysisTests.InsertAnalysis<BriveVik.Maps.Analysis.Mapbased.Symbolanalyse>(doc, layer, table).AnalyseLayer;
+                var map = doc.ActivePage.MapContainer;
+                map.SelectionTarget = symbols;
+                map.SelectRange(new[] { (BriveVik.WindowlessComponents.WindowlessComponent)symbols.GetVChild("A00") });
+                Assert.Equal("Sued", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
+
+                var command = (BriveVik.Common.CommandSupport.Command)System.Activator.CreateInstance(bezirke.GetType().Assembly.GetType("BriveVik.Easymap.Aggregation.Commands.GeneralCommands.CommandAssignSelectedAreas"), doc);
+                Set(command, "Destination", bezirke);
+                Set(command, "WindowlessHostControl", map);
+                Set(command, "DestinationKey", "Nord");
+                int errors = 0;
+                System.EventHandler count = (s, e) => errors++;
+                BriveVik.Common.Logging.TraceHelper.TracingError += count;
+                try
+                {
+                    System.Windows.Forms.WinformsCommandExtensions.ExecuteAsync(command, doc.Form).Wait();
+                }
+                finally
+                {
+                    BriveVik.Common.Logging.TraceHelper.TracingError -= count;
+                }
+                Assert.Equal(0, errors);
+                Assert.Equal("Nord", bezirke.Reference.BelongsTo("A00").Cast<object>().Single());
+                Assert.Equal("Sued", bezirke.Reference.BelongsTo("A10").Cast<object>().Single());
+            }, onMap: true);
+        }
+
+        // A district of a level with a level above it shows in Eigenschaften the district above it holds it, under the
+        // upper level's name.
+        [Fact]
+        public void ADistrictsPropertiesShowTheDistrictOfTheLevelAboveThatHoldsIt()
+        {
+            WithPlugin(Path.Combine(Path.GetTempPath(), "easymap-test-territory-member"), (doc, bezirke) =>
+            {
+                ((System.Windows.Forms.Form)doc.Form).Show();
+                RunWizardFromWindow(bezirke, "CommandEbeneOberhalbEinfuegen", wizard => { wizard.FinishButton.PerformClick(); return true; });
+                var above = (BriveVik.Easymap.Aggregation.Components.EMAggregationStructureComponent)doc.AggregationStructureManager.Strukturen.Single(st => st.Caption == "Über Bezirke");
+                object nord = bezirke.Elements["Nord"];
+                var membership = System.ComponentModel.TypeDescriptor.GetProperties(nord).Cast<System.ComponentModel.PropertyDescriptor>().Single(p => p.Name == above.Name);
+                Assert.Equal(above.Reference.BelongsTo("Nord").Cast<object>().Single(), membership.GetValue(nord));
+            });
+        }
+
+        // The Window menu of a document opened before the district plug-in (so without its state) leaves out the
+        // Gebietsplanung item; the Window menu of a document opened after it offers the item again.
+        [Fact]
+        public void TheWindowMenusGebietsplanungItemReturnsForADocumentWithThePluginsState()
+        {
+            var plugin = (BriveVik.Easymap.App.IEMPlugin)System.Activator.CreateInstance(typeof(BriveVik.Easymap.Aggregation.UI.Aggregationsansicht).Assembly.GetType("BriveVik.Easymap.Aggregation.AggregationPlugin"), true);
+            var plugins = (BriveVik.Easymap.App.EMApplication.Current ?? BriveVik.Easymap.App.EMApplication.Create()).Plugins;
+            var uiThread = typeof(BriveVik.Common.Deferrer).GetField("nThreadID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object formerUiThread = uiThread.GetValue(null);
+            uiThread.SetValue(null, System.Threading.Thread.CurrentThread.ManagedThreadId);
+            BriveVik.Easymap.App.Doc.EMDocument without = null, with = null;
+            try
+            {
+                without = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+                plugin.Initialize(plugins);
+                with = CreateInNewForm(BriveVik.Easymap.App.Doc.EMDocumentFileMoniker.CreateEmpty(), true);
+                BriveVik.Common.Deferrer.RunPendingActions();
+                string text = plugins.RegisteredCommands.Cast<BriveVik.Easymap.App.EMRegisteredCommand>().Single(c => c.Type == BriveVik.Easymap.App.EMRegisteredCommandType.CheckBox).Text;
+                System.Func<BriveVik.Easymap.App.Doc.EMDocument, bool> offered = d =>
+                {
+                    ((System.Windows.Forms.Form)d.Form).Show();
+                    var window = (System.Windows.Forms.ToolStripMenuItem)d.MainForm.MainMenuStrip.Items["mnuWindow"];
+                    window.ShowDropDown();
+                    bool any = window.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Any(i => i.Text == text && i.Available);
+                    window.HideDropDown();
+                    return any;
+                };
+                Assert.False(offered(without));
+                Assert.True(offered(with));
+            }
+            finally
+            {
+                uiThread.SetValue(null, formerUiThread);
+                foreach (var d in new[] { without, with })
+                    if (d != null)
+                        BriveVik.Easymap.App.EMApplication.Current.CloseDocument(d, false);
+                plugin.UnInitialize(plugins);
+            }
         }
     }
 }

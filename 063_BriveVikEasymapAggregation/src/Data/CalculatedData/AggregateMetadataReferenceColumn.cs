@@ -77,7 +77,7 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 			}
 			protected override void SetCalculatedValue(object row, object value)
 			{
-				object dbId = GetValue(row);
+				object dbId = GetCalculatedValue(row);
 				base.SetCalculatedValue(row, value);
 			}
 			protected override object  GetCalculatedValue(object component)
@@ -88,7 +88,8 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 			private object GetValueByBaseLogic(object component)
 			{
 				// The base logic is forced to record mismatches in m_CurrentError, and the
-				// previous setting is restored even if it throws.
+				// previous setting is restored even if it throws. Restoring it resets this
+				// descriptor, which clears m_CurrentError, so the error is kept across it.
 				bool previousMismatchSetting = Column.SetErrorIfMismatch;
 				try
 				{
@@ -97,7 +98,9 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				}
 				finally
 				{
+					string error = m_CurrentError;
 					Column.SetErrorIfMismatch = previousMismatchSetting;
+					m_CurrentError = error;
 				}
 			}
 			private object GetValue(object component, bool bAllowAppend)
@@ -154,12 +157,6 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				return false;
 			}
 			
-			// Neuen Datenbank-Eintrag erstellen
-			var newRow = ForeignDataSource.AddNew() as DataSourceRowBase;
-			if(newRow == null)
-			{
-				return false;
-			}
 			// Setzen der Werte
 			System.ComponentModel.ITypedList typedList = (System.ComponentModel.ITypedList)ForeignDataSource;
 			System.ComponentModel.PropertyDescriptorCollection pdc = typedList.GetItemProperties(null);
@@ -175,6 +172,12 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 				return false;
 			}
 			
+			// Neuen Datenbank-Eintrag erstellen
+			var newRow = ForeignDataSource.AddNew() as DataSourceRowBase;
+			if(newRow == null)
+			{
+				return false;
+			}
 			ICancelAddNew ifCancel = ForeignDataSource as ICancelAddNew;
 			
 			try
