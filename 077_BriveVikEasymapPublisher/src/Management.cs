@@ -1728,13 +1728,20 @@ namespace BriveVik.Easymap.Publisher
 
                 TraceHelper.TraceWarning("Publish: Kartenmappen kopie (EMPX) wird gespeichert...");
 
-                // Save to temp empx as copy
+                // Save to temp empx as copy; the user's document gets its name and modified flag
+                // back also when the save fails.
                 var oldMod = originalDocument.Modified;
                 var oldFilename = originalDocument.Filename;
                 originalDocument.Filename = CurrentTempPath;
-                originalDocument.Save(SaveAs: false);
-                originalDocument.Filename = oldFilename;
-                originalDocument.Modified = oldMod;
+                try
+                {
+                    originalDocument.Save(SaveAs: false);
+                }
+                finally
+                {
+                    originalDocument.Filename = oldFilename;
+                    originalDocument.Modified = oldMod;
+                }
                 originalDocument?.MainForm?.StatusBar?.PreventRestore(null);
 
                 // The copy is opened from the temporary file, and all packaging changes are made

@@ -153,6 +153,34 @@ namespace Easymap.Tests.Programs
             }
         }
 
+        // Kartenmappe freigeben on a saved workbook whose copy for the package cannot be written (its package folder is
+        // gone): the workbook keeps its own name, so a later save writes it and not the package's copy.
+        [Fact]
+        public void AWorkbookWhoseCopyForPublishingFailsKeepsItsOwnName()
+        {
+            string folder = NewFolder();
+            EMDocument doc = NewDocument();
+            try
+            {
+                using (var management = new Management(doc))
+                {
+                    Maps.KopplungTests.SquaresAndTable(doc, Path.Combine(folder, "map"), out _);
+                    string file = Path.Combine(folder, "Filialen.empx");
+                    doc.Filename = file;
+                    Assert.True(doc.Save(false));
+                    management.CurrentPath = Path.Combine(folder, "package");
+                    management.CurrentTempPath = Path.Combine(management.CurrentPath, "copy.empx");
+                    Assert.ThrowsAny<Exception>(() => management.CreateDocumentCopy());
+                    Assert.Equal(file, doc.Filename);
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The server dialog's OK closes it only for an address that passes the check: under Mono the dialog's closing
         // is decided when the result is set, so an unchecked result closed it without a server. An address entered over
         // the selected saved server (pasted) stays in the box.
