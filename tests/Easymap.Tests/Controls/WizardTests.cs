@@ -381,6 +381,28 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // The symbol image dialog with a picture file chosen reads the file once; it read it again at each look at the
+        // image, each copy keeping the file open.
+        [Fact]
+        public void TheImageDialogReadsItsChosenPictureFileOnce()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".png");
+            using (var picture = new System.Drawing.Bitmap(4, 4))
+                picture.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            try
+            {
+                using (var dialog = new BriveVik.Common.Graphics.TransparentImage.UI.TransparentImageDlg())
+                {
+                    dialog.FileName = file;
+                    Assert.Same(dialog.CurrentImage, dialog.CurrentImage);
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));

@@ -217,6 +217,8 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 		}
 
 		private Image m_image = TransparentImage.DefaultImage.ToGDI();
+		// The file m_image was read from; null for an image given, pasted or the default one.
+		private string m_imageFileName;
 
 		public Image CurrentImage
 		{
@@ -232,16 +234,24 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 
 					return m_image;
 				}
+				// A real file is loaded once while its name stays; the image read before from
+				// another file is released when the new one replaces m_image.
+				if (FileName == m_imageFileName)
+					return m_image;
 				try
 				{
-					// A real file is loaded again on every read, and each load replaces m_image.
-					m_image = Image.FromFile(FileName);
+					var image = Image.FromFile(FileName);
+					if (m_imageFileName != null)
+						m_image.Dispose();
+					m_image = image;
+					m_imageFileName = FileName;
 					errorProvider1.SetError(this.textBoxFilename, "");
 				}
 				catch
 				{
 					// no picture
 					m_image = TransparentImage.DefaultImage.ToGDI();
+					m_imageFileName = null;
 					errorProvider1.SetError(this.textBoxFilename, Resources.InvalidImage);
 				}
 				return m_image;
@@ -251,6 +261,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 				// Only the in-memory image changes; if FileName names an existing file, the getter
 				// still returns that file's image.
 				m_image = value;
+				m_imageFileName = null;
 				DisplaySelectedImage();
 				AutoChooseColorizeMode();
 
@@ -352,6 +363,7 @@ namespace BriveVik.Common.Graphics.TransparentImage.UI
 				// selection run once below; the name box gets a time-stamped label that matches no
 				// file, so the getter keeps returning this image.
 				this.m_image=img;
+				this.m_imageFileName = null;
 				this.textBoxFilename.Text = string.Format(Resources.EingefuegtAusZwischenablage0, DateTime.Now.ToString ("dd.MM.yyyy, HH-mm-ss"));
 				checkBoxEmbedPicture.Checked = true;
 				// A pasted image has no file, so it must be embedded and the user may not untick
