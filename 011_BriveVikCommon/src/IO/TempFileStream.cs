@@ -8,7 +8,8 @@ namespace BriveVik.Common.IO
 {
 #nullable enable
   /// <summary>
-  /// File stream over a registered temp file that deletes the file when closed or disposed.
+  /// File stream over a registered temp file that deletes the file when closed or disposed, if
+  /// AutoDelete is set.
   /// </summary>
   public class TempFileStream : FileStream
   {
@@ -59,17 +60,19 @@ namespace BriveVik.Common.IO
     {
       closed = true;
       base.Close();
-      DeleteFile();
+      if (AutoDelete)
+        DeleteFile();
     }
 
     protected override void Dispose(bool disposing)
     {
       base.Dispose(disposing);
-      // Deletion runs regardless of AutoDelete. Errors are only traced.
+      // Deletion runs only with AutoDelete. Errors are only traced.
       if (!closed)
       {
         closed = true;
-        DeleteFile();
+        if (AutoDelete)
+          DeleteFile();
       }
     }
   }
