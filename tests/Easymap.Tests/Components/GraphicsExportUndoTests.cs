@@ -100,5 +100,17 @@ namespace Easymap.Tests.Components
                 Directory.Delete(folder, true);
             }
         }
+
+        // Export settings stored for SVG (a fixed 150 dpi) with 300 dpi and 2000 px, repaired as each showing of the format
+        // page repairs them: the height is halved once and stays so on the next repair.
+        [Fact]
+        public void StoredSvgSettingsWithAnotherResolutionAreRepairedOnlyOnce()
+        {
+            var settings = new BriveVik.Easymap.App.Export.Grafikexport.GrafikExportSettings { ImageFormat = new BriveVik.Export.ImageFormats.SVGImageFormat(BriveVik.Drawing.Winforms.WinformsFactory.Default), DPI = "300", Height = "2000" };
+            BriveVik.Easymap.App.Export.Grafikexport.GrafikExportSettingsExtensions.FixWrongResolutionSettings(settings);
+            BriveVik.Easymap.App.Export.Grafikexport.GrafikExportSettingsExtensions.FixWrongResolutionSettings(settings);
+            Assert.Equal("1000", settings.Height);
+            Assert.Equal("150", settings.DPI);
+        }
     }
 }

@@ -127,10 +127,11 @@ namespace BriveVik.Easymap.App.Export.Grafikexport
                 return;
 
             // Scales the height back to the fixed resolution, e.g. height 2000 at ratio 2.0
-            // becomes 1000. DPI itself is left unchanged, so a second call divides the height
-            // again.
+            // becomes 1000, and stores that resolution as DPI, so a second call leaves both as
+            // they are.
             height = (int)Math.Round(height / relativeResolution);
             grafikExportSettings.Height = height.ToString();
+            grafikExportSettings.DPI = ((int)Math.Round(formatWithFixedResolution.GetAvgFixedResolution())).ToString();
 
         }
     }
