@@ -403,6 +403,19 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // The layer choice page (Automatische Platzierung, Elemente ausrichten) with a component that shows no icon, added
+        // checked: it is checked and chosen.
+        [Fact]
+        public void AComponentWithoutAnIconAddedCheckedToTheLayerChoiceIsChosen()
+        {
+            using (var page = new BriveVik.Easymap.App.Dialogs.SelectWindowlessComponents.PageSelectWindowlessComponents())
+            {
+                var layer = new BriveVik.Common.ComponentModel.LTComponent { Caption = "Ebene" };
+                page.AddComponent(layer, true);
+                Assert.Same(layer, page.Selection.Single());
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));

@@ -74,6 +74,7 @@ namespace BriveVik.Easymap.App.Dialogs.SelectWindowlessComponents
 
             ListViewItem item = listView1.Items.Add(sCaption);
             item.Tag = c;
+            item.Checked = bCheck;
 
             if (c is IIconProvider)
             {
@@ -81,7 +82,6 @@ namespace BriveVik.Easymap.App.Dialogs.SelectWindowlessComponents
                 if(drawingImage != null)
                 {
                     item.ImageIndex = this.imageList1.Images.Count;
-                    item.Checked = bCheck;
 
                     this.imageList1.Images.Add(BriveVik.Drawing.Winforms.Extensions.ToGDI(drawingImage));
                 }
