@@ -10,22 +10,21 @@ using BriveVik.Common.Xml;
 namespace BriveVik.Easymap.App.DataManager
 {
 	/// <summary>
-	/// Stores one value per row, keyed by a hash of the row's key column values.
+	/// Stores one value per row, keyed by the row's key column values.
 	/// </summary>
 	public class RowDictionary : IXmlSerializable
 	{
-		protected Dictionary<int, object> values = new Dictionary<int, object>();
+		protected Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public RowDictionary()
 		{
 		}
 
 		/// <summary>
-		/// Key columns missing from the row's table are skipped. Values are concatenated without a
-		/// separator, so "1","23" and "12","3" both give "123"; distinct rows with equal hashes
-		/// share one entry.
+		/// Key columns missing from the row's table are skipped. Each value is preceded by its
+		/// length, so "1","23" and "12","3" give different keys.
 		/// </summary>
-		protected int CalculateHash(DataRow row, DataColumn[] keyColumns)
+		protected string CalculateKey(DataRow row, DataColumn[] keyColumns)
 		{
 			StringBuilder sb = new StringBuilder();
 
@@ -33,16 +32,17 @@ namespace BriveVik.Easymap.App.DataManager
 			{
 				if (row.Table.Columns.Contains(dc.ColumnName))
 				{
-					sb.Append(row[dc.ColumnName].ToString());
+					string text = row[dc.ColumnName].ToString();
+					sb.Append(text.Length).Append(':').Append(text);
 				}
 			}
 
-			return sb.ToString().GetHashCode();
+			return sb.ToString();
 		}
 
 		public void AddValue(DataRow row, DataColumn[] keyColumns, object value)
 		{
-			int key = CalculateHash(row, keyColumns);
+			string key = CalculateKey(row, keyColumns);
 			if (values.ContainsKey(key))
 			{
 				// A second value for the same key replaces the first.
@@ -56,7 +56,7 @@ namespace BriveVik.Easymap.App.DataManager
 
 		public object GetValue(DataRow row, DataColumn[] keyColumns)
 		{
-			int key = CalculateHash(row, keyColumns);
+			string key = CalculateKey(row, keyColumns);
 			if (values.ContainsKey(key))
 			{
 				return values[key];
@@ -88,9 +88,8 @@ namespace BriveVik.Easymap.App.DataManager
 			string valueStr = rh.GetAttribute("Value");
 			Type valueType = rh.GetAttribute("ValueType", typeof(string));
 
-			// Keys are written as hex by WriteXml, so they are parsed with base 16; a duplicate
-			// key in the XML makes Add throw.
-			int key = Convert.ToInt32(keyStr, 16);
+			// Keys are written as text by WriteXml; a duplicate key in the XML makes Add throw.
+			string key = keyStr;
 			// Values round-trip through ToString, so only types convertible back from their string
 			// form survive reading.
 			object value = Convert.ChangeType(valueStr, valueType);
@@ -104,10 +103,10 @@ namespace BriveVik.Easymap.App.DataManager
 		{
 			LTXmlWriterHelper wh = new LTXmlWriterHelper(writer);
 
-			foreach (KeyValuePair<int, object> pair in values)
+			foreach (KeyValuePair<string, object> pair in values)
 			{
 				wh.WriteStartElement("KeyValuePair");
-				wh.WriteAttributeString("Key", pair.Key.ToString("X"));
+				wh.WriteAttributeString("Key", pair.Key);
 				wh.WriteAttributeString("Value", pair.Value.ToString());
 				wh.WriteAttributeString("ValueType", pair.Value.GetType().FullName);
 

@@ -294,6 +294,23 @@ namespace Easymap.Tests.Data
             }
         }
 
+        // One value kept per row of a table keyed by two columns: the rows ("1", "23") and ("12", "3") keep their own values.
+        [Fact]
+        public void TwoRowsWhoseKeyValuesJoinToTheSameTextKeepTheirOwnValuesInARowDictionary()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Land");
+            table.Columns.Add("Nr");
+            var first = table.Rows.Add("1", "23");
+            var second = table.Rows.Add("12", "3");
+            var keys = new[] { table.Columns["Land"], table.Columns["Nr"] };
+            var values = new RowDictionary();
+            values.AddValue(first, keys, "Nord");
+            values.AddValue(second, keys, "Sued");
+            Assert.Equal("Nord", values.GetValue(first, keys));
+            Assert.Equal("Sued", values.GetValue(second, keys));
+        }
+
         // The dialog's Tabellen page: the table selected in its list, Kopieren, Einfügen.
         internal static void CopyAndPasteOnTheTablesPage(EMDocument doc, string caption)
         {
