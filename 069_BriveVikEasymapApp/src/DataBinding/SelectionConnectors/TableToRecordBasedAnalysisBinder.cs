@@ -168,14 +168,21 @@ namespace BriveVik.Easymap.App.DataBinding.SelectionConnectors {
         /// <returns></returns>
         private int GetOutermostRowIndex(ITypedList typedList, int RowIndex) {
             BriveVik.Data.Common.DataSource ds = typedList as BriveVik.Data.Common.DataSource;
-            // An empty or unwrapped source leaves the index unchanged. Only one wrapping level is
-            // translated here.
+            // An empty or unwrapped source leaves the index unchanged. Every level that
+            // GetInnermostRowIndex maps inward is mapped outward here, innermost first.
             if (ds == null || ds.Count == 0)
                 return RowIndex;
-            ITypedList it = ds.InnerDataSource as ITypedList;
-            if (it == null)
-                return RowIndex;
-            RowIndex = ds.GetOuterIndex(RowIndex);
+            Stack<DataSource> levels = new Stack<DataSource>();
+            while (ds != null) {
+                ITypedList it = ds.InnerDataSource as ITypedList;
+                if (it == null)
+                    break;
+                if (!ds.IsRootIdentity)
+                    levels.Push(ds);
+                ds = ds.IsRootIdentity ? null : it as DataSource;
+            }
+            while (levels.Count > 0)
+                RowIndex = levels.Pop().GetOuterIndex(RowIndex);
             return RowIndex;
         }
 
