@@ -444,6 +444,34 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AHaloChosenForATextStyleOnTheTextdarstellungenPageMarksThePageChanged()
+        {
+            // The page's grid shows the style's scale range, which is read only with scale based visibilities.
+            bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;
+            MelraniaLogicalLayer.UseScaleBasedVisibilities = true;
+            try
+            {
+                var texts = BuildMap("melrania-label-halo", true).OfType<MelraniaAreatextLayer>().Single();
+                using (var page = new BriveVik.Maps.Providers.MELRANIA.Winforms.PropertyPageEditors.TextdarstellungenEditor(texts))
+                {
+                    Func<System.Windows.Forms.Control, System.Collections.Generic.IEnumerable<System.Windows.Forms.Control>> all = null;
+                    all = c => new[] { c }.Concat(c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(all));
+                    object style = all(page).OfType<System.Windows.Forms.ListBox>().Single().Items[0];
+                    Assert.False(page.HasModifications());
+
+                    // The style's Art set to Kontur: the style has a halo and the page has a change to commit.
+                    style.GetType().GetProperty("Style").SetValue(style, BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObjects.MelraniaTextStyle.Halo);
+                    Assert.True(((MTextdarstellung)style.GetType().GetProperty("Textdarstellung").GetValue(style)).Halo);
+                    Assert.True(page.HasModifications());
+                }
+            }
+            finally
+            {
+                MelraniaLogicalLayer.UseScaleBasedVisibilities = scaleBased;
+            }
+        }
+
+        [Fact]
         public void BorderStylesAreListedUpTo8999AndDrawnOnlyFromTheirScale()
         {
             bool scaleBased = MelraniaLogicalLayer.UseScaleBasedVisibilities;

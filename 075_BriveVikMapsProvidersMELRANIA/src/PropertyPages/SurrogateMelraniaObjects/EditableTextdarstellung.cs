@@ -219,9 +219,9 @@ namespace BriveVik.Maps.Providers.MELRANIA.PropertyPages.SurrogateMelraniaObject
                         break;
 
                     default:
-                        RaisePropertyChanged(nameof(Style));
                         break;
                 }
+                RaisePropertyChanged(nameof(Style));
             }
         }
 
