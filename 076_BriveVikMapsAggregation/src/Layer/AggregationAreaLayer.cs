@@ -395,8 +395,8 @@ namespace BriveVik.Maps.Aggregation.Layer
                 // Wenige Gebiete im Verhältnis zum Grundlayer werden direkt gezeichnet
                 bool bDrawDirect = (this.RootLayer == null) 
                     || (this.Elements.Count < this.RootLayer.Elements.Count / 10);
-                // When areas may overlap, each area has to be filled on its own, so drawing
-                // through the root layer is switched off.
+                // When areas may overlap, a root area in several areas is filled through the root
+                // layer with a hatch of all their colours, so direct drawing is switched off.
                 bDrawDirect &= !this.OverlappingAreasPossible;
 
                 RectangleF rcDraw = this.ParentPlacement;
