@@ -131,6 +131,26 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AResultTablesColourOfAOneValueListHoldingNothingIsTheRestClasssColour()
+        {
+            var table = new DataTable("Werte");
+            table.Columns.Add("Wert", typeof(object));
+            table.Rows.Add(new object[] { new object[] { null } });
+            var source = new DataSource(table, true) { Name = "Werte" };
+            var analysis = new EinfacheFlaechenfarbung();
+            var classes = analysis.Klassifizierung;
+            classes.DataType = typeof(double);
+            classes.InsertKlasse(0, new Werteklasse(classes) { von = 0.0, bis = 50.0, farbe = new SolidBrush(Color.FromArgb(255, 0, 0)) });
+            classes.InsertKlasse(1, new Werteklasse(classes) { von = 50.0, bis = 1000.0, farbe = new SolidBrush(Color.FromArgb(0, 0, 255)) });
+            // The colour column as the result table adds it beside its value column.
+            var colour = new BriveVik.Maps.Analysis.Data.ResultTables.Columns.KlassifizierungColumn { KlassifizierteAnalyseImplementationProvider = analysis, DataColumnName = "Wert" };
+            source.Columns.Add(colour);
+
+            // Like an empty value, it falls into the rest class.
+            Assert.Same(classes.Restklasse.farbe, source[colour, 0]);
+        }
+
         // A new document and a folder for its files (in the temporary folder), both gone after the test.
         static void InANewDocument(string name, System.Action<BriveVik.Easymap.App.Doc.EMDocument, string> test)
         {

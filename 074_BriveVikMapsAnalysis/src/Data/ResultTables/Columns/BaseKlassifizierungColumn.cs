@@ -149,10 +149,10 @@ namespace BriveVik.Maps.Analysis.Data.ResultTables.Columns
 			var k = ai.GetKlassifizierung(EditedFeatureIndex);
 			// A single open class with no bounds accepts any value, so the type check is skipped.
 			bool bKlassenAreAllObjectType = k.Klassen.Count == 1 && k.GenerateOpenBounds && k[0].von == null && k[0].bis == null;
-			bool checkType = wert != null && !(wert is DBNull) && !bKlassenAreAllObjectType;
 			// A one-element array is unwrapped, e.g. {5.0} becomes 5.0; longer arrays stay arrays.
 			if ((wert is object[]) && (((object[]) wert).Length == 1))
 				wert = ((object[]) wert)[0];
+			bool checkType = wert != null && !(wert is DBNull) && !bKlassenAreAllObjectType;
 			// Values of a type the classification cannot take give DBNull instead of a wrong
 			// class.
 			if (checkType && !k.DataType.IsAssignableFrom(wert.GetType()))
