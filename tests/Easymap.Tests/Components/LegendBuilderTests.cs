@@ -40,5 +40,13 @@ namespace Easymap.Tests.Components
             var builder = new HistogrammBuilder { ForcedMaxBelegung = 0 };
             Assert.Equal(0, builder.CloneBySerialization().ForcedMaxBelegung);
         }
+
+        [Fact]
+        public void ASymbolSizeLegendShowingOneSizeForAllKeepsItInTheFile()
+        {
+            // "Einheitliche Größe" chosen for the symbol sizes, the legend written and read as the document does.
+            var legend = new BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased.MapBasedSymbolanalyseSizeLegend { UseScaledSizes = false, Location = new BriveVik.Drawing.Drawing2D.ParallelogramF(new BriveVik.Drawing.RectangleF(2, 2, 6, 4)) };
+            Assert.False(legend.CloneBySerialization().UseScaledSizes);
+        }
     }
 }

@@ -94,9 +94,6 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Mapbased
         public override void ReadXml(XmlReader reader)
         {
             new LTXmlReaderHelper(reader).ReadElements(base.ReadXml);
-            // After reading, scaled boxes are forced back on, so a stored
-            // UseScaledCombiBoxes="false" never takes effect for this legend.
-            SetUseScaledCombiBoxesCore(true);
         }
     }
 }

@@ -122,10 +122,6 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
 		public override void ReadXml(System.Xml.XmlReader reader)
 		{
 			new LTXmlReaderHelper(reader).ReadElements(base.ReadXml);
-
-			// This runs after the base read, so stored settings can never leave scaled combi boxes
-			// switched off.
-			SetUseScaledCombiBoxesCore(true);
 		}
 	}
 

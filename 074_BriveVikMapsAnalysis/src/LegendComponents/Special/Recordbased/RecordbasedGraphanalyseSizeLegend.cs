@@ -49,12 +49,11 @@ namespace BriveVik.Maps.Analysis.LegendComponents.Special.Recordbased
         }
 
         /// <summary>
-        /// Scaled sizes are forced on after reading, whatever the stored attribute says.
+        /// Scaled sizes are read as stored, and stay on where the attribute is missing.
         /// </summary>
         public override void ReadXml(System.Xml.XmlReader reader)
         {
             new LTXmlReaderHelper(reader).ReadElements(base.ReadXml);
-            SetUseScaledCombiBoxesCore(true);
         }
     }
 }
