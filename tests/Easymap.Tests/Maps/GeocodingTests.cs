@@ -216,6 +216,28 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void ACombinedGeocoderWithoutLatLonColumnsPlacesARecordOnTheAreaOfItsKey()
+        {
+            string map = Easymap.Tests.Controls.MapViewTests.MakeMap("combined-geocoder");
+            using (var host = new BriveVik.WindowlessComponents.Special.Special.PaperBasedContainerCtrl())
+            {
+                host.Zeichenflaeche = new BriveVik.WindowlessComponents.Special.Predefined.Paper();
+                Assert.True(new BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(host.Zeichenflaeche));
+                var layer = host.Zeichenflaeche.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(true).Single(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer);
+                // A key column and no latitude or longitude column: the record is matched to its area by key.
+                var geocoder = new BriveVik.Maps.Analysis.Recordbased.Geocoder.CombinedMapObjectAndLatLonGeocoder { Layer = layer, m_FieldKey = "Gebiet" };
+                var table = new DataTable();
+                table.Columns.Add("Gebiet", typeof(int));
+                table.Rows.Add(2);
+
+                BriveVik.Maps.Providers.IGeoCoordinate position = geocoder.GetPosition(table.DefaultView, table.DefaultView[0]);
+
+                Assert.True(position.IsValid());
+                Assert.InRange(position.ToPoint(position.GetNativeSpatialReference()).X, 9f, 10f);
+            }
+        }
+
         private static double Distance(double lon1, double lat1, double lon2, double lat2)
         {
             double p1 = lat1 * Math.PI / 180, p2 = lat2 * Math.PI / 180, dl = (lon2 - lon1) * Math.PI / 180;

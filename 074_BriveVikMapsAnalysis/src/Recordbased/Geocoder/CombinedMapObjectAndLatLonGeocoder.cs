@@ -49,11 +49,13 @@ namespace BriveVik.Maps.Analysis.Recordbased.Geocoder
 
         public override IGeoCoordinate GetPosition(ITypedList table, Object row)
         {
-            // Returns an empty point only when no key field is set either.
-            if ((m_FieldLat == null) || (m_FieldLon == null))
+            // Without a latitude or longitude field the record is matched by key; it returns an
+            // empty point only when no key field is set either.
+            if (string.IsNullOrEmpty(m_FieldLat) || string.IsNullOrEmpty(m_FieldLon))
             {
                 if (this.m_FieldKey == null)
                     return ErrorCoordinate.Instance;
+                return base.GetPosition(table, row);
             }
 
             Object lat = table.GetPropertyDescriptor(m_FieldLat).GetValue(row);
