@@ -46,6 +46,9 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             }
             set {
                 m_editController = value;
+                // The current map is remembered before the lists are cleared, so a map set earlier
+                // through Map stays selected if the controller lists it again.
+                GeographicArea geoArea0 = m_cbaKarten.SelectedItem;
                 comboBoxTable.Items.Clear();
                 comboBoxKarten.Items.Clear();
 
@@ -77,9 +80,6 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
                     comboBoxTable.SelectedIndex = 0;
                 }
 
-                // The current map is remembered before refilling so a map set earlier through Map
-                // stays selected if the controller lists it again.
-                GeographicArea geoArea0 = m_cbaKarten.SelectedItem;
                 foreach(GeographicArea geoArea in m_editController.GetMaps()) {
                     if(geoArea.Parent != null) {
                         // Child maps are shown as "Parent/Child" so same-named maps under

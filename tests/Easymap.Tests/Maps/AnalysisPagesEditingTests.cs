@@ -1155,6 +1155,31 @@ namespace Easymap.Tests.Maps
             });
         }
 
+        [Fact]
+        public void AMapGivenToTheMapAndTablePageBeforeItsListsIsStillChosenAfterThem()
+        {
+            var nord = new BriveVik.WindowlessComponents.Special.Predefined.GeographicArea { Caption = "Nord" };
+            var sued = new BriveVik.WindowlessComponents.Special.Predefined.GeographicArea { Caption = "Süd" };
+            using (var page = new PageMapRbTableMatching())
+            {
+                // The analysis's map first, then the lists of the document's maps and tables.
+                page.Map = sued;
+                page.AnalysisEditingController = new Listed { Maps = new[] { nord, sued } };
+                Assert.Same(sued, page.Map);
+            }
+        }
+
+        // A document's maps and layers as an editing controller lists them, with no tables.
+        sealed class Listed : IAnalysisEditingController
+        {
+            public BriveVik.WindowlessComponents.Special.Predefined.GeographicArea[] Maps = new BriveVik.WindowlessComponents.Special.Predefined.GeographicArea[0];
+            public BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer[] Layers = new BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer[0];
+            public System.Collections.Generic.IEnumerable<object> GetTables() => new object[0];
+            public System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer> GetLayers() => Layers;
+            public System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Predefined.GeographicArea> GetMaps() => Maps;
+            public System.Collections.Generic.IEnumerable<BriveVik.Data.Common.Column> GetColumns(BriveVik.Data.Common.IDataSource table, ColumnUsages columnUsage) => new BriveVik.Data.Common.Column[0];
+        }
+
         // A table Werte with the columns Kosten and Umsatz.
         static BriveVik.Easymap.App.DataManager.EMDataSource Werte(EMDocument doc)
         {
