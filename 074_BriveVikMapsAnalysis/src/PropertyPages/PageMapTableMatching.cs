@@ -63,6 +63,7 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             set {
                 m_editController = value;
 
+                GeographicLayer geoArea0 = m_cbaKarten.SelectedItem;
                 comboBoxKarten.Items.Clear();
                 comboBoxTable.Items.Clear();
 
@@ -70,7 +71,6 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
                     return;
                 }
 
-                GeographicLayer geoArea0 = m_cbaKarten.SelectedItem;
                 foreach(GeographicLayer geoLayer in m_editController.GetLayers()) {
                     // Analysis layers are left out, so the list offers only ordinary map layers.
                     if(geoLayer is AnalysisGeographicLayer) {

@@ -1169,6 +1169,27 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void ALayerGivenToTheLayerAndTablePageBeforeItsListsIsStillChosenAfterThem()
+        {
+            string map = Easymap.Tests.Controls.MapViewTests.MakeMap("layer-page");
+            using (var host = new BriveVik.WindowlessComponents.Special.Special.PaperBasedContainerCtrl())
+            {
+                host.Zeichenflaeche = new BriveVik.WindowlessComponents.Special.Predefined.Paper();
+                // The map inserted twice: two area layers.
+                for (int i = 0; i < 2; i++)
+                    Assert.True(new BriveVik.WindowlessComponents.Special.Special.Factories.GeographicLayerFactory("Provider=MELRANIA;DSN=" + map).CreateAndInsert(host.Zeichenflaeche));
+                var layers = host.Zeichenflaeche.FindByType<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer>(true).Where(l => l.LogicalLayer is BriveVik.Maps.Providers.ILogicalAreaLayer).ToArray();
+                Assert.Equal(2, layers.Length);
+                using (var page = new PageMapTableMatching())
+                {
+                    page.MapLayer = layers[1];
+                    page.AnalysisEditingController = new Listed { Layers = layers };
+                    Assert.Same(layers[1], page.MapLayer);
+                }
+            }
+        }
+
         // A document's maps and layers as an editing controller lists them, with no tables.
         sealed class Listed : IAnalysisEditingController
         {
