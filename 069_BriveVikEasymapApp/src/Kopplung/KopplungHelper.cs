@@ -434,17 +434,14 @@ namespace BriveVik.Easymap.App.Kopplung
                 BriveVik.Common.Logging.TraceHelper.Assert(false,"matchCalculator == null",false);
                 return RowValuesMatchQualities.OhneWirkung;
             }
-            // The mapping from the match result's traffic-light value is inverted here: Ok yields
-            // Schlecht and Red yields Gut. Callers see this quality, so changing either side
-            // changes every icon and rating built from it.
             switch (mr.Ampel)
             {
                 case AmpelValues.Ok:
-                    return RowValuesMatchQualities.Schlecht;
+                    return RowValuesMatchQualities.Gut;
                 case AmpelValues.Yellow:
                     return RowValuesMatchQualities.Mittel;
                 case AmpelValues.Red:
-                    return RowValuesMatchQualities.Gut;
+                    return RowValuesMatchQualities.Schlecht;
             }
             return RowValuesMatchQualities.OhneWirkung;
         }

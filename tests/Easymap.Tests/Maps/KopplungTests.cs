@@ -63,6 +63,25 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ALinkWhoseKeysAllMatchTheLayerIsRatedGood()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-kopplungsguete");
+            try
+            {
+                var layer = SquaresAndTable(doc, folder, out EMDataSource table);
+                // Every row's key names an area of the layer and every area has its row: the match light is green.
+                var link = new StructuralKopplungDefinition { DataSource = table, BoundColumn = table.Columns["Gebiet"], SampleStructure = layer.LogicalLayer };
+                Assert.Equal(RowValuesMatchQualities.Gut, KopplungHelper.GetMatchingQuality(link, doc.MatchCalculator));
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void LinkChoiceOfTheTableNamesTheLinkByItsLayer()
         {
             var doc = HierarchyTests.NewDocument();
