@@ -532,6 +532,36 @@ namespace Easymap.Tests.Components
         }
 
         [Fact]
+        public void AnInsertedTablesEditorShowsItsFirstRowInTheGridsFirstRow()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            Directory.CreateDirectory(Folder);
+            string csv = Path.Combine(Folder, "tabelle.csv");
+            File.WriteAllText(csv, "KEY;Land\nA;Bayern\nB;Hessen\n");
+            var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true };
+            provider.Filename = csv;
+            var table = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider);
+            table.AutoGenerateColumns();
+            doc.CreateNewDataSource(table);
+            try
+            {
+                // The table dropped on the page, then its editor opened on the page.
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                Assert.True(new BriveVik.Easymap.App.Factories.WindowlessComponents.TableElementFactory { Document = doc, PreselectedDataSource = table }.CreateAndInsert(sheet));
+                var element = sheet.Childs.OfType<BriveVik.Easymap.Controls.WindowlessComponents.EMTableElement>().Single();
+                var editor = (BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors.TableElementEditor)((BriveVik.WindowlessComponents.Editor.WindowlessComponentEditorAttribute)Attribute.GetCustomAttribute(element.GetType(), typeof(BriveVik.WindowlessComponents.Editor.WindowlessComponentEditorAttribute))).GetEditor(element);
+                Assert.True(editor.InitializeEditingControl(element, BriveVik.Drawing.Point.Empty));
+                var grid = editor.Controls.Find("dataGridView1", true).OfType<System.Windows.Forms.DataGridView>().Single();
+                editor.DetachEditingControl();
+                Assert.Equal(new object[] { "A", "Bayern" }, grid.Rows[0].Cells.Cast<System.Windows.Forms.DataGridViewCell>().Select(c => c.Value).ToArray());
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
         public void AnInsertedNorthArrowsPropertyPanelShowsItsPages()
         {
             EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);

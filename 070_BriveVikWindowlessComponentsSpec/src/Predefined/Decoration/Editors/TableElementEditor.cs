@@ -306,7 +306,7 @@ namespace BriveVik.WindowlessComponents.Special.Predefined.Decoration.Editors
                     TableCellContentElement content = m_Wc.GetChild(x, y).Content as TableCellContentElement;
                     if (content != null)
                     {
-                        this.dataGridView1.Rows[y].Cells[x].Value = content.GetFormattedZellwert();
+                        this.dataGridView1.Rows[y - 1].Cells[x].Value = content.GetFormattedZellwert();
                     }
                 }
             }
