@@ -294,6 +294,36 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void ABasisDataViewWithoutViewModeOfAnOlderDocumentHasItsDataSourceConvertedWhenOpened()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-basisdaten-upgrade");
+            Directory.CreateDirectory(folder);
+            var args = new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, Path.Combine(folder, "Basisdaten.xml")), false);
+            try
+            {
+                // A document of version 10.0.3 with a basis-data view that stores no ViewMode.
+                File.WriteAllText(args.FileMoniker.Filename, "<EMDocument DocVersion=\"10.0.3\"><ViewManager><Items>"
+                    + "<Item Type=\"BriveVik.Easymap.Aggregation.Commands.Internal.BasisdatenView, BriveVik.Easymap.Aggregation\" Name=\"Basisdaten\"><ViewItem>"
+                    + "<DataSource Type=\"BriveVik.Easymap.Aggregation.Commands.Internal.BasisdatenAggregatedViewDataSource, BriveVik.Easymap.Aggregation\" />"
+                    + "</ViewItem></Item></Items></ViewManager></EMDocument>");
+
+                // Opened as the program opens a file: the upgrade steps run on its XML first.
+                BriveVik.Easymap.App.UpgradeWizard.UpgradeWizard.Run(null, null, args);
+
+                var upgraded = new System.Xml.XmlDocument();
+                upgraded.Load(args.FileMoniker.Filename);
+                var view = (System.Xml.XmlElement)upgraded.SelectSingleNode("//Item[@Name='Basisdaten']");
+                Assert.Equal("true", view.GetAttribute("MustConvert"));
+                Assert.Equal("BriveVik.Data.Common.Views.AggregatedViewDataSource, BriveVik.Data.Common", ((System.Xml.XmlElement)view.SelectSingleNode("ViewItem/DataSource")).GetAttribute("Type"));
+            }
+            finally
+            {
+                args.CleanupTempFiles.ForEach(File.Delete);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AnOlderDocumentWithTwoPtvRoadMapsHasBothRemovedWhenOpened()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-ptv-upgrade");

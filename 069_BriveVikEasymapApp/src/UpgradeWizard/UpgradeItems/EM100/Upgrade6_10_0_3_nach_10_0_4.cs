@@ -50,9 +50,9 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM100
                 if (iter.Current.MoveToAttribute("ViewMode", string.Empty))
                 {
                     iter.Current.SetValue("Default");
+                    iter.Current.MoveToParent();
                 }
 
-                iter.Current.MoveToParent();
                 // Flags the view so that loading converts it.
                 iter.Current.CreateAttribute(string.Empty, "MustConvert", string.Empty, "true");
 
