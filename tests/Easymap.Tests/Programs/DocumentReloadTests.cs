@@ -324,6 +324,34 @@ namespace Easymap.Tests.Programs
         }
 
         [Fact]
+        public void AColorListOfAnOlderDocumentSavedWithTheOlderDrawingAssemblyGetsItsNewTypeWhenOpened()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "easymap-test-color-list-upgrade");
+            Directory.CreateDirectory(folder);
+            var args = new CreateEMDocumentArgs(EMDocument.CreateFileMoniker(null, Path.Combine(folder, "Farben.xml")), false);
+            try
+            {
+                // A document of version 10.5 whose colour list and class colour name the System.Drawing of version 2.0.
+                string color = "[[System.Drawing.Color, System.Drawing, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]]";
+                File.WriteAllText(args.FileMoniker.Filename, "<EMDocument DocVersion=\"10.5.0\"><NodeManager><Items>"
+                    + "<Item Name=\"Farben\" Type=\"BriveVik.Common.Collections.NotifyingCollection`1" + color + ", BriveVik.Common\" /></Items></NodeManager>"
+                    + "<AnalysisManager><Items><Item Name=\"Stuetzpunkt\" Type=\"BriveVik.Classify.Stuetzpunkt`1" + color + ", BriveVik.Classify\" /></Items></AnalysisManager></EMDocument>");
+
+                // Opened as the program opens a file: the upgrade steps run on its XML first.
+                BriveVik.Easymap.App.UpgradeWizard.UpgradeWizard.Run(null, null, args);
+
+                var upgraded = new System.Xml.XmlDocument();
+                upgraded.Load(args.FileMoniker.Filename);
+                Assert.Equal("BriveVik.Common.Collections.NotifyingCollection`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Common", ((System.Xml.XmlElement)upgraded.SelectSingleNode("//Item[@Name='Farben']")).GetAttribute("Type"));
+            }
+            finally
+            {
+                args.CleanupTempFiles.ForEach(File.Delete);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AnOlderDocumentWithTwoPtvRoadMapsHasBothRemovedWhenOpened()
         {
             string folder = Path.Combine(Path.GetTempPath(), "easymap-test-ptv-upgrade");

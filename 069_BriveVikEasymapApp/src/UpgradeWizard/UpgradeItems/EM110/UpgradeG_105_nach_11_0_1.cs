@@ -29,10 +29,12 @@ namespace BriveVik.Easymap.App.UpgradeWizard.UpgradeItems.EM110
 			UpgradeHelper.ChangeType(nav, "/EMDocument/NodeManager", "BriveVik.Common.Printing.DeviceIndependentPageSettings, BriveVik.Common", "BriveVik.Common.Printing.DeviceIndependentPageSettings, BriveVik.Common.Winforms");
 			UpgradeHelper.ChangeType(nav, "/EMDocument/NodeManager", "BriveVik.Easymap.Controls.Dialogs.PropertyDialog.PropertyView, BriveVik.Easymap.Controls", "BriveVik.Easymap.Controls.PropertyView.PropertyView, BriveVik.Easymap.Controls");
 			// The old type names have to match the stored strings character for character,
-			// including the assembly version inside the generic argument; the two lines expect
-			// different System.Drawing versions.
+			// including the assembly version inside the generic argument, so each type is
+			// renamed for both System.Drawing versions.
+			UpgradeHelper.ChangeType(nav, "/EMDocument/NodeManager", "BriveVik.Common.Collections.NotifyingCollection`1[[System.Drawing.Color, System.Drawing, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Common", "BriveVik.Common.Collections.NotifyingCollection`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Common");
 			UpgradeHelper.ChangeType(nav, "/EMDocument/NodeManager", "BriveVik.Common.Collections.NotifyingCollection`1[[System.Drawing.Color, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Common", "BriveVik.Common.Collections.NotifyingCollection`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Common");
 			UpgradeHelper.ChangeType(nav, "/EMDocument/AnalysisManager", "BriveVik.Classify.Stuetzpunkt`1[[System.Drawing.Color, System.Drawing, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Classify", "BriveVik.Classify.Stuetzpunkt`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Classify");
+			UpgradeHelper.ChangeType(nav, "/EMDocument/AnalysisManager", "BriveVik.Classify.Stuetzpunkt`1[[System.Drawing.Color, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a]], BriveVik.Classify", "BriveVik.Classify.Stuetzpunkt`1[[BriveVik.Drawing.Color, BriveVik.Drawing]], BriveVik.Classify");
 		}
 	}
 }
