@@ -882,6 +882,31 @@ namespace Easymap.Tests.Programs
             Assert.All(Enumerable.Range(0, rows.Count), i => Assert.Equal("Bad \"Alt\"", rows["Ort", i]));
         }
 
+        // "Report produzieren" into folders by area, with the folder watched for the pages: the page written last, just
+        // before the watch ends, goes into its area's folder too.
+        [Fact]
+        public void APageWrittenJustBeforeTheWatchOfTheReportFolderEndsGoesIntoItsAreaFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EMDocument doc = NewDocument();
+            try
+            {
+                GeographicLayer areas = InsertMap(doc.ActivePage.MapContainer.Zeichenflaeche, folder);
+                var report = new EMSimpleReport { FileOutputOption = EMSimpleReport.FileOutputOptions.HierarchicalFolders, IterationController = new BriveVik.WindowlessComponents.Special.Predefined.Reporting.GeographicLayerIterationController { Layer = areas } };
+                string page = Path.Combine(folder, "Gebiete - A.png");
+                using (new BriveVik.Easymap.App.Reporting.Subdirectories.EMAutoFileProductionMonitor(report, folder, doc))
+                    File.WriteAllText(page, "seite");
+                Assert.False(File.Exists(page));
+                Assert.Single(Directory.GetFiles(folder, "Gebiete - A.png", SearchOption.AllDirectories));
+            }
+            finally
+            {
+                Close(doc);
+                Directory.Delete(folder, true);
+            }
+        }
+
         // "Report produzieren" into folders by area: produced twice into the same folder, each page file goes into its
         // area's folder again, replacing the one of the first production.
         [Fact]

@@ -49,11 +49,19 @@ namespace BriveVik.Easymap.App.Reporting.Subdirectories
         {
             if (m_watcher == null) return;
 
+            // The events come on another thread, so those of the last files written may still be
+            // on their way; the watch ends only after a second without a change.
+            while (!m_watcher.WaitForChanged(WatcherChangeTypes.All, 1000).TimedOut)
+            {
+            }
+
             // Unsubscribing before Dispose keeps late events from adding files after sorting has
-            // started.
+            // started; the lock waits for an event that is being handled, and one handled later
+            // finds the watcher gone.
             m_watcher.Created -= new FileSystemEventHandler(m_watcher_Created);
             m_watcher.Dispose();
-            m_watcher = null;
+            lock (this)
+                m_watcher = null;
 
             if (m_emRepGen != null && m_emRepGen.FileProductionMonitor != null)
             {
@@ -66,15 +74,19 @@ namespace BriveVik.Easymap.App.Reporting.Subdirectories
 
         void m_watcher_Created(object sender, FileSystemEventArgs e)
         {
-            if (m_emRepGen == null
-                || m_emRepGen.FileProductionMonitor == null
-                || m_emRepGen.Report == null)
-                return;
+            lock (this)
+            {
+                if (m_watcher == null
+                    || m_emRepGen == null
+                    || m_emRepGen.FileProductionMonitor == null
+                    || m_emRepGen.Report == null)
+                    return;
 
-            // Files are matched to areas by the order of their Created events; a created file that
-            // is not a report page shifts every later area index.
-            uint nArea = m_emRepGen.GetAreaIndexOfPage((int)m_nCurrentArea++);
-            m_emRepGen.FileProductionMonitor.AddCreatedFile(e.FullPath, nArea);
+                // Files are matched to areas by the order of their Created events; a created file that
+                // is not a report page shifts every later area index.
+                uint nArea = m_emRepGen.GetAreaIndexOfPage((int)m_nCurrentArea++);
+                m_emRepGen.FileProductionMonitor.AddCreatedFile(e.FullPath, nArea);
+            }
         }
     }
 
