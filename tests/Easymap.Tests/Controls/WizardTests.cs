@@ -381,6 +381,41 @@ namespace Easymap.Tests.Controls
             }
         }
 
+        // The symbol image dialog with a picture file chosen reads the file once; it read it again at each look at the
+        // image, each copy keeping the file open.
+        [Fact]
+        public void TheImageDialogReadsItsChosenPictureFileOnce()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".png");
+            using (var picture = new System.Drawing.Bitmap(4, 4))
+                picture.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            try
+            {
+                using (var dialog = new BriveVik.Common.Graphics.TransparentImage.UI.TransparentImageDlg())
+                {
+                    dialog.FileName = file;
+                    Assert.Same(dialog.CurrentImage, dialog.CurrentImage);
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        // The layer choice page (Automatische Platzierung, Elemente ausrichten) with a component that shows no icon, added
+        // checked: it is checked and chosen.
+        [Fact]
+        public void AComponentWithoutAnIconAddedCheckedToTheLayerChoiceIsChosen()
+        {
+            using (var page = new BriveVik.Easymap.App.Dialogs.SelectWindowlessComponents.PageSelectWindowlessComponents())
+            {
+                var layer = new BriveVik.Common.ComponentModel.LTComponent { Caption = "Ebene" };
+                page.AddComponent(layer, true);
+                Assert.Same(layer, page.Selection.Single());
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Label> Labels(System.Windows.Forms.Control control)
         {
             return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => c is System.Windows.Forms.Label l ? new[] { l } : Labels(c));
