@@ -13,8 +13,8 @@ namespace BriveVik.Projection
         }
 
         /// <summary>
-        /// Only equality is meaningful: unequal references always compare as -1 in both directions,
-        /// so this cannot order.
+        /// Equivalent references compare as 0; unequal ones are ordered by their parameter strings,
+        /// so that swapping the two turns the sign.
         /// </summary>
         public virtual int Compare(SpatialReference x, SpatialReference y)
         {
@@ -26,7 +26,7 @@ namespace BriveVik.Projection
             }
             else
             {
-                return -1;
+                return string.CompareOrdinal(x?.SemicolonSeparatedString, y?.SemicolonSeparatedString);
             }
 
 

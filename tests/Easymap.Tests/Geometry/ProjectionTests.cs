@@ -33,5 +33,15 @@ namespace Easymap.Tests.Geometry
             (double x, double y) m = mercator.Transform(190.0, 0.0);
             Assert.Equal(21150703.3, m.x, 1);
         }
+
+        // Two different systems compare the other way round when swapped, so the comparer can order a list of them
+        // (each came first both ways).
+        [Fact]
+        public void TwoDifferentSystemsCompareTheOtherWayRoundWhenSwapped()
+        {
+            SpatialReference utm = SpatialReference.FromEpsg(25832);
+            Assert.Equal(-ProjectionComparer.Instance.Compare(SpatialReference.LatLonWGS84, utm), ProjectionComparer.Instance.Compare(utm, SpatialReference.LatLonWGS84));
+            Assert.NotEqual(0, ProjectionComparer.Instance.Compare(utm, SpatialReference.LatLonWGS84));
+        }
     }
 }
