@@ -113,11 +113,11 @@ namespace BriveVik.WindowlessComponents.Special.GeoTiff
 					m_tmpFilename = m_filename;
 					// A new file is read even if the previous one failed to load.
 					m_bImageNotFound = false;
-					// Runs before the TIFF is opened; if it throws, m_filename already holds the
-					// new name but the old Image is kept.
-					this.InitGeoref(m_filename);
 					try
 					{
+						// Runs before the TIFF is opened; if it throws, the catch below clears the
+						// image and the filename as for a read failure.
+						this.InitGeoref(m_filename);
 						base.Image = new TiffEx(m_filename);
 						m_bImageNotFound = false;
 					}

@@ -353,6 +353,20 @@ namespace Easymap.Tests.Components
             Assert.Equal(new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff { Filename = tif }.CoordSystem, image.CoordSystem);
         }
 
+        // A GeoTIFF whose system is neither stored nor guessed from its position fails to load, and the image no longer
+        // names it (it kept the name while showing the former file, and choosing it again did nothing).
+        [Fact]
+        public void AGeoTiffWithoutAnySystemIsNotKeptAsTheImagesFile()
+        {
+            Directory.CreateDirectory(Folder);
+            string tif = RedGeoTiff(Path.Combine(Folder, "red-first.tif"));
+            string bare = RedGeoTiff(Path.Combine(Folder, "red-bare.tif"));
+            File.WriteAllText(bare + ".aux.xml", "<PAMDataset><GeoTransform>8.5, 0.05, 0, 49.4, 0, -0.03</GeoTransform></PAMDataset>");
+            var image = new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff { Filename = tif };
+            Assert.ThrowsAny<Exception>(() => image.Filename = bare);
+            Assert.NotEqual(bare, image.Filename);
+        }
+
         [Fact]
         public void AClickIntoASquareOfAnInsertedMapSelectsTheSquare()
         {
