@@ -107,5 +107,24 @@ namespace Easymap.Tests.Maps
                 Directory.Delete(folder, true);
             }
         }
+
+        // A filtered controller that allows the link filter hands out its own link controller with the filter allowed,
+        // and the document's link controller, shared by the other dialogs, keeps its own setting (it was changed for good).
+        [Fact]
+        public void AFilteredControllersLinkFilterLeavesTheDocumentsLinkControllerAsItWas()
+        {
+            var doc = HierarchyTests.NewDocument();
+            try
+            {
+                var inner = new BriveVik.Easymap.App.Kopplung.EditController.DefaultEditDataLayerController(doc, BriveVik.Easymap.Controls.Kopplung.EditController.AnalyseGeocoderDefinitionRanges.Disallow, BriveVik.Easymap.Controls.Kopplung.EditController.KopplungTypes.StructureKeyMatch);
+                var filtered = new BriveVik.Easymap.Controls.Kopplung.EditController.FilteredEditingController(inner) { AllowKopplungFilter = true };
+                Assert.True(filtered.KopplungController.AllowKopplungFilter);
+                Assert.False(inner.KopplungController.AllowKopplungFilter);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace BriveVik.Easymap.Controls.Kopplung.EditController
 	{
 		/// <summary>
 		/// Wraps an existing controller. Every member forwards to the inner one, except that the
-		/// preferred container can be replaced.
+		/// preferred container and the filter flag can be replaced.
 		/// </summary>
 		public AdaptedKopplungController(IKopplungController innerKopplungController)
 		{
@@ -54,11 +54,11 @@ namespace BriveVik.Easymap.Controls.Kopplung.EditController
 
 		public bool AllowKopplungFilter
 		{
-			get { return InnerKopplungController.AllowKopplungFilter; }
-			// The setter writes through to the inner controller. The wrapper keeps no flag of its
-			// own.
-			set { InnerKopplungController.AllowKopplungFilter = value; }
+			get { return m_allowKopplungFilter ?? InnerKopplungController.AllowKopplungFilter; }
+			// The wrapper keeps its own flag, so the shared inner controller is left unchanged.
+			set { m_allowKopplungFilter = value; }
 		}
+		private bool? m_allowKopplungFilter;
 
 
 		public KopplungTypes KopplungType
