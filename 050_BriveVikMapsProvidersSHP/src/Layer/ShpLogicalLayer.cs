@@ -2384,10 +2384,6 @@ namespace BriveVik.Maps.Providers.SHP.Layer
 
                 if (oldPm != null && !oldPm.IsCompatibleTo(value))
                     throw new Exception(Layer_Resources.DieKartengrundlageIstNichtKompatibel);
-                // The cached physical layer and the other cached values belong to the old map and
-                // would be stale after the switch.
-                m_PhysicalMap = null;
-                _shpPropertyCache = null;
 
                 if (!(value is OgrBasePhysicalMap newPm))
                     throw new ArgumentException(nameof(value));
@@ -2409,6 +2405,11 @@ namespace BriveVik.Maps.Providers.SHP.Layer
 
                 if (newPl == null)
                     throw new Exception(Layer_Resources.KeinPassendesShapefileGefunden);
+
+                // The cached physical layer and the other cached values belong to the old map and
+                // would be stale after the switch.
+                m_PhysicalMap = null;
+                _shpPropertyCache = null;
 
                 m_connectionString = newPl.GetConnectionString();
                 m_usedConnectionString = m_connectionString;

@@ -86,6 +86,27 @@ namespace Easymap.Tests.Maps
             Assert.Equal(0u, areas.Elements[(object)0u].Index);
         }
 
+        // A map of the same kind and system but without a layer of the layer's name is refused, and the layer keeps its
+        // map (it was left without one).
+        [Fact]
+        public void ALayerKeepsItsMapWhenTheNewMapHasNoLayerOfItsName()
+        {
+            string json = @"{""type"":""FeatureCollection"",""features"":[
+ {""type"":""Feature"",""properties"":{""KEY"":""A""},""geometry"":{""type"":""Polygon"",""coordinates"":[[[8,48],[9,48],[9,49],[8,49],[8,48]]]}}]}";
+            string path = Path.Combine(Path.GetTempPath(), "easymap-test-placemap.geojson");
+            string other = Path.Combine(Path.GetTempPath(), "easymap-test-placemap-other.geojson");
+            File.WriteAllText(path, json);
+            File.WriteAllText(other, json);
+
+            var map = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            map.Open("Provider=GEOJSON;DSN=" + path);
+            var otherMap = (OgrBasePhysicalMap)GeoJsonFormat.Instance.CreatePhysicalMap(new PhysicalMapFromFormatCreationArgs(null));
+            otherMap.Open("Provider=GEOJSON;DSN=" + other);
+            var areas = (BriveVik.Maps.Providers.SHP.Layer.ShpLogicalLayer)map.PhysicalLayers.Single().GetLogicalLayers(EnumerateLogicalLayerArgs.Default).First();
+            Assert.ThrowsAny<System.Exception>(() => areas.PhysicalMap = otherMap);
+            Assert.NotNull(areas.PhysicalMap);
+        }
+
         // The empty feature ID has neither a FID nor a key, so it is not taken for one with valid content (it was).
         [Fact]
         public void AnEmptyFeatureIdHasNoValidContent()
