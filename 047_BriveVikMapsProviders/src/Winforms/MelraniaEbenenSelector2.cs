@@ -271,11 +271,12 @@ namespace BriveVik.Maps.Providers.Winforms
 
         private void browseResultTimer_Tick(object sender, EventArgs e)
         {
+            // m_Running is raised by each FireBrowseStart and lowered when a browse thread ends,
+            // after its last results are queued. It is read before the queue is drained, so
+            // Finish fires only once nothing was running and all its results have been added.
+            bool finished = Interlocked.Read(ref m_Running) == 0;
             PollResultQueue();
-            // m_Running is raised by each FireBrowseStart and lowered when a browse thread ends.
-            // Finish fires only after the queue has been drained on a tick where nothing is
-            // running.
-            if (Interlocked.Read(ref m_Running) == 0)
+            if (finished)
                 FireBrowseFinish();
         }
 
