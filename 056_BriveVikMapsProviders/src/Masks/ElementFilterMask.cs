@@ -80,10 +80,10 @@ namespace BriveVik.Maps.Providers.Masks
 
             ElementFilterMask efm = CreateRaw(sm);
             ElementFilterMask efm2 = otherMask as ElementFilterMask;
-            // CombineFilter changes its arguments in place: here the other mask's filter gains
-            // this filter's keys and becomes the result. This side reads the property, so
-            // OnRequestElementFilter is called for it.
-            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter, MaskAlterOp.AlterUnion);
+            // CombineFilter changes its arguments in place: here a copy of the other mask's filter
+            // gains this filter's keys and becomes the result, so both masks stay unchanged. This
+            // side reads the property, so OnRequestElementFilter is called for it.
+            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter?.CloneBySerialization(), MaskAlterOp.AlterUnion);
 
             return efm;
         }
@@ -96,8 +96,8 @@ namespace BriveVik.Maps.Providers.Masks
 
             ElementFilterMask efm = CreateRaw(sm);
             ElementFilterMask efm2 = otherMask as ElementFilterMask;
-            // This mask's own filter is cut down to the intersection and reused as the result.
-            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter, MaskAlterOp.AlterIntersection);
+            // A copy of this mask's filter is cut down to the intersection and becomes the result.
+            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter?.CloneBySerialization(), efm2.ElementFilter, MaskAlterOp.AlterIntersection);
 
             return efm;
         }
@@ -110,8 +110,8 @@ namespace BriveVik.Maps.Providers.Masks
 
             ElementFilterMask efm = CreateRaw(sm);
             ElementFilterMask efm2 = otherMask as ElementFilterMask;
-            // This mask's own filter loses the other mask's keys and is reused as the result.
-            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter, efm2.ElementFilter, MaskAlterOp.AlterWithout);
+            // A copy of this mask's filter loses the other mask's keys and becomes the result.
+            efm.ElementFilter = ListElementFilter2.CombineFilter(ElementFilter?.CloneBySerialization(), efm2.ElementFilter, MaskAlterOp.AlterWithout);
 
             return efm;
         }

@@ -82,5 +82,18 @@ namespace Easymap.Tests.Geometry
 
             Assert.True(new SimpleMask(mask, SpatialReference.GoogleMercator).IsInfinite);
         }
+
+        // Intersecting two filter masks gives the common areas and leaves the first mask's own areas as they were.
+        [Fact]
+        public void IntersectingTwoFilterMasksLeavesTheFirstMasksFilterUnchanged()
+        {
+            var first = new ElementFilterMask { Mask = Square(0, 0, 2), ElementFilter = new ListElementFilter2(new System.Collections.ArrayList { "1", "2", "3" }, typeof(string)) };
+            var second = new ElementFilterMask { Mask = Square(1, 1, 2), ElementFilter = new ListElementFilter2(new System.Collections.ArrayList { "2", "3", "4" }, typeof(string)) };
+
+            var both = (ElementFilterMask)first.IntersectWith(second);
+
+            Assert.Equal(2, both.ElementFilter.Count);
+            Assert.Equal(3, first.ElementFilter.Count);
+        }
     }
 }
