@@ -61,6 +61,29 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AFilledAreaWithAHoleIsExportedToATileAsOneShellWithItsHole()
+        {
+            // A square with a square hole, filled as one path on a map layer of a 256 by 256 vector tile export.
+            var format = new BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats.PBFImageFormat { Size = new BriveVik.Drawing.Size(256, 256) };
+            format.Draw += (s, e) =>
+            {
+                e.Graphics.AddMetafileComment(System.Text.Encoding.Unicode.GetBytes("Action=BeginDraw;Caption=areas;Class=GeographicLayer"));
+                var path = e.Graphics.DrawingFactory.CreateGraphicsPath();
+                path.AddRectangle(new BriveVik.Drawing.RectangleF(20, 20, 200, 200));
+                path.AddRectangle(new BriveVik.Drawing.RectangleF(80, 80, 60, 60));
+                e.Graphics.FillPath(new BriveVik.Drawing.SolidBrush(BriveVik.Drawing.Color.Green), path);
+                e.Graphics.AddMetafileComment(System.Text.Encoding.Unicode.GetBytes("Action=EndDraw;Caption=areas;Class=GeographicLayer"));
+            };
+            var stream = new MemoryStream();
+
+            format.SaveToStream(stream);
+
+            stream.Position = 0;
+            List<List<Coordinate>> rings = VectorTileParser.Parse(stream).Single().VectorTileFeatures.Single().Geometry;
+            Assert.Equal(2, ClassifyRings.Classify(rings).Single().Count);
+        }
+
+        [Fact]
         public void TheCentreOfATilesDestinationQuadMapsBackToTheTileCentre()
         {
             // A click on the centre of the drawn tile lies on both diagonals of its quad.

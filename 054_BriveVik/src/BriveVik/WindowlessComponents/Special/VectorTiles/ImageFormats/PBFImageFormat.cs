@@ -421,7 +421,7 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
       return outRt;
       }
 
-    private IEnumerable<PointF[]> ClipPolygon(PointF[] points)
+    private IEnumerable<PointF[]> ClipPolygon(PointF[] points, RotationDirections drehsinn)
       {
       if (this.ClippingOption == ClippingOptions.NoClip)
         {
@@ -429,7 +429,6 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
         yield break;
         }
 
-      RotationDirections drehsinn = RotationDirections.Clockwise;
       using (PolyPolygonF poly = new PolyPolygonF(points, new[] { points.Length }))
         {
         PolyPolygonF polyClipped;
@@ -442,8 +441,8 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
           {
           PointF[] pts = s.Points;
 
-          // Every ring is brought to clockwise order before encoding, so holes are not told apart
-          // by winding.
+          // Every ring is brought to the given order before encoding, so decoders tell shells
+          // from holes by winding.
           var currentDrehsinn = s.RotationDirection;
           if (currentDrehsinn != drehsinn)
             pts = Enumerable.Reverse(pts).ToArray();
@@ -576,6 +575,8 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
       feat.Tags.AddRange(attrs);
       Boolean findings = true;
       Coordinate cur = new Coordinate();
+      // The first ring is the shell and goes clockwise; the rings after it are its holes.
+      RotationDirections drehsinn = RotationDirections.Clockwise;
       foreach (PointF[] s in segments)
         {
         PointF[] tpoints = this.TransformToOutput(s).ToArray();
@@ -587,7 +588,8 @@ namespace BriveVik.WindowlessComponents.Special.VectorTiles.ImageFormats
 
         if (featureType == Tile.GeomType.Polygon)
           {
-          clipPoints = this.ClipPolygon(tpoints);
+          clipPoints = this.ClipPolygon(tpoints, drehsinn);
+          drehsinn = RotationDirections.CounterClockwise;
           }
         else
           {
