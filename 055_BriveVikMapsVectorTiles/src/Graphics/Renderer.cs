@@ -121,7 +121,8 @@ namespace BriveVik.Maps.VectorTiles.Graphics
             DelayedItemsContainer delayedDrawingItems = new();
 
             bool useParallelComputing = BriveVik.Geometry.Config.UseParallelComputing;
-            ColorTranslation translateColor = new(ra.RenderContext.ColorTransformation);
+            // Without a colour transformation the translation stays null, which leaves colours unchanged.
+            ColorTranslation translateColor = ra.RenderContext.ColorTransformation == null ? null : new(ra.RenderContext.ColorTransformation);
 
             IGraphics graphics = ra.Graphics;
             Zoom zoomLevel = ra.RenderContext.ZoomLevel;

@@ -123,6 +123,33 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void AnAreaOfAVectorTileIsFilledWhenTheMapAsksForNoColourChange()
+        {
+            // A square over the whole tile, filled green by its style and drawn 256 by 256 with a render context as the map makes it.
+            var layer = new Tile.Layer { Name = "areas", Extent = 4096 };
+            var feature = new Tile.Feature { Id = 1, Type = Tile.GeomType.Polygon };
+            feature.Geometry.AddRange(new uint[] { 9, 0, 0, 26, 8192, 0, 0, 8192, 8191, 0, 15 });
+            layer.Features.Add(feature);
+            var tile = new Tile();
+            tile.Layers.Add(layer);
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, tile);
+            var renderer = new Renderer
+            {
+                StyleGenerator = MapBoxStyleGenerator.FromJSONAsText("{\"version\":8,\"layers\":[{\"id\":\"areas\",\"type\":\"fill\",\"source-layer\":\"areas\",\"paint\":{\"fill-color\":\"#00ff00\"}}]}"),
+                StyleTypeFilter = BriveVik.Maps.Layout.Styles.StyleSet.StyleTypes.Polygon
+            };
+            var context = new RenderContext { ZoomLevel = new Zoom(10), Maßstab = 1, OutputScale = new BriveVik.Drawing.SizeF(1, 1) };
+            var bitmap = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateBitmap(256, 256);
+            using (var g = BriveVik.Drawing.Winforms.WinformsFactory.Default.CreateGraphics(bitmap))
+            {
+                renderer.RenderAllLayers(new RenderArgs(g, VectorTileReader.Read(stream), new ImageCorners(new BriveVik.Drawing.RectangleF(0, 0, 256, 256)), context), null);
+            }
+
+            Assert.Equal(BriveVik.Drawing.Color.FromArgb(0, 255, 0).ToArgb(), bitmap.GetPixel(128, 128).ToArgb());
+        }
+
+        [Fact]
         public void ALabelThatFallsBackFromTheLocalNameToTheNameShowsTheName()
         {
             IMapBoxStyleGenerator style = MapBoxStyleGenerator.FromJSONAsText("{\"version\":8,\"layers\":[{\"id\":\"places\",\"type\":\"symbol\",\"source-layer\":\"places\",\"layout\":{\"text-field\":[\"coalesce\",[\"get\",\"name:de\"],[\"get\",\"name\"]]}}]}");
