@@ -887,13 +887,13 @@ namespace BriveVik.Maps.VectorTiles.Graphics
 
                 if (anchor.IsLeft())
                 {
-                    pos.X -= textSize.Width / 2;
-                    pos.X -= offsetForAnchor;
+                    pos.X += textSize.Width / 2;
+                    pos.X += offsetForAnchor;
                 }
                 else if (anchor.IsRight())
                 {
-                    pos.X += textSize.Width / 2;
-                    pos.X += offsetForAnchor;
+                    pos.X -= textSize.Width / 2;
+                    pos.X -= offsetForAnchor;
                 }
                 if (anchor.IsTop())
                 {
