@@ -91,6 +91,14 @@ namespace Easymap.Tests.Common
         }
 
         [Fact]
+        public void AnEditorTypeMarkedForAdditionalTextOutputRequiresIt()
+        {
+            // The bar editor of a table cell asks for the value as text beside its bar.
+            Assert.True(BriveVik.Common.Controls.TypeEditors.Attributes.AdditionalTextOutputRequiredAttribute.IsAdditionalTextOutputRequired(
+                typeof(BriveVik.Easymap.Controls.WindowlessComponents.TableElementInternals.BalkenWithDataTypeEditor)));
+        }
+
+        [Fact]
         public void AMapInTransverseMercatorAtThreeDegreesEastShowsAsUtmZone31()
         {
             // The map's projection in the property grid: zone 31's own parameters name that zone, not a new "Aktuell" entry.

@@ -36,13 +36,13 @@ namespace BriveVik.Common.Controls.TypeEditors.Attributes
 
 		/// <summary>
 		/// Checks the specified Type for attributes and
-		/// returns true if no AdditionalTextOutputRequiredAttribute
+		/// returns true if an AdditionalTextOutputRequiredAttribute
 		/// was finded.
 		/// </summary>
 		public static bool IsAdditionalTextOutputRequired(Type tTypeEditor)
 		{
-			// This overload reports the opposite of the instance overload. It returns false when
-			// the attribute is found and true otherwise, including for null.
+			// A null type is treated as needing room for the extra value text, the same as a null
+			// editor.
 			if (tTypeEditor == null)
 				return true;
 
@@ -51,9 +51,9 @@ namespace BriveVik.Common.Controls.TypeEditors.Attributes
 			{
 
 				if (attribute is AdditionalTextOutputRequiredAttribute)
-					return false;
+					return true;
 			}
-			return true;
+			return false;
 		}
 	}
 }
