@@ -1617,5 +1617,27 @@ namespace Easymap.Tests.Components
                 EMApplication.Current.CloseDocument(doc, false);
             }
         }
+
+        [Fact]
+        public void AStraightHorizontalMeasuredLineTurnedIntoAnImageGetsAFrameWithAHeight()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // A distance measured along one pixel row, kept on the sheet as an image (the measure mode's "als Bild").
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                using (var path = ((BriveVik.Drawing.IHasDrawingFactory)sheet.Control).DrawingFactory.CreateGraphicsPath(BriveVik.Drawing.Drawing2D.FillMode.Alternate))
+                {
+                    path.AddLine(new BriveVik.Drawing.PointF(100, 200), new BriveVik.Drawing.PointF(300, 200));
+                    var image = BriveVik.WindowlessComponents.Special.Mouse.MeasureDistanceMode.AddAuxiliariesPathAsImage(path, sheet, null);
+                    var frame = image.Location.Bounds;
+                    Assert.True(frame.Width > 0 && frame.Height > 0 && frame.Height < frame.Width, frame.ToString());
+                }
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
     }
 }

@@ -26,6 +26,9 @@ namespace BriveVik.WindowlessComponents.Special.Mouse.Internal
         {
             IDrawingFactory df = gpPixel.DrawingFactory;
             RectangleF b = gpPixel.GetBounds();
+            // A straight horizontal or vertical stroke has bounds without height or width; half a
+            // pixel on each side of it gives the ratios and the transformation below a size.
+            b.Inflate(b.Width == 0 ? 0.5f : 0, b.Height == 0 ? 0.5f : 0);
             // The same path bounds are mapped into container space, which gives the final element
             // frame, and into measurement space, which sizes the pen margin.
             RectangleF rControl = b.TransformRect(container.InverseCompositeTransform);
