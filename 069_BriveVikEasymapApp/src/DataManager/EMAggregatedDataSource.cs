@@ -45,10 +45,6 @@ namespace BriveVik.Easymap.App.DataManager
 		/// </summary>
 		public void SetInnerDataSource(object innerDataSource, bool removeExistingColumns)
 		{
-			// The inner source can be assigned only once; a second call throws.
-			if (m_InnerDataSource != null)
-				throw new InvalidOperationException();
-
 			// Existing columns are cleared before the new inner source is set, so they are removed
 			// before it takes effect.
 			if (removeExistingColumns)

@@ -63,6 +63,22 @@ namespace Easymap.Tests.Data
         }
     
         [Fact]
+        public void AnAggregatedTablesInnerTableIsReplacedAndItsColumnsRemovedWhenAsked()
+        {
+            var first = new DataTable("Umsatz");
+            first.Columns.Add("Region", typeof(string));
+            var second = new DataTable("Kunden");
+            second.Columns.Add("Ort", typeof(string));
+            var rows = new EMAggregatedDataSource(new DataSource(first, true), true);
+            Assert.NotEmpty(rows.Columns);
+
+            rows.SetInnerDataSource(new DataSource(second, true), true);
+
+            Assert.Same(second, ((DataSource)rows.InnerDataSource).InnerDataSource);
+            Assert.Empty(rows.Columns);
+        }
+
+        [Fact]
         public void QueryFromFilterCopiesTheColumnsWithTheirTypesAndKeepsTheFilteredRows()
         {
             var table = new DataTable("Gebiete");
