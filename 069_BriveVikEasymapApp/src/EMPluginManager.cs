@@ -68,13 +68,20 @@ namespace BriveVik.Easymap.App
 
             foreach (Type type in liste.Values)
             {
-               // Each type needs a public parameterless constructor. One failing type aborts the
-               // loop, but plugins created before it are still added and initialized below.
-               IEMPlugin plugin = (IEMPlugin)Activator.CreateInstance(type);
-
-               if (plugin != null)
+               // Each type needs a public parameterless constructor. A failing type is only logged;
+               // the plugins listed before and after it are still added and initialized below.
+               try
                {
-                  loadedPlugins.Add(plugin);
+                  IEMPlugin plugin = (IEMPlugin)Activator.CreateInstance(type);
+
+                  if (plugin != null)
+                  {
+                     loadedPlugins.Add(plugin);
+                  }
+               }
+               catch (Exception ex)
+               {
+                  TraceHelper.TraceError(ex, true);
                }
             }
          }
