@@ -124,14 +124,14 @@ namespace BriveVik.Easymap.App
 			}
 
 			/// <summary>
-			/// async void: exceptions after the first await are not caught by FireCommand's
-			/// try/catch and propagate on the synchronization context.
+			/// async void: exceptions never reach FireCommand's try/catch, so the implementation's
+			/// errors are handled here and shown over the parent window.
 			/// </summary>
 			private async void HandleClick(object sender, EMRegisteredCommandArgs args)
 			{
 				this.SetDocument(args);
 
-				await this.Implementation.ExecuteAsync(RegisteredCommandBinder.GetParentWindow(args.Sender, args.Document?.MainForm), false);
+				await this.Implementation.ExecuteAsync(RegisteredCommandBinder.GetParentWindow(args.Sender, args.Document?.MainForm), true);
 			}
 
 			private void HandleUpdate(object sender, EMRegisteredCommandArgs args)
