@@ -83,8 +83,10 @@ namespace BriveVik.Maps.Analysis.Common
 
       protected override PolyPolygonF InternalToPolyPolygonF()
       {
-         // The polygon uses the mean of the two axis radii and 360 vertices.
-         var pp = new PolygonF(GetCenter(), (RadiusCoord.latitude + RadiusCoord.longitude) / 2, 360);
+         // The polygon follows the drawn ellipse, each axis with its own radius, with 360 vertices.
+         var center = GetCenter();
+         var rc = RadiusCoord;
+         var pp = new PolygonF(PointF.Empty, 1, 360).Transform(p => new PointF(center.X + p.X * rc.longitude, center.Y + p.Y * rc.latitude));
          return (PolyPolygonF)pp;
       }
 

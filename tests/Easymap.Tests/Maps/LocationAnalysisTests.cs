@@ -153,6 +153,20 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void AnUmkreisOnALatLonMapNearTheEquatorBecomesAPolygonAsWideAndHighAsItsDrawnEllipse()
+        {
+            // 10 km around 10° E 5° N on a WGS84 map: the degrees of a kilometre differ a little east and north, so the
+            // circle is drawn as an ellipse; its polygon (as selections and masks take it) spans the same bounds.
+            var implementation = new BriveVik.Maps.Analysis.Common.UmkreisanalyseImplementation();
+            var shape = implementation.CreateElement(BriveVik.Projection.SpatialReference.LatLonWGS84, new BriveVik.Maps.Providers.GeoCoordinate(new BriveVik.Drawing.PointF(10f, 5f), BriveVik.Projection.SpatialReference.LatLonWGS84), 10000);
+            var bounds = shape.GetBounds();
+            var polygon = shape.ToPolyPolygonF().BoundingBox;
+            Assert.NotEqual(bounds.Width, bounds.Height, 4);
+            Assert.Equal(bounds.Width, polygon.Width, 1e-5);
+            Assert.Equal(bounds.Height, polygon.Height, 1e-5);
+        }
+
         private static int Orange(System.Drawing.Bitmap image)
         {
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));
