@@ -167,6 +167,31 @@ namespace Easymap.Tests.Maps
             Assert.Equal(bounds.Height, polygon.Height, 1e-5);
         }
 
+        [Fact]
+        public void AMovedChartOfAnAnalysisWithoutAnIdColumnGoesBackToItsPlace()
+        {
+            var doc = HierarchyTests.NewDocument();
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "easymap-test-chart-reset");
+            try
+            {
+                // The places' charts, by their rows (the table has no ID column): O1's chart dragged aside, then
+                // "Originalposition wiederherstellen" on it puts it back on its place.
+                Insert(doc, folder, "Diagrammanalyse", typeof(BriveVik.Maps.Analysis.Recordbased.Diagrammanalyse));
+                var layer = doc.NodeManager.FindByType<BriveVik.Maps.Analysis.Layers.SymbolAnalysisLayer>(false).Single();
+                var symbol = (BriveVik.Maps.Analysis.Layers.Elements.VirtualSymbol)layer.GetVChild(0);
+                symbol.Location = symbol.Location.Translate(0.5f, 0.5f);
+                Assert.NotEqual(layer.GetCenter(0), symbol.Location.Pivot);
+                Assert.True(symbol.CanResetLocations());
+                Assert.True(symbol.ResetLocations());
+                Assert.Equal(layer.GetCenter(0), symbol.Location.Pivot);
+            }
+            finally
+            {
+                BriveVik.Easymap.App.EMApplication.Current.CloseDocument(doc, false);
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static int Orange(System.Drawing.Bitmap image)
         {
             return Enumerable.Range(0, image.Width).Sum(x => Enumerable.Range(0, image.Height).Count(y => image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).R - image.GetPixel(x, y).B > 60));

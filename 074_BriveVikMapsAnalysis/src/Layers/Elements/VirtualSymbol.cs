@@ -695,11 +695,15 @@ namespace BriveVik.Maps.Analysis.Layers.Elements
 
         public bool ResetLocations()
         {
+            if (!Connected)
+                return false;
+
             Invalidate();
 
-            // The stored state is cleared first. The base location is then set directly, which
-            // skips the Location setter and so records no move and raises no move events.
-            State.ResetLocation();
+            // The stored state, if the record has one, is cleared first. The base location is then
+            // set directly, which skips the Location setter and so records no move and raises no
+            // move events.
+            State?.ResetLocation();
             var loc = (ParallelogramF)Location.Clone();
             loc.Pivot = m_sl.GetCenter(m_index);
             base.Location = loc;
