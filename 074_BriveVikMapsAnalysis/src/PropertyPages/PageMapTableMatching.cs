@@ -191,6 +191,9 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             if(ds==null){
                 return;
             }
+            // Set before the key list is refilled, so the statistics that each key selection
+            // recalculates use the new table.
+            matchStatistik1.SourceTable = DataSource;
             // Suppresses KeyColumnChanged while the key list is refilled and the best column is
             // chosen; one event is raised below after TableChanged.
             m_bKeyColumnChangedEnabled = false;
@@ -227,9 +230,6 @@ namespace BriveVik.Maps.Analysis.PropertyPages {
             finally {
                 this.UseWaitCursor = false;
             }
-
-            // Set after the events, so handlers see the new table before the statistics use it.
-            matchStatistik1.SourceTable = DataSource;
         }
 
         bool m_bKeyColumnChangedEnabled = true;

@@ -1190,12 +1190,41 @@ namespace Easymap.Tests.Maps
             }
         }
 
-        // A document's maps and layers as an editing controller lists them, with no tables.
+        [Fact]
+        public void AnotherTableChosenOnTheLayerAndTablePageShowsItsOwnMatches()
+        {
+            OnTheUiThread(doc =>
+            {
+                // The squares A/B/C with their table Gebiete (all three rows match), and a table Orte whose key
+                // column has the same name but only one of its four rows on the map.
+                var layer = KopplungTests.SquaresAndTable(doc, Folder, out var gebiete);
+                File.WriteAllText(Path.Combine(Folder, "Orte.csv"), "Gebiet;Umsatz\nA;1\nX;2\nY;3\nZ;4\n");
+                var provider = new BriveVik.Data.Providers.TextDataProvider.TextDataProvider { SeperatorChar = ';', CultureInfo = System.Globalization.CultureInfo.InvariantCulture, AutoDetectColumnHeaders = true, AutoDetectDataTypes = true, Filename = Path.Combine(Folder, "Orte.csv") };
+                var orte = new BriveVik.Easymap.App.DataManager.EMDataSource(doc.DataManager, provider) { Caption = "Orte" };
+                orte.AutoGenerateColumns();
+                DocumentHelper.CreateNewDataSource(doc, orte);
+                using (var page = new PageMapTableMatching())
+                {
+                    page.AnalysisEditingController = new Listed { Layers = new[] { layer }, Tables = new object[] { gebiete, orte } };
+                    var statistics = Find<BriveVik.Data.Matching.MatchStatistik>(page);
+                    Assert.Equal(3, statistics.MatchedRecords);
+
+                    // Orte chosen in the table list: the key stays Gebiet, and the numbers are Orte's.
+                    page.DataSource = orte;
+                    Assert.Equal("Gebiet", page.KeyColumnName);
+                    Assert.Equal(1, statistics.MatchedRecords);
+                    Assert.Equal(3, statistics.UnmatchedRecords);
+                }
+            });
+        }
+
+        // A document's maps, layers and tables as an editing controller lists them (no tables unless given).
         sealed class Listed : IAnalysisEditingController
         {
             public BriveVik.WindowlessComponents.Special.Predefined.GeographicArea[] Maps = new BriveVik.WindowlessComponents.Special.Predefined.GeographicArea[0];
             public BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer[] Layers = new BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer[0];
-            public System.Collections.Generic.IEnumerable<object> GetTables() => new object[0];
+            public object[] Tables = new object[0];
+            public System.Collections.Generic.IEnumerable<object> GetTables() => Tables;
             public System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Predefined.GeographicLayer> GetLayers() => Layers;
             public System.Collections.Generic.IEnumerable<BriveVik.WindowlessComponents.Special.Predefined.GeographicArea> GetMaps() => Maps;
             public System.Collections.Generic.IEnumerable<BriveVik.Data.Common.Column> GetColumns(BriveVik.Data.Common.IDataSource table, ColumnUsages columnUsage) => new BriveVik.Data.Common.Column[0];
