@@ -354,6 +354,23 @@ namespace Easymap.Tests.Maps
         }
 
         [Fact]
+        public void ABorderStyleDuplicatedOnTheGrenzenPageIsShownInTheLegendAsTheOriginalIs()
+        {
+            var borders = BuildMap("melrania-border-copy").OfType<MelraniaAreaBorderLayer>().Single();
+            // Grenzen > Duplizieren on a border style shown in the legend: the copy is shown there too, and the original
+            // keeps its colour when the copy's is changed.
+            var style = (BriveVik.Maps.Layout.Styles.ILinearStyle)borders.GetStyles(BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles.StyleTypes.Grenzdarstellungen).First();
+            var copy = (BriveVik.Maps.Layout.Styles.ILinearStyle)((ICloneable)style).Clone();
+            var legend = System.ComponentModel.TypeDescriptor.GetProperties(style)["VisibleInLegends"];
+            Assert.True((bool)legend.GetValue(style));
+            Assert.True((bool)legend.GetValue(copy));
+            var colour = System.ComponentModel.TypeDescriptor.GetProperties(style)["LineColor"];
+            var before = (Color)colour.GetValue(style);
+            colour.SetValue(copy, Color.FromArgb(1, 2, 3));
+            Assert.Equal(before, colour.GetValue(style));
+        }
+
+        [Fact]
         public void ATextInAStyleInPointsIsDrawnAtThatSize()
         {
             var texts = BuildMap("melrania-label-points", true).OfType<MelraniaAreatextLayer>().Single();

@@ -115,9 +115,12 @@ namespace BriveVik.Maps.Providers.MELRANIA.Styles.MapsLayoutStyles
 
 		public override object Clone()
 		{
-			// The new style wraps the same Grenzdarstellung instance, so edits through the clone
-			// also change this style.
-			return new LinearStyle(Grenzdarstellung);
+			// The base constructor wraps a copy of the Grenzdarstellung, so edits through the clone
+			// leave this style as it is; the second-colour mode and legend visibility are taken over.
+			LinearStyle dest = new LinearStyle(Grenzdarstellung);
+			dest.m_zweitfarbeMode = this.m_zweitfarbeMode;
+			dest.m_bVisibleInLegends = this.m_bVisibleInLegends;
+			return dest;
 		}
 
 		public override void WriteXml(XmlWriter writer)
