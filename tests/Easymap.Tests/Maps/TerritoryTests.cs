@@ -280,6 +280,29 @@ namespace Easymap.Tests.Maps
                 Assert.NotNull(psh.Strukturen[0].Find(key));
         }
 
+        [Fact]
+        public void TheAutomaticChoiceOfDistrictsToDropCountsADistrictInTwoRegionsOnce()
+        {
+            // Four districts in two regions, D1 in both of them through the regions' assignment table.
+            ILogicalLayer squares = CreateSquares("dropped", 4, 1);
+            var assignment = Enumerable.Range(0, 4).ToDictionary(x => Key(x, 0), x => "D" + x);
+            var districts = CreateDistricts((IGeographicStructure)squares, assignment);
+            var regions = CreateDistricts(districts, new Dictionary<string, string> { { "D0", "R1" }, { "D1", "R1" }, { "D2", "R2" }, { "D3", "R2" } });
+            ((DataTable)((DataSource)((DataSourceReference)regions.Reference).DataSource).InnerDataSource).Rows.Add("D1", "R2");
+
+            var options = new BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.EMOptimierungsoptionen { ExtendedMethod = BriveVik.Easymap.Aggregation.Commands.Optimierung.Internal.EMOptimierungsoptionen.EMOptimierungstyp.Ausgleichen };
+            using (var wiz = new BriveVik.Easymap.Aggregation.UI.Optimierungswizard.Optimierungswizard { WiderStructures = new AggregationStructure[] { districts, regions }, Optionen = options })
+            {
+                Call(wiz, "InitStructure");
+                options.EbenenOptionen[districts].AnzahlGebiete = 1;
+                Call(wiz, "AddDroppedDistrictPages");
+                var page = wiz.Pages.OfType<BriveVik.Easymap.Aggregation.UI.Optimierungswizard.PageAskDroppedDistricts>().Single(p => p.Struktur == districts);
+                Call(page, "AutomatischAuswaehlen");
+                var grid = page.Controls.Find("dgvSelektierteDistrikte", true).OfType<System.Windows.Forms.DataGridView>().Single();
+                Assert.Equal(1, grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Count(r => (bool)r.Cells[0].Value));
+            }
+        }
+
         static void Set(object target, string name, object value)
         {
             System.Reflection.FieldInfo f = target.GetType().GetField(name);

@@ -561,10 +561,10 @@ namespace BriveVik.Easymap.Aggregation.UI.Optimierungswizard
                         int n = ii.Last.Value;
                         ii.RemoveLast();
 
-                        // The result is not checked because the lists contain only editable rows.
-                        // Each row index belongs to the area that lists it.
-                        Unselect(n);
-                        --nToUnselect;
+                        // A district in two areas through a dual reference is listed in both; only
+                        // the pick that clears it counts.
+                        if (Unselect(n))
+                            --nToUnselect;
                         if (nToUnselect == 0)
                             return;
                     }
