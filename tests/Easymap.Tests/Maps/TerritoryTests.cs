@@ -303,6 +303,15 @@ namespace Easymap.Tests.Maps
             }
         }
 
+        [Fact]
+        public void ALevelsColourColumnFromTheDistrictTableIsAColourColumnAgainWhenReadFromItsXml()
+        {
+            // Cloning a column writes it to XML and reads it back, as saving and opening the document does.
+            var column = new BriveVik.Easymap.Aggregation.Data.CalculatedData.AggregateMetadataReferenceColumn("Farbe", BriveVik.Easymap.Aggregation.Data.CalculatedData.AggregateMetadataReferenceColumn.MetadataTypes.Farbe);
+            var read = (BriveVik.Easymap.Aggregation.Data.CalculatedData.AggregateMetadataReferenceColumn)column.Clone();
+            Assert.Equal(BriveVik.Easymap.Aggregation.Data.CalculatedData.AggregateMetadataReferenceColumn.MetadataTypes.Farbe, read.MetadataType);
+        }
+
         static void Set(object target, string name, object value)
         {
             System.Reflection.FieldInfo f = target.GetType().GetField(name);

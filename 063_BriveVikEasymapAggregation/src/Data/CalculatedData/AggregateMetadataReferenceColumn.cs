@@ -211,11 +211,13 @@ namespace BriveVik.Easymap.Aggregation.Data.CalculatedData
 		public override void ReadXml(XmlReader reader)
 		{
 			LTXmlReaderHelper readerHelper = new LTXmlReaderHelper(reader);
+			MetadataType = readerHelper.GetEnumValue<MetadataTypes>("MetadataType", MetadataType);
 			readerHelper.ReadElements(base.ReadXml);
 		}
 		public override void WriteXml(XmlWriter writer)
 		{
 			LTXmlWriterHelper writerHelper = new LTXmlWriterHelper(writer);
+			writerHelper.WriteAttributeString("MetadataType", MetadataType);
 			writerHelper.WriteBaseClass(base.WriteXml);
 		}
 	}
