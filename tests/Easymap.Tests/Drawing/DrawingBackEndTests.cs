@@ -211,6 +211,20 @@ namespace Easymap.Tests.Drawing
         }
 
         [Fact]
+        public void ARegionIntersectedWithAnEmptyRegionIsEmptyOnSkia()
+        {
+            IRegion region = SkiaFactory.Default.CreateRegion(new RectangleF(0, 0, 10, 10));
+            // An emptied region clipped to a rectangle stays empty.
+            IRegion empty = SkiaFactory.Default.CreateRegion();
+            empty.MakeEmpty();
+            empty.Combine(new RectangleF(0, 0, 10, 10), CombineMode.Intersect);
+
+            region.Combine(empty, CombineMode.Intersect);
+
+            Assert.True(region.IsEmpty(null));
+        }
+
+        [Fact]
         public void ARectangleInflatedByAFactorGrowsAroundItsCentre()
         {
             var rect = new RectangleF(0, 0, 10, 20);

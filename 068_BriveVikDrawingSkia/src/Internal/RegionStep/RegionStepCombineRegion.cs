@@ -18,7 +18,7 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
 
         /// <summary>
         /// If one side is empty or missing and the other is not, the non-empty side is returned
-        /// unchanged whatever the combine mode.
+        /// unchanged, unless the side is empty and the combine mode leaves nothing of the other.
         /// </summary>
         IPathOrRegion Combine(IPathOrRegion other)
         {
@@ -26,12 +26,12 @@ namespace BriveVik.Drawing.Skia.Internal.RegionStep
             var realizedRegion = Region.Realize();
             if (realizedRegion?.IsEmpty != false && region?.IsEmpty == false)
             {
-                return new RegionStepSetRegion(region);
+                return new RegionStepSetRegion(realizedRegion != null && CombineMode is CombineMode.Intersect or CombineMode.Complement or CombineMode.Replace ? new SKRegion() : region);
             }
 
             if (region?.IsEmpty != false && realizedRegion?.IsEmpty == false)
             {
-                return new RegionStepSetRegion(realizedRegion);
+                return new RegionStepSetRegion(region != null && CombineMode is CombineMode.Intersect or CombineMode.Exclude ? new SKRegion() : realizedRegion);
             }
 
             // A copy is taken so that Op does not change the region passed in.
