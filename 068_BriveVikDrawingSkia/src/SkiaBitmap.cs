@@ -38,6 +38,7 @@ namespace BriveVik.Drawing.Skia
             // The passed bitmap is stored as is. It is disposed with this instance only when
             // AutoDispose is set.
             this.bitmap = bmp;
+            _format = bmp.Info.FromSkia();
             MetafileOutput = metafileOutput;
         }
 

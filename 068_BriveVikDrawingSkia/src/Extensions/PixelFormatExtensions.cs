@@ -32,5 +32,21 @@ namespace BriveVik.Drawing.Skia.Extensions
             // to a default.
             throw new ArgumentException($"{format} is not supported");
         }
+
+        /// <summary>
+        /// The pixel format whose layout is the given one; Undefined for a layout not mapped above.
+        /// </summary>
+        internal static PixelFormat FromSkia(this SKImageInfo info)
+        {
+            foreach (var pair in _map)
+            {
+                if (pair.Value.Item1 == info.ColorType && pair.Value.Item2 == info.AlphaType)
+                {
+                    return pair.Key;
+                }
+            }
+
+            return PixelFormat.Undefined;
+        }
     }
 }

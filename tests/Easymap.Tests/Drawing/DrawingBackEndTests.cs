@@ -265,6 +265,18 @@ namespace Easymap.Tests.Drawing
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { saved[0], saved[1] });
         }
 
+        [Fact]
+        public void APngReadFromAStreamOnSkiaTellsItsPixelFormat()
+        {
+            IBitmap source = SkiaFactory.Default.CreateBitmap(20, 20);
+            var png = new MemoryStream();
+            source.Save(png, BriveVik.Drawing.Imaging.ImageFormat.Png);
+
+            IBitmap bitmap = SkiaFactory.Default.CreateBitmap(new MemoryStream(png.ToArray()));
+
+            Assert.Equal(BriveVik.Drawing.Imaging.PixelFormat.Format32bppArgb, bitmap.PixelFormat);
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
