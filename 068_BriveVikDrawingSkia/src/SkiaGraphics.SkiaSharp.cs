@@ -769,8 +769,8 @@ public partial class SkiaGraphics
     }
 
     /// <summary>
-    /// Ratio of the Skia width at ScaleX 1 to the reference width; the font's ScaleX is put back
-    /// afterwards. Example: Skia 110, reference 100 gives 1.1. It returns 1 when no reference
+    /// Ratio of the reference width to the Skia width at ScaleX 1; the font's ScaleX is put back
+    /// afterwards. Example: Skia 110, reference 100 gives 100 / 110. It returns 1 when no reference
     /// measurer is set.
     /// </summary>
     public static float GetFactorToReferenceGraphics(string s, Font font, SKFont skFont, StringFormat? format)
@@ -791,7 +791,7 @@ public partial class SkiaGraphics
         }
         var ext = new SizeF(textExtension.Width, textExtension.Height);
         ext = SkiaFactory.MeasureString(s, font, format, true);
-        var factor = textExtension.Width / ext.Width;
+        var factor = ext.Width / textExtension.Width;
         return factor;
     }
 

@@ -277,6 +277,39 @@ namespace Easymap.Tests.Drawing
             Assert.Equal(BriveVik.Drawing.Imaging.PixelFormat.Format32bppArgb, bitmap.PixelFormat);
         }
 
+        [Fact]
+        public void TextOnSkiaIsDrawnAtTheWidthOfTheReferenceMeasurement()
+        {
+            var measure = SkiaFactory.MeasureString;
+            int width = InkWidth();
+            try
+            {
+                // A reference measurement, as an export installs it, that finds the text half as wide as Skia does.
+                SkiaFactory.MeasureString = (s, font, format, bounds) => { SizeF size = measure(s, font, format, bounds); return new SizeF(size.Width / 2, size.Height); };
+                Assert.InRange(InkWidth(), width / 2 - 3, width / 2 + 3);
+            }
+            finally
+            {
+                SkiaFactory.MeasureString = measure;
+            }
+        }
+
+        private static int InkWidth()
+        {
+            IBitmap bitmap = SkiaFactory.Default.CreateBitmap(300, 60);
+            using (IGraphics g = SkiaFactory.Default.CreateGraphics(bitmap))
+            {
+                g.PageUnit = GraphicsUnit.Pixel;
+                g.Clear(Color.White);
+                g.DrawString("MMMM", new Font("DejaVu Sans", 24), Brushes.Black, 10, 10, StringFormat.GenericDefault);
+            }
+            int left = -1, right = -1;
+            for (int x = 0; x < 300; x++)
+                for (int y = 0; y < 60; y++)
+                    if (bitmap.GetPixel(x, y).R < 128) { if (left < 0) left = x; right = x; break; }
+            return right - left;
+        }
+
         private static int InkHeight(IBitmap bitmap, int left)
         {
             int top = -1, bottom = -1;
