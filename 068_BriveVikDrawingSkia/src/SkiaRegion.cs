@@ -172,7 +172,7 @@ public class SkiaRegion : IRegion
         this._skiaRegionHelper = new SkiaRegionHelper();
         // An empty region is stored as a single step holding an empty engine region, which is what
         // separates it from the infinite case with no steps.
-        this._skiaRegionHelper!.Steps.Add(new RegionStep.RegionStepSetRegion(new SKRegion(SKRectI.Empty)));
+        this._skiaRegionHelper!.Add(new RegionStep.RegionStepSetRegion(new SKRegion(SKRectI.Empty)));
     }
 
     public void MakeInfinite()

@@ -225,6 +225,18 @@ namespace Easymap.Tests.Drawing
         }
 
         [Fact]
+        public void ARegionIntersectedWithAnEmptiedRegionIsEmptyOnSkia()
+        {
+            IRegion region = SkiaFactory.Default.CreateRegion(new RectangleF(0, 0, 10, 10));
+            IRegion empty = SkiaFactory.Default.CreateRegion();
+            empty.MakeEmpty();
+
+            region.Combine(empty, CombineMode.Intersect);
+
+            Assert.True(region.IsEmpty(null));
+        }
+
+        [Fact]
         public void ARectangleInflatedByAFactorGrowsAroundItsCentre()
         {
             var rect = new RectangleF(0, 0, 10, 20);
