@@ -353,6 +353,20 @@ namespace Easymap.Tests.Components
             Assert.Equal(new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff { Filename = tif }.CoordSystem, image.CoordSystem);
         }
 
+        // A GeoTIFF whose system is neither stored nor guessed from its position fails to load, and the image no longer
+        // names it (it kept the name while showing the former file, and choosing it again did nothing).
+        [Fact]
+        public void AGeoTiffWithoutAnySystemIsNotKeptAsTheImagesFile()
+        {
+            Directory.CreateDirectory(Folder);
+            string tif = RedGeoTiff(Path.Combine(Folder, "red-first.tif"));
+            string bare = RedGeoTiff(Path.Combine(Folder, "red-bare.tif"));
+            File.WriteAllText(bare + ".aux.xml", "<PAMDataset><GeoTransform>8.5, 0.05, 0, 49.4, 0, -0.03</GeoTransform></PAMDataset>");
+            var image = new BriveVik.WindowlessComponents.Special.GeoTiff.GeoTiff { Filename = tif };
+            Assert.ThrowsAny<Exception>(() => image.Filename = bare);
+            Assert.NotEqual(bare, image.Filename);
+        }
+
         [Fact]
         public void AClickIntoASquareOfAnInsertedMapSelectsTheSquare()
         {
@@ -1597,6 +1611,28 @@ namespace Easymap.Tests.Components
                 edit.HideDropDown();
                 var insel = edit.DropDownItems.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "Inseldarstellung");
                 Assert.Contains(insel.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>(), i => i.Text == area.Caption + " Markierte(s) Gebiet(e) als Rasterung...");
+            }
+            finally
+            {
+                EMApplication.Current.CloseDocument(doc, false);
+            }
+        }
+
+        [Fact]
+        public void AStraightHorizontalMeasuredLineTurnedIntoAnImageGetsAFrameWithAHeight()
+        {
+            EMDocument doc = NewDocument(new CreateEMDocumentArgs(EMDocumentFileMoniker.CreateEmpty(), false), true);
+            try
+            {
+                // A distance measured along one pixel row, kept on the sheet as an image (the measure mode's "als Bild").
+                Paper sheet = doc.ActivePage.MapContainer.Zeichenflaeche;
+                using (var path = ((BriveVik.Drawing.IHasDrawingFactory)sheet.Control).DrawingFactory.CreateGraphicsPath(BriveVik.Drawing.Drawing2D.FillMode.Alternate))
+                {
+                    path.AddLine(new BriveVik.Drawing.PointF(100, 200), new BriveVik.Drawing.PointF(300, 200));
+                    var image = BriveVik.WindowlessComponents.Special.Mouse.MeasureDistanceMode.AddAuxiliariesPathAsImage(path, sheet, null);
+                    var frame = image.Location.Bounds;
+                    Assert.True(frame.Width > 0 && frame.Height > 0 && frame.Height < frame.Width, frame.ToString());
+                }
             }
             finally
             {

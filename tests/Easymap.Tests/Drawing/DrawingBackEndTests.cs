@@ -211,6 +211,32 @@ namespace Easymap.Tests.Drawing
         }
 
         [Fact]
+        public void ARegionIntersectedWithAnEmptyRegionIsEmptyOnSkia()
+        {
+            IRegion region = SkiaFactory.Default.CreateRegion(new RectangleF(0, 0, 10, 10));
+            // An emptied region clipped to a rectangle stays empty.
+            IRegion empty = SkiaFactory.Default.CreateRegion();
+            empty.MakeEmpty();
+            empty.Combine(new RectangleF(0, 0, 10, 10), CombineMode.Intersect);
+
+            region.Combine(empty, CombineMode.Intersect);
+
+            Assert.True(region.IsEmpty(null));
+        }
+
+        [Fact]
+        public void ARegionIntersectedWithAnEmptiedRegionIsEmptyOnSkia()
+        {
+            IRegion region = SkiaFactory.Default.CreateRegion(new RectangleF(0, 0, 10, 10));
+            IRegion empty = SkiaFactory.Default.CreateRegion();
+            empty.MakeEmpty();
+
+            region.Combine(empty, CombineMode.Intersect);
+
+            Assert.True(region.IsEmpty(null));
+        }
+
+        [Fact]
         public void ARectangleInflatedByAFactorGrowsAroundItsCentre()
         {
             var rect = new RectangleF(0, 0, 10, 20);
@@ -249,6 +275,51 @@ namespace Easymap.Tests.Drawing
             byte[] saved = File.ReadAllBytes(file);
             File.Delete(file);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { saved[0], saved[1] });
+        }
+
+        [Fact]
+        public void APngReadFromAStreamOnSkiaTellsItsPixelFormat()
+        {
+            IBitmap source = SkiaFactory.Default.CreateBitmap(20, 20);
+            var png = new MemoryStream();
+            source.Save(png, BriveVik.Drawing.Imaging.ImageFormat.Png);
+
+            IBitmap bitmap = SkiaFactory.Default.CreateBitmap(new MemoryStream(png.ToArray()));
+
+            Assert.Equal(BriveVik.Drawing.Imaging.PixelFormat.Format32bppArgb, bitmap.PixelFormat);
+        }
+
+        [Fact]
+        public void TextOnSkiaIsDrawnAtTheWidthOfTheReferenceMeasurement()
+        {
+            var measure = SkiaFactory.MeasureString;
+            int width = InkWidth();
+            try
+            {
+                // A reference measurement, as an export installs it, that finds the text half as wide as Skia does.
+                SkiaFactory.MeasureString = (s, font, format, bounds) => { SizeF size = measure(s, font, format, bounds); return new SizeF(size.Width / 2, size.Height); };
+                Assert.InRange(InkWidth(), width / 2 - 3, width / 2 + 3);
+            }
+            finally
+            {
+                SkiaFactory.MeasureString = measure;
+            }
+        }
+
+        private static int InkWidth()
+        {
+            IBitmap bitmap = SkiaFactory.Default.CreateBitmap(300, 60);
+            using (IGraphics g = SkiaFactory.Default.CreateGraphics(bitmap))
+            {
+                g.PageUnit = GraphicsUnit.Pixel;
+                g.Clear(Color.White);
+                g.DrawString("MMMM", new Font("DejaVu Sans", 24), Brushes.Black, 10, 10, StringFormat.GenericDefault);
+            }
+            int left = -1, right = -1;
+            for (int x = 0; x < 300; x++)
+                for (int y = 0; y < 60; y++)
+                    if (bitmap.GetPixel(x, y).R < 128) { if (left < 0) left = x; right = x; break; }
+            return right - left;
         }
 
         private static int InkHeight(IBitmap bitmap, int left)
